@@ -1,0 +1,10 @@
+namespace TelbeNix
+{
+    /// <summary>
+    /// Creates a new executor for each connector.
+    /// </summary>
+    public interface IConnectorExecutorFactory
+    {
+        IConnectorExecutor CreateExecutor();
+    }
+}

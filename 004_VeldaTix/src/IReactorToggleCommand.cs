@@ -1,0 +1,10 @@
+namespace VeldaTix
+{
+    /// <summary>
+    /// Adds an on/off state to a reactor command.
+    /// </summary>
+    public interface IReactorToggleCommand : IReactorComand
+    {
+        bool GetToggledState();
+    }
+}

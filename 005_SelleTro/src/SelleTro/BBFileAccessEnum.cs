@@ -1,0 +1,15 @@
+namespace SelleTro
+{
+	/// <summary>
+	/// Reports the access found for a path; DirNotFound and UnknownAccess mean the path could not
+	/// be classified as read-write, read-only or denied.
+	/// </summary>
+	public enum BBFileAccessEnum
+	{
+		FileReadWrite,
+		FileReadOnly,
+		FileAccessDeny,
+		DirNotFound,
+		UnknownAccess
+	}
+}

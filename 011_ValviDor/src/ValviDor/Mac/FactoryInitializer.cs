@@ -1,0 +1,36 @@
+using System;
+using Mirilix.Framework.Util;
+using Mirilix.PDF.Adapter;
+using Mirilix.PDF.Dependencies;
+using ValviDor.Mac;
+using Mac.Common;
+using MacMirilixPDF;
+
+namespace ValviDor.Mac
+{
+  public class FactoryInitializer
+  {
+    /// <summary>
+    /// Factory setup is run on the main thread, and any exception it throws is swallowed, leaving
+    /// the factories partly set up.
+    /// </summary>
+    public FactoryInitializer()
+    {
+      try
+      {
+        MainThreadInvoker.ExecuteInvokeOnMainThread(() => {
+          PDFFactory.Create(new MacXUnitFactory());
+          Adapters.PlatformAdapter = new ElriLio.PDF.Adapter.PlatformAdapterMac();
+          Mirilix.Framework.Redline.Factory = new ValviDor.Mac.RevuFactory();
+
+          ElriLio.Utilities.FactoryUtilitiesMac.Create(true);
+          MacFrameworkFactory.Create();
+        });
+      }
+      catch (Exception)
+      {
+        //do nothing
+      }
+    }
+  }
+}

@@ -1,0 +1,214 @@
+using System;
+
+using Foundation;
+using AppKit;
+using ElriLio.UIControls;
+using Mac.Common.Views;
+using ValviDor.Mac.Tool.Dependencies;
+using Mac.Common;
+using Mac.Common.Application;
+using ValviDor.Model.Core.Dependencies;
+using ValviDor.Model.Core.Interfaces.ApplicationModels;
+using Mirilix.Foundation.Core.Features;
+using ElriLio.UIControl.Dependencies;
+using Mirilix.PDF.Adapter;
+using Mirilix.PDF.Dependencies;
+using Mirilix.Framework;
+using Mirilix.PDF;
+using ElriLio.PDF.Adapter;
+using ValviDor.Mac;
+
+namespace ValviDor.Mac
+{
+    [Register ("MainWindowController")]
+    public class MainWindowController : NSWindowController
+    {
+        /// <summary>
+        /// Runs once, before any controller exists, so the PDF platform adapter is set however the
+        /// controller is created.
+        /// </summary>
+        static MainWindowController() 
+        {
+            Mirilix.PDF.Adapter.Adapters.PlatformAdapter = new PlatformAdapterMac();
+        }
+
+        /// <summary>
+        /// Set only by InitializeController; stays null for controllers created from a handle or a
+        /// coder.
+        /// </summary>
+        public static NSWindowController MainController { get; private set; }
+        #region Constructors
+
+        // Called when created from unmanaged code
+        public MainWindowController (IntPtr handle) : base (handle)
+        {
+            Initialize (); 
+        }
+        
+        // Called when created directly from a XIB file
+        [Export ("initWithCoder:")]
+        public MainWindowController (NSCoder coder) : base (coder)
+        {
+            Initialize ();
+        }
+        
+        public MainWindowController(RevuFactory pFactory) : base("MainWindow")
+        {
+           
+            // Reading Window loads the nib; the window is taken off screen before setup, and
+            // nothing in this constructor orders it back in.
+            Window.OrderOut (this);
+
+            InitializeController (pFactory);
+            (pFactory.GetAppearanceUtility () as global::Mac.Common.Dock.Properties.AppearanceUtility).LoadFontImages ();
+        }
+        
+        // Shared initialization code
+        void Initialize ()
+        {
+        }
+
+        private ViewContainer m_oViewContainer;
+        private NSLayoutConstraint _leftEdgeConstraint;
+        public void InitializeController(RevuFactory pRevuFactory)
+        {
+            // These three assignments come first because RevuApplication reads MainController and
+            // Redline.Factory later during startup.
+            MainController = this;
+
+            PDFFactory.Create(new MacFactory());
+
+            Redline.Factory = pRevuFactory;
+
+            ShouldCascadeWindows = false;
+            Window.CollectionBehavior = NSWindowCollectionBehavior.FullScreenPrimary;
+            Window.FrameAutosaveName = "MainWindowFrame";
+            // Restores the frame saved under the autosave name; with none saved, falls back to a
+            // centred frame.
+            if (!Window.SetFrameUsingName("MainWindowFrame"))
+            {
+                SetDefaultWindowFrame();
+            }
+
+            Window.ContentView.WantsLayer = true;
+            // The layer is redrawn only when the view is marked as needing display.
+            Window.ContentView.LayerContentsRedrawPolicy = NSViewLayerContentsRedrawPolicy.OnSetNeedsDisplay;
+
+            AApplicationMac.Core.MainViewController = this;
+
+            Window.DidChangeScreen += OnScreenChanged;
+            // For example 2.0 on a Retina screen; OnScreenChanged updates it when the window moves
+            // screens.
+            Redline.Core.BaseDeviceScale = (float)Window.Screen.BackingScaleFactor;
+
+            Window.WillClose += HandleWillClose;
+            Window.DidMiniaturize += HandleDidMiniaturize;
+            Window.DidDeminiaturize += HandleDidDeminiaturize;
+        }
+
+        private void HandleDidDeminiaturize(object sender, EventArgs e)
+        {
+            // Core can be null if this fires before the application is set up.
+            if (AApplicationMac.Core != null)
+            {
+                AApplicationMac.Core.DockContainer.ShowAllDetached();
+                AApplicationMac.Core.DocumentViewManager.ShowAllDetached();
+            }
+        }
+
+        private void HandleDidMiniaturize(object sender, EventArgs e)
+        {
+            if (AApplicationMac.Core != null)
+            {
+                // Detached dock panels and document views are separate windows, so they are hidden
+                // here and shown again on deminiaturize.
+                AApplicationMac.Core.DockContainer.HideAllDetached();
+                AApplicationMac.Core.DocumentViewManager.HideAllDetached();
+            }
+        }
+
+        private void HandleWillClose(object sender, EventArgs e)
+        {
+            // Closing the main window closes all documents and hides the application instead of
+            // quitting it.
+            Redline.Core.Documents.CloseAll(false, false);
+            NSApplication.SharedApplication.Hide(this);
+        }
+
+        private void OnScreenChanged(object o, EventArgs args)
+        {
+            // Screen is null while the window is not on any screen.
+            if(Redline.Core != null && Window != null && Window.Screen != null)
+            {
+                Redline.Core.BaseDeviceScale = (float)Window.Screen.BackingScaleFactor;
+                AApplicationMac.Core.ToolChest.RefreshToolSets();
+                AApplicationMac.Core.RefreshDocumentDisplay();
+                AApplicationMac.Core.RefreshDisplay();
+            }
+        }
+
+        private void SetDefaultWindowFrame()
+        {
+            // A 1440 by 900 screen gives a 1296 by 810 frame at origin 72, 45.
+            var width = Window.Screen.Frame.Width * 0.9f;
+            var height = Window.Screen.Frame.Height * 0.9f;
+            Window.SetFrame(new CoreGraphics.CGRect(
+                (Window.Screen.Frame.Width - width) / 2,
+                (Window.Screen.Frame.Height - height) / 2,
+                width, height), false);
+        }
+
+        void Documents_OnDocOpened (Document pDocument)
+        {
+        }
+
+        public void OnInitialize(IRevuContextModel pRevuContext, IFeatureManager pFeatureManager)
+        {
+            m_oViewContainer = new ViewContainer(pRevuContext, pFeatureManager);
+
+            // The container must be in the content view before the fill constraints, which relate
+            // the two views.
+            Window.ContentView.AddSubview(m_oViewContainer);
+
+            m_oViewContainer.TranslatesAutoresizingMaskIntoConstraints = false;
+
+            m_oViewContainer.BackgroundColor = NSColor.Brown;
+            m_oViewContainer.Layout();
+
+
+            MacUIControls.ConstraintUtilities.ApplyFillConstraint(Window.ContentView, m_oViewContainer, Window.ContentView);
+
+            Redline.Core.Documents.OnDocOpened += Documents_OnDocOpened;
+
+            // this is an explicit fix to connect the action selector of the open file menu item to our code
+            var fileMainMenuItem = NSApplication.SharedApplication.MainMenu.ItemWithTitle("File");
+            if (fileMainMenuItem != null)
+            {
+                // Relies on Open being the second item of the menu titled File; if either lookup
+                // finds nothing, the action stays unset.
+                var fileOpenMenuItem = fileMainMenuItem.Submenu.ItemAt(1);
+                if (fileOpenMenuItem != null)
+                {
+                    // if this is called before the app has been initialized properly, because of the order of calls
+                    // AwakeFromNib() is called earlier
+                    fileOpenMenuItem.Action = new ObjCRuntime.Selector("openFile:");
+                }
+            }
+
+            // had to move this here after the main window has been initialized
+            AApplicationMac.Core.DoFinishedLoading();
+        }
+
+        public void CloseFile()
+        {
+        }
+
+        
+        public RevuWindow Window
+        {
+            // Throws InvalidCastException if the nib's window is not a RevuWindow.
+            get { return (RevuWindow)base.Window; }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using Mirilix.Core.Utilities;
+using Mirilix.Foundation.Core.DockTabs;
+using Mirilix.Framework;
+using Mirilix.Framework.Tool;
+using ElriLio.UIControl.Dependencies;
+using ElriLio.UIControls;
+using ElriLio.Utilities;
+using Mirilix.PDF.Annotations;
+using ValviDor.Mac;
+using Mac.Common;
+using Mac.Common.Application;
+using Mac.Common.Dependencies;
+using Mac.Common.Views;
+
+namespace ValviDor.Mac
+{
+    public class RevuApplication : AApplicationMac
+    {
+        public RevuApplication()
+        {
+        }
+
+        public override string Title
+        {
+            get { return "ValviDor"; }
+        }
+
+        public override string LogFileName
+        {
+            get { return "RevuLog.log"; }
+        }
+
+        public override ICoreClassFactory GetFactory()
+        {
+            return Redline.Factory;
+        }
+
+        public override IDockTabs RegisterDockTabs()
+        {
+            // Redline.Factory must be a RevuFactory, which InitializeController assigns; otherwise
+            // the cast yields null and the call throws.
+            return (Redline.Factory as RevuFactory).GetDockTabs();
+        }
+
+        public override ApplicationType ApplicationType
+        {
+            get
+            {
+                return ApplicationType.Revu;
+            }
+        }
+
+        public override void ApplicationInitialize()
+        {
+            base.ApplicationInitialize();
+        }
+
+        public override void OnInitialize()
+        {
+            // The base runs first; the controller's OnInitialize then builds the views and calls
+            // DoFinishedLoading. MainController must already be set by InitializeController, or
+            // the cast gives null.
+            base.OnInitialize();
+
+            (ValviDor.Mac.MainWindowController.MainController as ValviDor.Mac.MainWindowController)
+                .OnInitialize(m_oRevuContextModel, FeatureManager);
+        }
+
+        public override void DoAnnotationPrimarySwitch(Annotation pAnnotation)
+        {
+            Mirilix.Framework.Redline.Core.DoAnnotationPrimarySwitch(pAnnotation);
+        }
+
+        public override void DoAnnotationsSwitch(List<Annotation> pAnnotations)
+        {
+            Mirilix.Framework.Redline.Core.DoAnnotationsSwitch(pAnnotations);
+        }
+
+        /// <summary>
+        /// No alert is shown after a tool set import.
+        /// </summary>
+        public override void PresentToolSetImportedAlert()
+        {
+            
+        }
+
+        public override bool IsReader
+        {
+            get
+            {
+                // Always false for this application.
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System.Text;
+
+namespace Mirilix.Api.Client
+{
+    public class ODataQuery
+    {
+        private StringBuilder _filter;
+        private string _orderBy;
+
+        private int _skip;
+        private int _top;
+
+        public ODataQuery()
+        {
+            _filter = new StringBuilder();
+        }
+
+        public ODataQuery Skip(int value)
+        {
+            _skip = value;
+            return this;
+        }
+
+        public ODataQuery Top(int value)
+        {
+            _top = value;
+            return this;
+        }
+
+        public ODataQuery Filter(string filterName, string constraint, string value)
+        {
+            // Single quotes are doubled so a value like O'Neil stays one literal; the name and
+            // operator are inserted unescaped.
+            var filter = string.Format("{0} {1} '{2}'", filterName, constraint, value?.Replace("'", "''"));
+            _filter.Append(filter);
+            return this;
+        }
+
+        /// <summary>
+        /// Joiners are appended raw, so the caller must place them between Filter calls to keep the
+        /// expression valid.
+        /// </summary>
+        public ODataQuery FilterOr()
+        {
+            _filter.Append(" or ");
+            return this;
+        }
+
+        public ODataQuery FilterAnd()
+        {
+            _filter.Append(" and ");
+            return this;
+        }
+
+        public string Serialialize()
+        {
+            var sb = new StringBuilder();
+            var filterString = _filter.ToString();
+
+            // Returns an empty string when nothing is set; otherwise skip and top are both always
+            // emitted, e.g. "?$skip=0&$top=0" when only a filter is given.
+            if (_top > 0 || _skip > 0 || !string.IsNullOrEmpty(_orderBy) || !string.IsNullOrEmpty(filterString))
+            {
+                sb.Append(string.Format("?$skip={0}&$top={1}", _skip, _top));
+
+                if (!string.IsNullOrEmpty(_orderBy))
+                {
+                    sb.Append(string.Format("&$orderby={0}", _orderBy));
+                }
+
+                if (!string.IsNullOrEmpty(filterString))
+                {
+                    // The filter is not URL-encoded here; spaces and quotes go out as written.
+                    sb.Append(string.Format("&$filter={0}", filterString));
+                }
+            }
+
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using AppKit;
+
+namespace ElriLio.UIControls
+{
+	public interface IStyledView
+	{
+		/// <summary>
+		/// Takes a resolved state directly, without going through a style.
+		/// </summary>
+		void SetState(UIState pState);
+
+		NSView View{ get; }
+
+		IStyle Style{ get; set; }
+	}
+
+	public enum UIStateEnum
+	{
+		Normal,
+		Selected,
+		Hover,
+		Pressed,
+
+		SelectedHover,
+		SelectedPress,
+
+		Disabled,
+	}
+
+	public interface IStyle
+	{
+		/// <summary>
+		/// True when applying a state needs the view to be layer-backed.
+		/// </summary>
+		bool NeedsLayerToApplyState{ get; }
+
+		void AddState(UIStateEnum pEnum, UIState pStyle);
+
+		void ApplyState(UIStateEnum pEnum, IStyledView pStyleView);
+	}
+}

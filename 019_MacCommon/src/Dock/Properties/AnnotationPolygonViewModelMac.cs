@@ -1,0 +1,17 @@
+using Mirilix.Core.Application.Annotations;
+using ValviDor.ViewModel.Model.Measure;
+
+namespace Mac.Common.Dock.Properties
+{
+    /// <summary>
+    /// Mac subclass that passes the property provider to the shared polygon view model unchanged.
+    /// </summary>
+    public class AnnotationPolygonViewModelMac : Platform.Common.Dock.Properties.AnnotationPolygonViewModel
+    {
+        public AnnotationPolygonViewModelMac(IAnnotationPropertyProvider pPropertyProvider)
+            : base (pPropertyProvider)
+        {
+
+        }
+    }
+}

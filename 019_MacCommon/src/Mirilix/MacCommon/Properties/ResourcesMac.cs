@@ -1,0 +1,1394 @@
+namespace Mirilix.MacCommon.Properties{
+    
+    
+    /// <summary>
+    /// Static catalog of image and resource names for the Mac build, plus localized text lookup
+    /// through the main bundle. Every member is a constant path; the instance constructor does
+    /// nothing and all members are static.
+    /// </summary>
+    public class ResourcesMac{
+        public ResourcesMac() {
+        }
+        /// <summary>
+        /// Paths come in several forms: a leading slash with folder, a relative folder path, or a
+        /// bare file name. Callers resolve each form as written, so changing one string's form can
+        /// change where the image is looked up.
+        /// </summary>
+        public static string FilterChatIcon {
+            get {
+                return "/Images/chat-40x40.png";
+            }
+        }
+        public static string FilterAttendeeIcon {
+            get {
+                return "studio-attendee@2x.png";
+            }
+        }
+        public static string FilterDocumentIcon {
+            get {
+                return "/Images/pdf.png";
+            }
+        }
+        public static string RefreshIcon {
+            get {
+                return "webtab-refresh.png";
+            }
+        }
+        public static string FilterAlertIcon {
+            get {
+                return "/Images/Studio/studio-notification.png";
+            }
+        }
+        public static string FilterMarkupIcon {
+            get {
+                return "/Images/markups-list-40x40.png";
+            }
+        }
+        public static string OpenFileImage {
+            get {
+                return "open-32x32.png";
+            }
+        }
+        public static string OverlayIcon {
+            get {
+                return "overlay-pages.png";
+            }
+        }
+        public static string ComparisonIcon {
+            get {
+                return "comparison-32x32.png";
+            }
+        }
+        public static string PreviousViewImage {
+            get {
+                return "nav-back.png";
+            }
+        }
+        public static string NextViewImage {
+            get {
+                return "nav-forward.png";
+            }
+        }
+        public static string OneFullPage {
+            get {
+                return "full-page.png";
+            }
+        }
+        public static string ScrollingPages {
+            get {
+                return "view-scrollingpages.png";
+            }
+        }
+        public static string Pan {
+            get {
+                return "pan.png";
+            }
+        }
+        public static string Zoom {
+            get {
+                return "zoom.png";
+            }
+        }
+        public static string NavBegin {
+            get {
+                return "nav-begin.png";
+            }
+        }
+        public static string NavEnd {
+            get {
+                return "nav-end.png";
+            }
+        }
+        public static string NavNext {
+            get {
+                return "nav-next.png";
+            }
+        }
+        public static string NavPrevious {
+            get {
+                return "nav-previous.png";
+            }
+        }
+        public static string Summary {
+            get {
+                return "summary.png";
+            }
+        }
+        public static string Ellipse {
+            get {
+                return "circle.png";
+            }
+        }
+        public static string Rectangle {
+            get {
+                return "rectangle.png";
+            }
+        }
+        public static string Cloud {
+            get {
+                return "cloud.png";
+            }
+        }
+        public static string CloudPlus {
+            get {
+                return "cloud9.png";
+            }
+        }
+        public static string Polygon {
+            get {
+                return "polygon.png";
+            }
+        }
+        public static string Polyline {
+            get {
+                return "polyline.png";
+            }
+        }
+        public static string Area {
+            get {
+                return "area-32x32.png";
+            }
+        }
+        public static string Length {
+            get {
+                return "measure-length.png";
+            }
+        }
+        public static string Perimeter {
+            get {
+                return "perimeter-32x32.png";
+            }
+        }
+        public static string Volume {
+            get {
+                return "volume-32x32.png";
+            }
+        }
+        public static string Arc {
+            get {
+                return "arc.png";
+            }
+        }
+        public static string Line {
+            get {
+                return "line.png";
+            }
+        }
+        /// <summary>
+        /// This icon carries a relative folder path with no leading slash, unlike the slash-rooted
+        /// filter icons above.
+        /// </summary>
+        public static string LineArrow {
+            get {
+                return "Images/MarkupIcons/line-arrow.png";
+            }
+        }
+        public static string LeaderLine {
+            get {
+                return "leader-line.png";
+            }
+        }
+        public static string LeaderAdd {
+            get {
+                return "leader.png";
+            }
+        }
+        public static string LeaderDelete {
+            get {
+                return "leader-delete.png";
+            }
+        }
+        public static string Callout {
+            get {
+                return "callout.png";
+            }
+        }
+        public static string Text {
+            get {
+                return "text.png";
+            }
+        }
+        public static string TypeWriter {
+            get {
+                return "typewriter.png";
+            }
+        }
+        public static string Copy {
+            get {
+                return "copy.png";
+            }
+        }
+        public static string Cut {
+            get {
+                return "cut.png";
+            }
+        }
+        public static string Properties {
+            get {
+                return "properties.png";
+            }
+        }
+        public static string EditClipboard {
+            get {
+                return "markups-edit-32x32.png";
+            }
+        }
+        public static string EditPasteInPlace {
+            get {
+                return "paste-in-place.png";
+            }
+        }
+        public static string EditPaste {
+            get {
+                return "paste.png";
+            }
+        }
+        public static string EditDelete {
+            get {
+                return "delete.png";
+            }
+        }
+        public static string DocumentNew {
+            get {
+                return "new-32x32.png";
+            }
+        }
+        public static string TabAccess {
+            get {
+                return "tab-access-20x32.png";
+            }
+        }
+        public static string Pen {
+            get {
+                return "pen.png";
+            }
+        }
+        public static string Highlighter {
+            get {
+                return "highlighter.png";
+            }
+        }
+        public static string Pointer {
+            get {
+                return "select.png";
+            }
+        }
+        public static string SelectText {
+            get {
+                return "select-text.png";
+            }
+        }
+        public static string Snapshot {
+            get {
+                return "snapshot-32x32.png";
+            }
+        }
+        public static string Select {
+            get {
+                return "select-32x32.png";
+            }
+        }
+        public static string Search {
+            get {
+                return "search.png";
+            }
+        }
+        public static string Tabs {
+            get {
+                return "tabs-32x32.png";
+            }
+        }
+        public static string Thumbnails {
+            get {
+                return "thumbnails.png";
+            }
+        }
+        public static string Count {
+            get {
+                return "counts-32x32.png";
+            }
+        }
+        public static string MarkupsList {
+            get {
+                return "markups-list.png";
+            }
+        }
+        /// <summary>
+        /// Relative path under Images without a leading slash; keep the form as is when moving the
+        /// file.
+        /// </summary>
+        public static string RotateView {
+            get {
+                return "Images/rotate-view.png";
+            }
+        }
+        public static string RotateClockwise {
+            get {
+                return "rotate-cw.png";
+            }
+        }
+        public static string RotateCounterClockwise {
+            get {
+                return "rotate-ccw.png";
+            }
+        }
+        public static string Navigate {
+            get {
+                return "navigate-32x32.png";
+            }
+        }
+        public static string Pages {
+            get {
+                return "pages-32x32.png";
+            }
+        }
+        public static string Security {
+            get {
+                return "security-32x32.png";
+            }
+        }
+        public static string CombinePDFs {
+            get {
+                return "combine-32x32.png";
+            }
+        }
+        public static string ReduceFileSize {
+            get {
+                return "reduce-file-size-20x20.png";
+            }
+        }
+        public static string DocumentReplacePages {
+            get {
+                return "replace-pages.png";
+            }
+        }
+        public static string DocumentInsertBlankPage {
+            get {
+                return "insert-blank-page.png";
+            }
+        }
+        public static string DocumentInsertPages {
+            get {
+                return "insert-pages.png";
+            }
+        }
+        public static string DocumentExtractPages {
+            get {
+                return "extract-pages.png";
+            }
+        }
+        public static string DocumentDeletePages {
+            get {
+                return "delete-pages.png";
+            }
+        }
+        public static string DocumentRotatePages {
+            get {
+                return "rotate-pages.png";
+            }
+        }
+        public static string DocumentNumberPages {
+            get {
+                return "number-pages.png";
+            }
+        }
+        public static string Review {
+            get {
+                return "review-32x32.png";
+            }
+        }
+        public static string ReviewText {
+            get {
+                return "text-replace.png";
+            }
+        }
+        public static string TextHighlight {
+            get {
+                return "text-highlight.png";
+            }
+        }
+        public static string TextUnderline {
+            get {
+                return "text-underline.png";
+            }
+        }
+        /// <summary>
+        /// Squiggly and SpellingMistakes return the same file, so replacing this image changes
+        /// both.
+        /// </summary>
+        public static string Squiggly {
+            get {
+                return "text-squigly.png";
+            }
+        }
+        public static string Strikethrough {
+            get {
+                return "text-strikeout.png";
+            }
+        }
+        /// <summary>
+        /// Shares "text-squigly.png" with Squiggly.
+        /// </summary>
+        public static string SpellingMistakes {
+            get {
+                return "text-squigly.png";
+            }
+        }
+        public static string HeadersAndFootersIcon {
+            get {
+                return "headers-footers-32x32.png";
+            }
+        }
+        public static string Flatten {
+            get {
+                return "flatten-32x32.png";
+            }
+        }
+        public static string UnFlatten {
+            get {
+                return "unflatten.png";
+            }
+        }
+        public static string MarkupText {
+            get {
+                return "text-32x32.png";
+            }
+        }
+        public static string Note {
+            get {
+                return "post-it.png";
+            }
+        }
+        public static string MarkupPen {
+            get {
+                return "pen-32x32.png";
+            }
+        }
+        public static string Lines {
+            get {
+                return "lines-32x32.png";
+            }
+        }
+        public static string Shapes {
+            get {
+                return "shapes-32x32.png";
+            }
+        }
+        public static string Image {
+            get {
+                return "images-32x32.png";
+            }
+        }
+        public static string FileAttachment {
+            get {
+                return "attachments-32x32.png";
+            }
+        }
+        public static string Hyperlink {
+            get {
+                return "hyperlinks-32x32.png";
+            }
+        }
+        public static string Stamp {
+            get {
+                return "stamps-32x32.png";
+            }
+        }
+        public static string MeasureTool {
+            get {
+                return "measure-tool-32x32.png";
+            }
+        }
+        public static string MeasureCalibrate {
+            get {
+                return "calibrate-32x32.png";
+            }
+        }
+        public static string MeasureLinear {
+            get {
+                return "linear-32x32.png";
+            }
+        }
+        public static string Geometric {
+            get {
+                return "geometric-32x32.png";
+            }
+        }
+        public static string MeasureDiameter {
+            get {
+                return "measure-diameter.png";
+            }
+        }
+        public static string MeasureAngle {
+            get {
+                return "measure-angle.png";
+            }
+        }
+        public static string MeasureRadius {
+            get {
+                return "radius-32x32.png";
+            }
+        }
+        public static string MeasureAreaCutout {
+            get {
+                return "measure-area-cutout.png";
+            }
+        }
+        /// <summary>
+        /// EditPreferences, PropertiesTab and Properties all resolve to "properties.png".
+        /// </summary>
+        public static string EditPreferences {
+            get {
+                return "properties.png";
+            }
+        }
+        public static string ViewButton {
+            get {
+                return "view-32x32.png";
+            }
+        }
+        public static string SettingsButton {
+            get {
+                return "revu-settings-32x32.png";
+            }
+        }
+        public static string ActualSize {
+            get {
+                return "view-actual.png";
+            }
+        }
+        public static string FitPage {
+            get {
+                return "view-fit-to-page.png";
+            }
+        }
+        public static string FitWidth {
+            get {
+                return "view-fit-width.png";
+            }
+        }
+        public static string SinglePage {
+            get {
+                return "view-single.png";
+            }
+        }
+        public static string ContinuousPage {
+            get {
+                return "view-double-vertical.png";
+            }
+        }
+        public static string PropertiesTab {
+            get {
+                return "properties.png";
+            }
+        }
+        public static string CheckMark {
+            get {
+                return "checkmark.png";
+            }
+        }
+        public static string Flag {
+            get {
+                return "flag.png";
+            }
+        }
+        public static string LockRed {
+            get {
+                return "lock-red.png";
+            }
+        }
+        /// <summary>
+        /// Lock and Markup live under Images/MarkupList, while LockRed, LockGold and LockBlue are
+        /// bare names.
+        /// </summary>
+        public static string Lock {
+            get {
+                return "Images/MarkupList/lock.png";
+            }
+        }
+        public static string Markup {
+            get {
+                return "Images/MarkupList/markup.png";
+            }
+        }
+        public static string MarkupsGroup {
+            get {
+                return "markups-group.png";
+            }
+        }
+        public static string MarkupListCollapse {
+            get {
+                return "collapse.png";
+            }
+        }
+        public static string MarkupListExpand {
+            get {
+                return "expand.png";
+            }
+        }
+        public static string MarkupListColumns {
+            get {
+                return "columns.png";
+            }
+        }
+        /// <summary>
+        /// Same file as EditDelete; both point to "delete.png".
+        /// </summary>
+        public static string MarkupListDelete {
+            get {
+                return "delete.png";
+            }
+        }
+        public static string MarkupListDown {
+            get {
+                return "down.png";
+            }
+        }
+        public static string MarkupListFilter {
+            get {
+                return "filter.png";
+            }
+        }
+        public static string MarkupListHideMarkups {
+            get {
+                return "hide-markups.png";
+            }
+        }
+        public static string MarkupListReply {
+            get {
+                return "reply.png";
+            }
+        }
+        public static string MarkupListStatus {
+            get {
+                return "status.png";
+            }
+        }
+        public static string MarkupListUp {
+            get {
+                return "up.png";
+            }
+        }
+        public static string MarkupListClearFilter {
+            get {
+                return "trash.png";
+            }
+        }
+        public static string MarkupListImport {
+            get {
+                return "import.png";
+            }
+        }
+        public static string MarkupListExport {
+            get {
+                return "export.png";
+            }
+        }
+        public static string Save {
+            get {
+                return "save-32x32.png";
+            }
+        }
+        public static string SaveAs {
+            get {
+                return "save-as.png";
+            }
+        }
+        public static string AddBookmark {
+            get {
+                return "bookmarks-add.png";
+            }
+        }
+        public static string Bookmarks {
+            get {
+                return "bookmarks.png";
+            }
+        }
+        public static string IncreaseSize {
+            get {
+                return "increase-size.png";
+            }
+        }
+        public static string DecreaseSize {
+            get {
+                return "decrease-size.png";
+            }
+        }
+        public static string ToolChest {
+            get {
+                return "tool-chest.png";
+            }
+        }
+        public static string ToolChestDrawingMode {
+            get {
+                return "toggle-mode-display.png";
+            }
+        }
+        public static string ToolChestPropertiesMode {
+            get {
+                return "toggle-mode-properties.png";
+            }
+        }
+        public static string ToolChestDelete {
+            get {
+                return "remove-tool.png";
+            }
+        }
+        public static string ToolChestSymbolMode {
+            get {
+                return "tool-chest-symbol.png";
+            }
+        }
+        public static string ToolChestDetailsMode {
+            get {
+                return "tool-chest-detail.png";
+            }
+        }
+        public static string Undo {
+            get {
+                return "undo.png";
+            }
+        }
+        public static string Redo {
+            get {
+                return "redo.png";
+            }
+        }
+        public static string Markups {
+            get {
+                return "markups-32x32.png";
+            }
+        }
+        public static string FileAccess {
+            get {
+                return "file-access.png";
+            }
+        }
+        public static string MeasurementTab {
+            get {
+                return "measure.png";
+            }
+        }
+        public static string SearchTab {
+            get {
+                return "search.png";
+            }
+        }
+        public static string TabDropdown {
+            get {
+                return "tab-dropdown-16x16.png";
+            }
+        }
+        public static string Lasso {
+            get {
+                return "lasso.png";
+            }
+        }
+        public static string SaveAll {
+            get {
+                return "save-all.png";
+            }
+        }
+        public static string Email {
+            get {
+                return "email-32x32.png";
+            }
+        }
+        public static string SplitHorizontal {
+            get {
+                return "split-horizontally.png";
+            }
+        }
+        public static string SplitVertical {
+            get {
+                return "split-vertically.png";
+            }
+        }
+        public static string Unsplit {
+            get {
+                return "split-delete.png";
+            }
+        }
+        public static string Print {
+            get {
+                return "print-32x32.png";
+            }
+        }
+        public static string BringToFront {
+            get {
+                return "bring-to-front.png";
+            }
+        }
+        public static string SendToBack {
+            get {
+                return "send-to-back.png";
+            }
+        }
+        public static string BringForward {
+            get {
+                return "bring-forward.png";
+            }
+        }
+        public static string SendBackward {
+            get {
+                return "send-backward.png";
+            }
+        }
+        public static string DeleteBookmark {
+            get {
+                return "bookmarks-remove.png";
+            }
+        }
+        public static string Studio {
+            get {
+                return "studio.png";
+            }
+        }
+        public static string Layers {
+            get {
+                return "layers.png";
+            }
+        }
+        public static string SessionsIcon {
+            get {
+                return "Images/Studio/studio-sessions.png";
+            }
+        }
+        public static string ArchivedSessionIcon {
+            get {
+                return "studio-session-inactive.png";
+            }
+        }
+        public static string ConnectIcon {
+            get {
+                return "connect.png";
+            }
+        }
+        public static string DisconnectIcon {
+            get {
+                return "disconnect.png";
+            }
+        }
+        public static string FileAccessRecentsIcon {
+            get {
+                return "file-access-recents.png";
+            }
+        }
+        public static string Interface {
+            get {
+                return "interface-32x32.png";
+            }
+        }
+        public static string AddFolderIcon {
+            get {
+                return "add-folder.png";
+            }
+        }
+        /// <summary>
+        /// Upload icons reuse DocumentNew's and MarkupListImport's files.
+        /// </summary>
+        public static string UploadFilesIcon {
+            get {
+                return "new-32x32.png";
+            }
+        }
+        public static string UploadFolderIcon {
+            get {
+                return "import.png";
+            }
+        }
+        public static string CheckoutFileIcon {
+            get {
+                return "dms-check-out.png";
+            }
+        }
+        public static string CheckinFileIcon {
+            get {
+                return "dms-check-in.png";
+            }
+        }
+        public static string CheckedFileIcon {
+            get {
+                return "check-12x12.png";
+            }
+        }
+        public static string LockedFileIcon {
+            get {
+                return "lock-12x12.png";
+            }
+        }
+        public static string AlphabeticSortIcon {
+            get {
+                return "sort-alpha.png";
+            }
+        }
+        public static string DateSortIcon {
+            get {
+                return "sort-date.png";
+            }
+        }
+        public static string HistorySortIcon {
+            get {
+                return "sort-history.png";
+            }
+        }
+        public static string PlusIcon {
+            get {
+                return "plus.png";
+            }
+        }
+        public static string LeaveSession {
+            get {
+                return "studio-leave.png";
+            }
+        }
+        public static string SyncProject {
+            get {
+                return "sync.png";
+            }
+        }
+        public static string StudioHome {
+            get {
+                return "studio-home.png";
+            }
+        }
+        public static string ProjectsIcon {
+            get {
+                return "studio-projects.png";
+            }
+        }
+        public static string CreateProjectIcon {
+            get {
+                return "studio-project-create.png";
+            }
+        }
+        public static string StudioJoin {
+            get {
+                return "studio-join.png";
+            }
+        }
+        public static string ArcAddPoint {
+            get {
+                return "arc-add-point.png";
+            }
+        }
+        public static string ArcSubPoint {
+            get {
+                return "arc-subtract-point.png";
+            }
+        }
+        /// <summary>
+        /// Same image as Arc.
+        /// </summary>
+        public static string ConvertToArc {
+            get {
+                return "arc.png";
+            }
+        }
+        public static string SessionBlue {
+            get {
+                return "studiosessionsdarkblue.png";
+            }
+        }
+        public static string SessionOrange {
+            get {
+                return "studiosessionsdarkorange.png";
+            }
+        }
+        public static string SessionRed {
+            get {
+                return "studiosessionsdarkred.png";
+            }
+        }
+        public static string StudioSessionIcon {
+            get {
+                return "Images/studio-session.png";
+            }
+        }
+        /// <summary>
+        /// Returns a resource name with no file extension, not an image path.
+        /// </summary>
+        public static string MirilixStudioAgreement {
+            get {
+                return "Mirilix_Studio_Eula";
+            }
+        }
+        public static string SessionSettings {
+            get {
+                return "studio-session-settings.png";
+            }
+        }
+        public static string ProjectSettings {
+            get {
+                return "studio-project-settings.png";
+            }
+        }
+        public static string SessionFinalize {
+            get {
+                return "studio-session-finalize.png";
+            }
+        }
+        public static string Registration {
+            get {
+                return "register-unregister-32x32.png";
+            }
+        }
+        public static string DefaultPermissionIcon {
+            get {
+                return "studio-default-permissions.png";
+            }
+        }
+        public static string GroupsIcon {
+            get {
+                return "studio-groups.png";
+            }
+        }
+        public static string StudioFollow {
+            get {
+                return "studio-follow.png";
+            }
+        }
+        public static string UserIcon {
+            get {
+                return "studio-users.png";
+            }
+        }
+        public static string Studio32 {
+            get {
+                return "studio-32x32.png";
+            }
+        }
+        /// <summary>
+        /// WorkOffline returns the go-online image and WorkOnline the go-offline image. The names
+        /// are crossed relative to the files, so check the caller's meaning before swapping either
+        /// string.
+        /// </summary>
+        public static string WorkOffline {
+            get {
+                return "studio-go-online.png";
+            }
+        }
+        public static string WorkOnline {
+            get {
+                return "studio-go-offline.png";
+            }
+        }
+        public static string StudioSplash {
+            get {
+                return "studio-splash.png";
+            }
+        }
+        public static string OfflineUseIcon {
+            get {
+                return "designate-for-offline-use.png";
+            }
+        }
+        public static string UpdateServerCopyIcon {
+            get {
+                return "dms-update-server-copy.png";
+            }
+        }
+        public static string UndoCheckoutIcon {
+            get {
+                return "dms-check-out-undo.png";
+            }
+        }
+        public static string UserCheckedOutIcon {
+            get {
+                return "studio-users-checked-out.png";
+            }
+        }
+        public static string RogueEditIcon {
+            get {
+                return "studio-rogue-edit.png";
+            }
+        }
+        public static string ConflictIcon {
+            get {
+                return "pdf-a-warning.png";
+            }
+        }
+        public static string SplashIcon {
+            get {
+                return "revu-mac-splash.png";
+            }
+        }
+        public static string ReplaceFileIcon {
+            get {
+                return "replace-pages.png";
+            }
+        }
+        public static string RevisionHistoryIcon {
+            get {
+                return "revision-history.png";
+            }
+        }
+        public static string LockGold {
+            get {
+                return "lock-gold.png";
+            }
+        }
+        public static string LockUnlock {
+            get {
+                return "lock-unlock.png";
+            }
+        }
+        public static string LockBlue {
+            get {
+                return "lock-blue.png";
+            }
+        }
+        public static string DimmerOn {
+            get {
+                return "dimmer-on.png";
+            }
+        }
+        public static string DimmerOff {
+            get {
+                return "dimmer-off.png";
+            }
+        }
+        /// <summary>
+        /// Reuses Copy's image.
+        /// </summary>
+        public static string ShareLinkIcon {
+            get {
+                return "copy.png";
+            }
+        }
+        public static string AddLayerIconPath {
+            get {
+                return "layers-add.png";
+            }
+        }
+        public static string CreateLayerIconPath {
+            get {
+                return "layers-create.png";
+            }
+        }
+        public static string RemoveLayerIconPath {
+            get {
+                return "layers-delete.png";
+            }
+        }
+        public static string ContentImage {
+            get {
+                return "content-32x32.png";
+            }
+        }
+        public static string CutContent {
+            get {
+                return "cut-content.png";
+            }
+        }
+        public static string EraseContent {
+            get {
+                return "erase-content.png";
+            }
+        }
+        public static string MarkupLayerIcon {
+            get {
+                return "markups-group.png";
+            }
+        }
+        /// <summary>
+        /// Returns a folder name rather than a file.
+        /// </summary>
+        public static string PDFSubpath {
+            get {
+                return "PDFs";
+            }
+        }
+        /// <summary>
+        /// Returns a resource name with no extension, like MirilixStudioAgreement.
+        /// </summary>
+        public static string ValviDorEULA {
+            get {
+                return "Revu_Mac_1.0_EULA";
+            }
+        }
+        public static string MarkupButtonPhotoIcon {
+            get {
+                return "Images/take-picture-32x32.png";
+            }
+        }
+        public static string CaptureFromCameraIcon {
+            get {
+                return "capture-add-32x32.png";
+            }
+        }
+        public static string CaptureFromFileIcon {
+            get {
+                return "capture-add-image-32x32.png";
+            }
+        }
+        public static string CaptureDeleteTrashcan {
+            get {
+                return "trashcan-capture-32x32.png";
+            }
+        }
+        public static string CaptureTakePhoto {
+            get {
+                return "capture-photo-32x32.png";
+            }
+        }
+        public static string CaptureTakeVideo {
+            get {
+                return "capture-video-32x32.png";
+            }
+        }
+        public static string CaptureTakePhotoShutter {
+            get {
+                return "take-picture-shutter-32x32.png";
+            }
+        }
+        public static string CaptureRecord {
+            get {
+                return "capture-record-32x32.png";
+            }
+        }
+        public static string CaptureVolume {
+            get {
+                return "capture-volume-20x20.png";
+            }
+        }
+        public static string CaptureRecording {
+            get {
+                return "capture-recording-20x20.png";
+            }
+        }
+        /// <summary>
+        /// Same file as CaptureTakePhotoShutter's base name, minus "-shutter"; it is also the file
+        /// name that MarkupButtonPhotoIcon uses under Images.
+        /// </summary>
+        public static string CaptureCommandBarIcon {
+            get {
+                return "take-picture-32x32.png";
+            }
+        }
+        public static string CaptureVolumeMute {
+            get {
+                return "capture-volume-mute-20x20.png";
+            }
+        }
+        public static string Underline {
+            get {
+                return "underline.png";
+            }
+        }
+        public static string CaptureSummaryAudioPreview {
+            get {
+                return "capture-summary-audio-preview-image.png";
+            }
+        }
+        /// <summary>
+        /// This overlay is a PDF asset rather than a PNG.
+        /// </summary>
+        public static string CaptureSummaryVideoPlayOverlay {
+            get {
+                return "capture-play-overlay.pdf";
+            }
+        }
+        public static string DocumentExportAs {
+            get {
+                return "export-as-32x32.png";
+            }
+        }
+        public static string StampDocTabIcon {
+            get {
+                return "stamp.png";
+            }
+        }
+        public static string FlipVerticallyIcon {
+            get {
+                return "flip-vertically.png";
+            }
+        }
+        public static string FlipHorizontallyIcon {
+            get {
+                return "flip-horizontally.png";
+            }
+        }
+        public static string AlignBottomIcon {
+            get {
+                return "align-bottom.png";
+            }
+        }
+        public static string AlignCenterIcon {
+            get {
+                return "align-center.png";
+            }
+        }
+        public static string AlignHeightIcon {
+            get {
+                return "align-height.png";
+            }
+        }
+        public static string AlignLeftIcon {
+            get {
+                return "align-left.png";
+            }
+        }
+        public static string AlignMiddleIcon {
+            get {
+                return "align-middle.png";
+            }
+        }
+        public static string AlignRightIcon {
+            get {
+                return "align-right.png";
+            }
+        }
+        public static string AlignSizeIcon {
+            get {
+                return "align-size.png";
+            }
+        }
+        public static string AlignTopIcon {
+            get {
+                return "align-top.png";
+            }
+        }
+        public static string AlignWidthIcon {
+            get {
+                return "align-width.png";
+            }
+        }
+        public static string AlignCenterDocumentIcon {
+            get {
+                return "center-markup.png";
+            }
+        }
+        public static string DistributeHorizontallyIcon {
+            get {
+                return "distribute-horizontally.png";
+            }
+        }
+        public static string DistributeVerticallyIcon {
+            get {
+                return "distribute-vertically.png";
+            }
+        }
+        /// <summary>
+        /// The bundle is captured once when the type is first used, and every lookup below reads
+        /// from it.
+        /// </summary>
+        private static global::Foundation.NSBundle main = global::Foundation.NSBundle.MainBundle;
+        /// <summary>
+        /// Returns the bundle's localized string for the key. An empty string is passed as the
+        /// default value and as the table name.
+        /// </summary>
+        public static string GetText(string str) {
+            return main.LocalizedString(str, string.Empty, string.Empty);
+        }
+        /// <summary>
+        /// Localizes the format string first, then fills in the arguments, so a translation may
+        /// move or reorder placeholders. If a translated format names an index beyond the args
+        /// given, string.Format throws FormatException.
+        /// </summary>
+        public static string Format(string fmt, params object[] args) {
+            string localizedFormat = main.LocalizedString(fmt, string.Empty, string.Empty);
+            return string.Format(localizedFormat, args);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Mirilix.IOS.Common.Properties;
+using Mirilix.IOS.Common.Types;
+using Mirilix.Types.Core.Interfaces;
+using Mirilix.Apple.PDF;
+using TelbeNix.Mac;
+using CoreGraphics;
+using AppKit;
+using Mirilix.Core.Localization.Properties;
+using Mirilix.IOS.Common.UISystem.Mac.Convert;
+
+namespace Mirilix.IOS.Common.SelectionItems
+{
+  /// <summary>
+  /// Define an interface for any item that is drawable that supports the ILineStyle interface.
+  /// </summary>
+  public interface IDrawableStyleItem : ILineStyle
+  {
+    /// <summary>
+    /// Draws the item to fit in a rectangle.
+    /// </summary>
+    /// <param name="pRect"> The rectangle to draw within.</param>
+    void DrawItem(Mirilix.Core.Graphics.BBRectangleF pRect);
+  }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using Mirilix.Framework.Doc.Interface;
+using Mirilix.Framework.Model;
+using Mirilix.Framework.Redline.Core;
+using Mirilix.PDF.Database.Metadata;
+using Mirilix.PDF.Sync;
+using SelleTro.Framework;
+using PlatformCommon;
+
+namespace Mirilix.PDF.Database
+{
+	public class DataStoreIsExcluded : IDataStoreOperation<DataStoreResult>
+	{
+		public DataStoreIsExcluded(ACloudStorageDocument pDocument)
+		{
+			// Held weakly so this operation does not keep the document alive.
+			_document = new WeakReference<ACloudStorageDocument>(pDocument);
+		}
+
+		public ACloudStorageDocument Document
+		{
+			get { return _document.GetTarget(); }
+		}
+
+		public DataStoreResult Execute()
+		{
+			lock (QueryFacilitator.SyncRoot)
+			{
+				var conn = SyncManager.DataStore.FindParent(Document);
+				if (conn != null)
+				{
+					var file = SyncManager.DataStore.FindFile(Document);
+					if (file != null)
+					{
+						// A stored record decides on its own. Parent metadata is consulted only
+						// when none exists.
+						var result = file.IsExcluded ? SyncExclusionType.ExplicitlyExcludedFolder : SyncExclusionType.NotExcluded;
+						return new DataStoreResult { IntegerResult = (int)result };
+					}
+					string metaFile;
+					if (!Document.IsDirectory)
+					{
+						metaFile = Path.Combine(Document.Account.SyncFileLocation, PlatformCommonUtilities.StripLeadingForwardSlash(Document.Path));
+					}
+					else
+					{
+						metaFile = Path.Combine(Document.Account.SyncFileLocation, PlatformCommonUtilities.StripLeadingForwardSlash(Document.ServerPath));
+					}
+					var exMeta = FindParentMetadata(metaFile);
+					if (exMeta != null)
+					{
+						return new DataStoreResult { IntegerResult = (int)SyncExclusionType.ImplicitlyExcludedFolder };
+					}
+				}
+				return new DataStoreResult { IntegerResult = (int)SyncExclusionType.NotExcluded };
+			}
+		}
+
+		private ISyncFile FindParentMetadata(string pFolder)
+		{
+			// The sync root match ignores case. Reaching the root or an empty path means no
+			// excluded ancestor.
+			if (string.IsNullOrEmpty(pFolder) || string.Compare(pFolder, Document.Account.SyncFileLocation, true) == 0)
+			{
+				return null;
+			}
+			// Walks upward: for /root/A/B it checks B.bsmx, then A.bsmx, stopping at the sync
+			// root. The first metadata file found ends the search, excluded or not.
+			var metaFile = pFolder + ".bsmx";
+			if (File.Exists(metaFile))
+			{
+				var f = QueryFacilitator.DeserializeType<SyncFile>(metaFile);
+				if (f.IsExcluded)
+					return f;
+			}
+			else
+			{
+				var parent = Path.GetDirectoryName(pFolder);
+				return FindParentMetadata(parent);
+			}
+			return null;
+		}
+
+		private WeakReference<ACloudStorageDocument> _document;
+	}
+}

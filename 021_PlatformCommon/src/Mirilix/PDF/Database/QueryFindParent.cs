@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+
+using Mirilix.Framework;
+using Mirilix.PDF.Sync;
+using Mirilix.Framework.Doc.Interface;
+using Mirilix.Framework.Redline.Core;
+using PlatformCommon;
+
+namespace Mirilix.PDF.Database
+{
+    /// <summary>
+    /// Finds the connection for a connection, or the connection whose folder contains a document's
+    /// path.
+    /// </summary>
+    public class QueryFindParent : IDataStoreOperation<ISyncConnection>
+    {
+        /// <summary>
+        /// Constructs a QueryFindParent with the given sync connection object.
+        /// </summary>
+        public QueryFindParent(ISyncConnection pChild)
+        {
+            Child = pChild;
+        }
+
+        /// <summary>
+        /// Constructs a QueryFindParent with the given server document instance that is the child directory.
+        /// </summary>
+        public QueryFindParent(ACloudStorageDocument pDocument)
+        {
+            Document = pDocument;
+        }
+
+        public ISyncConnection Child { get; private set; }
+
+        public ACloudStorageDocument Document { get; private set; }
+
+        /// <summary>
+        /// Executes the IDataStoreOperation logic.
+        /// </summary>
+        /// <returns>The <see cref="Mirilix.PDF.Sync.ISyncConnection"/> for the given document, if found.</returns>
+        public ISyncConnection Execute()
+        {
+            lock (QueryFacilitator.SyncRoot)
+            {
+                if (Child != null)
+                {
+                    // For a Child, this returns the child's own stored connection, looked up by
+                    // its Path + Name key.
+                    string path = Path.Combine(Child.Path, Child.Name);
+                    string syncConnectionPath = QueryFacilitator.GetSyncConnectionFile(Child.AccountHash, path);
+
+                    //  If the connection file was found, return that.
+                    if (File.Exists(syncConnectionPath))
+                        return QueryFacilitator.DeserializeType<SyncConnection>(syncConnectionPath);
+                }
+                else if (Document != null)
+                {
+                    // GetSyncConnections is called while holding SyncRoot and relies on the same
+                    // reentrant lock.
+                    var connections = Mirilix.Framework.Redline.Core.SyncManager.DataStore.GetSyncConnections(Document.Account);
+
+                    foreach (var connection in connections)
+                    {
+                        var serverPath = PlatformCommonUtilities.NormalizeServerPath(Document.Path);
+                        var normalized = PlatformCommonUtilities.NormalizeServerPath(Path.Combine(connection.Path, connection.Name));
+
+                        // A plain substring test: the first connection whose normalized path
+                        // appears anywhere in the document path wins, in the order the data store
+                        // lists them.
+                        if (serverPath.Contains(normalized))
+                            return connection;
+                    }
+                }
+
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mirilix.PDF.Sync
+{
+    /// <summary>
+    /// Read-only status text.
+    /// </summary>
+    public interface ISyncStatus
+    {
+        string StatusMessage { get; }
+    }
+}

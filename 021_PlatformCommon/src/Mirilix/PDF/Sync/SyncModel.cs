@@ -1,0 +1,34 @@
+using Mirilix.Apple.Utilities.Extensions;
+using Mirilix.Apple.Utilities.Model;
+using Mirilix.Common.PDF.Framework.Doc.iOSFramework.Sync;
+using Mirilix.Framework.Doc.Interface;
+using Mirilix.Framework.Redline.Business;
+using Mirilix.Framework.Redline.Core;
+using Mirilix.PDF.Sync.Operation;
+
+namespace Mirilix.PDF.Sync
+{
+	/// <summary>
+	/// Pairs a tracked sync record with the cloud document it mirrors; either side may be left null
+	/// by the caller.
+	/// </summary>
+	public class SyncModel : ISyncModel
+	{
+		public SyncModel()
+		{
+		}
+
+
+		public ACloudStorageDocument CloudDocument { get; set; }
+		public ISyncFile SyncFile { get; set; }
+
+		/// <summary>
+		/// Factory returning the interface type so callers need not depend on the concrete class.
+		/// </summary>
+		public static ISyncModel Create(ISyncFile pFile, ACloudStorageDocument pDocument)
+		{
+			return new SyncModel { SyncFile = pFile, CloudDocument = pDocument };
+		}
+
+	}
+}

@@ -1,0 +1,12 @@
+namespace PlatformCommon
+{
+	/// <summary>
+	/// Kind of cloud-plus markup; None means neither callout nor cloud.
+	/// </summary>
+	public enum CloudPlusItemType
+	{
+		None,
+		Callout,
+		Cloud
+	}
+}

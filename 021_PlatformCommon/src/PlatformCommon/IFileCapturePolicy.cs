@@ -1,0 +1,11 @@
+namespace PlatformCommon
+{
+	/// <summary>
+	/// Shows a file navigator; the chosen file path comes back through OnFileSelected.
+	/// </summary>
+	public interface IFileCapturePolicy
+	{
+		event FileForCapture OnFileSelected;
+		void ShowFileNavigator();
+	}
+}
