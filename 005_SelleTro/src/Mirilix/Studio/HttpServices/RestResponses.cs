@@ -405,7 +405,7 @@ namespace Mirilix.Studio.HttpServices
     /// deserialization.
     /// </summary>
     [DataContract(Namespace = "")]
-    [Foundation.Preserve(AllMembers = true)]
+    [global::Foundation.Preserve(AllMembers = true)]
     public class GetUserTokenResponse : StudioHttpResponse
     {
         [DataMember]
@@ -417,7 +417,7 @@ namespace Mirilix.Studio.HttpServices
     /// does not derive from StudioHttpResponse, so it carries none of that type's members.
     /// </summary>
     [DataContract(Namespace = "")]
-    [Foundation.Preserve(AllMembers = true)]
+    [global::Foundation.Preserve(AllMembers = true)]
     public class GetVersionResponse
     {
         [DataMember]
@@ -763,7 +763,7 @@ namespace Mirilix.Studio.HttpServices
     /// </summary>
     public class StreamAdaptor
     {
-        private Foundation.NSInputStream m_oInputStream;
+        private global::Foundation.NSInputStream m_oInputStream;
 
         private System.IO.Stream m_oStream;
 
@@ -772,8 +772,8 @@ namespace Mirilix.Studio.HttpServices
         /// </summary>
         public StreamAdaptor(byte[] data)
         {
-            var nsdata = Foundation.NSData.FromArray(data);
-            this.m_oInputStream = Foundation.NSInputStream.FromData(nsdata);
+            var nsdata = global::Foundation.NSData.FromArray(data);
+            this.m_oInputStream = global::Foundation.NSInputStream.FromData(nsdata);
             // MemoryStream wraps this array rather than copying it, so later changes to the array
             // show through Stream. The stream cannot grow.
             this.m_oStream = new System.IO.MemoryStream(data);
@@ -782,7 +782,7 @@ namespace Mirilix.Studio.HttpServices
         /// <summary>
         /// Only InputStream is set. Stream stays null.
         /// </summary>
-        public StreamAdaptor(Foundation.NSInputStream pInputStream)
+        public StreamAdaptor(global::Foundation.NSInputStream pInputStream)
         {
             this.m_oInputStream = pInputStream;
         }
@@ -798,7 +798,7 @@ namespace Mirilix.Studio.HttpServices
         /// <summary>
         /// Null when the adaptor was built from a System.IO.Stream.
         /// </summary>
-        public Foundation.NSInputStream InputStream
+        public global::Foundation.NSInputStream InputStream
         {
             get
             {
