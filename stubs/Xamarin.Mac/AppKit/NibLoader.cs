@@ -1,0 +1,255 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): the nib loader that reads the program's .xib files.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>
+	/// Reads a .xib (Interface Builder XML) from the bundle: creates each object by the class registered under its
+	/// customClass (else the AppKit class its element names), hands the File's Owner placeholder the owner, sets
+	/// the keyed children (a menu item's submenu, a window's content view), the titles, tags, key equivalents and
+	/// frames written on the elements, then connects outlets (the property of that name) and actions (Target and
+	/// Action), and last calls AwakeFromNib on each object it created.
+	/// </summary>
+	internal static class NibLoader
+	{
+		const BindingFlags Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		/// <summary>Set by the application: the object the "Application" placeholder stands for, and where a
+		/// menu marked systemMenu="main" goes.</summary>
+		internal static Func<NSObject> Application;
+		internal static Action<NSObject> SetMainMenu;
+
+		static readonly Dictionary<string, string> s_elementClasses = new Dictionary<string, string>
+		{
+			{ "menu", "NSMenu" }, { "menuItem", "NSMenuItem" }, { "window", "NSWindow" }, { "view", "NSView" },
+			{ "customView", "NSView" }, { "button", "NSButton" }, { "textField", "NSTextField" },
+			{ "windowController", "NSWindowController" }, { "viewController", "NSViewController" },
+			{ "userDefaultsController", "NSUserDefaultsController" }, { "panel", "NSPanel" },
+		};
+
+		public static string FindNib(NSBundle bundle, string nibName)
+		{
+			foreach (var ext in new[] { "xib", "nib" })
+			{
+				var path = bundle.PathForResource(nibName, ext) ?? bundle.PathForResource(nibName, ext, "Resources");
+				if (path != null)
+					return path;
+			}
+			return null;
+		}
+
+		public static bool Load(NSBundle bundle, string nibName, NSObject owner, out NSObject[] topLevelObjects)
+		{
+			topLevelObjects = new NSObject[0];
+			var path = FindNib(bundle ?? NSBundle.MainBundle, nibName);
+			if (path == null)
+			{
+				Console.Error.WriteLine("Could not find the nib named \"" + nibName + "\" in " + (bundle ?? NSBundle.MainBundle).ResourcePath);
+				return false;
+			}
+			var root = XDocument.Load(path).Root;
+			var objectsElement = root?.Element("objects");
+			if (objectsElement == null)
+				return false;
+
+			var ids = new Dictionary<string, NSObject>();
+			var created = new List<NSObject>();
+			var top = new List<NSObject>();
+			foreach (var element in objectsElement.Elements())
+			{
+				var obj = Create(element, owner, ids, created);
+				if (obj != null && element.Name.LocalName != "placeholder")
+					top.Add(obj);
+			}
+			foreach (var element in objectsElement.Descendants("connections"))
+				Connect(element, ids);
+			foreach (var obj in created)
+				obj.AwakeFromNib();
+			topLevelObjects = top.ToArray();
+			return true;
+		}
+
+		static NSObject Create(XElement element, NSObject owner, Dictionary<string, NSObject> ids, List<NSObject> created)
+		{
+			string id = (string)element.Attribute("id");
+			string name = element.Name.LocalName;
+			NSObject obj;
+			if (name == "placeholder")
+			{
+				string placeholder = (string)element.Attribute("placeholderIdentifier");
+				obj = placeholder == "IBFilesOwner" ? owner : placeholder == "NSApplication" || id == "-3" ? Application?.Invoke() : null;
+			}
+			else
+			{
+				string className = (string)element.Attribute("customClass");
+				if (className == null)
+					s_elementClasses.TryGetValue(name, out className);
+				if (className == null)
+					return null;
+				obj = Instantiate(className);
+				if (obj == null)
+				{
+					Console.Error.WriteLine("Nib: no class registered as \"" + className + "\"");
+					return null;
+				}
+				created.Add(obj);
+				Configure(obj, element);
+			}
+			if (id != null && obj != null)
+				ids[id] = obj;
+
+			// Children: items of a menu, subviews of a view, keyed children go to the property the key names.
+			foreach (var child in element.Elements())
+			{
+				string childName = child.Name.LocalName;
+				if (childName == "items" || childName == "subviews")
+				{
+					foreach (var item in child.Elements())
+					{
+						var sub = Create(item, owner, ids, created);
+						if (sub != null && obj != null)
+							Call(obj, childName == "items" ? "AddItem" : "AddSubview", sub);
+					}
+				}
+				else if (child.Attribute("key") != null && s_elementClasses.ContainsKey(childName) || child.Attribute("customClass") != null)
+				{
+					var sub = Create(child, owner, ids, created);
+					if (sub != null && obj != null)
+						SetProperty(obj, (string)child.Attribute("key"), sub);
+				}
+			}
+			if (name == "menu" && (string)element.Attribute("systemMenu") == "main")
+				SetMainMenu?.Invoke(obj);
+			return obj;
+		}
+
+		static NSObject Instantiate(string className)
+		{
+			var type = Class.Lookup(className);
+			if (type == null || type.IsAbstract)
+				return null;
+			var ctor = type.GetConstructor(Instance, null, new[] { typeof(IntPtr) }, null);
+			if (ctor != null)
+				return (NSObject)ctor.Invoke(new object[] { IntPtr.Zero });
+			ctor = type.GetConstructor(Instance, null, new[] { typeof(NSCoder) }, null);
+			if (ctor != null)
+				return (NSObject)ctor.Invoke(new object[] { new NSCoder() });
+			ctor = type.GetConstructor(Instance, null, Type.EmptyTypes, null);
+			return ctor == null ? null : (NSObject)ctor.Invoke(null);
+		}
+
+		static void Configure(NSObject obj, XElement element)
+		{
+			foreach (var attr in new[] { "title", "keyEquivalent", "tag", "identifier", "toolTip" })
+			{
+				var value = (string)element.Attribute(attr);
+				if (value != null)
+					SetProperty(obj, attr, value);
+			}
+			if ((string)element.Attribute("isSeparatorItem") == "YES")
+				SetProperty(obj, "IsSeparator", true);
+			var rect = element.Elements("rect").FirstOrDefault(r => (string)r.Attribute("key") == "contentRect" || (string)r.Attribute("key") == "frame");
+			if (rect != null)
+			{
+				Func<string, double> num = n => double.Parse((string)rect.Attribute(n) ?? "0", CultureInfo.InvariantCulture);
+				var frame = new CGRect(num("x"), num("y"), num("width"), num("height"));
+				if (!SetProperty(obj, "Frame", frame))
+					Call(obj, "SetFrame", frame, true);
+			}
+		}
+
+		static void Connect(XElement connections, Dictionary<string, NSObject> ids)
+		{
+			var sourceId = (string)connections.Parent.Attribute("id");
+			NSObject source;
+			if (sourceId == null || !ids.TryGetValue(sourceId, out source) || source == null)
+				return;
+			foreach (var c in connections.Elements())
+			{
+				NSObject other;
+				if (c.Name.LocalName == "outlet")
+				{
+					if (ids.TryGetValue((string)c.Attribute("destination") ?? "", out other) && !SetProperty(source, (string)c.Attribute("property"), other))
+						Console.Error.WriteLine("Nib: " + source.GetType().Name + " has no outlet \"" + (string)c.Attribute("property") + "\"");
+				}
+				else if (c.Name.LocalName == "action")
+				{
+					ids.TryGetValue((string)c.Attribute("target") ?? "", out other);
+					SetProperty(source, "Target", other);
+					SetProperty(source, "Action", new Selector((string)c.Attribute("selector")));
+				}
+			}
+		}
+
+		/// <summary>Sets the property named so (the first letter taken either case); values are converted from text.</summary>
+		static bool SetProperty(object target, string name, object value)
+		{
+			if (string.IsNullOrEmpty(name))
+				return false;
+			string pascal = char.ToUpperInvariant(name[0]) + name.Substring(1);
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var prop = t.GetProperties(Instance | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(p => (p.Name == pascal || p.Name == name || p.GetCustomAttribute<ExportAttribute>()?.Selector == name) && p.GetIndexParameters().Length == 0);
+				if (prop == null)
+					continue;
+				var setter = prop.GetSetMethod(true);
+				if (setter == null)
+				{
+					// An outlet written as a get-only property over a field of the same name.
+					var field = t.GetField(name, Instance) ?? t.GetField("_" + name, Instance) ?? t.GetField("m_" + name, Instance);
+					if (field == null || !field.FieldType.IsInstanceOfType(value))
+						return false;
+					field.SetValue(target, value);
+					return true;
+				}
+				object converted = Convert(value, prop.PropertyType);
+				if (converted == null && value != null)
+					return false;
+				setter.Invoke(target, new[] { converted });
+				return true;
+			}
+			return false;
+		}
+
+		static object Convert(object value, Type type)
+		{
+			if (value == null || type.IsInstanceOfType(value))
+				return value;
+			if (value is string s)
+			{
+				if (type == typeof(string)) return s;
+				if (type == typeof(NSString)) return new NSString(s);
+				try
+				{
+					if (type.IsEnum) return Enum.ToObject(type, long.Parse(s, CultureInfo.InvariantCulture));
+					if (type == typeof(nint)) return (nint)long.Parse(s, CultureInfo.InvariantCulture);
+					if (type == typeof(nfloat)) return (nfloat)double.Parse(s, CultureInfo.InvariantCulture);
+					return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+				}
+				catch (FormatException) { return null; }
+				catch (InvalidCastException) { return null; }
+			}
+			return null;
+		}
+
+		static bool Call(object target, string method, params object[] args)
+		{
+			var m = target.GetType().GetMethods(Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length
+				&& x.GetParameters().Select((p, i) => p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok));
+			if (m == null)
+				return false;
+			m.Invoke(target, args);
+			return true;
+		}
+	}
+}

@@ -1,0 +1,94 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSBundle.
+using System;
+using System.IO;
+using System.Linq;
+
+namespace Foundation
+{
+	/// <summary>The program's bundle is the folder the program runs from: its Info.plist and resources sit beside it.</summary>
+	public class NSBundle : NSObject
+	{
+		static NSBundle s_main;
+
+		readonly string m_path;
+		NSDictionary m_info;
+
+		NSBundle(string path)
+		{
+			m_path = path.TrimEnd('/', '\\');
+		}
+
+		public static NSBundle MainBundle => s_main ??= new NSBundle(AppContext.BaseDirectory);
+
+		public static NSBundle FromPath(string path) => Directory.Exists(path) ? new NSBundle(path) : null;
+
+		public static NSBundle FromIdentifier(string str) => MainBundle.BundleIdentifier == str ? MainBundle : null;
+
+		public string BundlePath => m_path;
+
+		public NSUrl BundleUrl => NSUrl.FromFilename(m_path);
+
+		public string ResourcePath => m_path;
+
+		public NSUrl ResourceUrl => NSUrl.FromFilename(ResourcePath);
+
+		public string ExecutablePath => Path.Combine(m_path, Path.GetFileNameWithoutExtension(Environment.ProcessPath ?? "ValviDor"));
+
+		public string PrivateFrameworksPath => Path.Combine(m_path, "Frameworks");
+
+		public NSDictionary InfoDictionary => m_info ??= NSDictionary.FromFile(Path.Combine(m_path, "Info.plist")) ?? new NSDictionary();
+
+		public NSObject ObjectForInfoDictionary(string key) => InfoDictionary.ObjectForKey(new NSString(key));
+
+		public string BundleIdentifier => ObjectForInfoDictionary("CFBundleIdentifier")?.ToString();
+
+		public string LocalizedString(string key, string value) => key;
+
+		public string LocalizedString(string key, string value, string table) => key;
+
+		public string LocalizedString(string key, string value, string table, string localization) => key;
+
+		public string PathForResource(string name, string ofType) => PathForResource(name, ofType, null);
+
+		public string PathForResource(string name, string ofType, string subpath)
+		{
+			if (name == null)
+				return null;
+			string file = string.IsNullOrEmpty(ofType) ? name : name + "." + ofType.TrimStart('.');
+			string dir = string.IsNullOrEmpty(subpath) ? ResourcePath : Path.Combine(ResourcePath, subpath);
+			string path = Path.Combine(dir, file);
+			if (File.Exists(path) || Directory.Exists(path))
+				return path;
+			return null;
+		}
+
+		public string[] PathsForResources(string fileExtension)
+		{
+			return Directory.Exists(ResourcePath)
+				? Directory.GetFiles(ResourcePath, "*." + fileExtension.TrimStart('.')).OrderBy(f => f, StringComparer.Ordinal).ToArray()
+				: new string[0];
+		}
+
+		public NSUrl GetUrlForResource(string name, string fileExtension)
+		{
+			var path = PathForResource(name, fileExtension);
+			return path == null ? null : NSUrl.FromFilename(path);
+		}
+
+		public NSUrl GetUrlForResource(string name, string fileExtension, string subdirectory)
+		{
+			var path = PathForResource(name, fileExtension, subdirectory);
+			return path == null ? null : NSUrl.FromFilename(path);
+		}
+
+		/// <summary>Reads the nib named so beside the program; its "File's Owner" is <paramref name="owner"/>.</summary>
+		public static bool LoadNib(string nibName, NSObject owner) => AppKit.NibLoader.Load(MainBundle, nibName, owner, out _);
+
+		public bool LoadNibNamed(string nibName, NSObject owner, out NSArray topLevelObjects)
+		{
+			bool loaded = AppKit.NibLoader.Load(this, nibName, owner, out var objects);
+			topLevelObjects = NSArray.FromNSObjects(objects);
+			return loaded;
+		}
+	}
+}

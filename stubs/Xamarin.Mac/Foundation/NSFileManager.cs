@@ -1,0 +1,106 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSFileManager.
+using System;
+using System.IO;
+
+namespace Foundation
+{
+	/// <summary>Hands on to System.IO.</summary>
+	public class NSFileManager : NSObject
+	{
+		public static NSFileManager DefaultManager { get; } = new NSFileManager();
+
+		public static string HomeDirectory => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+
+		public static string TemporaryDirectory => Path.GetTempPath();
+
+		public NSData Contents(string path) => NSData.FromFile(path);
+
+		public bool FileExists(string path) => File.Exists(path) || Directory.Exists(path);
+
+		public bool FileExists(string path, ref bool isDirectory)
+		{
+			isDirectory = Directory.Exists(path);
+			return isDirectory || File.Exists(path);
+		}
+
+		public bool CreateFile(string path, NSData data, NSDictionary attr)
+		{
+			try
+			{
+				File.WriteAllBytes(path, data?.ToArray() ?? new byte[0]);
+				return true;
+			}
+			catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+			{
+				return false;
+			}
+		}
+
+		public bool CreateDirectory(string path, bool createIntermediates, NSDictionary attributes, out NSError error)
+		{
+			return Try(() =>
+			{
+				if (!createIntermediates && !Directory.Exists(Path.GetDirectoryName(path)))
+					throw new DirectoryNotFoundException(path);
+				Directory.CreateDirectory(path);
+			}, out error);
+		}
+
+		public bool Remove(string path, out NSError error)
+		{
+			return Try(() =>
+			{
+				if (Directory.Exists(path))
+					Directory.Delete(path, true);
+				else if (File.Exists(path))
+					File.Delete(path);
+				else
+					throw new FileNotFoundException(path);
+			}, out error);
+		}
+
+		public bool Remove(NSUrl url, out NSError error) => Remove(url.Path, out error);
+
+		public bool Copy(string srcPath, string dstPath, out NSError error) => Try(() => File.Copy(srcPath, dstPath), out error);
+
+		public bool Move(string srcPath, string dstPath, out NSError error)
+		{
+			return Try(() =>
+			{
+				if (Directory.Exists(srcPath))
+					Directory.Move(srcPath, dstPath);
+				else
+					File.Move(srcPath, dstPath);
+			}, out error);
+		}
+
+		public string[] GetDirectoryContent(string path, out NSError error)
+		{
+			string[] result = null;
+			Try(() =>
+			{
+				result = Array.ConvertAll(Directory.GetFileSystemEntries(path), Path.GetFileName);
+				Array.Sort(result, StringComparer.Ordinal);
+			}, out error);
+			return result;
+		}
+
+		public string CurrentDirectory => Directory.GetCurrentDirectory();
+
+		static bool Try(Action action, out NSError error)
+		{
+			error = null;
+			try
+			{
+				action();
+				return true;
+			}
+			catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException)
+			{
+				error = new NSError(NSError.CocoaErrorDomain, ex is FileNotFoundException || ex is DirectoryNotFoundException ? 4 : 512,
+					NSDictionary.FromObjectAndKey(new NSString(ex.Message), NSError.LocalizedDescriptionKey));
+				return false;
+			}
+		}
+	}
+}

@@ -1,0 +1,72 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSOperationQueue.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Foundation
+{
+	/// <summary>The main queue runs its operations on the main thread; another queue runs them on worker threads,
+	/// one after another while MaxConcurrentOperationCount is 1, otherwise side by side.</summary>
+	public class NSOperationQueue : NSObject
+	{
+		static readonly NSOperationQueue s_main = new NSOperationQueue(true);
+		static readonly AsyncLocal<NSOperationQueue> s_current = new AsyncLocal<NSOperationQueue>();
+
+		readonly bool m_isMain;
+		readonly object m_lock = new object();
+		Task m_last = Task.CompletedTask;
+		int m_pending;
+
+		NSOperationQueue(bool isMain) { m_isMain = isMain; MaxConcurrentOperationCount = 1; }
+
+		public NSOperationQueue() : this(false) { MaxConcurrentOperationCount = -1; }
+
+		public static NSOperationQueue MainQueue => s_main;
+
+		public static NSOperationQueue CurrentQueue => s_current.Value ?? (NSThread.IsMain ? s_main : null);
+
+		public nint MaxConcurrentOperationCount { get; set; }
+
+		public string Name { get; set; }
+
+		public bool Suspended { get; set; }
+
+		public nint OperationCount => m_pending;
+
+		public void AddOperation(Action operation)
+		{
+			if (operation == null)
+				return;
+			if (m_isMain)
+			{
+				MainLoop.Post(operation);
+				return;
+			}
+			Interlocked.Increment(ref m_pending);
+			Action run = () =>
+			{
+				s_current.Value = this;
+				try { operation(); }
+				catch (Exception ex) { Console.Error.WriteLine("Unhandled exception in an operation: " + ex); }
+				finally { Interlocked.Decrement(ref m_pending); }
+			};
+			lock (m_lock)
+			{
+				if (MaxConcurrentOperationCount == 1)
+					m_last = m_last.ContinueWith(_ => run(), TaskScheduler.Default);
+				else
+					m_last = Task.WhenAll(m_last, Task.Run(run));
+			}
+		}
+
+		public void WaitUntilAllOperationsAreFinished()
+		{
+			Task last;
+			lock (m_lock)
+				last = m_last;
+			last.Wait();
+		}
+
+		public void CancelAllOperations() { }
+	}
+}

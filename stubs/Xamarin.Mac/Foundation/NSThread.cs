@@ -1,0 +1,47 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSThread.
+using System;
+using System.Threading;
+
+namespace Foundation
+{
+	public class NSThread : NSObject
+	{
+		readonly Thread m_thread;
+
+		NSThread(Thread thread) { m_thread = thread; }
+
+		public NSThread(Action action)
+		{
+			m_thread = new Thread(() => action()) { IsBackground = true };
+		}
+
+		public static bool IsMain => MainLoop.IsMainThread;
+
+		public bool IsMainThread => m_thread == Thread.CurrentThread ? MainLoop.IsMainThread : false;
+
+		public static NSThread Current => new NSThread(Thread.CurrentThread);
+
+		public static NSThread MainThread => new NSThread(Thread.CurrentThread);
+
+		public static bool IsMultiThreaded => true;
+
+		public static void SleepFor(double seconds) => Thread.Sleep(TimeSpan.FromSeconds(seconds));
+
+		public static void SleepUntil(NSDate date)
+		{
+			double seconds = date.SecondsSinceNow;
+			if (seconds > 0)
+				Thread.Sleep(TimeSpan.FromSeconds(seconds));
+		}
+
+		public static void Start(Action action) => new NSThread(action).Start();
+
+		public void Start() => m_thread.Start();
+
+		public string Name
+		{
+			get { return m_thread.Name; }
+			set { m_thread.Name = value; }
+		}
+	}
+}

@@ -1,0 +1,100 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSUrl.
+using System;
+
+namespace Foundation
+{
+	public class NSUrl : NSObject
+	{
+		readonly Uri m_uri;
+		readonly string m_text;
+
+		public NSUrl(string urlString)
+		{
+			m_text = urlString ?? throw new ArgumentNullException(nameof(urlString));
+			Uri.TryCreate(urlString, UriKind.RelativeOrAbsolute, out m_uri);
+		}
+
+		public NSUrl(string path, bool isDir) : this(new Uri(System.IO.Path.GetFullPath(path) + (isDir && !path.EndsWith("/") ? "/" : "")).AbsoluteUri) { }
+
+		public static NSUrl FromString(string s) => s != null && Uri.TryCreate(s, UriKind.Absolute, out _) ? new NSUrl(s) : null;
+
+		public static NSUrl FromFilename(string path) => new NSUrl(path, System.IO.Directory.Exists(path));
+
+		public static NSUrl CreateFileUrl(string path, bool isDir, NSUrl relativeToUrl) => new NSUrl(path, isDir);
+
+		public static readonly NSString IsExcludedFromBackupKey = new NSString("NSURLIsExcludedFromBackupKey");
+
+		public string AbsoluteString => m_uri != null && m_uri.IsAbsoluteUri ? m_uri.AbsoluteUri : m_text;
+
+		public NSUrl AbsoluteUrl => this;
+
+		public bool IsFileUrl => m_uri != null && m_uri.IsAbsoluteUri && m_uri.IsFile;
+
+		public string Scheme => m_uri != null && m_uri.IsAbsoluteUri ? m_uri.Scheme : null;
+
+		public string Host => m_uri != null && m_uri.IsAbsoluteUri ? m_uri.Host : null;
+
+		public NSNumber Port => m_uri != null && m_uri.IsAbsoluteUri && !m_uri.IsDefaultPort ? NSNumber.FromInt32(m_uri.Port) : null;
+
+		public string Query => m_uri != null && m_uri.IsAbsoluteUri && m_uri.Query.Length > 0 ? m_uri.Query.Substring(1) : null;
+
+		public string Fragment => m_uri != null && m_uri.IsAbsoluteUri && m_uri.Fragment.Length > 0 ? m_uri.Fragment.Substring(1) : null;
+
+		public string Path
+		{
+			get
+			{
+				if (m_uri == null || !m_uri.IsAbsoluteUri)
+					return m_text;
+				var path = IsFileUrl ? m_uri.LocalPath : Uri.UnescapeDataString(m_uri.AbsolutePath);
+				return path.Length > 1 ? path.TrimEnd('/') : path;
+			}
+		}
+
+		public string RelativePath => Path;
+
+		public string RelativeString => m_text;
+
+		public string LastPathComponent => System.IO.Path.GetFileName(Path);
+
+		public string PathExtension => System.IO.Path.GetExtension(Path).TrimStart('.');
+
+		public string[] PathComponents => Path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+
+		public NSUrl FilePathUrl => this;
+
+		public NSUrl StandardizedUrl => this;
+
+		public NSUrl RemoveLastPathComponent() => IsFileUrl ? FromFilename(System.IO.Path.GetDirectoryName(Path)) : new NSUrl(new Uri(m_uri, ".").AbsoluteUri);
+
+		public NSUrl Append(string pathComponent, bool isDirectory) => IsFileUrl
+			? new NSUrl(System.IO.Path.Combine(Path, pathComponent), isDirectory)
+			: new NSUrl(AbsoluteString.TrimEnd('/') + "/" + pathComponent + (isDirectory ? "/" : ""));
+
+		public NSUrl AppendPathExtension(string extension) => IsFileUrl ? FromFilename(Path + "." + extension) : new NSUrl(AbsoluteString + "." + extension);
+
+		public bool SetResource(NSString key, NSObject value) => true;
+
+		public bool SetResource(NSString key, NSObject value, out NSError error)
+		{
+			error = null;
+			return true;
+		}
+
+		public bool StartAccessingSecurityScopedResource() => true;
+
+		public void StopAccessingSecurityScopedResource() { }
+
+		public override string Description => AbsoluteString;
+
+		public override string ToString() => AbsoluteString;
+
+		protected override bool IsEqualTo(NSObject other) => other is NSUrl u && u.AbsoluteString == AbsoluteString;
+
+		public override int GetHashCode() => AbsoluteString.GetHashCode();
+
+		public static implicit operator Uri(NSUrl url) => url?.m_uri;
+
+		public static implicit operator NSUrl(Uri uri) => uri == null ? null : new NSUrl(uri.OriginalString);
+	}
+}
