@@ -67,7 +67,7 @@ namespace AppKit
 			foreach (var element in objectsElement.Elements())
 			{
 				var obj = Create(element, owner, ids, created);
-				if (obj != null && element.Name.LocalName != "placeholder")
+				if (obj != null && obj != owner && element.Name.LocalName != "placeholder")
 					top.Add(obj);
 			}
 			foreach (var element in objectsElement.Descendants("connections"))
@@ -83,10 +83,11 @@ namespace AppKit
 			string id = (string)element.Attribute("id");
 			string name = element.Name.LocalName;
 			NSObject obj;
-			if (name == "placeholder")
+			string placeholder = (string)element.Attribute("placeholderIdentifier");
+			if (name == "placeholder" || id == "-1" || id == "-2" || id == "-3")
 			{
-				string placeholder = (string)element.Attribute("placeholderIdentifier");
-				obj = placeholder == "IBFilesOwner" ? owner : placeholder == "NSApplication" || id == "-3" ? Application?.Invoke() : null;
+				// File's Owner (-2) is the owner, First Responder (-1) no fixed object, Application (-3) the application.
+				obj = placeholder == "IBFilesOwner" || id == "-2" ? owner : placeholder == "NSApplication" || id == "-3" ? Application?.Invoke() : null;
 			}
 			else
 			{
@@ -95,7 +96,7 @@ namespace AppKit
 					s_elementClasses.TryGetValue(name, out className);
 				if (className == null)
 					return null;
-				obj = Instantiate(className);
+				obj = (string)element.Attribute("isSeparatorItem") == "YES" ? Separator(className) : Instantiate(className);
 				if (obj == null)
 				{
 					Console.Error.WriteLine("Nib: no class registered as \"" + className + "\"");
@@ -147,6 +148,12 @@ namespace AppKit
 			return ctor == null ? null : (NSObject)ctor.Invoke(null);
 		}
 
+		static NSObject Separator(string className)
+		{
+			var prop = Class.Lookup(className)?.GetProperty("SeparatorItem", BindingFlags.Static | BindingFlags.Public);
+			return prop?.GetValue(null) as NSObject;
+		}
+
 		static void Configure(NSObject obj, XElement element)
 		{
 			foreach (var attr in new[] { "title", "keyEquivalent", "tag", "identifier", "toolTip" })
@@ -155,8 +162,6 @@ namespace AppKit
 				if (value != null)
 					SetProperty(obj, attr, value);
 			}
-			if ((string)element.Attribute("isSeparatorItem") == "YES")
-				SetProperty(obj, "IsSeparator", true);
 			var rect = element.Elements("rect").FirstOrDefault(r => (string)r.Attribute("key") == "contentRect" || (string)r.Attribute("key") == "frame");
 			if (rect != null)
 			{
