@@ -1,0 +1,21 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSActionCell.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSActionCell : NSCell
+	{
+		public NSActionCell () : base () { }
+		public NSActionCell (string aString) : base (aString) { }
+		public NSActionCell (NSImage image) : base (image) { }
+		public NSActionCell (NSCoder coder) : base (coder) { }
+		protected NSActionCell (NSObjectFlag t) : base (t) { }
+		protected internal NSActionCell (IntPtr handle) : base (handle) { }
+
+		public virtual NSObject Target { get; set; }
+		public virtual Selector Action { get; set; }
+	}
+}

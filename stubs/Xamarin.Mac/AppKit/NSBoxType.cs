@@ -1,0 +1,14 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSBoxType.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSBoxType : long
+	{
+		NSBoxCustom = 0,
+		Secondary = 1,
+	}
+}

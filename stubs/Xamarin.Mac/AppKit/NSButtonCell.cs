@@ -1,0 +1,96 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSButtonCell.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>A button's cell: title, state, button type and bezel; a click moves a switch, radio or toggle cell to its next state.</summary>
+	public class NSButtonCell : NSActionCell
+	{
+		string m_title = string.Empty;
+		NSAttributedString m_attributedTitle;
+
+		public NSButtonCell () : base () { }
+		public NSButtonCell (string aString) : base () { m_title = aString ?? string.Empty; }
+		public NSButtonCell (NSImage image) : base (image) { }
+		public NSButtonCell (NSCoder coder) : base (coder) { }
+		protected NSButtonCell (NSObjectFlag t) : base (t) { }
+		protected internal NSButtonCell (IntPtr handle) : base (handle) { }
+
+		public override string Title {
+			get { return m_title; }
+			set { m_title = value ?? string.Empty; m_attributedTitle = null; }
+		}
+
+		public virtual NSAttributedString AttributedTitle {
+			get { return m_attributedTitle ?? new NSAttributedString (m_title); }
+			set { m_title = value?.Value ?? string.Empty; m_attributedTitle = value; }
+		}
+
+		public virtual string AlternateTitle { get; set; }
+		public virtual NSImage AlternateImage { get; set; }
+		public virtual NSButtonType ButtonType { get; private set; } = NSButtonType.MomentaryPushIn;
+		public virtual NSBezelStyle BezelStyle { get; set; }
+		public virtual NSCellImagePosition ImagePosition { get; set; }
+		public virtual NSImageScale ImageScale { get; set; }
+		public virtual bool AllowsMixedState { get; set; }
+		public virtual bool ShowsBorderOnlyWhileMouseInside { get; set; }
+		public virtual bool Transparent { get; set; }
+		public virtual string KeyEquivalent { get; set; } = string.Empty;
+		public virtual NSColor BackgroundColor { get; set; }
+
+		public override string StringValue {
+			get { return State == NSCellStateValue.On ? "1" : State == NSCellStateValue.Mixed ? "-1" : "0"; }
+			set { State = value == "1" ? NSCellStateValue.On : value == "-1" ? NSCellStateValue.Mixed : NSCellStateValue.Off; }
+		}
+
+		public override double DoubleValue {
+			get { return (double)(long)State; }
+			set { State = value > 0 ? NSCellStateValue.On : value < 0 ? NSCellStateValue.Mixed : NSCellStateValue.Off; }
+		}
+
+		public virtual void SetButtonType (NSButtonType aType)
+		{
+			ButtonType = aType;
+		}
+
+		public virtual void SetFont (NSFont font)
+		{
+			Font = font;
+		}
+
+		/// <summary>A click on a switch, radio or toggle cell moves its state on (a radio cell only turns on).</summary>
+		internal void Toggle ()
+		{
+			switch (ButtonType) {
+			case NSButtonType.Radio:
+				State = NSCellStateValue.On;
+				break;
+			case NSButtonType.Switch:
+			case NSButtonType.Toggle:
+				if (State == NSCellStateValue.Off)
+					State = NSCellStateValue.On;
+				else if (State == NSCellStateValue.On && AllowsMixedState)
+					State = NSCellStateValue.Mixed;
+				else
+					State = NSCellStateValue.Off;
+				break;
+			}
+		}
+
+		public virtual void PerformClick (NSObject sender)
+		{
+			Toggle ();
+			if (ControlView is NSControl c)
+				c.OnActivated ();
+			else
+				NSControl.SendActionToTarget (Action, Target, this);
+		}
+
+		public virtual CGRect DrawTitle (NSAttributedString title, CGRect frame, NSView controlView) { return frame; }
+		public virtual void DrawImage (NSImage image, CGRect frame, NSView controlView) { }
+		public virtual void DrawBezelWithFrame (CGRect frame, NSView controlView) { }
+	}
+}

@@ -1,0 +1,162 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSColor.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>A colour keeps its colour space and components. System (catalog) colours keep only their name and,
+	/// as in AppKit, have no components to read until they are given some.</summary>
+	public class NSColor : NSObject
+	{
+		public const string DeviceRgbSpace = "NSDeviceRGBColorSpace";
+		public const string CalibratedRgbSpace = "NSCalibratedRGBColorSpace";
+		public const string CalibratedWhiteSpace = "NSCalibratedWhiteColorSpace";
+		public const string NamedSpace = "NSNamedColorSpace";
+
+		readonly nfloat m_r, m_g, m_b, m_a;
+		readonly string m_space;
+		readonly string m_catalogName;
+
+		public NSColor () : base () { m_space = DeviceRgbSpace; m_a = 1; }
+		protected NSColor (NSObjectFlag t) : base (t) { }
+		protected internal NSColor (IntPtr handle) : base (handle) { }
+
+		NSColor (string space, nfloat r, nfloat g, nfloat b, nfloat a)
+		{
+			m_space = space; m_r = r; m_g = g; m_b = b; m_a = a;
+		}
+
+		NSColor (string catalogName)
+		{
+			m_space = NamedSpace; m_catalogName = catalogName; m_a = 1;
+		}
+
+		public virtual string ColorSpaceName => m_space;
+		public virtual string CatalogNameComponent => m_catalogName;
+		public virtual string ColorNameComponent => m_catalogName;
+		bool IsCatalog => m_catalogName != null;
+
+		nfloat Component (nfloat value)
+		{
+			if (IsCatalog)
+				throw new InvalidOperationException ("The catalog colour " + m_catalogName + " has no components.");
+			return value;
+		}
+
+		public virtual nfloat RedComponent => Component (m_r);
+		public virtual nfloat GreenComponent => Component (m_g);
+		public virtual nfloat BlueComponent => Component (m_b);
+		public virtual nfloat AlphaComponent => m_a;
+		public virtual nfloat WhiteComponent {
+			get {
+				if (m_space == CalibratedWhiteSpace)
+					return m_r;
+				throw new InvalidOperationException ("The colour " + m_space + " has no white component.");
+			}
+		}
+
+		public virtual void GetRgba (out nfloat red, out nfloat green, out nfloat blue, out nfloat alpha)
+		{
+			red = RedComponent; green = GreenComponent; blue = BlueComponent; alpha = AlphaComponent;
+		}
+
+		public static NSColor FromDeviceRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (DeviceRgbSpace, red, green, blue, alpha);
+		public static NSColor FromCalibratedRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, red, green, blue, alpha);
+		public static NSColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, red, green, blue, alpha);
+		public static NSColor FromRgb (nfloat red, nfloat green, nfloat blue) => FromRgba (red, green, blue, 1);
+		public static NSColor FromRgba (int red, int green, int blue, int alpha) => FromRgba (red / 255f, green / 255f, blue / 255f, alpha / 255f);
+		public static NSColor FromRgb (int red, int green, int blue) => FromRgba (red / 255f, green / 255f, blue / 255f, 1);
+		public static NSColor FromCalibratedWhite (nfloat white, nfloat alpha) => new NSColor (CalibratedWhiteSpace, white, white, white, alpha);
+		public static NSColor FromWhite (nfloat white, nfloat alpha) => FromCalibratedWhite (white, alpha);
+
+		public static NSColor FromCGColor (CGColor cgColor)
+		{
+			if (cgColor == null)
+				return null;
+			var c = cgColor.Components;
+			if (c.Length >= 4)
+				return FromDeviceRgba (c[0], c[1], c[2], c[3]);
+			if (c.Length == 2)
+				return new NSColor (CalibratedWhiteSpace, c[0], c[0], c[0], c[1]);
+			return null;
+		}
+
+		/// <summary>A catalog colour has no CGColor of its own.</summary>
+		public virtual CGColor CGColor => IsCatalog ? null : new CGColor (m_r, m_g, m_b, m_a);
+
+		public virtual CGColor GetCGColor () => CGColor;
+
+		public virtual NSColor ColorWithAlphaComponent (nfloat alpha)
+		{
+			return IsCatalog ? new NSColor (m_catalogName) : new NSColor (m_space, m_r, m_g, m_b, alpha);
+		}
+
+		/// <summary>Mixes fraction of the other colour into this one, component by component (null when either has no components).</summary>
+		public virtual NSColor BlendedColor (nfloat fraction, NSColor color)
+		{
+			if (color == null || IsCatalog || color.IsCatalog)
+				return null;
+			nfloat keep = 1 - fraction;
+			return new NSColor (m_space == color.m_space ? m_space : CalibratedRgbSpace,
+				m_r * keep + color.m_r * fraction, m_g * keep + color.m_g * fraction,
+				m_b * keep + color.m_b * fraction, m_a * keep + color.m_a * fraction);
+		}
+
+		public virtual NSColor UsingColorSpace (string colorSpaceName)
+		{
+			if (IsCatalog)
+				return null;
+			if (colorSpaceName == CalibratedWhiteSpace && m_space != CalibratedWhiteSpace)
+				return new NSColor (CalibratedWhiteSpace, (m_r + m_g + m_b) / 3, (m_r + m_g + m_b) / 3, (m_r + m_g + m_b) / 3, m_a);
+			return new NSColor (colorSpaceName, m_r, m_g, m_b, m_a);
+		}
+
+		protected override bool IsEqualTo (NSObject obj)
+		{
+			var c = obj as NSColor;
+			if (c == null)
+				return false;
+			return m_space == c.m_space && m_catalogName == c.m_catalogName && m_r == c.m_r && m_g == c.m_g && m_b == c.m_b && m_a == c.m_a;
+		}
+
+		public override int GetHashCode () => (m_space, m_catalogName, (double)m_r, (double)m_g, (double)m_b, (double)m_a).GetHashCode ();
+
+		// Setting a colour for drawing: nothing is drawn.
+		public virtual void Set () { }
+		public virtual void SetFill () { }
+		public virtual void SetStroke () { }
+
+		public static NSColor FromControlTint (NSControlTint controlTint) => new NSColor ("controlTint" + controlTint);
+
+		// Colours defined by their names.
+		public static NSColor Black => FromCalibratedWhite (0, 1);
+		public static NSColor White => FromCalibratedWhite (1, 1);
+		public static NSColor Gray => FromCalibratedWhite (0.5f, 1);
+		public static NSColor LightGray => FromCalibratedWhite (2f / 3f, 1);
+		public static NSColor DarkGray => FromCalibratedWhite (1f / 3f, 1);
+		public static NSColor Clear => FromCalibratedWhite (0, 0);
+		public static NSColor Red => FromRgba ((nfloat)1, 0, 0, 1);
+		public static NSColor Green => FromRgba ((nfloat)0, 1, 0, 1);
+		public static NSColor Blue => FromRgba ((nfloat)0, 0, 1, 1);
+		public static NSColor Yellow => FromRgba ((nfloat)1, 1, 0, 1);
+		public static NSColor Brown => FromRgba ((nfloat)0.6f, 0.4f, 0.2f, 1);
+
+		// System colours: catalog colours known by name only.
+		public static NSColor Text => new NSColor ("textColor");
+		public static NSColor Control => new NSColor ("controlColor");
+		public static NSColor ControlBackground => new NSColor ("controlBackgroundColor");
+		public static NSColor ControlHighlight => new NSColor ("controlHighlightColor");
+		public static NSColor ControlLightHighlight => new NSColor ("controlLightHighlightColor");
+		public static NSColor ControlText => new NSColor ("controlTextColor");
+		public static NSColor DisabledControlText => new NSColor ("disabledControlTextColor");
+		public static NSColor SelectedControl => new NSColor ("selectedControlColor");
+		public static NSColor SelectedControlText => new NSColor ("selectedControlTextColor");
+		public static NSColor AlternateSelectedControl => new NSColor ("alternateSelectedControlColor");
+		public static NSColor Header => new NSColor ("headerColor");
+		public static NSColor WindowFrame => new NSColor ("windowFrameColor");
+		public static NSColor WindowBackground => new NSColor ("windowBackgroundColor");
+		public static NSColor QuaternaryLabelColor => new NSColor ("quaternaryLabelColor");
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSColorPanelMode.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSColorPanelMode : long
+	{
+		ColorList = 0,
+	}
+}

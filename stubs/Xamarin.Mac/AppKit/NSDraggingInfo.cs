@@ -1,0 +1,12 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSDraggingInfo.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public interface NSDraggingInfo
+	{
+	}
+}

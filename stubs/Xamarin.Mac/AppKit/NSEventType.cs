@@ -1,0 +1,13 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSEventType.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSEventType : long
+	{
+		MouseMoved = 0,
+	}
+}

@@ -1,0 +1,61 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSFont.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>A font keeps its name, family, size and traits; no glyphs are had here.</summary>
+	public class NSFont : NSObject
+	{
+		const string SystemName = ".SystemFont";
+
+		public NSFont () : base () { }
+		protected NSFont (NSObjectFlag t) : base (t) { }
+		protected internal NSFont (IntPtr handle) : base (handle) { }
+
+		internal NSFont (string name, string family, nfloat size, NSFontTraitMask traits) : base ()
+		{
+			FontName = name; FamilyName = family; PointSize = size; Traits = traits;
+		}
+
+		public virtual string FontName { get; private set; }
+		public virtual string FamilyName { get; private set; }
+		public virtual string DisplayName => FontName;
+		public virtual nfloat PointSize { get; private set; }
+		internal NSFontTraitMask Traits { get; private set; }
+
+		public static nfloat SystemFontSize => 13;
+		public static nfloat SmallSystemFontSize => 11;
+		public static nfloat LabelFontSize => 10;
+
+		public static NSFont SystemFontOfSize (nfloat fontSize) => new NSFont (SystemName, SystemName, fontSize, 0);
+		public static NSFont BoldSystemFontOfSize (nfloat fontSize) => new NSFont (SystemName + "-Bold", SystemName, fontSize, NSFontTraitMask.Bold);
+		public static NSFont LabelFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
+		public static NSFont MessageFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
+		public static NSFont UserFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
+
+		/// <summary>The font of that name and size; the family is the name up to its style suffix.</summary>
+		public static NSFont FromFontName (string fontName, nfloat fontSize)
+		{
+			if (string.IsNullOrEmpty (fontName))
+				return null;
+			int dash = fontName.IndexOf ('-');
+			var traits = (NSFontTraitMask)0;
+			string style = dash > 0 ? fontName.Substring (dash + 1) : string.Empty;
+			if (style.Contains ("Bold"))
+				traits |= NSFontTraitMask.Bold;
+			if (style.Contains ("Italic") || style.Contains ("Oblique"))
+				traits |= NSFontTraitMask.Italic;
+			return new NSFont (fontName, dash > 0 ? fontName.Substring (0, dash) : fontName, fontSize, traits);
+		}
+
+		protected override bool IsEqualTo (NSObject obj)
+		{
+			return obj is NSFont f && f.FontName == FontName && f.PointSize == PointSize;
+		}
+
+		public override int GetHashCode () => (FontName, (double)PointSize).GetHashCode ();
+	}
+}

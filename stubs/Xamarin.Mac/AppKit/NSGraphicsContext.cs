@@ -1,0 +1,39 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSGraphicsContext.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>Nothing is drawn here, so there is no current context unless one is set.</summary>
+	public class NSGraphicsContext : NSObject
+	{
+		public NSGraphicsContext () : base () { }
+		protected NSGraphicsContext (NSObjectFlag t) : base (t) { }
+		protected internal NSGraphicsContext (IntPtr handle) : base (handle) { }
+
+		[ThreadStatic] static NSGraphicsContext s_current;
+
+		public static NSGraphicsContext CurrentContext {
+			get { return s_current; }
+			set { s_current = value; }
+		}
+
+		public static NSGraphicsContext FromGraphicsPort (CGContext graphicsPort, bool initialFlippedState)
+		{
+			return new NSGraphicsContext { GraphicsPort = graphicsPort, IsFlipped = initialFlippedState };
+		}
+
+		public virtual CGContext GraphicsPort { get; private set; }
+		public virtual CGContext CGContext => GraphicsPort;
+		public virtual bool IsFlipped { get; private set; }
+		public virtual bool ShouldAntialias { get; set; } = true;
+
+		public static void GlobalSaveGraphicsState () { }
+		public static void GlobalRestoreGraphicsState () { }
+		public virtual void SaveGraphicsState () { }
+		public virtual void RestoreGraphicsState () { }
+		public virtual void FlushGraphics () { }
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSImageCacheMode.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSImageCacheMode : long
+	{
+		Never = 0,
+	}
+}

@@ -1,0 +1,59 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSLayoutAnchor.
+using System;
+using Foundation;
+
+namespace AppKit
+{
+	/// <summary>One attribute of one view; its Constraint* methods make the matching NSLayoutConstraint.</summary>
+	public class NSLayoutAnchor<AnchorType> : NSObject
+	{
+		internal readonly NSView m_view;
+		internal readonly NSLayoutAttribute m_attribute;
+
+		internal NSLayoutAnchor (NSView view, NSLayoutAttribute attribute)
+		{
+			m_view = view;
+			m_attribute = attribute;
+		}
+
+		NSLayoutConstraint Make (NSLayoutRelation relation, NSLayoutAnchor<AnchorType> anchor, nfloat constant)
+		{
+			return NSLayoutConstraint.Create (m_view, m_attribute, relation, anchor?.m_view, anchor == null ? NSLayoutAttribute.NoAttribute : anchor.m_attribute, 1, constant);
+		}
+
+		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.Equal, anchor, 0);
+		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.Equal, anchor, constant);
+		public NSLayoutConstraint ConstraintGreaterThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.GreaterThanOrEqual, anchor, 0);
+		public NSLayoutConstraint ConstraintGreaterThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.GreaterThanOrEqual, anchor, constant);
+		public NSLayoutConstraint ConstraintLessThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.LessThanOrEqual, anchor, 0);
+		public NSLayoutConstraint ConstraintLessThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.LessThanOrEqual, anchor, constant);
+	}
+
+	public class NSLayoutXAxisAnchor : NSLayoutAnchor<NSLayoutXAxisAnchor>
+	{
+		internal NSLayoutXAxisAnchor (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
+	}
+
+	public class NSLayoutYAxisAnchor : NSLayoutAnchor<NSLayoutYAxisAnchor>
+	{
+		internal NSLayoutYAxisAnchor (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
+	}
+
+	public class NSLayoutDimension : NSLayoutAnchor<NSLayoutDimension>
+	{
+		internal NSLayoutDimension (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
+
+		NSLayoutConstraint Make (NSLayoutRelation relation, nfloat constant)
+		{
+			return NSLayoutConstraint.Create (m_view, m_attribute, relation, null, NSLayoutAttribute.NoAttribute, 1, constant);
+		}
+
+		public NSLayoutConstraint ConstraintEqualToConstant (nfloat constant) => Make (NSLayoutRelation.Equal, constant);
+		public NSLayoutConstraint ConstraintGreaterThanOrEqualToConstant (nfloat constant) => Make (NSLayoutRelation.GreaterThanOrEqual, constant);
+		public NSLayoutConstraint ConstraintLessThanOrEqualToConstant (nfloat constant) => Make (NSLayoutRelation.LessThanOrEqual, constant);
+		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutDimension anchor, nfloat multiplier, nfloat constant)
+		{
+			return NSLayoutConstraint.Create (m_view, m_attribute, NSLayoutRelation.Equal, anchor.m_view, anchor.m_attribute, multiplier, constant);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSPanel.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSPanel : NSWindow
+	{
+		public NSPanel () : base () { }
+		protected NSPanel (NSObjectFlag t) : base (t) { }
+		protected internal NSPanel (IntPtr handle) : base (handle) { }
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSParagraphStyle.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSParagraphStyle : NSObject
+	{
+		public NSParagraphStyle () : base () { }
+		protected NSParagraphStyle (NSObjectFlag t) : base (t) { }
+		protected internal NSParagraphStyle (IntPtr handle) : base (handle) { }
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSPopoverAppearance.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSPopoverAppearance : long
+	{
+		HUD = 0,
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSPopoverBehavior.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSPopoverBehavior : long
+	{
+		Semitransient = 0,
+		Transient = 1,
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSPopoverDelegate.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSPopoverDelegate : NSObject
+	{
+		public NSPopoverDelegate () : base () { }
+		protected NSPopoverDelegate (NSObjectFlag t) : base (t) { }
+		protected internal NSPopoverDelegate (IntPtr handle) : base (handle) { }
+	}
+}

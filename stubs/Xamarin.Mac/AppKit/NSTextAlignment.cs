@@ -1,0 +1,16 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSTextAlignment.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSTextAlignment : long
+	{
+		Left = 0,
+		Center = 1,
+		Justified = 2,
+		Right = 3,
+	}
+}

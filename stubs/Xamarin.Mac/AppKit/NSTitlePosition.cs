@@ -1,0 +1,14 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSTitlePosition.
+using System;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSTitlePosition : long
+	{
+		AtTop = 0,
+		NoTitle = 1,
+	}
+}

@@ -1,0 +1,405 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSView.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreAnimation;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>A view keeps its frame, bounds, subviews, superview, constraints, tracking areas and layer; nothing is drawn.</summary>
+	public class NSView : NSResponder
+	{
+		public static readonly NSString FrameChangedNotification = new NSString ("NSViewFrameDidChangeNotification");
+		public static readonly NSString BoundsChangedNotification = new NSString ("NSViewBoundsDidChangeNotification");
+
+		readonly List<NSView> m_subviews = new List<NSView> ();
+		readonly List<NSLayoutConstraint> m_constraints = new List<NSLayoutConstraint> ();
+		readonly List<NSTrackingArea> m_trackingAreas = new List<NSTrackingArea> ();
+		readonly List<string> m_draggedTypes = new List<string> ();
+		CGRect m_frame;
+		CGRect? m_bounds;
+		bool m_wantsLayer;
+		CALayer m_layer;
+		NSWindow m_window;
+
+		public NSView () : base () { }
+		public NSView (CGRect frameRect) : base () { m_frame = frameRect; }
+		public NSView (NSCoder coder) : base () { }
+		protected NSView (NSObjectFlag t) : base (t) { }
+		protected internal NSView (IntPtr handle) : base (handle) { }
+
+		public virtual CGRect Frame {
+			get { return m_frame; }
+			set { m_frame = value; }
+		}
+
+		/// <summary>The bounds are the frame's size at the origin until set.</summary>
+		public virtual CGRect Bounds {
+			get { return m_bounds ?? new CGRect (0, 0, Frame.Width, Frame.Height); }
+			set { m_bounds = value; }
+		}
+
+		public virtual NSView[] Subviews {
+			get { return m_subviews.ToArray (); }
+			set {
+				foreach (var v in m_subviews.ToArray ())
+					v.RemoveFromSuperview ();
+				if (value != null)
+					foreach (var v in value)
+						AddSubview (v);
+			}
+		}
+
+		public virtual NSView Superview { get; private set; }
+
+		/// <summary>The window of the view: the one whose content it is, else its superview's.</summary>
+		public virtual NSWindow Window {
+			get { return m_window ?? Superview?.Window; }
+		}
+
+		internal void SetWindow (NSWindow window)
+		{
+			m_window = window;
+			ViewDidMoveToWindow ();
+		}
+
+		public virtual NSScrollView EnclosingScrollView {
+			get {
+				for (var v = Superview; v != null; v = v.Superview)
+					if (v is NSScrollView s)
+						return s;
+				return null;
+			}
+		}
+
+		public override NSResponder NextResponder {
+			get { return base.NextResponder ?? (NSResponder)Superview; }
+			set { base.NextResponder = value; }
+		}
+
+		public virtual bool Hidden { get; set; }
+		public virtual nfloat AlphaValue { get; set; } = 1;
+		public virtual string ToolTip { get; set; }
+		public virtual string Identifier { get; set; }
+		public virtual nint Tag { get; set; }
+		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
+		public virtual NSViewResizingMask AutoresizingMask { get; set; }
+		public virtual bool AutoresizesSubviews { get; set; } = true;
+		public virtual bool NeedsDisplay { get; set; }
+		public virtual bool NeedsLayout { get; set; }
+		public virtual bool NeedsUpdateConstraints { get; set; }
+		public virtual bool PostsFrameChangedNotifications { get; set; }
+		public virtual bool PostsBoundsChangedNotifications { get; set; }
+		public virtual bool CanDrawSubviewsIntoLayer { get; set; }
+		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
+		public virtual NSShadow Shadow { get; set; }
+		public virtual NSAppearance Appearance { get; set; }
+		public virtual NSAppearance EffectiveAppearance {
+			get { return Appearance ?? Superview?.EffectiveAppearance ?? Window?.Appearance; }
+		}
+		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; }
+		public virtual bool IsFlipped { get { return false; } }
+		public virtual bool IsOpaque { get { return false; } }
+
+		/// <summary>Setting WantsLayer gives the view a backing layer made by MakeBackingLayer.</summary>
+		public virtual bool WantsLayer {
+			get { return m_wantsLayer; }
+			set {
+				m_wantsLayer = value;
+				if (value && m_layer == null)
+					m_layer = MakeBackingLayer ();
+			}
+		}
+
+		public virtual CALayer Layer {
+			get { return m_layer; }
+			set { m_layer = value; }
+		}
+
+		public virtual CALayer MakeBackingLayer ()
+		{
+			return new CALayer ();
+		}
+
+		// no intrinsic metric (-1) in either direction
+		public virtual CGSize IntrinsicContentSize {
+			get { return new CGSize (-1, -1); }
+		}
+
+		public virtual CGSize FittingSize {
+			get { return new CGSize (Frame.Width, Frame.Height); }
+		}
+
+		public virtual void AddSubview (NSView aView)
+		{
+			if (aView == null)
+				return;
+			aView.RemoveFromSuperview ();
+			m_subviews.Add (aView);
+			aView.Superview = this;
+			DidAddSubview (aView);
+			aView.ViewDidMoveToSuperview ();
+			if (Window != null)
+				aView.ViewDidMoveToWindow ();
+		}
+
+		public virtual void AddSubview (NSView aView, NSWindowOrderingMode place, NSView otherView)
+		{
+			AddSubview (aView);
+			m_subviews.Remove (aView);
+			int i = otherView == null ? -1 : m_subviews.IndexOf (otherView);
+			if (place == NSWindowOrderingMode.Below)
+				m_subviews.Insert (i < 0 ? 0 : i, aView);
+			else if (i < 0)
+				m_subviews.Add (aView);
+			else
+				m_subviews.Insert (i + 1, aView);
+		}
+
+		public virtual void ReplaceSubviewWith (NSView oldView, NSView newView)
+		{
+			int i = m_subviews.IndexOf (oldView);
+			if (i < 0)
+				return;
+			oldView.RemoveFromSuperview ();
+			AddSubview (newView);
+			m_subviews.Remove (newView);
+			m_subviews.Insert (i, newView);
+		}
+
+		public virtual void RemoveFromSuperview ()
+		{
+			var parent = Superview;
+			if (parent == null)
+				return;
+			parent.WillRemoveSubview (this);
+			parent.m_subviews.Remove (this);
+			// constraints held by the old superview that name this view go with it
+			parent.m_constraints.RemoveAll (c => c.FirstItem == this || c.SecondItem == this);
+			Superview = null;
+		}
+
+		public virtual void RemoveFromSuperviewWithoutNeedingDisplay ()
+		{
+			RemoveFromSuperview ();
+		}
+
+		public virtual bool IsDescendantOf (NSView aView)
+		{
+			for (var v = this; v != null; v = v.Superview)
+				if (v == aView)
+					return true;
+			return false;
+		}
+
+		public virtual void DidAddSubview (NSView subview) { }
+		public virtual void WillRemoveSubview (NSView subview) { }
+		public virtual void ViewDidMoveToSuperview () { }
+		public virtual void ViewDidMoveToWindow () { }
+		public virtual void ViewWillMoveToWindow (NSWindow newWindow) { }
+		public virtual void ViewDidHide () { }
+		public virtual void ViewDidUnhide () { }
+		public virtual void PrepareForReuse () { }
+
+		// Constraints: kept, not solved.
+		public virtual NSLayoutConstraint[] Constraints {
+			get { return m_constraints.ToArray (); }
+		}
+
+		public virtual void AddConstraint (NSLayoutConstraint constraint)
+		{
+			if (constraint != null && !m_constraints.Contains (constraint)) {
+				m_constraints.Add (constraint);
+				constraint.Owner = this;
+			}
+		}
+
+		public virtual void AddConstraints (NSLayoutConstraint[] constraints)
+		{
+			if (constraints != null)
+				foreach (var c in constraints)
+					AddConstraint (c);
+		}
+
+		public virtual void RemoveConstraint (NSLayoutConstraint constraint)
+		{
+			if (constraint != null && m_constraints.Remove (constraint))
+				constraint.Owner = null;
+		}
+
+		public virtual void RemoveConstraints (NSLayoutConstraint[] constraints)
+		{
+			if (constraints != null)
+				foreach (var c in constraints)
+					RemoveConstraint (c);
+		}
+
+		readonly Dictionary<NSLayoutConstraintOrientation, float> m_hugging = new Dictionary<NSLayoutConstraintOrientation, float> ();
+		readonly Dictionary<NSLayoutConstraintOrientation, float> m_compression = new Dictionary<NSLayoutConstraintOrientation, float> ();
+
+		public virtual void SetContentHuggingPriorityForOrientation (float priority, NSLayoutConstraintOrientation orientation)
+		{
+			m_hugging[orientation] = priority;
+		}
+
+		public virtual float ContentHuggingPriorityForOrientation (NSLayoutConstraintOrientation orientation)
+		{
+			return m_hugging.TryGetValue (orientation, out var p) ? p : 250f;
+		}
+
+		public virtual void SetContentCompressionResistancePriority (float priority, NSLayoutConstraintOrientation orientation)
+		{
+			m_compression[orientation] = priority;
+		}
+
+		public virtual float ContentCompressionResistancePriority (NSLayoutConstraintOrientation orientation)
+		{
+			return m_compression.TryGetValue (orientation, out var p) ? p : 750f;
+		}
+
+		public NSLayoutXAxisAnchor LeadingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Leading);
+		public NSLayoutXAxisAnchor TrailingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Trailing);
+		public NSLayoutXAxisAnchor LeftAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Left);
+		public NSLayoutXAxisAnchor RightAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Right);
+		public NSLayoutXAxisAnchor CenterXAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.CenterX);
+		public NSLayoutYAxisAnchor TopAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Top);
+		public NSLayoutYAxisAnchor BottomAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Bottom);
+		public NSLayoutYAxisAnchor CenterYAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.CenterY);
+		public NSLayoutDimension WidthAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Width);
+		public NSLayoutDimension HeightAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Height);
+
+		public virtual void Layout () { }
+		public virtual void LayoutSubtreeIfNeeded () { NeedsLayout = false; }
+		public virtual void UpdateConstraints () { }
+		public virtual void UpdateConstraintsForSubtreeIfNeeded () { NeedsUpdateConstraints = false; }
+
+		// Tracking areas.
+		public virtual NSTrackingArea[] TrackingAreas ()
+		{
+			return m_trackingAreas.ToArray ();
+		}
+
+		public virtual void AddTrackingArea (NSTrackingArea trackingArea)
+		{
+			if (trackingArea != null && !m_trackingAreas.Contains (trackingArea))
+				m_trackingAreas.Add (trackingArea);
+		}
+
+		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea)
+		{
+			m_trackingAreas.Remove (trackingArea);
+		}
+
+		public virtual void UpdateTrackingAreas () { }
+		public virtual void ResetCursorRects () { }
+		public virtual void AddCursorRect (CGRect aRect, NSCursor cursor) { }
+		public virtual void DiscardCursorRects () { }
+
+		// Drawing: nothing is drawn.
+		public virtual void DrawRect (CGRect dirtyRect) { }
+		public virtual void Display () { NeedsDisplay = false; }
+		public virtual void DisplayIfNeeded () { NeedsDisplay = false; }
+		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) { NeedsDisplay = true; }
+		public virtual void LockFocus () { }
+		public virtual void UnlockFocus () { }
+
+		// Geometry: a view's origin in window coordinates is the sum of its and its superviews' frame origins.
+		CGPoint OriginInWindow ()
+		{
+			nfloat x = 0, y = 0;
+			for (var v = this; v != null; v = v.Superview) {
+				x += v.Frame.X - (v == this ? 0 : v.Bounds.X);
+				y += v.Frame.Y - (v == this ? 0 : v.Bounds.Y);
+			}
+			return new CGPoint (x - Bounds.X, y - Bounds.Y);
+		}
+
+		public virtual CGPoint ConvertPointFromView (CGPoint aPoint, NSView aView)
+		{
+			var from = aView == null ? new CGPoint (0, 0) : aView.OriginInWindow ();
+			var to = OriginInWindow ();
+			return new CGPoint (aPoint.X + from.X - to.X, aPoint.Y + from.Y - to.Y);
+		}
+
+		public virtual CGPoint ConvertPointToView (CGPoint aPoint, NSView aView)
+		{
+			if (aView != null)
+				return aView.ConvertPointFromView (aPoint, this);
+			var o = OriginInWindow ();
+			return new CGPoint (aPoint.X + o.X, aPoint.Y + o.Y);
+		}
+
+		public virtual CGRect ConvertRectFromView (CGRect aRect, NSView aView)
+		{
+			var p = ConvertPointFromView (new CGPoint (aRect.X, aRect.Y), aView);
+			return new CGRect (p.X, p.Y, aRect.Width, aRect.Height);
+		}
+
+		public virtual CGRect ConvertRectToView (CGRect aRect, NSView aView)
+		{
+			var p = ConvertPointToView (new CGPoint (aRect.X, aRect.Y), aView);
+			return new CGRect (p.X, p.Y, aRect.Width, aRect.Height);
+		}
+
+		static bool Contains (CGRect r, CGPoint p)
+		{
+			return p.X >= r.X && p.Y >= r.Y && p.X < r.X + r.Width && p.Y < r.Y + r.Height;
+		}
+
+		/// <summary>The deepest visible view under the point (given in the superview's coordinates).</summary>
+		public virtual NSView HitTest (CGPoint aPoint)
+		{
+			if (Hidden || !Contains (Frame, aPoint))
+				return null;
+			var local = new CGPoint (aPoint.X - Frame.X + Bounds.X, aPoint.Y - Frame.Y + Bounds.Y);
+			for (int i = m_subviews.Count - 1; i >= 0; i--) {
+				var hit = m_subviews[i].HitTest (local);
+				if (hit != null)
+					return hit;
+			}
+			return this;
+		}
+
+		public virtual bool MouseInRect (CGPoint aPoint, CGRect aRect)
+		{
+			return Contains (aRect, aPoint);
+		}
+
+		public virtual CGRect VisibleRect ()
+		{
+			return Bounds;
+		}
+
+		public virtual bool ScrollRectToVisible (CGRect aRect) { return false; }
+		public virtual void ScrollPoint (CGPoint aPoint) { }
+		public virtual CGRect AdjustScroll (CGRect newVisible) { return newVisible; }
+
+		// Printing: no pages of its own.
+		public virtual bool KnowsPageRange (ref NSRange aRange) { return false; }
+		public virtual CGRect RectForPage (nint pageNumber) { return Bounds; }
+
+		public virtual NSMenu MenuForEvent (NSEvent theEvent) { return Menu; }
+		public virtual void WillOpenMenu (NSMenu menu, NSEvent theEvent) { }
+		public virtual void DidCloseMenu (NSMenu menu, NSEvent theEvent) { }
+		public virtual bool AcceptsFirstMouse (NSEvent theEvent) { return false; }
+
+		// Dragging destination.
+		public virtual string[] RegisteredDraggedTypes => m_draggedTypes.ToArray ();
+		public virtual void RegisterForDraggedTypes (string[] newTypes)
+		{
+			if (newTypes != null)
+				m_draggedTypes.AddRange (newTypes.Where (t => !m_draggedTypes.Contains (t)));
+		}
+		public virtual void UnregisterDraggedTypes () { m_draggedTypes.Clear (); }
+		public virtual NSDragOperation DraggingEntered (NSDraggingInfo sender) { return NSDragOperation.None; }
+		public virtual NSDragOperation DraggingUpdated (NSDraggingInfo sender) { return NSDragOperation.None; }
+		public virtual void DraggingExited (NSDraggingInfo sender) { }
+		public virtual bool PrepareForDragOperation (NSDraggingInfo sender) { return true; }
+		public virtual bool PerformDragOperation (NSDraggingInfo sender) { return false; }
+		public virtual void ConcludeDragOperation (NSDraggingInfo sender) { }
+		public virtual NSDragOperation DraggingSourceOperationMaskForLocal (bool flag) { return NSDragOperation.None; }
+	}
+}

@@ -1,0 +1,343 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSWindow.
+using System;
+using System.Collections.Generic;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>A window keeps its content view and controller, title, frame, style and key/visible state; nothing is shown.</summary>
+	public class NSWindow : NSResponder
+	{
+		static readonly List<NSWindow> s_windows = new List<NSWindow> ();
+		static NSWindow s_keyWindow, s_mainWindow;
+
+		readonly List<NSWindow> m_children = new List<NSWindow> ();
+		NSView m_contentView;
+		NSViewController m_contentViewController;
+		NSResponder m_firstResponder;
+		CGRect m_frame;
+
+		public NSWindow () : base () { m_contentView = NewContentView (); }
+		public NSWindow (NSCoder coder) : base () { m_contentView = NewContentView (); }
+		protected NSWindow (NSObjectFlag t) : base (t) { m_contentView = NewContentView (); }
+		protected internal NSWindow (IntPtr handle) : base (handle) { m_contentView = NewContentView (); }
+
+		public NSWindow (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base ()
+		{
+			m_frame = contentRect;
+			StyleMask = aStyle;
+			BackingType = bufferingType;
+			m_contentView = NewContentView ();
+		}
+
+		public NSWindow (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation, NSScreen screen)
+			: this (contentRect, aStyle, bufferingType, deferCreation)
+		{
+			Screen = screen;
+		}
+
+		NSView NewContentView ()
+		{
+			var v = new NSView (new CGRect (0, 0, m_frame.Width, m_frame.Height));
+			v.SetWindow (this);
+			return v;
+		}
+
+		/// <summary>The windows on screen, front first.</summary>
+		internal static NSWindow[] OrderedWindows => s_windows.ToArray ();
+		internal static NSWindow CurrentKeyWindow => s_keyWindow;
+		internal static NSWindow CurrentMainWindow => s_mainWindow;
+
+		public static bool AllowsAutomaticWindowTabbing { get; set; } = true;
+
+		public event EventHandler WillClose;
+		public event EventHandler DidBecomeKey;
+		public event EventHandler DidResignKey;
+		public event EventHandler DidBecomeMain;
+		public event EventHandler DidResignMain;
+		public event EventHandler DidResize;
+		public event EventHandler DidMove;
+		public event EventHandler WillEnterFullScreen;
+		public event EventHandler DidEnterFullScreen;
+		public event EventHandler WillExitFullScreen;
+		public event EventHandler DidExitFullScreen;
+		public event EventHandler DidMiniaturize;
+		public event EventHandler DidDeminiaturize;
+		public event EventHandler DidChangeScreen;
+
+		/// <summary>Asked before the window closes by PerformClose; false keeps it open.</summary>
+		public Func<NSObject, bool> WindowShouldClose { get; set; }
+
+		public virtual NSWindowDelegate Delegate { get; set; }
+		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSWindowDelegate; } }
+
+		public virtual NSView ContentView {
+			get { return m_contentView; }
+			set {
+				m_contentView?.SetWindow (null);
+				m_contentView = value;
+				value?.RemoveFromSuperview ();
+				value?.SetWindow (this);
+			}
+		}
+
+		public virtual NSViewController ContentViewController {
+			get { return m_contentViewController; }
+			set {
+				m_contentViewController = value;
+				if (value != null)
+					ContentView = value.View;
+			}
+		}
+
+		public virtual NSWindowController WindowController { get; set; }
+		public virtual string Title { get; set; } = string.Empty;
+		public virtual NSWindowStyle StyleMask { get; set; }
+		public virtual NSBackingStore BackingType { get; set; }
+		public virtual NSWindowLevel Level { get; set; }
+		public virtual NSWindowCollectionBehavior CollectionBehavior { get; set; }
+		public virtual NSWindowTitleVisibility TitleVisibility { get; set; }
+		public virtual bool TitlebarAppearsTransparent { get; set; }
+		public virtual NSAppearance Appearance { get; set; }
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual bool Opaque { get; set; } = true;
+		public virtual bool HasShadow { get; set; } = true;
+		public virtual bool ReleasedWhenClosed { get; set; }
+		public virtual bool MovableByWindowBackground { get; set; }
+		public virtual bool AcceptsMouseMovedEvents { get; set; }
+		public virtual bool IgnoresMouseEvents { get; set; }
+		public virtual bool HidesOnDeactivate { get; set; }
+		public virtual nfloat AlphaValue { get; set; } = 1;
+		public virtual CGSize MinSize { get; set; }
+		public virtual CGSize MaxSize { get; set; }
+		public virtual CGSize ContentMinSize { get; set; }
+		public virtual CGSize ContentMaxSize { get; set; }
+		public virtual string FrameAutosaveName { get; set; }
+		public virtual NSToolbar Toolbar { get; set; }
+		public virtual NSScreen Screen { get; set; }
+		public virtual NSWindow ParentWindow { get; set; }
+		public virtual NSWindow[] ChildWindows => m_children.ToArray ();
+		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
+		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
+		public virtual NSButtonCell DefaultButtonCell { get; set; }
+		public virtual bool IsVisible { get; private set; }
+		public virtual bool IsMiniaturized { get; private set; }
+		public virtual bool IsZoomed { get; private set; }
+		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
+		public virtual bool IsKeyWindow => s_keyWindow == this;
+		public virtual bool IsMainWindow => s_mainWindow == this;
+		public virtual NSWindow AttachedSheet { get; internal set; }
+		public virtual NSWindow SheetParent { get; internal set; }
+
+		public virtual CGRect Frame {
+			get { return m_frame; }
+		}
+
+		public virtual void SetFrame (CGRect frameRect, bool display)
+		{
+			m_frame = frameRect;
+			if (m_contentView != null)
+				m_contentView.Frame = new CGRect (0, 0, frameRect.Width, frameRect.Height);
+			DidResize?.Invoke (this, EventArgs.Empty);
+		}
+
+		public virtual void SetFrame (CGRect frameRect, bool display, bool animate)
+		{
+			SetFrame (frameRect, display);
+		}
+
+		public virtual void SetContentSize (CGSize aSize)
+		{
+			SetFrame (new CGRect (m_frame.X, m_frame.Y, aSize.Width, aSize.Height), true);
+		}
+
+		/// <summary>Moves the window so that its top-left corner is at the point (screen coordinates, y up).</summary>
+		public virtual void SetFrameTopLeftPoint (CGPoint point)
+		{
+			SetFrame (new CGRect (point.X, point.Y - m_frame.Height, m_frame.Width, m_frame.Height), true);
+			DidMove?.Invoke (this, EventArgs.Empty);
+		}
+
+		public virtual void SetFrameOrigin (CGPoint point)
+		{
+			SetFrame (new CGRect (point.X, point.Y, m_frame.Width, m_frame.Height), true);
+			DidMove?.Invoke (this, EventArgs.Empty);
+		}
+
+		public virtual void Center () { }
+		public virtual bool SetFrameUsingName (string name) { return false; }
+		public virtual void SaveFrameUsingName (string name) { }
+
+		public virtual CGPoint ConvertBaseToScreen (CGPoint aPoint) => new CGPoint (aPoint.X + m_frame.X, aPoint.Y + m_frame.Y);
+		public virtual CGPoint ConvertScreenToBase (CGPoint aPoint) => new CGPoint (aPoint.X - m_frame.X, aPoint.Y - m_frame.Y);
+		public virtual CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (aRect.X + m_frame.X, aRect.Y + m_frame.Y, aRect.Width, aRect.Height);
+		public virtual CGRect ConvertRectFromScreen (CGRect aRect) => new CGRect (aRect.X - m_frame.X, aRect.Y - m_frame.Y, aRect.Width, aRect.Height);
+
+		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
+
+		public virtual bool MakeFirstResponder (NSResponder aResponder)
+		{
+			if (m_firstResponder == aResponder)
+				return true;
+			if (m_firstResponder != null && !m_firstResponder.ResignFirstResponder ())
+				return false;
+			if (aResponder != null && !aResponder.BecomeFirstResponder ())
+				return false;
+			m_firstResponder = aResponder;
+			return true;
+		}
+
+		public virtual void OrderFront (NSObject sender)
+		{
+			s_windows.Remove (this);
+			s_windows.Insert (0, this);
+			IsVisible = true;
+		}
+
+		public virtual void OrderBack (NSObject sender)
+		{
+			s_windows.Remove (this);
+			s_windows.Add (this);
+			IsVisible = true;
+		}
+
+		public virtual void OrderOut (NSObject sender)
+		{
+			s_windows.Remove (this);
+			IsVisible = false;
+			if (s_keyWindow == this)
+				s_keyWindow = null;
+		}
+
+		public virtual void MakeKeyWindow ()
+		{
+			if (s_keyWindow == this)
+				return;
+			var old = s_keyWindow;
+			s_keyWindow = this;
+			old?.ResignKeyWindow ();
+			BecomeKeyWindow ();
+		}
+
+		public virtual void MakeMainWindow ()
+		{
+			if (s_mainWindow == this)
+				return;
+			var old = s_mainWindow;
+			s_mainWindow = this;
+			old?.DidResignMain?.Invoke (old, EventArgs.Empty);
+			DidBecomeMain?.Invoke (this, EventArgs.Empty);
+		}
+
+		public virtual void BecomeKeyWindow () { DidBecomeKey?.Invoke (this, EventArgs.Empty); }
+		public virtual void ResignKeyWindow () { DidResignKey?.Invoke (this, EventArgs.Empty); }
+		public virtual bool CanBecomeKeyWindow => true;
+		public virtual bool CanBecomeMainWindow => true;
+
+		public virtual void MakeKeyAndOrderFront (NSObject sender)
+		{
+			OrderFront (sender);
+			if (CanBecomeKeyWindow)
+				MakeKeyWindow ();
+			if (CanBecomeMainWindow)
+				MakeMainWindow ();
+		}
+
+		public virtual void AddChildWindow (NSWindow childWin, NSWindowOrderingMode place)
+		{
+			if (!m_children.Contains (childWin))
+				m_children.Add (childWin);
+			childWin.ParentWindow = this;
+		}
+
+		public virtual void RemoveChildWindow (NSWindow childWin)
+		{
+			m_children.Remove (childWin);
+			if (childWin.ParentWindow == this)
+				childWin.ParentWindow = null;
+		}
+
+		/// <summary>Asks WindowShouldClose (then the delegate's WindowShouldClose) and closes unless refused.</summary>
+		public virtual void PerformClose (NSObject sender)
+		{
+			if (WindowShouldClose != null && !WindowShouldClose (sender))
+				return;
+			if (Delegate != null && !Delegate.WindowShouldClose (sender))
+				return;
+			Close ();
+		}
+
+		public virtual void Close ()
+		{
+			WillClose?.Invoke (this, EventArgs.Empty);
+			Delegate?.WillClose (null);
+			OrderOut (this);
+			if (s_mainWindow == this)
+				s_mainWindow = null;
+			ParentWindow?.RemoveChildWindow (this);
+		}
+
+		public virtual void Miniaturize (NSObject sender) { IsMiniaturized = true; DidMiniaturize?.Invoke (this, EventArgs.Empty); }
+		public virtual void Deminiaturize (NSObject sender) { IsMiniaturized = false; DidDeminiaturize?.Invoke (this, EventArgs.Empty); }
+		public virtual void Zoom (NSObject sender) { IsZoomed = !IsZoomed; }
+
+		public virtual void ToggleFullScreen (NSObject sender)
+		{
+			if (IsFullScreen) {
+				WillExitFullScreen?.Invoke (this, EventArgs.Empty);
+				StyleMask &= ~NSWindowStyle.FullScreenWindow;
+				DidExitFullScreen?.Invoke (this, EventArgs.Empty);
+			} else {
+				WillEnterFullScreen?.Invoke (this, EventArgs.Empty);
+				StyleMask |= NSWindowStyle.FullScreenWindow;
+				DidEnterFullScreen?.Invoke (this, EventArgs.Empty);
+			}
+		}
+
+		readonly Dictionary<NSWindowButton, NSButton> m_standardButtons = new Dictionary<NSWindowButton, NSButton> ();
+
+		/// <summary>The title-bar button of that kind, one per window, kept in the content view's place of the frame.</summary>
+		public virtual NSButton StandardWindowButton (NSWindowButton b)
+		{
+			if (!m_standardButtons.TryGetValue (b, out var button)) {
+				m_standardButtons[b] = button = new NSButton ();
+				m_titleBar.AddSubview (button);
+			}
+			return button;
+		}
+
+		readonly NSView m_titleBar = new NSView ();
+
+		public virtual void Display () { }
+		public virtual void Update () { }
+		public virtual void InvalidateShadow () { }
+		public virtual void ResetCursorRects () { }
+		public virtual void DisableCursorRects () { }
+		public virtual void EnableCursorRects () { }
+		public virtual void InvalidateCursorRectsForView (NSView aView) { }
+
+		readonly Queue<NSEvent> m_posted = new Queue<NSEvent> ();
+
+		/// <summary>Posted events are kept in order; nothing here takes them from the queue but NextEventMatchingMask.</summary>
+		public virtual void PostEvent (NSEvent theEvent, bool atStart)
+		{
+			if (atStart) {
+				var rest = m_posted.ToArray ();
+				m_posted.Clear ();
+				m_posted.Enqueue (theEvent);
+				foreach (var e in rest)
+					m_posted.Enqueue (e);
+			} else
+				m_posted.Enqueue (theEvent);
+		}
+
+		public virtual NSEvent NextEventMatchingMask (NSEventMask mask)
+		{
+			return m_posted.Count > 0 ? m_posted.Dequeue () : null;
+		}
+
+		public virtual void SendEvent (NSEvent theEvent) { }
+	}
+}
