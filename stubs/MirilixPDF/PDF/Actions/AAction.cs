@@ -1,0 +1,82 @@
+// Stand-in for the PDF engine: PDF actions (go to a page view, to another or embedded file, a URI, a launch).
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Actions
+{
+	public abstract class AAction
+	{
+		public enum ActionTypeEnu { GoTo, GoToE, GoToR, GoToRemote, GoTo3DView, URI, Launch }
+
+		protected AAction (Document pDocument, ActionTypeEnu pType) { Document = pDocument; ActionType = pType; }
+
+		public Document Document { get; }
+		public ActionTypeEnu ActionType { get; }
+		/// <summary>The action that runs after this one.</summary>
+		public AAction Next { get; set; }
+
+		public static AAction CreateAction (Document pDocument, ActionTypeEnu pType)
+		{
+			switch (pType) {
+			case ActionTypeEnu.GoToE: return new ActionGoToE (pDocument);
+			case ActionTypeEnu.GoToR: case ActionTypeEnu.GoToRemote: return new ActionGoToR (pDocument);
+			case ActionTypeEnu.URI: return new ActionURI (pDocument);
+			case ActionTypeEnu.Launch: return new ActionLaunch (pDocument);
+			default: return new ActionGoTo (pDocument);
+			}
+		}
+	}
+
+	/// <summary>How a destination shows its page.</summary>
+	public enum DestinationFitEnu { XYZ, Fit, FitH, FitV, FitR, FitB, FitBH, FitBV }
+
+	public class ActionGoTo : AAction
+	{
+		public ActionGoTo (Document pDocument) : base (pDocument, ActionTypeEnu.GoTo) { }
+		protected ActionGoTo (Document pDocument, ActionTypeEnu pType) : base (pDocument, pType) { }
+
+		public Page Page { get; protected set; }
+		public int PageIndex => Page?.Index ?? -1;
+		public DestinationFitEnu Fit { get; protected set; }
+		public float Left { get; protected set; }
+		public float Top { get; protected set; }
+		public float Zoom { get; protected set; }
+		public BBRectangleF FitRect { get; protected set; }
+
+		public void EditXYZ (Page pPage, BBPointF pPoint, float pZoom, bool pRebuild = false) { Page = pPage; Fit = DestinationFitEnu.XYZ; Left = pPoint.X; Top = pPoint.Y; Zoom = pZoom; }
+		public void EditFit (Page pPage, bool pRebuild = false) { Page = pPage; Fit = DestinationFitEnu.Fit; }
+		public void EditFitH (Page pPage, float pTop, bool pRebuild = false) { Page = pPage; Fit = DestinationFitEnu.FitH; Top = pTop; }
+		public void EditFitR (Page pPage, BBRectangleF pRect, bool pRebuild = false) { Page = pPage; Fit = DestinationFitEnu.FitR; FitRect = pRect; }
+	}
+
+	/// <summary>Go to a view in a file embedded in the source document.</summary>
+	public class ActionGoToE : ActionGoTo
+	{
+		public ActionGoToE (Document pDocument) : base (pDocument, ActionTypeEnu.GoToE) { }
+
+		public Document EmbeddedDocument { get; private set; }
+
+		public void EditXYZ (Document pSource, Document pEmbedded, Page pPage, BBPointF pPoint, float pZoom, bool pRebuild) { EmbeddedDocument = pEmbedded; EditXYZ (pPage, pPoint, pZoom); }
+		public void EditFit (Document pSource, Document pEmbedded, Page pPage, bool pRebuild) { EmbeddedDocument = pEmbedded; EditFit (pPage); }
+		public void EditFitH (Document pSource, Document pEmbedded, Page pPage, float pTop, bool pRebuild) { EmbeddedDocument = pEmbedded; EditFitH (pPage, pTop); }
+		public void EditFitR (Document pSource, Document pEmbedded, Page pPage, BBRectangleF pRect, bool pRebuild) { EmbeddedDocument = pEmbedded; EditFitR (pPage, pRect); }
+	}
+
+	/// <summary>Go to a view in another file.</summary>
+	public class ActionGoToR : ActionGoTo
+	{
+		public ActionGoToR (Document pDocument) : base (pDocument, ActionTypeEnu.GoToR) { }
+		public string FileName { get; set; }
+	}
+
+	public class ActionURI : AAction
+	{
+		public ActionURI (Document pDocument) : base (pDocument, ActionTypeEnu.URI) { }
+		public string URI { get; set; }
+	}
+
+	public class ActionLaunch : AAction
+	{
+		public ActionLaunch (Document pDocument) : base (pDocument, ActionTypeEnu.Launch) { }
+		public string FileName { get; set; }
+	}
+}

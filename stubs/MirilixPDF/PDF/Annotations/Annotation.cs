@@ -1,0 +1,226 @@
+// Stand-in for the PDF engine: Annotation, the base of every PDF annotation; it keeps what is set on it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class Annotation
+	{
+		public enum LineEndEnum { None, Butt, ClosedArrow, OpenArrow, ROpenArrow, Diamond, Dot, Square, Circle, Slash, ReverseOpenArrow, ReverseClosedArrow, Open, ReverseOpen }
+		public enum JustificationEnu { Left, Center, Right }
+		public enum BorderEffectEnum { None, Cloud, Cloudy, Clouds }
+		public enum BorderStyleEnu { Solid, Dashed, Inset, CloudDash, NONE }
+
+		protected List<ControlPoint> m_oControlPoints = new List<ControlPoint> ();
+
+		public Annotation () { }
+		public Annotation (AnnotationTypeEnu pType) { Type = pType; }
+
+		public AnnotationTypeEnu Type { get; set; }
+		public string TYPE => Type.ToString ();
+		public Page Page { get; set; }
+		public Document Document => Page?.Document ?? m_oDocument;
+		Document m_oDocument;
+		public void SetDocument (Document pDocument) => m_oDocument = pDocument;
+
+		public string NameID { get; set; } = Guid.NewGuid ().ToString ("N");
+		public string Subject { get; set; }
+		public string Contents { get; set; }
+		public string Label { get; set; }
+		public string DisplayText => !string.IsNullOrEmpty (Subject) ? Subject : Type.ToString ();
+		public string Icon { get; set; }
+		public BBColor Color { get; set; } = BBColor.Red;
+		public BBColor InteriorColor { get; set; } = BBColor.Transparent;
+		public float Opacity { get; set; } = 1f;
+		public bool Locked { get; set; }
+		public bool ReadOnly { get; set; }
+		public bool Hidden { get; set; }
+		public bool ShouldDraw => !Hidden;
+		public bool Moving { get; set; }
+		public bool Checked { get; set; }
+		public bool IsActive { get; private set; }
+		public DateTime ModificationDate { get; set; } = DateTime.Now;
+
+		// Border
+		public BorderStyleEnu BorderStyle { get; set; }
+		public float[] BorderPattern { get; set; }
+		public BorderEffectEnum BorderEffect { get; set; }
+		public float BorderEffectIntensity { get; set; }
+		public float BorderWidth { get; set; } = 1f;
+
+		// Geometry
+		BBRectangleF m_oRect;
+		public virtual BBRectangleF Rect { get => m_oRect; set => m_oRect = value; }
+		public virtual BBRectangleF RectBoxNoBorder {
+			get {
+				var r = Rect;
+				r.Inflate (-BorderWidth / 2f, -BorderWidth / 2f);
+				return r;
+			}
+		}
+		public BBSizeF LayoutSize { get; set; }
+		public BBPointF LayoutLocation { get; set; }
+		public float Rotation { get; set; }
+
+		// Grouping
+		public Annotation GroupParent { get; set; }
+		public List<Annotation> GroupChildren { get; } = new List<Annotation> ();
+		public bool IsGroupedParent => GroupChildren.Count > 0;
+		public bool IsGroupedChild => GroupParent != null;
+
+		public virtual AnnotationPropertyEnu SupportedProperties => (AnnotationPropertyEnu)0;
+
+		/// <summary>The transform from the annotation's own (unrotated) space to page space: a rotation about the rect's centre.</summary>
+		public BBMatrix AAMatrix {
+			get {
+				var m = BBMatrix.Identity;
+				if (Rotation != 0f)
+					m.RotateAt (Rotation, Rect.CenterPoint);
+				return m;
+			}
+		}
+
+		public BBPointF ThroughTheAAMatrix (BBPointF pPoint) => AAMatrix.TransformPoint (pPoint);
+
+		public BBPointF BackThroughTheAAMatrix (BBPointF pPoint)
+		{
+			var m = AAMatrix;
+			if (!m.IsInvertible)
+				return pPoint;
+			m.Invert ();
+			return m.TransformPoint (pPoint);
+		}
+
+		// Control points: by default the four corners of the rect, clockwise from the top left.
+		public virtual List<ControlPoint> ControlPoints {
+			get {
+				var r = Rect;
+				m_oControlPoints = new List<ControlPoint> {
+					new ControlPoint (this, r.TopLeft, ControlPoint.TypeEnum.Point, 0),
+					new ControlPoint (this, r.TopRight, ControlPoint.TypeEnum.Point, 1),
+					new ControlPoint (this, r.BottomRight, ControlPoint.TypeEnum.Point, 2),
+					new ControlPoint (this, r.BottomLeft, ControlPoint.TypeEnum.Point, 3),
+				};
+				return m_oControlPoints;
+			}
+		}
+
+		public virtual List<ControlPoint> ControlPointsHandlebar => new List<ControlPoint> ();
+		public virtual List<ControlPoint> ControlPointsGroup => ControlPoints;
+
+		public virtual ControlPoint GetOppositeControlPoint (ControlPoint pControlPoint)
+		{
+			var cps = ControlPoints;
+			int i = pControlPoint == null ? -1 : cps.FindIndex (c => c.PointF == pControlPoint.PointF);
+			return i < 0 || cps.Count == 0 ? null : cps [(i + cps.Count / 2) % cps.Count];
+		}
+
+		public ControlPoint GetNearestControlPoint (BBPointF pPoint)
+		{
+			return ControlPoints.OrderBy (c => BBPointF.Distance (c.PointF, pPoint)).FirstOrDefault ();
+		}
+
+		/// <summary>Moves a corner: the rect becomes the box between the opposite corner and the new point.</summary>
+		public virtual BBRectangleF CalculateNewRectangle (ControlPoint pControlPoint, BBPointF pPoint)
+		{
+			var opposite = GetOppositeControlPoint (pControlPoint);
+			if (opposite == null)
+				return Rect;
+			var o = opposite.PointF;
+			return BBRectangleF.FromLTRB (Math.Min (o.X, pPoint.X), Math.Min (o.Y, pPoint.Y), Math.Max (o.X, pPoint.X), Math.Max (o.Y, pPoint.Y));
+		}
+
+		public virtual void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
+		{
+			Rect = CalculateNewRectangle (pControlPoint, pPoint);
+		}
+
+		/// <summary>Moves the annotation so its rect's top left is at the point.</summary>
+		public virtual void MoveTo (BBPointF pPoint)
+		{
+			Offset (pPoint.X - Rect.X, pPoint.Y - Rect.Y);
+		}
+
+		public virtual void Offset (float dx, float dy)
+		{
+			var r = Rect;
+			r.Offset (dx, dy);
+			Rect = r;
+		}
+
+		public virtual void Rebuild () { RebuildCount++; }
+		public virtual void Rebuild (string pText) { Rebuild (); }
+		public int RebuildCount { get; private set; }
+
+		public virtual void Activate () { IsActive = true; }
+		public virtual void DeActivate () { IsActive = false; }
+
+		public static bool IsColorTransparent (BBColor pColor) => pColor.A == 0;
+
+		public static BBRectangleF FindBoundingBoxControlPoints (IEnumerable<Annotation> pAnnotations)
+		{
+			var rects = (pAnnotations ?? Enumerable.Empty<Annotation> ()).Where (a => a != null).Select (a => a.Rect).ToList ();
+			if (rects.Count == 0)
+				return BBRectangleF.Empty;
+			return rects.Aggregate (BBRectangleF.Union);
+		}
+
+		public static BBRectangleF FindBoundingBoxControlPoints (IEnumerable<BBPointF> pPoints)
+		{
+			var pts = (pPoints ?? Enumerable.Empty<BBPointF> ()).ToList ();
+			if (pts.Count == 0)
+				return BBRectangleF.Empty;
+			return BBRectangleF.FromLTRB (pts.Min (p => p.X), pts.Min (p => p.Y), pts.Max (p => p.X), pts.Max (p => p.Y));
+		}
+
+		/// <summary>The annotation's settable properties of simple type as "Name=Value" lines.</summary>
+		public virtual string GetData (bool pIncludeRemote = false)
+		{
+			var sb = new StringBuilder ();
+			foreach (var p in DataProperties (GetType ())) {
+				var v = p.GetValue (this);
+				if (v != null)
+					sb.Append (p.Name).Append ('=').Append (Convert.ToString (v is BBColor c ? c.ToArgb () : v, CultureInfo.InvariantCulture)).Append ('\n');
+			}
+			return sb.ToString ();
+		}
+
+		/// <summary>Applies "Name=Value" lines from GetData (of this or another annotation).</summary>
+		public virtual bool SetData (string pData, bool pRebuild = true, bool pRaiseEvent = false)
+		{
+			if (pData == null)
+				return false;
+			var props = DataProperties (GetType ()).ToDictionary (p => p.Name);
+			foreach (var line in pData.Split ('\n')) {
+				var i = line.IndexOf ('=');
+				if (i <= 0 || !props.TryGetValue (line.Substring (0, i), out var p))
+					continue;
+				var s = line.Substring (i + 1);
+				var t = Nullable.GetUnderlyingType (p.PropertyType) ?? p.PropertyType;
+				object v = t == typeof (BBColor) ? BBColor.FromArgb (int.Parse (s, CultureInfo.InvariantCulture))
+					: t.IsEnum ? Enum.Parse (t, s)
+					: Convert.ChangeType (s, t, CultureInfo.InvariantCulture);
+				p.SetValue (this, v);
+			}
+			if (pRebuild)
+				Rebuild ();
+			if (pRaiseEvent)
+				Document?.Documents?.RaiseAnnotationUpdate (this);
+			return true;
+		}
+
+		static IEnumerable<PropertyInfo> DataProperties (Type t)
+		{
+			return t.GetProperties (BindingFlags.Public | BindingFlags.Instance)
+				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID)
+					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (decimal)));
+		}
+
+		public override string ToString () => DisplayText;
+	}
+}

@@ -1,0 +1,180 @@
+// Stand-in for the PDF engine: the other annotation kinds (text, shapes, stamps, links, form widgets, text markup).
+using System;
+using System.Collections.Generic;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class AnnotationFreeText : AnnotationMarkup
+	{
+		public enum FreeTextTypeEnu { FreeText, TypeWriter, Typewriter, TextBox, Callout, Call_out, CloudPlusCallout, CloudCallout, SpeechBubbleCallout, Variable, BBFlag, Flag, Note, Cloud9, CloudPlus, BasicText, BoxOnAnchor }
+
+		public AnnotationFreeText () : base (AnnotationTypeEnu.FreeText) { }
+		public AnnotationFreeText (AnnotationTypeEnu pType) : base (pType) { }
+
+		public FreeTextTypeEnu FreeTextType { get; set; }
+		public JustificationEnu Justification { get; set; }
+		public bool AutosizeTextBox { get; set; }
+		public string DefaultStyle { get; set; }
+
+		// Callout: start (arrow tip), knee and end (on the box).
+		public List<BBPointF> CalloutStartPoints { get; set; } = new List<BBPointF> ();
+		public BBPointF CalloutKnee { get; set; }
+		public BBPointF CalloutEnd { get; set; }
+		public bool HasCallout => CalloutStartPoints.Count > 0;
+		public LineEndEnum CalloutLineEnd { get; set; }
+
+		// Cloud+ pairing
+		public AnnotationFreeText Cloud { get; set; }
+		public bool IsValidCloud => Cloud != null;
+	}
+
+	public class AnnotationLine : AnnotationMarkup
+	{
+		public AnnotationLine () : base (AnnotationTypeEnu.Line) { }
+		public AnnotationLine (AnnotationTypeEnu pType) : base (pType) { }
+
+		public BBPointF StartPoint { get; set; }
+		public BBPointF EndPoint { get; set; }
+		public LineEndEnum LineStart { get; set; }
+		public LineEndEnum LineEnd { get; set; }
+		public float LeaderLength { get; set; }
+		public float LeaderExtension { get; set; }
+		public bool Caption { get; set; }
+
+		public override BBRectangleF Rect {
+			get => FindBoundingBoxControlPoints (new [] { StartPoint, EndPoint });
+			set {
+				var old = Rect;
+				float sx = old.Width == 0 ? 1 : value.Width / old.Width, sy = old.Height == 0 ? 1 : value.Height / old.Height;
+				StartPoint = new BBPointF (value.X + (StartPoint.X - old.X) * sx, value.Y + (StartPoint.Y - old.Y) * sy);
+				EndPoint = new BBPointF (value.X + (EndPoint.X - old.X) * sx, value.Y + (EndPoint.Y - old.Y) * sy);
+			}
+		}
+
+		public override List<ControlPoint> ControlPoints {
+			get {
+				m_oControlPoints = new List<ControlPoint> {
+					new ControlPoint (this, StartPoint, ControlPoint.TypeEnum.Point, 0),
+					new ControlPoint (this, EndPoint, ControlPoint.TypeEnum.Point, 1),
+				};
+				return m_oControlPoints;
+			}
+		}
+
+		public override void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
+		{
+			if (pControlPoint?.Index == 0)
+				StartPoint = pPoint;
+			else if (pControlPoint?.Index == 1)
+				EndPoint = pPoint;
+		}
+
+		public override void Offset (float dx, float dy)
+		{
+			StartPoint = new BBPointF (StartPoint.X + dx, StartPoint.Y + dy);
+			EndPoint = new BBPointF (EndPoint.X + dx, EndPoint.Y + dy);
+		}
+
+		/// <summary>Length in PDF points and scaled by the measure.</summary>
+		public float LengthPoints => BBPointF.Distance (StartPoint, EndPoint);
+		public double GetLengthScaled () => Measure?.ScaleDistance (LengthPoints) ?? LengthPoints;
+		public override string MeasurementText => Measure?.FormatDistanceScaled (GetLengthScaled ()) ?? string.Empty;
+	}
+
+	public class AnnotationText : AnnotationMarkup
+	{
+		public AnnotationText () : base (AnnotationTypeEnu.Text) { }
+		public bool Open { get; set; }
+	}
+
+	public class AnnotationSquare : AnnotationMarkup
+	{
+		public AnnotationSquare () : base (AnnotationTypeEnu.Rectangle) { }
+	}
+
+	public class AnnotationCircle : AnnotationMarkup
+	{
+		public AnnotationCircle () : base (AnnotationTypeEnu.Circle) { }
+	}
+
+	public class AnnotationArc : AnnotationMarkup
+	{
+		public AnnotationArc () : base (AnnotationTypeEnu.Arc) { }
+		public float StartAngle { get; set; }
+		public float SweepAngle { get; set; }
+		public bool HasHatchPattern { get; set; }
+	}
+
+	public class AnnotationBRXStamp : AnnotationMarkup
+	{
+		public AnnotationBRXStamp () : base (AnnotationTypeEnu.Stamp) { }
+		public string StampName { get; set; }
+	}
+
+	public class AnnotationFileAttachment : AnnotationMarkup
+	{
+		public AnnotationFileAttachment () : base (AnnotationTypeEnu.FileAttachment) { }
+		public string FileName { get; set; }
+		public byte[] FileData { get; set; }
+	}
+
+	public class AnnotationBBImage : AnnotationMarkup
+	{
+		public AnnotationBBImage () : base (AnnotationTypeEnu.Image) { }
+		public string ImagePath { get; set; }
+	}
+
+	public class AnnotationHyperlink : AnnotationMarkup
+	{
+		public AnnotationHyperlink () : base (AnnotationTypeEnu.Hyperlink) { }
+		public string Uri { get; set; }
+	}
+
+	public class AnnotationCaret : AnnotationMarkup
+	{
+		public AnnotationCaret () : base (AnnotationTypeEnu.Caret) { }
+	}
+
+	public class AnnotationRedact : AnnotationMarkup
+	{
+		public AnnotationRedact () : base (AnnotationTypeEnu.Redact) { }
+	}
+
+	public class AnnotationTextMarkup : AnnotationMarkup
+	{
+		public AnnotationTextMarkup () { }
+		public AnnotationTextMarkup (AnnotationTypeEnu pType) : base (pType) { }
+		public override bool IsTextMarkup => true;
+		public List<BBRectangleF> QuadRects { get; } = new List<BBRectangleF> ();
+	}
+
+	public class AnnotationHighlight : AnnotationTextMarkup
+	{
+		public AnnotationHighlight () : base (AnnotationTypeEnu.Highlight) { }
+	}
+
+	public class AnnotationUnderline : AnnotationTextMarkup
+	{
+		public AnnotationUnderline () : base (AnnotationTypeEnu.Underline) { }
+	}
+
+	public class AnnotationStrikeOut : AnnotationTextMarkup
+	{
+		public AnnotationStrikeOut () : base (AnnotationTypeEnu.StrikeOut) { }
+	}
+
+	public class AnnotationPopup : Annotation
+	{
+		public AnnotationPopup () : base (AnnotationTypeEnu.Popup) { }
+		public AnnotationMarkup Parent { get; set; }
+		public bool Open { get; set; }
+	}
+
+	public class AnnotationWidget : Annotation
+	{
+		public AnnotationWidget () : base (AnnotationTypeEnu.Markup) { }
+		public string FieldName { get; set; }
+		public string Value { get; set; }
+	}
+}

@@ -1,0 +1,46 @@
+// Stand-in for the PDF engine: AnnotationMarkup, an annotation the user draws, with text, grouping and measurement.
+using System;
+using System.Collections.Generic;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Measurement;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class AnnotationMarkup : Annotation
+	{
+		public AnnotationMarkup () { }
+		public AnnotationMarkup (AnnotationTypeEnu pType) : base (pType) { }
+
+		public string RichText { get; set; }
+		public string Author { get; set; }
+		public DateTime CreationDate { get; set; } = DateTime.Now;
+		public AnnotationMarkup InReplyTo { get; set; }
+		public List<AnnotationMarkup> Replies { get; } = new List<AnnotationMarkup> ();
+		public List<object> Attachments { get; } = new List<object> ();
+		public bool Filtered { get; set; }
+		public virtual bool IsTextMarkup => false;
+		public bool RemoteMarkup { get; set; }
+		public string Sequence { get; set; }
+		public float CaptionRotation { get; set; }
+		public string MeasureIntent { get; set; }
+
+		// Grouping
+		public string GroupID { get; set; }
+		public int GroupNesting { get; set; }
+		public bool IsGrouped => !string.IsNullOrEmpty (GroupID) || IsGroupedChild || IsGroupedParent;
+
+		// Measurement
+		public Measure Measure { get; set; }
+		public virtual bool IsMeasure => Measure != null;
+		public virtual bool SupportsDepth => false;
+		public float Depth { get; set; }
+		public MeasureUnit DepthUnit { get; set; }
+
+		/// <summary>The measurement text, formatted with the measure's unit and precision.</summary>
+		public virtual string MeasurementText => string.Empty;
+
+		public virtual void ReformatMeasure () => Rebuild ();
+
+		public virtual void Edit () { Rebuild (); }
+	}
+}

@@ -1,0 +1,85 @@
+// Stand-in for the PDF engine: the measurement annotations; each computes its value from its points and its Measure.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Measurement;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class AnnotationMeasureArea : AnnotationPolygon
+	{
+		public AnnotationMeasureArea () : base (AnnotationTypeEnu.AreaMeasure) { }
+
+		/// <summary>Holes cut out of the area.</summary>
+		public List<List<PolyPointItem>> Cutouts { get; } = new List<List<PolyPointItem>> ();
+		public List<List<PolyPointItem>> AlternatePaths { get; } = new List<List<PolyPointItem>> ();
+		public override bool SupportsDepth => true;
+
+		/// <summary>Area in square PDF points, less the cut-outs.</summary>
+		public float AreaPoints => Math.Max (0f, PolygonArea (GetPoints ()) - Cutouts.Sum (c => PolygonArea (c.Select (p => p.Point).ToList ())));
+		public float PerimeterPoints => PathLength (GetPoints (), true);
+
+		public double GetAreaScaled () => Measure?.ScaleArea (AreaPoints) ?? AreaPoints;
+		public double GetPerimeterScaled () => Measure?.ScaleDistance (PerimeterPoints) ?? PerimeterPoints;
+		public double GetVolumeScaled () => GetAreaScaled () * Depth;
+
+		public override string MeasurementText => Measure?.FormatAreaScaled (GetAreaScaled ()) ?? string.Empty;
+	}
+
+	public class AnnotationMeasurePerimeter : AnnotationPolyline
+	{
+		public AnnotationMeasurePerimeter () : base (AnnotationTypeEnu.PerimeterMeasure) { }
+
+		public float LengthPoints => PathLength (GetPoints (), IsClosed);
+		public double GetPerimeterScaled () => Measure?.ScaleDistance (LengthPoints) ?? LengthPoints;
+		public override string MeasurementText => Measure?.FormatDistanceScaled (GetPerimeterScaled ()) ?? string.Empty;
+	}
+
+	public class AnnotationMeasurePolylength : AnnotationMeasurePerimeter
+	{
+	}
+
+	public class AnnotationMeasureCount : AnnotationPolyBase
+	{
+		public AnnotationMeasureCount () : base (AnnotationTypeEnu.MeasureCount) { }
+
+		/// <summary>One count per point placed.</summary>
+		public int Count => Points.Count;
+		public override string MeasurementText => Count.ToString ();
+	}
+
+	public class AnnotationMeasureRadius : AnnotationMarkup
+	{
+		public AnnotationMeasureRadius () : base (AnnotationTypeEnu.RadiusMeasure) { }
+
+		public BBPointF Center => Rect.CenterPoint;
+		public float RadiusPoints => Math.Min (Rect.Width, Rect.Height) / 2f;
+		public double GetRadiusScaled () => Measure?.ScaleDistance (RadiusPoints) ?? RadiusPoints;
+		public double GetAreaScaled () { var r = GetRadiusScaled (); return Math.PI * r * r; }
+		public override string MeasurementText => Measure?.FormatDistanceScaled (GetRadiusScaled ()) ?? string.Empty;
+	}
+
+	public class AnnotationMeasureDiameter : AnnotationMeasureRadius
+	{
+		public double GetDiameterScaled () => GetRadiusScaled () * 2;
+		public override string MeasurementText => Measure?.FormatDistanceScaled (GetDiameterScaled ()) ?? string.Empty;
+	}
+
+	public class AnnotationMeasureAngle : AnnotationPolyline
+	{
+		public AnnotationMeasureAngle () : base (AnnotationTypeEnu.AngleMeasure) { }
+
+		/// <summary>The angle at the middle point of three, in degrees.</summary>
+		public float Angle {
+			get {
+				if (Points.Count < 3)
+					return 0f;
+				var a = Points [0].Point - Points [1].Point; var b = Points [2].Point - Points [1].Point;
+				var r = Math.Atan2 (b.Y, b.X) - Math.Atan2 (a.Y, a.X);
+				var d = Math.Abs (r * 180.0 / Math.PI);
+				return (float)(d > 180 ? 360 - d : d);
+			}
+		}
+	}
+}

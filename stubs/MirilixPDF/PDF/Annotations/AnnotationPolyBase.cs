@@ -1,0 +1,118 @@
+// Stand-in for the PDF engine: AnnotationPolyBase, a markup made of a list of points; its rect bounds them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class AnnotationPolyBase : AnnotationMarkup
+	{
+		public AnnotationPolyBase () { }
+		public AnnotationPolyBase (AnnotationTypeEnu pType) : base (pType) { }
+
+		public List<PolyPointItem> Points { get; set; } = new List<PolyPointItem> ();
+		public virtual bool IsClosed { get; set; }
+
+		public override BBRectangleF Rect {
+			get => Points.Count == 0 ? base.Rect : FindBoundingBoxControlPoints (Points.Select (p => p.Point));
+			set {
+				var old = Rect;
+				if (Points.Count == 0 || old.Width == 0 || old.Height == 0) {
+					base.Rect = value;
+					return;
+				}
+				// Maps the points from the old box onto the new one.
+				float sx = value.Width / old.Width, sy = value.Height / old.Height;
+				foreach (var p in Points) {
+					p.Point = new BBPointF (value.X + (p.Point.X - old.X) * sx, value.Y + (p.Point.Y - old.Y) * sy);
+				}
+			}
+		}
+
+		public override List<ControlPoint> ControlPoints {
+			get {
+				m_oControlPoints = Points.Select ((p, i) => new ControlPoint (this, p.Point, ControlPoint.TypeEnum.Point, i)).ToList ();
+				return m_oControlPoints;
+			}
+		}
+
+		public override void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
+		{
+			if (pControlPoint != null && pControlPoint.Index >= 0 && pControlPoint.Index < Points.Count)
+				Points [pControlPoint.Index].Point = pPoint;
+		}
+
+		public override void Offset (float dx, float dy)
+		{
+			if (Points.Count == 0) {
+				base.Offset (dx, dy);
+				return;
+			}
+			foreach (var p in Points)
+				p.Offset (dx, dy);
+		}
+
+		public BBPointF[] GetPoints () => Points.Select (p => p.Point).ToArray ();
+
+		/// <summary>Sum of the segment lengths, with the closing segment when the shape is closed.</summary>
+		public static float PathLength (IList<BBPointF> pPoints, bool pClosed)
+		{
+			float len = 0f;
+			for (int i = 1; i < pPoints.Count; i++)
+				len += BBPointF.Distance (pPoints [i - 1], pPoints [i]);
+			if (pClosed && pPoints.Count > 2)
+				len += BBPointF.Distance (pPoints [pPoints.Count - 1], pPoints [0]);
+			return len;
+		}
+
+		/// <summary>Shoelace area of the polygon.</summary>
+		public static float PolygonArea (IList<BBPointF> pPoints)
+		{
+			double a = 0;
+			for (int i = 0; i < pPoints.Count; i++) {
+				var p = pPoints [i]; var q = pPoints [(i + 1) % pPoints.Count];
+				a += (double)p.X * q.Y - (double)q.X * p.Y;
+			}
+			return (float)Math.Abs (a / 2.0);
+		}
+	}
+
+	public class AnnotationPolygon : AnnotationPolyBase
+	{
+		public AnnotationPolygon () : base (AnnotationTypeEnu.Polygon) { IsClosed = true; }
+		public AnnotationPolygon (AnnotationTypeEnu pType) : base (pType) { IsClosed = true; }
+	}
+
+	public class AnnotationPolyline : AnnotationPolyBase
+	{
+		public AnnotationPolyline () : base (AnnotationTypeEnu.Polyline) { }
+		public AnnotationPolyline (AnnotationTypeEnu pType) : base (pType) { }
+	}
+
+	public class AnnotationInk : AnnotationPolyBase
+	{
+		List<PolyPointItem> m_oCurrentPath;
+
+		public AnnotationInk () : base (AnnotationTypeEnu.Ink) { }
+
+		public List<List<PolyPointItem>> Paths { get; } = new List<List<PolyPointItem>> ();
+		public int BlendMode { get; set; }
+
+		public void BeginAddPath () { m_oCurrentPath = new List<PolyPointItem> (); }
+		public void AddPath (BBPointF pPoint)
+		{
+			if (m_oCurrentPath == null)
+				BeginAddPath ();
+			var p = new PolyPointItem (pPoint);
+			m_oCurrentPath.Add (p);
+			Points.Add (p);
+		}
+		public void EndAddPath ()
+		{
+			if (m_oCurrentPath != null && m_oCurrentPath.Count > 0)
+				Paths.Add (m_oCurrentPath);
+			m_oCurrentPath = null;
+		}
+	}
+}

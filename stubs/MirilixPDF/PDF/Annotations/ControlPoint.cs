@@ -1,0 +1,41 @@
+// Stand-in for the PDF engine: ControlPoint, a handle on an annotation that the user drags.
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class ControlPoint
+	{
+		public enum TypeEnum { Point, Diamond, Anchor, Caption, Rotation, Range, Group, Rotate, Radius, BoundRect, Ball, Line, Center }
+		public enum EditControlPointEnu { None, Add, Subtract, Convert }
+		public enum CursorTypeEnum { All, LeftRight, UpDown, Rotation }
+
+		public const float CONTROL_POINT_SELECTION_RADIUS = 6f;
+		public const float CONTROL_POINT_DISPLAY_RADIUS = 4f;
+
+		public ControlPoint (Annotation pAnnotation, BBPointF pPoint, TypeEnum pType)
+		{
+			Annotation = pAnnotation;
+			PointF = pPoint;
+			Type = pType;
+		}
+
+		public ControlPoint (Annotation pAnnotation, BBPointF pPoint, TypeEnum pType, int pIndex) : this (pAnnotation, pPoint, pType)
+		{
+			Index = pIndex;
+		}
+
+		public Annotation Annotation { get; set; }
+		public BBPointF PointF { get; set; }
+		public float X => PointF.X;
+		public float Y => PointF.Y;
+		public TypeEnum Type { get; set; }
+		public TypeEnum BallType { get; set; }
+		public int Index { get; set; }
+		public int Group { get; set; }
+		public float CaptionRotation { get; set; }
+		public CursorTypeEnum CursorType { get; set; }
+		public bool IsHandlebar { get; set; }
+
+		public BBPointF GetScaledPointF (float pScaleX, float pScaleY) => new BBPointF (PointF.X * pScaleX, PointF.Y * pScaleY);
+	}
+}

@@ -1,0 +1,132 @@
+// Stand-in for the PDF engine: the annotations of a page; adding and deleting raise the document events.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Mirilix.PDF.Annotations
+{
+	public class PageAnnotations : IEnumerable<Annotation>
+	{
+		readonly List<Annotation> m_oItems = new List<Annotation> ();
+		readonly Page m_oPage;
+
+		public PageAnnotations (Page pPage) { m_oPage = pPage; }
+
+		public int Count => m_oItems.Count;
+		public Annotation this [int i] => m_oItems [i];
+		public bool IsLoaded { get; private set; }
+
+		/// <summary>The kind of annotation each type creates.</summary>
+		static Annotation Create (AnnotationTypeEnu pType)
+		{
+			switch (pType) {
+			case AnnotationTypeEnu.Line: case AnnotationTypeEnu.LeaderLine: case AnnotationTypeEnu.Arrow: case AnnotationTypeEnu.ArrowLine:
+			case AnnotationTypeEnu.LengthMeasure: case AnnotationTypeEnu.AnnotationLine: case AnnotationTypeEnu.ANNOT_LINE:
+				return new AnnotationLine (pType);
+			case AnnotationTypeEnu.Ink: case AnnotationTypeEnu.AnnotationInk: case AnnotationTypeEnu.Pen: case AnnotationTypeEnu.Highlighter:
+				return new AnnotationInk { Type = pType };
+			case AnnotationTypeEnu.FreeText: case AnnotationTypeEnu.PlainText: case AnnotationTypeEnu.Cloud9: case AnnotationTypeEnu.Textbox: case AnnotationTypeEnu.TextBox:
+			case AnnotationTypeEnu.Typewriter: case AnnotationTypeEnu.Callout: case AnnotationTypeEnu.Note: case AnnotationTypeEnu.Flag:
+				return new AnnotationFreeText (pType);
+			case AnnotationTypeEnu.Text:
+				return new AnnotationText ();
+			case AnnotationTypeEnu.Stamp: case AnnotationTypeEnu.BRXStamp:
+				return new AnnotationBRXStamp { Type = pType };
+			case AnnotationTypeEnu.Polygon: case AnnotationTypeEnu.CloudPlus: case AnnotationTypeEnu.Cloud: case AnnotationTypeEnu.ANNOT_POLY:
+				return new AnnotationPolygon (pType);
+			case AnnotationTypeEnu.Polyline: case AnnotationTypeEnu.ANNOT_POLY_LINE:
+				return new AnnotationPolyline (pType);
+			case AnnotationTypeEnu.MeasureRadius: case AnnotationTypeEnu.RadiusMeasure:
+				return new AnnotationMeasureRadius { Type = pType };
+			case AnnotationTypeEnu.DiameterMeasure:
+				return new AnnotationMeasureDiameter { Type = pType };
+			case AnnotationTypeEnu.MeasureCount: case AnnotationTypeEnu.Count:
+				return new AnnotationMeasureCount { Type = pType };
+			case AnnotationTypeEnu.AreaMeasure: case AnnotationTypeEnu.AnnotationMeasureArea: case AnnotationTypeEnu.VolumeMeasure:
+				return new AnnotationMeasureArea { Type = pType };
+			case AnnotationTypeEnu.PerimeterMeasure: case AnnotationTypeEnu.MeasurePerimeter: case AnnotationTypeEnu.PolylineMeasure:
+				return new AnnotationMeasurePerimeter { Type = pType };
+			case AnnotationTypeEnu.AngleMeasure:
+				return new AnnotationMeasureAngle { Type = pType };
+			case AnnotationTypeEnu.Hyperlink: case AnnotationTypeEnu.HYPERLINK: case AnnotationTypeEnu.Link:
+				return new AnnotationHyperlink { Type = pType };
+			case AnnotationTypeEnu.Rectangle: case AnnotationTypeEnu.ANNOT_RECT:
+				return new AnnotationSquare { Type = pType };
+			case AnnotationTypeEnu.Circle: case AnnotationTypeEnu.Ellipse: case AnnotationTypeEnu.ANNOT_CIRCLE:
+				return new AnnotationCircle { Type = pType };
+			case AnnotationTypeEnu.Arc: case AnnotationTypeEnu.ANNOT_ARC:
+				return new AnnotationArc { Type = pType };
+			case AnnotationTypeEnu.FileAttachment: case AnnotationTypeEnu.AnnotationFileAttachment:
+				return new AnnotationFileAttachment { Type = pType };
+			case AnnotationTypeEnu.Image: case AnnotationTypeEnu.BBImage:
+				return new AnnotationBBImage { Type = pType };
+			case AnnotationTypeEnu.Caret:
+				return new AnnotationCaret ();
+			case AnnotationTypeEnu.Redact:
+				return new AnnotationRedact ();
+			case AnnotationTypeEnu.Highlight: case AnnotationTypeEnu.TextHighlight: case AnnotationTypeEnu.AnnotationTypeHighlight:
+				return new AnnotationHighlight { Type = pType };
+			case AnnotationTypeEnu.Underline: case AnnotationTypeEnu.TextUnderLine: case AnnotationTypeEnu.AnnotationTypeUnderline:
+				return new AnnotationUnderline { Type = pType };
+			case AnnotationTypeEnu.StrikeOut: case AnnotationTypeEnu.StrikeThru: case AnnotationTypeEnu.TextStrikeOut: case AnnotationTypeEnu.AnnotationTypeStrikeout:
+				return new AnnotationStrikeOut { Type = pType };
+			case AnnotationTypeEnu.Popup:
+				return new AnnotationPopup ();
+			default:
+				return new AnnotationMarkup (pType);
+			}
+		}
+
+		/// <summary>Creates an annotation of the type on this page and adds it.</summary>
+		public Annotation Add (AnnotationTypeEnu pType)
+		{
+			var a = Create (pType);
+			Add (a);
+			return a;
+		}
+
+		public void Add (Annotation pAnnotation)
+		{
+			if (pAnnotation == null || m_oItems.Contains (pAnnotation))
+				return;
+			pAnnotation.Page = m_oPage;
+			m_oItems.Add (pAnnotation);
+			m_oPage?.Document?.Documents?.RaiseAnnotationAdd (pAnnotation);
+		}
+
+		/// <summary>Creates an annotation from its type name and data (as Annotation.GetData gives).</summary>
+		public Annotation Add (string pType, string pData, bool pRebuild, bool pRaiseEvent)
+		{
+			if (!Enum.TryParse (pType, true, out AnnotationTypeEnu type))
+				return null;
+			var a = Create (type);
+			a.SetData (pData, pRebuild, false);
+			a.Page = m_oPage;
+			m_oItems.Add (a);
+			if (pRaiseEvent)
+				m_oPage?.Document?.Documents?.RaiseAnnotationAdd (a);
+			return a;
+		}
+
+		public bool Delete (Annotation pAnnotation)
+		{
+			if (!m_oItems.Remove (pAnnotation))
+				return false;
+			m_oPage?.Document?.Documents?.RaiseAnnotationDelete (pAnnotation);
+			return true;
+		}
+
+		public bool Remove (Annotation pAnnotation) => Delete (pAnnotation);
+		public bool Contains (Annotation pAnnotation) => m_oItems.Contains (pAnnotation);
+		public int IndexOf (Annotation pAnnotation) => m_oItems.IndexOf (pAnnotation);
+
+		/// <summary>Annotations of the file cannot be read here; loading marks the list as loaded.</summary>
+		public void Load (bool pForce, bool pRaiseEvents) { IsLoaded = true; }
+
+		public IEnumerable<Annotation> AnnotationsWithRemote => m_oItems;
+
+		public IEnumerator<Annotation> GetEnumerator () => m_oItems.GetEnumerator ();
+		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
+	}
+}

@@ -1,0 +1,67 @@
+// Stand-in for the PDF engine: PDFFactory, which holds the platform's factory (Worker) that the engine calls back.
+using System;
+
+namespace Mirilix.PDF.Dependencies
+{
+	public static class PDFFactory
+	{
+		/// <summary>The factory the platform installed with Create.</summary>
+		public static AFactoryComponents Worker { get; private set; }
+
+		public static void Create (AFactoryComponents pFactory)
+		{
+			Worker = pFactory ?? throw new ArgumentNullException (nameof (pFactory));
+		}
+	}
+
+	/// <summary>What the engine asks of the platform. The platform's subclass answers the licence checks; nothing here passes them.</summary>
+	public abstract class AFactoryComponents
+	{
+		readonly Events m_oEvents = new Events ();
+		readonly Lazy<FontCache> m_oFontCache = new Lazy<FontCache> (() => new FontCache ());
+		IPDFGraphicsFactory m_oActiveGraphicsFactory;
+
+		public abstract bool RegistrationCheck ();
+		public abstract bool RegistrationShow ();
+
+		public virtual bool ShouldBlend => false;
+
+		public virtual IEvents GetEvents () => m_oEvents;
+		public virtual FontCache GetFontCache () => m_oFontCache.Value;
+		public virtual IInvoker GetInvoker () => DirectInvoker.Instance;
+
+		/// <summary>A graphics factory for this platform; the first one made becomes the active one.</summary>
+		public virtual IPDFGraphicsFactory CreatePDFGraphicsFactory ()
+		{
+			return m_oActiveGraphicsFactory ?? (m_oActiveGraphicsFactory = new PDFGraphicsFactory ());
+		}
+
+		public virtual IPDFGraphicsFactory GetActiveGraphicsFactory () => CreatePDFGraphicsFactory ();
+		public void SetActiveGraphicsFactory (IPDFGraphicsFactory pFactory) => m_oActiveGraphicsFactory = pFactory;
+
+		public virtual void RebuildDocEvent (Document pDocument, string pText) { }
+	}
+
+	/// <summary>Runs an action for the engine; the plain one runs it at once on the calling thread.</summary>
+	public interface IInvoker
+	{
+		void Invoke (Action pAction);
+		void BeginInvoke (Action pAction);
+	}
+
+	class DirectInvoker : IInvoker
+	{
+		public static readonly DirectInvoker Instance = new DirectInvoker ();
+		public void Invoke (Action pAction) => pAction?.Invoke ();
+		public void BeginInvoke (Action pAction) => pAction?.Invoke ();
+	}
+
+	/// <summary>The fonts the engine knows by name.</summary>
+	public class FontCache
+	{
+		public string Helvetica => "Helvetica";
+		public string[] Standard => new [] { "Courier", "Helvetica", "Times-Roman", "Symbol", "ZapfDingbats" };
+		public string[] SystemFonts => Array.Empty<string> ();
+		public string[] SystemFontCollections => Array.Empty<string> ();
+	}
+}

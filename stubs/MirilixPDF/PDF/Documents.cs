@@ -1,0 +1,142 @@
+// Stand-in for the PDF engine: Documents, the open documents and the events raised about them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Mirilix.PDF.Actions;
+using Mirilix.PDF.Annotations;
+
+namespace Mirilix.PDF
+{
+	public class Documents : IEnumerable<Document>
+	{
+		public enum DocumentOpenResultEnu { None, Open, Successful, AlreadyOpen, BadPassword, Cancelled, NotFound, Error, Failed, Invalid }
+
+		readonly List<Document> m_oDocuments = new List<Document> ();
+
+		public Documents (object pOwner) { }
+
+		public event HandlerDocumentBool OnDocOpen;
+		public event HandlerDocument OnDocOpened;
+		public event HandlerDocument OnDocClose;
+		public event HandlerDocumentBool OnDocClosed;
+		public event HandlerDocument OnDocSave;
+		public event HandlerDocument OnDocSaved;
+		public event HandlerDocument OnDocDirty;
+		public event HandlerDocument OnDocUnloaded;
+		public event HandlerDocument OnBeforeDocUnload;
+		public event HandlerDocument OnDocReactivate;
+		public event HandlerDocumentString OnDocError;
+		public event HandlerDocumentProgress OnProgressDoc;
+		public event HandlerDocument OnProgressReset;
+		public event HandlerPageProgress OnProgressLoad;
+		public event HandlerPageProgress OnProgressDraw;
+		public event HandlerPage OnPageRotate;
+		public event HandlerPage OnPageLoaded;
+		public event HandlerPage OnPageLoading;
+		public event HandlerPage OnPageUnloaded;
+		public event HandlerPage OnPageDraw;
+		public event HandlerAnnotation OnAnnotationBeforeUpdate;
+		public event HandlerAnnotation OnAnnotationAdd;
+		public event HandlerAnnotation OnAnnotationUpdate;
+		public event HandlerAnnotation OnAnnotationDelete;
+		public event HandlerAnnotation OnAnnotationGroup;
+		public event HandlerAnnotations OnAnnotationUngroup;
+		public event HandlerAnnotation OnAnnotationParentUpdate;
+		public event HandlerDocumentStringBool OnBatchAnnotationBegin;
+		public event HandlerDocument OnBatchAnnotationEnd;
+		public event HandlerDocumentBool OnSequencesUpdated;
+		public event Action<Mirilix.PDF.Sequences.BSISequenceItem> OnSequenceUpdated;
+		public event Action<AAction, object, bool> OnAction;
+
+		public int Count => m_oDocuments.Count;
+		public Document this [int i] => m_oDocuments [i];
+		public bool Contains (Document pDocument) => m_oDocuments.Contains (pDocument);
+		public IEnumerator<Document> GetEnumerator () => m_oDocuments.GetEnumerator ();
+		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
+
+		/// <summary>Opens a PDF file: the document's pages come from the file's page tree.</summary>
+		public Document Open (string pPath, bool pReadOnly, out DocumentOpenResultEnu pResult, bool pActivate = true, object pCloudDocument = null)
+		{
+			var existing = m_oDocuments.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
+			if (existing != null) {
+				pResult = DocumentOpenResultEnu.AlreadyOpen;
+				return existing;
+			}
+			if (!File.Exists (pPath)) {
+				pResult = DocumentOpenResultEnu.NotFound;
+				return null;
+			}
+			if (!PdfFileReader.IsPdf (pPath)) {
+				pResult = DocumentOpenResultEnu.Invalid;
+				return null;
+			}
+			var doc = Document.FromFile (this, pPath);
+			doc.ReadOnly = pReadOnly;
+			m_oDocuments.Add (doc);
+			OnDocOpen?.Invoke (doc, pActivate);
+			OnDocOpened?.Invoke (doc);
+			pResult = DocumentOpenResultEnu.Open;
+			return doc;
+		}
+
+		public Document Open (string pPath, out DocumentOpenResultEnu pResult) => Open (pPath, false, out pResult);
+
+		/// <summary>A new document that is not yet on disk; it starts with no pages.</summary>
+		public Document CreateNewDocument (string pFileName, bool pActivate)
+		{
+			var doc = new Document (this, pFileName) { IsNew = true };
+			m_oDocuments.Add (doc);
+			OnDocOpen?.Invoke (doc, pActivate);
+			OnDocOpened?.Invoke (doc);
+			return doc;
+		}
+
+		public Document CreateTempDocument (string pFileName)
+		{
+			return new Document (this, pFileName) { IsTemp = true, IsNew = true };
+		}
+
+		public void ActivateNewDocument (Document pDocument)
+		{
+			if (pDocument != null && !m_oDocuments.Contains (pDocument))
+				m_oDocuments.Add (pDocument);
+		}
+
+		public bool Close (Document pDocument, bool pSave)
+		{
+			if (pDocument == null || !m_oDocuments.Contains (pDocument))
+				return false;
+			OnDocClose?.Invoke (pDocument);
+			if (pSave)
+				pDocument.Save ();
+			m_oDocuments.Remove (pDocument);
+			OnDocClosed?.Invoke (pDocument, pSave);
+			return true;
+		}
+
+		public bool CloseAll (bool pSave, bool pPrompt)
+		{
+			foreach (var d in m_oDocuments.ToList ())
+				Close (d, pSave);
+			return true;
+		}
+
+		internal void RaiseDocSave (Document d) => OnDocSave?.Invoke (d);
+		internal void RaiseDocSaved (Document d) => OnDocSaved?.Invoke (d);
+		internal void RaiseDocDirty (Document d) => OnDocDirty?.Invoke (d);
+		internal void RaiseDocError (Document d, string s) => OnDocError?.Invoke (d, s);
+		internal void RaisePageRotate (Page p) => OnPageRotate?.Invoke (p);
+		internal void RaiseAnnotationBeforeUpdate (Annotation a) => OnAnnotationBeforeUpdate?.Invoke (a);
+		internal void RaiseAnnotationAdd (Annotation a) => OnAnnotationAdd?.Invoke (a);
+		internal void RaiseAnnotationUpdate (Annotation a) => OnAnnotationUpdate?.Invoke (a);
+		internal void RaiseAnnotationDelete (Annotation a) => OnAnnotationDelete?.Invoke (a);
+		internal void RaiseAnnotationGroup (Annotation a) => OnAnnotationGroup?.Invoke (a);
+		internal void RaiseAnnotationUngroup (List<Annotation> a) => OnAnnotationUngroup?.Invoke (a);
+		internal void RaiseAnnotationParentUpdate (Annotation a) => OnAnnotationParentUpdate?.Invoke (a);
+		internal void RaiseBatchBegin (Document d, string s, bool b) => OnBatchAnnotationBegin?.Invoke (d, s, b);
+		internal void RaiseBatchEnd (Document d) => OnBatchAnnotationEnd?.Invoke (d);
+		internal void RaiseAction (AAction a, object e, bool b) => OnAction?.Invoke (a, e, b);
+	}
+}

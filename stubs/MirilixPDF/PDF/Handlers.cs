@@ -1,0 +1,16 @@
+// Stand-in for the PDF engine: the event handler delegates of Mirilix.PDF.
+using System.Collections.Generic;
+using Mirilix.PDF.Annotations;
+
+namespace Mirilix.PDF
+{
+	public delegate void HandlerDocument (Document pDocument);
+	public delegate void HandlerDocumentBool (Document pDocument, bool pBool);
+	public delegate void HandlerDocumentString (Document pDocument, string pString);
+	public delegate void HandlerDocumentStringBool (Document pDocument, string pString, bool pBool);
+	public delegate void HandlerDocumentProgress (Document pDocument, float pProgress, int pProgressID);
+	public delegate void HandlerPage (Page pPage);
+	public delegate void HandlerPageProgress (Page pPage, float pProgress, int pProgressID);
+	public delegate void HandlerAnnotation (Annotation pAnnotation);
+	public delegate void HandlerAnnotations (List<Annotation> pAnnotations);
+}

@@ -1,0 +1,99 @@
+// Stand-in for the PDF engine: Measure, a page scale with a unit and precision that formats measured values.
+using System;
+using System.Globalization;
+
+namespace Mirilix.PDF.Measurement
+{
+	/// <summary>A unit of measurement: its abbreviation and how many PDF points (1/72 inch) make one of it.</summary>
+	public class MeasureUnit
+	{
+		public MeasureUnit (string pName, float pPointsPerUnit, int pPrecision = 2)
+		{
+			Name = pName;
+			PointsPerUnit = pPointsPerUnit;
+			Precision = pPrecision;
+		}
+
+		public string Name { get; set; }
+		public string Display => Name;
+		public float PointsPerUnit { get; set; }
+		public int Precision { get; set; }
+
+		public override string ToString () => Name;
+	}
+
+	/// <summary>A number of decimal places offered for a unit.</summary>
+	public class APrecision
+	{
+		public APrecision (int pPrecision) { Precision = pPrecision; }
+
+		public int Precision { get; set; }
+		public string Display => Precision == 0 ? "1" : "0." + new string ('0', Precision - 1) + "1";
+		public override string ToString () => Display;
+	}
+
+	public class Measure
+	{
+		/// <summary>A scale of pBase units on the page to pTarget units in the world, e.g. 1 in = 10 ft.</summary>
+		public Measure (float pBase, MeasureUnit pBaseUnit, float pTarget, MeasureUnit pTargetUnit, int pPrecision)
+		{
+			Base = pBase; BaseUnit = pBaseUnit; Target = pTarget; TargetUnit = pTargetUnit; Precision = pPrecision;
+		}
+
+		public float Base { get; set; }
+		public MeasureUnit BaseUnit { get; set; }
+		public float Target { get; set; }
+		public MeasureUnit TargetUnit { get; set; }
+		public int Precision { get; set; }
+
+		public string DisplayRatio => string.Format (CultureInfo.InvariantCulture, "{0} {1} = {2} {3}", Base, BaseUnit?.Name, Target, TargetUnit?.Name);
+
+		/// <summary>Target units per PDF point.</summary>
+		public double ScaleFactor {
+			get {
+				if (Base == 0 || BaseUnit == null || BaseUnit.PointsPerUnit == 0)
+					return 1;
+				return Target / (Base * (double)BaseUnit.PointsPerUnit);
+			}
+		}
+
+		public double ScaleDistance (double pPoints) => pPoints * ScaleFactor;
+		public double ScaleArea (double pSquarePoints) => pSquarePoints * ScaleFactor * ScaleFactor;
+
+		public string FormatDistanceScaled (double pValue) => Format (pValue, TargetUnit?.Name);
+		public string FormatAreaScaled (double pValue) => Format (pValue, TargetUnit?.Name + "²");
+		public string FormatVolumeScaled (double pValue) => Format (pValue, TargetUnit?.Name + "³");
+
+		string Format (double pValue, string pUnit)
+		{
+			var s = pValue.ToString ("F" + Math.Max (0, Precision), CultureInfo.CurrentCulture);
+			return string.IsNullOrEmpty (pUnit) ? s : s + " " + pUnit;
+		}
+
+		/// <summary>Reads a number, also a fraction such as "1/8" or a mixed number "1 1/2" when pAllowFractions.</summary>
+		public static bool TryParseNumber (string pText, out float pValue, bool pAllowFractions)
+		{
+			pValue = 0f;
+			if (string.IsNullOrWhiteSpace (pText))
+				return false;
+			var t = pText.Trim ();
+			if (float.TryParse (t, NumberStyles.Float, CultureInfo.CurrentCulture, out pValue) || float.TryParse (t, NumberStyles.Float, CultureInfo.InvariantCulture, out pValue))
+				return true;
+			if (!pAllowFractions)
+				return false;
+			var parts = t.Split (new [] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			float whole = 0f;
+			var frac = parts [parts.Length - 1];
+			if (parts.Length == 2 && !float.TryParse (parts [0], NumberStyles.Float, CultureInfo.InvariantCulture, out whole))
+				return false;
+			if (parts.Length > 2)
+				return false;
+			var nd = frac.Split ('/');
+			if (nd.Length != 2 || !float.TryParse (nd [0], NumberStyles.Float, CultureInfo.InvariantCulture, out var n)
+				|| !float.TryParse (nd [1], NumberStyles.Float, CultureInfo.InvariantCulture, out var d) || d == 0)
+				return false;
+			pValue = whole + n / d;
+			return true;
+		}
+	}
+}

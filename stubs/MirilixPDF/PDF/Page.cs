@@ -1,0 +1,101 @@
+// Stand-in for the PDF engine: Page, a page of a document with its size, rotation, label, view ports and annotations.
+using System;
+using System.Collections.Generic;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Annotations;
+
+namespace Mirilix.PDF
+{
+	/// <summary>A named region of a page with its own measurement scale.</summary>
+	public class ViewPort
+	{
+		public string Name { get; set; }
+		public BBRectangleF Rect { get; set; }
+		public Mirilix.PDF.Measurement.Measure Measure { get; set; }
+	}
+
+	public class Page
+	{
+		string m_sLabel;
+
+		public Page (Document pDocument, BBRectangleF pMediaBox)
+		{
+			Document = pDocument;
+			MediaBox = pMediaBox;
+			CropBox = pMediaBox;
+			Annotations = new PageAnnotations (this);
+		}
+
+		public Page (Document pDocument, float pWidth, float pHeight) : this (pDocument, new BBRectangleF (0, 0, pWidth, pHeight)) { }
+
+		public Document Document { get; internal set; }
+		public PageAnnotations Annotations { get; }
+
+		public int Index => Document?.Pages.IndexOf (this) ?? -1;
+
+		public BBRectangleF MediaBox { get; set; }
+		public BBRectangleF CropBox { get; set; }
+		public BBRectangleF? ArtBox { get; set; }
+		public float UserUnit { get; set; } = 1f;
+
+		/// <summary>The width and height as shown: the crop box turned by the page's rotation.</summary>
+		public float Width => (Rotate % 180 == 0 ? CropBox.Width : CropBox.Height) * UserUnit;
+		public float Height => (Rotate % 180 == 0 ? CropBox.Height : CropBox.Width) * UserUnit;
+
+		int m_iRotate;
+		public int Rotate {
+			get => m_iRotate;
+			set => m_iRotate = ((value % 360) + 360) % 360;
+		}
+
+		public void RotateBy (int pDegrees)
+		{
+			Rotate = Rotate + pDegrees;
+			Document?.Documents?.RaisePageRotate (this);
+		}
+
+		public BBPointF PageOffset { get; set; }
+
+		/// <summary>The page's label; with none set it is its number counted from one.</summary>
+		public string PageLabel (bool pIncludeIndex) => m_sLabel ?? (Index + 1).ToString ();
+		public void SetPageLabel (string pLabel) => m_sLabel = pLabel;
+
+		public List<ViewPort> ViewPorts { get; } = new List<ViewPort> ();
+		public ViewPort ViewPortWholePage { get; set; }
+		public void AddViewPort (ViewPort pViewPort) => ViewPorts.Add (pViewPort);
+		public bool DeleteViewPort (ViewPort pViewPort) => ViewPorts.Remove (pViewPort);
+
+		/// <summary>The page's text cannot be read by the stand-in: it is never loaded.</summary>
+		public bool IsTextLoaded => false;
+		public void UnloadText () { }
+		public bool UnloadPage (bool pForce, bool pRaiseEvents) => true;
+
+		/// <summary>From page space (origin at the top left, rotated) to PDF space (origin at the bottom left of the crop box).</summary>
+		public BBPointF ConvertToPDF (float x, float y)
+		{
+			float w = CropBox.Width, h = CropBox.Height;
+			float px, py;
+			switch (Rotate) {
+			case 90: px = y; py = x; break;
+			case 180: px = w - x; py = y; break;
+			case 270: px = w - y; py = h - x; break;
+			default: px = x; py = h - y; break;
+			}
+			return new BBPointF (px + CropBox.X, py + CropBox.Y);
+		}
+
+		public BBPointF ConvertFromPDF (float x, float y)
+		{
+			float w = CropBox.Width, h = CropBox.Height;
+			float px = x - CropBox.X, py = y - CropBox.Y;
+			switch (Rotate) {
+			case 90: return new BBPointF (py, px);
+			case 180: return new BBPointF (w - px, py);
+			case 270: return new BBPointF (h - py, w - px);
+			default: return new BBPointF (px, h - py);
+			}
+		}
+
+		public void AbortDrawing () { }
+	}
+}

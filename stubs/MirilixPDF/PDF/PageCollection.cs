@@ -1,0 +1,49 @@
+// Stand-in for the PDF engine: the page list of a document, with its priority lock.
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace Mirilix.PDF
+{
+	public class PageCollection : IEnumerable<Page>
+	{
+		readonly List<Page> m_oPages = new List<Page> ();
+		readonly object m_oLock = new object ();
+		readonly Document m_oDocument;
+
+		public PageCollection (Document pDocument) { m_oDocument = pDocument; }
+
+		public int Count => m_oPages.Count;
+		public Page this [int i] => m_oPages [i];
+
+		public void Add (Page pPage) { pPage.Document = m_oDocument; m_oPages.Add (pPage); }
+		public void Insert (int pIndex, Page pPage) { pPage.Document = m_oDocument; m_oPages.Insert (pIndex, pPage); }
+		public bool Delete (Page pPage) => m_oPages.Remove (pPage);
+		public void Delete (int pIndex) => m_oPages.RemoveAt (pIndex);
+		public int IndexOf (Page pPage) => m_oPages.IndexOf (pPage);
+		public int FindPageIndex (Page pPage) => m_oPages.IndexOf (pPage);
+		public void Move (int pFrom, int pTo)
+		{
+			var p = m_oPages [pFrom];
+			m_oPages.RemoveAt (pFrom);
+			m_oPages.Insert (pTo, p);
+		}
+
+		/// <summary>Takes the page lock; the priority and page only matter to the real scheduler.</summary>
+		public bool PriorityLockEnter (float pPriority, Page pPage, bool pAbortLower)
+		{
+			return Monitor.TryEnter (m_oLock, 5000);
+		}
+
+		public void PriorityLockExit (float pPriority)
+		{
+			if (Monitor.IsEntered (m_oLock))
+				Monitor.Exit (m_oLock);
+		}
+
+		public void PriorityLockAbort (float pPriority) { }
+
+		public IEnumerator<Page> GetEnumerator () => m_oPages.GetEnumerator ();
+		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
+	}
+}
