@@ -75,6 +75,17 @@ namespace Xamarin.Forms.Mac
             SelectedObjects = list;
         }
 
+        /// <summary>
+        /// Delegate callback for a selection made in the view. The selection is read again from
+        /// the view as a whole, so a multi-selection keeps its earlier items; a changed selection
+        /// runs SelectionChangedCommand. Subclasses override it to react after the base records it.
+        /// </summary>
+        [Export("collectionView:didSelectItemsAtIndexPaths:")]
+        public virtual void ItemsSelected(NSCollectionView collectionView, NSSet indexPaths)
+        {
+            OnSelectedIndexChanged(collectionView?.SelectionIndexPaths ?? indexPaths);
+        }
+
         #endregion
 
         #region Memory Cleanup

@@ -27,12 +27,12 @@ namespace Xamarin.Forms.Mac
 			_binding = pBinding;
 			// When the binding is unapplied the command and parameter are cleared so the command's
 			// CanExecuteChanged handler is released.
-			pBinding.BindingUnapplied += HandleBindingUnapplied;
+			BindingExtensions.AddBindingUnapplied(pBinding, HandleBindingUnapplied);
 		}
 
 		private void HandleBindingUnapplied(object sender, EventArgs e)
 		{
-			_binding.BindingUnapplied -= HandleBindingUnapplied;
+			BindingExtensions.RemoveBindingUnapplied(_binding, HandleBindingUnapplied);
 			// Setting null runs the property's changing callback, which removes the handler from
 			// the old command.
 			Command = null;

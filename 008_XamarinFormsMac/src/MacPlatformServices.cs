@@ -52,7 +52,9 @@ namespace Xamarin.Forms.Mac
 
 		public Assembly[] GetAssemblies()
 		{
-			throw new NotSupportedException();
+			// Xamarin.Forms 5 looks up its dependency services (the dispatcher) in these whenever a
+			// bound source property changes.
+			return AppDomain.CurrentDomain.GetAssemblies();
 		}
 
 		public string GetMD5Hash(string input)
@@ -81,6 +83,36 @@ namespace Xamarin.Forms.Mac
 		}
 
 		public void StartTimer(TimeSpan interval, Func<bool> callback)
+		{
+			throw new NotSupportedException();
+		}
+
+		public string RuntimePlatform
+		{
+			get { return Device.macOS; }
+		}
+
+		public OSAppTheme RequestedTheme
+		{
+			get { return OSAppTheme.Unspecified; }
+		}
+
+		public string GetHash(string input)
+		{
+			throw new NotSupportedException();
+		}
+
+		public Color GetNamedColor(string name)
+		{
+			throw new NotSupportedException();
+		}
+
+		public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
+		{
+			throw new NotSupportedException();
+		}
+
+		public void QuitApplication()
 		{
 			throw new NotSupportedException();
 		}

@@ -20,7 +20,7 @@ namespace Xamarin.Forms.Mac {
 		public static Binding BindToCommand(this NSButton button, object sourceObj, string commandName,
 			string commandParameter = null, object commandParamSource = null) {
 
-			var commandBindingObject = new Binding(commandName, BindingMode.OneWay, sourceObject: sourceObj);
+			var commandBindingObject = new Binding(commandName, BindingMode.OneWay, source: sourceObj);
 			// The button's Activated event triggers the command, and the button's enabled state
 			// follows CanExecute.
 			NSObjectExtensions.SetCommandBinding(new ButtonCommandBinding(commandBindingObject, new ButtonControl(button)),

@@ -16,7 +16,7 @@ namespace Xamarin.Forms.Mac
 
         public static Binding BindToCommand(this NSMenuItem item, object sourceObj, string commandName, string commandParameter = null, object commandParamSource = null)
         {
-            var commandBindingObject = new Binding(commandName, BindingMode.OneWay, sourceObject: sourceObj);
+            var commandBindingObject = new Binding(commandName, BindingMode.OneWay, source: sourceObj);
 
             SetMenuItemBinding(item, sourceObj, commandBindingObject, commandParameter, commandParamSource);
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Mac {
 	public static class NSObjectExtensions {
@@ -90,7 +91,7 @@ namespace Xamarin.Forms.Mac {
 		public static Binding BindToCommand(this NSObject view, object sourceObj, string commandName, string updateEventName,
 			string commandParameter = null, object commandParamSource = null) {
 
-			var commandBindingObject = new Binding(commandName, BindingMode.OneWay, sourceObject: sourceObj);
+			var commandBindingObject = new Binding(commandName, BindingMode.OneWay, source: sourceObj);
 			// GetRuntimeEvent returns null for an unknown event name; the control then never fires
 			// but the binding still applies.
 			SetCommandBinding(new ButtonCommandBinding(commandBindingObject, new GenericControl(view.GetType().GetRuntimeEvent(updateEventName), view)), 

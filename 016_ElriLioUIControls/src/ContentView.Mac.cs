@@ -91,6 +91,15 @@ namespace ElriLio.UIControls
             KeyTransformer = new KeyTransformer();
         }
 
+        /// <summary>
+        /// The mapping from content keys to screens; a new mapping serves the next Content set.
+        /// </summary>
+        public ViewControllerMapper Mapper
+        {
+            get { return _mapping; }
+            set { _mapping = value; }
+        }
+
         public KeyTransformer KeyTransformer
         {
             get;

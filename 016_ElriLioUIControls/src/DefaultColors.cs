@@ -11,6 +11,8 @@ namespace ElriLio.UIControls
     {
         private static DefaultColors _singleton = null;
         bool _dark;
+        IColors _darkColors;
+        IColors _lightColors;
         /// <summary>
         /// Alpha applied by GetDisabledColor, halving visibility of any colour.
         /// </summary>
@@ -96,6 +98,40 @@ namespace ElriLio.UIControls
                     ColorThemeChanged?.Invoke(this, EventArgs.Empty);
                 }            
             }
+        }
+
+        /// <summary>
+        /// The same flag as Dark, under the name the application sets from its theme preference.
+        /// </summary>
+        public bool IsDark
+        {
+            get { return Dark; }
+            set { Dark = value; }
+        }
+
+        /// <summary>
+        /// The full palette of the current theme; each set is made once, on first use.
+        /// </summary>
+        public IColors ColorTheme
+        {
+            get
+            {
+                if (Dark)
+                {
+                    return _darkColors ?? (_darkColors = new DarkColors());
+                }
+                return _lightColors ?? (_lightColors = new LightColors());
+            }
+        }
+
+        public NSColor DefaultUIForeground
+        {
+            get { return ColorTheme.UIForeground; }
+        }
+
+        public NSColor DefaultErrorOutline
+        {
+            get { return ColorTheme.ErrorOutline; }
         }
 
         public NSColor DefaultRecessed

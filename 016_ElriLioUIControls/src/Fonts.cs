@@ -68,5 +68,23 @@ namespace ElriLio.UIControls
         /// The default branded bold font that should be used on all controls.
         /// </summary>
         public static NSFont DefaultBoldBBFont = LoadFontFromEmbeddedResource("Roboto-Black", 12);
+
+        /// <summary>
+        /// The branded font at the given size; the system font of that size when the branded font
+        /// cannot be loaded.
+        /// </summary>
+        public static NSFont BBFontOfSize(nfloat pFontSize)
+        {
+            return LoadFontFromEmbeddedResource("Roboto-Light", (float)pFontSize) ?? NSFont.SystemFontOfSize(pFontSize);
+        }
+
+        /// <summary>
+        /// The branded bold font at the given size; the bold system font of that size when the
+        /// branded font cannot be loaded.
+        /// </summary>
+        public static NSFont BBBoldFontOfSize(nfloat pFontSize)
+        {
+            return LoadFontFromEmbeddedResource("Roboto-Black", (float)pFontSize) ?? NSFont.BoldSystemFontOfSize(pFontSize);
+        }
     }
 }

@@ -25,6 +25,17 @@ namespace ElriLio.UIControls
 		SelectedPress,
 
 		Disabled,
+
+		// Other names the screens use for the same states: the resting look, the hovered
+		// (highlighted) look, the pressed look and the disabled look.
+		Default = Normal,
+		None = Normal,
+		Inactive = Normal,
+		NORMAL = Normal,
+		HIGHLIGHTED = Hover,
+		PRESSED = Pressed,
+		Depressed = Pressed,
+		DISABLED = Disabled,
 	}
 
 	public interface IStyle
