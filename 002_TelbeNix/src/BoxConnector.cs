@@ -50,20 +50,42 @@ namespace TelbeNix
 		}
 
 		#region Get Methods
+		/// <summary>
+		/// Box has no lookup by path: the file is looked for in its folder, and failing that a
+		/// folder of that path is walked down to from the root.
+		/// </summary>
 		public void GetEntity(string pFile, System.Action<ICloudEntry> pComplete, System.Action<int, string> pFailed, System.Threading.CancellationToken pToken)
 		{
+			string path = "/" + pFile.Trim('/', '\\');
+			if (path == "/")
+			{
+				GetRootDirectory(pComplete, pFailed, pToken);
+				return;
+			}
 
+			// FindFile takes the path below the root without its leading separator.
+			ICloudEntry entry = FindFile(path.Substring(1), pFailed, pToken);
+			if (entry == null)
+			{
+				string[] pathParts = path.Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar });
+				entry = BuildDirectoryListing(path, pathParts[1], pFailed, pToken);
+			}
+
+			if (entry != null)
+				pComplete.Invoke(entry);
+			else
+				WebUtilities.FileNotFoundError(pFailed);
 		}
 
 		public void GetEntity(ICloudEntry pFile, System.Action<ICloudEntry> pComplete, System.Action<int, string> pFailed, System.Threading.CancellationToken pToken)
 		{
 			string url = BoxFilesApi + pFile.ID;
 
-			if (pFile.IsDirectory)
+			if (pFile.IsDirectory || pFile is ICloudDirectory)
 			{
-				// The same files URL is used for directories; any failure reaches pComplete as
-				// null, never pFailed.
-				pComplete.Invoke(GetEntityByID<BoxDirectory>(url, GetConnectionData(pToken), pToken, pFile));
+				// Any failure reaches pComplete as null, never pFailed.
+				url = BoxFoldersApi + pFile.ID + BoxFileFields;
+				pComplete.Invoke(GetEntityByID<BoxFolder>(url, GetConnectionData(pToken), pToken, pFile));
 			}
 			else
 			{
@@ -549,7 +571,12 @@ namespace TelbeNix
 
 		public void GetFile(string pFile, System.Action<ICloudFile> pComplete, Action<int, string> pFailed, System.Threading.CancellationToken pToken)
 		{
-
+			// FindFile takes the path below the root without its leading separator.
+			BoxFile file = FindFile(pFile.TrimStart('/', '\\'), pFailed, pToken);
+			if (file != null)
+				pComplete.Invoke(file);
+			else
+				WebUtilities.FileNotFoundError(pFailed);
 		}
 		#endregion
 
@@ -738,7 +765,17 @@ namespace TelbeNix
 
 		public void DeleteFile(ICloudEntry pFile, System.Action<ConnectionResponse> pComplete, System.Action<int, string> pError, CancellationToken pToken)
 		{
-
+			string deleteFileApi = BoxFilesApi + pFile.ID;
+			var executor = ConnectorExecutorFactory.Factory.CreateExecutor();
+			executor.Execute
+			(
+				deleteFileApi, 
+				(conn, response) => { pComplete.Invoke(response); }, 
+				(conn, code, error) => { pError.Invoke(code, error); }, 
+				GetConnectionData(pToken),
+				"DELETE",
+				null
+			);
 		}
 		#endregion
 	}

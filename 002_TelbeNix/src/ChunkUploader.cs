@@ -23,7 +23,7 @@ namespace TelbeNix
         /// </summary>
         public static UploadResponse UploadChunk(string pUrl, ConnectionData pConnectionData, ref long pBytesUploaded, int pChunkNumber = 0, string pWebRequestMethod = "PUT")
         {
-            var request = WebRequest.Create(pUrl) as HttpWebRequest;
+            var request = WebRequest.Create(WebUtilities.MapServiceUrl(pUrl)) as HttpWebRequest;
             request.Method = pWebRequestMethod;
 
             // build up the request and send it, in pieces

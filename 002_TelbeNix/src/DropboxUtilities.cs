@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using TelbeNix.DataModels;
 using Newtonsoft.Json;
 
 namespace TelbeNix

@@ -44,7 +44,7 @@ namespace TelbeNix
 		{
 			try
 			{
-				var request = WebRequest.Create(new Uri(m_sUrl));
+				var request = WebRequest.Create(new Uri(WebUtilities.MapServiceUrl(m_sUrl)));
 
 				request.Method = WebRequestMethods.Http.Post;
 

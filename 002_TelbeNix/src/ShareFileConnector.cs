@@ -59,6 +59,37 @@ namespace TelbeNix
 		#region Folder Manipulation
 
 		/// <summary>
+		/// ShareFile has no lookup by path: the path is walked down from the top folders by name,
+		/// one listing per folder. A name that is not there reports 404.
+		/// </summary>
+		public void GetEntity(string pEntity, Action<ICloudEntry> pComplete, Action<int, string> pFailed, CancellationToken pToken)
+		{
+			ICloudDirectory directory = null;
+			GetRootDirectory(root => directory = root, pFailed, pToken);
+			ICloudEntry entry = directory;
+			foreach (var name in pEntity.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				entry = (directory != null) ? directory.Entries.Find(e => string.Compare(e.Name, name, StringComparison.OrdinalIgnoreCase) == 0) : null;
+				directory = null;
+				if (entry is ICloudDirectory)
+				{
+					var failed = false;
+					GetDirectory(entry as ICloudDirectory, dir => directory = dir, (code, error) => { failed = true; pFailed(code, error); }, pToken);
+					if (failed)
+						return;
+					entry = directory;
+				}
+				if (entry == null)
+					break;
+			}
+
+			if (entry != null)
+				pComplete(entry);
+			else
+				WebUtilities.FileNotFoundError(pFailed);
+		}
+
+		/// <summary>
 		/// Any entry that is neither a file nor a directory is ignored and no callback fires.
 		/// </summary>
 		public void GetEntity(ICloudEntry pFile, Action<ICloudEntry> pComplete, Action<int, string> pFailed, CancellationToken pToken)

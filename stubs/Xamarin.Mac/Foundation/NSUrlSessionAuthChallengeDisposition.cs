@@ -1,0 +1,8 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSUrlSessionAuthChallengeDisposition.
+namespace Foundation
+{
+	public enum NSUrlSessionAuthChallengeDisposition
+	{
+		UseCredential
+	}
+}
