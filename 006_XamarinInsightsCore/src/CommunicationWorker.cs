@@ -16,6 +16,12 @@ namespace Xamarin.InsightsCore
 		/// </summary>
 		static readonly Regex emptyJournal = new Regex(@"^\s*\[?\s*\]?\s*$");
 		const int queueWaitTime = 5000;
+		/// <summary>
+		/// The collector's base address, fixed in the first version as "https://collector.example/api".
+		/// A setting (environment variable VALVIDOR_INSIGHTS_COLLECTOR), by default the local
+		/// replacement on this machine (stubs/ClientServers).
+		/// </summary>
+		internal static string CollectorAddress = Environment.GetEnvironmentVariable ("VALVIDOR_INSIGHTS_COLLECTOR") ?? "http://127.0.0.1:5081/api";
 
 		readonly INetworkAvailability networkAvailability;
 		bool communicationQueued;
@@ -83,7 +89,7 @@ namespace Xamarin.InsightsCore
 					SendData(ms.ToArray (), CompressionType.GZip);
 				}
 			} else {
-				var endpoint = string.Format("{0}/{1}?apikey={2}", "https://collector.example/api", "collected", apiKey);
+				var endpoint = string.Format("{0}/{1}?apikey={2}", CollectorAddress, "collected", apiKey);
 				webPoster.WebPostString (endpoint, data, CompressionType.None);
 			}
 		}
@@ -92,7 +98,7 @@ namespace Xamarin.InsightsCore
 		{
 			if (data.Length < 1)
 				return;
-			var endpoint = string.Format("{0}/{1}?apikey={2}", "https://collector.example/api", "collected", apiKey);
+			var endpoint = string.Format("{0}/{1}?apikey={2}", CollectorAddress, "collected", apiKey);
 			webPoster.WebPostBytes(endpoint, data, compressionType);
 		}
 
@@ -128,7 +134,7 @@ namespace Xamarin.InsightsCore
 		CommunicationResult AttemptCommunication (Journal upstreamedData)
 		{
 			// Refreshes IsActive before the checks below rely on it.
-			networkAvailability.TestCommunication("https://collector.example/api");
+			networkAvailability.TestCommunication(CollectorAddress);
 			// Old journals go first; fresh data is sent only if all of them were cleared and the
 			// network is still up.
 			if(networkAvailability.IsActive && SendOldJournals(upstreamedData.JournalName) && networkAvailability.IsActive)
