@@ -3,7 +3,6 @@ using System;
 
 namespace Foundation
 {
-<<<<<<< HEAD
 	/// <summary>Keeps members through linking; nothing is linked here, so it only records the request.</summary>
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class PreserveAttribute : Attribute
@@ -13,11 +12,5 @@ namespace Foundation
 
 		public bool AllMembers;
 		public bool Conditional;
-=======
-	[AttributeUsage(AttributeTargets.All)]
-	public sealed class PreserveAttribute : Attribute
-	{
-		public bool AllMembers { get; set; }
->>>>>>> h-cloud
 	}
 }
