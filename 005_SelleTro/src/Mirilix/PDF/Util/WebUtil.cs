@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Mirilix.PDF.Util
 {
     /// <summary>
-    /// URL encoding and decoding as the program uses it in queries, paths and mailto links.
+    /// URL helpers for query values, paths and mailto links.
     /// </summary>
     public static class WebUtil
     {
@@ -22,20 +22,33 @@ namespace Mirilix.PDF.Util
         }
 
         /// <summary>
-        /// Encodes a query value: letters, digits and - _ . ! * ( ) stay, a space becomes '+', every
-        /// other UTF-8 byte becomes %xx, with upper case hex digits when pUpper is set.
+        /// Percent-encodes every character that is not unreserved in a URL; pUpper keeps the hex
+        /// digits of the escapes upper case, otherwise they are written lower case.
         /// </summary>
         public static string BBUrlEncode(string pValue, bool pUpper = false)
         {
-            return Encode(pValue, pUpper, "+");
+            if (string.IsNullOrEmpty(pValue))
+                return string.Empty;
+
+            string sEncoded = Uri.EscapeDataString(pValue);
+            return pUpper ? sEncoded : Regex.Replace(sEncoded, "%[0-9A-F]{2}", m => m.Value.ToLowerInvariant());
         }
 
         /// <summary>
-        /// Encodes a path or mailto part as BBUrlEncode does, except that a space becomes %20.
+        /// Encodes a path as BBUrlEncode does a value, segment by segment, so the '/' between
+        /// segments stay.
         /// </summary>
         public static string BBUrlPathEncode(string pValue, bool pUpper = false)
         {
-            return Encode(pValue, pUpper, "%20");
+            if (string.IsNullOrEmpty(pValue))
+                return string.Empty;
+
+            string[] oSegments = pValue.Split('/');
+            for (int i = 0; i < oSegments.Length; i++)
+            {
+                oSegments[i] = BBUrlEncode(oSegments[i], pUpper);
+            }
+            return string.Join("/", oSegments);
         }
 
         /// <summary>
@@ -44,9 +57,8 @@ namespace Mirilix.PDF.Util
         public static string BBUrlDecode(string pValue)
         {
             if (pValue == null)
-            {
                 return null;
-            }
+
             return Uri.UnescapeDataString(pValue);
         }
 
@@ -61,9 +73,7 @@ namespace Mirilix.PDF.Util
             pFields = new Dictionary<string, string>();
             const string MAILTO = "mailto:";
             if (pLink == null || !pLink.StartsWith(MAILTO, StringComparison.OrdinalIgnoreCase))
-            {
                 return false;
-            }
 
             string sRest = pLink.Substring(MAILTO.Length);
             int iQuery = sRest.IndexOf('?');
@@ -74,42 +84,12 @@ namespace Mirilix.PDF.Util
                 {
                     int iEquals = sField.IndexOf('=');
                     if (iEquals <= 0)
-                    {
                         continue;
-                    }
-                    string sKey = sField.Substring(0, iEquals).ToLowerInvariant();
-                    pFields[sKey] = BBUrlDecode(sField.Substring(iEquals + 1));
+
+                    pFields[sField.Substring(0, iEquals).ToLowerInvariant()] = BBUrlDecode(sField.Substring(iEquals + 1));
                 }
             }
             return true;
-        }
-
-        private static string Encode(string pValue, bool pUpper, string pSpace)
-        {
-            if (pValue == null)
-            {
-                return null;
-            }
-
-            StringBuilder oBuilder = new StringBuilder();
-            foreach (byte bValue in Encoding.UTF8.GetBytes(pValue))
-            {
-                char cValue = (char)bValue;
-                if ((cValue >= 'a' && cValue <= 'z') || (cValue >= 'A' && cValue <= 'Z') || (cValue >= '0' && cValue <= '9')
-                    || cValue == '-' || cValue == '_' || cValue == '.' || cValue == '!' || cValue == '*' || cValue == '(' || cValue == ')')
-                {
-                    oBuilder.Append(cValue);
-                }
-                else if (cValue == ' ')
-                {
-                    oBuilder.Append(pSpace);
-                }
-                else
-                {
-                    oBuilder.Append('%').Append(bValue.ToString(pUpper ? "X2" : "x2"));
-                }
-            }
-            return oBuilder.ToString();
         }
     }
 }
