@@ -7,6 +7,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Path;
 using Mirilix.Core.Utilities.Stamp;
+using Mirilix.PDF.Util;
 using ElriLio.Utilities.Dependencies;
 using ElriLio.Utilities.IO;
 

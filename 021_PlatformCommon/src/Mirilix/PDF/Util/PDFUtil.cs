@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Util
 {
@@ -260,11 +261,19 @@ namespace Mirilix.PDF.Util
         }
 
         /// <summary>
-        /// Reads 1-based page ranges such as "1-3,5" into 0-based page indices (0,1,2,4). Pages
-        /// must lie between 1 and pPageCount (no upper limit when pPageCount is negative). A list
-        /// that does not parse, or names a page out of range, gives an empty list.
+        /// Reads 1-based page ranges such as "1-3,5" into 0-based page indices (0,1,2,4) of pDoc.
+        /// A list that does not parse, or names a page the document does not have, gives an empty
+        /// list.
         /// </summary>
-        public static List<int> ParsePageRangesToList(string pText, int pPageCount)
+        public static List<int> ParsePageRangestoList(Document pDoc, string pText)
+        {
+            return ParsePageRanges(pText, pDoc == null ? -1 : pDoc.DocCatalog.Pages.Count);
+        }
+
+        /// <summary>
+        /// The parse of ParsePageRangestoList; no upper limit when pPageCount is negative.
+        /// </summary>
+        private static List<int> ParsePageRanges(string pText, int pPageCount)
         {
             List<int> oPages = new List<int>();
             if (string.IsNullOrWhiteSpace(pText))
@@ -296,6 +305,14 @@ namespace Mirilix.PDF.Util
                 }
             }
             return oPages;
+        }
+
+        /// <summary>
+        /// True when the two points differ by no more than pTolerance in X and in Y.
+        /// </summary>
+        public static bool ComparePoint(BBPointF pPoint1, BBPointF pPoint2, float pTolerance = 0f)
+        {
+            return Math.Abs(pPoint1.X - pPoint2.X) <= pTolerance && Math.Abs(pPoint1.Y - pPoint2.Y) <= pTolerance;
         }
 
         public static string StringToZippedHexString(string pString)
