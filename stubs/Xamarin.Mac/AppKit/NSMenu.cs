@@ -1,11 +1,105 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSMenu.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Foundation;
+using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A titled list of menu items; keeps its items in order.</summary>
 	public class NSMenu : NSObject
 	{
-		public NSMenu () { }
+		readonly List<NSMenuItem> m_items = new List<NSMenuItem>();
+
+		public NSMenu() : this(string.Empty) { }
+
+		public NSMenu(string title) { Title = title; }
+
+		public NSMenu(IntPtr handle) : base(handle) { Title = string.Empty; }
+
+		public string Title { get; set; }
+
+		public NSMenu Supermenu { get; internal set; }
+
+		public bool AutoEnablesItems { get; set; } = true;
+
+		public NSMenuItem[] Items
+		{
+			get { return m_items.ToArray(); }
+			set
+			{
+				RemoveAllItems();
+				foreach (var item in value ?? new NSMenuItem[0])
+					AddItem(item);
+			}
+		}
+
+		public nint Count => m_items.Count;
+
+		public NSMenuItem[] ItemArray() => Items;
+
+		public NSMenuItem ItemAt(nint index) => index >= 0 && index < m_items.Count ? m_items[(int)index] : null;
+
+		public NSMenuItem ItemWithTitle(string title) => m_items.FirstOrDefault(i => i.Title == title);
+
+		public NSMenuItem ItemWithTag(nint tag) => m_items.FirstOrDefault(i => i.Tag == tag);
+
+		public nint IndexOf(NSMenuItem item) => m_items.IndexOf(item);
+
+		public nint IndexOf(string title) => m_items.FindIndex(i => i.Title == title);
+
+		public nint IndexOfItemWithTag(nint tag) => m_items.FindIndex(i => i.Tag == tag);
+
+		public nint IndexOfItemWithSubmenu(NSMenu submenu) => m_items.FindIndex(i => i.Submenu == submenu);
+
+		public void AddItem(NSMenuItem newItem) => InsertItem(newItem, m_items.Count);
+
+		public NSMenuItem AddItem(string title, Selector action, string charCode)
+		{
+			var item = new NSMenuItem(title, action, charCode);
+			AddItem(item);
+			return item;
+		}
+
+		public void InsertItem(NSMenuItem newItem, nint index)
+		{
+			if (newItem == null)
+				throw new ArgumentNullException(nameof(newItem));
+			if (index < 0 || index > m_items.Count)
+				throw new ArgumentOutOfRangeException(nameof(index), "Menu item index " + index + " is beyond the end of \"" + Title + "\" (" + m_items.Count + " items)");
+			if (newItem.Menu != null && newItem.Menu != this)
+				throw new InvalidOperationException("Menu item \"" + newItem.Title + "\" is already in the menu \"" + newItem.Menu.Title + "\"");
+			m_items.Insert((int)index, newItem);
+			newItem.Menu = this;
+		}
+
+		public NSMenuItem InsertItem(string title, Selector action, string charCode, nint index)
+		{
+			var item = new NSMenuItem(title, action, charCode);
+			InsertItem(item, index);
+			return item;
+		}
+
+		public void RemoveItem(NSMenuItem item)
+		{
+			if (item != null && m_items.Remove(item))
+				item.Menu = null;
+		}
+
+		public void RemoveItemAt(nint index)
+		{
+			if (index < 0 || index >= m_items.Count)
+				throw new ArgumentOutOfRangeException(nameof(index));
+			RemoveItem(m_items[(int)index]);
+		}
+
+		public void RemoveAllItems()
+		{
+			foreach (var item in m_items.ToArray())
+				RemoveItem(item);
+		}
+
+		public void Update() { }
 	}
 }

@@ -10,5 +10,8 @@ namespace AppKit
 	{
 		Cancel = 0,
 		OK = 1,
+		Stop = -1000,
+		Abort = -1001,
+		Continue = -1002,
 	}
 }

@@ -4,13 +4,85 @@ using Foundation;
 
 namespace AppKit
 {
+	/// <summary>Owns a view; given a nib name, reading View first loads that nib with the controller as its
+	/// File's Owner (the nib's "view" outlet sets the view), then ViewDidLoad runs.</summary>
 	public class NSViewController : NSResponder
 	{
-		public NSViewController () { }
-		public NSViewController (NSCoder coder) { }
-		protected NSViewController (NSObjectFlag t) : base (t) { }
-		protected internal NSViewController (IntPtr handle) : base (handle) { }
+		NSView m_view;
+		bool m_loading;
 
-		public virtual NSView View { get; set; }
+		public NSViewController() { }
+
+		public NSViewController(NSCoder coder) { }
+
+		protected NSViewController(NSObjectFlag t) : base(t) { }
+
+		protected internal NSViewController(IntPtr handle) : base(handle) { }
+
+		public NSViewController(string nibNameOrNull, NSBundle nibBundleOrNull)
+		{
+			NibName = nibNameOrNull;
+			NibBundle = nibBundleOrNull;
+		}
+
+		public string NibName { get; }
+
+		public NSBundle NibBundle { get; }
+
+		public virtual string Title { get; set; }
+
+		public virtual NSObject RepresentedObject { get; set; }
+
+		public bool ViewLoaded => m_view != null;
+
+		public virtual NSView View
+		{
+			get
+			{
+				if (m_view == null && !m_loading)
+				{
+					m_loading = true;
+					try
+					{
+						LoadView();
+						ViewDidLoad();
+					}
+					finally
+					{
+						m_loading = false;
+					}
+				}
+				return m_view;
+			}
+			set { m_view = value; }
+		}
+
+		/// <summary>Loads the nib named so (or, with no name, the nib named after the controller's class, when
+		/// there is one).</summary>
+		[Export("loadView")]
+		public virtual void LoadView()
+		{
+			var bundle = NibBundle ?? NSBundle.MainBundle;
+			var nib = NibName ?? new ObjCRuntime.Class(GetType()).Name;
+			if (NibLoader.FindNib(bundle, nib) != null)
+				NibLoader.Load(bundle, nib, this, out _);
+			else if (NibName != null)
+				throw new InvalidOperationException("Could not load the nib \"" + NibName + "\" in " + bundle.ResourcePath);
+		}
+
+		[Export("viewDidLoad")]
+		public virtual void ViewDidLoad() { }
+
+		[Export("viewWillAppear")]
+		public virtual void ViewWillAppear() { }
+
+		[Export("viewDidAppear")]
+		public virtual void ViewDidAppear() { }
+
+		[Export("viewWillDisappear")]
+		public virtual void ViewWillDisappear() { }
+
+		[Export("viewDidDisappear")]
+		public virtual void ViewDidDisappear() { }
 	}
 }

@@ -1,16 +1,88 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSWindowController.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Foundation;
 
 namespace AppKit
 {
+	/// <summary>Owns a window; given a nib name, reading Window first loads that nib with the controller as its
+	/// File's Owner (the nib's "window" outlet sets the window).</summary>
 	public class NSWindowController : NSResponder
 	{
-		public NSWindowController () { }
-		public NSWindowController (NSWindow window) { Window = window; }
-		protected NSWindowController (NSObjectFlag t) : base (t) { }
-		protected internal NSWindowController (IntPtr handle) : base (handle) { }
+		NSWindow m_window;
+		bool m_loading;
 
-		public virtual NSWindow Window { get; set; }
+		public NSWindowController() { }
+
+		public NSWindowController(NSCoder coder) : this() { }
+
+		protected NSWindowController(NSObjectFlag t) : base(t) { }
+
+		protected internal NSWindowController(IntPtr handle) : base(handle) { }
+
+		public NSWindowController(NSWindow window) : this() { Window = window; }
+
+		public NSWindowController(string windowNibName) : this() { WindowNibName = windowNibName; }
+
+		public NSWindowController(string windowNibName, NSObject owner) : this(windowNibName) { Owner = owner; }
+
+		public string WindowNibName { get; }
+
+		public string WindowNibPath => WindowNibName == null ? null : NibLoader.FindNib(NSBundle.MainBundle, WindowNibName);
+
+		public NSObject Owner { get; }
+
+		public bool IsWindowLoaded => m_window != null;
+
+		public virtual NSWindow Window
+		{
+			get
+			{
+				if (m_window == null && WindowNibName != null && !m_loading)
+					LoadWindowOnce();
+				return m_window;
+			}
+			set
+			{
+				m_window = value;
+				if (value != null)
+					value.WindowController = this;
+			}
+		}
+
+		void LoadWindowOnce()
+		{
+			m_loading = true;
+			try
+			{
+				WindowWillLoad();
+				LoadWindow();
+				WindowDidLoad();
+			}
+			finally
+			{
+				m_loading = false;
+			}
+		}
+
+		[Export("loadWindow")]
+		public virtual void LoadWindow()
+		{
+			NibLoader.Load(NSBundle.MainBundle, WindowNibName, Owner ?? this, out _);
+		}
+
+		[Export("windowWillLoad")]
+		public virtual void WindowWillLoad() { }
+
+		[Export("windowDidLoad")]
+		public virtual void WindowDidLoad() { }
+
+		public NSViewController ContentViewController { get; set; }
+
+
+		public bool ShouldCascadeWindows { get; set; } = true;
+
+		public string WindowFrameAutosaveName { get; set; }
 	}
 }

@@ -203,19 +203,20 @@ namespace AppKit
 			string pascal = char.ToUpperInvariant(name[0]) + name.Substring(1);
 			for (var t = target.GetType(); t != null; t = t.BaseType)
 			{
+				// A subclass may hide the property with a get-only one; the settable one further up is used then.
 				var prop = t.GetProperties(Instance | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(p => (p.Name == pascal || p.Name == name || p.GetCustomAttribute<ExportAttribute>()?.Selector == name) && p.GetIndexParameters().Length == 0);
-				if (prop == null)
-					continue;
-				var setter = prop.GetSetMethod(true);
+				var setter = prop?.GetSetMethod(true);
 				if (setter == null)
 				{
 					// An outlet written as a get-only property over a field of the same name.
-					var field = t.GetField(name, Instance) ?? t.GetField("_" + name, Instance) ?? t.GetField("m_" + name, Instance);
-					if (field == null || !field.FieldType.IsInstanceOfType(value))
-						return false;
-					field.SetValue(target, value);
-					return true;
+					var field = t.GetField(name, Instance | BindingFlags.DeclaredOnly) ?? t.GetField("_" + name, Instance | BindingFlags.DeclaredOnly) ?? t.GetField("m_" + name, Instance | BindingFlags.DeclaredOnly);
+					if (field != null && field.FieldType.IsInstanceOfType(value))
+					{
+						field.SetValue(target, value);
+						return true;
+					}
+					continue;
 				}
 				object converted = Convert(value, prop.PropertyType);
 				if (converted == null && value != null)

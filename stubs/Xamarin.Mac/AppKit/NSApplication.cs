@@ -1,0 +1,402 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSApplication.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	/// <summary>
+	/// The application. Main loads the main nib that Info.plist names (NSMainNibFile), which creates the delegate
+	/// and the main menu, runs the delegate's launch, then reads standard input a line at a time on the main
+	/// thread's run loop: "menu" prints the main menu's titles, "File > Open…" chooses that item, "quit" or the end
+	/// of input terminates.
+	/// </summary>
+	public class NSApplication : NSResponder
+	{
+		static NSApplication s_shared;
+
+		readonly Stack<ModalSession> m_modal = new Stack<ModalSession>();
+		volatile bool m_terminated;
+
+		public NSApplication() { }
+
+		protected internal NSApplication(IntPtr handle) : base(handle) { }
+
+		public static bool CheckForIllegalCrossThreadCalls { get; set; } = true;
+
+		public static NSApplication SharedApplication
+		{
+			get
+			{
+				if (s_shared == null)
+					Interlocked.CompareExchange(ref s_shared, new NSApplication(), null);
+				return s_shared;
+			}
+		}
+
+		/// <summary>Makes the calling thread the main thread and lets nibs reach the application.</summary>
+		public static void Init()
+		{
+			MainLoop.ClaimMainThread();
+			NibLoader.Application = () => SharedApplication;
+			NibLoader.SetMainMenu = menu => SharedApplication.MainMenu = menu as NSMenu;
+		}
+
+		public static void EnsureUIThread()
+		{
+			if (CheckForIllegalCrossThreadCalls && !NSThread.IsMain)
+				throw new AppKitThreadAccessException();
+		}
+
+		public static void Main(string[] args)
+		{
+			Init();
+			var app = SharedApplication;
+			var nib = NSBundle.MainBundle.ObjectForInfoDictionary("NSMainNibFile")?.ToString();
+			if (nib == null)
+				Console.Error.WriteLine("Info.plist names no main nib (NSMainNibFile); there is no main menu.");
+			else if (!NSBundle.MainBundle.LoadNibNamed(nib, app, out _))
+				Console.Error.WriteLine("The main nib \"" + nib + "\" could not be loaded.");
+			if (app.Delegate == null)
+				Console.Error.WriteLine("No application delegate: the class registered as \"AppDelegate\" is not in the build. Menu commands are still read.");
+			app.Run();
+		}
+
+		public NSApplicationDelegate Delegate { get; set; }
+
+		public NSMenu MainMenu { get; set; }
+
+		public NSMenu WindowsMenu { get; set; }
+
+		public NSMenu ServicesMenu { get; set; }
+
+		public NSWindow KeyWindow => NSWindow.CurrentKeyWindow;
+
+		public NSWindow MainWindow => NSWindow.CurrentMainWindow;
+
+		public NSWindow ModalWindow => m_modal.Count > 0 ? m_modal.Peek().Window : null;
+
+		public bool Active { get; private set; }
+
+		public bool Running { get; private set; }
+
+		public bool IsHidden { get; private set; }
+
+		public NSApplicationActivationPolicy ActivationPolicy { get; private set; } = NSApplicationActivationPolicy.Regular;
+
+		public bool SetActivationPolicy(NSApplicationActivationPolicy policy)
+		{
+			ActivationPolicy = policy;
+			return true;
+		}
+
+		// Launch and the command loop
+
+		public void Run()
+		{
+			Init();
+			Running = true;
+			Notify(d => d.WillFinishLaunching(Note("NSApplicationWillFinishLaunchingNotification")), "WillFinishLaunching");
+			Notify(d => d.DidFinishLaunching(Note("NSApplicationDidFinishLaunchingNotification")), "DidFinishLaunching");
+			ActivateIgnoringOtherApps(true);
+
+			var reader = new Thread(ReadCommands) { IsBackground = true, Name = "stdin commands" };
+			reader.Start();
+			MainLoop.Run(() => m_terminated);
+			Running = false;
+		}
+
+		NSNotification Note(string name) => new NSNotification(name, this, null);
+
+		/// <summary>An exception thrown by the delegate is reported and the application goes on, as AppKit does.</summary>
+		void Notify(Action<NSApplicationDelegate> call, string what)
+		{
+			if (Delegate == null)
+				return;
+			try
+			{
+				call(Delegate);
+			}
+			catch (Exception ex)
+			{
+				Console.Error.WriteLine("The application delegate's " + what + " failed: " + ex);
+			}
+		}
+
+		void ReadCommands()
+		{
+			string line;
+			while ((line = Console.In.ReadLine()) != null)
+			{
+				string command = line.Trim();
+				if (command.Length > 0)
+					MainLoop.Post(() => RunCommand(command));
+			}
+			MainLoop.Post(() => TerminateNow());
+		}
+
+		/// <summary>Runs one command line: "menu", "quit", or a menu path such as "File > Open…".</summary>
+		public bool RunCommand(string command)
+		{
+			if (command == "menu")
+			{
+				PrintMenu(Console.Out);
+				return true;
+			}
+			if (command == "quit")
+			{
+				Terminate(this);
+				return true;
+			}
+			var item = FindMenuItem(command);
+			if (item == null)
+			{
+				Console.Error.WriteLine("No menu item \"" + command + "\" (\"menu\" lists them).");
+				return false;
+			}
+			if (!item.Enabled)
+			{
+				Console.Error.WriteLine("The menu item \"" + command + "\" is disabled.");
+				return false;
+			}
+			try
+			{
+				if (item.HasActivated)
+				{
+					item.RaiseActivated();
+					return true;
+				}
+				if (item.Action != null && SendAction(item.Action, item.Target, item))
+					return true;
+			}
+			catch (Exception ex)
+			{
+				Console.Error.WriteLine("\"" + command + "\" failed: " + ex);
+				return false;
+			}
+			Console.Error.WriteLine("Nothing answers the menu item \"" + command + "\"" + (item.Action != null ? " (" + item.Action.Name + ")" : "") + ".");
+			return false;
+		}
+
+		/// <summary>Finds a main-menu item by its titles, e.g. "File > Open…" ("..." matches "…", any case).</summary>
+		public NSMenuItem FindMenuItem(string path)
+		{
+			var menu = MainMenu;
+			NSMenuItem found = null;
+			foreach (var part in path.Split('>').Select(p => Normalize(p)))
+			{
+				if (menu == null)
+					return null;
+				found = menu.Items.FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.Title) == part);
+				if (found == null)
+					return null;
+				menu = found.Submenu;
+			}
+			return found;
+		}
+
+		static string Normalize(string title) => (title ?? string.Empty).Trim().Replace("...", "…").ToLowerInvariant();
+
+		/// <summary>Prints the main menu's titles, each submenu's items indented under its title.</summary>
+		public void PrintMenu(System.IO.TextWriter output)
+		{
+			if (MainMenu == null)
+			{
+				output.WriteLine("(no main menu)");
+				return;
+			}
+			Print(MainMenu, 0, output);
+		}
+
+		static void Print(NSMenu menu, int depth, System.IO.TextWriter output)
+		{
+			foreach (var item in menu.Items)
+			{
+				if (item.Hidden)
+					continue;
+				output.WriteLine(new string(' ', depth * 2) + (item.IsSeparatorItem ? "-" : item.Title));
+				if (item.Submenu != null)
+					Print(item.Submenu, depth + 1, output);
+			}
+		}
+
+		/// <summary>Sends the action to the target, or with no target to the first that answers the selector:
+		/// the key window's controller, the key window, the application's delegate, the application.</summary>
+		[Export("sendAction:to:from:")]
+		public bool SendAction(Selector theAction, NSObject theTarget, NSObject sender)
+		{
+			object ignored;
+			if (theTarget != null)
+				return Exports.TryInvoke(theTarget, theAction.Name, sender, out ignored);
+			var window = KeyWindow ?? MainWindow;
+			var chain = new NSObject[] { window?.WindowController, window, Delegate, this };
+			return chain.Any(o => o != null && Exports.TryInvoke(o, theAction.Name, sender, out ignored));
+		}
+
+		public NSObject TargetForAction(Selector theAction)
+		{
+			var window = KeyWindow ?? MainWindow;
+			return new NSObject[] { window?.WindowController, window, Delegate, this }
+				.FirstOrDefault(o => o != null && o.RespondsToSelector(theAction));
+		}
+
+		// Termination
+
+		[Export("terminate:")]
+		public void Terminate(NSObject sender)
+		{
+			var reply = NSApplicationTerminateReply.Now;
+			if (Delegate != null)
+			{
+				try
+				{
+					reply = Delegate.ApplicationShouldTerminate(this);
+				}
+				catch (Exception ex)
+				{
+					Console.Error.WriteLine("The application delegate's ApplicationShouldTerminate failed: " + ex);
+				}
+			}
+			if (reply == NSApplicationTerminateReply.Cancel)
+			{
+				Console.Error.WriteLine("The application delegate cancelled termination.");
+				return;
+			}
+			if (reply == NSApplicationTerminateReply.Now)
+				TerminateNow();
+		}
+
+		public void ReplyToApplicationShouldTerminate(bool shouldTerminate)
+		{
+			if (shouldTerminate)
+				TerminateNow();
+		}
+
+		/// <summary>The end of input: no dialog can be answered any more, so the delegate is only told.</summary>
+		void TerminateNow()
+		{
+			if (m_terminated)
+				return;
+			Notify(d => d.WillTerminate(Note("NSApplicationWillTerminateNotification")), "WillTerminate");
+			m_terminated = true;
+			if (m_modal.Count > 0)
+				Environment.Exit(0);
+		}
+
+		public void Stop(NSObject sender) => m_terminated = true;
+
+		// Activation and hiding
+
+		[Export("activateIgnoringOtherApps:")]
+		public void ActivateIgnoringOtherApps(bool flag)
+		{
+			if (Active)
+				return;
+			Notify(d => d.WillBecomeActive(Note("NSApplicationWillBecomeActiveNotification")), "WillBecomeActive");
+			Active = true;
+			Notify(d => d.DidBecomeActive(Note("NSApplicationDidBecomeActiveNotification")), "DidBecomeActive");
+		}
+
+		[Export("hide:")]
+		public void Hide(NSObject sender) => IsHidden = true;
+
+		[Export("unhide:")]
+		public void Unhide(NSObject sender) => IsHidden = false;
+
+		[Export("unhideAllApplications:")]
+		public void UnhideAllApplications(NSObject sender) => IsHidden = false;
+
+		[Export("hideOtherApplications:")]
+		public void HideOtherApplications(NSObject sender) { }
+
+		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
+
+		public void CancelUserAttentionRequest(nint request) { }
+
+		// Modal runs: the main thread's loop runs (and reads commands) until the modal run is stopped.
+
+		class ModalSession
+		{
+			public NSWindow Window;
+			public bool Stopped;
+			public nint Code = (nint)(long)NSModalResponse.Stop;
+		}
+
+		public nint RunModalForWindow(NSWindow theWindow)
+		{
+			var session = new ModalSession { Window = theWindow };
+			m_modal.Push(session);
+			try
+			{
+				MainLoop.Run(() => session.Stopped || m_terminated);
+			}
+			finally
+			{
+				m_modal.Pop();
+			}
+			return session.Code;
+		}
+
+		public void StopModal() => StopModalWithCode((nint)(long)NSModalResponse.Stop);
+
+		public void AbortModal() => StopModalWithCode((nint)(long)NSModalResponse.Abort);
+
+		public void StopModalWithCode(nint returnCode)
+		{
+			if (m_modal.Count == 0)
+				return;
+			var session = m_modal.Peek();
+			session.Code = returnCode;
+			session.Stopped = true;
+		}
+
+		public NSModalSession BeginModalSession(NSWindow theWindow)
+		{
+			var session = new ModalSession { Window = theWindow };
+			m_modal.Push(session);
+			return new NSModalSession(session);
+		}
+
+		public nint RunModalSession(NSModalSession session)
+		{
+			MainLoop.RunPending();
+			var s = (ModalSession)session.State;
+			return s.Stopped ? s.Code : (nint)(long)NSModalResponse.Continue;
+		}
+
+		public void EndModalSession(NSModalSession session)
+		{
+			if (m_modal.Count > 0 && m_modal.Peek() == session.State)
+				m_modal.Pop();
+		}
+	}
+
+	public enum NSApplicationActivationPolicy : long
+	{
+		Regular = 0,
+		Accessory = 1,
+		Prohibited = 2,
+	}
+
+	public enum NSRequestUserAttentionType : ulong
+	{
+		CriticalRequest = 0,
+		InformationalRequest = 10,
+	}
+
+	/// <summary>A modal session begun by NSApplication.BeginModalSession.</summary>
+	public class NSModalSession
+	{
+		internal NSModalSession(object state) { State = state; }
+
+		internal object State { get; }
+	}
+
+	public class AppKitThreadAccessException : Exception
+	{
+		public AppKitThreadAccessException() : base("AppKit Consistency error: you are calling a method that can only be invoked from the UI thread.") { }
+	}
+}
