@@ -1,11 +1,164 @@
 // Stand-in for Apple's CoreAnimation (Xamarin.Mac): CALayer.
 using System;
+using System.Collections.Generic;
+using CoreGraphics;
 using Foundation;
 
 namespace CoreAnimation
 {
+	/// <summary>A layer keeps its geometry, appearance and sublayers as set; nothing is composited.</summary>
 	public class CALayer : NSObject
 	{
-		public CALayer () { }
+		readonly List<CALayer> m_sublayers = new List<CALayer>();
+		CGRect m_frame;
+
+		public CALayer() { }
+
+		public CALayer(IntPtr handle) : base(handle) { }
+
+		public CALayer(CALayer other)
+		{
+			m_frame = other.m_frame;
+			BackgroundColor = other.BackgroundColor;
+			BorderColor = other.BorderColor;
+			BorderWidth = other.BorderWidth;
+			CornerRadius = other.CornerRadius;
+			Opacity = other.Opacity;
+		}
+
+		public static CALayer Create() => new CALayer();
+
+		public virtual CGRect Frame
+		{
+			get { return m_frame; }
+			set { m_frame = value; }
+		}
+
+		public virtual CGRect Bounds
+		{
+			get { return new CGRect(0, 0, m_frame.Width, m_frame.Height); }
+			set { m_frame.Size = value.Size; }
+		}
+
+		public virtual CGPoint Position
+		{
+			get { return new CGPoint(m_frame.X + m_frame.Width * AnchorPoint.X, m_frame.Y + m_frame.Height * AnchorPoint.Y); }
+			set
+			{
+				m_frame.X = value.X - m_frame.Width * AnchorPoint.X;
+				m_frame.Y = value.Y - m_frame.Height * AnchorPoint.Y;
+			}
+		}
+
+		public CGPoint AnchorPoint { get; set; } = new CGPoint(0.5, 0.5);
+
+		public nfloat ZPosition { get; set; }
+
+		public CGColor BackgroundColor { get; set; }
+
+		public CGColor BorderColor { get; set; }
+
+		public nfloat BorderWidth { get; set; }
+
+		public nfloat CornerRadius { get; set; }
+
+		public bool MasksToBounds { get; set; }
+
+		public float Opacity { get; set; } = 1;
+
+		public bool Hidden { get; set; }
+
+		public string Name { get; set; }
+
+		public NSObject Contents { get; set; }
+
+		public nfloat ContentsScale { get; set; } = 1;
+
+		public CGColor ShadowColor { get; set; }
+
+		public float ShadowOpacity { get; set; }
+
+		public CGSize ShadowOffset { get; set; }
+
+		public nfloat ShadowRadius { get; set; }
+
+		public CALayer Mask { get; set; }
+
+		public CGAffineTransform AffineTransform { get; set; } = CGAffineTransform.MakeIdentity();
+
+		public bool NeedsDisplayOnBoundsChange { get; set; }
+
+		public bool NeedsDisplay { get; private set; }
+
+		public CALayerDelegate Delegate { get; set; }
+
+		public NSObject WeakDelegate
+		{
+			get { return Delegate; }
+			set { Delegate = value as CALayerDelegate; }
+		}
+
+		public CALayer SuperLayer { get; private set; }
+
+		public CALayer[] Sublayers
+		{
+			get { return m_sublayers.Count == 0 ? null : m_sublayers.ToArray(); }
+			set
+			{
+				foreach (var l in m_sublayers.ToArray())
+					l.RemoveFromSuperLayer();
+				foreach (var l in value ?? new CALayer[0])
+					AddSublayer(l);
+			}
+		}
+
+		public void AddSublayer(CALayer layer) => InsertSublayer(layer, m_sublayers.Count);
+
+		public void InsertSublayer(CALayer layer, int index)
+		{
+			if (layer == null)
+				return;
+			layer.RemoveFromSuperLayer();
+			m_sublayers.Insert(Math.Min(Math.Max(index, 0), m_sublayers.Count), layer);
+			layer.SuperLayer = this;
+		}
+
+		public void InsertSublayerBelow(CALayer layer, CALayer sibling)
+		{
+			int i = m_sublayers.IndexOf(sibling);
+			InsertSublayer(layer, i < 0 ? 0 : i);
+		}
+
+		public void InsertSublayerAbove(CALayer layer, CALayer sibling)
+		{
+			int i = m_sublayers.IndexOf(sibling);
+			InsertSublayer(layer, i < 0 ? m_sublayers.Count : i + 1);
+		}
+
+		public void RemoveFromSuperLayer()
+		{
+			SuperLayer?.m_sublayers.Remove(this);
+			SuperLayer = null;
+		}
+
+		public void SetNeedsDisplay() => NeedsDisplay = true;
+
+		public void DisplayIfNeeded()
+		{
+			if (NeedsDisplay)
+				Display();
+		}
+
+		public virtual void Display()
+		{
+			NeedsDisplay = false;
+			Delegate?.DisplayLayer(this);
+		}
+
+		public virtual void DrawInContext(CGContext ctx) => Delegate?.DrawLayer(this, ctx);
+
+		public virtual NSObject ActionForKey(string eventKey) => Delegate?.ActionForLayer(this, eventKey);
+
+		public bool Contains(CGPoint p) => Bounds.Contains(p);
 	}
 }
