@@ -1,12 +1,13 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSBackgroundStyle.
 using System;
-using CoreGraphics;
-using Foundation;
-using ObjCRuntime;
 
 namespace AppKit
 {
 	public enum NSBackgroundStyle : long
 	{
+		Light = 0,
+		Dark = 1,
+		Raised = 2,
+		Lowered = 3,
 	}
 }

@@ -8,6 +8,8 @@ namespace AppKit
 {
 	public enum NSControlSize : long
 	{
-		Small = 0,
+		Regular = 0,
+		Small = 1,
+		Mini = 2,
 	}
 }

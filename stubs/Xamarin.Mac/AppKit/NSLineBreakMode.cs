@@ -8,10 +8,12 @@ namespace AppKit
 {
 	public enum NSLineBreakMode : long
 	{
-		ByTruncatingMiddle = 0,
-		ByWordWrapping = 1,
-		CharWrapping = 2,
-		TruncatingMiddle = 3,
+		ByWordWrapping = 0,
+		CharWrapping = 1,
+		Clipping = 2,
+		TruncatingHead = 3,
 		TruncatingTail = 4,
+		TruncatingMiddle = 5,
+		ByTruncatingMiddle = 5,
 	}
 }

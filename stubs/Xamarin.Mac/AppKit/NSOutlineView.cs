@@ -1,15 +1,187 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSOutlineView.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>An outline view asks its data source for the items under each expanded item; its rows are those items in order.</summary>
 	public class NSOutlineView : NSTableView
 	{
+		public static readonly NSString ItemWillExpandNotification = new NSString ("NSOutlineViewItemWillExpandNotification");
+		public static readonly NSString ItemDidExpandNotification = new NSString ("NSOutlineViewItemDidExpandNotification");
+		public static readonly NSString ItemWillCollapseNotification = new NSString ("NSOutlineViewItemWillCollapseNotification");
+		public static readonly NSString ItemDidCollapseNotification = new NSString ("NSOutlineViewItemDidCollapseNotification");
+
+		readonly HashSet<NSObject> m_expanded = new HashSet<NSObject> ();
+		List<(NSObject item, NSObject parent, int level)> m_rows;
+
 		public NSOutlineView () : base () { }
+		public NSOutlineView (CGRect frameRect) : base (frameRect) { }
+		public NSOutlineView (NSCoder coder) : base (coder) { }
 		protected NSOutlineView (NSObjectFlag t) : base (t) { }
 		protected internal NSOutlineView (IntPtr handle) : base (handle) { }
+
+		public new virtual NSOutlineViewDataSource DataSource {
+			get { return WeakDataSource as NSOutlineViewDataSource; }
+			set { WeakDataSource = value; m_rows = null; }
+		}
+
+		public new virtual NSOutlineViewDelegate Delegate {
+			get { return WeakDelegate as NSOutlineViewDelegate; }
+			set { WeakDelegate = value; }
+		}
+
+		public virtual NSTableColumn OutlineTableColumn { get; set; }
+		public virtual nfloat IndentationPerLevel { get; set; } = 16;
+		public virtual bool IndentationMarkerFollowsCell { get; set; } = true;
+		public virtual bool AutoresizesOutlineColumn { get; set; } = true;
+		public virtual bool AutosaveExpandedItems { get; set; }
+
+		List<(NSObject item, NSObject parent, int level)> Rows {
+			get {
+				if (m_rows == null) {
+					m_rows = new List<(NSObject, NSObject, int)> ();
+					AddChildren (null, 0);
+				}
+				return m_rows;
+			}
+		}
+
+		void AddChildren (NSObject parent, int level)
+		{
+			var ds = DataSource;
+			if (ds == null)
+				return;
+			nint n = ds.GetChildrenCount (this, parent);
+			for (nint i = 0; i < n; i++) {
+				var child = ds.GetChild (this, i, parent);
+				m_rows.Add ((child, parent, level));
+				if (child != null && m_expanded.Contains (child))
+					AddChildren (child, level + 1);
+			}
+		}
+
+		internal override nint AskRowCount () => Rows.Count;
+
+		internal override NSView AskView (NSTableColumn column, nint row) => Delegate?.GetView (this, column, ItemAtRow (row));
+
+		internal override NSTableRowView AskRowView (nint row) => Delegate?.RowViewForItem (this, ItemAtRow (row));
+
+		internal override bool AskShouldSelect (nint row) => Delegate?.ShouldSelectItem (this, ItemAtRow (row)) ?? true;
+
+		internal override void TellSelectionDidChange (NSNotification n) => Delegate?.SelectionDidChange (n);
+
+		public override void ReloadData ()
+		{
+			m_rows = null;
+			base.ReloadData ();
+		}
+
+		public virtual void ReloadItem (NSObject item, bool reloadChildren)
+		{
+			m_rows = null;
+		}
+
+		public virtual void ReloadItem (NSObject item) => ReloadItem (item, false);
+
+		public virtual NSObject ItemAtRow (nint row) => row >= 0 && row < Rows.Count ? Rows[(int)row].item : null;
+
+		public virtual nint RowForItem (NSObject item) => Rows.FindIndex (r => Equals (r.item, item));
+
+		public virtual nint LevelForItem (NSObject item)
+		{
+			var i = RowForItem (item);
+			return i < 0 ? -1 : Rows[(int)i].level;
+		}
+
+		public virtual nint LevelForRow (nint row) => row >= 0 && row < Rows.Count ? Rows[(int)row].level : -1;
+
+		public virtual NSObject GetParent (NSObject item)
+		{
+			var i = RowForItem (item);
+			return i < 0 ? null : Rows[(int)i].parent;
+		}
+
+		public virtual bool IsItemExpanded (NSObject item) => item != null && m_expanded.Contains (item);
+
+		public virtual bool IsExpandable (NSObject item) => DataSource?.ItemExpandable (this, item) ?? false;
+
+		public virtual void ExpandItem (NSObject item) => ExpandItem (item, false);
+
+		/// <summary>Expands the item (null: every item at the top) and, when asked, all below it; tells the delegate and observers.</summary>
+		public virtual void ExpandItem (NSObject item, bool expandChildren)
+		{
+			var ds = DataSource;
+			if (ds == null)
+				return;
+			if (item == null) {
+				nint n = ds.GetChildrenCount (this, null);
+				for (nint i = 0; i < n; i++)
+					ExpandItem (ds.GetChild (this, i, null), expandChildren);
+				return;
+			}
+			if (!ds.ItemExpandable (this, item))
+				return;
+			if (!m_expanded.Contains (item) && (Delegate?.ShouldExpandItem (this, item) ?? true)) {
+				Post (ItemWillExpandNotification, item, n => Delegate?.ItemWillExpand (n));
+				m_expanded.Add (item);
+				m_rows = null;
+				Post (ItemDidExpandNotification, item, n => Delegate?.ItemDidExpand (n));
+			}
+			if (expandChildren) {
+				nint n = ds.GetChildrenCount (this, item);
+				for (nint i = 0; i < n; i++)
+					ExpandItem (ds.GetChild (this, i, item), true);
+			}
+		}
+
+		public virtual void CollapseItem (NSObject item) => CollapseItem (item, false);
+
+		public virtual void CollapseItem (NSObject item, bool collapseChildren)
+		{
+			var ds = DataSource;
+			if (item == null) {
+				foreach (var top in Rows.Where (r => r.level == 0).Select (r => r.item).ToList ())
+					CollapseItem (top, collapseChildren);
+				return;
+			}
+			if (collapseChildren && ds != null) {
+				nint n = ds.GetChildrenCount (this, item);
+				for (nint i = 0; i < n; i++)
+					CollapseItem (ds.GetChild (this, i, item), true);
+			}
+			if (m_expanded.Contains (item) && (Delegate?.ShouldCollapseItem (this, item) ?? true)) {
+				Post (ItemWillCollapseNotification, item, n => Delegate?.ItemWillCollapse (n));
+				m_expanded.Remove (item);
+				m_rows = null;
+				Post (ItemDidCollapseNotification, item, n => Delegate?.ItemDidCollapse (n));
+			}
+		}
+
+		void Post (NSString name, NSObject item, Action<NSNotification> toDelegate)
+		{
+			var userInfo = new NSMutableDictionary ();
+			userInfo[new NSString ("NSObject")] = item;
+			var n = new NSNotification (name, this, userInfo);
+			toDelegate (n);
+			NSNotificationCenter.DefaultCenter.PostNotification (n);
+		}
+
+		public virtual void InsertItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
+		public virtual void RemoveItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
+		public virtual void MoveItem (nint fromIndex, NSObject oldParent, nint toIndex, NSObject newParent) { m_rows = null; }
+
+		public virtual void SetDropItem (NSObject item, nint index)
+		{
+			DropItem = item;
+			DropChildIndex = index;
+		}
+
+		internal NSObject DropItem { get; private set; }
+		internal nint DropChildIndex { get; private set; }
 	}
 }

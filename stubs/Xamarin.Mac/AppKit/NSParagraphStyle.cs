@@ -11,5 +11,23 @@ namespace AppKit
 		public NSParagraphStyle () : base () { }
 		protected NSParagraphStyle (NSObjectFlag t) : base (t) { }
 		protected internal NSParagraphStyle (IntPtr handle) : base (handle) { }
+
+		public static NSParagraphStyle DefaultParagraphStyle => new NSParagraphStyle ();
+
+		public virtual NSTextAlignment Alignment { get; set; } = NSTextAlignment.Natural;
+		public virtual NSLineBreakMode LineBreakMode { get; set; } = NSLineBreakMode.ByWordWrapping;
+		public virtual nfloat LineSpacing { get; set; }
+		public virtual nfloat ParagraphSpacing { get; set; }
+		public virtual nfloat FirstLineHeadIndent { get; set; }
+		public virtual nfloat HeadIndent { get; set; }
+		public virtual nfloat TailIndent { get; set; }
+
+		public override NSObject MutableCopy ()
+		{
+			return new NSMutableParagraphStyle {
+				Alignment = Alignment, LineBreakMode = LineBreakMode, LineSpacing = LineSpacing, ParagraphSpacing = ParagraphSpacing,
+				FirstLineHeadIndent = FirstLineHeadIndent, HeadIndent = HeadIndent, TailIndent = TailIndent,
+			};
+		}
 	}
 }

@@ -6,10 +6,76 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A scroll view holds its document view inside its clip view and keeps its scroller settings.</summary>
 	public class NSScrollView : NSView
 	{
-		public NSScrollView () : base () { }
-		protected NSScrollView (NSObjectFlag t) : base (t) { }
-		protected internal NSScrollView (IntPtr handle) : base (handle) { }
+		NSClipView m_contentView;
+		NSScroller m_vertical, m_horizontal;
+
+		public NSScrollView () : base () { Init (); }
+		public NSScrollView (CGRect frameRect) : base (frameRect) { Init (); }
+		public NSScrollView (NSCoder coder) : base (coder) { Init (); }
+		protected NSScrollView (NSObjectFlag t) : base (t) { Init (); }
+		protected internal NSScrollView (IntPtr handle) : base (handle) { Init (); }
+
+		void Init ()
+		{
+			m_contentView = new NSClipView (new CGRect (0, 0, Frame.Width, Frame.Height));
+			AddSubview (m_contentView);
+		}
+
+		public virtual NSClipView ContentView {
+			get { return m_contentView; }
+			set {
+				m_contentView?.RemoveFromSuperview ();
+				var doc = m_contentView?.DocumentView;
+				m_contentView = value;
+				if (value != null) {
+					AddSubview (value);
+					if (value.DocumentView == null)
+						value.DocumentView = doc;
+				}
+			}
+		}
+
+		public virtual NSView DocumentView {
+			get { return m_contentView?.DocumentView; }
+			set { if (m_contentView != null) m_contentView.DocumentView = value; }
+		}
+
+		public virtual CGRect DocumentVisibleRect => m_contentView?.DocumentVisibleRect () ?? CGRect.Empty;
+		public virtual CGSize ContentSize => new CGSize (Frame.Width, Frame.Height);
+
+		public virtual NSScroller VerticalScroller {
+			get { return m_vertical ?? (m_vertical = new NSScroller ()); }
+			set { m_vertical = value; }
+		}
+
+		public virtual NSScroller HorizontalScroller {
+			get { return m_horizontal ?? (m_horizontal = new NSScroller ()); }
+			set { m_horizontal = value; }
+		}
+
+		public virtual bool HasVerticalScroller { get; set; }
+		public virtual bool HasHorizontalScroller { get; set; }
+		public virtual bool HasVerticalRuler { get; set; }
+		public virtual bool HasHorizontalRuler { get; set; }
+		public virtual bool AutohidesScrollers { get; set; }
+		public virtual NSScrollerStyle ScrollerStyle { get; set; } = NSScroller.PreferredScrollerStyle;
+		public virtual NSScrollerKnobStyle ScrollerKnobStyle { get; set; }
+		public virtual NSScrollElasticity VerticalScrollElasticity { get; set; }
+		public virtual NSScrollElasticity HorizontalScrollElasticity { get; set; }
+		public virtual NSBorderType BorderType { get; set; }
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual bool DrawsBackground { get; set; } = true;
+		public virtual bool AllowsMagnification { get; set; }
+		public virtual nfloat Magnification { get; set; } = 1;
+		public virtual nfloat MinMagnification { get; set; } = 0.25f;
+		public virtual nfloat MaxMagnification { get; set; } = 4;
+		public virtual NSEdgeInsets ContentInsets { get; set; }
+		public virtual bool AutomaticallyAdjustsContentInsets { get; set; } = true;
+
+		public virtual void Tile () { }
+		public virtual void ReflectScrolledClipView (NSClipView cView) { }
 	}
 }

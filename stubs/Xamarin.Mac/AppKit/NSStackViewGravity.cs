@@ -8,8 +8,10 @@ namespace AppKit
 {
 	public enum NSStackViewGravity : long
 	{
-		Center = 0,
+		Top = 1,
 		Leading = 1,
-		Trailing = 2,
+		Center = 2,
+		Bottom = 3,
+		Trailing = 3,
 	}
 }

@@ -1,15 +1,402 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSTableView.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A table keeps its columns, source/delegate and selection, and asks the source for its rows and their views.</summary>
 	public class NSTableView : NSControl
 	{
+		public static readonly NSString SelectionDidChangeNotification = new NSString ("NSTableViewSelectionDidChangeNotification");
+		public static readonly NSString ColumnDidResizeNotification = new NSString ("NSTableViewColumnDidResizeNotification");
+		public static readonly NSString ColumnDidMoveNotification = new NSString ("NSTableViewColumnDidMoveNotification");
+
+		readonly List<NSTableColumn> m_columns = new List<NSTableColumn> ();
+		readonly NSMutableIndexSet m_selected = new NSMutableIndexSet ();
+		readonly Dictionary<(nint, nint), NSView> m_views = new Dictionary<(nint, nint), NSView> ();
+		readonly Dictionary<nint, NSTableRowView> m_rowViews = new Dictionary<nint, NSTableRowView> ();
+		readonly Dictionary<string, Stack<NSView>> m_reusable = new Dictionary<string, Stack<NSView>> ();
+		NSTableHeaderView m_headerView = new NSTableHeaderView ();
+
 		public NSTableView () : base () { }
+		public NSTableView (CGRect frameRect) : base (frameRect) { }
+		public NSTableView (NSCoder coder) : base (coder) { }
 		protected NSTableView (NSObjectFlag t) : base (t) { }
 		protected internal NSTableView (IntPtr handle) : base (handle) { }
+
+		public event EventHandler DoubleClick;
+
+		public virtual NSObject WeakDelegate { get; set; }
+		public virtual NSObject WeakDataSource { get; set; }
+
+		public virtual NSTableViewSource Source {
+			get { return WeakDataSource as NSTableViewSource; }
+			set { WeakDataSource = value; WeakDelegate = value; ReloadData (); }
+		}
+
+		public virtual NSTableViewDelegate Delegate {
+			get { return WeakDelegate as NSTableViewDelegate; }
+			set { WeakDelegate = value; }
+		}
+
+		public virtual NSTableViewDataSource DataSource {
+			get { return WeakDataSource as NSTableViewDataSource; }
+			set { WeakDataSource = value; }
+		}
+
+		public virtual nfloat RowHeight { get; set; } = 17;
+		public virtual CGSize IntercellSpacing { get; set; } = new CGSize (3, 2);
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual NSColor GridColor { get; set; }
+		public virtual NSTableViewGridStyle GridStyleMask { get; set; }
+		public virtual bool AllowsColumnReordering { get; set; } = true;
+		public virtual bool AllowsColumnResizing { get; set; } = true;
+		public virtual bool AllowsColumnSelection { get; set; }
+		public virtual bool AllowsEmptySelection { get; set; } = true;
+		public virtual bool AllowsMultipleSelection { get; set; }
+		public virtual bool AllowsTypeSelect { get; set; } = true;
+		public virtual bool UsesAlternatingRowBackgroundColors { get; set; }
+		public virtual bool FloatsGroupRows { get; set; }
+		public virtual NSTableViewColumnAutoresizingStyle ColumnAutoresizingStyle { get; set; }
+		public virtual NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
+		public virtual NSTableViewDraggingDestinationFeedbackStyle DraggingDestinationFeedbackStyle { get; set; }
+		public virtual Selector DoubleAction { get; set; }
+		public virtual nint ClickedRow { get; internal set; } = -1;
+		public virtual nint ClickedColumn { get; internal set; } = -1;
+		public virtual nint SelectedColumn { get; private set; } = -1;
+		public virtual NSView CornerView { get; set; }
+
+		public virtual NSTableHeaderView HeaderView {
+			get { return m_headerView; }
+			set { m_headerView = value; if (value != null) value.TableView = this; }
+		}
+
+		// The rows as the source gives them.
+		public virtual nint RowCount => AskRowCount ();
+
+		internal virtual nint AskRowCount ()
+		{
+			if (WeakDataSource is NSTableViewSource s)
+				return s.GetRowCount (this);
+			if (WeakDataSource is NSTableViewDataSource d)
+				return d.GetRowCount (this);
+			return 0;
+		}
+
+		internal virtual NSView AskView (NSTableColumn column, nint row)
+		{
+			if (WeakDelegate is NSTableViewSource s)
+				return s.GetViewForItem (this, column, row);
+			if (WeakDelegate is NSTableViewDelegate d)
+				return d.GetViewForItem (this, column, row);
+			return null;
+		}
+
+		internal virtual NSTableRowView AskRowView (nint row)
+		{
+			if (WeakDelegate is NSTableViewSource s)
+				return s.GetRowView (this, row);
+			if (WeakDelegate is NSTableViewDelegate d)
+				return d.GetRowView (this, row);
+			return null;
+		}
+
+		internal virtual bool AskShouldSelect (nint row)
+		{
+			if (WeakDelegate is NSTableViewSource s)
+				return s.ShouldSelectRow (this, row);
+			if (WeakDelegate is NSTableViewDelegate d)
+				return d.ShouldSelectRow (this, row);
+			return true;
+		}
+
+		internal virtual void TellSelectionDidChange (NSNotification n)
+		{
+			if (WeakDelegate is NSTableViewSource s)
+				s.SelectionDidChange (n);
+			else if (WeakDelegate is NSTableViewDelegate d)
+				d.SelectionDidChange (n);
+		}
+
+		// Columns.
+		public virtual NSTableColumn[] TableColumns () => m_columns.ToArray ();
+
+		public virtual void AddColumn (NSTableColumn tableColumn)
+		{
+			m_columns.Add (tableColumn);
+			tableColumn.TableView = this;
+		}
+
+		public virtual void RemoveColumn (NSTableColumn tableColumn)
+		{
+			m_columns.Remove (tableColumn);
+			tableColumn.TableView = null;
+		}
+
+		public virtual void MoveColumn (nint oldIndex, nint newIndex)
+		{
+			var c = m_columns[(int)oldIndex];
+			m_columns.RemoveAt ((int)oldIndex);
+			m_columns.Insert ((int)newIndex, c);
+		}
+
+		public virtual nint FindColumn (NSString identifier)
+		{
+			string id = identifier?.ToString ();
+			return m_columns.FindIndex (c => c.Identifier == id);
+		}
+
+		public virtual NSTableColumn FindTableColumn (NSString identifier)
+		{
+			var i = FindColumn (identifier);
+			return i < 0 ? null : m_columns[(int)i];
+		}
+
+		public virtual nint ColumnCount => m_columns.Count;
+
+		// Reloading forgets the views made so far and keeps the selection within the rows.
+		public virtual void ReloadData ()
+		{
+			foreach (var kv in m_views)
+				Recycle (kv.Value);
+			m_views.Clear ();
+			m_rowViews.Clear ();
+			var count = RowCount;
+			foreach (var i in m_selected.ToArray ())
+				if ((nint)i >= count)
+					m_selected.Remove (i);
+		}
+
+		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes)
+		{
+			foreach (var r in rowIndexes)
+				foreach (var c in columnIndexes)
+					if (m_views.TryGetValue (((nint)r, (nint)c), out var v)) {
+						Recycle (v);
+						m_views.Remove (((nint)r, (nint)c));
+					}
+		}
+
+		void Recycle (NSView v)
+		{
+			if (v?.Identifier == null)
+				return;
+			v.RemoveFromSuperview ();
+			if (!m_reusable.TryGetValue (v.Identifier, out var stack))
+				m_reusable[v.Identifier] = stack = new Stack<NSView> ();
+			v.PrepareForReuse ();
+			stack.Push (v);
+		}
+
+		/// <summary>A view given back by an earlier reload under that identifier, else null (the caller makes one).</summary>
+		public virtual NSView MakeView (string identifier, NSObject owner)
+		{
+			if (identifier != null && m_reusable.TryGetValue (identifier, out var stack) && stack.Count > 0)
+				return stack.Pop ();
+			return null;
+		}
+
+		public virtual NSView GetView (nint column, nint row, bool makeIfNecessary)
+		{
+			if (m_views.TryGetValue ((row, column), out var v))
+				return v;
+			if (!makeIfNecessary || row < 0 || row >= RowCount || column < 0 || column >= m_columns.Count)
+				return null;
+			v = AskView (m_columns[(int)column], row);
+			if (v != null) {
+				m_views[(row, column)] = v;
+				GetRowView (row, true)?.AddSubview (v);
+			}
+			return v;
+		}
+
+		public virtual NSTableRowView GetRowView (nint row, bool makeIfNecessary)
+		{
+			if (m_rowViews.TryGetValue (row, out var rv))
+				return rv;
+			if (!makeIfNecessary || row < 0 || row >= RowCount)
+				return null;
+			rv = AskRowView (row) ?? new NSTableRowView ();
+			rv.Selected = m_selected.Contains (row);
+			m_rowViews[row] = rv;
+			return rv;
+		}
+
+		public virtual nint RowForView (NSView view)
+		{
+			for (var v = view; v != null; v = v.Superview) {
+				foreach (var kv in m_views)
+					if (kv.Value == v)
+						return kv.Key.Item1;
+				foreach (var kv in m_rowViews)
+					if (kv.Value == v)
+						return kv.Key;
+			}
+			return -1;
+		}
+
+		public virtual nint ColumnForView (NSView view)
+		{
+			for (var v = view; v != null; v = v.Superview)
+				foreach (var kv in m_views)
+					if (kv.Value == v)
+						return kv.Key.Item2;
+			return -1;
+		}
+
+		// Row geometry: rows of RowHeight plus the vertical intercell spacing.
+		public virtual CGRect RectForRow (nint row)
+		{
+			nfloat h = RowHeight + IntercellSpacing.Height;
+			return new CGRect (0, row * h, Frame.Width, h);
+		}
+
+		public virtual nint RowAtPoint (CGPoint point)
+		{
+			nfloat h = RowHeight + IntercellSpacing.Height;
+			if (h <= 0 || point.Y < 0)
+				return -1;
+			var row = (nint)(double)(point.Y / h);
+			return row < RowCount ? row : -1;
+		}
+
+		public virtual nint ColumnAtPoint (CGPoint point)
+		{
+			nfloat x = 0;
+			for (int i = 0; i < m_columns.Count; i++) {
+				x += m_columns[i].Width + IntercellSpacing.Width;
+				if (point.X < x)
+					return i;
+			}
+			return -1;
+		}
+
+		public virtual NSRange RowsInRect (CGRect rect)
+		{
+			nfloat h = RowHeight + IntercellSpacing.Height;
+			if (h <= 0)
+				return new NSRange (0, 0);
+			nint first = (nint)Math.Max (0, Math.Floor ((double)(rect.Y / h)));
+			nint last = (nint)Math.Min ((double)RowCount, Math.Ceiling ((double)((rect.Y + rect.Height) / h)));
+			return new NSRange (first, Math.Max (0, last - first));
+		}
+
+		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet) { }
+		public virtual void NoteNumberOfRowsChanged () { ReloadData (); }
+		public virtual void ScrollRowToVisible (nint row) { }
+		public virtual void ScrollColumnToVisible (nint column) { }
+		public virtual void SizeLastColumnToFit () { }
+		public virtual void SizeToFit () { }
+
+		// Selection.
+		public virtual nint SelectedRow => m_selected.Count == 0 ? -1 : (nint)m_selected.FirstIndex;
+		public virtual nint SelectedRowCount => (nint)m_selected.Count;
+		public virtual NSIndexSet SelectedRows => new NSIndexSet (m_selected);
+		public virtual bool IsRowSelected (nint row) => m_selected.Contains (row);
+
+		public virtual void SelectRow (nint row, bool byExtendingSelection)
+		{
+			SelectRows (NSIndexSet.FromIndex (row), byExtendingSelection);
+		}
+
+		public virtual void SelectRows (NSIndexSet indexes, bool byExtendingSelection)
+		{
+			var before = new NSIndexSet (m_selected);
+			if (!byExtendingSelection || !AllowsMultipleSelection)
+				m_selected.Clear ();
+			foreach (var i in indexes) {
+				if ((nint)i < RowCount && AskShouldSelect ((nint)i))
+					m_selected.Add (i);
+				if (!AllowsMultipleSelection)
+					break;
+			}
+			SelectionChanged (before);
+		}
+
+		public virtual void DeselectRow (nint row)
+		{
+			var before = new NSIndexSet (m_selected);
+			m_selected.Remove ((nuint)row);
+			SelectionChanged (before);
+		}
+
+		public virtual void DeselectAll (NSObject sender)
+		{
+			var before = new NSIndexSet (m_selected);
+			m_selected.Clear ();
+			SelectionChanged (before);
+		}
+
+		public virtual void SelectAll (NSObject sender)
+		{
+			if (!AllowsMultipleSelection)
+				return;
+			SelectRows (NSIndexSet.FromNSRange (new NSRange (0, RowCount)), false);
+		}
+
+		void SelectionChanged (NSIndexSet before)
+		{
+			if (before.IsEqual (m_selected))
+				return;
+			foreach (var kv in m_rowViews)
+				kv.Value.Selected = m_selected.Contains (kv.Key);
+			var n = new NSNotification (SelectionDidChangeNotification, this, null);
+			TellSelectionDidChange (n);
+			NSNotificationCenter.DefaultCenter.PostNotification (n);
+		}
+
+		// Rows inserted, removed or moved: the cached views follow the rows.
+		public virtual void BeginUpdates () { }
+		public virtual void EndUpdates () { }
+
+		public virtual void InsertRows (NSIndexSet indexes, NSTableViewAnimation insertionAnimationOptions)
+		{
+			ReloadData ();
+		}
+
+		public virtual void RemoveRows (NSIndexSet indexes, NSTableViewAnimation removalAnimationOptions)
+		{
+			var sel = m_selected.ToArray ();
+			m_selected.Clear ();
+			foreach (var i in sel)
+				if (!indexes.Contains (i))
+					m_selected.Add (i - (nuint)indexes.Count (x => x < i));
+			ReloadData ();
+		}
+
+		public virtual void MoveRow (nint oldIndex, nint newIndex)
+		{
+			bool wasSelected = m_selected.Contains (oldIndex);
+			m_selected.Remove ((nuint)oldIndex);
+			if (wasSelected)
+				m_selected.Add ((nuint)newIndex);
+			ReloadData ();
+		}
+
+		// Dragging.
+		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation)
+		{
+			DropRow = row;
+			DropOperation = dropOperation;
+		}
+
+		internal nint DropRow { get; private set; } = -1;
+		internal NSTableViewDropOperation DropOperation { get; private set; }
+
+		public virtual void SetDraggingSourceOperationMask (NSDragOperation mask, bool isLocal) { }
+
+		/// <summary>Performs a double click on the row: sets the clicked row, fires DoubleClick and sends the double action.</summary>
+		internal void PerformDoubleClick (nint row, nint column)
+		{
+			ClickedRow = row;
+			ClickedColumn = column;
+			DoubleClick?.Invoke (this, EventArgs.Empty);
+			if (DoubleAction != null)
+				SendActionToTarget (DoubleAction, Target, this);
+		}
 	}
 }

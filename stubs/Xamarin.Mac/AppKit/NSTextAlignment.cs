@@ -10,7 +10,8 @@ namespace AppKit
 	{
 		Left = 0,
 		Center = 1,
-		Justified = 2,
-		Right = 3,
+		Right = 2,
+		Justified = 3,
+		Natural = 4,
 	}
 }

@@ -6,10 +6,66 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A text view keeps its text in its text storage; typing is reported by InsertText.</summary>
 	public class NSTextView : NSText
 	{
-		public NSTextView () : base () { }
-		protected NSTextView (NSObjectFlag t) : base (t) { }
-		protected internal NSTextView (IntPtr handle) : base (handle) { }
+		readonly NSTextStorage m_storage = new NSTextStorage ();
+		readonly NSLayoutManager m_layoutManager = new NSLayoutManager ();
+		NSTextContainer m_container;
+
+		public NSTextView () : base () { Init (); }
+		public NSTextView (CGRect frameRect) : base (frameRect) { Init (); }
+		public NSTextView (CGRect frameRect, NSTextContainer container) : base (frameRect) { Init (); TextContainer = container; }
+		public NSTextView (NSCoder coder) : base (coder) { Init (); }
+		protected NSTextView (NSObjectFlag t) : base (t) { Init (); }
+		protected internal NSTextView (IntPtr handle) : base (handle) { Init (); }
+
+		void Init ()
+		{
+			m_layoutManager.TextStorage = m_storage;
+			TextContainer = new NSTextContainer (new CGSize (Frame.Width, float.MaxValue));
+		}
+
+		public virtual NSTextStorage TextStorage => m_storage;
+		public virtual NSLayoutManager LayoutManager => m_layoutManager;
+
+		public virtual NSTextContainer TextContainer {
+			get { return m_container; }
+			set { m_container = value; if (value != null) value.TextView = this; }
+		}
+
+		public override string Value {
+			get { return m_storage.Value; }
+			set { m_storage.SetString (new NSAttributedString (value ?? string.Empty)); }
+		}
+
+		public virtual NSTextViewSelectorCommand DoCommandBySelector { get; set; }
+		public virtual NSTextViewDelegate Delegate { get; set; }
+		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSTextViewDelegate; } }
+		public virtual NSDictionary TypingAttributes { get; set; } = new NSDictionary ();
+		public virtual CGSize TextContainerInset { get; set; }
+		public virtual NSColor InsertionPointColor { get; set; }
+		public virtual bool AutomaticQuoteSubstitutionEnabled { get; set; }
+		public virtual bool AutomaticDashSubstitutionEnabled { get; set; }
+		public virtual bool AutomaticTextReplacementEnabled { get; set; }
+		public virtual bool AutomaticSpellingCorrectionEnabled { get; set; }
+		public virtual bool ContinuousSpellCheckingEnabled { get; set; }
+		public virtual bool AllowsUndo { get; set; }
+		public virtual bool UsesFindBar { get; set; }
+
+		/// <summary>Types the text at the selection, after asking the delegate; then DidChangeText runs.</summary>
+		public virtual void InsertText (NSObject insertString)
+		{
+			string text = (insertString as NSAttributedString)?.Value ?? insertString?.ToString () ?? string.Empty;
+			if (Delegate != null && !Delegate.ShouldChangeTextInRange (this, SelectedRange, text))
+				return;
+			Replace (SelectedRange, text);
+			DidChangeText ();
+		}
+
+		public override void DidChangeText ()
+		{
+			Delegate?.TextDidChange (new NSNotification ("NSTextDidChangeNotification", this, null));
+		}
 	}
 }

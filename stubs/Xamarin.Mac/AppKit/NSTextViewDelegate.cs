@@ -11,5 +11,11 @@ namespace AppKit
 		public NSTextViewDelegate () : base () { }
 		protected NSTextViewDelegate (NSObjectFlag t) : base (t) { }
 		protected internal NSTextViewDelegate (IntPtr handle) : base (handle) { }
+
+		public virtual bool ShouldChangeTextInRange (NSTextView textView, NSRange affectedCharRange, string replacementString) { return true; }
+		public virtual bool DoCommandBySelector (NSTextView textView, Selector commandSelector) { return false; }
+		public virtual void TextDidChange (NSNotification notification) { }
+		public virtual void TextDidBeginEditing (NSNotification notification) { }
+		public virtual void TextDidEndEditing (NSNotification notification) { }
 	}
 }
