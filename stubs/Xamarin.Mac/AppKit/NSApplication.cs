@@ -316,6 +316,26 @@ namespace AppKit
 
 		public void CancelUserAttentionRequest(nint request) { }
 
+		// Sheets: the sheet is attached to the window; nothing is shown.
+
+		public void BeginSheet(NSWindow sheet, NSWindow docWindow)
+		{
+			docWindow.AttachedSheet = sheet;
+			sheet.SheetParent = docWindow;
+		}
+
+		public void BeginSheet(NSWindow sheet, NSWindow docWindow, NSObject modalDelegate, Selector didEndSelector, IntPtr contextInfo) => BeginSheet(sheet, docWindow);
+
+		public void EndSheet(NSWindow sheet) => EndSheet(sheet, (nint)(long)NSModalResponse.Stop);
+
+		public void EndSheet(NSWindow sheet, nint returnCode)
+		{
+			if (sheet?.SheetParent != null)
+				sheet.SheetParent.AttachedSheet = null;
+			if (sheet != null)
+				sheet.SheetParent = null;
+		}
+
 		// Modal runs: the main thread's loop runs (and reads commands) until the modal run is stopped.
 
 		class ModalSession

@@ -101,5 +101,12 @@ namespace AppKit
 		}
 
 		public void Update() { }
+
+		/// <summary>Pops the menu up at the location in the view; there is no one to choose from it here, so it
+		/// closes at once with nothing chosen.</summary>
+		public bool PopUpMenu(NSMenuItem positioningItem, CoreGraphics.CGPoint location, NSView view) => false;
+
+		public static void PopUpContextMenu(NSMenu menu, NSEvent theEvent, NSView view) { }
+
 	}
 }

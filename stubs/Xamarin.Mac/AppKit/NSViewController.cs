@@ -35,6 +35,27 @@ namespace AppKit
 
 		public bool ViewLoaded => m_view != null;
 
+		public CoreGraphics.CGSize PreferredContentSize { get; set; }
+
+		public NSViewController ParentViewController { get; private set; }
+
+		readonly System.Collections.Generic.List<NSViewController> m_children = new System.Collections.Generic.List<NSViewController>();
+
+		public NSViewController[] ChildViewControllers => m_children.ToArray();
+
+		public void AddChildViewController(NSViewController childViewController)
+		{
+			childViewController.RemoveFromParentViewController();
+			m_children.Add(childViewController);
+			childViewController.ParentViewController = this;
+		}
+
+		public void RemoveFromParentViewController()
+		{
+			ParentViewController?.m_children.Remove(this);
+			ParentViewController = null;
+		}
+
 		public virtual NSView View
 		{
 			get

@@ -80,6 +80,12 @@ namespace AppKit
 
 		public NSViewController ContentViewController { get; set; }
 
+		[Export("showWindow:")]
+		public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);
+
+		[Export("close")]
+		public virtual void Close() => Window?.Close();
+
 
 		public bool ShouldCascadeWindows { get; set; } = true;
 

@@ -87,6 +87,58 @@ namespace Foundation
 
 		public string CurrentDirectory => Directory.GetCurrentDirectory();
 
+		/// <summary>The user's folders for the directory asked for (the home's Library, Documents, Desktop…).</summary>
+		public NSUrl[] GetUrls(NSSearchPathDirectory directory, NSSearchPathDomain domains)
+		{
+			string home = HomeDirectory;
+			string path;
+			switch (directory)
+			{
+				case NSSearchPathDirectory.LibraryDirectory: path = Path.Combine(home, "Library"); break;
+				case NSSearchPathDirectory.ApplicationSupportDirectory: path = Path.Combine(home, "Library", "Application Support"); break;
+				case NSSearchPathDirectory.CachesDirectory: path = Path.Combine(home, "Library", "Caches"); break;
+				case NSSearchPathDirectory.DocumentDirectory: path = Path.Combine(home, "Documents"); break;
+				case NSSearchPathDirectory.DesktopDirectory: path = Path.Combine(home, "Desktop"); break;
+				case NSSearchPathDirectory.DownloadsDirectory: path = Path.Combine(home, "Downloads"); break;
+				case NSSearchPathDirectory.PicturesDirectory: path = Path.Combine(home, "Pictures"); break;
+				case NSSearchPathDirectory.MoviesDirectory: path = Path.Combine(home, "Movies"); break;
+				case NSSearchPathDirectory.MusicDirectory: path = Path.Combine(home, "Music"); break;
+				case NSSearchPathDirectory.TrashDirectory: path = Path.Combine(home, ".Trash"); break;
+				case NSSearchPathDirectory.UserDirectory: path = Path.GetDirectoryName(home); break;
+				default: return new NSUrl[0];
+			}
+			return (domains & NSSearchPathDomain.User) != 0 ? new[] { NSUrl.FromFilename(path) } : new NSUrl[0];
+		}
+
+		public NSFileAttributes GetAttributes(string path)
+		{
+			if (File.Exists(path))
+				return new NSFileAttributes(new FileInfo(path));
+			return Directory.Exists(path) ? new NSFileAttributes(new DirectoryInfo(path)) : null;
+		}
+
+		public NSFileAttributes GetAttributes(string path, out NSError error)
+		{
+			var attributes = GetAttributes(path);
+			error = attributes == null ? new NSError(NSError.CocoaErrorDomain, 260, NSDictionary.FromObjectAndKey(new NSString("No such file: " + path), NSError.LocalizedDescriptionKey)) : null;
+			return attributes;
+		}
+
+		/// <summary>The volume that holds the path (the longest mount point it lies under).</summary>
+		public NSFileSystemAttributes GetFileSystemAttributes(string path)
+		{
+			string full = Path.GetFullPath(path);
+			DriveInfo best = null;
+			foreach (var d in DriveInfo.GetDrives())
+			{
+				if (!d.IsReady || !full.StartsWith(d.RootDirectory.FullName, StringComparison.Ordinal))
+					continue;
+				if (best == null || d.RootDirectory.FullName.Length > best.RootDirectory.FullName.Length)
+					best = d;
+			}
+			return best == null ? null : new NSFileSystemAttributes(best);
+		}
+
 		static bool Try(Action action, out NSError error)
 		{
 			error = null;

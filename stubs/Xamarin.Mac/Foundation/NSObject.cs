@@ -196,7 +196,12 @@ namespace Foundation
 				return;
 			var change = new NSDictionary();
 			foreach (var o in m_observers.Where(o => o.KeyPath == forKey).ToArray())
-				o.Observer.ObserveValue(new NSString(forKey), this, change, o.Context);
+			{
+				if (o.Block != null)
+					o.Block(new NSObservedChange(ValueForKey(new NSString(forKey)), null));
+				else
+					o.Observer.ObserveValue(new NSString(forKey), this, change, o.Context);
+			}
 		}
 
 		public virtual void AddObserver(NSObject observer, NSString keyPath, NSKeyValueObservingOptions options, IntPtr context)
@@ -204,6 +209,29 @@ namespace Foundation
 			(m_observers ??= new List<KeyValueObserver>()).Add(new KeyValueObserver { Observer = observer, KeyPath = keyPath.ToString(), Context = context });
 			if ((options & NSKeyValueObservingOptions.Initial) != 0)
 				observer.ObserveValue(keyPath, this, new NSDictionary(), context);
+		}
+
+		/// <summary>Calls the block with each change of the key; disposing the result stops the observing.</summary>
+		public IDisposable AddObserver(string key, NSKeyValueObservingOptions options, Action<NSObservedChange> observer)
+		{
+			var o = new KeyValueObserver { KeyPath = key, Block = observer };
+			(m_observers ??= new List<KeyValueObserver>()).Add(o);
+			if ((options & NSKeyValueObservingOptions.Initial) != 0)
+				observer(new NSObservedChange(ValueForKey(new NSString(key)), null));
+			return new Unobserve(() => m_observers.Remove(o));
+		}
+
+		sealed class Unobserve : IDisposable
+		{
+			Action m_action;
+
+			public Unobserve(Action action) { m_action = action; }
+
+			public void Dispose()
+			{
+				m_action?.Invoke();
+				m_action = null;
+			}
 		}
 
 		public virtual void RemoveObserver(NSObject observer, NSString keyPath)
@@ -224,6 +252,7 @@ namespace Foundation
 			public NSObject Observer;
 			public string KeyPath;
 			public IntPtr Context;
+			public Action<NSObservedChange> Block;
 		}
 
 		// Boxing

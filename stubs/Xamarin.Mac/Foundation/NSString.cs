@@ -52,5 +52,39 @@ namespace Foundation
 		public int CompareTo(NSString other) => string.CompareOrdinal(m_value, other?.m_value);
 
 		public override NSObject Copy() => new NSString(m_value);
+
+		/// <summary>Orders two strings; NumericSearch compares runs of digits by their value ("a2" before "a10").</summary>
+		public NSComparisonResult Compare(NSString aString, NSStringCompareOptions mask)
+		{
+			string a = m_value, b = aString?.m_value ?? string.Empty;
+			var comparison = (mask & NSStringCompareOptions.CaseInsensitiveSearch) != 0 ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+			if ((mask & NSStringCompareOptions.NumericSearch) == 0)
+				return (NSComparisonResult)Math.Sign(string.Compare(a, b, comparison));
+			int i = 0, j = 0;
+			while (i < a.Length && j < b.Length)
+			{
+				if (char.IsDigit(a[i]) && char.IsDigit(b[j]))
+				{
+					int si = i, sj = j;
+					while (i < a.Length && char.IsDigit(a[i])) i++;
+					while (j < b.Length && char.IsDigit(b[j])) j++;
+					string da = a.Substring(si, i - si).TrimStart('0'), db = b.Substring(sj, j - sj).TrimStart('0');
+					int c = da.Length != db.Length ? da.Length.CompareTo(db.Length) : string.CompareOrdinal(da, db);
+					if (c != 0)
+						return (NSComparisonResult)Math.Sign(c);
+				}
+				else
+				{
+					int c = string.Compare(a[i].ToString(), b[j].ToString(), comparison);
+					if (c != 0)
+						return (NSComparisonResult)Math.Sign(c);
+					i++;
+					j++;
+				}
+			}
+			return (NSComparisonResult)Math.Sign((a.Length - i).CompareTo(b.Length - j));
+		}
+
+		public NSComparisonResult Compare(NSString aString) => Compare(aString, 0);
 	}
 }

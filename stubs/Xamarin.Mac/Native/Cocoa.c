@@ -5,3 +5,9 @@ signed char NSApplicationLoad(void)
 {
 	return 1;
 }
+
+/* Foundation's uncaught-exception handler: none is installed here. */
+void *NSGetUncaughtExceptionHandler(void)
+{
+	return 0;
+}

@@ -1,0 +1,45 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSLocale.
+using System.Globalization;
+using System.Linq;
+
+namespace Foundation
+{
+	/// <summary>A locale over .NET's culture of the same name.</summary>
+	public class NSLocale : NSObject
+	{
+		public NSLocale(string identifier)
+		{
+			Culture = string.IsNullOrEmpty(identifier) ? CultureInfo.InvariantCulture : CultureInfo.GetCultureInfo(identifier.Replace('_', '-'));
+		}
+
+		internal CultureInfo Culture { get; }
+
+		public static NSLocale CurrentLocale => new NSLocale(CultureInfo.CurrentCulture.Name);
+
+		public static NSLocale SystemLocale => new NSLocale(string.Empty);
+
+		/// <summary>The user's languages, most preferred first (the UI culture, then its parent language).</summary>
+		public static string[] PreferredLanguages
+		{
+			get
+			{
+				var ui = CultureInfo.CurrentUICulture;
+				return new[] { ui.Name, ui.TwoLetterISOLanguageName }.Where(n => !string.IsNullOrEmpty(n)).Distinct().DefaultIfEmpty("en").ToArray();
+			}
+		}
+
+		public string Identifier => Culture.Name.Replace('-', '_');
+
+		public string LocaleIdentifier => Identifier;
+
+		public string LanguageCode => Culture.TwoLetterISOLanguageName;
+
+		public string CountryCode => Culture.Name.Contains('-') ? Culture.Name.Substring(Culture.Name.IndexOf('-') + 1) : null;
+
+		public string DecimalSeparator => Culture.NumberFormat.NumberDecimalSeparator;
+
+		public string GroupingSeparator => Culture.NumberFormat.NumberGroupSeparator;
+
+		public bool UsesMetricSystem => Culture.Name.Length == 0 || new RegionInfo(Culture.Name.Contains('-') ? Culture.Name : "US").IsMetric;
+	}
+}

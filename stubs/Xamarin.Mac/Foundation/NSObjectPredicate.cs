@@ -1,0 +1,5 @@
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSObjectPredicate.
+namespace Foundation
+{
+	public delegate bool NSObjectPredicate(NSObject sender);
+}
