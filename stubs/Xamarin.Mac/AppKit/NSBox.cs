@@ -6,10 +6,43 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A box holds its content view and keeps its title and look.</summary>
 	public class NSBox : NSView
 	{
-		public NSBox () : base () { }
-		protected NSBox (NSObjectFlag t) : base (t) { }
-		protected internal NSBox (IntPtr handle) : base (handle) { }
+		NSView m_contentView;
+
+		public NSBox () : base () { Init (); }
+		public NSBox (CGRect frameRect) : base (frameRect) { Init (); }
+		public NSBox (NSCoder coder) : base (coder) { Init (); }
+		protected NSBox (NSObjectFlag t) : base (t) { Init (); }
+		protected internal NSBox (IntPtr handle) : base (handle) { Init (); }
+
+		void Init () => ContentView = new NSView (new CGRect (0, 0, Frame.Width, Frame.Height));
+
+		public virtual NSView ContentView {
+			get { return m_contentView; }
+			set {
+				m_contentView?.RemoveFromSuperview ();
+				m_contentView = value;
+				if (value != null)
+					AddSubview (value);
+			}
+		}
+
+		public virtual string Title { get; set; } = string.Empty;
+		public virtual NSTitlePosition TitlePosition { get; set; } = NSTitlePosition.AtTop;
+		public virtual NSBoxType BoxType { get; set; }
+		public virtual NSBorderType BorderType { get; set; }
+		public virtual NSFont TitleFont { get; set; }
+		public virtual NSColor FillColor { get; set; }
+		public virtual NSColor BorderColor { get; set; }
+		public virtual nfloat BorderWidth { get; set; } = 1;
+		public virtual nfloat CornerRadius { get; set; }
+		public virtual bool Transparent { get; set; }
+		public virtual CGSize ContentViewMargins { get; set; }
+		public virtual CGRect BorderRect => Bounds;
+		public virtual CGRect TitleRect => CGRect.Empty;
+
+		public virtual void SizeToFit () { }
 	}
 }

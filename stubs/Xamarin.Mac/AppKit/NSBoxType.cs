@@ -8,7 +8,9 @@ namespace AppKit
 {
 	public enum NSBoxType : long
 	{
-		NSBoxCustom = 0,
+		NSBoxPrimary = 0,
 		Secondary = 1,
+		NSBoxSeparator = 2,
+		NSBoxCustom = 4,
 	}
 }

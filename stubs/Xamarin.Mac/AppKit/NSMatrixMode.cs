@@ -9,6 +9,8 @@ namespace AppKit
 	public enum NSMatrixMode : long
 	{
 		Radio = 0,
-		Tracking = 1,
+		Highlight = 1,
+		List = 2,
+		Tracking = 3,
 	}
 }

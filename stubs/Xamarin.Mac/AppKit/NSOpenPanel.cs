@@ -6,10 +6,27 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>With no one to choose, an open panel is cancelled unless its URLs were set beforehand (as a test does).</summary>
 	public class NSOpenPanel : NSSavePanel
 	{
+		NSUrl[] m_urls = new NSUrl[0];
+
 		public NSOpenPanel () : base () { }
 		protected NSOpenPanel (NSObjectFlag t) : base (t) { }
 		protected internal NSOpenPanel (IntPtr handle) : base (handle) { }
+
+		public static NSOpenPanel OpenPanel => new NSOpenPanel ();
+
+		public virtual NSUrl[] Urls {
+			get { return m_urls; }
+			set { m_urls = value ?? new NSUrl[0]; Url = m_urls.Length > 0 ? m_urls[0] : null; }
+		}
+
+		public virtual bool CanChooseFiles { get; set; } = true;
+		public virtual bool CanChooseDirectories { get; set; }
+		public virtual bool AllowsMultipleSelection { get; set; }
+		public virtual bool ResolvesAliases { get; set; } = true;
+
+		internal override bool HasChoice => m_urls.Length > 0;
 	}
 }

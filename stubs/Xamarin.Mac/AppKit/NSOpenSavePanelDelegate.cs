@@ -11,5 +11,8 @@ namespace AppKit
 		public NSOpenSavePanelDelegate () : base () { }
 		protected NSOpenSavePanelDelegate (NSObjectFlag t) : base (t) { }
 		protected internal NSOpenSavePanelDelegate (IntPtr handle) : base (handle) { }
+
+		public virtual string UserEnteredFilename (NSSavePanel panel, string filename, bool confirmed) => filename;
+		public virtual bool ShouldEnableUrl (NSSavePanel panel, NSUrl url) => true;
 	}
 }

@@ -9,7 +9,13 @@ namespace AppKit
 	public class NSPanel : NSWindow
 	{
 		public NSPanel () : base () { }
+		public NSPanel (NSCoder coder) : base (coder) { }
 		protected NSPanel (NSObjectFlag t) : base (t) { }
 		protected internal NSPanel (IntPtr handle) : base (handle) { }
+		public NSPanel (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base (contentRect, aStyle, bufferingType, deferCreation) { }
+
+		public virtual bool FloatingPanel { get; set; }
+		public virtual bool BecomesKeyOnlyIfNeeded { get; set; }
+		public virtual bool WorksWhenModal { get; set; }
 	}
 }

@@ -6,10 +6,67 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A popover keeps its content controller and size and whether it is shown; showing and closing tell its delegate.</summary>
 	public class NSPopover : NSResponder
 	{
+		public static readonly NSString WillShowNotification = new NSString ("NSPopoverWillShowNotification");
+		public static readonly NSString DidShowNotification = new NSString ("NSPopoverDidShowNotification");
+		public static readonly NSString WillCloseNotification = new NSString ("NSPopoverWillCloseNotification");
+		public static readonly NSString DidCloseNotification = new NSString ("NSPopoverDidCloseNotification");
+
 		public NSPopover () : base () { }
+		public NSPopover (NSCoder coder) : base () { }
 		protected NSPopover (NSObjectFlag t) : base (t) { }
 		protected internal NSPopover (IntPtr handle) : base (handle) { }
+
+		public event EventHandler WillShow;
+		public event EventHandler DidShow;
+		public event EventHandler WillClose;
+		public event EventHandler DidClose;
+
+		public virtual NSViewController ContentViewController { get; set; }
+		public virtual CGSize ContentSize { get; set; }
+		public virtual NSPopoverBehavior Behavior { get; set; }
+		public virtual NSPopoverAppearance Appearance { get; set; }
+		public virtual bool Animates { get; set; } = true;
+		public virtual NSPopoverDelegate Delegate { get; set; }
+		public virtual bool Shown { get; private set; }
+		public virtual CGRect PositioningRect { get; set; }
+		internal NSView PositioningView { get; private set; }
+
+		void Tell (NSString name, EventHandler handler, Action<NSNotification> toDelegate)
+		{
+			var n = new NSNotification (name, this, null);
+			handler?.Invoke (this, EventArgs.Empty);
+			toDelegate (n);
+			NSNotificationCenter.DefaultCenter.PostNotification (n);
+		}
+
+		public virtual void Show (CGRect relativePositioningRect, NSView positioningView, NSRectEdge preferredEdge)
+		{
+			if (Shown)
+				return;
+			PositioningRect = relativePositioningRect;
+			PositioningView = positioningView;
+			Tell (WillShowNotification, WillShow, n => Delegate?.WillShow (n));
+			Shown = true;
+			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
+		}
+
+		public virtual void Close ()
+		{
+			if (!Shown)
+				return;
+			Tell (WillCloseNotification, WillClose, n => Delegate?.WillClose (n));
+			Shown = false;
+			PositioningView = null;
+			Tell (DidCloseNotification, DidClose, n => Delegate?.DidClose (n));
+		}
+
+		public virtual void PerformClose (NSObject sender)
+		{
+			if (Delegate == null || Delegate.ShouldClose (this))
+				Close ();
+		}
 	}
 }

@@ -8,6 +8,7 @@ namespace AppKit
 {
 	public enum NSPopoverAppearance : long
 	{
-		HUD = 0,
+		Minimal = 0,
+		HUD = 1,
 	}
 }

@@ -8,7 +8,8 @@ namespace AppKit
 {
 	public enum NSPopoverBehavior : long
 	{
-		Semitransient = 0,
+		ApplicationDefined = 0,
 		Transient = 1,
+		Semitransient = 2,
 	}
 }

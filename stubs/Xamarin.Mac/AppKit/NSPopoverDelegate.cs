@@ -11,5 +11,11 @@ namespace AppKit
 		public NSPopoverDelegate () : base () { }
 		protected NSPopoverDelegate (NSObjectFlag t) : base (t) { }
 		protected internal NSPopoverDelegate (IntPtr handle) : base (handle) { }
+
+		public virtual bool ShouldClose (NSPopover popover) => true;
+		public virtual void WillShow (NSNotification notification) { }
+		public virtual void DidShow (NSNotification notification) { }
+		public virtual void WillClose (NSNotification notification) { }
+		public virtual void DidClose (NSNotification notification) { }
 	}
 }

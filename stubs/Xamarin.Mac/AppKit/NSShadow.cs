@@ -11,5 +11,10 @@ namespace AppKit
 		public NSShadow () : base () { }
 		protected NSShadow (NSObjectFlag t) : base (t) { }
 		protected internal NSShadow (IntPtr handle) : base (handle) { }
+
+		public virtual CGSize ShadowOffset { get; set; }
+		public virtual nfloat ShadowBlurRadius { get; set; }
+		public virtual NSColor ShadowColor { get; set; }
+		public virtual void Set () { }
 	}
 }

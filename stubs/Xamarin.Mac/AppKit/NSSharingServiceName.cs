@@ -1,12 +1,11 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSSharingServiceName.
 using System;
-using CoreGraphics;
 using Foundation;
-using ObjCRuntime;
 
 namespace AppKit
 {
 	public static class NSSharingServiceName
 	{
+		public static NSString ComposeEmail { get; } = new NSString ("com.apple.share.Mail.compose");
 	}
 }

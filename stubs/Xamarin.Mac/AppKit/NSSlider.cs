@@ -6,10 +6,43 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A slider keeps its value within its bounds (on a tick mark when it may stop only there).</summary>
 	public class NSSlider : NSControl
 	{
 		public NSSlider () : base () { }
+		public NSSlider (CGRect frameRect) : base (frameRect) { }
+		public NSSlider (NSCoder coder) : base (coder) { }
 		protected NSSlider (NSObjectFlag t) : base (t) { }
 		protected internal NSSlider (IntPtr handle) : base (handle) { }
+
+		internal override NSCell CreateCell () => new NSSliderCell { ControlView = this };
+
+		public virtual double MinValue { get; set; }
+		public virtual double MaxValue { get; set; } = 1;
+		public virtual nint TickMarksCount { get; set; }
+		public virtual bool AllowsTickMarkValuesOnly { get; set; }
+		public virtual NSTickMarkPosition TickMarkPosition { get; set; }
+		public virtual bool IsVertical { get; set; }
+		public virtual double AltIncrementValue { get; set; }
+
+		public override double DoubleValue {
+			get { return base.DoubleValue; }
+			set {
+				double v = Math.Min (MaxValue, Math.Max (MinValue, value));
+				if (AllowsTickMarkValuesOnly && TickMarksCount > 1)
+					v = ClosestTickMarkValue (v);
+				base.DoubleValue = v;
+			}
+		}
+
+		public virtual double TickMarkValue (nint index) => TickMarksCount < 2 ? MinValue : MinValue + index * (MaxValue - MinValue) / (TickMarksCount - 1);
+
+		public virtual double ClosestTickMarkValue (double value)
+		{
+			if (TickMarksCount < 2)
+				return value;
+			double step = (MaxValue - MinValue) / (TickMarksCount - 1);
+			return MinValue + Math.Round ((value - MinValue) / step) * step;
+		}
 	}
 }

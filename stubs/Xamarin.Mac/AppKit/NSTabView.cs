@@ -1,15 +1,78 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSTabView.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A tab view keeps its items and which is selected; selecting asks ShouldSelectTabViewItem first and
+	/// shows only the selected item's view.</summary>
 	public class NSTabView : NSView
 	{
+		readonly List<NSTabViewItem> m_items = new List<NSTabViewItem> ();
+		NSTabViewItem m_selected;
+
 		public NSTabView () : base () { }
+		public NSTabView (CGRect frameRect) : base (frameRect) { }
+		public NSTabView (NSCoder coder) : base (coder) { }
 		protected NSTabView (NSObjectFlag t) : base (t) { }
 		protected internal NSTabView (IntPtr handle) : base (handle) { }
+
+		public event EventHandler<NSTabViewItemEventArgs> WillSelect;
+		public event EventHandler<NSTabViewItemEventArgs> DidSelect;
+
+		public virtual Func<NSTabView, NSTabViewItem, bool> ShouldSelectTabViewItem { get; set; }
+
+		public virtual NSTabViewItem[] Items => m_items.ToArray ();
+		public virtual nint Count => m_items.Count;
+		public virtual NSTabViewItem Selected => m_selected;
+		public virtual NSTabViewType TabViewType { get; set; }
+		public virtual NSFont Font { get; set; }
+		public virtual bool DrawsBackground { get; set; } = true;
+
+		public virtual void Add (NSTabViewItem tabViewItem) => Insert (tabViewItem, m_items.Count);
+
+		public virtual void Insert (NSTabViewItem tabViewItem, nint index)
+		{
+			m_items.Insert ((int)index, tabViewItem);
+			tabViewItem.TabView = this;
+			if (m_selected == null)
+				Select (tabViewItem);
+		}
+
+		public virtual void Remove (NSTabViewItem tabViewItem)
+		{
+			if (!m_items.Remove (tabViewItem))
+				return;
+			tabViewItem.View?.RemoveFromSuperview ();
+			tabViewItem.TabView = null;
+			if (m_selected == tabViewItem) {
+				m_selected = null;
+				if (m_items.Count > 0)
+					Select (m_items[0]);
+			}
+		}
+
+		public virtual nint IndexOf (NSTabViewItem tabViewItem) => m_items.IndexOf (tabViewItem);
+		public virtual nint IndexOf (NSObject identifier) => m_items.FindIndex (i => Equals (i.Identifier, identifier));
+
+		public virtual void SelectAt (nint index) => Select (m_items[(int)index]);
+
+		public virtual void Select (NSTabViewItem tabViewItem)
+		{
+			if (tabViewItem == null || tabViewItem == m_selected)
+				return;
+			if (ShouldSelectTabViewItem != null && !ShouldSelectTabViewItem (this, tabViewItem))
+				return;
+			WillSelect?.Invoke (this, new NSTabViewItemEventArgs (tabViewItem));
+			m_selected?.View?.RemoveFromSuperview ();
+			m_selected = tabViewItem;
+			if (tabViewItem.View != null)
+				AddSubview (tabViewItem.View);
+			DidSelect?.Invoke (this, new NSTabViewItemEventArgs (tabViewItem));
+		}
 	}
 }

@@ -8,7 +8,12 @@ namespace AppKit
 {
 	public enum NSTitlePosition : long
 	{
-		AtTop = 0,
-		NoTitle = 1,
+		NoTitle = 0,
+		AboveTop = 1,
+		AtTop = 2,
+		BelowTop = 3,
+		AboveBottom = 4,
+		AtBottom = 5,
+		BelowBottom = 6,
 	}
 }

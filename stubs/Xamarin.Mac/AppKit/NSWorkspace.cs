@@ -1,15 +1,29 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSWorkspace.
 using System;
+using System.IO;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>No other applications are had here: nothing is opened or shown, and each request says so (false).</summary>
 	public class NSWorkspace : NSObject
 	{
 		public NSWorkspace () : base () { }
 		protected NSWorkspace (NSObjectFlag t) : base (t) { }
 		protected internal NSWorkspace (IntPtr handle) : base (handle) { }
+
+		public static NSWorkspace SharedWorkspace { get; } = new NSWorkspace ();
+
+		public virtual bool OpenUrl (NSUrl url) => false;
+		public virtual bool OpenFile (string fullPath) => false;
+		public virtual bool OpenFile (string fullPath, string appName) => false;
+		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
+		public virtual bool SelectFile (string fullPath, string rootFullPath) => File.Exists (fullPath) || Directory.Exists (fullPath);
+
+		/// <summary>No icons are had here: an image of no size.</summary>
+		public virtual NSImage IconForFileType (string fileType) => new NSImage ();
+		public virtual NSImage IconForFile (string fullPath) => new NSImage ();
 	}
 }

@@ -1,0 +1,12 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSSegmentSwitchTracking.
+using System;
+
+namespace AppKit
+{
+	public enum NSSegmentSwitchTracking : ulong
+	{
+		SelectOne = 0,
+		SelectAny = 1,
+		Momentary = 2,
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSToolbarDisplayMode.
+using System;
+
+namespace AppKit
+{
+	public enum NSToolbarDisplayMode : ulong
+	{
+		Default = 0,
+		IconAndLabel = 1,
+		Icon = 2,
+		Label = 3,
+	}
+}
