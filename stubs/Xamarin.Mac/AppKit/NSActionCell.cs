@@ -14,8 +14,5 @@ namespace AppKit
 		public NSActionCell (NSCoder coder) : base (coder) { }
 		protected NSActionCell (NSObjectFlag t) : base (t) { }
 		protected internal NSActionCell (IntPtr handle) : base (handle) { }
-
-		public virtual NSObject Target { get; set; }
-		public virtual Selector Action { get; set; }
 	}
 }

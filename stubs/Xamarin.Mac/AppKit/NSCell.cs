@@ -70,6 +70,11 @@ namespace AppKit
 		public virtual NSMenu Menu { get; set; }
 		public virtual NSView ControlView { get; set; }
 		public virtual NSObject RepresentedObject { get; set; }
+		public virtual NSObject Target { get; set; }
+		public virtual Selector Action { get; set; }
+
+		/// <summary>No fonts are had here to measure the cell's content: its image's size, else none.</summary>
+		public virtual CGSize CellSize => Image?.Size ?? CGSize.Empty;
 
 		public virtual void SetSendsActionOnEndEditing (bool flag)
 		{

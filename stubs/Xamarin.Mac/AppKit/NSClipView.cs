@@ -28,6 +28,7 @@ namespace AppKit
 		}
 
 		public virtual bool DrawsBackground { get; set; } = true;
+		public virtual bool CopiesOnScroll { get; set; } = true;
 		public virtual NSColor BackgroundColor { get; set; }
 
 		public virtual CGRect DocumentVisibleRect ()

@@ -6,7 +6,31 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	public interface NSDraggingInfo
+	/// <summary>What a drag brings to a destination: where it is, its pasteboard, its source and the operations allowed.</summary>
+	public class NSDraggingInfo : NSObject
 	{
+		public NSDraggingInfo () : base () { }
+		protected NSDraggingInfo (NSObjectFlag t) : base (t) { }
+		protected internal NSDraggingInfo (IntPtr handle) : base (handle) { }
+
+		public NSDraggingInfo (CGPoint draggingLocation, NSPasteboard draggingPasteboard, NSObject draggingSource, NSDragOperation draggingSourceOperationMask) : base ()
+		{
+			DraggingLocation = draggingLocation;
+			DraggingPasteboard = draggingPasteboard;
+			DraggingSource = draggingSource;
+			DraggingSourceOperationMask = draggingSourceOperationMask;
+		}
+
+		public virtual CGPoint DraggingLocation { get; }
+		public virtual NSPasteboard DraggingPasteboard { get; }
+		public virtual NSObject DraggingSource { get; }
+		public virtual NSDragOperation DraggingSourceOperationMask { get; }
+		public virtual NSWindow DraggingDestinationWindow { get; set; }
+
+		/// <summary>Calls the enumerator for each item on the drag's pasteboard, until it sets stop.</summary>
+		public virtual void EnumerateDraggingItems (NSDraggingItemEnumerationOptions enumOpts, NSView view, NSPasteboardReading[] classArray, NSDictionary searchOptions, NSDraggingEnumerator enumerator)
+		{
+			NSDraggingSession.Enumerate (DraggingPasteboard, enumerator);
+		}
 	}
 }

@@ -11,5 +11,17 @@ namespace AppKit
 		public NSDraggingItem () : base () { }
 		protected NSDraggingItem (NSObjectFlag t) : base (t) { }
 		protected internal NSDraggingItem (IntPtr handle) : base (handle) { }
+
+		public NSDraggingItem (INSPasteboardWriting pasteboardWriter) : base () { Item = pasteboardWriter as NSObject; }
+
+		public virtual NSObject Item { get; }
+		public virtual CGRect DraggingFrame { get; set; }
+		public virtual NSObject[] ImageComponents { get; private set; }
+
+		public virtual void SetDraggingFrame (CGRect frame, NSObject contents)
+		{
+			DraggingFrame = frame;
+			ImageComponents = contents == null ? null : new[] { contents };
+		}
 	}
 }

@@ -11,5 +11,7 @@ namespace AppKit
 		public NSDraggingSource () : base () { }
 		protected NSDraggingSource (NSObjectFlag t) : base (t) { }
 		protected internal NSDraggingSource (IntPtr handle) : base (handle) { }
+
+		public virtual NSDragOperation DraggingSourceOperationMaskForLocal (bool flag) => NSDragOperation.None;
 	}
 }

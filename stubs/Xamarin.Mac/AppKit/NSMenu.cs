@@ -101,5 +101,8 @@ namespace AppKit
 		}
 
 		public void Update() { }
+
+		/// <summary>Pops the menu up at the location: with no one to choose here, no item is chosen (false).</summary>
+		public bool PopUpMenu(NSMenuItem item, CoreGraphics.CGPoint location, NSView view) => false;
 	}
 }

@@ -69,6 +69,12 @@ namespace AppKit
 
 		public NSObject RepresentedObject { get; set; }
 
+		public NSImage Image { get; set; }
+
+		public NSCellStateValue State { get; set; }
+
+		public NSView View { get; set; }
+
 		public bool IsSeparatorItem { get; private set; }
 
 		public NSMenu Menu { get; internal set; }

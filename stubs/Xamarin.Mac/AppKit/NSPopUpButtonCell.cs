@@ -22,6 +22,8 @@ namespace AppKit
 		public virtual bool PullsDown { get; set; }
 		public virtual bool AutoenablesItems { get; set; } = true;
 		public virtual NSRectEdge PreferredEdge { get; set; }
+		public virtual NSMenuItem MenuItem { get; set; }
+		public virtual bool UsesItemFromMenu { get; set; } = true;
 
 		public override NSMenu Menu {
 			get { return m_menu; }

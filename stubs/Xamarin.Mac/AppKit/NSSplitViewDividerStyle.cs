@@ -8,6 +8,8 @@ namespace AppKit
 {
 	public enum NSSplitViewDividerStyle : long
 	{
-		Thin = 0,
+		Thick = 1,
+		Thin = 2,
+		PaneSplitter = 3,
 	}
 }

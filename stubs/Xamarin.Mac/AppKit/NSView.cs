@@ -42,6 +42,9 @@ namespace AppKit
 			set { m_bounds = value; }
 		}
 
+		public virtual void SetFrameSize (CGSize newSize) => Frame = new CGRect (Frame.X, Frame.Y, newSize.Width, newSize.Height);
+		public virtual void SetFrameOrigin (CGPoint newOrigin) => Frame = new CGRect (newOrigin.X, newOrigin.Y, Frame.Width, Frame.Height);
+
 		public virtual NSView[] Subviews {
 			get { return m_subviews.ToArray (); }
 			set {

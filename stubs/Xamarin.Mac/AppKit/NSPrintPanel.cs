@@ -1,0 +1,23 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): NSPrintPanel.
+using System;
+using System.Collections.Generic;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public class NSPrintPanel : NSObject
+	{
+		readonly List<INSPrintPanelAccessorizing> m_accessories = new List<INSPrintPanelAccessorizing> ();
+
+		public NSPrintPanel () : base () { }
+		protected NSPrintPanel (NSObjectFlag t) : base (t) { }
+		protected internal NSPrintPanel (IntPtr handle) : base (handle) { }
+
+		public virtual NSPrintPanelOptions Options { get; set; }
+		public virtual INSPrintPanelAccessorizing[] AccessoryControllers => m_accessories.ToArray ();
+		public virtual void AddAccessoryController (INSPrintPanelAccessorizing accessoryController) => m_accessories.Add (accessoryController);
+		public virtual void RemoveAccessoryController (INSPrintPanelAccessorizing accessoryController) => m_accessories.Remove (accessoryController);
+	}
+}
