@@ -75,6 +75,8 @@ namespace AppKit
 
 		public NSView View { get; set; }
 
+		public NSAttributedString AttributedTitle { get; set; }
+
 		public bool IsSeparatorItem { get; private set; }
 
 		public NSMenu Menu { get; internal set; }
