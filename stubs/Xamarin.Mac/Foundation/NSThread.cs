@@ -15,6 +15,12 @@ namespace Foundation
 			m_thread = new Thread(() => action()) { IsBackground = true };
 		}
 
+		/// <summary>A thread that, once started, calls the method exported on <paramref name="target"/> under <paramref name="selector"/>.</summary>
+		public NSThread(NSObject target, ObjCRuntime.Selector selector, NSObject argument)
+		{
+			m_thread = new Thread(() => target.PerformSelector(selector, argument)) { IsBackground = true };
+		}
+
 		public static bool IsMain => MainLoop.IsMainThread;
 
 		public bool IsMainThread => m_thread == Thread.CurrentThread ? MainLoop.IsMainThread : false;
