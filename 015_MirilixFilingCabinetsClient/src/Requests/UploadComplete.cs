@@ -23,6 +23,9 @@ namespace Mirilix.FilingCabinets.Client.Requests
     /// </summary>
     public class CompleteMultipartUpload
     {
+        /// <summary>Sent only when set (the files/completempu call sends it empty).</summary>
+        [Newtonsoft.Json.JsonProperty(NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Bucket { get; set; }
         /// <summary>
         /// Ties the completion to the file, the multipart upload id and the upload guid handed out
         /// when the upload URLs were acquired.

@@ -50,5 +50,14 @@ namespace Mirilix.FilingCabinets.Client.Responses
         /// </summary>
         public HttpResponseMessage HttpResponseMessage { get; set; }
         #endregion
+
+        /// <summary>
+        /// Wraps a reply through WebApi's ProviderResponseMessage: the content read as T on
+        /// success, the HttpError otherwise.
+        /// </summary>
+        public static async System.Threading.Tasks.Task<FilingCabinetResponseMessage<T>> CreateAsync(HttpResponseMessage response)
+        {
+            return WebApi.WebApi.ProviderResponseMessage<T>(response, await response.Content.ReadAsStringAsync());
+        }
     }
 }

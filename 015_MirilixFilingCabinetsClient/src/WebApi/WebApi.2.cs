@@ -230,31 +230,6 @@ namespace Mirilix.FilingCabinets.Client.WebApi
       return await AbortMultipartUploadAsync(projectId, fileGuid, uploadId);
     }
 
-    public async Task<FilingCabinetResponseMessage<bool>> AbortMultipartUploadAsync(string projectId, string fileGuid, string uploadId)
-    {
-      // Setup Content
-
-      var request = new FileUpload { fileGuid = fileGuid, uploadId = uploadId };
-      // The abort body holds only fileGuid and uploadId, and projectId travels in the path.
-      var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
-
-      // Send Request
-
-      HttpResponseMessage response;
-      // This URL has no trailing slash, unlike the GET routes above, and the route is matched as
-      // written.
-      var url = $"{"api"}/filingcabinets/{projectId}/files/abortmpu";
-
-      // Any status the service returns comes back through ProviderResponseMessage, and nothing is
-      // retried.
-      response = await _client.PostAsync(url, content);
-
-      var responseString = await response.Content.ReadAsStringAsync();
-
-
-      return ProviderResponseMessage<bool>(response, responseString);
-    }
-
     /// <summary>
     /// Completes Multipart Upload and Triggers Batch Queue
     /// </summary>
@@ -547,16 +522,6 @@ namespace Mirilix.FilingCabinets.Client.WebApi
     {
       SetHeaders(bearer, nameIdentifier);
       return await GetCabinetPackageSizesAsync(projectId, checkPoint, fileSystemBlockByteSize);
-    }
-
-    public async Task<FilingCabinetResponseMessage<CabinetPackageSizes>> GetCabinetPackageSizesAsync(string projectId, double checkPoint, int? fileSystemBlockByteSize)
-    {
-      // Send Request
-      var response = await _client.GetAsync($"{"api"}/{"filingcabinets"}/{projectId}/package/size?checkPoint={checkPoint}&fileSystemBlockByteSize={fileSystemBlockByteSize}");
-
-      var responseString = await response.Content.ReadAsStringAsync();
-
-      return ProviderResponseMessage<CabinetPackageSizes>(response, responseString);
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Mirilix.Api.Client;
-using Mirilix.Core.Misc.Extensions;
 using Mirilix.FilingCabinets.Client.Responses;
 using Mirilix.Misc;
 using Newtonsoft.Json;
@@ -21,7 +20,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         /// </summary>
         public async Task<FilingCabinetResponseMessage<string>> GetUploadUrlAsync(string projectId, string uploadGuid, string currentTime, string fileName, string batchId, string uploadUserIdentifier)
         {
-            return await GetUploadUrlAsync($"{projectId}/pdf/{uploadGuid}/{SanitizeAwsHeaderStringPart(currentTime)}?fileName={SanitizeAwsHeaderStringPart(fileName)}&batchId={batchId}&uploadUserIdentifier={uploadUserIdentifier}");
+            return await GetUploadUrl(projectId, uploadGuid, fileName, batchId, uploadUserIdentifier, currentTime);
         }
 
         public async Task<FilingCabinetResponseMessage<string>> GetMultipartUploadPartUrlAsync(string bearer, string nameIdentifier, string projectId, string uploadGuid, string currentTime, string uploadId, int partNumber)
@@ -42,7 +41,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         {
             // partNumber is formatted with the current culture's integer rules, and uploadId is
             // inserted unescaped.
-            return await GetUploadUrlAsync($"{projectId}/multipart/{uploadGuid}/{SanitizeAwsHeaderStringPart(currentTime)}?uploadId={uploadId}&partNumber={partNumber}");
+            return await GetMultipartUploadPartUrl(projectId, uploadGuid, uploadId, partNumber, currentTime);
         }
 
         public async Task<FilingCabinetResponseMessage<string>> ExportSheetVersionsPdfAsync(string bearer, string nameIdentifier, string projectId, List<string> sheetVersionIds,
@@ -64,10 +63,10 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         {
             // The ids are joined with commas into one query value, so an id that contains a comma
             // would split in two; an empty list sends an empty value rather than failing.
-            return await GetUploadUrlAsync($"{projectId}/export/pdf/?sheetVersionIds={string.Join(",", sheetVersionIds)}&currentTime={SanitizeAwsHeaderStringPart(currentTime.ToIso8601RoundTripString())}");
+            return await GetSheetVersionsExportToPdf(projectId, sheetVersionIds, currentTime);
         }
 
-        private static FilingCabinetResponseMessage<T> ProviderResponseMessage<T>(HttpResponseMessage response, string content)
+        internal static FilingCabinetResponseMessage<T> ProviderResponseMessage<T>(HttpResponseMessage response, string content)
         {
             var providerResponse = new FilingCabinetResponseMessage<T>
             {
@@ -162,7 +161,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             _client?.Dispose();
         }
 
-        private async Task<FilingCabinetResponseMessage<FilingCabinet>> GetFilingCabinetByIdAsync(string bearerToken, string cabinetId)
+        public async Task<FilingCabinetResponseMessage<FilingCabinet>> GetFilingCabinetByIdAsync(string bearerToken, string cabinetId)
         {
             SetHeaders(bearerToken);
             // The id must parse as a ShortGuid before any request goes out; its formatted value,
@@ -263,7 +262,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
 
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Disciplines");
             var content = await response.Content.ReadAsStringAsync();
-            var responseShell = ProviderResponseMessage<DisciplineList>(response, content);
+            var responseShell = ProviderResponseMessage<Disciplinelist>(response, content);
             var returnMsg = new FilingCabinetResponseMessage<IEnumerable<Discipline>>
             {
                 HttpResponseMessage = responseShell.HttpResponseMessage,

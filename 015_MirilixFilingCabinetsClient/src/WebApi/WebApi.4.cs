@@ -5,7 +5,6 @@ using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
-using Mirilix.Extensions;
 using Mirilix.FilingCabinets.Client.Responses;
 using Mirilix.FilingCabinets.Enums;
 using Mirilix.InternalClientApi;
@@ -16,6 +15,8 @@ namespace Mirilix.FilingCabinets.Client.WebApi
 {
     public partial class WebApi : IWebApi, IDisposable
     {
+        private const string FilingCabinetsControllerPath = ApiConstants.CabinetUri;
+
         public async Task<FilingCabinetResponseMessage<IEnumerable<Discipline>>> GetDisciplinesAsync(string projectId)
         {
             ShortGuid id;

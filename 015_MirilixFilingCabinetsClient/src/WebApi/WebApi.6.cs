@@ -203,7 +203,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             // The path root comes from ApiConstant.ProjectResource rather than the literal used by
             // the other calls. The "Delta" option is fixed here.
             var response = await _client.GetAsync(string.Format("{0}/{1}/package/{2}/?Delta&fileSystemBlockByteSize={3}",
-                ApiConstant.ProjectResource, pid, checkPoint, fileSystemBlockByteSize));
+                ApiConstants.CabinetUri, pid, checkPoint, fileSystemBlockByteSize));
 
             var responseString = await response.Content.ReadAsStringAsync();
             return ProviderResponseMessage<CabinetPackageSizes>(response, responseString);

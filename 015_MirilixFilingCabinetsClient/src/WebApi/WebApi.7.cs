@@ -20,7 +20,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         {
             // Only ids that ShortGuid can parse reach the service; the parsed value, not the raw
             // string, is put in the path.
-            if (!ShortGuid.TryParse(projectId, out var projectGuid))
+            if (!ShortGuid.TryParse(projectId, out ShortGuid projectGuid))
             {
                 throw new ArgumentException($"Invalid Project Id: {projectId}");
             }
@@ -38,7 +38,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         /// </summary>
         private async Task<FilingCabinetResponseMessage<string>> GetUploadUrl(string projectId, string uploadGuid, string fileName, string batchId, string uploadUserIdentifier,  string currentTime)
         {
-            if (!ShortGuid.TryParse(projectId, out var projectGuid))
+            if (!ShortGuid.TryParse(projectId, out ShortGuid projectGuid))
             {
                 throw new ArgumentException($"Invalid Project Id: {projectId}");
             }
@@ -56,7 +56,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         /// </summary>
         private async Task<FilingCabinetResponseMessage<string>> GetMultipartUploadPartUrl(string projectId, string uploadGuid, string uploadId, int partNumber, string currentTime)
         {
-            if (!ShortGuid.TryParse(projectId, out var projectGuid))
+            if (!ShortGuid.TryParse(projectId, out ShortGuid projectGuid))
             {
                 throw new ArgumentException($"Invalid Project Id: {projectId}");
             }
@@ -72,7 +72,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         /// </summary>
         public async Task<FilingCabinetResponseMessage<string>> GetSheetVersionsExportToPdf(string projectId, List<string> sheetVersionIds, DateTimeOffset currentTime)
         {
-            if (!ShortGuid.TryParse(projectId, out var projectGuid))
+            if (!ShortGuid.TryParse(projectId, out ShortGuid projectGuid))
             {
                 throw new ArgumentException($"Invalid Project Id: {projectId}");
             }

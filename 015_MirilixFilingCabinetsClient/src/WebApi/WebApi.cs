@@ -95,21 +95,6 @@ namespace Mirilix.FilingCabinets.Client.WebApi
         /// The Get FilingCabinet.
         /// </summary>
         /// <param name="bearerToken">Authentication token.</param>
-        /// <param name="cabinetId" >The cabinet Id.</param>
-        /// <returns>FilingCabinet</returns>
-        public async Task<FilingCabinetResponseMessage<FilingCabinet>> GetFilingCabinetByIdAsync(string bearerToken, string cabinetId)
-        {
-            // As with the other wrappers, headers are set before the call that sends the request.
-            this.SetHeaders(bearerToken);
-
-            // This calls a cabinet-id overload that is declared outside this part of the class.
-            return await this.GetFilingCabinetByIdAsync(cabinetId);
-        }
-
-        /// <summary>
-        /// The Get FilingCabinet.
-        /// </summary>
-        /// <param name="bearerToken">Authentication token.</param>
         /// <param name="projectId">The project id.</param>
         /// <param name="nameIdentifier">A unique name identifier for user who is accessing the Mirilix 3D Collaboration service.  Can be email or arbitrary identifier for anonymous access</param>
         /// <returns>FilingCabinet</returns>
@@ -120,22 +105,6 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             this.SetHeaders(bearerToken, nameIdentifier);
 
             return await this.GetFilingCabinetByProjectIdAsync(projectId);
-        }
-
-        /// <summary>
-        /// The Get FilingCabinet.
-        /// </summary>
-        /// <param name="projectId">The project id.</param>
-        /// <returns>FilingCabinet</returns>
-        public async Task<FilingCabinetResponseMessage<FilingCabinet>> GetFilingCabinetByProjectIdAsync(string projectId)
-        {
-            // The projectId is placed straight into the path segment, so with "7" the request goes
-            // to "filingcabinets/7".
-            HttpResponseMessage response = await this._client.GetAsync($"filingcabinets/{projectId}").ConfigureAwait(false);
-
-            // The response, whatever its status, is passed on for wrapping. No status check
-            // happens here.
-            return await FilingCabinetResponseMessage<FilingCabinet>.CreateAsync(response);
         }
 
         /// <summary>
@@ -277,25 +246,6 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             return await this.GetSheetVersionAsync(projectId, sheetId, sheetVersionId, includePdfUrl);
         }
 
-
-        /// <summary>
-        /// Gets the Sheet version 
-        /// </summary>
-        /// <param name="projectId" >The project identifier.</param>
-        /// <param name="sheetId">The sheet identifier.</param>
-        /// <param name="sheetVersionId">The sheet version identifier.</param>
-        /// <param name="includePdfUrl">if set to <c>true</c> [include PDF URL].</param>
-        /// <returns>SheetVersion</returns>
-        public async Task<FilingCabinetResponseMessage<SheetVersion>> GetSheetVersionAsync(string projectId, string sheetId, string sheetVersionId, bool includePdfUrl)
-        {
-            // The version id goes in the path, while the sheet id still goes in the "sheet-id"
-            // query key. For example, version "v1" of sheet "s1" with PDFs gives
-            // "sheetVersions/v1?sheet-id=s1&includePdfUrl=True".
-            HttpResponseMessage response = await this._client.GetAsync($"filingcabinets/{projectId}/sheetVersions/{sheetVersionId}?sheet-id={sheetId}&includePdfUrl={includePdfUrl}").ConfigureAwait(false);
-
-            // A single SheetVersion is expected here, unlike the list-returning overloads.
-            return await FilingCabinetResponseMessage<SheetVersion>.CreateAsync(response);
-        }
 
         /// <summary>
         /// Get the Disciplines for each sheet in the project.
