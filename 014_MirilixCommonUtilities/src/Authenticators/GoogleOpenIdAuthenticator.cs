@@ -42,6 +42,12 @@ namespace Mirilix.Common.Utilities.Authenticators
 		internal string DefaultOpenIdConfiguration { private get; set; }
 
 		public const string OpenIdConfiguration = "https://accounts.google.com/.well-known/openid-configuration";
+		/// <summary>
+		/// The discovery address used when DefaultOpenIdConfiguration is not set, in place of
+		/// OpenIdConfiguration: a setting (environment variable VALVIDOR_OPENID_CONFIGURATION), by
+		/// default the local sign-in replacement on this machine (stubs/ClientServers).
+		/// </summary>
+		internal static string OpenIdConfigurationSetting = Environment.GetEnvironmentVariable("VALVIDOR_OPENID_CONFIGURATION") ?? "http://127.0.0.1:5082/.well-known/openid-configuration";
 		public const string ResponseType = "code id_token";
 		public const string Scopes = "openid email profile";
 		/// <summary>
@@ -118,7 +124,7 @@ namespace Mirilix.Common.Utilities.Authenticators
 			}
 			else
 			{
-				Config = await GetConfiguration(DefaultOpenIdConfiguration ?? OpenIdConfiguration);
+				Config = await GetConfiguration(DefaultOpenIdConfiguration ?? OpenIdConfigurationSetting);
 			}
 
 			var nonce = DefaultNonce ?? CryptoRandom.CreateUniqueId(32);
@@ -250,7 +256,7 @@ namespace Mirilix.Common.Utilities.Authenticators
 		/// </summary>
 		public Task<Uri> GetConfigurationPath(IHostnameProvider hostnameProvider)
 		{
-			return Task.FromResult(new Uri(DefaultOpenIdConfiguration ?? OpenIdConfiguration));
+			return Task.FromResult(new Uri(DefaultOpenIdConfiguration ?? OpenIdConfigurationSetting));
 		}
 
 		public async Task<OpenIdConnectConfiguration> GetConfiguration(string configUrl)
