@@ -11,6 +11,7 @@ using System.Net;
 using System.Timers;
 using System.Threading;
 using Mirilix.Core.Utilities;
+using Mirilix.PDF.Util;
 using Thread = System.Threading.Thread;
 using Timer = System.Timers.Timer;
 
