@@ -9,7 +9,7 @@ namespace PlatformCommon
     public abstract class AppleFactory : Mirilix.Apple.PDF.Dependencies.AppleFactoryBase
     {
         private Lazy<ApplePathResolver> m_oPathResolver = new Lazy<ApplePathResolver>(() => new ApplePathResolver());
-        private Lazy<Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory> m_oCryptographyFactory = new Lazy<Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory>(() => new Mirilix.Common.PDF.Dependencies.Cryptography.BBCryptographyFactory());
+        private Lazy<Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory> m_oCryptographyFactory = new Lazy<Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory>(() => new Mirilix.Common.Utilities.Cryptography.BBCryptographyFactory());
 
         public AppleFactory()
             : base()
