@@ -34,6 +34,30 @@ namespace ValviDor.Tests.Clients
 		}
 
 		[Fact]
+		public void JournalNotPostedIsKeptOnDiskAndSentFirstNextTime()
+		{
+			var folder = Directory.CreateTempSubdirectory("insights").FullName;
+			int port;
+			using (var down = new Collector(0))
+				port = down.Port;
+			CommunicationWorker.CollectorAddress = "http://127.0.0.1:" + port + "/api";
+			Insights.Initialize("offlinekey", "1.0", "tests", folder, true);
+			Insights.Track("WhileOffline", null);
+			Assert.Single(Directory.GetFiles(folder, "XamarinInsightsJournalv2-*-offlinekey-*.json.gz"));
+
+			using (var collector = new Collector(port))
+			{
+				Insights.Track("WhenOnline", null);
+
+				var journals = collector.Journals;
+				Assert.Equal(2, journals.Count);
+				Assert.Contains("WhileOffline", journals[0].Value);
+				Assert.Contains("WhenOnline", journals[1].Value);
+				Assert.Empty(Directory.GetFiles(folder));
+			}
+		}
+
+		[Fact]
 		public void NetworkCheckFailsWithoutPong()
 		{
 			using (var collector = new Collector(0))

@@ -6,6 +6,8 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Mirilix.Api.Client;
+using Mirilix.FilingCabinets.Client;
 using Mirilix.FilingCabinets.Client.WebApi;
 using Mirilix.Misc;
 using Xunit;
@@ -17,11 +19,19 @@ namespace ValviDor.Tests.Clients
 		sealed class RecordingHandler : HttpMessageHandler
 		{
 			public readonly List<HttpRequestMessage> Requests = new List<HttpRequestMessage>();
+			readonly HttpStatusCode status;
+			readonly string body;
+
+			public RecordingHandler(HttpStatusCode status = HttpStatusCode.OK, string body = "{\"Items\":[{},{}]}")
+			{
+				this.status = status;
+				this.body = body;
+			}
 
 			protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
 			{
 				Requests.Add(request);
-				return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"Items\":[{},{}]}") });
+				return Task.FromResult(new HttpResponseMessage(status) { Content = new StringContent(body) });
 			}
 		}
 
@@ -46,6 +56,35 @@ namespace ValviDor.Tests.Clients
 
 			await Assert.ThrowsAsync<ArgumentException>(() => api.GetLatestSheetVersionsAsync("not-a-project", 5, 10));
 			Assert.Equal(2, handler.Requests.Count);
+		}
+
+		[Fact]
+		public async Task FailedCallCarriesTheErrorAndAnUnknownStatusReadsAsBadRequest()
+		{
+			var handler = new RecordingHandler((HttpStatusCode)418, "{\"Message\":\"no cabinet\"}");
+			var api = new WebApi(new Uri("http://127.0.0.1:5090/"), handler);
+
+			var reply = await api.GetFilingCabinetByIdAsync("Bearer abc", ShortGuid.NewShortGuid().ToString());
+
+			Assert.False(reply.IsSuccessStatusCode);
+			Assert.Equal(ClientStatusCode.BadRequest, reply.StatusCode);
+			Assert.Null(reply.Content);
+			Assert.Equal("no cabinet", reply.HttpError.Message);
+		}
+
+		[Fact]
+		public async Task ApiResponseReadsErrorFieldsFromTheReply()
+		{
+			var handler = new RecordingHandler(HttpStatusCode.BadRequest, "{\"message\":\"invalid\",\"modelState\":{\"name\":[\"required\"]}}");
+			var sender = new HttpRequestSender(new HttpClient(handler) { BaseAddress = new Uri("http://127.0.0.1:5090/") });
+
+			var reply = await sender.SendAsync<Dictionary<string, string>>("Bearer abc", "POST", "api/projects", new { name = "" });
+
+			Assert.False(reply.IsSuccessful);
+			Assert.Equal("invalid", reply.Message);
+			Assert.Null(reply.Error);
+			Assert.Equal("required", reply.ModelState["name"].Single());
+			Assert.Equal("{\"name\":\"\"}", await handler.Requests[0].Content.ReadAsStringAsync());
 		}
 	}
 }
