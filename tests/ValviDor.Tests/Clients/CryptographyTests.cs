@@ -8,6 +8,18 @@ namespace ValviDor.Tests.Clients
 {
 	public class CryptographyTests
 	{
+		// The wrappers cast these enums straight onto the framework's.
+		[Theory]
+		[InlineData(typeof(BBCipherMode), typeof(System.Security.Cryptography.CipherMode))]
+		[InlineData(typeof(BBPaddingMode), typeof(System.Security.Cryptography.PaddingMode))]
+		[InlineData(typeof(BBCryptoStreamMode), typeof(System.Security.Cryptography.CryptoStreamMode))]
+		[InlineData(typeof(BBX509ContentType), typeof(System.Security.Cryptography.X509Certificates.X509ContentType))]
+		public void EnumNumbersAreTheFrameworks(System.Type ours, System.Type framework)
+		{
+			foreach (var name in System.Enum.GetNames(ours))
+				Assert.Equal(System.Convert.ToInt32(System.Enum.Parse(ours, name)), System.Convert.ToInt32(System.Enum.Parse(framework, name)));
+		}
+
 		[Fact]
 		public void AesEncryptThenDecryptGivesTheInputBack()
 		{
