@@ -24,6 +24,9 @@ namespace AVFoundation
 
 		public bool Running { get; private set; }
 
+		/// <summary>Only the presets the session knows can be set.</summary>
+		public bool CanSetSessionPreset(NSString preset) => preset == PresetLow || preset == PresetMedium || preset == PresetHigh || preset == PresetPhoto;
+
 		public bool CanAddInput(AVCaptureInput input) => input != null && !m_inputs.Contains(input);
 
 		public bool CanAddOutput(AVCaptureOutput output) => output != null && !m_outputs.Contains(output);

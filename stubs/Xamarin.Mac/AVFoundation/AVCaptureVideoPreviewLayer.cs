@@ -9,6 +9,9 @@ namespace AVFoundation
 
 		public AVCaptureSession Session { get; }
 
+		/// <summary>The connection from the session's video input to this layer; none without a camera.</summary>
+		public AVCaptureConnection Connection => null;
+
 		public AVLayerVideoGravity VideoGravity { get; set; } = AVLayerVideoGravity.ResizeAspect;
 	}
 

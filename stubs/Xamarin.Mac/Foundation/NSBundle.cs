@@ -81,6 +81,17 @@ namespace Foundation
 			return path == null ? null : NSUrl.FromFilename(path);
 		}
 
+		/// <summary>The image resource of that name (with or without its extension), or null when there is none.</summary>
+		public AppKit.NSImage ImageForResource(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+				return null;
+			string path = Path.HasExtension(name) ? PathForResource(name, null) : null;
+			foreach (var ext in new[] { "png", "tiff", "tif", "jpg", "jpeg", "pdf", "gif", "bmp", "svg", "icns" })
+				path = path ?? PathForResource(name, ext);
+			return path == null ? null : new AppKit.NSImage(path);
+		}
+
 		/// <summary>Reads the nib named so beside the program; its "File's Owner" is <paramref name="owner"/>.</summary>
 		public static bool LoadNib(string nibName, NSObject owner) => AppKit.NibLoader.Load(MainBundle, nibName, owner, out _);
 

@@ -9,6 +9,12 @@ namespace Foundation
 	{
 		public NSByteCountFormatterCountStyle CountStyle { get; set; }
 
+		public bool IncludesUnit { get; set; } = true;
+
+		public bool IncludesActualByteCount { get; set; }
+
+		public bool ZeroPadsFractionDigits { get; set; }
+
 		public static string Format(long byteCount, NSByteCountFormatterCountStyle countStyle) => new NSByteCountFormatter { CountStyle = countStyle }.Format(byteCount);
 
 		public string Format(long byteCount)
@@ -18,7 +24,7 @@ namespace Foundation
 			if (byteCount == 0)
 				return "Zero KB";
 			if (Math.Abs(byteCount) < unit)
-				return byteCount + (Math.Abs(byteCount) == 1 ? " byte" : " bytes");
+				return byteCount + (IncludesUnit ? (Math.Abs(byteCount) == 1 ? " byte" : " bytes") : "");
 			double value = byteCount;
 			int i = 0;
 			while (Math.Abs(value) >= unit && i < names.Length - 1)
@@ -26,7 +32,8 @@ namespace Foundation
 				value /= unit;
 				i++;
 			}
-			return value.ToString(i <= 1 ? "0" : "0.#", CultureInfo.CurrentCulture) + " " + names[i];
+			string text = value.ToString(i <= 1 ? "0" : ZeroPadsFractionDigits ? "0.0" : "0.#", CultureInfo.CurrentCulture) + (IncludesUnit ? " " + names[i] : "");
+			return IncludesActualByteCount ? text + " (" + byteCount.ToString("#,0", CultureInfo.CurrentCulture) + " bytes)" : text;
 		}
 	}
 

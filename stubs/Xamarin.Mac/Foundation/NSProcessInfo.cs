@@ -28,6 +28,8 @@ namespace Foundation
 
 		public string GloballyUniqueString => Guid.NewGuid().ToString().ToUpperInvariant();
 
+		public string OperatingSystemName => System.Environment.OSVersion.Platform.ToString();
+
 		public string OperatingSystemVersionString => System.Environment.OSVersion.VersionString;
 
 		public NSOperatingSystemVersion OperatingSystemVersion

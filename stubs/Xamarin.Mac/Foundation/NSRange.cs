@@ -5,6 +5,8 @@ namespace Foundation
 {
 	public struct NSRange
 	{
+		public static readonly nint NotFound = nint.MaxValue;
+
 		public nint Location;
 		public nint Length;
 

@@ -85,6 +85,22 @@ namespace Foundation
 
 		public void StopAccessingSecurityScopedResource() { }
 
+		/// <summary>The URL the pasteboard holds (a file URL first, then any URL), or null.</summary>
+		public static NSUrl FromPasteboard(AppKit.NSPasteboard pasteboard)
+		{
+			var text = pasteboard?.GetStringForType(AppKit.NSPasteboard.NSFileUrlType) ?? pasteboard?.GetStringForType(AppKit.NSPasteboard.NSUrlType);
+			return text == null ? null : new NSUrl(text);
+		}
+
+		/// <summary>Puts the URL on the pasteboard (as a file URL too when it is one).</summary>
+		public void WriteToPasteboard(AppKit.NSPasteboard pasteboard)
+		{
+			pasteboard.AddTypes(IsFileUrl ? new string[] { AppKit.NSPasteboard.NSUrlType, AppKit.NSPasteboard.NSFileUrlType } : new string[] { AppKit.NSPasteboard.NSUrlType }, null);
+			pasteboard.SetStringForType(AbsoluteString, AppKit.NSPasteboard.NSUrlType);
+			if (IsFileUrl)
+				pasteboard.SetStringForType(AbsoluteString, AppKit.NSPasteboard.NSFileUrlType);
+		}
+
 		public override string Description => AbsoluteString;
 
 		public override string ToString() => AbsoluteString;
