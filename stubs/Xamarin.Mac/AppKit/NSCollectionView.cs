@@ -1,15 +1,141 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSCollectionView.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>A collection view keeps its data source, layout, registered item classes and selection, and asks the
+	/// data source for its items (made once per index path until reloaded).</summary>
 	public class NSCollectionView : NSView
 	{
+		readonly Dictionary<string, Type> m_itemClasses = new Dictionary<string, Type> ();
+		readonly Dictionary<NSIndexPath, NSCollectionViewItem> m_items = new Dictionary<NSIndexPath, NSCollectionViewItem> ();
+		NSSet m_selection = new NSSet ();
+		NSCollectionViewLayout m_layout;
+
 		public NSCollectionView () : base () { }
+		public NSCollectionView (CGRect frameRect) : base (frameRect) { }
+		public NSCollectionView (NSCoder coder) : base (coder) { }
 		protected NSCollectionView (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionView (IntPtr handle) : base (handle) { }
+
+		public virtual NSCollectionViewDataSource DataSource { get; set; }
+		public virtual INSCollectionViewDelegate Delegate { get; set; }
+		public virtual NSColor[] BackgroundColors { get; set; }
+		public virtual bool Selectable { get; set; }
+		public virtual bool AllowsEmptySelection { get; set; } = true;
+		public virtual bool AllowsMultipleSelection { get; set; }
+		public virtual nint MaxNumberOfColumns { get; set; }
+		public virtual nint MaxNumberOfRows { get; set; }
+		public virtual CGSize MinItemSize { get; set; }
+		public virtual CGSize MaxItemSize { get; set; }
+		public virtual NSCollectionViewItem ItemPrototype { get; set; }
+
+		public virtual NSCollectionViewLayout CollectionViewLayout {
+			get { return m_layout; }
+			set { m_layout = value; if (value != null) value.CollectionView = this; }
+		}
+
+		/// <summary>The selected index paths; a change is told to the observers of "selectionIndexPaths".</summary>
+		[Export ("selectionIndexPaths")]
+		public virtual NSSet SelectionIndexPaths {
+			get { return m_selection; }
+			set {
+				WillChangeValue ("selectionIndexPaths");
+				m_selection = value ?? new NSSet ();
+				foreach (var kv in m_items)
+					kv.Value.Selected = m_selection.Contains (kv.Key);
+				DidChangeValue ("selectionIndexPaths");
+			}
+		}
+
+		/// <summary>The selected items of section 0 by index.</summary>
+		public virtual NSIndexSet SelectionIndexes {
+			get { return NSIndexSet.FromArray (m_selection.OfType<NSIndexPath> ().Where (p => p.Section == 0).Select (p => (int)p.Item).ToArray ()); }
+			set { SelectionIndexPaths = new NSSet ((value ?? new NSIndexSet ()).Select (i => (NSObject)NSIndexPath.FromItemSection ((nint)i, 0)).ToArray ()); }
+		}
+
+		public virtual nint NumberOfSections => DataSource?.GetNumberOfSections (this) ?? 0;
+		public virtual nint GetNumberOfItems (nint section) => DataSource?.GetNumberofItems (this, section) ?? 0;
+
+		public virtual void RegisterClassForItem (Type itemClass, string identifier) => m_itemClasses[identifier] = itemClass;
+
+		/// <summary>Items of a nib are made as the prototype's class (the nib's views are not read here).</summary>
+		public virtual void RegisterNib (NSNib nib, string identifier)
+		{
+			if (!m_itemClasses.ContainsKey (identifier))
+				m_itemClasses[identifier] = null;
+		}
+
+		public virtual NSCollectionViewItem MakeItem (string identifier, NSIndexPath indexPath)
+		{
+			if (identifier == null || !m_itemClasses.TryGetValue (identifier, out var type))
+				return null;
+			type = type ?? ItemPrototype?.GetType ();
+			var item = type == null ? null : Activator.CreateInstance (type) as NSCollectionViewItem;
+			if (item != null)
+				item.CollectionView = this;
+			return item;
+		}
+
+		public virtual NSCollectionViewItem ItemAtIndexPath (NSIndexPath indexPath)
+		{
+			if (indexPath == null)
+				return null;
+			if (m_items.TryGetValue (indexPath, out var item))
+				return item;
+			if (indexPath.Section >= NumberOfSections || indexPath.Item >= GetNumberOfItems (indexPath.Section))
+				return null;
+			item = DataSource?.GetItem (this, indexPath);
+			if (item != null) {
+				item.CollectionView = this;
+				item.Selected = m_selection.Contains (indexPath);
+				m_items[indexPath] = item;
+			}
+			return item;
+		}
+
+		public virtual NSCollectionViewItem ItemAtIndex (nint index) => ItemAtIndexPath (NSIndexPath.FromItemSection (index, 0));
+
+		public virtual NSCollectionViewItem[] VisibleItems {
+			get {
+				var items = new List<NSCollectionViewItem> ();
+				for (nint s = 0; s < NumberOfSections; s++)
+					for (nint i = 0; i < GetNumberOfItems (s); i++) {
+						var item = ItemAtIndexPath (NSIndexPath.FromItemSection (i, s));
+						if (item != null)
+							items.Add (item);
+					}
+				return items.ToArray ();
+			}
+		}
+
+		public virtual void ReloadData () => m_items.Clear ();
+		public virtual void InsertItems (NSSet indexPaths) => m_items.Clear ();
+		public virtual void DeleteItems (NSSet indexPaths) => m_items.Clear ();
+		public virtual void ReloadItems (NSSet indexPaths) { foreach (var p in indexPaths.OfType<NSIndexPath> ()) m_items.Remove (p); }
+		public virtual void MoveItem (NSIndexPath indexPath, NSIndexPath newIndexPath) => m_items.Clear ();
+
+		public virtual void PerformBatchUpdates (Action updates, Action<bool> completionHandler)
+		{
+			updates?.Invoke ();
+			completionHandler?.Invoke (true);
+		}
+
+		public virtual void SelectItems (NSSet indexPaths, NSCollectionViewScrollPosition scrollPosition)
+		{
+			SelectionIndexPaths = AllowsMultipleSelection ? m_selection.SetByAddingObjectsFromSet (indexPaths) : indexPaths;
+		}
+
+		public virtual void DeselectItems (NSSet indexPaths)
+		{
+			SelectionIndexPaths = new NSSet (m_selection.Where (p => !indexPaths.Contains (p)).ToArray ());
+		}
+
+		public virtual void DeselectAll (NSObject sender) => SelectionIndexPaths = new NSSet ();
 	}
 }

@@ -9,5 +9,8 @@ namespace AppKit
 	public enum NSCollectionViewItemHighlightState : long
 	{
 		None = 0,
+		ForSelection = 1,
+		ForDeselection = 2,
+		AsDropTarget = 3,
 	}
 }

@@ -11,5 +11,12 @@ namespace AppKit
 		public NSCollectionViewLayoutAttributes () : base () { }
 		protected NSCollectionViewLayoutAttributes (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionViewLayoutAttributes (IntPtr handle) : base (handle) { }
+
+		public virtual CGRect Frame { get; set; }
+		public virtual NSIndexPath IndexPath { get; set; }
+		public virtual NSCollectionElementCategory RepresentedElementCategory { get; set; }
+		public virtual nfloat Alpha { get; set; } = 1;
+		public virtual bool Hidden { get; set; }
+		public virtual nint ZIndex { get; set; }
 	}
 }

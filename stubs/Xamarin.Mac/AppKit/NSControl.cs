@@ -1,7 +1,5 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSControl.
 using System;
-using System.Linq;
-using System.Reflection;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -78,24 +76,7 @@ namespace AppKit
 		/// <summary>Runs on the target the method exported under the action's selector, with the sender when it takes one.</summary>
 		internal static bool SendActionToTarget (Selector action, object target, NSObject sender)
 		{
-			if (action == null || target == null)
-				return false;
-			string name = action.Name;
-			foreach (var m in target.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				var export = m.GetCustomAttributes (true).FirstOrDefault (a => a.GetType ().Name == "ExportAttribute" || a.GetType ().Name == "ActionAttribute");
-				string selector = export?.GetType ().GetProperty ("Selector")?.GetValue (export) as string;
-				if (selector != name && !(selector == null && export != null && m.Name + ":" == name) && m.Name != name.TrimEnd (':'))
-					continue;
-				var ps = m.GetParameters ();
-				if (ps.Length == 0)
-					m.Invoke (target, null);
-				else if (ps.Length == 1)
-					m.Invoke (target, new object[] { sender });
-				else
-					continue;
-				return true;
-			}
-			return false;
+			return action != null && Exports.TryInvoke (target, action.Name, sender, out _);
 		}
 	}
 }
