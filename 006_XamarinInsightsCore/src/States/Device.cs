@@ -78,9 +78,19 @@ namespace Xamarin.InsightsCore.States
 			return true;
 		}
 
+		/// <summary>
+		/// Opens the file for writing alone, waiting (up to about five seconds) while another
+		/// writer holds it; then the IOException goes to the caller.
+		/// </summary>
 		public Stream GetFileWriteStreamBlocking(string fileName)
 		{
-			return new FileStream (PathOf (fileName), FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
+			for (var attempt = 0; ; attempt++) {
+				try {
+					return new FileStream (PathOf (fileName), FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
+				} catch (IOException) when (attempt < 100 && File.Exists (PathOf (fileName))) {
+					System.Threading.Thread.Sleep (50);
+				}
+			}
 		}
 
 		public Task<Stream> GetFileReadStream(string fileName)
