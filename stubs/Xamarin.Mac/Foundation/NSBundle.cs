@@ -62,6 +62,24 @@ namespace Foundation
 			return null;
 		}
 
+		/// <summary>The image file of that name among the resources (png, jpg, gif), or null.</summary>
+		public AppKit.NSImage ImageForResource(string name)
+		{
+			foreach (var ext in new[] { "png", "jpg", "jpeg", "gif" })
+			{
+				var path = PathForResource(name, ext);
+				if (path == null)
+					continue;
+				using (var s = File.OpenRead(path))
+				{
+					var image = AppKit.NSImage.FromStream(s);
+					if (image != null)
+						return image;
+				}
+			}
+			return null;
+		}
+
 		public string[] PathsForResources(string fileExtension)
 		{
 			return Directory.Exists(ResourcePath)

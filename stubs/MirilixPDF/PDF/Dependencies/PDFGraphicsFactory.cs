@@ -30,7 +30,8 @@ namespace Mirilix.PDF.Dependencies
 		public float VerticalResolution { get; private set; } = 72f;
 		public bool Interpolate { get; set; }
 		/// <summary>The platform image this wraps, if any.</summary>
-		public virtual object Image { get; protected set; }
+		public object Image => NativeImage;
+		public virtual object NativeImage => null;
 
 		public void SetResolution (float pX, float pY) { HorizontalResolution = pX; VerticalResolution = pY; }
 

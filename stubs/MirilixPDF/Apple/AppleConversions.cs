@@ -1,0 +1,38 @@
+// Stand-in for the PDF engine's Apple layer: conversions between the engine's geometry and colours and CoreGraphics'.
+using CoreGraphics;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.Apple.PDF
+{
+	public static class AppleConversions
+	{
+		public static CGRect ToRect (this BBRectangleF r) => new CGRect (r.X, r.Y, r.Width, r.Height);
+		public static CGRect ToRect (this BBRectangle r) => new CGRect (r.X, r.Y, r.Width, r.Height);
+		public static CGPoint ToPointF (this BBPointF p) => new CGPoint (p.X, p.Y);
+		public static CGSize ToSize (this BBSizeF s) => new CGSize (s.Width, s.Height);
+		public static BBRectangleF ToBBRectF (this CGRect r) => new BBRectangleF ((float)r.X, (float)r.Y, (float)r.Width, (float)r.Height);
+		public static BBPointF ToBBPointF (this CGPoint p) => new BBPointF ((float)p.X, (float)p.Y);
+		public static BBSizeF ToBBSizeF (this CGSize s) => new BBSizeF ((float)s.Width, (float)s.Height);
+
+		public static BBColor ToBB (this CGColor c)
+		{
+			if (c == null)
+				return BBColor.Empty;
+			var k = c.Components;
+			// Grey has (white, alpha); RGB has (red, green, blue, alpha).
+			if (k.Length == 2)
+				return BBColor.FromArgb ((int)(k [1] * 255), (int)(k [0] * 255), (int)(k [0] * 255), (int)(k [0] * 255));
+			return BBColor.FromArgb ((int)(k [3] * 255), (int)(k [0] * 255), (int)(k [1] * 255), (int)(k [2] * 255));
+		}
+
+		public static CGColor ToCGColor (this BBColor c) => new CGColor (c.R / 255f, c.G / 255f, c.B / 255f, c.A / 255f);
+
+		public static CGAffineTransform ToCGAffineTransform (this BBMatrix m)
+		{
+			var e = m.Elements;
+			return new CGAffineTransform (e [0], e [1], e [2], e [3], e [4], e [5]);
+		}
+
+		public static BBMatrix ToBBMatrix (this CGAffineTransform t) => new BBMatrix ((float)t.A, (float)t.B, (float)t.C, (float)t.D, (float)t.Tx, (float)t.Ty);
+	}
+}

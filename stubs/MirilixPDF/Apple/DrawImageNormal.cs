@@ -1,0 +1,51 @@
+// Stand-in for the PDF engine's Apple back end: DrawImageNormal, an engine image backed by a CGImage.
+using System;
+using System.IO;
+using CoreGraphics;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Dependencies;
+using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
+
+namespace Mirilix.PDF.PDFGraphics.Rendering
+{
+	public class DrawImageNormal : ADrawImage
+	{
+		CGImage m_oImage;
+
+		public DrawImageNormal (IPDFGraphicsFactory pFactory, CGImage pImage, bool pInterpolate)
+			: base ((int)(pImage?.Width ?? 0), (int)(pImage?.Height ?? 0), PDFPixelFormat.Format32bppPArgb)
+		{
+			PDFGraphicsFactory = pFactory;
+			m_oImage = pImage;
+			Interpolate = pInterpolate;
+			ResetPoints (null);
+		}
+
+		public DrawImageNormal (CGImage pImage, bool pInterpolate) : this (PDFFactory.Worker?.GetActiveGraphicsFactory (), pImage, pInterpolate) { }
+
+		public IPDFGraphicsFactory PDFGraphicsFactory { get; }
+		public new CGImage Image => m_oImage;
+		public override object NativeImage => m_oImage;
+
+		/// <summary>Where the image is placed: top-left, top-right and bottom-left corners (its pixel box when not given).</summary>
+		public BBPointF[] DrawPoints { get; set; }
+
+		public void ResetPoints (BBPointF[] pPoints)
+		{
+			DrawPoints = pPoints != null ? (BBPointF[])pPoints.Clone ()
+				: new [] { new BBPointF (0, 0), new BBPointF (Width, 0), new BBPointF (0, Height) };
+		}
+
+		/// <summary>Bytes the pixels take at four bytes a pixel.</summary>
+		public long GetByteSize () => (long)Width * Height * 4;
+
+		/// <summary>The stand-in keeps no pixels, so nothing is written.</summary>
+		public void Save (Stream pStream, PDFImageFormat pFormat) { }
+
+		public override void Dispose ()
+		{
+			m_oImage?.Dispose ();
+			m_oImage = null;
+		}
+	}
+}

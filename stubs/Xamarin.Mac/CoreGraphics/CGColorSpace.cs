@@ -1,0 +1,21 @@
+// Stand-in for Apple's CoreGraphics (Xamarin.Mac): CGColorSpace.
+using System;
+
+namespace CoreGraphics
+{
+	public enum CGColorSpaceModel { Unknown = -1, Monochrome = 0, RGB = 1, CMYK = 2, Lab = 3, DeviceN = 4, Indexed = 5, Pattern = 6 }
+
+	public class CGColorSpace : IDisposable
+	{
+		CGColorSpace (CGColorSpaceModel model, nint components) { Model = model; Components = components; }
+
+		public CGColorSpaceModel Model { get; }
+		public nint Components { get; }
+
+		public static CGColorSpace CreateDeviceRGB () => new CGColorSpace (CGColorSpaceModel.RGB, 3);
+		public static CGColorSpace CreateDeviceGray () => new CGColorSpace (CGColorSpaceModel.Monochrome, 1);
+		public static CGColorSpace CreateDeviceCmyk () => new CGColorSpace (CGColorSpaceModel.CMYK, 4);
+
+		public void Dispose () { }
+	}
+}
