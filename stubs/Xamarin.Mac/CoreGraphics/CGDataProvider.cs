@@ -9,6 +9,12 @@ namespace CoreGraphics
 	{
 		public CGDataProvider (byte[] bytes) { Bytes = bytes ?? Array.Empty<byte> (); }
 
+		public CGDataProvider (byte[] buffer, int offset, int count)
+		{
+			Bytes = new byte [count];
+			Array.Copy (buffer, offset, Bytes, 0, count);
+		}
+
 		public byte[] Bytes { get; }
 
 		/// <summary>Null when the file cannot be read.</summary>

@@ -1,5 +1,7 @@
 // Stand-in for Apple's Foundation (Xamarin.Mac): NSOperationQueue.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -57,6 +59,37 @@ namespace Foundation
 				else
 					m_last = Task.WhenAll(m_last, Task.Run(run));
 			}
+		}
+
+		readonly List<NSOperation> m_operations = new List<NSOperation>();
+
+		public NSQualityOfService QualityOfService { get; set; } = NSQualityOfService.Default;
+
+		/// <summary>The operations added and not yet started.</summary>
+		public NSOperation[] Operations
+		{
+			get { lock (m_operations) return m_operations.ToArray(); }
+		}
+
+		/// <summary>Queues the operation; each turn of the queue starts the waiting operation of highest priority,
+		/// the earliest added first among equals.</summary>
+		public void AddOperation(NSOperation op)
+		{
+			if (op == null)
+				return;
+			lock (m_operations)
+				m_operations.Add(op);
+			AddOperation(() =>
+			{
+				NSOperation next;
+				lock (m_operations)
+				{
+					next = m_operations.OrderByDescending(o => (long)o.QueuePriority).FirstOrDefault();
+					if (next != null)
+						m_operations.Remove(next);
+				}
+				next?.Start();
+			});
 		}
 
 		public void WaitUntilAllOperationsAreFinished()

@@ -34,6 +34,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
 		int Width { get; }
 		int Height { get; }
 		BBPointF[] DrawPoints { get; set; }
+		/// <summary>Moves the draw points by a 3x2 matrix given as its six elements.</summary>
 		void TransformPoints (float[] pMatrixElements);
 		IRenderableBitmap Clone ();
 	}
