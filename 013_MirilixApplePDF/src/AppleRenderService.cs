@@ -1,7 +1,7 @@
 namespace Mirilix.Apple.PDF
 {
     using System.Linq;
-    using Foundation;
+    using global::Foundation;
     using Core.Application.Rendering;
 
     /// <summary>

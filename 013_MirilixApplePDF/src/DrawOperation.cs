@@ -37,7 +37,7 @@ namespace Mirilix.Apple.PDF
             _request = request;
             _completionAction = completionHandler;
             _failureAction = failureActionHandler;
-            QualityOfService = Foundation.NSQualityOfService.UserInteractive;
+            QualityOfService = global::Foundation.NSQualityOfService.UserInteractive;
             QueuePriority = DetermineQuueuePriority(request.Type);
         }
 

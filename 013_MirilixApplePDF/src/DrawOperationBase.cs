@@ -1,7 +1,7 @@
 namespace Mirilix.Apple.PDF
 {
     using System;
-    using Foundation;
+    using global::Foundation;
     using Mirilix.Core.Application.Rendering;
     using Mirilix.PDF;
     using Mirilix.PDF.Dependencies;

@@ -23,7 +23,7 @@ namespace Mirilix.Apple.PDF
             _requests = requests;
             _completionAction = completionHandler;
             _failureAction = failureActionHandler;
-            QualityOfService = Foundation.NSQualityOfService.UserInteractive;
+            QualityOfService = global::Foundation.NSQualityOfService.UserInteractive;
             QueuePriority = DetermineQuueuePriority(requests.Type);
         }
 

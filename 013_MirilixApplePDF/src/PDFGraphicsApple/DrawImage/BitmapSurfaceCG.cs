@@ -242,10 +242,10 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
                 case PDFPixelFormat.Format1bppIndexed:
                 case PDFPixelFormat.Format8bppIndexed: format = "public.tiff"; break;
             }
-            var dest = ImageIO.CGImageDestination.Create(Foundation.NSUrl.FromFilename(pFileName), format, 1);
+            var dest = ImageIO.CGImageDestination.Create(global::Foundation.NSUrl.FromFilename(pFileName), format, 1);
             try
             {
-                Foundation.NSDictionary imageOptions = new Foundation.NSDictionary();
+                global::Foundation.NSDictionary imageOptions = new global::Foundation.NSDictionary();
                 using (var image = _bitmapContext.ToImage())
                 {
                     dest.AddImage(image, imageOptions);
@@ -281,12 +281,12 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
                     case PDFImageFormat.Tiff: format = "public.tiff"; break;
                 }
 
-                var nsdata = Foundation.NSMutableData.Create();
-                nsdata.SetData(Foundation.NSData.FromStream(pStream));
+                var nsdata = global::Foundation.NSMutableData.Create();
+                nsdata.SetData(global::Foundation.NSData.FromStream(pStream));
                 var dest = ImageIO.CGImageDestination.Create(nsdata, format, 1, null);
                 try
                 {
-                    Foundation.NSDictionary imageOptions = new Foundation.NSDictionary();
+                    global::Foundation.NSDictionary imageOptions = new global::Foundation.NSDictionary();
                     using (var image = _bitmapContext.ToImage())
                     {
                         dest.AddImage(image, imageOptions);

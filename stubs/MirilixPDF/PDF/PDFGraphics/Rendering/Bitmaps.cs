@@ -5,7 +5,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
-namespace Mirilix.PDF.Dependencies
+namespace Mirilix.PDF
 {
 	public enum DrawResult { OK, Normal, Fail, Cancelled }
 }

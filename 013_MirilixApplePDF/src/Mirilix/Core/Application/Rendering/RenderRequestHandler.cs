@@ -2,6 +2,7 @@ namespace Mirilix.Core.Application.Rendering
 {
     using System;
     using System.Threading;
+    using Mirilix.PDF;
     using Mirilix.PDF.Dependencies;
     using Mirilix.PDF.PDFGraphics.Rendering;
     using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
