@@ -87,7 +87,7 @@ namespace Xamarin.Forms.Mac
             if (disposing)
             {
                 // Child wrappers are disposed recursively before this level unsubscribes.
-                _children?.ForEach(x => x.Dispose(disposing));
+                _children?.ToList().ForEach(x => x.Dispose(disposing));
 
                 if (_subscription != null)
                 {

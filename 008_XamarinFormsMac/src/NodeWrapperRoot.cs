@@ -27,7 +27,7 @@ namespace Xamarin.Forms.Mac
         {
             if (Binding != null)
             {
-                Binding.Unapply();
+                Binding.Dispose();
             }
         }
     }

@@ -9,7 +9,7 @@ namespace ElriLio.UIControls
 		/// label's looks.
 		/// </summary>
 		public DefaultBBLinkLabelStyle()
-			: base(includeColors: false)
+			: base(false)
 		{
 			// Fonts and colours are lambdas, so each state reads the current default font and
 			// palette when applied rather than when this style is built.
@@ -26,7 +26,7 @@ namespace ElriLio.UIControls
 	public class DefaultSystemLinkLabelStyle : Style, IStyle
 	{
 		public DefaultSystemLinkLabelStyle()
-			: base(includeColors: false)
+			: base(false)
 		{
 			UIState normalState = new UIState{ Font = () => Fonts.DefaultSystemFont, TextColor = () => DefaultColors.Singleton.BBBlue };
 			// Disabled uses the system disabled-text colour instead of a dimmed blue, and no hover

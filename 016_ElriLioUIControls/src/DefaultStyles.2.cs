@@ -23,6 +23,9 @@ namespace ElriLio.UIControls
 		IStyle DefaultTabStyle{ get; }
 
 		IDropdownButtonStyle DefaultDropdownButtonStyle{ get; }
+
+		IFieldStyle DefaultToggleableFieldStyle{ get; }
+		IStyle DefaultSeparatorStyle{ get; }
 	}
 
 	public interface IDropdownButtonStyle : IStyle

@@ -110,6 +110,25 @@ namespace ElriLio.UIControls
 			}
 		}
 
+		/// <summary>
+		/// A field that can also show a selected look; the system look has no such state.
+		/// </summary>
+		public IFieldStyle DefaultToggleableFieldStyle
+		{
+			get
+			{
+				return UseSystemDefaultStyles ? (IFieldStyle)new DefaultSystemFieldStyle () : new DefaultBBToggleableFieldStyle ();
+			}
+		}
+
+		public IStyle DefaultSeparatorStyle
+		{
+			get
+			{
+				return UseSystemDefaultStyles ? (IStyle)new DefaultSystemSeparatorStyle () : new DefaultBBSeparatorStyle ();
+			}
+		}
+
 		public IStyle DefaultLinkLabelStyle
 		{
 			get

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AppKit;
 
 namespace ElriLio.UIControls
@@ -48,5 +49,15 @@ namespace ElriLio.UIControls
 		void AddState(UIStateEnum pEnum, UIState pStyle);
 
 		void ApplyState(UIStateEnum pEnum, IStyledView pStyleView);
+
+		/// <summary>
+		/// The looks this style defines, one per state.
+		/// </summary>
+		Dictionary<UIStateEnum, UIState> States{ get; }
+
+		/// <summary>
+		/// The state last applied to a view.
+		/// </summary>
+		UIStateEnum CurrentState{ get; }
 	}
 }

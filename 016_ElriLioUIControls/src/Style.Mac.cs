@@ -43,6 +43,12 @@ namespace ElriLio.UIControls
             get;
             set;
         }        
+
+        public Func<NSColor> BorderColor
+        {
+            get;
+            set;
+        }
     }
 
     public class Style : IStyle
@@ -76,8 +82,20 @@ namespace ElriLio.UIControls
             // States never added are skipped silently, so the view keeps whatever look it had.
             if(_states.TryGetValue(pEnum, out state))
             {
+                CurrentState = pEnum;
                 pStyleView.SetState(state);
             }
+        }
+
+        public Dictionary<UIStateEnum, UIState> States
+        {
+            get { return _states; }
+        }
+
+        public UIStateEnum CurrentState
+        {
+            get;
+            private set;
         }
     }
 }

@@ -4,6 +4,7 @@ using Mac.Common.ToolStrip;
 using System.Collections.Generic;
 using Mirilix.Apple.Resources;
 using System.Text;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 namespace Mac.Common
 {
 	/// <summary>

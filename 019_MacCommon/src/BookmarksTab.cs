@@ -19,6 +19,7 @@ using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Utilities.Events;
 using ElriLio.UIControls;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common
 {

@@ -5,7 +5,6 @@ using Foundation;
 using MacUIControls;
 using PlatformCommon;
 using Mac.Common.Application.Interfaces;
-using MacUIControls.Common;
 using Mirilix.Apple.Resources;
 
 namespace Mac.Common

@@ -12,6 +12,7 @@ using Mirilix.Types.Core.Measurements;
 using CoreGraphics;
 using Foundation;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Mac.Common.Application;
 using Mac.Common.UI.View;
 using Mirilix.Core.Application.ViewModels.Measurements.Scale;

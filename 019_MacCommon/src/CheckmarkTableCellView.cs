@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using MacUIControls;
-using MacUIControls.Common;
 using ObjCRuntime;
 using Foundation;
 

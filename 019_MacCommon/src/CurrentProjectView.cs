@@ -13,6 +13,7 @@ using PlatformCommon;
 using AppKit;
 using PlatformCommon;
 using CoreImage;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common
 {

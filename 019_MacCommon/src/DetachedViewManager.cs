@@ -11,7 +11,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Mac.Common.Window;
 using MacUIControls;
-using VeldaTix.UI;
 using Mac.Common.Dock;
 using Mac.PDF;
 

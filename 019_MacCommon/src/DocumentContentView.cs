@@ -9,7 +9,6 @@ using CoreGraphics;
 using PlatformCommon.Application;
 using Mac.Common.Application;
 using System.Timers;
-using VeldaTix.Framework.FormView;
 using SelleTro.Framework;
 
 namespace Mac.Common

@@ -1,4 +1,3 @@
-using VeldaTix.Mac.Controls;
 
 using Foundation;
 using AppKit;

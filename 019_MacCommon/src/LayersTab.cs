@@ -25,7 +25,6 @@ using SelleTro.Framework;
 using Mirilix.Apple.Resources;
 using Mirilix.Apple.Framework.Util;
 using Mirilix.MacCommon.Properties;
-using MacUIControls.Extensions;
 using MacUIControls;
 using PlatformCommon;
 

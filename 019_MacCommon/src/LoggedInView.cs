@@ -6,7 +6,7 @@ using Mac.Common.User;
 using MacMirilixPDF;
 using MacRecentsListView;
 using MacUIControls;
-using MacUIControls.KeyValue;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;

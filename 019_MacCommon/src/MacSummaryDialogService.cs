@@ -1,5 +1,4 @@
 using AppKit;
-using MacUIControls.Common;
 using PlatformCommon;
 using Mirilix.Apple.Resources;
 using Foundation;

@@ -3,6 +3,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon;
 using Mirilix.Apple.Resources;
 using System.Collections.Generic;

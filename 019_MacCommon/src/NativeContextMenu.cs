@@ -6,7 +6,6 @@ using CoreGraphics;
 using Foundation;
 using Mirilix.Apple.PDF;
 using ElriLio.PDF.Adapter;
-using ElriLio.UIControls.VectorImage;
 using SelleTro;
 using ElriLio.Framework;
 

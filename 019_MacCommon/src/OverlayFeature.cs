@@ -15,7 +15,6 @@ using Mac.Common.User.Toolbar;
 using Mirilix.Framework.Utilities.Command;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Redline;
-using VeldaTix.Cocoa.ViewHelpers;
 using Mirilix.MacCommon.Properties;
 
 namespace Mac.Common

@@ -7,7 +7,6 @@ using MacUIControls;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.ViewModels.Studio;
 using System.Collections.Generic;
-using MacUIControls.Elements;
 using System.Text;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Util;

@@ -10,6 +10,7 @@ using Mirilix.PDF.Fonts.TextData.SearchResult;
 using Mac.Common.Application;
 using Mac.Common.Dock;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using AppKit;
 using CoreGraphics;
 using Foundation;

@@ -1,5 +1,4 @@
 using MacUIControls;
-using MacUIControls.Buttons;
 using Mirilix.Apple.Resources;
 using Foundation;
 using AppKit;

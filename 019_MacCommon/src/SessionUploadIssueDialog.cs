@@ -10,6 +10,7 @@ using Mirilix.Studio.Client.SDK;
 using ElriLio.UIControls;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common
 {

@@ -17,6 +17,7 @@ using Mirilix.Studio.Client.SDK.Sessions;
 using CoreGraphics;
 using Foundation;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Mac.Common.ToolStrip;
 using Constants = ElriLio.UIControls.Constants;
 using VectorThemedIcon = MacCommon.VectorThemedIcon;

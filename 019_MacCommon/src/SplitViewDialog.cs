@@ -2,6 +2,7 @@ using System;
 using AppKit;
 using ElriLio.UIControls;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Foundation;
 using PlatformCommon;
 

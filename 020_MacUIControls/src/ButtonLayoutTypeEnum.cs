@@ -19,6 +19,22 @@ namespace MacUIControls
         /// <summary>
         /// Buttons are right-aligned. The first button is on the right.
         /// </summary>
-        RightToLeft
+        RightToLeft,
+        /// <summary>
+        /// Buttons of equal width, placed from the left.
+        /// </summary>
+        EqualWidths,
+        /// <summary>
+        /// Buttons placed from the left along the bottom of their container.
+        /// </summary>
+        BottomAligned,
+        /// <summary>
+        /// Other names the dialogs use for the layouts above.
+        /// </summary>
+        Center = Centered,
+        Left = LeftToRight,
+        Right = RightToLeft,
+        RightBottom = RightToLeft,
+        DialogFooterRight = RightToLeft
     }
 }

@@ -19,7 +19,7 @@ namespace MacUIControls
 		/// Only "Child" appears in the formats, so pLeft is pinned flush to all four edges of
 		/// pParent. pRight is registered under "Parent" but no constraint references it.
 		/// </summary>
-		public static void ApplyFillConstraint(NSView pParent, NSView pLeft, NSView pRight)
+		public static void ApplyFillConstraint(this NSView pParent, NSView pLeft, NSView pRight)
 		{
 			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pRight, pLeft }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
 			string layoutFormat = "|[Child]|";
@@ -34,7 +34,7 @@ namespace MacUIControls
 		/// Insets pChild from every edge of pParent. Horizontal padding 8 and vertical padding 4
 		/// give "|-8-[Child]-8-|" and "V:|-4-[Child]-4-|".
 		/// </summary>
-		public static void ApplyFillConstraint(NSView pParent, NSView pChild, float pHorizontalPadding, float pVerticalPadding)
+		public static void ApplyFillConstraint(this NSView pParent, NSView pChild, float pHorizontalPadding, float pVerticalPadding)
 		{
 			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pParent, pChild }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
 			string layoutFormat = string.Format("|-{0}-[Child]-{0}-|", pHorizontalPadding);
@@ -49,7 +49,7 @@ namespace MacUIControls
 		/// Ties every current subview's center Y to the parent's. Subviews added later get no
 		/// constraint. The returned array lets callers remove these constraints again.
 		/// </summary>
-		public static NSLayoutConstraint[] VerticallyCenterControls(NSView pParent)
+		public static NSLayoutConstraint[] VerticallyCenterControls(this NSView pParent)
 		{
 			List<NSLayoutConstraint> constraints = new List<NSLayoutConstraint>();
 
@@ -65,7 +65,7 @@ namespace MacUIControls
 		/// <summary>
 		/// Adds only horizontal insets, so the vertical position must come from other constraints.
 		/// </summary>
-		public static void ApplyHorizontalPaddingConstraint(NSView pParent, NSView pChild, float pHorizontalPadding)
+		public static void ApplyHorizontalPaddingConstraint(this NSView pParent, NSView pChild, float pHorizontalPadding)
 		{
 			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pParent, pChild }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
 			string layoutFormat = string.Format("|-{0}-[Child]-{0}-|", pHorizontalPadding);
@@ -76,13 +76,13 @@ namespace MacUIControls
 		/// <summary>
 		/// Makes pLeft's height equal to pRight's, with multiplier 1 and offset 0.
 		/// </summary>
-		public static void ApplyEqualHeightConstraint(NSView pParent, NSView pLeft, NSView pRight)
+		public static void ApplyEqualHeightConstraint(this NSView pParent, NSView pLeft, NSView pRight)
 		{
 			var constraint = NSLayoutConstraint.Create(pLeft, NSLayoutAttribute.Height, NSLayoutRelation.Equal, pRight, NSLayoutAttribute.Height, 1.0f, 0.0f);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void ApplyHorizontalFillConstraint(NSView pParent, NSView pChild)
+		public static void ApplyHorizontalFillConstraint(this NSView pParent, NSView pChild)
 		{
 			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pParent, pChild }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
 			string layoutFormat = "|[Child]|";
@@ -90,7 +90,7 @@ namespace MacUIControls
 			pParent.AddConstraints(horizontalFill);
 		}
 
-		public static void ApplyVerticalFillConstraint(NSView pParent, NSView pChild)
+		public static void ApplyVerticalFillConstraint(this NSView pParent, NSView pChild)
 		{
 			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pParent, pChild }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
 			string layoutFormat = "V:|[Child]|";
@@ -102,13 +102,13 @@ namespace MacUIControls
 		/// Multiplier 0 cancels the parent's height, so this yields a fixed height of pHeight
 		/// points rather than a relative one.
 		/// </summary>
-		public static void ApplyHeightConstraint(NSView pParent, NSView pView, float pHeight)
+		public static void ApplyHeightConstraint(this NSView pParent, NSView pView, float pHeight)
 		{
 			var constraint = NSLayoutConstraint.Create(pView, NSLayoutAttribute.Height, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Height, 0, pHeight);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void ApplyEqualWidthConstraint(NSView pParent, NSView pLeft, NSView pRight)
+		public static void ApplyEqualWidthConstraint(this NSView pParent, NSView pLeft, NSView pRight)
 		{
 			var constraint = NSLayoutConstraint.Create(pLeft, NSLayoutAttribute.Width, NSLayoutRelation.Equal, pRight, NSLayoutAttribute.Width, 1.0f, 0.0f);
 			pParent.AddConstraint(constraint);
@@ -117,7 +117,7 @@ namespace MacUIControls
 		/// <summary>
 		/// Multiplier 0 makes this a constant width of pWidth, independent of the parent's width.
 		/// </summary>
-		public static void SetComponentWidth(NSView pParent, NSView pChild, int pWidth)
+		public static void SetComponentWidth(this NSView pParent, NSView pChild, int pWidth)
 		{
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Width, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Width, 0, pWidth);
 			pParent.AddConstraint(constraint);
@@ -127,20 +127,20 @@ namespace MacUIControls
 		/// This is a constant height, as with ApplyHeightConstraint. The constraint is returned so
 		/// the caller can change its Constant later.
 		/// </summary>
-		public static NSLayoutConstraint SetComponentHeight(NSView pParent, NSView pChild, int pHeight)
+		public static NSLayoutConstraint SetComponentHeight(this NSView pParent, NSView pChild, int pHeight)
 		{
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Height, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Height, 0, pHeight);
 			pParent.AddConstraint(constraint);
 			return constraint;
 		}
 
-		public static void SetPositionFromLeft(NSView pParent, NSView pChild, int pPosition)
+		public static void SetPositionFromLeft(this NSView pParent, NSView pChild, int pPosition)
 		{
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Left, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Left, 1, pPosition);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void SetPositionFromRight(NSView pParent, NSView pChild, int pPosition)
+		public static void SetPositionFromRight(this NSView pParent, NSView pChild, int pPosition)
 		{
 			// The offset is negated so that a positive pPosition moves the child inward from the
 			// parent's right edge.
@@ -152,13 +152,13 @@ namespace MacUIControls
 		/// Places the child's right edge pPosition points from the parent's left edge, so pPosition
 		/// is the x of the child's right side.
 		/// </summary>
-		public static void RightJustifyToPosition(NSView pParent, NSView pChild, int pPosition)
+		public static void RightJustifyToPosition(this NSView pParent, NSView pChild, int pPosition)
 		{
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Right, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Left, 1, pPosition);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void SetPositionToRightOfReference(NSView pParent, NSView pReference, NSView pChild, int pPosition)
+		public static void SetPositionToRightOfReference(this NSView pParent, NSView pReference, NSView pChild, int pPosition)
 		{
 			// The child's left edge equals the reference's right edge minus pPosition, so a
 			// positive value overlaps the reference.
@@ -166,26 +166,26 @@ namespace MacUIControls
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void SetPositionToLeftOfReference(NSView pParent, NSView pReference, NSView pChild, int pPosition)
+		public static void SetPositionToLeftOfReference(this NSView pParent, NSView pReference, NSView pChild, int pPosition)
 		{
 			// The child's left edge equals the reference's left edge minus pPosition.
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Left, NSLayoutRelation.Equal, pReference, NSLayoutAttribute.Left, 1, -pPosition);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void SetPositionFromTop(NSView pParent, NSView pChild, int pPosition)
+		public static void SetPositionFromTop(this NSView pParent, NSView pChild, int pPosition)
 		{
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Top, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Top, 1, pPosition);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void SetPositionBelowReference(NSView pParent, NSView pReference, NSView pChild, int pPosition)
+		public static void SetPositionBelowReference(this NSView pParent, NSView pReference, NSView pChild, int pPosition)
 		{
 			var constraint = NSLayoutConstraint.Create(pChild, NSLayoutAttribute.Top, NSLayoutRelation.Equal, pReference, NSLayoutAttribute.Bottom, 1, pPosition);
 			pParent.AddConstraint(constraint);
 		}
 
-		public static void SetPositionFromBottom(NSView pParent, NSView pChild, int pPosition)
+		public static void SetPositionFromBottom(this NSView pParent, NSView pChild, int pPosition)
 		{
 			// The child's bottom equals the parent's bottom plus pPosition, with no sign flip,
 			// unlike SetPositionFromRight.
@@ -198,7 +198,7 @@ namespace MacUIControls
 		/// inset pLeft from the left edge and pRight from the right edge. Its top sits pTop below
 		/// pViewAbove, or below the container's top when pViewAbove is null.
 		/// </summary>
-		public static void AddComponent(NSView pComponent, NSView pContainer, NSView pViewAbove, int pTop, int pHeight, int pLeft, int pRight)
+		public static void AddComponent(this NSView pComponent, NSView pContainer, NSView pViewAbove, int pTop, int pHeight, int pLeft, int pRight)
 		{
 			// The component must be a subview before constraints relating it to the container are
 			// added.
@@ -218,6 +218,160 @@ namespace MacUIControls
 				topConstraint = NSLayoutConstraint.Create(pComponent, NSLayoutAttribute.Top, NSLayoutRelation.Equal, pContainer, NSLayoutAttribute.Top, 1, pTop);
 			}
 			pContainer.AddConstraint(topConstraint);
+		}
+
+		/// <summary>
+		/// Stacks the views top to bottom in the given order, each pSpacing below the one before.
+		/// The first view's own top is left to the caller.
+		/// </summary>
+		public static void ArrangeControlsVertically(this NSView pParent, int pSpacing, params NSView[] pViews)
+		{
+			for (int i = 1; i < pViews.Length; i++)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(pViews[i], NSLayoutAttribute.Top, NSLayoutRelation.Equal, pViews[i - 1], NSLayoutAttribute.Bottom, 1, pSpacing));
+			}
+		}
+
+		/// <summary>
+		/// Gives every view the vertical centre of the first one.
+		/// </summary>
+		public static void CenterAlignControls(this NSView pParent, params NSView[] pViews)
+		{
+			for (int i = 1; i < pViews.Length; i++)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(pViews[i], NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, pViews[0], NSLayoutAttribute.CenterY, 1, 0));
+			}
+		}
+
+		/// <summary>
+		/// Takes the views two at a time, a label and its control, and centres each pair on one
+		/// line. An odd view at the end is left alone.
+		/// </summary>
+		public static void CenterAlignControlsInPairs(this NSView pParent, params NSView[] pViews)
+		{
+			for (int i = 0; i + 1 < pViews.Length; i += 2)
+			{
+				CenterAlignControls(pParent, pViews[i], pViews[i + 1]);
+			}
+		}
+
+		/// <summary>
+		/// Puts the left edge of every view pOffset from the parent's left edge.
+		/// </summary>
+		public static void LeftAlignControls(this NSView pParent, int pOffset, params NSView[] pViews)
+		{
+			foreach (NSView view in pViews)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Left, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Left, 1, pOffset));
+			}
+		}
+
+		/// <summary>
+		/// Gives every view the left edge of the first one.
+		/// </summary>
+		public static void LeftAlignControls(this NSView pParent, params NSView[] pViews)
+		{
+			for (int i = 1; i < pViews.Length; i++)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(pViews[i], NSLayoutAttribute.Left, NSLayoutRelation.Equal, pViews[0], NSLayoutAttribute.Left, 1, 0));
+			}
+		}
+
+		/// <summary>
+		/// The left column of a form: the views share the first one's right edge and none starts
+		/// nearer than pOffset to the parent's left edge.
+		/// </summary>
+		public static void RightAlignControlsOnParentsLeft(this NSView pParent, int pOffset, params NSView[] pViews)
+		{
+			foreach (NSView view in pViews)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Left, NSLayoutRelation.GreaterThanOrEqual, pParent, NSLayoutAttribute.Left, 1, pOffset));
+				if (view != pViews[0])
+				{
+					pParent.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Right, NSLayoutRelation.Equal, pViews[0], NSLayoutAttribute.Right, 1, 0));
+				}
+			}
+		}
+
+		/// <summary>
+		/// The widest view, by its intrinsic width, starts pOffset from the parent's left edge and
+		/// the others share its right edge.
+		/// </summary>
+		public static void RightAlignControlsToWidestView(this NSView pParent, int pOffset, params NSView[] pViews)
+		{
+			if (pViews.Length == 0)
+			{
+				return;
+			}
+			NSView widest = pViews.OrderByDescending(view => (double)view.IntrinsicContentSize.Width).First();
+			pParent.AddConstraint(NSLayoutConstraint.Create(widest, NSLayoutAttribute.Left, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Left, 1, pOffset));
+			foreach (NSView view in pViews)
+			{
+				if (view != widest)
+				{
+					pParent.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Right, NSLayoutRelation.Equal, widest, NSLayoutAttribute.Right, 1, 0));
+				}
+			}
+		}
+
+		/// <summary>
+		/// The right column of a form: the views share the first one's left edge and none ends
+		/// nearer to the parent's right edge than pOffset (a negative number of points).
+		/// </summary>
+		public static void LeftAlignControlsOnParentsRight(this NSView pParent, int pOffset, params NSView[] pViews)
+		{
+			LeftAlignControls(pParent, pViews);
+			SetMinimumDistanceToParentsRight(pParent, pOffset, pViews);
+		}
+
+		/// <summary>
+		/// Keeps the right edge of every view at least -pOffset points inside the parent's right
+		/// edge.
+		/// </summary>
+		public static void SetMinimumDistanceToParentsRight(this NSView pParent, int pOffset, params NSView[] pViews)
+		{
+			foreach (NSView view in pViews)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Right, NSLayoutRelation.LessThanOrEqual, pParent, NSLayoutAttribute.Right, 1, pOffset));
+			}
+		}
+
+		/// <summary>
+		/// Lets every view reach the parent's right edge at medium priority, so the views widen
+		/// when nothing stronger holds them back.
+		/// </summary>
+		public static void SetFullWidthMediumPriorityConstraint(this NSView pParent, params NSView[] pViews)
+		{
+			foreach (NSView view in pViews)
+			{
+				var constraint = NSLayoutConstraint.Create(view, NSLayoutAttribute.Right, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Right, 1, 0);
+				constraint.Priority = 500;
+				pParent.AddConstraint(constraint);
+			}
+		}
+
+		/// <summary>
+		/// Centres every view horizontally in the parent.
+		/// </summary>
+		public static void HorizontallyCenterControlsToParent(this NSView pParent, params NSView[] pViews)
+		{
+			foreach (NSView view in pViews)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.CenterX, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.CenterX, 1, 0));
+			}
+		}
+
+		/// <summary>
+		/// One input line: each view starts 8 points right of the one before and shares its
+		/// vertical centre. The first view keeps the place the caller gave it.
+		/// </summary>
+		public static void SetGenericInputLine(this NSView pParent, params NSView[] pViews)
+		{
+			for (int i = 1; i < pViews.Length; i++)
+			{
+				pParent.AddConstraint(NSLayoutConstraint.Create(pViews[i], NSLayoutAttribute.Left, NSLayoutRelation.Equal, pViews[i - 1], NSLayoutAttribute.Right, 1, 8));
+				pParent.AddConstraint(NSLayoutConstraint.Create(pViews[i], NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, pViews[i - 1], NSLayoutAttribute.CenterY, 1, 0));
+			}
 		}
 
 		/// <summary>

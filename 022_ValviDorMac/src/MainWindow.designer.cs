@@ -77,6 +77,7 @@ using ValviDor.ViewModel.Core.Data.Properties;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.Notifications;
 using Mirilix.Studio.Client.PersonalWorkspaceSDKATD.Model;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace ValviDor.Mac {
     [Register ("MainWindow")]

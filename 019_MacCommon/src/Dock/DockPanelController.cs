@@ -6,7 +6,6 @@ using Mirilix.Foundation.Core.DockTabs;
 using System.Collections.Generic;
 using System.Linq;
 using Mac.Common.Util;
-using MacUIControls.Util;
 using Mirilix.Foundation.Core;
 using Mirilix.Framework;
 using System.Xml.Linq;

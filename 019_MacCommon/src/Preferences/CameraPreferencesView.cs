@@ -4,6 +4,7 @@ using Mirilix.Core.Localization.Properties;
 using Mirilix.Types.Core.Enums;
 using CoreGraphics;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using ElriLio.UIControls;
 using PlatformCommon;
 using Mirilix.Marshal;

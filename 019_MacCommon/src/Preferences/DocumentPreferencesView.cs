@@ -5,6 +5,7 @@ using ElriLio.UIControls;
 using Mirilix.Types;
 using CoreGraphics;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Foundation;
 using PlatformCommon.Preferences;
 using Mirilix.Core.Localization.Properties;

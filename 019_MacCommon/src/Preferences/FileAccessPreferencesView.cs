@@ -4,6 +4,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Localization.Properties;
 using ElriLio.UIControls;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon.Preferences;
 
 namespace Mac.Common.Preferences

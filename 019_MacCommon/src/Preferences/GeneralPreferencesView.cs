@@ -6,6 +6,7 @@ using AppKit;
 using Mirilix.Core.Localization.Properties;
 using ElriLio.UIControls;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon.Preferences;
 using Foundation;
 using CoreGraphics;

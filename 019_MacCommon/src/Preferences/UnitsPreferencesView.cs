@@ -3,6 +3,7 @@ using AppKit;
 using Mirilix.Core.Localization.Properties;
 using ElriLio.UIControls;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon;
 using PlatformCommon.Preferences;
 

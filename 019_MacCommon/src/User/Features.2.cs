@@ -50,7 +50,6 @@ using Mac.Common.Windows.View;
 using MacCommon.Util;
 using MacUIControl.Interop;
 using MacUIControls;
-using MacUIControls.Dialogs;
 using PlatformCommon;
 using XamarinMac.Sparkle;
 using Apple = Mirilix.Apple;

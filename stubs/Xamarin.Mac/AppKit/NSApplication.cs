@@ -342,6 +342,20 @@ namespace AppKit
 
 		public void StopModal() => StopModalWithCode((nint)(long)NSModalResponse.Stop);
 
+		/// <summary>Attaches the sheet to the window; nothing is shown.</summary>
+		public void BeginSheet(NSWindow sheet, NSWindow docWindow)
+		{
+			docWindow.AttachedSheet = sheet;
+			sheet.SheetParent = docWindow;
+		}
+
+		public void EndSheet(NSWindow sheet)
+		{
+			if (sheet.SheetParent != null)
+				sheet.SheetParent.AttachedSheet = null;
+			sheet.SheetParent = null;
+		}
+
 		public void AbortModal() => StopModalWithCode((nint)(long)NSModalResponse.Abort);
 
 		public void StopModalWithCode(nint returnCode)

@@ -47,6 +47,13 @@ namespace AppKit
 			SelectionIndexes = NSIndexSet.FromArray (kept);
 		}
 
+		public virtual void Remove (NSIndexSet indexes)
+		{
+			foreach (var i in indexes.OrderByDescending (x => x).ToArray ())
+				if (i < (nuint)m_objects.Count)
+					RemoveObject (m_objects [(int)i]);
+		}
+
 		public virtual NSIndexSet SelectionIndexes {
 			get { return m_selection; }
 			set {

@@ -6,10 +6,16 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	public class NSCollectionViewDataSource : NSObject
+	public class NSCollectionViewDataSource : NSObject, INSCollectionViewDataSource
 	{
 		public NSCollectionViewDataSource () : base () { }
 		protected NSCollectionViewDataSource (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionViewDataSource (IntPtr handle) : base (handle) { }
+
+		public virtual nint GetNumberofItems (NSCollectionView collectionView, nint section) => 0;
+
+		public virtual nint GetNumberOfSections (NSCollectionView collectionView) => 1;
+
+		public virtual NSCollectionViewItem GetItem (NSCollectionView collectionView, NSIndexPath indexPath) => null;
 	}
 }

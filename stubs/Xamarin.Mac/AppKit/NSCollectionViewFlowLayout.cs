@@ -9,6 +9,10 @@ namespace AppKit
 	public class NSCollectionViewFlowLayout : NSCollectionViewLayout
 	{
 		public NSCollectionViewFlowLayout () : base () { }
+
+		public virtual nfloat MinimumLineSpacing { get; set; }
+		public virtual nfloat MinimumInteritemSpacing { get; set; }
+		public virtual CGSize ItemSize { get; set; }
 		protected NSCollectionViewFlowLayout (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionViewFlowLayout (IntPtr handle) : base (handle) { }
 	}

@@ -9,7 +9,13 @@ namespace AppKit
 	public class NSCollectionViewItem : NSViewController
 	{
 		public NSCollectionViewItem () : base () { }
+		public NSCollectionViewItem (NSCoder coder) : base (coder) { }
+		public NSCollectionViewItem (string nibNameOrNull, NSBundle nibBundleOrNull) : base (nibNameOrNull, nibBundleOrNull) { }
 		protected NSCollectionViewItem (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionViewItem (IntPtr handle) : base (handle) { }
+
+		public virtual bool Selected { get; set; }
+		public virtual NSCollectionViewItemHighlightState HighlightState { get; set; }
+		public virtual NSCollectionView CollectionView { get; set; }
 	}
 }

@@ -12,6 +12,8 @@ namespace AppKit
 	/// Selecting an item puts its text in the field.</summary>
 	public class NSComboBox : NSTextField
 	{
+		public static readonly NSString SelectionDidChangeNotification = new NSString ("NSComboBoxSelectionDidChangeNotification");
+
 		readonly List<NSObject> m_items = new List<NSObject> ();
 		nint m_selected = -1;
 

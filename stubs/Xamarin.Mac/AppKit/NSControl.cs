@@ -44,6 +44,7 @@ namespace AppKit
 		public virtual NSTextAlignment Alignment { get { return Cell.Alignment; } set { Cell.Alignment = value; } }
 		public virtual NSLineBreakMode LineBreakMode { get { return Cell.LineBreakMode; } set { Cell.LineBreakMode = value; } }
 		public virtual NSFormatter Formatter { get { return Cell.Formatter; } set { Cell.Formatter = value; } }
+		public virtual bool UsesSingleLineMode { get { return Cell.UsesSingleLineMode; } set { Cell.UsesSingleLineMode = value; } }
 		public virtual NSControlSize ControlSize { get { return Cell.ControlSize; } set { Cell.ControlSize = value; } }
 		public virtual bool Continuous { get; set; }
 		public virtual bool Highlighted { get; set; }

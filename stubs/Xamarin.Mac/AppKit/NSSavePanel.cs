@@ -20,6 +20,7 @@ namespace AppKit
 		public virtual string Message { get; set; }
 		public virtual string NameFieldStringValue { get; set; }
 		public virtual string Directory { get; set; }
+		public virtual string Filename => Url?.Path;
 		public virtual NSUrl DirectoryUrl { get; set; }
 		public virtual string[] AllowedFileTypes { get; set; }
 		public virtual bool AllowsOtherFileTypes { get; set; }

@@ -159,6 +159,13 @@ namespace AppKit
 		public virtual nint ColumnCount => m_columns.Count;
 
 		// Reloading forgets the views made so far and keeps the selection within the rows.
+		/// <summary>Calls the block for each row view made so far, in row order.</summary>
+		public virtual void EnumerateAvailableRowViews (Action<NSTableRowView, nint> callback)
+		{
+			foreach (var kv in m_rowViews.OrderBy (kv => (long)kv.Key).ToArray ())
+				callback (kv.Value, kv.Key);
+		}
+
 		public virtual void ReloadData ()
 		{
 			foreach (var kv in m_views)

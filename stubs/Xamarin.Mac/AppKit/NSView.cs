@@ -124,6 +124,10 @@ namespace AppKit
 			return new CALayer ();
 		}
 
+		public virtual NSFocusRingType FocusRingType { get; set; }
+
+		public virtual bool IsMouseInRect (CGPoint aPoint, CGRect aRect) => aRect.Contains (aPoint);
+
 		// no intrinsic metric (-1) in either direction
 		public virtual CGSize IntrinsicContentSize {
 			get { return new CGSize (-1, -1); }

@@ -129,6 +129,7 @@ namespace AppKit
 		public virtual bool IsKeyWindow => s_keyWindow == this;
 		public virtual bool IsMainWindow => s_mainWindow == this;
 		public virtual NSWindow AttachedSheet { get; internal set; }
+		public virtual bool ViewsNeedDisplay { get; set; }
 		public virtual NSWindow SheetParent { get; internal set; }
 
 		public virtual CGRect Frame {

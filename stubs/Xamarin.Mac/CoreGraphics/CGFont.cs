@@ -12,6 +12,9 @@ namespace CoreGraphics
 
 		internal CGDataProvider DataProvider { get; }
 
+		/// <summary>The font file's PostScript name is not read from the data here, so it stays unknown (null).</summary>
+		public string PostScriptName { get; }
+
 		public void Dispose() { }
 	}
 }

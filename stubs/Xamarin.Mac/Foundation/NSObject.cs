@@ -206,6 +206,46 @@ namespace Foundation
 				observer.ObserveValue(keyPath, this, new NSDictionary(), context);
 		}
 
+		/// <summary>Cocoa binding: takes the observed object's value now and again each time it changes.</summary>
+		public virtual void Bind(string binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			if (observable == null)
+				return;
+			SetValueForKey(observable.ValueForKeyPath(new NSString(keyPath)), new NSString(binding));
+			observable.AddObserver(keyPath, NSKeyValueObservingOptions.New, change => SetValueForKey(change.NewValue, new NSString(binding)));
+		}
+
+		public IDisposable AddObserver(string key, NSKeyValueObservingOptions options, Action<NSObservedChange> observer)
+		{
+			var proxy = new ActionObserver(this, key, observer);
+			AddObserver(proxy, new NSString(key), options, IntPtr.Zero);
+			return proxy;
+		}
+
+		class ActionObserver : NSObject
+		{
+			NSObject m_target;
+			readonly string m_key;
+			readonly Action<NSObservedChange> m_action;
+
+			public ActionObserver(NSObject target, string key, Action<NSObservedChange> action)
+			{
+				m_target = target;
+				m_key = key;
+				m_action = action;
+			}
+
+			public override void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
+				=> m_action(new NSObservedChange(ofObject.ValueForKey(keyPath)));
+
+			protected override void Dispose(bool disposing)
+			{
+				m_target?.RemoveObserver(this, new NSString(m_key));
+				m_target = null;
+				base.Dispose(disposing);
+			}
+		}
+
 		public virtual void RemoveObserver(NSObject observer, NSString keyPath)
 		{
 			m_observers?.RemoveAll(o => o.Observer == observer && o.KeyPath == keyPath.ToString());

@@ -9,5 +9,7 @@ namespace Foundation
 		public nint Length;
 
 		public NSRange (nint start, nint len) { Location = start; Length = len; }
+
+		public static readonly nint NotFound = nint.MaxValue;
 	}
 }

@@ -10,6 +10,7 @@ using CoreGraphics;
 using Foundation;
 using Mac.Common.Controls;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon.HeaderFooter;
 
 namespace Mac.Common.Dialogs.HeadersFooters

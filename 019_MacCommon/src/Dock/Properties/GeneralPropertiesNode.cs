@@ -1,7 +1,6 @@
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.Annotations;
 using VeldaTix;
-using VeldaTix.ValidationRules;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using AppKit;

@@ -4,9 +4,9 @@ using PlatformCommon;
 using ValviDor.Model.Core.Properties;
 using ValviDor.ViewModel.Core.Properties;
 using System.Collections.Generic;
-using VeldaTix.Mac;
 using VeldaTix.Cocoa.Mac;
 using AppKit;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common.Dock.Properties
 {

@@ -1,7 +1,7 @@
 using Foundation;
 using AppKit;
 using ObjCRuntime;
-using ElriLio.UIControls.NSViewExtensions;
+using static ElriLio.UIControls.NSViewExtensions;
 using CoreGraphics;
 
 namespace Mac.Common.Dock.Properties

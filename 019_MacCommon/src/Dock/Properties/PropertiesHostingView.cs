@@ -8,6 +8,7 @@ using Mirilix.Framework.Redline;
 using Mirilix.Tabs.Properties;
 using SelleTro.Framework;
 using WeakReferenceExtensions = SelleTro.Framework.WeakReferenceExtensions;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common.Dock.Properties
 {

@@ -30,6 +30,7 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.Framework;
 using Mac.Common.Docks.Toolsets;
 using Mirilix.Framework.Render;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common.Docks.Thumbnails
 {

@@ -16,7 +16,6 @@ using System.Linq;
 using Mirilix.Foundation.Core.Features;
 using Mirilix.Framework.Redline;
 using System.ComponentModel;
-using VeldaTix.Mac;
 using PlatformCommon;
 using Mirilix.Studio.Client.SDK.Service;
 using SelleTro.Mac.Extensions;

@@ -13,7 +13,6 @@ using Mirilix.PDF;
 using ValviDor.Model.Core.Settings;
 using SelleTro.Framework;
 using MirilixDocumentViewMac;
-using VeldaTix.Cocoa.Controls;
 using SelleTroMac;
 using CoreGraphics;
 using Foundation;

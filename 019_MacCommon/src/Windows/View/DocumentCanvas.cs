@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Mirilix.Framework.View.Input;
 using Mac.Common.Controls;
-using VeldaTix.CoreMac;
-using VeldaTix.Definition;
 using Mirilix.Core.Framework.Redline.Support;
 using Mirilix.PDF.Annotations;
 using Mirilix.Core;

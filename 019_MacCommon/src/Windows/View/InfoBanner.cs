@@ -6,6 +6,7 @@ using SelleTro.Logging;
 using CoreGraphics;
 using Foundation;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common.Windows.View
 {

@@ -29,7 +29,6 @@ using PlatformCommon.Util.Interfaces;
 using Mirilix.Core.Utilities.IO;
 using PlatformCommon.ViewModels.Core;
 using System.IO;
-using VeldaTix.MessageHandling;
 using System.Reactive;
 using System.Reactive.Linq;
 using Mirilix.Framework.Doc.BlueV2;
