@@ -6,6 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>The controller of one item of a collection view: its object, selected and highlight state.</summary>
 	public class NSCollectionViewItem : NSViewController
 	{
 		public NSCollectionViewItem () : base () { }
@@ -14,8 +15,10 @@ namespace AppKit
 		protected NSCollectionViewItem (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionViewItem (IntPtr handle) : base (handle) { }
 
+		public virtual NSCollectionView CollectionView { get; internal set; }
 		public virtual bool Selected { get; set; }
 		public virtual NSCollectionViewItemHighlightState HighlightState { get; set; }
-		public virtual NSCollectionView CollectionView { get; set; }
+		public virtual NSImageView ImageView { get; set; }
+		public virtual NSTextField TextField { get; set; }
 	}
 }

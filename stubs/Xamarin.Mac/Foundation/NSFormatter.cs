@@ -12,6 +12,7 @@ namespace Foundation
 
 		public virtual string StringFor (NSObject value) => value?.ToString ();
 
+		/// <summary>Every partial string is valid unless a formatter says otherwise.</summary>
 		public virtual bool IsPartialStringValid (string partialString, out string newString, out NSString error)
 		{
 			newString = null;

@@ -1,5 +1,5 @@
-// Stand-in for Apple's Foundation (Xamarin.Mac): NSMutableSet.
-using System;
+// Stand-in for Apple's Foundation (Xamarin.Mac): NSMutableSet and NSMutableSet<T>.
+using System.Linq;
 
 namespace Foundation
 {
@@ -7,15 +7,39 @@ namespace Foundation
 	{
 		public NSMutableSet() { }
 
-		public void Add(NSObject obj) => Add(new[] { obj });
+		public NSMutableSet(params NSObject[] objs) : base(objs) { }
 
-		public void Remove(NSObject obj) => m_items.Remove(obj);
+		public NSMutableSet(NSSet other) : base(other) { }
+
+		public void Add(NSObject nso) => AddOne(nso);
+
+		public void Remove(NSObject nso) => m_items.Remove(nso);
+
+		public void RemoveAll() => m_items.Clear();
+
+		public void AddObjects(params NSObject[] objects)
+		{
+			foreach (var o in objects)
+				AddOne(o);
+		}
+
+		public void UnionSet(NSSet other) => AddObjects(other.ToArray());
+
+		public void MinusSet(NSSet other) => m_items.RemoveAll(other.Contains);
+
+		public void IntersectSet(NSSet other) => m_items.RemoveAll(i => !other.Contains(i));
 	}
 
-	public class NSMutableSet<T> : NSMutableSet where T : NSObject
+	public class NSMutableSet<TKey> : NSMutableSet where TKey : class
 	{
 		public NSMutableSet() { }
 
-		public void AddObjects(params T[] objects) => Add(objects);
+		public NSMutableSet(params TKey[] objs) : base(objs.Cast<NSObject>().ToArray()) { }
+
+		public void Add(TKey obj) => base.Add(obj as NSObject);
+
+		public void Remove(TKey obj) => base.Remove(obj as NSObject);
+
+		public new TKey[] ToArray() => m_items.OfType<TKey>().ToArray();
 	}
 }

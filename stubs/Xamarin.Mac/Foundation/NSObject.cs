@@ -196,7 +196,12 @@ namespace Foundation
 				return;
 			var change = new NSDictionary();
 			foreach (var o in m_observers.Where(o => o.KeyPath == forKey).ToArray())
-				o.Observer.ObserveValue(new NSString(forKey), this, change, o.Context);
+			{
+				if (o.Block != null)
+					o.Block(new NSObservedChange(ValueForKey(new NSString(forKey)), null));
+				else
+					o.Observer.ObserveValue(new NSString(forKey), this, change, o.Context);
+			}
 		}
 
 		public virtual void AddObserver(NSObject observer, NSString keyPath, NSKeyValueObservingOptions options, IntPtr context)
@@ -206,6 +211,7 @@ namespace Foundation
 				observer.ObserveValue(keyPath, this, new NSDictionary(), context);
 		}
 
+		/// <summary>Calls the block with each change of the key; disposing the result stops the observing.</summary>
 		/// <summary>Cocoa binding: takes the observed object's value now and again each time it changes.</summary>
 		public virtual void Bind(string binding, NSObject observable, string keyPath, NSDictionary options)
 		{
@@ -217,32 +223,23 @@ namespace Foundation
 
 		public IDisposable AddObserver(string key, NSKeyValueObservingOptions options, Action<NSObservedChange> observer)
 		{
-			var proxy = new ActionObserver(this, key, observer);
-			AddObserver(proxy, new NSString(key), options, IntPtr.Zero);
-			return proxy;
+			var o = new KeyValueObserver { KeyPath = key, Block = observer };
+			(m_observers ??= new List<KeyValueObserver>()).Add(o);
+			if ((options & NSKeyValueObservingOptions.Initial) != 0)
+				observer(new NSObservedChange(ValueForKey(new NSString(key)), null));
+			return new Unobserve(() => m_observers.Remove(o));
 		}
 
-		class ActionObserver : NSObject
+		sealed class Unobserve : IDisposable
 		{
-			NSObject m_target;
-			readonly string m_key;
-			readonly Action<NSObservedChange> m_action;
+			Action m_action;
 
-			public ActionObserver(NSObject target, string key, Action<NSObservedChange> action)
+			public Unobserve(Action action) { m_action = action; }
+
+			public void Dispose()
 			{
-				m_target = target;
-				m_key = key;
-				m_action = action;
-			}
-
-			public override void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
-				=> m_action(new NSObservedChange(ofObject.ValueForKey(keyPath)));
-
-			protected override void Dispose(bool disposing)
-			{
-				m_target?.RemoveObserver(this, new NSString(m_key));
-				m_target = null;
-				base.Dispose(disposing);
+				m_action?.Invoke();
+				m_action = null;
 			}
 		}
 
@@ -264,6 +261,7 @@ namespace Foundation
 			public NSObject Observer;
 			public string KeyPath;
 			public IntPtr Context;
+			public Action<NSObservedChange> Block;
 		}
 
 		// Boxing
