@@ -70,6 +70,8 @@ namespace Foundation
 
 		public NSSet(params TKey[] objs) : base(objs.Cast<NSObject>().ToArray()) { }
 
+		public NSSet(NSSet other) : base(other) { }
+
 		public new IEnumerator<TKey> GetEnumerator() => m_items.OfType<TKey>().ToList().GetEnumerator();
 
 		public new TKey[] ToArray() => m_items.OfType<TKey>().ToArray();
