@@ -51,26 +51,33 @@ namespace TelbeNix
 
 		#region Get Methods
 		/// <summary>
-		/// Box has no lookup by path: the file is looked for in its folder, and failing that a
-		/// folder of that path is walked down to from the root.
+		/// Box has no lookup by path: the path is walked down from the root by name, one folder
+		/// listing per level. A name that is not there reports 404.
 		/// </summary>
 		public void GetEntity(string pFile, System.Action<ICloudEntry> pComplete, System.Action<int, string> pFailed, System.Threading.CancellationToken pToken)
 		{
-			string path = "/" + pFile.Trim('/', '\\');
-			if (path == "/")
+			ICloudDirectory directory = null;
+			bool failed = false;
+			System.Action<int, string> failedOnce = (code, error) => { failed = true; pFailed(code, error); };
+			GetRootDirectory(root => directory = root, failedOnce, pToken);
+			ICloudEntry entry = directory;
+			foreach (string name in pFile.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				GetRootDirectory(pComplete, pFailed, pToken);
+				if (failed)
+					return;
+				entry = (directory != null) ? directory.Entries.Find(e => string.Compare(e.Name, name, StringComparison.OrdinalIgnoreCase) == 0) : null;
+				directory = null;
+				if (entry is ICloudDirectory)
+				{
+					GetDirectory(entry as ICloudDirectory, dir => directory = dir, failedOnce, pToken);
+					entry = directory;
+				}
+				if (entry == null)
+					break;
+			}
+
+			if (failed)
 				return;
-			}
-
-			// FindFile takes the path below the root without its leading separator.
-			ICloudEntry entry = FindFile(path.Substring(1), pFailed, pToken);
-			if (entry == null)
-			{
-				string[] pathParts = path.Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar });
-				entry = BuildDirectoryListing(path, pathParts[1], pFailed, pToken);
-			}
-
 			if (entry != null)
 				pComplete.Invoke(entry);
 			else
@@ -571,12 +578,13 @@ namespace TelbeNix
 
 		public void GetFile(string pFile, System.Action<ICloudFile> pComplete, Action<int, string> pFailed, System.Threading.CancellationToken pToken)
 		{
-			// FindFile takes the path below the root without its leading separator.
-			BoxFile file = FindFile(pFile.TrimStart('/', '\\'), pFailed, pToken);
-			if (file != null)
-				pComplete.Invoke(file);
-			else
-				WebUtilities.FileNotFoundError(pFailed);
+			GetEntity(pFile, (entry) =>
+			{
+				if (entry is ICloudFile)
+					pComplete.Invoke(entry as ICloudFile);
+				else
+					WebUtilities.FileNotFoundError(pFailed);
+			}, pFailed, pToken);
 		}
 		#endregion
 

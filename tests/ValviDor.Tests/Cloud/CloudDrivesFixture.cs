@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using CloudDrives;
+using TelbeNix;
+using TelbeNix.Mac;
+using TelbeNix.OAuth;
+using Xunit;
+
+namespace ValviDor.Tests.Cloud
+{
+	/// <summary>
+	/// Starts the cloud drives' replacement server in this process on a free port, points the
+	/// connectors at it (WebUtilities.ServiceAddress) and installs the executor factory, as the
+	/// program's start does.
+	/// </summary>
+	public sealed class CloudDrivesFixture : IDisposable
+	{
+		public CloudDrivesFixture()
+		{
+			Root = Path.Combine(Path.GetTempPath(), "clouddrives-" + Guid.NewGuid().ToString("N"));
+			Server = CloudDrivesServer.StartAsync(Root, 0).GetAwaiter().GetResult();
+			// Local files the tests upload from and download to.
+			Directory.CreateDirectory(Path.Combine(Root, "local"));
+			WebUtilities.ServiceAddress = Server.Address;
+			ConnectorExecutorFactory.Factory = new ConnectorExecutorFactorySync();
+		}
+
+		public CloudDrivesServer Server { get; private set; }
+
+		public string Root { get; private set; }
+
+		/// <summary>
+		/// Signs in as the user would: the sign-in page hands back a code, which the authenticator
+		/// trades for a token.
+		/// </summary>
+		public OAuthToken SignIn(IOAuthAuthenticator pAuthenticator)
+		{
+			using (HttpClient browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+			{
+				Uri back = browser.GetAsync(WebUtilities.MapServiceUrl(pAuthenticator.RequestAuthorizeCode())).Result.Headers.Location;
+				pAuthenticator.Consumer.Code = System.Web.HttpUtility.ParseQueryString(back.Query)["code"];
+			}
+			OAuthToken token = null;
+			pAuthenticator.Authenticate((conn, response) => token = pAuthenticator.ParseAuthorizationResponse(response.Response),
+				(conn, code, error) => Assert.Fail("sign-in failed: " + code + " " + error), WebHttpMethod.Post);
+			Assert.NotNull(token);
+			return token;
+		}
+
+		/// <summary>
+		/// Writes a file of pSize pseudo-random bytes into a service's drive (or anywhere, for a
+		/// local file) and returns its bytes.
+		/// </summary>
+		public static byte[] WriteFile(string pPath, int pSize)
+		{
+			byte[] data = new byte[pSize];
+			new Random(pSize).NextBytes(data);
+			Directory.CreateDirectory(Path.GetDirectoryName(pPath));
+			File.WriteAllBytes(pPath, data);
+			return data;
+		}
+
+		/// <summary>
+		/// Runs a connector call and gives back what its complete callback received; a failure
+		/// fails the test with the code and message.
+		/// </summary>
+		public static T Complete<T>(Action<Action<T>, Action<int, string>> pCall)
+		{
+			T result = default(T);
+			bool done = false;
+			pCall(r => { result = r; done = true; }, (code, error) => Assert.Fail(code + " " + error));
+			Assert.True(done, "neither callback ran");
+			return result;
+		}
+
+		/// <summary>
+		/// Runs a connector call that must fail and gives back the code its failed callback got.
+		/// </summary>
+		public static int Failed<T>(Action<Action<T>, Action<int, string>> pCall)
+		{
+			int? failed = null;
+			pCall(r => Assert.Fail("completed instead of failing"), (code, error) => failed = code);
+			Assert.True(failed.HasValue, "the failed callback did not run");
+			return failed.Value;
+		}
+
+		public void Dispose()
+		{
+			Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+			WebUtilities.ServiceAddress = null;
+			Directory.Delete(Root, true);
+		}
+	}
+
+	[CollectionDefinition("CloudDrives")]
+	public class CloudDrivesCollection : ICollectionFixture<CloudDrivesFixture>
+	{
+	}
+}

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using TelbeNix;
+using Xunit;
+using static ValviDor.Tests.Cloud.CloudDrivesFixture;
+
+namespace ValviDor.Tests.Cloud
+{
+	/// <summary>
+	/// Dropbox through CloudClient and DropboxConnectorV2, as DropboxAccount.GetCloudConnector
+	/// builds them, against the replacement server.
+	/// </summary>
+	[Collection("CloudDrives")]
+	public class DropboxConnectorTests
+	{
+		private readonly CloudDrivesFixture m_oDrives;
+		private readonly CloudClient m_oClient;
+		private readonly string m_sDrive;
+
+		public DropboxConnectorTests(CloudDrivesFixture pDrives)
+		{
+			m_oDrives = pDrives;
+			m_sDrive = Path.Combine(pDrives.Root, "dropbox");
+			var token = pDrives.SignIn(new DropboxOAuthAuthenticator(new DropboxOAuthConsumer()));
+			m_oClient = new CloudClient(new DropboxConnectorV2(token, ConnectorExecutorFactory.Factory.CreateExecutor()));
+		}
+
+		private ICloudDirectory Folder(string pPath)
+		{
+			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetDirectory(new DropboxDirectory { Name = Path.GetFileName(pPath), Path = "/" }, ok, fail, CancellationToken.None));
+		}
+
+		[Fact]
+		public void ListsTheRootAndAFolder()
+		{
+			WriteFile(Path.Combine(m_sDrive, "Listing", "plan.pdf"), 1500);
+
+			var root = Complete<ICloudDirectory>((ok, fail) => m_oClient.GetRootDirectory(ok, fail, CancellationToken.None));
+			var folder = root.Entries.OfType<DropboxDirectory>().Single(e => e.Name == "Listing");
+			var listing = Complete<ICloudDirectory>((ok, fail) => m_oClient.GetDirectory(folder, ok, fail, CancellationToken.None));
+
+			var file = Assert.IsType<DropboxFile>(Assert.Single(listing.Entries));
+			Assert.Equal("/Listing/plan.pdf", file.FullPath);
+			Assert.Equal(1500, file.Size);
+			Assert.False(string.IsNullOrEmpty(file.Revision));
+		}
+
+		[Fact]
+		public void DownloadsAFileWithProgress()
+		{
+			byte[] data = WriteFile(Path.Combine(m_sDrive, "Download", "sheet.pdf"), 300000);
+			var file = (ICloudFile)Folder("/Download").Entries.Single();
+			string target = Path.Combine(m_oDrives.Root, "local", "dropbox-sheet.pdf");
+			int percent = 0;
+			bool done = false;
+
+			m_oClient.DownloadFile(file, target, args => percent = args.PercentDownloaded, () => done = true, (code, error) => Assert.Fail(error), CancellationToken.None);
+
+			Assert.True(done);
+			Assert.Equal(100, percent);
+			Assert.Equal(data, File.ReadAllBytes(target));
+		}
+
+		[Fact]
+		public void UploadsASmallFileAndALargeOneInSessions()
+		{
+			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
+			var folder = Folder("/Upload");
+			foreach (int size in new[] { 1000, 9 * 1024 * 1024 + 17 })
+			{
+				string local = Path.Combine(m_oDrives.Root, "local", "up" + size + ".bin");
+				byte[] data = WriteFile(local, size);
+				int percent = 0;
+
+				string reply = Complete<string>((ok, fail) => m_oClient.UploadFile(folder, "up" + size + ".bin", local, args => percent = args.PercentUploaded, ok, fail, CancellationToken.None));
+
+				Assert.Contains("\"size\":" + size, reply);
+				Assert.True(percent > 0);
+				Assert.Equal(data, File.ReadAllBytes(Path.Combine(m_sDrive, "Upload", "up" + size + ".bin")));
+			}
+		}
+
+		[Fact]
+		public void CreatesAFolder()
+		{
+			var root = Complete<ICloudDirectory>((ok, fail) => m_oClient.GetRootDirectory(ok, fail, CancellationToken.None));
+
+			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(root, "Created", ok, fail, CancellationToken.None));
+
+			Assert.Equal("/Created", created.FullPath);
+			Assert.True(Directory.Exists(Path.Combine(m_sDrive, "Created")));
+		}
+
+		[Fact]
+		public void DeletesAFileAndAFolder()
+		{
+			WriteFile(Path.Combine(m_sDrive, "Delete", "Inner", "old.pdf"), 10);
+			WriteFile(Path.Combine(m_sDrive, "Delete", "gone.pdf"), 10);
+			var folder = Folder("/Delete");
+
+			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFile(folder.Entries.Single(e => e.Name == "gone.pdf"), ok, fail, CancellationToken.None));
+			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFolder(folder.Entries.Single(e => e.Name == "Inner"), ok, fail, CancellationToken.None));
+
+			Assert.Empty(Directory.EnumerateFileSystemEntries(Path.Combine(m_sDrive, "Delete")));
+		}
+
+		[Fact]
+		public void AMissingPathFailsWith404()
+		{
+			Assert.Equal(404, Failed<ICloudDirectory>((ok, fail) => m_oClient.GetDirectory(new DropboxDirectory { Name = "Missing", Path = "/" }, ok, fail, CancellationToken.None)));
+			Assert.Equal(404, Failed<ICloudFile>((ok, fail) => m_oClient.GetFile("/Missing/none.pdf", ok, fail, CancellationToken.None)));
+		}
+	}
+}
