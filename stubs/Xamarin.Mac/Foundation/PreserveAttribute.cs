@@ -3,9 +3,14 @@ using System;
 
 namespace Foundation
 {
+	/// <summary>Keeps members through linking; nothing is linked here, so it only records the request.</summary>
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class PreserveAttribute : Attribute
 	{
-		public bool AllMembers { get; set; }
+		public PreserveAttribute() { }
+		public PreserveAttribute(Type type) { }
+
+		public bool AllMembers;
+		public bool Conditional;
 	}
 }
