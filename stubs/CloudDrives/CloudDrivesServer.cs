@@ -19,7 +19,8 @@ namespace CloudDrives
 {
 	/// <summary>
 	/// The server: Kestrel on 127.0.0.1, the sign-in pages of the three services, and their APIs
-	/// over the drive folders under Root. Tests start it in their own process with StartAsync.
+	/// over the drive folders under Root, plus a WebDAV drive at /dav/ for pWebDavUser
+	/// ("name:password"). Tests start it in their own process with StartAsync.
 	/// </summary>
 	public class CloudDrivesServer : IAsyncDisposable
 	{
@@ -44,10 +45,10 @@ namespace CloudDrives
 
 		public string Address { get; private set; }
 
-		public static async Task<CloudDrivesServer> StartAsync(string pRoot, int pPort, string pSubdomain = "local", bool pLog = false)
+		public static async Task<CloudDrivesServer> StartAsync(string pRoot, int pPort, string pSubdomain = "local", string pWebDavUser = null, bool pLog = false)
 		{
 			string root = Path.GetFullPath(pRoot);
-			foreach (string drive in new[] { "dropbox", "box", "sharefile" })
+			foreach (string drive in new[] { "dropbox", "box", "sharefile", "webdav" })
 				Directory.CreateDirectory(Path.Combine(root, drive));
 
 			WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = root });
@@ -66,6 +67,7 @@ namespace CloudDrives
 			new DropboxApi(server, new Drive(Path.Combine(root, "dropbox"))).Map(app);
 			new BoxApi(server, new Drive(Path.Combine(root, "box"))).Map(app);
 			new ShareFileApi(server, new Drive(Path.Combine(root, "sharefile"))).Map(app);
+			new WebDavApi(new Drive(Path.Combine(root, "webdav")), pWebDavUser).Map(app);
 
 			await app.StartAsync();
 			server.Address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -17,10 +17,13 @@ namespace ValviDor.Tests.Cloud
 	/// </summary>
 	public sealed class CloudDrivesFixture : IDisposable
 	{
+		public const string WebDavUser = "tester";
+		public const string WebDavPassword = "secret";
+
 		public CloudDrivesFixture()
 		{
 			Root = Path.Combine(Path.GetTempPath(), "clouddrives-" + Guid.NewGuid().ToString("N"));
-			Server = CloudDrivesServer.StartAsync(Root, 0).GetAwaiter().GetResult();
+			Server = CloudDrivesServer.StartAsync(Root, 0, "local", WebDavUser + ":" + WebDavPassword).GetAwaiter().GetResult();
 			// Local files the tests upload from and download to.
 			Directory.CreateDirectory(Path.Combine(Root, "local"));
 			WebUtilities.ServiceAddress = Server.Address;
