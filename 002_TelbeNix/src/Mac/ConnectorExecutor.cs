@@ -192,11 +192,6 @@ namespace TelbeNix.Mac
 		{
 			string url = WebUtilities.MapServiceUrl(m_sUrl);
 			HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(m_sMethod), url);
-			if (url != m_sUrl)
-			{
-				// The service's own host, for a server standing in for several hosts.
-				request.Headers.TryAddWithoutValidation("X-Forwarded-Host", new Uri(m_sUrl).Host);
-			}
 
 			string contentType = null;
 			foreach (var header in m_oConnectionData.Headers)
