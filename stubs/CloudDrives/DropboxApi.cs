@@ -67,9 +67,22 @@ namespace CloudDrives
 			}));
 		}
 
+		/// <summary>
+		/// The error object nests one tag per part of the summary: "path/not_found/" gives
+		/// {".tag":"path","path":{".tag":"not_found"}}.
+		/// </summary>
 		private static IResult Error(int pStatus, string pSummary, string pTag)
 		{
-			JsonObject error = new JsonObject { ["error_summary"] = pSummary + "..", ["error"] = new JsonObject { [".tag"] = pTag } };
+			string[] tags = pSummary.Split('/', StringSplitOptions.RemoveEmptyEntries);
+			JsonObject detail = null;
+			for (int i = tags.Length - 1; i >= 0; i--)
+			{
+				JsonObject level = new JsonObject { [".tag"] = tags[i] };
+				if (detail != null)
+					level[tags[i]] = detail;
+				detail = level;
+			}
+			JsonObject error = new JsonObject { ["error_summary"] = pSummary + "..", ["error"] = detail ?? new JsonObject { [".tag"] = pTag } };
 			return Results.Text(error.ToJsonString(), "application/json", null, pStatus);
 		}
 
