@@ -5,11 +5,11 @@ namespace Foundation
 {
 	public struct NSRange
 	{
-		public static readonly nint NotFound = nint.MaxValue;
-
 		public nint Location;
 		public nint Length;
 
 		public NSRange (nint start, nint len) { Location = start; Length = len; }
+
+		public static readonly nint NotFound = nint.MaxValue;
 	}
 }
