@@ -23,7 +23,8 @@ namespace AppKit
 		protected NSCollectionView (NSObjectFlag t) : base (t) { }
 		protected internal NSCollectionView (IntPtr handle) : base (handle) { }
 
-		public virtual NSCollectionViewDataSource DataSource { get; set; }
+		public virtual INSCollectionViewDataSource DataSource { get; set; }
+		NSCollectionViewDataSource Source => DataSource as NSCollectionViewDataSource;
 		public virtual INSCollectionViewDelegate Delegate { get; set; }
 		public virtual NSColor[] BackgroundColors { get; set; }
 		public virtual bool Selectable { get; set; }
@@ -59,8 +60,8 @@ namespace AppKit
 			set { SelectionIndexPaths = new NSSet ((value ?? new NSIndexSet ()).Select (i => (NSObject)NSIndexPath.FromItemSection ((nint)i, 0)).ToArray ()); }
 		}
 
-		public virtual nint NumberOfSections => DataSource?.GetNumberOfSections (this) ?? 0;
-		public virtual nint GetNumberOfItems (nint section) => DataSource?.GetNumberofItems (this, section) ?? 0;
+		public virtual nint NumberOfSections => Source?.GetNumberOfSections (this) ?? 0;
+		public virtual nint GetNumberOfItems (nint section) => Source?.GetNumberofItems (this, section) ?? 0;
 
 		public virtual void RegisterClassForItem (Type itemClass, string identifier) => m_itemClasses[identifier] = itemClass;
 
@@ -90,7 +91,7 @@ namespace AppKit
 				return item;
 			if (indexPath.Section >= NumberOfSections || indexPath.Item >= GetNumberOfItems (indexPath.Section))
 				return null;
-			item = DataSource?.GetItem (this, indexPath);
+			item = Source?.GetItem (this, indexPath);
 			if (item != null) {
 				item.CollectionView = this;
 				item.Selected = m_selection.Contains (indexPath);

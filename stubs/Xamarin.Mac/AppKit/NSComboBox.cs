@@ -29,7 +29,8 @@ namespace AppKit
 		public event EventHandler SelectionChanged;
 
 		public virtual bool UsesDataSource { get; set; }
-		public virtual NSComboBoxDataSource DataSource { get; set; }
+		public virtual INSComboBoxDataSource DataSource { get; set; }
+		NSComboBoxDataSource Source => DataSource as NSComboBoxDataSource;
 		public new virtual NSObject WeakDelegate { get; set; }
 		public virtual bool Completes { get; set; }
 		public virtual bool HasVerticalScroller { get; set; } = true;
@@ -37,13 +38,13 @@ namespace AppKit
 		public virtual nfloat ItemHeight { get; set; }
 		public virtual bool ButtonBordered { get; set; } = true;
 
-		public virtual nint Count => UsesDataSource ? DataSource?.ItemCount (this) ?? 0 : m_items.Count;
+		public virtual nint Count => UsesDataSource ? Source?.ItemCount (this) ?? 0 : m_items.Count;
 
 		public virtual NSObject GetItemObject (nint index)
 		{
 			if (index < 0 || index >= Count)
 				return null;
-			return UsesDataSource ? DataSource?.ObjectValueForItem (this, index) : m_items[(int)index];
+			return UsesDataSource ? Source?.ObjectValueForItem (this, index) : m_items[(int)index];
 		}
 
 		public virtual NSObject[] Values => Enumerable.Range (0, (int)Count).Select (i => GetItemObject (i)).ToArray ();
@@ -59,7 +60,7 @@ namespace AppKit
 			if (!UsesDataSource)
 				return m_items.IndexOf (anObject);
 			var s = anObject?.ToString ();
-			return DataSource?.IndexOfItem (this, s) ?? -1;
+			return Source?.IndexOfItem (this, s) ?? -1;
 		}
 
 		public virtual nint SelectedIndex => m_selected;

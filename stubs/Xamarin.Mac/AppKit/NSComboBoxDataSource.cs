@@ -7,7 +7,7 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>Answers a combo box about its items; the defaults hold none.</summary>
-	public class NSComboBoxDataSource : NSObject
+	public class NSComboBoxDataSource : NSObject, INSComboBoxDataSource
 	{
 		public NSComboBoxDataSource () : base () { }
 		protected NSComboBoxDataSource (NSObjectFlag t) : base (t) { }

@@ -32,5 +32,10 @@ namespace AppKit
 		{
 			NSDraggingSession.Enumerate (DraggingPasteboard, enumerator);
 		}
+
+		public virtual void EnumerateDraggingItems (NSDraggingItemEnumerationOptions enumOpts, NSView view, NSArray classArray, NSDictionary searchOptions, NSDraggingEnumerator enumerator)
+		{
+			NSDraggingSession.Enumerate (DraggingPasteboard, enumerator);
+		}
 	}
 }

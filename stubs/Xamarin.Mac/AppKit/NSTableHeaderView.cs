@@ -16,7 +16,7 @@ namespace AppKit
 
 		public virtual NSTableView TableView { get; set; }
 
-		public virtual nint GetColumn (CGPoint point) => TableView?.ColumnAtPoint (point) ?? -1;
+		public virtual nint GetColumn (CGPoint point) => TableView?.GetColumn (point) ?? -1;
 
 		public virtual CGRect GetHeaderRect (nint column)
 		{

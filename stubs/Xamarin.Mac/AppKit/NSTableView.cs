@@ -255,7 +255,7 @@ namespace AppKit
 			return new CGRect (0, row * h, Frame.Width, h);
 		}
 
-		public virtual nint RowAtPoint (CGPoint point)
+		public virtual nint GetRow (CGPoint point)
 		{
 			nfloat h = RowHeight + IntercellSpacing.Height;
 			if (h <= 0 || point.Y < 0)
@@ -264,7 +264,7 @@ namespace AppKit
 			return row < RowCount ? row : -1;
 		}
 
-		public virtual nint ColumnAtPoint (CGPoint point)
+		public virtual nint GetColumn (CGPoint point)
 		{
 			nfloat x = 0;
 			for (int i = 0; i < m_columns.Count; i++) {

@@ -40,8 +40,9 @@ namespace AppKit
 		}
 
 		public virtual NSTextViewSelectorCommand DoCommandBySelector { get; set; }
-		public virtual NSTextViewDelegate Delegate { get; set; }
-		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSTextViewDelegate; } }
+		public virtual INSTextViewDelegate Delegate { get; set; }
+		public virtual NSObject WeakDelegate { get { return Delegate as NSObject; } set { Delegate = value as INSTextViewDelegate; } }
+		NSTextViewDelegate TextDelegate => Delegate as NSTextViewDelegate;
 		public virtual NSDictionary TypingAttributes { get; set; } = new NSDictionary ();
 		public virtual CGSize TextContainerInset { get; set; }
 		public virtual NSColor InsertionPointColor { get; set; }
@@ -57,7 +58,7 @@ namespace AppKit
 		public virtual void InsertText (NSObject insertString)
 		{
 			string text = (insertString as NSAttributedString)?.Value ?? insertString?.ToString () ?? string.Empty;
-			if (Delegate != null && !Delegate.ShouldChangeTextInRange (this, SelectedRange, text))
+			if (TextDelegate != null && !TextDelegate.ShouldChangeTextInRange (this, SelectedRange, text))
 				return;
 			Replace (SelectedRange, text);
 			DidChangeText ();
@@ -65,7 +66,7 @@ namespace AppKit
 
 		public override void DidChangeText ()
 		{
-			Delegate?.TextDidChange (new NSNotification ("NSTextDidChangeNotification", this, null));
+			TextDelegate?.TextDidChange (new NSNotification ("NSTextDidChangeNotification", this, null));
 		}
 	}
 }

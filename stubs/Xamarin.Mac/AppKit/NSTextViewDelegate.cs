@@ -6,7 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	public class NSTextViewDelegate : NSObject
+	public class NSTextViewDelegate : NSObject, INSTextViewDelegate
 	{
 		public NSTextViewDelegate () : base () { }
 		protected NSTextViewDelegate (NSObjectFlag t) : base (t) { }

@@ -104,6 +104,8 @@ namespace AppKit
 			get { return Appearance ?? Superview?.EffectiveAppearance ?? Window?.Appearance; }
 		}
 		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; }
+		public virtual NSFocusRingType FocusRingType { get; set; }
+		public virtual bool AcceptsTouchEvents { get; set; }
 		public virtual bool IsFlipped { get { return false; } }
 		public virtual bool IsOpaque { get { return false; } }
 

@@ -231,7 +231,11 @@ namespace AppKit
 			DidBecomeMain?.Invoke (this, EventArgs.Empty);
 		}
 
-		public virtual void BecomeKeyWindow () { DidBecomeKey?.Invoke (this, EventArgs.Empty); }
+		public virtual void BecomeKeyWindow ()
+		{
+			DidBecomeKey?.Invoke (this, EventArgs.Empty);
+			Delegate?.DidBecomeKey (new NSNotification ("NSWindowDidBecomeKeyNotification", this, null));
+		}
 		public virtual void ResignKeyWindow () { DidResignKey?.Invoke (this, EventArgs.Empty); }
 		public virtual bool CanBecomeKeyWindow => true;
 		public virtual bool CanBecomeMainWindow => true;
@@ -272,7 +276,7 @@ namespace AppKit
 		public virtual void Close ()
 		{
 			WillClose?.Invoke (this, EventArgs.Empty);
-			Delegate?.WillClose (null);
+			Delegate?.WillClose (new NSNotification ("NSWindowWillCloseNotification", this, null));
 			OrderOut (this);
 			if (s_mainWindow == this)
 				s_mainWindow = null;

@@ -14,5 +14,6 @@ namespace AppKit
 
 		public virtual bool WindowShouldClose (NSObject sender) { return true; }
 		public virtual void WillClose (NSNotification notification) { }
+		public virtual void DidBecomeKey (NSNotification notification) { }
 	}
 }

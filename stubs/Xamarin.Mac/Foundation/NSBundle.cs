@@ -50,6 +50,18 @@ namespace Foundation
 
 		public string PathForResource(string name, string ofType) => PathForResource(name, ofType, null);
 
+		/// <summary>The image of the resource of that name (any image type), else null (AppKit's addition to bundles).</summary>
+		public AppKit.NSImage ImageForResource(string name)
+		{
+			foreach (var type in new[] { null, "png", "tiff", "tif", "jpg", "jpeg", "gif", "pdf", "icns" })
+			{
+				var path = PathForResource(name, type);
+				if (path != null && File.Exists(path))
+					return new AppKit.NSImage(path);
+			}
+			return null;
+		}
+
 		public string PathForResource(string name, string ofType, string subpath)
 		{
 			if (name == null)

@@ -20,6 +20,15 @@ namespace Foundation
 
 		public static NSUrl FromFilename(string path) => new NSUrl(path, System.IO.Directory.Exists(path));
 
+		/// <summary>The URL written on the pasteboard (AppKit's pasteboard support), else null.</summary>
+		public static NSUrl FromPasteboard(AppKit.NSPasteboard pasteboard)
+		{
+			string s = pasteboard?.GetStringForType(AppKit.NSPasteboard.NSUrlType) ?? pasteboard?.GetStringForType(AppKit.NSPasteboard.NSFileUrlType);
+			return s == null ? null : FromString(s);
+		}
+
+		public void WriteToPasteboard(AppKit.NSPasteboard pasteboard) => pasteboard?.SetStringForType(AbsoluteString, AppKit.NSPasteboard.NSUrlType);
+
 		public static NSUrl CreateFileUrl(string path, bool isDir, NSUrl relativeToUrl) => new NSUrl(path, isDir);
 
 		public static readonly NSString IsExcludedFromBackupKey = new NSString("NSURLIsExcludedFromBackupKey");
