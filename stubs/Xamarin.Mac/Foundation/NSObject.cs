@@ -212,6 +212,15 @@ namespace Foundation
 		}
 
 		/// <summary>Calls the block with each change of the key; disposing the result stops the observing.</summary>
+		/// <summary>Cocoa binding: takes the observed object's value now and again each time it changes.</summary>
+		public virtual void Bind(string binding, NSObject observable, string keyPath, NSDictionary options)
+		{
+			if (observable == null)
+				return;
+			SetValueForKey(observable.ValueForKeyPath(new NSString(keyPath)), new NSString(binding));
+			observable.AddObserver(keyPath, NSKeyValueObservingOptions.New, change => SetValueForKey(change.NewValue, new NSString(binding)));
+		}
+
 		public IDisposable AddObserver(string key, NSKeyValueObservingOptions options, Action<NSObservedChange> observer)
 		{
 			var o = new KeyValueObserver { KeyPath = key, Block = observer };

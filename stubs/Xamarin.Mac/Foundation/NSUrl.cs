@@ -20,14 +20,6 @@ namespace Foundation
 
 		public static NSUrl FromFilename(string path) => new NSUrl(path, System.IO.Directory.Exists(path));
 
-		/// <summary>The URL written on the pasteboard (AppKit's pasteboard support), else null.</summary>
-		public static NSUrl FromPasteboard(AppKit.NSPasteboard pasteboard)
-		{
-			string s = pasteboard?.GetStringForType(AppKit.NSPasteboard.NSUrlType) ?? pasteboard?.GetStringForType(AppKit.NSPasteboard.NSFileUrlType);
-			return s == null ? null : FromString(s);
-		}
-
-		public void WriteToPasteboard(AppKit.NSPasteboard pasteboard) => pasteboard?.SetStringForType(AbsoluteString, AppKit.NSPasteboard.NSUrlType);
 
 		public static NSUrl CreateFileUrl(string path, bool isDir, NSUrl relativeToUrl) => new NSUrl(path, isDir);
 
@@ -93,6 +85,22 @@ namespace Foundation
 		public bool StartAccessingSecurityScopedResource() => true;
 
 		public void StopAccessingSecurityScopedResource() { }
+
+		/// <summary>The URL the pasteboard holds (a file URL first, then any URL), or null.</summary>
+		public static NSUrl FromPasteboard(AppKit.NSPasteboard pasteboard)
+		{
+			var text = pasteboard?.GetStringForType(AppKit.NSPasteboard.NSFileUrlType) ?? pasteboard?.GetStringForType(AppKit.NSPasteboard.NSUrlType);
+			return text == null ? null : new NSUrl(text);
+		}
+
+		/// <summary>Puts the URL on the pasteboard (as a file URL too when it is one).</summary>
+		public void WriteToPasteboard(AppKit.NSPasteboard pasteboard)
+		{
+			pasteboard.AddTypes(IsFileUrl ? new string[] { AppKit.NSPasteboard.NSUrlType, AppKit.NSPasteboard.NSFileUrlType } : new string[] { AppKit.NSPasteboard.NSUrlType }, null);
+			pasteboard.SetStringForType(AbsoluteString, AppKit.NSPasteboard.NSUrlType);
+			if (IsFileUrl)
+				pasteboard.SetStringForType(AbsoluteString, AppKit.NSPasteboard.NSFileUrlType);
+		}
 
 		public override string Description => AbsoluteString;
 
