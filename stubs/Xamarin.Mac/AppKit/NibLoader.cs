@@ -97,6 +97,15 @@ namespace AppKit
 				if (className == null)
 					return null;
 				obj = (string)element.Attribute("isSeparatorItem") == "YES" ? Separator(className) : Instantiate(className);
+				if (obj == null && element.Attribute("customClass") != null)
+				{
+					// As Cocoa does with an unknown class: say so and make the element's own class instead.
+					string fallback;
+					if (!s_elementClasses.TryGetValue(name, out fallback))
+						fallback = "NSObject";
+					Console.Error.WriteLine("Nib: unknown class \"" + className + "\"; using " + fallback + " instead");
+					obj = fallback == "NSObject" ? new NSObject() : Instantiate(fallback);
+				}
 				if (obj == null)
 				{
 					Console.Error.WriteLine("Nib: no class registered as \"" + className + "\"");
@@ -184,7 +193,7 @@ namespace AppKit
 				if (c.Name.LocalName == "outlet")
 				{
 					if (ids.TryGetValue((string)c.Attribute("destination") ?? "", out other) && !SetProperty(source, (string)c.Attribute("property"), other))
-						Console.Error.WriteLine("Nib: " + source.GetType().Name + " has no outlet \"" + (string)c.Attribute("property") + "\"");
+						Console.Error.WriteLine("Nib: could not connect the outlet \"" + (string)c.Attribute("property") + "\" of " + source.GetType().Name + " to " + other.GetType().Name);
 				}
 				else if (c.Name.LocalName == "action")
 				{
