@@ -24,7 +24,8 @@ namespace Foundation
 
 		public static NSArray FromStrings(params string[] items) => new NSArray(items.Select(s => (NSObject)new NSString(s)));
 
-		public static NSArray FromArray<T>(T[] items) where T : NSObject => new NSArray(items);
+		/// <summary>The array's items of type T, as a typed array.</summary>
+		public static T[] FromArray<T>(NSArray weakArray) where T : NSObject => weakArray?.m_items.OfType<T>().ToArray();
 
 		public static T[] ArrayFromHandle<T>(IntPtr handle) where T : NSObject => (Lookup(handle) as NSArray)?.m_items.OfType<T>().ToArray();
 

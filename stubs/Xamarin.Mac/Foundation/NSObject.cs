@@ -253,6 +253,12 @@ namespace Foundation
 			m_observers?.RemoveAll(o => o.Observer == observer && o.KeyPath == keyPath.ToString() && o.Context == context);
 		}
 
+		public void AddObserver(NSObject observer, string keyPath, NSKeyValueObservingOptions options, IntPtr context) => AddObserver(observer, new NSString(keyPath), options, context);
+
+		public void RemoveObserver(NSObject observer, string keyPath) => RemoveObserver(observer, new NSString(keyPath));
+
+		public void RemoveObserver(NSObject observer, string keyPath, IntPtr context) => RemoveObserver(observer, new NSString(keyPath), context);
+
 		[Export("observeValueForKeyPath:ofObject:change:context:")]
 		public virtual void ObserveValue(NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context) { }
 

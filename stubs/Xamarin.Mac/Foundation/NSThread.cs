@@ -15,6 +15,17 @@ namespace Foundation
 			m_thread = new Thread(() => action()) { IsBackground = true };
 		}
 
+		/// <summary>A thread that, once started, sends the selector to the target with the argument.</summary>
+		public NSThread(NSObject target, ObjCRuntime.Selector selector, NSObject argument)
+		{
+			m_thread = new Thread(() =>
+			{
+				object ignored;
+				if (!Exports.TryInvoke(target, selector.Name, argument, out ignored))
+					throw new ObjCRuntime.ObjCException("unrecognized selector sent to instance: " + selector.Name);
+			}) { IsBackground = true };
+		}
+
 		public static bool IsMain => MainLoop.IsMainThread;
 
 		public bool IsMainThread => m_thread == Thread.CurrentThread ? MainLoop.IsMainThread : false;

@@ -26,6 +26,8 @@ namespace ImageIO
 
 		public void AddImage(CGImageSource source, int index, NSDictionary properties) => m_images.Add((source, index));
 
+		public void AddImage(CGImageSource source, int index) => AddImage(source, index, null);
+
 		public bool Close()
 		{
 			SKEncodedImageFormat format;
