@@ -50,6 +50,7 @@ namespace Foundation
 
 		public string PathForResource(string name, string ofType) => PathForResource(name, ofType, null);
 
+
 		public string PathForResource(string name, string ofType, string subpath)
 		{
 			if (name == null)
