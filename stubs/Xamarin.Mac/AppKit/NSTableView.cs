@@ -159,6 +159,13 @@ namespace AppKit
 		public virtual nint ColumnCount => m_columns.Count;
 
 		// Reloading forgets the views made so far and keeps the selection within the rows.
+		/// <summary>Calls the block for each row view made so far, in row order.</summary>
+		public virtual void EnumerateAvailableRowViews (Action<NSTableRowView, nint> callback)
+		{
+			foreach (var kv in m_rowViews.OrderBy (kv => (long)kv.Key).ToArray ())
+				callback (kv.Value, kv.Key);
+		}
+
 		public virtual void ReloadData ()
 		{
 			foreach (var kv in m_views)
@@ -255,7 +262,7 @@ namespace AppKit
 			return new CGRect (0, row * h, Frame.Width, h);
 		}
 
-		public virtual nint RowAtPoint (CGPoint point)
+		public virtual nint GetRow (CGPoint point)
 		{
 			nfloat h = RowHeight + IntercellSpacing.Height;
 			if (h <= 0 || point.Y < 0)
@@ -264,7 +271,7 @@ namespace AppKit
 			return row < RowCount ? row : -1;
 		}
 
-		public virtual nint ColumnAtPoint (CGPoint point)
+		public virtual nint GetColumn (CGPoint point)
 		{
 			nfloat x = 0;
 			for (int i = 0; i < m_columns.Count; i++) {

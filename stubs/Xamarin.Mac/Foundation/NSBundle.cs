@@ -50,6 +50,7 @@ namespace Foundation
 
 		public string PathForResource(string name, string ofType) => PathForResource(name, ofType, null);
 
+
 		public string PathForResource(string name, string ofType, string subpath)
 		{
 			if (name == null)
@@ -79,6 +80,17 @@ namespace Foundation
 		{
 			var path = PathForResource(name, fileExtension, subdirectory);
 			return path == null ? null : NSUrl.FromFilename(path);
+		}
+
+		/// <summary>The image resource of that name (with or without its extension), or null when there is none.</summary>
+		public AppKit.NSImage ImageForResource(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+				return null;
+			string path = Path.HasExtension(name) ? PathForResource(name, null) : null;
+			foreach (var ext in new[] { "png", "tiff", "tif", "jpg", "jpeg", "pdf", "gif", "bmp", "svg", "icns" })
+				path = path ?? PathForResource(name, ext);
+			return path == null ? null : new AppKit.NSImage(path);
 		}
 
 		/// <summary>Reads the nib named so beside the program; its "File's Owner" is <paramref name="owner"/>.</summary>

@@ -28,7 +28,7 @@ namespace Foundation
 
 		public string GloballyUniqueString => Guid.NewGuid().ToString().ToUpperInvariant();
 
-		public string OperatingSystemName => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+		public string OperatingSystemName => System.Environment.OSVersion.Platform.ToString();
 
 		public string OperatingSystemVersionString => System.Environment.OSVersion.VersionString;
 
