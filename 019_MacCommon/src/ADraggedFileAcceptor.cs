@@ -1,5 +1,5 @@
 using Mirilix.Framework.Redline.Core;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mac.Common.Application;
 
 namespace Mac.Common

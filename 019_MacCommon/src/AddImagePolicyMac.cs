@@ -1,6 +1,6 @@
 using ElriLio.UIControls;
 using Mirilix.PDF.Adapter;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Dependencies;
 using SelleTro.Framework;
 using MacUIControls;

@@ -2,7 +2,7 @@ using System.IO;
 using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using CoreGraphics;
 
 namespace Mac.Common

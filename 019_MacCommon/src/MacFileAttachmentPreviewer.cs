@@ -12,7 +12,7 @@ using Mirilix.PDF.Util.Report;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Framework.Util;
 using System;
 using Mirilix.Core.Application;

@@ -10,7 +10,7 @@ namespace Mac.Common
 	using Mirilix.Core.Graphics;
 	using Mirilix.Framework.Util;
 	using Mirilix.PDF;
-	using Mirilix.PDF.Documents;
+	using static Mirilix.PDF.Documents;
 	using Mirilix.PDF.OptionalContent;
 	using Mirilix.PDF.Util;
 

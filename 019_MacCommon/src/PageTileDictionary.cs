@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using Mac.Common.Utilities;
 using PlatformCommon.Mac;
 using Mirilix.PDF;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 
 namespace Mac.Common
 {

@@ -6,7 +6,7 @@ using Mirilix.Core.Graphics;
 using ElriLio.PDF;
 using Mirilix.PDF;
 using Mirilix.Apple.PDF;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 
 namespace Mac.Common
 {

@@ -8,7 +8,7 @@ using AppKit;
 using Mirilix.Framework.Util;
 using Mirilix.PDF.Util;
 using Mirilix.MacCommon.Properties;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mirilix.Framework.Redline;
 using PlatformCommon.Localization;
 

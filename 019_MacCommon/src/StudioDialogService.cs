@@ -8,7 +8,7 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Framework.Util;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mirilix.Studio.Client.SDK;
 using Foundation;
 using MacUIControls;

@@ -13,7 +13,7 @@ using Mirilix.PDF.PDFGraphics;
 using Mirilix.Framework.Redline;
 
 using Framework.Redline.Settings;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Util;
 
 using Mirilix.Apple.PDF;

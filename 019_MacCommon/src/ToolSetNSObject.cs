@@ -2,7 +2,7 @@ using Foundation;
 using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Graphics;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Menu;
 using Mirilix.Framework.Redline;

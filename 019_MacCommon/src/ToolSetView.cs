@@ -8,7 +8,7 @@ using Foundation;
 using System.Drawing;
 using Mirilix.Core.Graphics;
 using Mirilix.Types.Core.General;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Menu;
 using Mirilix.Framework.Redline;

@@ -69,7 +69,7 @@ using Mac.Common.Interfaces.Layers;
 using Mirilix.PDF.Framework.Settings;
 using Mac.Common.Support.Layers;
 using Mac.Common.PropertiesPanelNodes;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using PlatformCommon.Support.User;
 using Mirilix.Studio.Client.SDK.StudioGo;
 using Mac.Common.Prompts;

@@ -12,7 +12,7 @@ using Mirilix.PDF.Util;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Utilities;
 
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using PMC = PlatformCommon;
 using Mac.Common.Application;
 using Mac.Common.Extensions;

@@ -1,7 +1,7 @@
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.MacCommon.Properties;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mirilix.PDF.Util;
 using Mac.Common.Application;
 using PlatformCommon.Localization;

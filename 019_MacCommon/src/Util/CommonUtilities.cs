@@ -2,7 +2,7 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mirilix.PDF.Remote;
 using Mirilix.Studio.SDK.Mac;
 using Foundation;

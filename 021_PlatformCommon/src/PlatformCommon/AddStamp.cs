@@ -5,7 +5,7 @@ using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;

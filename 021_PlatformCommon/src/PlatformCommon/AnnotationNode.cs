@@ -17,7 +17,7 @@ using Mirilix.PDF.Search;
 using Mirilix.PDF.Sequences;
 using Mirilix.PDF.Util;
 using Mirilix.Apple.Resources;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Apple.PDF;
 
 #if XAMARIN

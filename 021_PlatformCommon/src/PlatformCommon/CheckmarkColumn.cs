@@ -1,5 +1,5 @@
 using Mirilix.Framework.Views;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.Apple.PDF;
 

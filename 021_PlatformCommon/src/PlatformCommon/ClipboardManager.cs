@@ -14,7 +14,7 @@ using Mirilix.PDF;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.Core.Application;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Apple.PDF;
 #endregion // Using Directives
 

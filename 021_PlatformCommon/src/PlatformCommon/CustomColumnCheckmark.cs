@@ -4,7 +4,7 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Columns;
 using Mirilix.PDF.ContentEditor;

@@ -6,7 +6,7 @@ using Mirilix.Apple.PDF.View.AnnotationRenderers;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Adapter.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Controllers.AnnotationControllers;

@@ -1,6 +1,6 @@
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.Resources;
 using Mirilix.Apple.PDF;

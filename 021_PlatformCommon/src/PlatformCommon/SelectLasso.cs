@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Mirilix.PDF;
 using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
 using Mirilix.Core.Framework.DocumentView;

@@ -12,5 +12,8 @@ namespace Mirilix.PDF
 		public Document Document { get; }
 		public PageCollection Pages { get; }
 		public PageLayoutEnum PageLayout { get; set; } = PageLayoutEnum.SinglePage;
+		/// <summary>The bookmarks; null until one is made.</summary>
+		public Mirilix.PDF.Outlines.Outline Outline { get; private set; }
+		public Mirilix.PDF.Outlines.Outline CreateOutline () => Outline ??= new Mirilix.PDF.Outlines.Outline ();
 	}
 }

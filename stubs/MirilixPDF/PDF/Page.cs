@@ -67,6 +67,9 @@ namespace Mirilix.PDF
 
 		/// <summary>The page's text cannot be read by the stand-in: it is never loaded.</summary>
 		public bool IsTextLoaded => false;
+		public Mirilix.PDF.Fonts.TextData.PDFTextData TextData => m_oTextData ??= new Mirilix.PDF.Fonts.TextData.PDFTextData (this);
+		Mirilix.PDF.Fonts.TextData.PDFTextData m_oTextData;
+		public bool IsTextSelected => m_oTextData?.IsTextSelected ?? false;
 		public void UnloadText () { }
 		public bool UnloadPage (bool pForce, bool pRaiseEvents) => true;
 

@@ -14,7 +14,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using ElriLio.PDF.Adapter;
 using Mirilix.PDF;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;

@@ -14,7 +14,7 @@ using Mirilix.Framework.Support.Undo;
 using Mirilix.Foundation.Core.DockTabs;
 using Mirilix.PDF;
 using Mirilix.PDF.Actions;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.JavaScript;

@@ -5,7 +5,7 @@ namespace PlatformCommon.ToolChest
     using Mirilix.PDF.PDFGraphics.Rendering;
     using Mirilix.Core.Graphics;
     using ValviDor.Model.Core;
-    using Mirilix.PDF.Adapter.Adapters;
+    using static Mirilix.PDF.Adapter.Adapters;
 
     /// <summary>
     /// Rendering class for ToolChest. Contains the logic to render a tool chest ToolSet.

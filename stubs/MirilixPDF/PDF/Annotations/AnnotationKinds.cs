@@ -174,7 +174,6 @@ namespace Mirilix.PDF.Annotations
 	public class AnnotationWidget : Annotation
 	{
 		public AnnotationWidget () : base (AnnotationTypeEnu.Markup) { }
-		public string FieldName { get; set; }
-		public string Value { get; set; }
+		public Mirilix.PDF.Forms.AcroFormField FormField { get; set; }
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Measurement;
+using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.PDF.Annotations
 {
@@ -11,7 +12,7 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup () { }
 		public AnnotationMarkup (AnnotationTypeEnu pType) : base (pType) { }
 
-		public string RichText { get; set; }
+		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get; set; } = new Mirilix.PDF.Fonts.RichText.PDFRichText ();
 		public string Author { get; set; }
 		public DateTime CreationDate { get; set; } = DateTime.Now;
 		public AnnotationMarkup InReplyTo { get; set; }

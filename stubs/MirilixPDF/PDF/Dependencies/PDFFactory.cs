@@ -1,5 +1,7 @@
 // Stand-in for the PDF engine: PDFFactory, which holds the platform's factory (Worker) that the engine calls back.
 using System;
+using System.Collections.Generic;
+using Mirilix.PDF.Fonts.Cache.FontItem;
 
 namespace Mirilix.PDF.Dependencies
 {
@@ -56,12 +58,25 @@ namespace Mirilix.PDF.Dependencies
 		public void BeginInvoke (Action pAction) => pAction?.Invoke ();
 	}
 
-	/// <summary>The fonts the engine knows by name.</summary>
+	/// <summary>The fonts the engine knows: the 14 standard PDF fonts; no system fonts are read here.</summary>
 	public class FontCache
 	{
-		public string Helvetica => "Helvetica";
-		public string[] Standard => new [] { "Courier", "Helvetica", "Times-Roman", "Symbol", "ZapfDingbats" };
-		public string[] SystemFonts => Array.Empty<string> ();
-		public string[] SystemFontCollections => Array.Empty<string> ();
+		readonly Dictionary<string, StandardFontItem> m_oStandard = new Dictionary<string, StandardFontItem> ();
+
+		public FontCache ()
+		{
+			foreach (var family in new [] { "Courier", "Helvetica", "Times" })
+				foreach (var (bold, italic) in new [] { (false, false), (true, false), (false, true), (true, true) }) {
+					var f = new StandardFontItem (family, bold, italic);
+					m_oStandard [f.Name] = f;
+				}
+			m_oStandard ["Symbol"] = new StandardFontItem ("Symbol");
+			m_oStandard ["ZapfDingbats"] = new StandardFontItem ("ZapfDingbats");
+		}
+
+		public StandardFontItem Helvetica => m_oStandard ["Helvetica"];
+		public IReadOnlyDictionary<string, StandardFontItem> Standard14Fonts => m_oStandard;
+		public IReadOnlyDictionary<string, SystemFontItem> SystemFonts { get; } = new Dictionary<string, SystemFontItem> ();
+		public IReadOnlyDictionary<string, SystemFontItemCollection> SystemFontCollections { get; } = new Dictionary<string, SystemFontItemCollection> ();
 	}
 }

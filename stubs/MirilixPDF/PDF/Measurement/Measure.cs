@@ -1,27 +1,10 @@
 // Stand-in for the PDF engine: Measure, a page scale with a unit and precision that formats measured values.
 using System;
 using System.Globalization;
+using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.PDF.Measurement
 {
-	/// <summary>A unit of measurement: its abbreviation and how many PDF points (1/72 inch) make one of it.</summary>
-	public class MeasureUnit
-	{
-		public MeasureUnit (string pName, float pPointsPerUnit, int pPrecision = 2)
-		{
-			Name = pName;
-			PointsPerUnit = pPointsPerUnit;
-			Precision = pPrecision;
-		}
-
-		public string Name { get; set; }
-		public string Display => Name;
-		public float PointsPerUnit { get; set; }
-		public int Precision { get; set; }
-
-		public override string ToString () => Name;
-	}
-
 	/// <summary>A number of decimal places offered for a unit.</summary>
 	public class APrecision
 	{

@@ -22,7 +22,7 @@ using Mirilix.Option;
 using PlatformCommon.Util;
 using Mirilix.PDF.Database;
 using Mirilix.PDF;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using VeldaTix;
 using Mirilix.PDF.Util;
 using PlatformCommon.Util.Interfaces;

@@ -12,7 +12,7 @@ using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Adapter;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics.Rendering;

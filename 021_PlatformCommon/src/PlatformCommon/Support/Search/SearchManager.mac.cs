@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 using Mirilix.PDF;
 using Mirilix.PDF.Pages;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 using Mirilix.PDF.Fonts;
 using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.Fonts.TextData.SearchResult;

@@ -15,7 +15,7 @@ using Mirilix.Framework.Document.InterfaceMac.SignIn;
 using Mirilix.Framework.Document.InterfaceMac.Util;
 using Mirilix.Framework.Document.InterfaceMac.v2._0;
 using Mirilix.PDF;
-using Mirilix.PDF.Adapter.Adapters;
+using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.KernelDef;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Util;

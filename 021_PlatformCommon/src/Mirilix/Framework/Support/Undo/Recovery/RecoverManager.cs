@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using Mirilix.PDF;
-using Mirilix.PDF.Documents;
+using static Mirilix.PDF.Documents;
 
 namespace Mirilix.Framework.Support.Undo.Recovery
 {

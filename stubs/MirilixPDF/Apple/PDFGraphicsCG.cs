@@ -1,0 +1,56 @@
+// Stand-in for the PDF engine's Apple back end: graphics, pens and paths over a CoreGraphics context.
+using System;
+using CoreGraphics;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Dependencies;
+using Mirilix.PDF.PDFGraphics.Rendering;
+using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
+
+namespace Mirilix.Apple.PDF
+{
+	/// <summary>An APDFGraphics whose raw graphics is a CGContext; it keeps the engine's state and draws nothing.</summary>
+	public class PDFGraphicsCG : APDFGraphics
+	{
+		public PDFGraphicsCG (CGContext pContext) : this (ApplePDFGraphicsFactory.Instance, pContext) { }
+
+		public PDFGraphicsCG (IPDFGraphicsFactory pFactory, CGContext pContext) : base (pFactory, APDFGraphicsType.Quartz2D)
+		{
+			RawGraphics = pContext;
+		}
+
+		public CGContext Context => RawGraphics as CGContext;
+
+		/// <summary>Makes a bitmap context of that size the graphics' context.</summary>
+		public void CreateBackgroundGraphics (int pWidth, int pHeight, int pBitsPerComponent, int pBytesPerRow, CGColorSpace pColorSpace)
+		{
+			(RawGraphics as IDisposable)?.Dispose ();
+			RawGraphics = new CGBitmapContext (IntPtr.Zero, pWidth, pHeight, pBitsPerComponent, pBytesPerRow, pColorSpace, CGBitmapFlags.PremultipliedLast);
+		}
+
+		/// <summary>As CreateBackgroundGraphics, the size given in device pixels.</summary>
+		public void CreateScaledBackgroundGraphics (int pWidth, int pHeight, int pBitsPerComponent, int pBytesPerRow, CGColorSpace pColorSpace)
+			=> CreateBackgroundGraphics (pWidth, pHeight, pBitsPerComponent, pBytesPerRow, pColorSpace);
+
+		public override void Dispose ()
+		{
+			(RawGraphics as IDisposable)?.Dispose ();
+			RawGraphics = null;
+		}
+	}
+
+	public class PDFPenCG : PDFPen
+	{
+		public PDFPenCG (BBColor pColor, float pWidth) : base (pColor, pWidth) { }
+		public void Dispose () { }
+	}
+
+	public class PDFBrushCG : PDFBrush
+	{
+		public PDFBrushCG (BBColor pColor) : base (pColor) { }
+		public void Dispose () { }
+	}
+
+	public class PDFGraphicsPathCG : PDFGraphicsPath
+	{
+	}
+}

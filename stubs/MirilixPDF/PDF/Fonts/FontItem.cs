@@ -1,0 +1,40 @@
+// Stand-in for the PDF engine: font items, a font known by family and style.
+using System;
+using System.Collections.Generic;
+
+namespace Mirilix.PDF.Fonts.Cache.FontItem
+{
+	public abstract class AFontItem
+	{
+		protected AFontItem (string pFamily, bool pBold = false, bool pItalic = false)
+		{
+			FamilyName = pFamily; Bold = pBold; Italic = pItalic;
+		}
+
+		public string FamilyName { get; }
+		public string Name => FamilyName + (Bold ? " Bold" : string.Empty) + (Italic ? " Italic" : string.Empty);
+		public bool Bold { get; }
+		public bool Italic { get; }
+
+		public override string ToString () => Name;
+	}
+
+	/// <summary>One of the 14 standard PDF fonts.</summary>
+	public class StandardFontItem : AFontItem
+	{
+		public StandardFontItem (string pFamily, bool pBold = false, bool pItalic = false) : base (pFamily, pBold, pItalic) { }
+	}
+
+	/// <summary>A font installed on the system.</summary>
+	public class SystemFontItem : AFontItem
+	{
+		public SystemFontItem (string pFamily, bool pBold = false, bool pItalic = false) : base (pFamily, pBold, pItalic) { }
+	}
+
+	/// <summary>The styles of one system font family.</summary>
+	public class SystemFontItemCollection : List<SystemFontItem>
+	{
+		public SystemFontItemCollection (string pFamily) { FamilyName = pFamily; }
+		public string FamilyName { get; }
+	}
+}

@@ -1,0 +1,183 @@
+// Stand-in for the PDF engine: rich text (PDFRichText, its characters, styles, elements and renderers).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Fonts.RichText
+{
+	/// <summary>One character with the style it was written in.</summary>
+	public class RTChar
+	{
+		public RTChar (char pChar) { Char = pChar; }
+		public char Char { get; set; }
+		public Dictionary<PDFRichText.RichTextStyleSetEnu, object> Styles { get; } = new Dictionary<PDFRichText.RichTextStyleSetEnu, object> ();
+		public override string ToString () => Char.ToString ();
+	}
+
+	/// <summary>A style applied to a range of characters (Start inclusive, End exclusive).</summary>
+	public class RichTextStyleItem
+	{
+		public RichTextStyleItem (PDFRichText.RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd)
+		{
+			Style = pStyle; Value = pValue; Start = pStart; End = pEnd;
+		}
+		public PDFRichText.RichTextStyleSetEnu Style { get; }
+		public object Value { get; }
+		public int Start { get; }
+		public int End { get; }
+	}
+
+	/// <summary>Text and styles taken from rich text, to paste or undo.</summary>
+	public interface IRichTextCopyItem
+	{
+		string Text { get; }
+		List<RichTextStyleItem> Styles { get; }
+	}
+
+	public class RichTextCopyItem : IRichTextCopyItem
+	{
+		public string Text { get; set; } = string.Empty;
+		public List<RichTextStyleItem> Styles { get; set; } = new List<RichTextStyleItem> ();
+	}
+
+	/// <summary>Rich text: its characters, each with its styles; styles set with no range apply to all the text and to text added later.</summary>
+	public class PDFRichText
+	{
+		public enum RichTextStyleSetEnu { TextColor, Font, FontStyle, FontSize, Underline, StrikeThrough, Subscript, Superscript, Justification, LineHeight, TEXTJUSTIFICATION, UNORDERED_LIST, INTERIMSELECTED_TEXTCOLOR, TEXTCOLOR, FONTSIZE, FontSizePts, Courier, Color, VAlign, FontColor, Strikeout }
+		public enum VJustificationEnu { Top, Center, Bottom }
+
+		public class TextChangeArgs : EventArgs
+		{
+			public TextChangeArgs (string pText) { Text = pText; }
+			public string Text { get; }
+		}
+
+		public delegate void HandlerTextChange (object pSender, TextChangeArgs pArgs);
+
+		readonly List<RTChar> m_oChars = new List<RTChar> ();
+
+		public PDFRichText () { }
+		public PDFRichText (object pHost) { Host = pHost; }
+
+		public event HandlerTextChange OnTextChange;
+		public event Action<RichTextStyleItem> OnStyleAdded;
+
+		/// <summary>The annotation or form field the text belongs to.</summary>
+		public object Host { get; set; }
+		public List<RichTextStyleItem> StyleQueue { get; } = new List<RichTextStyleItem> ();
+		public Dictionary<RichTextStyleSetEnu, object> DefaultStyles { get; } = new Dictionary<RichTextStyleSetEnu, object> ();
+		public float DefaultFontSize { get; set; } = 12f;
+		public BBColor DefaultColor { get; set; } = BBColor.Black;
+		public bool AutoFontSize { get; set; }
+		public bool Multiline { get; set; } = true;
+
+		public int Count => m_oChars.Count;
+		public RTChar this [int i] => m_oChars [i];
+
+		public string GetFlatText () => new string (m_oChars.Select (c => c.Char).ToArray ());
+
+		/// <summary>Replaces the text; the characters take the default styles.</summary>
+		public void LoadFlatText (string pText)
+		{
+			m_oChars.Clear ();
+			Insert (0, pText ?? string.Empty);
+		}
+
+		public void Insert (int pPosition, string pText)
+		{
+			pPosition = Math.Clamp (pPosition, 0, m_oChars.Count);
+			var chars = (pText ?? string.Empty).Select (ch => {
+				var c = new RTChar (ch);
+				foreach (var kv in DefaultStyles)
+					c.Styles [kv.Key] = kv.Value;
+				return c;
+			});
+			m_oChars.InsertRange (pPosition, chars);
+			OnTextChange?.Invoke (this, new TextChangeArgs (GetFlatText ()));
+		}
+
+		public void Delete (int pStart, int pLength, bool pRaiseEvent = true)
+		{
+			pStart = Math.Clamp (pStart, 0, m_oChars.Count);
+			pLength = Math.Clamp (pLength, 0, m_oChars.Count - pStart);
+			m_oChars.RemoveRange (pStart, pLength);
+			if (pRaiseEvent)
+				OnTextChange?.Invoke (this, new TextChangeArgs (GetFlatText ()));
+		}
+
+		/// <summary>Sets a style on all the text and as a default for new text.</summary>
+		public void SetStyle (RichTextStyleSetEnu pStyle, object pValue) => SetStyle (pStyle, pValue, 0, m_oChars.Count, true);
+
+		/// <summary>Sets a style on the characters from pStart up to pEnd.</summary>
+		public void SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd) => SetStyle (pStyle, pValue, pStart, pEnd, false);
+
+		void SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd, bool pDefault)
+		{
+			if (pDefault)
+				DefaultStyles [pStyle] = pValue;
+			int s = Math.Clamp (Math.Min (pStart, pEnd), 0, m_oChars.Count), e = Math.Clamp (Math.Max (pStart, pEnd), 0, m_oChars.Count);
+			for (int i = s; i < e; i++)
+				m_oChars [i].Styles [pStyle] = pValue;
+			var item = new RichTextStyleItem (pStyle, pValue, s, e);
+			StyleQueue.Add (item);
+			OnStyleAdded?.Invoke (item);
+		}
+
+		/// <summary>The last value queued for the style.</summary>
+		public bool LookupItemInStyleQueue (RichTextStyleSetEnu pStyle, out object pValue)
+		{
+			var item = StyleQueue.LastOrDefault (s => s.Style == pStyle);
+			pValue = item?.Value;
+			if (item == null && DefaultStyles.TryGetValue (pStyle, out var d))
+				pValue = d;
+			return pValue != null;
+		}
+
+		/// <summary>The text and styles of a range.</summary>
+		public IRichTextCopyItem Copy (int pStart, int pEnd)
+		{
+			int s = Math.Clamp (Math.Min (pStart, pEnd), 0, m_oChars.Count), e = Math.Clamp (Math.Max (pStart, pEnd), 0, m_oChars.Count);
+			var item = new RichTextCopyItem { Text = GetFlatText ().Substring (s, e - s) };
+			for (int i = s; i < e; i++)
+				foreach (var kv in m_oChars [i].Styles)
+					item.Styles.Add (new RichTextStyleItem (kv.Key, kv.Value, i - s, i - s + 1));
+			return item;
+		}
+
+		public override string ToString () => GetFlatText ();
+	}
+}
+
+namespace Mirilix.PDF.Fonts.RichText.Elements
+{
+	/// <summary>A node of the rich text's element tree (body, paragraphs, spans).</summary>
+	public abstract class AElement
+	{
+		public AElement Parent { get; set; }
+		public List<AElement> Children { get; } = new List<AElement> ();
+		public float Margin { get; set; }
+		public virtual string Text => string.Concat (Children.Select (c => c.Text));
+	}
+
+	public class TextElement : AElement
+	{
+		public TextElement (string pText) { Value = pText; }
+		public string Value { get; set; }
+		public override string Text => Value ?? string.Empty;
+	}
+}
+
+namespace Mirilix.PDF.Fonts.RichText.Renderers
+{
+	/// <summary>Lays rich text out into lines; the stand-in has no font metrics and draws nothing.</summary>
+	public abstract class ARTRenderer
+	{
+		public enum WordWrapModeEnu { None, NoWordWrap, Word, Character, Narrow, DisplayRange }
+		public enum DisplayModeEnu { Screen, DisplayNormal, FormField, Normal_Measure, Final, FreeText, LeaderLine, Print }
+
+		public WordWrapModeEnu WordWrapMode { get; set; } = WordWrapModeEnu.Word;
+		public DisplayModeEnu DisplayMode { get; set; } = DisplayModeEnu.Screen;
+	}
+}

@@ -1,0 +1,74 @@
+// Stand-in for the PDF engine: a page's text (PDFTextData); the stand-in cannot read page text, so a page has none and search finds nothing.
+using System.Collections.Generic;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.Fonts.TextData
+{
+	public class PDFTextChar
+	{
+		public char Char { get; set; }
+		public BBRectangleF Rect { get; set; }
+		public bool Selected { get; set; }
+		public PDFTextChar Next { get; set; }
+		public PDFTextChar Previous { get; set; }
+		public int SpecialType { get; set; }
+	}
+
+	/// <summary>The bounds of the selected text, line by line.</summary>
+	public class PDFTextSelectionMetric
+	{
+		public List<BBRectangleF> Rects { get; } = new List<BBRectangleF> ();
+		public string Text { get; set; } = string.Empty;
+	}
+
+	public class PDFTextData
+	{
+		public enum CharacterOrderEnum { Unknown, Forwards, Reverse, Starts, After, Before }
+
+		public PDFTextData (Page pPage) { Page = pPage; }
+
+		public Page Page { get; }
+		public List<PDFTextChar> Characters { get; } = new List<PDFTextChar> ();
+		public bool IsTextSelected => Characters.Exists (c => c.Selected);
+
+		public string GetSelectedText ()
+		{
+			var chars = new List<char> ();
+			foreach (var c in Characters)
+				if (c.Selected)
+					chars.Add (c.Char);
+			return new string (chars.ToArray ());
+		}
+
+		public PDFTextSelectionMetric GetSelectedTextMetrics ()
+		{
+			var m = new PDFTextSelectionMetric { Text = GetSelectedText () };
+			foreach (var c in Characters)
+				if (c.Selected)
+					m.Rects.Add (c.Rect);
+			return m;
+		}
+
+		public void ClearSelection ()
+		{
+			foreach (var c in Characters)
+				c.Selected = false;
+		}
+
+		/// <summary>Positions where the text occurs in the page's characters.</summary>
+		public List<int> Search (string pText, bool pMatchCase)
+		{
+			var found = new List<int> ();
+			if (string.IsNullOrEmpty (pText))
+				return found;
+			var chars = new char [Characters.Count];
+			for (int i = 0; i < chars.Length; i++)
+				chars [i] = Characters [i].Char;
+			var text = new string (chars);
+			var cmp = pMatchCase ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase;
+			for (int i = text.IndexOf (pText, cmp); i >= 0; i = text.IndexOf (pText, i + 1, cmp))
+				found.Add (i);
+			return found;
+		}
+	}
+}

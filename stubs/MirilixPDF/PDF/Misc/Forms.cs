@@ -1,0 +1,39 @@
+// Stand-in for the PDF engine: AcroForm fields, the form fields annotation widgets show.
+using System.Collections.Generic;
+
+namespace Mirilix.PDF.Forms
+{
+	public class AcroFormField
+	{
+		public enum FormatCategory { None, Number, Percentage, Date, Time, Special, Custom }
+
+		public string Name { get; set; }
+		public string Value { get; set; }
+		public bool ReadOnly { get; set; }
+		public bool Required { get; set; }
+		public FormatCategory Format { get; set; }
+	}
+
+	public class AcroFormFieldText : AcroFormField
+	{
+		public bool Multiline { get; set; }
+		public int MaxLength { get; set; }
+		public bool IsRichText { get; set; }
+	}
+
+	public class AcroFormFieldChoice : AcroFormField
+	{
+		public List<string> Options { get; } = new List<string> ();
+		public int SelectedIndex { get; set; } = -1;
+	}
+
+	public class AcroFormFieldChoiceListBox : AcroFormFieldChoice
+	{
+		public bool MultiSelect { get; set; }
+	}
+
+	public class AcroFormFieldChoiceComboBox : AcroFormFieldChoice
+	{
+		public bool Editable { get; set; }
+	}
+}
