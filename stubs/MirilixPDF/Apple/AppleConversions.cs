@@ -4,7 +4,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.Apple.PDF
 {
-	public static class AppleConversions
+	public static partial class AppleConversions
 	{
 		public static CGRect ToRect (this BBRectangleF r) => new CGRect (r.X, r.Y, r.Width, r.Height);
 		public static CGRect ToRect (this BBRectangle r) => new CGRect (r.X, r.Y, r.Width, r.Height);

@@ -6,7 +6,7 @@ using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Apple.PDF
 {
-	public class ApplePDFGraphicsFactory : IPDFGraphicsFactory
+	public partial class ApplePDFGraphicsFactory : IPDFGraphicsFactory
 	{
 		public static ApplePDFGraphicsFactory Instance { get; } = new ApplePDFGraphicsFactory ();
 

@@ -9,7 +9,7 @@ using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.PDF.PDFGraphics.Rendering
 {
-	public class DrawImageNormal : ADrawImage, IRenderableBitmap
+	public partial class DrawImageNormal : ADrawImage, IRenderableBitmap
 	{
 		CGImage m_oImage;
 

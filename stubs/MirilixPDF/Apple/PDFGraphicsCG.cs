@@ -9,7 +9,7 @@ using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 namespace Mirilix.Apple.PDF
 {
 	/// <summary>An APDFGraphics whose raw graphics is a CGContext; it keeps the engine's state and draws nothing.</summary>
-	public class PDFGraphicsCG : APDFGraphics
+	public partial class PDFGraphicsCG : APDFGraphics
 	{
 		public PDFGraphicsCG (CGContext pContext) : this (ApplePDFGraphicsFactory.Instance, pContext) { }
 
@@ -38,19 +38,19 @@ namespace Mirilix.Apple.PDF
 		}
 	}
 
-	public class PDFPenCG : PDFPen
+	public partial class PDFPenCG : PDFPen
 	{
 		public PDFPenCG (BBColor pColor, float pWidth) : base (pColor, pWidth) { }
 		public void Dispose () { }
 	}
 
-	public class PDFBrushCG : PDFBrush
+	public partial class PDFBrushCG : PDFBrush
 	{
 		public PDFBrushCG (BBColor pColor) : base (pColor) { }
 		public void Dispose () { }
 	}
 
-	public class PDFGraphicsPathCG : PDFGraphicsPath
+	public partial class PDFGraphicsPathCG : PDFGraphicsPath
 	{
 	}
 }

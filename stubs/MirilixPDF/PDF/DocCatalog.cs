@@ -1,7 +1,7 @@
 // Stand-in for the PDF engine: DocCatalog, the document's catalog (its page tree and document-level lists).
 namespace Mirilix.PDF
 {
-	public class DocCatalog
+	public partial class DocCatalog
 	{
 		public DocCatalog (Document pDocument)
 		{

@@ -9,7 +9,7 @@ using Mirilix.PDF.Security;
 
 namespace Mirilix.PDF
 {
-	public class Document
+	public partial class Document
 	{
 		public enum SaveTypeEnum { SaveTypeSave, FULL, OptimizeObjectStreams, eReduceFileSize }
 

@@ -9,7 +9,7 @@ using Mirilix.PDF.Annotations;
 
 namespace Mirilix.PDF
 {
-	public class Documents : IEnumerable<Document>
+	public partial class Documents : IEnumerable<Document>
 	{
 		public enum DocumentOpenResultEnu { None, Open, Successful, AlreadyOpen, BadPassword, Cancelled, NotFound, Error, Failed, Invalid }
 

@@ -7,14 +7,14 @@ using Mirilix.PDF.Annotations;
 namespace Mirilix.PDF
 {
 	/// <summary>A named region of a page with its own measurement scale.</summary>
-	public class ViewPort
+	public partial class ViewPort
 	{
 		public string Name { get; set; }
 		public BBRectangleF Rect { get; set; }
 		public Mirilix.PDF.Measurement.Measure Measure { get; set; }
 	}
 
-	public class Page
+	public partial class Page
 	{
 		string m_sLabel;
 

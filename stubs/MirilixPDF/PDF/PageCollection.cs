@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace Mirilix.PDF
 {
-	public class PageCollection : IEnumerable<Page>
+	public partial class PageCollection : IEnumerable<Page>
 	{
 		readonly List<Page> m_oPages = new List<Page> ();
 		readonly object m_oLock = new object ();

@@ -3,3 +3,8 @@ namespace Mirilix.Types.Core.Enums
 {
 	public enum UnitsEnu { None, Points, Point, Pt, Inches, Inch, In, PicasDecimal, PicaInch, MillimetersCentimeters, Millimeter, Mm, Centimeter, Cm, M }
 }
+
+namespace Mirilix.Types.Core.Enums
+{
+	public enum MeasureCountStyleEnum { Circle, Square, Triangle, Diamond, CheckMark, Checkmark, Number, Custom }
+}

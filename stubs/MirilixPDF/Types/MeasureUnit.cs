@@ -3,7 +3,7 @@
 namespace Mirilix.Types.Core.Measurements
 {
 	/// <summary>A unit of measurement: its abbreviation and how many PDF points (1/72 inch) make one of it.</summary>
-	public class MeasureUnit
+	public partial class MeasureUnit
 	{
 		public MeasureUnit (string pName, float pPointsPerUnit, int pPrecision = 2)
 		{

@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBColor : IEquatable<BBColor>
+	public partial struct BBColor : IEquatable<BBColor>
 	{
 		public static readonly BBColor Empty = new BBColor ();
 		public static BBColor Transparent => FromArgb (0, 255, 255, 255);

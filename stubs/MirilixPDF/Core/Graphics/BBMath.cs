@@ -3,7 +3,7 @@ using System;
 
 namespace Mirilix.Core.Graphics
 {
-	public static class BBMath
+	public static partial class BBMath
 	{
 		public const float EPSILON = 0.0001f;
 

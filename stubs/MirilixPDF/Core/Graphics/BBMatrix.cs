@@ -6,7 +6,7 @@ namespace Mirilix.Core.Graphics
 	public enum BBMatrixOrder { Prepend = 0, Append = 1 }
 
 	[Serializable]
-	public class BBMatrix : ICloneable
+	public partial class BBMatrix : ICloneable
 	{
 		float m11 = 1, m12, m21, m22 = 1, dx, dy;
 

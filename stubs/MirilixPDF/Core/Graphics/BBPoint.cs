@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBPoint : IEquatable<BBPoint>
+	public partial struct BBPoint : IEquatable<BBPoint>
 	{
 		public static readonly BBPoint Empty = new BBPoint ();
 

@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBPointF : IEquatable<BBPointF>
+	public partial struct BBPointF : IEquatable<BBPointF>
 	{
 		public static readonly BBPointF Empty = new BBPointF ();
 

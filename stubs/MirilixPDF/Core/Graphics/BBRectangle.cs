@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBRectangle : IEquatable<BBRectangle>
+	public partial struct BBRectangle : IEquatable<BBRectangle>
 	{
 		public static readonly BBRectangle Empty = new BBRectangle ();
 

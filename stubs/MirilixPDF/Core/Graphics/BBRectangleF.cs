@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBRectangleF : IEquatable<BBRectangleF>
+	public partial struct BBRectangleF : IEquatable<BBRectangleF>
 	{
 		public static readonly BBRectangleF Empty = new BBRectangleF ();
 		/// <summary>A rectangle without bounds.</summary>

@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBSize : IEquatable<BBSize>
+	public partial struct BBSize : IEquatable<BBSize>
 	{
 		public static readonly BBSize Empty = new BBSize ();
 

@@ -4,7 +4,7 @@ using System;
 namespace Mirilix.Core.Graphics
 {
 	[Serializable]
-	public struct BBSizeF : IEquatable<BBSizeF>
+	public partial struct BBSizeF : IEquatable<BBSizeF>
 	{
 		public static readonly BBSizeF Empty = new BBSizeF ();
 

@@ -3,7 +3,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Actions
 {
-	public abstract class AAction
+	public abstract partial class AAction
 	{
 		public enum ActionTypeEnu { GoTo, GoToE, GoToR, GoToRemote, GoTo3DView, URI, Launch }
 
@@ -29,7 +29,7 @@ namespace Mirilix.PDF.Actions
 	/// <summary>How a destination shows its page.</summary>
 	public enum DestinationFitEnu { XYZ, Fit, FitH, FitV, FitR, FitB, FitBH, FitBV }
 
-	public class ActionGoTo : AAction
+	public partial class ActionGoTo : AAction
 	{
 		public ActionGoTo (Document pDocument) : base (pDocument, ActionTypeEnu.GoTo) { }
 		protected ActionGoTo (Document pDocument, ActionTypeEnu pType) : base (pDocument, pType) { }
@@ -49,7 +49,7 @@ namespace Mirilix.PDF.Actions
 	}
 
 	/// <summary>Go to a view in a file embedded in the source document.</summary>
-	public class ActionGoToE : ActionGoTo
+	public partial class ActionGoToE : ActionGoTo
 	{
 		public ActionGoToE (Document pDocument) : base (pDocument, ActionTypeEnu.GoToE) { }
 
@@ -62,19 +62,19 @@ namespace Mirilix.PDF.Actions
 	}
 
 	/// <summary>Go to a view in another file.</summary>
-	public class ActionGoToR : ActionGoTo
+	public partial class ActionGoToR : ActionGoTo
 	{
 		public ActionGoToR (Document pDocument) : base (pDocument, ActionTypeEnu.GoToR) { }
 		public string FileName { get; set; }
 	}
 
-	public class ActionURI : AAction
+	public partial class ActionURI : AAction
 	{
 		public ActionURI (Document pDocument) : base (pDocument, ActionTypeEnu.URI) { }
 		public string URI { get; set; }
 	}
 
-	public class ActionLaunch : AAction
+	public partial class ActionLaunch : AAction
 	{
 		public ActionLaunch (Document pDocument) : base (pDocument, ActionTypeEnu.Launch) { }
 		public string FileName { get; set; }

@@ -7,7 +7,7 @@ using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.PDF.Adapter
 {
-	public abstract class AGraphicsAdapter
+	public abstract partial class AGraphicsAdapter
 	{
 		public abstract BBColor GetDarkGrayColor ();
 		public abstract BBColor GetLightGrayColor ();
@@ -24,7 +24,7 @@ namespace Mirilix.PDF.Adapter
 		public abstract IBBFont CreateFont (string pFontFamilyName, float pFontSize);
 	}
 
-	public abstract class APlatformAdapter
+	public abstract partial class APlatformAdapter
 	{
 		public abstract AGraphicsAdapter GraphicsAdapter { get; }
 		public abstract string OSVersion { get; }
@@ -42,7 +42,7 @@ namespace Mirilix.PDF.Adapter
 	}
 
 	/// <summary>The platform adapter the program installs at start.</summary>
-	public static class Adapters
+	public static partial class Adapters
 	{
 		public static APlatformAdapter PlatformAdapter { get; set; }
 	}

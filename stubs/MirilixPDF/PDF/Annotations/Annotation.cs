@@ -9,7 +9,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Annotations
 {
-	public class Annotation
+	public partial class Annotation
 	{
 		public enum LineEndEnum { None, Butt, ClosedArrow, OpenArrow, ROpenArrow, Diamond, Dot, Square, Circle, Slash, ReverseOpenArrow, ReverseClosedArrow, Open, ReverseOpen }
 		public enum JustificationEnu { Left, Center, Right }

@@ -5,7 +5,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Annotations
 {
-	public class AnnotationFreeText : AnnotationMarkup
+	public partial class AnnotationFreeText : AnnotationMarkup
 	{
 		public enum FreeTextTypeEnu { FreeText, TypeWriter, Typewriter, TextBox, Callout, Call_out, CloudPlusCallout, CloudCallout, SpeechBubbleCallout, Variable, BBFlag, Flag, Note, Cloud9, CloudPlus, BasicText, BoxOnAnchor }
 
@@ -29,7 +29,7 @@ namespace Mirilix.PDF.Annotations
 		public bool IsValidCloud => Cloud != null;
 	}
 
-	public class AnnotationLine : AnnotationMarkup
+	public partial class AnnotationLine : AnnotationMarkup
 	{
 		public AnnotationLine () : base (AnnotationTypeEnu.Line) { }
 		public AnnotationLine (AnnotationTypeEnu pType) : base (pType) { }
@@ -82,23 +82,23 @@ namespace Mirilix.PDF.Annotations
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetLengthScaled ()) ?? string.Empty;
 	}
 
-	public class AnnotationText : AnnotationMarkup
+	public partial class AnnotationText : AnnotationMarkup
 	{
 		public AnnotationText () : base (AnnotationTypeEnu.Text) { }
 		public bool Open { get; set; }
 	}
 
-	public class AnnotationSquare : AnnotationMarkup
+	public partial class AnnotationSquare : AnnotationMarkup
 	{
 		public AnnotationSquare () : base (AnnotationTypeEnu.Rectangle) { }
 	}
 
-	public class AnnotationCircle : AnnotationMarkup
+	public partial class AnnotationCircle : AnnotationMarkup
 	{
 		public AnnotationCircle () : base (AnnotationTypeEnu.Circle) { }
 	}
 
-	public class AnnotationArc : AnnotationMarkup
+	public partial class AnnotationArc : AnnotationMarkup
 	{
 		public AnnotationArc () : base (AnnotationTypeEnu.Arc) { }
 		public float StartAngle { get; set; }
@@ -106,42 +106,42 @@ namespace Mirilix.PDF.Annotations
 		public bool HasHatchPattern { get; set; }
 	}
 
-	public class AnnotationBRXStamp : AnnotationMarkup
+	public partial class AnnotationBRXStamp : AnnotationMarkup
 	{
 		public AnnotationBRXStamp () : base (AnnotationTypeEnu.Stamp) { }
 		public string StampName { get; set; }
 	}
 
-	public class AnnotationFileAttachment : AnnotationMarkup
+	public partial class AnnotationFileAttachment : AnnotationMarkup
 	{
 		public AnnotationFileAttachment () : base (AnnotationTypeEnu.FileAttachment) { }
 		public string FileName { get; set; }
 		public byte[] FileData { get; set; }
 	}
 
-	public class AnnotationBBImage : AnnotationMarkup
+	public partial class AnnotationBBImage : AnnotationMarkup
 	{
 		public AnnotationBBImage () : base (AnnotationTypeEnu.Image) { }
 		public string ImagePath { get; set; }
 	}
 
-	public class AnnotationHyperlink : AnnotationMarkup
+	public partial class AnnotationHyperlink : AnnotationMarkup
 	{
 		public AnnotationHyperlink () : base (AnnotationTypeEnu.Hyperlink) { }
 		public string Uri { get; set; }
 	}
 
-	public class AnnotationCaret : AnnotationMarkup
+	public partial class AnnotationCaret : AnnotationMarkup
 	{
 		public AnnotationCaret () : base (AnnotationTypeEnu.Caret) { }
 	}
 
-	public class AnnotationRedact : AnnotationMarkup
+	public partial class AnnotationRedact : AnnotationMarkup
 	{
 		public AnnotationRedact () : base (AnnotationTypeEnu.Redact) { }
 	}
 
-	public class AnnotationTextMarkup : AnnotationMarkup
+	public partial class AnnotationTextMarkup : AnnotationMarkup
 	{
 		public AnnotationTextMarkup () { }
 		public AnnotationTextMarkup (AnnotationTypeEnu pType) : base (pType) { }
@@ -149,29 +149,29 @@ namespace Mirilix.PDF.Annotations
 		public List<BBRectangleF> QuadRects { get; } = new List<BBRectangleF> ();
 	}
 
-	public class AnnotationHighlight : AnnotationTextMarkup
+	public partial class AnnotationHighlight : AnnotationTextMarkup
 	{
 		public AnnotationHighlight () : base (AnnotationTypeEnu.Highlight) { }
 	}
 
-	public class AnnotationUnderline : AnnotationTextMarkup
+	public partial class AnnotationUnderline : AnnotationTextMarkup
 	{
 		public AnnotationUnderline () : base (AnnotationTypeEnu.Underline) { }
 	}
 
-	public class AnnotationStrikeOut : AnnotationTextMarkup
+	public partial class AnnotationStrikeOut : AnnotationTextMarkup
 	{
 		public AnnotationStrikeOut () : base (AnnotationTypeEnu.StrikeOut) { }
 	}
 
-	public class AnnotationPopup : Annotation
+	public partial class AnnotationPopup : Annotation
 	{
 		public AnnotationPopup () : base (AnnotationTypeEnu.Popup) { }
 		public AnnotationMarkup Parent { get; set; }
 		public bool Open { get; set; }
 	}
 
-	public class AnnotationWidget : Annotation
+	public partial class AnnotationWidget : Annotation
 	{
 		public AnnotationWidget () : base (AnnotationTypeEnu.Markup) { }
 		public Mirilix.PDF.Forms.AcroFormField FormField { get; set; }

@@ -7,7 +7,7 @@ using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.PDF.Annotations
 {
-	public class AnnotationMarkup : Annotation
+	public partial class AnnotationMarkup : Annotation
 	{
 		public AnnotationMarkup () { }
 		public AnnotationMarkup (AnnotationTypeEnu pType) : base (pType) { }

@@ -7,7 +7,7 @@ using Mirilix.PDF.Measurement;
 
 namespace Mirilix.PDF.Annotations
 {
-	public class AnnotationMeasureArea : AnnotationPolygon
+	public partial class AnnotationMeasureArea : AnnotationPolygon
 	{
 		public AnnotationMeasureArea () : base (AnnotationTypeEnu.AreaMeasure) { }
 
@@ -27,7 +27,7 @@ namespace Mirilix.PDF.Annotations
 		public override string MeasurementText => Measure?.FormatAreaScaled (GetAreaScaled ()) ?? string.Empty;
 	}
 
-	public class AnnotationMeasurePerimeter : AnnotationPolyline
+	public partial class AnnotationMeasurePerimeter : AnnotationPolyline
 	{
 		public AnnotationMeasurePerimeter () : base (AnnotationTypeEnu.PerimeterMeasure) { }
 
@@ -36,11 +36,11 @@ namespace Mirilix.PDF.Annotations
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetPerimeterScaled ()) ?? string.Empty;
 	}
 
-	public class AnnotationMeasurePolylength : AnnotationMeasurePerimeter
+	public partial class AnnotationMeasurePolylength : AnnotationMeasurePerimeter
 	{
 	}
 
-	public class AnnotationMeasureCount : AnnotationPolyBase
+	public partial class AnnotationMeasureCount : AnnotationPolyBase
 	{
 		public AnnotationMeasureCount () : base (AnnotationTypeEnu.MeasureCount) { }
 
@@ -49,7 +49,7 @@ namespace Mirilix.PDF.Annotations
 		public override string MeasurementText => Count.ToString ();
 	}
 
-	public class AnnotationMeasureRadius : AnnotationMarkup
+	public partial class AnnotationMeasureRadius : AnnotationMarkup
 	{
 		public AnnotationMeasureRadius () : base (AnnotationTypeEnu.RadiusMeasure) { }
 
@@ -60,13 +60,13 @@ namespace Mirilix.PDF.Annotations
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetRadiusScaled ()) ?? string.Empty;
 	}
 
-	public class AnnotationMeasureDiameter : AnnotationMeasureRadius
+	public partial class AnnotationMeasureDiameter : AnnotationMeasureRadius
 	{
 		public double GetDiameterScaled () => GetRadiusScaled () * 2;
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetDiameterScaled ()) ?? string.Empty;
 	}
 
-	public class AnnotationMeasureAngle : AnnotationPolyline
+	public partial class AnnotationMeasureAngle : AnnotationPolyline
 	{
 		public AnnotationMeasureAngle () : base (AnnotationTypeEnu.AngleMeasure) { }
 

@@ -6,7 +6,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Annotations
 {
-	public class AnnotationPolyBase : AnnotationMarkup
+	public partial class AnnotationPolyBase : AnnotationMarkup
 	{
 		public AnnotationPolyBase () { }
 		public AnnotationPolyBase (AnnotationTypeEnu pType) : base (pType) { }
@@ -78,19 +78,19 @@ namespace Mirilix.PDF.Annotations
 		}
 	}
 
-	public class AnnotationPolygon : AnnotationPolyBase
+	public partial class AnnotationPolygon : AnnotationPolyBase
 	{
 		public AnnotationPolygon () : base (AnnotationTypeEnu.Polygon) { IsClosed = true; }
 		public AnnotationPolygon (AnnotationTypeEnu pType) : base (pType) { IsClosed = true; }
 	}
 
-	public class AnnotationPolyline : AnnotationPolyBase
+	public partial class AnnotationPolyline : AnnotationPolyBase
 	{
 		public AnnotationPolyline () : base (AnnotationTypeEnu.Polyline) { }
 		public AnnotationPolyline (AnnotationTypeEnu pType) : base (pType) { }
 	}
 
-	public class AnnotationInk : AnnotationPolyBase
+	public partial class AnnotationInk : AnnotationPolyBase
 	{
 		List<PolyPointItem> m_oCurrentPath;
 

@@ -3,7 +3,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Annotations
 {
-	public class ControlPoint
+	public partial class ControlPoint
 	{
 		public enum TypeEnum { Point, Diamond, Anchor, Caption, Rotation, Range, Group, Rotate, Radius, BoundRect, Ball, Line, Center }
 		public enum EditControlPointEnu { None, Add, Subtract, Convert }

@@ -5,7 +5,7 @@ using Mirilix.Core.Graphics;
 namespace Mirilix.PDF.Annotations
 {
 	[Serializable]
-	public class PolyPointItem
+	public partial class PolyPointItem
 	{
 		public PolyPointItem () { }
 		public PolyPointItem (BBPointF pPoint) { Point = pPoint; }

@@ -6,7 +6,7 @@ namespace Mirilix.PDF.Dependencies
 {
 	public enum EventThreadType { Publisher, Main, UI, Background }
 
-	public sealed class BBEventToken
+	public sealed partial class BBEventToken
 	{
 		internal BBEventToken (object pHandler) { Handler = pHandler; }
 		internal object Handler { get; }
@@ -17,7 +17,7 @@ namespace Mirilix.PDF.Dependencies
 		T GetEvent<T> () where T : new();
 	}
 
-	public class Events : IEvents
+	public partial class Events : IEvents
 	{
 		readonly Dictionary<Type, object> m_oEvents = new Dictionary<Type, object> ();
 
@@ -33,7 +33,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>An event with a payload: subscribers run in the order they subscribed, on the raising thread.</summary>
-	public class BBEvent<TPayload>
+	public partial class BBEvent<TPayload>
 	{
 		readonly List<BBEventToken> m_oTokens = new List<BBEventToken> ();
 

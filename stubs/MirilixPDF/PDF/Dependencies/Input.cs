@@ -5,7 +5,7 @@ namespace Mirilix.PDF.Dependencies
 {
 	public enum BBMouseButtons { None, Left, Right, Middle }
 
-	public class BBMouseEventArgs
+	public partial class BBMouseEventArgs
 	{
 		public BBMouseEventArgs (BBMouseButtons pButton, int pClicks, int x, int y, int pDelta)
 		{

@@ -5,7 +5,7 @@ using Mirilix.PDF.Fonts.Cache.FontItem;
 
 namespace Mirilix.PDF.Dependencies
 {
-	public static class PDFFactory
+	public static partial class PDFFactory
 	{
 		/// <summary>The factory the platform installed with Create.</summary>
 		public static AFactoryComponents Worker { get; private set; }
@@ -17,7 +17,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>What the engine asks of the platform. The platform's subclass answers the licence checks; nothing here passes them.</summary>
-	public abstract class AFactoryComponents
+	public abstract partial class AFactoryComponents
 	{
 		readonly Events m_oEvents = new Events ();
 		readonly Lazy<FontCache> m_oFontCache = new Lazy<FontCache> (() => new FontCache ());
@@ -59,7 +59,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>The fonts the engine knows: the 14 standard PDF fonts; no system fonts are read here.</summary>
-	public class FontCache
+	public partial class FontCache
 	{
 		readonly Dictionary<string, StandardFontItem> m_oStandard = new Dictionary<string, StandardFontItem> ();
 

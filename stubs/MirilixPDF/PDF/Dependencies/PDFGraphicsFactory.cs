@@ -16,7 +16,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>An image the engine draws with: its pixel size and resolution; the stand-in holds no pixels.</summary>
-	public class ADrawImage : IDisposable
+	public partial class ADrawImage : IDisposable
 	{
 		public ADrawImage (int pWidth, int pHeight, PDFPixelFormat pFormat)
 		{
@@ -39,7 +39,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>A font known by family and size; without font files its text measures 0.6 of the size per character.</summary>
-	public class PDFFont : IBBFont
+	public partial class PDFFont : IBBFont
 	{
 		public PDFFont (string pName, float pSize, bool pBold = false, bool pItalic = false) { Name = pName; Size = pSize; Bold = pBold; Italic = pItalic; }
 		public string Name { get; }
@@ -52,7 +52,7 @@ namespace Mirilix.PDF.Dependencies
 		public BBSizeF MeasureText (string pText) => new BBSizeF ((pText?.Length ?? 0) * Size * 0.6f, Size);
 	}
 
-	public class PDFGraphicsFactory : IPDFGraphicsFactory
+	public partial class PDFGraphicsFactory : IPDFGraphicsFactory
 	{
 		public APDFGraphics CreatePDFGraphics () => new APDFGraphics (this, APDFGraphicsType.Screen);
 		public APDFGraphics CreatePDFGraphics (object pContext, APDFGraphicsType pType) => new APDFGraphics (this, pType) { RawGraphics = pContext };

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Mirilix.PDF.Fonts.Cache.FontItem
 {
-	public abstract class AFontItem
+	public abstract partial class AFontItem
 	{
 		protected AFontItem (string pFamily, bool pBold = false, bool pItalic = false)
 		{
@@ -20,19 +20,19 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 	}
 
 	/// <summary>One of the 14 standard PDF fonts.</summary>
-	public class StandardFontItem : AFontItem
+	public partial class StandardFontItem : AFontItem
 	{
 		public StandardFontItem (string pFamily, bool pBold = false, bool pItalic = false) : base (pFamily, pBold, pItalic) { }
 	}
 
 	/// <summary>A font installed on the system.</summary>
-	public class SystemFontItem : AFontItem
+	public partial class SystemFontItem : AFontItem
 	{
 		public SystemFontItem (string pFamily, bool pBold = false, bool pItalic = false) : base (pFamily, pBold, pItalic) { }
 	}
 
 	/// <summary>The styles of one system font family.</summary>
-	public class SystemFontItemCollection : List<SystemFontItem>
+	public partial class SystemFontItemCollection : List<SystemFontItem>
 	{
 		public SystemFontItemCollection (string pFamily) { FamilyName = pFamily; }
 		public string FamilyName { get; }

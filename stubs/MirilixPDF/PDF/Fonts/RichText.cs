@@ -8,7 +8,7 @@ using Mirilix.Core.Graphics;
 namespace Mirilix.PDF.Fonts.RichText
 {
 	/// <summary>One character with the style it was written in.</summary>
-	public class RTChar
+	public partial class RTChar
 	{
 		public RTChar (char pChar) { Char = pChar; }
 		public char Char { get; set; }
@@ -17,7 +17,7 @@ namespace Mirilix.PDF.Fonts.RichText
 	}
 
 	/// <summary>A style applied to a range of characters (Start inclusive, End exclusive).</summary>
-	public class RichTextStyleItem
+	public partial class RichTextStyleItem
 	{
 		public RichTextStyleItem (PDFRichText.RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd)
 		{
@@ -36,19 +36,19 @@ namespace Mirilix.PDF.Fonts.RichText
 		List<RichTextStyleItem> Styles { get; }
 	}
 
-	public class RichTextCopyItem : IRichTextCopyItem
+	public partial class RichTextCopyItem : IRichTextCopyItem
 	{
 		public string Text { get; set; } = string.Empty;
 		public List<RichTextStyleItem> Styles { get; set; } = new List<RichTextStyleItem> ();
 	}
 
 	/// <summary>Rich text: its characters, each with its styles; styles set with no range apply to all the text and to text added later.</summary>
-	public class PDFRichText
+	public partial class PDFRichText
 	{
 		public enum RichTextStyleSetEnu { TextColor, Font, FontStyle, FontSize, Underline, StrikeThrough, Subscript, Superscript, Justification, LineHeight, TEXTJUSTIFICATION, UNORDERED_LIST, INTERIMSELECTED_TEXTCOLOR, TEXTCOLOR, FONTSIZE, FontSizePts, Courier, Color, VAlign, FontColor, Strikeout }
 		public enum VJustificationEnu { Top, Center, Bottom }
 
-		public class TextChangeArgs : EventArgs
+		public partial class TextChangeArgs : EventArgs
 		{
 			public TextChangeArgs (string pText) { Text = pText; }
 			public string Text { get; }
@@ -153,7 +153,7 @@ namespace Mirilix.PDF.Fonts.RichText
 namespace Mirilix.PDF.Fonts.RichText.Elements
 {
 	/// <summary>A node of the rich text's element tree (body, paragraphs, spans).</summary>
-	public abstract class AElement
+	public abstract partial class AElement
 	{
 		public AElement Parent { get; set; }
 		public List<AElement> Children { get; } = new List<AElement> ();
@@ -161,7 +161,7 @@ namespace Mirilix.PDF.Fonts.RichText.Elements
 		public virtual string Text => string.Concat (Children.Select (c => c.Text));
 	}
 
-	public class TextElement : AElement
+	public partial class TextElement : AElement
 	{
 		public TextElement (string pText) { Value = pText; }
 		public string Value { get; set; }
@@ -172,7 +172,7 @@ namespace Mirilix.PDF.Fonts.RichText.Elements
 namespace Mirilix.PDF.Fonts.RichText.Renderers
 {
 	/// <summary>Lays rich text out into lines; the stand-in has no font metrics and draws nothing.</summary>
-	public abstract class ARTRenderer
+	public abstract partial class ARTRenderer
 	{
 		public enum WordWrapModeEnu { None, NoWordWrap, Word, Character, Narrow, DisplayRange }
 		public enum DisplayModeEnu { Screen, DisplayNormal, FormField, Normal_Measure, Final, FreeText, LeaderLine, Print }

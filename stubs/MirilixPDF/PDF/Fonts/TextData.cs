@@ -4,7 +4,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Fonts.TextData
 {
-	public class PDFTextChar
+	public partial class PDFTextChar
 	{
 		public char Char { get; set; }
 		public BBRectangleF Rect { get; set; }
@@ -15,13 +15,13 @@ namespace Mirilix.PDF.Fonts.TextData
 	}
 
 	/// <summary>The bounds of the selected text, line by line.</summary>
-	public class PDFTextSelectionMetric
+	public partial class PDFTextSelectionMetric
 	{
 		public List<BBRectangleF> Rects { get; } = new List<BBRectangleF> ();
 		public string Text { get; set; } = string.Empty;
 	}
 
-	public class PDFTextData
+	public partial class PDFTextData
 	{
 		public enum CharacterOrderEnum { Unknown, Forwards, Reverse, Starts, After, Before }
 

@@ -6,7 +6,7 @@ using Mirilix.Types.Core.Measurements;
 namespace Mirilix.PDF.Measurement
 {
 	/// <summary>A number of decimal places offered for a unit.</summary>
-	public class APrecision
+	public partial class APrecision
 	{
 		public APrecision (int pPrecision) { Precision = pPrecision; }
 
@@ -15,7 +15,7 @@ namespace Mirilix.PDF.Measurement
 		public override string ToString () => Display;
 	}
 
-	public class Measure
+	public partial class Measure
 	{
 		/// <summary>A scale of pBase units on the page to pTarget units in the world, e.g. 1 in = 10 ft.</summary>
 		public Measure (float pBase, MeasureUnit pBaseUnit, float pTarget, MeasureUnit pTargetUnit, int pPrecision)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Mirilix.PDF.Forms
 {
-	public class AcroFormField
+	public partial class AcroFormField
 	{
 		public enum FormatCategory { None, Number, Percentage, Date, Time, Special, Custom }
 
@@ -14,25 +14,25 @@ namespace Mirilix.PDF.Forms
 		public FormatCategory Format { get; set; }
 	}
 
-	public class AcroFormFieldText : AcroFormField
+	public partial class AcroFormFieldText : AcroFormField
 	{
 		public bool Multiline { get; set; }
 		public int MaxLength { get; set; }
 		public bool IsRichText { get; set; }
 	}
 
-	public class AcroFormFieldChoice : AcroFormField
+	public partial class AcroFormFieldChoice : AcroFormField
 	{
 		public List<string> Options { get; } = new List<string> ();
 		public int SelectedIndex { get; set; } = -1;
 	}
 
-	public class AcroFormFieldChoiceListBox : AcroFormFieldChoice
+	public partial class AcroFormFieldChoiceListBox : AcroFormFieldChoice
 	{
 		public bool MultiSelect { get; set; }
 	}
 
-	public class AcroFormFieldChoiceComboBox : AcroFormFieldChoice
+	public partial class AcroFormFieldChoiceComboBox : AcroFormFieldChoice
 	{
 		public bool Editable { get; set; }
 	}

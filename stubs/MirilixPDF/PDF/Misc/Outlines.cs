@@ -4,7 +4,7 @@ using Mirilix.PDF.Actions;
 
 namespace Mirilix.PDF.Outlines
 {
-	public class OutlineItem
+	public partial class OutlineItem
 	{
 		public OutlineItem (string pTitle, AAction pAction) { Title = pTitle; Action = pAction; }
 
@@ -25,7 +25,7 @@ namespace Mirilix.PDF.Outlines
 	}
 
 	/// <summary>The outline's root: its top-level items.</summary>
-	public class Outline : OutlineItem
+	public partial class Outline : OutlineItem
 	{
 		public Outline () : base (string.Empty, null) { }
 	}

@@ -1,13 +1,13 @@
 // Stand-in for the PDF engine: a document kept in a collaboration session.
 namespace Mirilix.PDF.Remote
 {
-	public abstract class ARemoteDocument
+	public abstract partial class ARemoteDocument
 	{
 		public string ID { get; set; }
 		public string SessionID { get; set; }
 	}
 
-	public class StudioRemoteDocument : ARemoteDocument
+	public partial class StudioRemoteDocument : ARemoteDocument
 	{
 		public string ProjectID { get; set; }
 	}

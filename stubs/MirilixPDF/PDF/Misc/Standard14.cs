@@ -3,7 +3,7 @@ using System;
 
 namespace Mirilix.PDF.Fonts.Type1.Standard14
 {
-	public static class Standard14
+	public static partial class Standard14
 	{
 		[Flags]
 		public enum FontStyleEnu { None = 0, Regular = 0, Bold = 1, Italic = 2 }

@@ -1,7 +1,7 @@
 // Stand-in for the PDF engine: DrawParams, the options of drawing a page or an annotation.
 namespace Mirilix.PDF.PDFGraphics
 {
-	public class DrawParams
+	public partial class DrawParams
 	{
 		public int DocRotation { get; set; }
 		public bool DrawPage { get; set; } = true;

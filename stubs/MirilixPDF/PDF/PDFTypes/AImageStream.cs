@@ -3,7 +3,7 @@ using System.IO;
 
 namespace Mirilix.PDF.PDFTypes.Filters
 {
-	public abstract class AImageStream
+	public abstract partial class AImageStream
 	{
 		/// <summary>Fills the buffer with the next row; a stream that ends early leaves the rest zero.</summary>
 		public static int ReadImageLine (Stream pStream, byte[] pBuffer)

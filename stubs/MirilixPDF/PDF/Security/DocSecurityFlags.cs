@@ -1,7 +1,7 @@
 // Stand-in for the PDF engine: DocSecurityFlags, what the document's permissions allow (all allowed for an unencrypted file).
 namespace Mirilix.PDF.Security
 {
-	public class DocSecurityFlags
+	public partial class DocSecurityFlags
 	{
 		public bool CanComment { get; set; } = true;
 		public bool CanEdit { get; set; } = true;

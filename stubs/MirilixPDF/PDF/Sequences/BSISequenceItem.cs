@@ -1,7 +1,7 @@
 // Stand-in for the PDF engine: BSISequenceItem, a numbering sequence kept in the document.
 namespace Mirilix.PDF.Sequences
 {
-	public class BSISequenceItem
+	public partial class BSISequenceItem
 	{
 		public string Name { get; set; }
 		public int Start { get; set; } = 1;

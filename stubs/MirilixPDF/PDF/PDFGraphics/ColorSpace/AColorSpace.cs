@@ -5,7 +5,7 @@ using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.PDF.PDFGraphics.ColorSpace
 {
-	public abstract class AColorSpace
+	public abstract partial class AColorSpace
 	{
 		public abstract int ComponentCount { get; }
 
@@ -13,17 +13,17 @@ namespace Mirilix.PDF.PDFGraphics.ColorSpace
 		public static byte NormalizedComponentToByte (float pValue) => (byte)Math.Round (Math.Clamp (pValue, 0f, 1f) * 255f);
 	}
 
-	public class DeviceGray : AColorSpace
+	public partial class DeviceGray : AColorSpace
 	{
 		public override int ComponentCount => 1;
 	}
 
-	public class DeviceRGB : AColorSpace
+	public partial class DeviceRGB : AColorSpace
 	{
 		public override int ComponentCount => 3;
 	}
 
-	public class DeviceCMYK : AColorSpace
+	public partial class DeviceCMYK : AColorSpace
 	{
 		public override int ComponentCount => 4;
 	}
@@ -40,7 +40,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
 	}
 
 	/// <summary>Reads pixels of a converter's input components from a stream and writes them converted.</summary>
-	public class ComponentStreamDecoder
+	public partial class ComponentStreamDecoder
 	{
 		readonly Stream m_oStream;
 		readonly IColorConverter m_oConverter;

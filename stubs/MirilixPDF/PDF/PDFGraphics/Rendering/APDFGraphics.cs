@@ -16,7 +16,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		BBColor Color { get; set; }
 	}
 
-	public class PDFPen : IPDFPen
+	public partial class PDFPen : IPDFPen
 	{
 		public PDFPen (BBColor pColor, float pWidth) { Color = pColor; Width = pWidth; }
 		public BBColor Color { get; set; }
@@ -24,13 +24,13 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public float[] DashPattern { get; set; }
 	}
 
-	public class PDFBrush : IPDFBrush
+	public partial class PDFBrush : IPDFBrush
 	{
 		public PDFBrush (BBColor pColor) { Color = pColor; }
 		public BBColor Color { get; set; }
 	}
 
-	public class APDFGraphics : IDisposable
+	public partial class APDFGraphics : IDisposable
 	{
 		/// <summary>The state PushGS saves and PopGS restores.</summary>
 		class GraphicsState

@@ -13,7 +13,7 @@ namespace Mirilix.PDF
 namespace Mirilix.Core.Graphics.Transformations
 {
 	/// <summary>Places a rectangle of pixels on the page by three corner points.</summary>
-	public static class PointTransformations
+	public static partial class PointTransformations
 	{
 		public static BBPointF[] CornerPoints (int pWidth, int pHeight, int pTop = 0)
 			=> new [] { new BBPointF (0, pTop), new BBPointF (pWidth, pTop), new BBPointF (0, pTop + pHeight) };
@@ -28,7 +28,7 @@ namespace Mirilix.PDF.PDFTypes.Extended
 
 namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
 {
-	public static class PDFPixelFormatExtensions
+	public static partial class PDFPixelFormatExtensions
 	{
 		public static int GetBitsPerComponent (this PDFPixelFormat pFormat)
 		{
@@ -72,7 +72,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
 namespace Mirilix.PDF.PDFGraphics.Rendering
 {
 	/// <summary>A bitmap in memory: its size, pixel format and row length.</summary>
-	public class PDFBitmap : IDisposable
+	public partial class PDFBitmap : IDisposable
 	{
 		public PDFBitmap (int pWidth, int pHeight, PDFPixelFormat pFormat)
 		{
@@ -95,7 +95,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 	}
 
 	/// <summary>A horizontal band of a large bitmap.</summary>
-	public class Stripe<T> where T : class, IRenderableBitmap
+	public partial class Stripe<T> where T : class, IRenderableBitmap
 	{
 		public Stripe (int pTop, int pWidth, int pHeight)
 		{
@@ -111,7 +111,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 	}
 
 	/// <summary>A bitmap kept as horizontal stripes, each a bitmap of its own.</summary>
-	public abstract class StripedBitmap<T> : IRenderableBitmap where T : class, IRenderableBitmap
+	public abstract partial class StripedBitmap<T> : IRenderableBitmap where T : class, IRenderableBitmap
 	{
 		/// <summary>Stripes hold at most this many bytes each.</summary>
 		public const int MAX_STRIPE_BYTES = 12500000;

@@ -25,7 +25,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		BBPointF[] PathPoints { get; }
 	}
 
-	public class PDFGraphicsPath : IPDFGraphicsPath
+	public partial class PDFGraphicsPath : IPDFGraphicsPath
 	{
 		readonly List<BBPointF> m_oPoints = new List<BBPointF> ();
 
