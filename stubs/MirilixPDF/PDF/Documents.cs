@@ -11,7 +11,7 @@ namespace Mirilix.PDF
 {
 	public partial class Documents : IEnumerable<Document>
 	{
-		public enum DocumentOpenResultEnu { None, Open, Successful, AlreadyOpen, BadPassword, Cancelled, NotFound, Error, Failed, Invalid }
+		public enum DocumentOpenResultEnu { None, NONE, NotDeterminedYet, Open, Ok, docOpenOK, Success, Successful, DOR_Succeeded, AlreadyOpen, BadPassword, DOR_WasPasswordError, Cancelled, CANCELLED, NotFound, Error, Failed, Invalid }
 
 		readonly List<Document> m_oDocuments = new List<Document> ();
 

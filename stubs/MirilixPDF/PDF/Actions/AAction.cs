@@ -14,6 +14,12 @@ namespace Mirilix.PDF.Actions
 		/// <summary>The action that runs after this one.</summary>
 		public AAction Next { get; set; }
 
+		/// <summary>Runs the action through the document's Documents (its OnAction event) and then the next one.</summary>
+		public virtual void Execute (object pEvent, bool pIsOpenAction)
+		{
+			Document?.Documents?.RaiseAction (this, pEvent, pIsOpenAction);
+		}
+
 		public static AAction CreateAction (Document pDocument, ActionTypeEnu pType)
 		{
 			switch (pType) {

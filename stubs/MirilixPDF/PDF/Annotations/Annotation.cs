@@ -11,7 +11,7 @@ namespace Mirilix.PDF.Annotations
 {
 	public partial class Annotation
 	{
-		public enum LineEndEnum { None, Butt, ClosedArrow, OpenArrow, ROpenArrow, Diamond, Dot, Square, Circle, Slash, ReverseOpenArrow, ReverseClosedArrow, Open, ReverseOpen }
+		public enum LineEndEnum { None, Butt, ClosedArrow, OpenArrow, ROpenArrow, Diamond, Dot, Square, Circle, Slash, ReverseOpenArrow, ReverseClosedArrow, RClosedArrow, Open, ReverseOpen, Open_Arrow, Closed_Arrow }
 		public enum JustificationEnu { Left, Center, Right }
 		public enum BorderEffectEnum { None, Cloud, Cloudy, Clouds }
 		public enum BorderStyleEnu { Solid, Dashed, Inset, CloudDash, NONE }

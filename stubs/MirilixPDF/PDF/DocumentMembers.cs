@@ -1,0 +1,236 @@
+// Stand-in for the PDF engine: more of what documents, catalogs, pages and their lists keep and do, as callers use it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Actions;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Columns;
+using Mirilix.PDF.Measurement;
+using Mirilix.PDF.PDFGraphics;
+using Mirilix.PDF.PDFGraphics.Rendering;
+using Mirilix.PDF.Sequences;
+
+namespace Mirilix.PDF
+{
+	public delegate void HandlerDocumentTransaction (Document pDocument, DocumentTransaction pTransaction);
+	public delegate void HandlerPromptPassword (Document pDocument, Documents.PromptPasswordEventArgs pArgs);
+
+	/// <summary>A finished transaction: its text and the rebuild it asked for.</summary>
+	public partial class DocumentTransaction
+	{
+		public DocumentTransaction (string pText, DocTransRebuildEnum pRebuild) { Text = pText; Rebuild = pRebuild; }
+		public string Text { get; }
+		public DocTransRebuildEnum Rebuild { get; }
+	}
+
+	/// <summary>The document's information dictionary.</summary>
+	public partial class DocumentInfo
+	{
+		public string Title { get; set; }
+		public string Author { get; set; }
+		public string Subject { get; set; }
+		public string Keywords { get; set; }
+		public Dictionary<string, string> CustomInfo { get; } = new Dictionary<string, string> ();
+		public void SetCustomInfo (string pName, string pValue) => CustomInfo [pName] = pValue;
+	}
+
+	/// <summary>A review state model: its name and the states it allows.</summary>
+	public partial class AStateModel
+	{
+		public AStateModel (string pName, params string[] pStates) { Name = pName; States = pStates.ToList (); }
+		public string Name { get; }
+		public List<string> States { get; }
+		public string LookupUIText (string pState) => pState;
+	}
+
+	public partial class Documents
+	{
+		public class PromptPasswordEventArgs : EventArgs
+		{
+			public string Password { get; set; }
+			public bool Cancel { get; set; }
+		}
+
+		public event HandlerPromptPassword OnPromptPassword;
+		public event HandlerDocumentTransaction OnDocTransEnd;
+		public event HandlerAnnotation OnAnnotationBeforeAdd;
+		public event HandlerAnnotation OnAnnotationBeforeDelete;
+		public event HandlerAnnotation OnAnnotationAddCancel;
+		public event HandlerAnnotation OnFormFieldBeforeUpdate;
+		public event HandlerAnnotation OnFormFieldUpdate;
+		public event HandlerDocument OnRemoteDocumentMarkupLoadComplete;
+		public event Action<AnnotationFileAttachment> OnFileAttachmentLaunch;
+		public event Action<Document, string> OnSubmitEmailPost;
+		public event Action<Document, object> OnConstructJSExtender;
+
+		public bool IsPreviewDocs { get; set; }
+		public object GlobalPDFRes { get; set; }
+
+		/// <summary>The open document of that file, active or not.</summary>
+		public Document GetActiveAndInactiveDocument (string pPath) => this.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
+
+		public void DoDebug (string pKey, string pMessage) => Console.Error.WriteLine (pKey + ": " + pMessage);
+
+		internal void RaiseDocTransEnd (Document d, DocumentTransaction t) => OnDocTransEnd?.Invoke (d, t);
+	}
+
+	public partial class Document
+	{
+		public DocumentInfo DocumentInfo { get; } = new DocumentInfo ();
+		public Dictionary<string, AStateModel> StateModels { get; } = new Dictionary<string, AStateModel> ();
+		public Mirilix.PDF.OptionalContent.OCGroup ActiveOCGroup { get; set; }
+		public bool IsStamp { get; set; }
+		public bool IsPackage { get; set; }
+		public bool IsBusy { get; set; }
+		public bool Unloaded { get; private set; }
+		public bool IsSaveable => !ReadOnly;
+		public bool IsTempLocation => !string.IsNullOrEmpty (FullFileName) && FullFileName.StartsWith (System.IO.Path.GetTempPath (), StringComparison.Ordinal);
+		public bool SecurityEnabled => SecurityUserPasswordSet || SecurityOwnerPasswordSet;
+		public bool SecurityUserPasswordSet { get; set; }
+		public bool SecurityOwnerPasswordSet { get; set; }
+
+		public void ResetStateModels () => StateModels.Clear ();
+
+		/// <summary>Rebuilds every annotation of every page.</summary>
+		public void Rebuild ()
+		{
+			foreach (var a in Annotations.ToList ())
+				a.Rebuild ();
+		}
+
+		public void DoDirtyUpdate (bool pDirty) { if (pDirty) IsDirty = true; }
+		public void SecurityTransactionEventRebuild (bool pIsUndo) { }
+		public void SecurityTransactionEventClear (bool pAll) { }
+		public void RecoverSetup () { }
+		public void ReleaseDocument () { Unloaded = true; }
+
+		/// <summary>An unencrypted file needs no password; the stand-in reads no encrypted files.</summary>
+		public bool Authenticate (string pPassword) => !SecurityEnabled;
+
+		public void CopyDocDataForExtract (Document pSource, bool pIncludeAnnotations)
+		{
+			if (pSource == null)
+				return;
+			foreach (var kv in pSource.StateModels)
+				StateModels [kv.Key] = kv.Value;
+			foreach (var kv in pSource.DocumentInfo.CustomInfo)
+				DocumentInfo.CustomInfo [kv.Key] = kv.Value;
+		}
+	}
+
+	public partial class DocCatalog
+	{
+		public BSIColumns BSIColumns { get; private set; }
+		public BSISequences BSISequences { get; } = new BSISequences ();
+		public List<AnnotationFileAttachment> FileAttachments { get; } = new List<AnnotationFileAttachment> ();
+		public object OCProperties { get; set; }
+		public bool NeedsRendering { get; set; }
+
+		public BSIColumns CreateBSIColumns () => BSIColumns ??= new BSIColumns ();
+		public void ReloadOutline () { }
+		public void ReloadSequences () { }
+		public void ReloadStatus () { }
+		public void LoadData () { }
+	}
+
+	public partial class PageCollection
+	{
+		/// <summary>Unloads every page's text.</summary>
+		public void Unload ()
+		{
+			foreach (var p in this)
+				p.UnloadText ();
+		}
+	}
+
+	public partial class ViewPort
+	{
+		public bool Readonly { get; set; }
+		public bool IsUntitled => string.IsNullOrEmpty (Name);
+		public BBPointF LowerLeftCorner => Rect.BottomLeft;
+		public BBPointF UpperRightCorner => Rect.TopRight;
+		public void Rebuild () { }
+	}
+
+	public partial class Page
+	{
+		public enum PageStyleEnum { Normal, Blank, Graph, Lined }
+
+		public BBRectangleF TrimBox { get; set; }
+		public BBRectangleF BleedBox { get; set; }
+		public bool Loaded => true;
+		public bool TextLoaded => IsTextLoaded;
+		public bool Drawn { get; private set; }
+		public bool Disposed { get; private set; }
+		public bool IsGenericSelected { get; set; }
+		public bool HasUntitledViewports => ViewPorts.Any (v => v.IsUntitled);
+		public List<object> Spaces { get; } = new List<object> ();
+
+		public BBPointF AddPageOffset (BBPointF pPoint) => new BBPointF (pPoint.X + PageOffset.X, pPoint.Y + PageOffset.Y);
+
+		public ViewPort AddViewport ()
+		{
+			var v = new ViewPort { Rect = CropBox };
+			ViewPorts.Add (v);
+			return v;
+		}
+
+		public ViewPort AddViewPortWholePage () => ViewPortWholePage = new ViewPort { Name = "Page", Rect = CropBox };
+		public void DeleteViewPortWholePage () => ViewPortWholePage = null;
+		public bool DeleteViewport (ViewPort pViewPort) => ViewPorts.Remove (pViewPort);
+
+		/// <summary>The measure of the view port that holds the point, or the whole page's.</summary>
+		public Measure FindEmbeddedMeasure (BBPointF pPoint)
+			=> ViewPorts.FirstOrDefault (v => v.Rect.Contains (pPoint) && v.Measure != null)?.Measure ?? ViewPortWholePage?.Measure;
+
+		public void UpdatePageSetup (BBRectangleF pMediaBox, BBRectangleF pCropBox, BBRectangleF pTrimBox, BBRectangleF pBleedBox, BBRectangleF? pArtBox, float pUserUnit, int pRotate, BBPointF pOffset, bool pRebuild)
+		{
+			MediaBox = pMediaBox; CropBox = pCropBox; TrimBox = pTrimBox; BleedBox = pBleedBox; ArtBox = pArtBox;
+			UserUnit = pUserUnit; Rotate = pRotate;
+		}
+
+		public void ClearGenericSelections () => IsGenericSelected = false;
+		public void DeleteAllHeaderFooters () { }
+
+		// Drawing draws nothing; it reports success.
+		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, float pScale, float pBaseScale, DrawParams pParams) { Drawn = true; return true; }
+		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, int pRotation, float pScale, float pBaseScale, bool pDrawPage, bool pDrawAnnotations) { Drawn = true; return true; }
+		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, int pRotation, float pScale, float pBaseScale, bool pDrawPage, bool pDrawAnnotations, bool pOverrideDrawPopups, bool pDrawTextSelection, DrawParams pParams) { Drawn = true; return true; }
+	}
+}
+
+namespace Mirilix.PDF.Annotations
+{
+	public partial class PageAnnotations
+	{
+		public List<AnnotationMarkup> Markups => this.OfType<AnnotationMarkup> ().ToList ();
+
+		/// <summary>The topmost annotation whose rect holds the point.</summary>
+		public Annotation OverAnnotation (BBPointF pPoint, int pRotation, float pScale, float pBaseScale)
+			=> this.Reverse ().FirstOrDefault (a => !a.Hidden && a.Rect.Contains (pPoint));
+
+		// Z order: the list's order is the drawing order, first at the back.
+		public void BringToFront (IList<Annotation> pAnnotations, bool pInterGroup) => Reorder (pAnnotations, int.MaxValue);
+		public void SendToBack (IList<Annotation> pAnnotations, bool pInterGroup) => Reorder (pAnnotations, int.MinValue);
+		public void BringForward (IList<Annotation> pAnnotations, bool pInterGroup) => Reorder (pAnnotations, 1);
+		public void SendBackward (IList<Annotation> pAnnotations, bool pInterGroup) => Reorder (pAnnotations, -1);
+
+		void Reorder (IList<Annotation> pAnnotations, int pStep)
+		{
+			if (pAnnotations == null)
+				return;
+			var items = pStep > 0 ? pAnnotations.Reverse () : pAnnotations;
+			foreach (var a in items.ToList ()) {
+				int i = m_oItems.IndexOf (a);
+				if (i < 0)
+					continue;
+				m_oItems.RemoveAt (i);
+				int to = pStep == int.MaxValue ? m_oItems.Count : pStep == int.MinValue ? 0 : Math.Clamp (i + pStep, 0, m_oItems.Count);
+				m_oItems.Insert (to, a);
+			}
+		}
+
+		public void Draw (APDFGraphics pGraphics, BBRectangleF pClip, int pRotation, float pScale, float pBaseScale, Annotation pOnly, bool pDrawPopups) { }
+	}
+}
