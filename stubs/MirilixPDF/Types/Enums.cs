@@ -8,3 +8,9 @@ namespace Mirilix.Types.Core.Enums
 {
 	public enum MeasureCountStyleEnum { Circle, Square, Triangle, Diamond, CheckMark, Checkmark, Number, Custom }
 }
+
+namespace Mirilix.Types.Core.Enums
+{
+	[System.Flags]
+	public enum OutlineItemFlagEnu { None = 0, ItalicFlag = 1, BoldFlag = 2 }
+}

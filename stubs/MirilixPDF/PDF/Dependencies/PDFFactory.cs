@@ -45,13 +45,13 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>Runs an action for the engine; the plain one runs it at once on the calling thread.</summary>
-	public interface IInvoker
+	public partial interface IInvoker
 	{
 		void Invoke (Action pAction);
 		void BeginInvoke (Action pAction);
 	}
 
-	class DirectInvoker : IInvoker
+	partial class DirectInvoker : IInvoker
 	{
 		public static readonly DirectInvoker Instance = new DirectInvoker ();
 		public void Invoke (Action pAction) => pAction?.Invoke ();

@@ -30,7 +30,7 @@ namespace Mirilix.PDF.Fonts.RichText
 	}
 
 	/// <summary>Text and styles taken from rich text, to paste or undo.</summary>
-	public interface IRichTextCopyItem
+	public partial interface IRichTextCopyItem
 	{
 		string Text { get; }
 		List<RichTextStyleItem> Styles { get; }
@@ -57,6 +57,8 @@ namespace Mirilix.PDF.Fonts.RichText
 		public delegate void HandlerTextChange (object pSender, TextChangeArgs pArgs);
 
 		readonly List<RTChar> m_oChars = new List<RTChar> ();
+
+		void InsertChar (int pPosition, RTChar pChar) => m_oChars.Insert (pPosition, pChar);
 
 		public PDFRichText () { }
 		public PDFRichText (object pHost) { Host = pHost; }

@@ -23,6 +23,29 @@ namespace Mirilix.PDF.Measurement
 			Base = pBase; BaseUnit = pBaseUnit; Target = pTarget; TargetUnit = pTargetUnit; Precision = pPrecision;
 		}
 
+		public enum MeasureTypeEnu { Rectilinear, Geospatial }
+
+		/// <summary>Whether view ports are shown highlighted.</summary>
+		public static bool HIGHLIGHT_VIEWPORTS { get; set; }
+		public const string StrIn = "in";
+		public const string StrCm = "cm";
+		public const string StrMm = "mm";
+
+		public static event Action<Measure> OnMeasurementMigration;
+		public static event Action<Measure> OnLengthRemeasure;
+
+		public MeasureTypeEnu MeasureType { get; set; }
+
+		/// <summary>Target units per base unit of the chain's first link.</summary>
+		public float TargetUnitConversion => Base == 0 ? 1f : Target / Base;
+
+		/// <summary>A unit made of one link: the conversion and abbreviation given, at that precision (100 = two places).</summary>
+		public MeasureUnit CreateNumberFormatChain (float pConversion, string pUnit, int pPrecision)
+			=> new MeasureUnit (pUnit, TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
+
+		public bool ComparePointer (Measure pOther) => ReferenceEquals (this, pOther);
+		public void ClearYFormat () { }
+
 		public float Base { get; set; }
 		public MeasureUnit BaseUnit { get; set; }
 		public float Target { get; set; }

@@ -11,7 +11,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 	public enum PDFSmoothingMode { Default, None, AntiAlias, HighQuality, HighSpeed }
 	public enum PDFFillMode { Alternate, Alternating, Winding, WINDING }
 
-	public interface IPDFBrush
+	public partial interface IPDFBrush
 	{
 		BBColor Color { get; set; }
 	}

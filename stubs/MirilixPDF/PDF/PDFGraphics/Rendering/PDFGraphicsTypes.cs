@@ -9,7 +9,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
 	public enum PDFImageFormat { PNG, PDFImageFormatPNG, JPEG, Jpeg, Bmp, Gif, Tiff }
 	public enum PDFPixelFormat { ARGB, ARGB32, Format32bppPArgb, ThirtyTwoBitsRgbaPreMultipliedAlpha, Format8bppIndexed, Format1bppIndexed }
 
-	public interface IPDFPen
+	public partial interface IPDFPen
 	{
 		BBColor Color { get; set; }
 		float Width { get; set; }

@@ -1,0 +1,343 @@
+// Stand-in for the PDF engine: more of rich text, page text and fonts, as callers use them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Fonts.Cache.FontItem;
+using Mirilix.PDF.Fonts.RichText.Elements;
+using Mirilix.PDF.Fonts.RichText.Renderers;
+using Mirilix.PDF.PDFGraphics.Rendering;
+
+namespace Mirilix.PDF.Fonts.RichText
+{
+	public partial class RTChar
+	{
+		public enum CharTypeEnu { Normal, APPENDED, APPENDED_TEXT }
+		public CharTypeEnu CharType { get; set; }
+		/// <summary>The text element the character belongs to.</summary>
+		public TextElement Parent { get; set; }
+	}
+
+	public partial class RichTextStyleItem
+	{
+		public PDFRichText.RichTextStyleSetEnu StyleEnu => Style;
+		/// <summary>What the style sets and how values are compared; the style itself stands for both.</summary>
+		public object Setter => Style;
+		public object Comparer => Style;
+
+		public void ApplyStyle (AElement pElement) => pElement?.Styles.Add (this);
+	}
+
+	public partial interface IRichTextCopyItem
+	{
+		int TextLength { get; }
+	}
+
+	public partial class RichTextCopyItem
+	{
+		public int TextLength => Text?.Length ?? 0;
+		public List<RichTextCopyItem> Groups { get; } = new List<RichTextCopyItem> ();
+
+		/// <summary>Appends another item's text and styles (shifted past this item's text).</summary>
+		public void AddGroup (RichTextCopyItem pItem)
+		{
+			if (pItem == null)
+				return;
+			int offset = TextLength;
+			Groups.Add (pItem);
+			Text += pItem.Text;
+			Styles.AddRange (pItem.Styles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+		}
+	}
+
+	public partial class PDFRichText
+	{
+		public event HandlerTextChange OnTextChanged;
+
+		/// <summary>The element tree: a body holding spans of text.</summary>
+		public AElement Body { get; } = new BodyElement ();
+		public bool RightToLeft { get; set; }
+		public float DefaultMargin { get; set; } = 2f;
+		public bool DefaultMarginSet { get; set; }
+		public AFontItem DefaultFontItem { get; set; }
+
+		public AFontItem GetDefaultFontItem (bool pCreate) => DefaultFontItem ??= pCreate ? new StandardFontItem ("Helvetica") : null;
+
+		/// <summary>A new span at the end of the body with one empty text element.</summary>
+		public AElement AddSpan ()
+		{
+			var span = new SpanElement { Parent = Body };
+			var text = new TextElement (string.Empty) { Parent = span };
+			span.Children.Add (text);
+			Body.Children.Add (span);
+			return span;
+		}
+
+		public void Add (string pText) => Insert (Count, pText);
+
+		public void InsertUnsafe (int pPosition, RTChar pChar, bool pRaise)
+		{
+			InsertChar (Math.Clamp (pPosition, 0, Count), pChar);
+			if (pRaise)
+				DoTextChanged (pPosition, 0, 1);
+		}
+
+		/// <summary>Inserts the copied text at the position with the styles it was copied with.</summary>
+		public void Paste (IRichTextCopyItem pItem, int pPosition)
+		{
+			if (pItem == null)
+				return;
+			Insert (pPosition, pItem.Text);
+			foreach (var s in pItem.Styles)
+				SetStyle (s.Style, s.Value, pPosition + s.Start, pPosition + s.End);
+		}
+
+		public RichTextStyleItem GetRichTextStyleItem (RichTextStyleSetEnu pStyle, object pValue) => new RichTextStyleItem (pStyle, pValue, 0, Count);
+
+		/// <summary>The elements of the characters from pStart up to pEnd.</summary>
+		public List<AElement> GetElementsInRange (int pStart, int pEnd)
+		{
+			var list = new List<AElement> ();
+			for (int i = Math.Max (0, pStart); i < Math.Min (pEnd, Count); i++) {
+				var p = this [i].Parent;
+				if (p != null && !list.Contains (p))
+					list.Add (p);
+			}
+			return list;
+		}
+
+		public void DoTextChanged (int pStart, int pRemoved, int pAdded) => OnTextChanged?.Invoke (this, new TextChangeArgs (GetFlatText ()));
+
+		/// <summary>The text as XML: a body element with the text.</summary>
+		public string SaveXML ()
+		{
+			var sb = new StringBuilder ();
+			using (var w = XmlWriter.Create (sb, new XmlWriterSettings { OmitXmlDeclaration = true })) {
+				w.WriteStartElement ("body");
+				w.WriteString (GetFlatText ());
+				w.WriteEndElement ();
+			}
+			return sb.ToString ();
+		}
+
+		public void LoadXML (string pXml)
+		{
+			var doc = new XmlDocument ();
+			doc.LoadXml (pXml);
+			LoadFlatText (doc.DocumentElement?.InnerText ?? string.Empty);
+		}
+
+		// Rendering draws nothing.
+		public void Render (APDFGraphics pGraphics, ARTRenderer pRenderer, ARTRenderer.RenderModeEnu pMode, ARTRenderer.DisplayModeEnu pDisplay) { }
+		public void RenderOntoPage (ARTRenderer pRenderer, Page pPage, BBRectangleF pRect) { }
+	}
+}
+
+namespace Mirilix.PDF.Fonts.RichText.Elements
+{
+	public partial class AElement
+	{
+		public List<RichTextStyleItem> Styles { get; } = new List<RichTextStyleItem> ();
+		public bool MarginSet { get; set; }
+		public bool Underline { get; set; }
+		public bool LineThrough { get; set; }
+		public bool Superscript { get; set; }
+		public bool Subscript { get; set; }
+		public string FontFamily { get; set; } = "Helvetica";
+		public int FontStyle { get; set; }
+		public float FontSize { get; set; } = 12f;
+		public Annotation.JustificationEnu Justification { get; set; }
+		public BBColor Color { get; set; } = BBColor.Black;
+		public AFontItem FontItem { get; set; }
+
+		public TextElement AddTextElement ()
+		{
+			var t = new TextElement (string.Empty) { Parent = this };
+			Children.Add (t);
+			return t;
+		}
+
+		public List<RichTextStyleItem> GetStylesForCopy () => Styles.ToList ();
+	}
+
+	public partial class BodyElement : AElement { }
+
+	public partial class SpanElement : AElement { }
+
+	public partial class TextElement
+	{
+		public RTChar Add (char pChar)
+		{
+			Value += pChar;
+			return new RTChar (pChar) { Parent = this };
+		}
+
+		/// <summary>A new span before this element's span, for the character.</summary>
+		public AElement InsertSpanBefore (RTChar pChar)
+		{
+			var span = new SpanElement { Parent = Parent?.Parent };
+			var siblings = Parent?.Parent?.Children;
+			if (siblings != null)
+				siblings.Insert (Math.Max (0, siblings.IndexOf (Parent)), span);
+			return span;
+		}
+	}
+}
+
+namespace Mirilix.PDF.Fonts.RichText.Renderers
+{
+	public partial class ARTRenderer
+	{
+		public enum RenderModeEnu { Render, RenderAppearance, SkiaSharp }
+	}
+}
+
+namespace Mirilix.PDF.Fonts.TextData.TextCommand
+{
+	/// <summary>A text-showing command of the page's content, with the characters it shows.</summary>
+	public partial class APDFTextCommand
+	{
+		public APDFTextCommand (PDFTextData pData) { PDFTextData = pData; }
+		public PDFTextData PDFTextData { get; }
+		public APDFTextCommand Next { get; set; }
+	}
+}
+
+namespace Mirilix.PDF.Fonts.TextData
+{
+	using Mirilix.PDF.Fonts.TextData.TextCommand;
+
+	public partial class PDFTextChar
+	{
+		[Flags]
+		public enum SpecialTypeEnum { None = 0, Space = 1, Newline = 2, NewLine = 2 }
+
+		public APDFTextCommand TextCommand { get; set; }
+		public string Unicode => Char.ToString ();
+
+		/// <summary>The caret line at the character's left edge (or right edge for a phantom cursor after it).</summary>
+		public BBPointF[] GetCursor (bool pAfter)
+		{
+			float x = pAfter ? Rect.Right : Rect.Left;
+			return new [] { new BBPointF (x, Rect.Top), new BBPointF (x, Rect.Bottom) };
+		}
+	}
+
+	public partial class PDFTextSelectionMetric
+	{
+		public BBPointF StartPoint { get; set; }
+		public BBPointF EndPoint { get; set; }
+		public float Ascent { get; set; }
+		public float Descent { get; set; }
+		public BBRectangleF Bounds => Rects.Count == 0 ? BBRectangleF.Empty : Rects.Aggregate (BBRectangleF.Union);
+
+		public void UpdateSelection (IPDFGraphicsPath pPath) { if (pPath != null) Rects.Add (pPath.GetBounds ()); }
+
+		public IPDFGraphicsPath GetPath ()
+		{
+			var p = new PDFGraphicsPath ();
+			foreach (var r in Rects)
+				p.AddRectangle (r);
+			return p;
+		}
+
+		public bool DoQuadPoints (Page pPage) => Rects.Count > 0;
+	}
+
+	public partial class PDFTextData
+	{
+		public PDFTextChar First => Characters.FirstOrDefault ();
+		public APDFTextCommand FirstCommand => Characters.FirstOrDefault ()?.TextCommand;
+
+		public void ClearTextSelectedFlag () => ClearSelection ();
+
+		public CharacterOrderEnum CompareOrder (PDFTextChar pA, PDFTextChar pB)
+		{
+			int a = Characters.IndexOf (pA), b = Characters.IndexOf (pB);
+			if (a < 0 || b < 0)
+				return CharacterOrderEnum.Unknown;
+			return a < b ? CharacterOrderEnum.Forwards : a > b ? CharacterOrderEnum.Reverse : CharacterOrderEnum.Starts;
+		}
+
+		/// <summary>The characters of the word the character is in (up to spaces and line ends).</summary>
+		public List<PDFTextChar> GetWord (PDFTextChar pChar)
+		{
+			int i = Characters.IndexOf (pChar);
+			var word = new List<PDFTextChar> ();
+			if (i < 0 || char.IsWhiteSpace (pChar.Char))
+				return word;
+			int s = i, e = i;
+			while (s > 0 && !char.IsWhiteSpace (Characters [s - 1].Char)) s--;
+			while (e < Characters.Count - 1 && !char.IsWhiteSpace (Characters [e + 1].Char)) e++;
+			return Characters.GetRange (s, e - s + 1);
+		}
+
+		/// <summary>A link under the point: the stand-in reads no page text, so none is found unless characters were given.</summary>
+		public bool TryFindHyperlink (BBPointF pPoint, out string pURL)
+		{
+			var c = Characters.FirstOrDefault (ch => ch.Rect.Contains (pPoint));
+			var word = c == null ? null : new string (GetWord (c).Select (w => w.Char).ToArray ());
+			pURL = word != null && (word.StartsWith ("http://", StringComparison.OrdinalIgnoreCase) || word.StartsWith ("https://", StringComparison.OrdinalIgnoreCase) || word.StartsWith ("www.", StringComparison.OrdinalIgnoreCase)) ? word : null;
+			return pURL != null;
+		}
+
+		/// <summary>True when the text holds every term (whole words only when asked).</summary>
+		public static bool StringContains (string pText, IEnumerable<string> pTerms, bool pCaseSensitive, bool pWholeWords)
+		{
+			if (pText == null || pTerms == null)
+				return false;
+			var cmp = pCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			foreach (var term in pTerms) {
+				if (string.IsNullOrEmpty (term))
+					continue;
+				bool found = false;
+				for (int i = pText.IndexOf (term, cmp); i >= 0 && !found; i = pText.IndexOf (term, i + 1, cmp)) {
+					bool startOk = i == 0 || !char.IsLetterOrDigit (pText [i - 1]);
+					bool endOk = i + term.Length >= pText.Length || !char.IsLetterOrDigit (pText [i + term.Length]);
+					found = !pWholeWords || (startOk && endOk);
+				}
+				if (!found)
+					return false;
+			}
+			return true;
+		}
+	}
+}
+
+namespace Mirilix.PDF.Fonts.Cache.FontItem
+{
+	public partial class AFontItem
+	{
+		public float Size { get; set; } = 12f;
+		/// <summary>No font file is read, so the ascent is taken as 0.8 of the size.</summary>
+		public float Ascent => Size * 0.8f;
+		public Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.IBBFont Font => new Mirilix.PDF.Dependencies.PDFFont (FamilyName, Size, Bold, Italic);
+
+		public void SaveSettings (XmlWriter pWriter)
+		{
+			pWriter.WriteStartElement ("Font");
+			pWriter.WriteAttributeString ("Family", FamilyName);
+			pWriter.WriteAttributeString ("Bold", Bold.ToString ());
+			pWriter.WriteAttributeString ("Italic", Italic.ToString ());
+			pWriter.WriteEndElement ();
+		}
+
+		public static AFontItem FromXML (Documents pDocuments, XmlNode pNode)
+		{
+			var e = pNode as XmlElement;
+			if (e == null)
+				return null;
+			bool.TryParse (e.GetAttribute ("Bold"), out var bold);
+			bool.TryParse (e.GetAttribute ("Italic"), out var italic);
+			return new StandardFontItem (e.GetAttribute ("Family"), bold, italic);
+		}
+	}
+
+	public partial class SystemFontItemCollection
+	{
+		public IEnumerable<SystemFontItem> FontItems => this;
+	}
+}
