@@ -13,6 +13,23 @@ namespace ElriLio.UIControls
 	[Register ("BBStyledColorPickerButton")]
 	public class BBStyledColorPickerButton : NSButton, IStyledView
 	{
+		private CGSize _buttonSize;
+
+		/// <summary>
+		/// The size the button asks the layout for; until it is set the button has no size of its
+		/// own.
+		/// </summary>
+		public CGSize ButtonSize
+		{
+			get { return _buttonSize; }
+			set { _buttonSize = value; }
+		}
+
+		public override CGSize IntrinsicContentSize
+		{
+			get { return _buttonSize.Equals(CGSize.Empty) ? base.IntrinsicContentSize : _buttonSize; }
+		}
+
 		[Export("initWithCoder:")]
 		public BBStyledColorPickerButton (NSCoder pCoder) : base(pCoder)
 		{

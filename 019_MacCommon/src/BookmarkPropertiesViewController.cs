@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AppKit;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.Interfaces;
 using ElriLio.UIControls;

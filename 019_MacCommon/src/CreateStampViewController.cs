@@ -4,6 +4,7 @@ using Foundation;
 using System;
 using AppKit;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using ElriLio.UIControls;
 using Xamarin.Forms.Mac;
 

@@ -87,7 +87,7 @@ namespace Mac.Common
 		/// Passing true to the base constructor and registering only the Default state gives every
 		/// state the same bold primary-text font on a clear background.
 		/// </summary>
-		class BoldLabelStyle : Style, ILabelStyle
+		class BoldLabelStyle : ElriLio.UIControls.Style, ILabelStyle
 		{
 			public BoldLabelStyle () : base (true)
 			{

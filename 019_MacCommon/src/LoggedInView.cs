@@ -9,6 +9,7 @@ using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Manager;
 using ValviDor.ViewModel.Core;

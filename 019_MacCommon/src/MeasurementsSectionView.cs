@@ -6,6 +6,7 @@ using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using System.Collections.Generic;
 using ElriLio.UIControls;
 using ObjCRuntime;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using Mirilix.Core.Utils;
 using Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;

@@ -12,6 +12,14 @@ namespace MacUIControls
 	{
 		private BBLabel m_oTitle;
 		private NSView m_oView;
+
+		/// <summary>
+		/// The section's view, to the right of the title.
+		/// </summary>
+		public NSView BoxView
+		{
+			get { return m_oView; }
+		}
 		private NSBox m_oBottomBorder;
 
 		/// <summary>

@@ -221,6 +221,37 @@ namespace MacUIControls
 		}
 
 		/// <summary>
+		/// Horizontal insets as above, at the given priority (1000 is required).
+		/// </summary>
+		public static void ApplyHorizontalPaddingConstraint(this NSView pParent, NSView pChild, float pHorizontalPadding, float pPriority)
+		{
+			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pParent, pChild }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
+			string layoutFormat = string.Format("|-{0}-[Child]-{0}-|", pHorizontalPadding);
+			NSLayoutConstraint[] horizontalFill = NSLayoutConstraint.FromVisualFormat(layoutFormat, 0, new NSDictionary(), dictionary);
+			foreach (NSLayoutConstraint constraint in horizontalFill)
+			{
+				constraint.Priority = pPriority;
+			}
+			pParent.AddConstraints(horizontalFill);
+		}
+
+		/// <summary>
+		/// Makes pChild as wide as pParent.
+		/// </summary>
+		public static void ApplyEqualWidthConstraint(this NSView pParent, NSView pChild)
+		{
+			ApplyEqualWidthConstraint(pParent, pChild, pParent);
+		}
+
+		/// <summary>
+		/// Puts pChild's bottom edge on pParent's bottom edge.
+		/// </summary>
+		public static void SetPositionFromBottom(this NSView pParent, NSView pChild)
+		{
+			SetPositionFromBottom(pParent, pChild, 0);
+		}
+
+		/// <summary>
 		/// Stacks the views top to bottom in the given order, each pSpacing below the one before.
 		/// The first view's own top is left to the caller.
 		/// </summary>

@@ -15,6 +15,11 @@ namespace MacUIControls
 		private BBLabel m_oTitle;
 		private NSView m_oView;
 
+		public BBLabel HeaderLabel
+		{
+			get { return m_oTitle; }
+		}
+
 		public SectionView(string pTitle, NSView pView, bool pSeparator)
 		{
 			TranslatesAutoresizingMaskIntoConstraints = false;

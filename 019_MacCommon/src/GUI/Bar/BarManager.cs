@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using System;
 using System.Linq;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework;
 using Mirilix.Framework.Menu;
