@@ -66,6 +66,15 @@ namespace Xamarin.Forms.Mac
             bindableCollection.SetBinding("SelectedObject", sourcePath, sourceObject, updateSourceEventName, mode: mode);
         }
 
+        /// <summary>
+        /// With no mode given the selection is bound both ways, so a pick in the control reaches
+        /// the source and a change in the source selects the item.
+        /// </summary>
+        public static void BindSelectedItem<TCollection>(this IBindableCollection<TCollection> bindableCollection, string sourcePath, object sourceObject)
+        {
+            BindSelectedItem(bindableCollection, sourcePath, sourceObject, BindingMode.TwoWay);
+        }
+
         public static void BindSelectedItem<TSource, TCollection>(this IBindableCollection<TCollection> bindableCollection, Expression<Func<TSource, object>> sourcePathGetter, object sourceObject, BindingMode mode, string updateSourceEventName = null)
         {
             bindableCollection.SetNestedBinding("SelectedObject", sourcePathGetter, sourceObject, updateSourceEventName, mode: mode);

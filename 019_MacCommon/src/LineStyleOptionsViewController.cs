@@ -94,8 +94,8 @@ namespace Mac.Common
                         
             _bindings.Add(_sizeLabel.SetOneWayBinding(nameof(_sizeLabel.StringValue), nameof(CoreLocBind.Strings.StrSizeColon), CoreLocBind.Strings));
 
-            _bindings.Add(_sizeUpDownField.SetTwoWayBinding(nameof(_sizeUpDownField.StringValue), lineStyleCloudSizePath, sourceObject:pLineStyleComponent.SourceObject,targetEvent: NSControlsAndCellsEventNames.EditingEnded, converter: new NullableDecimalAndFloatConverter(_cloudSizeFieldFormatter)));
-            _bindings.Add(_sizeUpDownStepper.SetTwoWayBinding(nameof(_sizeUpDownStepper.FloatValue), lineStyleCloudSizePath, sourceObject:pLineStyleComponent.SourceObject, targetEvent: NSControlsAndCellsEventNames.Activated));
+            _bindings.Add(_sizeUpDownField.SetTwoWayBinding(nameof(_sizeUpDownField.StringValue), lineStyleCloudSizePath, sourceObject:pLineStyleComponent.SourceObject,updateSourceEventName: NSControlsAndCellsEventNames.EditingEnded, converter: new NullableDecimalAndFloatConverter(_cloudSizeFieldFormatter)));
+            _bindings.Add(_sizeUpDownStepper.SetTwoWayBinding(nameof(_sizeUpDownStepper.FloatValue), lineStyleCloudSizePath, sourceObject:pLineStyleComponent.SourceObject, updateSourceEventName: NSControlsAndCellsEventNames.Activated));
 
             _cloudSizeFieldFormatter.Minimum = pLineStyleComponent.MinimumCloudSize;
             _cloudSizeFieldFormatter.Maximum = pLineStyleComponent.MaximumCloudSize;
@@ -104,7 +104,7 @@ namespace Mac.Common
             _sizeUpDownStepper.MaxValue = pLineStyleComponent.MaximumCloudSize;
             _sizeUpDownStepper.ValueWraps = false;
 
-            _bindings.Add(_invertedCheckbox.SetTwoWayBinding(nameof(_invertedCheckbox.State), lineStyleInvertedPath, sourceObject:pLineStyleComponent.SourceObject, targetEvent: NSControlsAndCellsEventNames.Activated, converter: new NullableBoolCellStateConverter()));
+            _bindings.Add(_invertedCheckbox.SetTwoWayBinding(nameof(_invertedCheckbox.State), lineStyleInvertedPath, sourceObject:pLineStyleComponent.SourceObject, updateSourceEventName: NSControlsAndCellsEventNames.Activated, converter: new NullableBoolCellStateConverter()));
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.AttachmentIcon
             if (ItemsSource != null)
             {
                 //The images are rebuilt every time so the dropdown list reflects the color change
-                ReloadItems(updateDropDownItemsOnly: true);
+                ReloadItems(true);
             }
         }
 

@@ -96,14 +96,14 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
          // Clears any leftover text before the two-way binding pushes the current subject.
          SubjectTextField.StringValue = string.Empty;
 
-         _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", source: CoreLocBind.Strings));
+         _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", sourceObject: CoreLocBind.Strings));
          _bindings.Add(SubjectTextField.SetTwoWayBinding(
             "StringValue", pComponent.SubjectPath, source: pComponent.SourceObject, aTargetNullValue: "Activated"));
 
-         _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", source: CoreLocBind.Strings));
+         _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", sourceObject: CoreLocBind.Strings));
 
          LayersDataSource layersDataSource = pComponent.LayersDataSourceObject;
-         _bindings.Add(_layersDropdownButton.SetOneWayBinding("ItemsSource", "Items", source: layersDataSource));
+         _bindings.Add(_layersDropdownButton.SetOneWayBinding("ItemsSource", "Items", sourceObject: layersDataSource));
          LayerItemConverter converter = new LayerItemConverter(layersDataSource);
          _bindings.Add(_layersDropdownButton.SetTwoWayBinding(
             "SelectedObject", pComponent.LayerPath, source: pComponent.SourceObject, aTargetNullValue: "Activated", converter: converter));
@@ -115,7 +115,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
          _addToToolchestDropdownButton.SelectionChangedCommand = _addToToolchestCommand;
          // Only the enabled state follows the component. The items and command are fixed when the
          // view appears.
-         _bindings.Add(_addToToolchestDropdownButton.SetOneWayBinding("Enabled", nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.CanAddToToolChest), source:pComponent));
+         _bindings.Add(_addToToolchestDropdownButton.SetOneWayBinding("Enabled", nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.CanAddToToolChest), sourceObject: pComponent));
 
          _bindings.Add(_setAsDefaultButton.BindToCommand(this, nameof(SetAsDefaultCommand)));
          _bindings.Add(_layersDropdownButton.CreateNewLayerMenuItem.BindToCommand(pComponent, nameof(pComponent.CreateNewLayerCommand), nameof(pComponent.SourceObject), pComponent));
