@@ -1,9 +1,11 @@
 // Stand-in for the PDF engine: PDFFactory, which holds the platform's factory (Worker) that the engine calls back.
 using System;
+using System.Collections.Generic;
+using Mirilix.PDF.Fonts.Cache.FontItem;
 
 namespace Mirilix.PDF.Dependencies
 {
-	public static class PDFFactory
+	public static partial class PDFFactory
 	{
 		/// <summary>The factory the platform installed with Create.</summary>
 		public static AFactoryComponents Worker { get; private set; }
@@ -15,7 +17,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>What the engine asks of the platform. The platform's subclass answers the licence checks; nothing here passes them.</summary>
-	public abstract class AFactoryComponents
+	public abstract partial class AFactoryComponents
 	{
 		readonly Events m_oEvents = new Events ();
 		readonly Lazy<FontCache> m_oFontCache = new Lazy<FontCache> (() => new FontCache ());
@@ -43,25 +45,38 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>Runs an action for the engine; the plain one runs it at once on the calling thread.</summary>
-	public interface IInvoker
+	public partial interface IInvoker
 	{
 		void Invoke (Action pAction);
 		void BeginInvoke (Action pAction);
 	}
 
-	class DirectInvoker : IInvoker
+	partial class DirectInvoker : IInvoker
 	{
 		public static readonly DirectInvoker Instance = new DirectInvoker ();
 		public void Invoke (Action pAction) => pAction?.Invoke ();
 		public void BeginInvoke (Action pAction) => pAction?.Invoke ();
 	}
 
-	/// <summary>The fonts the engine knows by name.</summary>
-	public class FontCache
+	/// <summary>The fonts the engine knows: the 14 standard PDF fonts; no system fonts are read here.</summary>
+	public partial class FontCache
 	{
-		public string Helvetica => "Helvetica";
-		public string[] Standard => new [] { "Courier", "Helvetica", "Times-Roman", "Symbol", "ZapfDingbats" };
-		public string[] SystemFonts => Array.Empty<string> ();
-		public string[] SystemFontCollections => Array.Empty<string> ();
+		readonly Dictionary<string, StandardFontItem> m_oStandard = new Dictionary<string, StandardFontItem> ();
+
+		public FontCache ()
+		{
+			foreach (var family in new [] { "Courier", "Helvetica", "Times" })
+				foreach (var (bold, italic) in new [] { (false, false), (true, false), (false, true), (true, true) }) {
+					var f = new StandardFontItem (family, bold, italic);
+					m_oStandard [f.Name] = f;
+				}
+			m_oStandard ["Symbol"] = new StandardFontItem ("Symbol");
+			m_oStandard ["ZapfDingbats"] = new StandardFontItem ("ZapfDingbats");
+		}
+
+		public StandardFontItem Helvetica => m_oStandard ["Helvetica"];
+		public IReadOnlyDictionary<string, StandardFontItem> Standard14Fonts => m_oStandard;
+		public IReadOnlyDictionary<string, SystemFontItem> SystemFonts { get; } = new Dictionary<string, SystemFontItem> ();
+		public IReadOnlyDictionary<string, SystemFontItemCollection> SystemFontCollections { get; } = new Dictionary<string, SystemFontItemCollection> ();
 	}
 }
