@@ -30,7 +30,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Framework.Redline;
 using Mirilix.PDF.Diagnostics;
 using AppKit;
-using Mirilix.Core.Utilities.Mac;
 using CoreGraphics;
 
 namespace Mac.Common

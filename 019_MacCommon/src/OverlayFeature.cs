@@ -7,7 +7,6 @@ using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Utilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Application;
-using Mirilix.Core.Utilities.Command;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
 using Mirilix.Framework.Attachments;

@@ -38,7 +38,6 @@ using Mirilix.Airwolf.iOSFramework.Framework.Appearance.FunctionColor;
 using Mirilix.Airwolf.iOSFramework.Models;
 using Mirilix.Core.UserInterface.Core;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Core;
 using ElriLio.Foundation.Logging;
 using ElriLio.Telemetry;
 using ValviDor.ModernApplication.Core;

@@ -14,8 +14,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.Language;
-using Mirilix.Core.Utilities.Worker;
 using Mirilix.Framework;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Actions;

@@ -3,7 +3,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework.User;
 using Mirilix.Apple.Resources;
 using PlatformCommon;
-using Mirilix.Core.Utilities.Logger;
 using Mirilix.MacCommon.Properties;
 using Mac.Common.Application;
 using Mirilix.Framework.Views;

@@ -4,7 +4,6 @@ using Mirilix.PDF.Framework.User;
 using Mirilix.Apple.Resources;
 using PlatformCommon;
 using Mirilix.MacCommon.Properties;
-using Mirilix.Core.Utilities.Logger;
 using Mac.Common.Application;
 using Mirilix.Framework.Views;
 

@@ -1,6 +1,5 @@
 using System;
 using Mirilix.MacCommon.Properties;
-using Mirilix.Core.Utilities.Logger;
 using Mac.Common.Application;
 using PlatformCommon;
 using Mirilix.Apple.Resources;

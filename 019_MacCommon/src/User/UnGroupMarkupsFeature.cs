@@ -1,7 +1,6 @@
 using System;
 using Mirilix.PDF.Framework.User;
 using Mirilix.Apple.Resources;
-using Mirilix.Core.Utilities.Logger;
 using Mirilix.PDF;
 using PlatformCommon;
 using Mirilix.Framework.Views;

@@ -6,7 +6,6 @@ using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.PDF.XFA;
-using Mirilix.Core.Utilities.Metrics.XML;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.PDF.PDFGraphics.Rendering;

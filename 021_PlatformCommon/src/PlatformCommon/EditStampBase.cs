@@ -7,12 +7,9 @@ using Mirilix.Core.Application.Xamarin;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Framework.DocumentView.Xamarin;
 using Mirilix.Core.Framework.Xamarin;
-using Mirilix.Core.Utilities.Abstract;
-using Mirilix.Core.Utilities.Logging;
 using ValviDor.Model.Core.Accessors;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Graphics.Xamarin;
-using Mirilix.Core.Utilities.Xamarin;
 
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Security;

@@ -7,7 +7,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Cursors;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
-using Mirilix.Core.Utilities.BBStudio;
 namespace PlatformCommon
 {
     /// <summary>

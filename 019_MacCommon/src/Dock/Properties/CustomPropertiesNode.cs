@@ -2,7 +2,6 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Tabs.Properties;
 using Mirilix.Apple.Resources;
 using Platform.Common.Dock.Properties;
-using Mirilix.Core.Utilities.Nullable;
 using AppKit;
 
 namespace Mac.Common.Dock.Properties

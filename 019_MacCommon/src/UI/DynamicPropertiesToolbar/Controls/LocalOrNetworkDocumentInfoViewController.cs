@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using AppKit;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Utilities.Collections;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Foundation;

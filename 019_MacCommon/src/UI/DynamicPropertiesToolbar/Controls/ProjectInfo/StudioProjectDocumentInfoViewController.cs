@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Utilities.Collections;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Foundation;

@@ -13,7 +13,6 @@ using System.Reflection;
 using Mirilix.Framework;
 using Mirilix.PDF.Properties;
 using Mirilix.Core.DIContainer;
-using Mirilix.Core.Utilities.Security;
 using VeldaTix;
 using Mirilix.PDF.PDFTypes;
 #endregion // Using Directives
