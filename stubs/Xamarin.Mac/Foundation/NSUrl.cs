@@ -20,6 +20,7 @@ namespace Foundation
 
 		public static NSUrl FromFilename(string path) => new NSUrl(path, System.IO.Directory.Exists(path));
 
+
 		public static NSUrl CreateFileUrl(string path, bool isDir, NSUrl relativeToUrl) => new NSUrl(path, isDir);
 
 		public static readonly NSString IsExcludedFromBackupKey = new NSString("NSURLIsExcludedFromBackupKey");
