@@ -62,8 +62,11 @@ namespace AppKit
 				Console.Error.WriteLine("The main nib \"" + nib + "\" could not be loaded.");
 			if (app.Delegate == null)
 				Console.Error.WriteLine("No application delegate: the class registered as \"AppDelegate\" is not in the build. Menu commands are still read.");
+			app.m_arguments = args ?? new string[0];
 			app.Run();
 		}
+
+		string[] m_arguments = new string[0];
 
 		public NSApplicationDelegate Delegate { get; set; }
 
@@ -102,6 +105,9 @@ namespace AppKit
 			Notify(d => d.WillFinishLaunching(Note("NSApplicationWillFinishLaunchingNotification")), "WillFinishLaunching");
 			Notify(d => d.DidFinishLaunching(Note("NSApplicationDidFinishLaunchingNotification")), "DidFinishLaunching");
 			ActivateIgnoringOtherApps(true);
+			var files = m_arguments.Where(a => !a.StartsWith("-", StringComparison.Ordinal) && System.IO.File.Exists(a)).Select(System.IO.Path.GetFullPath).ToArray();
+			if (files.Length > 0)
+				Notify(d => d.OpenFiles(this, files), "OpenFiles");
 
 			var reader = new Thread(ReadCommands) { IsBackground = true, Name = "stdin commands" };
 			reader.Start();
@@ -126,16 +132,45 @@ namespace AppKit
 			}
 		}
 
+		readonly System.Collections.Concurrent.BlockingCollection<string> m_lines = new System.Collections.Concurrent.BlockingCollection<string>();
+
+		/// <summary>Standard input, a line at a time: each line is queued and a turn of the main loop runs it as a
+		/// command, unless a modal prompt (ReadInputLine) has taken it first.</summary>
 		void ReadCommands()
 		{
 			string line;
 			while ((line = Console.In.ReadLine()) != null)
 			{
-				string command = line.Trim();
-				if (command.Length > 0)
-					MainLoop.Post(() => RunCommand(command));
+				string text = line.Trim();
+				if (text.Length == 0)
+					continue;
+				m_lines.Add(text);
+				MainLoop.Post(() =>
+				{
+					string command;
+					if (m_lines.TryTake(out command))
+						RunCommand(command);
+				});
 			}
+			m_lines.CompleteAdding();
 			MainLoop.Post(() => TerminateNow());
+		}
+
+		/// <summary>For a modal panel or alert that needs an answer: prints the prompt and takes the next line of
+		/// standard input (null at the end of input, or when no command loop runs).</summary>
+		internal string ReadInputLine(string prompt)
+		{
+			if (!Running)
+				return null;
+			Console.Out.WriteLine(prompt);
+			try
+			{
+				return m_lines.Take();
+			}
+			catch (InvalidOperationException)
+			{
+				return null;
+			}
 		}
 
 		/// <summary>Runs one command line: "menu", "quit", or a menu path such as "File > Open…".</summary>
