@@ -9,14 +9,14 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 {
 	public enum APDFGraphicsType { NotSet, None, Screen, Print, PrintPrecise, Buffer, GraphicsContext, Quartz2D, Vector, AntiAliased }
 	public enum PDFSmoothingMode { Default, None, AntiAlias, HighQuality, HighSpeed }
-	public enum PDFFillMode { Alternate, Winding }
+	public enum PDFFillMode { Alternate, Alternating, Winding, WINDING }
 
-	public interface IPDFBrush
+	public partial interface IPDFBrush
 	{
 		BBColor Color { get; set; }
 	}
 
-	public class PDFPen : IPDFPen
+	public partial class PDFPen : IPDFPen
 	{
 		public PDFPen (BBColor pColor, float pWidth) { Color = pColor; Width = pWidth; }
 		public BBColor Color { get; set; }
@@ -24,13 +24,13 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public float[] DashPattern { get; set; }
 	}
 
-	public class PDFBrush : IPDFBrush
+	public partial class PDFBrush : IPDFBrush
 	{
 		public PDFBrush (BBColor pColor) { Color = pColor; }
 		public BBColor Color { get; set; }
 	}
 
-	public class APDFGraphics : IDisposable
+	public partial class APDFGraphics : IDisposable
 	{
 		/// <summary>The state PushGS saves and PopGS restores.</summary>
 		class GraphicsState

@@ -1,0 +1,16 @@
+// Stand-in for the PDF engine's shared types: the enumerations of Mirilix.Types.Core.Enums, with the values callers name.
+namespace Mirilix.Types.Core.Enums
+{
+	public enum UnitsEnu { None, Points, Point, Pt, Inches, Inch, In, PicasDecimal, PicaInch, MillimetersCentimeters, Millimeter, Mm, Centimeter, Cm, M }
+}
+
+namespace Mirilix.Types.Core.Enums
+{
+	public enum MeasureCountStyleEnum { Circle, Square, Triangle, Diamond, CheckMark, Checkmark, Number, Custom }
+}
+
+namespace Mirilix.Types.Core.Enums
+{
+	[System.Flags]
+	public enum OutlineItemFlagEnu { None = 0, ItalicFlag = 1, BoldFlag = 2 }
+}
