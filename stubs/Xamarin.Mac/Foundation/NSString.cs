@@ -27,9 +27,6 @@ namespace Foundation
 
 		public override string ToString() => m_value;
 
-		/// <summary>No text is laid out here, so text takes no room.</summary>
-		public CoreGraphics.CGSize StringSize(NSDictionary attributes) => CoreGraphics.CGSize.Empty;
-
 		public override string Description => m_value;
 
 		public NSString PathExtension => new NSString(System.IO.Path.GetExtension(m_value).TrimStart('.'));
