@@ -14,6 +14,7 @@ namespace ImageIO
 		readonly string m_path;
 		readonly string m_type;
 		readonly List<(CGImageSource, int)> m_images = new List<(CGImageSource, int)>();
+		readonly List<CoreGraphics.CGImage> m_cgImages = new List<CoreGraphics.CGImage>();
 
 		CGImageDestination(string path, string type)
 		{
@@ -28,6 +29,8 @@ namespace ImageIO
 
 		public void AddImage(CGImageSource source, int index) => AddImage(source, index, null);
 
+		public void AddImage(CoreGraphics.CGImage image, NSDictionary properties) => m_cgImages.Add(image);
+
 		public bool Close()
 		{
 			SKEncodedImageFormat format;
@@ -38,6 +41,8 @@ namespace ImageIO
 				case "org.webmproject.webp": format = SKEncodedImageFormat.Webp; break;
 				default: return false;
 			}
+			if (m_cgImages.Count > 0)
+				return Write(m_cgImages[0], format);
 			if (m_images.Count == 0)
 				return false;
 			var (source, index) = m_images[0];
@@ -57,6 +62,36 @@ namespace ImageIO
 						return true;
 					}
 				}
+			}
+		}
+
+		/// <summary>Encodes an 8-bit RGBA (or RGBX) image from its pixel bytes.</summary>
+		bool Write(CoreGraphics.CGImage image, SKEncodedImageFormat format)
+		{
+			if (image.BitsPerComponent != 8 || image.BitsPerPixel != 32)
+				return false;
+			var alpha = image.AlphaInfo == CoreGraphics.CGImageAlphaInfo.NoneSkipLast || image.AlphaInfo == CoreGraphics.CGImageAlphaInfo.None ? SKAlphaType.Opaque : SKAlphaType.Premul;
+			var info = new SKImageInfo((int)image.Width, (int)image.Height, SKColorType.Rgba8888, alpha);
+			var bytes = image.DataProvider.CopyData().ToArray();
+			var handle = System.Runtime.InteropServices.GCHandle.Alloc(bytes, System.Runtime.InteropServices.GCHandleType.Pinned);
+			try
+			{
+				using (var bitmap = new SKBitmap())
+				{
+					if (!bitmap.InstallPixels(info, handle.AddrOfPinnedObject(), (int)image.BytesPerRow))
+						return false;
+					using (var data = bitmap.Encode(format, 90))
+					{
+						if (data == null)
+							return false;
+						File.WriteAllBytes(m_path, data.ToArray());
+						return true;
+					}
+				}
+			}
+			finally
+			{
+				handle.Free();
 			}
 		}
 
