@@ -1,7 +1,7 @@
 // Stand-in for the PDF engine: DocCatalog, the document's catalog (its page tree and document-level lists).
 namespace Mirilix.PDF
 {
-	public class DocCatalog
+	public partial class DocCatalog
 	{
 		public DocCatalog (Document pDocument)
 		{
@@ -12,5 +12,8 @@ namespace Mirilix.PDF
 		public Document Document { get; }
 		public PageCollection Pages { get; }
 		public PageLayoutEnum PageLayout { get; set; } = PageLayoutEnum.SinglePage;
+		/// <summary>The bookmarks; null until one is made.</summary>
+		public Mirilix.PDF.Outlines.Outline Outline { get; private set; }
+		public Mirilix.PDF.Outlines.Outline CreateOutline () => Outline ??= new Mirilix.PDF.Outlines.Outline ();
 	}
 }
