@@ -28,32 +28,4 @@ namespace AppKit
 		public NSLayoutConstraint ConstraintLessThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.LessThanOrEqual, anchor, 0);
 		public NSLayoutConstraint ConstraintLessThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.LessThanOrEqual, anchor, constant);
 	}
-
-	public class NSLayoutXAxisAnchor : NSLayoutAnchor<NSLayoutXAxisAnchor>
-	{
-		internal NSLayoutXAxisAnchor (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
-	}
-
-	public class NSLayoutYAxisAnchor : NSLayoutAnchor<NSLayoutYAxisAnchor>
-	{
-		internal NSLayoutYAxisAnchor (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
-	}
-
-	public class NSLayoutDimension : NSLayoutAnchor<NSLayoutDimension>
-	{
-		internal NSLayoutDimension (NSView view, NSLayoutAttribute attribute) : base (view, attribute) { }
-
-		NSLayoutConstraint Make (NSLayoutRelation relation, nfloat constant)
-		{
-			return NSLayoutConstraint.Create (m_view, m_attribute, relation, null, NSLayoutAttribute.NoAttribute, 1, constant);
-		}
-
-		public NSLayoutConstraint ConstraintEqualToConstant (nfloat constant) => Make (NSLayoutRelation.Equal, constant);
-		public NSLayoutConstraint ConstraintGreaterThanOrEqualToConstant (nfloat constant) => Make (NSLayoutRelation.GreaterThanOrEqual, constant);
-		public NSLayoutConstraint ConstraintLessThanOrEqualToConstant (nfloat constant) => Make (NSLayoutRelation.LessThanOrEqual, constant);
-		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutDimension anchor, nfloat multiplier, nfloat constant)
-		{
-			return NSLayoutConstraint.Create (m_view, m_attribute, NSLayoutRelation.Equal, anchor.m_view, anchor.m_attribute, multiplier, constant);
-		}
-	}
 }
