@@ -17,35 +17,38 @@ namespace Foundation
 		Dictionary<string, NSObject> m_values;
 		List<KeyValueObserver> m_observers;
 
-		public NSObject()
-		{
-			Register(NewHandle());
-		}
+		// Handles are given out on first use, so objects nobody asks the handle of cost the table nothing.
+		public NSObject() { }
 
 		public NSObject(IntPtr handle)
 		{
-			Register(handle == IntPtr.Zero ? NewHandle() : handle);
+			if (handle != IntPtr.Zero)
+				Register(handle);
 		}
 
 		public NSObject(IntPtr handle, bool owns) : this(handle) { }
 
-		protected NSObject(NSObjectFlag x)
-		{
-			Register(NewHandle());
-		}
+		protected NSObject(NSObjectFlag x) { }
 
-		public NSObject(NSCoder coder)
-		{
-			Register(NewHandle());
-		}
+		public NSObject(NSCoder coder) { }
 
 		static IntPtr NewHandle() => new IntPtr(Interlocked.Add(ref s_nextHandle, 16));
 
 		void Register(IntPtr handle)
 		{
-			m_handle = handle;
 			lock (s_objects)
+			{
+				if (m_handle != IntPtr.Zero)
+					s_objects.Remove(m_handle);
+				m_handle = handle;
 				s_objects[handle] = new WeakReference<NSObject>(this);
+				if (s_objects.Count > 4096 && s_objects.Count % 4096 == 0)
+				{
+					// Drop the entries of objects that are gone.
+					foreach (var dead in s_objects.Where(e => !e.Value.TryGetTarget(out _)).Select(e => e.Key).ToList())
+						s_objects.Remove(dead);
+				}
+			}
 		}
 
 		internal static NSObject Lookup(IntPtr handle)
@@ -62,7 +65,12 @@ namespace Foundation
 
 		public IntPtr Handle
 		{
-			get { return m_handle; }
+			get
+			{
+				if (m_handle == IntPtr.Zero)
+					Register(NewHandle());
+				return m_handle;
+			}
 			set { Register(value); }
 		}
 
@@ -70,7 +78,7 @@ namespace Foundation
 
 		public Class Class => new Class(GetType());
 
-		public virtual string Description => "<" + GetType().Name + ": 0x" + m_handle.ToString("x") + ">";
+		public virtual string Description => "<" + GetType().Name + ": 0x" + Handle.ToString("x") + ">";
 
 		public virtual string DebugDescription => Description;
 
@@ -87,7 +95,15 @@ namespace Foundation
 
 		public override int GetHashCode() => base.GetHashCode();
 
-		public virtual NSObject Copy() => (NSObject)MemberwiseClone();
+		public virtual NSObject Copy()
+		{
+			// A copy is a new object: its own handle and no observers.
+			var copy = (NSObject)MemberwiseClone();
+			copy.m_handle = IntPtr.Zero;
+			copy.m_observers = null;
+			copy.m_values = m_values == null ? null : new Dictionary<string, NSObject>(m_values);
+			return copy;
+		}
 
 		public virtual NSObject MutableCopy() => Copy();
 
@@ -110,6 +126,8 @@ namespace Foundation
 
 		protected virtual void Dispose(bool disposing)
 		{
+			if (m_handle == IntPtr.Zero)
+				return;
 			lock (s_objects)
 				s_objects.Remove(m_handle);
 		}

@@ -16,10 +16,8 @@ namespace Foundation
 			m_value = str ?? throw new ArgumentNullException(nameof(str));
 		}
 
-		public NSString(IntPtr handle) : base(handle)
-		{
-			m_value = (Lookup(handle) as NSString)?.m_value ?? string.Empty;
-		}
+		/// <summary>A copy of the string the handle belongs to.</summary>
+		public NSString(IntPtr handle) : this(FromHandle(handle) ?? string.Empty) { }
 
 		public nint Length => m_value.Length;
 
