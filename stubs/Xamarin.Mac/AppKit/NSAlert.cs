@@ -33,8 +33,6 @@ namespace AppKit
 		public virtual string InformativeText { get; set; } = string.Empty;
 		public virtual NSAlertStyle AlertStyle { get; set; }
 		public virtual NSImage Icon { get; set; }
-		public virtual NSView AccessoryView { get; set; }
-		public virtual bool ShowsHelp { get; set; }
 		public virtual bool ShowsSuppressionButton { get; set; }
 		public virtual NSWindow Window { get; } = new NSPanel ();
 		public virtual NSButton[] Buttons => m_buttons.ToArray ();

@@ -17,11 +17,8 @@ namespace AppKit
 		protected internal NSAppearance (IntPtr handle) : base (handle) { }
 
 		public static NSString NameAqua { get; } = new NSString ("NSAppearanceNameAqua");
-		public static NSString NameDarkAqua { get; } = new NSString ("NSAppearanceNameDarkAqua");
 		public static NSString NameVibrantDark { get; } = new NSString ("NSAppearanceNameVibrantDark");
 		public static NSString NameVibrantLight { get; } = new NSString ("NSAppearanceNameVibrantLight");
-
-		public static NSAppearance CurrentAppearance { get; set; }
 
 		public static NSAppearance GetAppearance (NSString name)
 		{

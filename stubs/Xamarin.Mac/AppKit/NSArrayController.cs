@@ -21,7 +21,6 @@ namespace AppKit
 
 		public virtual bool AvoidsEmptySelection { get; set; } = true;
 		public virtual bool SelectsInsertedObjects { get; set; } = true;
-		public virtual bool PreservesSelection { get; set; } = true;
 
 		public virtual NSObject[] ArrangedObjects () => m_objects.ToArray ();
 
@@ -70,10 +69,5 @@ namespace AppKit
 
 		public virtual NSObject[] SelectedObjects => m_selection.Where (i => i < (nuint)m_objects.Count).Select (i => m_objects[(int)i]).ToArray ();
 
-		public virtual bool SetSelectionIndex (nuint index)
-		{
-			SelectionIndex = index;
-			return true;
-		}
 	}
 }

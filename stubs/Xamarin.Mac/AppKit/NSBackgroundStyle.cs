@@ -8,6 +8,5 @@ namespace AppKit
 		Light = 0,
 		Dark = 1,
 		Raised = 2,
-		Lowered = 3,
 	}
 }

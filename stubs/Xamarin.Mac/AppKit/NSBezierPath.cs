@@ -45,6 +45,5 @@ namespace AppKit
 		public virtual void Fill () { }
 		public virtual void Stroke () { }
 		public virtual void SetClip () { }
-		public virtual void AddClip () { }
 	}
 }

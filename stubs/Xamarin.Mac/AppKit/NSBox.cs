@@ -33,15 +33,12 @@ namespace AppKit
 		public virtual NSTitlePosition TitlePosition { get; set; } = NSTitlePosition.AtTop;
 		public virtual NSBoxType BoxType { get; set; }
 		public virtual NSBorderType BorderType { get; set; }
-		public virtual NSFont TitleFont { get; set; }
 		public virtual NSColor FillColor { get; set; }
 		public virtual NSColor BorderColor { get; set; }
 		public virtual nfloat BorderWidth { get; set; } = 1;
 		public virtual nfloat CornerRadius { get; set; }
 		public virtual bool Transparent { get; set; }
-		public virtual CGSize ContentViewMargins { get; set; }
 		public virtual CGRect BorderRect => Bounds;
-		public virtual CGRect TitleRect => CGRect.Empty;
 
 		public virtual void SizeToFit () { }
 	}

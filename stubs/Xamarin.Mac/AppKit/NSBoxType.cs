@@ -8,7 +8,6 @@ namespace AppKit
 {
 	public enum NSBoxType : long
 	{
-		NSBoxPrimary = 0,
 		Secondary = 1,
 		NSBoxSeparator = 2,
 		NSBoxCustom = 4,

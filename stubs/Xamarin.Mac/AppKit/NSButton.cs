@@ -42,8 +42,6 @@ namespace AppKit
 		public virtual bool Transparent { get { return ButtonCell.Transparent; } set { ButtonCell.Transparent = value; } }
 		public virtual string KeyEquivalent { get { return ButtonCell.KeyEquivalent; } set { ButtonCell.KeyEquivalent = value; } }
 		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
-		public virtual NSColor ContentTintColor { get; set; }
-		public virtual NSColor BezelColor { get; set; }
 
 		public virtual void SetButtonType (NSButtonType aType)
 		{

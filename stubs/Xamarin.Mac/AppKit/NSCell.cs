@@ -87,7 +87,6 @@ namespace AppKit
 		public virtual void Highlight (bool flag, CGRect withFrame, NSView inView) { Highlighted = flag; }
 		public virtual CGRect TitleRectForBounds (CGRect theRect) { return theRect; }
 		public virtual CGRect ImageRectForBounds (CGRect theRect) { return theRect; }
-		public virtual CGRect DrawingRectForBounds (CGRect theRect) { return theRect; }
 		public virtual NSColor HighlightColor (CGRect cellFrame, NSView controlView) { return NSColor.SelectedControl; }
 		public virtual NSText SetUpFieldEditorAttributes (NSText textObj) { return textObj; }
 	}

@@ -48,6 +48,5 @@ namespace AppKit
 			Bounds = new CGRect (newOrigin.X, newOrigin.Y, Bounds.Width, Bounds.Height);
 		}
 
-		public virtual CGRect ConstrainBoundsRect (CGRect proposedBounds) => proposedBounds;
 	}
 }

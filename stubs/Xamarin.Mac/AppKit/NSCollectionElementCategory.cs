@@ -9,8 +9,5 @@ namespace AppKit
 	public enum NSCollectionElementCategory : long
 	{
 		Item = 0,
-		SupplementaryView = 1,
-		DecorationView = 2,
-		InterItemGap = 3,
 	}
 }

@@ -31,7 +31,6 @@ namespace AppKit
 		public virtual bool AllowsEmptySelection { get; set; } = true;
 		public virtual bool AllowsMultipleSelection { get; set; }
 		public virtual nint MaxNumberOfColumns { get; set; }
-		public virtual nint MaxNumberOfRows { get; set; }
 		public virtual CGSize MinItemSize { get; set; }
 		public virtual CGSize MaxItemSize { get; set; }
 		public virtual NSCollectionViewItem ItemPrototype { get; set; }
@@ -125,16 +124,6 @@ namespace AppKit
 		{
 			updates?.Invoke ();
 			completionHandler?.Invoke (true);
-		}
-
-		public virtual void SelectItems (NSSet indexPaths, NSCollectionViewScrollPosition scrollPosition)
-		{
-			SelectionIndexPaths = AllowsMultipleSelection ? m_selection.SetByAddingObjectsFromSet (indexPaths) : indexPaths;
-		}
-
-		public virtual void DeselectItems (NSSet indexPaths)
-		{
-			SelectionIndexPaths = new NSSet (m_selection.Where (p => !indexPaths.Contains (p)).ToArray ());
 		}
 
 		public virtual void DeselectAll (NSObject sender) => SelectionIndexPaths = new NSSet ();

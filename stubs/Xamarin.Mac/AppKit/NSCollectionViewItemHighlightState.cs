@@ -9,8 +9,5 @@ namespace AppKit
 	public enum NSCollectionViewItemHighlightState : long
 	{
 		None = 0,
-		ForSelection = 1,
-		ForDeselection = 2,
-		AsDropTarget = 3,
 	}
 }

@@ -18,7 +18,6 @@ namespace AppKit
 		public virtual CGSize CollectionViewContentSize => CGSize.Empty;
 
 		public virtual void PrepareLayout () { }
-		public virtual void InvalidateLayout () { }
 		public virtual bool ShouldInvalidateLayout (CGRect newBounds) => false;
 		public virtual NSCollectionViewLayoutAttributes GetLayoutAttributesForItem (NSIndexPath indexPath) => null;
 		public virtual NSCollectionViewLayoutAttributes[] GetLayoutAttributesForElements (CGRect rect) => new NSCollectionViewLayoutAttributes[0];

@@ -17,6 +17,5 @@ namespace AppKit
 		public virtual NSCollectionElementCategory RepresentedElementCategory { get; set; }
 		public virtual nfloat Alpha { get; set; } = 1;
 		public virtual bool Hidden { get; set; }
-		public virtual nint ZIndex { get; set; }
 	}
 }

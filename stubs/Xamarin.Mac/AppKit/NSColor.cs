@@ -34,8 +34,6 @@ namespace AppKit
 		}
 
 		public virtual string ColorSpaceName => m_space;
-		public virtual string CatalogNameComponent => m_catalogName;
-		public virtual string ColorNameComponent => m_catalogName;
 		bool IsCatalog => m_catalogName != null;
 
 		nfloat Component (nfloat value)
@@ -57,19 +55,12 @@ namespace AppKit
 			}
 		}
 
-		public virtual void GetRgba (out nfloat red, out nfloat green, out nfloat blue, out nfloat alpha)
-		{
-			red = RedComponent; green = GreenComponent; blue = BlueComponent; alpha = AlphaComponent;
-		}
-
 		public static NSColor FromDeviceRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (DeviceRgbSpace, red, green, blue, alpha);
-		public static NSColor FromCalibratedRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, red, green, blue, alpha);
 		public static NSColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, red, green, blue, alpha);
 		public static NSColor FromRgb (nfloat red, nfloat green, nfloat blue) => FromRgba (red, green, blue, 1);
 		public static NSColor FromRgba (int red, int green, int blue, int alpha) => FromRgba (red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		public static NSColor FromRgb (int red, int green, int blue) => FromRgba (red / 255f, green / 255f, blue / 255f, 1);
 		public static NSColor FromCalibratedWhite (nfloat white, nfloat alpha) => new NSColor (CalibratedWhiteSpace, white, white, white, alpha);
-		public static NSColor FromWhite (nfloat white, nfloat alpha) => FromCalibratedWhite (white, alpha);
 
 		public static NSColor FromCGColor (CGColor cgColor)
 		{
@@ -102,15 +93,6 @@ namespace AppKit
 			return new NSColor (m_space == color.m_space ? m_space : CalibratedRgbSpace,
 				m_r * keep + color.m_r * fraction, m_g * keep + color.m_g * fraction,
 				m_b * keep + color.m_b * fraction, m_a * keep + color.m_a * fraction);
-		}
-
-		public virtual NSColor UsingColorSpace (string colorSpaceName)
-		{
-			if (IsCatalog)
-				return null;
-			if (colorSpaceName == CalibratedWhiteSpace && m_space != CalibratedWhiteSpace)
-				return new NSColor (CalibratedWhiteSpace, (m_r + m_g + m_b) / 3, (m_r + m_g + m_b) / 3, (m_r + m_g + m_b) / 3, m_a);
-			return new NSColor (colorSpaceName, m_r, m_g, m_b, m_a);
 		}
 
 		protected override bool IsEqualTo (NSObject obj)
@@ -149,14 +131,12 @@ namespace AppKit
 		public static NSColor ControlBackground => new NSColor ("controlBackgroundColor");
 		public static NSColor ControlHighlight => new NSColor ("controlHighlightColor");
 		public static NSColor ControlLightHighlight => new NSColor ("controlLightHighlightColor");
-		public static NSColor ControlText => new NSColor ("controlTextColor");
 		public static NSColor DisabledControlText => new NSColor ("disabledControlTextColor");
 		public static NSColor SelectedControl => new NSColor ("selectedControlColor");
 		public static NSColor SelectedControlText => new NSColor ("selectedControlTextColor");
 		public static NSColor AlternateSelectedControl => new NSColor ("alternateSelectedControlColor");
 		public static NSColor Header => new NSColor ("headerColor");
 		public static NSColor WindowFrame => new NSColor ("windowFrameColor");
-		public static NSColor WindowBackground => new NSColor ("windowBackgroundColor");
 		public static NSColor QuaternaryLabelColor => new NSColor ("quaternaryLabelColor");
 	}
 }

@@ -22,7 +22,6 @@ namespace AppKit
 
 		public virtual string Name { get; }
 		public virtual string[] AllKeys () => m_colors.Select (c => c.key).ToArray ();
-		public virtual NSColor ColorWithKey (string key) => m_colors.FirstOrDefault (c => c.key == key).color;
 
 		public virtual void SetColorForKey (NSColor color, string key)
 		{
@@ -32,8 +31,6 @@ namespace AppKit
 			else
 				m_colors.Add ((key, color));
 		}
-
-		public virtual void RemoveColorWithKey (string key) => m_colors.RemoveAll (c => c.key == key);
 
 		string DefaultPath => Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.UserProfile), "Library", "Colors", Name + ".clr");
 

@@ -22,7 +22,6 @@ namespace AppKit
 		protected internal NSColorPanel (IntPtr handle) : base (handle) { }
 
 		public static NSColorPanel SharedColorPanel { get; } = new NSColorPanel ();
-		public static bool SharedColorPanelExists => true;
 
 		/// <summary>Setting the colour tells the target (through the action) and the observers of ColorChangedNotification.</summary>
 		public virtual NSColor Color {
@@ -35,14 +34,10 @@ namespace AppKit
 		}
 
 		public virtual NSColorPanelMode Mode { get; set; }
-		public virtual bool ShowsAlpha { get; set; }
 		public virtual bool Continuous { get; set; } = true;
-		public virtual NSView AccessoryView { get; set; }
-		public virtual NSColorList[] ColorLists => m_lists.ToArray ();
 
 		public virtual void SetTarget (NSObject target) => m_target = target;
 		public virtual void SetAction (Selector action) => m_action = action;
 		public virtual void AttachColorList (NSColorList colorList) { if (!m_lists.Contains (colorList)) m_lists.Add (colorList); }
-		public virtual void DetachColorList (NSColorList colorList) => m_lists.Remove (colorList);
 	}
 }

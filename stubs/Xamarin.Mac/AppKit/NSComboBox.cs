@@ -78,17 +78,7 @@ namespace AppKit
 			SelectionChanged?.Invoke (this, EventArgs.Empty);
 		}
 
-		public virtual void DeselectItem (nint index)
-		{
-			if (m_selected == index) {
-				m_selected = -1;
-				SelectionChanged?.Invoke (this, EventArgs.Empty);
-			}
-		}
-
 		public virtual void ReloadData () { if (m_selected >= Count) m_selected = -1; }
 		public virtual void NoteNumberOfItemsChanged () => ReloadData ();
-		public virtual void ScrollItemAtIndexToTop (nint scrollItemIndex) { }
-		public virtual void ScrollItemAtIndexToVisible (nint index) { }
 	}
 }

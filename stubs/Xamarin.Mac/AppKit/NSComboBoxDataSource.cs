@@ -16,6 +16,5 @@ namespace AppKit
 		public virtual nint ItemCount (NSComboBox comboBox) => 0;
 		public virtual NSObject ObjectValueForItem (NSComboBox comboBox, nint index) => null;
 		public virtual nint IndexOfItem (NSComboBox comboBox, string value) => -1;
-		public virtual string CompletedString (NSComboBox comboBox, string uncompletedString) => null;
 	}
 }

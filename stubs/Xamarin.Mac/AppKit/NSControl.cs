@@ -54,7 +54,6 @@ namespace AppKit
 
 		public virtual void SizeToFit () { }
 		public virtual bool AbortEditing () { CurrentEditor = null; return true; }
-		public virtual void ValidateEditing () { }
 
 		/// <summary>Performs the control as a click would: fires Activated, then sends the action to the target.</summary>
 		public virtual void PerformClick (NSObject sender)

@@ -37,8 +37,6 @@ namespace AppKit
 		public static NSCursor IBeamCursor { get; } = new NSCursor ("IBeam");
 		public static NSCursor PointingHandCursor { get; } = new NSCursor ("pointingHand");
 		public static NSCursor ClosedHandCursor { get; } = new NSCursor ("closedHand");
-		public static NSCursor OpenHandCursor { get; } = new NSCursor ("openHand");
-		public static NSCursor CrosshairCursor { get; } = new NSCursor ("crosshair");
 		public static NSCursor ResizeLeftRightCursor { get; } = new NSCursor ("resizeLeftRight");
 		public static NSCursor ResizeUpDownCursor { get; } = new NSCursor ("resizeUpDown");
 

@@ -24,10 +24,7 @@ namespace AppKit
 			set { m_date = value; }
 		}
 
-		public virtual NSDate MinDate { get; set; }
-		public virtual NSDate MaxDate { get; set; }
 		public virtual NSDatePickerStyle DatePickerStyle { get; set; }
-		public virtual NSDatePickerElementFlags DatePickerElements { get; set; }
 		public virtual bool Bezeled { get; set; } = true;
 		public virtual bool Bordered { get; set; }
 		public virtual bool DrawsBackground { get; set; }

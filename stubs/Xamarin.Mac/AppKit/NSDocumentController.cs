@@ -20,7 +20,6 @@ namespace AppKit
 		public static NSDocumentController SharedDocumentController { get; } = new NSDocumentController ();
 
 		public virtual nint MaximumRecentDocumentCount { get; set; } = 10;
-		public virtual NSUrl[] RecentDocumentUrls => m_recent.ToArray ();
 
 		public virtual void NoteNewRecentDocumentURL (NSUrl url)
 		{
@@ -32,6 +31,5 @@ namespace AppKit
 				m_recent.RemoveRange ((int)MaximumRecentDocumentCount, m_recent.Count - (int)MaximumRecentDocumentCount);
 		}
 
-		public virtual void ClearRecentDocuments (NSObject sender) => m_recent.Clear ();
 	}
 }

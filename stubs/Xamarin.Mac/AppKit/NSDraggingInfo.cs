@@ -25,7 +25,6 @@ namespace AppKit
 		public virtual NSPasteboard DraggingPasteboard { get; }
 		public virtual NSObject DraggingSource { get; }
 		public virtual NSDragOperation DraggingSourceOperationMask { get; }
-		public virtual NSWindow DraggingDestinationWindow { get; set; }
 
 		/// <summary>Calls the enumerator for each item on the drag's pasteboard, until it sets stop.</summary>
 		public virtual void EnumerateDraggingItems (NSDraggingItemEnumerationOptions enumOpts, NSView view, NSPasteboardReading[] classArray, NSDictionary searchOptions, NSDraggingEnumerator enumerator)

@@ -15,7 +15,6 @@ namespace AppKit
 
 		public virtual NSPasteboard DraggingPasteboard { get; set; } = NSPasteboard.FromName (NSPasteboard.NSDragPasteboardName);
 		public virtual CGPoint DraggingLocation { get; set; }
-		public virtual bool AnimatesToStartingPositionsOnCancelOrFail { get; set; } = true;
 
 		public virtual void EnumerateDraggingItems (NSDraggingItemEnumerationOptions enumOpts, NSView view, NSArray classArray, NSDictionary searchOptions, NSDraggingEnumerator enumerator)
 		{

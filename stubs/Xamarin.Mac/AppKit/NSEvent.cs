@@ -30,12 +30,8 @@ namespace AppKit
 		public virtual string Characters { get; private set; }
 		public virtual string CharactersIgnoringModifiers { get; private set; }
 		public virtual ushort KeyCode { get; private set; }
-		public virtual bool IsARepeat { get; private set; }
 		public virtual nfloat DeltaX { get; private set; }
 		public virtual nfloat DeltaY { get; private set; }
-		public virtual nfloat DeltaZ { get; private set; }
-		public virtual nfloat ScrollingDeltaX => DeltaX;
-		public virtual nfloat ScrollingDeltaY => DeltaY;
 		public virtual bool HasPreciseScrollingDeltas { get; private set; }
 		public virtual nfloat Magnification { get; private set; }
 		public virtual float Rotation { get; private set; }
@@ -50,15 +46,6 @@ namespace AppKit
 			return new NSEvent {
 				Type = type, LocationInWindow = location, ModifierFlags = flags, Timestamp = time, WindowNumber = wNum,
 				Context = context, EventNumber = eNum, ClickCount = cNum, Pressure = pressure,
-			};
-		}
-
-		public static NSEvent KeyEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, string keys, string ukeys, bool isARepeat, ushort code)
-		{
-			CurrentModifierFlags = flags;
-			return new NSEvent {
-				Type = type, LocationInWindow = location, ModifierFlags = flags, Timestamp = time, WindowNumber = wNum,
-				Context = context, Characters = keys, CharactersIgnoringModifiers = ukeys, IsARepeat = isARepeat, KeyCode = code,
 			};
 		}
 

@@ -28,13 +28,11 @@ namespace AppKit
 
 		public static nfloat SystemFontSize => 13;
 		public static nfloat SmallSystemFontSize => 11;
-		public static nfloat LabelFontSize => 10;
 
 		public static NSFont SystemFontOfSize (nfloat fontSize) => new NSFont (SystemName, SystemName, fontSize, 0);
 		public static NSFont BoldSystemFontOfSize (nfloat fontSize) => new NSFont (SystemName + "-Bold", SystemName, fontSize, NSFontTraitMask.Bold);
 		public static NSFont LabelFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
 		public static NSFont MessageFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
-		public static NSFont UserFontOfSize (nfloat fontSize) => SystemFontOfSize (fontSize);
 
 		/// <summary>The font of that name and size; the family is the name up to its style suffix.</summary>
 		public static NSFont FromFontName (string fontName, nfloat fontSize)

@@ -42,6 +42,5 @@ namespace AppKit
 			return FontWithFamily (fontObj.FamilyName, t, 5, fontObj.PointSize);
 		}
 
-		public virtual NSFontTraitMask TraitsOfFont (NSFont fontObj) => fontObj?.Traits ?? 0;
 	}
 }

@@ -20,20 +20,10 @@ namespace AppKit
 			set { s_current = value; }
 		}
 
-		public static NSGraphicsContext FromGraphicsPort (CGContext graphicsPort, bool initialFlippedState)
-		{
-			return new NSGraphicsContext { GraphicsPort = graphicsPort, IsFlipped = initialFlippedState };
-		}
-
 		public virtual CGContext GraphicsPort { get; private set; }
 		public virtual CGContext CGContext => GraphicsPort;
 		public virtual bool IsFlipped { get; private set; }
 		public virtual bool ShouldAntialias { get; set; } = true;
 
-		public static void GlobalSaveGraphicsState () { }
-		public static void GlobalRestoreGraphicsState () { }
-		public virtual void SaveGraphicsState () { }
-		public virtual void RestoreGraphicsState () { }
-		public virtual void FlushGraphics () { }
 	}
 }

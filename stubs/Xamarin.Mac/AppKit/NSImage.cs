@@ -121,7 +121,6 @@ namespace AppKit
 		public virtual bool IsValid => m_valid;
 		public virtual bool Template { get; set; }
 		public virtual NSImageCacheMode CacheMode { get; set; }
-		public virtual string AccessibilityDescription { get; set; }
 
 		public virtual string Name {
 			get { return m_name; }
@@ -151,7 +150,6 @@ namespace AppKit
 
 		public virtual NSImageRep[] Representations () => m_reps.ToArray ();
 		public virtual void AddRepresentation (NSImageRep imageRep) { if (imageRep != null) m_reps.Add (imageRep); }
-		public virtual void RemoveRepresentation (NSImageRep imageRep) => m_reps.Remove (imageRep);
 
 		// Drawing: nothing is drawn.
 		public virtual void Draw (CGRect dstSpacePortionRect, CGRect srcSpacePortionRect, NSCompositingOperation op, nfloat requestedAlpha) { }

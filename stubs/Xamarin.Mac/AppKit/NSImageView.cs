@@ -19,11 +19,8 @@ namespace AppKit
 		public virtual NSImage Image { get; set; }
 		public virtual NSImageScale ImageScaling { get; set; }
 		public virtual NSImageAlignment ImageAlignment { get; set; }
-		public virtual NSImageFrameStyle ImageFrameStyle { get; set; }
 		public virtual bool Editable { get; set; }
 		public virtual bool Animates { get; set; }
-		public virtual bool AllowsCutCopyPaste { get; set; }
-		public virtual NSColor ContentTintColor { get; set; }
 
 		public override CGSize IntrinsicContentSize => Image?.Size ?? base.IntrinsicContentSize;
 	}

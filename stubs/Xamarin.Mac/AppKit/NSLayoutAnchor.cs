@@ -23,9 +23,5 @@ namespace AppKit
 
 		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.Equal, anchor, 0);
 		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.Equal, anchor, constant);
-		public NSLayoutConstraint ConstraintGreaterThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.GreaterThanOrEqual, anchor, 0);
-		public NSLayoutConstraint ConstraintGreaterThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.GreaterThanOrEqual, anchor, constant);
-		public NSLayoutConstraint ConstraintLessThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor) => Make (NSLayoutRelation.LessThanOrEqual, anchor, 0);
-		public NSLayoutConstraint ConstraintLessThanOrEqualToAnchor (NSLayoutAnchor<AnchorType> anchor, nfloat constant) => Make (NSLayoutRelation.LessThanOrEqual, anchor, constant);
 	}
 }

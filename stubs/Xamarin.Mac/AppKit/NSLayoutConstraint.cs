@@ -39,18 +39,6 @@ namespace AppKit
 			return new NSLayoutConstraint[0];
 		}
 
-		public static void ActivateConstraints (NSLayoutConstraint[] constraints)
-		{
-			foreach (var c in constraints)
-				c.Active = true;
-		}
-
-		public static void DeactivateConstraints (NSLayoutConstraint[] constraints)
-		{
-			foreach (var c in constraints)
-				c.Active = false;
-		}
-
 		public virtual NSObject FirstItem { get; private set; }
 		public virtual NSLayoutAttribute FirstAttribute { get; private set; }
 		public virtual NSLayoutRelation Relation { get; private set; }
@@ -60,7 +48,6 @@ namespace AppKit
 		public virtual nfloat Constant { get; set; }
 		public virtual float Priority { get; set; } = 1000f;
 		public virtual string Identifier { get; set; }
-		public virtual bool ShouldBeArchived { get; set; }
 
 		internal NSView Owner { get; set; }
 

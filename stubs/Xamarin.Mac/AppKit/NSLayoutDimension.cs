@@ -15,7 +15,6 @@ namespace AppKit
 
 		public NSLayoutConstraint ConstraintEqualToConstant (nfloat constant) => Make (NSLayoutRelation.Equal, constant);
 		public NSLayoutConstraint ConstraintGreaterThanOrEqualToConstant (nfloat constant) => Make (NSLayoutRelation.GreaterThanOrEqual, constant);
-		public NSLayoutConstraint ConstraintLessThanOrEqualToConstant (nfloat constant) => Make (NSLayoutRelation.LessThanOrEqual, constant);
 		public NSLayoutConstraint ConstraintEqualToAnchor (NSLayoutDimension anchor, nfloat multiplier, nfloat constant)
 		{
 			return NSLayoutConstraint.Create (m_view, m_attribute, NSLayoutRelation.Equal, anchor.m_view, anchor.m_attribute, multiplier, constant);

@@ -16,8 +16,6 @@ namespace AppKit
 
 		public virtual double MinValue { get; set; }
 		public virtual double MaxValue { get; set; }
-		public virtual double WarningValue { get; set; }
-		public virtual double CriticalValue { get; set; }
 		public virtual NSLevelIndicatorStyle LevelIndicatorStyle { get; set; }
 	}
 }

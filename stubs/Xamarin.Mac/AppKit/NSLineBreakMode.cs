@@ -11,7 +11,6 @@ namespace AppKit
 		ByWordWrapping = 0,
 		CharWrapping = 1,
 		Clipping = 2,
-		TruncatingHead = 3,
 		TruncatingTail = 4,
 		TruncatingMiddle = 5,
 		ByTruncatingMiddle = 5,

@@ -47,7 +47,6 @@ namespace AppKit
 		public virtual CGSize IntercellSpacing { get; set; }
 		public virtual bool AllowsEmptySelection { get; set; }
 		public virtual bool AutoRecalculatesCellSize { get; set; }
-		public virtual bool AutosizesCells { get; set; }
 		public virtual bool DrawsBackground { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
 
@@ -55,7 +54,6 @@ namespace AppKit
 		public virtual nint SelectedRow => m_selected < 0 || m_columns == 0 ? -1 : m_selected / m_columns;
 		public virtual nint SelectedColumn => m_selected < 0 || m_columns == 0 ? -1 : m_selected % m_columns;
 		public virtual nint SelectedTag => SelectedCell?.Tag ?? -1;
-		public virtual NSCell[] SelectedCells => Mode == NSMatrixMode.Radio ? (SelectedCell == null ? new NSCell[0] : new[] { SelectedCell }) : m_cells.Where (c => c.State == NSCellStateValue.On).ToArray ();
 
 		public virtual NSCell CellAtRowColumn (nint row, nint column)
 		{
@@ -112,28 +110,5 @@ namespace AppKit
 				c.State = NSCellStateValue.Off;
 		}
 
-		public virtual void RenewRows (nint newRows, nint newCols)
-		{
-			var old = m_cells;
-			m_cells = Enumerable.Range (0, (int)(newRows * newCols)).Select (i => i < old.Length ? old[i] : NewCell ()).ToArray ();
-			m_rows = newRows;
-			m_columns = newCols;
-			if (m_selected >= m_cells.Length)
-				m_selected = -1;
-		}
-
-		public virtual void SizeToCells () { }
-
-		/// <summary>Clicks the cell as the user would: selects it (a tracking-mode button cell toggles), then fires Activated.</summary>
-		internal void ClickCell (NSCell cell)
-		{
-			if (Mode == NSMatrixMode.Radio)
-				SelectCell (cell);
-			else {
-				m_selected = Array.IndexOf (m_cells, cell);
-				(cell as NSButtonCell)?.Toggle ();
-			}
-			OnActivated ();
-		}
 	}
 }

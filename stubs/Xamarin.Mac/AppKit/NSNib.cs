@@ -10,14 +10,6 @@ namespace AppKit
 	public class NSNib : NSObject
 	{
 		public NSNib () : base () { }
-		/// <summary>Loads the nib's objects with the owner set; false when the program ships no such nib.</summary>
-		public virtual bool InstantiateNibWithOwner (NSObject owner, out NSArray topLevelObjects)
-		{
-			NSObject[] objects = null;
-			bool loaded = Name != null && NibLoader.Load (Bundle ?? NSBundle.MainBundle, Name, owner, out objects);
-			topLevelObjects = loaded ? NSArray.FromNSObjects (objects) : new NSArray ();
-			return loaded;
-		}
 		protected NSNib (NSObjectFlag t) : base (t) { }
 		protected internal NSNib (IntPtr handle) : base (handle) { }
 

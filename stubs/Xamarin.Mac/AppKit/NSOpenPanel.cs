@@ -25,7 +25,6 @@ namespace AppKit
 		public virtual bool CanChooseFiles { get; set; } = true;
 		public virtual bool CanChooseDirectories { get; set; }
 		public virtual bool AllowsMultipleSelection { get; set; }
-		public virtual bool ResolvesAliases { get; set; } = true;
 
 		internal override bool HasChoice => m_urls.Length > 0;
 	}

@@ -13,6 +13,5 @@ namespace AppKit
 		protected internal NSOpenSavePanelDelegate (IntPtr handle) : base (handle) { }
 
 		public virtual string UserEnteredFilename (NSSavePanel panel, string filename, bool confirmed) => filename;
-		public virtual bool ShouldEnableUrl (NSSavePanel panel, NSUrl url) => true;
 	}
 }

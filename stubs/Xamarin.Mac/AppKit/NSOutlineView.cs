@@ -37,9 +37,7 @@ namespace AppKit
 
 		public virtual NSTableColumn OutlineTableColumn { get; set; }
 		public virtual nfloat IndentationPerLevel { get; set; } = 16;
-		public virtual bool IndentationMarkerFollowsCell { get; set; } = true;
 		public virtual bool AutoresizesOutlineColumn { get; set; } = true;
-		public virtual bool AutosaveExpandedItems { get; set; }
 
 		List<(NSObject item, NSObject parent, int level)> Rows {
 			get {
@@ -98,8 +96,6 @@ namespace AppKit
 			return i < 0 ? -1 : Rows[(int)i].level;
 		}
 
-		public virtual nint LevelForRow (nint row) => row >= 0 && row < Rows.Count ? Rows[(int)row].level : -1;
-
 		public virtual NSObject GetParent (NSObject item)
 		{
 			var i = RowForItem (item);
@@ -107,8 +103,6 @@ namespace AppKit
 		}
 
 		public virtual bool IsItemExpanded (NSObject item) => item != null && m_expanded.Contains (item);
-
-		public virtual bool IsExpandable (NSObject item) => DataSource?.ItemExpandable (this, item) ?? false;
 
 		public virtual void ExpandItem (NSObject item) => ExpandItem (item, false);
 
@@ -175,13 +169,5 @@ namespace AppKit
 		public virtual void RemoveItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
 		public virtual void MoveItem (nint fromIndex, NSObject oldParent, nint toIndex, NSObject newParent) { m_rows = null; }
 
-		public virtual void SetDropItem (NSObject item, nint index)
-		{
-			DropItem = item;
-			DropChildIndex = index;
-		}
-
-		internal NSObject DropItem { get; private set; }
-		internal nint DropChildIndex { get; private set; }
 	}
 }

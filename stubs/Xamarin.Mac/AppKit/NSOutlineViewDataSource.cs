@@ -17,7 +17,6 @@ namespace AppKit
 		public virtual NSObject GetChild (NSOutlineView outlineView, nint childIndex, NSObject item) { return null; }
 		public virtual bool ItemExpandable (NSOutlineView outlineView, NSObject item) { return false; }
 		public virtual NSObject GetObjectValue (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) { return null; }
-		public virtual void SetObjectValue (NSOutlineView outlineView, NSObject theObject, NSTableColumn tableColumn, NSObject item) { }
 		public virtual INSPasteboardWriting PasteboardWriterForItem (NSOutlineView outlineView, NSObject item) { return null; }
 		public virtual NSDragOperation ValidateDrop (NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) { return NSDragOperation.None; }
 		public virtual bool AcceptDrop (NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) { return false; }

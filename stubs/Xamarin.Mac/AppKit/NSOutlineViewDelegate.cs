@@ -15,7 +15,6 @@ namespace AppKit
 		public virtual NSView GetView (NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) { return null; }
 		public virtual NSTableRowView RowViewForItem (NSOutlineView outlineView, NSObject item) { return null; }
 		public virtual nfloat GetRowHeight (NSOutlineView outlineView, NSObject item) { return outlineView.RowHeight; }
-		public virtual bool IsGroupItem (NSOutlineView outlineView, NSObject item) { return false; }
 		public virtual bool ShouldSelectItem (NSOutlineView outlineView, NSObject item) { return true; }
 		public virtual bool ShouldExpandItem (NSOutlineView outlineView, NSObject item) { return true; }
 		public virtual bool ShouldCollapseItem (NSOutlineView outlineView, NSObject item) { return true; }
@@ -30,6 +29,5 @@ namespace AppKit
 		public virtual void ColumnDidResize (NSNotification notification) { }
 		public virtual void DidClickTableColumn (NSOutlineView outlineView, NSTableColumn tableColumn) { }
 		public virtual void DidDragTableColumn (NSOutlineView outlineView, NSTableColumn tableColumn) { }
-		public virtual void WillDisplayCell (NSOutlineView outlineView, NSObject cell, NSTableColumn tableColumn, NSObject item) { }
 	}
 }

@@ -14,8 +14,5 @@ namespace AppKit
 		protected internal NSPanel (IntPtr handle) : base (handle) { }
 		public NSPanel (CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) : base (contentRect, aStyle, bufferingType, deferCreation) { }
 
-		public virtual bool FloatingPanel { get; set; }
-		public virtual bool BecomesKeyOnlyIfNeeded { get; set; }
-		public virtual bool WorksWhenModal { get; set; }
 	}
 }

@@ -12,8 +12,6 @@ namespace AppKit
 		protected NSParagraphStyle (NSObjectFlag t) : base (t) { }
 		protected internal NSParagraphStyle (IntPtr handle) : base (handle) { }
 
-		public static NSParagraphStyle DefaultParagraphStyle => new NSParagraphStyle ();
-
 		public virtual NSTextAlignment Alignment { get; set; } = NSTextAlignment.Natural;
 		public virtual NSLineBreakMode LineBreakMode { get; set; } = NSLineBreakMode.ByWordWrapping;
 		public virtual nfloat LineSpacing { get; set; }

@@ -18,7 +18,6 @@ namespace AppKit
 		public static readonly NSString NSUrlType = new NSString ("public.url");
 		public static readonly NSString NSFileUrlType = new NSString ("public.file-url");
 		public static readonly NSString NSFilenamesType = new NSString ("NSFilenamesPboardType");
-		public static readonly NSString NSPdfType = new NSString ("com.adobe.pdf");
 		public static readonly NSString NSGeneralPasteboardName = new NSString ("Apple CFPasteboard general");
 		public static readonly NSString NSDragPasteboardName = new NSString ("Apple CFPasteboard drag");
 
@@ -42,8 +41,6 @@ namespace AppKit
 				return pb;
 			}
 		}
-
-		public static NSPasteboard CreateWithUniqueName () => new NSPasteboard ();
 
 		public virtual string Name { get; private set; }
 		public virtual nint ChangeCount { get; private set; }
@@ -87,7 +84,6 @@ namespace AppKit
 
 		public virtual bool SetDataForType (NSData data, string dataType) => Set (dataType, data);
 		public virtual bool SetStringForType (string str, string dataType) => Set (dataType, str == null ? null : new NSString (str));
-		public virtual bool SetPropertyListForType (NSObject plist, string dataType) => Set (dataType, plist);
 
 		NSObject Get (string type)
 		{
@@ -112,11 +108,5 @@ namespace AppKit
 
 		public virtual string GetAvailableTypeFromArray (string[] types) => types?.FirstOrDefault (t => Types.Contains (t));
 
-		public virtual bool WriteObjects (NSPasteboardItem[] objects)
-		{
-			m_items.AddRange (objects);
-			ChangeCount++;
-			return true;
-		}
 	}
 }

@@ -23,7 +23,6 @@ namespace AppKit
 
 		public virtual bool SetDataForType (NSData data, string type) { m_values[type] = data; return true; }
 		public virtual bool SetStringForType (string str, string type) { m_values[type] = new NSString (str); return true; }
-		public virtual bool SetPropertyListForType (NSObject propertyList, string type) { m_values[type] = propertyList; return true; }
 		public virtual NSData GetDataForType (string type) => Get (type) as NSData ?? (Get (type) is NSString s ? NSData.FromString (s) : null);
 		public virtual string GetStringForType (string type) => Get (type)?.ToString ();
 		public virtual NSObject GetPropertyListForType (string type) => Get (type);

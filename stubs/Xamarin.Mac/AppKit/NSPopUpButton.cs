@@ -60,15 +60,5 @@ namespace AppKit
 		public virtual bool SelectItemWithTag (nint tag) => PopUpCell.SelectItemWithTag (tag);
 		public virtual void SynchronizeTitleAndSelectedItem () => PopUpCell.SynchronizeTitleAndSelectedItem ();
 
-		/// <summary>Chooses the item at the index as the user would: selects it, then fires the item's Activated
-		/// (or its action) and the button's Activated and action.</summary>
-		internal void ChooseItem (nint index)
-		{
-			SelectItem (index);
-			var item = SelectedItem;
-			if (item != null)
-				item.RaiseActivated ();
-			OnActivated ();
-		}
 	}
 }

@@ -8,7 +8,6 @@ namespace AppKit
 {
 	public enum NSPopoverBehavior : long
 	{
-		ApplicationDefined = 0,
 		Transient = 1,
 		Semitransient = 2,
 	}

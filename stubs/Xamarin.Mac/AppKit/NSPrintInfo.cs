@@ -13,8 +13,6 @@ namespace AppKit
 		protected NSPrintInfo (NSObjectFlag t) : base (t) { }
 		protected internal NSPrintInfo (IntPtr handle) : base (handle) { }
 
-		public static NSPrintInfo SharedPrintInfo { get; set; } = new NSPrintInfo ();
-
 		public virtual CGSize PaperSize { get; set; }
 		public virtual CGRect ImageablePageBounds => new CGRect (LeftMargin, BottomMargin, PaperSize.Width - LeftMargin - RightMargin, PaperSize.Height - TopMargin - BottomMargin);
 		public virtual nfloat LeftMargin { get; set; }

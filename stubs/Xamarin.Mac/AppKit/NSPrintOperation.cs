@@ -22,9 +22,6 @@ namespace AppKit
 		public virtual NSView View { get; private set; }
 		public virtual NSPrintInfo PrintInfo { get; set; }
 		public virtual NSPrintPanel PrintPanel { get; set; } = new NSPrintPanel ();
-		public virtual bool ShowsPrintPanel { get; set; } = true;
-		public virtual bool ShowsProgressPanel { get; set; } = true;
-		public virtual string JobTitle { get; set; }
 
 		public virtual bool RunOperation () => false;
 	}

@@ -16,8 +16,6 @@ namespace AppKit
 		protected internal NSPrintPanel (IntPtr handle) : base (handle) { }
 
 		public virtual NSPrintPanelOptions Options { get; set; }
-		public virtual INSPrintPanelAccessorizing[] AccessoryControllers => m_accessories.ToArray ();
 		public virtual void AddAccessoryController (INSPrintPanelAccessorizing accessoryController) => m_accessories.Add (accessoryController);
-		public virtual void RemoveAccessoryController (INSPrintPanelAccessorizing accessoryController) => m_accessories.Remove (accessoryController);
 	}
 }

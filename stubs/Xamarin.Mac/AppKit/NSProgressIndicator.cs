@@ -23,8 +23,6 @@ namespace AppKit
 		public virtual bool Indeterminate { get; set; } = true;
 		public virtual NSProgressIndicatorStyle Style { get; set; }
 		public virtual NSControlSize ControlSize { get; set; }
-		public virtual bool DisplayedWhenStopped { get; set; } = true;
-		public virtual bool UsesThreadedAnimation { get; set; }
 		public virtual bool IsAnimating { get; private set; }
 		public virtual NSObject[] ContentFilters { get; set; }
 

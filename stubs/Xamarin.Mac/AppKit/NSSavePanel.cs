@@ -23,11 +23,8 @@ namespace AppKit
 		public virtual string Filename => Url?.Path;
 		public virtual NSUrl DirectoryUrl { get; set; }
 		public virtual string[] AllowedFileTypes { get; set; }
-		public virtual bool AllowsOtherFileTypes { get; set; }
 		public virtual bool CanCreateDirectories { get; set; } = true;
 		public virtual bool ExtensionHidden { get; set; }
-		public virtual bool TreatsFilePackagesAsDirectories { get; set; }
-		public virtual NSView AccessoryView { get; set; }
 		public virtual NSOpenSavePanelDelegate Delegate { get; set; }
 
 		internal virtual bool HasChoice => Url != null;

@@ -17,7 +17,6 @@ namespace AppKit
 		public static NSScreen[] Screens => new[] { MainScreen };
 
 		public virtual CGRect Frame => CGRect.Empty;
-		public virtual CGRect VisibleFrame => CGRect.Empty;
 		public virtual nfloat BackingScaleFactor => 1;
 	}
 }

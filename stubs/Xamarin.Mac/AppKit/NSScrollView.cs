@@ -58,24 +58,17 @@ namespace AppKit
 
 		public virtual bool HasVerticalScroller { get; set; }
 		public virtual bool HasHorizontalScroller { get; set; }
-		public virtual bool HasVerticalRuler { get; set; }
 		public virtual bool HasHorizontalRuler { get; set; }
 		public virtual bool AutohidesScrollers { get; set; }
 		public virtual NSScrollerStyle ScrollerStyle { get; set; } = NSScroller.PreferredScrollerStyle;
 		public virtual NSScrollerKnobStyle ScrollerKnobStyle { get; set; }
 		public virtual NSScrollElasticity VerticalScrollElasticity { get; set; }
-		public virtual NSScrollElasticity HorizontalScrollElasticity { get; set; }
 		public virtual NSBorderType BorderType { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual bool DrawsBackground { get; set; } = true;
-		public virtual bool AllowsMagnification { get; set; }
 		public virtual nfloat Magnification { get; set; } = 1;
-		public virtual nfloat MinMagnification { get; set; } = 0.25f;
-		public virtual nfloat MaxMagnification { get; set; } = 4;
-		public virtual NSEdgeInsets ContentInsets { get; set; }
 		public virtual bool AutomaticallyAdjustsContentInsets { get; set; } = true;
 
 		public virtual void Tile () { }
-		public virtual void ReflectScrolledClipView (NSClipView cView) { }
 	}
 }

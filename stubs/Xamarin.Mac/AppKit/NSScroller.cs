@@ -28,7 +28,5 @@ namespace AppKit
 		}
 
 		public virtual NSScrollerStyle ScrollerStyle { get; set; } = PreferredScrollerStyle;
-		public virtual NSScrollerKnobStyle KnobStyle { get; set; }
-		public virtual nfloat KnobProportion { get; set; }
 	}
 }

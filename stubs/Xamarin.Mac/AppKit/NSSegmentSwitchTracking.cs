@@ -6,7 +6,5 @@ namespace AppKit
 	public enum NSSegmentSwitchTracking : ulong
 	{
 		SelectOne = 0,
-		SelectAny = 1,
-		Momentary = 2,
 	}
 }

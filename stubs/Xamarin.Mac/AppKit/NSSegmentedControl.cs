@@ -19,7 +19,6 @@ namespace AppKit
 		protected internal NSSegmentedControl (IntPtr handle) : base (handle) { }
 
 		public virtual NSSegmentSwitchTracking TrackingMode { get; set; }
-		public virtual NSSegmentStyle SegmentStyle { get; set; }
 
 		public virtual nint SegmentCount {
 			get { return m_segments.Count; }
@@ -33,17 +32,11 @@ namespace AppKit
 
 		void Grow (nint segment) { if (segment >= m_segments.Count) SegmentCount = segment + 1; }
 
-		public virtual nint SelectedSegment {
-			get { return m_segments.FindIndex (s => s.selected); }
-			set { SelectSegment (value); }
-		}
-
 		public virtual void SetLabel (string label, nint segment) { Grow (segment); var s = m_segments[(int)segment]; s.label = label; m_segments[(int)segment] = s; }
 		public virtual string GetLabel (nint segment) => segment < m_segments.Count ? m_segments[(int)segment].label : null;
 		public virtual void SetImage (NSImage image, nint segment) { Grow (segment); var s = m_segments[(int)segment]; s.image = image; m_segments[(int)segment] = s; }
 		public virtual NSImage GetImage (nint segment) => segment < m_segments.Count ? m_segments[(int)segment].image : null;
 		public virtual void SetEnabled (bool enabled, nint segment) { Grow (segment); var s = m_segments[(int)segment]; s.enabled = enabled; m_segments[(int)segment] = s; }
-		public virtual bool IsEnabled (nint segment) => segment < m_segments.Count && m_segments[(int)segment].enabled;
 
 		public virtual bool SelectSegment (nint segment)
 		{

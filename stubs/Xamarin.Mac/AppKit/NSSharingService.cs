@@ -18,7 +18,6 @@ namespace AppKit
 		public virtual string Subject { get; set; }
 		public virtual NSObject[] Recipients { get; set; }
 		public virtual NSUrl[] AttachmentFileUrls { get; set; }
-		public virtual bool CanPerformWithItems (NSObject[] items) => false;
 		public virtual void PerformWithItems (NSObject[] items) { }
 	}
 }

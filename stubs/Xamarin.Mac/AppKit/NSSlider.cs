@@ -21,9 +21,7 @@ namespace AppKit
 		public virtual double MaxValue { get; set; } = 1;
 		public virtual nint TickMarksCount { get; set; }
 		public virtual bool AllowsTickMarkValuesOnly { get; set; }
-		public virtual NSTickMarkPosition TickMarkPosition { get; set; }
 		public virtual bool IsVertical { get; set; }
-		public virtual double AltIncrementValue { get; set; }
 
 		public override double DoubleValue {
 			get { return base.DoubleValue; }
@@ -34,8 +32,6 @@ namespace AppKit
 				base.DoubleValue = v;
 			}
 		}
-
-		public virtual double TickMarkValue (nint index) => TickMarksCount < 2 ? MinValue : MinValue + index * (MaxValue - MinValue) / (TickMarksCount - 1);
 
 		public virtual double ClosestTickMarkValue (double value)
 		{

@@ -26,7 +26,5 @@ namespace AppKit
 
 		public virtual void AddArrangedSubview (NSView view) => AddSubview (view);
 		public virtual void SetHoldingPriority (float priority, nint subviewIndex) => m_holding[subviewIndex] = priority;
-		public virtual float HoldingPriorityForSubview (nint subviewIndex) => m_holding.TryGetValue (subviewIndex, out var p) ? p : 250f;
-		public virtual void AdjustSubviews () { }
 	}
 }

@@ -8,8 +8,6 @@ namespace AppKit
 {
 	public enum NSSplitViewDividerStyle : long
 	{
-		Thick = 1,
 		Thin = 2,
-		PaneSplitter = 3,
 	}
 }

@@ -12,7 +12,6 @@ namespace AppKit
 	public class NSStackView : NSView
 	{
 		public const float VisibilityPriorityMustHold = 1000f;
-		public const float VisibilityPriorityNotVisible = 0f;
 
 		readonly List<(NSView view, NSStackViewGravity gravity)> m_arranged = new List<(NSView, NSStackViewGravity)> ();
 		readonly Dictionary<NSView, nfloat> m_customSpacing = new Dictionary<NSView, nfloat> ();
@@ -24,14 +23,6 @@ namespace AppKit
 		protected NSStackView (NSObjectFlag t) : base (t) { }
 		protected internal NSStackView (IntPtr handle) : base (handle) { }
 
-		public static NSStackView FromViews (NSView[] views)
-		{
-			var s = new NSStackView ();
-			foreach (var v in views)
-				s.AddArrangedSubview (v);
-			return s;
-		}
-
 		public virtual NSUserInterfaceLayoutOrientation Orientation { get; set; }
 		public virtual NSLayoutAttribute Alignment { get; set; } = NSLayoutAttribute.CenterY;
 		public virtual NSStackViewDistribution Distribution { get; set; } = NSStackViewDistribution.GravityAreas;
@@ -40,8 +31,6 @@ namespace AppKit
 		public virtual bool DetachesHiddenViews { get; set; } = true;
 
 		public virtual NSView[] ArrangedSubviews => m_arranged.Select (a => a.view).ToArray ();
-
-		public virtual NSView[] ViewsInGravity (NSStackViewGravity gravity) => m_arranged.Where (a => a.gravity == gravity).Select (a => a.view).ToArray ();
 
 		public virtual NSView[] Views => ArrangedSubviews;
 
@@ -54,11 +43,6 @@ namespace AppKit
 		{
 			int at = m_arranged.FindLastIndex (a => a.gravity <= gravity) + 1;
 			InsertView (aView, gravity, at);
-		}
-
-		public virtual void InsertArrangedSubview (NSView view, nint index)
-		{
-			InsertView (view, NSStackViewGravity.Trailing, (int)index);
 		}
 
 		void InsertView (NSView view, NSStackViewGravity gravity, int at)
@@ -89,12 +73,8 @@ namespace AppKit
 		}
 
 		public virtual void SetCustomSpacing (nfloat spacing, NSView afterView) => m_customSpacing[afterView] = spacing;
-		public virtual nfloat CustomSpacingAfterView (NSView aView) => m_customSpacing.TryGetValue (aView, out var s) ? s : Spacing;
 
 		public virtual void SetVisibilityPriority (float priority, NSView forView) => m_visibility[forView] = priority;
-		public virtual float VisibilityPriority (NSView forView) => m_visibility.TryGetValue (forView, out var p) ? p : VisibilityPriorityMustHold;
 
-		public virtual void SetClippingResistancePriority (float clippingResistancePriority, NSLayoutConstraintOrientation orientation) { }
-		public virtual void SetHuggingPriority (float huggingPriority, NSLayoutConstraintOrientation orientation) => SetContentHuggingPriorityForOrientation (huggingPriority, orientation);
 	}
 }

@@ -21,23 +21,11 @@ namespace AppKit
 		public virtual double MaxValue { get; set; } = 59;
 		public virtual double Increment { get; set; } = 1;
 		public virtual bool ValueWraps { get; set; } = true;
-		public virtual bool Autorepeat { get; set; } = true;
 
 		public override double DoubleValue {
 			get { return base.DoubleValue; }
 			set { base.DoubleValue = Math.Min (MaxValue, Math.Max (MinValue, value)); }
 		}
 
-		/// <summary>Steps up (or down) once as a click on an arrow would, then fires Activated.</summary>
-		internal void Step (bool up)
-		{
-			double v = DoubleValue + (up ? Increment : -Increment);
-			if (v > MaxValue)
-				v = ValueWraps ? MinValue : MaxValue;
-			else if (v < MinValue)
-				v = ValueWraps ? MaxValue : MinValue;
-			DoubleValue = v;
-			OnActivated ();
-		}
 	}
 }

@@ -29,7 +29,6 @@ namespace AppKit
 		public virtual NSTabViewItem[] Items => m_items.ToArray ();
 		public virtual nint Count => m_items.Count;
 		public virtual NSTabViewItem Selected => m_selected;
-		public virtual NSTabViewType TabViewType { get; set; }
 		public virtual NSFont Font { get; set; }
 		public virtual bool DrawsBackground { get; set; } = true;
 
@@ -58,8 +57,6 @@ namespace AppKit
 
 		public virtual nint IndexOf (NSTabViewItem tabViewItem) => m_items.IndexOf (tabViewItem);
 		public virtual nint IndexOf (NSObject identifier) => m_items.FindIndex (i => Equals (i.Identifier, identifier));
-
-		public virtual void SelectAt (nint index) => Select (m_items[(int)index]);
 
 		public virtual void Select (NSTabViewItem tabViewItem)
 		{

@@ -17,8 +17,6 @@ namespace AppKit
 		protected NSTabViewItem (NSObjectFlag t) : base (t) { }
 		protected internal NSTabViewItem (IntPtr handle) : base (handle) { }
 
-		public static NSTabViewItem GetTabViewItem (NSViewController viewController) => new NSTabViewItem { ViewController = viewController };
-
 		public virtual NSObject Identifier { get; set; }
 		public virtual string Label { get; set; } = string.Empty;
 		public virtual string ToolTip { get; set; }

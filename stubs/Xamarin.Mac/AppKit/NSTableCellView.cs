@@ -18,6 +18,5 @@ namespace AppKit
 		public virtual NSImageView ImageView { get; set; }
 		public virtual NSObject ObjectValue { get; set; }
 		public virtual NSBackgroundStyle BackgroundStyle { get; set; }
-		public virtual NSTableViewRowSizeStyle RowSizeStyle { get; set; }
 	}
 }

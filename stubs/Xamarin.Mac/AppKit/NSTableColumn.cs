@@ -17,15 +17,11 @@ namespace AppKit
 		public virtual string Identifier { get; set; }
 		public virtual NSTableView TableView { get; set; }
 		public virtual NSTableHeaderCell HeaderCell { get; set; } = new NSTableHeaderCell ();
-		public virtual NSCell DataCell { get; set; } = new NSTextFieldCell ();
 		public virtual string Title { get { return HeaderCell?.StringValue; } set { if (HeaderCell != null) HeaderCell.StringValue = value; } }
-		public virtual string HeaderToolTip { get; set; }
 		public virtual nfloat Width { get; set; } = 100;
 		public virtual nfloat MinWidth { get; set; } = 10;
-		public virtual nfloat MaxWidth { get; set; } = float.MaxValue;
 		public virtual bool Editable { get; set; } = true;
 		public virtual bool Hidden { get; set; }
-		public virtual NSTableColumnResizing ResizingMask { get; set; }
 
 		public virtual void SizeToFit () { }
 	}

@@ -16,14 +16,9 @@ namespace AppKit
 		protected internal NSTableRowView (IntPtr handle) : base (handle) { }
 
 		public virtual bool Selected { get; set; }
-		public virtual bool Emphasized { get; set; }
-		public virtual bool GroupRowStyle { get; set; }
 		public virtual bool Floating { get; set; }
-		public virtual bool TargetForDropOperation { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
-		public virtual NSBackgroundStyle InteriorBackgroundStyle => Selected ? NSBackgroundStyle.Dark : NSBackgroundStyle.Light;
-		public virtual nint NumberOfColumns => Subviews.Length;
 
 		public virtual NSView ViewAtColumn (nint column)
 		{

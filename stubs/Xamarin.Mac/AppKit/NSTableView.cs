@@ -13,7 +13,6 @@ namespace AppKit
 	{
 		public static readonly NSString SelectionDidChangeNotification = new NSString ("NSTableViewSelectionDidChangeNotification");
 		public static readonly NSString ColumnDidResizeNotification = new NSString ("NSTableViewColumnDidResizeNotification");
-		public static readonly NSString ColumnDidMoveNotification = new NSString ("NSTableViewColumnDidMoveNotification");
 
 		readonly List<NSTableColumn> m_columns = new List<NSTableColumn> ();
 		readonly NSMutableIndexSet m_selected = new NSMutableIndexSet ();
@@ -58,9 +57,7 @@ namespace AppKit
 		public virtual bool AllowsColumnSelection { get; set; }
 		public virtual bool AllowsEmptySelection { get; set; } = true;
 		public virtual bool AllowsMultipleSelection { get; set; }
-		public virtual bool AllowsTypeSelect { get; set; } = true;
 		public virtual bool UsesAlternatingRowBackgroundColors { get; set; }
-		public virtual bool FloatsGroupRows { get; set; }
 		public virtual NSTableViewColumnAutoresizingStyle ColumnAutoresizingStyle { get; set; }
 		public virtual NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
 		public virtual NSTableViewDraggingDestinationFeedbackStyle DraggingDestinationFeedbackStyle { get; set; }
@@ -68,7 +65,6 @@ namespace AppKit
 		public virtual nint ClickedRow { get; internal set; } = -1;
 		public virtual nint ClickedColumn { get; internal set; } = -1;
 		public virtual nint SelectedColumn { get; private set; } = -1;
-		public virtual NSView CornerView { get; set; }
 
 		public virtual NSTableHeaderView HeaderView {
 			get { return m_headerView; }
@@ -246,15 +242,6 @@ namespace AppKit
 			return -1;
 		}
 
-		public virtual nint ColumnForView (NSView view)
-		{
-			for (var v = view; v != null; v = v.Superview)
-				foreach (var kv in m_views)
-					if (kv.Value == v)
-						return kv.Key.Item2;
-			return -1;
-		}
-
 		// Row geometry: rows of RowHeight plus the vertical intercell spacing.
 		public virtual CGRect RectForRow (nint row)
 		{
@@ -293,17 +280,13 @@ namespace AppKit
 		}
 
 		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet) { }
-		public virtual void NoteNumberOfRowsChanged () { ReloadData (); }
 		public virtual void ScrollRowToVisible (nint row) { }
-		public virtual void ScrollColumnToVisible (nint column) { }
-		public virtual void SizeLastColumnToFit () { }
 		public virtual void SizeToFit () { }
 
 		// Selection.
 		public virtual nint SelectedRow => m_selected.Count == 0 ? -1 : (nint)m_selected.FirstIndex;
 		public virtual nint SelectedRowCount => (nint)m_selected.Count;
 		public virtual NSIndexSet SelectedRows => new NSIndexSet (m_selected);
-		public virtual bool IsRowSelected (nint row) => m_selected.Contains (row);
 
 		public virtual void SelectRow (nint row, bool byExtendingSelection)
 		{
@@ -394,16 +377,5 @@ namespace AppKit
 		internal nint DropRow { get; private set; } = -1;
 		internal NSTableViewDropOperation DropOperation { get; private set; }
 
-		public virtual void SetDraggingSourceOperationMask (NSDragOperation mask, bool isLocal) { }
-
-		/// <summary>Performs a double click on the row: sets the clicked row, fires DoubleClick and sends the double action.</summary>
-		internal void PerformDoubleClick (nint row, nint column)
-		{
-			ClickedRow = row;
-			ClickedColumn = column;
-			DoubleClick?.Invoke (this, EventArgs.Empty);
-			if (DoubleAction != null)
-				SendActionToTarget (DoubleAction, Target, this);
-		}
 	}
 }

@@ -15,7 +15,6 @@ namespace AppKit
 
 		public virtual nint GetRowCount (NSTableView tableView) { return 0; }
 		public virtual NSObject GetObjectValue (NSTableView tableView, NSTableColumn tableColumn, nint row) { return null; }
-		public virtual void SetObjectValue (NSTableView tableView, NSObject theObject, NSTableColumn tableColumn, nint row) { }
 		public virtual bool WriteRows (NSTableView tableView, NSIndexSet rowIndexes, NSPasteboard pboard) { return false; }
 		public virtual NSDragOperation ValidateDrop (NSTableView tableView, NSDraggingInfo info, nint row, NSTableViewDropOperation dropOperation) { return NSDragOperation.None; }
 		public virtual bool AcceptDrop (NSTableView tableView, NSDraggingInfo info, nint row, NSTableViewDropOperation dropOperation) { return false; }
@@ -25,19 +24,14 @@ namespace AppKit
 		public virtual NSTableRowView GetRowView (NSTableView tableView, nint row) { return null; }
 		public virtual nfloat GetRowHeight (NSTableView tableView, nint row) { return tableView.RowHeight; }
 		public virtual bool IsGroupRow (NSTableView tableView, nint row) { return false; }
-		public virtual bool SelectionShouldChange (NSTableView tableView) { return true; }
 		public virtual bool ShouldSelectRow (NSTableView tableView, nint row) { return true; }
 		public virtual NSIndexSet GetSelectionIndexes (NSTableView tableView, NSIndexSet proposedSelectionIndexes) { return proposedSelectionIndexes; }
 		public virtual void SelectionDidChange (NSNotification notification) { }
-		public virtual void SelectionIsChanging (NSNotification notification) { }
 		public virtual void DidAddRowView (NSTableView tableView, NSTableRowView rowView, nint row) { }
 		public virtual void DidRemoveRowView (NSTableView tableView, NSTableRowView rowView, nint row) { }
 		public virtual nfloat GetSizeToFitColumnWidth (NSTableView tableView, nint column) { return tableView.TableColumns ()[column].Width; }
 		public virtual void ColumnDidResize (NSNotification notification) { }
-		public virtual void ColumnDidMove (NSNotification notification) { }
 		public virtual void DidClickTableColumn (NSTableView tableView, NSTableColumn tableColumn) { }
 		public virtual void DidDragTableColumn (NSTableView tableView, NSTableColumn tableColumn) { }
-		public virtual void WillDisplayCell (NSTableView tableView, NSObject cell, NSTableColumn tableColumn, nint row) { }
-		public virtual bool ShouldEditTableColumn (NSTableView tableView, NSTableColumn tableColumn, nint row) { return true; }
 	}
 }

@@ -39,7 +39,6 @@ namespace AppKit
 		public virtual bool Editable { get; set; } = true;
 		public virtual bool Selectable { get; set; } = true;
 		public virtual bool RichText { get; set; } = true;
-		public virtual bool FieldEditor { get; set; }
 		public virtual bool DrawsBackground { get; set; } = true;
 		public virtual bool HorizontallyResizable { get; set; }
 		public virtual bool VerticallyResizable { get; set; } = true;

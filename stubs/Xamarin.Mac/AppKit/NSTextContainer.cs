@@ -12,8 +12,6 @@ namespace AppKit
 
 		public virtual CGSize ContainerSize { get; set; }
 		public virtual bool WidthTracksTextView { get; set; } = true;
-		public virtual bool HeightTracksTextView { get; set; }
-		public virtual nfloat LineFragmentPadding { get; set; } = 5;
 		public virtual NSTextView TextView { get; set; }
 	}
 }

@@ -44,7 +44,6 @@ namespace AppKit
 		public virtual bool UsesSingleLineMode { get { return Cell.UsesSingleLineMode; } set { Cell.UsesSingleLineMode = value; } }
 		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
 		public virtual nint MaximumNumberOfLines { get; set; }
-		public virtual bool AllowsEditingTextAttributes { get; set; }
 		public virtual NSTextFieldDelegate Delegate { get; set; }
 		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSTextFieldDelegate; } }
 
@@ -61,8 +60,6 @@ namespace AppKit
 
 		public override bool AcceptsFirstResponder () { return Editable || Selectable; }
 
-		internal void OnChanged () { Changed?.Invoke (this, EventArgs.Empty); }
-		internal void OnEditingBegan () { EditingBegan?.Invoke (this, EventArgs.Empty); }
 		internal void OnEditingEnded () { EditingEnded?.Invoke (this, EventArgs.Empty); }
 
 		public static NSTextField CreateLabel (string stringValue)

@@ -13,7 +13,6 @@ namespace AppKit
 		protected internal NSTextFieldDelegate (IntPtr handle) : base (handle) { }
 
 		public virtual bool TextShouldBeginEditing (NSControl control, NSText fieldEditor) { return true; }
-		public virtual bool TextShouldEndEditing (NSControl control, NSText fieldEditor) { return true; }
 		public virtual bool DoCommandBySelector (NSControl control, NSTextView textView, Selector commandSelector) { return false; }
 		public virtual void Changed (NSNotification notification) { }
 		public virtual void EditingBegan (NSNotification notification) { }

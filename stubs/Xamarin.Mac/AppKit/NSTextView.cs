@@ -47,12 +47,8 @@ namespace AppKit
 		public virtual CGSize TextContainerInset { get; set; }
 		public virtual NSColor InsertionPointColor { get; set; }
 		public virtual bool AutomaticQuoteSubstitutionEnabled { get; set; }
-		public virtual bool AutomaticDashSubstitutionEnabled { get; set; }
-		public virtual bool AutomaticTextReplacementEnabled { get; set; }
 		public virtual bool AutomaticSpellingCorrectionEnabled { get; set; }
 		public virtual bool ContinuousSpellCheckingEnabled { get; set; }
-		public virtual bool AllowsUndo { get; set; }
-		public virtual bool UsesFindBar { get; set; }
 
 		/// <summary>Types the text at the selection, after asking the delegate; then DidChangeText runs.</summary>
 		public virtual void InsertText (NSObject insertString)

@@ -15,7 +15,6 @@ namespace AppKit
 		public virtual bool ShouldChangeTextInRange (NSTextView textView, NSRange affectedCharRange, string replacementString) { return true; }
 		public virtual bool DoCommandBySelector (NSTextView textView, Selector commandSelector) { return false; }
 		public virtual void TextDidChange (NSNotification notification) { }
-		public virtual void TextDidBeginEditing (NSNotification notification) { }
 		public virtual void TextDidEndEditing (NSNotification notification) { }
 	}
 }

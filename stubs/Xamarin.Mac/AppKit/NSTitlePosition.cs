@@ -9,11 +9,6 @@ namespace AppKit
 	public enum NSTitlePosition : long
 	{
 		NoTitle = 0,
-		AboveTop = 1,
 		AtTop = 2,
-		BelowTop = 3,
-		AboveBottom = 4,
-		AtBottom = 5,
-		BelowBottom = 6,
 	}
 }

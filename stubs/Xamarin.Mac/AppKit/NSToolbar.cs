@@ -23,8 +23,6 @@ namespace AppKit
 		public virtual NSToolbarSizeMode SizeMode { get; set; }
 		public virtual NSToolbarDisplayMode DisplayMode { get; set; }
 		public virtual bool Visible { get; set; } = true;
-		public virtual bool AllowsUserCustomization { get; set; }
-		public virtual bool ShowsBaselineSeparator { get; set; } = true;
 		public virtual NSToolbarItem[] Items => m_items.ToArray ();
 		public virtual NSToolbarItem[] VisibleItems => Visible ? Items : new NSToolbarItem[0];
 

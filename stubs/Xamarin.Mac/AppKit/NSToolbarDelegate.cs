@@ -15,6 +15,5 @@ namespace AppKit
 		public virtual NSToolbarItem WillInsertItem (NSToolbar toolbar, string itemIdentifier, bool willBeInserted) => null;
 		public virtual string[] AllowedItemIdentifiers (NSToolbar toolbar) => new string[0];
 		public virtual string[] DefaultItemIdentifiers (NSToolbar toolbar) => new string[0];
-		public virtual string[] SelectableItemIdentifiers (NSToolbar toolbar) => new string[0];
 	}
 }

@@ -6,7 +6,6 @@ namespace AppKit
 	public enum NSToolbarDisplayMode : ulong
 	{
 		Default = 0,
-		IconAndLabel = 1,
 		Icon = 2,
 		Label = 3,
 	}

@@ -17,7 +17,6 @@ namespace AppKit
 
 		public virtual string Identifier { get; }
 		public virtual string Label { get; set; }
-		public virtual string PaletteLabel { get; set; }
 		public virtual string ToolTip { get; set; }
 		public virtual NSImage Image { get; set; }
 		public virtual NSView View { get; set; }

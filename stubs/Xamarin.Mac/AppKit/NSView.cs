@@ -90,13 +90,9 @@ namespace AppKit
 		public virtual nint Tag { get; set; }
 		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
 		public virtual NSViewResizingMask AutoresizingMask { get; set; }
-		public virtual bool AutoresizesSubviews { get; set; } = true;
 		public virtual bool NeedsDisplay { get; set; }
 		public virtual bool NeedsLayout { get; set; }
 		public virtual bool NeedsUpdateConstraints { get; set; }
-		public virtual bool PostsFrameChangedNotifications { get; set; }
-		public virtual bool PostsBoundsChangedNotifications { get; set; }
-		public virtual bool CanDrawSubviewsIntoLayer { get; set; }
 		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
 		public virtual NSShadow Shadow { get; set; }
 		public virtual NSAppearance Appearance { get; set; }
@@ -167,17 +163,6 @@ namespace AppKit
 				m_subviews.Insert (i + 1, aView);
 		}
 
-		public virtual void ReplaceSubviewWith (NSView oldView, NSView newView)
-		{
-			int i = m_subviews.IndexOf (oldView);
-			if (i < 0)
-				return;
-			oldView.RemoveFromSuperview ();
-			AddSubview (newView);
-			m_subviews.Remove (newView);
-			m_subviews.Insert (i, newView);
-		}
-
 		public virtual void RemoveFromSuperview ()
 		{
 			var parent = Superview;
@@ -207,8 +192,6 @@ namespace AppKit
 		public virtual void WillRemoveSubview (NSView subview) { }
 		public virtual void ViewDidMoveToSuperview () { }
 		public virtual void ViewDidMoveToWindow () { }
-		public virtual void ViewWillMoveToWindow (NSWindow newWindow) { }
-		public virtual void ViewDidHide () { }
 		public virtual void ViewDidUnhide () { }
 		public virtual void PrepareForReuse () { }
 
@@ -253,27 +236,15 @@ namespace AppKit
 			m_hugging[orientation] = priority;
 		}
 
-		public virtual float ContentHuggingPriorityForOrientation (NSLayoutConstraintOrientation orientation)
-		{
-			return m_hugging.TryGetValue (orientation, out var p) ? p : 250f;
-		}
-
 		public virtual void SetContentCompressionResistancePriority (float priority, NSLayoutConstraintOrientation orientation)
 		{
 			m_compression[orientation] = priority;
 		}
 
-		public virtual float ContentCompressionResistancePriority (NSLayoutConstraintOrientation orientation)
-		{
-			return m_compression.TryGetValue (orientation, out var p) ? p : 750f;
-		}
-
-		public NSLayoutXAxisAnchor LeadingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Leading);
 		public NSLayoutXAxisAnchor TrailingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Trailing);
 		public NSLayoutXAxisAnchor LeftAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Left);
 		public NSLayoutXAxisAnchor RightAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Right);
 		public NSLayoutXAxisAnchor CenterXAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.CenterX);
-		public NSLayoutYAxisAnchor TopAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Top);
 		public NSLayoutYAxisAnchor BottomAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Bottom);
 		public NSLayoutYAxisAnchor CenterYAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.CenterY);
 		public NSLayoutDimension WidthAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Width);
@@ -282,7 +253,6 @@ namespace AppKit
 		public virtual void Layout () { }
 		public virtual void LayoutSubtreeIfNeeded () { NeedsLayout = false; }
 		public virtual void UpdateConstraints () { }
-		public virtual void UpdateConstraintsForSubtreeIfNeeded () { NeedsUpdateConstraints = false; }
 
 		// Tracking areas.
 		public virtual NSTrackingArea[] TrackingAreas ()
@@ -371,11 +341,6 @@ namespace AppKit
 			return this;
 		}
 
-		public virtual bool MouseInRect (CGPoint aPoint, CGRect aRect)
-		{
-			return Contains (aRect, aPoint);
-		}
-
 		public virtual CGRect VisibleRect ()
 		{
 			return Bounds;
@@ -395,7 +360,6 @@ namespace AppKit
 		public virtual bool AcceptsFirstMouse (NSEvent theEvent) { return false; }
 
 		// Dragging destination.
-		public virtual string[] RegisteredDraggedTypes => m_draggedTypes.ToArray ();
 		public virtual void RegisterForDraggedTypes (string[] newTypes)
 		{
 			if (newTypes != null)
@@ -407,7 +371,6 @@ namespace AppKit
 		public virtual void DraggingExited (NSDraggingInfo sender) { }
 		public virtual bool PrepareForDragOperation (NSDraggingInfo sender) { return true; }
 		public virtual bool PerformDragOperation (NSDraggingInfo sender) { return false; }
-		public virtual void ConcludeDragOperation (NSDraggingInfo sender) { }
 		public virtual NSDragOperation DraggingSourceOperationMaskForLocal (bool flag) { return NSDragOperation.None; }
 	}
 }

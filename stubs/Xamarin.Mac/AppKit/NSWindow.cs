@@ -45,8 +45,6 @@ namespace AppKit
 			return v;
 		}
 
-		/// <summary>The windows on screen, front first.</summary>
-		internal static NSWindow[] OrderedWindows => s_windows.ToArray ();
 		internal static NSWindow CurrentKeyWindow => s_keyWindow;
 		internal static NSWindow CurrentMainWindow => s_mainWindow;
 
@@ -103,22 +101,13 @@ namespace AppKit
 		public virtual NSAppearance Appearance { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual bool Opaque { get; set; } = true;
-		public virtual bool HasShadow { get; set; } = true;
-		public virtual bool ReleasedWhenClosed { get; set; }
-		public virtual bool MovableByWindowBackground { get; set; }
-		public virtual bool AcceptsMouseMovedEvents { get; set; }
-		public virtual bool IgnoresMouseEvents { get; set; }
-		public virtual bool HidesOnDeactivate { get; set; }
 		public virtual nfloat AlphaValue { get; set; } = 1;
 		public virtual CGSize MinSize { get; set; }
 		public virtual CGSize MaxSize { get; set; }
-		public virtual CGSize ContentMinSize { get; set; }
-		public virtual CGSize ContentMaxSize { get; set; }
 		public virtual string FrameAutosaveName { get; set; }
 		public virtual NSToolbar Toolbar { get; set; }
 		public virtual NSScreen Screen { get; set; }
 		public virtual NSWindow ParentWindow { get; set; }
-		public virtual NSWindow[] ChildWindows => m_children.ToArray ();
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
 		public virtual NSButtonCell DefaultButtonCell { get; set; }
@@ -127,7 +116,6 @@ namespace AppKit
 		public virtual bool IsZoomed { get; private set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
 		public virtual bool IsKeyWindow => s_keyWindow == this;
-		public virtual bool IsMainWindow => s_mainWindow == this;
 		public virtual NSWindow AttachedSheet { get; internal set; }
 		public virtual bool ViewsNeedDisplay { get; set; }
 		public virtual NSWindow SheetParent { get; internal set; }
@@ -169,12 +157,9 @@ namespace AppKit
 
 		public virtual void Center () { }
 		public virtual bool SetFrameUsingName (string name) { return false; }
-		public virtual void SaveFrameUsingName (string name) { }
 
 		public virtual CGPoint ConvertBaseToScreen (CGPoint aPoint) => new CGPoint (aPoint.X + m_frame.X, aPoint.Y + m_frame.Y);
 		public virtual CGPoint ConvertScreenToBase (CGPoint aPoint) => new CGPoint (aPoint.X - m_frame.X, aPoint.Y - m_frame.Y);
-		public virtual CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (aRect.X + m_frame.X, aRect.Y + m_frame.Y, aRect.Width, aRect.Height);
-		public virtual CGRect ConvertRectFromScreen (CGRect aRect) => new CGRect (aRect.X - m_frame.X, aRect.Y - m_frame.Y, aRect.Width, aRect.Height);
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
@@ -194,13 +179,6 @@ namespace AppKit
 		{
 			s_windows.Remove (this);
 			s_windows.Insert (0, this);
-			IsVisible = true;
-		}
-
-		public virtual void OrderBack (NSObject sender)
-		{
-			s_windows.Remove (this);
-			s_windows.Add (this);
 			IsVisible = true;
 		}
 
@@ -284,8 +262,6 @@ namespace AppKit
 			ParentWindow?.RemoveChildWindow (this);
 		}
 
-		public virtual void Miniaturize (NSObject sender) { IsMiniaturized = true; DidMiniaturize?.Invoke (this, EventArgs.Empty); }
-		public virtual void Deminiaturize (NSObject sender) { IsMiniaturized = false; DidDeminiaturize?.Invoke (this, EventArgs.Empty); }
 		public virtual void Zoom (NSObject sender) { IsZoomed = !IsZoomed; }
 
 		public virtual void ToggleFullScreen (NSObject sender)
@@ -317,11 +293,7 @@ namespace AppKit
 
 		public virtual void Display () { }
 		public virtual void Update () { }
-		public virtual void InvalidateShadow () { }
 		public virtual void ResetCursorRects () { }
-		public virtual void DisableCursorRects () { }
-		public virtual void EnableCursorRects () { }
-		public virtual void InvalidateCursorRectsForView (NSView aView) { }
 
 		readonly Queue<NSEvent> m_posted = new Queue<NSEvent> ();
 
@@ -343,6 +315,5 @@ namespace AppKit
 			return m_posted.Count > 0 ? m_posted.Dequeue () : null;
 		}
 
-		public virtual void SendEvent (NSEvent theEvent) { }
 	}
 }

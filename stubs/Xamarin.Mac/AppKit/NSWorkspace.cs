@@ -20,10 +20,8 @@ namespace AppKit
 		public virtual bool OpenFile (string fullPath) => false;
 		public virtual bool OpenFile (string fullPath, string appName) => false;
 		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
-		public virtual bool SelectFile (string fullPath, string rootFullPath) => File.Exists (fullPath) || Directory.Exists (fullPath);
 
 		/// <summary>No icons are had here: an image of no size.</summary>
 		public virtual NSImage IconForFileType (string fileType) => new NSImage ();
-		public virtual NSImage IconForFile (string fullPath) => new NSImage ();
 	}
 }
