@@ -23,6 +23,11 @@ namespace AppKit
 			};
 		}
 
+		public static NSLayoutConstraint Create (NSObject view1, NSLayoutAttribute attribute1, NSLayoutRelation relation, NSObject view2, NSLayoutAttribute attribute2)
+		{
+			return Create (view1, attribute1, relation, view2, attribute2, 1, 0);
+		}
+
 		public static NSLayoutConstraint Create (NSObject view1, NSLayoutAttribute attribute1, NSLayoutRelation relation, nfloat multiplier, nfloat constant)
 		{
 			return Create (view1, attribute1, relation, null, NSLayoutAttribute.NoAttribute, multiplier, constant);

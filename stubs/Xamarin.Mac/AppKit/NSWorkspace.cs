@@ -19,6 +19,7 @@ namespace AppKit
 		public virtual bool OpenUrl (NSUrl url) => false;
 		public virtual bool OpenFile (string fullPath) => false;
 		public virtual bool OpenFile (string fullPath, string appName) => false;
+		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers) => false;
 		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
 
 		/// <summary>No icons are had here: an image of no size.</summary>

@@ -17,6 +17,7 @@ namespace Foundation
 		public NSAttributedString (string str) { m_value = str ?? string.Empty; }
 		public NSAttributedString (string str, NSDictionary attributes) : this (str) { AddRun (new NSRange (0, m_value.Length), attributes); }
 		public NSAttributedString (string str, NSStringAttributes attributes) : this (str, attributes?.Dictionary) { }
+		public NSAttributedString (string str, NSFont font, NSColor foregroundColor) : this (str, new NSStringAttributes { Font = font, ForegroundColor = foregroundColor }) { }
 
 		public NSAttributedString (NSAttributedString other) : this (other?.m_value)
 		{
