@@ -23,6 +23,11 @@ namespace AppKit
 			};
 		}
 
+		public static NSLayoutConstraint Create (NSObject view1, NSLayoutAttribute attribute1, NSLayoutRelation relation, NSObject view2, NSLayoutAttribute attribute2)
+		{
+			return Create (view1, attribute1, relation, view2, attribute2, 1, 0);
+		}
+
 		public static NSLayoutConstraint Create (NSObject view1, NSLayoutAttribute attribute1, NSLayoutRelation relation, nfloat multiplier, nfloat constant)
 		{
 			return Create (view1, attribute1, relation, null, NSLayoutAttribute.NoAttribute, multiplier, constant);
@@ -39,18 +44,6 @@ namespace AppKit
 			return new NSLayoutConstraint[0];
 		}
 
-		public static void ActivateConstraints (NSLayoutConstraint[] constraints)
-		{
-			foreach (var c in constraints)
-				c.Active = true;
-		}
-
-		public static void DeactivateConstraints (NSLayoutConstraint[] constraints)
-		{
-			foreach (var c in constraints)
-				c.Active = false;
-		}
-
 		public virtual NSObject FirstItem { get; private set; }
 		public virtual NSLayoutAttribute FirstAttribute { get; private set; }
 		public virtual NSLayoutRelation Relation { get; private set; }
@@ -60,7 +53,6 @@ namespace AppKit
 		public virtual nfloat Constant { get; set; }
 		public virtual float Priority { get; set; } = 1000f;
 		public virtual string Identifier { get; set; }
-		public virtual bool ShouldBeArchived { get; set; }
 
 		internal NSView Owner { get; set; }
 
