@@ -103,3 +103,14 @@ namespace Mirilix.PDF.Measurement
 		}
 	}
 }
+
+namespace Mirilix.PDF.Measurement
+{
+	/// <summary>The kinds of measurement a markup shows, one bit each.</summary>
+	[Flags]
+	public enum MeasurementTypeBits : uint
+	{
+		MEAS_TYPE_LABEL = 1, MEAS_TYPE_LENGTH = 2, MEAS_TYPE_AREA = 4, MEAS_TYPE_VOLUME = 8, MEAS_TYPE_DEPTH = 16, MEAS_TYPE_WALL_AREA = 32,
+		MEAS_TYPE_WIDTH = 64, MEAS_TYPE_HEIGHT = 128, MEAS_TYPE_ANGLE = 256, MEAS_TYPE_ARC = 512, MEAS_TYPE_DIAMETER = 1024
+	}
+}
