@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources.Resources;
 using Mirilix.Core.Utils;
 using Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
@@ -10,6 +11,7 @@ using Mirilix.PDF.Fonts.TextData.SearchResult;
 using Mac.Common.Application;
 using Mac.Common.Dock;
 using MacUIControls;
+using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using AppKit;
 using CoreGraphics;
 using Foundation;

@@ -33,6 +33,6 @@ namespace Mirilix.Apple.PDF
 			return new CGAffineTransform (e [0], e [1], e [2], e [3], e [4], e [5]);
 		}
 
-		public static BBMatrix ToBBMatrix (this CGAffineTransform t) => new BBMatrix ((float)t.A, (float)t.B, (float)t.C, (float)t.D, (float)t.Tx, (float)t.Ty);
+		public static BBMatrix ToBBMatrix (this CGAffineTransform t) => new BBMatrix ((float)t.xx, (float)t.yx, (float)t.xy, (float)t.yy, (float)t.x0, (float)t.y0);
 	}
 }

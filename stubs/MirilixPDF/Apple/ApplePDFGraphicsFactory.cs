@@ -15,7 +15,7 @@ namespace Mirilix.Apple.PDF
 
 		/// <summary>A blank bitmap of that pixel size.</summary>
 		public ADrawImage CreatePDFBitmap (int pWidth, int pHeight, PDFPixelFormat pFormat, float pScale)
-			=> new DrawImageNormal (this, new CGImage (pWidth, pHeight, CGColorSpace.CreateDeviceRGB ()), false);
+			=> new DrawImageNormal (this, new CGImage (pWidth, pHeight), false);
 
 		public IBBFont CreateFont (string pFamily, float pSize) => new PDFFont (pFamily, pSize);
 	}

@@ -42,6 +42,9 @@ namespace AppKit
 			set { m_bounds = value; }
 		}
 
+		public virtual void SetFrameSize (CGSize newSize) => Frame = new CGRect (Frame.X, Frame.Y, newSize.Width, newSize.Height);
+		public virtual void SetFrameOrigin (CGPoint newOrigin) => Frame = new CGRect (newOrigin.X, newOrigin.Y, Frame.Width, Frame.Height);
+
 		public virtual NSView[] Subviews {
 			get { return m_subviews.ToArray (); }
 			set {
@@ -101,6 +104,8 @@ namespace AppKit
 			get { return Appearance ?? Superview?.EffectiveAppearance ?? Window?.Appearance; }
 		}
 		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; }
+		public virtual NSFocusRingType FocusRingType { get; set; }
+		public virtual bool AcceptsTouchEvents { get; set; }
 		public virtual bool IsFlipped { get { return false; } }
 		public virtual bool IsOpaque { get { return false; } }
 
@@ -123,6 +128,9 @@ namespace AppKit
 		{
 			return new CALayer ();
 		}
+
+
+		public virtual bool IsMouseInRect (CGPoint aPoint, CGRect aRect) => aRect.Contains (aPoint);
 
 		// no intrinsic metric (-1) in either direction
 		public virtual CGSize IntrinsicContentSize {

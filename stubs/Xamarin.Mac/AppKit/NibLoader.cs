@@ -97,6 +97,15 @@ namespace AppKit
 				if (className == null)
 					return null;
 				obj = (string)element.Attribute("isSeparatorItem") == "YES" ? Separator(className) : Instantiate(className);
+				if (obj == null && element.Attribute("customClass") != null)
+				{
+					// As Cocoa does with an unknown class: say so and make the element's own class instead.
+					string fallback;
+					if (!s_elementClasses.TryGetValue(name, out fallback))
+						fallback = "NSObject";
+					Console.Error.WriteLine("Nib: unknown class \"" + className + "\"; using " + fallback + " instead");
+					obj = fallback == "NSObject" ? new NSObject() : Instantiate(fallback);
+				}
 				if (obj == null)
 				{
 					Console.Error.WriteLine("Nib: no class registered as \"" + className + "\"");
@@ -184,7 +193,7 @@ namespace AppKit
 				if (c.Name.LocalName == "outlet")
 				{
 					if (ids.TryGetValue((string)c.Attribute("destination") ?? "", out other) && !SetProperty(source, (string)c.Attribute("property"), other))
-						Console.Error.WriteLine("Nib: " + source.GetType().Name + " has no outlet \"" + (string)c.Attribute("property") + "\"");
+						Console.Error.WriteLine("Nib: could not connect the outlet \"" + (string)c.Attribute("property") + "\" of " + source.GetType().Name + " to " + other.GetType().Name);
 				}
 				else if (c.Name.LocalName == "action")
 				{
@@ -203,19 +212,20 @@ namespace AppKit
 			string pascal = char.ToUpperInvariant(name[0]) + name.Substring(1);
 			for (var t = target.GetType(); t != null; t = t.BaseType)
 			{
+				// A subclass may hide the property with a get-only one; the settable one further up is used then.
 				var prop = t.GetProperties(Instance | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(p => (p.Name == pascal || p.Name == name || p.GetCustomAttribute<ExportAttribute>()?.Selector == name) && p.GetIndexParameters().Length == 0);
-				if (prop == null)
-					continue;
-				var setter = prop.GetSetMethod(true);
+				var setter = prop?.GetSetMethod(true);
 				if (setter == null)
 				{
 					// An outlet written as a get-only property over a field of the same name.
-					var field = t.GetField(name, Instance) ?? t.GetField("_" + name, Instance) ?? t.GetField("m_" + name, Instance);
-					if (field == null || !field.FieldType.IsInstanceOfType(value))
-						return false;
-					field.SetValue(target, value);
-					return true;
+					var field = t.GetField(name, Instance | BindingFlags.DeclaredOnly) ?? t.GetField("_" + name, Instance | BindingFlags.DeclaredOnly) ?? t.GetField("m_" + name, Instance | BindingFlags.DeclaredOnly);
+					if (field != null && field.FieldType.IsInstanceOfType(value))
+					{
+						field.SetValue(target, value);
+						return true;
+					}
+					continue;
 				}
 				object converted = Convert(value, prop.PropertyType);
 				if (converted == null && value != null)

@@ -4,54 +4,64 @@ using System.Runtime.InteropServices;
 
 namespace CoreGraphics
 {
-	[Flags]
-	public enum CGBitmapFlags : uint { None = 0, PremultipliedLast = 1, PremultipliedFirst = 2, Last = 3, First = 4, NoneSkipLast = 5, NoneSkipFirst = 6, Only = 7 }
-
-	/// <summary>A context over a pixel buffer of width x height; its own buffer is zeroed memory, freed on Dispose.</summary>
+	/// <summary>A context over a pixel buffer (the caller's, or one of its own, zero-filled); nothing is drawn into
+	/// it, so ToImage gives back the buffer's bytes as they are.</summary>
 	public class CGBitmapContext : CGContext
 	{
-		IntPtr m_owned;
+		readonly byte[] m_own;
+		readonly IntPtr m_data;
 
-		public CGBitmapContext (byte[] data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
-			: this (IntPtr.Zero, width, height, bitsPerComponent, bytesPerRow, colorSpace, bitmapInfo)
+		public CGBitmapContext(IntPtr data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
 		{
-			if (data != null && data.Length > 0 && m_owned != IntPtr.Zero)
-				Marshal.Copy (data, 0, m_owned, (int)Math.Min (data.Length, (long)bytesPerRow * height));
+			Width = width;
+			Height = height;
+			BitsPerComponent = bitsPerComponent;
+			BytesPerRow = bytesPerRow;
+			ColorSpace = colorSpace;
+			BitmapInfo = bitmapInfo;
+			m_data = data;
+			if (data == IntPtr.Zero)
+				m_own = new byte[(int)(bytesPerRow * height)];
 		}
 
-		public CGBitmapContext (IntPtr data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
+		public CGBitmapContext(byte[] data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
+			: this(IntPtr.Zero, width, height, bitsPerComponent, bytesPerRow, colorSpace, bitmapInfo)
 		{
-			Width = width; Height = height; BitsPerComponent = bitsPerComponent; BytesPerRow = bytesPerRow;
-			ColorSpace = colorSpace; BitmapInfo = bitmapInfo;
-			if (data == IntPtr.Zero) {
-				long size = (long)bytesPerRow * height;
-				m_owned = Marshal.AllocHGlobal ((IntPtr)Math.Max (1L, size));
-				unsafe {
-					new Span<byte> ((void*)m_owned, (int)Math.Min (size, int.MaxValue)).Clear ();
-				}
-				Data = m_owned;
-			} else {
-				Data = data;
-			}
+			if (data != null)
+				m_own = data;
 		}
+
+		public CGBitmapContext(IntPtr data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGImageAlphaInfo bitmapInfo)
+			: this(data, width, height, bitsPerComponent, bytesPerRow, colorSpace, (CGBitmapFlags)bitmapInfo) { }
+
+		public CGBitmapContext(byte[] data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGImageAlphaInfo bitmapInfo)
+			: this(data, width, height, bitsPerComponent, bytesPerRow, colorSpace, (CGBitmapFlags)bitmapInfo) { }
 
 		public nint Width { get; }
 		public nint Height { get; }
 		public nint BitsPerComponent { get; }
 		public nint BytesPerRow { get; }
+		public nint BitsPerPixel => Height == 0 || Width == 0 ? 0 : BytesPerRow * 8 / Width;
 		public CGColorSpace ColorSpace { get; }
 		public CGBitmapFlags BitmapInfo { get; }
-		public IntPtr Data { get; private set; }
+		public CGImageAlphaInfo AlphaInfo => (CGImageAlphaInfo)(BitmapInfo & CGBitmapFlags.AlphaInfoMask);
 
-		public CGImage ToImage () => new CGImage (Width, Height, ColorSpace);
+		public IntPtr Data => m_data;
 
-		public override void Dispose ()
+		byte[] Pixels()
 		{
-			if (m_owned != IntPtr.Zero) {
-				Marshal.FreeHGlobal (m_owned);
-				m_owned = IntPtr.Zero;
-				Data = IntPtr.Zero;
-			}
+			if (m_own != null)
+				return (byte[])m_own.Clone();
+			var copy = new byte[(int)(BytesPerRow * Height)];
+			Marshal.Copy(m_data, copy, 0, copy.Length);
+			return copy;
+		}
+
+		public CGImage ToImage()
+		{
+			int bitsPerPixel = ColorSpace == null ? (int)BitsPerComponent : (int)(BitsPerComponent * (ColorSpace.Components + ((BitmapInfo & CGBitmapFlags.AlphaInfoMask) == CGBitmapFlags.None ? 0 : 1)));
+			return new CGImage((int)Width, (int)Height, (int)BitsPerComponent, bitsPerPixel, (int)BytesPerRow, ColorSpace, BitmapInfo,
+				new CGDataProvider(Pixels()), null, false, CGColorRenderingIntent.Default);
 		}
 	}
 }

@@ -1,34 +1,40 @@
 // Stand-in for Apple's CoreGraphics (Xamarin.Mac): CGDataProvider.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
+using Foundation;
 
 namespace CoreGraphics
 {
-	/// <summary>Bytes read from a file or given in memory.</summary>
+	/// <summary>Holds a copy of the bytes it is given.</summary>
 	public class CGDataProvider : IDisposable
 	{
-		public CGDataProvider (byte[] bytes) { Bytes = bytes ?? Array.Empty<byte> (); }
+		readonly byte[] m_bytes;
 
-		public CGDataProvider (byte[] buffer, int offset, int count)
+		public CGDataProvider(byte[] buffer) : this(buffer, 0, buffer.Length) { }
+
+		public CGDataProvider(byte[] buffer, int offset, int count)
 		{
-			Bytes = new byte [count];
-			Array.Copy (buffer, offset, Bytes, 0, count);
+			m_bytes = new byte[count];
+			Array.Copy(buffer, offset, m_bytes, 0, count);
 		}
 
-		public byte[] Bytes { get; }
+		public CGDataProvider(NSData data) { m_bytes = data.ToArray(); }
 
-		/// <summary>Null when the file cannot be read.</summary>
-		public static CGDataProvider FromFile (string file)
+		public CGDataProvider(IntPtr memoryBlock, int size)
 		{
-			try {
-				return new CGDataProvider (File.ReadAllBytes (file));
-			} catch (IOException) {
-				return null;
-			} catch (UnauthorizedAccessException) {
-				return null;
-			}
+			m_bytes = new byte[size];
+			Marshal.Copy(memoryBlock, m_bytes, 0, size);
 		}
 
-		public void Dispose () { }
+		public CGDataProvider(string file) { m_bytes = File.ReadAllBytes(file); }
+
+		public static CGDataProvider FromFile(string file) => File.Exists(file) ? new CGDataProvider(file) : null;
+
+		internal byte[] Bytes => m_bytes;
+
+		public NSData CopyData() => NSData.FromArray(m_bytes);
+
+		public void Dispose() { }
 	}
 }

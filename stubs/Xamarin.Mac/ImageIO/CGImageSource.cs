@@ -2,44 +2,81 @@
 using System;
 using CoreGraphics;
 using Foundation;
+using SkiaSharp;
 
 namespace ImageIO
 {
-	/// <summary>Reads the pixel size from a PNG, GIF or JPEG header; other data gives no image.</summary>
+	/// <summary>Reads an image file's type and frames, decoded with SkiaSharp into RGBA images.</summary>
 	public class CGImageSource : IDisposable
 	{
 		readonly byte[] m_bytes;
+		readonly SKCodec m_codec;
 
-		CGImageSource (byte[] bytes) { m_bytes = bytes ?? Array.Empty<byte> (); }
-
-		public static CGImageSource FromDataProvider (CGDataProvider provider) => new CGImageSource (provider?.Bytes);
-
-		public CGImage CreateImage (int index, NSDictionary options)
+		CGImageSource(byte[] bytes)
 		{
-			var b = m_bytes;
-			if (index != 0)
-				return null;
-			// PNG: IHDR width and height, big-endian, at bytes 16 and 20.
-			if (b.Length >= 24 && b [0] == 0x89 && b [1] == 'P' && b [2] == 'N' && b [3] == 'G')
-				return new CGImage (BE32 (b, 16), BE32 (b, 20), CGColorSpace.CreateDeviceRGB ());
-			// GIF: logical screen width and height, little-endian, at bytes 6 and 8.
-			if (b.Length >= 10 && b [0] == 'G' && b [1] == 'I' && b [2] == 'F')
-				return new CGImage (b [6] | (b [7] << 8), b [8] | (b [9] << 8), CGColorSpace.CreateDeviceRGB ());
-			// JPEG: the first start-of-frame segment holds height then width.
-			if (b.Length >= 4 && b [0] == 0xFF && b [1] == 0xD8) {
-				int i = 2;
-				while (i + 9 < b.Length && b [i] == 0xFF) {
-					int marker = b [i + 1], len = (b [i + 2] << 8) | b [i + 3];
-					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-						return new CGImage ((b [i + 7] << 8) | b [i + 8], (b [i + 5] << 8) | b [i + 6], CGColorSpace.CreateDeviceRGB ());
-					i += 2 + len;
-				}
-			}
-			return null;
+			m_bytes = bytes;
+			m_codec = bytes == null ? null : SKCodec.Create(new SKMemoryStream(bytes));
 		}
 
-		static int BE32 (byte[] b, int i) => (b [i] << 24) | (b [i + 1] << 16) | (b [i + 2] << 8) | b [i + 3];
+		public static CGImageSource FromData(NSData data) => data == null ? null : new CGImageSource(data.ToArray());
 
-		public void Dispose () { }
+		public static CGImageSource FromData(NSData data, CGImageOptions options) => FromData(data);
+
+		public static CGImageSource FromUrl(NSUrl url) => url != null && url.IsFileUrl && System.IO.File.Exists(url.Path) ? new CGImageSource(System.IO.File.ReadAllBytes(url.Path)) : null;
+
+		public static CGImageSource FromUrl(NSUrl url, CGImageOptions options) => FromUrl(url);
+
+		public static CGImageSource FromDataProvider(CGDataProvider provider) => provider == null ? null : new CGImageSource(provider.CopyData().ToArray());
+
+		public static CGImageSource FromDataProvider(CGDataProvider provider, CGImageOptions options) => FromDataProvider(provider);
+
+		/// <summary>The uniform type identifier of the file's format (public.png, public.jpeg, …), or null.</summary>
+		public string TypeIdentifier
+		{
+			get
+			{
+				switch (m_codec?.EncodedFormat)
+				{
+					case SKEncodedImageFormat.Png: return "public.png";
+					case SKEncodedImageFormat.Jpeg: return "public.jpeg";
+					case SKEncodedImageFormat.Gif: return "com.compuserve.gif";
+					case SKEncodedImageFormat.Bmp: return "com.microsoft.bmp";
+					case SKEncodedImageFormat.Ico: return "com.microsoft.ico";
+					case SKEncodedImageFormat.Webp: return "org.webmproject.webp";
+					case SKEncodedImageFormat.Heif: return "public.heic";
+					default: return IsTiff ? "public.tiff" : null;
+				}
+			}
+		}
+
+		bool IsTiff => m_bytes != null && m_bytes.Length > 4 && ((m_bytes[0] == 'I' && m_bytes[1] == 'I' && m_bytes[2] == 42) || (m_bytes[0] == 'M' && m_bytes[1] == 'M' && m_bytes[3] == 42));
+
+		public nint ImageCount => m_codec == null ? 0 : Math.Max(1, m_codec.FrameCount);
+
+		public CGImage CreateImage(int index, CGImageOptions options)
+		{
+			if (m_codec == null || index < 0 || index >= ImageCount)
+				return null;
+			var info = new SKImageInfo(m_codec.Info.Width, m_codec.Info.Height, SKColorType.Rgba8888, SKAlphaType.Premul);
+			using (var bitmap = new SKBitmap(info))
+			{
+				var result = m_codec.GetPixels(info, bitmap.GetPixels(), new SKCodecOptions(index));
+				if (result != SKCodecResult.Success && result != SKCodecResult.IncompleteInput)
+					return null;
+				return new CGImage(info.Width, info.Height, 8, 32, info.RowBytes, CGColorSpace.CreateDeviceRGB(), CGBitmapFlags.PremultipliedLast,
+					new CGDataProvider(bitmap.Bytes), null, false, CGColorRenderingIntent.Default);
+			}
+		}
+
+		internal byte[] Bytes => m_bytes;
+
+		public void Dispose() => m_codec?.Dispose();
+	}
+
+	public class CGImageOptions
+	{
+		public bool ShouldCache { get; set; }
+
+		public bool ShouldAllowFloat { get; set; }
 	}
 }
