@@ -28,6 +28,15 @@ namespace ImageIO
 
 		public void AddImage(CGImageSource source, int index) => AddImage(source, index, null);
 
+		readonly List<CoreGraphics.CGImage> m_cgImages = new List<CoreGraphics.CGImage>();
+
+		/// <summary>A destination in memory; with no encoder for it, Close writes nothing into the data.</summary>
+		public static CGImageDestination Create(NSMutableData data, string typeIdentifier, int imageCount, NSDictionary options)
+			=> data != null ? new CGImageDestination(null, typeIdentifier) : null;
+
+		/// <summary>An image without encoded bytes (drawn by CoreGraphics); the stand-in keeps no pixels to write.</summary>
+		public void AddImage(CoreGraphics.CGImage image, NSDictionary properties) { if (image != null) m_cgImages.Add(image); }
+
 		public bool Close()
 		{
 			SKEncodedImageFormat format;
@@ -38,7 +47,7 @@ namespace ImageIO
 				case "org.webmproject.webp": format = SKEncodedImageFormat.Webp; break;
 				default: return false;
 			}
-			if (m_images.Count == 0)
+			if (m_images.Count == 0 || m_path == null)
 				return false;
 			var (source, index) = m_images[0];
 			using (var codec = SKCodec.Create(new SKMemoryStream(source.Bytes)))
