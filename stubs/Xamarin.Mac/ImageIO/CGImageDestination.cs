@@ -29,6 +29,10 @@ namespace ImageIO
 
 		public void AddImage(CGImageSource source, int index) => AddImage(source, index, null);
 
+		/// <summary>A destination in memory; with no encoder for it, Close writes nothing into the data.</summary>
+		public static CGImageDestination Create(NSMutableData data, string typeIdentifier, int imageCount, NSDictionary options)
+			=> data != null ? new CGImageDestination(null, typeIdentifier) : null;
+
 		public void AddImage(CoreGraphics.CGImage image, NSDictionary properties) => m_cgImages.Add(image);
 
 		public bool Close()
@@ -41,6 +45,8 @@ namespace ImageIO
 				case "org.webmproject.webp": format = SKEncodedImageFormat.Webp; break;
 				default: return false;
 			}
+			if (m_path == null)
+				return false;
 			if (m_cgImages.Count > 0)
 				return Write(m_cgImages[0], format);
 			if (m_images.Count == 0)
