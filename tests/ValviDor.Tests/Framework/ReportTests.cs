@@ -1,0 +1,31 @@
+using System.IO;
+using ElriLio;
+using Mirilix.PDF.Util;
+using Xunit;
+
+namespace ValviDor.Tests.Framework
+{
+    public class ReportTests
+    {
+        [Fact]
+        public void TheEngineLoggerWritesErrorsAndTimingsToTheOpenLog()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".log");
+            var logger = new MacLogger();
+
+            logger.Log("before the log opens");
+            PDFUtil.Report.StartLog(path, "ValviDor", "1.0", "none", false, true);
+            logger.LogErr("page tree broken");
+            logger.TimerStart("open");
+            logger.TimerEnd("open");
+            PDFUtil.Report.EndLog();
+
+            string text = File.ReadAllText(path);
+            Assert.Contains("MSG before the log opens", text);
+            Assert.Contains("ERROR page tree broken", text);
+            Assert.Contains("TIMER open:", text);
+            Assert.Null(PDFUtil.Report.OpenLogFilePath);
+            File.Delete(path);
+        }
+    }
+}
