@@ -15,6 +15,14 @@ namespace Mirilix.PDF.Util
             return BBMath.Equals(pPoint1.X, pPoint2.X) && BBMath.Equals(pPoint1.Y, pPoint2.Y);
         }
 
+        /// <summary>
+        /// True when a rectangle spanned by the two corners would have no width or no height.
+        /// </summary>
+        public static bool CompareWidthOrHeight(BBPointF pPoint1, BBPointF pPoint2)
+        {
+            return BBMath.Equals(pPoint1.X, pPoint2.X) || BBMath.Equals(pPoint1.Y, pPoint2.Y);
+        }
+
         public static bool CompareSize(BBSizeF pSize1, BBSizeF pSize2)
         {
             return BBMath.Equals(pSize1.Width, pSize2.Width) && BBMath.Equals(pSize1.Height, pSize2.Height);
