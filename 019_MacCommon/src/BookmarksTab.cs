@@ -16,7 +16,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Outlines;
 using Mirilix.PDF.Dependencies;
 using Mirilix.Core.Application.EventsCore;
-using Mirilix.Core.Utilities.Events;
 using ElriLio.UIControls;
 using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;

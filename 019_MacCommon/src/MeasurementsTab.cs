@@ -8,7 +8,6 @@ using Foundation;
 
 using MacMirilixPDF;
 
-using Mirilix.Core.Utilities.Events;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.PDF.Dependencies;
 

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using System.Collections.Generic;
-using Mirilix.Core.Utilities.Events;
 using Mirilix.Foundation.Core.DockTabs;
 using Mirilix.PDF.ToolStrip;
 using Mac.Common.Application;

@@ -8,7 +8,6 @@ namespace PlatformCommon
     using Mirilix.Core.Framework;
     using Mirilix.Core.Framework.DocumentView;
     using Mirilix.Core.Utilities;
-    using Mirilix.Core.Utilities.Events;
     using Mirilix.Framework.Util;
     using Mirilix.Framework.View.Input;
     using Mirilix.PDF;

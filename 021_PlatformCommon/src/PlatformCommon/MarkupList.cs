@@ -3,7 +3,6 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Framework.Management;
-using Mirilix.Core.Utilities.Events;
 using Mirilix.Framework;
 using Mirilix.Framework.MarkupList;
 using Mirilix.Framework.Support.Annotations;

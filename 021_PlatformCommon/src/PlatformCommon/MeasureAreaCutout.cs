@@ -6,7 +6,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.Events;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF;

@@ -21,7 +21,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Core.Utilities.Events;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Remote;
 using ValviDor.Model.Core.Markups.Measurements;

@@ -3,7 +3,6 @@ using ElriLio.PDF.Adapter;
 using Mirilix.Tabs.Properties;
 using Foundation;
 using ObjCRuntime;
-using SelleTro.Extensions;
 using CoreGraphics;
 
 namespace Mac.Common.Dock.Properties

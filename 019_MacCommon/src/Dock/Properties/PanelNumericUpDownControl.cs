@@ -6,7 +6,6 @@ using ValviDor.ViewModel;
 using Mirilix.Tabs.Properties;
 using Foundation;
 using ObjCRuntime;
-using SelleTro.Extensions;
 using SelleTro;
 using CoreGraphics;
 

@@ -21,7 +21,6 @@ using Mirilix.Core.Framework.Mac;
 using Mirilix.Core.Application.EventsCore;
 using Mac.Common.User;
 using Mirilix.Foundation.Core.DockTabs;
-using Mirilix.Core.Utilities.Events;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Framework.Support.Annotations;

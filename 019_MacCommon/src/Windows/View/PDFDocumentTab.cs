@@ -11,7 +11,6 @@ using Mirilix.Core.Application.EventsCore;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Remote;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.Utilities.Events;
 using Mirilix.PDF.Attributes.Dependencies;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Core.Framework;

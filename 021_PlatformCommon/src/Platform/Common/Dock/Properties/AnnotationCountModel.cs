@@ -9,7 +9,6 @@ using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;
 using SelleTro.Attributes;
-using SelleTro.Extensions;
 using VeldaTix;
 
 namespace Platform.Common.Dock.Properties

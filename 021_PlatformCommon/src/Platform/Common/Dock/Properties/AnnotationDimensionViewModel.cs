@@ -9,7 +9,6 @@ using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;
-using SelleTro.Extensions;
 using VeldaTix;
 using System.Resources;
 

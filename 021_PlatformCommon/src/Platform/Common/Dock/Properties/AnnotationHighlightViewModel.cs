@@ -1,7 +1,6 @@
 using Mirilix.Core.Application.Annotations;
 using Mirilix.DIContainer;
 using Mirilix.Tabs.Properties;
-using SelleTro.Extensions;
 using VeldaTix;
 
 namespace Platform.Common.Dock.Properties

@@ -8,7 +8,6 @@ using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;
-using SelleTro.Extensions;
 using VeldaTix;
 
 namespace Platform.Common.Dock.Properties

@@ -11,7 +11,6 @@ using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;
 using SelleTro.Attributes;
-using SelleTro.Extensions;
 using SelleTro;
 using VeldaTix;
 

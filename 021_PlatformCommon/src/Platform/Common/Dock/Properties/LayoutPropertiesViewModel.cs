@@ -1,7 +1,6 @@
 using PlatformCommon;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Tabs.Properties;
-using SelleTro.Extensions;
 
 using System.Collections.Generic;
 using System.Reflection;
