@@ -9,9 +9,9 @@ using Mirilix.PDF.Annotations;
 
 namespace Mirilix.PDF
 {
-	public class Documents : IEnumerable<Document>
+	public partial class Documents : IEnumerable<Document>
 	{
-		public enum DocumentOpenResultEnu { None, Open, Successful, AlreadyOpen, BadPassword, Cancelled, NotFound, Error, Failed, Invalid }
+		public enum DocumentOpenResultEnu { None, NONE, NotDeterminedYet, Open, Ok, docOpenOK, Success, Successful, DOR_Succeeded, AlreadyOpen, BadPassword, DOR_WasPasswordError, Cancelled, CANCELLED, NotFound, Error, Failed, Invalid }
 
 		readonly List<Document> m_oDocuments = new List<Document> ();
 

@@ -16,19 +16,14 @@ namespace Foundation
 			m_value = str ?? throw new ArgumentNullException(nameof(str));
 		}
 
-		public NSString(IntPtr handle) : base(handle)
-		{
-			m_value = (Lookup(handle) as NSString)?.m_value ?? string.Empty;
-		}
+		/// <summary>A copy of the string the handle belongs to.</summary>
+		public NSString(IntPtr handle) : this(FromHandle(handle) ?? string.Empty) { }
 
 		public nint Length => m_value.Length;
 
 		public static string FromHandle(IntPtr handle) => (Lookup(handle) as NSString)?.m_value;
 
 		public override string ToString() => m_value;
-
-		/// <summary>No text is laid out here, so text takes no room.</summary>
-		public CoreGraphics.CGSize StringSize(NSDictionary attributes) => CoreGraphics.CGSize.Empty;
 
 		public override string Description => m_value;
 

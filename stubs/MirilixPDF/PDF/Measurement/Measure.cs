@@ -1,29 +1,12 @@
 // Stand-in for the PDF engine: Measure, a page scale with a unit and precision that formats measured values.
 using System;
 using System.Globalization;
+using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.PDF.Measurement
 {
-	/// <summary>A unit of measurement: its abbreviation and how many PDF points (1/72 inch) make one of it.</summary>
-	public class MeasureUnit
-	{
-		public MeasureUnit (string pName, float pPointsPerUnit, int pPrecision = 2)
-		{
-			Name = pName;
-			PointsPerUnit = pPointsPerUnit;
-			Precision = pPrecision;
-		}
-
-		public string Name { get; set; }
-		public string Display => Name;
-		public float PointsPerUnit { get; set; }
-		public int Precision { get; set; }
-
-		public override string ToString () => Name;
-	}
-
 	/// <summary>A number of decimal places offered for a unit.</summary>
-	public class APrecision
+	public partial class APrecision
 	{
 		public APrecision (int pPrecision) { Precision = pPrecision; }
 
@@ -32,13 +15,36 @@ namespace Mirilix.PDF.Measurement
 		public override string ToString () => Display;
 	}
 
-	public class Measure
+	public partial class Measure
 	{
 		/// <summary>A scale of pBase units on the page to pTarget units in the world, e.g. 1 in = 10 ft.</summary>
 		public Measure (float pBase, MeasureUnit pBaseUnit, float pTarget, MeasureUnit pTargetUnit, int pPrecision)
 		{
 			Base = pBase; BaseUnit = pBaseUnit; Target = pTarget; TargetUnit = pTargetUnit; Precision = pPrecision;
 		}
+
+		public enum MeasureTypeEnu { Rectilinear, Geospatial }
+
+		/// <summary>Whether view ports are shown highlighted.</summary>
+		public static bool HIGHLIGHT_VIEWPORTS { get; set; }
+		public const string StrIn = "in";
+		public const string StrCm = "cm";
+		public const string StrMm = "mm";
+
+		public static event Action<Measure> OnMeasurementMigration;
+		public static event Action<Measure> OnLengthRemeasure;
+
+		public MeasureTypeEnu MeasureType { get; set; }
+
+		/// <summary>Target units per base unit of the chain's first link.</summary>
+		public float TargetUnitConversion => Base == 0 ? 1f : Target / Base;
+
+		/// <summary>A unit made of one link: the conversion and abbreviation given, at that precision (100 = two places).</summary>
+		public MeasureUnit CreateNumberFormatChain (float pConversion, string pUnit, int pPrecision)
+			=> new MeasureUnit (pUnit, TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
+
+		public bool ComparePointer (Measure pOther) => ReferenceEquals (this, pOther);
+		public void ClearYFormat () { }
 
 		public float Base { get; set; }
 		public MeasureUnit BaseUnit { get; set; }
@@ -95,5 +101,16 @@ namespace Mirilix.PDF.Measurement
 			pValue = whole + n / d;
 			return true;
 		}
+	}
+}
+
+namespace Mirilix.PDF.Measurement
+{
+	/// <summary>The kinds of measurement a markup shows, one bit each.</summary>
+	[Flags]
+	public enum MeasurementTypeBits : uint
+	{
+		MEAS_TYPE_LABEL = 1, MEAS_TYPE_LENGTH = 2, MEAS_TYPE_AREA = 4, MEAS_TYPE_VOLUME = 8, MEAS_TYPE_DEPTH = 16, MEAS_TYPE_WALL_AREA = 32,
+		MEAS_TYPE_WIDTH = 64, MEAS_TYPE_HEIGHT = 128, MEAS_TYPE_ANGLE = 256, MEAS_TYPE_ARC = 512, MEAS_TYPE_DIAMETER = 1024
 	}
 }
