@@ -100,6 +100,8 @@ namespace AppKit
 				RemoveItem(item);
 		}
 
+		public INSMenuDelegate Delegate { get; set; }
+
 		public void Update() { }
 
 		/// <summary>Pops the menu up at the location in the view; there is no one to choose from it here, so it
