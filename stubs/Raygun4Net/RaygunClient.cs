@@ -49,7 +49,15 @@ namespace Mindscape.Raygun4Net
 		{
 			var message = new RaygunMessage(exception);
 			var args = new RaygunSendingMessageEventArgs(message);
-			SendingMessage?.Invoke(this, args);
+			try
+			{
+				SendingMessage?.Invoke(this, args);
+			}
+			catch (Exception handlerError)
+			{
+				// The report is still written: a failing handler must not lose the crash it reports.
+				Console.Error.WriteLine("A SendingMessage handler failed: " + handlerError.Message);
+			}
 			if (args.Cancel)
 				return;
 
