@@ -16,7 +16,7 @@ namespace AppKit
 
 		public virtual string Identifier { get; set; }
 		public virtual NSTableView TableView { get; set; }
-		public virtual NSTableHeaderCell HeaderCell { get; set; } = new NSTableHeaderCell ();
+		public virtual NSCell HeaderCell { get; set; } = new NSTableHeaderCell ();
 		public virtual string Title { get { return HeaderCell?.StringValue; } set { if (HeaderCell != null) HeaderCell.StringValue = value; } }
 		public virtual nfloat Width { get; set; } = 100;
 		public virtual nfloat MinWidth { get; set; } = 10;
