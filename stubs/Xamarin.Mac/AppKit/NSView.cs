@@ -31,15 +31,26 @@ namespace AppKit
 		protected NSView (NSObjectFlag t) : base (t) { }
 		protected internal NSView (IntPtr handle) : base (handle) { }
 
+		/// <summary>A change of frame is told to the observers of FrameChangedNotification (from this view).</summary>
 		public virtual CGRect Frame {
 			get { return m_frame; }
-			set { m_frame = value; }
+			set {
+				bool changed = !m_frame.Equals (value);
+				m_frame = value;
+				if (changed)
+					NSNotificationCenter.DefaultCenter.PostNotification (new NSNotification (FrameChangedNotification, this, null));
+			}
 		}
 
-		/// <summary>The bounds are the frame's size at the origin until set.</summary>
+		/// <summary>The bounds are the frame's size at the origin until set; a change set is told to the observers of BoundsChangedNotification.</summary>
 		public virtual CGRect Bounds {
 			get { return m_bounds ?? new CGRect (0, 0, Frame.Width, Frame.Height); }
-			set { m_bounds = value; }
+			set {
+				bool changed = !Bounds.Equals (value);
+				m_bounds = value;
+				if (changed)
+					NSNotificationCenter.DefaultCenter.PostNotification (new NSNotification (BoundsChangedNotification, this, null));
+			}
 		}
 
 		public virtual void SetFrameSize (CGSize newSize) => Frame = new CGRect (Frame.X, Frame.Y, newSize.Width, newSize.Height);
