@@ -9,7 +9,7 @@ namespace AppKit
 	[Flags]
 	public enum NSWindowStyle : ulong
 	{
-		Borderless = 2,
+		Borderless = 0,
 		Miniaturizable = 4,
 		Resizable = 8,
 		Titled = 16,
