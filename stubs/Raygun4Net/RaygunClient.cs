@@ -39,7 +39,7 @@ namespace Mindscape.Raygun4Net
 		{
 			get
 			{
-				string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+				string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify);
 				string program = Path.GetFileNameWithoutExtension(Environment.ProcessPath ?? "program");
 				return Path.Combine(home, "Library", "Logs", program, "CrashReports.log");
 			}

@@ -9,7 +9,7 @@ namespace Foundation
 	{
 		public static NSFileManager DefaultManager { get; } = new NSFileManager();
 
-		public static string HomeDirectory => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+		public static string HomeDirectory => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify);
 
 		public static string TemporaryDirectory => Path.GetTempPath();
 

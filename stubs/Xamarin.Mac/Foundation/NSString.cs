@@ -31,7 +31,7 @@ namespace Foundation
 
 		public NSString LastPathComponent => new NSString(System.IO.Path.GetFileName(m_value));
 
-		public NSString ExpandTildeInPath() => new NSString(m_value.StartsWith("~") ? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + m_value.Substring(1) : m_value);
+		public NSString ExpandTildeInPath() => new NSString(m_value.StartsWith("~") ? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify) + m_value.Substring(1) : m_value);
 
 		public NSString AppendPathComponent(NSString component) => new NSString(System.IO.Path.Combine(m_value, component.ToString()));
 

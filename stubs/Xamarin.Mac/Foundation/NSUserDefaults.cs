@@ -25,7 +25,7 @@ namespace Foundation
 
 		internal static string DomainPath(string domain)
 		{
-			string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+			string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify);
 			return Path.Combine(home, "Library", "Preferences", domain + ".plist");
 		}
 

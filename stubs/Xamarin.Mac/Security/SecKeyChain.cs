@@ -13,7 +13,7 @@ namespace Security
 	{
 		static readonly object s_lock = new object();
 
-		static string StorePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Library", "Keychains", "generic-passwords.plist");
+		static string StorePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), "Library", "Keychains", "generic-passwords.plist");
 
 		static NSMutableDictionary Load() => NSMutableDictionary.FromFile(StorePath) ?? new NSMutableDictionary();
 
