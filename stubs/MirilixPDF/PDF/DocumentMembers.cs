@@ -46,7 +46,7 @@ namespace Mirilix.PDF
 
 	public partial class Documents
 	{
-		public class PromptPasswordEventArgs : EventArgs
+		public partial class PromptPasswordEventArgs : EventArgs
 		{
 			public string Password { get; set; }
 			public bool Cancel { get; set; }

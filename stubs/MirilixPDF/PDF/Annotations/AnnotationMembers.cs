@@ -410,7 +410,7 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationPolygon
 	{
-		public enum PolygonTypeEnum { Polygon, Cloud, CloudPlus }
+		public enum PolygonTypeEnum { Polygon, Cloud, CloudPlus, Cloud9 }
 
 		public const string MEASUREMENT_AREA = "Area Measurement";
 		public const string MEASUREMENT_VOLUME = "Volume Measurement";

@@ -1,0 +1,272 @@
+// Stand-in for the PDF engine: further members callers use (columns, sequences, transactions, text commands, file attachments).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Annotations;
+
+namespace Mirilix.PDF
+{
+	/// <summary>Work the engine runs when a lock is taken.</summary>
+	public delegate void Handler ();
+
+	/// <summary>A file embedded in the document.</summary>
+	public partial class FileAttachment
+	{
+		public FileAttachment (string pName, byte[] pData) { Name = pName; Data = pData ?? Array.Empty<byte> (); }
+		public string Name { get; }
+		public byte[] Data { get; }
+
+		/// <summary>A path in the temp folder under the attachment's own name.</summary>
+		public string GetTempFileName () => Path.Combine (Path.GetTempPath (), Path.GetFileName (Name ?? "attachment"));
+
+		/// <summary>Writes the attachment's bytes to the path.</summary>
+		public bool ExtractFileTo (string pPath)
+		{
+			try {
+				File.WriteAllBytes (pPath, Data);
+				return true;
+			} catch (IOException) {
+				return false;
+			} catch (UnauthorizedAccessException) {
+				return false;
+			}
+		}
+	}
+
+	public partial class DocumentTransaction
+	{
+		public Document Document { get; set; }
+		public bool Visible => !string.IsNullOrEmpty (Text) && !Text.StartsWith ("*", StringComparison.Ordinal);
+		public List<object> TransactionItems { get; } = new List<object> ();
+		public bool Undo () => Document?.Undo () ?? false;
+		public bool Redo () => Document?.Redo () ?? false;
+		public void TransItemRecoverItem (object pItem) => TransactionItems.Add (pItem);
+		public static DocumentTransaction Recover (Document pDocument, DocTransRebuildEnum pRebuild) => new DocumentTransaction (string.Empty, pRebuild) { Document = pDocument };
+	}
+
+	public partial class DocumentInfo
+	{
+		public Dictionary<string, string> GetCustomInfo () => new Dictionary<string, string> (CustomInfo);
+
+		/// <summary>The built-in entries that are set.</summary>
+		public Dictionary<string, string> GetBuiltAllInInfo ()
+		{
+			var d = new Dictionary<string, string> ();
+			if (Title != null) d ["Title"] = Title;
+			if (Author != null) d ["Author"] = Author;
+			if (Subject != null) d ["Subject"] = Subject;
+			if (Keywords != null) d ["Keywords"] = Keywords;
+			return d;
+		}
+
+		public void ReloadList () { }
+	}
+
+	public partial class AStateModel
+	{
+		public string Key => Name;
+		public string UIText => Name;
+		public string DefaultState => States.FirstOrDefault ();
+	}
+
+	public partial class Documents
+	{
+		public partial class PromptPasswordEventArgs
+		{
+			public bool CancelLoad { get; set; }
+		}
+	}
+
+	public partial class Document
+	{
+		/// <summary>Runs the handler with the page lock held; false when the page is not there or the lock was not had in time.</summary>
+		public bool TryLockDocumentAndPage (int pPageIndex, int pSeconds, Handler pHandler)
+		{
+			if (pPageIndex < 0 || pPageIndex >= Pages.Count)
+				return false;
+			var page = Pages [pPageIndex];
+			if (!Pages.PriorityLockEnter (0f, page, false))
+				return false;
+			try {
+				pHandler?.Invoke ();
+			} finally {
+				Pages.PriorityLockExit (0f);
+			}
+			return true;
+		}
+	}
+}
+
+namespace Mirilix.PDF.Columns
+{
+	public abstract partial class BSIColumnItem
+	{
+		public enum BSIColumnItemType { Text, Number, Date, Choice, Checkmark, Formula }
+		public virtual BSIColumnItemType Type => BSIColumnItemType.Text;
+		public string DefaultValue { get; set; }
+		public bool HasDefaultValue => !string.IsNullOrEmpty (DefaultValue);
+	}
+
+	public partial class BSIColumnItemNumeric
+	{
+		public override BSIColumnItemType Type => BSIColumnItemType.Number;
+
+		/// <summary>The number as shown in the column: with the precision, as a percentage when so formatted.</summary>
+		public string EncodeNumberForDisplay (double pValue)
+			=> Format == BSIColumnItemNumberFormat.Percentage
+				? (pValue * 100).ToString ("F" + Precision, CultureInfo.CurrentCulture) + "%"
+				: pValue.ToString ("F" + Precision, CultureInfo.CurrentCulture);
+	}
+
+	public partial class BSIColumnItemDate
+	{
+		public override BSIColumnItemType Type => BSIColumnItemType.Date;
+		/// <summary>The date as stored in a column: ISO year-month-day.</summary>
+		public static string EncodeDate (DateTime pDate) => pDate.ToString ("yyyy-MM-dd", CultureInfo.InvariantCulture);
+	}
+
+	public partial class BSIColumns
+	{
+		public void LoadFromExisting (BSIColumns pOther)
+		{
+			Clear ();
+			if (pOther != null)
+				AddRange (pOther);
+		}
+
+		public bool CompareData (BSIColumns pOther)
+			=> pOther != null && pOther.Count == Count && this.Zip (pOther, (a, b) => a.Name == b.Name && a.Type == b.Type).All (x => x);
+
+		public void SaveToXml (XmlWriter pWriter)
+		{
+			pWriter.WriteStartElement ("Columns");
+			foreach (var c in this) {
+				pWriter.WriteStartElement ("Column");
+				pWriter.WriteAttributeString ("Name", c.Name ?? string.Empty);
+				pWriter.WriteAttributeString ("Type", c.Type.ToString ());
+				pWriter.WriteAttributeString ("DisplayOrder", c.DisplayOrder.ToString (CultureInfo.InvariantCulture));
+				pWriter.WriteEndElement ();
+			}
+			pWriter.WriteEndElement ();
+		}
+
+		public void LoadFromXml (XmlNode pNode)
+		{
+			Clear ();
+			foreach (XmlElement e in pNode?.SelectNodes (".//Column")?.OfType<XmlElement> () ?? Enumerable.Empty<XmlElement> ()) {
+				BSIColumnItem item = e.GetAttribute ("Type") == "Number" ? new BSIColumnItemNumeric () : e.GetAttribute ("Type") == "Date" ? new BSIColumnItemDate () : new NORLANIAColumnItem ();
+				item.Name = e.GetAttribute ("Name");
+				int.TryParse (e.GetAttribute ("DisplayOrder"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var order);
+				item.DisplayOrder = order;
+				Add (item);
+			}
+		}
+	}
+}
+
+namespace Mirilix.PDF.Sequences
+{
+	public partial class BSISequences
+	{
+		public BSISequenceItem FindInstance (string pInstanceID) => this.FirstOrDefault (s => s.InstanceID == pInstanceID);
+
+		/// <summary>The one sequence of that id; false when there is none or more than one.</summary>
+		public bool TryFindUniqueInstance (string pSequenceID, out BSISequenceItem pItem)
+		{
+			var found = this.Where (s => s.SequenceID == pSequenceID).Take (2).ToList ();
+			pItem = found.Count == 1 ? found [0] : null;
+			return pItem != null;
+		}
+
+		public bool ContainsSequences (string pSequenceID) => this.Any (s => s.SequenceID == pSequenceID);
+	}
+}
+
+namespace Mirilix.PDF.Fonts.TextData.TextCommand
+{
+	public partial class APDFTextCommand
+	{
+		public enum WritingModeEnum { Horizontal, Vertical }
+
+		public List<PDFTextChar> Chars { get; } = new List<PDFTextChar> ();
+		public float Rotation { get; set; }
+		public WritingModeEnum WritingMode { get; set; }
+
+		BBRectangleF Bounds => Chars.Count == 0 ? BBRectangleF.Empty : Chars.Select (c => c.Rect).Aggregate (BBRectangleF.Union);
+
+		public bool IsVisible (BBPointF pPoint) => Bounds.Contains (pPoint);
+
+		/// <summary>Distance from the point to the command's box (0 inside); pPhantom when the point is past its end.</summary>
+		public float GetDistanceFromPoint (BBPointF pPoint, out bool pPhantom)
+		{
+			var b = Bounds;
+			float dx = Math.Max (0, Math.Max (b.Left - pPoint.X, pPoint.X - b.Right)), dy = Math.Max (0, Math.Max (b.Top - pPoint.Y, pPoint.Y - b.Bottom));
+			pPhantom = pPoint.X > b.Right;
+			return (float)Math.Sqrt (dx * dx + dy * dy);
+		}
+
+		/// <summary>The character whose box holds the point (or the last one when the point is past the end).</summary>
+		public PDFTextChar FindChar (BBPointF pPoint, bool pNearest, out bool pPhantom)
+		{
+			var c = Chars.FirstOrDefault (ch => ch.Rect.Contains (pPoint));
+			pPhantom = c == null && Chars.Count > 0 && pPoint.X > Bounds.Right;
+			return c ?? (pPhantom || pNearest ? Chars.LastOrDefault () : null);
+		}
+	}
+}
+
+namespace Mirilix.PDF.Fonts.TextData
+{
+	public partial class PDFTextData
+	{
+		public PDFTextChar Last => Characters.LastOrDefault ();
+	}
+}
+
+namespace Mirilix.PDF.Fonts.Cache.FontItem
+{
+	public partial class AFontItem
+	{
+		/// <summary>No font file is read, so the descent is taken as 0.2 of the size.</summary>
+		public float Descent => Size * 0.2f;
+	}
+}
+
+namespace Mirilix.PDF.Fonts.RichText.Elements
+{
+	public partial class AElement
+	{
+		public Mirilix.PDF.Fonts.RichText.PDFRichText.VJustificationEnu VJustification { get; set; }
+	}
+}
+
+namespace Mirilix.PDF.Annotations
+{
+	public partial class ControlPointHandleBar
+	{
+		public enum HandlerBarDirectionEnu { Prev, Next }
+		public HandlerBarDirectionEnu Direction => IsNext ? HandlerBarDirectionEnu.Next : HandlerBarDirectionEnu.Prev;
+	}
+
+	public partial class AnnotationFileAttachment
+	{
+		public string Name => FileName;
+		public FileAttachment FileAttachment => FileData == null ? null : new FileAttachment (FileName, FileData);
+		/// <summary>The annotation itself (callers reach it under this name).</summary>
+		public AnnotationFileAttachment AnnotationFileAttactment => this;
+	}
+
+	public partial class AnnotationMarkup
+	{
+		/// <summary>Moves a paired callout's start to the point of this shape nearest its knee.</summary>
+		public void UpdateCloud9Start ()
+		{
+			if (this is AnnotationFreeText ft)
+				ft.UpdateCloud9Start ();
+		}
+	}
+}
