@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 using System.Text.RegularExpressions;
 using Mirilix.Core.Graphics;
@@ -41,25 +43,83 @@ namespace Mirilix.PDF
 			var objects = new Dictionary<string, string> ();
 			foreach (Match m in s_oObject.Matches (text))
 				objects [m.Groups [1].Value] = m.Groups [2].Value;
+			// Objects kept in compressed object streams (PDF 1.5) are read out of them too.
+			foreach (var body in objects.Values.ToList ()) {
+				if (Regex.IsMatch (body, @"/Type\s*/ObjStm\b"))
+					ReadObjectStream (body, objects);
+			}
 
+			// The pages in page-tree order: from the root /Pages node down its /Kids.
 			var pages = new List<(BBRectangleF, int)> ();
 			int rootCount = 0;
-			foreach (var body in objects.Values) {
-				if (Regex.IsMatch (body, @"/Type\s*/Pages\b")) {
-					if (!s_oParent.IsMatch (body)) {
-						var c = s_oCount.Match (body);
-						if (c.Success)
-							rootCount = int.Parse (c.Groups [1].Value);
-					}
-					continue;
+			string root = null;
+			foreach (var kv in objects) {
+				if (Regex.IsMatch (kv.Value, @"/Type\s*/Pages\b") && !s_oParent.IsMatch (kv.Value)) {
+					root = kv.Key;
+					var c = s_oCount.Match (kv.Value);
+					if (c.Success)
+						rootCount = int.Parse (c.Groups [1].Value);
+					break;
 				}
-				if (!Regex.IsMatch (body, @"/Type\s*/Page\b"))
-					continue;
-				pages.Add ((FindBox (body, objects), FindRotate (body, objects)));
 			}
+			if (root != null)
+				AddKids (root, objects, pages, new HashSet<string> ());
 			for (int i = pages.Count; i < rootCount; i++)
 				pages.Add ((BBRectangleF.Empty, 0));
 			return pages;
+		}
+
+		static readonly Regex s_oKids = new Regex (@"/Kids\s*\[([^\]]*)\]");
+		static readonly Regex s_oRef = new Regex (@"(\d+)\s+\d+\s+R");
+
+		static void AddKids (string pNode, Dictionary<string, string> pObjects, List<(BBRectangleF, int)> pPages, HashSet<string> pSeen)
+		{
+			if (!pSeen.Add (pNode) || !pObjects.TryGetValue (pNode, out var body))
+				return;
+			if (Regex.IsMatch (body, @"/Type\s*/Page\b")) {
+				pPages.Add ((FindBox (body, pObjects), FindRotate (body, pObjects)));
+				return;
+			}
+			var kids = s_oKids.Match (body);
+			if (!kids.Success)
+				return;
+			foreach (Match k in s_oRef.Matches (kids.Groups [1].Value))
+				AddKids (k.Groups [1].Value, pObjects, pPages, pSeen);
+		}
+
+		static readonly Regex s_oStream = new Regex (@"stream\r?\n", RegexOptions.Singleline);
+
+		/// <summary>Adds the objects of a Flate-compressed object stream: its header lists N pairs of object number and
+		/// offset, the offsets counted from /First.</summary>
+		static void ReadObjectStream (string pBody, Dictionary<string, string> pObjects)
+		{
+			if (!Regex.IsMatch (pBody, @"/Filter\s*/FlateDecode\b"))
+				return;
+			var start = s_oStream.Match (pBody);
+			var end = pBody.LastIndexOf ("endstream", StringComparison.Ordinal);
+			var n = Regex.Match (pBody, @"/N\s+(\d+)");
+			var first = Regex.Match (pBody, @"/First\s+(\d+)");
+			if (!start.Success || end < 0 || !n.Success || !first.Success)
+				return;
+			var raw = Encoding.Latin1.GetBytes (pBody.Substring (start.Index + start.Length, end - start.Index - start.Length));
+			string data;
+			try {
+				using (var z = new ZLibStream (new MemoryStream (raw), CompressionMode.Decompress))
+				using (var outStream = new MemoryStream ()) {
+					z.CopyTo (outStream);
+					data = Encoding.Latin1.GetString (outStream.ToArray ());
+				}
+			} catch (InvalidDataException) {
+				return;
+			}
+			int count = int.Parse (n.Groups [1].Value), firstOffset = int.Parse (first.Groups [1].Value);
+			var header = data.Substring (0, Math.Min (firstOffset, data.Length)).Split ((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < count && 2 * i + 1 < header.Length; i++) {
+				int from = firstOffset + int.Parse (header [2 * i + 1]);
+				int to = 2 * i + 3 < header.Length ? firstOffset + int.Parse (header [2 * i + 3]) : data.Length;
+				if (from >= 0 && from <= to && to <= data.Length && !pObjects.ContainsKey (header [2 * i]))
+					pObjects [header [2 * i]] = data.Substring (from, to - from);
+			}
 		}
 
 		static BBRectangleF FindBox (string pBody, Dictionary<string, string> pObjects)
