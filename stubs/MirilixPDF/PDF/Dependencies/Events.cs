@@ -12,11 +12,6 @@ namespace Mirilix.PDF.Dependencies
 		internal object Handler { get; }
 	}
 
-	public interface IEvents
-	{
-		T GetEvent<T> () where T : new();
-	}
-
 	public partial class Events : IEvents
 	{
 		readonly Dictionary<Type, object> m_oEvents = new Dictionary<Type, object> ();
@@ -62,5 +57,14 @@ namespace Mirilix.PDF.Dependencies
 		}
 
 		public void Publish (TPayload pPayload) => Raise (pPayload);
+	}
+}
+
+namespace Mirilix.PDF
+{
+	/// <summary>The engine's events by type.</summary>
+	public interface IEvents
+	{
+		T GetEvent<T> () where T : new();
 	}
 }

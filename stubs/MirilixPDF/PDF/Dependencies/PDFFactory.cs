@@ -28,7 +28,7 @@ namespace Mirilix.PDF.Dependencies
 
 		public virtual bool ShouldBlend => false;
 
-		public virtual IEvents GetEvents () => m_oEvents;
+		public virtual Mirilix.PDF.IEvents GetEvents () => m_oEvents;
 		public virtual FontCache GetFontCache () => m_oFontCache.Value;
 		public virtual IInvoker GetInvoker () => DirectInvoker.Instance;
 
