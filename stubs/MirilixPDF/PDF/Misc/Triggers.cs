@@ -1,0 +1,124 @@
+// Stand-in for the PDF engine: mouse triggers on a page, search results, file-size reduction settings, hatch patterns.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
+
+namespace Mirilix.PDF.Actions
+{
+	/// <summary>A mouse event at a PDF point that the page's annotations answer.</summary>
+	public partial class TriggerItem
+	{
+		public enum TriggerItemEnu { Description, CurrentMousePosChanged, MOUSE_DOWN_LEFT, Release }
+
+		public TriggerItem (BBPointF pPoint, TriggerItemEnu pType, BBMouseEventArgs pArgs, bool pIsCalibrationInput)
+		{
+			Point = pPoint; Type = pType; Args = pArgs; IsCalibrationInput = pIsCalibrationInput;
+		}
+
+		public BBPointF Point { get; }
+		public TriggerItemEnu Type { get; }
+		public BBMouseEventArgs Args { get; }
+		public bool IsCalibrationInput { get; }
+		/// <summary>The annotation that answered the trigger.</summary>
+		public Annotation Annotation { get; set; }
+	}
+}
+
+namespace Mirilix.PDF.Annotations
+{
+	public partial class PageAnnotations
+	{
+		/// <summary>The topmost visible annotation under the trigger's point, the selected ones of a group first; null when none.</summary>
+		public Annotation ProcessTrigger (Mirilix.PDF.Actions.TriggerItem pTrigger, int pRotation, float pScaleX, float pScaleY, float pBaseScaleX, float pBaseScaleY, bool pShift, bool pCtrl, bool pAlt, List<Annotation> pSelectedInGroup)
+		{
+			var hit = pSelectedInGroup?.LastOrDefault (a => a != null && !a.Hidden && a.Rect.Contains (pTrigger.Point))
+				?? OverAnnotation (pTrigger.Point, pRotation, pScaleX, pBaseScaleX);
+			pTrigger.Annotation = hit;
+			return hit;
+		}
+	}
+}
+
+namespace Mirilix.PDF.Fonts.TextData.SearchResult
+{
+	/// <summary>Something a search found on a page.</summary>
+	public abstract partial class APDFSearchResult
+	{
+		protected APDFSearchResult (Page pPage) { Page = pPage; }
+		public Page Page { get; }
+		public abstract string Text { get; }
+	}
+
+	/// <summary>Text found on a page: its characters and their bounds.</summary>
+	public partial class PDFTextResult : APDFSearchResult
+	{
+		public PDFTextResult (Page pPage, List<PDFTextChar> pChars) : base (pPage) { Chars = pChars ?? new List<PDFTextChar> (); }
+		public List<PDFTextChar> Chars { get; }
+		public override string Text => new string (Chars.Select (c => c.Char).ToArray ());
+		public BBRectangleF Bounds => Chars.Count == 0 ? BBRectangleF.Empty : Chars.Select (c => c.Rect).Aggregate (BBRectangleF.Union);
+	}
+}
+
+namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
+{
+	/// <summary>Which of the reduction presets to apply.</summary>
+	public partial class ReduceFileSizeOptions
+	{
+		public int Preset { get; set; }
+
+		public static ReduceFileSizeOptions GetPreset (int pIndex) => new ReduceFileSizeOptions { Preset = pIndex };
+	}
+
+	/// <summary>A document and the reduction to apply to it.</summary>
+	public partial class ReduceFileSizeData
+	{
+		public ReduceFileSizeData (Document pDocument, ReduceFileSizeOptions pOptions) { Document = pDocument; Options = pOptions; }
+		public Document Document { get; }
+		public ReduceFileSizeOptions Options { get; set; }
+	}
+}
+
+namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch
+{
+	/// <summary>A hatch fill: its name, line angle, spacing and width.</summary>
+	public partial class HatchPattern
+	{
+		public HatchPattern (string pName, float pAngle, float pSpacing, float pLineWidth) { Name = pName; Angle = pAngle; Spacing = pSpacing; LineWidth = pLineWidth; }
+		public string Name { get; }
+		public float Angle { get; }
+		public float Spacing { get; }
+		public float LineWidth { get; }
+	}
+}
+
+namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
+{
+	/// <summary>A bitmap the engine made.</summary>
+	public partial interface IPDFBitmap : IDisposable
+	{
+		int Width { get; }
+		int Height { get; }
+		IPDFBitmap Clone ();
+	}
+}
+
+namespace Mirilix.PDF.Dependencies
+{
+	public partial class ADrawImage : Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap
+	{
+		public virtual Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Clone () => new ADrawImage (Width, Height, PixelFormat) { Interpolate = Interpolate };
+	}
+}
+
+namespace Mirilix.PDF.Measurement.Vector
+{
+	public enum SnapTypeEnum { DefaultMode, SourceOnly }
+}
+
+namespace Mirilix.Types.Core.Enums
+{
+	public enum FeatureGroups { General, File, PDF, Controls, SheetNavigation }
+}
