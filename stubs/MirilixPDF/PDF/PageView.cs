@@ -3,7 +3,7 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF
 {
-	public class PageView
+	public partial class PageView
 	{
 		public PageView (Page pPage, BBPointF pOffset, float pWidth, float pHeight)
 		{

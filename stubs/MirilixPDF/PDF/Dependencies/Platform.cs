@@ -43,7 +43,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>Shows a file attachment's contents.</summary>
-	public interface IFileAttachmentPreviewer : IDisposable
+	public partial interface IFileAttachmentPreviewer : IDisposable
 	{
 		bool IsVideo (FileAttachment pFileAttachment);
 	}
