@@ -39,7 +39,7 @@ namespace Mindscape.Raygun4Net
 		{
 			get
 			{
-				string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+				string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify);
 				string program = Path.GetFileNameWithoutExtension(Environment.ProcessPath ?? "program");
 				return Path.Combine(home, "Library", "Logs", program, "CrashReports.log");
 			}
@@ -49,7 +49,15 @@ namespace Mindscape.Raygun4Net
 		{
 			var message = new RaygunMessage(exception);
 			var args = new RaygunSendingMessageEventArgs(message);
-			SendingMessage?.Invoke(this, args);
+			try
+			{
+				SendingMessage?.Invoke(this, args);
+			}
+			catch (Exception handlerError)
+			{
+				// The report is still written: a failing handler must not lose the crash it reports.
+				Console.Error.WriteLine("A SendingMessage handler failed: " + handlerError.Message);
+			}
 			if (args.Cancel)
 				return;
 
