@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using CoreGraphics;
+using ElriLio.PDF.Adapter;
+using Mirilix.Apple.PDF;
+using Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage;
+using Mirilix.Core.Application.Rendering;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF;
+using Mirilix.PDF.Dependencies;
+using Mirilix.PDF.PDFGraphics;
+using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Xunit;
+
+namespace ValviDor.Tests.PDF
+{
+    /// <summary>
+    /// The engine's Apple layer (013 render service and image rows, 010 graphics adapter) driven through the
+    /// PDF engine stand-in.
+    /// </summary>
+    public class ApplePDFRenderTests
+    {
+        /// <summary>A platform factory whose licence checks never pass.</summary>
+        class RenderFactory : AFactoryComponents
+        {
+            public override bool RegistrationCheck() => false;
+            public override bool RegistrationShow() => false;
+            public override IPDFGraphicsFactory CreatePDFGraphicsFactory() => ApplePDFGraphicsFactory.Instance;
+        }
+
+        static RenderRequest RequestFor(float pScale, CancellationToken pToken)
+        {
+            var documents = new Documents(null);
+            var document = documents.CreateNewDocument("render.pdf", false);
+            document.Pages.Add(new Page(document, 100, 200));
+            return new RenderRequest(document.Pages[0], BBRectangleF.Empty, pScale, 1f, 0, false, -1, new DrawParams(), RenderRequestType.View, pToken);
+        }
+
+        [Fact]
+        public async Task RenderServiceDrawsAPageIntoABitmapOfItsScaledSize()
+        {
+            PDFFactory.Create(new RenderFactory());
+            var done = new TaskCompletionSource<RenderResponse>();
+            new AppleRenderService().RenderToBitmap(RequestFor(2f, CancellationToken.None),
+                r => done.TrySetResult(r),
+                (rq, result) => done.TrySetException(new Exception(result.ToString())));
+
+            var response = await done.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Equal(200, response.Bitmap.Width);
+            Assert.Equal(400, response.Bitmap.Height);
+        }
+
+        [Fact]
+        public void ARequestCancelledBeforeItIsQueuedIsReportedCancelledAndNeverDrawn()
+        {
+            PDFFactory.Create(new RenderFactory());
+            var cancel = new CancellationTokenSource();
+            cancel.Cancel();
+            bool completed = false;
+            DrawResult? failed = null;
+            new AppleRenderService().RenderToBitmap(RequestFor(1f, cancel.Token), r => completed = true, (rq, result) => failed = result);
+
+            Assert.Equal(DrawResult.Cancelled, failed);
+            Assert.False(completed);
+        }
+
+        [Fact]
+        public void ImageRowsAreReadWholeAndInvertedWhenAsked()
+        {
+            var rows = new MemoryStream(new byte[] { 0x0F, 0xF0, 0x00, 0xFF });
+            var provider = new DirectImageDataProvider(rows, 16, 2, 1, 1, true);
+            var row = new byte[2];
+
+            Assert.Equal(4, provider.SizeInBytes);
+            provider.DecodeRow(row);
+            Assert.Equal(new byte[] { 0xF0, 0x0F }, row);
+            provider.DecodeRow(row);
+            Assert.Equal(new byte[] { 0xFF, 0x00 }, row);
+        }
+
+        [Fact]
+        public void GraphicsAdapterIsUnboundedUntilGivenASurface()
+        {
+            var adapter = new GraphicsAdapterMac();
+            Assert.Equal(BBRectangleF.Infinant.Size, adapter.Size);
+
+            adapter.SetGraphicsParameters(new CGSize(30, 40), true, 1f);
+            Assert.Equal(new BBSizeF(30, 40), adapter.Size);
+        }
+    }
+}
