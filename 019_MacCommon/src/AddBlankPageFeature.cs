@@ -4,7 +4,7 @@ using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
-using Mirilix.PDF.Page;
+using static Mirilix.PDF.Page;
 using Mirilix.PDF.Util;
 
 using Mac.Common;

@@ -2,7 +2,7 @@ using System;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Redline;
-using Mirilix.PDF.Annotations.AnnotationMarkup;
+using static Mirilix.PDF.Annotations.AnnotationMarkup;
 using Mac.Common.Application;
 
 namespace Mac.Common

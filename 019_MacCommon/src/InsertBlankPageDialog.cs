@@ -8,7 +8,7 @@ using Mac.Common.Application;
 using Mirilix.Framework.Views;
 
 using Mirilix.PDF;
-using Mirilix.PDF.Page;
+using static Mirilix.PDF.Page;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Framework.DocumentView;
 

@@ -1,7 +1,7 @@
 using AppKit;
 using Mirilix.PDF;
 using Mirilix.PDF.PDFGraphics.Document;
-using Mirilix.PDF.Page;
+using static Mirilix.PDF.Page;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFTypes.Annotations;
 using Mirilix.PDF.PDFTypes.Context;
