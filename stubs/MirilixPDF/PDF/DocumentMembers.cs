@@ -155,7 +155,7 @@ namespace Mirilix.PDF
 
 	public partial class Page
 	{
-		public enum PageStyleEnum { Normal, Blank, Graph, Lined }
+		public enum PageStyleEnum { Normal }
 
 		public BBRectangleF TrimBox { get; set; }
 		public BBRectangleF BleedBox { get; set; }

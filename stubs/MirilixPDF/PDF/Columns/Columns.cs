@@ -11,7 +11,7 @@ namespace Mirilix.PDF.Columns
 
 	public partial class BSIColumnItemNumeric : BSIColumnItem
 	{
-		public enum BSIColumnItemNumberFormat { Number, Currency, Percentage }
+		public enum BSIColumnItemNumberFormat { Number, Percentage }
 		public BSIColumnItemNumberFormat Format { get; set; }
 		public int Precision { get; set; } = 2;
 	}

@@ -10,21 +10,9 @@ namespace Mirilix.PDF
 	public enum DrawResult { OK, Normal, Fail, Cancelled }
 }
 
-namespace Mirilix.Core.Graphics.Transformations
-{
-	/// <summary>Places a rectangle of pixels on the page by three corner points.</summary>
-	public static partial class PointTransformations
-	{
-		public static BBPointF[] CornerPoints (int pWidth, int pHeight, int pTop = 0)
-			=> new [] { new BBPointF (0, pTop), new BBPointF (pWidth, pTop), new BBPointF (0, pTop + pHeight) };
-	}
-}
+namespace Mirilix.Core.Graphics.Transformations { internal static class NamespaceMarker { } }
 
-namespace Mirilix.PDF.PDFTypes.Extended
-{
-	/// <summary>The kinds of extended image data a renderer may meet.</summary>
-	public enum ExtendedImageKind { None, Striped, Cached }
-}
+namespace Mirilix.PDF.PDFTypes.Extended { internal static class NamespaceMarker { } }
 
 namespace Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes
 {
