@@ -11,7 +11,13 @@ namespace Mirilix.PDF
 {
 	public partial class Documents : IEnumerable<Document>
 	{
-		public enum DocumentOpenResultEnu { None, NONE, NotDeterminedYet, Open, Ok, docOpenOK, Success, Successful, DOR_Succeeded, AlreadyOpen, BadPassword, DOR_WasPasswordError, Cancelled, CANCELLED, NotFound, Error, Failed, Invalid }
+		public enum DocumentOpenResultEnu
+		{
+			None, NONE = None, NotDeterminedYet,
+			// Callers name success, failure by password and cancelling under several names: each set is one value.
+			Open, Ok = Open, docOpenOK = Open, Success = Open, Successful = Open, DOR_Succeeded = Open,
+			AlreadyOpen, BadPassword, DOR_WasPasswordError = BadPassword, Cancelled, CANCELLED = Cancelled, NotFound, Error, Failed, Invalid
+		}
 
 		readonly List<Document> m_oDocuments = new List<Document> ();
 
