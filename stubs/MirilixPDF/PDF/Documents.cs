@@ -67,7 +67,7 @@ namespace Mirilix.PDF
 		{
 			var existing = m_oDocuments.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
 			if (existing != null) {
-				pResult = DocumentOpenResultEnu.AlreadyOpen;
+				pResult = DocumentOpenResultEnu.Open;
 				return existing;
 			}
 			if (!File.Exists (pPath)) {
