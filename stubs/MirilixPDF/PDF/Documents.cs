@@ -89,6 +89,19 @@ namespace Mirilix.PDF
 
 		public Document Open (string pPath, out DocumentOpenResultEnu pResult) => Open (pPath, false, out pResult);
 
+		// The forms callers use with the result passed by reference.
+		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate)
+		{
+			var d = Open (pPath, pReadOnly, out var r, pActivate);
+			pResult = r;
+			return d;
+		}
+
+		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, object pSource) => Open (pPath, pReadOnly, ref pResult, true);
+
+		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate, object pSource, object pCloudDocument)
+			=> Open (pPath, pReadOnly, ref pResult, pActivate);
+
 		/// <summary>A new document that is not yet on disk; it starts with no pages.</summary>
 		public Document CreateNewDocument (string pFileName, bool pActivate)
 		{
