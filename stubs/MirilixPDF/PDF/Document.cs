@@ -14,7 +14,7 @@ namespace Mirilix.PDF
 		public enum SaveTypeEnum { SaveTypeSave, FULL, OptimizeObjectStreams, eReduceFileSize }
 
 		string m_sFullFileName;
-		readonly Stack<string> m_oTransactions = new Stack<string> ();
+		readonly Stack<DocumentTransaction> m_oTransactions = new Stack<DocumentTransaction> ();
 		readonly List<string> m_oUndo = new List<string> ();
 		readonly List<string> m_oRedo = new List<string> ();
 
@@ -77,29 +77,32 @@ namespace Mirilix.PDF
 
 		// Transactions and undo markers: a transaction started at depth zero becomes one undo step when it ends.
 		public bool InTransaction => m_oTransactions.Count > 0;
-		public string TransactionText => m_oTransactions.Count > 0 ? m_oTransactions.Peek () : string.Empty;
-		public bool IsInUndoRedo { get; private set; }
+		public string TransactionText => m_oTransactions.Count > 0 ? m_oTransactions.Peek ().Text : string.Empty;
+		public bool IsInUndoRedo { get; set; }
 		public bool CanUndo => m_oUndo.Count > 0;
 		public bool CanRedo => m_oRedo.Count > 0;
 		public string UndoText => m_oUndo.Count > 0 ? m_oUndo [m_oUndo.Count - 1] : string.Empty;
 		public string RedoText => m_oRedo.Count > 0 ? m_oRedo [m_oRedo.Count - 1] : string.Empty;
 
-		public void TransactionStart (string pText) => TransactionStart (pText, DocTransRebuildEnum.Default, null);
-		public void TransactionStart (string pText, DocTransRebuildEnum pRebuild) => TransactionStart (pText, pRebuild, null);
-		public void TransactionStart (string pText, DocTransRebuildEnum pRebuild, object pData)
+		public DocumentTransaction TransactionStart (string pText) => TransactionStart (pText, DocTransRebuildEnum.Default, null);
+		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild) => TransactionStart (pText, pRebuild, null);
+		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild, object pData)
 		{
-			m_oTransactions.Push (pText ?? string.Empty);
+			var t = new DocumentTransaction (pText ?? string.Empty, pRebuild) { Document = this };
+			m_oTransactions.Push (t);
+			return t;
 		}
 
 		public void TransactionEnd ()
 		{
 			if (m_oTransactions.Count == 0)
 				return;
-			var text = m_oTransactions.Pop ();
+			var t = m_oTransactions.Pop ();
 			if (m_oTransactions.Count == 0) {
-				m_oUndo.Add (text);
+				m_oUndo.Add (t.Text);
 				m_oRedo.Clear ();
 				IsDirty = true;
+				Documents?.RaiseDocTransEnd (this, t);
 			}
 		}
 

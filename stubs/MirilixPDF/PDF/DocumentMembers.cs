@@ -184,7 +184,7 @@ namespace Mirilix.PDF
 		public Measure FindEmbeddedMeasure (BBPointF pPoint)
 			=> ViewPorts.FirstOrDefault (v => v.Rect.Contains (pPoint) && v.Measure != null)?.Measure ?? ViewPortWholePage?.Measure;
 
-		public void UpdatePageSetup (BBRectangleF pMediaBox, BBRectangleF pCropBox, BBRectangleF pTrimBox, BBRectangleF pBleedBox, BBRectangleF? pArtBox, float pUserUnit, int pRotate, BBPointF pOffset, bool pRebuild)
+		public void UpdatePageSetup (BBRectangleF pMediaBox, BBRectangleF pCropBox, BBRectangleF pTrimBox, BBRectangleF pBleedBox, BBRectangleF pArtBox, float pUserUnit, int pRotate, BBPointF pOffset, bool pRebuild)
 		{
 			MediaBox = pMediaBox; CropBox = pCropBox; TrimBox = pTrimBox; BleedBox = pBleedBox; ArtBox = pArtBox;
 			UserUnit = pUserUnit; Rotate = pRotate;
@@ -195,6 +195,7 @@ namespace Mirilix.PDF
 
 		// Drawing draws nothing; it reports success.
 		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, float pScale, float pBaseScale, DrawParams pParams) { Drawn = true; return true; }
+		public bool Draw (APDFGraphics pGraphics, int pProgressID, float pScale, float pBaseScale, bool pDrawAnnotations, bool pDim) { Drawn = true; return true; }
 		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, int pRotation, float pScale, float pBaseScale, bool pDrawPage, bool pDrawAnnotations) { Drawn = true; return true; }
 		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, int pRotation, float pScale, float pBaseScale, bool pDrawPage, bool pDrawAnnotations, bool pOverrideDrawPopups, bool pDrawTextSelection, DrawParams pParams) { Drawn = true; return true; }
 	}

@@ -103,7 +103,7 @@ namespace Mirilix.PDF
 
 namespace Mirilix.PDF.Columns
 {
-	public abstract partial class BSIColumnItem
+	public partial class BSIColumnItem
 	{
 		public enum BSIColumnItemType { Text, Number, Date, Choice, Checkmark, Formula }
 		public virtual BSIColumnItemType Type => BSIColumnItemType.Text;
@@ -158,7 +158,7 @@ namespace Mirilix.PDF.Columns
 		{
 			Clear ();
 			foreach (XmlElement e in pNode?.SelectNodes (".//Column")?.OfType<XmlElement> () ?? Enumerable.Empty<XmlElement> ()) {
-				BSIColumnItem item = e.GetAttribute ("Type") == "Number" ? new BSIColumnItemNumeric () : e.GetAttribute ("Type") == "Date" ? new BSIColumnItemDate () : new NORLANIAColumnItem ();
+				BSIColumnItem item = e.GetAttribute ("Type") == "Number" ? new BSIColumnItemNumeric () : e.GetAttribute ("Type") == "Date" ? new BSIColumnItemDate () : new BSIColumnItem ();
 				item.Name = e.GetAttribute ("Name");
 				int.TryParse (e.GetAttribute ("DisplayOrder"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var order);
 				item.DisplayOrder = order;

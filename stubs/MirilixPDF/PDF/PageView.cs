@@ -13,6 +13,8 @@ namespace Mirilix.PDF
 			Height = pHeight;
 		}
 
+		public PageView (Page pPage, float x, float y, float pWidth, float pHeight) : this (pPage, new BBPointF (x, y), pWidth, pHeight) { }
+
 		public Page Page { get; }
 		public BBPointF Offset { get; }
 		public float Width { get; }

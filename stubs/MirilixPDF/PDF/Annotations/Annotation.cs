@@ -22,7 +22,7 @@ namespace Mirilix.PDF.Annotations
 		public Annotation (AnnotationTypeEnu pType) { Type = pType; }
 
 		public AnnotationTypeEnu Type { get; set; }
-		public string TYPE => Type.ToString ();
+		public AnnotationTypeEnu TYPE => Type;
 		public Page Page { get; set; }
 		public Document Document => Page?.Document ?? m_oDocument;
 		Document m_oDocument;

@@ -14,7 +14,11 @@ namespace Mirilix.PDF.Annotations
 
 		public FreeTextTypeEnu FreeTextType { get; set; }
 		public JustificationEnu Justification { get; set; }
-		public bool AutosizeTextBox { get; set; }
+		/// <summary>Whether the box grows with its text.</summary>
+		public bool Autosize { get; set; }
+
+		/// <summary>Sets the box to grow with its text.</summary>
+		public void AutosizeTextBox () { Autosize = true; Rebuild (); }
 		public string DefaultStyle { get; set; }
 
 		// Callout: start (arrow tip), knee and end (on the box).

@@ -21,7 +21,7 @@ namespace Mirilix.PDF.Annotations
 		public bool Filtered { get; set; }
 		public virtual bool IsTextMarkup => false;
 		public bool RemoteMarkup { get; set; }
-		public string Sequence { get; set; }
+		public Mirilix.PDF.Sequences.BSISequenceItem Sequence { get; set; }
 		public float CaptionRotation { get; set; }
 		public string MeasureIntent { get; set; }
 

@@ -323,8 +323,7 @@ namespace Mirilix.PDF.Annotations
 		public LineEndEnum LineEnd { get; set; }
 		public float LineEndScale { get; set; }
 		public bool Editing { get; set; }
-		public bool Autosize { get => AutosizeTextBox; set => AutosizeTextBox = value; }
-		public AnnotationMarkup Cloud9Friend { get; set; }
+				public AnnotationPolygon Cloud9Friend { get; set; }
 		public bool IsValidCloud9 () => Cloud9Friend != null && Cloud9Friend.Page == Page;
 
 		public List<ControlPoint> ControlPointsCalloutStart => CalloutStartPoints.Select ((p, i) => new ControlPoint (this, p, ControlPoint.TypeEnum.Anchor, i)).ToList ();
@@ -366,7 +365,7 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationPolyBase
 	{
-		public AnnotationMarkup Cloud9Friend { get; set; }
+		public AnnotationFreeText Cloud9Friend { get; set; }
 		public List<List<PolyPointItem>> AlternatePaths { get; } = new List<List<PolyPointItem>> ();
 		public int AlternatePointCount => AlternatePaths.Sum (p => p.Count);
 		public BBRectangleF BackThroughAAMatrixBox => Rect;
@@ -375,8 +374,8 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF CaptionPosition { get; set; }
 		public BBPointF CaptionPositionDefault => Rect.CenterPoint;
 		public BBPointF CaptionOffset { get; set; }
-		public object TextData { get; set; }
-		public bool DragRichText { get; set; }
+		public Mirilix.PDF.Fonts.TextData.PDFTextData TextData { get; set; }
+		public Mirilix.PDF.Fonts.RichText.PDFRichText DragRichText { get; set; }
 
 		public void UpdateTextOffset (BBPointF pOffset, bool pSegment, int pIndex) => CaptionOffset = pOffset;
 		public void UpdateMouseText (BBPointF pPoint) => CaptionPosition = pPoint;

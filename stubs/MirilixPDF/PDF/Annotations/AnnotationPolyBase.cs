@@ -108,6 +108,15 @@ namespace Mirilix.PDF.Annotations
 			m_oCurrentPath.Add (p);
 			Points.Add (p);
 		}
+		/// <summary>Adds a whole stroke.</summary>
+		public void AddPath (BBPointF[] pPoints)
+		{
+			BeginAddPath ();
+			foreach (var p in pPoints ?? Array.Empty<BBPointF> ())
+				AddPath (p);
+			EndAddPath ();
+		}
+
 		public void EndAddPath ()
 		{
 			if (m_oCurrentPath != null && m_oCurrentPath.Count > 0)

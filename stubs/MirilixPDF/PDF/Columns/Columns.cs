@@ -3,10 +3,14 @@ using System.Collections.Generic;
 
 namespace Mirilix.PDF.Columns
 {
-	public abstract partial class BSIColumnItem
+	public abstract partial class NORLANIAColumnItem
 	{
 		public string Name { get; set; }
 		public int DisplayOrder { get; set; }
+	}
+
+	public partial class BSIColumnItem : NORLANIAColumnItem
+	{
 	}
 
 	public partial class BSIColumnItemNumeric : BSIColumnItem
@@ -17,10 +21,6 @@ namespace Mirilix.PDF.Columns
 	}
 
 	public partial class BSIColumnItemDate : BSIColumnItem
-	{
-	}
-
-	public partial class NORLANIAColumnItem : BSIColumnItem
 	{
 	}
 

@@ -147,7 +147,7 @@ namespace Mirilix.PDF.Fonts.RichText.Elements
 		public bool Superscript { get; set; }
 		public bool Subscript { get; set; }
 		public string FontFamily { get; set; } = "Helvetica";
-		public int FontStyle { get; set; }
+		public Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu FontStyle { get; set; }
 		public float FontSize { get; set; } = 12f;
 		public Annotation.JustificationEnu Justification { get; set; }
 		public BBColor Color { get; set; } = BBColor.Black;

@@ -11,7 +11,7 @@ namespace Mirilix.PDF.Fonts.TextData
 		public bool Selected { get; set; }
 		public PDFTextChar Next { get; set; }
 		public PDFTextChar Previous { get; set; }
-		public int SpecialType { get; set; }
+		public SpecialTypeEnum SpecialType { get; set; }
 	}
 
 	/// <summary>The bounds of the selected text, line by line.</summary>
@@ -40,13 +40,19 @@ namespace Mirilix.PDF.Fonts.TextData
 			return new string (chars.ToArray ());
 		}
 
-		public PDFTextSelectionMetric GetSelectedTextMetrics ()
+		/// <summary>The selected text's metrics, one per run of selected characters.</summary>
+		public List<PDFTextSelectionMetric> GetSelectedTextMetrics ()
 		{
-			var m = new PDFTextSelectionMetric { Text = GetSelectedText () };
-			foreach (var c in Characters)
-				if (c.Selected)
-					m.Rects.Add (c.Rect);
-			return m;
+			var list = new List<PDFTextSelectionMetric> ();
+			PDFTextSelectionMetric m = null;
+			foreach (var c in Characters) {
+				if (!c.Selected) { m = null; continue; }
+				if (m == null) { m = new PDFTextSelectionMetric { StartPoint = c.Rect.BottomLeft }; list.Add (m); }
+				m.Rects.Add (c.Rect);
+				m.Text += c.Char;
+				m.EndPoint = c.Rect.BottomRight;
+			}
+			return list;
 		}
 
 		public void ClearSelection ()
