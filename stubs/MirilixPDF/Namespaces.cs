@@ -116,7 +116,6 @@ namespace Mirilix.PDF.OCG { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFControls { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Apple { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.CaptureSets { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.PDFGraphics.Cleanse { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Cloning { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns { internal static class NamespaceMarker { } }

@@ -1,0 +1,50 @@
+// Stand-in for the PDF engine: recolouring a page's content (the colours found and what they become).
+using System.Collections.Generic;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.PDF.PDFGraphics.Cleanse
+{
+	/// <summary>One colour of the page's content and the colour it is to become.</summary>
+	public partial class CleanseColorItem
+	{
+		public CleanseColorItem (BBColor pColor) { Color = pColor; NewColor = pColor; }
+		public BBColor Color { get; }
+		public BBColor NewColor { get; private set; }
+
+		/// <summary>The new colour, except that white stays white.</summary>
+		public void SetNewColorWhiteCheck (BBColor pColor) => NewColor = Color.R == 255 && Color.G == 255 && Color.B == 255 ? Color : pColor;
+	}
+
+	/// <summary>Images are mapped between two colours: dark pixels to From, light ones to To.</summary>
+	public partial class ColorInterpolation
+	{
+		public ColorInterpolation (BBColor pFrom, BBColor pTo) { From = pFrom; To = pTo; }
+		public BBColor From { get; }
+		public BBColor To { get; }
+	}
+
+	/// <summary>A recolouring of one page: the colours its content uses (none are read here) and the settings to apply.</summary>
+	public partial class PDFCleanseColorProcess
+	{
+		public PDFCleanseColorProcess (Page pPage, int pLayerID) { Page = pPage; LayerID = pLayerID; }
+		public Page Page { get; }
+		public int LayerID { get; }
+		public Dictionary<int, CleanseColorItem> ColorDictionary { get; } = new Dictionary<int, CleanseColorItem> ();
+		public ColorInterpolation ImageScale { get; private set; }
+		public bool ImageScaleGray { get; private set; }
+		public BBColor? BackgroundColor { get; private set; }
+		public bool Ran { get; private set; }
+
+		public void SetColorScaleImage (ColorInterpolation pScale, bool pGray) { ImageScale = pScale; ImageScaleGray = pGray; }
+		public void SetBackgrounColor (BBColor pColor) => BackgroundColor = pColor;
+		public void RunProcess () => Ran = true;
+	}
+}
+
+namespace Mirilix.PDF
+{
+	public partial class Page
+	{
+		public Mirilix.PDF.PDFGraphics.Cleanse.PDFCleanseColorProcess ProcessColorBegin (int pLayerID) => new Mirilix.PDF.PDFGraphics.Cleanse.PDFCleanseColorProcess (this, pLayerID);
+	}
+}
