@@ -54,7 +54,7 @@ namespace Mirilix.PDF
 
 		public event HandlerPromptPassword OnPromptPassword;
 		public event HandlerDocumentTransaction OnDocTransEnd;
-		public event HandlerAnnotation OnAnnotationBeforeAdd;
+		public event HandlerPage OnAnnotationBeforeAdd;
 		public event HandlerAnnotation OnAnnotationBeforeDelete;
 		public event HandlerAnnotation OnAnnotationAddCancel;
 		public event HandlerAnnotation OnFormFieldBeforeUpdate;

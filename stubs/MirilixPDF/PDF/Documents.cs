@@ -35,7 +35,7 @@ namespace Mirilix.PDF
 		public event HandlerDocument OnDocReactivate;
 		public event HandlerDocumentString OnDocError;
 		public event HandlerDocumentProgress OnProgressDoc;
-		public event HandlerDocument OnProgressReset;
+		public event HandlerDocumentProgress OnProgressReset;
 		public event HandlerPageProgress OnProgressLoad;
 		public event HandlerPageProgress OnProgressDraw;
 		public event HandlerPage OnPageRotate;

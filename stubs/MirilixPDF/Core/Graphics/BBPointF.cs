@@ -43,6 +43,7 @@ namespace Mirilix.Core.Graphics
 		public static BBPointF operator - (BBPointF a, BBPointF b) => new BBPointF (a.X - b.X, a.Y - b.Y);
 		public static BBPointF operator + (BBPointF a, BBSizeF b) => new BBPointF (a.X + b.Width, a.Y + b.Height);
 		public static BBPointF operator - (BBPointF a, BBSizeF b) => new BBPointF (a.X - b.Width, a.Y - b.Height);
+		public static BBPointF operator - (BBPointF a) => new BBPointF (-a.X, -a.Y);
 		public static BBPointF operator * (BBPointF a, float f) => new BBPointF (a.X * f, a.Y * f);
 		public static BBPointF operator / (BBPointF a, float f) => new BBPointF (a.X / f, a.Y / f);
 		public static implicit operator BBPointF (BBPoint p) => new BBPointF (p.X, p.Y);

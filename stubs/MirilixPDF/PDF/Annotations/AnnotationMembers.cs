@@ -236,7 +236,7 @@ namespace Mirilix.PDF.Annotations
 		public void BuildNestedGroupStructureFromTemp () { }
 
 		/// <summary>True when all the annotations are one group: the parent and its children.</summary>
-		public static bool IsGroupOnly (IList<AnnotationMarkup> pAnnotations, out AnnotationMarkup pParent, out List<AnnotationMarkup> pChildren)
+		public static bool IsGroupOnly (IList<Annotation> pAnnotations, out Annotation pParent, out List<AnnotationMarkup> pChildren)
 		{
 			pParent = pAnnotations?.FirstOrDefault (a => a.IsGroupedParent);
 			pChildren = new List<AnnotationMarkup> ();
@@ -245,9 +245,9 @@ namespace Mirilix.PDF.Annotations
 			foreach (var a in pAnnotations) {
 				if (a == pParent)
 					continue;
-				if (a.GroupParent != pParent)
+				if (a.GroupParent != pParent || !(a is AnnotationMarkup m))
 					return false;
-				pChildren.Add (a);
+				pChildren.Add (m);
 			}
 			return true;
 		}

@@ -54,7 +54,7 @@ namespace Mirilix.PDF.Fonts.RichText
 			public string Text { get; }
 		}
 
-		public delegate void HandlerTextChange (object pSender, TextChangeArgs pArgs);
+		public delegate void HandlerTextChange (TextChangeArgs pArgs);
 
 		readonly List<RTChar> m_oChars = new List<RTChar> ();
 
@@ -97,7 +97,7 @@ namespace Mirilix.PDF.Fonts.RichText
 				return c;
 			});
 			m_oChars.InsertRange (pPosition, chars);
-			OnTextChange?.Invoke (this, new TextChangeArgs (GetFlatText ()));
+			OnTextChange?.Invoke (new TextChangeArgs (GetFlatText ()));
 		}
 
 		public void Delete (int pStart, int pLength, bool pRaiseEvent = true)
@@ -106,7 +106,7 @@ namespace Mirilix.PDF.Fonts.RichText
 			pLength = Math.Clamp (pLength, 0, m_oChars.Count - pStart);
 			m_oChars.RemoveRange (pStart, pLength);
 			if (pRaiseEvent)
-				OnTextChange?.Invoke (this, new TextChangeArgs (GetFlatText ()));
+				OnTextChange?.Invoke (new TextChangeArgs (GetFlatText ()));
 		}
 
 		/// <summary>Sets a style on all the text and as a default for new text.</summary>

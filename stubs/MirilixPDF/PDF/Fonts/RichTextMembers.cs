@@ -38,10 +38,27 @@ namespace Mirilix.PDF.Fonts.RichText
 
 	public partial class RichTextCopyItem
 	{
+		/// <summary>A run of copied text.</summary>
+		public partial class RichTextCopyItemItem
+		{
+			public RichTextCopyItemItem (string pText) { Text = pText; }
+			public string Text { get; }
+			public List<RichTextStyleItem> Styles { get; set; } = new List<RichTextStyleItem> ();
+		}
+
 		public int TextLength => Text?.Length ?? 0;
 		public List<RichTextCopyItem> Groups { get; } = new List<RichTextCopyItem> ();
 
 		/// <summary>Appends another item's text and styles (shifted past this item's text).</summary>
+		public void AddGroup (RichTextCopyItemItem pItem)
+		{
+			if (pItem == null)
+				return;
+			int offset = TextLength;
+			Text += pItem.Text;
+			Styles.AddRange (pItem.Styles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+		}
+
 		public void AddGroup (RichTextCopyItem pItem)
 		{
 			if (pItem == null)
@@ -109,7 +126,7 @@ namespace Mirilix.PDF.Fonts.RichText
 			return list;
 		}
 
-		public void DoTextChanged (int pStart, int pRemoved, int pAdded) => OnTextChanged?.Invoke (this, new TextChangeArgs (GetFlatText ()));
+		public void DoTextChanged (int pStart, int pRemoved, int pAdded) => OnTextChanged?.Invoke (new TextChangeArgs (GetFlatText ()));
 
 		/// <summary>The text as XML: a body element with the text.</summary>
 		public string SaveXML ()
@@ -132,6 +149,7 @@ namespace Mirilix.PDF.Fonts.RichText
 
 		// Rendering draws nothing.
 		public void Render (APDFGraphics pGraphics, ARTRenderer pRenderer, ARTRenderer.RenderModeEnu pMode, ARTRenderer.DisplayModeEnu pDisplay) { }
+		public void Render (APDFGraphics pGraphics, BBRectangleF pRect, ARTRenderer.RenderModeEnu pMode, ARTRenderer.DisplayModeEnu pDisplay) { }
 		public void RenderOntoPage (ARTRenderer pRenderer, Page pPage, BBRectangleF pRect) { }
 	}
 }

@@ -12,6 +12,7 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse
 		public BBColor NewColor { get; private set; }
 
 		/// <summary>The new colour, except that white stays white.</summary>
+		public void SetNewColorWhiteCheck (int pArgb) => SetNewColorWhiteCheck (BBColor.FromArgb (pArgb));
 		public void SetNewColorWhiteCheck (BBColor pColor) => NewColor = Color.R == 255 && Color.G == 255 && Color.B == 255 ? Color : pColor;
 	}
 
@@ -45,6 +46,9 @@ namespace Mirilix.PDF
 {
 	public partial class Page
 	{
+		/// <summary>Turns the page's content into one form object on the layer; the stand-in has no content streams to move.</summary>
+		public bool PageToFormObjOnPage (object pBlendMode, float pOpacity, BBColor pBackground, bool pRebuild, int pLayerID) => true;
+
 		public Mirilix.PDF.PDFGraphics.Cleanse.PDFCleanseColorProcess ProcessColorBegin (int pLayerID) => new Mirilix.PDF.PDFGraphics.Cleanse.PDFCleanseColorProcess (this, pLayerID);
 	}
 }

@@ -50,6 +50,7 @@ namespace Mirilix.PDF.Fonts.TextData.SearchResult
 		protected APDFSearchResult (Page pPage) { Page = pPage; }
 		public Page Page { get; }
 		public abstract string Text { get; }
+		public string ResultString => Text;
 	}
 
 	/// <summary>Text found on a page: its characters and their bounds.</summary>
@@ -78,6 +79,14 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 		public ReduceFileSizeData (Document pDocument, ReduceFileSizeOptions pOptions) { Document = pDocument; Options = pOptions; }
 		public Document Document { get; }
 		public ReduceFileSizeOptions Options { get; set; }
+		public int ProgressID { get; private set; }
+
+		/// <summary>Readies the reduction; a cancel asked for before it starts stops it.</summary>
+		public bool Init (ref bool pCancel, int pProgressID)
+		{
+			ProgressID = pProgressID;
+			return !pCancel && Document != null;
+		}
 	}
 }
 
@@ -91,6 +100,8 @@ namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch
 		public float Angle { get; }
 		public float Spacing { get; }
 		public float LineWidth { get; }
+		/// <summary>The pattern's repeat size in points.</summary>
+		public float HatchPoints => Spacing;
 	}
 }
 
