@@ -44,6 +44,23 @@ namespace Mirilix.PDF
 		public string LookupUIText (string pState) => pState;
 	}
 
+	/// <summary>The document's state models by name; looking up a name not there gives null.</summary>
+	public partial class StateModelCollection : IEnumerable<AStateModel>
+	{
+		readonly Dictionary<string, AStateModel> m_oModels = new Dictionary<string, AStateModel> ();
+
+		public AStateModel this [string pName] {
+			get => pName != null && m_oModels.TryGetValue (pName, out var m) ? m : null;
+			set => m_oModels [pName] = value;
+		}
+
+		public int Count => m_oModels.Count;
+		public void Add (AStateModel pModel) => m_oModels [pModel.Name] = pModel;
+		public void Clear () => m_oModels.Clear ();
+		public IEnumerator<AStateModel> GetEnumerator () => m_oModels.Values.GetEnumerator ();
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator () => GetEnumerator ();
+	}
+
 	public partial class Documents
 	{
 		public partial class PromptPasswordEventArgs : EventArgs
@@ -78,7 +95,7 @@ namespace Mirilix.PDF
 	public partial class Document
 	{
 		public DocumentInfo DocumentInfo { get; } = new DocumentInfo ();
-		public Dictionary<string, AStateModel> StateModels { get; } = new Dictionary<string, AStateModel> ();
+		public StateModelCollection StateModels { get; } = new StateModelCollection ();
 		public Mirilix.PDF.OptionalContent.OCGroup ActiveOCGroup { get; set; }
 		public bool IsStamp { get; set; }
 		public bool IsPackage { get; set; }
@@ -112,8 +129,8 @@ namespace Mirilix.PDF
 		{
 			if (pSource == null)
 				return;
-			foreach (var kv in pSource.StateModels)
-				StateModels [kv.Key] = kv.Value;
+			foreach (var m in pSource.StateModels)
+				StateModels.Add (m);
 			foreach (var kv in pSource.DocumentInfo.CustomInfo)
 				DocumentInfo.CustomInfo [kv.Key] = kv.Value;
 		}

@@ -22,6 +22,18 @@ namespace Mirilix.PDF
 		public void Delete (int pIndex) => m_oPages.RemoveAt (pIndex);
 		public int IndexOf (Page pPage) => m_oPages.IndexOf (pPage);
 		public int FindPageIndex (Page pPage) => m_oPages.IndexOf (pPage);
+
+		/// <summary>The index of the page whose label is the text, else of the page whose number (from one) it is; -1 when none.</summary>
+		public int FindPageIndex (string pLabel)
+		{
+			if (string.IsNullOrWhiteSpace (pLabel))
+				return -1;
+			var t = pLabel.Trim ();
+			for (int i = 0; i < m_oPages.Count; i++)
+				if (m_oPages [i].PageLabel (false) == t)
+					return i;
+			return int.TryParse (t, out var n) && n >= 1 && n <= m_oPages.Count ? n - 1 : -1;
+		}
 		public void Move (int pFrom, int pTo)
 		{
 			var p = m_oPages [pFrom];
