@@ -178,14 +178,14 @@ namespace Mirilix.PDF.Annotations
 			return BBRectangleF.FromLTRB (pts.Min (p => p.X), pts.Min (p => p.Y), pts.Max (p => p.X), pts.Max (p => p.Y));
 		}
 
-		/// <summary>The annotation's settable properties of simple type as "Name=Value" lines.</summary>
+		/// <summary>The annotation's settable properties of simple type, geometry and points, as "Name=Value" lines.</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
 			var sb = new StringBuilder ();
 			foreach (var p in DataProperties (GetType ())) {
 				var v = p.GetValue (this);
 				if (v != null)
-					sb.Append (p.Name).Append ('=').Append (Convert.ToString (v is BBColor c ? c.ToArgb () : v, CultureInfo.InvariantCulture)).Append ('\n');
+					sb.Append (p.Name).Append ('=').Append (Format (v)).Append ('\n');
 			}
 			return sb.ToString ();
 		}
@@ -200,12 +200,7 @@ namespace Mirilix.PDF.Annotations
 				var i = line.IndexOf ('=');
 				if (i <= 0 || !props.TryGetValue (line.Substring (0, i), out var p))
 					continue;
-				var s = line.Substring (i + 1);
-				var t = Nullable.GetUnderlyingType (p.PropertyType) ?? p.PropertyType;
-				object v = t == typeof (BBColor) ? BBColor.FromArgb (int.Parse (s, CultureInfo.InvariantCulture))
-					: t.IsEnum ? Enum.Parse (t, s)
-					: Convert.ChangeType (s, t, CultureInfo.InvariantCulture);
-				p.SetValue (this, v);
+				p.SetValue (this, Parse (line.Substring (i + 1), p.PropertyType));
 			}
 			if (pRebuild)
 				Rebuild ();
@@ -214,11 +209,39 @@ namespace Mirilix.PDF.Annotations
 			return true;
 		}
 
+		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
+
+		static string Format (object v)
+		{
+			switch (v) {
+			case BBColor c: return c.ToArgb ().ToString (s_oInv);
+			case BBPointF p: return p.X.ToString ("R", s_oInv) + "," + p.Y.ToString ("R", s_oInv);
+			case BBRectangleF r: return string.Join (",", new [] { r.X, r.Y, r.Width, r.Height }.Select (f => f.ToString ("R", s_oInv)));
+			case List<PolyPointItem> pts: return string.Join (";", pts.Select (q => Format (q.Point)));
+			default: return Convert.ToString (v, s_oInv);
+			}
+		}
+
+		static object Parse (string s, Type pType)
+		{
+			var t = Nullable.GetUnderlyingType (pType) ?? pType;
+			float[] F (string x) => x.Split (',').Select (f => float.Parse (f, s_oInv)).ToArray ();
+			if (t == typeof (BBColor)) return BBColor.FromArgb (int.Parse (s, s_oInv));
+			if (t == typeof (BBPointF)) { var f = F (s); return new BBPointF (f [0], f [1]); }
+			if (t == typeof (BBRectangleF)) { var f = F (s); return new BBRectangleF (f [0], f [1], f [2], f [3]); }
+			if (t == typeof (List<PolyPointItem>))
+				return s.Length == 0 ? new List<PolyPointItem> () : s.Split (';').Select (q => { var f = F (q); return new PolyPointItem (f [0], f [1]); }).ToList ();
+			if (t.IsEnum) return Enum.Parse (t, s);
+			return Convert.ChangeType (s, t, s_oInv);
+		}
+
 		static IEnumerable<PropertyInfo> DataProperties (Type t)
 		{
 			return t.GetProperties (BindingFlags.Public | BindingFlags.Instance)
-				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID)
-					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (decimal)));
+				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID) && p.GetSetMethod () != null
+					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (decimal)
+						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF)
+						|| p.PropertyType == typeof (List<PolyPointItem>)));
 		}
 
 		public override string ToString () => DisplayText;
