@@ -61,20 +61,16 @@ namespace Mirilix.PDF.Contract.Revision { internal static class NamespaceMarker 
 namespace Mirilix.PDF.ControlPointModifiers { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Controller { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Controllers.AnnotationControllers { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.Controls { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.Controls.Widgets { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Core.Util { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.CoreTypesCore { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Cos { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Cursors { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.CustomColumn { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.Data { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Datatypes { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Defaults { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Dependencies.Attributes { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Dependencies.DocComponents { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Dependencies.PDFControls { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.Dependencies.Text { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Diagnostics { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Dispatchers.Redline { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.DocumentRestrictions { internal static class NamespaceMarker { } }
@@ -128,7 +124,6 @@ namespace Mirilix.PDF.PDFGraphics.Dialogs { internal static class NamespaceMarke
 namespace Mirilix.PDF.PDFGraphics.Drawing { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Fonts { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Line { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.PDFGraphics.PDF.Operations { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.PDFGraphicsTypes { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Path { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.TextTools.Types { internal static class NamespaceMarker { } }
@@ -181,7 +176,6 @@ namespace Mirilix.PDF.XFA { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Annotations.Markup { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Clipper { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Constraints { internal static class NamespaceMarker { } }
-namespace Mirilix.Types.Core.General { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Geometry { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Interface { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Interfaces { internal static class NamespaceMarker { } }
