@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Apple.Resources;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Framework.User;
 using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.EventArgs;

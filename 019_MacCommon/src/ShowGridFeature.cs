@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Framework.Views;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
 using Mac.Common.User;

@@ -1,4 +1,4 @@
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mac.Common.User;
 using Mac.Common.Application;
 using Mirilix.MacCommon.Properties;

@@ -10,7 +10,7 @@ using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using PlatformCommon.Preferences;
 using Foundation;
 using CoreGraphics;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 
 namespace Mac.Common.Preferences
 {

@@ -10,7 +10,7 @@ using Mac.Common.Dock.Properties;
 using Mac.Common.ToolStrip;
 using Mirilix.Framework;
 using Mirilix;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Util;
 using Mirilix.Types.Core.Enums;
 

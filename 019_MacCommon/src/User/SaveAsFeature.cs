@@ -5,7 +5,7 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.PDF;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;

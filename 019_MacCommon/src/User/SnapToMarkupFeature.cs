@@ -1,4 +1,4 @@
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.Apple.Resources;
 using Mac.Common.User;
 

@@ -3,7 +3,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Security;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;
 

@@ -4,7 +4,7 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Application;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Columns;
 using ValviDor.ViewModel.Core.Forms.Panels;
 

@@ -1,7 +1,7 @@
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Redline.Factory;
 using Mirilix.PDF;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.Types.Core.Enums;
 using PlatformCommon.Preferences;
 

@@ -4,7 +4,7 @@ using Mirilix.PDF;
 using ValviDor.Model.Core.Views;
 using ValviDor.ViewModel.Core;
 using System.ComponentModel;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.Core.Framework;
 using System.Reactive.Subjects;
 using Mirilix.Core.Broker.ComPipes.Shared;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 
 namespace PlatformCommon.ToolChest
 {

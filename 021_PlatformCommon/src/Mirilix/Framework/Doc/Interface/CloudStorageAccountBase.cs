@@ -12,7 +12,7 @@ using Mirilix.PDF.Util;
 using Mirilix.Framework.Doc.Interface;
 using SelleTro.Logging;
 using Mirilix.Apple.PDF;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Utilites;
 using Mirilix.Apple.Resources;
 using Redline;

@@ -3,7 +3,7 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
 using Mirilix.DIContainer;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;

@@ -4,7 +4,7 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.APreferences;
+using static Mirilix.PDF.APreferences;
 using VeldaTix;
 using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
