@@ -1,8 +1,4 @@
 // Stand-in for the PDF engine's shared types: the enumerations of Mirilix.Types.Core.Enums, with the values callers name.
-namespace Mirilix.Types.Core.Enums
-{
-	public enum UnitsEnu { None, Points, Point, Pt, Inches, Inch, In, PicasDecimal, PicaInch, MillimetersCentimeters, Millimeter, Mm, Centimeter, Cm, M }
-}
 
 namespace Mirilix.Types.Core.Enums
 {

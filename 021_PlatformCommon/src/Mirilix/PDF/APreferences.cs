@@ -1,4 +1,3 @@
-// Stand-in for the PDF engine: APreferences, the engine's preference keg (values by name, saved and loaded as XML).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,6 +6,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.Graphics;
 using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.PDF
@@ -34,8 +34,10 @@ namespace Mirilix.PDF
 		}
 	}
 
-	/// <summary>Preference values by name. A value never set is its type's default; SaveUserSettings writes the values set as
-	/// elements named after them, LoadUserSettings and Import read them back.</summary>
+	/// <summary>
+	/// The preference keg: values by name. A value never set is its type's default; SaveUserSettings writes the values set as
+	/// elements named after them, LoadUserSettings and Import read them back.
+	/// </summary>
 	public partial class PreferenceKeg
 	{
 		readonly Dictionary<string, object> m_oValues = new Dictionary<string, object> ();
@@ -90,8 +92,7 @@ namespace Mirilix.PDF
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
 		public object ImportImageDPI { get => Get<object> (nameof (ImportImageDPI)); set => Set (nameof (ImportImageDPI), value); }
 		public int LayerAddPagesBackgroundColor { get => Get<int> (nameof (LayerAddPagesBackgroundColor)); set => Set (nameof (LayerAddPagesBackgroundColor), value); }
-		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
-		public object LayerAddPagesBlendMode { get => Get<object> (nameof (LayerAddPagesBlendMode)); set => Set (nameof (LayerAddPagesBlendMode), value); }
+		public BlendModeEnum LayerAddPagesBlendMode { get => Get<BlendModeEnum> (nameof (LayerAddPagesBlendMode)); set => Set (nameof (LayerAddPagesBlendMode), value); }
 		public int LayerAddPagesColor1 { get => Get<int> (nameof (LayerAddPagesColor1)); set => Set (nameof (LayerAddPagesColor1), value); }
 		public int LayerAddPagesColor2 { get => Get<int> (nameof (LayerAddPagesColor2)); set => Set (nameof (LayerAddPagesColor2), value); }
 		public int LayerAddPagesColor3 { get => Get<int> (nameof (LayerAddPagesColor3)); set => Set (nameof (LayerAddPagesColor3), value); }
@@ -148,8 +149,7 @@ namespace Mirilix.PDF
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
 		public object MouseWheelZoomSingle { get => Get<object> (nameof (MouseWheelZoomSingle)); set => Set (nameof (MouseWheelZoomSingle), value); }
 		public int OverlayPagesBackgroundColor { get => Get<int> (nameof (OverlayPagesBackgroundColor)); set => Set (nameof (OverlayPagesBackgroundColor), value); }
-		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
-		public object OverlayPagesBlendMode { get => Get<object> (nameof (OverlayPagesBlendMode)); set => Set (nameof (OverlayPagesBlendMode), value); }
+		public BlendModeEnum OverlayPagesBlendMode { get => Get<BlendModeEnum> (nameof (OverlayPagesBlendMode)); set => Set (nameof (OverlayPagesBlendMode), value); }
 		public int OverlayPagesColor1 { get => Get<int> (nameof (OverlayPagesColor1)); set => Set (nameof (OverlayPagesColor1), value); }
 		public int OverlayPagesColor2 { get => Get<int> (nameof (OverlayPagesColor2)); set => Set (nameof (OverlayPagesColor2), value); }
 		public int OverlayPagesColor3 { get => Get<int> (nameof (OverlayPagesColor3)); set => Set (nameof (OverlayPagesColor3), value); }
