@@ -1,3 +1,4 @@
+using System;
 using Mirilix.PDF;
 using CoreGraphics;
 using AppKit;

@@ -5,6 +5,7 @@ using PlatformCommon;
 using System;
 using System.Collections.Generic;
 using AppKit;
+using Foundation;
 using Mirilix.PDF.JavaScript;
 using ObjCRuntime;
 

@@ -1,5 +1,6 @@
 using System;
 using AppKit;
+using Foundation;
 using SelleTro;
 using SelleTro.Framework;
 using Mirilix.Apple.Resources;

@@ -1,5 +1,6 @@
 using System;
 using AppKit;
+using Foundation;
 using CoreGraphics;
 using PlatformCommon.ToolChest;
 

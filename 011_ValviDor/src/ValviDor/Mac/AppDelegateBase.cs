@@ -153,7 +153,7 @@ namespace ValviDor.Mac
     private static extern int sigaction(Signal sig, IntPtr act, IntPtr oact);
 
     delegate void ReporterDelegate(IntPtr ex);
-    [DllImport(Constants.FoundationLibrary)]
+    [DllImport(ObjCRuntime.Constants.FoundationLibrary)]
     static extern IntPtr NSGetUncaughtExceptionHandler();
 
     private void EnableCrashReporting()

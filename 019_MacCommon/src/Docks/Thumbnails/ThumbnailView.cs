@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using AppKit;
+using Foundation;
 using Mirilix.Core.Application.Thumbnails;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.PDF;

@@ -104,9 +104,9 @@ namespace Mirilix.Framework.Doc.Interface
 		/// </summary>
 		public static int NaturalOrderStringCompare(string pStrX, string pStrY)
 		{
-			Foundation.NSString nsx = new Foundation.NSString(pStrX);
-			Foundation.NSString nsy = new Foundation.NSString(pStrY);
-			return (int)nsx.Compare(nsy, Foundation.NSStringCompareOptions.NumericSearch);
+			global::Foundation.NSString nsx = new global::Foundation.NSString(pStrX);
+			global::Foundation.NSString nsy = new global::Foundation.NSString(pStrY);
+			return (int)nsx.Compare(nsy, global::Foundation.NSStringCompareOptions.NumericSearch);
 		}
 	}
 }
