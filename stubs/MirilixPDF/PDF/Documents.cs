@@ -11,7 +11,13 @@ namespace Mirilix.PDF
 {
 	public partial class Documents : IEnumerable<Document>
 	{
-		public enum DocumentOpenResultEnu { None, NONE, NotDeterminedYet, Open, Ok, docOpenOK, Success, Successful, DOR_Succeeded, AlreadyOpen, BadPassword, DOR_WasPasswordError, Cancelled, CANCELLED, NotFound, Error, Failed, Invalid }
+		public enum DocumentOpenResultEnu
+		{
+			None, NONE = None, NotDeterminedYet,
+			// Callers name success, failure by password and cancelling under several names: each set is one value.
+			Open, Ok = Open, docOpenOK = Open, Success = Open, Successful = Open, DOR_Succeeded = Open,
+			AlreadyOpen, BadPassword, DOR_WasPasswordError = BadPassword, Cancelled, CANCELLED = Cancelled, NotFound, Error, Failed, Invalid
+		}
 
 		readonly List<Document> m_oDocuments = new List<Document> ();
 
@@ -61,7 +67,7 @@ namespace Mirilix.PDF
 		{
 			var existing = m_oDocuments.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
 			if (existing != null) {
-				pResult = DocumentOpenResultEnu.AlreadyOpen;
+				pResult = DocumentOpenResultEnu.Open;
 				return existing;
 			}
 			if (!File.Exists (pPath)) {
@@ -82,6 +88,19 @@ namespace Mirilix.PDF
 		}
 
 		public Document Open (string pPath, out DocumentOpenResultEnu pResult) => Open (pPath, false, out pResult);
+
+		// The forms callers use with the result passed by reference.
+		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate)
+		{
+			var d = Open (pPath, pReadOnly, out var r, pActivate);
+			pResult = r;
+			return d;
+		}
+
+		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, object pSource) => Open (pPath, pReadOnly, ref pResult, true);
+
+		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate, object pSource, object pCloudDocument)
+			=> Open (pPath, pReadOnly, ref pResult, pActivate);
 
 		/// <summary>A new document that is not yet on disk; it starts with no pages.</summary>
 		public Document CreateNewDocument (string pFileName, bool pActivate)
