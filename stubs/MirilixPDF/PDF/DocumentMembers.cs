@@ -184,7 +184,7 @@ namespace Mirilix.PDF
 		public Measure FindEmbeddedMeasure (BBPointF pPoint)
 			=> ViewPorts.FirstOrDefault (v => v.Rect.Contains (pPoint) && v.Measure != null)?.Measure ?? ViewPortWholePage?.Measure;
 
-		public void UpdatePageSetup (BBRectangleF pMediaBox, BBRectangleF pCropBox, BBRectangleF pTrimBox, BBRectangleF pBleedBox, BBRectangleF? pArtBox, float pUserUnit, int pRotate, BBPointF pOffset, bool pRebuild)
+		public void UpdatePageSetup (BBRectangleF pMediaBox, BBRectangleF pCropBox, BBRectangleF pTrimBox, BBRectangleF pBleedBox, BBRectangleF pArtBox, float pUserUnit, int pRotate, BBPointF pOffset, bool pRebuild)
 		{
 			MediaBox = pMediaBox; CropBox = pCropBox; TrimBox = pTrimBox; BleedBox = pBleedBox; ArtBox = pArtBox;
 			UserUnit = pUserUnit; Rotate = pRotate;

@@ -35,7 +35,7 @@ namespace Mirilix.PDF
 
 		public BBRectangleF MediaBox { get; set; }
 		public BBRectangleF CropBox { get; set; }
-		public BBRectangleF? ArtBox { get; set; }
+		public BBRectangleF ArtBox { get; set; }
 		public float UserUnit { get; set; } = 1f;
 
 		/// <summary>The width and height as shown: the crop box turned by the page's rotation.</summary>

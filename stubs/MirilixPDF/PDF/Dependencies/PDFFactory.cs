@@ -74,7 +74,7 @@ namespace Mirilix.PDF.Dependencies
 			m_oStandard ["ZapfDingbats"] = new StandardFontItem ("ZapfDingbats");
 		}
 
-		public StandardFontItem Helvetica => m_oStandard ["Helvetica"];
+		public AFontItem Helvetica => m_oStandard ["Helvetica"];
 		public IReadOnlyDictionary<string, StandardFontItem> Standard14Fonts => m_oStandard;
 		public IReadOnlyDictionary<string, SystemFontItem> SystemFonts { get; } = new Dictionary<string, SystemFontItem> ();
 		public IReadOnlyDictionary<string, SystemFontItemCollection> SystemFontCollections { get; } = new Dictionary<string, SystemFontItemCollection> ();

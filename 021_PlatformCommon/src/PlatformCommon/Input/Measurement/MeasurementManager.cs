@@ -29,7 +29,6 @@ using global::Mirilix.Core.Application;
 using PlatformCommon.ToolChest;
 using global::Mirilix.Framework.Redline.Core;
 using global::Mirilix.Core.Application.EventsCore;
-using global::Mirilix.Core.Utilities.Events;
 using global::ValviDor.Model.Core.Interfaces;
 using PlatformCommon.Input.Measurement.Interfaces;
 using Mirilix.Apple.Resources;
