@@ -29,7 +29,6 @@ using Mirilix.PDF.Spaces;
 using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.PageRenderCaching.Background;
 using SelleTro.Framework;
-using SelleTro.Framework.WeakReferences;
 using Foundation;
 using Mac.Common;
 using Mac.Common.Application;

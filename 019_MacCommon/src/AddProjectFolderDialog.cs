@@ -4,14 +4,12 @@ using Mirilix.Core.Application.ViewModels.Studio;
 
 using Mirilix.Apple.Resources;
 using SelleTro;
-using SelleTro.Generic.IO.Download;
 using Foundation;
 using System.Reactive.Disposables;
 using Mirilix.Studio.Client.SDK.Logging;
 using Mirilix.Core.Application;
 using Mirilix.Ark;
 using Mirilix.Core.Application.ViewModels;
-using Mirilix.Core.Framework.Mac;
 
 namespace Mac.Common
 {

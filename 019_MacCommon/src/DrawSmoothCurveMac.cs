@@ -1,4 +1,3 @@
-using SelleTro.Interaction;
 
 using Mirilix.Core.Graphics;
 using Mirilix.PDF;

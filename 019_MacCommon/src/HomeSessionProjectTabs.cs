@@ -5,7 +5,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Application.ViewModel.Studio;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.Framework.Tool;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Types.Core.Constraints;
 using CoreGraphics;

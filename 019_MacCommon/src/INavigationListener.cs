@@ -1,6 +1,5 @@
 using System;
 
-using SelleTro.Mac.AddIn;
 using Foundation;
 using WebKit;
 

@@ -28,7 +28,6 @@ using Mac.Common.Dock;
 using Mac.Common.Application;
 using Mac.Common.Controls;
 using Mac.Common.ToolStrip;
-using Mirilix.Core.Framework.Utilities;
 using MacUIControls;
 
 namespace Mac.Common

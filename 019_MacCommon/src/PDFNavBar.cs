@@ -28,7 +28,6 @@ using PlatformCommon;
 using PlatformCommon.Utilities;
 using ValviDor.Model.Core;
 using Mirilix.MacCommon.Properties;
-using Mirilix.Core.Framework.App;
 
 namespace Mac.Common
 {

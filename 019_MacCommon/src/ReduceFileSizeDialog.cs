@@ -1,6 +1,5 @@
 using AppKit;
 using Mirilix.Apple.Resources;
-using Mirilix.Core.Framework.Mac.Dialogs.ModalDialog;
 using CoreGraphics;
 using Mac.Common.Application;
 using MacUIControls;

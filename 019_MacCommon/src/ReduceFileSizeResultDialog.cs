@@ -1,6 +1,5 @@
 using AppKit;
 using Mirilix.Apple.Resources;
-using Mirilix.Core.Framework.Mac.Dialogs.ModalDialog;
 using MacUIControls;
 using PlatformCommon;
 using System.IO;

@@ -4,7 +4,6 @@ using Foundation;
 using Mirilix.Core.Localization.Properties;
 using Mirilix.Framework.Menu;
 using ValviDor.ViewModel.Core.Studio;
-using SelleTro.Core;
 using CoreGraphics;
 using Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;

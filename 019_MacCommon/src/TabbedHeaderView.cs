@@ -5,7 +5,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 
-using SelleTro.GUI.Support;
 using MacUIControls;
 using Constants = MacUIControls.Constants;
 using System.Reactive.Disposables;

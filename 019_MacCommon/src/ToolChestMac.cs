@@ -4,7 +4,6 @@ using AppKit;
 using Foundation;
 using System.IO;
 using Xamarin.Sparkle;
-using Mirilix.Core.Framework.Application.Service;
 using Mirilix.Core.Application.Legacy;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;

@@ -9,7 +9,6 @@ using Mirilix.PDF.Framework;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Application;
 using PlatformCommon;
-using SelleTro.Apple;
 using Mac.Common.Application;
 using static System.IO.Path;
 using File = System.IO.File;

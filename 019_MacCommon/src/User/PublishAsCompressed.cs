@@ -16,8 +16,6 @@ using ValviDor.Model.Core;
 using Mirilix.PDF.JavaScript;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Framework.Mac;
-using Mirilix.Core.Framework.RevuService;
 using Mirilix.PDF.Annotations.Grouping;
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.API.Model;

@@ -36,7 +36,6 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels.Studio.VersionHistory;
 using Mirilix.Core.Framework;
-using Mirilix.Core.Framework.Application;
 using Mirilix.Core.Framework.View.Input;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;

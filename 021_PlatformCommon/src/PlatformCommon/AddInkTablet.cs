@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SelleTro.Geometry;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering;

@@ -2,7 +2,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.Framework;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Framework.EventArgs;
 using Mirilix.PDF;
 using Mirilix.PDF.Security;
 using Mirilix.Core.Framework.DocumentView;

@@ -7,7 +7,6 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Graphics;
 using ValviDor.ViewModel.Core;
-using Mirilix.Core.Framework.Mac;
 using ValviDor.ViewModel.Core.Foundation;
 using Mirilix.Core.Utilities;
 using SelleTro.Framework;

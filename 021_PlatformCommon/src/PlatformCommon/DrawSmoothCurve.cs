@@ -1,6 +1,5 @@
 using System;
 using Mirilix.Apple.PDF;
-using Mirilix.Core.Framework.Application;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using CoreGraphics;

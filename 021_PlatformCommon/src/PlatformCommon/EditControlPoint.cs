@@ -6,7 +6,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
 using Mirilix.Core.Application.Xamarin;
-using Mirilix.Core.Framework.DocumentView.Xamarin;
 using Mirilix.Core.Graphics.Xamarin;
 using ValviDor.Model.Core.Accessors;
 using ValviDor.Model.Core.Tools;

@@ -5,8 +5,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
 using Mirilix.Core.Application.Xamarin;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Core.Framework.DocumentView.Xamarin;
-using Mirilix.Core.Framework.Xamarin;
 using ValviDor.Model.Core.Accessors;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Graphics.Xamarin;

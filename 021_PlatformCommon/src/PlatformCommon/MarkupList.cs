@@ -2,7 +2,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Core.Framework.Management;
 using Mirilix.Framework;
 using Mirilix.Framework.MarkupList;
 using Mirilix.Framework.Support.Annotations;

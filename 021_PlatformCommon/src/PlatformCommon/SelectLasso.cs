@@ -13,7 +13,6 @@ using Mirilix.Framework.Interactions;
 using Mirilix.PDF.Search.TextSearch.WordData;
 using TelbeNix.Mac;
 using Mirilix.Apple.PDF;
-using Mirilix.Core.Framework.Preferences;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Apple.Resources;

@@ -39,7 +39,6 @@ using ValviDor.ViewModel.Core.Stamps;
 using ValviDor.ViewModel.Core.CompareDocuments;
 using ElriLio.Registration;
 using ValviDor.ViewModel.Core.Layers;
-using Mirilix.Core.Framework.Mac;
 using Mirilix.Core.Application;
 using Mac.Common.UI.Common.Dialogs.Studio;
 using ValviDor.ViewModel.Core.Studio;

@@ -3,7 +3,6 @@ using ObjCRuntime;
 using AppKit;
 using CoreGraphics;
 using Mirilix.Common.Security;
-using SelleTro.Model;
 using System.Dynamic;
 using MacMirilixPDF;
 using MacUIControls;

@@ -10,7 +10,6 @@ using Mirilix.Apple.PDF;
 using Mirilix.PDF;
 using Mac.Common.Util;
 using System;
-using SelleTro.Mac.PDF;
 using Mirilix.PDF.Util;
 using Mirilix.MacCommon.Properties;
 

@@ -17,7 +17,6 @@ using Mirilix.Framework.Util;
 using PlatformCommon;
 using Mirilix.Core.Application;
 using Mac.Common.ToolStrip.Features;
-using Mirilix.Core.Framework.Mac;
 using Mirilix.Core.Application.EventsCore;
 using Mac.Common.User;
 using Mirilix.Foundation.Core.DockTabs;

@@ -18,7 +18,6 @@ using Mirilix.Framework.Redline;
 using System.ComponentModel;
 using PlatformCommon;
 using Mirilix.Studio.Client.SDK.Service;
-using SelleTro.Mac.Extensions;
 using SelleTro.Mac;
 using Mirilix.Core.Framework.DocumentView;
 using Mac.Common.User;

@@ -35,9 +35,7 @@ using Mac.Common.User;
 using System.Collections.Generic;
 using Mac.Common.Menu;
 using Mirilix.MacCommon.Properties;
-using Mirilix.Core.Framework.Registration;
 using ElriLio.UIControls;
-using Mirilix.Core.Framework.Macros;
 
 namespace Mac.Common.GUI.Bar
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using Mirilix.Apple.PDF;
-using Mirilix.Core.Framework.CommonUI;
 using Mirilix.Core.Graphics;
 using Mirilix.Foundation.Core.ButtonBar;
 using Mirilix.Foundation.Core.Controls;

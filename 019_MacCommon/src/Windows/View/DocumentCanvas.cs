@@ -19,11 +19,9 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Framework.Redline;
 using Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
-using Mirilix.Core.Framework.GlobalEvent;
 using Mac.Common.Services;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Framework.Support.Annotations;
-using Mirilix.Core.Framework.Core.DocumentView;
 using Mirilix.Core.Graphics;
 
 namespace Mac.Common.Windows.View

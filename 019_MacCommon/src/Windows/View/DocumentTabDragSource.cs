@@ -15,9 +15,7 @@ using CoreAnimation;
 using ValviDor.ViewModel.Core;
 using Mirilix.Studio.API.Model.ViewModels;
 using Mirilix.Studio.Client.Models;
-using Mirilix.Core.Framework.Modal;
 using Mac.Common.Services;
-using Mirilix.Core.Framework.Core.DocumentView;
 
 using RectangleF = CoreGraphics.CGRect;
 using PointF = System.Drawing.PointF;

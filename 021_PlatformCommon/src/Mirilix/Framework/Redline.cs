@@ -20,7 +20,6 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.JavaScript;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Sync;
-using SelleTro.GUI.Support;
 using SelleTro.Logging;
 using Mirilix.Core.Application;
 using Mirilix.Core.Graphics;

@@ -8,7 +8,6 @@ using Mirilix.PDF.APreferences;
 using Mirilix.Core.Framework;
 using System.Reactive.Subjects;
 using Mirilix.Core.Broker.ComPipes.Shared;
-using Mirilix.Core.Framework.Management;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Markup.Behavior;
 using ValviDor.Model.Core;

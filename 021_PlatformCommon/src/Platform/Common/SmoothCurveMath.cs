@@ -1,6 +1,5 @@
 using System;
 using Mirilix.Apple.PDF;
-using Mirilix.Core.Framework.Application;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Util;
 using CoreGraphics;

@@ -4,8 +4,6 @@ using System.Text;
 
 using Mirilix.PDF;
 using Mirilix.PDF.Util;
-using SelleTro.Collections.ZipCode;
-using SelleTro.Collections;
 using System.Xml;
 using SelleTro.Redline;
 using SelleTro.Logging;

@@ -35,7 +35,6 @@ using Mirilix.Framework.Doc.BlueV2;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Framework.Models;
 using Mirilix.Core.Application;
 
 #pragma warning disable SA4011

@@ -11,7 +11,6 @@ using Mirilix.Framework.Redline.Core;
 using SelleTro;
 using SelleTro.Framework;
 using SelleTro.IO;
-using SelleTro.Math;
 using Mirilix.Core.Graphics;
 using PlatformCommon;
 

@@ -23,7 +23,6 @@ using Mirilix.Core.Framework;
 using Mirilix.Framework;
 using PdfPolyPointList = System.Collections.Generic.List<Mirilix.PDF.Annotations.PolyPointItem>;
 using Mirilix.RevuModel.PDF.Core;
-using Mirilix.Core.Framework.Props;
 #endif
 
 namespace PlatformCommon.Input.Measurement

@@ -27,7 +27,6 @@ using Mirilix.Core.PDF;
 using MonoTouch.Foundation;
 #elif MAC
 using Mirilix.Core.PDF;
-using Mirilix.Core.Framework.Props;
 using Mirilix.Framework.NS;
 #endif
 

@@ -23,7 +23,6 @@ using global::Mirilix.Types.Core.Interfaces;
 
 using global::Mirilix.Apple.PDF;
 
-using global::Mirilix.Core.Framework.Mac;
 using global::Mirilix.Core.Graphics;
 using global::Mirilix.Core.Application;
 using PlatformCommon.ToolChest;

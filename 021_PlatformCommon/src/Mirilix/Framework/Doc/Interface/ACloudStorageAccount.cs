@@ -7,7 +7,6 @@ using System.Xml;
 using System.Xml.Linq;
 
 using Mirilix.ConfigData;
-using Mirilix.Core.Framework.Mac;
 using TelbeNix;
 using TelbeNix.Exceptions;
 using TelbeNix.OAuth;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Input;
-using Mirilix.Core.Framework.Input;
 using Mirilix.Core.Framework.View;
 using Mirilix.Core.Graphics;
 using Mirilix.Fonts;
