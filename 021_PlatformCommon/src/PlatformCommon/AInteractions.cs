@@ -1,6 +1,5 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Core.Utilities.UI;
 using Mirilix.DIContainer;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Commands;

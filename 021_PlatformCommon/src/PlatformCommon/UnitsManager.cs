@@ -1,6 +1,5 @@
 using Mirilix.Core.Application;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.UI;
 using Mirilix.DIContainer;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
