@@ -39,7 +39,6 @@ using ValviDor.ViewModel.Core.Stamps;
 using ValviDor.ViewModel.Core.CompareDocuments;
 using ElriLio.Registration;
 using ValviDor.ViewModel.Core.Layers;
-using Mirilix.Core.Framework.Mac;
 using Mirilix.Core.Application;
 using Mac.Common.UI.Common.Dialogs.Studio;
 using ValviDor.ViewModel.Core.Studio;
@@ -153,7 +152,7 @@ namespace ValviDor.Mac
     private static extern int sigaction(Signal sig, IntPtr act, IntPtr oact);
 
     delegate void ReporterDelegate(IntPtr ex);
-    [DllImport(Constants.FoundationLibrary)]
+    [DllImport(ObjCRuntime.Constants.FoundationLibrary)]
     static extern IntPtr NSGetUncaughtExceptionHandler();
 
     private void EnableCrashReporting()

@@ -23,13 +23,11 @@ using global::Mirilix.Types.Core.Interfaces;
 
 using global::Mirilix.Apple.PDF;
 
-using global::Mirilix.Core.Framework.Mac;
 using global::Mirilix.Core.Graphics;
 using global::Mirilix.Core.Application;
 using PlatformCommon.ToolChest;
 using global::Mirilix.Framework.Redline.Core;
 using global::Mirilix.Core.Application.EventsCore;
-using global::Mirilix.Core.Utilities.Events;
 using global::ValviDor.Model.Core.Interfaces;
 using PlatformCommon.Input.Measurement.Interfaces;
 using Mirilix.Apple.Resources;
