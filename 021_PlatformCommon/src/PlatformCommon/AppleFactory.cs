@@ -9,7 +9,7 @@ namespace PlatformCommon
     public abstract class AppleFactory : Mirilix.Apple.PDF.Dependencies.AppleFactoryBase
     {
         private Lazy<ApplePathResolver> m_oPathResolver = new Lazy<ApplePathResolver>(() => new ApplePathResolver());
-        private Lazy<Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory> m_oCryptographyFactory = new Lazy<Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory>(() => new Mirilix.Common.Utilities.Cryptography.BBCryptographyFactory());
+        private Lazy<Mirilix.Core.Utilities.Cryptography.IBBCryptographyFactory> m_oCryptographyFactory = new Lazy<Mirilix.Core.Utilities.Cryptography.IBBCryptographyFactory>(() => new Mirilix.Common.Utilities.Cryptography.BBCryptographyFactory());
 
         public AppleFactory()
             : base()
@@ -33,7 +33,7 @@ namespace PlatformCommon
             throw new NotImplementedException();
         }
 
-        public override Mirilix.PDF.Dependencies.Cryptography.IBBCryptographyFactory GetBBCryptographyFactory()
+        public override Mirilix.Core.Utilities.Cryptography.IBBCryptographyFactory GetBBCryptographyFactory()
         {
             return m_oCryptographyFactory.Value;
         }
