@@ -13,6 +13,9 @@ namespace Mirilix.Apple.PDF
 	{
 		public PDFGraphicsCG (CGContext pContext) : this (ApplePDFGraphicsFactory.Instance, pContext) { }
 
+		/// <summary>Graphics of the factory with no context yet (CreateBackgroundGraphics gives it one).</summary>
+		public PDFGraphicsCG (IPDFGraphicsFactory pFactory) : this (pFactory, null) { }
+
 		public PDFGraphicsCG (IPDFGraphicsFactory pFactory, CGContext pContext) : base (pFactory, APDFGraphicsType.Quartz2D)
 		{
 			RawGraphics = pContext;
