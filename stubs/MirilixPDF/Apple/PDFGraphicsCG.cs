@@ -11,7 +11,7 @@ namespace Mirilix.Apple.PDF
 	/// <summary>An APDFGraphics whose raw graphics is a CGContext; it keeps the engine's state and draws nothing.</summary>
 	public partial class PDFGraphicsCG : APDFGraphics
 	{
-		public PDFGraphicsCG (CGContext pContext) : this (ApplePDFGraphicsFactory.Instance, pContext) { }
+		public PDFGraphicsCG (CGContext pContext) : this (PDFFactory.Worker?.GetActiveGraphicsFactory (), pContext) { }
 
 		/// <summary>Graphics of the factory with no context yet (CreateBackgroundGraphics gives it one).</summary>
 		public PDFGraphicsCG (IPDFGraphicsFactory pFactory) : this (pFactory, null) { }

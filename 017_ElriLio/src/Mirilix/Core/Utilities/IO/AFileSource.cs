@@ -27,5 +27,13 @@ namespace Mirilix.Core.Utilities.IO
         public abstract bool IsOnMappedDrive();
 
         public abstract bool IsInInternetCache();
+
+        /// <summary>
+        /// Opens the file at FilePath as a stream, the way System.IO does.
+        /// </summary>
+        public virtual System.IO.Stream OpenFile(BBFileMode pMode, BBFileAccess pAccess, BBFileShare pShare)
+        {
+            return new System.IO.FileStream(FilePath, (System.IO.FileMode)pMode, (System.IO.FileAccess)pAccess, (System.IO.FileShare)pShare);
+        }
     }
 }
