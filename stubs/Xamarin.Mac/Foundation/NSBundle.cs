@@ -63,6 +63,20 @@ namespace Foundation
 			return null;
 		}
 
+		/// <summary>The resource in the named localization's folder (&lt;localization&gt;.lproj) under the subpath, or null.</summary>
+		public string PathForResource(string name, string ofType, string subpath, string localization)
+			=> string.IsNullOrEmpty(localization) ? PathForResource(name, ofType, subpath)
+				: PathForResource(name, ofType, Path.Combine(subpath ?? string.Empty, localization + ".lproj"));
+
+		/// <summary>The files with that extension in the subpath (and the localization's folder when one is named).</summary>
+		public string[] PathsForResources(string fileExtension, string subpath, string localization)
+		{
+			string dir = Path.Combine(ResourcePath, subpath ?? string.Empty, string.IsNullOrEmpty(localization) ? string.Empty : localization + ".lproj");
+			return Directory.Exists(dir)
+				? Directory.GetFiles(dir, "*." + fileExtension.TrimStart('.')).OrderBy(f => f, StringComparer.Ordinal).ToArray()
+				: new string[0];
+		}
+
 		public string[] PathsForResources(string fileExtension)
 		{
 			return Directory.Exists(ResourcePath)
