@@ -1,6 +1,7 @@
 // Stand-in for the PDF engine: mouse triggers on a page, search results, file-size reduction settings, hatch patterns.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
@@ -59,6 +60,8 @@ namespace Mirilix.PDF.Fonts.TextData.SearchResult
 		public PDFTextResult (Page pPage, List<PDFTextChar> pChars) : base (pPage) { Chars = pChars ?? new List<PDFTextChar> (); }
 		public List<PDFTextChar> Chars { get; }
 		public override string Text => new string (Chars.Select (c => c.Char).ToArray ());
+		/// <summary>The characters matched.</summary>
+		public List<PDFTextChar> Match => Chars;
 		public BBRectangleF Bounds => Chars.Count == 0 ? BBRectangleF.Empty : Chars.Select (c => c.Rect).Aggregate (BBRectangleF.Union);
 	}
 }
@@ -81,6 +84,29 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 		public ReduceFileSizeOptions Options { get; set; }
 		public int ProgressID { get; private set; }
 
+		public ReduceFileSizeOptions ReduceFSOpt { get => Options; set => Options = value; }
+
+		/// <summary>The file the reduced document is saved to.</summary>
+		public string FileName { get; private set; }
+		public void SetFileName (string pFileName, string pPassword, string pOwnerPassword) => FileName = pFileName;
+
+		/// <summary>The document file's size in bytes, -1 while it has no file on disk.</summary>
+		public long FileSize => Document != null && File.Exists (Document.FullFileName) ? new FileInfo (Document.FullFileName).Length : -1;
+
+		/// <summary>The stand-in reduces nothing, so the estimate is the file's own size.</summary>
+		public long FileSizeReduced => FileSize;
+		public float PercentTotal => 0f;
+
+		/// <summary>The stand-in keeps no per-object counts to reset.</summary>
+		public void ResetReducedCounts () { }
+
+		/// <summary>The stand-in reduces nothing; a cancel asked for stops it.</summary>
+		public bool Apply (ref bool pCancel, int pProgressID)
+		{
+			ProgressID = pProgressID;
+			return !pCancel;
+		}
+
 		/// <summary>Readies the reduction; a cancel asked for before it starts stops it.</summary>
 		public bool Init (ref bool pCancel, int pProgressID)
 		{
@@ -102,6 +128,8 @@ namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch
 		public float LineWidth { get; }
 		/// <summary>The pattern's repeat size in points.</summary>
 		public float HatchPoints => Spacing;
+		public float ScaleX { get; set; } = 1f;
+		public float ScaleY { get; set; } = 1f;
 	}
 }
 

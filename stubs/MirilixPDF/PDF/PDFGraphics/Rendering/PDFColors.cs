@@ -8,5 +8,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public static BBColor Black => BBColor.Black;
 		public static BBColor Blue => BBColor.Blue;
 		public static BBColor Gray => BBColor.Gray;
+		/// <summary>Grey at half intensity.</summary>
+		public static BBColor Gray50 => BBColor.FromArgb (128, 128, 128);
 	}
 }
