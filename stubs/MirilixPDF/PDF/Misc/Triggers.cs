@@ -52,6 +52,10 @@ namespace Mirilix.PDF.Fonts.TextData.SearchResult
 		public Page Page { get; }
 		public abstract string Text { get; }
 		public string ResultString => Text;
+		/// <summary>The stand-in's result string is the match alone, so the match starts at 0 and spans it all.</summary>
+		public int MatchStart => 0;
+		public int MatchLength => Text?.Length ?? 0;
+		public virtual BBRectangleF GetBounds () => BBRectangleF.Empty;
 	}
 
 	/// <summary>Text found on a page: its characters and their bounds.</summary>
@@ -63,6 +67,7 @@ namespace Mirilix.PDF.Fonts.TextData.SearchResult
 		/// <summary>The characters matched.</summary>
 		public List<PDFTextChar> Match => Chars;
 		public BBRectangleF Bounds => Chars.Count == 0 ? BBRectangleF.Empty : Chars.Select (c => c.Rect).Aggregate (BBRectangleF.Union);
+		public override BBRectangleF GetBounds () => Bounds;
 	}
 }
 
