@@ -10,6 +10,7 @@ namespace Mirilix.Apple.PDF
 		public static CGRect ToRect (this BBRectangle r) => new CGRect (r.X, r.Y, r.Width, r.Height);
 		public static CGPoint ToPointF (this BBPointF p) => new CGPoint (p.X, p.Y);
 		public static CGSize ToSize (this BBSizeF s) => new CGSize (s.Width, s.Height);
+		public static CGSize ToSystem (this BBSizeF s) => new CGSize (s.Width, s.Height);
 		public static BBRectangleF ToBBRectF (this CGRect r) => new BBRectangleF ((float)r.X, (float)r.Y, (float)r.Width, (float)r.Height);
 		public static BBPointF ToBBPointF (this CGPoint p) => new BBPointF ((float)p.X, (float)p.Y);
 		public static BBSizeF ToBBSizeF (this CGSize s) => new BBSizeF ((float)s.Width, (float)s.Height);
