@@ -55,5 +55,16 @@ namespace Mirilix.Apple.PDF
 
 	public partial class PDFGraphicsPathCG : PDFGraphicsPath
 	{
+		/// <summary>The path as a CoreGraphics path: its points joined by lines (the stand-in keeps no curves).</summary>
+		public CGPath Path
+		{
+			get {
+				var path = new CGPath ();
+				var points = PathPoints;
+				if (points.Length > 0)
+					path.AddLines (System.Array.ConvertAll (points, p => new CGPoint (p.X, p.Y)));
+				return path;
+			}
+		}
 	}
 }
