@@ -32,7 +32,7 @@ namespace Mac.Common.GUI.Menus
 		/// The initial 22-point height is replaced by Show, which sizes the window from the item
 		/// count.
 		/// </summary>
-		public MenuWindowController() : base(new MenuWindow(new CGRect(0,0,Menu.STANDARD_MENU_WIDTH,22), new Menu(string.Empty)))
+		public MenuWindowController() : base(new MenuWindow(new CGRect(0,0,Mac.Common.GUI.Menus.Menu.STANDARD_MENU_WIDTH,22), new Menu(string.Empty)))
 		{
             m_oWindow = Window as MenuWindow;
 		}
@@ -66,10 +66,10 @@ namespace Mac.Common.GUI.Menus
                 // Dimensions of BBMenu.
                 int itemsCount = BBMenu.SubItems.Count;
 
-                float height = itemsCount * Menu.STANDARD_MENU_ITEM_HEIGHT;
+                float height = itemsCount * Mac.Common.GUI.Menus.Menu.STANDARD_MENU_ITEM_HEIGHT;
 
                 // Convert the screen point to a point in this menu's coordinate space.               
-                CGRect frame = new CGRect(pLocation.X, pLocation.Y - height, Menu.STANDARD_MENU_WIDTH, height);
+                CGRect frame = new CGRect(pLocation.X, pLocation.Y - height, Mac.Common.GUI.Menus.Menu.STANDARD_MENU_WIDTH, height);
                 CGPoint windowPoint = parent.ConvertBaseToScreen(pLocation);
 
                 Window.SetFrame(frame, false);
