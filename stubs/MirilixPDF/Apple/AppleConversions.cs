@@ -14,6 +14,7 @@ namespace Mirilix.Apple.PDF
 		public static BBRectangleF ToBBRectF (this CGRect r) => new BBRectangleF ((float)r.X, (float)r.Y, (float)r.Width, (float)r.Height);
 		public static BBPointF ToBBPointF (this CGPoint p) => new BBPointF ((float)p.X, (float)p.Y);
 		public static BBSizeF ToBBSizeF (this CGSize s) => new BBSizeF ((float)s.Width, (float)s.Height);
+		public static BBSize ToBBSize (this CGSize s) => new BBSize ((int)s.Width, (int)s.Height);
 
 		public static BBColor ToBB (this CGColor c)
 		{
