@@ -1,5 +1,6 @@
 using System;
 using TelbeNix.OAuth;
+using TelbeNix.Utilities;
 using SelleTro.Logging;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -51,37 +52,11 @@ namespace TelbeNix
 
 		#region Get Methods
 		/// <summary>
-		/// Box has no lookup by path: the path is walked down from the root by name, one folder
-		/// listing per level. A name that is not there reports 404.
+		/// Box has no lookup by path: the path is walked down from the root by name.
 		/// </summary>
 		public void GetEntity(string pFile, System.Action<ICloudEntry> pComplete, System.Action<int, string> pFailed, System.Threading.CancellationToken pToken)
 		{
-			ICloudDirectory directory = null;
-			bool failed = false;
-			System.Action<int, string> failedOnce = (code, error) => { failed = true; pFailed(code, error); };
-			GetRootDirectory(root => directory = root, failedOnce, pToken);
-			ICloudEntry entry = directory;
-			foreach (string name in pFile.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
-			{
-				if (failed)
-					return;
-				entry = (directory != null) ? directory.Entries.Find(e => string.Compare(e.Name, name, StringComparison.OrdinalIgnoreCase) == 0) : null;
-				directory = null;
-				if (entry is ICloudDirectory)
-				{
-					GetDirectory(entry as ICloudDirectory, dir => directory = dir, failedOnce, pToken);
-					entry = directory;
-				}
-				if (entry == null)
-					break;
-			}
-
-			if (failed)
-				return;
-			if (entry != null)
-				pComplete.Invoke(entry);
-			else
-				WebUtilities.FileNotFoundError(pFailed);
+			ConnectorUtilities.GetEntityByPath(this, pFile, pComplete, pFailed, pToken);
 		}
 
 		public void GetEntity(ICloudEntry pFile, System.Action<ICloudEntry> pComplete, System.Action<int, string> pFailed, System.Threading.CancellationToken pToken)

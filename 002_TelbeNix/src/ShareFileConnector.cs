@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Collections.Generic;
 using TelbeNix.OAuth;
+using TelbeNix.Utilities;
 using System.IO;
 using System.Threading;
 using Mirilix.PDF.Util;
@@ -59,34 +60,11 @@ namespace TelbeNix
 		#region Folder Manipulation
 
 		/// <summary>
-		/// ShareFile has no lookup by path: the path is walked down from the top folders by name,
-		/// one listing per folder. A name that is not there reports 404.
+		/// ShareFile has no lookup by path: the path is walked down from the top folders by name.
 		/// </summary>
 		public void GetEntity(string pEntity, Action<ICloudEntry> pComplete, Action<int, string> pFailed, CancellationToken pToken)
 		{
-			ICloudDirectory directory = null;
-			GetRootDirectory(root => directory = root, pFailed, pToken);
-			ICloudEntry entry = directory;
-			foreach (var name in pEntity.Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
-			{
-				entry = (directory != null) ? directory.Entries.Find(e => string.Compare(e.Name, name, StringComparison.OrdinalIgnoreCase) == 0) : null;
-				directory = null;
-				if (entry is ICloudDirectory)
-				{
-					var failed = false;
-					GetDirectory(entry as ICloudDirectory, dir => directory = dir, (code, error) => { failed = true; pFailed(code, error); }, pToken);
-					if (failed)
-						return;
-					entry = directory;
-				}
-				if (entry == null)
-					break;
-			}
-
-			if (entry != null)
-				pComplete(entry);
-			else
-				WebUtilities.FileNotFoundError(pFailed);
+			ConnectorUtilities.GetEntityByPath(this, pEntity, pComplete, pFailed, pToken);
 		}
 
 		/// <summary>
