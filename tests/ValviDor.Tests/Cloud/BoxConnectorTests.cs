@@ -27,24 +27,13 @@ namespace ValviDor.Tests.Cloud
 			m_oClient = new CloudClient(new BoxConnector(token, ConnectorExecutorFactory.Factory.CreateExecutor()));
 		}
 
-		private ICloudDirectory Root()
-		{
-			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetRootDirectory(ok, fail, CancellationToken.None));
-		}
-
-		private ICloudDirectory Folder(string pName)
-		{
-			var folder = (ICloudDirectory)Root().Entries.Single(e => e.Name == pName);
-			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetDirectory(folder, ok, fail, CancellationToken.None));
-		}
-
 		[Fact]
 		public void ListsTheRootAndAFolder()
 		{
 			WriteFile(Path.Combine(m_sDrive, "Listing", "plan.pdf"), 1500);
 
-			var root = Root();
-			var listing = Folder("Listing");
+			var root = RootOf(m_oClient);
+			var listing = FolderOf(m_oClient, "Listing");
 
 			Assert.Equal("/", root.FullPath);
 			Assert.Contains(root.Entries, e => e is BoxDirectory && e.FullPath == "/Listing");
@@ -57,7 +46,7 @@ namespace ValviDor.Tests.Cloud
 		public void DownloadsAFileThroughTheRedirect()
 		{
 			byte[] data = WriteFile(Path.Combine(m_sDrive, "Download", "sheet.pdf"), 300000);
-			var file = (ICloudFile)Folder("Download").Entries.Single();
+			var file = (ICloudFile)FolderOf(m_oClient, "Download").Entries.Single();
 			string target = Path.Combine(m_oDrives.Root, "local", "box-sheet.pdf");
 			int percent = 0;
 			bool done = false;
@@ -73,7 +62,7 @@ namespace ValviDor.Tests.Cloud
 		public void UploadsASmallFileAndALargeOne()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
-			var folder = Root().Entries.Single(e => e.Name == "Upload");
+			var folder = RootOf(m_oClient).Entries.Single(e => e.Name == "Upload");
 			foreach (int size in new[] { 1000, 9 * 1024 * 1024 + 17 })
 			{
 				string local = Path.Combine(m_oDrives.Root, "local", "up" + size + ".bin");
@@ -91,11 +80,11 @@ namespace ValviDor.Tests.Cloud
 		[Fact]
 		public void CreatesAFolder()
 		{
-			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(Root(), "Created", ok, fail, CancellationToken.None));
+			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(RootOf(m_oClient), "Created", ok, fail, CancellationToken.None));
 
 			Assert.Equal("/Created", created.FullPath);
 			Assert.True(Directory.Exists(Path.Combine(m_sDrive, "Created")));
-			Assert.Equal(409, Failed<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(Root(), "Created", ok, fail, CancellationToken.None)));
+			Assert.Equal(409, Failed<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(RootOf(m_oClient), "Created", ok, fail, CancellationToken.None)));
 		}
 
 		[Fact]
@@ -103,7 +92,7 @@ namespace ValviDor.Tests.Cloud
 		{
 			WriteFile(Path.Combine(m_sDrive, "Delete", "Inner", "old.pdf"), 10);
 			WriteFile(Path.Combine(m_sDrive, "Delete", "gone.pdf"), 10);
-			var folder = Folder("Delete");
+			var folder = FolderOf(m_oClient, "Delete");
 
 			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFile(folder.Entries.Single(e => e.Name == "gone.pdf"), ok, fail, CancellationToken.None));
 			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFolder(folder.Entries.Single(e => e.Name == "Inner"), ok, fail, CancellationToken.None));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using CloudDrives;
@@ -63,6 +64,23 @@ namespace ValviDor.Tests.Cloud
 			Directory.CreateDirectory(Path.GetDirectoryName(pPath));
 			File.WriteAllBytes(pPath, data);
 			return data;
+		}
+
+		/// <summary>
+		/// The client's root directory, listed.
+		/// </summary>
+		public static ICloudDirectory RootOf(CloudClient pClient)
+		{
+			return Complete<ICloudDirectory>((ok, fail) => pClient.GetRootDirectory(ok, fail, CancellationToken.None));
+		}
+
+		/// <summary>
+		/// The folder pName in the client's root directory, listed.
+		/// </summary>
+		public static ICloudDirectory FolderOf(CloudClient pClient, string pName)
+		{
+			var folder = (ICloudDirectory)RootOf(pClient).Entries.Single(e => e.Name == pName);
+			return Complete<ICloudDirectory>((ok, fail) => pClient.GetDirectory(folder, ok, fail, CancellationToken.None));
 		}
 
 		/// <summary>

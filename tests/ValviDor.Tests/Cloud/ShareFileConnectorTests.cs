@@ -28,24 +28,13 @@ namespace ValviDor.Tests.Cloud
 			m_oClient = new CloudClient(new ShareFileConnector(token, ConnectorExecutorFactory.Factory.CreateExecutor()));
 		}
 
-		private ICloudDirectory Root()
-		{
-			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetRootDirectory(ok, fail, CancellationToken.None));
-		}
-
-		private ICloudDirectory Folder(string pName)
-		{
-			var folder = (ICloudDirectory)Root().Entries.Single(e => e.Name == pName);
-			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetDirectory(folder, ok, fail, CancellationToken.None));
-		}
-
 		[Fact]
 		public void ListsTheTopFoldersAndAFolder()
 		{
 			WriteFile(Path.Combine(m_sDrive, "Listing", "plan.pdf"), 1500);
 
-			var root = Root();
-			var listing = Folder("Listing");
+			var root = RootOf(m_oClient);
+			var listing = FolderOf(m_oClient, "Listing");
 
 			Assert.Contains(root.Entries, e => e is ShareFileDirectory && e.FullPath == "/Listing");
 			var file = Assert.IsType<ShareFileFile>(Assert.Single(listing.Entries));
@@ -57,7 +46,7 @@ namespace ValviDor.Tests.Cloud
 		public void DownloadsAFile()
 		{
 			byte[] data = WriteFile(Path.Combine(m_sDrive, "Download", "sheet.pdf"), 300000);
-			var file = (ICloudFile)Folder("Download").Entries.Single();
+			var file = (ICloudFile)FolderOf(m_oClient, "Download").Entries.Single();
 			string target = Path.Combine(m_oDrives.Root, "local", "sharefile-sheet.pdf");
 			bool done = false;
 
@@ -71,7 +60,7 @@ namespace ValviDor.Tests.Cloud
 		public void UploadsASmallFileAndALargeOneButNotIntoTheRoot()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
-			var folder = Folder("Upload");
+			var folder = FolderOf(m_oClient, "Upload");
 			foreach (int size in new[] { 1000, 9 * 1024 * 1024 + 17 })
 			{
 				string local = Path.Combine(m_oDrives.Root, "local", "up" + size + ".bin");
@@ -84,7 +73,7 @@ namespace ValviDor.Tests.Cloud
 				Assert.Equal(100, percent);
 				Assert.Equal(data, File.ReadAllBytes(Path.Combine(m_sDrive, "Upload", "up" + size + ".bin")));
 			}
-			Assert.Throws<CloudConnectorException>(() => m_oClient.UploadFile(Root(), "x.bin", Path.Combine(m_oDrives.Root, "local", "up1000.bin"), args => { }, reply => { }, (code, error) => { }, CancellationToken.None));
+			Assert.Throws<CloudConnectorException>(() => m_oClient.UploadFile(RootOf(m_oClient), "x.bin", Path.Combine(m_oDrives.Root, "local", "up1000.bin"), args => { }, reply => { }, (code, error) => { }, CancellationToken.None));
 		}
 
 		[Fact]
@@ -92,7 +81,7 @@ namespace ValviDor.Tests.Cloud
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Create"));
 
-			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(Folder("Create"), "Created", ok, fail, CancellationToken.None));
+			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(FolderOf(m_oClient, "Create"), "Created", ok, fail, CancellationToken.None));
 
 			Assert.Equal("/Create/Created", created.FullPath);
 			Assert.True(Directory.Exists(Path.Combine(m_sDrive, "Create", "Created")));
@@ -103,7 +92,7 @@ namespace ValviDor.Tests.Cloud
 		{
 			WriteFile(Path.Combine(m_sDrive, "Delete", "Inner", "old.pdf"), 10);
 			WriteFile(Path.Combine(m_sDrive, "Delete", "gone.pdf"), 10);
-			var folder = Folder("Delete");
+			var folder = FolderOf(m_oClient, "Delete");
 
 			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFile(folder.Entries.Single(e => e.Name == "gone.pdf"), ok, fail, CancellationToken.None));
 			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFolder(folder.Entries.Single(e => e.Name == "Inner"), ok, fail, CancellationToken.None));

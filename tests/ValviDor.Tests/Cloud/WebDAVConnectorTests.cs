@@ -33,23 +33,12 @@ namespace ValviDor.Tests.Cloud
 			return new CloudClient(new WebDAVConnector(ConnectorExecutorFactory.Factory.CreateExecutor(), m_oDrives.Server.Address + "/dav", credential));
 		}
 
-		private ICloudDirectory Root()
-		{
-			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetRootDirectory(ok, fail, CancellationToken.None));
-		}
-
-		private ICloudDirectory Folder(string pName)
-		{
-			var folder = (ICloudDirectory)Root().Entries.Single(e => e.Name == pName);
-			return Complete<ICloudDirectory>((ok, fail) => m_oClient.GetDirectory(folder, ok, fail, CancellationToken.None));
-		}
-
 		[Fact]
 		public void ListsTheRootAndAFolder()
 		{
 			WriteFile(Path.Combine(m_sDrive, "Listing Two", "plan.pdf"), 1500);
 
-			var listing = Folder("Listing Two");
+			var listing = FolderOf(m_oClient, "Listing Two");
 
 			Assert.Equal("/Listing Two", listing.FullPath);
 			var file = Assert.IsType<WebDAVFile>(Assert.Single(listing.Entries));
@@ -61,7 +50,7 @@ namespace ValviDor.Tests.Cloud
 		public void DownloadsAFile()
 		{
 			byte[] data = WriteFile(Path.Combine(m_sDrive, "Download", "sheet.pdf"), 300000);
-			var file = (ICloudFile)Folder("Download").Entries.Single();
+			var file = (ICloudFile)FolderOf(m_oClient, "Download").Entries.Single();
 			string target = Path.Combine(m_oDrives.Root, "local", "webdav-sheet.pdf");
 			int percent = 0;
 			bool done = false;
@@ -77,7 +66,7 @@ namespace ValviDor.Tests.Cloud
 		public void UploadsASmallFileAndALargeOne()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
-			var folder = Folder("Upload");
+			var folder = FolderOf(m_oClient, "Upload");
 			foreach (int size in new[] { 1000, 9 * 1024 * 1024 + 17 })
 			{
 				string local = Path.Combine(m_oDrives.Root, "local", "up" + size + ".bin");
@@ -94,11 +83,11 @@ namespace ValviDor.Tests.Cloud
 		[Fact]
 		public void CreatesAFolder()
 		{
-			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(Root(), "Created", ok, fail, CancellationToken.None));
+			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(RootOf(m_oClient), "Created", ok, fail, CancellationToken.None));
 
 			Assert.Equal("/Created", created.FullPath);
 			Assert.True(Directory.Exists(Path.Combine(m_sDrive, "Created")));
-			Assert.Equal(405, Failed<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(Root(), "Created", ok, fail, CancellationToken.None)));
+			Assert.Equal(405, Failed<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(RootOf(m_oClient), "Created", ok, fail, CancellationToken.None)));
 		}
 
 		[Fact]
@@ -106,7 +95,7 @@ namespace ValviDor.Tests.Cloud
 		{
 			WriteFile(Path.Combine(m_sDrive, "Delete", "Inner", "old.pdf"), 10);
 			WriteFile(Path.Combine(m_sDrive, "Delete", "gone.pdf"), 10);
-			var folder = Folder("Delete");
+			var folder = FolderOf(m_oClient, "Delete");
 
 			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFile(folder.Entries.Single(e => e.Name == "gone.pdf"), ok, fail, CancellationToken.None));
 			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFolder(folder.Entries.Single(e => e.Name == "Inner"), ok, fail, CancellationToken.None));
