@@ -8,7 +8,6 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
-using Microsoft.Net.Http.Headers;
 
 namespace CloudDrives
 {
@@ -209,18 +208,12 @@ namespace CloudDrives
 		/// </summary>
 		private async Task<IResult> Upload(HttpContext pContext, string pId)
 		{
-			MediaTypeHeaderValue type;
-			if (!MediaTypeHeaderValue.TryParse(pContext.Request.ContentType, out type) || type.Boundary.Length == 0)
+			var parts = await Drive.ReadMultipart(pContext.Request);
+			if (parts == null)
 				return Error(400, "bad_request", "multipart/form-data body expected");
-			byte[] body;
-			using (MemoryStream buffer = new MemoryStream())
-			{
-				await pContext.Request.Body.CopyToAsync(buffer);
-				body = buffer.ToArray();
-			}
 			byte[] data = null;
 			string name = null, parentId = null;
-			foreach (var part in Drive.ReadMultipart(body, HeaderUtilities.RemoveQuotes(type.Boundary).ToString()))
+			foreach (var part in parts)
 			{
 				string filename = Drive.DispositionValue(part.Key, "filename");
 				if (filename != null)

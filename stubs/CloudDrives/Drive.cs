@@ -4,6 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Net.Http.Headers;
 
 namespace CloudDrives
 {
@@ -113,10 +116,34 @@ namespace CloudDrives
 		}
 
 		/// <summary>
+		/// The whole request body.
+		/// </summary>
+		public static async Task<byte[]> ReadBody(HttpRequest pRequest)
+		{
+			using (MemoryStream body = new MemoryStream())
+			{
+				await pRequest.Body.CopyToAsync(body);
+				return body.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The parts of a multipart request's body (see ReadMultipart); null, with the body left
+		/// unread, when the request's Content-Type names no boundary.
+		/// </summary>
+		public static async Task<List<KeyValuePair<string, byte[]>>> ReadMultipart(HttpRequest pRequest)
+		{
+			MediaTypeHeaderValue type;
+			if (!MediaTypeHeaderValue.TryParse(pRequest.ContentType, out type) || type.Boundary.Length == 0)
+				return null;
+			return ReadMultipart(await ReadBody(pRequest), HeaderUtilities.RemoveQuotes(type.Boundary).ToString());
+		}
+
+		/// <summary>
 		/// The parts of a multipart/form-data body: each part's header lines and its data. The body
 		/// may end with the closing boundary ("--B--") or with a plain boundary line.
 		/// </summary>
-		public static List<KeyValuePair<string, byte[]>> ReadMultipart(byte[] pBody, string pBoundary)
+		private static List<KeyValuePair<string, byte[]>> ReadMultipart(byte[] pBody, string pBoundary)
 		{
 			List<KeyValuePair<string, byte[]>> parts = new List<KeyValuePair<string, byte[]>>();
 			byte[] delimiter = Encoding.ASCII.GetBytes("--" + pBoundary);

@@ -180,15 +180,6 @@ namespace CloudDrives
 			return Results.Bytes(data, "application/octet-stream");
 		}
 
-		private static async Task<byte[]> ReadBody(HttpContext pContext)
-		{
-			using (MemoryStream body = new MemoryStream())
-			{
-				await pContext.Request.Body.CopyToAsync(body);
-				return body.ToArray();
-			}
-		}
-
 		/// <summary>
 		/// Writes a file at the commit's path: mode "overwrite" replaces a file there, "add" (the
 		/// default) refuses to.
@@ -207,14 +198,14 @@ namespace CloudDrives
 
 		private async Task<IResult> Upload(JsonNode pArg, HttpContext pContext)
 		{
-			return await Commit(pArg, await ReadBody(pContext));
+			return await Commit(pArg, await Drive.ReadBody(pContext.Request));
 		}
 
 		private async Task<IResult> StartSession(JsonNode pArg, HttpContext pContext)
 		{
 			string id = Guid.NewGuid().ToString("N");
 			MemoryStream session = new MemoryStream();
-			byte[] data = await ReadBody(pContext);
+			byte[] data = await Drive.ReadBody(pContext.Request);
 			session.Write(data, 0, data.Length);
 			m_oSessions[id] = session;
 			return Json(new JsonObject { ["session_id"] = id });
@@ -239,7 +230,7 @@ namespace CloudDrives
 				};
 				return Results.Text(error.ToJsonString(), "application/json", null, 409);
 			}
-			byte[] data = await ReadBody(pContext);
+			byte[] data = await Drive.ReadBody(pContext.Request);
 			session.Write(data, 0, data.Length);
 			return await pThen(session);
 		}

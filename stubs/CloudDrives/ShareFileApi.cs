@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
-using Microsoft.Net.Http.Headers;
 
 namespace CloudDrives
 {
@@ -163,17 +162,10 @@ namespace CloudDrives
 			string folder;
 			if (!m_oUploads.TryRemove(pTicket, out folder) || !Directory.Exists(folder))
 				return Error(404, "NotFound", "Upload not found");
-			MediaTypeHeaderValue type;
-			if (!MediaTypeHeaderValue.TryParse(pContext.Request.ContentType, out type) || type.Boundary.Length == 0)
+			var parts = await Drive.ReadMultipart(pContext.Request);
+			if (parts == null)
 				return Error(400, "BadRequest", "multipart/form-data body expected");
-			byte[] body;
-			using (MemoryStream buffer = new MemoryStream())
-			{
-				await pContext.Request.Body.CopyToAsync(buffer);
-				body = buffer.ToArray();
-			}
-			var file = Drive.ReadMultipart(body, HeaderUtilities.RemoveQuotes(type.Boundary).ToString())
-				.FirstOrDefault(p => Drive.DispositionValue(p.Key, "filename") != null);
+			var file = parts.FirstOrDefault(p => Drive.DispositionValue(p.Key, "filename") != null);
 			string name = (file.Key == null) ? null : Drive.DispositionValue(file.Key, "filename");
 			if (string.IsNullOrEmpty(name) || Path.GetFileName(name) != name)
 				return Error(400, "BadRequest", "No file part");
