@@ -86,7 +86,6 @@ namespace TelbeNix.Mac
 	/// </summary>
 	public class HttpConnection : IConnection, IConnectionDelegate
 	{
-		private const string CANCELED_MESSAGE = "The operation was canceled.";
 		private const int BLOCK_SIZE = 64 * 1024;
 
 		private static readonly HttpClient s_oClient = CreateClient(null);
@@ -172,7 +171,7 @@ namespace TelbeNix.Mac
 				// A cancel may reach here wrapped in the transport's own exception.
 				Canceled = m_oCancel.IsCancellationRequested;
 				Error = Canceled ? 0 : -1;
-				error = Canceled ? CANCELED_MESSAGE : e.Message;
+				error = Canceled ? WebUtilities.GetMessageForStatusCode(0) : e.Message;
 			}
 			Signal();
 
