@@ -90,14 +90,7 @@ namespace ValviDor.Tests.Cloud
 		[Fact]
 		public void DeletesAFileAndAFolder()
 		{
-			WriteFile(Path.Combine(m_sDrive, "Delete", "Inner", "old.pdf"), 10);
-			WriteFile(Path.Combine(m_sDrive, "Delete", "gone.pdf"), 10);
-			var folder = FolderOf(m_oClient, "Delete");
-
-			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFile(folder.Entries.Single(e => e.Name == "gone.pdf"), ok, fail, CancellationToken.None));
-			Complete<ConnectionResponse>((ok, fail) => m_oClient.DeleteFolder(folder.Entries.Single(e => e.Name == "Inner"), ok, fail, CancellationToken.None));
-
-			Assert.Empty(Directory.EnumerateFileSystemEntries(Path.Combine(m_sDrive, "Delete")));
+			CloudDrivesFixture.DeletesAFileAndAFolder(m_oClient, m_sDrive, () => FolderOf(m_oClient, "Delete"));
 		}
 
 		[Fact]

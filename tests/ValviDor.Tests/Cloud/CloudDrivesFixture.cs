@@ -84,6 +84,23 @@ namespace ValviDor.Tests.Cloud
 		}
 
 		/// <summary>
+		/// Puts a file and a folder with a file in it into the drive's folder "Delete", deletes both
+		/// through the client (pListFolder lists "Delete" as the service addresses it) and checks
+		/// the folder is empty afterwards.
+		/// </summary>
+		public static void DeletesAFileAndAFolder(CloudClient pClient, string pDrive, Func<ICloudDirectory> pListFolder)
+		{
+			WriteFile(Path.Combine(pDrive, "Delete", "Inner", "old.pdf"), 10);
+			WriteFile(Path.Combine(pDrive, "Delete", "gone.pdf"), 10);
+			var folder = pListFolder();
+
+			Complete<ConnectionResponse>((ok, fail) => pClient.DeleteFile(folder.Entries.Single(e => e.Name == "gone.pdf"), ok, fail, CancellationToken.None));
+			Complete<ConnectionResponse>((ok, fail) => pClient.DeleteFolder(folder.Entries.Single(e => e.Name == "Inner"), ok, fail, CancellationToken.None));
+
+			Assert.Empty(Directory.EnumerateFileSystemEntries(Path.Combine(pDrive, "Delete")));
+		}
+
+		/// <summary>
 		/// Runs a connector call and gives back what its complete callback received; a failure
 		/// fails the test with the code and message.
 		/// </summary>
