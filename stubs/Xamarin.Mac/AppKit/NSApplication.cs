@@ -45,12 +45,6 @@ namespace AppKit
 			NibLoader.SetMainMenu = menu => SharedApplication.MainMenu = menu as NSMenu;
 		}
 
-		public static void EnsureUIThread()
-		{
-			if (CheckForIllegalCrossThreadCalls && !NSThread.IsMain)
-				throw new AppKitThreadAccessException();
-		}
-
 		public static void Main(string[] args)
 		{
 			Init();
@@ -72,10 +66,6 @@ namespace AppKit
 
 		public NSMenu MainMenu { get; set; }
 
-		public NSMenu WindowsMenu { get; set; }
-
-		public NSMenu ServicesMenu { get; set; }
-
 		public NSWindow KeyWindow => NSWindow.CurrentKeyWindow;
 
 		public NSWindow MainWindow => NSWindow.CurrentMainWindow;
@@ -87,14 +77,6 @@ namespace AppKit
 		public bool Running { get; private set; }
 
 		public bool IsHidden { get; private set; }
-
-		public NSApplicationActivationPolicy ActivationPolicy { get; private set; } = NSApplicationActivationPolicy.Regular;
-
-		public bool SetActivationPolicy(NSApplicationActivationPolicy policy)
-		{
-			ActivationPolicy = policy;
-			return true;
-		}
 
 		// Launch and the command loop
 
@@ -271,13 +253,6 @@ namespace AppKit
 			return chain.Any(o => o != null && Exports.TryInvoke(o, theAction.Name, sender, out ignored));
 		}
 
-		public NSObject TargetForAction(Selector theAction)
-		{
-			var window = KeyWindow ?? MainWindow;
-			return new NSObject[] { window?.WindowController, window, Delegate, this }
-				.FirstOrDefault(o => o != null && o.RespondsToSelector(theAction));
-		}
-
 		// Termination
 
 		[Export("terminate:")]
@@ -301,12 +276,6 @@ namespace AppKit
 				return;
 			}
 			if (reply == NSApplicationTerminateReply.Now)
-				TerminateNow();
-		}
-
-		public void ReplyToApplicationShouldTerminate(bool shouldTerminate)
-		{
-			if (shouldTerminate)
 				TerminateNow();
 		}
 
@@ -348,8 +317,6 @@ namespace AppKit
 		public void HideOtherApplications(NSObject sender) { }
 
 		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
-
-		public void CancelUserAttentionRequest(nint request) { }
 
 		// Sheets: the sheet is attached to the window; nothing is shown.
 
@@ -397,8 +364,6 @@ namespace AppKit
 
 		public void StopModal() => StopModalWithCode((nint)(long)NSModalResponse.Stop);
 
-		public void AbortModal() => StopModalWithCode((nint)(long)NSModalResponse.Abort);
-
 		public void StopModalWithCode(nint returnCode)
 		{
 			if (m_modal.Count == 0)
@@ -429,13 +394,6 @@ namespace AppKit
 		}
 	}
 
-	public enum NSApplicationActivationPolicy : long
-	{
-		Regular = 0,
-		Accessory = 1,
-		Prohibited = 2,
-	}
-
 	public enum NSRequestUserAttentionType : ulong
 	{
 		CriticalRequest = 0,
@@ -448,10 +406,5 @@ namespace AppKit
 		internal NSModalSession(object state) { State = state; }
 
 		internal object State { get; }
-	}
-
-	public class AppKitThreadAccessException : Exception
-	{
-		public AppKitThreadAccessException() : base("AppKit Consistency error: you are calling a method that can only be invoked from the UI thread.") { }
 	}
 }

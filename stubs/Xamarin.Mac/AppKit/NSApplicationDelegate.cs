@@ -25,17 +25,11 @@ namespace AppKit
 		[Export("applicationDidBecomeActive:")]
 		public virtual void DidBecomeActive(NSNotification notification) { }
 
-		[Export("applicationWillResignActive:")]
-		public virtual void WillResignActive(NSNotification notification) { }
-
 		[Export("applicationDidResignActive:")]
 		public virtual void DidResignActive(NSNotification notification) { }
 
 		[Export("applicationShouldTerminate:")]
 		public virtual NSApplicationTerminateReply ApplicationShouldTerminate(NSApplication sender) => NSApplicationTerminateReply.Now;
-
-		[Export("applicationShouldTerminateAfterLastWindowClosed:")]
-		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender) => false;
 
 		[Export("applicationWillTerminate:")]
 		public virtual void WillTerminate(NSNotification notification) { }
@@ -49,8 +43,5 @@ namespace AppKit
 			foreach (var file in filenames)
 				OpenFile(sender, file);
 		}
-
-		[Export("applicationShouldHandleReopen:hasVisibleWindows:")]
-		public virtual bool ApplicationShouldHandleReopen(NSApplication sender, bool hasVisibleWindows) => true;
 	}
 }
