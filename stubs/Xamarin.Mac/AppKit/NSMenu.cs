@@ -20,8 +20,6 @@ namespace AppKit
 
 		public string Title { get; set; }
 
-		public NSMenu Supermenu { get; internal set; }
-
 		public bool AutoEnablesItems { get; set; } = true;
 
 		public NSMenuItem[] Items
@@ -43,15 +41,11 @@ namespace AppKit
 
 		public NSMenuItem ItemWithTitle(string title) => m_items.FirstOrDefault(i => i.Title == title);
 
-		public NSMenuItem ItemWithTag(nint tag) => m_items.FirstOrDefault(i => i.Tag == tag);
-
 		public nint IndexOf(NSMenuItem item) => m_items.IndexOf(item);
 
 		public nint IndexOf(string title) => m_items.FindIndex(i => i.Title == title);
 
 		public nint IndexOfItemWithTag(nint tag) => m_items.FindIndex(i => i.Tag == tag);
-
-		public nint IndexOfItemWithSubmenu(NSMenu submenu) => m_items.FindIndex(i => i.Submenu == submenu);
 
 		public void AddItem(NSMenuItem newItem) => InsertItem(newItem, m_items.Count);
 
@@ -107,8 +101,5 @@ namespace AppKit
 		/// <summary>Pops the menu up at the location in the view; there is no one to choose from it here, so it
 		/// closes at once with nothing chosen.</summary>
 		public bool PopUpMenu(NSMenuItem positioningItem, CoreGraphics.CGPoint location, NSView view) => false;
-
-		public static void PopUpContextMenu(NSMenu menu, NSEvent theEvent, NSView view) { }
-
 	}
 }

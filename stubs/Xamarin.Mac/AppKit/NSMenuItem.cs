@@ -9,8 +9,6 @@ namespace AppKit
 	/// (NSApplication's command loop) raises Activated or sends its action.</summary>
 	public class NSMenuItem : NSObject
 	{
-		NSMenu m_submenu;
-
 		public NSMenuItem() : this(string.Empty) { }
 
 		public NSMenuItem(string title) : this(title, string.Empty) { }
@@ -81,22 +79,9 @@ namespace AppKit
 
 		public NSMenu Menu { get; internal set; }
 
-		public NSMenu Submenu
-		{
-			get { return m_submenu; }
-			set
-			{
-				if (m_submenu != null)
-					m_submenu.Supermenu = null;
-				m_submenu = value;
-				if (value != null)
-					value.Supermenu = Menu;
-			}
-		}
+		public NSMenu Submenu { get; set; }
 
-		public bool HasSubmenu => m_submenu != null;
-
-		public NSMenuItem ParentItem => Menu?.Supermenu == null ? null : Array.Find(Menu.Supermenu.Items, i => i.Submenu == Menu);
+		public bool HasSubmenu => Submenu != null;
 
 		public override string Description => IsSeparatorItem ? "<separator>" : Title;
 	}
