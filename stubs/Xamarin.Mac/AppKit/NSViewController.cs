@@ -33,15 +33,11 @@ namespace AppKit
 
 		public virtual NSObject RepresentedObject { get; set; }
 
-		public bool ViewLoaded => m_view != null;
-
 		public CoreGraphics.CGSize PreferredContentSize { get; set; }
 
 		public NSViewController ParentViewController { get; private set; }
 
 		readonly System.Collections.Generic.List<NSViewController> m_children = new System.Collections.Generic.List<NSViewController>();
-
-		public NSViewController[] ChildViewControllers => m_children.ToArray();
 
 		public void AddChildViewController(NSViewController childViewController)
 		{

@@ -29,11 +29,7 @@ namespace AppKit
 
 		public string WindowNibName { get; }
 
-		public string WindowNibPath => WindowNibName == null ? null : NibLoader.FindNib(NSBundle.MainBundle, WindowNibName);
-
 		public NSObject Owner { get; }
-
-		public bool IsWindowLoaded => m_window != null;
 
 		public virtual NSWindow Window
 		{
@@ -86,9 +82,6 @@ namespace AppKit
 		[Export("close")]
 		public virtual void Close() => Window?.Close();
 
-
 		public bool ShouldCascadeWindows { get; set; } = true;
-
-		public string WindowFrameAutosaveName { get; set; }
 	}
 }
