@@ -29,16 +29,13 @@ namespace AppKit
 
 		public virtual string Title { get { return ButtonCell.Title; } set { ButtonCell.Title = value; } }
 		public virtual NSAttributedString AttributedTitle { get { return ButtonCell.AttributedTitle; } set { ButtonCell.AttributedTitle = value; } }
-		public virtual string AlternateTitle { get { return ButtonCell.AlternateTitle; } set { ButtonCell.AlternateTitle = value; } }
 		public virtual NSImage Image { get { return ButtonCell.Image; } set { ButtonCell.Image = value; } }
-		public virtual NSImage AlternateImage { get { return ButtonCell.AlternateImage; } set { ButtonCell.AlternateImage = value; } }
 		public virtual NSCellStateValue State { get { return Cell.State; } set { Cell.State = value; } }
 		public virtual NSBezelStyle BezelStyle { get { return ButtonCell.BezelStyle; } set { ButtonCell.BezelStyle = value; } }
 		public virtual bool Bordered { get { return ButtonCell.Bordered; } set { ButtonCell.Bordered = value; } }
 		public virtual NSCellImagePosition ImagePosition { get { return ButtonCell.ImagePosition; } set { ButtonCell.ImagePosition = value; } }
 		public virtual NSImageScale ImageScaling { get { return ButtonCell.ImageScale; } set { ButtonCell.ImageScale = value; } }
 		public virtual bool AllowsMixedState { get { return ButtonCell.AllowsMixedState; } set { ButtonCell.AllowsMixedState = value; } }
-		public virtual bool ShowsBorderOnlyWhileMouseInside { get { return ButtonCell.ShowsBorderOnlyWhileMouseInside; } set { ButtonCell.ShowsBorderOnlyWhileMouseInside = value; } }
 		public virtual bool Transparent { get { return ButtonCell.Transparent; } set { ButtonCell.Transparent = value; } }
 		public virtual string KeyEquivalent { get { return ButtonCell.KeyEquivalent; } set { ButtonCell.KeyEquivalent = value; } }
 		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }

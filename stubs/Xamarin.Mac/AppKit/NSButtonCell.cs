@@ -29,14 +29,11 @@ namespace AppKit
 			set { m_title = value?.Value ?? string.Empty; m_attributedTitle = value; }
 		}
 
-		public virtual string AlternateTitle { get; set; }
-		public virtual NSImage AlternateImage { get; set; }
 		public virtual NSButtonType ButtonType { get; private set; } = NSButtonType.MomentaryPushIn;
 		public virtual NSBezelStyle BezelStyle { get; set; }
 		public virtual NSCellImagePosition ImagePosition { get; set; }
 		public virtual NSImageScale ImageScale { get; set; }
 		public virtual bool AllowsMixedState { get; set; }
-		public virtual bool ShowsBorderOnlyWhileMouseInside { get; set; }
 		public virtual bool Transparent { get; set; }
 		public virtual string KeyEquivalent { get; set; } = string.Empty;
 		public virtual NSColor BackgroundColor { get; set; }

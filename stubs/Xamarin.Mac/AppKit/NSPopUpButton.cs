@@ -31,10 +31,8 @@ namespace AppKit
 		public override NSMenu Menu { get { return PopUpCell.Menu; } set { PopUpCell.Menu = value; } }
 		public virtual bool PullsDown { get { return PopUpCell.PullsDown; } set { PopUpCell.PullsDown = value; } }
 		public virtual bool AutoEnablesItems { get { return PopUpCell.AutoenablesItems; } set { PopUpCell.AutoenablesItems = value; } }
-		public virtual NSRectEdge PreferredEdge { get { return PopUpCell.PreferredEdge; } set { PopUpCell.PreferredEdge = value; } }
 		public virtual nint ItemCount => PopUpCell.ItemCount;
 		public virtual NSMenuItem[] Items () => PopUpCell.Items;
-		public virtual string[] ItemTitles => PopUpCell.ItemTitles;
 		public virtual nint IndexOfSelectedItem => PopUpCell.IndexOfSelectedItem;
 		public virtual NSMenuItem SelectedItem => PopUpCell.SelectedItem;
 		public virtual string TitleOfSelectedItem => PopUpCell.TitleOfSelectedItem;
@@ -49,11 +47,9 @@ namespace AppKit
 		public virtual void RemoveAllItems () => PopUpCell.RemoveAllItems ();
 		public virtual NSMenuItem ItemAtIndex (nint index) => PopUpCell.ItemAt (index);
 		public virtual NSMenuItem ItemWithTitle (string title) => PopUpCell.ItemWithTitle (title);
-		public virtual string ItemTitle (nint index) => PopUpCell.ItemTitle (index);
 		public virtual nint IndexOfItem (string title) => PopUpCell.IndexOfItem (title);
 		public virtual nint IndexOfItem (NSMenuItem item) => PopUpCell.IndexOfItem (item);
 		public virtual nint IndexOfItemWithTag (nint tag) => PopUpCell.IndexOfItemWithTag (tag);
-		public virtual nint IndexOfItemWithRepresentedObject (NSObject obj) => PopUpCell.IndexOfItemWithRepresentedObject (obj);
 		public virtual void SelectItem (nint index) => PopUpCell.SelectItem (index);
 		public virtual void SelectItem (NSMenuItem item) => PopUpCell.SelectItem (item);
 		public virtual void SelectItem (string title) => PopUpCell.SelectItem (title);

@@ -21,7 +21,6 @@ namespace AppKit
 
 		public virtual bool PullsDown { get; set; }
 		public virtual bool AutoenablesItems { get; set; } = true;
-		public virtual NSRectEdge PreferredEdge { get; set; }
 		public virtual NSMenuItem MenuItem { get; set; }
 		public virtual bool UsesItemFromMenu { get; set; } = true;
 
@@ -32,7 +31,6 @@ namespace AppKit
 
 		public virtual nint ItemCount => m_menu.Count;
 		public virtual NSMenuItem[] Items => m_menu.Items;
-		public virtual string[] ItemTitles => m_menu.Items.Select (i => i.Title).ToArray ();
 
 		/// <summary>The selected item; it follows its item as items come and go, and the first item is selected once there is one.</summary>
 		public virtual nint IndexOfSelectedItem {
@@ -85,11 +83,9 @@ namespace AppKit
 
 		public virtual NSMenuItem ItemAt (nint index) => m_menu.ItemAt (index);
 		public virtual NSMenuItem ItemWithTitle (string title) => m_menu.ItemWithTitle (title);
-		public virtual string ItemTitle (nint index) => m_menu.ItemAt (index)?.Title;
 		public virtual nint IndexOfItem (string title) => m_menu.IndexOf (title);
 		public virtual nint IndexOfItem (NSMenuItem item) => m_menu.IndexOf (item);
 		public virtual nint IndexOfItemWithTag (nint tag) => m_menu.IndexOfItemWithTag (tag);
-		public virtual nint IndexOfItemWithRepresentedObject (NSObject obj) => Array.FindIndex (m_menu.Items, i => Equals (i.RepresentedObject, obj));
 
 		public virtual void SelectItem (nint index) => m_selected = index >= 0 && index < m_menu.Count ? index : -1;
 		public virtual void SelectItem (NSMenuItem item) => m_selected = item == null ? -1 : m_menu.IndexOf (item);

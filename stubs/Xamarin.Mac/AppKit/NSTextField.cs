@@ -35,7 +35,6 @@ namespace AppKit
 		public virtual NSColor TextColor { get { return TextCell.TextColor; } set { TextCell.TextColor = value; } }
 		public virtual bool DrawsBackground { get { return TextCell.DrawsBackground; } set { TextCell.DrawsBackground = value; } }
 		public virtual string PlaceholderString { get { return TextCell.PlaceholderString; } set { TextCell.PlaceholderString = value; } }
-		public virtual NSAttributedString PlaceholderAttributedString { get { return TextCell.PlaceholderAttributedString; } set { TextCell.PlaceholderAttributedString = value; } }
 		public virtual NSTextFieldBezelStyle BezelStyle { get { return TextCell.BezelStyle; } set { TextCell.BezelStyle = value; } }
 		public virtual bool Bezeled { get { return Cell.Bezeled; } set { Cell.Bezeled = value; } }
 		public virtual bool Bordered { get { return Cell.Bordered; } set { Cell.Bordered = value; } }

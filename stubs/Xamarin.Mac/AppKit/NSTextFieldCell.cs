@@ -19,7 +19,6 @@ namespace AppKit
 		public virtual NSColor TextColor { get; set; }
 		public virtual bool DrawsBackground { get; set; }
 		public virtual string PlaceholderString { get; set; }
-		public virtual NSAttributedString PlaceholderAttributedString { get; set; }
 		public virtual NSTextFieldBezelStyle BezelStyle { get; set; }
 	}
 }
