@@ -20,16 +20,12 @@ namespace AppKit
 		public NSCursor (NSImage newImage, CGPoint aPoint) : base ()
 		{
 			Image = newImage;
-			HotSpot = aPoint;
 		}
 
 		NSCursor (string name) : base () { Name = name; }
 
 		internal string Name { get; }
 		public virtual NSImage Image { get; }
-		public virtual CGPoint HotSpot { get; }
-		public virtual bool IsSetOnMouseEntered { get; private set; }
-		public virtual bool IsSetOnMouseExited { get; private set; }
 
 		public static NSCursor CurrentCursor => s_current ?? ArrowCursor;
 
@@ -50,8 +46,8 @@ namespace AppKit
 
 		public virtual void Pop () => s_current = s_stack.Count > 0 ? s_stack.Pop () : null;
 
-		public virtual void SetOnMouseEntered (bool flag) => IsSetOnMouseEntered = flag;
-		public virtual void SetOnMouseExited (bool flag) => IsSetOnMouseExited = flag;
+		public virtual void SetOnMouseEntered (bool flag) { }
+		public virtual void SetOnMouseExited (bool flag) { }
 
 		public static void Hide () { }
 		public static void Unhide () { }

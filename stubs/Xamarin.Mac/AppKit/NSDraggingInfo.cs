@@ -18,13 +18,11 @@ namespace AppKit
 			DraggingLocation = draggingLocation;
 			DraggingPasteboard = draggingPasteboard;
 			DraggingSource = draggingSource;
-			DraggingSourceOperationMask = draggingSourceOperationMask;
 		}
 
 		public virtual CGPoint DraggingLocation { get; }
 		public virtual NSPasteboard DraggingPasteboard { get; }
 		public virtual NSObject DraggingSource { get; }
-		public virtual NSDragOperation DraggingSourceOperationMask { get; }
 
 		/// <summary>Calls the enumerator for each item on the drag's pasteboard, until it sets stop.</summary>
 		public virtual void EnumerateDraggingItems (NSDraggingItemEnumerationOptions enumOpts, NSView view, NSPasteboardReading[] classArray, NSDictionary searchOptions, NSDraggingEnumerator enumerator)

@@ -16,12 +16,10 @@ namespace AppKit
 
 		public virtual NSObject Item { get; }
 		public virtual CGRect DraggingFrame { get; set; }
-		public virtual NSObject[] ImageComponents { get; private set; }
 
 		public virtual void SetDraggingFrame (CGRect frame, NSObject contents)
 		{
 			DraggingFrame = frame;
-			ImageComponents = contents == null ? null : new[] { contents };
 		}
 	}
 }

@@ -25,7 +25,6 @@ namespace AppKit
 		public virtual NSGraphicsContext Context { get; private set; }
 		public virtual nint EventNumber { get; private set; }
 		public virtual nint ClickCount { get; private set; }
-		public virtual float Pressure { get; private set; }
 		public virtual nint ButtonNumber { get; private set; }
 		public virtual string Characters { get; private set; }
 		public virtual string CharactersIgnoringModifiers { get; private set; }
@@ -38,14 +37,12 @@ namespace AppKit
 
 		/// <summary>The pointer's place on the screen, as last reported by an event built here.</summary>
 		public static CGPoint CurrentMouseLocation { get; private set; }
-		public static NSEventModifierMask CurrentModifierFlags { get; private set; }
 
 		public static NSEvent MouseEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, nint eNum, nint cNum, float pressure)
 		{
-			CurrentModifierFlags = flags;
 			return new NSEvent {
 				Type = type, LocationInWindow = location, ModifierFlags = flags, Timestamp = time, WindowNumber = wNum,
-				Context = context, EventNumber = eNum, ClickCount = cNum, Pressure = pressure,
+				Context = context, EventNumber = eNum, ClickCount = cNum,
 			};
 		}
 

@@ -31,7 +31,6 @@ namespace AppKit
 		public virtual bool Animates { get; set; } = true;
 		public virtual NSPopoverDelegate Delegate { get; set; }
 		public virtual bool Shown { get; private set; }
-		public virtual CGRect PositioningRect { get; set; }
 		internal NSView PositioningView { get; private set; }
 
 		void Tell (NSString name, EventHandler handler, Action<NSNotification> toDelegate)
@@ -46,7 +45,6 @@ namespace AppKit
 		{
 			if (Shown)
 				return;
-			PositioningRect = relativePositioningRect;
 			PositioningView = positioningView;
 			Tell (WillShowNotification, WillShow, n => Delegate?.WillShow (n));
 			Shown = true;

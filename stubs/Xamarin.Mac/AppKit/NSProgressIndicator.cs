@@ -23,12 +23,11 @@ namespace AppKit
 		public virtual bool Indeterminate { get; set; } = true;
 		public virtual NSProgressIndicatorStyle Style { get; set; }
 		public virtual NSControlSize ControlSize { get; set; }
-		public virtual bool IsAnimating { get; private set; }
 		public virtual NSObject[] ContentFilters { get; set; }
 
 		public virtual void IncrementBy (double delta) => DoubleValue = m_value + delta;
-		public virtual void StartAnimation (NSObject sender) => IsAnimating = true;
-		public virtual void StopAnimation (NSObject sender) => IsAnimating = false;
+		public virtual void StartAnimation (NSObject sender) { }
+		public virtual void StopAnimation (NSObject sender) { }
 		public virtual void SizeToFit () { }
 	}
 }

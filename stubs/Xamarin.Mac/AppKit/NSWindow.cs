@@ -28,7 +28,6 @@ namespace AppKit
 		{
 			m_frame = contentRect;
 			StyleMask = aStyle;
-			BackingType = bufferingType;
 			m_contentView = NewContentView ();
 		}
 
@@ -93,7 +92,6 @@ namespace AppKit
 		public virtual NSWindowController WindowController { get; set; }
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual NSWindowStyle StyleMask { get; set; }
-		public virtual NSBackingStore BackingType { get; set; }
 		public virtual NSWindowLevel Level { get; set; }
 		public virtual NSWindowCollectionBehavior CollectionBehavior { get; set; }
 		public virtual NSWindowTitleVisibility TitleVisibility { get; set; }
@@ -113,7 +111,6 @@ namespace AppKit
 		public virtual NSButtonCell DefaultButtonCell { get; set; }
 		public virtual bool IsVisible { get; private set; }
 		public virtual bool IsMiniaturized { get; private set; }
-		public virtual bool IsZoomed { get; private set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
 		public virtual bool IsKeyWindow => s_keyWindow == this;
 		public virtual NSWindow AttachedSheet { get; internal set; }
@@ -262,7 +259,7 @@ namespace AppKit
 			ParentWindow?.RemoveChildWindow (this);
 		}
 
-		public virtual void Zoom (NSObject sender) { IsZoomed = !IsZoomed; }
+		public virtual void Zoom (NSObject sender) { }
 
 		public virtual void ToggleFullScreen (NSObject sender)
 		{
