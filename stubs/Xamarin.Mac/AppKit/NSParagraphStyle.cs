@@ -14,17 +14,11 @@ namespace AppKit
 
 		public virtual NSTextAlignment Alignment { get; set; } = NSTextAlignment.Natural;
 		public virtual NSLineBreakMode LineBreakMode { get; set; } = NSLineBreakMode.ByWordWrapping;
-		public virtual nfloat LineSpacing { get; set; }
-		public virtual nfloat ParagraphSpacing { get; set; }
-		public virtual nfloat FirstLineHeadIndent { get; set; }
-		public virtual nfloat HeadIndent { get; set; }
-		public virtual nfloat TailIndent { get; set; }
 
 		public override NSObject MutableCopy ()
 		{
 			return new NSMutableParagraphStyle {
-				Alignment = Alignment, LineBreakMode = LineBreakMode, LineSpacing = LineSpacing, ParagraphSpacing = ParagraphSpacing,
-				FirstLineHeadIndent = FirstLineHeadIndent, HeadIndent = HeadIndent, TailIndent = TailIndent,
+				Alignment = Alignment, LineBreakMode = LineBreakMode,
 			};
 		}
 	}

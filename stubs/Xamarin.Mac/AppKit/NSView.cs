@@ -107,9 +107,6 @@ namespace AppKit
 		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
 		public virtual NSShadow Shadow { get; set; }
 		public virtual NSAppearance Appearance { get; set; }
-		public virtual NSAppearance EffectiveAppearance {
-			get { return Appearance ?? Superview?.EffectiveAppearance ?? Window?.Appearance; }
-		}
 		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; }
 		public virtual NSFocusRingType FocusRingType { get; set; }
 		public virtual bool AcceptsTouchEvents { get; set; }
