@@ -292,25 +292,7 @@ namespace AppKit
 		public virtual void Update () { }
 		public virtual void ResetCursorRects () { }
 
-		readonly Queue<NSEvent> m_posted = new Queue<NSEvent> ();
-
-		/// <summary>Posted events are kept in order; nothing here takes them from the queue but NextEventMatchingMask.</summary>
-		public virtual void PostEvent (NSEvent theEvent, bool atStart)
-		{
-			if (atStart) {
-				var rest = m_posted.ToArray ();
-				m_posted.Clear ();
-				m_posted.Enqueue (theEvent);
-				foreach (var e in rest)
-					m_posted.Enqueue (e);
-			} else
-				m_posted.Enqueue (theEvent);
-		}
-
-		public virtual NSEvent NextEventMatchingMask (NSEventMask mask)
-		{
-			return m_posted.Count > 0 ? m_posted.Dequeue () : null;
-		}
-
+		/// <summary>No event loop here takes posted events, so they are dropped.</summary>
+		public virtual void PostEvent (NSEvent theEvent, bool atStart) { }
 	}
 }
