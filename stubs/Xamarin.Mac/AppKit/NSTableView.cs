@@ -281,7 +281,6 @@ namespace AppKit
 
 		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet) { }
 		public virtual void ScrollRowToVisible (nint row) { }
-		public virtual void SizeToFit () { }
 
 		// Selection.
 		public virtual nint SelectedRow => m_selected.Count == 0 ? -1 : (nint)m_selected.FirstIndex;

@@ -40,7 +40,6 @@ namespace AppKit
 		public virtual bool Bordered { get { return Cell.Bordered; } set { Cell.Bordered = value; } }
 		public virtual bool Editable { get { return Cell.Editable; } set { Cell.Editable = value; } }
 		public virtual bool Selectable { get { return Cell.Selectable; } set { Cell.Selectable = value; } }
-		public virtual bool UsesSingleLineMode { get { return Cell.UsesSingleLineMode; } set { Cell.UsesSingleLineMode = value; } }
 		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
 		public virtual nint MaximumNumberOfLines { get; set; }
 		public virtual NSTextFieldDelegate Delegate { get; set; }
