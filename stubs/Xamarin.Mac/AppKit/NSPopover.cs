@@ -31,7 +31,6 @@ namespace AppKit
 		public virtual bool Animates { get; set; } = true;
 		public virtual NSPopoverDelegate Delegate { get; set; }
 		public virtual bool Shown { get; private set; }
-		internal NSView PositioningView { get; private set; }
 
 		void Tell (NSString name, EventHandler handler, Action<NSNotification> toDelegate)
 		{
@@ -45,7 +44,6 @@ namespace AppKit
 		{
 			if (Shown)
 				return;
-			PositioningView = positioningView;
 			Tell (WillShowNotification, WillShow, n => Delegate?.WillShow (n));
 			Shown = true;
 			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
@@ -57,7 +55,6 @@ namespace AppKit
 				return;
 			Tell (WillCloseNotification, WillClose, n => Delegate?.WillClose (n));
 			Shown = false;
-			PositioningView = null;
 			Tell (DidCloseNotification, DidClose, n => Delegate?.DidClose (n));
 		}
 

@@ -9,13 +9,11 @@ namespace AppKit
 {
 	public class NSPrintPanel : NSObject
 	{
-		readonly List<INSPrintPanelAccessorizing> m_accessories = new List<INSPrintPanelAccessorizing> ();
-
 		public NSPrintPanel () : base () { }
 		protected NSPrintPanel (NSObjectFlag t) : base (t) { }
 		protected internal NSPrintPanel (IntPtr handle) : base (handle) { }
 
 		public virtual NSPrintPanelOptions Options { get; set; }
-		public virtual void AddAccessoryController (INSPrintPanelAccessorizing accessoryController) => m_accessories.Add (accessoryController);
+		public virtual void AddAccessoryController (INSPrintPanelAccessorizing accessoryController) { }
 	}
 }

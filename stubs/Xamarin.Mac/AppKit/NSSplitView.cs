@@ -7,11 +7,9 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A split view's panes are its subviews; it keeps its divider look and each pane's holding priority.</summary>
+	/// <summary>A split view's panes are its subviews; it keeps its divider look; holding priorities are not kept, as nothing lays the panes out.</summary>
 	public class NSSplitView : NSView
 	{
-		readonly Dictionary<nint, float> m_holding = new Dictionary<nint, float> ();
-
 		public NSSplitView () : base () { }
 		public NSSplitView (CGRect frameRect) : base (frameRect) { }
 		public NSSplitView (NSCoder coder) : base (coder) { }
@@ -25,6 +23,6 @@ namespace AppKit
 		public virtual NSView[] ArrangedSubviews => Subviews;
 
 		public virtual void AddArrangedSubview (NSView view) => AddSubview (view);
-		public virtual void SetHoldingPriority (float priority, nint subviewIndex) => m_holding[subviewIndex] = priority;
+		public virtual void SetHoldingPriority (float priority, nint subviewIndex) { }
 	}
 }

@@ -367,14 +367,6 @@ namespace AppKit
 		}
 
 		// Dragging.
-		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation)
-		{
-			DropRow = row;
-			DropOperation = dropOperation;
-		}
-
-		internal nint DropRow { get; private set; } = -1;
-		internal NSTableViewDropOperation DropOperation { get; private set; }
-
+		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation) { }
 	}
 }

@@ -236,18 +236,9 @@ namespace AppKit
 					RemoveConstraint (c);
 		}
 
-		readonly Dictionary<NSLayoutConstraintOrientation, float> m_hugging = new Dictionary<NSLayoutConstraintOrientation, float> ();
-		readonly Dictionary<NSLayoutConstraintOrientation, float> m_compression = new Dictionary<NSLayoutConstraintOrientation, float> ();
+		public virtual void SetContentHuggingPriorityForOrientation (float priority, NSLayoutConstraintOrientation orientation) { }
 
-		public virtual void SetContentHuggingPriorityForOrientation (float priority, NSLayoutConstraintOrientation orientation)
-		{
-			m_hugging[orientation] = priority;
-		}
-
-		public virtual void SetContentCompressionResistancePriority (float priority, NSLayoutConstraintOrientation orientation)
-		{
-			m_compression[orientation] = priority;
-		}
+		public virtual void SetContentCompressionResistancePriority (float priority, NSLayoutConstraintOrientation orientation) { }
 
 		public NSLayoutXAxisAnchor TrailingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Trailing);
 		public NSLayoutXAxisAnchor LeftAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Left);
