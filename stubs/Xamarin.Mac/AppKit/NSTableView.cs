@@ -281,7 +281,6 @@ namespace AppKit
 
 		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet) { }
 		public virtual void ScrollRowToVisible (nint row) { }
-		public virtual void SizeToFit () { }
 
 		// Selection.
 		public virtual nint SelectedRow => m_selected.Count == 0 ? -1 : (nint)m_selected.FirstIndex;
@@ -368,14 +367,6 @@ namespace AppKit
 		}
 
 		// Dragging.
-		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation)
-		{
-			DropRow = row;
-			DropOperation = dropOperation;
-		}
-
-		internal nint DropRow { get; private set; } = -1;
-		internal NSTableViewDropOperation DropOperation { get; private set; }
-
+		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation) { }
 	}
 }

@@ -35,13 +35,11 @@ namespace AppKit
 		public virtual NSColor TextColor { get { return TextCell.TextColor; } set { TextCell.TextColor = value; } }
 		public virtual bool DrawsBackground { get { return TextCell.DrawsBackground; } set { TextCell.DrawsBackground = value; } }
 		public virtual string PlaceholderString { get { return TextCell.PlaceholderString; } set { TextCell.PlaceholderString = value; } }
-		public virtual NSAttributedString PlaceholderAttributedString { get { return TextCell.PlaceholderAttributedString; } set { TextCell.PlaceholderAttributedString = value; } }
 		public virtual NSTextFieldBezelStyle BezelStyle { get { return TextCell.BezelStyle; } set { TextCell.BezelStyle = value; } }
 		public virtual bool Bezeled { get { return Cell.Bezeled; } set { Cell.Bezeled = value; } }
 		public virtual bool Bordered { get { return Cell.Bordered; } set { Cell.Bordered = value; } }
 		public virtual bool Editable { get { return Cell.Editable; } set { Cell.Editable = value; } }
 		public virtual bool Selectable { get { return Cell.Selectable; } set { Cell.Selectable = value; } }
-		public virtual bool UsesSingleLineMode { get { return Cell.UsesSingleLineMode; } set { Cell.UsesSingleLineMode = value; } }
 		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
 		public virtual nint MaximumNumberOfLines { get; set; }
 		public virtual NSTextFieldDelegate Delegate { get; set; }

@@ -107,9 +107,6 @@ namespace AppKit
 		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
 		public virtual NSShadow Shadow { get; set; }
 		public virtual NSAppearance Appearance { get; set; }
-		public virtual NSAppearance EffectiveAppearance {
-			get { return Appearance ?? Superview?.EffectiveAppearance ?? Window?.Appearance; }
-		}
 		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; }
 		public virtual NSFocusRingType FocusRingType { get; set; }
 		public virtual bool AcceptsTouchEvents { get; set; }
@@ -239,18 +236,9 @@ namespace AppKit
 					RemoveConstraint (c);
 		}
 
-		readonly Dictionary<NSLayoutConstraintOrientation, float> m_hugging = new Dictionary<NSLayoutConstraintOrientation, float> ();
-		readonly Dictionary<NSLayoutConstraintOrientation, float> m_compression = new Dictionary<NSLayoutConstraintOrientation, float> ();
+		public virtual void SetContentHuggingPriorityForOrientation (float priority, NSLayoutConstraintOrientation orientation) { }
 
-		public virtual void SetContentHuggingPriorityForOrientation (float priority, NSLayoutConstraintOrientation orientation)
-		{
-			m_hugging[orientation] = priority;
-		}
-
-		public virtual void SetContentCompressionResistancePriority (float priority, NSLayoutConstraintOrientation orientation)
-		{
-			m_compression[orientation] = priority;
-		}
+		public virtual void SetContentCompressionResistancePriority (float priority, NSLayoutConstraintOrientation orientation) { }
 
 		public NSLayoutXAxisAnchor TrailingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Trailing);
 		public NSLayoutXAxisAnchor LeftAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Left);
