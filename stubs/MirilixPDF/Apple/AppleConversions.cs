@@ -29,12 +29,6 @@ namespace Mirilix.Apple.PDF
 
 		public static CGColor ToCGColor (this BBColor c) => new CGColor (c.R / 255f, c.G / 255f, c.B / 255f, c.A / 255f);
 
-		public static CGAffineTransform ToCGAffineTransform (this BBMatrix m)
-		{
-			var e = m.Elements;
-			return new CGAffineTransform (e [0], e [1], e [2], e [3], e [4], e [5]);
-		}
-
 		public static BBMatrix ToBBMatrix (this CGAffineTransform t) => new BBMatrix ((float)t.xx, (float)t.yx, (float)t.xy, (float)t.yy, (float)t.x0, (float)t.y0);
 	}
 }

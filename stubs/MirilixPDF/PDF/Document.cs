@@ -81,8 +81,6 @@ namespace Mirilix.PDF
 		public bool IsInUndoRedo { get; set; }
 		public bool CanUndo => m_oUndo.Count > 0;
 		public bool CanRedo => m_oRedo.Count > 0;
-		public string UndoText => m_oUndo.Count > 0 ? m_oUndo [m_oUndo.Count - 1] : string.Empty;
-		public string RedoText => m_oRedo.Count > 0 ? m_oRedo [m_oRedo.Count - 1] : string.Empty;
 
 		public DocumentTransaction TransactionStart (string pText) => TransactionStart (pText, DocTransRebuildEnum.Default, null);
 		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild) => TransactionStart (pText, pRebuild, null);

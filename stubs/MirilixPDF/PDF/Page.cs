@@ -62,8 +62,6 @@ namespace Mirilix.PDF
 
 		public List<ViewPort> ViewPorts { get; } = new List<ViewPort> ();
 		public ViewPort ViewPortWholePage { get; set; }
-		public void AddViewPort (ViewPort pViewPort) => ViewPorts.Add (pViewPort);
-		public bool DeleteViewPort (ViewPort pViewPort) => ViewPorts.Remove (pViewPort);
 
 		/// <summary>The page's text cannot be read by the stand-in: it is never loaded.</summary>
 		public bool IsTextLoaded => false;

@@ -39,7 +39,6 @@ namespace Mirilix.Types.Core.Measurements
 
 		public int Count => m_oChain.Count;
 		public NumberFormat FirstMeasureUnit => m_oChain [0];
-		public IReadOnlyList<NumberFormat> Chain => m_oChain;
 		public void AddLink (NumberFormat pFormat) => m_oChain.Add (pFormat);
 
 		/// <summary>The value with the precision given, and the unit when asked, e.g. "12.50 ft".</summary>

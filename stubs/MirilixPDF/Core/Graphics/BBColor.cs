@@ -41,7 +41,6 @@ namespace Mirilix.Core.Graphics
 		public int ToArgb () => (A << 24) | (R << 16) | (G << 8) | B;
 
 		public bool IsEmpty => Equals (Empty);
-		public bool IsTransparent => A == 0;
 
 		public bool Equals (BBColor o) => A == o.A && R == o.R && G == o.G && B == o.B;
 		public override bool Equals (object obj) => obj is BBColor c && Equals (c);

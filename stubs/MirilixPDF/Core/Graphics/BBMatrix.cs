@@ -101,14 +101,6 @@ namespace Mirilix.Core.Graphics
 				pPoints [i] = TransformPoint (pPoints [i]);
 		}
 
-		public void TransformVectors (BBPointF[] pPoints)
-		{
-			if (pPoints == null)
-				return;
-			for (int i = 0; i < pPoints.Length; i++)
-				pPoints [i] = new BBPointF (pPoints [i].X * m11 + pPoints [i].Y * m21, pPoints [i].X * m12 + pPoints [i].Y * m22);
-		}
-
 		public BBRectangleF TransformRect (BBRectangleF r)
 		{
 			var pts = new [] { r.TopLeft, r.TopRight, r.BottomLeft, r.BottomRight };

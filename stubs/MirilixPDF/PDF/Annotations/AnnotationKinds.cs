@@ -26,11 +26,9 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF CalloutKnee { get; set; }
 		public BBPointF CalloutEnd { get; set; }
 		public bool HasCallout => CalloutStartPoints.Count > 0;
-		public LineEndEnum CalloutLineEnd { get; set; }
 
 		// Cloud+ pairing
 		public AnnotationFreeText Cloud { get; set; }
-		public bool IsValidCloud => Cloud != null;
 	}
 
 	public partial class AnnotationLine : AnnotationMarkup
@@ -113,7 +111,6 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationBRXStamp : AnnotationMarkup
 	{
 		public AnnotationBRXStamp () : base (AnnotationTypeEnu.Stamp) { }
-		public string StampName { get; set; }
 	}
 
 	public partial class AnnotationFileAttachment : AnnotationMarkup

@@ -22,7 +22,6 @@ namespace Mirilix.PDF.Annotations
 
 		public double GetAreaScaled () => Measure?.ScaleArea (AreaPoints) ?? AreaPoints;
 		public double GetPerimeterScaled () => Measure?.ScaleDistance (PerimeterPoints) ?? PerimeterPoints;
-		public double GetVolumeScaled () => GetAreaScaled () * Depth;
 
 		public override string MeasurementText => Measure?.FormatAreaScaled (GetAreaScaled ()) ?? string.Empty;
 	}

@@ -141,7 +141,6 @@ namespace Mirilix.PDF.Annotations
 		public enum MirrorModeEnum { Horizontal, Vertical }
 
 		public bool CanEditContents => !Locked && !ReadOnly;
-		public string ModDateText => ModDate.ToString ();
 		public BBColor FilterColor { get; set; }
 		public bool HasToolchestFeature { get; set; }
 		public bool HasSessionStateHistoryColor { get; set; }
@@ -463,7 +462,6 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF CaptionPosition { get; set; }
 		public BBPointF CaptionDefaultPosition => new BBPointF ((StartPoint.X + EndPoint.X) / 2f, (StartPoint.Y + EndPoint.Y) / 2f);
 		public BBPointF CaptionOffset { get; set; }
-		public ControlPoint ControlPointLowerLeftLine => new ControlPoint (this, StartPoint, ControlPoint.TypeEnum.Point, 0);
 
 		public void SetLinePoints (BBPointF pStart, BBPointF pEnd, bool pRebuild)
 		{

@@ -21,7 +21,6 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF ControlPointPrev { get; set; }
 		public bool HasControlPointNext { get; set; }
 		public bool HasControlPointPrev { get; set; }
-		public bool IsCurve => HasControlPointNext || HasControlPointPrev;
 
 		public PolyPointItem Clone () => (PolyPointItem)MemberwiseClone ();
 

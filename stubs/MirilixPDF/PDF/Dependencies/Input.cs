@@ -18,6 +18,5 @@ namespace Mirilix.PDF.Dependencies
 		public int Y { get; }
 		public int Delta { get; }
 		public BBPoint Location => new BBPoint (X, Y);
-		public bool Handled { get; set; }
 	}
 }

@@ -39,7 +39,6 @@ namespace Mirilix.PDF.Dependencies
 		}
 
 		public virtual IPDFGraphicsFactory GetActiveGraphicsFactory () => CreatePDFGraphicsFactory ();
-		public void SetActiveGraphicsFactory (IPDFGraphicsFactory pFactory) => m_oActiveGraphicsFactory = pFactory;
 
 		public virtual void RebuildDocEvent (Document pDocument, string pText) { }
 	}

@@ -18,7 +18,6 @@ namespace Mirilix.PDF.Forms
 	{
 		public bool Multiline { get; set; }
 		public int MaxLength { get; set; }
-		public bool IsRichText { get; set; }
 	}
 
 	public partial class AcroFormFieldChoice : AcroFormField

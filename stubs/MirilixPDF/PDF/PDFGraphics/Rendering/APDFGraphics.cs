@@ -77,14 +77,12 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public float StrokeDashOffset { get; set; }
 		public PDFSmoothingMode SmoothingMode { get; set; }
 		public BBRectangleF? Clip { get; private set; }
-		public int StackDepth => m_oStack.Count;
 
 		// Transform
 		public void TranslateTransform (float dx, float dy) => m_oTransform.Translate (dx, dy);
 		public void ScaleTransform (float sx, float sy) => m_oTransform.Scale (sx, sy);
 		public void RotateTransform (float pDegrees) => m_oTransform.Rotate (pDegrees);
 		public void MultiplyTransform (BBMatrix pMatrix) => m_oTransform.Multiply (pMatrix);
-		public void ResetTransform () => m_oTransform = BBMatrix.Identity;
 		public BBMatrix GetCTM () => Transform;
 
 		// Graphics state
