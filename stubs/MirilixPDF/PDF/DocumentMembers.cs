@@ -30,7 +30,6 @@ namespace Mirilix.PDF
 		public string Title { get; set; }
 		public string Author { get; set; }
 		public string Subject { get; set; }
-		public string Keywords { get; set; }
 		public Dictionary<string, string> CustomInfo { get; } = new Dictionary<string, string> ();
 		public void SetCustomInfo (string pName, string pValue) => CustomInfo [pName] = pValue;
 	}

@@ -59,7 +59,6 @@ namespace Mirilix.PDF
 			if (Title != null) d ["Title"] = Title;
 			if (Author != null) d ["Author"] = Author;
 			if (Subject != null) d ["Subject"] = Subject;
-			if (Keywords != null) d ["Keywords"] = Keywords;
 			return d;
 		}
 

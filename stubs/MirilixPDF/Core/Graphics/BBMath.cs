@@ -15,7 +15,5 @@ namespace Mirilix.Core.Graphics
 		public static bool Equals (BBPointF a, BBPointF b) => Equals (a.X, b.X) && Equals (a.Y, b.Y);
 		public static float DegreesToRadians (float d) => (float)(d * Math.PI / 180.0);
 		public static double DegreesToRadians (double d) => d * Math.PI / 180.0;
-		public static float RadiansToDegrees (float r) => (float)(r * 180.0 / Math.PI);
-		public static double RadiansToDegrees (double r) => r * 180.0 / Math.PI;
 	}
 }

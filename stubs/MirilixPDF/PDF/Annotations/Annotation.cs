@@ -153,9 +153,8 @@ namespace Mirilix.PDF.Annotations
 			Rect = r;
 		}
 
-		public virtual void Rebuild () { RebuildCount++; }
+		public virtual void Rebuild () { }
 		public virtual void Rebuild (string pText) { Rebuild (); }
-		public int RebuildCount { get; private set; }
 
 		public virtual void Activate () { IsActive = true; }
 		public virtual void DeActivate () { IsActive = false; }

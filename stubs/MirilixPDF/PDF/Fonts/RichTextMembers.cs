@@ -79,9 +79,9 @@ namespace Mirilix.PDF.Fonts.RichText
 		public bool RightToLeft { get; set; }
 		public float DefaultMargin { get; set; } = 2f;
 		public bool DefaultMarginSet { get; set; }
-		public AFontItem DefaultFontItem { get; set; }
+		AFontItem m_oDefaultFontItem;
 
-		public AFontItem GetDefaultFontItem (bool pCreate) => DefaultFontItem ??= pCreate ? new StandardFontItem ("Helvetica") : null;
+		public AFontItem GetDefaultFontItem (bool pCreate) => m_oDefaultFontItem ??= pCreate ? new StandardFontItem ("Helvetica") : null;
 
 		/// <summary>A new span at the end of the body with one empty text element.</summary>
 		public AElement AddSpan ()

@@ -143,7 +143,6 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public IPDFGraphicsFactory PDFGraphicsFactory => m_oFactory;
 		public int Width { get; }
 		public int Height { get; }
-		public IReadOnlyList<Stripe<T>> Stripes => _stripes;
 		public BBPointF[] DrawPoints { get; set; }
 
 		/// <summary>Keeps the transform for drawing the stripes (elements of a 3x2 matrix).</summary>
