@@ -27,6 +27,7 @@ namespace Mirilix.PDF.Annotations
 
 		// Grouping
 		public string GroupID { get; set; }
+		public void RemoveTempGroupInfo () => GroupID = null;
 		public int GroupNesting { get; set; }
 		public bool IsGrouped => !string.IsNullOrEmpty (GroupID) || IsGroupedChild || IsGroupedParent;
 
@@ -41,7 +42,5 @@ namespace Mirilix.PDF.Annotations
 		public virtual string MeasurementText => string.Empty;
 
 		public virtual void ReformatMeasure () => Rebuild ();
-
-		public virtual void Edit () { Rebuild (); }
 	}
 }

@@ -358,8 +358,6 @@ namespace Mirilix.PDF.Annotations
 			if (Cloud9Friend != null && CalloutStartPoints.Count > 0)
 				CalloutStartPoints [0] = CalculateCloud9Start (Cloud9Friend.Rect.CenterPoint, false);
 		}
-
-		public void RemoveTempGroupInfo () => GroupID = null;
 	}
 
 	public partial class AnnotationPolyBase
@@ -419,7 +417,6 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF CalculateLeaderStart (BBPointF pPoint, bool pRebuild)
 			=> Points.Count == 0 ? Rect.CenterPoint : Points.Select (p => p.Point).OrderBy (p => BBPointF.Distance (p, pPoint)).First ();
 
-		public void RemoveTempGroupInfo () => GroupID = null;
 		public void DrawShape (APDFGraphics pGraphics, IPDFPen pPen, Func<BBPointF, BBPointF> pToScreen) { }
 	}
 
