@@ -279,7 +279,7 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Adds the quadrilateral of a run of text from its baseline start and end and its ascent and descent.</summary>
 		public void AddQuadPoint (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
 		{
-			QuadRects.Add (BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pAscent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pDescent));
+			QuadRects.Add (QuadRect (pStart, pEnd, pAscent, pDescent));
 		}
 	}
 
@@ -295,7 +295,7 @@ namespace Mirilix.PDF.Annotations
 		public AAction ActionClick { get; set; }
 		public List<BBRectangleF> QuadPoints { get; } = new List<BBRectangleF> ();
 		public void AddQuadPoint (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
-			=> QuadPoints.Add (BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pAscent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pDescent));
+			=> QuadPoints.Add (QuadRect (pStart, pEnd, pAscent, pDescent));
 	}
 
 	public partial class AnnotationInk
