@@ -44,13 +44,11 @@ namespace Mirilix.Apple.PDF
 	public partial class PDFPenCG : PDFPen
 	{
 		public PDFPenCG (BBColor pColor, float pWidth) : base (pColor, pWidth) { }
-		public void Dispose () { }
 	}
 
 	public partial class PDFBrushCG : PDFBrush
 	{
 		public PDFBrushCG (BBColor pColor) : base (pColor) { }
-		public void Dispose () { }
 	}
 
 	public partial class PDFGraphicsPathCG : PDFGraphicsPath

@@ -262,10 +262,6 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationMarkup
 	{
 		/// <summary>Moves a paired callout's start to the point of this shape nearest its knee.</summary>
-		public void UpdateCloud9Start ()
-		{
-			if (this is AnnotationFreeText ft)
-				ft.UpdateCloud9Start ();
-		}
+		public virtual void UpdateCloud9Start () { }
 	}
 }

@@ -18,7 +18,6 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup InReplyTo { get; set; }
 		public List<AnnotationMarkup> Replies { get; } = new List<AnnotationMarkup> ();
 		public List<object> Attachments { get; } = new List<object> ();
-		public bool Filtered { get; set; }
 		public virtual bool IsTextMarkup => false;
 		public bool RemoteMarkup { get; set; }
 		public Mirilix.PDF.Sequences.BSISequenceItem Sequence { get; set; }

@@ -13,7 +13,6 @@ namespace Mirilix.PDF.Annotations
 
 		/// <summary>Holes cut out of the area.</summary>
 		public List<List<PolyPointItem>> Cutouts { get; } = new List<List<PolyPointItem>> ();
-		public List<List<PolyPointItem>> AlternatePaths { get; } = new List<List<PolyPointItem>> ();
 		public override bool SupportsDepth => true;
 
 		/// <summary>Area in square PDF points, less the cut-outs.</summary>

@@ -19,7 +19,6 @@ namespace Mirilix.PDF.Annotations
 	{
 		public ControlPointHandleBar (Annotation pAnnotation, BBPointF pPoint, ControlPoint pReference, bool pIsNext)
 			: base (pAnnotation, pPoint, TypeEnum.Ball) { Reference = pReference; IsNext = pIsNext; IsHandlebar = true; }
-		public ControlPoint Reference { get; }
 		public bool IsNext { get; }
 	}
 
@@ -353,7 +352,7 @@ namespace Mirilix.PDF.Annotations
 			return new BBPointF (Math.Clamp (pPoint.X, r.Left, r.Right), Math.Clamp (pPoint.Y, r.Top, r.Bottom));
 		}
 
-		public void UpdateCloud9Start ()
+		public override void UpdateCloud9Start ()
 		{
 			if (Cloud9Friend != null && CalloutStartPoints.Count > 0)
 				CalloutStartPoints [0] = CalculateCloud9Start (Cloud9Friend.Rect.CenterPoint, false);
