@@ -52,21 +52,23 @@ namespace Mirilix.PDF.Fonts.RichText
 		/// <summary>Appends another item's text and styles (shifted past this item's text).</summary>
 		public void AddGroup (RichTextCopyItemItem pItem)
 		{
-			if (pItem == null)
-				return;
-			int offset = TextLength;
-			Text += pItem.Text;
-			Styles.AddRange (pItem.Styles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+			if (pItem != null)
+				Append (pItem.Text, pItem.Styles);
 		}
 
 		public void AddGroup (RichTextCopyItem pItem)
 		{
 			if (pItem == null)
 				return;
-			int offset = TextLength;
 			Groups.Add (pItem);
-			Text += pItem.Text;
-			Styles.AddRange (pItem.Styles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+			Append (pItem.Text, pItem.Styles);
+		}
+
+		void Append (string pText, IEnumerable<RichTextStyleItem> pStyles)
+		{
+			int offset = TextLength;
+			Text += pText;
+			Styles.AddRange (pStyles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
 		}
 	}
 
