@@ -7,10 +7,9 @@ namespace Mirilix.PDF.Actions
 	{
 		public enum ActionTypeEnu { GoTo, GoToE, GoToR, GoToRemote, GoTo3DView, URI, Launch }
 
-		protected AAction (Document pDocument, ActionTypeEnu pType) { Document = pDocument; ActionType = pType; }
+		protected AAction (Document pDocument, ActionTypeEnu pType) { Document = pDocument; }
 
 		public Document Document { get; }
-		public ActionTypeEnu ActionType { get; }
 		/// <summary>The action that runs after this one.</summary>
 		public AAction Next { get; set; }
 

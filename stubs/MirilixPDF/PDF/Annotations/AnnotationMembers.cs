@@ -18,7 +18,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class ControlPointHandleBar : ControlPoint
 	{
 		public ControlPointHandleBar (Annotation pAnnotation, BBPointF pPoint, ControlPoint pReference, bool pIsNext)
-			: base (pAnnotation, pPoint, TypeEnum.Ball) { Reference = pReference; IsNext = pIsNext; IsHandlebar = true; }
+			: base (pAnnotation, pPoint, TypeEnum.Ball) { Reference = pReference; IsNext = pIsNext; }
 		public bool IsNext { get; }
 	}
 
@@ -581,8 +581,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationCaret
 	{
 		public BBColor DefaultTextColor { get; set; } = BBColor.Blue;
-		public bool IsReplacement { get; private set; }
-		public void SetReplacement () => IsReplacement = true;
+		public void SetReplacement () { }
 		public void SetCaret (BBPointF pAnchor, float pHeight) => Rect = new BBRectangleF (pAnchor.X - pHeight / 4f, pAnchor.Y - pHeight, pHeight / 2f, pHeight);
 	}
 

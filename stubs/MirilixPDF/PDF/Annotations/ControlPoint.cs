@@ -34,7 +34,6 @@ namespace Mirilix.PDF.Annotations
 		public int Group { get; set; }
 		public float CaptionRotation { get; set; }
 		public CursorTypeEnum CursorType { get; set; }
-		public bool IsHandlebar { get; set; }
 
 		public BBPointF GetScaledPointF (float pScaleX, float pScaleY) => new BBPointF (PointF.X * pScaleX, PointF.Y * pScaleY);
 	}

@@ -26,14 +26,12 @@ namespace Mirilix.PDF.Dependencies
 		public int Width { get; protected set; }
 		public int Height { get; protected set; }
 		public PDFPixelFormat PixelFormat { get; protected set; }
-		public float HorizontalResolution { get; private set; } = 72f;
-		public float VerticalResolution { get; private set; } = 72f;
 		public bool Interpolate { get; set; }
 		/// <summary>The platform image this wraps, if any.</summary>
 		public object Image => NativeImage;
 		public virtual object NativeImage => null;
 
-		public void SetResolution (float pX, float pY) { HorizontalResolution = pX; VerticalResolution = pY; }
+		public void SetResolution (float pX, float pY) { }
 
 		public virtual void Dispose () { }
 	}

@@ -27,18 +27,14 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse
 	/// <summary>A recolouring of one page: the colours its content uses (none are read here) and the settings to apply.</summary>
 	public partial class PDFCleanseColorProcess
 	{
-		public PDFCleanseColorProcess (Page pPage, int pLayerID) { Page = pPage; LayerID = pLayerID; }
+		public PDFCleanseColorProcess (Page pPage, int pLayerID) { Page = pPage; }
 		public Page Page { get; }
-		public int LayerID { get; }
 		public Dictionary<int, CleanseColorItem> ColorDictionary { get; } = new Dictionary<int, CleanseColorItem> ();
-		public ColorInterpolation ImageScale { get; private set; }
-		public bool ImageScaleGray { get; private set; }
 		public BBColor? BackgroundColor { get; private set; }
-		public bool Ran { get; private set; }
 
-		public void SetColorScaleImage (ColorInterpolation pScale, bool pGray) { ImageScale = pScale; ImageScaleGray = pGray; }
+		public void SetColorScaleImage (ColorInterpolation pScale, bool pGray) { }
 		public void SetBackgrounColor (BBColor pColor) => BackgroundColor = pColor;
-		public void RunProcess () => Ran = true;
+		public void RunProcess () { }
 	}
 }
 

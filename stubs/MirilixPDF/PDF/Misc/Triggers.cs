@@ -16,13 +16,12 @@ namespace Mirilix.PDF.Actions
 
 		public TriggerItem (BBPointF pPoint, TriggerItemEnu pType, BBMouseEventArgs pArgs, bool pIsCalibrationInput)
 		{
-			Point = pPoint; Type = pType; Args = pArgs; IsCalibrationInput = pIsCalibrationInput;
+			Point = pPoint; Type = pType; Args = pArgs;
 		}
 
 		public BBPointF Point { get; }
 		public TriggerItemEnu Type { get; }
 		public BBMouseEventArgs Args { get; }
-		public bool IsCalibrationInput { get; }
 		/// <summary>The annotation that answered the trigger.</summary>
 		public Annotation Annotation { get; set; }
 	}

@@ -6,12 +6,11 @@ namespace Mirilix.PDF.PDFGraphics
 		public int DocRotation { get; set; }
 		public bool DrawPage { get; set; } = true;
 		public bool DrawAnnotations { get; set; } = true;
-		public bool DrawTextSelection { get; set; }
 		public bool Dim { get; set; }
 		public byte DimValue { get; set; }
 
 		/// <summary>Options for drawing a page's content: dimmed or not, with or without its annotations and text selection.</summary>
 		public static DrawParams Page (bool pDim, bool pDrawAnnotations, bool pDrawTextSelection)
-			=> new DrawParams { Dim = pDim, DrawAnnotations = pDrawAnnotations, DrawTextSelection = pDrawTextSelection };
+			=> new DrawParams { Dim = pDim, DrawAnnotations = pDrawAnnotations };
 	}
 }

@@ -50,7 +50,6 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public APDFGraphics (IPDFGraphicsFactory pFactory, APDFGraphicsType pType)
 		{
 			PDFGraphicsFactory = pFactory;
-			GraphicsType = pType;
 		}
 
 		public static APDFGraphics FromImage (object pImage, APDFGraphicsType pType, float pScale = 1f)
@@ -62,7 +61,6 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		}
 
 		public IPDFGraphicsFactory PDFGraphicsFactory { get; protected set; }
-		public APDFGraphicsType GraphicsType { get; }
 		public object Image { get; private set; }
 		/// <summary>The platform context the graphics wraps, when there is one.</summary>
 		public object RawGraphics { get; set; }
