@@ -18,7 +18,6 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup InReplyTo { get; set; }
 		public List<AnnotationMarkup> Replies { get; } = new List<AnnotationMarkup> ();
 		public List<object> Attachments { get; } = new List<object> ();
-		public bool Filtered { get; set; }
 		public virtual bool IsTextMarkup => false;
 		public bool RemoteMarkup { get; set; }
 		public Mirilix.PDF.Sequences.BSISequenceItem Sequence { get; set; }
@@ -27,6 +26,7 @@ namespace Mirilix.PDF.Annotations
 
 		// Grouping
 		public string GroupID { get; set; }
+		public void RemoveTempGroupInfo () => GroupID = null;
 		public int GroupNesting { get; set; }
 		public bool IsGrouped => !string.IsNullOrEmpty (GroupID) || IsGroupedChild || IsGroupedParent;
 
@@ -42,6 +42,8 @@ namespace Mirilix.PDF.Annotations
 
 		public virtual void ReformatMeasure () => Rebuild ();
 
-		public virtual void Edit () { Rebuild (); }
+		/// <summary>The box of a run of text from its baseline start and end and its ascent and descent.</summary>
+		protected static BBRectangleF QuadRect (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
+			=> BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pAscent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pDescent);
 	}
 }

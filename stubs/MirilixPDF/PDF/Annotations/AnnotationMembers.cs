@@ -18,8 +18,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class ControlPointHandleBar : ControlPoint
 	{
 		public ControlPointHandleBar (Annotation pAnnotation, BBPointF pPoint, ControlPoint pReference, bool pIsNext)
-			: base (pAnnotation, pPoint, TypeEnum.Ball) { Reference = pReference; IsNext = pIsNext; IsHandlebar = true; }
-		public ControlPoint Reference { get; }
+			: base (pAnnotation, pPoint, TypeEnum.Ball) { Reference = pReference; IsNext = pIsNext; }
 		public bool IsNext { get; }
 	}
 
@@ -141,7 +140,6 @@ namespace Mirilix.PDF.Annotations
 		public enum MirrorModeEnum { Horizontal, Vertical }
 
 		public bool CanEditContents => !Locked && !ReadOnly;
-		public string ModDateText => ModDate.ToString ();
 		public BBColor FilterColor { get; set; }
 		public bool HasToolchestFeature { get; set; }
 		public bool HasSessionStateHistoryColor { get; set; }
@@ -280,7 +278,7 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Adds the quadrilateral of a run of text from its baseline start and end and its ascent and descent.</summary>
 		public void AddQuadPoint (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
 		{
-			QuadRects.Add (BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pAscent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pDescent));
+			QuadRects.Add (QuadRect (pStart, pEnd, pAscent, pDescent));
 		}
 	}
 
@@ -296,7 +294,7 @@ namespace Mirilix.PDF.Annotations
 		public AAction ActionClick { get; set; }
 		public List<BBRectangleF> QuadPoints { get; } = new List<BBRectangleF> ();
 		public void AddQuadPoint (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
-			=> QuadPoints.Add (BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pAscent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pDescent));
+			=> QuadPoints.Add (QuadRect (pStart, pEnd, pAscent, pDescent));
 	}
 
 	public partial class AnnotationInk
@@ -354,13 +352,11 @@ namespace Mirilix.PDF.Annotations
 			return new BBPointF (Math.Clamp (pPoint.X, r.Left, r.Right), Math.Clamp (pPoint.Y, r.Top, r.Bottom));
 		}
 
-		public void UpdateCloud9Start ()
+		public override void UpdateCloud9Start ()
 		{
 			if (Cloud9Friend != null && CalloutStartPoints.Count > 0)
 				CalloutStartPoints [0] = CalculateCloud9Start (Cloud9Friend.Rect.CenterPoint, false);
 		}
-
-		public void RemoveTempGroupInfo () => GroupID = null;
 	}
 
 	public partial class AnnotationPolyBase
@@ -420,7 +416,6 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF CalculateLeaderStart (BBPointF pPoint, bool pRebuild)
 			=> Points.Count == 0 ? Rect.CenterPoint : Points.Select (p => p.Point).OrderBy (p => BBPointF.Distance (p, pPoint)).First ();
 
-		public void RemoveTempGroupInfo () => GroupID = null;
 		public void DrawShape (APDFGraphics pGraphics, IPDFPen pPen, Func<BBPointF, BBPointF> pToScreen) { }
 	}
 
@@ -463,7 +458,6 @@ namespace Mirilix.PDF.Annotations
 		public BBPointF CaptionPosition { get; set; }
 		public BBPointF CaptionDefaultPosition => new BBPointF ((StartPoint.X + EndPoint.X) / 2f, (StartPoint.Y + EndPoint.Y) / 2f);
 		public BBPointF CaptionOffset { get; set; }
-		public ControlPoint ControlPointLowerLeftLine => new ControlPoint (this, StartPoint, ControlPoint.TypeEnum.Point, 0);
 
 		public void SetLinePoints (BBPointF pStart, BBPointF pEnd, bool pRebuild)
 		{
@@ -587,8 +581,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationCaret
 	{
 		public BBColor DefaultTextColor { get; set; } = BBColor.Blue;
-		public bool IsReplacement { get; private set; }
-		public void SetReplacement () => IsReplacement = true;
+		public void SetReplacement () { }
 		public void SetCaret (BBPointF pAnchor, float pHeight) => Rect = new BBRectangleF (pAnchor.X - pHeight / 4f, pAnchor.Y - pHeight, pHeight / 2f, pHeight);
 	}
 

@@ -52,21 +52,23 @@ namespace Mirilix.PDF.Fonts.RichText
 		/// <summary>Appends another item's text and styles (shifted past this item's text).</summary>
 		public void AddGroup (RichTextCopyItemItem pItem)
 		{
-			if (pItem == null)
-				return;
-			int offset = TextLength;
-			Text += pItem.Text;
-			Styles.AddRange (pItem.Styles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+			if (pItem != null)
+				Append (pItem.Text, pItem.Styles);
 		}
 
 		public void AddGroup (RichTextCopyItem pItem)
 		{
 			if (pItem == null)
 				return;
-			int offset = TextLength;
 			Groups.Add (pItem);
-			Text += pItem.Text;
-			Styles.AddRange (pItem.Styles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+			Append (pItem.Text, pItem.Styles);
+		}
+
+		void Append (string pText, IEnumerable<RichTextStyleItem> pStyles)
+		{
+			int offset = TextLength;
+			Text += pText;
+			Styles.AddRange (pStyles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
 		}
 	}
 
@@ -79,9 +81,9 @@ namespace Mirilix.PDF.Fonts.RichText
 		public bool RightToLeft { get; set; }
 		public float DefaultMargin { get; set; } = 2f;
 		public bool DefaultMarginSet { get; set; }
-		public AFontItem DefaultFontItem { get; set; }
+		AFontItem m_oDefaultFontItem;
 
-		public AFontItem GetDefaultFontItem (bool pCreate) => DefaultFontItem ??= pCreate ? new StandardFontItem ("Helvetica") : null;
+		public AFontItem GetDefaultFontItem (bool pCreate) => m_oDefaultFontItem ??= pCreate ? new StandardFontItem ("Helvetica") : null;
 
 		/// <summary>A new span at the end of the body with one empty text element.</summary>
 		public AElement AddSpan ()

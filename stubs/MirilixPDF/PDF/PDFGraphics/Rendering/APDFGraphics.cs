@@ -50,7 +50,6 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public APDFGraphics (IPDFGraphicsFactory pFactory, APDFGraphicsType pType)
 		{
 			PDFGraphicsFactory = pFactory;
-			GraphicsType = pType;
 		}
 
 		public static APDFGraphics FromImage (object pImage, APDFGraphicsType pType, float pScale = 1f)
@@ -62,7 +61,6 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		}
 
 		public IPDFGraphicsFactory PDFGraphicsFactory { get; protected set; }
-		public APDFGraphicsType GraphicsType { get; }
 		public object Image { get; private set; }
 		/// <summary>The platform context the graphics wraps, when there is one.</summary>
 		public object RawGraphics { get; set; }
@@ -77,14 +75,12 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public float StrokeDashOffset { get; set; }
 		public PDFSmoothingMode SmoothingMode { get; set; }
 		public BBRectangleF? Clip { get; private set; }
-		public int StackDepth => m_oStack.Count;
 
 		// Transform
 		public void TranslateTransform (float dx, float dy) => m_oTransform.Translate (dx, dy);
 		public void ScaleTransform (float sx, float sy) => m_oTransform.Scale (sx, sy);
 		public void RotateTransform (float pDegrees) => m_oTransform.Rotate (pDegrees);
 		public void MultiplyTransform (BBMatrix pMatrix) => m_oTransform.Multiply (pMatrix);
-		public void ResetTransform () => m_oTransform = BBMatrix.Identity;
 		public BBMatrix GetCTM () => Transform;
 
 		// Graphics state
