@@ -4,7 +4,7 @@ using Foundation;
 
 namespace XamarinMac.Sparkle
 {
-	/// <summary>The updater: keeps its settings; a check finds no update, since there is no update feed to reach.</summary>
+	/// <summary>The updater: keeps its setting; a check finds no update, since there is no update feed to reach.</summary>
 	public class SUUpdater : NSObject
 	{
 		static readonly SUUpdater s_shared = new SUUpdater();
@@ -13,19 +13,13 @@ namespace XamarinMac.Sparkle
 
 		public bool AutomaticallyChecksForUpdates { get; set; }
 
-		public NSUrl FeedURL { get; set; }
-
-		public DateTime? LastUpdateCheckDate { get; private set; }
-
 		public void CheckForUpdatesInBackground()
 		{
-			LastUpdateCheckDate = DateTime.Now;
 		}
 
 		[Export("checkForUpdates:")]
 		public void CheckForUpdates(NSObject sender)
 		{
-			LastUpdateCheckDate = DateTime.Now;
 			Console.Error.WriteLine("No update found.");
 		}
 	}
