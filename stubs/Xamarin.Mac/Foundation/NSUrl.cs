@@ -20,14 +20,9 @@ namespace Foundation
 
 		public static NSUrl FromFilename(string path) => new NSUrl(path, System.IO.Directory.Exists(path));
 
-
-		public static NSUrl CreateFileUrl(string path, bool isDir, NSUrl relativeToUrl) => new NSUrl(path, isDir);
-
 		public static readonly NSString IsExcludedFromBackupKey = new NSString("NSURLIsExcludedFromBackupKey");
 
 		public string AbsoluteString => m_uri != null && m_uri.IsAbsoluteUri ? m_uri.AbsoluteUri : m_text;
-
-		public NSUrl AbsoluteUrl => this;
 
 		public bool IsFileUrl => m_uri != null && m_uri.IsAbsoluteUri && m_uri.IsFile;
 
@@ -38,8 +33,6 @@ namespace Foundation
 		public NSNumber Port => m_uri != null && m_uri.IsAbsoluteUri && !m_uri.IsDefaultPort ? NSNumber.FromInt32(m_uri.Port) : null;
 
 		public string Query => m_uri != null && m_uri.IsAbsoluteUri && m_uri.Query.Length > 0 ? m_uri.Query.Substring(1) : null;
-
-		public string Fragment => m_uri != null && m_uri.IsAbsoluteUri && m_uri.Fragment.Length > 0 ? m_uri.Fragment.Substring(1) : null;
 
 		public string Path
 		{
@@ -54,25 +47,13 @@ namespace Foundation
 
 		public string RelativePath => Path;
 
-		public string RelativeString => m_text;
-
 		public string LastPathComponent => System.IO.Path.GetFileName(Path);
 
 		public string PathExtension => System.IO.Path.GetExtension(Path).TrimStart('.');
 
-		public string[] PathComponents => Path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-
-		public NSUrl FilePathUrl => this;
-
-		public NSUrl StandardizedUrl => this;
-
-		public NSUrl RemoveLastPathComponent() => IsFileUrl ? FromFilename(System.IO.Path.GetDirectoryName(Path)) : new NSUrl(new Uri(m_uri, ".").AbsoluteUri);
-
 		public NSUrl Append(string pathComponent, bool isDirectory) => IsFileUrl
 			? new NSUrl(System.IO.Path.Combine(Path, pathComponent), isDirectory)
 			: new NSUrl(AbsoluteString.TrimEnd('/') + "/" + pathComponent + (isDirectory ? "/" : ""));
-
-		public NSUrl AppendPathExtension(string extension) => IsFileUrl ? FromFilename(Path + "." + extension) : new NSUrl(AbsoluteString + "." + extension);
 
 		public bool SetResource(NSString key, NSObject value) => true;
 
@@ -81,10 +62,6 @@ namespace Foundation
 			error = null;
 			return true;
 		}
-
-		public bool StartAccessingSecurityScopedResource() => true;
-
-		public void StopAccessingSecurityScopedResource() { }
 
 		/// <summary>The URL the pasteboard holds (a file URL first, then any URL), or null.</summary>
 		public static NSUrl FromPasteboard(AppKit.NSPasteboard pasteboard)
