@@ -18,16 +18,12 @@ namespace CoreGraphics
 			public nfloat LineWidth = 1;
 			public CGLineCap LineCap;
 			public CGLineJoin LineJoin;
-			public nfloat MiterLimit = 10;
-			public nfloat Alpha = 1;
 			public nfloat LineDashPhase;
 			public nfloat[] LineDash;
-			public CGBlendMode BlendMode;
 			public bool ShouldAntialias = true;
 			public bool AllowsAntialiasing = true;
 			public bool ShouldSmoothFonts = true;
 			public CGInterpolationQuality InterpolationQuality;
-			public CGTextDrawingMode TextDrawingMode;
 			public CGRect Clip = CGRect.Null;
 
 			public State Clone() => (State)MemberwiseClone();
@@ -57,7 +53,6 @@ namespace CoreGraphics
 		public void ConcatCTM(CGAffineTransform transform) => m_state.Ctm = CGAffineTransform.Multiply(transform, m_state.Ctm);
 		public void TranslateCTM(nfloat tx, nfloat ty) => ConcatCTM(CGAffineTransform.MakeTranslation(tx, ty));
 		public void ScaleCTM(nfloat sx, nfloat sy) => ConcatCTM(CGAffineTransform.MakeScale(sx, sy));
-		public void RotateCTM(nfloat angle) => ConcatCTM(CGAffineTransform.MakeRotation(angle));
 
 		public CGColor FillColor => m_state.FillColor;
 		public CGColor StrokeColor => m_state.StrokeColor;
@@ -72,13 +67,9 @@ namespace CoreGraphics
 		public void SetLineWidth(nfloat w) => m_state.LineWidth = w;
 		public void SetLineCap(CGLineCap cap) => m_state.LineCap = cap;
 		public void SetLineJoin(CGLineJoin join) => m_state.LineJoin = join;
-		public void SetMiterLimit(nfloat limit) => m_state.MiterLimit = limit;
-		public void SetAlpha(nfloat alpha) => m_state.Alpha = alpha;
-		public void SetBlendMode(CGBlendMode mode) => m_state.BlendMode = mode;
 		public void SetShouldAntialias(bool shouldAntialias) => m_state.ShouldAntialias = shouldAntialias;
 		public void SetAllowsAntialiasing(bool allowsAntialiasing) => m_state.AllowsAntialiasing = allowsAntialiasing;
 		public void SetShouldSmoothFonts(bool shouldSmoothFonts) => m_state.ShouldSmoothFonts = shouldSmoothFonts;
-		public void SetTextDrawingMode(CGTextDrawingMode mode) => m_state.TextDrawingMode = mode;
 
 		public CGInterpolationQuality InterpolationQuality
 		{
@@ -96,8 +87,6 @@ namespace CoreGraphics
 
 		// Clipping (kept as the rectangle bounding the clip, in user space)
 
-		public CGRect GetClipBoundingBox() => m_state.Clip;
-
 		public void ClipToRect(CGRect rect) => m_state.Clip = m_state.Clip.IsNull ? rect : CGRect.Intersect(m_state.Clip, rect);
 
 		public void Clip()
@@ -106,17 +95,8 @@ namespace CoreGraphics
 			m_path = new CGPath();
 		}
 
-		public void EOClip() => Clip();
-
-		public void ClipToMask(CGRect rect, CGImage mask) => ClipToRect(rect);
-
 		// The current path
 
-		public bool IsPathEmpty() => m_path.IsEmpty;
-		public CGRect GetPathBoundingBox() => m_path.BoundingBox;
-		public CGPoint GetPathCurrentPoint() => m_path.CurrentPoint;
-
-		public void BeginPath() => m_path = new CGPath();
 		public void MoveTo(nfloat x, nfloat y) => m_path.MoveToPoint(x, y);
 		public void AddLineToPoint(nfloat x, nfloat y) => m_path.AddLineToPoint(x, y);
 		public void AddLines(CGPoint[] points) => m_path.AddLines(points);
@@ -128,26 +108,19 @@ namespace CoreGraphics
 		public void AddQuadCurveToPoint(nfloat cpx, nfloat cpy, nfloat x, nfloat y) => m_path.AddQuadCurveToPoint(cpx, cpy, x, y);
 		public void AddCurveToPoint(nfloat cp1x, nfloat cp1y, nfloat cp2x, nfloat cp2y, nfloat x, nfloat y) => m_path.AddCurveToPoint(cp1x, cp1y, cp2x, cp2y, x, y);
 		public void AddPath(CGPath path) => m_path.AddPath(path);
-		public void ClosePath() => m_path.CloseSubpath();
 
 		// Painting: nothing is drawn; painting the path uses it up.
 
 		public void DrawPath(CGPathDrawingMode mode) => m_path = new CGPath();
 		public void FillPath() => m_path = new CGPath();
-		public void EOFillPath() => m_path = new CGPath();
 		public void StrokePath() => m_path = new CGPath();
 		public void FillRect(CGRect rect) { }
-		public void FillRects(CGRect[] rects) { }
 		public void StrokeRect(CGRect rect) { }
 		public void StrokeRectWithWidth(CGRect rect, nfloat width) { }
-		public void ClearRect(CGRect rect) { }
 		public void FillEllipseInRect(CGRect rect) { }
 		public void StrokeEllipseInRect(CGRect rect) { }
-		public void StrokeLineSegments(CGPoint[] points) { }
 		public void DrawImage(CGRect rect, CGImage image) { }
-		public void DrawTiledImage(CGRect rect, CGImage image) { }
 		public void DrawLinearGradient(CGGradient gradient, CGPoint startPoint, CGPoint endPoint, CGGradientDrawingOptions options) { }
-		public void DrawRadialGradient(CGGradient gradient, CGPoint startCenter, nfloat startRadius, CGPoint endCenter, nfloat endRadius, CGGradientDrawingOptions options) { }
 		public void SetShadow(CGSize offset, nfloat blur) { }
 		public void SetShadow(CGSize offset, nfloat blur, CGColor color) { }
 

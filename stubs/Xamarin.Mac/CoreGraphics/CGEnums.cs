@@ -116,16 +116,4 @@ namespace CoreGraphics
 		High = 3,
 		Medium = 4,
 	}
-
-	public enum CGTextDrawingMode
-	{
-		Fill = 0,
-		Stroke = 1,
-		FillStroke = 2,
-		Invisible = 3,
-		FillClip = 4,
-		StrokeClip = 5,
-		FillStrokeClip = 6,
-		Clip = 7,
-	}
 }

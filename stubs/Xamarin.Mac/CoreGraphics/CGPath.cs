@@ -51,8 +51,6 @@ namespace CoreGraphics
 
 		public bool IsEmpty => m_subpaths.All(s => s.Count == 0);
 
-		public CGPoint CurrentPoint => m_current;
-
 		public CGRect BoundingBox
 		{
 			get
