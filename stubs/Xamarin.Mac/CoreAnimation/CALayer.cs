@@ -52,8 +52,6 @@ namespace CoreAnimation
 
 		public CGPoint AnchorPoint { get; set; } = new CGPoint(0.5, 0.5);
 
-		public nfloat ZPosition { get; set; }
-
 		public CGColor BackgroundColor { get; set; }
 
 		public CGColor BorderColor { get; set; }
@@ -76,19 +74,11 @@ namespace CoreAnimation
 
 		public CGColor ShadowColor { get; set; }
 
-		public float ShadowOpacity { get; set; }
-
 		public CGSize ShadowOffset { get; set; }
-
-		public nfloat ShadowRadius { get; set; }
 
 		public CALayer Mask { get; set; }
 
 		public CGAffineTransform AffineTransform { get; set; } = CGAffineTransform.MakeIdentity();
-
-		public bool NeedsDisplayOnBoundsChange { get; set; }
-
-		public bool NeedsDisplay { get; private set; }
 
 		public CALayerDelegate Delegate { get; set; }
 
@@ -129,35 +119,11 @@ namespace CoreAnimation
 			InsertSublayer(layer, i < 0 ? 0 : i);
 		}
 
-		public void InsertSublayerAbove(CALayer layer, CALayer sibling)
-		{
-			int i = m_sublayers.IndexOf(sibling);
-			InsertSublayer(layer, i < 0 ? m_sublayers.Count : i + 1);
-		}
-
 		public void RemoveFromSuperLayer()
 		{
 			SuperLayer?.m_sublayers.Remove(this);
 			SuperLayer = null;
 		}
-
-		public void SetNeedsDisplay() => NeedsDisplay = true;
-
-		public void DisplayIfNeeded()
-		{
-			if (NeedsDisplay)
-				Display();
-		}
-
-		public virtual void Display()
-		{
-			NeedsDisplay = false;
-			Delegate?.DisplayLayer(this);
-		}
-
-		public virtual void DrawInContext(CGContext ctx) => Delegate?.DrawLayer(this, ctx);
-
-		public virtual NSObject ActionForKey(string eventKey) => Delegate?.ActionForLayer(this, eventKey);
 
 		public bool Contains(CGPoint p) => Bounds.Contains(p);
 	}

@@ -1,6 +1,5 @@
 // Stand-in for Apple's CoreAnimation (Xamarin.Mac): CALayerDelegate.
 using Foundation;
-using CoreGraphics;
 
 namespace CoreAnimation
 {
@@ -10,14 +9,5 @@ namespace CoreAnimation
 
 		[Export("actionForLayer:forKey:")]
 		public virtual NSObject ActionForLayer(CALayer layer, string eventKey) => null;
-
-		[Export("displayLayer:")]
-		public virtual void DisplayLayer(CALayer layer) { }
-
-		[Export("drawLayer:inContext:")]
-		public virtual void DrawLayer(CALayer layer, CGContext context) { }
-
-		[Export("layoutSublayersOfLayer:")]
-		public virtual void LayoutSublayersOfLayer(CALayer layer) { }
 	}
 }
