@@ -22,19 +22,9 @@ namespace Foundation
 
 		public static NSBundle FromPath(string path) => Directory.Exists(path) ? new NSBundle(path) : null;
 
-		public static NSBundle FromIdentifier(string str) => MainBundle.BundleIdentifier == str ? MainBundle : null;
-
 		public string BundlePath => m_path;
 
-		public NSUrl BundleUrl => NSUrl.FromFilename(m_path);
-
 		public string ResourcePath => m_path;
-
-		public NSUrl ResourceUrl => NSUrl.FromFilename(ResourcePath);
-
-		public string ExecutablePath => Path.Combine(m_path, Path.GetFileNameWithoutExtension(Environment.ProcessPath ?? "ValviDor"));
-
-		public string PrivateFrameworksPath => Path.Combine(m_path, "Frameworks");
 
 		public NSDictionary InfoDictionary => m_info ??= NSDictionary.FromFile(Path.Combine(m_path, "Info.plist")) ?? new NSDictionary();
 
@@ -106,9 +96,6 @@ namespace Foundation
 				path = path ?? PathForResource(name, ext);
 			return path == null ? null : new AppKit.NSImage(path);
 		}
-
-		/// <summary>Reads the nib named so beside the program; its "File's Owner" is <paramref name="owner"/>.</summary>
-		public static bool LoadNib(string nibName, NSObject owner) => AppKit.NibLoader.Load(MainBundle, nibName, owner, out _);
 
 		public bool LoadNibNamed(string nibName, NSObject owner, out NSArray topLevelObjects)
 		{
