@@ -25,7 +25,6 @@ namespace Foundation
 		public static NSNumber FromByte(byte value) => new NSNumber((object)value);
 		public static NSNumber FromUInt32(uint value) => new NSNumber(value);
 		public static NSNumber FromUInt64(ulong value) => new NSNumber(value);
-		public static NSNumber FromNInt(nint value) => new NSNumber((long)value);
 		public static NSNumber FromNUInt(nuint value) => new NSNumber((ulong)value);
 		public static NSNumber FromFloat(float value) => new NSNumber(value);
 		public static NSNumber FromDouble(double value) => new NSNumber(value);
@@ -36,15 +35,9 @@ namespace Foundation
 
 		public int Int32Value => Value.ToInt32(CultureInfo.InvariantCulture);
 		public long Int64Value => Value.ToInt64(CultureInfo.InvariantCulture);
-		public short Int16Value => Value.ToInt16(CultureInfo.InvariantCulture);
-		public byte ByteValue => Value.ToByte(CultureInfo.InvariantCulture);
-		public uint UInt32Value => Value.ToUInt32(CultureInfo.InvariantCulture);
-		public ulong UInt64Value => Value.ToUInt64(CultureInfo.InvariantCulture);
 		public nint NIntValue => (nint)Int64Value;
-		public nuint NUIntValue => (nuint)UInt64Value;
 		public float FloatValue => Value.ToSingle(CultureInfo.InvariantCulture);
 		public double DoubleValue => Value.ToDouble(CultureInfo.InvariantCulture);
-		public nfloat NFloatValue => new nfloat(DoubleValue);
 		public bool BoolValue => Value.ToBoolean(CultureInfo.InvariantCulture);
 		public string StringValue => Convert.ToString(m_value, CultureInfo.InvariantCulture);
 
