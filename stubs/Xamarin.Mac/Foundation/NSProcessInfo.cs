@@ -1,32 +1,18 @@
 // Stand-in for Apple's Foundation (Xamarin.Mac): NSProcessInfo and NSOperatingSystemVersion.
 using System;
-using System.Diagnostics;
-using System.Linq;
 
 namespace Foundation
 {
-	/// <summary>The running process: its name, arguments, environment and the host system's version.</summary>
+	/// <summary>The running process: its arguments, environment and the host system's version.</summary>
 	public class NSProcessInfo : NSObject
 	{
 		public static NSProcessInfo ProcessInfo { get; } = new NSProcessInfo();
 
-		public string ProcessName => Process.GetCurrentProcess().ProcessName;
-
-		public int ProcessIdentifier => Environment.ProcessId;
-
 		public string[] Arguments => Environment.GetCommandLineArgs();
-
-		public string HostName => System.Net.Dns.GetHostName();
 
 		public nint ProcessorCount => System.Environment.ProcessorCount;
 
-		public nint ActiveProcessorCount => System.Environment.ProcessorCount;
-
 		public ulong PhysicalMemory => (ulong)GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
-
-		public double SystemUptime => System.Environment.TickCount64 / 1000.0;
-
-		public string GloballyUniqueString => Guid.NewGuid().ToString().ToUpperInvariant();
 
 		public string OperatingSystemName => System.Environment.OSVersion.Platform.ToString();
 
