@@ -32,19 +32,6 @@ namespace Foundation
 
 		public static NSThread Current => new NSThread(Thread.CurrentThread);
 
-		public static NSThread MainThread => new NSThread(Thread.CurrentThread);
-
-		public static bool IsMultiThreaded => true;
-
-		public static void SleepFor(double seconds) => Thread.Sleep(TimeSpan.FromSeconds(seconds));
-
-		public static void SleepUntil(NSDate date)
-		{
-			double seconds = date.SecondsSinceNow;
-			if (seconds > 0)
-				Thread.Sleep(TimeSpan.FromSeconds(seconds));
-		}
-
 		public static void Start(Action action) => new NSThread(action).Start();
 
 		public void Start() => m_thread.Start();
