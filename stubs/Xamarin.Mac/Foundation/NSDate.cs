@@ -18,19 +18,7 @@ namespace Foundation
 
 		public static NSDate DistantFuture => new NSDate(63113904000.0);
 
-		public static NSDate DistantPast => new NSDate(-63114076800.0);
-
 		public static NSDate FromTimeIntervalSinceNow(double seconds) => new NSDate(Now.SecondsSinceReferenceDate + seconds);
-
-		public static NSDate FromTimeIntervalSinceReferenceDate(double seconds) => new NSDate(seconds);
-
-		public static NSDate FromTimeIntervalSince1970(double seconds) => (NSDate)DateTime.UnixEpoch.AddSeconds(seconds);
-
-		public double SecondsSince1970 => ((DateTime)this - DateTime.UnixEpoch).TotalSeconds;
-
-		public double SecondsSinceNow => SecondsSinceReferenceDate - Now.SecondsSinceReferenceDate;
-
-		public double GetSecondsSince(NSDate other) => SecondsSinceReferenceDate - other.SecondsSinceReferenceDate;
 
 		public NSDate AddSeconds(double seconds) => new NSDate(SecondsSinceReferenceDate + seconds);
 
