@@ -16,8 +16,6 @@ namespace Foundation
 
 		public static NSLocale CurrentLocale => new NSLocale(CultureInfo.CurrentCulture.Name);
 
-		public static NSLocale SystemLocale => new NSLocale(string.Empty);
-
 		/// <summary>The user's languages, most preferred first (the UI culture, then its parent language).</summary>
 		public static string[] PreferredLanguages
 		{
@@ -30,16 +28,8 @@ namespace Foundation
 
 		public string Identifier => Culture.Name.Replace('-', '_');
 
-		public string LocaleIdentifier => Identifier;
-
 		public string LanguageCode => Culture.TwoLetterISOLanguageName;
 
 		public string CountryCode => Culture.Name.Contains('-') ? Culture.Name.Substring(Culture.Name.IndexOf('-') + 1) : null;
-
-		public string DecimalSeparator => Culture.NumberFormat.NumberDecimalSeparator;
-
-		public string GroupingSeparator => Culture.NumberFormat.NumberGroupSeparator;
-
-		public bool UsesMetricSystem => Culture.Name.Length == 0 || new RegionInfo(Culture.Name.Contains('-') ? Culture.Name : "US").IsMetric;
 	}
 }
