@@ -27,10 +27,6 @@ namespace AVFoundation
 		/// <summary>Only the presets the session knows can be set.</summary>
 		public bool CanSetSessionPreset(NSString preset) => preset == PresetLow || preset == PresetMedium || preset == PresetHigh || preset == PresetPhoto;
 
-		public bool CanAddInput(AVCaptureInput input) => input != null && !m_inputs.Contains(input);
-
-		public bool CanAddOutput(AVCaptureOutput output) => output != null && !m_outputs.Contains(output);
-
 		public void AddInput(AVCaptureInput input)
 		{
 			m_inputs.Add(input);
@@ -52,10 +48,6 @@ namespace AVFoundation
 			if (device != null)
 				output.m_connections.Add(new AVCaptureConnection(device.MediaType));
 		}
-
-		public void RemoveInput(AVCaptureInput input) => m_inputs.Remove(input);
-
-		public void RemoveOutput(AVCaptureOutput output) => m_outputs.Remove(output);
 
 		public void RemoveConnection(AVCaptureConnection connection)
 		{
