@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Foundation
@@ -12,12 +11,10 @@ namespace Foundation
 	public class NSOperationQueue : NSObject
 	{
 		static readonly NSOperationQueue s_main = new NSOperationQueue(true);
-		static readonly AsyncLocal<NSOperationQueue> s_current = new AsyncLocal<NSOperationQueue>();
 
 		readonly bool m_isMain;
 		readonly object m_lock = new object();
 		Task m_last = Task.CompletedTask;
-		int m_pending;
 
 		NSOperationQueue(bool isMain) { m_isMain = isMain; MaxConcurrentOperationCount = 1; }
 
@@ -25,15 +22,11 @@ namespace Foundation
 
 		public static NSOperationQueue MainQueue => s_main;
 
-		public static NSOperationQueue CurrentQueue => s_current.Value ?? (NSThread.IsMain ? s_main : null);
-
 		public nint MaxConcurrentOperationCount { get; set; }
 
 		public string Name { get; set; }
 
 		public bool Suspended { get; set; }
-
-		public nint OperationCount => m_pending;
 
 		public void AddOperation(Action operation)
 		{
@@ -44,13 +37,10 @@ namespace Foundation
 				MainLoop.Post(operation);
 				return;
 			}
-			Interlocked.Increment(ref m_pending);
 			Action run = () =>
 			{
-				s_current.Value = this;
 				try { operation(); }
 				catch (Exception ex) { Console.Error.WriteLine("Unhandled exception in an operation: " + ex); }
-				finally { Interlocked.Decrement(ref m_pending); }
 			};
 			lock (m_lock)
 			{
@@ -91,15 +81,5 @@ namespace Foundation
 				next?.Start();
 			});
 		}
-
-		public void WaitUntilAllOperationsAreFinished()
-		{
-			Task last;
-			lock (m_lock)
-				last = m_last;
-			last.Wait();
-		}
-
-		public void CancelAllOperations() { }
 	}
 }
