@@ -38,7 +38,7 @@ namespace Mac.Common.CompareDocuments
             PopulateHardcodedPresets();
 
             //Register with prefManager to load/save
-            pPrefManager.Register("ComparisonSettings", this);
+            pPrefManager.Register("ComparisonSettings", this, true);
         }
         
         public ObservableCollection<IComparisonSettingsModel> Presets

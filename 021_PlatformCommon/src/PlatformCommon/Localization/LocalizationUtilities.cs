@@ -4,7 +4,6 @@ using System.IO;
 using Mirilix.PDF.Util;
 using System.Globalization;
 using System.Threading;
-using Mirilix.Framework.Redline.Core;
 using Foundation;
 using SelleTro.Bundle;
 using PlatformCommon.Stamp;
@@ -28,7 +27,7 @@ namespace PlatformCommon.Localization
 
         public static IBundleManager BundleManager
         {
-            get { return Container.BundleManager; }
+            get { return Mirilix.Framework.Redline.Core.Container.BundleManager; }
         }
 
         public static CultureInfo GetCurrentCultureInfo(string pCurrentLocale = null)

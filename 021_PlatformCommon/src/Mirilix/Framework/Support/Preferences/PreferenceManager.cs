@@ -2,7 +2,6 @@ namespace Mirilix.Framework.Support.Preferences
 {
     using Mirilix.Foundation.Core.Preferences;
     using Mirilix.PDF.Util;
-    using Mirilix.Redline.Support.Preferences;
     using SelleTro.Message;
     using SelleTro.Redline;
     using System;
