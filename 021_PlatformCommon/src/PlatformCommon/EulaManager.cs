@@ -110,7 +110,7 @@ namespace PlatformCommon
       }
     }
 
-    public void SaveUserSettings(XmlWriter pXmlTextWriter)
+    public void SaveUserSettings(XmlTextWriter pXmlTextWriter)
     {
       // Nothing is written until acceptance data has been set, so an unaccepted state is never
       // saved.

@@ -1,4 +1,4 @@
-using Mirilix.Types.Core.Interfaces;
+using Mirilix.Framework;
 
 namespace PlatformCommon
 {
