@@ -80,8 +80,8 @@ namespace ValviDor.Mac
       Dlfcn.dlopen("@executable_path/../Resources/Interop/Sparkle.framework/Sparkle", 0);
 
       MacDialogService dialogService = new MacDialogService();
-      ViewModel.SetDefaultDialogService(dialogService);
-      ViewModel.SetDefaultMainThreadInvoker(new MainThreadInvoker());
+      global::ValviDor.ViewModel.Core.ViewModel.SetDefaultDialogService(dialogService);
+      global::ValviDor.ViewModel.Core.ViewModel.SetDefaultMainThreadInvoker(new MainThreadInvoker());
       RegisterViewModels(dialogService);
       m_sHockeyAppID = "<hockeyapp-app-id>";
 
