@@ -22,6 +22,7 @@ using Mirilix.PDF.Util;
 using Mirilix.PDF.Sync;
 using SelleTro.Logging;
 using Mirilix.Core.Application;
+using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.XFA;
 
