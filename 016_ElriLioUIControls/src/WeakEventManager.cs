@@ -9,7 +9,7 @@ namespace ElriLio.UIControls
     /// Holds the handler's target through a WeakReference, so a subscription does not keep the
     /// subscriber alive.
     /// </summary>
-    internal sealed class WeakEventListener<T> where T : EventArgs
+    public sealed class WeakEventListener<T> where T : EventArgs
     {
         public object Target => _targetReference?.Target;
         public MethodInfo Callback { get; }

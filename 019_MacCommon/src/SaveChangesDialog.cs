@@ -4,6 +4,7 @@ using System.IO;
 using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application;
+using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.PDF;
 using CoreGraphics;

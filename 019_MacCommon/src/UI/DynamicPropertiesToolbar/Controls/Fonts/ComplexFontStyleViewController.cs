@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using AppKit;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Eventing.Weak;
+using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.MacCommon.Properties;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.Converters;
