@@ -4,6 +4,7 @@ using AppKit;
 using Foundation;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
+using Mirilix.PDF.Util;
 using SelleTro.Attributes;
 using Mac.Common.Controls;
 using CoreGraphics;
