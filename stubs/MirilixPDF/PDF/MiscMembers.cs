@@ -139,6 +139,9 @@ namespace Mirilix.PDF.Annotations
 			if (HasControlPointNext) ControlPointNext = pFunction (ControlPointNext);
 			if (HasControlPointPrev) ControlPointPrev = pFunction (ControlPointPrev);
 		}
+
+		/// <summary>The same with the program's point delegate (GraphicUtil.PointFHandler: a point in, a point out).</summary>
+		public void ProcessPoints (Delegate pFunction) => ProcessPoints (p => (BBPointF)pFunction.DynamicInvoke (p));
 	}
 
 	public partial class ControlPoint

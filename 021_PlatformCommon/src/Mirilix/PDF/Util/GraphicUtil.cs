@@ -23,6 +23,11 @@ namespace Mirilix.PDF.Util
         public static readonly BBColor SELECT_COLOR = BBColor.FromArgb(64, BBColor.BB_BLUE10);
         public static readonly BBColor SELECT_COLOR_LIGHT = BBColor.FromArgb(32, BBColor.BB_BLUE10);
 
+        /// <summary>
+        /// Maps a point to another, e.g. through an annotation's matrix (PolyPointItem.ProcessPoints).
+        /// </summary>
+        public delegate BBPointF PointFHandler(BBPointF pPoint);
+
         public static bool ComparePoints(BBPointF pPoint1, BBPointF pPoint2)
         {
             return BBMath.Equals(pPoint1.X, pPoint2.X) && BBMath.Equals(pPoint1.Y, pPoint2.Y);
