@@ -10,6 +10,12 @@ namespace SelleTro
 		FileReadOnly,
 		FileAccessDeny,
 		DirNotFound,
-		UnknownAccess
+		UnknownAccess,
+		// The file cannot be reached at all: its drive is missing or not ready, access is refused,
+		// or another process holds it open.
+		DriveNotReady,
+		NoAccess,
+		NoSuchDrive,
+		SharingViolation
 	}
 }
