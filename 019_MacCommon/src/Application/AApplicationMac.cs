@@ -66,6 +66,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Dependencies;
+using ILogger = SelleTro.Logging.ILogger;
 using Mirilix.PDF.FileAttachment;
 
 namespace Mac.Common.Application

@@ -35,6 +35,7 @@ using Mirilix.Framework.Doc.BlueV2;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels;
 using Mirilix.Core.Utilities.Dependencies;
+using ILogger = SelleTro.Logging.ILogger;
 using Mirilix.Core.Application;
 
 #pragma warning disable SA4011
