@@ -1,6 +1,6 @@
-using Mirilix.Framework.Redline.Core;
 using static Mirilix.PDF.Documents;
 using Mac.Common.Application;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {
@@ -60,7 +60,7 @@ namespace Mac.Common
         public override bool AcceptFile(string pFile)
         {
             DocumentOpenResultEnu lResult = DocumentOpenResultEnu.None;
-            Documents.Open(pFile, out lResult);
+            Redline.Core.Documents.Open(pFile, out lResult);
             if (lResult == DocumentOpenResultEnu.Successful)
             {
                 return true;

@@ -1,7 +1,7 @@
 using AppKit;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.PDF.Adapter.PageRenderCaching.Interfaces;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;

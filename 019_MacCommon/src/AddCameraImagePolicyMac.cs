@@ -11,7 +11,7 @@ using Mirilix.Core.Application;
 using CoreGraphics;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Framework.DocumentView;
 
 namespace Mac.Common

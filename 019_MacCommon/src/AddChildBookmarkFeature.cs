@@ -3,7 +3,7 @@ using Mac.Common;
 using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 using Mirilix.PDF;
 using Mirilix.Apple.Resources;

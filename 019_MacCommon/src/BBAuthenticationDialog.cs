@@ -2,7 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Authenticators;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using CoreGraphics;
 using Foundation;
 using MacUIControls;
@@ -89,7 +90,7 @@ namespace Mac.Common
 		/// </summary>
 		public void OnNavigated(WKWebView webView)
 		{
-			Factory.GetMainThreadInvoker().BeginInvoke(new Action(() => HandleOnNavigated(webView.Title, webView.Url)));
+			Redline.Factory.GetMainThreadInvoker().BeginInvoke(new Action(() => HandleOnNavigated(webView.Title, webView.Url)));
 		}
 
 		/// <summary>

@@ -7,7 +7,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
-using static Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.Util;
 using Mirilix.Core.Framework.DocumentView;
@@ -19,6 +18,7 @@ using Mirilix.Core.Application.EventsCore;
 using ElriLio.UIControls;
 using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {
@@ -89,7 +89,7 @@ namespace Mac.Common
 			// Subscribing on the UI thread matters because the handler reloads the outline view,
 			// and AppKit views must only be touched from the main thread.
 			PDFFactory.Worker.GetEvents().GetEvent<DocumentContextSwitch>().Subscribe(HandleOnDocumentContextSwitch, threadType: EventThreadType.UI);
-            Documents.OnDocSaved += Documents_OnDocSaved;
+            Redline.Core.Documents.OnDocSaved += Documents_OnDocSaved;
 		}
 
 		#endregion

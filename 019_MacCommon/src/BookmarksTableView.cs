@@ -1,7 +1,7 @@
 using System;
 using AppKit;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mac.Common.Application;
 
 namespace Mac.Common

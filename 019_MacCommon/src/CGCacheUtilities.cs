@@ -7,7 +7,6 @@ using Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF.Adapter.PageRenderCaching;
-using Mirilix.Framework.Redline.Type;
 using Mirilix.PDF;
 using Mirilix.PDF.Framework.User.Preferences;
 using Mirilix.PDF.PDFGraphics.Rendering;

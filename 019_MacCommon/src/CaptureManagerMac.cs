@@ -27,7 +27,7 @@ using Mirilix.Core.Application.HtmlViewer;
 using Mirilix.Apple.PDF;
 using Mirilix.PDF.Framework;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Diagnostics;
 using AppKit;
 using CoreGraphics;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Core.Application;
+using Redline = Mirilix.Framework.Redline;
 
-using Mirilix.Framework.Redline.Core;
 
 namespace Mac.Common
 {
@@ -32,7 +32,7 @@ namespace Mac.Common
         public ChangePermissionsManager ()
         {
             _savedModels = new List<IChangePermissionsModel>();
-            PreferenceManager.Register (KEY_SECURITY_POLICY, this, false);
+            Redline.Core.PreferenceManager.Register (KEY_SECURITY_POLICY, this, false);
         }
         #endregion
 

@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.User;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;

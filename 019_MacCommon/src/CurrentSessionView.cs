@@ -12,7 +12,8 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
@@ -872,19 +873,19 @@ namespace Mac.Common
                     return null;
                 }
 
-                IMenuWindow contextMenu = Factory.GetContextMenu();
+                IMenuWindow contextMenu = Redline.Factory.GetContextMenu();
                 IMenuItem item = null;
                 // Only commands that can run on this document get a menu entry, so the menu can be
                 // empty.
                 if (viewModel.CheckinFromSessionCommand.CanExecute(pDocumentCell.Document))
                 {
-                    item = Factory.GetMenuItem(Resources.StrUpdateProjectCopy, ResourcesMac.UpdateServerCopyIcon, null, (a, b) => { viewModel.CheckinFromSessionCommand.ExecuteAsync(pDocumentCell.Document); });
+                    item = Redline.Factory.GetMenuItem(Resources.StrUpdateProjectCopy, ResourcesMac.UpdateServerCopyIcon, null, (a, b) => { viewModel.CheckinFromSessionCommand.ExecuteAsync(pDocumentCell.Document); });
                     contextMenu.BBMenu.AddMenuItem(item);
                 }
 
                 if (viewModel.DeleteDocumentCommand.CanExecute(pDocumentCell.Document))
                 {
-                    item = Factory.GetMenuItem(Resources.StrDelete, ResourcesMac.MarkupListDelete, null, (a, b) => { viewModel.DeleteDocumentCommand.ExecuteAsync(pDocumentCell.Document); });
+                    item = Redline.Factory.GetMenuItem(Resources.StrDelete, ResourcesMac.MarkupListDelete, null, (a, b) => { viewModel.DeleteDocumentCommand.ExecuteAsync(pDocumentCell.Document); });
                     contextMenu.BBMenu.AddMenuItem(item);
                 }
 

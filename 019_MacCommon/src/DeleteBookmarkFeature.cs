@@ -7,7 +7,7 @@ using PlatformCommon;
 using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 using Mirilix.PDF;
 using Mirilix.Apple.Resources;

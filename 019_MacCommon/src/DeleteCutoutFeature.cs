@@ -5,7 +5,7 @@ using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework;
 using Mirilix.Framework.Measurement;
 using Mirilix.Framework.Output;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.User;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;

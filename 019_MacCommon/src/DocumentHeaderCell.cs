@@ -8,7 +8,8 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mac.Common.ToolStrip;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Util;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;
 using System.Collections.Generic;
 
@@ -69,8 +70,8 @@ namespace Mac.Common
                 SortButton = new ToolStripButtonDropDown(ResourcesMac.AlphabeticSortIcon, Mirilix.Apple.Resources.Resources.StrAlphabetically);
                 SortButton.DisableClickPassthrough = true;
                 SortButton.ImageFrame = (CGRect)new RectangleF(0, 0, 20, 20);
-                SortButton.AddMenuItem(Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrAlphabetically, ResourcesMac.AlphabeticSortIcon, null, AlphabeticSort));
-                SortButton.AddMenuItem(Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrByDate, ResourcesMac.DateSortIcon, null, DateSort));
+                SortButton.AddMenuItem(Redline.Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrAlphabetically, ResourcesMac.AlphabeticSortIcon, null, AlphabeticSort));
+                SortButton.AddMenuItem(Redline.Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrByDate, ResourcesMac.DateSortIcon, null, DateSort));
 				SortButton.TranslatesAutoresizingMaskIntoConstraints = false;
                 // Both menu items fire the handlers that set DocumentSortType; the button icon
                 // then changes through the PropertyChanged handler, not directly here.

@@ -7,7 +7,8 @@ using CoreGraphics;
 using MacUIControls;
 using Mac.Common.Windows;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mac.Common.Application;
 using System.Collections;
 using System.IO;
@@ -177,7 +178,7 @@ namespace Mac.Common
                 {
                     // Titles are file names without extension, so two documents with the same name
                     // give entries with the same title; each still posts its own tab.
-                    IMenuItem tabItem = Factory.GetMenuItem(System.IO.Path.GetFileNameWithoutExtension(pdfTab.Document.FileName), string.Empty, null, (obj, evt) =>
+                    IMenuItem tabItem = Redline.Factory.GetMenuItem(System.IO.Path.GetFileNameWithoutExtension(pdfTab.Document.FileName), string.Empty, null, (obj, evt) =>
                     {
                         AApplicationMac.Core.ActiveViewManager.PostProcessMouseDown(pdfTab);
                     });

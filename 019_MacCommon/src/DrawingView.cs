@@ -22,7 +22,8 @@ using Mirilix.PDF.Spaces;
 using SelleTro.Framework;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Core.Framework;
 using Mac.Common.Windows.View;
 using Mac.Common.View.Input;
@@ -75,8 +76,8 @@ namespace Mac.Common
 			m_oSettleTimer.Enabled = false;
 			m_oSettleTimer.Elapsed += m_oSettleTimer_Elapsed;
 			_frameChangedObserver = NSNotificationCenter.DefaultCenter.AddObserver(FrameChangedNotification, FrameChanged, this);
-			Documents.OnProgressDraw += Documents_OnProgressDraw;
-			Documents.OnDocSaved += Documents_OnDocSaved;
+			Redline.Core.Documents.OnProgressDraw += Documents_OnProgressDraw;
+			Redline.Core.Documents.OnDocSaved += Documents_OnDocSaved;
 			m_oSyncRoot = new Object();
 			m_oBuildupSyncRoot = new Object();
 			m_oControlPointRenderer = new ControlPointRenderer();
@@ -87,8 +88,8 @@ namespace Mac.Common
 		{
 			StopRenderTimer();
 			CancelRender();
-			Documents.OnProgressDraw -= Documents_OnProgressDraw;
-			Documents.OnDocSaved -= Documents_OnDocSaved;
+			Redline.Core.Documents.OnProgressDraw -= Documents_OnProgressDraw;
+			Redline.Core.Documents.OnDocSaved -= Documents_OnDocSaved;
 			NSNotificationCenter.DefaultCenter.RemoveObserver(_frameChangedObserver);
 		}
 

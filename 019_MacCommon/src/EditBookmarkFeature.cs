@@ -3,7 +3,7 @@ using Mirilix.MacCommon.Properties;
 using ValviDor.ViewModel.Core.Interfaces;
 using Mirilix.Apple.Resources;
 using Mac.Common.User;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mac.Common.Application;
 
 namespace Mac.Common

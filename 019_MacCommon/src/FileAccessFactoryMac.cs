@@ -2,7 +2,7 @@ using System.IO;
 using Mirilix.Foundation.Core.FileAccess;
 using Mirilix.Framework.User;
 using Mirilix.PDF;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mac.Common.Factory.FileAccess;
 
 namespace Mac.Common

@@ -1,7 +1,7 @@
 using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.Studio.Client.Model;

@@ -3,7 +3,8 @@ using AppKit;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {
@@ -20,7 +21,7 @@ namespace Mac.Common
 
 		public FileDropdownControl() : base()
 		{
-			m_oDropDown = Factory.GetMenuWindow (string.Empty);
+			m_oDropDown = Redline.Factory.GetMenuWindow (string.Empty);
 			m_oDropDown.BBMenu.Delegate = this;
 			TranslatesAutoresizingMaskIntoConstraints = false;
 		}
@@ -61,7 +62,7 @@ namespace Mac.Common
 
 		public void AddMenuItem(string pTitle, string pImage, EventHandler pClick = null)
 		{
-			IMenuItem oItem = Factory.GetMenuItem(pTitle, pImage, null, pClick);
+			IMenuItem oItem = Redline.Factory.GetMenuItem(pTitle, pImage, null, pClick);
 			AddMenuItem(oItem);
 		}
 

@@ -13,7 +13,7 @@ using Mirilix.Apple.Resources;
 using Mac.Common.Factory.FileAccess;
 using Mirilix.Framework.User;
 using Mirilix.PDF;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Common;
 using Mirilix.Common.Undo.Recovery;
 using CoreGraphics;

@@ -1,7 +1,7 @@
 using System;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using static Mirilix.PDF.Annotations.AnnotationMarkup;
 using Mac.Common.Application;
 

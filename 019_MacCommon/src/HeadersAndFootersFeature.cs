@@ -1,7 +1,7 @@
 using System;
 using AppKit;
 using ObjCRuntime;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Foundation;
 using MacUIControls;

@@ -1,7 +1,7 @@
 using System;
 using AppKit;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using CoreGraphics;
 using Mac.Common;
 using Mac.Common.ToolStrip;

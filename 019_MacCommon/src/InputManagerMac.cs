@@ -6,7 +6,7 @@ using PlatformCommon;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Menu;
 using Mirilix.PDF;
 using System.Timers;

@@ -1,7 +1,7 @@
 using AppKit;
 using Mirilix.Core.Application;
 using Mirilix.Framework.Dock;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Menu;
 using Mac.Common.Application;

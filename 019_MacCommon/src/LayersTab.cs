@@ -13,7 +13,8 @@ using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.Utilities;
 using Mirilix.PDF;
@@ -418,7 +419,7 @@ namespace Mac.Common
             {
                 RefreshDocument = () => MainThreadInvoker.ExecuteOnMainThread
                     (() => AApplicationMac.Core.RefreshDocumentDisplay()),
-                        Documents = PlatformRedline.Core.Documents,
+                        Documents = PlatformRedlineBase.Core.Documents,
             };
 
 			ViewModel = new LayersViewModel(descriptor, AApplicationMac.Core.ActiveDocumentContext);
@@ -430,7 +431,7 @@ namespace Mac.Common
 
 			_outline.DoubleAction = new Selector("LayerTabDoubleClick:");
 
-			PlatformRedline.Platform.OnDocumentRebuildEvent += HandleOnDocumentRebuildEvent;
+			PlatformRedlineBase.Platform.OnDocumentRebuildEvent += HandleOnDocumentRebuildEvent;
             			PDFFactory.Worker.GetEvents().GetEvent<DocumentContextSwitch>().Subscribe(DocumentContextSwitch);
 
             AApplicationMac.Core.OnFinishedImportingMarkup += AApplicationMac_Core_OnFinishedImportingMarkup;
@@ -550,15 +551,15 @@ namespace Mac.Common
 			_addButton = new ToolStripSplitButton(ResourcesMac.CreateLayerIconPath, Mirilix.Apple.Resources.Resources.StrAddLayer, AddLayerHandler, null, null);
 			_addButton.OnBeforeDropDown += AddButton_OnBeforeDropDown;
 
-			IMenuItem addBeforeButton = Factory.GetMenuItem(Resources.StrAddBefore, string.Empty, null, AddButton_OnClickAddBefore);
+			IMenuItem addBeforeButton = Redline.Factory.GetMenuItem(Resources.StrAddBefore, string.Empty, null, AddButton_OnClickAddBefore);
 			addBeforeButton.Enabled = CanEdit();
 			_addButton.AddMenuItem(addBeforeButton);
 
-			IMenuItem addAfterButton = Factory.GetMenuItem(Resources.StrAddAfter, string.Empty, null, AddButton_OnClickAddAfter);
+			IMenuItem addAfterButton = Redline.Factory.GetMenuItem(Resources.StrAddAfter, string.Empty, null, AddButton_OnClickAddAfter);
 			addAfterButton.Enabled = CanEdit();
 			_addButton.AddMenuItem(addAfterButton);
 
-			IMenuItem addChildButton = Factory.GetMenuItem(Resources.StrAddChild, string.Empty, null, AddButton_OnClickAddChild);
+			IMenuItem addChildButton = Redline.Factory.GetMenuItem(Resources.StrAddChild, string.Empty, null, AddButton_OnClickAddChild);
 			addChildButton.Enabled = CanEdit() && _outline.SelectedRow != -1;
 			_addButton.AddMenuItem(addChildButton);
 

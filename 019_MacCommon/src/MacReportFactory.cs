@@ -1,7 +1,6 @@
 using System;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF.Util.Report;
-using Mirilix.PDF.Util.Report.ReportBuilder;
 using System.IO;
 
 namespace Mac.Common

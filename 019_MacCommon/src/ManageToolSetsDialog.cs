@@ -4,12 +4,12 @@ using System.IO;
 using System.Reactive.Linq;
 using AppKit;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline.Core;
 using SelleTro.Framework;
 using Foundation;
 using Mac.Common.Application;
 using ObjCRuntime;
 using PlatformCommon.ToolChest;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {
@@ -86,9 +86,9 @@ namespace Mac.Common
         /// </summary>
         protected override void DialogClosed()
         {
-            PreferenceManager.Save();
+            Redline.Core.PreferenceManager.Save();
 
-            ToolChestTab lTab = DockTabs["Tool Chest"] as ToolChestTab;
+            ToolChestTab lTab = Redline.Core.DockTabs["Tool Chest"] as ToolChestTab;
             lTab.Reload();
         }
 

@@ -14,7 +14,8 @@ using Mirilix.Foundation.App;
 using Mirilix.PDF.Columns;
 using SelleTro.Framework;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple;
@@ -705,11 +706,11 @@ namespace Mac.Common
 		private void EditComboBox(CustomColumnChoice pColumn, IAnnotationNode pAnnotation, NSView pCellview)
 		{
 			if (pColumn.CanEditColumn(pAnnotation)) {
-				var menu = Factory.GetMenuWindow (string.Empty);
+				var menu = Redline.Factory.GetMenuWindow (string.Empty);
 				var comboItems = pColumn.GetItems (pAnnotation.Annotation);
 				foreach (string item in comboItems) {
 					// Each lambda captures its own item, so every choice writes its own value.
-					menu.BBMenu.AddMenuItem (Factory.GetMenuItem (item, string.Empty, null, new EventHandler((object sender, EventArgs e) => {
+					menu.BBMenu.AddMenuItem (Redline.Factory.GetMenuItem (item, string.Empty, null, new EventHandler((object sender, EventArgs e) => {
 						pColumn.EditColumnValue(pAnnotation, item);
 					})));
 				}
@@ -721,7 +722,7 @@ namespace Mac.Common
 		{
 			if (pColumn.CanEditColumn (pAnnotation)) {
 				var oStatusMenuItemList = AApplicationMac.Core.MenuManager.GetStatusMenuItems ();
-				var menu = Factory.GetMenuWindow (string.Empty);
+				var menu = Redline.Factory.GetMenuWindow (string.Empty);
 				foreach (IMenuItem item in oStatusMenuItemList) {
 					menu.BBMenu.AddMenuItem (item);
 				}

@@ -12,7 +12,7 @@ namespace Mac.Common
     using global::Mirilix.MacCommon.Properties;
     using global::Mirilix.Foundation.Core.Features;
     using global::Mirilix.Apple.Resources;
-    using global::Mirilix.Framework.Redline;
+    using static Mirilix.Framework.Redline;
     using global::Mirilix.Framework.Util;
     using global::Mirilix.IOS.Common.MarkupMode;
     using global::Mirilix.Core.Framework.DocumentView;
@@ -25,6 +25,7 @@ namespace Mac.Common
     using AppKit;
     using CoreGraphics;
     using Foundation;
+    using Redline = Mirilix.Framework.Redline;
 
 
     #endregion
@@ -291,7 +292,7 @@ namespace Mac.Common
         /// </param>
         private NSMenu GetContextMenu(int pSelectedRow, IAnnotationNode pNode, AMarkupColumn pColumn)
         {
-            IMenuWindow menu = Factory.GetContextMenu();
+            IMenuWindow menu = Redline.Factory.GetContextMenu();
 
             List<IMenuItem> items = this.GetContextMenuItems(pSelectedRow, pNode, pColumn);
             foreach (IMenuItem item in items)
@@ -330,7 +331,7 @@ namespace Mac.Common
             var featureManager = AApplicationMac.Core.FeatureManager;
             // Copy to clipboard should be first in the list for every column
             string copyString = pColumn.GetStringValue(pNode);
-			IMenuItem itemCopy = Factory.GetMenuItem(
+			IMenuItem itemCopy = Redline.Factory.GetMenuItem(
                             string.Format(Resources.CopyX, copyString),
 							ResourcesMac.Copy,
                             null,
@@ -340,8 +341,8 @@ namespace Mac.Common
                             });
             items.Add(itemCopy);
 
-            IMenuItem itemCollaspe = Factory.GetMenuItem(Resources.StrCollapse, string.Empty, null, this.CollapseSelectedRows);
-            IMenuItem itemExpand = Factory.GetMenuItem(Resources.StrExpand, string.Empty, null, this.ExpandSelectedRows);
+            IMenuItem itemCollaspe = Redline.Factory.GetMenuItem(Resources.StrCollapse, string.Empty, null, this.CollapseSelectedRows);
+            IMenuItem itemExpand = Redline.Factory.GetMenuItem(Resources.StrExpand, string.Empty, null, this.ExpandSelectedRows);
 
             if (this.IsItemExpanded(pNode as MacAnnotationNode))
             {
@@ -359,13 +360,13 @@ namespace Mac.Common
 			    items.Add(featureManager["Markup.UnGroup"].BuildMenuItemAllowInvisible());
 		    }
             
-			items.Add(Factory.GetMenuSeparator());
+			items.Add(Redline.Factory.GetMenuSeparator());
 
             // Action Items, Layer & Lock for all
             items.Add(AApplicationMac.Core.MenuManager.GetLayerMenuItem());
 			IMenuItem itemLock = featureManager["Markup.ToggleLock"].BuildMenuItem();
             items.Add(itemLock);
-            items.Add(Factory.GetMenuSeparator());
+            items.Add(Redline.Factory.GetMenuSeparator());
 
             // Reply + slash
             IMenuItem itemReply = featureManager["Markup.Reply"].BuildMenuItem();
@@ -403,7 +404,7 @@ namespace Mac.Common
             }
 
             // Delete and Properties
-            items.Add(Factory.GetMenuSeparator());
+            items.Add(Redline.Factory.GetMenuSeparator());
             IMenuItem itemDelete = featureManager["Delete"].BuildMenuItem();
             items.Add(itemDelete);
 

@@ -10,7 +10,8 @@ using PlatformCommon;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Core.Graphics;
 
 
@@ -88,8 +89,8 @@ namespace Mac.Common
 			TableColumn tableColumn = TableView.TableColumns()[(long)pColumnIndex] as TableColumn;
             List<AnnotationMarkup> annotations = AApplicationBase.Core.MarkupList.GetFilterAnnotations(tableColumn.MarkupColumn);
 
-            var menuWindow = Factory.GetMenuWindow(string.Empty);
-            menuWindow.BBMenu.AddMenuItem(Factory.GetMenuItem($"[{Apple.Resources.Resources.StrAll}]", 
+            var menuWindow = Redline.Factory.GetMenuWindow(string.Empty);
+            menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuItem($"[{Apple.Resources.Resources.StrAll}]", 
 				                                              string.Empty, null, (sender, e) =>
 			{
                 MarkupTable.MarkupList.AllFilterItemSelected(tableColumn.MarkupColumn);
@@ -102,7 +103,7 @@ namespace Mac.Common
                 // annotation rendered as an image.
                 if (tableColumn.MarkupColumn.DrawsText)
                 {
-                    menuWindow.BBMenu.AddMenuItem(Factory.GetMenuItem(tableColumn.MarkupColumn.GetStringValueForSorting(annotation), 
+                    menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuItem(tableColumn.MarkupColumn.GetStringValueForSorting(annotation), 
 					              string.Empty, null, (sender, e) =>
                 {
                     MarkupTable.MarkupList.AnnotationFilterSelected(tableColumn.MarkupColumn, markup);

@@ -13,7 +13,7 @@ using Mirilix.Framework.Attachments;
 using Mac.Common.User.Toolbar;
 using Mirilix.Framework.Utilities.Command;
 using Mirilix.Framework.Dock;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;
 
 namespace Mac.Common

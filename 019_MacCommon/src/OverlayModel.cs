@@ -16,7 +16,7 @@ using Mirilix.Framework.Util;
 using Mirilix.Apple.Resources;
 using PlatformCommon;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 
 namespace Mac.Common

@@ -8,7 +8,8 @@ using Mirilix;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;
 using CoreGraphics;
 using Foundation;
@@ -168,7 +169,7 @@ namespace Mac.Common
 				return null;
 			}
 
-			IMenuWindow menuWindow=Factory.GetContextMenu();
+			IMenuWindow menuWindow=Redline.Factory.GetContextMenu();
 
 			IMenuItem menuItem=null;
 
@@ -177,7 +178,7 @@ namespace Mac.Common
 				var fileCell=pView as ProjectFileCell;
 
 				// Open
-				menuItem=Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrOpen, null, null, (a,b) => { fileCell.OpenFileAction(); });
+				menuItem=Redline.Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrOpen, null, null, (a,b) => { fileCell.OpenFileAction(); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 
 				var node=fileCell.ItemNode as ProjectFileNode;
@@ -189,12 +190,12 @@ namespace Mac.Common
 					// Open Copy
 					if (viewModel.OpenProjectCopyCommand.CanExecute(fileCell.ItemNode))
 					{
-						menuItem=Factory.GetMenuItem(Resources.StrOpenProjectCopy, null, null, (a,b) => { viewModel.OpenProjectCopyCommand.Execute(fileCell.ItemNode); });
+						menuItem=Redline.Factory.GetMenuItem(Resources.StrOpenProjectCopy, null, null, (a,b) => { viewModel.OpenProjectCopyCommand.Execute(fileCell.ItemNode); });
 						menuWindow.BBMenu.AddMenuItem(menuItem);
 					}
 
 					//Save As
-					menuItem=Factory.GetMenuItem(Resources.StrSaveAsEllipsis, ResourcesMac.SaveAs, null, (a,b) => { fileCell.SaveAsAction(); });
+					menuItem=Redline.Factory.GetMenuItem(Resources.StrSaveAsEllipsis, ResourcesMac.SaveAs, null, (a,b) => { fileCell.SaveAsAction(); });
 					menuWindow.BBMenu.AddMenuItem(menuItem);
 				}
 
@@ -203,7 +204,7 @@ namespace Mac.Common
 				if (!viewModel.Project.Online() && node.IsCheckedOutByMe && !node.IsInConflict)
 				{
 					// Revert Changes
-					menuItem=Factory.GetMenuItem(Resources.StrRevertChanges, null, null, (a,b) =>
+					menuItem=Redline.Factory.GetMenuItem(Resources.StrRevertChanges, null, null, (a,b) =>
 					{
 						var args=new RevertChangesArgs(node);
 						viewModel.RevertChangesCommand.ExecuteAsync(args);
@@ -214,24 +215,24 @@ namespace Mac.Common
 				if (node.IsInConflict || node.IsRogueEdit)
 				{
 					// Discard Changes
-					menuItem=Factory.GetMenuItem(Resources.StrDiscardChanges, ResourcesMac.EditDelete, null, (a,b) => { fileCell.DiscardChangesAction(); });
+					menuItem=Redline.Factory.GetMenuItem(Resources.StrDiscardChanges, ResourcesMac.EditDelete, null, (a,b) => { fileCell.DiscardChangesAction(); });
 					menuWindow.BBMenu.AddMenuItem(menuItem);
 				}
 
 				// This separator is always added, so when the check-in block below also runs two
 				// separators appear back to back.
-				menuWindow.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+				menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 				if (viewModel.Project.Online() && node.IsCheckedOutByMe && !node.IsRogueEdit && !node.IsInConflict && node.CanWrite)
 				{
-					menuWindow.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+					menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 					// Checkin
 					menuItem=fileCell.CreateCheckinFileMenuItem();
 					menuWindow.BBMenu.AddMenuItem(menuItem);
 
 					// Undo Checkout
-					menuItem=Factory.GetMenuItem(Resources.StrUndoCheckOut, ResourcesMac.UndoCheckoutIcon, null, (a,b) => { viewModel.UndoCheckoutFileCommand.Execute(fileCell.ItemNode); });
+					menuItem=Redline.Factory.GetMenuItem(Resources.StrUndoCheckOut, ResourcesMac.UndoCheckoutIcon, null, (a,b) => { viewModel.UndoCheckoutFileCommand.Execute(fileCell.ItemNode); });
 					menuWindow.BBMenu.AddMenuItem(menuItem);
 				}
 
@@ -239,17 +240,17 @@ namespace Mac.Common
 				// be checked in.
 				if (viewModel.Project.Online() && !node.IsCheckedOut() && node.IsRogueEdit && !node.IsInConflict && node.CanWrite)
 				{
-					menuWindow.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+					menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 					// Checkout
-					menuItem=Factory.GetMenuItem(viewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null, (sender,e) => { viewModel.CheckoutFileCommand.Execute(new CheckoutFileArgs(fileCell.ItemNode as ProjectFileNode, () => { fileCell.UpdateStatusIcon(); }, false)); });
+					menuItem=Redline.Factory.GetMenuItem(viewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null, (sender,e) => { viewModel.CheckoutFileCommand.Execute(new CheckoutFileArgs(fileCell.ItemNode as ProjectFileNode, () => { fileCell.UpdateStatusIcon(); }, false)); });
 					menuWindow.BBMenu.AddMenuItem(menuItem);
 				}
 
 				// Properties
 				if (viewModel.Project.FileRepository.GetById(node.ProjectFile.Info.Id) != null)
 				{
-					menuWindow.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+					menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 					menuItem=fileCell.CreatePropertiesMenuItem();
 					menuWindow.BBMenu.AddMenuItem(menuItem);
@@ -267,7 +268,7 @@ namespace Mac.Common
 				return null;
 			}
 
-			IMenuWindow menuWindow=Factory.GetContextMenu();
+			IMenuWindow menuWindow=Redline.Factory.GetContextMenu();
 
 			IMenuItem menuItem=null;
 
@@ -288,48 +289,48 @@ namespace Mac.Common
 			if (viewModel.OpenProjectFileCommand.CanExecute(treeItems))
 			{
 				// Open
-				menuItem=Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrOpen, null, null, (a,b) => { viewModel.OpenProjectFileCommand.Execute(treeItems); });
+				menuItem=Redline.Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrOpen, null, null, (a,b) => { viewModel.OpenProjectFileCommand.Execute(treeItems); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 			}
 
 			// Open Copy
 			if (viewModel.OpenProjectCopyCommand.CanExecute(treeItems))
 			{
-				menuItem=Factory.GetMenuItem(Resources.StrOpenProjectCopy, null, null, (a,b) => { viewModel.OpenProjectCopyCommand.Execute(treeItems); });
+				menuItem=Redline.Factory.GetMenuItem(Resources.StrOpenProjectCopy, null, null, (a,b) => { viewModel.OpenProjectCopyCommand.Execute(treeItems); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 			}
 
-			menuWindow.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			if (viewModel.CheckoutFileCommand.CanExecute(treeItems))
 			{
 				// Checkout
-				menuItem=Factory.GetMenuItem(viewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null, (a,b) => { viewModel.CheckoutFileCommand.Execute(treeItems); });
+				menuItem=Redline.Factory.GetMenuItem(viewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null, (a,b) => { viewModel.CheckoutFileCommand.Execute(treeItems); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 			}
 
 			if (viewModel.CheckinFileCommand.CanExecute(treeItems))
 			{
 				// Checkin
-				menuItem=Factory.GetMenuItem(viewModel.CheckinString, ResourcesMac.CheckinFileIcon, null, (a,b) => { viewModel.CheckinFileCommand.Execute(treeItems); });
+				menuItem=Redline.Factory.GetMenuItem(viewModel.CheckinString, ResourcesMac.CheckinFileIcon, null, (a,b) => { viewModel.CheckinFileCommand.Execute(treeItems); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 			}
 
 			if (viewModel.UndoCheckoutFileCommand.CanExecute(treeItems))
 			{
 				// Undo Checkout
-				menuItem=Factory.GetMenuItem(Resources.StrUndoCheckOut, ResourcesMac.UndoCheckoutIcon, null, (a,b) => { viewModel.UndoCheckoutFileCommand.Execute(treeItems); });
+				menuItem=Redline.Factory.GetMenuItem(Resources.StrUndoCheckOut, ResourcesMac.UndoCheckoutIcon, null, (a,b) => { viewModel.UndoCheckoutFileCommand.Execute(treeItems); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 			}
 
 			if (viewModel.DiscardChangesCommand.CanExecute(treeItems))
 			{
 				// Discard Changes
-				menuItem=Factory.GetMenuItem(Resources.StrDiscardChanges, ResourcesMac.EditDelete, null, (a,b) => { viewModel.DiscardChangesCommand.Execute(treeItems); });
+				menuItem=Redline.Factory.GetMenuItem(Resources.StrDiscardChanges, ResourcesMac.EditDelete, null, (a,b) => { viewModel.DiscardChangesCommand.Execute(treeItems); });
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 			}
 
-			menuWindow.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			return (menuWindow.BBMenu as NativeMenu).Menu;
 		}

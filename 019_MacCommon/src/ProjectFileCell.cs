@@ -16,7 +16,8 @@ using Mirilix.Core.Application.Commands;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Framework.Menu;
 using Mirilix.Framework.Util;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using MacUIControls;
 
 namespace Mac.Common 
@@ -457,7 +458,7 @@ namespace Mac.Common
 
 		public IMenuItem CreateCheckinFileMenuItem()
 		{
-			return Factory.GetMenuItem(ViewModel.CheckinString, ResourcesMac.CheckinFileIcon, null, delegate
+			return Redline.Factory.GetMenuItem(ViewModel.CheckinString, ResourcesMac.CheckinFileIcon, null, delegate
 			{
 				// If ItemNode is not a file node, the args get a null file. The callback refreshes
 				// the status icon and then resets input to the default interaction.
@@ -476,7 +477,7 @@ namespace Mac.Common
 
 		public IMenuItem CreatePropertiesMenuItem()
 		{
-			return Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrProperties, ResourcesMac.Properties, null, delegate
+			return Redline.Factory.GetMenuItem(Mirilix.Apple.Resources.Resources.StrProperties, ResourcesMac.Properties, null, delegate
 			{
 				ShowPropertiesAction();
 			});

@@ -14,7 +14,8 @@ using Mirilix.MacCommon.Properties;
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using Mirilix.Studio.API.Model;
 using Apple = Mirilix.Apple;
@@ -569,7 +570,7 @@ namespace Mac.Common
 
             // The platform menu is built through the shared Factory and unwrapped to an NSMenu at
             // the end.
-            var menuWindow = Factory.GetContextMenu();
+            var menuWindow = Redline.Factory.GetContextMenu();
 
             //Get context menu to display
             if (pView is ProjectFilesHeaderCell)
@@ -626,7 +627,7 @@ namespace Mac.Common
                 return null;
             }
 
-			var menu = Factory.GetContextMenu();
+			var menu = Redline.Factory.GetContextMenu();
 
 
 			IMenuItem newWindow = null;
@@ -649,7 +650,7 @@ namespace Mac.Common
 			//Opens an existing project locally, creating a new window in the process
 			if (viewModel.OpenProjectFileCommand.CanExecute(treeItems))
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrOpen, null, null,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrOpen, null, null,
 					(object a, EventArgs b) =>
 					{
 						viewModel.OpenProjectFileCommand.Execute(treeItems);
@@ -662,7 +663,7 @@ namespace Mac.Common
 			if (viewModel.CheckoutFileCommand.CanExecute(treeItems))
 			{
 				newWindow =
-					Factory.GetMenuItem(viewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null,
+					Redline.Factory.GetMenuItem(viewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null,
 						(object a, EventArgs b) =>
 						{
 							viewModel.CheckoutFileCommand.Execute(treeItems);
@@ -674,7 +675,7 @@ namespace Mac.Common
 			//Checkin the project file
 			if (viewModel.CheckinFileCommand.CanExecute(treeItems))
 			{
-				newWindow = Factory.GetMenuItem(viewModel.CheckinString, ResourcesMac.CheckinFileIcon,
+				newWindow = Redline.Factory.GetMenuItem(viewModel.CheckinString, ResourcesMac.CheckinFileIcon,
 					null,
 					(object a, EventArgs b) =>
 					{
@@ -686,7 +687,7 @@ namespace Mac.Common
             //Undo Checkout the project file
             if (viewModel.UndoCheckoutFileCommand.CanExecute(treeItems))
             {
-                newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrUndoCheckOut, ResourcesMac.UndoCheckoutIcon, null,
+                newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrUndoCheckOut, ResourcesMac.UndoCheckoutIcon, null,
                     (object a, EventArgs b) =>
                     {
                         viewModel.UndoCheckoutFileCommand.Execute(treeItems);
@@ -695,7 +696,7 @@ namespace Mac.Common
             }
 
             //Add the lower separator;
-            menu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+            menu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
             //Checkout project file to new session
             var addToNewSessionList = new List<CheckoutProjectFileToSessionArgs>();
@@ -708,7 +709,7 @@ namespace Mac.Common
 
             if (viewModel.CheckoutProjectFileToSession.CanExecute(addToNewSessionList))
             {
-                newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrAddToNewSessionDotDotDot, 
+                newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrAddToNewSessionDotDotDot, 
                                                 ResourcesMac.SessionsIcon, null, (object a, EventArgs b) =>
                 {
                     viewModel.CheckoutProjectFileToSession.Execute(addToNewSessionList);
@@ -737,7 +738,7 @@ namespace Mac.Common
                     // The template takes the session name and then its public ID.
                     var title = String.Format(Apple.Resources.Resources.StrAddToExistingSessionTemplate,
                                                      sessionName, sessionFileName);
-                    newWindow = Factory.GetMenuItem(title,
+                    newWindow = Redline.Factory.GetMenuItem(title,
                                                     ResourcesMac.StudioSessionIcon, null, (object a, EventArgs b) =>
                     {
                         viewModel.AddToExistingSession.ExecuteAsync(addArgs);
@@ -748,7 +749,7 @@ namespace Mac.Common
             }
 
             //Separator
-            menu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+            menu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
             #region Cut, Copy, Paste, Delete
             // Item and parent-folder pairs for copy and cut, built the same way as in
@@ -763,7 +764,7 @@ namespace Mac.Common
             //Copy
             if (viewModel.CopyItemCommand.CanExecute(pasteArgsList))
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy,
 												_copyShortCut,
 					(object a, EventArgs b) =>
 					{
@@ -774,7 +775,7 @@ namespace Mac.Common
 			//Cut
 			if (viewModel.CutItemCommand.CanExecute(pasteArgsList))
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCut, ResourcesMac.Cut,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCut, ResourcesMac.Cut,
 												_cutShortCut,
 					(object a, EventArgs b) =>
 					{
@@ -787,7 +788,7 @@ namespace Mac.Common
 			//Delete
 			if (viewModel.PresentDeleteItemsDialogCommand.CanExecute(treeItems))
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDelete, ResourcesMac.EditDelete,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDelete, ResourcesMac.EditDelete,
 												_keyShortCut,
 					(object a, EventArgs b) =>
 					{
@@ -827,27 +828,27 @@ namespace Mac.Common
                 // The target folder is given at execution.
                 if(pViewModel.PasteCommand.CanExecute(null))
                 {
-                    pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrPaste, ResourcesMac.EditPaste, 
+                    pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrPaste, ResourcesMac.EditPaste, 
                                                     _pasteShortCut,
                         (object a, EventArgs b) =>
                         {
                             pViewModel.PasteCommand.ExecuteAsync(folder);
                         });
                     pMenu.BBMenu.AddMenuItem(newWindow);
-                    pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+                    pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
                 }
 			}
 
 			//download project copy
-			newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
+			newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
 				(object a, EventArgs b) =>
 				{
 					// Null asks for a copy of the whole project, not of one folder or file.
 					pViewModel.PresentDownloadCopyDialogCommand.Execute(null);
 				});
 			pMenu.BBMenu.AddMenuItem(newWindow);
-			pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			//show checkout review
             if (pViewModel.PresentCheckoutReviewDialogCommandCanExecute(null))
@@ -860,10 +861,10 @@ namespace Mac.Common
 			}
 
             //Add lower separator
-            pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+            pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			//Refresh
-			newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRefresh, ResourcesMac.RefreshIcon,
+			newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRefresh, ResourcesMac.RefreshIcon,
 											_refreshShortCut,
 				(object a, EventArgs b) =>
 				{
@@ -902,21 +903,21 @@ namespace Mac.Common
 			}
 
 			//Separator
-			pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			//Download copy
-			newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
+			newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
 				(object a, EventArgs b) =>
 				{
 					pViewModel.PresentDownloadCopyDialogCommand.Execute(pFolderCell.ItemNode as ProjectFolderNode);
 				});
 			pMenu.BBMenu.AddMenuItem(newWindow);
-			pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			//Rename Operation
 			if ((pFolderCell.ItemNode as ProjectFolderNode).CanRename)
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRenameEllipsis, null, null,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRenameEllipsis, null, null,
 					(object a, EventArgs b) =>
 					{
 						pViewModel.PresentRenameDialogCommand.Execute(pFolderCell.ItemNode as ProjectFolderNode);
@@ -927,7 +928,7 @@ namespace Mac.Common
 			//Cut
 			if ((pFolderCell.ItemNode as ProjectFolderNode).CanDelete)
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCut, ResourcesMac.Cut,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCut, ResourcesMac.Cut,
                                                 _cutShortCut, 
 					(object a, EventArgs b) =>
 					{
@@ -940,7 +941,7 @@ namespace Mac.Common
 			//Copy + Paste
 			if ((pFolderCell.ItemNode as ProjectFolderNode).CanWrite)
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy, _copyShortCut,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy, _copyShortCut,
 					(s, e) =>
 					{
                         var pasteArgs = new PasteArgs(pFolderCell.ParentFolder, pFolderCell.ItemNode);
@@ -949,7 +950,7 @@ namespace Mac.Common
                 pMenu.BBMenu.AddMenuItem(newWindow);
                 if(pViewModel.PasteCommand.CanExecute(null))
                 {
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrPaste, ResourcesMac.EditPaste, _pasteShortCut, 
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrPaste, ResourcesMac.EditPaste, _pasteShortCut, 
                                                     (s, e) =>
                         {
                             pViewModel.PasteCommand.ExecuteAsync(pFolderCell.ItemNode);
@@ -961,7 +962,7 @@ namespace Mac.Common
             //Delete
 			if ((pFolderCell.ItemNode as ProjectFolderNode).CanDelete)
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDelete, ResourcesMac.EditDelete,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDelete, ResourcesMac.EditDelete,
 												_keyShortCut,
 					(object sender, EventArgs e) =>
 					{
@@ -971,7 +972,7 @@ namespace Mac.Common
 			}
 
 			//Separator
-			pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 
 			//Show checkout review
@@ -985,7 +986,7 @@ namespace Mac.Common
 			}
 
 			//Properties
-			newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrProperties, ResourcesMac.Properties,
+			newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrProperties, ResourcesMac.Properties,
 			                                     null, (object a, EventArgs b) =>
 			{
 				ProjectFileTreeViewItem node = pFolderCell.ItemNode;
@@ -1005,7 +1006,7 @@ namespace Mac.Common
 			IMenuItem newWindow = null;
 
             //Properties
-            newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrProperties, ResourcesMac.Properties,
+            newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrProperties, ResourcesMac.Properties,
                                                  null, (object a, EventArgs b) =>
             {
                 ProjectFileTreeViewItem node = pFolderCell.ItemNode;
@@ -1031,7 +1032,7 @@ namespace Mac.Common
 			var node = (pFileCell.ItemNode as ProjectFileNode);
 			var file = node.ProjectFile;
 			//Opens could be clicking on the cell.
-			newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrOpen, null, null,
+			newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrOpen, null, null,
 				(object a, EventArgs b) =>
 				{
 					pFileCell.OpenFileAction();
@@ -1045,7 +1046,7 @@ namespace Mac.Common
 				// Open Project Copy appears only if the project copy file exists on disk.
 				if (File.Exists(pcPath) && pViewModel.OpenProjectCopyCommand.CanExecute(pFileCell.ItemNode))
 				{
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrOpenProjectCopy, null, null,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrOpenProjectCopy, null, null,
 						(object a, EventArgs b) =>
 						{
 							pViewModel.OpenProjectCopyCommand.Execute(pFileCell.ItemNode);
@@ -1054,7 +1055,7 @@ namespace Mac.Common
 				}
 
 				//Download project copy
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
 					(object a, EventArgs b) =>
 					{
 						pViewModel.PresentDownloadCopyDialogCommand.Execute(pFileCell.ItemNode);
@@ -1063,12 +1064,12 @@ namespace Mac.Common
 
 
 				//Second segment: Copy project copy/Revert Changes
-                pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+                pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 				//Revoke Checkout
 				if (pViewModel.RevokeCheckoutCommand.CanExecute(node))
 				{
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRevokeCheckout,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRevokeCheckout,
 													ResourcesMac.UndoCheckoutIcon,
 													null,
 						(object a, EventArgs b) =>
@@ -1082,7 +1083,7 @@ namespace Mac.Common
 				//See if file is in conflict
 				if ((pFileCell.ItemNode as ProjectFileNode).IsInConflict)
 				{
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDiscardChanges,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDiscardChanges,
 					                                ResourcesMac.EditDelete, null, (object a, EventArgs b) => {
 						pFileCell.DiscardChangesAction();
 					});
@@ -1102,7 +1103,7 @@ namespace Mac.Common
 
 
 					//Update server copy
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrUpdateServerCopy,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrUpdateServerCopy,
 					                                ResourcesMac.UpdateServerCopyIcon, null, 
 						(object a, EventArgs b) =>
 						{
@@ -1112,7 +1113,7 @@ namespace Mac.Common
 
 
 					//Undo checkout
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrUndoCheckOut,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrUndoCheckOut,
 					                                ResourcesMac.UndoCheckoutIcon, null, 
 						(object a, EventArgs b) =>
 						{
@@ -1122,7 +1123,7 @@ namespace Mac.Common
 
 
 					//Replace file
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
 					                                ResourcesMac.ReplaceFileIcon, null, 
 						(object a, EventArgs b) =>
 						{
@@ -1132,7 +1133,7 @@ namespace Mac.Common
 
 
 					//Revert changes
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRevertChanges,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRevertChanges,
 						null, null, 
 						(object a, EventArgs b) =>
 						{
@@ -1145,7 +1146,7 @@ namespace Mac.Common
 					//Copy
                     if (pFileCell.ParentFolder.CanWrite && !node.IsOpen)
 					{
-						newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy, _copyShortCut,
+						newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy, _copyShortCut,
 							(s, e) =>
 							{
 								var pasteArgs = new PasteArgs(pFileCell.ParentFolder, pFileCell.ItemNode);
@@ -1166,11 +1167,11 @@ namespace Mac.Common
                     pMenu.BBMenu.AddMenuItem(newWindow);
 				}
 
-				pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+				pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 
 				//Download copy
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDownloadCopy, null, null,
 					(object a, EventArgs b) =>
 					{
 						pViewModel.PresentDownloadCopyDialogCommand.Execute(pFileCell.ItemNode);
@@ -1181,7 +1182,7 @@ namespace Mac.Common
 				//Open project copy
 				var pcPath = await ((pFileCell.ItemNode as ProjectFileNode).ProjectFile.GetProjectCopyPath());
 				if (File.Exists(pcPath) && pViewModel.OpenProjectCopyCommand.CanExecute(pFileCell.ItemNode)) {
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrOpenProjectCopy, null, null,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrOpenProjectCopy, null, null,
 						(object a, EventArgs b) =>
 						{
 							pViewModel.OpenProjectCopyCommand.Execute(pFileCell.ItemNode);
@@ -1191,7 +1192,7 @@ namespace Mac.Common
 
 
 				//This operation includes rename, cut, copy, delete
-				pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+				pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
                 // Files with a rogue edit or a conflict offer no rename, cut, copy or delete until
                 // they are resolved.
                 bool enableManagementOps = !node.IsRogueEdit && !node.IsInConflict;
@@ -1203,7 +1204,7 @@ namespace Mac.Common
                     bool isOpen = await pViewModel.IsFileOpen(pFileCell.ItemNode as ProjectFileNode);
                     if (!isOpen && !(pFileCell.ItemNode as ProjectFileNode).IsCheckedOut())
 					{
-    					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRenameEllipsis, null, null,
+    					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRenameEllipsis, null, null,
 				    		(object a, EventArgs b) =>
 					    	{
 						    	pViewModel.PresentRenameDialogCommand.Execute(pFileCell.ItemNode);
@@ -1215,7 +1216,7 @@ namespace Mac.Common
                 // Cut checks delete rights on the parent, because the file leaves that folder.
                 if (enableManagementOps && pFileCell.ParentFolder.CanDelete && !node.IsOpen && node.IsAvailable){
 					//Cut
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCut, ResourcesMac.Cut, 
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCut, ResourcesMac.Cut, 
                                                     _cutShortCut,
 						(object a, EventArgs b) =>
 						{
@@ -1227,7 +1228,7 @@ namespace Mac.Common
 
 				if (enableManagementOps &&pFileCell.ParentFolder.CanWrite && !node.IsOpen && node.IsAvailable){
 					//Copy
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy, 
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrCopy, ResourcesMac.Copy, 
                                                     _copyShortCut,
 						(object a, EventArgs b) =>
 						{
@@ -1240,7 +1241,7 @@ namespace Mac.Common
 				//Delete
 				if (enableManagementOps && pFileCell.ItemNode.CanDelete && !node.IsOpen && node.IsAvailable)
 				{
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDelete, ResourcesMac.EditDelete,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDelete, ResourcesMac.EditDelete,
 					                                _keyShortCut,
 						(object a, EventArgs b) =>
 						{
@@ -1252,7 +1253,7 @@ namespace Mac.Common
 				//Replace File
                 if (node.IsRogueEdit)
 				{
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
 					                                ResourcesMac.ReplaceFileIcon, null, 
 						(object a, EventArgs b) =>
 						{
@@ -1263,7 +1264,7 @@ namespace Mac.Common
 
 				//Discard Local Changes
 				if(node.IsRogueEdit || node.IsInConflict){
-					newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDiscardChanges,
+					newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDiscardChanges,
 					                                ResourcesMac.EditDelete, null, (object a, EventArgs b) => {
 						pFileCell.DiscardChangesAction();
 					});
@@ -1275,9 +1276,9 @@ namespace Mac.Common
 				//Checkout project file to new session
 				if (pViewModel.CheckoutProjectFileToSession.CanExecute(checkoutToSessionArgs))
 				{
-                    pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+                    pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrAddToNewSessionDotDotDot,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrAddToNewSessionDotDotDot,
 			                                        ResourcesMac.SessionsIcon, null, (object a, EventArgs b) =>
 					{
 						pViewModel.CheckoutProjectFileToSession.ExecuteAsync(checkoutToSessionArgs);
@@ -1297,7 +1298,7 @@ namespace Mac.Common
 						var sessionId = session.PublicID;
 						var title = String.Format(Apple.Resources.Resources.StrAddToExistingSessionTemplate,
 																									sessionName, sessionId);
-						newWindow = Factory.GetMenuItem(title, ResourcesMac.StudioSessionIcon, null,
+						newWindow = Redline.Factory.GetMenuItem(title, ResourcesMac.StudioSessionIcon, null,
 							(object a, EventArgs b) =>
 							{
 								pViewModel.AddToExistingSession.ExecuteAsync(addArgs);
@@ -1310,7 +1311,7 @@ namespace Mac.Common
 				//If in session, join the current session and revoke checkout (move to local)
 				if (node.InSession)
 				{
-					pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+					pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 
 
@@ -1319,7 +1320,7 @@ namespace Mac.Common
 					var sessionId = node.ProjectFile.Info.SessionId.Value;
 					var title = String.Format(Apple.Resources.Resources.StrJoinExistingSessionTemplate,
 																																						  sessionName, sessionId);
-					newWindow = Factory.GetMenuItem(title,
+					newWindow = Redline.Factory.GetMenuItem(title,
 						ResourcesMac.StudioSessionIcon, null,
 						(object a, EventArgs b) =>
 						{
@@ -1330,7 +1331,7 @@ namespace Mac.Common
                     if(pViewModel.RevokeCheckoutCommand.CanExecute(node))
                     {
                         //Revoke Checkout
-                        newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRevokeCheckout, 
+                        newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRevokeCheckout, 
                                                         ResourcesMac.UndoCheckoutIcon, null,
                                         (object a, EventArgs b) =>
                                         {
@@ -1342,11 +1343,11 @@ namespace Mac.Common
 			}
 
 			//Sharing
-			pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 			//Share links
 			if (pViewModel.PresentShareLinkDialogCommandCanExecute(file))
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrShareLinkEllipsis,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrShareLinkEllipsis,
 				                                ResourcesMac.ShareLinkIcon, null, (object a, EventArgs b) =>
 				    {
 					    pViewModel.PresentShareLinkDialogCommand.Execute(pFileCell.ItemNode);
@@ -1357,7 +1358,7 @@ namespace Mac.Common
 			//Revision history
 			if (pViewModel.PresentFileRevisionHistoryDialogCommandCanExecute(pFileCell.ItemNode))
 			{
-				newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRevisionHistory,
+				newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRevisionHistory,
 				                                ResourcesMac.RevisionHistoryIcon, null,
 					(object sender, EventArgs e) =>
 					{
@@ -1391,7 +1392,7 @@ namespace Mac.Common
             if(hasWorkingCopy)
             {
                 //Open the local file
-                newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrOpen, null, null,
+                newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrOpen, null, null,
                     (object a, EventArgs b) =>
                     {
                         pFileCell.OpenFileAction();
@@ -1402,7 +1403,7 @@ namespace Mac.Common
                 var pcPath = await ((pFileCell.ItemNode as ProjectFileNode).ProjectFile.GetProjectCopyPath());
                 if (File.Exists(pcPath) && pViewModel.OpenProjectCopyCommand.CanExecute(pFileCell.ItemNode))
                 {
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrOpenProjectCopy, null, null,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrOpenProjectCopy, null, null,
                         (object a, EventArgs b) =>
                         {
                             pViewModel.OpenProjectCopyCommand.Execute(pFileCell.ItemNode);
@@ -1414,10 +1415,10 @@ namespace Mac.Common
                 // writable parent.
                 if(!fileNode.IsInConflict && fileNode.IsCheckedOutByMe && pFileCell.ParentFolder.CanWrite){
 
-                    pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+                    pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
                     //Replace file
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
                                                     ResourcesMac.ReplaceFileIcon, null,
                         (object a, EventArgs b) =>
                         {
@@ -1426,7 +1427,7 @@ namespace Mac.Common
                     pMenu.BBMenu.AddMenuItem(newWindow);
 
                     //Revert changes
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrRevertChanges, null, null,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrRevertChanges, null, null,
                         (object a, EventArgs b) =>
                         {
                             var osArgs = new RevertChangesArgs(pFileCell.ItemNode as ProjectFileNode);
@@ -1436,12 +1437,12 @@ namespace Mac.Common
                 }
 
                 //Separator
-                pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+                pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
                 // For a checked-out file with a rogue edit, Replace File appears a second time
                 // below.
                 if (fileNode.IsRogueEdit){
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrReplaceFile,
                                                     ResourcesMac.ReplaceFileIcon, null,
                         (object a, EventArgs b) =>
                         {
@@ -1452,7 +1453,7 @@ namespace Mac.Common
 
                 //Discard Local Changes
                 if(fileNode.IsRogueEdit || fileNode.IsInConflict){
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrDiscardChanges,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrDiscardChanges,
                                                     ResourcesMac.EditDelete, null, (object a, EventArgs b) => {
                         pFileCell.DiscardChangesAction();
                     });
@@ -1460,7 +1461,7 @@ namespace Mac.Common
                 }
                 else if(pFileCell.CanExecuteRogueEditAction)
                 {
-                    newWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrEditOffline,
+                    newWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrEditOffline,
                                     ResourcesMac.RogueEditIcon, null, 
                         (object a, EventArgs b) =>
                         {
@@ -1471,8 +1472,8 @@ namespace Mac.Common
             }
 
             //Properties
-            pMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
-            var pNewWindow = Factory.GetMenuItem(Apple.Resources.Resources.StrProperties, ResourcesMac.Properties, null, (object a, EventArgs b) =>
+            pMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
+            var pNewWindow = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrProperties, ResourcesMac.Properties, null, (object a, EventArgs b) =>
             {
                 //Open the right local/session properties menu
                 PropertiesArgs popups;
@@ -1493,7 +1494,7 @@ namespace Mac.Common
 
         private IMenuItem CreateNewFolderMenuItem(StudioProjectViewModel viewModel, ProjectFolderNode pParentFolder)
 		{
-			var menuItem = Factory.GetMenuItem(Apple.Resources.Resources.StrNewFolderEllipsis, ResourcesMac.AddFolderIcon, null,
+			var menuItem = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrNewFolderEllipsis, ResourcesMac.AddFolderIcon, null,
 					(object sender, EventArgs e) =>
 					{
 						viewModel.PresentAddFolderDialogCommand.Execute(pParentFolder);
@@ -1504,7 +1505,7 @@ namespace Mac.Common
 
         private IMenuItem CreateUploadFilesMenuItem(StudioProjectViewModel viewModel, ProjectFolderNode pParentFolder)
 		{
-			var menuItem = Factory.GetMenuItem(Apple.Resources.Resources.StrUploadFilesEllipsis, ResourcesMac.UploadFilesIcon, null,
+			var menuItem = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrUploadFilesEllipsis, ResourcesMac.UploadFilesIcon, null,
 				(object sender, EventArgs e) =>
 				{
 					viewModel.PresentUploadFilesDialogCommand.Execute(pParentFolder);
@@ -1515,7 +1516,7 @@ namespace Mac.Common
 
         private IMenuItem CreateUploadFolderMenuItem(StudioProjectViewModel viewModel, ProjectFolderNode pParentFolder)
 		{
-			var menuItem = Factory.GetMenuItem(Apple.Resources.Resources.StrUploadFolderEllipsis, ResourcesMac.UploadFolderIcon, null,
+			var menuItem = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrUploadFolderEllipsis, ResourcesMac.UploadFolderIcon, null,
 					(object sender, EventArgs e) =>
 					{
 						viewModel.PresentUploadFolderDialogCommand.Execute(pParentFolder);
@@ -1526,7 +1527,7 @@ namespace Mac.Common
 
         private IMenuItem CreateCheckoutFileMenuItem(StudioProjectViewModel pViewModel, ProjectFileCell pCell)
         {
-            var menuItem = Factory.GetMenuItem(pViewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null, 
+            var menuItem = Redline.Factory.GetMenuItem(pViewModel.CheckoutString, ResourcesMac.CheckoutFileIcon, null, 
 				(object sender, EventArgs e) =>
 				{
                     // The callback runs when checkout finishes, so only this cell's status icon is
@@ -1544,7 +1545,7 @@ namespace Mac.Common
 
         private IMenuItem CreateCheckoutReviewMenuItem(StudioProjectViewModel pViewModel, ProjectFileCell pCell)
         {
-            var menuItem = Factory.GetMenuItem(Apple.Resources.Resources.StrShowCheckoutReviewEllipsis, 
+            var menuItem = Redline.Factory.GetMenuItem(Apple.Resources.Resources.StrShowCheckoutReviewEllipsis, 
                                                null, null, 
                 (object sender, EventArgs e) =>
                 {

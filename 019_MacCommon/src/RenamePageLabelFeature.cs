@@ -5,9 +5,9 @@ using Mac.Common.Application;
 using Mac.Common.Docks.Thumbnails;
 using Mac.Common.Tools;
 using Mac.Common.User;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Security;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {
@@ -24,7 +24,7 @@ namespace Mac.Common
 		{
 			// Expects a tab registered as "Thumbnails" that is a ThumbnailTab; a missing tab or
 			// another type makes thumbTab null, and the next call throws.
-			var thumbTab = DockTabs["Thumbnails"] as ThumbnailTab;
+			var thumbTab = Redline.Core.DockTabs["Thumbnails"] as ThumbnailTab;
 			thumbTab.RenameActivePage();
 		}
 

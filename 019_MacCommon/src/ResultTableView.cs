@@ -1,7 +1,8 @@
 using AppKit;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
@@ -41,11 +42,11 @@ namespace Mac.Common
                 // selection.
                 this.SelectRow(row, false);
                 APDFSearchResult searchResult = m_oSearchTab.SearchResults[row].SearchResult;
-                m_oContextMenu = Factory.GetContextMenu();
+                m_oContextMenu = Redline.Factory.GetContextMenu();
                 string str = searchResult.ResultString;
                 IMenuItem str2;
                 List<IMenuItem> list = new List<IMenuItem>();
-                str2 = Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddBookmark, ResourcesMac.AddBookmark, null, delegate
+                str2 = Redline.Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddBookmark, ResourcesMac.AddBookmark, null, delegate
                {
                    // Each action re-checks the target document at click time, because it may have
                    // closed after the menu opened.
@@ -63,7 +64,7 @@ namespace Mac.Common
                    bookmarksTab.ShowTab();
                });
                 list.Add(str2);
-                str2 = Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddHyperlink, ResourcesMac.Hyperlink, null, delegate
+                str2 = Redline.Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddHyperlink, ResourcesMac.Hyperlink, null, delegate
                 {
                     var ctx = getContext();
                     if (ctx == null)
@@ -76,7 +77,7 @@ namespace Mac.Common
                     addLinkPolicyMac.CreateHyperlinkFromBounds(bBRectangleF);
                 });
                 list.Add(str2);
-                list.Add(Factory.GetMenuSeparator());
+                list.Add(Redline.Factory.GetMenuSeparator());
                 str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrHighlight, ResourcesMac.TextHighlight, AnnotationTypeEnu.AnnotationTypeHighlight);
                 list.Add(str2);
                 str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrUnderline, ResourcesMac.TextUnderline, AnnotationTypeEnu.AnnotationTypeUnderline);
@@ -106,7 +107,7 @@ namespace Mac.Common
 
         private IMenuItem createAnnotationMenuItem(string label, string image, AnnotationTypeEnu annotEnum)
         {
-            IMenuItem menuItem = Factory.GetMenuItem(label, image, null, delegate
+            IMenuItem menuItem = Redline.Factory.GetMenuItem(label, image, null, delegate
             {
                 var ctx = getContext();
                 if (ctx == null)

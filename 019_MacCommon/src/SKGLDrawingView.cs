@@ -13,7 +13,6 @@ using Mirilix.Core.PDFGraphicsSkia;
 using Mirilix.Core.PDFGraphicsSkia.Dependencies;
 using Mirilix.Core.PDFGraphicsSkia.Types;
 using Mirilix.Core.Utilities.Graphics;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework;

@@ -5,7 +5,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Apple.PDF;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics.Rendering;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Mirilix.Apple.Resources;
 using Resources = Mirilix.Apple.Resources.Resources;
 using Mirilix.Core.Utils;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using ElriLio.UIControls;
 using Mirilix.PDF;

@@ -11,7 +11,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Localization.Properties;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.Studio.Client.SDK.Sessions;
 using CoreGraphics;
@@ -918,7 +919,7 @@ namespace Mac.Common
                     return null;
                 }
 
-                IMenuWindow sender = Factory.GetContextMenu();
+                IMenuWindow sender = Redline.Factory.GetContextMenu();
                 IMenuItem menu = null;
 
                 if(viewModel.CheckinFromSessionCommand.CanExecute(pDocumentCell.Document))

@@ -9,7 +9,7 @@ using Mirilix.Framework.Util;
 using Mirilix.PDF.Util;
 using Mirilix.MacCommon.Properties;
 using static Mirilix.PDF.Documents;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using PlatformCommon.Localization;
 
 namespace Mac.Common

@@ -4,7 +4,8 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using CoreGraphics;
 using Mac.Common;
 using Mac.Common.ToolStrip;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using Mirilix.Core.PDF;
 using Mirilix.MacCommon.Properties;
@@ -57,9 +58,9 @@ namespace Mac.Common
 			{
 				SortButton = new ToolStripButtonDropDown(ResourcesMac.DateSortIcon, Resources.StrByDate, null);
 				SortButton.ImageFrame = new CGRect(0f, 0f, 20f, 20f);
-				SortButton.AddMenuItem(Factory.GetMenuItem(Resources.StrByDate, ResourcesMac.DateSortIcon, null, DateSort));
-				SortButton.AddMenuItem(Factory.GetMenuItem(Resources.StrByName, ResourcesMac.AlphabeticSortIcon, null, AlphabeticSort));
-				SortButton.AddMenuItem(Factory.GetMenuItem(Resources.StrByID, ResourcesMac.HistorySortIcon, null, HistorySort));
+				SortButton.AddMenuItem(Redline.Factory.GetMenuItem(Resources.StrByDate, ResourcesMac.DateSortIcon, null, DateSort));
+				SortButton.AddMenuItem(Redline.Factory.GetMenuItem(Resources.StrByName, ResourcesMac.AlphabeticSortIcon, null, AlphabeticSort));
+				SortButton.AddMenuItem(Redline.Factory.GetMenuItem(Resources.StrByID, ResourcesMac.HistorySortIcon, null, HistorySort));
 				SortButton.TranslatesAutoresizingMaskIntoConstraints = false;
 				SortButton.DrawArrow = false;
 			}

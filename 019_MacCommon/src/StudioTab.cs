@@ -8,7 +8,8 @@ using Mirilix.Core.Application.ViewModels;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Framework.Menu;
 using AppKit;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
 using CoreGraphics;
@@ -162,8 +163,8 @@ namespace Mac.Common
 			_serverDropdown.RemoveAllItems();
 			_serverDropdown.Title = ViewModel.ServerManager.Active.ServerURL;
 			PopulateServerDropdown();
-			_serverDropdown.AddMenuItem(Factory.GetMenuSeparator());
-			_serverDropdown.AddMenuItem(Factory.GetMenuItem(Resources.StrManageServers, string.Empty, null, ManageServers));
+			_serverDropdown.AddMenuItem(Redline.Factory.GetMenuSeparator());
+			_serverDropdown.AddMenuItem(Redline.Factory.GetMenuItem(Resources.StrManageServers, string.Empty, null, ManageServers));
 		}
 
 		private void PopulateServerDropdown()
@@ -173,7 +174,7 @@ namespace Mac.Common
 
 			foreach (var server in servers)
 			{
-				IMenuItem menuItem = Factory.GetMenuItem(server.ServerURL, string.Empty, null, 
+				IMenuItem menuItem = Redline.Factory.GetMenuItem(server.ServerURL, string.Empty, null, 
 					(_, __) => { ServerClicked(server); });
 
 				// The active server stays listed but disabled, so it cannot be chosen again.
@@ -238,7 +239,7 @@ namespace Mac.Common
 
 			if (ViewModel.LogoutCommand.CanExecute(null))
 			{
-				_loginButton.AddMenuItem(Factory.GetMenuSeparator());
+				_loginButton.AddMenuItem(Redline.Factory.GetMenuSeparator());
 				_loginButton.AddMenuItem(Resources.StrSignOut, ResourcesMac.LeaveSession, Logout, false);
 			}
 		}

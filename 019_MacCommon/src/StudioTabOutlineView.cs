@@ -5,7 +5,8 @@ using Mirilix.Core.Localization.Properties;
 using Mirilix.Framework.Menu;
 using ValviDor.ViewModel.Core.Studio;
 using CoreGraphics;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;
 
 namespace Mac.Common
@@ -53,7 +54,7 @@ namespace Mac.Common
         private NSMenu GetContextMenu(ProjectItemCell pCell)
         {
             DockTabStudioItemProjectViewModel project = pCell.ViewModel;
-            IMenuWindow window = Factory.GetContextMenu();
+            IMenuWindow window = Redline.Factory.GetContextMenu();
             IMenuItem openMenuItem = new NativeMenuItem(Resources.StrOpenProject, null, (a, b) => _tabViewModel.ProjectItemOpenCommand.Execute(project));
             IMenuItem copyProjectIdMenuItem = new NativeMenuItem(Resources.StrCopyProjectID, null, (a, b) => _tabViewModel.CopyProjectIdCommand.Execute(project));
             IMenuItem forgetMenuItem = new NativeMenuItem(Resources.StrRemoveFromList, null, (a, b) => _tabViewModel.ForgetProjectCommand.Execute(project));
@@ -84,7 +85,7 @@ namespace Mac.Common
         private NSMenu GetContextMenu(SessionItemCell pSessionCell)
         {
             DockTabStudioItemSessionViewModel session = pSessionCell.ViewModel;
-            IMenuWindow window = Factory.GetContextMenu();
+            IMenuWindow window = Redline.Factory.GetContextMenu();
             IMenuItem openMenuItem = new NativeMenuItem(Resources.StrOpenSession, null, (a, b) => _tabViewModel.SessionItemOpenCommand.Execute(session));
             IMenuItem copySessionIdMenuItem = new NativeMenuItem(Resources.StrCopySessionID, null, (a, b) => _tabViewModel.CopySessionIdCommand.Execute(session));
             IMenuItem copySessionInviteMenuItem = new NativeMenuItem(Resources.StrCopySessionInvite, null, (a, b) => _tabViewModel.CopySessionInviteCommand.Execute(session))

@@ -11,7 +11,6 @@ using Mirilix.Core.Application.Registration.Features;
 using Mirilix.Core.PDF.User;
 using Mirilix.Designer.Core;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.MacCommon.Framework;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;

@@ -10,7 +10,7 @@ using Mirilix.Core.Graphics;
 
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 using Framework.Redline.Settings;
 using static Mirilix.PDF.Adapter.Adapters;

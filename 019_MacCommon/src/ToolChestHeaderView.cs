@@ -3,7 +3,8 @@ using Foundation;
 using MacUIControls;
 using Mac.Common.Tabs;
 using Mac.Common.Application;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mac.Common.ToolStrip;
 using PlatformCommon.ToolChest;
 using Mirilix.Apple.Resources;
@@ -97,11 +98,11 @@ namespace Mac.Common
             // preferences and mode.
             m_oOptionsDropDown.RemoveAllItems();
 
-            var menuHide = Factory.GetMenuItem(Resources.StrHide, string.Empty, null, HideToolSet);
+            var menuHide = Redline.Factory.GetMenuItem(Resources.StrHide, string.Empty, null, HideToolSet);
 
             if (m_oToolSet is ToolSetRecents)
             {
-                var menuTogglePropertiesMode = Factory.GetMenuItem(Resources.StrPropertiesMode, string.Empty, null,
+                var menuTogglePropertiesMode = Redline.Factory.GetMenuItem(Resources.StrPropertiesMode, string.Empty, null,
                     (send, evt)=>
                     {
                         APreferences.Keg.ToolSetRecentsProperiesMode = !APreferences.Keg.ToolSetRecentsProperiesMode;
@@ -113,7 +114,7 @@ namespace Mac.Common
                 m_oOptionsDropDown.AddMenuItem(menuTogglePropertiesMode);
                 m_oOptionsDropDown.AddMenuItem(CreateMaxRecentsItem());
 
-                var menuClearRecents = Factory.GetMenuItem(Resources.StrToolChestClearRecents, ResourcesMac.MarkupListClearFilter, null,
+                var menuClearRecents = Redline.Factory.GetMenuItem(Resources.StrToolChestClearRecents, ResourcesMac.MarkupListClearFilter, null,
                     (send, evt) =>
                     {
                         AApplicationMac.Core.ToolChest.ClearRecents();
@@ -125,14 +126,14 @@ namespace Mac.Common
             }
             else
             {
-                var menuSymbolMode = Factory.GetMenuItem(Resources.StrToolChestSymbol, ResourcesMac.ToolChestSymbolMode, null, SetSymbolMode);
+                var menuSymbolMode = Redline.Factory.GetMenuItem(Resources.StrToolChestSymbol, ResourcesMac.ToolChestSymbolMode, null, SetSymbolMode);
                 // Each mode item is enabled only when the set is in the other mode.
                 menuSymbolMode.Enabled = m_oToolSet.DetailsMode;
 
-                var menuDetailsMode = Factory.GetMenuItem(Resources.StrToolChestDetail, ResourcesMac.ToolChestDetailsMode, null, SetDetailsMode);
+                var menuDetailsMode = Redline.Factory.GetMenuItem(Resources.StrToolChestDetail, ResourcesMac.ToolChestDetailsMode, null, SetDetailsMode);
                 menuDetailsMode.Enabled = !m_oToolSet.DetailsMode;
 
-                var menuExportToolSet = Factory.GetMenuItem(Resources.StrFeatureExport, ResourcesMac.MarkupListExport, null, ExportToolSet);
+                var menuExportToolSet = Redline.Factory.GetMenuItem(Resources.StrFeatureExport, ResourcesMac.MarkupListExport, null, ExportToolSet);
 
                 m_oOptionsDropDown.AddMenuItem(menuSymbolMode);
                 m_oOptionsDropDown.AddMenuItem(menuDetailsMode);
@@ -144,7 +145,7 @@ namespace Mac.Common
 
         private IMenuItem CreateMaxRecentsItem()
         {
-            var menuMaxRecents = Factory.GetMenuItem(Resources.StrMaxRecents, string.Empty, null, null);
+            var menuMaxRecents = Redline.Factory.GetMenuItem(Resources.StrMaxRecents, string.Empty, null, null);
 
             menuMaxRecents.AddSubItem(this.CreateMaxRecentSubItem(12));
             menuMaxRecents.AddSubItem(this.CreateMaxRecentSubItem(18));
@@ -156,7 +157,7 @@ namespace Mac.Common
 
         private IMenuItem CreateMaxRecentSubItem(int pMaxRecent)
         {
-            var menuMaxRecent = Factory.GetMenuItem(pMaxRecent.ToString(), string.Empty, null, 
+            var menuMaxRecent = Redline.Factory.GetMenuItem(pMaxRecent.ToString(), string.Empty, null, 
                 (sender, e) =>
                 {
                     // The new limit is stored first so RemoveExtraItems trims the recents to that

@@ -7,7 +7,6 @@ using Xamarin.Sparkle;
 using Mirilix.Core.Application.Legacy;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
-using static Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Views;
 using ValviDor.ViewModel.ToolChest;
@@ -33,6 +32,7 @@ using MacCommon;
 using PlatformCommon.Localization;
 using ValviDor.ViewModel.Resources;
 using Mirilix.ComponentModel;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
 {
@@ -105,7 +105,7 @@ namespace Mac.Common
                 AnnotationMarkup annotationMarkup = pAnnotation as AnnotationMarkup;
                 // Changes queued in a batch, temporary documents, plain replies and text markups
                 // are never added to the recents.
-                if (BatchAnnotationManager.AnyQueing || annotationMarkup == null || 
+                if (Redline.Core.BatchAnnotationManager.AnyQueing || annotationMarkup == null || 
                         annotationMarkup.Document.IsTemp ||
                         (annotationMarkup.InReplyTo != null && !annotationMarkup.IsGrouped) ||
                         annotationMarkup.IsTextMarkup)
@@ -123,7 +123,7 @@ namespace Mac.Common
         {
             try
             {
-                if (!BatchAnnotationManager.AnyQueing && pAnnotation != null && !m_bUpdating)
+                if (!Redline.Core.BatchAnnotationManager.AnyQueing && pAnnotation != null && !m_bUpdating)
                 {
                     try
                     {

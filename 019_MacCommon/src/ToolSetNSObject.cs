@@ -5,7 +5,7 @@ using Mirilix.Core.Graphics;
 using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using CoreGraphics;
 using CoreAnimation;

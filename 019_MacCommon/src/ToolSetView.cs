@@ -11,7 +11,8 @@ using Mirilix.Types.Core.General;
 using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Apple.Resources;
 using Mirilix.MacCommon.Properties;
 using SelleTro.Framework;
@@ -343,14 +344,14 @@ namespace Mac.Common
 
         private NSMenu BuildToolChestItemMenu(ToolChestItem pItem)
         {
-            var oMenu = Factory.GetContextMenu();
+            var oMenu = Redline.Factory.GetContextMenu();
 
             // Reset Sequence
             var oResetSequence = AApplicationMac.Core.FeatureManager["ResetSequence"]
                 .BuildMenuItemAllowInvisible();
 
             // Delete
-            var oMenuItemDelete = Factory.GetMenuItem(
+            var oMenuItemDelete = Redline.Factory.GetMenuItem(
                 Resources.StrFeatureDelete,
                 ResourcesMac.ToolChestDelete,
                 null,
@@ -362,7 +363,7 @@ namespace Mac.Common
             oMenu.BBMenu.AddMenuItem(oResetSequence);
             oMenu.BBMenu.AddMenuItem(oMenuItemDelete);
 
-            var oMenuTogglePropertiesMode = Factory.GetMenuItem(
+            var oMenuTogglePropertiesMode = Redline.Factory.GetMenuItem(
                 Resources.StrToolChestPropertiesMode,
                 string.Empty,
                 null,
@@ -372,7 +373,7 @@ namespace Mac.Common
                     AApplicationMac.Core.ToolChest.SetInteraction();
                 });
 
-            var oMenuToggleDrawingMode = Factory.GetMenuItem(
+            var oMenuToggleDrawingMode = Redline.Factory.GetMenuItem(
                 Resources.StrToolChestDrawingMode,
                 string.Empty,
                 null,

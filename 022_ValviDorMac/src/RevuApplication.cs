@@ -8,6 +8,7 @@ namespace ValviDor.Mac
     using Foundation;
     using Foundation.Extensions;
     using Foundation.Core.DockTabs;
+    using Redline = Mirilix.Framework.Redline;
 
     public class RevuApplication : AApplicationMac
     {

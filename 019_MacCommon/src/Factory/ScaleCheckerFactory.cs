@@ -3,7 +3,7 @@ using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.Measurements;
 using Mac.Common.Application;
 using Mac.Common.Input.Measurement;
-using PlatformCommon.AApplicationBase.Core;
+using PlatformCommon;
 
 namespace Mac.Common.Factory
 {

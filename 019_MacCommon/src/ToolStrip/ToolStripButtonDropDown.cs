@@ -4,7 +4,8 @@ using Foundation;
 using AppKit;
 using System.Collections.Generic;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
@@ -31,7 +32,7 @@ namespace Mac.Common.ToolStrip
         : base(pImagePath, pToolTip, new CGRect(0, 0, pImageFrame.Width + 10, pImageFrame.Height), pClickHandler, pFeature, pTitle)
 		{
             ImageFrame = pImageFrame;
-            m_oDropDown = Factory.GetMenuWindow(string.Empty);
+            m_oDropDown = Redline.Factory.GetMenuWindow(string.Empty);
 			// The button is the menu's delegate, so DidDismissMenu is called on it when the menu
 			// closes.
 			m_oDropDown.BBMenu.Delegate = this;
@@ -56,7 +57,7 @@ namespace Mac.Common.ToolStrip
 
 		public void AddMenuItem(string pTitle, string pImage, EventHandler pClick = null, bool pToggle = false)
 		{
-			IMenuItem oItem = Factory.GetMenuItem(pTitle, pImage, null, pClick);
+			IMenuItem oItem = Redline.Factory.GetMenuItem(pTitle, pImage, null, pClick);
 
 			oItem.Toggled = pToggle;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using AppKit;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Core.Framework.DocumentView;
 using Foundation;
 using CoreGraphics;

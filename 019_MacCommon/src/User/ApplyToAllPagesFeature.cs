@@ -13,7 +13,7 @@ using Mirilix.Framework.View.Input;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mac.Common.Application;
 using Mac.Common.Docks.Thumbnails;
 using Mirilix.PDF;

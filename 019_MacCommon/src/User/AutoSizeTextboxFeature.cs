@@ -3,9 +3,9 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework.User;
 using Mirilix.Apple.Resources;
 using PlatformCommon;
-using Mirilix.Framework.Redline.Core;
 using Mac.Common.Application;
 using Mirilix.Framework.Views;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common.User
 {
@@ -37,7 +37,7 @@ namespace Mac.Common.User
                 {
                     // The whole selection is resized inside one batch, so a single undo reverts
                     // every text box together.
-                    BatchAnnotationManager.Begin(docContext.Document, Resources.StrAutoSizeTextBox);
+                    Redline.Core.BatchAnnotationManager.Begin(docContext.Document, Resources.StrAutoSizeTextBox);
 
                     var annots = docContext.ActiveAnnotations;
                     // Non–free-text annotations in a mixed selection are skipped silently.
@@ -59,7 +59,7 @@ namespace Mac.Common.User
                 {
                     // Runs in finally so the batch closes and the canvas repaints even if one text
                     // box throws midway.
-                    BatchAnnotationManager.End(docContext.Document);
+                    Redline.Core.BatchAnnotationManager.End(docContext.Document);
                     if (docContext.DocumentCanvas is IDocumentCanvas)
                         ((IDocumentCanvas)docContext.DocumentCanvas).Refresh();
                 }

@@ -1,5 +1,5 @@
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
 using Mac.Common.Docks.Thumbnails;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF.Framework.User;

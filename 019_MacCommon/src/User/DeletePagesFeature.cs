@@ -7,7 +7,7 @@ using Mac.Common.Docks.Thumbnails;
 using Mirilix.PDF.Security;
 using Mac.Common.Application;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace Mac.Common.User
 {

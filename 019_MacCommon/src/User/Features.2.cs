@@ -14,7 +14,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Reporting;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Users;
 using Mirilix.Framework.Users.Settings;
 using Mirilix.Framework.ViewModels;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;

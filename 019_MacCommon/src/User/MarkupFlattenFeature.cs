@@ -2,7 +2,7 @@ using System;
 using AppKit;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.Views.DocumentView;
 using Mirilix.MacCommon.Properties;

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using Mirilix.Forms;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
 

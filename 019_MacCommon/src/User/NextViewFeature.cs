@@ -5,7 +5,7 @@ using Mirilix.Apple.Resources;
 using PlatformCommon;
 using Mirilix.MacCommon.Properties;
 using Mac.Common.Application;
-using Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common.User
 {
@@ -31,7 +31,7 @@ namespace Mac.Common.User
 		{
 			// Navigation goes through Container rather than the active document context, so it
 			// works on the shared view history.
-			Container.NextView();
+			Redline.Core.Container.NextView();
 		}
 
 		public override bool Enabled

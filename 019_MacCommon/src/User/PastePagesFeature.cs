@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF.Framework.User;

@@ -5,7 +5,7 @@ using Mirilix.Apple.Resources;
 using PlatformCommon;
 using Mirilix.MacCommon.Properties;
 using Mac.Common.Application;
-using Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common.User
 {
@@ -30,7 +30,7 @@ namespace Mac.Common.User
 		private void PreviousView(Object sender, System.EventArgs e)
 		{
 			// Moves back through the shared view history held by Container.
-			Container.PreviousView();
+			Redline.Core.Container.PreviousView();
 		}
 
 		public override bool Enabled

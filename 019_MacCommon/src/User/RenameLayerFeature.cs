@@ -4,7 +4,7 @@ using Mirilix.Core.Application;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
 using Mirilix.Framework.Attachments;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Core.Application.Command;
 
 namespace Mac.Common.User

@@ -1,7 +1,7 @@
 using System;
 using PlatformCommon.Stamp;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.User;

@@ -7,7 +7,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.PDF;
 using static Mirilix.PDF.APreferences;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Framework.User;
 
 namespace Mac.Common.User

@@ -5,8 +5,8 @@ using Mirilix.PDF;
 using PlatformCommon;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
-using Mirilix.Framework.Redline.Core;
 using Mac.Common.Application;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common.User
 {
@@ -87,12 +87,12 @@ namespace Mac.Common.User
 						{
 							// Begin and End bracket the ungroup so it becomes one undo step; End
 							// runs in finally so a failed ungroup never leaves the batch open.
-							BatchAnnotationManager.Begin(docContext.Document, Resources.StrUnGroupMarkups);
+							Redline.Core.BatchAnnotationManager.Begin(docContext.Document, Resources.StrUnGroupMarkups);
 							annotationParent.UngroupAnnotations();
 						}
 						finally
 						{
-							BatchAnnotationManager.End(docContext.Document);
+							Redline.Core.BatchAnnotationManager.End(docContext.Document);
 							if (docContext.DocumentCanvas is IDocumentCanvas)
 								((IDocumentCanvas)docContext.DocumentCanvas).Refresh();
 							// The markup list is rebuilt after the batch ends so it shows the

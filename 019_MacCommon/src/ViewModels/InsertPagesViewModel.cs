@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.Localization.Properties;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using SelleTro.Logging;
 using Mac.Common.User;

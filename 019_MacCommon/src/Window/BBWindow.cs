@@ -5,7 +5,8 @@ using CoreGraphics;
 using Foundation;
 using Mirilix.Foundation.Core.Features;
 using Mirilix.Framework.User;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common.Window
 {
@@ -118,7 +119,7 @@ namespace Mac.Common.Window
 
 		private bool TryGetOpener(string pFilename, out IFileOpener pOpener)
 		{
-			IFileOpenHandler oHandler = Factory.GetFileOpenHandler();
+			IFileOpenHandler oHandler = Redline.Factory.GetFileOpenHandler();
 			pOpener = oHandler.GetOpener(pFilename);
 			return pOpener != null;
 		}

@@ -3,9 +3,8 @@ using Mirilix.PDF.JavaScript;
 using Mirilix.PDF;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Dependencies;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {

@@ -8,8 +8,7 @@ using Mirilix.Core.Framework.View.Input;
 using Mirilix.Core.Graphics;
 using Mirilix.DIContainer;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Core;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
@@ -110,7 +109,7 @@ namespace PlatformCommon
 			Dispatcher.OnBeforeDocumentContextSwitch += m_oRedline_OnBeforeDocumentContextSwitch;
             Dispatcher.OnAnnotationsSwitch += m_oRedline_OnAnnotationsSwitch;
 #pragma warning restore 612, 618
-            Documents.OnDocSave += new HandlerDocument(Documents_OnDocSave);
+            Redline.Core.Documents.OnDocSave += new HandlerDocument(Documents_OnDocSave);
 		}
 
 		#region Document context event handlers
@@ -234,7 +233,7 @@ namespace PlatformCommon
 						}
 					}
 				}
-				Container.ProcessInteractionModeSwitch(pKey);
+				Redline.Core.Container.ProcessInteractionModeSwitch(pKey);
 				if (this.OnAfterInteractionModeSwitch != null)
 				{
 					this.OnAfterInteractionModeSwitch(pKey);
@@ -614,7 +613,7 @@ namespace PlatformCommon
 
 		public void SelectAll()
 		{
-			Container.ProcessSelectAll();
+			Redline.Core.Container.ProcessSelectAll();
 			IDocumentContext activeDocumentContext = AApplicationBase.Core.ActiveDocumentContext;
 			if (activeDocumentContext != null)
 			{
@@ -828,7 +827,7 @@ namespace PlatformCommon
 			case KeyPanDirectionEnu.None:
 				if (m_oMoveMarkupBatchBeginDocument != null)
 				{
-					BatchAnnotationManager.End(m_oMoveMarkupBatchBeginDocument);
+					Redline.Core.BatchAnnotationManager.End(m_oMoveMarkupBatchBeginDocument);
 					m_oMoveMarkupBatchBeginDocument = null;
 				}
 				break;
@@ -939,7 +938,7 @@ namespace PlatformCommon
 						if (m_oMoveMarkupBatchBeginDocument == null)
 						{
 							m_oMoveMarkupBatchBeginDocument = doc;
-							BatchAnnotationManager.Begin(m_oMoveMarkupBatchBeginDocument, Mirilix.Apple.Resources.Resources.StrMoveMarkups);
+							Redline.Core.BatchAnnotationManager.Begin(m_oMoveMarkupBatchBeginDocument, Mirilix.Apple.Resources.Resources.StrMoveMarkups);
 						}
 						foreach (Annotation ann in annots)
 						{

@@ -8,8 +8,8 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.Tooltip;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Apple.PDF;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -324,7 +324,7 @@ namespace PlatformCommon
 					var doc = pAnnotation.EditAnnotation.Document;
 					// The edit, the value change, the measurement reformat and the rebuild are
 					// grouped in one batch under EditString as its description.
-					BatchAnnotationManager.Begin(doc, EditString);
+					Redline.Core.BatchAnnotationManager.Begin(doc, EditString);
 					pAnnotation.EditAnnotation.Edit();
 					EditValue(pAnnotation, pNewValue);
 					// The measurement is reformatted after the value is set and before Rebuild, so
@@ -336,7 +336,7 @@ namespace PlatformCommon
 			}
 			finally
 			{
-                BatchAnnotationManager.End(pAnnotation.EditAnnotation.Document);
+                Redline.Core.BatchAnnotationManager.End(pAnnotation.EditAnnotation.Document);
 			}
         }
 

@@ -1,5 +1,5 @@
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using System;
 using System.Windows;
 

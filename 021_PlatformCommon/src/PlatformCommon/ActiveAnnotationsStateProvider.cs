@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Application;
+using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Framework;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Views;

@@ -6,7 +6,6 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
 using System;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework;
 using Mirilix.Core.Framework.DocumentView;
 
@@ -87,9 +86,9 @@ namespace PlatformCommon
 
 			// Copies any pending temporary arc's data first, so SetArc below applies the drawn
 			// geometry on top of it.
-			if (TempAnnotation is AnnotationArc) // likely didn't have a chance to get processed yet due to this happening fast
+			if (Redline.Core.TempAnnotation is AnnotationArc) // likely didn't have a chance to get processed yet due to this happening fast
 			{
-				pItem.SetData(TempAnnotation.GetData(false), false, false);
+				pItem.SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
 			}
 
 			// Only arcs from the arc tracker are inflated by half the border width on each side,
@@ -136,7 +135,7 @@ namespace PlatformCommon
 			if (touchPointTemp == panPointTemp)
 				return;
 			BBColor annotationColor = BBColor.Red;
-			AnnotationArc pItem = TempAnnotation as AnnotationArc;
+			AnnotationArc pItem = Redline.Core.TempAnnotation as AnnotationArc;
 			if (pItem != null)
 				annotationColor = pItem.Color;
 
@@ -218,13 +217,13 @@ namespace PlatformCommon
 
 		public void BuildTempAnnotation()
 		{
-			if (!(TempAnnotation is AnnotationArc))
+			if (!(Redline.Core.TempAnnotation is AnnotationArc))
 			{
-				var cloud = TempPage.Annotations.Add(AnnotationTypeEnu.Arc) as AnnotationArc;
-				TempAnnotation = cloud;
+				var cloud = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Arc) as AnnotationArc;
+				Redline.Core.TempAnnotation = cloud;
 
 				if (cloud != null)
-					TempAnnotation.Rebuild();
+					Redline.Core.TempAnnotation.Rebuild();
 			}
 		}
 

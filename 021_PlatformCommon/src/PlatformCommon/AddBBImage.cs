@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Measurement.Vector;

@@ -5,10 +5,9 @@ using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Annotations;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Core.InputManager;
 using Mirilix.PDF;
 using Mirilix.Core.Framework.DocumentView;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -87,7 +86,7 @@ namespace PlatformCommon
 		{
 			get
 			{
-				AnnotationCircle pCircleAsTemp = TempAnnotation as AnnotationCircle;
+				AnnotationCircle pCircleAsTemp = Redline.Core.TempAnnotation as AnnotationCircle;
 				// The temp annotation's colour is the preview colour, so the preview matches the
 				// markup that will be created.
 				if (pCircleAsTemp != null)
@@ -110,11 +109,11 @@ namespace PlatformCommon
 			// The circle is added to the page first, then filled in; the cast assumes Add returns
 			// an AnnotationCircle for this type.
 			AnnotationCircle pAnn = pCanvas.DocumentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Circle) as AnnotationCircle;
-			if (TempAnnotation is AnnotationCircle)
+			if (Redline.Core.TempAnnotation is AnnotationCircle)
 			{
 				// Copies the styling from the temp circle, then the snapped bounds below overwrite
 				// its rectangle.
-				pAnn.SetData(TempAnnotation.GetData(), false, false);
+				pAnn.SetData(Redline.Core.TempAnnotation.GetData(), false, false);
 			}
 			pAnn.RectangleF = AApplicationBase.Core.UnitsManager.GetSnapRectanglePDF(pCanvas, this.GetBoundingRectangle());
 			return pAnn;
@@ -127,10 +126,10 @@ namespace PlatformCommon
 		{
 			// Any temp annotation of another type is replaced by a new circle; an existing circle
 			// is kept with its settings.
-			if (!(TempAnnotation is AnnotationCircle))
+			if (!(Redline.Core.TempAnnotation is AnnotationCircle))
 			{
-				TempAnnotation = TempPage.Annotations.Add(AnnotationTypeEnu.Circle);
-				TempAnnotation.Rebuild();
+				Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Circle);
+				Redline.Core.TempAnnotation.Rebuild();
 			}
 		}
 

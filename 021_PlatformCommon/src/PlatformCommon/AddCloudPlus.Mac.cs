@@ -16,12 +16,11 @@ using Mirilix.Services;
 using Mirilix.Framework.View.Input;
 using Mirilix.PlatformCommon.Assets;
 using Mirilix.PlatformCommon.Files;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Util;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Util.Clipping;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -110,20 +109,20 @@ namespace PlatformCommon
             _tempStickyInteractionMode = AApplicationBase.Core.InputManagerInterface.TempStickyInteractionMode;
 
 
-            BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus), false);
+            Redline.Core.BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus), false);
         }
 
         private void EndTransaction(bool pSuccess)
         {
             if (pSuccess)
             {
-                BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus));
+                Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus));
             }
             else
             {
                 // On failure the document transaction is cancelled first, then the batch.
                 AApplicationBase.Core.ActiveDocumentContext.Document.TransactionCancel(true);
-                BatchAnnotationManager.Cancel(AApplicationBase.Core.ActiveDocumentContext.Document);
+                Redline.Core.BatchAnnotationManager.Cancel(AApplicationBase.Core.ActiveDocumentContext.Document);
             }
 
 
@@ -157,8 +156,8 @@ namespace PlatformCommon
             // BuildTempAnnotation leaves the list with the cloud first. Reversing it puts the
             // callout template at index 0 and the cloud at index 1, matching the toolchest
             // indices. The cast below and the slot assignment after it rely on that order.
-            TempAnnotations.Reverse();
-            AnnotationFreeText ft = TempAnnotation as AnnotationFreeText;
+            Redline.Core.TempAnnotations.Reverse();
+            AnnotationFreeText ft = Redline.Core.TempAnnotation as AnnotationFreeText;
             if (ft == null)
             {
                 Reset();
@@ -171,7 +170,7 @@ namespace PlatformCommon
 
             // Slot 1 swaps the cloud template for the cloud just placed, so the callout stage
             // works against the real cloud.
-            TempAnnotations[TOOLCHEST_CLOUD_INDEX] = m_oCloudAnnot;
+            Redline.Core.TempAnnotations[TOOLCHEST_CLOUD_INDEX] = m_oCloudAnnot;
 
             m_oCurrentInteraction = m_oCalloutAdder;
 
@@ -444,12 +443,12 @@ namespace PlatformCommon
                 BBRectangleF boundsForCalloutBox = m_oCalloutAdder.GetBoundingRectangle();
 
                 //Set the cloud9 start
-                if (TempAnnotation is AnnotationFreeText)
+                if (Redline.Core.TempAnnotation is AnnotationFreeText)
                 {
                     // Index 1 of the callout points is used as the reference for where the leader
                     // starts on the cloud outline. It is recalculated on every paint so it follows
                     // the callout.
-                    List<BBPointF> calloutPoints = m_oCalloutAdder.GetCalloutPoints(TempAnnotation as AnnotationFreeText, ref boundsForCalloutBox);
+                    List<BBPointF> calloutPoints = m_oCalloutAdder.GetCalloutPoints(Redline.Core.TempAnnotation as AnnotationFreeText, ref boundsForCalloutBox);
                     m_oCalloutAdder.TouchPoint = m_oCloudAnnot.CalculateLeaderStart(calloutPoints[1], true);
                 }
             }
@@ -644,26 +643,26 @@ namespace PlatformCommon
                 toolChestAnnotation.Add(AApplicationBase.Core.DefaultsManager.GetDefaultAnnotation("AddCloudPlus"));
             }
 
-            TempAnnotation = toolChestAnnotation.FirstOrDefault();
+            Redline.Core.TempAnnotation = toolChestAnnotation.FirstOrDefault();
 
             m_oCalloutAdder.BuildTempAnnotation();
 
-            tempAnnotations.Add(TempAnnotation);
+            tempAnnotations.Add(Redline.Core.TempAnnotation);
 
             //Store the nesting subject
-            m_sOldGroupNestingSubject = (TempAnnotation as AnnotationMarkup).GetTempGroupNestingSubject();
+            m_sOldGroupNestingSubject = (Redline.Core.TempAnnotation as AnnotationMarkup).GetTempGroupNestingSubject();
 
-            TempAnnotation = toolChestAnnotation.LastOrDefault();
+            Redline.Core.TempAnnotation = toolChestAnnotation.LastOrDefault();
             m_oCloudAdder.BuildTempAnnotation();
 
-            tempAnnotations.Add(TempAnnotation);
+            tempAnnotations.Add(Redline.Core.TempAnnotation);
             // After this reversal the cloud is at index 0. AddPolyComplete reverses the list
             // again.
             tempAnnotations.Reverse();
 
-            TempAnnotations = tempAnnotations;
+            Redline.Core.TempAnnotations = tempAnnotations;
 
-            DoTempAnnotationsSwitch();
+            Redline.Core.DoTempAnnotationsSwitch();
         }
     }
 }

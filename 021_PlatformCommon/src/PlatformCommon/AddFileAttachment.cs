@@ -1,7 +1,7 @@
 using Mirilix.Apple.PDF;
-using Mirilix.Core.Framework.Redline;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
@@ -114,7 +114,7 @@ namespace PlatformCommon
                 try {
                     // The batch ends with an undo entry only when the file attached; otherwise the
                     // batch is cancelled and the new annotation discarded.
-                    BatchAnnotationManager.Begin(context.Document, string.Empty);
+                    Redline.Core.BatchAnnotationManager.Begin(context.Document, string.Empty);
 
                     attachment = context.ActivePage.Annotations.Add(AnnotationTypeEnu.AnnotationFileAttachment) as AnnotationFileAttachment;
 
@@ -136,9 +136,9 @@ namespace PlatformCommon
                     }
                 } finally {
                     if (bPlaced) {
-                        BatchAnnotationManager.End(context.Document, "Add " + attachment.DisplayText);
+                        Redline.Core.BatchAnnotationManager.End(context.Document, "Add " + attachment.DisplayText);
                     } else {
-                        BatchAnnotationManager.Cancel(context.Document);
+                        Redline.Core.BatchAnnotationManager.Cancel(context.Document);
                     }
                 }
 

@@ -1,12 +1,12 @@
 #region Using Directives
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Redline.Tools;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.Framework.Views;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Core.Application.Tools;
 using Mirilix.Core.StringTables;
 using Mirilix.Framework.Controls;
@@ -62,9 +62,9 @@ namespace PlatformCommon
                 return;
                     
             AnnotationText text = context.ActivePage.Annotations.Add(AnnotationTypeEnu.Text) as AnnotationText;
-            if (TempAnnotation is AnnotationText)
+            if (Redline.Core.TempAnnotation is AnnotationText)
             {
-                ((Annotation)text).SetData(TempAnnotation.GetData(false), false, false);
+                ((Annotation)text).SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
             }
             text.PointF = dc.ScreenToPDF(e.Location);
             text.Rebuild();
@@ -96,10 +96,10 @@ namespace PlatformCommon
         #region Methods
         public void BuildTempAnnotation()
         {
-            if (!(TempAnnotation is AnnotationText))
+            if (!(Redline.Core.TempAnnotation is AnnotationText))
             {
-                TempAnnotation = TempPage.Annotations.Add(AnnotationTypeEnu.Text);
-                TempAnnotation.Rebuild();
+                Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Text);
+                Redline.Core.TempAnnotation.Rebuild();
             }
         }
         #endregion // Methods

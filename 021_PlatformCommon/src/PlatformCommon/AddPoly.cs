@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF.Annotations;
@@ -11,6 +10,7 @@ using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core;
 using ValviDor.Model.Core.Actions;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -207,9 +207,9 @@ namespace PlatformCommon
 
 			// Template data is applied before the points are assigned, so the collected points win
 			// over any geometry in the copied data.
-			if (TempAnnotation as AnnotationPolyBase != null)
+			if (Redline.Core.TempAnnotation as AnnotationPolyBase != null)
 			{
-				annotation.SetData(TempAnnotation.GetData(false), false, false);
+				annotation.SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
 			}
 
 			foreach (var vPoint in pPDFPoints)
@@ -252,9 +252,9 @@ namespace PlatformCommon
 			var bbColor = BBColor.Red;
 			// Uses the template's color for the drawing pen when one exists, otherwise red, with a
 			// width of 1.
-			if (TempAnnotation as AnnotationPolyBase != null)
+			if (Redline.Core.TempAnnotation as AnnotationPolyBase != null)
 			{
-				bbColor = TempAnnotation.Color;
+				bbColor = Redline.Core.TempAnnotation.Color;
 			}
 			return new Mirilix.Apple.PDF.PDFPenCG(bbColor, 1);
 		}
@@ -264,7 +264,7 @@ namespace PlatformCommon
 		/// </summary>
 		public void BuildTempAnnotation()
 		{
-			var annotation = TempAnnotation as AnnotationPolyBase;
+			var annotation = Redline.Core.TempAnnotation as AnnotationPolyBase;
 			var fNewAnnot = false;
 
 			switch (m_ePolyType)
@@ -272,36 +272,36 @@ namespace PlatformCommon
 				case PolyTypeEnum.Polygon:
 					// A polygon template of a different polygon type is replaced, because polygon,
 					// cloud and cloud-plus share one class and differ only by PolygonType.
-					if (TempAnnotation == null || !(TempAnnotation is AnnotationPolygon) ||
-						(TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Polygon)
+					if (Redline.Core.TempAnnotation == null || !(Redline.Core.TempAnnotation is AnnotationPolygon) ||
+						(Redline.Core.TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Polygon)
 					{
-						annotation = TempPage.Annotations.Add(AnnotationTypeEnu.Polygon) as AnnotationPolygon;
+						annotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Polygon) as AnnotationPolygon;
 						fNewAnnot = true;
 					}
 					break;
 
 				case PolyTypeEnum.CloudPlus:
-					if (TempAnnotation == null || !(TempAnnotation is AnnotationPolygon) ||
-						(TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.CloudPlus)
+					if (Redline.Core.TempAnnotation == null || !(Redline.Core.TempAnnotation is AnnotationPolygon) ||
+						(Redline.Core.TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.CloudPlus)
 					{
-						annotation = TempPage.Annotations.Add(AnnotationTypeEnu.CloudPlus) as AnnotationPolygon;
+						annotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.CloudPlus) as AnnotationPolygon;
 						fNewAnnot = true;
 					}
 					break;
 
 				case PolyTypeEnum.Cloud:
-					if (TempAnnotation == null || !(TempAnnotation is AnnotationPolygon) ||
-						(TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Cloud)
+					if (Redline.Core.TempAnnotation == null || !(Redline.Core.TempAnnotation is AnnotationPolygon) ||
+						(Redline.Core.TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Cloud)
 					{
-						annotation = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud) as AnnotationPolygon;
+						annotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Cloud) as AnnotationPolygon;
 						fNewAnnot = true;
 					}
 					break;
 
 				case PolyTypeEnum.Line:
-					if (TempAnnotation as AnnotationPolyline == null)
+					if (Redline.Core.TempAnnotation as AnnotationPolyline == null)
 					{
-						annotation = TempPage.Annotations.Add(AnnotationTypeEnu.Line) as AnnotationPolyline;
+						annotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Line) as AnnotationPolyline;
 						// New polyline templates start with a red interior color; existing ones
 						// keep theirs.
 						annotation.InteriorColor = BBColor.Red;
@@ -311,13 +311,13 @@ namespace PlatformCommon
 			}
 			// Always reassigned, so a template of the wrong type is dropped even when no
 			// replacement was built.
-			TempAnnotation = annotation;
+			Redline.Core.TempAnnotation = annotation;
 			// Subject and rebuild only run for a newly made template, so an existing one keeps its
 			// current settings.
 			if (annotation != null && fNewAnnot)
 			{
 				annotation.SetSubject();
-				TempAnnotation.Rebuild();
+				Redline.Core.TempAnnotation.Rebuild();
 			}
 		}
 

@@ -1,12 +1,12 @@
 using System;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Security;
 using ValviDor.Model.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -91,9 +91,9 @@ namespace PlatformCommon
 			{
 				// Falls back to red until a square template exists, so the preview is always drawn
 				// with some color.
-				if (TempAnnotation is AnnotationSquare)
+				if (Redline.Core.TempAnnotation is AnnotationSquare)
 				{
-					return ((AnnotationSquare)TempAnnotation).Color;
+					return ((AnnotationSquare)Redline.Core.TempAnnotation).Color;
 				}
 
 				return BBColor.Red;
@@ -125,9 +125,9 @@ namespace PlatformCommon
 
 			// Copies the template's style onto the new annotation before the rectangle is set, so
 			// the copied data cannot overwrite the snapped geometry.
-			if ((TempAnnotation as AnnotationSquare) != null)
+			if ((Redline.Core.TempAnnotation as AnnotationSquare) != null)
 			{
-				annotationRect.SetData(TempAnnotation.GetData(false), false, false);
+				annotationRect.SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
 			}
 
 			// The preview shows the raw drag, but the stored rectangle is snapped, so the final
@@ -143,10 +143,10 @@ namespace PlatformCommon
 		{
 			// Keeps an existing square template so its settings survive repeated uses, and only
 			// creates one when it is missing or of another type.
-			if (TempAnnotation as AnnotationSquare == null)
+			if (Redline.Core.TempAnnotation as AnnotationSquare == null)
 			{
-				TempAnnotation = TempPage.Annotations.Add(AnnotationTypeEnu.Rectangle);
-				TempAnnotation.Rebuild();
+				Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Rectangle);
+				Redline.Core.TempAnnotation.Rebuild();
 			}
 		}
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Core.Framework.Redline;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Events;
@@ -10,7 +9,7 @@ using Mirilix.PDF.Util;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {

@@ -4,7 +4,7 @@ using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Security;
 using static Mirilix.PDF.APreferences;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon {

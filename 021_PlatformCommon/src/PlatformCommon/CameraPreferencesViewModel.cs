@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Core.Utilities;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Graphic;

@@ -6,7 +6,7 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
@@ -14,6 +14,7 @@ using Mirilix.PDF;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.Core.Application;
+using EventsCore = Mirilix.Core.Application.EventsCore;
 using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Apple.PDF;
 #endregion // Using Directives
@@ -42,7 +43,7 @@ namespace PlatformCommon
             pCanCopy = false;
             pCanCut = false;
             pCanDelete = false;
-            RichTextEditor editor = RichTextManager.ActiveEditor;
+            RichTextEditor editor = Redline.Core.RichTextManager.ActiveEditor;
             var context = AApplicationBase.Core.ActiveDocumentContext;
             if (context != null)
             {                
@@ -117,7 +118,7 @@ namespace PlatformCommon
                 return false;
             try
             {
-                RichTextEditor editor = RichTextManager.ActiveEditor;
+                RichTextEditor editor = Redline.Core.RichTextManager.ActiveEditor;
 
                 // now check annotations
                 var context = AApplicationBase.Core.ActiveDocumentContext;
@@ -184,7 +185,7 @@ namespace PlatformCommon
 
         public void DeleteItem()
         {
-            RichTextEditor editor = RichTextManager.ActiveEditor;
+            RichTextEditor editor = Redline.Core.RichTextManager.ActiveEditor;
             if (editor != null)
             {
                 editor.DeleteSelection();
@@ -278,7 +279,7 @@ namespace PlatformCommon
             try
             {
                 IBBPasteboard pasteboard = AApplicationBase.Core.Pasteboard;
-                RichTextEditor editor = RichTextManager.ActiveEditor;
+                RichTextEditor editor = Redline.Core.RichTextManager.ActiveEditor;
 
                 IDocumentContext docContext = AApplicationBase.Core.ActiveDocumentContext;
                 if (docContext == null)
@@ -392,7 +393,7 @@ namespace PlatformCommon
                         AnnotationFreeText annot = null;
                         if (page != null)
                         {
-                            BatchAnnotationManager.Begin(page.Document, String.Empty);
+                            Redline.Core.BatchAnnotationManager.Begin(page.Document, String.Empty);
                             try
                             {
                                 annot = page.Annotations.Add(AnnotationTypeEnu.FreeText) as AnnotationFreeText;
@@ -415,7 +416,7 @@ namespace PlatformCommon
                             }
                             finally
                             {
-                                BatchAnnotationManager.End(page.Document, "Add " + ((Annotation)annot).DisplayText);
+                                Redline.Core.BatchAnnotationManager.End(page.Document, "Add " + ((Annotation)annot).DisplayText);
                             }
                             
                             // if current interaction is SelectText, don't set active annot, in this case stay in SelectText
@@ -444,7 +445,7 @@ namespace PlatformCommon
             Annotation annot = null;
             if (pDocumentContext != null)
             {
-                BatchAnnotationManager.Begin(pDocumentContext.Document, "Paste Image");
+                Redline.Core.BatchAnnotationManager.Begin(pDocumentContext.Document, "Paste Image");
                 annot = pDocumentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.BBImage);
                 AnnotationBBImage bbImage = annot as AnnotationBBImage;
                 Annotation defaultAnnot = AApplicationBase.Core.DefaultsManager.GetDefaultAnnotation("AddImage");
@@ -483,7 +484,7 @@ namespace PlatformCommon
                 annot.MoveTo(new BBPointF(annot.Rect.X - midpointOffset.X, annot.Rect.Y - midpointOffset.Y), true, true);
 
                 pDocumentContext.ActiveAnnotation = annot;
-                BatchAnnotationManager.End(pDocumentContext.Document);
+                Redline.Core.BatchAnnotationManager.End(pDocumentContext.Document);
             }
 
             return (annot != null);

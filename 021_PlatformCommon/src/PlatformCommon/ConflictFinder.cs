@@ -4,12 +4,11 @@ using System.IO;
 using System.Threading;
 using Mirilix.Apple.PDF;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.PDF;
 using Mirilix.PDF.Sync;
 using SelleTro.Tasks;
 using SelleTro.Logging;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -37,7 +36,7 @@ namespace PlatformCommon
 
 			_currentAccount = pAccount;
 			// The connections are read on the calling thread before the scan is queued.
-			var syncConnections = SyncManager.DataStore.GetSyncConnections(pAccount);
+			var syncConnections = Redline.Core.SyncManager.DataStore.GetSyncConnections(pAccount);
 			_findConflictQueue.Start(() =>
 			{
 				try
@@ -61,7 +60,7 @@ namespace PlatformCommon
 		/// </summary>
 		public List<ACloudStorageDocument> GetConflictFiles(ACloudStorageAccount pAccount, CloudStorageMode pMode)
 		{
-			var syncConnections = SyncManager.DataStore.GetSyncConnections(pAccount);
+			var syncConnections = Redline.Core.SyncManager.DataStore.GetSyncConnections(pAccount);
 			return CheckSyncConnectionsForConflict(syncConnections, new List<ACloudStorageDocument>(), pAccount, pMode);
 		}
 		/// <summary>
@@ -73,7 +72,7 @@ namespace PlatformCommon
 			var shouldCreateFile = pDocument.SyncConnection == null && pDocument.ParentSyncConnection != null;
 			if (shouldCreateFile)
 			{
-				pDocument.SyncConnection = SyncManager.DataStore.CreateSyncConnection(pDocument);
+				pDocument.SyncConnection = Redline.Core.SyncManager.DataStore.CreateSyncConnection(pDocument);
 			}
 		}
 
@@ -136,12 +135,12 @@ namespace PlatformCommon
 					}
 					else
 					{
-						var syncFile = SyncManager.DataStore.FindFile(connection.Path, connection.Name, connection.AccountHash);
+						var syncFile = Redline.Core.SyncManager.DataStore.FindFile(connection.Path, connection.Name, connection.AccountHash);
 						// A local-only file is built from its sync record rather than fetched from
 						// the server.
 						if (syncFile != null && syncFile.IsLocalOnly)
 						{
-							doc = SyncManager.CreateCloudDocument(syncFile, pAccount);
+							doc = Redline.Core.SyncManager.CreateCloudDocument(syncFile, pAccount);
 						}
 						else
 						{
@@ -152,8 +151,8 @@ namespace PlatformCommon
 							if (doc == null && pAccount.CurrentState.HadErrorHttp404)
 							{
 								syncFile.CheckoutState = ACheckoutState.CheckoutStateEnu.Deleted;
-								SyncManager.DataStore.Update(syncFile);
-								doc = SyncManager.CreateCloudDocument(syncFile, pAccount);
+								Redline.Core.SyncManager.DataStore.Update(syncFile);
+								doc = Redline.Core.SyncManager.CreateCloudDocument(syncFile, pAccount);
 								pAccount.CurrentState.Reset();
 							}
 						}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
@@ -12,6 +11,7 @@ using ValviDor.Model.PDF;
 using Mirilix.Core.Framework.DocumentView;
 
 using CoreGraphics;
+using Redline = Mirilix.Framework.Redline;
 
 
 namespace PlatformCommon
@@ -256,10 +256,10 @@ namespace PlatformCommon
 				// translation above removes the scroll offset.
 				BBPointF pointScreen = docContext.DocumentCanvas.PDFToScreen(cp.GetScaledPointF(docContext.Scale, docContext.Scale));
 				BBRectangleF controlPointRect = new BBRectangleF(
-					pointScreen.X - Container.ControlPointDisplayRadius,
-					pointScreen.Y - Container.ControlPointDisplayRadius,
-					Container.ControlPointDisplayRadius * 2,
-					Container.ControlPointDisplayRadius * 2);
+					pointScreen.X - Redline.Core.Container.ControlPointDisplayRadius,
+					pointScreen.Y - Redline.Core.Container.ControlPointDisplayRadius,
+					Redline.Core.Container.ControlPointDisplayRadius * 2,
+					Redline.Core.Container.ControlPointDisplayRadius * 2);
 													
 				switch (cp.BallType)
 				{
@@ -301,10 +301,10 @@ namespace PlatformCommon
 				var cp = pAnn.ControlPointsHandlebar[i];
 				BBPointF pointScreen = docContext.DocumentCanvas.PDFToScreen(cp.GetScaledPointF(docContext.Scale, docContext.Scale));
 				BBRectangleF controlPointRect = new BBRectangleF(
-					pointScreen.X - Container.ControlPointDisplayRadius,
-					pointScreen.Y - Container.ControlPointDisplayRadius,
-					Container.ControlPointDisplayRadius * 2,
-					Container.ControlPointDisplayRadius * 2);
+					pointScreen.X - Redline.Core.Container.ControlPointDisplayRadius,
+					pointScreen.Y - Redline.Core.Container.ControlPointDisplayRadius,
+					Redline.Core.Container.ControlPointDisplayRadius * 2,
+					Redline.Core.Container.ControlPointDisplayRadius * 2);
 
 				BBColor lBrushControlPoint;
 				if (locked)
@@ -347,10 +347,10 @@ namespace PlatformCommon
 				// The scroll offset is subtracted here directly, because no translation is pushed
 				// for normal points.
 				BBRectangleF controlPointRect = new BBRectangleF(
-					pointPDF.X - Container.ControlPointDisplayRadius - docContext.ScreenOffset.X,
-					pointPDF.Y - Container.ControlPointDisplayRadius - docContext.ScreenOffset.Y,
-					Container.ControlPointDisplayRadius * 2,
-					Container.ControlPointDisplayRadius * 2);
+					pointPDF.X - Redline.Core.Container.ControlPointDisplayRadius - docContext.ScreenOffset.X,
+					pointPDF.Y - Redline.Core.Container.ControlPointDisplayRadius - docContext.ScreenOffset.Y,
+					Redline.Core.Container.ControlPointDisplayRadius * 2,
+					Redline.Core.Container.ControlPointDisplayRadius * 2);
 
 				bool lIsCircle = true;
 				BBColor lBrush;

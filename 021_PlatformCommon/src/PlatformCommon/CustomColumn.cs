@@ -3,7 +3,7 @@ using Mirilix.PDF.Columns;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 #if IOS
 
@@ -111,13 +111,13 @@ namespace PlatformCommon
             {
                 try
                 {
-                    BatchAnnotationManager.Begin(pAnnotation.Annotation.Document,
+                    Redline.Core.BatchAnnotationManager.Begin(pAnnotation.Annotation.Document,
                         "Edit Custom Column");
                     pAnnotation.Annotation.SetBSIColumnData(aColumnIndex, aNewData);
                 }
                 finally
                 {
-                    BatchAnnotationManager.End(
+                    Redline.Core.BatchAnnotationManager.End(
                         pAnnotation.Annotation.Document);
                 }
             }

@@ -7,7 +7,6 @@ using Mirilix.PDF.Util;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.Core.Utilities.Graphics;
-using RedlineCore = Mirilix.Framework.Redline.Core;
 
 namespace PlatformCommon
 {
@@ -45,7 +44,7 @@ namespace PlatformCommon
 					foreach (string sResID in oList)
 					{
 						string sData = null;
-						if (RedlineCore.Documents.GlobalPDFRes.Get(sResID, ref sData))
+						if (Redline.Core.Documents.GlobalPDFRes.Get(sResID, ref sData))
 						{
 							m_oResources[sResID] = sData;
 						}
@@ -75,7 +74,7 @@ namespace PlatformCommon
 							var resID = PDFUtil.ZippedHexStringToString(node.Element("ID").Value);
 							var resData = PDFUtil.ZippedHexStringToString(node.Element("Data").Value);
 
-							RedlineCore.Documents.GlobalPDFRes.Set(resID, resData);
+							Redline.Core.Documents.GlobalPDFRes.Set(resID, resData);
 							m_oResources[resID] = resData;
 						}
 						catch (System.Exception e)
@@ -116,7 +115,7 @@ namespace PlatformCommon
 		public DefaultsManager()
 		{
 			m_oLookupAnnotations = new Dictionary<string, DefaultAnnotationItem>();
-			RedlineCore.PreferenceManager.Register("DefaultsManager", this, true);
+			Redline.Core.PreferenceManager.Register("DefaultsManager", this, true);
 		}
 
 		public void LoadUserSettings(XElement pXmlNode)
@@ -153,7 +152,7 @@ namespace PlatformCommon
 				AnnotationInk oInk = GetDefaultAnnotation("AddInkHighlight") as AnnotationInk;
 				if (oInk == null)
 				{
-					oInk = RedlineCore.TempPage.Annotations.Add(AnnotationTypeEnu.Ink) as AnnotationInk;
+					oInk = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Ink) as AnnotationInk;
 
 					oInk.BorderWidth = 12.0f;
 					oInk.BlendMode = BlendModeEnum.Multiply;
@@ -191,13 +190,13 @@ namespace PlatformCommon
 				}
 			}
 
-			RedlineCore.PreferenceManager.Save();
+			Redline.Core.PreferenceManager.Save();
 
 			// The link tool's temporary markup is rebuilt from the default just stored, so the new
 			// look applies at once.
 			if (sInteractionMode == "AddLink")
 			{
-				RedlineCore.TempAnnotation = GetDefaultAnnotation(sInteractionMode);
+				Redline.Core.TempAnnotation = GetDefaultAnnotation(sInteractionMode);
 			}
 		}
 
@@ -229,7 +228,7 @@ namespace PlatformCommon
 				m_oLookupAnnotations.Remove("AddCloudPlusCallout");
 			}
 
-			RedlineCore.PreferenceManager.Save();
+			Redline.Core.PreferenceManager.Save();
 		}
 
 		public Annotation GetDefaultAnnotation(string pInteractiveMode)
@@ -245,7 +244,7 @@ namespace PlatformCommon
 				DefaultAnnotationItem oItem = m_oLookupAnnotations[pInteractiveMode];
 				// Each call builds a new markup on the temporary page from the stored data.
 				// Callers get null when no default is stored.
-				return oItem.BuildAnnotation(RedlineCore.TempPage);
+				return oItem.BuildAnnotation(Redline.Core.TempPage);
 			}
 
 			return null;

@@ -18,9 +18,9 @@ namespace PlatformCommon
     using VeldaTix;
     using ValviDor.ViewModel.Core;
     using Mirilix.Types.Core.Interfaces;
-    using Mirilix.Framework.Redline;
-    using Mirilix.Framework.Redline.Core;
+    using static Mirilix.Framework.Redline;
     using Mirilix.Framework.Views;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
     /// Document Context (Document information that is view specific)
@@ -1231,7 +1231,7 @@ namespace PlatformCommon
             {
                 // All deletions are batched into one transaction. End runs in finally, so the
                 // batch is closed even if a delete throws.
-                BatchAnnotationManager.Begin(m_oDocument, transactionString);
+                Redline.Core.BatchAnnotationManager.Begin(m_oDocument, transactionString);
 
                 foreach (var ann in annotations)
                 {
@@ -1253,7 +1253,7 @@ namespace PlatformCommon
             }
             finally
             {
-                BatchAnnotationManager.End(m_oDocument);
+                Redline.Core.BatchAnnotationManager.End(m_oDocument);
             }
             this.ActiveAnnotation = newActiveAnnotation;
         }

@@ -9,11 +9,11 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core.Remote;
 using SelleTro.Framework;
 using Platform.Common;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -159,7 +159,7 @@ namespace PlatformCommon
         {
             get
             {
-                var connectionCount = SyncManager.DataStore.GetSyncConnections(ParentViewModel.CurrentAccount).Count;
+                var connectionCount = Redline.Core.SyncManager.DataStore.GetSyncConnections(ParentViewModel.CurrentAccount).Count;
                 return ParentViewModel.IsAtRoot || connectionCount == 0 || IsOffline;
             }
         }
@@ -333,7 +333,7 @@ namespace PlatformCommon
 
         protected void StopSyncButtonPressedExecute(object pObject)
         {
-            SyncManager.Cancel();
+            Redline.Core.SyncManager.Cancel();
         }
 
         protected virtual void ConflictButtonPressedExecute(object pObject) { }

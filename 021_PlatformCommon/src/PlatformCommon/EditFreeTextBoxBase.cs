@@ -12,8 +12,6 @@ using Mirilix.Core.Input;
 using Mirilix.Core.Logging;
 using Mirilix.Core.PDF.Annotations;
 using Mirilix.DIContainer;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Core.Commands;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
@@ -26,6 +24,7 @@ using PlatformCommon.EditShapeBase;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Apple.PDF.Graphic.Parser;
 using Mirilix.Apple.PDF.Utils.ControlPoints;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -333,7 +332,7 @@ namespace PlatformCommon
 									// Begin and End in try/finally group the rectangle, knee and
 									// end changes into one undoable edit, and the batch is closed
 									// even if an edit throws.
-									BatchAnnotationManager.Begin(oDocumentContext.Document, strTransactionText);
+									Redline.Core.BatchAnnotationManager.Begin(oDocumentContext.Document, strTransactionText);
 
 									//Since the Annotation no longer welds we need to compute the delta to it from
 									//the biggest knee delta.  So previously we had a knee for example x of 20 and the annotation
@@ -406,7 +405,7 @@ namespace PlatformCommon
 								}
 								finally
 								{
-									BatchAnnotationManager.End(oDocumentContext.Document);
+									Redline.Core.BatchAnnotationManager.End(oDocumentContext.Document);
 									this.ActiveAnnotations = null;
 								}
 							}
@@ -724,7 +723,7 @@ namespace PlatformCommon
 				// The rotation and the speech bubble start update form one undoable edit.
 				try
 				{
-					BatchAnnotationManager.Begin(annFreeText.Document, "StrEdit " + annFreeText.DisplayText);
+					Redline.Core.BatchAnnotationManager.Begin(annFreeText.Document, "StrEdit " + annFreeText.DisplayText);
 					base.TouchUpControlPointRotation(pControlPoint, pScreenPoint);
 					// After rotation the bubble start is recomputed from the knee and moved
 					// through the matrix, because MoveControlPoint expects transformed
@@ -736,7 +735,7 @@ namespace PlatformCommon
 				}
 				finally
 				{
-					BatchAnnotationManager.End(annFreeText.Document);
+					Redline.Core.BatchAnnotationManager.End(annFreeText.Document);
 				}
 			}
 			else //Normal
@@ -1121,7 +1120,7 @@ namespace PlatformCommon
 			{
 				try
 				{
-					BatchAnnotationManager.Begin(annFreeText.Document, "Delete Leader");
+					Redline.Core.BatchAnnotationManager.Begin(annFreeText.Document, "Delete Leader");
 					annFreeText.Edit();
 					annFreeText.CalloutStartPoints.RemoveAt(pointIdx);
 					// The anchor is moved to the knee because the removed start may have been the
@@ -1131,7 +1130,7 @@ namespace PlatformCommon
 				}
 				finally
 				{
-					BatchAnnotationManager.End(annFreeText.Document);
+					Redline.Core.BatchAnnotationManager.End(annFreeText.Document);
 				}
 				return true;
 			}

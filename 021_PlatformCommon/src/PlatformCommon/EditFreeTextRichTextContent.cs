@@ -4,8 +4,7 @@ using Mirilix.Core.ObservedObject;
 using Mirilix.Framework;
 using Mirilix.Framework.Debug;
 using Mirilix.Framework.Models;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Core;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Services;
 using Mirilix.Framework.Services.Diagnostics;
 using Mirilix.Framework.Services.Shortcuts;
@@ -135,7 +134,7 @@ namespace PlatformCommon
                             // Begin/End bracket the delete so it lands as one undo step named
                             // after the markup; the finally keeps End paired even if the delete
                             // throws.
-                            BatchAnnotationManager.Begin(doc, undoMessage);
+                            Redline.Core.BatchAnnotationManager.Begin(doc, undoMessage);
                             
                             page.Annotations.Delete(m_oAnnotationFreeText, false);
 
@@ -146,7 +145,7 @@ namespace PlatformCommon
                         }
                         finally
                         {
-                            BatchAnnotationManager.End(doc);
+                            Redline.Core.BatchAnnotationManager.End(doc);
                         }
                     }
                 }

@@ -24,7 +24,6 @@ using Mirilix.Redline.Platform.Services;
 using Mirilix.Core.Application;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Views;
 using Mirilix.Framework;
 using Mirilix.Apple.Resources;
@@ -449,7 +448,7 @@ namespace PlatformCommon
 			{
 				// Begin is paired with End in the finally block, so the batch is closed even on
 				// the early return below.
-				BatchAnnotationManager.Begin(pControlPoint.Annotation.Document, Resources.StrScaleGroup);
+				Redline.Core.BatchAnnotationManager.Begin(pControlPoint.Annotation.Document, Resources.StrScaleGroup);
 				var annotationMarkup = pControlPoint.Annotation as AnnotationMarkup;
 				if (annotationMarkup == null)
 				{
@@ -489,7 +488,7 @@ namespace PlatformCommon
 			finally
 			{
 				GroupRect = BBRectangleF.Empty;
-				BatchAnnotationManager.End(pControlPoint.Annotation.Document);
+				Redline.Core.BatchAnnotationManager.End(pControlPoint.Annotation.Document);
 				dc.RefreshActiveAnnotation();
 			}
 		}
@@ -949,11 +948,11 @@ namespace PlatformCommon
 							{
 								string transactionDisplayText = ResolveDocTransactionDisplayText(EditMarkupTransactionType.Move, ActiveAnnotations);
 
-								BatchAnnotationManager.Begin(dctxt.Document, transactionDisplayText);
+								Redline.Core.BatchAnnotationManager.Begin(dctxt.Document, transactionDisplayText);
 
 								MoveMarkupToOtherPage(otherPage, pastePoint);
 
-								BatchAnnotationManager.End(dctxt.Document, transactionDisplayText);
+								Redline.Core.BatchAnnotationManager.End(dctxt.Document, transactionDisplayText);
 							}
 							else if (ItemCopied)
 							{
@@ -965,7 +964,7 @@ namespace PlatformCommon
 								var transactionDisplayText = ResolveDocTransactionDisplayText(EditMarkupTransactionType.Move, ActiveAnnotations);
 								try
 								{
-									BatchAnnotationManager.Begin(dctxt.Document, transactionDisplayText);
+									Redline.Core.BatchAnnotationManager.Begin(dctxt.Document, transactionDisplayText);
 
 									bool multiSelect = MultiSelect;
 									ControlPoint primCp = PrimaryAnnotation.GetNearestControlPoint(StartPointPDF);
@@ -1028,7 +1027,7 @@ namespace PlatformCommon
 								}
 								finally
 								{
-									BatchAnnotationManager.End(dctxt.Document);
+									Redline.Core.BatchAnnotationManager.End(dctxt.Document);
 									ActiveAnnotations = null;
 									PrimaryAnnotation = null;
 								}
@@ -1059,7 +1058,7 @@ namespace PlatformCommon
 							var transactionDisplayText = ResolveDocTransactionDisplayText(EditMarkupTransactionType.Edit, ActiveAnnotations);
 							if (needToChangePage)
 							{
-							    BatchAnnotationManager.Begin(dctxt.Document, transactionDisplayText);
+							    Redline.Core.BatchAnnotationManager.Begin(dctxt.Document, transactionDisplayText);
 							}
 							ControlPoint cp = ControlPoint;
 							// ControlPoint is cleared before the touch-up handlers run. Paint and
@@ -1088,7 +1087,7 @@ namespace PlatformCommon
 							    // When a control point edit ends on another page, the markup is
 							    // moved there afterward, inside the same batch.
 							    MoveMarkupToOtherPage(otherPage, cp.Annotation.Location);
-							    BatchAnnotationManager.End(dctxt.Document, transactionDisplayText);
+							    Redline.Core.BatchAnnotationManager.End(dctxt.Document, transactionDisplayText);
 							}
 						}
 					}
@@ -1391,7 +1390,7 @@ namespace PlatformCommon
 				}
 				try
 				{
-					BatchAnnotationManager.Begin(annotationMarkup.Document, "Rotate " + annotationMarkup.DisplayText); //Matches legacy behavior
+					Redline.Core.BatchAnnotationManager.Begin(annotationMarkup.Document, "Rotate " + annotationMarkup.DisplayText); //Matches legacy behavior
 					if (isMarkupGroupParent)
 					{
 						annotationMarkup.GroupRotation = newRotation;
@@ -1415,7 +1414,7 @@ namespace PlatformCommon
 				}
 				finally
 				{
-					BatchAnnotationManager.End(annotationMarkup.Document);
+					Redline.Core.BatchAnnotationManager.End(annotationMarkup.Document);
 				}
 			}
 			CachedScreenPoint = BBPoint.Empty;

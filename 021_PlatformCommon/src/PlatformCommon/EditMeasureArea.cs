@@ -341,7 +341,7 @@ namespace PlatformCommon
                 return false;
 
             // The pick tolerance grows with the view scale.
-            var fAdjustedPick = dc.Scale * Framework.Redline.BaseScaleX;
+            var fAdjustedPick = dc.Scale * Mirilix.Framework.Redline.BaseScaleX;
 
             float fParam;
             // The click is mapped back through the annotation's matrix so it is compared in the
@@ -392,7 +392,7 @@ namespace PlatformCommon
             // Stays -1 unless a cutout edge is hit. Only the first cutout hit is removed.
             int nPathIndexToDelete = -1;
 
-            var fAdjustedPick = dc.Scale * Framework.Redline.BaseScaleX;
+            var fAdjustedPick = dc.Scale * Mirilix.Framework.Redline.BaseScaleX;
             var pPdfPoint = pAnnMeasureArea.BackThroughTheAAMatrix(pPDFPoint);
 
             for (var j = 0; j < arrAlternatePaths.Count; j++)
@@ -433,7 +433,7 @@ namespace PlatformCommon
                 {
                     // The removal, measure reformat and rebuild are grouped into one batch. End
                     // always runs, even if the edit throws, so the batch is never left open.
-                    Framework.Redline.Core.BatchAnnotationManager.Begin(pAnnMeasureArea.Document, Resources.StrDeleteCutout);
+                    Mirilix.Framework.Redline.Core.BatchAnnotationManager.Begin(pAnnMeasureArea.Document, Resources.StrDeleteCutout);
                     pAnnMeasureArea.Edit();
                     pAnnMeasureArea.AlternatePaths.RemoveAt(nPathIndexToDelete);
                     // The area value is recalculated because removing a cutout changes it.
@@ -442,7 +442,7 @@ namespace PlatformCommon
                 }
                 finally
                 {
-                    Framework.Redline.Core.BatchAnnotationManager.End(pAnnMeasureArea.Document);
+                    Mirilix.Framework.Redline.Core.BatchAnnotationManager.End(pAnnMeasureArea.Document);
                 }
 				pDocumentCanvas.RefreshFromInteraction();
                 return true;

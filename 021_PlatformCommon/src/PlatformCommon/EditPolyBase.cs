@@ -19,13 +19,12 @@ using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.Fonts.TextData.TextCommand;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Annotations;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Fonts.RichText.Renderers;
 using Mirilix.PDF.Security;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -821,7 +820,7 @@ namespace PlatformCommon
                     return;
                 }
 
-                BatchAnnotationManager.Begin(pControlPoint.Annotation.Document, Resources.StrScaleGroup);
+                Redline.Core.BatchAnnotationManager.Begin(pControlPoint.Annotation.Document, Resources.StrScaleGroup);
 
                 AnnotationPolyBase pAnnPoly = pControlPoint.Annotation as AnnotationPolyBase;
                 if (pAnnPoly == null) { return; }
@@ -845,7 +844,7 @@ namespace PlatformCommon
             finally
             {
                 GroupRect = BBRectangleF.Empty;
-                BatchAnnotationManager.End(pControlPoint.Annotation.Document);
+                Redline.Core.BatchAnnotationManager.End(pControlPoint.Annotation.Document);
                 RedrawSelectedAnnotation();
             }
         }

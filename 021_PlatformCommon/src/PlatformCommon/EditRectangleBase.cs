@@ -4,7 +4,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.View;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Views;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Framework.DocumentView;

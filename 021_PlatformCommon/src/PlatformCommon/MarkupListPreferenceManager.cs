@@ -1,7 +1,6 @@
 using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline.Core;
 
 namespace PlatformCommon
 {
@@ -17,7 +16,7 @@ namespace PlatformCommon
 		{
 			// Registers under "MarkupList" so the preference manager routes this section's load
 			// and save calls here.
-			PreferenceManager.Register("MarkupList", this, false);
+			Redline.Core.PreferenceManager.Register("MarkupList", this, false);
 		}
 
 		//

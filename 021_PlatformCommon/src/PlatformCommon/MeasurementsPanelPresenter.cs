@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.PDF;
 using Mirilix.JavaScript;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Measurement;
 using Mirilix.Apple.Resources;
 using PlatformCommon.Input;
@@ -27,6 +26,7 @@ using ValviDor.Model.Core.Markups.Measurements;
 using ValviDor.Model.PDF.Core;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.Measurements;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -51,7 +51,7 @@ namespace PlatformCommon
 			AApplicationBase.Core.InputManagerInterface.OnBeforeInteractionModeSwitch += HandleBeforeInteractionModeSwitch;
             AApplicationBase.Core.InputManagerInterface.OnAfterInteractionModeSwitch += HandleInteractionModeSwitch;
             
-            Documents.OnAnnotationUpdate += HandleOnAnnotationUpdate;
+            Redline.Core.Documents.OnAnnotationUpdate += HandleOnAnnotationUpdate;
 			Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationsSwitch += HandleAnnotationsSwitch;
 
 		    MeasurementTotalsViewModel = new MeasurementTotalsViewModel(MeasurementManager.MeasurementTotalsModel,
@@ -73,7 +73,7 @@ namespace PlatformCommon
             AApplicationBase.Core.InputManagerInterface.OnBeforeInteractionModeSwitch -= HandleBeforeInteractionModeSwitch;
             AApplicationBase.Core.InputManagerInterface.OnAfterInteractionModeSwitch -= HandleInteractionModeSwitch;
 
-            Documents.OnAnnotationUpdate -= HandleOnAnnotationUpdate;
+            Redline.Core.Documents.OnAnnotationUpdate -= HandleOnAnnotationUpdate;
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationsSwitch -= HandleAnnotationsSwitch;
         }
 
@@ -114,7 +114,7 @@ namespace PlatformCommon
 				{
 					// Updates to temp markups and updates made while a batch is queueing are
 					// ignored, so a batch edit does not refresh the panel once per markup.
-					if ( this.AnnotationIsTemp( pAnnotation ) || BatchAnnotationManager.AnyQueing )
+					if ( this.AnnotationIsTemp( pAnnotation ) || Redline.Core.BatchAnnotationManager.AnyQueing )
 					{
 						return;
 					}
@@ -680,7 +680,7 @@ namespace PlatformCommon
 			{
 				// Begin and End bracket every edit as one batch under this undo text; End runs in
 				// finally so the batch closes even when an edit throws.
-				BatchAnnotationManager.Begin( context.Document, pUndoText );
+				Redline.Core.BatchAnnotationManager.Begin( context.Document, pUndoText );
 				try
 				{
 					foreach ( AnnotationMarkup measure in selectedMeasurements )
@@ -699,7 +699,7 @@ namespace PlatformCommon
 				}
 				finally
 				{
-					BatchAnnotationManager.End( context.Document );
+					Redline.Core.BatchAnnotationManager.End( context.Document );
 				}
 			}
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 using Mirilix.Foundation.Documents;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.ViewModels;
 using Mirilix.Framework.Views;
 using Mirilix.Core.Graphics;

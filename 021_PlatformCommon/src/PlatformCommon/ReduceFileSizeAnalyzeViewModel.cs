@@ -6,9 +6,9 @@ using System.Windows.Input;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF;
 using Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -183,8 +183,8 @@ namespace PlatformCommon
         /// </summary>
         public void Bind()
         {
-            Documents.OnProgressLoad += Documents_OnProgressLoad;
-            Documents.OnProgressDoc += Documents_OnProgressDoc;
+            Redline.Core.Documents.OnProgressLoad += Documents_OnProgressLoad;
+            Redline.Core.Documents.OnProgressDoc += Documents_OnProgressDoc;
         }
 
         /// <summary>
@@ -192,8 +192,8 @@ namespace PlatformCommon
         /// </summary>
         public void Unbind()
         {
-            Documents.OnProgressLoad -= Documents_OnProgressLoad;
-            Documents.OnProgressDoc -= Documents_OnProgressDoc;
+            Redline.Core.Documents.OnProgressLoad -= Documents_OnProgressLoad;
+            Redline.Core.Documents.OnProgressDoc -= Documents_OnProgressDoc;
         }
 
         /// <summary>

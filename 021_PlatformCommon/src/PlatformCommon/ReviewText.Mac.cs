@@ -1,11 +1,11 @@
 using System;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Dependencies;
-using static Mirilix.Framework.Redline.Core;
 
 namespace PlatformCommon {
 	/// <summary>
@@ -137,12 +137,12 @@ namespace PlatformCommon {
 
 				// Groups the insertion and popup into one batch. The finally block runs End on
 				// every return inside the try, including the early one before Begin.
-				BatchAnnotationManager.Begin (oCanvas.DocumentContext.Document, "Review Text");
+				Redline.Core.BatchAnnotationManager.Begin (oCanvas.DocumentContext.Document, "Review Text");
 
 				m_oCaret = AApplicationBase.Core.InsertOrReplaceText (false, false);
 				AApplicationBase.Core.ShowPopup (m_oCaret as AnnotationMarkup, false);
 			} finally {
-				BatchAnnotationManager.End (oCanvas.DocumentContext.Document, "Review Text");
+				Redline.Core.BatchAnnotationManager.End (oCanvas.DocumentContext.Document, "Review Text");
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.PDF;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Annotations;
 using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.Framework.View;

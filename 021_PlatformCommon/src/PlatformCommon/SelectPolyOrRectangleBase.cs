@@ -8,13 +8,13 @@ using ValviDor.Model.View.Core.Interaction;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Annotations;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Types.Core.Enums;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Security;
 using Mirilix.Core.Framework;
 using Mirilix.Apple.PDF;
 using Mirilix.Framework.Views;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -264,7 +264,7 @@ namespace PlatformCommon
         {
             // This is a square box test, not a distance test. Both axes must be closer than
             // ClickBuffer screen units, which is why callers convert to screen space first.
-            return Math.Abs(p1.X - p2.X) < Container.ClickBuffer && Math.Abs(p1.Y - p2.Y) < Container.ClickBuffer;
+            return Math.Abs(p1.X - p2.X) < Redline.Core.Container.ClickBuffer && Math.Abs(p1.Y - p2.Y) < Redline.Core.Container.ClickBuffer;
         }
 
         protected virtual void CompleteCreation(List<PolyPointItem> pPDFPoints)

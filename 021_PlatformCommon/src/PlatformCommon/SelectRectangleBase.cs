@@ -9,7 +9,6 @@ using Mirilix.Core.Graphics;
 using System;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline.Core;
 
 namespace PlatformCommon
 {

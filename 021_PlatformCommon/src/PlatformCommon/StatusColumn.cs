@@ -9,7 +9,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 #if IOS
 
@@ -18,7 +18,6 @@ using UIImage = Mirilix.Apple.Resources.ImageResource;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.PDF;
-using Mirilix.Framework.Redline.Core;
 
 #endif
 
@@ -61,7 +60,7 @@ namespace PlatformCommon
             {
                 try
                 {
-                    BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(Resources.StrSetStateAsX, aStatusText));
+                    Redline.Core.BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(Resources.StrSetStateAsX, aStatusText));
                     foreach (Annotation aAnnotation in aAnnotations)
                     {
                         AnnotationMarkup annot = aAnnotation as AnnotationMarkup;
@@ -79,7 +78,7 @@ namespace PlatformCommon
                 }
                 finally
                 {
-                    BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document);
+                    Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document);
                 }
             }
         }

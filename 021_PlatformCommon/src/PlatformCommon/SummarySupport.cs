@@ -3,7 +3,7 @@ namespace PlatformCommon
     using Mirilix.Core.Application;
     using Mirilix.Core.Framework;
     using Mirilix.Core.Framework.ViewModels;
-    using Mirilix.Framework.Redline;
+    using static Mirilix.Framework.Redline;
     using Mirilix.Framework.Support.Annotations;
     using Mirilix.Framework.Views;
     using Mirilix.PDF;

@@ -1,5 +1,4 @@
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.PDF;
 using static Mirilix.PDF.APreferences;
 using Mirilix.Types.Core.Enums;

@@ -8,7 +8,7 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon
 {
@@ -45,7 +45,7 @@ namespace PlatformCommon
 			BBPointF screenPoint = DocumentCanvas.PDFToScreen(TouchPoint);
 			// A release within ClickBuffer screen units of the press is a click: zoom about that
 			// point instead of to a rectangle.
-			if (System.Math.Abs(screenPoint.X - e.X) < Container.ClickBuffer && System.Math.Abs(screenPoint.Y - e.Y) < Container.ClickBuffer)
+			if (System.Math.Abs(screenPoint.X - e.X) < Redline.Core.Container.ClickBuffer && System.Math.Abs(screenPoint.Y - e.Y) < Redline.Core.Container.ClickBuffer)
 			{
 				// Cleared here because InputUp, which normally resets it, is skipped for a click.
 				m_bGettingRectangle = false;

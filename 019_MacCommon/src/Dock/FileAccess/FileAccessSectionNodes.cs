@@ -1,5 +1,4 @@
 using Mirilix.Foundation.Core.FileAccess;
-using Mirilix.Framework.Redline.Factory;
 using AppKit;
 using CoreGraphics;
 using Foundation;

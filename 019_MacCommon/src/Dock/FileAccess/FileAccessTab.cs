@@ -6,8 +6,7 @@ using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.Foundation.Core.FileAccess;
 using VeldaTix;
-using Mirilix.Framework.Redline.Factory;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using System.Reactive;
 

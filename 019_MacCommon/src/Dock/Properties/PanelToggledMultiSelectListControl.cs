@@ -11,7 +11,7 @@ using SelleTro.Attributes;
 using Mirilix.Tabs.Properties;
 
 using Mirilix.Tabs.Factory;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Menu;
 using Mirilix.Core.Graphics;
 using ObjCRuntime;

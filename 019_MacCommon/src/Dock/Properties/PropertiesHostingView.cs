@@ -4,7 +4,7 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using CoreGraphics;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Tabs.Properties;
 using SelleTro.Framework;
 using WeakReferenceExtensions = SelleTro.Framework.WeakReferenceExtensions;

@@ -5,7 +5,7 @@ using System.Reactive.Linq;
 using AppKit;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Views;

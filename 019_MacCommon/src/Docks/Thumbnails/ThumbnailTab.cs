@@ -16,6 +16,7 @@ using Mirilix.Framework.Views;
 using Mirilix.Framework.Util;
 using PlatformCommon;
 using Mirilix.Core.Application;
+using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mac.Common.ToolStrip.Features;
 using Mirilix.Core.Application.EventsCore;
 using Mac.Common.User;

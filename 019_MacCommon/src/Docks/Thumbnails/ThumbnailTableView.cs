@@ -14,7 +14,8 @@ using SelleTro.Framework;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Foundation.Core.Features;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using System.ComponentModel;
 using PlatformCommon;
 using Mirilix.Studio.Client.SDK.Service;
@@ -394,7 +395,7 @@ namespace Mac.Common.Docks.Thumbnails
 				}
 
 				// MVVM pattern
-				ViewModel = Factory.GetThumbnailViewModel (m_iBoxSize);
+				ViewModel = Redline.Factory.GetThumbnailViewModel (m_iBoxSize);
 
 				// A single table column and no header view
 				HeaderView = null;

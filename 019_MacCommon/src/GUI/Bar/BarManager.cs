@@ -16,9 +16,7 @@ using Resources = Mirilix.Apple.Resources.Resources;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Core.Flatten;
-using Mirilix.Framework.Redline.Core.ReduceFilesize;
+using static Mirilix.Framework.Redline;
 using Mirilix.Foundation.Core.Features;
 using Mirilix.Foundation.Core.ButtonBar;
 using Mirilix.PDF;
@@ -30,7 +28,6 @@ using Mirilix.Core.Application;
 
 using AppKit;
 using Mirilix.Framework.User;
-using Mirilix.Framework.Redline.Core;
 using Mac.Common.User;
 using System.Collections.Generic;
 using Mac.Common.Menu;
@@ -199,7 +196,7 @@ namespace Mac.Common.GUI.Bar
             // construction, so creating them after BuildButtonBar still works.
             m_oPendingDropDownItems = new Dictionary<string, List<APendingDropDownItem>>();
             m_oPendingButtonItems = new Dictionary<string, List<APendingButtonItem>>();
-            PreferenceManager.OnLoaded += PreferenceManager_OnLoaded;
+            Redline.Core.PreferenceManager.OnLoaded += PreferenceManager_OnLoaded;
 
             AApplicationBase.OnAfterInteractionsRegistered += HandleOnAfterInteractionsRegistered;
 
@@ -208,7 +205,7 @@ namespace Mac.Common.GUI.Bar
 
             // Registration comes last so that loading saved settings finds the bar and its groups
             // already built.
-            PreferenceManager.Register(BarManager.PREF_KEY, this, true);
+            Redline.Core.PreferenceManager.Register(BarManager.PREF_KEY, this, true);
         }
 
         /// <summary>
@@ -256,10 +253,10 @@ namespace Mac.Common.GUI.Bar
             m_oBackward = featurePrev.BuildBarButton("Previous View");
 			
 			// create drop down menu items
-			m_oButtonTabAccess = (NativeMenu) Factory.GetMenuWindow("Tab Access");
+			m_oButtonTabAccess = (NativeMenu) Redline.Factory.GetMenuWindow("Tab Access");
 			
 			// stamp
-			m_oButtonMarkupStamp = new ButtonDropDown(KEY_MARKUP_STAMP, Resources.StrFeatureStamp, ResourcesMac.Stamp, Factory.GetMenuWindow(Resources.StrFeatureStamp));
+			m_oButtonMarkupStamp = new ButtonDropDown(KEY_MARKUP_STAMP, Resources.StrFeatureStamp, ResourcesMac.Stamp, Redline.Factory.GetMenuWindow(Resources.StrFeatureStamp));
 						
 			// create menu
 			m_oButtonViewDropDown = new NativeMenu("View");
@@ -267,10 +264,10 @@ namespace Mac.Common.GUI.Bar
 			m_oButtonViewDropDown.BBMenu.AddMenuItem(fm["View.ActualSize"].BuildMenuItem());
 			m_oButtonViewDropDown.BBMenu.AddMenuItem(fm["View.FitPage"].BuildMenuItem());
 			m_oButtonViewDropDown.BBMenu.AddMenuItem(fm["View.FitWidth"].BuildMenuItem());
-			m_oButtonViewDropDown.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			m_oButtonViewDropDown.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 			m_oButtonViewDropDown.BBMenu.AddMenuItem(fm["View.Single"].BuildMenuItem());
 			m_oButtonViewDropDown.BBMenu.AddMenuItem(fm["View.Continuous"].BuildMenuItem());
-			m_oButtonViewDropDown.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			m_oButtonViewDropDown.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 			m_oButtonViewDropDown.BBMenu.AddMenuItem(fm["Refresh"].BuildMenuItem());
 			
 			// settings drop down
@@ -285,7 +282,7 @@ namespace Mac.Common.GUI.Bar
 		/// </summary>
 		private IMenuItem AddStampMenuItem(IMenu pMenu, string pFileName, IKeyboardShortCut pShortcut = null)
 		{
-			IMenuItem lItem = Factory.GetMenuItem(Path.GetFileName(pFileName), string.Empty, pShortcut, (sender, e) =>
+			IMenuItem lItem = Redline.Factory.GetMenuItem(Path.GetFileName(pFileName), string.Empty, pShortcut, (sender, e) =>
 			{
 				AddStamp lAddStamp = AApplicationMac.Core.InputManager.GetInteraction("AddStamp") as AddStamp;
 				lAddStamp.ActiveStamp = pFileName;
@@ -350,14 +347,14 @@ namespace Mac.Common.GUI.Bar
 				_activeStampItem = AddStampMenuItem(pMenu, lAddStamp.ActiveStamp, AApplicationMac.Core.FeatureManager.GetShortCut(KEY_MARKUP_STAMP));
 			}
 			
-			pMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 			
 			foreach (var s in lList)
 			{
 				AddStampMenuItem(pMenu, s);
 			}
 			
-			pMenu.AddMenuItem(Factory.GetMenuSeparator());
+			pMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 			
 			// Create the extra Menu Items here			
 			pMenu.AddMenuItem(fm["CreateStamp"].BuildMenuItem());
@@ -645,7 +642,7 @@ namespace Mac.Common.GUI.Bar
 				pGroup.Add(lAddButton);
 				
 				// markups
-				m_oButtonFileMarkups = new ButtonDropDown(KEY_FILE_MARKUPS, Resources.StrFeatureMarkups, ResourcesMac.Markups, Factory.GetMenuWindow(Resources.StrFeatureMarkup));
+				m_oButtonFileMarkups = new ButtonDropDown(KEY_FILE_MARKUPS, Resources.StrFeatureMarkups, ResourcesMac.Markups, Redline.Factory.GetMenuWindow(Resources.StrFeatureMarkup));
 				
 				m_oButtonFileMarkups.DropDown.BBMenu.AddMenuItem(fm["Markup.Import"].BuildMenuItem());
 				m_oButtonFileMarkups.DropDown.BBMenu.AddMenuItem(fm["Markup.Export"].BuildMenuItem());
@@ -656,7 +653,7 @@ namespace Mac.Common.GUI.Bar
 				pGroup.Add(m_oButtonFileMarkups);
 				
 				// export
-				m_oButtonFileExport = new ButtonDropDown(KEY_FILE_MARKUPS, Resources.StrFeatureExport, ResourcesMac.DocumentExportAs, Factory.GetMenuWindow(Resources.StrFeatureExport));
+				m_oButtonFileExport = new ButtonDropDown(KEY_FILE_MARKUPS, Resources.StrFeatureExport, ResourcesMac.DocumentExportAs, Redline.Factory.GetMenuWindow(Resources.StrFeatureExport));
 				
 				m_oButtonFileExport.DropDown.BBMenu.AddMenuItem(fm["Document.ExportAsTIFF"].BuildMenuItem());
 				m_oButtonFileExport.DropDown.BBMenu.AddMenuItem(fm["Document.ExportAsJPEG"].BuildMenuItem());
@@ -742,7 +739,7 @@ namespace Mac.Common.GUI.Bar
 
             if (pSavedModels.Count > 0)
             {
-                m_oButtonDocumentSecurity.DropDown.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+                m_oButtonDocumentSecurity.DropDown.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
                 List<IMenuItem> presetsMenuItems = ((ChangePermissionsFeature)fm[KEY_DOCUMENT_CHANGE_PERMISSIONS]).BuildPresetsMenuItems();
 
@@ -774,7 +771,7 @@ namespace Mac.Common.GUI.Bar
 				pGroup.Add(lRedoButton);
 				
 				// clipboard
-				m_oButtonEditMarkups = new ButtonDropDown(KEY_EDIT_CLIPBOARD, Resources.StrFeatureClipboard, ResourcesMac.EditClipboard, Factory.GetMenuWindow(Resources.StrFeatureClipboard));
+				m_oButtonEditMarkups = new ButtonDropDown(KEY_EDIT_CLIPBOARD, Resources.StrFeatureClipboard, ResourcesMac.EditClipboard, Redline.Factory.GetMenuWindow(Resources.StrFeatureClipboard));
 				
 				m_oButtonEditMarkups.DropDown.BBMenu.AddMenuItem(fm["Edit.Cut"].BuildMenuItem());
 				m_oButtonEditMarkups.DropDown.BBMenu.AddMenuItem(fm["Edit.Copy"].BuildMenuItem());
@@ -784,7 +781,7 @@ namespace Mac.Common.GUI.Bar
 				
 				pGroup.Add(m_oButtonEditMarkups);
 				
-				ButtonDropDown lContent = new ButtonDropDown(KEY_EDIT_CONTENT, Resources.StrContent, ResourcesMac.ContentImage, Factory.GetMenuWindow(Resources.StrContent));
+				ButtonDropDown lContent = new ButtonDropDown(KEY_EDIT_CONTENT, Resources.StrContent, ResourcesMac.ContentImage, Redline.Factory.GetMenuWindow(Resources.StrContent));
 					
 				lContent.DropDown.BBMenu.AddMenuItem(fm["CutContent"].BuildMenuItem());
 				lContent.DropDown.BBMenu.AddMenuItem(fm["EraseContent"].BuildMenuItem());
@@ -792,11 +789,11 @@ namespace Mac.Common.GUI.Bar
 				pGroup.Add(lContent);
 			
 				// select
-				m_oButtonEditSelect = new ButtonDropDown(KEY_EDIT_SELECT, Resources.StrFeatureSelect, ResourcesMac.Select, Factory.GetMenuWindow(Resources.StrFeatureSelect));
+				m_oButtonEditSelect = new ButtonDropDown(KEY_EDIT_SELECT, Resources.StrFeatureSelect, ResourcesMac.Select, Redline.Factory.GetMenuWindow(Resources.StrFeatureSelect));
 				
 				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(fm["Edit.SelectText"].BuildMenuItem());
 				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(fm["Edit.SelectAllText"].BuildMenuItem());
-				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(fm["Pan"].BuildMenuItem());
 				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(fm["Select"].BuildMenuItem());
 				m_oButtonEditSelect.DropDown.BBMenu.AddMenuItem(fm["SelectAll"].BuildMenuItem());
@@ -817,7 +814,7 @@ namespace Mac.Common.GUI.Bar
 			Populator(fm, pGroup, (f, g) =>
 			{
 				// tabs
-				ButtonDropDown lTabs = new ButtonDropDown(KEY_VIEW_TABS, Resources.StrFeatureTabs, ResourcesMac.Tabs, Factory.GetMenuWindow(Resources.StrFeatureTabs));
+				ButtonDropDown lTabs = new ButtonDropDown(KEY_VIEW_TABS, Resources.StrFeatureTabs, ResourcesMac.Tabs, Redline.Factory.GetMenuWindow(Resources.StrFeatureTabs));
 				
 				IMenuItem[] lItems = AApplicationMac.Core.DockContainer.BuildDockTabMenuItemList(null);
 				
@@ -829,23 +826,23 @@ namespace Mac.Common.GUI.Bar
 				pGroup.Add(lTabs);
 
 				// navigate
-				m_oButtonViewNavigate = new ButtonDropDown(KEY_VIEW_NAVIGATE, Resources.StrFeatureNavigate, ResourcesMac.Navigate, Factory.GetMenuWindow(Resources.StrFeatureNavigate));
+				m_oButtonViewNavigate = new ButtonDropDown(KEY_VIEW_NAVIGATE, Resources.StrFeatureNavigate, ResourcesMac.Navigate, Redline.Factory.GetMenuWindow(Resources.StrFeatureNavigate));
 				
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["Pan"].BuildMenuItem());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["Zoom"].BuildMenuItem());
-				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.PageFirst"].BuildMenuItem());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.PagePrevious"].BuildMenuItem());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.PageNext"].BuildMenuItem());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.PageLast"].BuildMenuItem());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.GoToPage"].BuildMenuItem());
-				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.PreviousView"].BuildMenuItem());
 				m_oButtonViewNavigate.DropDown.BBMenu.AddMenuItem(fm["View.NextView"].BuildMenuItem());
 				
 				pGroup.Add(m_oButtonViewNavigate);
 				
-				ButtonDropDown lInterface = new ButtonDropDown(KEY_VIEW_INTERFACE, Resources.StrInterface, ResourcesMac.Interface, Factory.GetMenuWindow(Resources.StrInterface));
+				ButtonDropDown lInterface = new ButtonDropDown(KEY_VIEW_INTERFACE, Resources.StrInterface, ResourcesMac.Interface, Redline.Factory.GetMenuWindow(Resources.StrInterface));
 					
 				lInterface.DropDown.BBMenu.AddMenuItem(fm["HidePanels"].BuildMenuItem());
 
@@ -879,7 +876,7 @@ namespace Mac.Common.GUI.Bar
 				}
 				
 				// pages
-				m_oButtonDocumentPages = new ButtonDropDown(KEY_DOCUMENT_PAGES, Resources.StrFeaturePages, ResourcesMac.Pages, Factory.GetMenuWindow(Resources.StrFeaturePages));
+				m_oButtonDocumentPages = new ButtonDropDown(KEY_DOCUMENT_PAGES, Resources.StrFeaturePages, ResourcesMac.Pages, Redline.Factory.GetMenuWindow(Resources.StrFeaturePages));
 				
 				m_oButtonDocumentPages.DropDown.BBMenu.AddMenuItem(fm["Document.InsertBlankPage"].BuildMenuItem());
 				m_oButtonDocumentPages.DropDown.BBMenu.AddMenuItem(fm["Document.InsertPages"].BuildMenuItem());
@@ -911,7 +908,7 @@ namespace Mac.Common.GUI.Bar
 				
 				if (lBxReview)
 				{
-					m_oButtonDocumentComparison = new ButtonDropDown(KEY_DOCUMENT_COMPARISON, Resources.StrComparison, ResourcesMac.ComparisonIcon, Factory.GetMenuWindow(Resources.StrComparison));
+					m_oButtonDocumentComparison = new ButtonDropDown(KEY_DOCUMENT_COMPARISON, Resources.StrComparison, ResourcesMac.ComparisonIcon, Redline.Factory.GetMenuWindow(Resources.StrComparison));
 				
 					m_oButtonDocumentComparison.DropDown.BBMenu.AddMenuItem(fm["Document.CompareDocuments"].BuildMenuItem());
 					m_oButtonDocumentComparison.DropDown.BBMenu.AddMenuItem(fm["Document.OverlayPages"].BuildMenuItem());
@@ -923,7 +920,7 @@ namespace Mac.Common.GUI.Bar
 				}
 				
 				// review
-				m_oButtonDocumentReview = new ButtonDropDown(KEY_DOCUMENT_REVIEW, Resources.StrFeatureReview, ResourcesMac.Review, Factory.GetMenuWindow(Resources.StrFeatureReview));
+				m_oButtonDocumentReview = new ButtonDropDown(KEY_DOCUMENT_REVIEW, Resources.StrFeatureReview, ResourcesMac.Review, Redline.Factory.GetMenuWindow(Resources.StrFeatureReview));
 				
 				m_oButtonDocumentReview.DropDown.BBMenu.AddMenuItem(fm["Markup.ReviewText"].BuildMenuItem());
 				m_oButtonDocumentReview.DropDown.BBMenu.AddMenuItem(fm["Markup.Underline"].BuildMenuItem());
@@ -952,7 +949,7 @@ namespace Mac.Common.GUI.Bar
 			Populator(fm, pGroup, (f, g) =>
 			{
 				// text
-                m_oButtonMarkupText = new ButtonDropDown(KEY_MARKUP_TEXT, Resources.StrFeatureText, ResourcesMac.MarkupText, Factory.GetMenuWindow(Resources.StrFeatureText));
+                m_oButtonMarkupText = new ButtonDropDown(KEY_MARKUP_TEXT, Resources.StrFeatureText, ResourcesMac.MarkupText, Redline.Factory.GetMenuWindow(Resources.StrFeatureText));
 				
 				m_oButtonMarkupText.DropDown.BBMenu.AddMenuItem(fm["Markup.TextBox"].BuildMenuItem());
 				m_oButtonMarkupText.DropDown.BBMenu.AddMenuItem(fm["Markup.Callout"].BuildMenuItem());
@@ -961,14 +958,14 @@ namespace Mac.Common.GUI.Bar
                 pGroup.Add(m_oButtonMarkupText);
 				
 				// pen
-				m_oButtonMarkupPen = new ButtonDropDown(KEY_MARKUP_PEN, Resources.StrFeaturePen, ResourcesMac.MarkupPen, Factory.GetMenuWindow(Resources.StrFeaturePen));
+				m_oButtonMarkupPen = new ButtonDropDown(KEY_MARKUP_PEN, Resources.StrFeaturePen, ResourcesMac.MarkupPen, Redline.Factory.GetMenuWindow(Resources.StrFeaturePen));
 				
 				m_oButtonMarkupPen.DropDown.BBMenu.AddMenuItem(fm[KEY_MARKUP_PEN].BuildMenuItem());
 				m_oButtonMarkupPen.DropDown.BBMenu.AddMenuItem(fm["Markup.Highlight"].BuildMenuItem());
                 pGroup.Add(m_oButtonMarkupPen);
 
 				// lines
-				m_oButtonMarkupLines = new ButtonDropDown(KEY_MARKUP_LINES, Resources.StrFeatureLines, ResourcesMac.Lines, Factory.GetMenuWindow(Resources.StrFeatureLines));
+				m_oButtonMarkupLines = new ButtonDropDown(KEY_MARKUP_LINES, Resources.StrFeatureLines, ResourcesMac.Lines, Redline.Factory.GetMenuWindow(Resources.StrFeatureLines));
 				
 				m_oButtonMarkupLines.DropDown.BBMenu.AddMenuItem(fm["Markup.Line"].BuildMenuItem());
 				m_oButtonMarkupLines.DropDown.BBMenu.AddMenuItem(fm["Markup.Arrow"].BuildMenuItem());
@@ -979,7 +976,7 @@ namespace Mac.Common.GUI.Bar
                 pGroup.Add(m_oButtonMarkupLines);
 				
 				// shapes
-				m_oButtonMarkupShapes = new ButtonDropDown(KEY_MARKUP_SHAPES, Resources.StrFeatureShapes, ResourcesMac.Shapes, Factory.GetMenuWindow(Resources.StrFeatureShapes));
+				m_oButtonMarkupShapes = new ButtonDropDown(KEY_MARKUP_SHAPES, Resources.StrFeatureShapes, ResourcesMac.Shapes, Redline.Factory.GetMenuWindow(Resources.StrFeatureShapes));
 				
 				AddMenuItem(m_oButtonMarkupShapes, "Markup.Rectangle");
 				AddMenuItem(m_oButtonMarkupShapes, "Markup.Ellipse");

@@ -5,7 +5,8 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.MacCommon.Properties;
@@ -218,7 +219,7 @@ namespace Mac.Common.GUI.Menus
 
 					// "None" moves the selected markups off every layer, since AddMarkupToLayer
 					// turns a null layer into a null group.
-					oItems.Add(Factory.GetMenuItem(Resources.StrNone, string.Empty, null, (sender, e) => AddMarkupToLayer(null)));
+					oItems.Add(Redline.Factory.GetMenuItem(Resources.StrNone, string.Empty, null, (sender, e) => AddMarkupToLayer(null)));
 					// Selected markups with no OCGroup were skipped above, so having more selected
 					// markups than collected groups means at least one markup sits on no layer;
 					// "None" is then shown toggled. Example: 3 selected, 2 on layers, so 3 > 2 and
@@ -249,7 +250,7 @@ namespace Mac.Common.GUI.Menus
 				var oIndexPath = new IndexPath(pSection, iRow);
 				// The index path is a fresh local for each iteration, so each lambda captures its
 				// own row and not the final value of the counter.
-				var oMenu = Factory.GetMenuItem(pModel.LookupUIText(sState), string.Empty, null, (sender, e) => Application.AApplicationMac.Core.MarkupList.StatusColumn.EditColumnValue(null, oIndexPath));
+				var oMenu = Redline.Factory.GetMenuItem(pModel.LookupUIText(sState), string.Empty, null, (sender, e) => Application.AApplicationMac.Core.MarkupList.StatusColumn.EditColumnValue(null, oIndexPath));
 				oItems.Add(oMenu);
 				iRow++;
 			}
@@ -269,11 +270,11 @@ namespace Mac.Common.GUI.Menus
 				// item at all, and their descendants are skipped with them.
 				if (oChild.Layer.OCGroup != null && Application.AApplicationMac.Core.ActiveDocument.ActiveOCGroup == oChild.Layer.OCGroup)
 				{
-					oItem = Factory.GetMenuItem(oChild.Title, ResourcesMac.MarkupLayerIcon, null, (sender, e) => AddMarkupToLayer(oChild.Layer));
+					oItem = Redline.Factory.GetMenuItem(oChild.Title, ResourcesMac.MarkupLayerIcon, null, (sender, e) => AddMarkupToLayer(oChild.Layer));
 				}
 				else if (oChild.Layer.OCGroup != null)
 				{
-					oItem = Factory.GetMenuItem(oChild.Title, string.Empty, null, (sender, e) => AddMarkupToLayer(oChild.Layer));
+					oItem = Redline.Factory.GetMenuItem(oChild.Title, string.Empty, null, (sender, e) => AddMarkupToLayer(oChild.Layer));
 				}
 
 				if (oItem != null)
@@ -327,7 +328,7 @@ namespace Mac.Common.GUI.Menus
 
 		public IMenuItem GetSetStatusMenuItem()
 		{
-			var setStatusMenu = Factory.GetMenuItem(Resources.StrSetStatus, string.Empty, null, null);
+			var setStatusMenu = Redline.Factory.GetMenuItem(Resources.StrSetStatus, string.Empty, null, null);
 			List<IMenuItem> subItems = Application.AApplicationMac.Core.MenuManager.GetStatusMenuItems();
 			foreach (IMenuItem item in subItems)
 			{
@@ -343,7 +344,7 @@ namespace Mac.Common.GUI.Menus
 
 		public IMenuItem GetLayerMenuItem()
 		{
-			var layersMenu = Factory.GetMenuItem(Resources.StrLayer, string.Empty, null, null);
+			var layersMenu = Redline.Factory.GetMenuItem(Resources.StrLayer, string.Empty, null, null);
 			List<IMenuItem> subItems = GetLayerMenuItems();
 
 			foreach (IMenuItem item in subItems)
@@ -380,7 +381,7 @@ namespace Mac.Common.GUI.Menus
 		public IMenuItem GetCaptureMenuItem()
 		{
 			var oFeatures = Application.AApplicationMac.Core.FeatureManager;
-			var captureMenu = Factory.GetMenuItem(Resources.StrCapture, string.Empty, null, null);
+			var captureMenu = Redline.Factory.GetMenuItem(Resources.StrCapture, string.Empty, null, null);
 			var cameraMenu = oFeatures["Markup.CameraImage"].BuildMenuItem();
 			var imageMenu = oFeatures["Markup.CaptureFromFile"].BuildMenuItem();
 
@@ -412,7 +413,7 @@ namespace Mac.Common.GUI.Menus
 
 		public IMenuItem GetAddToToolChestMenuItem(List<Annotation> pAnnotations)
 		{
-			var toolChestMenu = Factory.GetMenuItem(Resources.StrAddToToolChest, string.Empty, null, null);
+			var toolChestMenu = Redline.Factory.GetMenuItem(Resources.StrAddToToolChest, string.Empty, null, null);
 			var subItems = GetToolSetMenuItems(pAnnotations);
 			foreach (var item in subItems)
 			{
@@ -435,7 +436,7 @@ namespace Mac.Common.GUI.Menus
 				// are left out of the list.
 				if (!toolSet.Hidden && toolSet.IsAnnotationSupported(pAnnotations))
 				{
-					IMenuItem menu = Factory.GetMenuItem(toolSet.Title, string.Empty, null, (sender, e) =>
+					IMenuItem menu = Redline.Factory.GetMenuItem(toolSet.Title, string.Empty, null, (sender, e) =>
                                                                                                 {
                                                                                                     // The selection list is captured by the lambda, so
                                                                                                     // the markups added are the ones that were selected
@@ -451,7 +452,7 @@ namespace Mac.Common.GUI.Menus
 
 		public IMenuWindow CreateDocumentTabContextMenu()
 		{
-			IMenuWindow oMenu = Factory.GetContextMenu();
+			IMenuWindow oMenu = Redline.Factory.GetContextMenu();
 			Mirilix.Foundation.Core.Features.IFeatureManager oFeatures = Application.AApplicationMac.Core.FeatureManager;
 
 			oMenu.BBMenu.AddMenuItem(oFeatures["Document.Save"].BuildMenuItem());
@@ -462,7 +463,7 @@ namespace Mac.Common.GUI.Menus
 			oMenu.BBMenu.AddMenuItem(oFeatures["View.CloseTab"].BuildMenuItem());
 			oMenu.BBMenu.AddMenuItem(oFeatures["View.CloseOther"].BuildMenuItem());
 
-			oMenu.BBMenu.AddMenuItem(Factory.GetMenuSeparator());
+			oMenu.BBMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
 
 			// "Show in Finder" is added only when its feature is visible, while every other item
 			// is always added.
@@ -588,7 +589,7 @@ namespace Mac.Common.GUI.Menus
 			// GetLayerMenuItems already puts a "None" item first when layers exist, so this list
 			// starts with two "None" entries. If there are no layers, the inserted one is the only
 			// item.
-			oItems.Insert(0, Factory.GetMenuItem(Resources.StrNone, string.Empty, null, (sender, e) => AddMarkupToLayer(null)));
+			oItems.Insert(0, Redline.Factory.GetMenuItem(Resources.StrNone, string.Empty, null, (sender, e) => AddMarkupToLayer(null)));
 			foreach (var oItem in oItems)
 			{
 				// Each item keeps its own Enabled value and is also limited by the selection's

@@ -2,7 +2,7 @@ using ValviDor.ViewModel.Core.Measurements;
 using ValviDor.Model.Core.Interfaces.ApplicationModels.Interactions;
 using ValviDor.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Types.Core.Measurements;
-using PlatformCommon.AApplicationBase.Core;
+using PlatformCommon;
 using Mirilix.Core.Framework.DocumentView;
 
 namespace Mac.Common.Input.Measurement
@@ -35,8 +35,8 @@ namespace Mac.Common.Input.Measurement
         {
             // Reads and writes the stored show-again flag, so the choice outlives this helper
             // instance.
-            get { return ShowAgainManager.ShowAgain(CALIBRATION_START); }
-            set { ShowAgainManager.SetShowAgain(CALIBRATION_START, value); }
+            get { return AApplicationBase.Core.ShowAgainManager.ShowAgain(CALIBRATION_START); }
+            set { AApplicationBase.Core.ShowAgainManager.SetShowAgain(CALIBRATION_START, value); }
         }
 
         public CalibrationHelper(

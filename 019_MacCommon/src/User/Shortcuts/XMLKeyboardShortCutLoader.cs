@@ -3,8 +3,6 @@ using System;
 using System.IO;
 using System.Xml;
 using Mac.Common;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Core.Container;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core.KeyboardShortcuts;
 using SelleTro.Redline;

@@ -15,7 +15,7 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
 using Mac.Common.Util;
 using VeldaTix.Cocoa.Mac; using MacGraphicsUtil = VeldaTix.Cocoa.Mac.MacGraphicsUtil;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 
 namespace Mac.Common.Windows.View

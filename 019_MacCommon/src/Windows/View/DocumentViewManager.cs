@@ -14,6 +14,7 @@ using Mac.Common.Application;
 using System.Linq;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application;
+using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Foundation.Core;
 using Mirilix.Framework.Template.Application;

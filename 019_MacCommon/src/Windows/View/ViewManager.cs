@@ -15,7 +15,7 @@ using Mac.Common.AppCommands;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Relationships.ValueObjects;
 using ValviDor.Model.Core.Documents;
 using ValviDor.Model.Core.Extensions;

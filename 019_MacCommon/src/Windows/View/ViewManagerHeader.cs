@@ -1,7 +1,7 @@
 using Mac.Common.Application;
 using Mac.Common.Windows.Controller;
 using Mac.Common.Windows.View;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using AppKit;
 using Foundation;
 using SelleTro.Framework;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using AppKit;
-using Mirilix.Framework.Redline.Core.Container;
 using System.IO;
 using SelleTro;
 using SelleTro.Redline;

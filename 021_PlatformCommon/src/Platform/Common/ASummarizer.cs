@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Annotations;
 using PlatformCommon;
 

@@ -9,7 +9,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.XFA;
 using Mirilix.DIContainer;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
@@ -33,7 +32,7 @@ using Mirilix.PDF.Util;
 using Mirilix.PDF.Util.Report;
 using PlatformCommon;
 using RectangleF = System.Drawing.RectangleF;
-using BatchAnnotationManager = Mirilix.Framework.Redline.Core.BatchAnnotationManager;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Platform.Common
 {
@@ -374,13 +373,13 @@ namespace Platform.Common
             }
             else
             {
-                m_oDoc = Documents.CreateNewDocument(m_sFileName, true);
+                m_oDoc = Redline.Core.Documents.CreateNewDocument(m_sFileName, true);
             }
             m_oReportBuilder = new ReportBuilder(m_oDoc);
 
             // tell ReVu we are going hog-wild inserting pages, etc..
             // this only performs the batch operation on the new document
-            BatchAnnotationManager.Begin(m_oDoc, (m_bAppendToCurrentPDF ? String.Empty : "*") + Resources.StrMarkupSummary,
+            Redline.Core.BatchAnnotationManager.Begin(m_oDoc, (m_bAppendToCurrentPDF ? String.Empty : "*") + Resources.StrMarkupSummary,
                                          true, Mirilix.Framework.Support.Annotations.BatchAnnotationManager.BatchRebuildType.DocumentRebuild);
 
             // Pages are appended after the existing ones, so this page count is the index of the
@@ -410,10 +409,10 @@ namespace Platform.Common
 
         public void Cancel()
         {
-            IMainThreadInvoker oMainThread = Container.GetFactory().GetMainThreadInvoker();
+            IMainThreadInvoker oMainThread = Redline.Core.Container.GetFactory().GetMainThreadInvoker();
             // The batch is cancelled on the main thread first. After that the open document only
             // needs a redraw, while a newly created one is closed with no save.
-            oMainThread.Invoke(new HandlerDocument(BatchAnnotationManager.Cancel), m_oDoc);
+            oMainThread.Invoke(new HandlerDocument(Redline.Core.BatchAnnotationManager.Cancel), m_oDoc);
             if (m_bAppendToCurrentPDF)
             {
                 oMainThread.Invoke(new Handler(AApplicationBase.Core.RefreshDisplay));
@@ -1385,7 +1384,7 @@ namespace Platform.Common
                 if (m_bAppendToCurrentPDF && m_bCreateHyperlinks)
                 {
                     // create hyperlink in summary page to source document & markup
-                    Container.GetFactory().GetMainThreadInvoker().Invoke(
+                    Redline.Core.Container.GetFactory().GetMainThreadInvoker().Invoke(
                         (CreateHyperlinkHandler) CreateHyperlink,
                         m_oReportBuilder.Page, oClientRect, oAnnMarkup);
                 }
@@ -1612,7 +1611,7 @@ namespace Platform.Common
 
             // The UI work of activating the document and ending the batch is deferred to the main
             // thread. End returns before it runs.
-            Container.GetFactory().GetMainThreadInvoker().BeginInvoke(new Action(EndInvoke));
+            Redline.Core.Container.GetFactory().GetMainThreadInvoker().BeginInvoke(new Action(EndInvoke));
             return true;
         }
 
@@ -1623,9 +1622,9 @@ namespace Platform.Common
             {
                 // Only a newly created document needs activating, and it must be active before the
                 // batch ends and the page refresh below.
-                Documents.ActivateNewDocument(m_oDoc);
+                Redline.Core.Documents.ActivateNewDocument(m_oDoc);
             }
-            BatchAnnotationManager.End(m_oDoc);
+            Redline.Core.BatchAnnotationManager.End(m_oDoc);
 
             // force a full redraw once the procedure has ended.
             var oContext = AApplicationBase.Core.ActiveDocumentContext;
@@ -1649,8 +1648,8 @@ namespace Platform.Common
             m_oReportBuilder.PostProcess();
 
             // tell ReVu we are finished inserting pages, etc..
-            Container.GetFactory().GetMainThreadInvoker().Invoke(
-                (HandlerDocument)BatchAnnotationManager.End, m_oDoc);        
+            Redline.Core.Container.GetFactory().GetMainThreadInvoker().Invoke(
+                (HandlerDocument)Redline.Core.BatchAnnotationManager.End, m_oDoc);        
 
             // CanPrint only turns true after this print path ends the batch. End never sets it.
             m_bCanPrint = true;

@@ -15,9 +15,9 @@ using Mirilix.Core.Graphics;
 using Mirilix.Apple.PDF;
 using PlatformCommon;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Redline.Core;
 
 using Mirilix.Apple.Resources;
+using Redline = Mirilix.Framework.Redline;
 
 
 
@@ -298,7 +298,7 @@ namespace Platform.Common
             if (isSuccessfulEnd)
                 return base.End();
 
-            Container.GetFactory().GetMainThreadInvoker().Invoke(new HandlerDocument(BatchAnnotationManager.End), m_oDoc);
+            Redline.Core.Container.GetFactory().GetMainThreadInvoker().Invoke(new HandlerDocument(Redline.Core.BatchAnnotationManager.End), m_oDoc);
             return false;
         }
         
@@ -580,7 +580,7 @@ namespace Platform.Common
                 if (m_bAppendToCurrentPDF && m_bCreateHyperlinks)
                 {
                     // Need to create this hyperlink on the main thread
-                    Container.GetFactory().GetMainThreadInvoker().Invoke(new CreateHyperlinkHandler(CreateHyperlink), m_oReportBuilder.Page, rect,  m_oSummaryRowInfo[pRow].AnnotationMarkup);
+                    Redline.Core.Container.GetFactory().GetMainThreadInvoker().Invoke(new CreateHyperlinkHandler(CreateHyperlink), m_oReportBuilder.Page, rect,  m_oSummaryRowInfo[pRow].AnnotationMarkup);
                 }
             }
         }

@@ -2,7 +2,8 @@
 using System.Collections.Generic;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
@@ -49,9 +50,9 @@ namespace Platform.Common
                     }
                 }
                 // Fallback to the temp, if anything
-                if (annotations.Count == 0 && TempAnnotation != null)
+                if (annotations.Count == 0 && Redline.Core.TempAnnotation != null)
                 {
-                    annotations.Add(TempAnnotation);
+                    annotations.Add(Redline.Core.TempAnnotation);
                 }
                 return annotations;
             }
@@ -79,7 +80,7 @@ namespace Platform.Common
                 // Fallback to the temp, if anything
                 if (annotation == null)
                 {
-                    annotation = TempAnnotation;
+                    annotation = Redline.Core.TempAnnotation;
                 }
                 return annotation;
             }

@@ -1,6 +1,5 @@
 using Mirilix.PDF.User.Preferences;
 using VeldaTix;
-using Mirilix.Framework.Redline.Factory;
 
 namespace PlatformCommon.Preferences
 {

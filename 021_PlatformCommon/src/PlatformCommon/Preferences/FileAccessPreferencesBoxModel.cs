@@ -3,9 +3,8 @@ using SelleTro.Attributes;
 using Mirilix.PDF.User.Preferences;
 using System.Windows.Input;
 using Mirilix.Tabs.Properties;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using VeldaTix;
-using Mirilix.Framework.Redline.Factory;
 
 namespace PlatformCommon.Preferences
 {

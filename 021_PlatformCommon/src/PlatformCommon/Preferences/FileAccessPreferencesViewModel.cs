@@ -2,7 +2,6 @@ using System;
 using Mirilix.PDF;
 using Mirilix.PDF.User.Preferences;
 using VeldaTix;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.Tabs.Properties;
 
 namespace PlatformCommon.Preferences

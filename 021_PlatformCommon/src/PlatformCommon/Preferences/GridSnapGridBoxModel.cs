@@ -2,7 +2,7 @@ using System;
 using SelleTro.Attributes;
 using Mirilix.PDF.User.Preferences;
 using Mirilix.Tabs.Properties;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace PlatformCommon.Preferences
 {

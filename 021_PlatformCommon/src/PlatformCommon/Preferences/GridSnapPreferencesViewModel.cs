@@ -2,8 +2,7 @@ using Mirilix.Framework.View.Panels;
 using Mirilix.PDF.User.Preferences;
 using Mirilix.PDF;
 using VeldaTix;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Factory;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
 

@@ -1,7 +1,6 @@
 using Mirilix.PDF.User.Preferences;
 using Mirilix.View.Panels;
 using SelleTro.Attributes;
-using Mirilix.Framework.Redline.Factory;
 
 namespace PlatformCommon.Preferences
 {

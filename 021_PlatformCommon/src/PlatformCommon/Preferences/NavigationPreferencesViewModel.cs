@@ -1,6 +1,5 @@
 using Mirilix.View.Panels;
 using SelleTro.Attributes;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.PDF;
 using Mirilix.PDF.User.Preferences;
 using VeldaTix;

@@ -7,7 +7,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Sequences;
 using Mirilix.PDF.Util;
 
-using PlatformRedlineBase;
 
 namespace PlatformCommon.ToolChest
 {

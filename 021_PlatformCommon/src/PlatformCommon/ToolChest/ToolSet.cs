@@ -18,7 +18,6 @@ using Mirilix.Apple.Resources.StudioSessionTexts;
 
 using SelleTro.Logging;
 
-using PlatformRedlineBase;
 using PlatformCommon.StudioSession;
 using PlatformCommon.Util;
 

@@ -1,8 +1,7 @@
 using Mirilix.PDF;
 using Mirilix.PDF.Sync;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Doc.Interface;
-using SyncManager = Mirilix.Framework.Redline.Core.SyncManager;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Database
 {
@@ -27,14 +26,14 @@ namespace Mirilix.PDF.Database
             lock (QueryFacilitator.SyncRoot)
             {
                 //  Will be None if the ancestor is not in exclusion.
-                var ancestor = SyncManager.DataStore.IsExcluded(Document);
+                var ancestor = Redline.Core.SyncManager.DataStore.IsExcluded(Document);
 
                 //  Default state, none meaning it can be in (not excluded); member is nested in an exluded directory.
                 if (ancestor != SyncExclusionType.None)
                     return new DataStoreResult();
 
                 //  Try to find an existing file.
-                var file = SyncManager.DataStore.FindFile(Document);
+                var file = Redline.Core.SyncManager.DataStore.FindFile(Document);
 
                 //  Found an existing file.
                 if (file != null)
@@ -44,7 +43,7 @@ namespace Mirilix.PDF.Database
                     // The local file path is refreshed along with the flag so that the record
                     // written matches the current document.
                     file.FullLocalFile = Document.FullLocalFile;
-                    SyncManager.DataStore.Update(file);
+                    Redline.Core.SyncManager.DataStore.Update(file);
 
                     //  Inserted exclusion is a directory, need to update all decendants as excluded.
                     if (file.IsDirectory)
@@ -56,7 +55,7 @@ namespace Mirilix.PDF.Database
                             if (syncFile != null)
                             {
                                 syncFile.IsExcluded = true;
-                                SyncManager.DataStore.Update(syncFile);
+                                Redline.Core.SyncManager.DataStore.Update(syncFile);
                             }
                         });
                     }
@@ -65,15 +64,15 @@ namespace Mirilix.PDF.Database
                 else
                 {
                     //  Try to find the parent sync connection object.
-                    var connection = SyncManager.DataStore.FindSyncEntity(Document);
+                    var connection = Redline.Core.SyncManager.DataStore.FindSyncEntity(Document);
 
                     //  Create the new syncfile and update the datastore.
-                    file = SyncManager.DataStore.CreateSyncFile(Document, connection);
+                    file = Redline.Core.SyncManager.DataStore.CreateSyncFile(Document, connection);
                     // A record is created just to carry the flag, because a missing record would
                     // otherwise mean the item is not excluded.
                     file.IsExcluded = true;
 
-                    SyncManager.DataStore.Insert(file);
+                    Redline.Core.SyncManager.DataStore.Insert(file);
                 }
 
                 return new DataStoreResult();

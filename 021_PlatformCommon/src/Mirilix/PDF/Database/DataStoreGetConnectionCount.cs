@@ -1,6 +1,5 @@
 using Mirilix.Framework;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync;
 
 namespace Mirilix.PDF.Database

@@ -1,5 +1,4 @@
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync;
 
 namespace Mirilix.PDF.Database

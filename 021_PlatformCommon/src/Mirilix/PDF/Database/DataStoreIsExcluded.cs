@@ -2,11 +2,11 @@ using System;
 using System.IO;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Model;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Database.Metadata;
 using Mirilix.PDF.Sync;
 using SelleTro.Framework;
 using PlatformCommon;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Database
 {
@@ -27,10 +27,10 @@ namespace Mirilix.PDF.Database
 		{
 			lock (QueryFacilitator.SyncRoot)
 			{
-				var conn = SyncManager.DataStore.FindParent(Document);
+				var conn = Redline.Core.SyncManager.DataStore.FindParent(Document);
 				if (conn != null)
 				{
-					var file = SyncManager.DataStore.FindFile(Document);
+					var file = Redline.Core.SyncManager.DataStore.FindFile(Document);
 					if (file != null)
 					{
 						// A stored record decides on its own. Parent metadata is consulted only

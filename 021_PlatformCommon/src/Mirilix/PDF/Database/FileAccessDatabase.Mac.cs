@@ -4,7 +4,7 @@ using System.IO;
 using Mirilix.Foundation.Core.FileAccess;
 using Mirilix.Framework.Database;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Framework.User;
 using PlatformCommon;
 using SQLite;

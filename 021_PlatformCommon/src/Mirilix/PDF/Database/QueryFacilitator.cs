@@ -7,12 +7,12 @@ using Mirilix.PDF;
 using Mirilix.PDF.Action;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.Redline.Core;
 using SelleTro;
 using SelleTro.Framework;
 using SelleTro.IO;
 using Mirilix.Core.Graphics;
 using PlatformCommon;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Database
 {
@@ -171,7 +171,7 @@ namespace Mirilix.PDF.Database
                 SyncFile file = (pType as SyncFile);
                 // This path assumes the account is found; GetAccount returning null would throw
                 // here.
-                var account = DocumentInterfaceManager.GetAccount(file.AccountHash);
+                var account = Redline.Core.DocumentInterfaceManager.GetAccount(file.AccountHash);
 
                 string fullSyncFilePath = Path.Combine(account.SyncFileLocation,
                                                        PlatformCommonUtilities.StripLeadingForwardSlash(file.Path),

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Mirilix.Framework;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync;
 using System.IO;
 
@@ -32,7 +31,7 @@ namespace Mirilix.PDF.Database
             lock (QueryFacilitator.SyncRoot)
             {
                 // Parent must not be null, or this line throws.
-                var account = DocumentInterfaceManager.GetAccount(Parent.AccountHash);
+                var account = Redline.Core.DocumentInterfaceManager.GetAccount(Parent.AccountHash);
                 List<ISyncConnection> connections = Mirilix.Framework.Redline.Core.SyncManager.DataStore.GetSyncConnections(account);
                 List<ISyncConnection> children = new List<ISyncConnection>();
 

@@ -2,7 +2,6 @@ using System;
 
 using Mirilix.Framework;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Util;
@@ -66,7 +65,7 @@ namespace Mirilix.PDF.Database
                 else
                 {
                     //  If the supplied account hash is okay.
-                    var account = DocumentInterfaceManager.GetAccount(AccountHash);
+                    var account = Redline.Core.DocumentInterfaceManager.GetAccount(AccountHash);
 
                     // An unknown account hash gives a null result, not an exception.
                     if (account != null)

@@ -5,7 +5,6 @@ using System.Linq;
 using Mirilix.Framework;
 using Mirilix.PDF.Sync;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using PlatformCommon;
 
 namespace Mirilix.PDF.Database

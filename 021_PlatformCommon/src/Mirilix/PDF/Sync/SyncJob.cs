@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using SelleTro.Tasks;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.Framework.Utilities;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync
 {
@@ -83,7 +81,7 @@ namespace Mirilix.PDF.Sync
             if (pSyncConnections == null)
             {
                 // With no list given, every connection of the account is synced.
-                pSyncConnections = SyncManager.DataStore.GetSyncConnections(ActiveAccount);
+                pSyncConnections = Redline.Core.SyncManager.DataStore.GetSyncConnections(ActiveAccount);
             }
 
             //Get and remove any skipped sync conns
@@ -96,7 +94,7 @@ namespace Mirilix.PDF.Sync
                 // foreach would invalidate the enumerator.
                 foreach (ISyncConnection conn in pSyncConnections)
                 {
-                    if (SyncManager.IsSkipped(skippedConnections, conn, ActiveAccount))
+                    if (Redline.Core.SyncManager.IsSkipped(skippedConnections, conn, ActiveAccount))
                     {
                         toRemoveConnections.Add(conn);
                     }
@@ -109,7 +107,7 @@ namespace Mirilix.PDF.Sync
                 }
             }
 
-            SyncManager.Sync(ActiveAccount, pSyncConnections, pPostReauthenticateAction, pPreview);
+            Redline.Core.SyncManager.Sync(ActiveAccount, pSyncConnections, pPostReauthenticateAction, pPreview);
 
             // Called after SyncManager.Sync returns, whether or not anything was synced.
             if (_onSyncFinished != null)
@@ -118,7 +116,7 @@ namespace Mirilix.PDF.Sync
         
         public void LoadConnections()
         {
-            List<ISyncConnection> con = SyncManager.DataStore.GetSyncConnections(ActiveAccount);
+            List<ISyncConnection> con = Redline.Core.SyncManager.DataStore.GetSyncConnections(ActiveAccount);
             m_oConnections = new List<SyncConnectionModel>();
 
             foreach (ISyncConnection co in con)

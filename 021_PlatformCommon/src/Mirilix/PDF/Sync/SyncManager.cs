@@ -26,14 +26,13 @@ using Mirilix.Core.PDF.ExtendedResources;
 using Mirilix.Core.Sync;
 using Mirilix.DIContainer;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Sync.Operation;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Dispatchers.Redline;
 using Mirilix.PDF.Errors.Redline;
-using Mirilix.Framework.Redline.Factory;
 using Mirilix.Apple.PDF.Redline;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync
 {
@@ -118,9 +117,9 @@ namespace Mirilix.PDF.Sync
 
             // These handlers are attached and never detached, so the shared document events keep
             // this instance alive.
-            Documents.OnDocSave += Documents_OnDocSave;
-            Documents.OnDocOpened += HandleOnDocOpened;
-            Documents.OnDocDirty += HandleOnDocDirty;
+            Redline.Core.Documents.OnDocSave += Documents_OnDocSave;
+            Redline.Core.Documents.OnDocOpened += HandleOnDocOpened;
+            Redline.Core.Documents.OnDocDirty += HandleOnDocDirty;
             // Subscribes to its own static event, so a conflict resolved through
             // DoSyncConflictResolved is recorded here for GetResolvedOperation to find.
             OnSyncConflictResolved += HandleOnSyncConflictResolved;
@@ -521,7 +520,7 @@ namespace Mirilix.PDF.Sync
         public ACloudStorageDocument CreateCloudDocument(ISyncFile pSyncFile, ACloudStorageAccount pAccount)
         {
             ACloudStorageService lService;
-            if (DocumentInterfaceManager.DocumentServices.TryGetValue(pSyncFile.CloudServiceName, out lService))
+            if (Redline.Core.DocumentInterfaceManager.DocumentServices.TryGetValue(pSyncFile.CloudServiceName, out lService))
             {
                 ACloudStorageDocument lDocument = pAccount.CreateCloudStorageDocument(pSyncFile.ServerPath);
 
@@ -1114,7 +1113,7 @@ namespace Mirilix.PDF.Sync
         {
             if (_backgroundAnalyzeJob == null)
             {
-                var lAccounts = DocumentInterfaceManager.GetAccountsIncluding(string.Empty);
+                var lAccounts = Redline.Core.DocumentInterfaceManager.GetAccountsIncluding(string.Empty);
                 BackGroundAnalyze(0, lAccounts, () => KickoffBackgroundAnalyze());
             }
         }

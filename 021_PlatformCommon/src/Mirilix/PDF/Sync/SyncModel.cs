@@ -2,8 +2,6 @@ using Mirilix.Apple.Utilities.Extensions;
 using Mirilix.Apple.Utilities.Model;
 using Mirilix.Common.PDF.Framework.Doc.iOSFramework.Sync;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync.Operation;
 
 namespace Mirilix.PDF.Sync

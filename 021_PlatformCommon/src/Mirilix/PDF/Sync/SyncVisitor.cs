@@ -7,8 +7,8 @@ using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Doc.Core;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync.Operation;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync
 {
@@ -48,7 +48,7 @@ namespace Mirilix.PDF.Sync
             else
             {
                 // Excluded files are skipped silently, with no operation queued and no size added.
-                SyncExclusionType syncFileType = SyncManager.DataStore.IsExcluded(pElement);
+                SyncExclusionType syncFileType = Redline.Core.SyncManager.DataStore.IsExcluded(pElement);
 
                 if (syncFileType == SyncExclusionType.NoExclusion)
                 {
@@ -63,7 +63,7 @@ namespace Mirilix.PDF.Sync
             {
                 // An excluded folder is not analyzed, recorded or descended into, so nothing
                 // beneath it is synced either.
-                var exclusionType = SyncManager.DataStore.IsExcluded(pDirectory);
+                var exclusionType = Redline.Core.SyncManager.DataStore.IsExcluded(pDirectory);
 
                 if (exclusionType == SyncExclusionType.NoExclusion)
                 {
@@ -71,7 +71,7 @@ namespace Mirilix.PDF.Sync
 
                     // The folder is recorded in the data store before its entries are visited, so
                     // FindFile can see what this listing stored.
-                    SyncManager.AddFolderToDataStore(pConnection, pSyncFile, pFolderContents, pToken);
+                    Redline.Core.SyncManager.AddFolderToDataStore(pConnection, pSyncFile, pFolderContents, pToken);
 
                     VisitEntries(pConnection, pDirectory.Account, pFolderContents, pToken);
                 }
@@ -93,8 +93,8 @@ namespace Mirilix.PDF.Sync
 
                 ISyncOperation syncFileOperation = new AddOperation(pSyncConnection, pElement, pToken);
 
-                SyncManager.AddOperation(syncFileOperation);
-                SyncManager.SyncSize += pElement.FileSize + pElement.TileSize;
+                Redline.Core.SyncManager.AddOperation(syncFileOperation);
+                Redline.Core.SyncManager.SyncSize += pElement.FileSize + pElement.TileSize;
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Mirilix.PDF.Sync
                     {
                         DirtyFileWarningOperation syncFileOperation = new DirtyFileWarningOperation(pElement, pSyncFile, pSyncConnection, pToken);
 
-                        SyncManager.AddOperation(syncFileOperation);
+                        Redline.Core.SyncManager.AddOperation(syncFileOperation);
                     }
                 }
                 else
@@ -137,8 +137,8 @@ namespace Mirilix.PDF.Sync
                     // the queue.
                     if (operation is not NullOperation)
                     {
-                        SyncManager.SyncSize += pElement.FileSize + pElement.TileSize;
-                        SyncManager.AddOperation(operation);
+                        Redline.Core.SyncManager.SyncSize += pElement.FileSize + pElement.TileSize;
+                        Redline.Core.SyncManager.AddOperation(operation);
                     }
                 }
             }
@@ -153,7 +153,7 @@ namespace Mirilix.PDF.Sync
             pElement.CreateSyncFile(null);
             pElement.SyncFile.FileState = FileStateType.New;
 
-            SyncManager.DataStore.Update(pElement.SyncFile);
+            Redline.Core.SyncManager.DataStore.Update(pElement.SyncFile);
 
             return pElement.SyncFile;
         }
@@ -173,12 +173,12 @@ namespace Mirilix.PDF.Sync
 
                 if (pSyncFile.FileState == FileStateType.New)
                 {
-                    SyncManager.AddOperation(new CreateFolderSyncOperation(pElement, pToken, pSyncConnection));
+                    Redline.Core.SyncManager.AddOperation(new CreateFolderSyncOperation(pElement, pToken, pSyncConnection));
                 }
                 else if (pSyncFile.CheckoutState == ACheckoutState.CheckoutStateEnu.Deleted &&
                          pSyncConnection.DeleteLocalFiles)
                 {
-                    SyncManager.AddOperation(new DeleteOperation(pSyncConnection, pSyncFile, new DirectoryInfo(pElement.FullLocalFile), pElement, pToken));
+                    Redline.Core.SyncManager.AddOperation(new DeleteOperation(pSyncConnection, pSyncFile, new DirectoryInfo(pElement.FullLocalFile), pElement, pToken));
                 }
                 #endregion
             }
@@ -201,7 +201,7 @@ namespace Mirilix.PDF.Sync
                     break;
                 }
 
-                var syncFile = SyncManager.DataStore.FindFile(element);
+                var syncFile = Redline.Core.SyncManager.DataStore.FindFile(element);
 
                 Visit(element, syncFile, pSyncConnection, pToken);
             }
@@ -218,7 +218,7 @@ namespace Mirilix.PDF.Sync
             if (account.CurrentState.HadErrorHttp404)
             {
                 CloudUtilities.ClearExceptionState(account);
-                SyncManager.RemoveDeletedConnection(pDocument, pSyncConnection, pToken);
+                Redline.Core.SyncManager.RemoveDeletedConnection(pDocument, pSyncConnection, pToken);
             }
         }
 
@@ -298,7 +298,7 @@ namespace Mirilix.PDF.Sync
         /// </summary>
         ISyncOperation GetConflictOperation(ISyncConnection pSyncConnection, ISyncFile pSyncFile, ACloudStorageDocument pDocument, CancellationToken pToken)
         {
-            ISyncOperation conflictOperation = SyncManager.GetResolvedOperation(pDocument, SyncCategoryType.FileModifiedConflict);
+            ISyncOperation conflictOperation = Redline.Core.SyncManager.GetResolvedOperation(pDocument, SyncCategoryType.FileModifiedConflict);
 
             if (conflictOperation != null)
             {
@@ -353,7 +353,7 @@ namespace Mirilix.PDF.Sync
             if (pSyncFile.CheckoutState == ACheckoutState.CheckoutStateEnu.CheckedOutByMe ||
                 pSyncFile.CheckoutState == ACheckoutState.CheckoutStateEnu.CheckedOutOffline)
             {
-                ISyncOperation operation = SyncManager.GetResolvedOperation(pDocument, SyncCategoryType.Checkin);
+                ISyncOperation operation = Redline.Core.SyncManager.GetResolvedOperation(pDocument, SyncCategoryType.Checkin);
 
                 return operation ?? new CheckinConflictOperation(pDocument, pSyncFile, pSyncConnection, pToken);
             }

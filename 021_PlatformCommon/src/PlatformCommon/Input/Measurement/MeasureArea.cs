@@ -22,7 +22,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
 using Mirilix.Types.Core.Clipper;
 using Mirilix.JavaScript.Document;
-using static Mirilix.Framework.Redline.Core;
 
 namespace PlatformCommon.Input.Measurement
 {

@@ -13,7 +13,7 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace PlatformCommon.Input.Measurement
 {

@@ -16,7 +16,6 @@ using Mirilix.PDF.Types.Graphics;
 using Mirilix.PDF.Util;
 using Mirilix.Framework.ViewModel;
 using Mirilix.PDF.Measurement.Vector;
-using static Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Fonts.TextGeneration;
 using Mirilix.IO.HashSearch.PrivateHashSearch;
 using Mirilix.Core.Utilities;
@@ -31,6 +30,7 @@ using ValviDor.Model.PDF.Core.Models;
 using ValviDor.Model.Redline.Core.Interfaces.Redline;
 using Mirilix.Studio.Client.SDK.Schema.File;
 using Mirilix.JavaScript.Document;
+using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon.Input.Measurement
 {
@@ -436,9 +436,9 @@ namespace PlatformCommon.Input.Measurement
 
             // If a temp line annotation exists, its data is copied onto the new line first.
             // Points, measure and subject are set after that and override what was copied.
-            if (TempAnnotation as AnnotationLine != null)
+            if (Redline.Core.TempAnnotation as AnnotationLine != null)
             {
-                line.SetData(TempAnnotation.GetData(false));
+                line.SetData(Redline.Core.TempAnnotation.GetData(false));
             }
 
             line.SetLinePoints(a, b);
@@ -477,9 +477,9 @@ namespace PlatformCommon.Input.Measurement
         /// </summary>
         public virtual void BuildTempAnnotation()
         {
-            if ((TempAnnotation as AnnotationLine) == null)
+            if ((Redline.Core.TempAnnotation as AnnotationLine) == null)
             {
-                var ann = TempPage.Annotations.Add(AnnotationTypeEnu.AnnotationLine) as AnnotationLine;
+                var ann = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.AnnotationLine) as AnnotationLine;
                 ann.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, Annotation.JustificationEnu.Center);
 
                 ann.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Color, BBColor.Red);

@@ -14,7 +14,6 @@ using PlatformCommon;
 using System.Collections.Generic;
 using Mirilix.Core.Framework.DocumentView;
 using ValviDor.Model.Core.Interfaces;
-using Mirilix.Framework.Redline.Core;
 #if WIN
 using PDFVertWrapper = Mirilix.RevuModel.PDF.Core.PolyPointItem;
 #elif IOS
@@ -183,16 +182,16 @@ namespace PlatformCommon.Input.Measurement
 
         public void BuildTempAnnotation()
         {
-            if (!(TempAnnotation is AnnotationMeasurePerimeter))
+            if (!(Redline.Core.TempAnnotation is AnnotationMeasurePerimeter))
             {
-                var area = TempPage.Annotations.Add(AnnotationTypeEnu.MeasurePerimeter) as AnnotationMeasurePerimeter;
-                TempAnnotation = area;
+                var area = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasurePerimeter) as AnnotationMeasurePerimeter;
+                Redline.Core.TempAnnotation = area;
 
                 if (area != null)
                 {
                     area.Caption = true;
 
-                    TempAnnotation.Rebuild();
+                    Redline.Core.TempAnnotation.Rebuild();
                 }
             }
         }

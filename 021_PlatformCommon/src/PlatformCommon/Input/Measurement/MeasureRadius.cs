@@ -1,7 +1,5 @@
 using System;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Redline.Dependencies;
-using Mirilix.Framework.Redline.Document;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;

@@ -15,7 +15,6 @@ using Mirilix.PDF.Util;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.Models;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Core.Framework;
 using Mirilix.Framework;
 #if WIN
@@ -106,9 +105,9 @@ namespace PlatformCommon.Input.Measurement
             IDocumentCanvas canvasLocal = DocumentCanvas;
             AnnotationPolyBase pItemLocal = canvasLocal.DocumentContext.ActivePage.Annotations.Add(AnnotationType) as AnnotationPolyBase;
 
-            if (TempAnnotation is AnnotationPolyBase) // likely didn't have a chance to get processed yet due to this happening fast
+            if (Redline.Core.TempAnnotation is AnnotationPolyBase) // likely didn't have a chance to get processed yet due to this happening fast
             {
-                pItemLocal.SetData(TempAnnotation.GetData(false), false, false);
+                pItemLocal.SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
             }
 
             // Set the Subject and Contents to a readable string

@@ -26,7 +26,6 @@ using global::Mirilix.Apple.PDF;
 using global::Mirilix.Core.Graphics;
 using global::Mirilix.Core.Application;
 using PlatformCommon.ToolChest;
-using global::Mirilix.Framework.Redline.Core;
 using global::Mirilix.Core.Application.EventsCore;
 using global::ValviDor.Model.Core.Interfaces;
 using PlatformCommon.Input.Measurement.Interfaces;
@@ -102,7 +101,7 @@ namespace PlatformCommon.Input.Measurement
 			YScaleHidden = true;
 
             AApplicationBase.OnApplicationInitialize += AapplicationBase_OnApplicationInitialize;
-            RedlineCore.OnRegisterPreferences += RedlineCore_OnRegisterPreferences;
+            Redline.OnRegisterPreferences += RedlineCore_OnRegisterPreferences;
         }
         #endregion
 
@@ -294,7 +293,7 @@ namespace PlatformCommon.Input.Measurement
             }
 			
             // check to make sure the temp viewport hasn't been deleted
-            Page lPage = RedlineCore.TempPage;
+            Page lPage = Redline.Core.TempPage;
             List<ViewPort> lViewPortList = lPage.ViewPorts;
             ViewPort lViewPort = null;
             // The shared temp page can lose its viewports, so one is recreated before its measure
@@ -670,7 +669,7 @@ namespace PlatformCommon.Input.Measurement
             {
                 if (pUseTransaction)
                 {
-                    BatchAnnotationManager.Begin(lDocument, "Recalculate Measurements");
+                    Redline.Core.BatchAnnotationManager.Begin(lDocument, "Recalculate Measurements");
                 }
                 
                 List<ViewPort> lViewPortList = pPage.ViewPorts;
@@ -717,7 +716,7 @@ namespace PlatformCommon.Input.Measurement
             {
                 if (pUseTransaction)
                 {
-                    BatchAnnotationManager.End(lDocument);
+                    Redline.Core.BatchAnnotationManager.End(lDocument);
                 }
             }
         }
@@ -863,7 +862,7 @@ namespace PlatformCommon.Input.Measurement
                 lAnnotationList = lDocumentContext.SelectedInGroupAnnotations.ToAnnotList();
             }
 
-            BatchAnnotationManager.Begin(lDocumentContext.Document, "Edit Depth");
+            Redline.Core.BatchAnnotationManager.Begin(lDocumentContext.Document, "Edit Depth");
             try
             {
                 foreach (Annotation lAnnotation in lAnnotationList)
@@ -885,7 +884,7 @@ namespace PlatformCommon.Input.Measurement
             }
             finally
             {
-                BatchAnnotationManager.End(lDocumentContext.Document);
+                Redline.Core.BatchAnnotationManager.End(lDocumentContext.Document);
             }
 
             lDocumentContext.DocumentCanvas.Refresh();

@@ -10,7 +10,7 @@ using Mirilix.PDF.Util;
 
 using Mirilix.Core.Graphics;
 using Mirilix.PDF;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace PlatformCommon.Support.HeaderFooter
 {

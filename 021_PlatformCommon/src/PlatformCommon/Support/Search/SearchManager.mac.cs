@@ -14,7 +14,7 @@ using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.Fonts.TextData.SearchResult;
 using Mirilix.PDF.Util;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using PlatformCommon;
 

@@ -1,7 +1,7 @@
 using Mirilix.Apple.Application;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Core;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Undo;
 using Mirilix.Framework.Support.Undo.Recovery;
 using Mirilix.Framework.Util;
@@ -245,7 +245,7 @@ namespace PlatformCommon.Support.Undo
                         // Background annotation loading is cancelled before the document changes
                         // and restarted afterwards, in finally if the normal path did not reach
                         // it.
-                        AnnotationManager.LoadAnnotationsCancel(m_oDoc);
+                        Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDoc);
 
                         while(m_oUndoList.Count > 0 && m_oUndoList[m_oUndoList.Count - 1] != oUndoItem)
                         {
@@ -268,7 +268,7 @@ namespace PlatformCommon.Support.Undo
                             i_eDocTansRebuild |= UndoInternal();
                         }
 
-                        bLoaded = AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                        bLoaded = Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
 
                         RebuildDocument(i_eDocTansRebuild, true, Resources.StrUndo);
                     }
@@ -276,7 +276,7 @@ namespace PlatformCommon.Support.Undo
                     {
                         if (!bLoaded)
                         {
-                            AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                            Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
                         }
 
                         PlatformRedlineBase.Platform.DoResumeRefresh();
@@ -292,7 +292,7 @@ namespace PlatformCommon.Support.Undo
                         PlatformRedlineBase.Platform.DoSuspendRefresh();
 
                         m_oDoc.IsInUndoRedo = true;
-                        AnnotationManager.LoadAnnotationsCancel(m_oDoc);
+                        Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDoc);
 
                         while(m_oRedoList.Count > 0 && m_oRedoList[m_oRedoList.Count - 1] != oUndoItem)
                         {
@@ -318,7 +318,7 @@ namespace PlatformCommon.Support.Undo
                             i_eDocTansRebuild |= RedoInternal();
                         }
 
-                        bLoaded = AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                        bLoaded = Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
 
                         RebuildDocument(i_eDocTansRebuild, false, Resources.StrRedo);
                     }
@@ -326,7 +326,7 @@ namespace PlatformCommon.Support.Undo
                     {
                         if (!bLoaded)
                         {
-                            AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                            Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
                         }
 
                         PlatformRedlineBase.Platform.DoResumeRefresh();
@@ -505,7 +505,7 @@ namespace PlatformCommon.Support.Undo
                 try
                 {
                     m_oDoc.IsInUndoRedo = true;
-                    AnnotationManager.LoadAnnotationsCancel(m_oDoc);
+                    Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDoc);
                     DocTransRebuildEnum eRebuildDoc = DocTransRebuildEnum.Nothing;
                     // Undoes invisible transactions one by one until a visible one has been
                     // undone, so a single user action may span several transactions.
@@ -518,7 +518,7 @@ namespace PlatformCommon.Support.Undo
                         if (oUndoItem.DocumentTransaction.Visible) break;
                     }
 
-                    bLoaded = AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                    bLoaded = Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
 
                     RebuildDocument(eRebuildDoc, true, Resources.StrUndo);
                 }
@@ -526,7 +526,7 @@ namespace PlatformCommon.Support.Undo
                 {
                     if (!bLoaded)
                     {
-                        AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                        Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
                     }
 
                     m_oDoc.IsInUndoRedo = false;
@@ -601,7 +601,7 @@ namespace PlatformCommon.Support.Undo
                 try
                 {
                     m_oDoc.IsInUndoRedo = true;
-                    AnnotationManager.LoadAnnotationsCancel(m_oDoc);
+                    Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDoc);
                     DocTransRebuildEnum eRebuildDoc = DocTransRebuildEnum.Nothing;
                     while (m_oRedoList.Count > 0)
                     {
@@ -616,7 +616,7 @@ namespace PlatformCommon.Support.Undo
                         }
                     }
 
-                    bLoaded = AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                    bLoaded = Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
 
                     RebuildDocument(eRebuildDoc, false, Resources.StrRedo);
                 }
@@ -624,7 +624,7 @@ namespace PlatformCommon.Support.Undo
                 {
                     if (!bLoaded)
                     {
-                        AnnotationManager.LoadAnnotationsReset(m_oDoc);
+                        Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDoc);
                     }
 
                     m_oDoc.IsInUndoRedo = false;

@@ -18,7 +18,6 @@ using Mirilix.PDF.Util;
 using Mirilix.UserTracking.Analytics.Commands;
 using SelleTro.Logging;
 using PlatformCommon;
-using PlatformRedline;
 using ValviDor.Application;
 
 namespace PlatformCommon.Support.Undo {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Framework.Menu;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Core;
+using static Mirilix.Framework.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Foundation.Core.ButtonBar;
 using Mac.Common.User;
 
@@ -44,7 +44,7 @@ namespace Mirilix.PDF.Framework.User
 
             if (m_oFeatures != null)
 			{
-				var featureMangager = Container.FeatureManager;
+				var featureMangager = Redline.Core.Container.FeatureManager;
 				List<IMenuItem> items = new List<IMenuItem>();
 				for(int i = 0; i < m_oFeatures.Length; i++)
 				{
@@ -93,7 +93,7 @@ namespace Mirilix.PDF.Framework.User
 
             if (m_oFeatures != null)
             {
-                var featureMangager = Container.FeatureManager;
+                var featureMangager = Redline.Core.Container.FeatureManager;
                 List<IMenuItem> items = new List<IMenuItem>();
                 for (int i = 0; i < m_oFeatures.Length; i++)
                 {
@@ -136,7 +136,7 @@ namespace Mirilix.PDF.Framework.User
 		{
 			get {
 				var retVal = false;
-				var featureMangager = Container.FeatureManager;
+				var featureMangager = Redline.Core.Container.FeatureManager;
 
                 foreach (string feature in m_oFeatures)
                 {

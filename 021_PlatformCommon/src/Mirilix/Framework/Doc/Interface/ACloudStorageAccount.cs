@@ -33,7 +33,6 @@ using Mirilix.Framework.Document.InterfaceMac.CloudStorageEventArguments;
 using Mirilix.Framework.Document.InterfaceMac.DropBox;
 using Mirilix.Framework.Document.InterfaceMac.WebDAV;
 using Mirilix.Apple.PDF;
-using Redline.Core;
 
 namespace Mirilix.Framework.Doc.Interface
 {
@@ -494,7 +493,7 @@ namespace Mirilix.Framework.Doc.Interface
         {
             CloudStorageState oState = GetState();
 
-            DocumentInterfaceManager.StateManager.UpdateState(oState);
+            Redline.Core.DocumentInterfaceManager.StateManager.UpdateState(oState);
         }
 
         /// <summary>
@@ -870,7 +869,7 @@ namespace Mirilix.Framework.Doc.Interface
             // Looks up the service by Name. If no service is found, the old reference is kept.
             ACloudStorageService oService;
 
-            if (DocumentInterfaceManager.DocumentServices.TryGetValue(Name, out oService))
+            if (Redline.Core.DocumentInterfaceManager.DocumentServices.TryGetValue(Name, out oService))
             {
                 Service = oService;
             }

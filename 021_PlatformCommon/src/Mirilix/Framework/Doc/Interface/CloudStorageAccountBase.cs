@@ -15,7 +15,7 @@ using Mirilix.Apple.PDF;
 using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Utilites;
 using Mirilix.Apple.Resources;
-using Redline;
+using static Mirilix.Framework.Redline;
 
 #if iOS
 using PlatformCommon.iOSCore;

@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using TelbeNix;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Util;
-using Redline = Mirilix.PDF.Util.Redline;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Doc.Interface
 {
@@ -91,7 +91,7 @@ namespace Mirilix.Framework.Doc.Interface
         #region IPreferencesMember Methods
         public void RegisterPreferences()
         {
-            Mirilix.PDF.Util.Redline.Core.PreferenceManager.Register("DocumentStorageAccounts", this, true);
+            Mirilix.Framework.Redline.Core.PreferenceManager.Register("DocumentStorageAccounts", this, true);
         }
         #endregion
 

@@ -15,7 +15,7 @@ namespace Mirilix.Framework.Doc.Interface
         /// registered, null is passed on as the account.
         /// </summary>
         public DocumentsFolderDocument(string pServerPath)
-            : this(Mirilix.PDF.Util.Redline.Core.DocumentInterfaceManager.GetAccountFromName(DocumentsFolderService.Documents), pServerPath)
+            : this(Mirilix.Framework.Redline.Core.DocumentInterfaceManager.GetAccountFromName(DocumentsFolderService.Documents), pServerPath)
         {
         }
 

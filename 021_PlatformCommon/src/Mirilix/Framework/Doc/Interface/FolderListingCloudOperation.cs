@@ -13,7 +13,6 @@ namespace Mirilix.Framework.Doc.Interface
     using Mirilix.PDF.Util;
     using SelleTro.Logging;
 
-    using Redline.Core;
 
     using PlatformCommon = PlatformCommon.PlatformCommonUtilities;
 
@@ -70,9 +69,9 @@ namespace Mirilix.Framework.Doc.Interface
         {
             if (m_oValidExtensions == null)
             {
-                return Container.IsValidFileExtension(pFile);
+                return Redline.Core.Container.IsValidFileExtension(pFile);
             }
-            return Container.IsValidFileExtension(pFile, m_oValidExtensions);
+            return Redline.Core.Container.IsValidFileExtension(pFile, m_oValidExtensions);
         }
 
         private void DirectoryCallback(ICloudDirectory pFolder, ACloudStorageFolder pDocuments)
@@ -210,7 +209,7 @@ namespace Mirilix.Framework.Doc.Interface
             }
             var dirName = Path.GetDirectoryName(pPath);
             var fileName = Path.GetFileName(pPath);
-            var syncFile = SyncManager.DataStore.FindFile(dirName, fileName, Account.Hash);
+            var syncFile = Redline.Core.SyncManager.DataStore.FindFile(dirName, fileName, Account.Hash);
             return syncFile != null && (syncFile.FileState == FileStateType.New || syncFile.CheckoutState == ACheckoutState.CheckoutStateEnu.Deleted);
         }
 

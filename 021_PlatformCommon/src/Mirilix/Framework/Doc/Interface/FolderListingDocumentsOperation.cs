@@ -8,7 +8,6 @@ namespace Mirilix.Framework.Doc.Interface
     using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
     using Mirilix.PDF.Util;
 
-    using Redline.Core;
 
     using PlatformCommon = PlatformCommon.PlatformCommonUtilities;
 
@@ -67,9 +66,9 @@ namespace Mirilix.Framework.Doc.Interface
         {
             if (m_oValidExtensions == null)
             {
-                return Container.IsValidFileExtension(pFile);
+                return Redline.Core.Container.IsValidFileExtension(pFile);
             }
-            return Container.IsValidFileExtension(pFile, m_oValidExtensions);
+            return Redline.Core.Container.IsValidFileExtension(pFile, m_oValidExtensions);
         }
 
         /// <summary>

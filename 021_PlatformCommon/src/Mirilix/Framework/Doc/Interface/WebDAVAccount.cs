@@ -8,7 +8,7 @@ using TelbeNix;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.BuildingBlocks.ErrorHandling;
 using Mirilix.PDF;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Settings;
 using Mirilix.Framework.Doc.Properties;
 using Mirilix.Framework.Doc.Proxy;

@@ -1,7 +1,7 @@
 using TelbeNix;
 
 using Mirilix.Framework.Doc.Properties;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Doc.Interface
 {

@@ -6,7 +6,7 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Support.Annotations
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using Mirilix.Framework.Redline.Core;
 using PlatformCommon;
 
 namespace Mirilix.Framework.Support.DialogShowAgain
@@ -32,7 +31,7 @@ namespace Mirilix.Framework.Support.DialogShowAgain
         public DialogShowAgainManager() 
         {
             m_oShowAgainHash = new Dictionary<string, ShowAgainItem>();
-            PreferenceManager.Register("ShowAgainDialogs", this, true);
+            Redline.Core.PreferenceManager.Register("ShowAgainDialogs", this, true);
         }
 
         /// <summary>

@@ -1,9 +1,7 @@
 using Mirilix.Core.Graphics;
 using Mirilix.CSharp.RibbonFramework;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Core.ColorProvider;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.Views.Mac;
 using Mirilix.IOS.Core;
@@ -13,7 +11,6 @@ using Mirilix.IOS.Common.Toolbar;
 using AppKit;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts;
-using Mirilix.Framework.Redline.Core.StampProvider;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Fonts.Cache.FontItem;
 using Mirilix.PDF.Tools;
@@ -644,7 +641,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 
 			try
 			{
-				BatchAnnotationManager.Begin(doc.Document, Resources.StrClearAllCheckmarksFeature);
+				Redline.Core.BatchAnnotationManager.Begin(doc.Document, Resources.StrClearAllCheckmarksFeature);
 
 				foreach (var page in doc.Document.DocCatalog.Pages)
 				{
@@ -671,7 +668,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 			}
 			finally
 			{
-				BatchAnnotationManager.End(doc.Document);
+				Redline.Core.BatchAnnotationManager.End(doc.Document);
 			}
 		}
 
@@ -766,7 +763,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 				{
                     var toDo = pChecked ? Resources.StrMarkupCheckFeature : Resources.StrUncheckFeature;
 
-					BatchAnnotationManager.Begin(doc.Document, toDo);
+					Redline.Core.BatchAnnotationManager.Begin(doc.Document, toDo);
                     
 					foreach (var annot in annots)
 					{
@@ -781,7 +778,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 				}
 				finally
 				{
-					BatchAnnotationManager.End(doc.Document);
+					Redline.Core.BatchAnnotationManager.End(doc.Document);
 				}
 			}
 		}
@@ -869,7 +866,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 
 				// Begin runs before the try here, so End in the finally block only runs once Begin
 				// has returned.
-				BatchAnnotationManager.Begin(doc.Document, toDo);
+				Redline.Core.BatchAnnotationManager.Begin(doc.Document, toDo);
 
 				try
 				{
@@ -890,7 +887,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 				}
 				finally
 				{
-					BatchAnnotationManager.End(doc.Document);
+					Redline.Core.BatchAnnotationManager.End(doc.Document);
 				}
 			}
 		}

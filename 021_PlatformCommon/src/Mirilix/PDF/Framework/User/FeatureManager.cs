@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using Mirilix.Foundation.Core.Features;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using SelleTro;
 
 namespace Mirilix.PDF.Framework.User

@@ -1,8 +1,6 @@
 using System.Threading;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.PDF.Sync.Operation
 {

@@ -3,9 +3,7 @@ using Mirilix.Apple.Utilities.Model;
 using TelbeNix;
 using Mirilix.Common.PDF.Framework.Doc.iOSFramework.Sync;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
-using PlatformCommon.AApplicationBase.Core;
+using PlatformCommon;
 using static Mirilix.Apple.Resources.Resources;
 
 namespace Mirilix.PDF.Sync.Operation
@@ -34,7 +32,7 @@ namespace Mirilix.PDF.Sync.Operation
 			if (Account.CurrentState.State == CloudStorageStateType.Ready)
 				UpdateSyncFile(cloudDirectory);
 			else if (Account.CurrentState.State == CloudStorageStateType.Exception)
-				Alerter.PresentAlertView(Error, Account.CurrentState.Exception.Message, Okay);
+				AApplicationBase.Core.Alerter.PresentAlertView(Error, Account.CurrentState.Exception.Message, Okay);
 		}
 
 		/// <summary>

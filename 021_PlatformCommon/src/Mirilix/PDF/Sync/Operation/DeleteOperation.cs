@@ -2,11 +2,10 @@ using System.Globalization;
 using System.IO;
 using Mirilix.Framework.Doc;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Factory;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Sync;
 using SelleTro.Redline;
-using Redline = Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync.Operation
 {
@@ -88,12 +87,12 @@ namespace Mirilix.PDF.Sync.Operation
 		/// </summary>
 		private static void CloseDeletedFile(string pFilename)
 		{
-			var doc = Redline.Documents[pFilename];
+			var doc = Redline.Core.Documents[pFilename];
 			if (doc != null)
 			{
-				Redline.Container.GetFactory().GetMainThreadInvoker().BeginInvoke(() =>
+				Redline.Core.Container.GetFactory().GetMainThreadInvoker().BeginInvoke(() =>
 				{
-					Redline.Documents.Close(doc, false);
+					Redline.Core.Documents.Close(doc, false);
 				});
 			}
 		}

@@ -1,8 +1,7 @@
 using System.IO;
 
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Factory;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF.Sync;
 using Mirilix.Apple.Resources;
 

@@ -1,10 +1,10 @@
 using System.IO;
 using System.Threading;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using SelleTro.Redline;
 using PlatformCommon;
-using Redline = Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync.Operation
 {
@@ -31,7 +31,7 @@ namespace Mirilix.PDF.Sync.Operation
             File.Copy(Document.FullLocalFile, newFileName, true);
             FileSystemInfo newFileInfo = new FileInfo(newFileName);
             ACloudStorageDocument content = Account.GetDocument(newFileInfo);
-            ISyncFile syncFile = Redline.SyncManager.DataStore.CreateSyncFile(SyncConnection);
+            ISyncFile syncFile = Redline.Core.SyncManager.DataStore.CreateSyncFile(SyncConnection);
             syncFile.Path = content.Path;
             syncFile.Name = content.Name;
             syncFile.FullLocalFile = content.FullLocalFile;

@@ -6,12 +6,11 @@ using System.Threading;
 
 using TelbeNix;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Factory;
+using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using Mirilix.PDF.Sync;
 using Mirilix.Apple.Resources;
-using Redline = Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync.Operation
 {
@@ -127,7 +126,7 @@ namespace Mirilix.PDF.Sync.Operation
             if (SyncFile != null)
             {
                 SyncFile.State = GetState();
-                Redline.SyncManager.DataStore.Update(SyncFile);
+                Redline.Core.SyncManager.DataStore.Update(SyncFile);
             }
         }
 
@@ -162,7 +161,7 @@ namespace Mirilix.PDF.Sync.Operation
             }
             var directory = Path.GetDirectoryName(pDocument.Path);
             var filename = Path.GetFileName(pDocument.Path);
-            var file = Redline.SyncManager.DataStore.FindFile(directory, filename, pDocument.Account.Hash);
+            var file = Redline.Core.SyncManager.DataStore.FindFile(directory, filename, pDocument.Account.Hash);
             if (file != null && file.FileState == FileStateType.New)
             {
                 var newDocument = pDocument.Account.CreateCloudStorageDocument(pDocument.Path);
@@ -191,7 +190,7 @@ namespace Mirilix.PDF.Sync.Operation
 					FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
 				}
 
-				Redline.SyncManager.DataStore.Update(SyncFile);
+				Redline.Core.SyncManager.DataStore.Update(SyncFile);
 			}
 		}
 
@@ -201,7 +200,7 @@ namespace Mirilix.PDF.Sync.Operation
             // reloaded from the data store and may become null, which HandleException allows for.
             if (!Token.IsCancellationRequested && State != SyncOperationState.Exception && SyncFile != null)
             {
-                SyncFile = Redline.SyncManager.DataStore.FindFile(SyncFile.Path, SyncFile.Name, SyncFile.AccountHash);
+                SyncFile = Redline.Core.SyncManager.DataStore.FindFile(SyncFile.Path, SyncFile.Name, SyncFile.AccountHash);
                 HandleException();
             }
         }

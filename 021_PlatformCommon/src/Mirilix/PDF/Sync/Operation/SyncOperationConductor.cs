@@ -1,11 +1,11 @@
 using System;
 
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Doc.Interface;
 using TelbeNix;
 using Foundation;
 using Mirilix.Apple.Resources;
-using Redline = Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync.Operation
 {
@@ -42,7 +42,7 @@ namespace Mirilix.PDF.Sync.Operation
 				// run, the operation is still counted as failed.
 				if (pOperation.Exception != null)
 				{
-					Redline.SyncManager.AddException(pOperation);
+					Redline.Core.SyncManager.AddException(pOperation);
 					pOperation.State = SyncOperationState.Exception;
 				}
                 else if (pOperation.Document != null && pOperation.Document.Account.CurrentState.State != ConnectivityState.Online)
@@ -58,7 +58,7 @@ namespace Mirilix.PDF.Sync.Operation
                     {
                         pOperation.SyncFile.State = SyncStateType.Exception;
                     }
-                    Redline.SyncManager.AddException(pOperation);
+                    Redline.Core.SyncManager.AddException(pOperation);
                 }
                 //let the operation clean up after itself
                 pOperation.PostExecute();

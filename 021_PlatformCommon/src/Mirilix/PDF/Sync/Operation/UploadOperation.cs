@@ -3,14 +3,13 @@ using System;
 using System.IO;
 
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Factory;
+using static Mirilix.Framework.Redline;
 
 using Mirilix.PDF.Sync;
 using IO = System.IO;
 using Foundation;
 using Mirilix.Apple.Resources;
-using Redline = Mirilix.Framework.Redline.Core;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync.Operation
 {
@@ -90,7 +89,7 @@ namespace Mirilix.PDF.Sync.Operation
         private void UpdateSyncFile(ACloudStorageDocument pDocument)
         {
             // Replaces SyncFile with the stored copy. If none is found, SyncFile becomes null.
-            SyncFile = Redline.SyncManager.DataStore.FindFile(pDocument);
+            SyncFile = Redline.Core.SyncManager.DataStore.FindFile(pDocument);
             if (SyncFile != null)
             {
                 var document = Account.GetDocument(pDocument.Path, pDocument.Name, Token);
@@ -102,7 +101,7 @@ namespace Mirilix.PDF.Sync.Operation
                 SyncFile.LocalModificationDate = SyncFile.ServerModificationDate;
                 // On services that need a checkout, a successful upload leaves the file CheckedIn.
                 SyncFile.CheckoutState = Account.Service.RequiresCheckout ? ACheckoutState.CheckoutStateEnu.CheckedIn : ACheckoutState.CheckoutStateEnu.NotApplicable;
-                Redline.SyncManager.DataStore.Update(SyncFile);
+                Redline.Core.SyncManager.DataStore.Update(SyncFile);
                 NotificationCenter.PostNotification(ACloudStorageDocument.DID_CHECKIN, document);
                 FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
             }

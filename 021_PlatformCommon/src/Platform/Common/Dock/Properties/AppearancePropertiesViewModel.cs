@@ -8,7 +8,7 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.DIContainer;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.IOS.Common.SelectionItems;
 using Mirilix.PDF;

@@ -4,7 +4,7 @@ using System;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
