@@ -1,4 +1,5 @@
 using System.Linq;
+using Mirilix.PDF.Dependencies;
 using AppKit;
 using ElriLio.CommandControl.BarStateMachine;
 using ElriLio.CommandControl.BarStateMachine.ViewModel;

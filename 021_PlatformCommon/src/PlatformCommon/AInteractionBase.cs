@@ -1861,4 +1861,15 @@ namespace PlatformCommon
           return false;
       }
    }
+
+   /// <summary>
+   /// Lets callers ask an annotation itself which kind of Cloud+ item it is.
+   /// </summary>
+   public static class AnnotationCloudPlusExtensions
+   {
+      public static CloudPlusItemType DetermineCloudPlusItemType(this Annotation pAnn)
+      {
+         return AInteractionBase.DetermineCloudPlusItemType(pAnn);
+      }
+   }
 }

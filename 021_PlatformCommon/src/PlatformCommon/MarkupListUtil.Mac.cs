@@ -61,7 +61,7 @@ public static class MarkupListUtil
 
 		// Measure counts and CloudPlus items become one plain node even when they are group
 		// parents, so their group children are not expanded.
-		if (pAnnMarkup.IsGroupedParent && !(pAnnMarkup is AnnotationMeasureCount) && AInteractionBase.DetermineCloudPlusItemType(pAnnMarkup) == CloudPlusItem.CloudPlusItemType.NONE)
+		if (pAnnMarkup.IsGroupedParent && !(pAnnMarkup is AnnotationMeasureCount) && AInteractionBase.DetermineCloudPlusItemType(pAnnMarkup) == CloudPlusItemType.None)
 		{
 			annNode = (Redline.Factory as IPlatformCommonFactory).CreateGroupNode(pAnnMarkup, pAnnMarkup.GroupNesting);
 			PopulateGroupNode(annNode, pAnnMarkup.GroupNesting.ChildNodes, pPopulateReplies);

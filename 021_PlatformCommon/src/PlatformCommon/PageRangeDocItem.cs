@@ -872,9 +872,9 @@ namespace PlatformCommon
 		/// Exactly one of the three filter flags is true. The size filter and range type are passed
 		/// as their numeric enum values.
 		/// </summary>
-		public HeaderFooter.PageRangeData GetPageRangeData()
+		public Mirilix.PDF.HeaderFooter.PageRangeData GetPageRangeData()
 		{
-			return new HeaderFooter.PageRangeData
+			return new Mirilix.PDF.HeaderFooter.PageRangeData
 			{
 				PageRangeFilterAll = m_ePageRangeFilter == PageRangeFilterEnum.All,
 				PageRangeFilterOdd = m_ePageRangeFilter == PageRangeFilterEnum.Odd,

@@ -6,11 +6,11 @@ namespace Mirilix.PDF
 		public DocCatalog (Document pDocument)
 		{
 			Document = pDocument;
-			Pages = new PageCollection (pDocument);
+			Pages = new Pages (pDocument);
 		}
 
 		public Document Document { get; }
-		public PageCollection Pages { get; }
+		public Pages Pages { get; }
 		public PageLayoutEnum PageLayout { get; set; } = PageLayoutEnum.SinglePage;
 		/// <summary>The bookmarks; null until one is made.</summary>
 		public Mirilix.PDF.Outlines.Outline Outline { get; private set; }

@@ -45,7 +45,7 @@ namespace Mirilix.PDF
 
 		public Documents Documents { get; }
 		public DocCatalog DocCatalog { get; private set; }
-		public PageCollection Pages => DocCatalog.Pages;
+		public Pages Pages => DocCatalog.Pages;
 		public DocSecurityFlags DocSecurityFlags { get; set; }
 
 		public string FullFileName { get => m_sFullFileName; set => m_sFullFileName = value; }

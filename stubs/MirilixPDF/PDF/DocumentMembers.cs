@@ -150,7 +150,7 @@ namespace Mirilix.PDF
 		public void LoadData () { }
 	}
 
-	public partial class PageCollection
+	public partial class Pages
 	{
 		/// <summary>Unloads every page's text.</summary>
 		public void Unload ()

@@ -41,7 +41,7 @@ namespace Mirilix.PDF
 		public event HandlerPage OnPageRotate;
 		public event HandlerPage OnPageLoaded;
 		public event HandlerPage OnPageLoading;
-		public event HandlerPage OnPageUnloaded;
+		public event HandlerPageBool OnPageUnloaded;
 		public event HandlerPage OnPageDraw;
 		public event HandlerAnnotation OnAnnotationBeforeUpdate;
 		public event HandlerAnnotation OnAnnotationAdd;

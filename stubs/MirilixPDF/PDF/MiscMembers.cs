@@ -191,6 +191,16 @@ namespace Mirilix.PDF.Forms
 		public int MaxLen { get => MaxLength; set => MaxLength = value; }
 		public bool DoNotScroll { get; set; }
 		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get; set; }
+
+		/// <summary>Runs the field's keystroke check on a change. No script runs in the stand-in: the change is
+		/// refused only when the field is read-only or the new text passes the field's maximum length.</summary>
+		public bool ProcessKeystroke (string pOldText, Mirilix.PDF.Fonts.RichText.IRichTextCopyItem pOldRichText, CommitKeyEnu pCommitKey, bool pShift, bool pCtrl,
+			ref string pText, ref string pChange, ref Mirilix.PDF.Fonts.RichText.IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
+		{
+			if (ReadOnly)
+				return false;
+			return MaxLen <= 0 || (pText ?? string.Empty).Length <= MaxLen;
+		}
 	}
 
 	public partial class AcroFormFieldChoiceListBox

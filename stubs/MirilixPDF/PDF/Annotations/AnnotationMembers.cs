@@ -12,8 +12,6 @@ using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.PDF.Annotations
 {
-	public enum CloudPlusItemType { None, NONE, Cloud, Callout, CloudPlus }
-
 	/// <summary>A curve handle of a vertex: the handle before or after the point.</summary>
 	public partial class ControlPointHandleBar : ControlPoint
 	{
@@ -101,15 +99,6 @@ namespace Mirilix.PDF.Annotations
 
 		/// <summary>True when the other annotation keeps the same data.</summary>
 		public bool CompareData (Annotation pOther, bool pIgnoreName) => pOther != null && pOther.GetType () == GetType () && pOther.GetData (false) == GetData (false);
-
-		public CloudPlusItemType DetermineCloudPlusItemType ()
-		{
-			if (this is AnnotationFreeText ft && ft.Cloud9Friend != null)
-				return CloudPlusItemType.Callout;
-			if (this is AnnotationPolygon p && p.Cloud9Friend != null)
-				return CloudPlusItemType.Cloud;
-			return CloudPlusItemType.None;
-		}
 
 		public Mirilix.PDF.OptionalContent.OCGroup OptionalContentGroup { get; set; }
 		public object GetOptionalContentGroup () => OptionalContentGroup;

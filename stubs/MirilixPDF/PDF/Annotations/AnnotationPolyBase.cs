@@ -82,6 +82,45 @@ namespace Mirilix.PDF.Annotations
 	{
 		public AnnotationPolygon () : base (AnnotationTypeEnu.Polygon) { IsClosed = true; }
 		public AnnotationPolygon (AnnotationTypeEnu pType) : base (pType) { IsClosed = true; }
+
+		/// <summary>Where a callout's leader leaves this shape: the point of its outline nearest the knee. The outline
+		/// (pArrows) and its transform (pMatrix, here the identity) are given back for CalculateLeaderStartCloud.</summary>
+		public BBPointF CalculateLeaderStartPoly (BBPointF pKnee, out List<BBPointF> pArrows, out BBMatrix pMatrix)
+		{
+			pArrows = GetPoints ().ToList ();
+			pMatrix = BBMatrix.Identity;
+			return NearestOnOutline (pArrows, pKnee);
+		}
+
+		/// <summary>The point of the outline (pArrows under pMatrix) nearest the new knee; the old start when there is no outline.</summary>
+		public BBPointF CalculateLeaderStartCloud (BBPointF pKnee, List<BBPointF> pArrows, BBMatrix pMatrix, BBPointF pStart)
+		{
+			if (pArrows == null || pArrows.Count == 0)
+				return pStart;
+			var outline = pArrows.ToArray ();
+			pMatrix?.TransformPoints (outline);
+			return NearestOnOutline (outline, pKnee);
+		}
+
+		static BBPointF NearestOnOutline (IList<BBPointF> pOutline, BBPointF pPoint)
+		{
+			if (pOutline.Count == 0)
+				return pPoint;
+			BBPointF best = pOutline [0];
+			float bestDist = float.MaxValue;
+			for (int i = 0; i < pOutline.Count; i++) {
+				BBPointF a = pOutline [i], b = pOutline [(i + 1) % pOutline.Count];
+				float dx = b.X - a.X, dy = b.Y - a.Y, len2 = dx * dx + dy * dy;
+				float t = len2 == 0 ? 0 : Math.Clamp (((pPoint.X - a.X) * dx + (pPoint.Y - a.Y) * dy) / len2, 0f, 1f);
+				var q = new BBPointF (a.X + t * dx, a.Y + t * dy);
+				float d = BBPointF.Distance (q, pPoint);
+				if (d < bestDist) {
+					bestDist = d;
+					best = q;
+				}
+			}
+			return best;
+		}
 	}
 
 	public partial class AnnotationPolyline : AnnotationPolyBase

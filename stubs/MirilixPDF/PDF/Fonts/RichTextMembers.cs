@@ -334,7 +334,7 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 		public float Size { get; set; } = 12f;
 		/// <summary>No font file is read, so the ascent is taken as 0.8 of the size.</summary>
 		public float Ascent => Size * 0.8f;
-		public Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.IBBFont Font => new Mirilix.PDF.Dependencies.PDFFont (FamilyName, Size, Bold, Italic);
+		public Mirilix.Fonts.AFont Font => new Mirilix.PDF.Dependencies.PDFFont (FamilyName, Size, Bold, Italic);
 
 		public void SaveSettings (XmlWriter pWriter)
 		{

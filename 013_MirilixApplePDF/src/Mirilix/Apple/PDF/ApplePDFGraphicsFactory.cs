@@ -34,5 +34,13 @@ namespace Mirilix.Apple.PDF
         {
             return new PDFFont(pFamily, pSize);
         }
+
+        /// <summary>
+        /// A CoreGraphics bitmap surface of that pixel size.
+        /// </summary>
+        public IRenderSurface CreateRenderSurface(int pWidth, int pHeight)
+        {
+            return new PDFGraphicsApple.DrawImage.BitmapSurfaceCG(pWidth, pHeight);
+        }
     }
 }

@@ -7,7 +7,7 @@ using System.Xml;
 using System.Xml.Linq;
 
 using Mirilix.PDF;
-using Mirilix.PDF.Pages;
+using static Mirilix.PDF.Pages;
 using static Mirilix.PDF.Documents;
 using Mirilix.PDF.Fonts;
 using Mirilix.PDF.Fonts.TextData;

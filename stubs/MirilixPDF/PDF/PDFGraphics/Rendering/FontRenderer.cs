@@ -8,5 +8,13 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public static void DrawString (APDFGraphics pGraphics, IBBFont pFont, IPDFBrush pBrush, string pText, float pFontSize)
 		{
 		}
+
+		/// <summary>The text's width in units of one font size (the font measured at the size, divided by it).</summary>
+		public static float MeasureStringWidth (IBBFont pFont, string pText, int pFontSize)
+		{
+			if (pFont == null || string.IsNullOrEmpty (pText) || pFontSize <= 0)
+				return 0f;
+			return pFont.Clone (pFontSize).MeasureText (pText).Width / pFontSize;
+		}
 	}
 }

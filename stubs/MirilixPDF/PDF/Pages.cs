@@ -5,13 +5,13 @@ using System.Threading;
 
 namespace Mirilix.PDF
 {
-	public partial class PageCollection : IEnumerable<Page>
+	public partial class Pages : IEnumerable<Page>
 	{
 		readonly List<Page> m_oPages = new List<Page> ();
 		readonly object m_oLock = new object ();
 		readonly Document m_oDocument;
 
-		public PageCollection (Document pDocument) { m_oDocument = pDocument; }
+		public Pages (Document pDocument) { m_oDocument = pDocument; }
 
 		public int Count => m_oPages.Count;
 		public Page this [int i] => m_oPages [i];

@@ -1,0 +1,221 @@
+// Stand-in for the PDF engine: flattening and unflattening markups, overlay layers, drawing loads and a document's temp folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
+using Mirilix.PDF.OptionalContent;
+
+namespace Mirilix.PDF
+{
+	/// <summary>Which markups flattening melts into the page, and whether they can be recovered.</summary>
+	public partial class FlattenMarkupOptions
+	{
+		public enum MarkupSetEnum { All, MS_AllMarkups, FlattenAll, ExcludeFiltered, filtered, OnlyFlattenSelected, SelectedMarkups, SELECTED }
+
+		public FlattenMarkupOptions (Documents pDocuments, bool pMakeRecoverable) : this (pDocuments, pMakeRecoverable, true) { }
+
+		/// <summary>pAllTypes sets every markup type flag.</summary>
+		public FlattenMarkupOptions (Documents pDocuments, bool pMakeRecoverable, bool pAllTypes)
+		{
+			Documents = pDocuments;
+			MakeRecoverable = pMakeRecoverable;
+			FlattenBBImage = FlattenCircle = FlattenTextStamp = FlattenSnapshot = FlattenTextMarkup = FlattenFreeText = FlattenInk = pAllTypes;
+			FlattenFileAttachment = FlattenFlag = FlattenLine = FlattenMeasureArea = FlattenPolyLine = FlattenPolygon = FlattenCloud9 = pAllTypes;
+			FlattenGroups = FlattenSquare = FlattenTextNote = pAllTypes;
+		}
+
+		public Documents Documents { get; }
+		public bool MakeRecoverable { get; set; }
+		public MarkupSetEnum MarkupSet { get; set; }
+		public bool FlattenBBImage { get; set; }
+		public bool FlattenCircle { get; set; }
+		public bool FlattenTextStamp { get; set; }
+		public bool FlattenSnapshot { get; set; }
+		public bool FlattenTextMarkup { get; set; }
+		public bool FlattenFreeText { get; set; }
+		public bool FlattenInk { get; set; }
+		public bool FlattenFileAttachment { get; set; }
+		public bool FlattenFlag { get; set; }
+		public bool FlattenLine { get; set; }
+		public bool FlattenMeasureArea { get; set; }
+		public bool FlattenPolyLine { get; set; }
+		public bool FlattenPolygon { get; set; }
+		public bool FlattenCloud9 { get; set; }
+		public bool FlattenGroups { get; set; }
+		public bool FlattenSquare { get; set; }
+		public bool FlattenTextNote { get; set; }
+		public bool FlattenFormFields { get; set; }
+		public bool Flatten3D { get; set; }
+
+		/// <summary>True when the markup belongs to the chosen set (filtered-out markups are skipped by the filtered sets).</summary>
+		public bool Includes (AnnotationMarkup pMarkup)
+		{
+			switch (MarkupSet) {
+			case MarkupSetEnum.ExcludeFiltered:
+			case MarkupSetEnum.filtered:
+				return !pMarkup.Filtered;
+			default:
+				return true;
+			}
+		}
+	}
+
+	/// <summary>A source document's pages that an overlay inserts as layers.</summary>
+	public interface IInsertLayerData
+	{
+		Document Document { get; }
+		List<int> Pages { get; }
+		string GetLayerName (bool pUseFileNameAsLayerName, int pPageIndex);
+	}
+
+	/// <summary>What a page needs to be drawn once its content is loaded.</summary>
+	public partial class PageDrawInfo
+	{
+		public PageDrawInfo (Page pPage, IPDFGraphicsFactory pGraphicsFactory, int pProgressID)
+		{
+			Page = pPage; GraphicsFactory = pGraphicsFactory; ProgressID = pProgressID;
+		}
+
+		public Page Page { get; }
+		public IPDFGraphicsFactory GraphicsFactory { get; }
+		public int ProgressID { get; }
+	}
+
+	public partial class Page
+	{
+		// Markups flattened recoverably, by the ID they were flattened under, so unflattening can give them back.
+		readonly List<KeyValuePair<int, Annotation>> m_oFlattened = new List<KeyValuePair<int, Annotation>> ();
+
+		public bool FlattenMarkups (FlattenMarkupOptions pOptions, bool pRaiseEvents, int pProgressID, bool pCreateLayer)
+			=> FlattenMarkups (pOptions, pRaiseEvents, pProgressID, pCreateLayer, null, null);
+
+		/// <summary>Melts the chosen markups into the page: they leave its annotations (no content is drawn by the stand-in); recoverable ones are kept under the progress ID.</summary>
+		public bool FlattenMarkups (FlattenMarkupOptions pOptions, bool pRaiseEvents, int pProgressID, bool pCreateLayer, object pLayer, object pPopup)
+		{
+			if (pOptions == null)
+				return false;
+			foreach (var markup in Annotations.OfType<AnnotationMarkup> ().Where (pOptions.Includes).ToList ()) {
+				Annotations.Delete (markup);
+				if (pOptions.MakeRecoverable)
+					m_oFlattened.Add (new KeyValuePair<int, Annotation> (pProgressID, markup));
+			}
+			return true;
+		}
+
+		/// <summary>Gives back the markups this page flattened recoverably (all of them; the ID only tags the run).</summary>
+		public bool UnFlattenMarkups (int pID, bool pRaiseEvents, object pLayer)
+		{
+			foreach (var item in m_oFlattened)
+				Annotations.Add (item.Value);
+			bool any = m_oFlattened.Count > 0;
+			m_oFlattened.Clear ();
+			return any;
+		}
+
+		/// <summary>Adds the source page of the insert data as a layer of this page: one optional content group per layer name, shared across calls through pOCGroups.</summary>
+		public void AddPageLayers (ref List<OCGroup> pOCGroups, IInsertLayerData pBase, IInsertLayerData pData, int pIndex, bool pAddToActivePage, bool pUseFileNameAsLayerName, bool pToBackground, int pProgressID)
+		{
+			if (pData?.Document == null || pData.Pages == null || pData.Pages.Count == 0)
+				return;
+			int source = pData.Pages [pIndex < 0 || pIndex >= pData.Pages.Count ? 0 : pIndex];
+			string name = pData.GetLayerName (pUseFileNameAsLayerName, source);
+			if (name == null)
+				return;
+			pOCGroups ??= new List<OCGroup> ();
+			if (!pOCGroups.Any (g => g.Name == name))
+				pOCGroups.Add (new OCGroup (name));
+		}
+
+		/// <summary>The stand-in reads no page content: the page is ready to draw at once.</summary>
+		public Task<PageDrawInfo> LoadPDFContentAndAnnotationsForDraw (IPDFGraphicsFactory pGraphicsFactory, int pProgressID)
+		{
+			Annotations.Load (false, false);
+			return Task.FromResult (new PageDrawInfo (this, pGraphicsFactory, pProgressID));
+		}
+	}
+
+	public partial class Document
+	{
+		/// <summary>A folder of the document's own under the system temp folder.</summary>
+		public partial class TempFolder
+		{
+			public TempFolder (string pPath) { DirectoryPath = pPath; }
+			public string DirectoryPath { get; }
+		}
+
+		/// <summary>The document's temp folder, named after its file; created when asked.</summary>
+		public TempFolder GetTempFolder (bool pCreate)
+		{
+			string name = string.IsNullOrEmpty (BaseFileName) ? "Untitled" : BaseFileName;
+			string path = Path.Combine (Path.GetTempPath (), "MirilixPDF", name + "_" + (uint) FullFileName?.GetHashCode ());
+			if (pCreate)
+				Directory.CreateDirectory (path);
+			return new TempFolder (path);
+		}
+	}
+
+	public partial class FileAttachment
+	{
+		/// <summary>Writes the attachment to the temp folder and asks the system to open it.</summary>
+		public bool OpenDocument ()
+		{
+			string path = GetTempFileName ();
+			return ExtractFileTo (path) && AppKit.NSWorkspace.SharedWorkspace.OpenFile (path);
+		}
+	}
+}
+
+namespace Mirilix.PDF.Annotations
+{
+	/// <summary>Tells whether a point (in PDF space) falls on a region.</summary>
+	public interface IHitTester
+	{
+		bool HitTest (Mirilix.Core.Graphics.BBPointF pPoint);
+	}
+
+	public partial class TextRegion : IHitTester
+	{
+	}
+
+	public partial class Annotation
+	{
+		/// <summary>The annotation's rect, turned by the rotation and scaled to screen, as a region to hit.</summary>
+		public IHitTester GetHitTester (int pRotation, float pScale, float pBaseScale)
+		{
+			var r = Rect;
+			var m = new Mirilix.Core.Graphics.BBMatrix ();
+			m.Rotate (pRotation);
+			m.Scale (pScale, pScale);
+			var corners = new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft };
+			m.TransformPoints (corners);
+			return new Mirilix.Apple.PDF.AppleHitTester (corners);
+		}
+	}
+}
+
+namespace Mirilix.Apple.PDF
+{
+	/// <summary>A hit region held as a CoreGraphics path.</summary>
+	public partial class AppleHitTester : Mirilix.PDF.Annotations.IHitTester
+	{
+		public AppleHitTester (Mirilix.Core.Graphics.BBPointF[] pOutline)
+		{
+			CGPath = new CoreGraphics.CGPath ();
+			for (int i = 0; i < pOutline.Length; i++) {
+				if (i == 0)
+					CGPath.MoveToPoint (pOutline [i].X, pOutline [i].Y);
+				else
+					CGPath.AddLineToPoint (pOutline [i].X, pOutline [i].Y);
+			}
+			if (pOutline.Length > 0)
+				CGPath.CloseSubpath ();
+		}
+
+		public CoreGraphics.CGPath CGPath { get; }
+
+		public bool HitTest (Mirilix.Core.Graphics.BBPointF pPoint) => CGPath.ContainsPoint (new CoreGraphics.CGPoint (pPoint.X, pPoint.Y), false);
+	}
+}
