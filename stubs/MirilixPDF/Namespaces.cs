@@ -94,7 +94,6 @@ namespace Mirilix.PDF.Geometry { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Graphic { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Graphics { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Graphics.Collections { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.HeaderFooter { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Informational { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Inspector { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Inspector.InspectorGroup { internal static class NamespaceMarker { } }

@@ -207,7 +207,7 @@ namespace Mirilix.PDF
 		}
 
 		public void ClearGenericSelections () => IsGenericSelected = false;
-		public void DeleteAllHeaderFooters () { }
+		public void DeleteAllHeaderFooters () => HeaderFooterXML = null;
 
 		// Drawing draws nothing; it reports success.
 		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, float pScale, float pBaseScale, DrawParams pParams) { Drawn = true; return true; }

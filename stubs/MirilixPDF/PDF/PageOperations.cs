@@ -50,13 +50,28 @@ namespace Mirilix.PDF
 		public bool FlattenFormFields { get; set; }
 		public bool Flatten3D { get; set; }
 
-		/// <summary>True when the markup belongs to the chosen set (filtered-out markups are skipped by the filtered sets).</summary>
-		public bool Includes (AnnotationMarkup pMarkup)
+		/// <summary>The markups a selected set flattens.</summary>
+		public List<Annotation> SelectedAnnots { get; set; }
+		/// <summary>Instance IDs of sequences whose markups are flattened with the chosen ones.</summary>
+		public HashSet<string> Sequences { get; set; }
+
+		/// <summary>True when the annotation is a markup of the chosen set: a selected set takes the selected markups,
+		/// a filtered set skips filtered-out ones; markups of the listed sequences always count.</summary>
+		public bool CheckAnnotation (Annotation pAnnotation, object pContext = null)
 		{
+			var markup = pAnnotation as AnnotationMarkup;
+			if (markup == null)
+				return false;
+			if (markup.Sequence != null && Sequences != null && Sequences.Contains (markup.Sequence.InstanceID))
+				return true;
 			switch (MarkupSet) {
 			case MarkupSetEnum.ExcludeFiltered:
 			case MarkupSetEnum.filtered:
-				return !pMarkup.Filtered;
+				return !markup.Filtered;
+			case MarkupSetEnum.OnlyFlattenSelected:
+			case MarkupSetEnum.SelectedMarkups:
+			case MarkupSetEnum.SELECTED:
+				return SelectedAnnots != null && SelectedAnnots.Contains (markup);
 			default:
 				return true;
 			}
@@ -97,7 +112,7 @@ namespace Mirilix.PDF
 		{
 			if (pOptions == null)
 				return false;
-			foreach (var markup in Annotations.OfType<AnnotationMarkup> ().Where (pOptions.Includes).ToList ()) {
+			foreach (var markup in Annotations.Where (a => pOptions.CheckAnnotation (a)).ToList ()) {
 				Annotations.Delete (markup);
 				if (pOptions.MakeRecoverable)
 					m_oFlattened.Add (new KeyValuePair<int, Annotation> (pProgressID, markup));

@@ -1,6 +1,7 @@
 // Stand-in for the PDF engine: PDFFactory, which holds the platform's factory (Worker) that the engine calls back.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mirilix.PDF.Fonts.Cache.FontItem;
 
 namespace Mirilix.PDF.Dependencies
@@ -58,7 +59,7 @@ namespace Mirilix.PDF.Dependencies
 	}
 
 	/// <summary>The fonts the engine knows: the 14 standard PDF fonts; no system fonts are read here.</summary>
-	public partial class FontCache
+	public partial class FontCache : Mirilix.PDF.Fonts.IFontCache
 	{
 		readonly Dictionary<string, StandardFontItem> m_oStandard = new Dictionary<string, StandardFontItem> ();
 
@@ -74,8 +75,26 @@ namespace Mirilix.PDF.Dependencies
 		}
 
 		public AFontItem Helvetica => m_oStandard ["Helvetica"];
+
+		/// <summary>The known font of the family and style; the family's regular face when that style is missing; null for an unknown family.</summary>
+		public AFontItem MatchFont (bool pBold, bool pItalic, string pFamily)
+		{
+			var fonts = m_oStandard.Values.Where (f => string.Equals (f.FamilyName, pFamily, StringComparison.OrdinalIgnoreCase)).ToList ();
+			return fonts.FirstOrDefault (f => f.Bold == pBold && f.Italic == pItalic) ?? fonts.FirstOrDefault (f => !f.Bold && !f.Italic);
+		}
 		public IReadOnlyDictionary<string, StandardFontItem> Standard14Fonts => m_oStandard;
 		public IReadOnlyDictionary<string, SystemFontItem> SystemFonts { get; } = new Dictionary<string, SystemFontItem> ();
 		public IReadOnlyDictionary<string, SystemFontItemCollection> SystemFontCollections { get; } = new Dictionary<string, SystemFontItemCollection> ();
+	}
+}
+
+namespace Mirilix.PDF.Fonts
+{
+	/// <summary>Finds the engine's fonts by family and style.</summary>
+	public interface IFontCache
+	{
+		AFontItem Helvetica { get; }
+		AFontItem MatchFont (bool pBold, bool pItalic, string pFamily);
+		StandardFontItem FindStandard (Mirilix.PDF.Fonts.Type1.Standard14.Standard14.Standard14Enu pFont);
 	}
 }
