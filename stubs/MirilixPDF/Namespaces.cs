@@ -6,9 +6,6 @@ namespace Mirilix.Core.Graphics.GeometriesPrimitive { internal static class Name
 namespace Mirilix.Core.Graphics.Interfaces { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.Graphics.Xamarin { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.PDF { internal static class NamespaceMarker { } }
-namespace Mirilix.Core.PDF.Adapter.Models { internal static class NamespaceMarker { } }
-namespace Mirilix.Core.PDF.Adapter.PageRenderCaching { internal static class NamespaceMarker { } }
-namespace Mirilix.Core.PDF.Adapter.PageRenderCaching.Interfaces { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.PDF.Annotations { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.PDF.Database { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.PDF.Dependencies { internal static class NamespaceMarker { } }
@@ -22,9 +19,6 @@ namespace Mirilix.Core.PDF.Serialization { internal static class NamespaceMarker
 namespace Mirilix.Core.PDF.User { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.PDF.Util { internal static class NamespaceMarker { } }
 namespace Mirilix.Core.PDFFramework { internal static class NamespaceMarker { } }
-namespace Mirilix.Core.PDFGraphicsSkia { internal static class NamespaceMarker { } }
-namespace Mirilix.Core.PDFGraphicsSkia.Dependencies { internal static class NamespaceMarker { } }
-namespace Mirilix.Core.PDFGraphicsSkia.Types { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.API { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.APIWrapper.Controls { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.APIWrapper.Dialogs { internal static class NamespaceMarker { } }

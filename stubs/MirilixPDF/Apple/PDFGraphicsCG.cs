@@ -21,6 +21,16 @@ namespace Mirilix.Apple.PDF
 			RawGraphics = pContext;
 		}
 
+		/// <summary>Graphics drawing into the surface's pixels, through a bitmap context over them.</summary>
+		public PDFGraphicsCG (IRenderSurface pSurface, APDFGraphicsType pType) : base (pSurface?.PDFGraphicsFactory, pType)
+		{
+			m_oSurface = pSurface;
+			if (pSurface != null)
+				RawGraphics = new CGBitmapContext (pSurface.LockBits (), pSurface.Width, pSurface.Height, 8, pSurface.Stride, CGColorSpace.CreateDeviceRGB (), CGBitmapFlags.PremultipliedLast);
+		}
+
+		readonly IRenderSurface m_oSurface;
+
 		public CGContext Context => RawGraphics as CGContext;
 
 		/// <summary>Makes a bitmap context of that size the graphics' context.</summary>
@@ -38,6 +48,7 @@ namespace Mirilix.Apple.PDF
 		{
 			(RawGraphics as IDisposable)?.Dispose ();
 			RawGraphics = null;
+			m_oSurface?.UnlockBits ();
 		}
 	}
 

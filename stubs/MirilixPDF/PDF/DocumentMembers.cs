@@ -87,6 +87,7 @@ namespace Mirilix.PDF
 		public Document GetActiveAndInactiveDocument (string pPath) => this.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
 
 		public void DoDebug (string pKey, string pMessage) => Console.Error.WriteLine (pKey + ": " + pMessage);
+		public void DoDebug (string pMessage) => Console.Error.WriteLine (pMessage);
 
 		internal void RaiseDocTransEnd (Document d, DocumentTransaction t) => OnDocTransEnd?.Invoke (d, t);
 	}
@@ -181,7 +182,7 @@ namespace Mirilix.PDF
 		public bool Disposed { get; private set; }
 		public bool IsGenericSelected { get; set; }
 		public bool HasUntitledViewports => ViewPorts.Any (v => v.IsUntitled);
-		public List<object> Spaces { get; } = new List<object> ();
+		public List<Mirilix.PDF.Spaces.Space> Spaces { get; } = new List<Mirilix.PDF.Spaces.Space> ();
 
 		public BBPointF AddPageOffset (BBPointF pPoint) => new BBPointF (pPoint.X + PageOffset.X, pPoint.Y + PageOffset.Y);
 

@@ -78,6 +78,9 @@ namespace Mirilix.PDF.HeaderFooter
 		/// <summary>The text shown on the page: the template as it is (no fields are filled in).</summary>
 		public string LoadContentString (Document pDocument, Page pPage, int pPageNumber, int pPageTotal, int pPageProcessCount) => Template ?? string.Empty;
 
+		/// <summary>Draws the slot's text on a preview of the page; the stand-in draws nothing.</summary>
+		public void PreviewDraw (Mirilix.PDF.PDFGraphics.Rendering.APDFGraphics pGraphics, Page pPage, float pScale, Margins pMargins, AFontItem pFont, float pFontSize, BBColor pFontColor, bool pUnderline) { }
+
 		/// <summary>The record of the headers and footers applied to the page, or null when it has none.</summary>
 		public static string GetHeaderFooterXML (Page pPage, Document pDocument) => pPage?.HeaderFooterXML;
 

@@ -53,7 +53,14 @@ namespace Mirilix.PDF
 				Monitor.Exit (m_oLock);
 		}
 
+		/// <summary>Takes the page lock for drawing the whole document (the flag only matters to the real scheduler).</summary>
+		public bool PriorityLockEnter (float pPriority, bool pAbortLower) => PriorityLockEnter (pPriority, (Page) null, pAbortLower);
+
+		/// <summary>Takes the page lock for drawing the listed pages.</summary>
+		public bool PriorityLockEnter (float pPriority, List<Page> pPages) => PriorityLockEnter (pPriority, (Page) null, false);
+
 		public void PriorityLockAbort (float pPriority) { }
+		public void PriorityLockAbort (float pPriority, bool pWait) { }
 
 		public IEnumerator<Page> GetEnumerator () => m_oPages.GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
