@@ -245,7 +245,7 @@ namespace Mirilix.PDF.Dependencies
 
 	public partial class ADrawImage
 	{
-		public BBSizeF Size => new BBSizeF (Width, Height);
+		public BBSize Size => new BBSize (Width, Height);
 	}
 
 	public partial interface IInvoker

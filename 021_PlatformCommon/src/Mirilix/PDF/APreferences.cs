@@ -63,7 +63,7 @@ namespace Mirilix.PDF
 		public int CameraToolResolution { get => Get<int> (nameof (CameraToolResolution)); set => Set (nameof (CameraToolResolution), value); }
 		public int CaptureImageResolution { get => Get<int> (nameof (CaptureImageResolution)); set => Set (nameof (CaptureImageResolution), value); }
 		public bool CopyTextIntoTextMarkups { get => Get<bool> (nameof (CopyTextIntoTextMarkups)); set => Set (nameof (CopyTextIntoTextMarkups), value); }
-		public Mirilix.PDF.Annotations.AnnotationBBImage.ImageTypeEnum DefaultImageEncoding { get => Get<Mirilix.PDF.Annotations.AnnotationBBImage.ImageTypeEnum> (nameof (DefaultImageEncoding)); set => Set (nameof (DefaultImageEncoding), value); }
+		public Mirilix.PDF.PDFTypes.ImageTypeEnum DefaultImageEncoding { get => Get<Mirilix.PDF.PDFTypes.ImageTypeEnum> (nameof (DefaultImageEncoding)); set => Set (nameof (DefaultImageEncoding), value); }
 		public float DefaultPageHeight { get => Get<float> (nameof (DefaultPageHeight)); set => Set (nameof (DefaultPageHeight), value); }
 		public int DefaultPageStyle { get => Get<int> (nameof (DefaultPageStyle)); set => Set (nameof (DefaultPageStyle), value); }
 		public float DefaultPageWidth { get => Get<float> (nameof (DefaultPageWidth)); set => Set (nameof (DefaultPageWidth), value); }

@@ -505,9 +505,8 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationBBImage
 	{
-		public enum ImageTypeEnum { Png, Jpeg }
 		public ADrawImage PDFBitmap { get; set; }
-		public ImageTypeEnum ImageType { get; set; }
+		public Mirilix.PDF.PDFTypes.ImageTypeEnum ImageType { get; set; }
 		public bool MirrorHorizontal { get; set; }
 		public bool MirrorVertical { get; set; }
 		public BBColor MaskColor { get; set; }
