@@ -191,7 +191,7 @@ namespace Mirilix.PDF
 	public partial class Documents
 	{
 		public Documents () : this (null) { }
-		public bool Close (Document pDocument) => Close (pDocument, false);
+		public void Close (Document pDocument) => Close (pDocument, false);
 	}
 
 	public partial class Page
@@ -304,5 +304,11 @@ namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch
 	{
 		/// <summary>A pattern with no lines, under its name and shown name.</summary>
 		public HatchPattern (string pName, string pDisplayName) : this (pName, 0f, 0f, 0f) { }
+
+		/// <summary>A pattern read from a hatch-set file's element. The stand-in does not know the hatch-set format, so it reads none.</summary>
+		public HatchPattern (System.Xml.Linq.XElement pElement) : this (null, 0f, 0f, 0f)
+		{
+			throw new NotSupportedException ("Hatch-set files cannot be read by the PDF engine stand-in.");
+		}
 	}
 }

@@ -123,16 +123,15 @@ namespace Mirilix.PDF
 				m_oDocuments.Add (pDocument);
 		}
 
-		public bool Close (Document pDocument, bool pSave)
+		public void Close (Document pDocument, bool pSave)
 		{
 			if (pDocument == null || !m_oDocuments.Contains (pDocument))
-				return false;
+				return;
 			OnDocClose?.Invoke (pDocument);
 			if (pSave)
 				pDocument.Save ();
 			m_oDocuments.Remove (pDocument);
 			OnDocClosed?.Invoke (pDocument, pSave);
-			return true;
 		}
 
 		public bool CloseAll (bool pSave, bool pPrompt)

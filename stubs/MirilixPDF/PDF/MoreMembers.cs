@@ -40,10 +40,16 @@ namespace Mirilix.PDF
 	public partial class DocumentTransaction
 	{
 		public Document Document { get; set; }
-		public bool Visible => !string.IsNullOrEmpty (Text) && !Text.StartsWith ("*", StringComparison.Ordinal);
+		bool? m_bVisible;
+		/// <summary>Shown in the undo list: as set, else when it has a text not starting with '*'.</summary>
+		public bool Visible {
+			get => m_bVisible ?? (!string.IsNullOrEmpty (Text) && !Text.StartsWith ("*", StringComparison.Ordinal));
+			set => m_bVisible = value;
+		}
 		public List<object> TransactionItems { get; } = new List<object> ();
-		public bool Undo () => Document?.Undo () ?? false;
-		public bool Redo () => Document?.Redo () ?? false;
+		/// <summary>Undoes the change; what must be rebuilt for it (nothing when there was nothing to undo).</summary>
+		public DocTransRebuildEnum Undo () => Document?.Undo () == true ? Rebuild : DocTransRebuildEnum.NoRebuild;
+		public DocTransRebuildEnum Redo () => Document?.Redo () == true ? Rebuild : DocTransRebuildEnum.NoRebuild;
 		public void TransItemRecoverItem (object pItem) => TransactionItems.Add (pItem);
 		public static DocumentTransaction Recover (Document pDocument, DocTransRebuildEnum pRebuild) => new DocumentTransaction (string.Empty, pRebuild) { Document = pDocument };
 	}

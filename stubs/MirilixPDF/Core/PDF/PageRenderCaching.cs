@@ -31,6 +31,7 @@ namespace Mirilix.Core.Graphics
 	public interface IGraphicsContext
 	{
 		APDFGraphics ToPDFGraphics ();
+		void DrawRenderSurfaceUnscaled (IGraphicsSurface pSurface, BBPoint pLocation);
 	}
 
 	/// <summary>A graphics context over the engine's graphics.</summary>
@@ -41,6 +42,7 @@ namespace Mirilix.Core.Graphics
 		public GraphicsContext (APDFGraphics pGraphics, IGraphicsSurface pSurface = null) { m_oGraphics = pGraphics; }
 
 		public APDFGraphics ToPDFGraphics () => m_oGraphics;
+		public void DrawRenderSurfaceUnscaled (IGraphicsSurface pSurface, BBPoint pLocation) => m_oGraphics?.DrawRenderSurfaceUnscaled (pSurface?.ToIRenderSurface (), pLocation);
 	}
 }
 

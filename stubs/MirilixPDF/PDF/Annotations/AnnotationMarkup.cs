@@ -17,7 +17,7 @@ namespace Mirilix.PDF.Annotations
 		public DateTime CreationDate { get; set; } = DateTime.Now;
 		public AnnotationMarkup InReplyTo { get; set; }
 		public List<AnnotationMarkup> Replies { get; } = new List<AnnotationMarkup> ();
-		public List<object> Attachments { get; } = new List<object> ();
+		public List<FileAttachment> Attachments { get; } = new List<FileAttachment> ();
 		public virtual bool IsTextMarkup => false;
 		public bool RemoteMarkup { get; set; }
 		public Mirilix.PDF.Sequences.BSISequenceItem Sequence { get; set; }

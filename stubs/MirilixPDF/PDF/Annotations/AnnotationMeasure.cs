@@ -47,7 +47,7 @@ namespace Mirilix.PDF.Annotations
 		public override string MeasurementText => Count.ToString ();
 	}
 
-	public partial class AnnotationMeasureRadius : AnnotationMarkup
+	public partial class AnnotationMeasureRadius : AnnotationPolyBase
 	{
 		public AnnotationMeasureRadius () : base (AnnotationTypeEnu.RadiusMeasure) { }
 

@@ -185,7 +185,8 @@ namespace Mirilix.PDF.Annotations
 			return reply;
 		}
 
-		public void AddAttachment (string pPath) => Attachments.Add (pPath);
+		/// <summary>Embeds the file at the path as an attachment of the markup.</summary>
+		public void AddAttachment (string pPath) => Attachments.Add (new FileAttachment (System.IO.Path.GetFileName (pPath), System.IO.File.ReadAllBytes (pPath)));
 
 		public string GetCulturallyInvariantDepthUnit () => DepthUnit?.Name ?? string.Empty;
 		public double GetWallAreaScaled () => Measure == null ? 0 : Measure.ScaleDistance (AnnotationPolyBase.PathLength (ControlPoints.Select (c => c.PointF).ToList (), true)) * Depth;
@@ -242,14 +243,14 @@ namespace Mirilix.PDF.Annotations
 		public static void ResolveTempGroupAndReplyStructure (IEnumerable<Annotation> pAnnotations) { }
 
 		/// <summary>Takes the annotation out of its group; the group's parent is returned.</summary>
-		public static Annotation DeleteItemFromGroup (Annotation pAnnotation)
+		public static AnnotationMarkup DeleteItemFromGroup (AnnotationMarkup pAnnotation)
 		{
 			var parent = pAnnotation?.GroupParent;
 			if (parent != null) {
 				parent.GroupChildren.Remove (pAnnotation);
 				pAnnotation.GroupParent = null;
 			}
-			return parent;
+			return parent as AnnotationMarkup;
 		}
 	}
 
@@ -515,6 +516,12 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationFileAttachment
 	{
 		public enum FileAttachmentIconEnum { PushPin, Paperclip, Graph, Tag, Image }
+
+		/// <summary>The attachment's icon, kept as the annotation's icon name.</summary>
+		public new FileAttachmentIconEnum Icon {
+			get => Enum.TryParse (base.Icon, out FileAttachmentIconEnum e) ? e : FileAttachmentIconEnum.PushPin;
+			set => base.Icon = value.ToString ();
+		}
 		public BBPointF PointF { get => Rect.Location; set => Rect = new BBRectangleF (value.X, value.Y, Rect.Width, Rect.Height); }
 		public bool ShowFileName { get; set; } = true;
 

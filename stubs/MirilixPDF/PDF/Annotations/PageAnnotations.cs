@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Mirilix.PDF.Annotations
 {
-	public partial class PageAnnotations : IEnumerable<Annotation>
+	public partial class PageAnnotations : IReadOnlyList<Annotation>
 	{
 		readonly List<Annotation> m_oItems = new List<Annotation> ();
 		readonly Page m_oPage;

@@ -21,9 +21,11 @@ namespace Mirilix.PDF.Fonts.RichText
 	{
 		public RichTextStyleItem (PDFRichText.RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd)
 		{
-			Style = pStyle; Value = pValue; Start = pStart; End = pEnd;
+			StyleEnu = pStyle; Value = pValue; Start = pStart; End = pEnd;
 		}
-		public PDFRichText.RichTextStyleSetEnu Style { get; }
+		public PDFRichText.RichTextStyleSetEnu StyleEnu { get; }
+		/// <summary>The style's value (as Value).</summary>
+		public object Style => Value;
 		public object Value { get; }
 		public int Start { get; }
 		public int End { get; }
@@ -130,7 +132,7 @@ namespace Mirilix.PDF.Fonts.RichText
 		/// <summary>The last value queued for the style.</summary>
 		public bool LookupItemInStyleQueue (RichTextStyleSetEnu pStyle, out object pValue)
 		{
-			var item = StyleQueue.LastOrDefault (s => s.Style == pStyle);
+			var item = StyleQueue.LastOrDefault (s => s.StyleEnu == pStyle);
 			pValue = item?.Value;
 			if (item == null && DefaultStyles.TryGetValue (pStyle, out var d))
 				pValue = d;

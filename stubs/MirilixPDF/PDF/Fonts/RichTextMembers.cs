@@ -23,10 +23,9 @@ namespace Mirilix.PDF.Fonts.RichText
 
 	public partial class RichTextStyleItem
 	{
-		public PDFRichText.RichTextStyleSetEnu StyleEnu => Style;
 		/// <summary>What the style sets and how values are compared; the style itself stands for both.</summary>
-		public object Setter => Style;
-		public object Comparer => Style;
+		public object Setter => StyleEnu;
+		public object Comparer => StyleEnu;
 
 		public void ApplyStyle (AElement pElement) => pElement?.Styles.Add (this);
 	}
@@ -68,7 +67,7 @@ namespace Mirilix.PDF.Fonts.RichText
 		{
 			int offset = TextLength;
 			Text += pText;
-			Styles.AddRange (pStyles.Select (s => new RichTextStyleItem (s.Style, s.Value, s.Start + offset, s.End + offset)));
+			Styles.AddRange (pStyles.Select (s => new RichTextStyleItem (s.StyleEnu, s.Value, s.Start + offset, s.End + offset)));
 		}
 	}
 
@@ -111,7 +110,7 @@ namespace Mirilix.PDF.Fonts.RichText
 				return;
 			Insert (pPosition, pItem.Text);
 			foreach (var s in pItem.Styles)
-				SetStyle (s.Style, s.Value, pPosition + s.Start, pPosition + s.End);
+				SetStyle (s.StyleEnu, s.Value, pPosition + s.Start, pPosition + s.End);
 		}
 
 		public RichTextStyleItem GetRichTextStyleItem (RichTextStyleSetEnu pStyle, object pValue) => new RichTextStyleItem (pStyle, pValue, 0, Count);

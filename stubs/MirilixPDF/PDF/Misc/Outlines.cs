@@ -22,6 +22,9 @@ namespace Mirilix.PDF.Outlines
 		}
 
 		public bool Delete (OutlineItem pItem) => Children.Remove (pItem);
+
+		/// <summary>Takes this item (with its children) out of its parent.</summary>
+		public bool Delete () => Parent != null && Parent.Delete (this);
 	}
 
 	/// <summary>The outline's root: its top-level items.</summary>
