@@ -171,7 +171,6 @@ namespace Mirilix.Types.Core.Clipper { internal static class NamespaceMarker { }
 namespace Mirilix.Types.Core.Constraints { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Geometry { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Interface { internal static class NamespaceMarker { } }
-namespace Mirilix.Types.Core.Interfaces { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Security { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Types { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.PublicTypes { internal static class NamespaceMarker { } }

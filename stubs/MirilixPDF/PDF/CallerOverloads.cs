@@ -145,6 +145,23 @@ namespace Mirilix.PDF.Fonts.RichText
 	}
 }
 
+namespace Mirilix.PDF.Fonts.RichText
+{
+	public partial class PDFRichText : IEnumerable<RTChar>
+	{
+		public IEnumerator<RTChar> GetEnumerator () => m_oChars.GetEnumerator ();
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator () => GetEnumerator ();
+	}
+}
+
+namespace Mirilix.Types.Core.Interfaces
+{
+	/// <summary>A hatch pattern as the program's lists hold it.</summary>
+	public interface IHatchPattern
+	{
+	}
+}
+
 namespace Mirilix.PDF.Fonts.TextData.TextCommand
 {
 	public partial class APDFTextCommand
@@ -302,6 +319,19 @@ namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch
 {
 	public partial class HatchPattern
 	{
+		/// <summary>One drawn part of the pattern's tile.</summary>
+		public partial class HatchElement
+		{
+			/// <summary>Draws the element over a tile of that size; the stand-in draws nothing.</summary>
+			public void Draw (APDFGraphics pGraphics, IPDFPen pPen, float pWidth, float pHeight) { }
+		}
+
+		readonly List<HatchElement> m_oElements = new List<HatchElement> ();
+
+		/// <summary>The elements of the pattern's tile (none are read by the stand-in).</summary>
+		public IEnumerator<HatchElement> GetEnumerator () => m_oElements.GetEnumerator ();
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator () => GetEnumerator ();
+
 		/// <summary>A pattern with no lines, under its name and shown name.</summary>
 		public HatchPattern (string pName, string pDisplayName) : this (pName, 0f, 0f, 0f) { }
 

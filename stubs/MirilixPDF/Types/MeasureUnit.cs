@@ -16,6 +16,7 @@ namespace Mirilix.Types.Core.Measurements
 		public float Conversion { get; }
 		public string Unit { get; }
 		public bool Fraction { get; }
+		public string Units => Unit;
 	}
 
 	/// <summary>A unit of measurement: its abbreviation, how many PDF points (1/72 inch) make one of it, and further
@@ -39,6 +40,7 @@ namespace Mirilix.Types.Core.Measurements
 
 		public int Count => m_oChain.Count;
 		public NumberFormat FirstMeasureUnit => m_oChain [0];
+		public NumberFormat this [int i] => m_oChain [i];
 		public void AddLink (NumberFormat pFormat) => m_oChain.Add (pFormat);
 
 		/// <summary>The value with the precision given, and the unit when asked, e.g. "12.50 ft".</summary>

@@ -16,7 +16,8 @@ namespace Mirilix.Core.Graphics
 		public static BBColor Gray => FromArgb (128, 128, 128);
 		public static BBColor LightGray => FromArgb (211, 211, 211);
 		public static BBColor DarkGray => FromArgb (169, 169, 169);
-		public static BBColor DarkDark => FromArgb (64, 64, 64);
+		/// <summary>The colour to use for it on a dark appearance; the stand-in has none, so the colour as given.</summary>
+		public static BBColor DarkDark (BBColor pColor) => pColor;
 		public static BBColor BurlyWood => FromArgb (222, 184, 135);
 		public static BBColor BB_BLUE10 => FromArgb (0, 94, 184);
 		public static BBColor BB_ORANGE => FromArgb (255, 140, 0);

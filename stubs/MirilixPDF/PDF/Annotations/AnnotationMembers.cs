@@ -42,9 +42,16 @@ namespace Mirilix.PDF.Annotations
 		public string Title { get; set; }
 		public DateTime ModDate { get; set; } = DateTime.Now;
 		public bool Filtered { get; set; }
-		public bool Editable => !Locked && !ReadOnly;
+		bool? m_bEditable;
+		/// <summary>As set, else while neither locked nor read-only.</summary>
+		public bool Editable { get => m_bEditable ?? (!Locked && !ReadOnly); set => m_bEditable = value; }
 		public bool CanFocus { get; set; }
-		public bool CanGroup => !Locked && !ReadOnly;
+		/// <summary>Two or more annotations, none locked or read-only, can form a group.</summary>
+		public static bool CanGroup (IEnumerable<Annotation> pAnnotations)
+		{
+			var list = pAnnotations?.Where (a => a != null).ToList () ?? new List<Annotation> ();
+			return list.Count > 1 && list.All (a => !a.Locked && !a.ReadOnly);
+		}
 		public bool AllowSimpleSelection { get; set; }
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
@@ -443,7 +450,15 @@ namespace Mirilix.PDF.Annotations
 		public LineEndEnum EndLine { get => LineEnd; set => LineEnd = value; }
 		public float EndLineScale { get; set; }
 		public BBPointF LayoutLocation2 { get; set; }
-		public float LayoutLength => LengthPoints;
+		/// <summary>The line's length; setting it moves the end point along the line.</summary>
+		public float LayoutLength {
+			get => LengthPoints;
+			set {
+				float len = LengthPoints;
+				if (len > 0)
+					EndPoint = new BBPointF (StartPoint.X + (EndPoint.X - StartPoint.X) * value / len, StartPoint.Y + (EndPoint.Y - StartPoint.Y) * value / len);
+			}
+		}
 		public float LineAngle => (float)(Math.Atan2 (EndPoint.Y - StartPoint.Y, EndPoint.X - StartPoint.X) * 180.0 / Math.PI);
 		public BBPointF CaptionPosition { get; set; }
 		public BBPointF CaptionDefaultPosition => new BBPointF ((StartPoint.X + EndPoint.X) / 2f, (StartPoint.Y + EndPoint.Y) / 2f);

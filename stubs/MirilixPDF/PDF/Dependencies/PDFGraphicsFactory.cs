@@ -12,7 +12,7 @@ namespace Mirilix.PDF.Dependencies
 		APDFGraphics CreatePDFGraphics ();
 		APDFGraphics CreatePDFGraphics (object pContext, APDFGraphicsType pType);
 		ADrawImage CreatePDFBitmap (int pWidth, int pHeight, PDFPixelFormat pFormat, float pScale);
-		IBBFont CreateFont (string pFamily, float pSize);
+		Mirilix.Fonts.AFont CreateFont (string pFamily, float pSize);
 		IRenderSurface CreateRenderSurface (int pWidth, int pHeight);
 	}
 
@@ -26,7 +26,7 @@ namespace Mirilix.PDF.Dependencies
 
 		public int Width { get; protected set; }
 		public int Height { get; protected set; }
-		public PDFPixelFormat PixelFormat { get; protected set; }
+		public PDFPixelFormat PixelFormat { get; set; }
 		public bool Interpolate { get; set; }
 		/// <summary>The platform image this wraps, if any.</summary>
 		public object Image => NativeImage;
@@ -48,7 +48,7 @@ namespace Mirilix.PDF.Dependencies
 		public APDFGraphics CreatePDFGraphics () => new APDFGraphics (this, APDFGraphicsType.Screen);
 		public APDFGraphics CreatePDFGraphics (object pContext, APDFGraphicsType pType) => new APDFGraphics (this, pType) { RawGraphics = pContext };
 		public ADrawImage CreatePDFBitmap (int pWidth, int pHeight, PDFPixelFormat pFormat, float pScale) => new ADrawImage (pWidth, pHeight, pFormat);
-		public IBBFont CreateFont (string pFamily, float pSize) => new PDFFont (pFamily, pSize);
+		public Mirilix.Fonts.AFont CreateFont (string pFamily, float pSize) => new PDFFont (pFamily, pSize);
 		public IRenderSurface CreateRenderSurface (int pWidth, int pHeight) => new MemoryRenderSurface (this, pWidth, pHeight);
 	}
 
@@ -106,7 +106,7 @@ namespace Mirilix.PDF.Dependencies
 namespace Mirilix.Fonts
 {
 	/// <summary>A font known by family and size; without font files its text measures 0.6 of the size per character.</summary>
-	public abstract partial class AFont : IBBFont
+	public abstract partial class AFont : IBBFont, IDisposable
 	{
 		protected AFont (string pName, float pSize, bool pBold, bool pItalic) { Name = pName; Size = pSize; Bold = pBold; Italic = pItalic; }
 		public string Name { get; }
@@ -117,5 +117,6 @@ namespace Mirilix.Fonts
 		public bool Strickout { get; set; }
 		public IBBFont Clone (float pSize) => new Mirilix.PDF.Dependencies.PDFFont (Name, pSize, Bold, Italic);
 		public BBSizeF MeasureText (string pText) => new BBSizeF ((pText?.Length ?? 0) * Size * 0.6f, Size);
+		public void Dispose () { }
 	}
 }

@@ -123,10 +123,10 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch
 {
 	/// <summary>A hatch fill: its name, line angle, spacing and width.</summary>
-	public partial class HatchPattern
+	public partial class HatchPattern : Mirilix.Types.Core.Interfaces.IHatchPattern, IEnumerable<HatchPattern.HatchElement>
 	{
 		public HatchPattern (string pName, float pAngle, float pSpacing, float pLineWidth) { Name = pName; Angle = pAngle; Spacing = pSpacing; LineWidth = pLineWidth; }
-		public string Name { get; }
+		public string Name { get; set; }
 		public float Angle { get; }
 		public float Spacing { get; }
 		public float LineWidth { get; }

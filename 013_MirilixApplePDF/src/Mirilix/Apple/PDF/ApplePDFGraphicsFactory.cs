@@ -30,7 +30,7 @@ namespace Mirilix.Apple.PDF
             return new DrawImageNormal(this, new CGImage(pWidth, pHeight), false);
         }
 
-        public IBBFont CreateFont(string pFamily, float pSize)
+        public Mirilix.Fonts.AFont CreateFont(string pFamily, float pSize)
         {
             return new PDFFont(pFamily, pSize);
         }
