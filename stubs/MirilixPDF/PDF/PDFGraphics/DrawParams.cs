@@ -10,7 +10,7 @@ namespace Mirilix.PDF.PDFGraphics
 		public byte DimValue { get; set; }
 
 		/// <summary>Options for drawing a page's content: dimmed or not, with or without its annotations and text selection.</summary>
-		public static DrawParams Page (bool pDim, bool pDrawAnnotations, bool pDrawTextSelection)
-			=> new DrawParams { Dim = pDim, DrawAnnotations = pDrawAnnotations };
+		public static DrawParams Page (bool EnablePagingDisplay, bool EnableAnnotation, bool EnableForms)
+			=> new DrawParams { Dim = EnablePagingDisplay, DrawAnnotations = EnableAnnotation };
 	}
 }
