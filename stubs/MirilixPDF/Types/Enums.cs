@@ -10,3 +10,10 @@ namespace Mirilix.Types.Core.Enums
 	[System.Flags]
 	public enum OutlineItemFlagEnu { None = 0, ItalicFlag = 1, BoldFlag = 2 }
 }
+
+namespace Mirilix.Types.Core.Enums
+{
+	public enum HorizontalAlignmentEnum { Left, Center, Right }
+	public enum VerticalAlignmentEnum { Top, Center, Bottom }
+	public enum CurveToleranceQuality { Optimal, BestPerformance }
+}

@@ -22,7 +22,6 @@ namespace Mirilix.PDF.Annotations
 		public bool RemoteMarkup { get; set; }
 		public Mirilix.PDF.Sequences.BSISequenceItem Sequence { get; set; }
 		public float CaptionRotation { get; set; }
-		public string MeasureIntent { get; set; }
 
 		// Grouping
 		public string GroupID { get; set; }

@@ -416,8 +416,17 @@ namespace Mirilix.PDF.Annotations
 		public void DrawShape (APDFGraphics pGraphics, IPDFPen pPen, Func<BBPointF, BBPointF> pToScreen) { }
 	}
 
+	public enum PolygonMeasureIntentEnum { Normal, Polygon, Area, Volume, DistanceX, DistanceY, DistanceZ }
+	public enum PolylineMeasureIntentEnum { Polygon, Cloud }
+
+	public partial class AnnotationMeasurePerimeter
+	{
+		public PolylineMeasureIntentEnum MeasureIntent { get; set; }
+	}
+
 	public partial class AnnotationMeasureArea
 	{
+		public PolygonMeasureIntentEnum MeasureIntent { get; set; }
 		public bool NoView { get; set; }
 		public void SetAreaOrVolumeMeasurementType () => Subject = Depth > 0 ? MEASUREMENT_VOLUME : MEASUREMENT_AREA;
 		public void CreateCutouts () { }
