@@ -72,7 +72,6 @@ namespace Mirilix.PDF.DocumentView { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Engine { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Enums { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Errors.Redline { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.Fonts.Builders { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.CMaps { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.FontData { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.RichText.Layout.Page { internal static class NamespaceMarker { } }
@@ -153,7 +152,6 @@ namespace Mirilix.PDF.Support.Annotations.Polygon { internal static class Namesp
 namespace Mirilix.PDF.Support.Annotations.SoftMasks { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Support.Annotations.SoftMasks.SoftMaskCommands { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Texts { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.ToolStrip { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Tools { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Types { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Types.Graphics { internal static class NamespaceMarker { } }

@@ -54,7 +54,7 @@ namespace Mirilix.PDF
 		public event HandlerDocument OnBatchAnnotationEnd;
 		public event HandlerDocumentBool OnSequencesUpdated;
 		public event Action<Mirilix.PDF.Sequences.BSISequenceItem> OnSequenceUpdated;
-		public event Action<AAction, object, bool> OnAction;
+		public event Action<AAction, Mirilix.PDF.JavaScript.JavaScriptEvent, bool> OnAction;
 
 		public int Count => m_oDocuments.Count;
 		public Document this [int i] => m_oDocuments [i];
@@ -155,6 +155,6 @@ namespace Mirilix.PDF
 		internal void RaiseAnnotationParentUpdate (Annotation a) => OnAnnotationParentUpdate?.Invoke (a);
 		internal void RaiseBatchBegin (Document d, string s, bool b) => OnBatchAnnotationBegin?.Invoke (d, s, b);
 		internal void RaiseBatchEnd (Document d) => OnBatchAnnotationEnd?.Invoke (d);
-		internal void RaiseAction (AAction a, object e, bool b) => OnAction?.Invoke (a, e, b);
+		internal void RaiseAction (AAction a, object e, bool b) => OnAction?.Invoke (a, e as Mirilix.PDF.JavaScript.JavaScriptEvent, b);
 	}
 }

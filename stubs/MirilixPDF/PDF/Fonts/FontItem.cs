@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Mirilix.PDF.Fonts.Cache.FontItem
 {
-	public abstract partial class AFontItem
+	public abstract partial class AFontItem : Mirilix.Fonts.IFontItem
 	{
 		protected AFontItem (string pFamily, bool pBold = false, bool pItalic = false)
 		{

@@ -1,0 +1,131 @@
+// Stand-in for the PDF engine: smaller engine types callers name (line styles, font items, tool strips, search results, layer orders and configurations, script events, stamps, sound annotations, report fonts).
+using System;
+using System.IO;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.PDFGraphics.Rendering;
+
+namespace Mirilix.Types.Core.Interfaces
+{
+	/// <summary>A line style as the program's lists hold it.</summary>
+	public interface ILineStyle
+	{
+	}
+}
+
+namespace Mirilix.Fonts
+{
+	/// <summary>A font known by its family.</summary>
+	public interface IFontItem
+	{
+		string FamilyName { get; }
+	}
+}
+
+namespace Mirilix.PDF.ToolStrip
+{
+	/// <summary>A strip of tool buttons a dock tab shows.</summary>
+	public interface IToolStrip
+	{
+	}
+
+	/// <summary>What a platform adds to a dock tab.</summary>
+	public interface IDockTabExtender
+	{
+	}
+}
+
+namespace Mirilix.PDF.Fonts.TextData.SearchResult
+{
+	/// <summary>A match found outside the page text (file name, document properties), shown as its prefix and text.</summary>
+	public partial class PDFSearchResultGeneric : APDFSearchResult
+	{
+		readonly string m_sText;
+
+		public PDFSearchResultGeneric (Page pPage, string pPrefix, string pText, string pTerms, bool pCaseSensitive) : base (pPage)
+		{
+			m_sText = pPrefix + pText;
+		}
+
+		public override string Text => m_sText;
+	}
+
+	/// <summary>A match in an annotation's text.</summary>
+	public partial class PDFAnnotationResult : APDFSearchResult
+	{
+		public PDFAnnotationResult (Annotation pAnnotation) : base (pAnnotation?.Page) { Annotation = pAnnotation; }
+		public Annotation Annotation { get; }
+		public override string Text => Annotation?.Contents ?? string.Empty;
+	}
+
+	/// <summary>A match in a form field's value.</summary>
+	public partial class PDFFormFieldResult : APDFSearchResult
+	{
+		public PDFFormFieldResult (AnnotationWidget pWidget) : base (pWidget?.Page) { Widget = pWidget; }
+		public AnnotationWidget Widget { get; }
+		public override string Text => Widget?.FormField?.Value ?? string.Empty;
+	}
+}
+
+namespace Mirilix.PDF.OptionalContent
+{
+	/// <summary>A named configuration of the document's layers.</summary>
+	public partial class OCConfiguration
+	{
+		public string Name { get; set; }
+	}
+
+	/// <summary>An entry of the layer order: the group it shows.</summary>
+	public partial class OCOrder
+	{
+		public OCGroup OCGroup { get; set; }
+	}
+}
+
+namespace Mirilix.PDF.JavaScript
+{
+	/// <summary>The event a document script runs for.</summary>
+	public partial class JavaScriptEvent
+	{
+	}
+}
+
+namespace Mirilix.PDF.Stamp
+{
+	/// <summary>A stamp file opened to paint it.</summary>
+	public partial class StampWrapper : IDisposable
+	{
+		readonly string m_sPath;
+
+		public StampWrapper (string pPath) { m_sPath = pPath; }
+		public StampWrapper (string pPath, object pOwner) : this (pPath) { }
+
+		/// <summary>Opens the stamp's file: false (not found) when there is none.</summary>
+		public bool Open (ref Documents.DocumentOpenResultEnu pResult)
+		{
+			pResult = File.Exists (m_sPath) ? Documents.DocumentOpenResultEnu.Open : Documents.DocumentOpenResultEnu.NotFound;
+			return pResult == Documents.DocumentOpenResultEnu.Open;
+		}
+
+		/// <summary>Paints the stamp at that size; the stand-in draws nothing.</summary>
+		public void Paint (APDFGraphics pGraphics, int pWidth, int pHeight) { }
+
+		public void Dispose () { }
+	}
+}
+
+namespace Mirilix.PDF.Annotations
+{
+	/// <summary>A sound annotation.</summary>
+	public partial class AnnotationSound : AnnotationMarkup
+	{
+	}
+}
+
+namespace Mirilix.PDF.Fonts.Builders
+{
+	/// <summary>A font a report builder lays text out with.</summary>
+	public interface IBuilderFont
+	{
+		Mirilix.Fonts.AFont Font { get; }
+	}
+}
