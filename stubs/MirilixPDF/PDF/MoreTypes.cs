@@ -129,3 +129,12 @@ namespace Mirilix.PDF.Fonts.Builders
 		Mirilix.Fonts.AFont Font { get; }
 	}
 }
+
+namespace Mirilix.PDF.PDFGraphics.Rendering
+{
+	/// <summary>The points of a poly shape, as measurements take them.</summary>
+	public partial class PDFPolyPointList : System.Collections.Generic.List<PolyPointItem>
+	{
+		public PDFPolyPointList (System.Collections.Generic.IEnumerable<PolyPointItem> pPoints) : base (pPoints ?? new PolyPointItem [0]) { }
+	}
+}
