@@ -138,3 +138,16 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public PDFPolyPointList (System.Collections.Generic.IEnumerable<PolyPointItem> pPoints) : base (pPoints ?? new PolyPointItem [0]) { }
 	}
 }
+
+namespace Mirilix.PDF
+{
+	/// <summary>A document as the engine's services see it.</summary>
+	public interface IDocument
+	{
+		Mirilix.PDF.Security.DocSecurityFlags DocSecurityFlags { get; }
+	}
+
+	public partial class Document : IDocument
+	{
+	}
+}
