@@ -162,6 +162,7 @@ namespace Mirilix.PDF.Support.Annotations.Polygon { internal static class Namesp
 namespace Mirilix.PDF.Support.Annotations.SoftMasks { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Support.Annotations.SoftMasks.SoftMaskCommands { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Texts { internal static class NamespaceMarker { } }
+namespace Mirilix.PDF.ToolStrip { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Tools { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Types { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Types.Graphics { internal static class NamespaceMarker { } }

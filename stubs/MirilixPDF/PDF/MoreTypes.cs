@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: smaller engine types callers name (line styles, font items, tool strips, search results, layer orders and configurations, script events, stamps, sound annotations, report fonts).
+// Stand-in for the PDF engine: smaller engine types callers name (line styles, font items, search results, layer orders and configurations, script events, stamps, sound annotations, report fonts).
 using System;
 using System.IO;
 using Mirilix.PDF.Annotations;
@@ -18,19 +18,6 @@ namespace Mirilix.Fonts
 	public interface IFontItem
 	{
 		string FamilyName { get; }
-	}
-}
-
-namespace Mirilix.PDF.ToolStrip
-{
-	/// <summary>A strip of tool buttons a dock tab shows.</summary>
-	public interface IToolStrip
-	{
-	}
-
-	/// <summary>What a platform adds to a dock tab.</summary>
-	public interface IDockTabExtender
-	{
 	}
 }
 
@@ -127,6 +114,10 @@ namespace Mirilix.PDF.Fonts.Builders
 	public interface IBuilderFont
 	{
 		Mirilix.Fonts.AFont Font { get; }
+		/// <summary>The text encoded for a content stream's text-showing operator in this font.</summary>
+		string EncodeStringForContentStream (string pText);
+		/// <summary>Registers the font as a resource of the page; its resource name.</summary>
+		string AddDependency (Page pPage);
 	}
 }
 
