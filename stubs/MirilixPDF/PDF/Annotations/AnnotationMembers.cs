@@ -453,7 +453,17 @@ namespace Mirilix.PDF.Annotations
 		public LineEndEnum EndLine { get => LineEnd; set => LineEnd = value; }
 		public float EndLineScale { get; set; }
 		public BBPointF LayoutLocation2 { get; set; }
-		public float LayoutLength => LengthPoints;
+		/// <summary>Setting the length moves the end point along the line, the start point staying.</summary>
+		public float LayoutLength {
+			get => LengthPoints;
+			set {
+				float len = LengthPoints;
+				if (len == 0f)
+					return;
+				float k = value / len;
+				EndPoint = new BBPointF (StartPoint.X + (EndPoint.X - StartPoint.X) * k, StartPoint.Y + (EndPoint.Y - StartPoint.Y) * k);
+			}
+		}
 		public float LineAngle => (float)(Math.Atan2 (EndPoint.Y - StartPoint.Y, EndPoint.X - StartPoint.X) * 180.0 / Math.PI);
 		public BBPointF CaptionPosition { get; set; }
 		public BBPointF CaptionDefaultPosition => new BBPointF ((StartPoint.X + EndPoint.X) / 2f, (StartPoint.Y + EndPoint.Y) / 2f);
