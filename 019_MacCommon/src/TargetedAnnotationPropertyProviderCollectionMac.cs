@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Framework.Support.Annotations;
 
 namespace Mac.Common
 {

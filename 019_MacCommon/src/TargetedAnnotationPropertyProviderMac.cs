@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Authoring.DataCollection;
-using Mirilix.Framework.Support.Annotations;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Util;
@@ -83,7 +81,7 @@ namespace Mac.Common
             // comments.
             if (CanEditMarkup(_targetAnnotation))
             {
-                string text = PlatformCommon.EditMarkupBase.ResolveDocTransactionDisplayText(PlatformCommon.EditMarkupBase.EditMarkupTransactionType.Edited, this.ActiveAnnotations);
+                string text = PlatformCommon.EditMarkupBase.ResolveDocTransactionDisplayText(PlatformCommon.EditMarkupBase.EditMarkupTransactionType.Edit, this.ActiveAnnotations);
                 m_oBatchAnnotationManager.Begin(this.ActiveAnnotation.Document, text);
                 try
                 {

@@ -2,7 +2,6 @@ using System.IO;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
-using Mirilix.DIContainer.Attributes;
 using Mirilix.PDF;
 using Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize;
 

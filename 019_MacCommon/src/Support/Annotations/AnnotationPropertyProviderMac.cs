@@ -1,13 +1,11 @@
 using System;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.DocumentView;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts.Type1.Standard14;
 using PlatformCommon;
-using PlatformCommon.Markup;
 
 namespace Mac.Common.Support.Annotations
 {

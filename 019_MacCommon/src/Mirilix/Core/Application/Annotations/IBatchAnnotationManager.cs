@@ -1,10 +1,12 @@
 using Mirilix.PDF;
+using Mirilix.PDF.Annotations;
 
 namespace Mirilix.Core.Application.Annotations
 {
 	/// <summary>
 	/// Gathers annotation edits on a document into one transaction: Begin opens it, End commits it
 	/// and Cancel drops it.
+	/// OnEndBatch hands on the changes the batch gathered.
 	/// </summary>
 	public interface IBatchAnnotationManager
 	{
@@ -13,5 +15,10 @@ namespace Mirilix.Core.Application.Annotations
 		void End(Document pDoc);
 
 		void Cancel(Document pDoc);
+
+		/// <summary>
+		/// Raised when a batch ends, with the annotation changes it gathered.
+		/// </summary>
+		event AnnotationListHandler OnEndBatch;
 	}
 }

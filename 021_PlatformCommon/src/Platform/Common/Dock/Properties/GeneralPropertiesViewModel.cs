@@ -12,7 +12,6 @@ using Mirilix.View.Panels;
 using System.Reflection;
 using Mirilix.Framework;
 using Mirilix.PDF.Properties;
-using Mirilix.Core.DIContainer;
 using VeldaTix;
 using Mirilix.PDF.PDFTypes;
 #endregion // Using Directives
