@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Model;
 using Mirilix.Framework.Redline.Core;
-using Mirilix.PDF.Database.Metadata;
 using Mirilix.PDF.Sync;
 using SelleTro.Framework;
 using PlatformCommon;
@@ -35,7 +33,7 @@ namespace Mirilix.PDF.Database
 					{
 						// A stored record decides on its own. Parent metadata is consulted only
 						// when none exists.
-						var result = file.IsExcluded ? SyncExclusionType.ExplicitlyExcludedFolder : SyncExclusionType.NotExcluded;
+						var result = file.IsExcluded ? SyncExclusionType.Explicit : SyncExclusionType.None;
 						return new DataStoreResult { IntegerResult = (int)result };
 					}
 					string metaFile;
@@ -50,10 +48,10 @@ namespace Mirilix.PDF.Database
 					var exMeta = FindParentMetadata(metaFile);
 					if (exMeta != null)
 					{
-						return new DataStoreResult { IntegerResult = (int)SyncExclusionType.ImplicitlyExcludedFolder };
+						return new DataStoreResult { IntegerResult = (int)SyncExclusionType.Implicit };
 					}
 				}
-				return new DataStoreResult { IntegerResult = (int)SyncExclusionType.NotExcluded };
+				return new DataStoreResult { IntegerResult = (int)SyncExclusionType.None };
 			}
 		}
 

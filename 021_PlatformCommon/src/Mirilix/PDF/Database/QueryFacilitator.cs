@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.PDF;
-using Mirilix.PDF.Action;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Util;
 using Mirilix.Framework.Redline.Core;

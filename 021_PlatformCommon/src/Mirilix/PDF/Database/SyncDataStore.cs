@@ -2,8 +2,6 @@ using Mirilix.PDF.Sync;
 using System.Collections.Generic;
 using Mirilix.Core.Sync;
 
-using Mirilix.Data.Core;
-using Mirilix.Data;
 using Mirilix.Framework.Doc.Interface;
 
 namespace Mirilix.PDF.Database

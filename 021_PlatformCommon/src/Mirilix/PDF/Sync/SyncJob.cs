@@ -4,7 +4,6 @@ using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Doc.Interface;
 using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Redline.Factory;
-using Mirilix.Framework.Utilities;
 
 namespace Mirilix.PDF.Sync
 {

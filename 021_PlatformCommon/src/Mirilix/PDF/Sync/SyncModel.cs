@@ -1,6 +1,3 @@
-using Mirilix.Apple.Utilities.Extensions;
-using Mirilix.Apple.Utilities.Model;
-using Mirilix.Common.PDF.Framework.Doc.iOSFramework.Sync;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Business;
 using Mirilix.Framework.Redline.Core;

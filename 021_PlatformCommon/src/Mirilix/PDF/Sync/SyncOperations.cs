@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Foundation.Services;
 using Mirilix.PDF.Sync.Operation;
 using CoreFoundation;
 

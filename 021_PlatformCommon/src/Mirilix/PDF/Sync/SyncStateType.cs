@@ -20,6 +20,7 @@ namespace Mirilix.PDF.Sync
         Paused,
         Exception,
         Conflict,
-        PendingDelete
+        PendingDelete,
+        Ignore
     }
 }

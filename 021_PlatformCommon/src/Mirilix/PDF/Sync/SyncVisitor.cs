@@ -5,7 +5,6 @@ using System.Threading;
 using Mirilix.Apple;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
-using Mirilix.Framework.Doc.Core;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync.Operation;
@@ -50,7 +49,7 @@ namespace Mirilix.PDF.Sync
                 // Excluded files are skipped silently, with no operation queued and no size added.
                 SyncExclusionType syncFileType = SyncManager.DataStore.IsExcluded(pElement);
 
-                if (syncFileType == SyncExclusionType.NoExclusion)
+                if (syncFileType == SyncExclusionType.None)
                 {
                     AnalyzeFile(pElement, pSyncFile, pSyncConnection, pToken);
                 }
@@ -65,7 +64,7 @@ namespace Mirilix.PDF.Sync
                 // beneath it is synced either.
                 var exclusionType = SyncManager.DataStore.IsExcluded(pDirectory);
 
-                if (exclusionType == SyncExclusionType.NoExclusion)
+                if (exclusionType == SyncExclusionType.None)
                 {
                     AnalyzeDirectory(pDirectory, pSyncFile, pConnection, pToken);
 

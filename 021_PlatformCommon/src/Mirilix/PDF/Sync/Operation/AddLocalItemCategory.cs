@@ -1,4 +1,4 @@
-using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources;
 
 namespace Mirilix.PDF.Sync.Operation
 {

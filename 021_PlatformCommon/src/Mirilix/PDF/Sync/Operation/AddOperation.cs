@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Mirilix.Apple.Resources.Extensions;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Business;
 using Mirilix.Framework.Redline.Core;

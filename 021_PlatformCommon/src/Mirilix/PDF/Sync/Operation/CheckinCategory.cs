@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources;
 
 namespace Mirilix.PDF.Sync.Operation
 {

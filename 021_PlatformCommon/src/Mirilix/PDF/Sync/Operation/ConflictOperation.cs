@@ -1,5 +1,5 @@
 using System.Threading;
-using Mirilix.Apple.Resources;
+using Resources = Mirilix.Apple.Resources;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Business;
 using Mirilix.Framework.Redline.Core;

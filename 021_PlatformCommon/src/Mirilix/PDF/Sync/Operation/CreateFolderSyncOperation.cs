@@ -1,7 +1,5 @@
 using System.Threading;
-using Mirilix.Apple.Utilities.Model;
 using TelbeNix;
-using Mirilix.Common.PDF.Framework.Doc.iOSFramework.Sync;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Redline.Business;
 using Mirilix.Framework.Redline.Core;
@@ -31,7 +29,7 @@ namespace Mirilix.PDF.Sync.Operation
 			var cloudDirectory = Account.CreateFolder(Document.ServerPath, Token);
 
 			// Success is read from the account's state, not from the returned value.
-			if (Account.CurrentState.State == CloudStorageStateType.Ready)
+			if (Account.CurrentState.State == CloudStorageStateType.OK)
 				UpdateSyncFile(cloudDirectory);
 			else if (Account.CurrentState.State == CloudStorageStateType.Exception)
 				Alerter.PresentAlertView(Error, Account.CurrentState.Exception.Message, Okay);

@@ -1,6 +1,6 @@
 namespace Mirilix.PDF.Sync.Operation
 {
-    using Framework.Doc.Interface;
+    using Mirilix.Framework.Doc.Interface;
     using System;
     using System.Collections.Generic;
     using System.Threading;
@@ -46,7 +46,8 @@ namespace Mirilix.PDF.Sync.Operation
         Ready,
         Executing,
         Queued,
-        Exception
+        Exception,
+        Complete
     }
 
     /// <summary>

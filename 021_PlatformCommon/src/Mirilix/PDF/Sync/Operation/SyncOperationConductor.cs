@@ -45,7 +45,7 @@ namespace Mirilix.PDF.Sync.Operation
 					Redline.SyncManager.AddException(pOperation);
 					pOperation.State = SyncOperationState.Exception;
 				}
-                else if (pOperation.Document != null && pOperation.Document.Account.CurrentState.State != ConnectivityState.Online)
+                else if (pOperation.Document != null && pOperation.Document.Account.CurrentState.State != CloudStorageStateType.OK)
                 {
                     CloudConnectorException cce = pOperation.Document.Account.CurrentState.Exception as CloudConnectorException;
                     // When the account's error has an empty message, a coded server error is used,

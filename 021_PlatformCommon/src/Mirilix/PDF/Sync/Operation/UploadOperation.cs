@@ -73,7 +73,7 @@ namespace Mirilix.PDF.Sync.Operation
 				throw new OperationCanceledException();
 			}
 			// Higher priority error that stopped the upload
-			if (Account.CurrentState.State == ConnectivityState.Online)
+			if (Account.CurrentState.State == CloudStorageStateType.OK)
 			{
 				// Records are only updated when the account is still online, so an upload that
 				// went offline is not recorded as done.
@@ -101,7 +101,7 @@ namespace Mirilix.PDF.Sync.Operation
                 // the next pass.
                 SyncFile.LocalModificationDate = SyncFile.ServerModificationDate;
                 // On services that need a checkout, a successful upload leaves the file CheckedIn.
-                SyncFile.CheckoutState = Account.Service.RequiresCheckout ? ACheckoutState.CheckoutStateEnu.CheckedIn : ACheckoutState.CheckoutStateEnu.NotApplicable;
+                SyncFile.CheckoutState = Account.Service.RequiresCheckout ? ACheckoutState.CheckoutStateEnu.NotCheckedOut : ACheckoutState.CheckoutStateEnu.CheckoutNotRequired;
                 Redline.SyncManager.DataStore.Update(SyncFile);
                 NotificationCenter.PostNotification(ACloudStorageDocument.DID_CHECKIN, document);
                 FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
