@@ -91,7 +91,7 @@ namespace PlatformCommon
 						Token = CancellationToken.None,
 						Extensions = new HashSet<string>(),
 						Mode = pMode,
-						SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Lexicographical
+						SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Ordinal
 					};
 					CheckFilesAndFoldersForConflict(pAccount.GetDocuments(param).Contents, pFound, pAccount, pMode, pConflictFound);
 					continue;

@@ -216,7 +216,7 @@ namespace PlatformCommon
 		/// <param name="pInput">P input.</param>
 		/// <typeparam name="T">The 1st type parameter.</typeparam>
 		/// <typeparam name="U">The 2nd type parameter.</typeparam>
-		public static List<U> ToList<T, U>(IEnumerable<T> pInput)
+		public static List<U> ToList<T, U>(this IEnumerable<T> pInput)
 			where T : class
 			where U : class
 		{

@@ -102,7 +102,7 @@ namespace Mirilix.PDF.Database {
 			// cannot run during the rewrite.
 			lock (pConnection) {
 
-				TableQuery<RecentFile> oRecentFiles = pConnection.Table<RecentFile> ().Select (r => r);
+				TableQuery<RecentFile> oRecentFiles = pConnection.Table<RecentFile> ();
 
 				foreach (RecentFile oRecentFile in oRecentFiles) {
 

@@ -6,32 +6,20 @@ using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
 
-using Mirilix.ConfigData;
 using TelbeNix;
-using TelbeNix.Exceptions;
 using TelbeNix.OAuth;
-using Mirilix.Framework.Document.InterfaceMac.SignIn;
-using Mirilix.Framework.Document.InterfaceMac.Util;
-using Mirilix.Framework.Document.InterfaceMac.v2._0;
 using Mirilix.PDF;
 using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.KernelDef;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Util;
-using Mirilix.RevuBaseMac.Controls.Common;
-using Mirilix.RevuBaseMac.UI;
-using Mirilix.SystemBase.Interface.Defines;
 using SelleTro.Framework;
 using SelleTro.IO;
 using SelleTro.Redline;
 using Foundation;
 using PlatformCommon;
-using PlatformCommon.Utilities;
 using TelbeNix.Utilities;
 using TelbeNix.WebDAV;
-using Mirilix.Framework.Document.InterfaceMac.CloudStorageEventArguments;
-using Mirilix.Framework.Document.InterfaceMac.DropBox;
-using Mirilix.Framework.Document.InterfaceMac.WebDAV;
 using Mirilix.Apple.PDF;
 using Redline.Core;
 
@@ -477,7 +465,7 @@ namespace Mirilix.Framework.Doc.Interface
         /// </summary>
         public virtual bool AbleToConnect(bool pSkipLoginCheck)
         {
-            if (CurrentState.State != CloudStorageStateType.AllClear && CurrentState.State != CloudStorageStateType.UserCanceled)
+            if (CurrentState.State != CloudStorageStateType.OK && CurrentState.State != CloudStorageStateType.UserCanceled)
             {
                 return false;
             }

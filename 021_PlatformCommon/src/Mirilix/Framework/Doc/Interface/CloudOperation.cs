@@ -92,7 +92,7 @@ namespace Mirilix.Framework.Doc.Interface
 			{
 				pList.Sort((x, y) => NaturalOrderStringCompare(x.ServerPath, y.ServerPath));
 			}
-			else if (pSortOrder == SortOrder.Default)
+			else if (pSortOrder == SortOrder.Ordinal)
 			{
 				pList.Sort((x, y) => string.Compare(x.ServerPath, y.ServerPath, StringComparison.InvariantCultureIgnoreCase));
 			}

@@ -21,8 +21,6 @@ using Redline;
 using PlatformCommon.iOSCore;
 #endif
 #if MAC
-using PDF.Mobile.Mac.PlatformCommon;
-using PlatformCommon.Mac;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 #endif
@@ -229,7 +227,7 @@ namespace Mirilix.Framework.Doc.Interface
 
 		public override bool AbleToLogin()
 		{
-			return CurrentState.State == CloudStorageStateType.ConnectionEstablished || CurrentState.State == CloudStorageStateType.UserCanceled;
+			return CurrentState.State == CloudStorageStateType.OK || CurrentState.State == CloudStorageStateType.UserCanceled;
 		}
 		
 		#endregion
@@ -320,7 +318,7 @@ namespace Mirilix.Framework.Doc.Interface
 			parameters.Token = pToken;
 			parameters.Recurse = pRecurse;
 			parameters.Mode = CloudStorageMode.AddSession;
-			parameters.SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Alpha;
+			parameters.SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Ordinal;
 			
 			return GetDocuments(parameters);
 		}
@@ -500,7 +498,7 @@ namespace Mirilix.Framework.Doc.Interface
 
 			CloudStorageServiceManager.Conductor.Execute(op);
 
-			if (CurrentState.State == CloudStorageStateType.Success)
+			if (CurrentState.State == CloudStorageStateType.OK)
 			{
 				// We need to create a sync file
 				var cloudDoc = GetDocument(Path.GetDirectoryName(pFile), Path.GetFileName(pFile), CancellationToken.None);

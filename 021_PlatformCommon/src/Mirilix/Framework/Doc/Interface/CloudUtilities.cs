@@ -1,7 +1,6 @@
 namespace Mirilix.Framework.Doc.Interface
 {
     using TelbeNix;
-    using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
     using SelleTro.Logging;
 
     public static class CloudUtilities

@@ -61,7 +61,7 @@ namespace Mirilix.Framework.Doc.Interface
                     Token = CancellationToken.None,
                     Extensions = new System.Collections.Generic.HashSet<string>(),
                     Mode = CloudStorageMode.Browse,
-                    SortOrder = (ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.NaturalOrdinal : SortOrder.Ordinal)
+                    SortOrder = (ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Ordinal)
                 };
                 return pAccount.GetDocuments(parameters).Contents.Count;
             }

@@ -4,7 +4,6 @@ namespace Mirilix.Framework.Doc.Interface
     using System.Threading;
 
     using TelbeNix;
-    using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
 
     /// <summary>
     /// Downloads a file named relative to a cloud document's folder into a local target folder,

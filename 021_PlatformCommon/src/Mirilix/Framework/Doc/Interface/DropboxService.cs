@@ -1,7 +1,6 @@
 using Mirilix.Apple.PDF;
 using TelbeNix;
 using TelbeNix.OAuth;
-using ValviDor.Core.XFA;
 
 
 namespace Mirilix.Framework.Doc.Interface

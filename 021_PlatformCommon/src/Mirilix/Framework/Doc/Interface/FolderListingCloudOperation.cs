@@ -7,7 +7,6 @@ namespace Mirilix.Framework.Doc.Interface
 
     using Mirilix.Apple.PDF;
     using TelbeNix;
-    using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
     using Mirilix.PDF;
     using Mirilix.PDF.Acroform;
     using Mirilix.PDF.Util;

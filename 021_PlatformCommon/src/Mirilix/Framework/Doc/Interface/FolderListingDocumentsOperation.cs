@@ -5,7 +5,6 @@ namespace Mirilix.Framework.Doc.Interface
     using System.IO;
     using System.Threading;
 
-    using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
     using Mirilix.PDF.Util;
 
     using Redline.Core;

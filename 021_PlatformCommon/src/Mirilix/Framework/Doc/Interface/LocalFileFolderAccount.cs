@@ -140,7 +140,7 @@ namespace Mirilix.Framework.Doc.Interface
 			folderOperationParameters.Token = pToken;
 			folderOperationParameters.Recurse = pRecurse;
 			folderOperationParameters.Mode = CloudStorageMode.Local;
-			folderOperationParameters.SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Default;
+			folderOperationParameters.SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Ordinal;
 			return GetDocuments(folderOperationParameters);
 		}
 
@@ -151,7 +151,7 @@ namespace Mirilix.Framework.Doc.Interface
 			folderOperationParameters.Token = pToken;
 			folderOperationParameters.Recurse = pRecurse;
 			folderOperationParameters.Mode = CloudStorageMode.Local;
-			folderOperationParameters.SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Default;
+			folderOperationParameters.SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Ordinal;
 			return GetDocuments(folderOperationParameters);
 		}
 

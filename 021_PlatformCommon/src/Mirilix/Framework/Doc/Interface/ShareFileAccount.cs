@@ -7,7 +7,6 @@ namespace Mirilix.Framework.Doc.Interface
     using System.Xml.Linq;
 
     using TelbeNix;
-    using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
 
     public class ShareFileAccount : CloudStorageAccountBase
     {

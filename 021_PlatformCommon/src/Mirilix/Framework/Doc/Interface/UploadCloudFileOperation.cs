@@ -5,7 +5,6 @@ namespace Mirilix.Framework.Doc.Interface
     using System.Threading;
 
     using TelbeNix;
-    using Mirilix.DesktopPlatform.Framework.Cloud.Interface;
 
     public class UploadFileOperationResponse : CloudOperationReponse
     {

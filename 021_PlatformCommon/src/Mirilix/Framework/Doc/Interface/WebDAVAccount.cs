@@ -10,8 +10,6 @@ using Mirilix.PDF.BuildingBlocks.ErrorHandling;
 using Mirilix.PDF;
 using Mirilix.Framework.Redline;
 using Mirilix.PDF.Settings;
-using Mirilix.Framework.Doc.Properties;
-using Mirilix.Framework.Doc.Proxy;
 using Mirilix.PDF.Dependencies;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;

@@ -1,6 +1,5 @@
 using TelbeNix;
 
-using Mirilix.Framework.Doc.Properties;
 using Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Doc.Interface
