@@ -981,7 +981,7 @@ namespace Mirilix.PDF.Sync
         private static bool IsFileOpen(ACloudStorageDocument pDocument)
         {
             string fileName = pDocument.FullLocalFile;
-            return PlatformCommon.PlatformCommonUtilities.IsFileOpen(fileName, isThumbnail: true);
+            return PlatformCommon.PlatformCommonUtilities.IsFileOpen(fileName, true);
         }
 
         /// <summary>

@@ -254,7 +254,7 @@ namespace Mirilix.Framework.Doc.Interface
 
             if (WebUtilities.IsErrorHttpStatusCode(statusCode))
             {
-                PlatformCommon.CloudUtilities.ThrowConnectorException(statusCode, message);
+                CloudUtilities.ThrowConnectorException(statusCode, message);
             }
 
 			return document;

@@ -57,5 +57,13 @@ namespace Mirilix.Framework.Doc.Interface
         {
             get { return false; }
         }
+
+        /// <summary>
+        /// A file in the local Documents folder has no cloud entry behind it.
+        /// </summary>
+        public override ICloudEntry GetCloudDocument()
+        {
+            return null;
+        }
     }
 }

@@ -5,6 +5,7 @@ namespace Mirilix.Framework.Doc.Interface
     using System.IO;
     using System.Threading;
 
+    using Mirilix.PDF;
     using Mirilix.PDF.Util;
 
     using Redline.Core;
