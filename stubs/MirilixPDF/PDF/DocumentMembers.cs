@@ -87,6 +87,7 @@ namespace Mirilix.PDF
 		public Document GetActiveAndInactiveDocument (string pPath) => this.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
 
 		public void DoDebug (string pKey, string pMessage) => Console.Error.WriteLine (pKey + ": " + pMessage);
+		public void DoDebug (string pMessage) => Console.Error.WriteLine (pMessage);
 
 		internal void RaiseDocTransEnd (Document d, DocumentTransaction t) => OnDocTransEnd?.Invoke (d, t);
 	}
@@ -150,7 +151,7 @@ namespace Mirilix.PDF
 		public void LoadData () { }
 	}
 
-	public partial class PageCollection
+	public partial class Pages
 	{
 		/// <summary>Unloads every page's text.</summary>
 		public void Unload ()
@@ -181,7 +182,7 @@ namespace Mirilix.PDF
 		public bool Disposed { get; private set; }
 		public bool IsGenericSelected { get; set; }
 		public bool HasUntitledViewports => ViewPorts.Any (v => v.IsUntitled);
-		public List<object> Spaces { get; } = new List<object> ();
+		public List<Mirilix.PDF.Spaces.Space> Spaces { get; } = new List<Mirilix.PDF.Spaces.Space> ();
 
 		public BBPointF AddPageOffset (BBPointF pPoint) => new BBPointF (pPoint.X + PageOffset.X, pPoint.Y + PageOffset.Y);
 
@@ -207,7 +208,7 @@ namespace Mirilix.PDF
 		}
 
 		public void ClearGenericSelections () => IsGenericSelected = false;
-		public void DeleteAllHeaderFooters () { }
+		public void DeleteAllHeaderFooters () => HeaderFooterXML = null;
 
 		// Drawing draws nothing; it reports success.
 		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, float pScale, float pBaseScale, DrawParams pParams) { Drawn = true; return true; }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SelleTro.Tasks;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Utilities;
 using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync

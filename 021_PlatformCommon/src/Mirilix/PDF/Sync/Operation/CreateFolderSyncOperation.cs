@@ -1,7 +1,5 @@
 using System.Threading;
-using Mirilix.Apple.Utilities.Model;
 using TelbeNix;
-using Mirilix.Common.PDF.Framework.Doc.iOSFramework.Sync;
 using Mirilix.Framework.Doc.Interface;
 using PlatformCommon;
 using static Mirilix.Apple.Resources.Resources;
@@ -29,7 +27,7 @@ namespace Mirilix.PDF.Sync.Operation
 			var cloudDirectory = Account.CreateFolder(Document.ServerPath, Token);
 
 			// Success is read from the account's state, not from the returned value.
-			if (Account.CurrentState.State == CloudStorageStateType.Ready)
+			if (Account.CurrentState.State == CloudStorageStateType.OK)
 				UpdateSyncFile(cloudDirectory);
 			else if (Account.CurrentState.State == CloudStorageStateType.Exception)
 				AApplicationBase.Core.Alerter.PresentAlertView(Error, Account.CurrentState.Exception.Message, Okay);
