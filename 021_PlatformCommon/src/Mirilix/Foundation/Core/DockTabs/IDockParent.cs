@@ -1,4 +1,3 @@
-using ValviDor.Utility;
 
 namespace Mirilix.Foundation.Core.DockTabs
 {

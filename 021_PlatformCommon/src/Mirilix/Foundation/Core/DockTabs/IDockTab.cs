@@ -1,4 +1,3 @@
-using ValviDor.Utility;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.ToolStrip;

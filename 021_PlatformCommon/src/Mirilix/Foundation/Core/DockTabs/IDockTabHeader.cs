@@ -2,7 +2,6 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Views;
-using ValviDor.Utility;
 
 namespace Mirilix.Foundation.Core.DockTabs
 {
