@@ -1,5 +1,5 @@
 using Mirilix.PDF;
-using Mirilix.PDF.Annotations;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Core.Application.Annotations
 {
