@@ -13,10 +13,8 @@ using System.Reactive.Linq;
 using SelleTro.Message;
 using Mirilix.PDF.Reactive;
 using Mirilix.Apple.Resources;
-using Mirilix.Apple.DB;
 using Mirilix.Apple.PDF;
 using Mirilix.Core;
-using Mirilix.Core.FormsIntegration;
 using Mirilix.Core.PDF;
 using Mirilix.Core.PDF.Publisher;
 using Mirilix.Core.PDF.Database;
@@ -983,7 +981,7 @@ namespace Mirilix.PDF.Sync
         private static bool IsFileOpen(ACloudStorageDocument pDocument)
         {
             string fileName = pDocument.FullLocalFile;
-            return PlatformCommon.PlatformCommonUtilities.IsFileOpen(fileName, isThumbnail: true);
+            return PlatformCommon.PlatformCommonUtilities.IsFileOpen(fileName, true);
         }
 
         /// <summary>
