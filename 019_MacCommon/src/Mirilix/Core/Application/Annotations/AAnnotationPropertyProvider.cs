@@ -95,7 +95,7 @@ namespace Mirilix.Core.Application.Annotations
 
 		/// <summary>
 		/// Writes the value through pUpdater to every active annotation that may be edited (not
-		/// locked, not read-only), one batch per document.
+		/// locked, not read-only, in a document that allows comments), one batch per document.
 		/// </summary>
 		public virtual void UpdateAnnotation(bool pRefresh, AnnotationPropertyEnu pProperty, object pValue, Action<Annotation, AnnotationPropertyEnu, object> pUpdater)
 		{
@@ -104,7 +104,7 @@ namespace Mirilix.Core.Application.Annotations
 				return;
 
 			string lText = GetUpdateAnnotationTransactionText();
-			foreach (var lGroup in lList.Where(a => a != null && !a.Locked && !a.ReadOnly).GroupBy(a => a.Document))
+			foreach (var lGroup in lList.Where(a => a != null && !a.Locked && !a.ReadOnly && (a.Document == null || a.Document.DocSecurityFlags.CanComment)).GroupBy(a => a.Document))
 			{
 				Document lDoc = lGroup.Key;
 				if (lDoc != null && m_oBatchAnnotationManager != null)
