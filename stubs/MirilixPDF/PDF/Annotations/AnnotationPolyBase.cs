@@ -136,7 +136,6 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationInk () : base (AnnotationTypeEnu.Ink) { }
 
 		public List<List<PolyPointItem>> Paths { get; } = new List<List<PolyPointItem>> ();
-		public int BlendMode { get; set; }
 
 		public void BeginAddPath () { m_oCurrentPath = new List<PolyPointItem> (); }
 		public void AddPath (BBPointF pPoint)
