@@ -1353,7 +1353,7 @@ namespace PlatformCommon
 		/// transaction. It returns false on a null document, on any exception (an error alert is
 		/// then shown on the main thread) or when the user cancelled. Otherwise it returns true.
 		/// </summary>
-		public bool ApplyFlattenMarkups (Document pDoc, List<int> pages, int pProgressID, FlattenMarkupOptions pMeltMarkupOptions, bool pFlattening, bool pCreateLayer, bool pShowPropertiesInPopup, System.Collections.Generic.Dictionary<string, FlattenMarkupPopupPropertiyItem> pProperties, bool pIncludePopupLayerOption)
+		public bool ApplyFlattenMarkups (Document pDoc, List<int> pages, int pProgressID, FlattenMarkupOptions pMeltMarkupOptions, bool pFlattening, bool pCreateLayer, bool pShowPropertiesInPopup = false, System.Collections.Generic.Dictionary<string, FlattenMarkupPopupPropertiyItem> pProperties = null, bool pIncludePopupLayerOption = false)
 		{
 			//Actuall process flatten/unflatten documen
 			try

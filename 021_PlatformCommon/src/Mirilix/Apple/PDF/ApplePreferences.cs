@@ -15,12 +15,32 @@ namespace Mirilix.Apple.PDF
 
 namespace Mirilix.PDF
 {
+	using System.Linq;
 	using Mirilix.Apple.PDF;
 
 	/// <summary>The keg's Mac preferences.</summary>
 	public partial class PreferenceKeg : IPreferences
 	{
+		/// <summary>The flatten dialog's last choices. Kept for the run only: the user's file has no form for them.</summary>
+		FlattenMarkupOptions m_oFlattenOptions;
+
 		T Get<T> (string pName, T pDefault) => m_oValues.TryGetValue (pName, out var v) && v is T t ? t : pDefault;
+
+		public void SetFlattenOptions (FlattenMarkupOptions pOptions)
+		{
+			m_oFlattenOptions = pOptions;
+		}
+
+		/// <summary>The last flatten choices set, for pDocuments; null while none were set, so the dialog keeps its own.</summary>
+		public FlattenMarkupOptions GetFlattenOptions (Documents pDocuments)
+		{
+			if (m_oFlattenOptions == null)
+				return null;
+			var oOptions = new FlattenMarkupOptions (pDocuments, m_oFlattenOptions.MakeRecoverable, false);
+			foreach (var p in typeof (FlattenMarkupOptions).GetProperties ().Where (p => p.CanWrite))
+				p.SetValue (oOptions, p.GetValue (m_oFlattenOptions));
+			return oOptions;
+		}
 
 		public bool AnalyticsInternalUser { get => Get<bool> (nameof (AnalyticsInternalUser)); set => Set (nameof (AnalyticsInternalUser), value); }
 		public bool AnalyticsOptIn { get => Get<bool> (nameof (AnalyticsOptIn)); set => Set (nameof (AnalyticsOptIn), value); }
