@@ -234,3 +234,20 @@ namespace Mirilix.Apple.PDF
 		public bool HitTest (Mirilix.Core.Graphics.BBPointF pPoint) => CGPath.ContainsPoint (new CoreGraphics.CGPoint (pPoint.X, pPoint.Y), false);
 	}
 }
+
+namespace Mirilix.PDF
+{
+	using Mirilix.Core.Graphics;
+	using Mirilix.PDF.PDFGraphics.Rendering;
+
+	/// <summary>The resolutions a page's rendered image is cached at.</summary>
+	public enum PageCachedImageType { Low }
+
+	public partial class Page
+	{
+		// The stand-in renders nothing, so a page never has a cached image.
+		public bool HasCachedImage (PageCachedImageType pType) => false;
+		public float GetCachedImageScale (PageCachedImageType pType) => 0f;
+		public bool DrawCachedImage (APDFGraphics pGraphics, BBPointF pLocation, float pScale, float pBaseScale, bool pExact, PageCachedImageType pType) => false;
+	}
+}

@@ -19,3 +19,14 @@ namespace Mirilix.PDF.Sequences
 		}
 	}
 }
+
+namespace Mirilix.PDF.Sequences
+{
+	/// <summary>A sequence that numbers in a style.</summary>
+	public partial class SequenceBuilder : BSISequenceItem
+	{
+		public enum SequenceStyle { Decimal }
+
+		public SequenceStyle Style { get; set; }
+	}
+}
