@@ -137,7 +137,7 @@ namespace Mirilix.PDF.Fonts.RichText
 	public partial class PDFRichText
 	{
 		/// <summary>Rich text of the host; the stand-in reads no style sheet, so the default style and flags change nothing.</summary>
-		public PDFRichText (object pHost, string pDefaultStyle, bool pFlag1, bool pFlag2) : this (pHost) { }
+		public PDFRichText (Annotation pHost, string pDefaultStyle, bool pFlag1, bool pFlag2) : this (pHost) { }
 
 		public IRichTextCopyItem Copy () => Copy (0, GetFlatText ().Length);
 		public void Delete (int pPosition) => Delete (pPosition, 1);

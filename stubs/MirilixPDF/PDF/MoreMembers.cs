@@ -58,6 +58,30 @@ namespace Mirilix.PDF
 	{
 		public Dictionary<string, string> GetCustomInfo () => new Dictionary<string, string> (CustomInfo);
 
+		// The built-in entries other than the title, author and subject (keywords, creator…), by name.
+		readonly Dictionary<string, string> m_oOtherInfo = new Dictionary<string, string> ();
+
+		/// <summary>A built-in entry by name; null when it is not set.</summary>
+		public string GetInfo (string pName)
+		{
+			switch (pName) {
+			case "Title": return Title;
+			case "Author": return Author;
+			case "Subject": return Subject;
+			default: return pName != null && m_oOtherInfo.TryGetValue (pName, out var v) ? v : null;
+			}
+		}
+
+		public void SetInfo (string pName, string pValue)
+		{
+			switch (pName) {
+			case "Title": Title = pValue; break;
+			case "Author": Author = pValue; break;
+			case "Subject": Subject = pValue; break;
+			default: if (pName != null) m_oOtherInfo [pName] = pValue; break;
+			}
+		}
+
 		/// <summary>The built-in entries that are set.</summary>
 		public Dictionary<string, string> GetBuiltAllInInfo ()
 		{
@@ -65,6 +89,9 @@ namespace Mirilix.PDF
 			if (Title != null) d ["Title"] = Title;
 			if (Author != null) d ["Author"] = Author;
 			if (Subject != null) d ["Subject"] = Subject;
+			foreach (var kv in m_oOtherInfo)
+				if (kv.Value != null)
+					d [kv.Key] = kv.Value;
 			return d;
 		}
 

@@ -63,13 +63,14 @@ namespace Mirilix.PDF.Fonts.RichText
 		void InsertChar (int pPosition, RTChar pChar) => m_oChars.Insert (pPosition, pChar);
 
 		public PDFRichText () { }
-		public PDFRichText (object pHost) { Host = pHost; }
+		public PDFRichText (Mirilix.PDF.Annotations.Annotation pHost) { Host = pHost; }
 
 		public event HandlerTextChange OnTextChange;
 		public event Action<RichTextStyleItem> OnStyleAdded;
 
 		/// <summary>The annotation or form field the text belongs to.</summary>
-		public object Host { get; set; }
+		/// <summary>The annotation the text belongs to.</summary>
+		public Mirilix.PDF.Annotations.Annotation Host { get; set; }
 		public List<RichTextStyleItem> StyleQueue { get; } = new List<RichTextStyleItem> ();
 		public Dictionary<RichTextStyleSetEnu, object> DefaultStyles { get; } = new Dictionary<RichTextStyleSetEnu, object> ();
 		public float DefaultFontSize { get; set; } = 12f;
