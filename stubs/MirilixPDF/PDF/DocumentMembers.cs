@@ -78,7 +78,8 @@ namespace Mirilix.PDF
 		public event HandlerDocument OnRemoteDocumentMarkupLoadComplete;
 		public event Action<AnnotationFileAttachment> OnFileAttachmentLaunch;
 		public event Action<Document, string> OnSubmitEmailPost;
-		public event Action<Document, object> OnConstructJSExtender;
+		/// <summary>Asked for an extender when a script object is made (none are made: no script runs in the stand-in).</summary>
+		public static event Func<Mirilix.PDF.JavaScript.JSObject, Mirilix.PDF.JavaScript.IJSExtender> OnConstructJSExtender;
 
 		public bool IsPreviewDocs { get; set; }
 		public object GlobalPDFRes { get; set; }

@@ -64,3 +64,63 @@ namespace Mirilix.PDF.Dependencies
 		public virtual Mirilix.PDF.JavaScript.IJSAppProvider GetJSAppProvider () => null;
 	}
 }
+
+namespace Mirilix.PDF.JavaScript
+{
+	using System.Collections.Generic;
+
+	/// <summary>A script property's getter or setter.</summary>
+	public delegate bool JSPropertyOp (IntPtr cx, IntPtr obj, IntPtr id, ref IntPtr vp);
+
+	/// <summary>A script method.</summary>
+	public delegate bool JSNative (IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval);
+
+	/// <summary>What the platform adds to a script object: its properties and methods.</summary>
+	public interface IJSExtender
+	{
+		void BuildProperties ();
+		void BuildMethods ();
+	}
+
+	/// <summary>An object document scripts see, with the properties and methods built on it.</summary>
+	public abstract partial class JSObject
+	{
+		public enum JSErrorEnum { NOT_ALLOWED, TOO_MANY_ARGUMENTS }
+
+		readonly Dictionary<string, (JSPropertyOp Get, JSPropertyOp Set)> m_oProperties = new Dictionary<string, (JSPropertyOp, JSPropertyOp)> ();
+		readonly Dictionary<string, JSNative> m_oMethods = new Dictionary<string, JSNative> ();
+
+		public void BuildProperty (JSPropertyOp pGetter, JSPropertyOp pSetter, string pName, int pFlags) => m_oProperties [pName] = (pGetter, pSetter);
+		public void BuildMethod (JSNative pMethod, string pName, int pArgCount) => m_oMethods [pName] = pMethod;
+
+		/// <summary>The arguments given, by the names of the parameters in their order.</summary>
+		public Dictionary<string, IntPtr> ProcessOptionalParameters (IntPtr cx, uint argc, IntPtr[] argv, string[] pNames)
+		{
+			var d = new Dictionary<string, IntPtr> ();
+			for (int i = 0; i < argc && i < (argv?.Length ?? 0) && i < pNames.Length; i++)
+				d [pNames [i]] = argv [i];
+			return d;
+		}
+
+		/// <summary>Reports the error to the script; the call fails.</summary>
+		public static bool ThrowError (IntPtr cx, JSErrorEnum pError) => false;
+	}
+
+	/// <summary>The doc object of a document's scripts.</summary>
+	public partial class JSDoc : JSObject
+	{
+		public JSDoc (Document pDocument) { Document = pDocument; }
+		public Document Document { get; }
+	}
+
+	/// <summary>Values passed between scripts and the host. With no script engine, a value is the number it holds.</summary>
+	public static partial class JavaScriptEngine
+	{
+		public static void SetIntRVal (IntPtr cx, int pValue, ref IntPtr vp) => vp = new IntPtr (pValue);
+		public static int JSVAL_TO_INT (IntPtr vp) => (int) vp.ToInt64 ();
+		public static bool JSVAL_TO_BOOLEAN (IntPtr vp) => vp != IntPtr.Zero;
+		/// <summary>No script strings exist without an engine: there is nothing to convert.</summary>
+		public static IntPtr JS_ValueToString (IntPtr cx, IntPtr vp) => IntPtr.Zero;
+		public static string JS_GetStringBytes (IntPtr cx, IntPtr pString) => null;
+	}
+}
