@@ -36,6 +36,7 @@ namespace Mirilix.PDF.Annotations.Appearance { internal static class NamespaceMa
 namespace Mirilix.PDF.Annotations.Common { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Annotations.Grouping { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Annotations.Incremental { internal static class NamespaceMarker { } }
+namespace Mirilix.PDF.Annotations.Markups { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Annotations.Measurement { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Annotations.PDFAnnotationInternals { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Annotations.Properties { internal static class NamespaceMarker { } }
@@ -83,7 +84,6 @@ namespace Mirilix.PDF.Fonts.RichText.Layout.Page { internal static class Namespa
 namespace Mirilix.PDF.Fonts.RichText.Layout.Text { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.RichText.Paragraph { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.RichText.StandardRichText { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.Fonts.TextData.SearchResult { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.TextGeneration { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Fonts.Type1.Cache { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.FormFields { internal static class NamespaceMarker { } }
@@ -112,10 +112,8 @@ namespace Mirilix.PDF.OCG { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFControls { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Apple { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.CaptureSets { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Cloning { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.PDFGraphics.ColorSpace.Patterns.Hatch { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.CompilationService { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.CompilationService.Annotation { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Conversion { internal static class NamespaceMarker { } }
@@ -123,7 +121,7 @@ namespace Mirilix.PDF.PDFGraphics.Copy { internal static class NamespaceMarker {
 namespace Mirilix.PDF.PDFGraphics.Dialogs { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Drawing { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Fonts { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.PDFGraphics.Line { internal static class NamespaceMarker { } }
+namespace Mirilix.PDF.PDFGraphics.GraphicsState { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.PDFGraphicsTypes { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.Path { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFGraphics.TextTools.Types { internal static class NamespaceMarker { } }
@@ -183,6 +181,7 @@ namespace Mirilix.PDF.XFA { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Annotations.Markup { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Clipper { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Constraints { internal static class NamespaceMarker { } }
+namespace Mirilix.Types.Core.General { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Geometry { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Interface { internal static class NamespaceMarker { } }
 namespace Mirilix.Types.Core.Security { internal static class NamespaceMarker { } }

@@ -222,11 +222,9 @@ namespace Mirilix.PDF.Fonts.TextData.TextCommand
 {
 	public partial class APDFTextCommand
 	{
-		public enum WritingModeEnum { Horizontal, Vertical }
-
 		public List<PDFTextChar> Chars { get; } = new List<PDFTextChar> ();
 		public float Rotation { get; set; }
-		public WritingModeEnum WritingMode { get; set; }
+		public Mirilix.PDF.Fonts.WritingModeEnum WritingMode { get; set; }
 
 		BBRectangleF Bounds => Chars.Count == 0 ? BBRectangleF.Empty : Chars.Select (c => c.Rect).Aggregate (BBRectangleF.Union);
 

@@ -142,3 +142,27 @@ namespace Mirilix.PDF
 	{
 	}
 }
+
+namespace Mirilix.PDF.Fonts
+{
+	/// <summary>The direction text is written in.</summary>
+	public enum WritingModeEnum { Horizontal, Vertical }
+}
+
+namespace Mirilix.PDF.Measurement
+{
+	/// <summary>Slope measurements: the kinds of measurement they report, as bits.</summary>
+	public static partial class Slope
+	{
+		[Flags]
+		public enum MeasureTypeBitsOther : uint { MEAS_TYPE_SLOPE = 1, MEAS_TYPE_RISE_DROP = 2 }
+	}
+}
+
+namespace Mirilix.Types.Core.Interfaces
+{
+	/// <summary>A bookmark as shown in the bookmarks tree.</summary>
+	public interface IBookmarkVisual
+	{
+	}
+}

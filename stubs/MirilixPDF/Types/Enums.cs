@@ -17,3 +17,12 @@ namespace Mirilix.Types.Core.Enums
 	public enum VerticalAlignmentEnum { Top, Center, Bottom }
 	public enum CurveToleranceQuality { Optimal, BestPerformance }
 }
+
+namespace Mirilix.Types.Core.Enums
+{
+	[System.Flags]
+	public enum PageRangeFlags { CurrentPage = 1, SelectedPages = 2, CustomRange = 4 }
+
+	/// <summary>How markups are applied to an output (callers name no value).</summary>
+	public enum MarkupApplyMode { }
+}
