@@ -50,7 +50,14 @@ namespace Mirilix.PDF.Database
                 if (!Directory.Exists(directory))
                     Directory.CreateDirectory(directory);
 
-                IOUtilities.Serialize<T>(pPath, pType);
+                // Sync records are written as their own class: callers hold them as ISyncFile or
+                // ISyncConnection, and a serializer made for the interface does not know the class.
+                if (pType is SyncFile)
+                    IOUtilities.Serialize<SyncFile>(pPath, pType as SyncFile);
+                else if (pType is SyncConnection)
+                    IOUtilities.Serialize<SyncConnection>(pPath, pType as SyncConnection);
+                else
+                    IOUtilities.Serialize<T>(pPath, pType);
             }
         }
 
