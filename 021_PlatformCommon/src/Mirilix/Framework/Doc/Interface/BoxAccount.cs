@@ -105,6 +105,11 @@ namespace Mirilix.Framework.Doc.Interface
                 return folder;
             }
         }
+        public override ACloudStorageEntity CreateCloudStorageEntity(string pServerPath)
+        {
+            // As for the other services, an entity cannot be made from a path alone: Box needs the entry's ID.
+            throw new NotSupportedException();
+        }
         public override ACloudStorageDocument CreateCloudStorageDocument(ICloudEntry pEntry)
         {
             var box = new BoxDocument(this, pEntry.FullPath);
@@ -125,7 +130,7 @@ namespace Mirilix.Framework.Doc.Interface
             return new BoxDocument(this, pServerPath);
         }
 
-        public override Cloud.Connector.CloudClient GetCloudConnector()
+        public override CloudClient GetCloudConnector()
         {
             IConnectorExecutor executor = ConnectorExecutorFactory.Factory.CreateExecutor();
             

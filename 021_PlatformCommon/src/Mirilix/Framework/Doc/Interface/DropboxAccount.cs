@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
 using TelbeNix;
-using Mirilix.Studio.Client.SDK;
 
 namespace Mirilix.Framework.Doc.Interface
 {
