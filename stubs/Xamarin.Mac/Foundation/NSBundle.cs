@@ -47,7 +47,8 @@ namespace Foundation
 				return null;
 			string file = string.IsNullOrEmpty(ofType) ? name : name + "." + ofType.TrimStart('.');
 			string dir = string.IsNullOrEmpty(subpath) ? ResourcePath : Path.Combine(ResourcePath, subpath);
-			string path = Path.Combine(dir, file);
+			// A name that starts with "/" ("/Database/RevuDB") is still inside the resource folder.
+			string path = Path.Combine(dir, file.TrimStart('/'));
 			if (File.Exists(path) || Directory.Exists(path))
 				return path;
 			return null;
