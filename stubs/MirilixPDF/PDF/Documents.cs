@@ -41,7 +41,7 @@ namespace Mirilix.PDF
 		public event HandlerPage OnPageRotate;
 		public event HandlerPage OnPageLoaded;
 		public event HandlerPage OnPageLoading;
-		public event HandlerPage OnPageUnloaded;
+		public event HandlerPageBool OnPageUnloaded;
 		public event HandlerPage OnPageDraw;
 		public event HandlerAnnotation OnAnnotationBeforeUpdate;
 		public event HandlerAnnotation OnAnnotationAdd;
@@ -54,7 +54,7 @@ namespace Mirilix.PDF
 		public event HandlerDocument OnBatchAnnotationEnd;
 		public event HandlerDocumentBool OnSequencesUpdated;
 		public event Action<Mirilix.PDF.Sequences.BSISequenceItem> OnSequenceUpdated;
-		public event Action<AAction, object, bool> OnAction;
+		public event Action<AAction, Mirilix.PDF.JavaScript.JavaScriptEvent, bool> OnAction;
 
 		public int Count => m_oDocuments.Count;
 		public Document this [int i] => m_oDocuments [i];
@@ -123,16 +123,15 @@ namespace Mirilix.PDF
 				m_oDocuments.Add (pDocument);
 		}
 
-		public bool Close (Document pDocument, bool pSave)
+		public void Close (Document pDocument, bool pSave)
 		{
 			if (pDocument == null || !m_oDocuments.Contains (pDocument))
-				return false;
+				return;
 			OnDocClose?.Invoke (pDocument);
 			if (pSave)
 				pDocument.Save ();
 			m_oDocuments.Remove (pDocument);
 			OnDocClosed?.Invoke (pDocument, pSave);
-			return true;
 		}
 
 		public bool CloseAll (bool pSave, bool pPrompt)
@@ -156,6 +155,6 @@ namespace Mirilix.PDF
 		internal void RaiseAnnotationParentUpdate (Annotation a) => OnAnnotationParentUpdate?.Invoke (a);
 		internal void RaiseBatchBegin (Document d, string s, bool b) => OnBatchAnnotationBegin?.Invoke (d, s, b);
 		internal void RaiseBatchEnd (Document d) => OnBatchAnnotationEnd?.Invoke (d);
-		internal void RaiseAction (AAction a, object e, bool b) => OnAction?.Invoke (a, e, b);
+		internal void RaiseAction (AAction a, object e, bool b) => OnAction?.Invoke (a, e as Mirilix.PDF.JavaScript.JavaScriptEvent, b);
 	}
 }

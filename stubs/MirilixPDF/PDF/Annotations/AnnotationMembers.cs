@@ -12,8 +12,6 @@ using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.PDF.Annotations
 {
-	public enum CloudPlusItemType { None, NONE, Cloud, Callout, CloudPlus }
-
 	/// <summary>A curve handle of a vertex: the handle before or after the point.</summary>
 	public partial class ControlPointHandleBar : ControlPoint
 	{
@@ -44,9 +42,16 @@ namespace Mirilix.PDF.Annotations
 		public string Title { get; set; }
 		public DateTime ModDate { get; set; } = DateTime.Now;
 		public bool Filtered { get; set; }
-		public bool Editable => !Locked && !ReadOnly;
+		bool? m_bEditable;
+		/// <summary>As set, else while neither locked nor read-only.</summary>
+		public bool Editable { get => m_bEditable ?? (!Locked && !ReadOnly); set => m_bEditable = value; }
 		public bool CanFocus { get; set; }
-		public bool CanGroup => !Locked && !ReadOnly;
+		/// <summary>Two or more annotations, none locked or read-only, can form a group.</summary>
+		public static bool CanGroup (IEnumerable<Annotation> pAnnotations)
+		{
+			var list = pAnnotations?.Where (a => a != null).ToList () ?? new List<Annotation> ();
+			return list.Count > 1 && list.All (a => !a.Locked && !a.ReadOnly);
+		}
 		public bool AllowSimpleSelection { get; set; }
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
@@ -101,15 +106,6 @@ namespace Mirilix.PDF.Annotations
 
 		/// <summary>True when the other annotation keeps the same data.</summary>
 		public bool CompareData (Annotation pOther, bool pIgnoreName) => pOther != null && pOther.GetType () == GetType () && pOther.GetData (false) == GetData (false);
-
-		public CloudPlusItemType DetermineCloudPlusItemType ()
-		{
-			if (this is AnnotationFreeText ft && ft.Cloud9Friend != null)
-				return CloudPlusItemType.Callout;
-			if (this is AnnotationPolygon p && p.Cloud9Friend != null)
-				return CloudPlusItemType.Cloud;
-			return CloudPlusItemType.None;
-		}
 
 		public Mirilix.PDF.OptionalContent.OCGroup OptionalContentGroup { get; set; }
 		public object GetOptionalContentGroup () => OptionalContentGroup;
@@ -196,7 +192,8 @@ namespace Mirilix.PDF.Annotations
 			return reply;
 		}
 
-		public void AddAttachment (string pPath) => Attachments.Add (pPath);
+		/// <summary>Embeds the file at the path as an attachment of the markup.</summary>
+		public void AddAttachment (string pPath) => Attachments.Add (new FileAttachment (System.IO.Path.GetFileName (pPath), System.IO.File.ReadAllBytes (pPath)));
 
 		public string GetCulturallyInvariantDepthUnit () => DepthUnit?.Name ?? string.Empty;
 		public double GetWallAreaScaled () => Measure == null ? 0 : Measure.ScaleDistance (AnnotationPolyBase.PathLength (ControlPoints.Select (c => c.PointF).ToList (), true)) * Depth;
@@ -253,14 +250,14 @@ namespace Mirilix.PDF.Annotations
 		public static void ResolveTempGroupAndReplyStructure (IEnumerable<Annotation> pAnnotations) { }
 
 		/// <summary>Takes the annotation out of its group; the group's parent is returned.</summary>
-		public static Annotation DeleteItemFromGroup (Annotation pAnnotation)
+		public static AnnotationMarkup DeleteItemFromGroup (AnnotationMarkup pAnnotation)
 		{
 			var parent = pAnnotation?.GroupParent;
 			if (parent != null) {
 				parent.GroupChildren.Remove (pAnnotation);
 				pAnnotation.GroupParent = null;
 			}
-			return parent;
+			return parent as AnnotationMarkup;
 		}
 	}
 
@@ -419,8 +416,17 @@ namespace Mirilix.PDF.Annotations
 		public void DrawShape (APDFGraphics pGraphics, IPDFPen pPen, Func<BBPointF, BBPointF> pToScreen) { }
 	}
 
+	public enum PolygonMeasureIntentEnum { Normal, Polygon, Area, Volume, DistanceX, DistanceY, DistanceZ }
+	public enum PolylineMeasureIntentEnum { Polygon, Cloud }
+
+	public partial class AnnotationMeasurePerimeter
+	{
+		public PolylineMeasureIntentEnum MeasureIntent { get; set; }
+	}
+
 	public partial class AnnotationMeasureArea
 	{
+		public PolygonMeasureIntentEnum MeasureIntent { get; set; }
 		public bool NoView { get; set; }
 		public void SetAreaOrVolumeMeasurementType () => Subject = Depth > 0 ? MEASUREMENT_VOLUME : MEASUREMENT_AREA;
 		public void CreateCutouts () { }
@@ -453,7 +459,15 @@ namespace Mirilix.PDF.Annotations
 		public LineEndEnum EndLine { get => LineEnd; set => LineEnd = value; }
 		public float EndLineScale { get; set; }
 		public BBPointF LayoutLocation2 { get; set; }
-		public float LayoutLength => LengthPoints;
+		/// <summary>The line's length; setting it moves the end point along the line.</summary>
+		public float LayoutLength {
+			get => LengthPoints;
+			set {
+				float len = LengthPoints;
+				if (len > 0)
+					EndPoint = new BBPointF (StartPoint.X + (EndPoint.X - StartPoint.X) * value / len, StartPoint.Y + (EndPoint.Y - StartPoint.Y) * value / len);
+			}
+		}
 		public float LineAngle => (float)(Math.Atan2 (EndPoint.Y - StartPoint.Y, EndPoint.X - StartPoint.X) * 180.0 / Math.PI);
 		public BBPointF CaptionPosition { get; set; }
 		public BBPointF CaptionDefaultPosition => new BBPointF ((StartPoint.X + EndPoint.X) / 2f, (StartPoint.Y + EndPoint.Y) / 2f);
@@ -516,9 +530,8 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationBBImage
 	{
-		public enum ImageTypeEnum { Png, Jpeg }
 		public ADrawImage PDFBitmap { get; set; }
-		public ImageTypeEnum ImageType { get; set; }
+		public Mirilix.PDF.PDFTypes.ImageTypeEnum ImageType { get; set; }
 		public bool MirrorHorizontal { get; set; }
 		public bool MirrorVertical { get; set; }
 		public BBColor MaskColor { get; set; }
@@ -527,6 +540,12 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationFileAttachment
 	{
 		public enum FileAttachmentIconEnum { PushPin, Paperclip, Graph, Tag, Image }
+
+		/// <summary>The attachment's icon, kept as the annotation's icon name.</summary>
+		public new FileAttachmentIconEnum Icon {
+			get => Enum.TryParse (base.Icon, out FileAttachmentIconEnum e) ? e : FileAttachmentIconEnum.PushPin;
+			set => base.Icon = value.ToString ();
+		}
 		public BBPointF PointF { get => Rect.Location; set => Rect = new BBRectangleF (value.X, value.Y, Rect.Width, Rect.Height); }
 		public bool ShowFileName { get; set; } = true;
 

@@ -30,9 +30,17 @@ namespace Mirilix.Apple.PDF
             return new DrawImageNormal(this, new CGImage(pWidth, pHeight), false);
         }
 
-        public IBBFont CreateFont(string pFamily, float pSize)
+        public Mirilix.Fonts.AFont CreateFont(string pFamily, float pSize)
         {
             return new PDFFont(pFamily, pSize);
+        }
+
+        /// <summary>
+        /// A CoreGraphics bitmap surface of that pixel size.
+        /// </summary>
+        public IRenderSurface CreateRenderSurface(int pWidth, int pHeight)
+        {
+            return new PDFGraphicsApple.DrawImage.BitmapSurfaceCG(pWidth, pHeight);
         }
     }
 }

@@ -1,18 +1,18 @@
 namespace Mirilix.Apple.PDF
 {
-    /// <summary>
-    /// How a cloud folder listing is read: Unknown is the unset value, which a listing refuses.
-    /// </summary>
-    public enum CloudStorageMode
-    {
-        Unknown,
-        Online,
-        Offline,
-        DeviceOnly,
-        Local,
-        Browse,
-        Cache,
-        HideMissingPagesAndProjects,
-        AddSession
-    }
+	/// <summary>
+	/// How a cloud storage folder is listed. Unknown is the unset value: a folder listing refuses it.
+	/// </summary>
+	public enum CloudStorageMode
+	{
+		Unknown,
+		AddSession,
+		Browse,
+		Cache,
+		DeviceOnly,
+		HideMissingPagesAndProjects,
+		Local,
+		Offline,
+		Online
+	}
 }
