@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using Mirilix.Apple.PDF;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Doc.PDF;
 using Mirilix.PDF.Workers;
 using Mirilix.Framework.Doc;
 using Mirilix.Framework;

@@ -11,10 +11,11 @@ namespace Mirilix.PDF.Database {
 		public SyncDatabase () {
 		}
 
+		/// <summary>
+		/// Takes the file access database's connection; that database owns the file, so
+		/// overwriting it is left to its own Setup.
+		/// </summary>
 		public override void Setup (Boolean pOverwrite) {
-			if (pOverwrite) {
-				DatabaseManager.FileAccessDatabase.Setup (true);
-			}
 			Database = DatabaseManager.FileAccessDatabase.Database;
 		}
 
