@@ -1,4 +1,5 @@
 using Mirilix.Core.FileAccess;
+using Mirilix.Foundation;
 using Mirilix.Foundation.Core;
 using Mirilix.Foundation.Core.FileAccess;
 using Mirilix.Platform.Core.FileAccess;
