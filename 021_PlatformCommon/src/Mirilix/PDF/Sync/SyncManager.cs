@@ -31,6 +31,7 @@ using Mirilix.PDF.Util;
 using Mirilix.PDF.Dispatchers.Redline;
 using Mirilix.PDF.Errors.Redline;
 using Mirilix.Framework.Redline.Factory;
+using Mirilix.Apple.PDF.Redline;
 
 namespace Mirilix.PDF.Sync
 {
