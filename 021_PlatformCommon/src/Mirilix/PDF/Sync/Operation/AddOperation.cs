@@ -1,9 +1,6 @@
 using System;
 using System.Threading;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Factory;
 using CoreFoundation;
 using Foundation;
 using IO = System.IO;

@@ -1,9 +1,7 @@
 using System.Threading;
 using TelbeNix;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
-using PlatformCommon.AApplicationBase.Core;
+using PlatformCommon;
 using static Mirilix.Apple.Resources.Resources;
 
 namespace Mirilix.PDF.Sync.Operation
@@ -32,7 +30,7 @@ namespace Mirilix.PDF.Sync.Operation
 			if (Account.CurrentState.State == CloudStorageStateType.OK)
 				UpdateSyncFile(cloudDirectory);
 			else if (Account.CurrentState.State == CloudStorageStateType.Exception)
-				Alerter.PresentAlertView(Error, Account.CurrentState.Exception.Message, Okay);
+				AApplicationBase.Core.Alerter.PresentAlertView(Error, Account.CurrentState.Exception.Message, Okay);
 		}
 
 		/// <summary>
