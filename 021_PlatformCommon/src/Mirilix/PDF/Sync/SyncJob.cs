@@ -69,7 +69,7 @@ namespace Mirilix.PDF.Sync
             if (!ActiveAccount.IsLoggedIn)
             {
                 // If login fails or is cancelled, the empty callback means no sync runs.
-                CloudAccountAuthenticator.Authenticate(ActiveAccount, _postAuthenticationAction, () => { }, true);
+                Redline.Factory.CloudAccountAuthenticator.Authenticate(ActiveAccount, _postAuthenticationAction, () => { }, true);
             }
             else _postAuthenticationAction();
         }

@@ -29,7 +29,6 @@ using Mirilix.PDF.Sync.Operation;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Dispatchers.Redline;
 using Mirilix.PDF.Errors.Redline;
-using Mirilix.Apple.PDF.Redline;
 using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync
@@ -495,7 +494,7 @@ namespace Mirilix.PDF.Sync
                     if (m_oActiveAccount.CurrentState.State == CloudStorageStateType.AuthenticationTokenRevoked)
                     {
                         var onCompletion = new Action(() => { });
-                        CloudAccountAuthenticator.Authenticate(m_oActiveAccount, m_oPostReathenticateAction, onCompletion, regardlessOfToken: true);
+                        Redline.Factory.CloudAccountAuthenticator.Authenticate(m_oActiveAccount, m_oPostReathenticateAction, onCompletion, true);
                     }
                     else if (lSyncFile == null)
                     {

@@ -83,7 +83,7 @@ namespace Mirilix.PDF.Sync.Operation
 					SyncFile.State = SyncStateType.Downloading;
 					// The download runs inside the authentication callback; fileLocation stays
 					// empty if it never runs.
-					CloudAccountAuthenticator.Authenticate(Account, () =>
+					Mirilix.Framework.Redline.Factory.CloudAccountAuthenticator.Authenticate(Account, () =>
 					{
 						fileLocation = Account.DownloadDocument(Document, Token);
 					}, () =>

@@ -133,7 +133,7 @@ namespace Mirilix.PDF.Sync.Operation
             {
                 SyncFile.State = SyncStateType.Ready;
                 SyncFile.FileState = FileStateType.Normal;
-                FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
+                Redline.Factory.FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
             }
         }
     }

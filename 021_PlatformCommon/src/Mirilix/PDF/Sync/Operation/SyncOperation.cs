@@ -187,7 +187,7 @@ namespace Mirilix.PDF.Sync.Operation
 					SyncFile.State = SyncStateType.Ready;
 					State = SyncOperationState.Ready;
 					SyncFile.FileState = FileStateType.Normal;
-					FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
+					Redline.Factory.FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
 				}
 
 				Redline.Core.SyncManager.DataStore.Update(SyncFile);

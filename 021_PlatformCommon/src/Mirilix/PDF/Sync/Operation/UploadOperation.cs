@@ -102,8 +102,8 @@ namespace Mirilix.PDF.Sync.Operation
                 // On services that need a checkout, a successful upload leaves the file CheckedIn.
                 SyncFile.CheckoutState = Account.Service.RequiresCheckout ? ACheckoutState.CheckoutStateEnu.NotCheckedOut : ACheckoutState.CheckoutStateEnu.CheckoutNotRequired;
                 Redline.Core.SyncManager.DataStore.Update(SyncFile);
-                NotificationCenter.PostNotification(ACloudStorageDocument.DID_CHECKIN, document);
-                FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
+                Redline.Factory.NotificationCenter.PostNotification(ACloudStorageDocument.DID_CHECKIN, document);
+                Redline.Factory.FileAccessFactory.FileAccessViewModel.DeleteModifiedSyncFile(SyncFile);
             }
         }
 
