@@ -1,6 +1,4 @@
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.PDF.Sync.Operation;
 
 namespace Mirilix.PDF.Sync

@@ -1,9 +1,6 @@
 using System;
 using System.Threading;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Business;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Factory;
 using CoreFoundation;
 using Foundation;
 using IO = System.IO;
@@ -86,7 +83,7 @@ namespace Mirilix.PDF.Sync.Operation
 					SyncFile.State = SyncStateType.Downloading;
 					// The download runs inside the authentication callback; fileLocation stays
 					// empty if it never runs.
-					CloudAccountAuthenticator.Authenticate(Account, () =>
+					Mirilix.Framework.Redline.Factory.CloudAccountAuthenticator.Authenticate(Account, () =>
 					{
 						fileLocation = Account.DownloadDocument(Document, Token);
 					}, () =>
