@@ -1,6 +1,6 @@
 using TelbeNix;
 
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Doc.Interface
 {
