@@ -240,7 +240,7 @@ namespace Mirilix.Framework
             }
         }
 
-        public Document OpenLocalDocument(String pDocumentPath, ACloudStorageDocument pCloudDocument)
+        public Document OpenLocalDocument(String pDocumentPath, ACloudStorageDocument pCloudDocument = null)
         {
             Documents.DocumentOpenResultEnu tResult;
 

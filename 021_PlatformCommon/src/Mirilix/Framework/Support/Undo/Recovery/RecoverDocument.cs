@@ -123,7 +123,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             if (RECOVER_DOC_STREAM != null)
                 RECOVER_DOC_STREAM.Close();
             RECOVER_DOC_STREAM = new FileStream( RECOVER_DOC_FILENAME, pFileMode, 
-                                                 FileAccess.ReadWrite, FileShare.Read );
+                                                 System.IO.FileAccess.ReadWrite, FileShare.Read );
         }
 
         /// <summary>

@@ -100,14 +100,14 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                             FileStream recoveryDocStream = File.Open(
                                 recoveryDocumentFilename,
                                 FileMode.Open,
-                                FileAccess.ReadWrite,
+                                System.IO.FileAccess.ReadWrite,
                                 FileShare.Read);
                             recoveryDocStream.Close();
 
                             recoveryDocStream = File.Open(
                                 recoveryItemFilename,
                                 FileMode.Open,
-                                FileAccess.ReadWrite,
+                                System.IO.FileAccess.ReadWrite,
                                 FileShare.Read);
                             recoveryDocStream.Close();
                                     

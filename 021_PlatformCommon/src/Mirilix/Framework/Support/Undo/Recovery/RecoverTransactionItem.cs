@@ -116,7 +116,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             }
             // FileShare.Read lets other readers open the journal while this stream holds write
             // access.
-            RECOVER_TRANSITEM_STREAM = new FileStream(RECOVER_TRANSITEM_FILENAME, pFileMode, FileAccess.ReadWrite, FileShare.Read);
+            RECOVER_TRANSITEM_STREAM = new FileStream(RECOVER_TRANSITEM_FILENAME, pFileMode, System.IO.FileAccess.ReadWrite, FileShare.Read);
         }
         internal static void Shutdown()
         {
