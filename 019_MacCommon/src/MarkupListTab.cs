@@ -503,7 +503,7 @@ namespace Mac.Common
 			// The reply's cell is looked up in the selected row, with makeIfNecessary true so a
 			// view exists to anchor the comments popover.
 			var cellView = m_oTable.GetView (pColumnIndex, m_oTable.SelectedRow, true);
-			EditCommentsColumn (m_oTable.MarkupList.CommentsColumn, (Factory as IPlatformCommonFactory).CreateAnnotationNode (pReply as AnnotationMarkup), cellView);
+			EditCommentsColumn (m_oTable.MarkupList.CommentsColumn, (Redline.Factory as IPlatformCommonFactory).CreateAnnotationNode (pReply as AnnotationMarkup), cellView);
 		}
 
 		[Export("MarkupListClick:")]
@@ -837,7 +837,7 @@ namespace Mac.Common
 		public void EditCapture(AMarkupColumn pColumn, IAnnotationNode pAnnotation, NSView pCellView)
 		{
 			if (pColumn.CanEditColumn (pAnnotation)) {
-				(Factory as IPlatformCommonFactory).PresentViewer (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas, pAnnotation.Annotation);
+				(Redline.Factory as IPlatformCommonFactory).PresentViewer (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas, pAnnotation.Annotation);
 			}
 		}
 

@@ -565,7 +565,7 @@ namespace PlatformCommon
 
 		public IAInteractionPolicy CreateAInteractionPolicy(AInteractionBase pInteraction)
 		{
-			return (Factory as IPlatformCommonFactory).CreateAInteractionPolicy(pInteraction);
+			return (Redline.Factory as IPlatformCommonFactory).CreateAInteractionPolicy(pInteraction);
 		}
 
 		public abstract IEditMarkupPolicy CreateEditMarkupPolicy(EditMarkupBase pInteraction);
