@@ -26,7 +26,9 @@ namespace Mirilix.PDF.Annotations
 		// Grouping
 		public string GroupID { get; set; }
 		public void RemoveTempGroupInfo () => GroupID = null;
-		public int GroupNesting { get; set; }
+		GroupNestingNode m_oGroupNesting;
+		/// <summary>The markup's node in the group tree while it holds a group; null otherwise.</summary>
+		public GroupNestingNode GroupNesting => IsGroupedParent ? (m_oGroupNesting ??= new GroupNestingNode (this)) : null;
 		public bool IsGrouped => !string.IsNullOrEmpty (GroupID) || IsGroupedChild || IsGroupedParent;
 
 		// Measurement

@@ -12,6 +12,13 @@ namespace Mirilix.PDF.Annotations
 		public GroupNestingNode (Annotation pParent) { Parent = pParent; }
 
 		public Annotation Parent { get; }
+		public AnnotationMarkup Markup => Parent as AnnotationMarkup;
+		public bool HasChildren => Parent != null && Parent.GroupChildren.Count > 0;
+
+		/// <summary>The nodes of the markups in the group: a group's own node, or a leaf node for a single markup.</summary>
+		public List<GroupNestingNode> ChildNodes
+			=> Parent == null ? new List<GroupNestingNode> () : Parent.GroupChildren.OfType<AnnotationMarkup> ().Select (c => c.GroupNesting ?? new GroupNestingNode (c)).ToList ();
+
 		public string NodeSubject { get; set; }
 		public string Subject => NodeSubject ?? (Parent as AnnotationMarkup)?.Subject;
 
@@ -82,6 +89,20 @@ namespace Mirilix.PDF.Columns
 		static double Main (AnnotationMarkup m) { var v = Count (m); if (!double.IsNaN (v)) return v; v = Area (m); return double.IsNaN (v) ? Length (m) : v; }
 		static Figure Side (bool pWidth) => m => m.Measure == null ? double.NaN : m.Measure.ScaleDistance (pWidth ? m.Rect.Width : m.Rect.Height);
 		static string MainSuffix (Annotation a) => a is AnnotationMeasureArea || a is AnnotationMeasureRadius ? "²" : string.Empty;
+
+		/// <summary>The slope as shown; empty when the markup measures none.</summary>
+		public static string GetMeasureSlope (Annotation pAnnotation)
+			=> pAnnotation is AnnotationMarkup m && m.SupportsSlope ? m.Slope.ToString (System.Globalization.CultureInfo.CurrentCulture) : string.Empty;
+
+		/// <summary>The rise or drop in the measure's units, when the markup measures one.</summary>
+		public static void GetMeasureRiseDrop (Annotation pAnnotation, ref string pTargetUnits, ref float pScaledValue, ref int pPrecision)
+		{
+			if (pAnnotation is AnnotationMarkup m && m.SupportsRiseDrop) {
+				pTargetUnits = m.Measure?.TargetUnit?.Name ?? string.Empty;
+				pScaledValue = m.RiseDrop;
+				pPrecision = m.Measure?.Precision ?? 0;
+			}
+		}
 
 		public static void GetMeasureLength (Annotation pAnnotation, out string pTargetUnits, out float pScaledValue, out int pPrecision) => Get (pAnnotation, Length, string.Empty, out pTargetUnits, out pScaledValue, out pPrecision);
 		public static void GetMeasure (Annotation pAnnotation, out string pTargetUnits, out float pScaledValue, out int pPrecision) => Get (pAnnotation, Main, MainSuffix (pAnnotation), out pTargetUnits, out pScaledValue, out pPrecision);
