@@ -106,7 +106,6 @@ namespace Mirilix.PDF.MarkupMode { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Markups { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Measurement.Calibration { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Measurement.Scale { internal static class NamespaceMarker { } }
-namespace Mirilix.PDF.MeasurementHelpers { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.Misc { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.OCG { internal static class NamespaceMarker { } }
 namespace Mirilix.PDF.PDFControls { internal static class NamespaceMarker { } }

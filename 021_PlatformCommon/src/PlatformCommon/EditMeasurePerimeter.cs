@@ -6,7 +6,7 @@ using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Fonts.TextData.TextCommand;
-using Mirilix.PDF.MeasurementHelpers;
+using static Mirilix.PDF.MeasurementHelpers;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using ValviDor.Model.Core.Interfaces;
 

@@ -1,6 +1,7 @@
 // Stand-in for the PDF engine: smaller engine types callers name (line styles, font items, search results, layer orders and configurations, script events, stamps, sound annotations, report fonts).
 using System;
 using System.IO;
+using System.Linq;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
 
@@ -164,5 +165,43 @@ namespace Mirilix.Types.Core.Interfaces
 	/// <summary>A bookmark as shown in the bookmarks tree.</summary>
 	public interface IBookmarkVisual
 	{
+	}
+}
+
+namespace Mirilix.PDF
+{
+	using Mirilix.Core.Graphics;
+	using Mirilix.PDF.Fonts.RichText;
+	using Mirilix.PDF.Fonts.TextData;
+	using Mirilix.PDF.Fonts.TextData.TextCommand;
+
+	/// <summary>Dragging a measurement's caption text: which text command of the caption the mouse is on, and where it goes.</summary>
+	public static partial class MeasurementHelpers
+	{
+		/// <summary>Finds the caption's text command under the point. The stand-in reads no caption text, so none is found: the command is cleared and the segment is -1.</summary>
+		public static void UpdateDragCommand (BBPointF pPoint, PDFRichText pRichText, PDFTextData pTextData, Annotation pAnnotation, ref APDFTextCommand pCommand, ref int pSegmentIndex)
+		{
+			pCommand = null;
+			pSegmentIndex = -1;
+		}
+
+		/// <summary>Where the dragged caption is: a segment's own caption is not modelled, so the caption position given.</summary>
+		public static BBPointF GetDragCaptionPosition (int pSegmentIndex, Annotation pAnnotation, BBPointF pCaptionPosition, APDFTextCommand pCommand) => pCaptionPosition;
+
+		/// <summary>Turns the drag matrix about the point by the page's rotation.</summary>
+		public static void UpdateDraggingMatrixWithRotation (BBPointF pPoint, bool pSegmentText, APDFTextCommand pCommand, Page pPage, BBMatrix pMatrix)
+		{
+			if (pPage != null && pPage.Rotate != 0)
+				pMatrix?.RotateAt (pPage.Rotate, pPoint);
+		}
+
+		/// <summary>The text under the mouse: the command's characters, shown with the rich text given; unchanged when there is no command.</summary>
+		public static void UpdateMouseText (PDFTextData pTextData, APDFTextCommand pCommand, PDFRichText pRichText, ref PDFRichText pMouseRichText, ref string pMouseText)
+		{
+			if (pCommand == null)
+				return;
+			pMouseText = new string (pCommand.Chars.Select (c => c.Char).ToArray ());
+			pMouseRichText = pRichText;
+		}
 	}
 }
