@@ -205,3 +205,55 @@ namespace Mirilix.PDF
 		}
 	}
 }
+
+namespace Mirilix.PDF.Fonts.RichText.Renderers
+{
+	using System.Collections.Generic;
+	using Mirilix.Core.Graphics;
+
+	/// <summary>Lays rich text out in a rectangle for the screen, with the engine's font metrics (no glyph tables: 0.6 of the size per character).</summary>
+	public partial class DeviceRTRenderer : ARTRenderer
+	{
+		readonly PDFRichText m_oRichText;
+
+		public DeviceRTRenderer (PDFRichText pRichText, BBRectangleF pRect, DisplayModeEnu pDisplayMode, WordWrapModeEnu pWordWrapMode)
+		{
+			m_oRichText = pRichText;
+			RectangleF = pRect;
+			DisplayMode = pDisplayMode;
+			WordWrapMode = pWordWrapMode;
+		}
+
+		public BBRectangleF RectangleF { get; set; }
+
+		/// <summary>The size the text needs: its lines (broken at line returns and, when wrapping by word, at the rectangle's width) by the widest line.</summary>
+		public BBSizeF GetPreferredSize (WordWrapModeEnu pWordWrapMode, bool pDropTrailingWhitespace = true)
+		{
+			float size = m_oRichText?.DefaultFontSize ?? 12f;
+			var font = new Mirilix.PDF.Dependencies.PDFFont ("Helvetica", size);
+			var lines = new List<string> ();
+			foreach (var raw in (m_oRichText?.GetFlatText () ?? string.Empty).Split ('\n')) {
+				string line = pDropTrailingWhitespace ? raw.TrimEnd () : raw;
+				bool wrap = (pWordWrapMode == WordWrapModeEnu.Word || pWordWrapMode == WordWrapModeEnu.DisplayRange) && RectangleF.Width > 0;
+				if (!wrap) {
+					lines.Add (line);
+					continue;
+				}
+				string current = string.Empty;
+				foreach (var word in line.Split (' ')) {
+					string next = current.Length == 0 ? word : current + " " + word;
+					if (current.Length > 0 && font.MeasureText (next).Width > RectangleF.Width) {
+						lines.Add (current);
+						current = word;
+					} else
+						current = next;
+				}
+				lines.Add (current);
+			}
+			float width = 0;
+			foreach (var l in lines)
+				width = Math.Max (width, font.MeasureText (l).Width);
+			return new BBSizeF (width, lines.Count * size);
+		}
+	}
+}
