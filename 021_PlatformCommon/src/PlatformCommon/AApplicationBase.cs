@@ -32,6 +32,7 @@ using Mirilix.PDF.Util;
 using Mirilix.Framework.Util;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Application;
+using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels.Studio.VersionHistory;
@@ -44,7 +45,7 @@ using Mirilix.Foundation.Core.DockTabs;
 using Mirilix.Foundation.Core.FileAccess;
 using Mirilix.Foundation.Core.Features;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Undo;
 using Mirilix.PDF;
 using Mirilix.PDF.Adapter;
@@ -1353,7 +1354,7 @@ namespace PlatformCommon
 		/// transaction. It returns false on a null document, on any exception (an error alert is
 		/// then shown on the main thread) or when the user cancelled. Otherwise it returns true.
 		/// </summary>
-		public bool ApplyFlattenMarkups (Document pDoc, List<int> pages, int pProgressID, FlattenMarkupOptions pMeltMarkupOptions, bool pFlattening, bool pCreateLayer, bool pShowPropertiesInPopup, System.Collections.Generic.Dictionary<string, FlattenMarkupPopupPropertiyItem> pProperties, bool pIncludePopupLayerOption)
+		public bool ApplyFlattenMarkups (Document pDoc, List<int> pages, int pProgressID, FlattenMarkupOptions pMeltMarkupOptions, bool pFlattening, bool pCreateLayer, bool pShowPropertiesInPopup = false, System.Collections.Generic.Dictionary<string, FlattenMarkupPopupPropertiyItem> pProperties = null, bool pIncludePopupLayerOption = false)
 		{
 			//Actuall process flatten/unflatten documen
 			try
