@@ -1,0 +1,9 @@
+namespace Mirilix.Tabs.Properties
+{
+	/// <summary>
+	/// View model of the custom properties panel.
+	/// </summary>
+	public interface ICustomPropertiesViewModel : IPanelViewModel
+	{
+	}
+}
