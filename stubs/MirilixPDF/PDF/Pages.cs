@@ -5,13 +5,13 @@ using System.Threading;
 
 namespace Mirilix.PDF
 {
-	public partial class PageCollection : IEnumerable<Page>
+	public partial class Pages : IEnumerable<Page>
 	{
 		readonly List<Page> m_oPages = new List<Page> ();
 		readonly object m_oLock = new object ();
 		readonly Document m_oDocument;
 
-		public PageCollection (Document pDocument) { m_oDocument = pDocument; }
+		public Pages (Document pDocument) { m_oDocument = pDocument; }
 
 		public int Count => m_oPages.Count;
 		public Page this [int i] => m_oPages [i];
@@ -53,7 +53,14 @@ namespace Mirilix.PDF
 				Monitor.Exit (m_oLock);
 		}
 
+		/// <summary>Takes the page lock for drawing the whole document (the flag only matters to the real scheduler).</summary>
+		public bool PriorityLockEnter (float pPriority, bool pAbortLower) => PriorityLockEnter (pPriority, (Page) null, pAbortLower);
+
+		/// <summary>Takes the page lock for drawing the listed pages.</summary>
+		public bool PriorityLockEnter (float pPriority, List<Page> pPages) => PriorityLockEnter (pPriority, (Page) null, false);
+
 		public void PriorityLockAbort (float pPriority) { }
+		public void PriorityLockAbort (float pPriority, bool pWait) { }
 
 		public IEnumerator<Page> GetEnumerator () => m_oPages.GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
