@@ -1,4 +1,3 @@
-using Mirilix.Framework.View.Panels;
 using Mirilix.PDF.User.Preferences;
 using Mirilix.PDF;
 using VeldaTix;

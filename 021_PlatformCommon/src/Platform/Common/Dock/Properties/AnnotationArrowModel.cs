@@ -1,4 +1,3 @@
-using ValviDor.Model.Core.Forms.Panels;
 
 namespace Platform.Common.Dock.Properties {
 	/// <summary>

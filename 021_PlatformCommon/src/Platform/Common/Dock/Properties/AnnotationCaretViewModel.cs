@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.Annotations;
-using ValviDor.ViewModel.Core.Forms.Panels;
 using Mirilix.Tabs.Properties;
 
 namespace Platform.Common.Dock.Properties {

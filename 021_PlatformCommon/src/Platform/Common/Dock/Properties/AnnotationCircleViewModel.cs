@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 
-using Mirilix.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Util;
 using Mirilix.Tabs.Properties;

@@ -1,11 +1,9 @@
-using Mirilix.Core.Annotations;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
 using Mirilix.DIContainer;
 using Mirilix.PDF.Annotations;
 using static Mirilix.PDF.APreferences;
-using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;

@@ -1,6 +1,4 @@
-using Mirilix.Core.Application.Measurements;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Tabs.Settings;
 using Mirilix.View.Panels;
 using Mirilix.Tabs.Properties;
 using PlatformCommon;

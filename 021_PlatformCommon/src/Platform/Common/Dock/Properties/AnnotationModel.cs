@@ -1,10 +1,8 @@
 using System;
 
-using Mirilix.Tabs.Specialized;
 using Mirilix.Tabs.Properties;
 
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Globalization;
 using Mirilix.View.Panels;
 
 

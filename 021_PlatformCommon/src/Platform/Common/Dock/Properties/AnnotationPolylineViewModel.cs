@@ -4,7 +4,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.DIContainer;
 using Mirilix.PDF.Annotations;
 using static Mirilix.PDF.APreferences;
-using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;

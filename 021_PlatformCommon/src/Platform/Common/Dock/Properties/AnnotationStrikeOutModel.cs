@@ -1,4 +1,3 @@
-using ValviDor.Model.Core.Forms.Panels;
 using Mirilix.Tabs.Properties;
 
 namespace Platform.Common.Dock.Properties {

@@ -1,4 +1,3 @@
-using Mirilix.Core.Annotations;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
@@ -6,7 +5,6 @@ using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using static Mirilix.PDF.APreferences;
 using VeldaTix;
-using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;

@@ -11,7 +11,6 @@ using Mirilix.Tabs;
 using Mirilix.View.Panels;
 using System.Reflection;
 using Mirilix.Framework;
-using Mirilix.PDF.Properties;
 using VeldaTix;
 using Mirilix.PDF.PDFTypes;
 #endregion // Using Directives

@@ -5,7 +5,6 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Tabs.Properties;
 using Mirilix.PDF.Annotations;
 using VeldaTix;
-using Mirilix.Framework.Controller;
 using PlatformCommon;
 
 namespace Platform.Common.Dock.Properties
