@@ -1,8 +1,7 @@
 using Mirilix.PDF.User.Preferences;
 using Mirilix.PDF;
 using VeldaTix;
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Factory;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
 

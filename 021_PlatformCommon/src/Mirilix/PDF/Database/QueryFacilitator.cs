@@ -6,12 +6,12 @@ using Mirilix.Framework.Doc.Interface;
 using Mirilix.PDF;
 using Mirilix.PDF.Sync;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.Redline.Core;
 using SelleTro;
 using SelleTro.Framework;
 using SelleTro.IO;
 using Mirilix.Core.Graphics;
 using PlatformCommon;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Database
 {
@@ -50,7 +50,14 @@ namespace Mirilix.PDF.Database
                 if (!Directory.Exists(directory))
                     Directory.CreateDirectory(directory);
 
-                IOUtilities.Serialize<T>(pPath, pType);
+                // Sync records are written as their own class: callers hold them as ISyncFile or
+                // ISyncConnection, and a serializer made for the interface does not know the class.
+                if (pType is SyncFile)
+                    IOUtilities.Serialize<SyncFile>(pPath, pType as SyncFile);
+                else if (pType is SyncConnection)
+                    IOUtilities.Serialize<SyncConnection>(pPath, pType as SyncConnection);
+                else
+                    IOUtilities.Serialize<T>(pPath, pType);
             }
         }
 
@@ -170,7 +177,7 @@ namespace Mirilix.PDF.Database
                 SyncFile file = (pType as SyncFile);
                 // This path assumes the account is found; GetAccount returning null would throw
                 // here.
-                var account = DocumentInterfaceManager.GetAccount(file.AccountHash);
+                var account = Redline.Core.DocumentInterfaceManager.GetAccount(file.AccountHash);
 
                 string fullSyncFilePath = Path.Combine(account.SyncFileLocation,
                                                        PlatformCommonUtilities.StripLeadingForwardSlash(file.Path),

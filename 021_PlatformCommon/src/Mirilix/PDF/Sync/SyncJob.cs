@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using SelleTro.Tasks;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Redline.Doc.Interface;
-using Mirilix.Framework.Redline.Core;
-using Mirilix.Framework.Redline.Factory;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.PDF.Sync
 {
@@ -71,7 +69,7 @@ namespace Mirilix.PDF.Sync
             if (!ActiveAccount.IsLoggedIn)
             {
                 // If login fails or is cancelled, the empty callback means no sync runs.
-                CloudAccountAuthenticator.Authenticate(ActiveAccount, _postAuthenticationAction, () => { }, true);
+                Redline.Factory.CloudAccountAuthenticator.Authenticate(ActiveAccount, _postAuthenticationAction, () => { }, true);
             }
             else _postAuthenticationAction();
         }
@@ -82,7 +80,7 @@ namespace Mirilix.PDF.Sync
             if (pSyncConnections == null)
             {
                 // With no list given, every connection of the account is synced.
-                pSyncConnections = SyncManager.DataStore.GetSyncConnections(ActiveAccount);
+                pSyncConnections = Redline.Core.SyncManager.DataStore.GetSyncConnections(ActiveAccount);
             }
 
             //Get and remove any skipped sync conns
@@ -95,7 +93,7 @@ namespace Mirilix.PDF.Sync
                 // foreach would invalidate the enumerator.
                 foreach (ISyncConnection conn in pSyncConnections)
                 {
-                    if (SyncManager.IsSkipped(skippedConnections, conn, ActiveAccount))
+                    if (Redline.Core.SyncManager.IsSkipped(skippedConnections, conn, ActiveAccount))
                     {
                         toRemoveConnections.Add(conn);
                     }
@@ -108,7 +106,7 @@ namespace Mirilix.PDF.Sync
                 }
             }
 
-            SyncManager.Sync(ActiveAccount, pSyncConnections, pPostReauthenticateAction, pPreview);
+            Redline.Core.SyncManager.Sync(ActiveAccount, pSyncConnections, pPostReauthenticateAction, pPreview);
 
             // Called after SyncManager.Sync returns, whether or not anything was synced.
             if (_onSyncFinished != null)
@@ -117,7 +115,7 @@ namespace Mirilix.PDF.Sync
         
         public void LoadConnections()
         {
-            List<ISyncConnection> con = SyncManager.DataStore.GetSyncConnections(ActiveAccount);
+            List<ISyncConnection> con = Redline.Core.SyncManager.DataStore.GetSyncConnections(ActiveAccount);
             m_oConnections = new List<SyncConnectionModel>();
 
             foreach (ISyncConnection co in con)

@@ -21,7 +21,6 @@ using PlatformCommon;
 using TelbeNix.Utilities;
 using TelbeNix.WebDAV;
 using Mirilix.Apple.PDF;
-using Redline.Core;
 
 namespace Mirilix.Framework.Doc.Interface
 {
@@ -482,7 +481,7 @@ namespace Mirilix.Framework.Doc.Interface
         {
             CloudStorageState oState = GetState();
 
-            DocumentInterfaceManager.StateManager.UpdateState(oState);
+            Redline.Core.DocumentInterfaceManager.StateManager.UpdateState(oState);
         }
 
         /// <summary>
@@ -858,7 +857,7 @@ namespace Mirilix.Framework.Doc.Interface
             // Looks up the service by Name. If no service is found, the old reference is kept.
             ACloudStorageService oService;
 
-            if (DocumentInterfaceManager.DocumentServices.TryGetValue(Name, out oService))
+            if (Redline.Core.DocumentInterfaceManager.DocumentServices.TryGetValue(Name, out oService))
             {
                 Service = oService;
             }
