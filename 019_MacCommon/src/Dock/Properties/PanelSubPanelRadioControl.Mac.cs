@@ -44,7 +44,7 @@ namespace Mac.Common.Dock.Properties
 				{
 					var lType = lModel.GetType();
 					var lAttribute = lType.GetCustomAttribute<ToolStripAttribute>();
-					return lAttribute != null && lAttribute.StripType == ToolStripAttribute.ToolStripType.Radio;
+					return lAttribute != null && lAttribute.StripType == ToolStripAttribute.ToolStripType.RadioGroup;
 				}
 
 				return false;

@@ -2,6 +2,7 @@ using Mirilix.Tabs.Properties;
 using Mirilix.PDF.Annotations;
 using VeldaTix;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.Types.Core.Enums;
 namespace Platform.Common.Dock.Properties
 {
     /// <summary>

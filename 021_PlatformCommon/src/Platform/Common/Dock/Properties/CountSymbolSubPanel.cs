@@ -17,7 +17,7 @@ namespace Platform.Common.Dock.Properties
     /// <summary>
     /// The radio-group strip lets only one of the five symbol commands below be selected at a time.
     /// </summary>
-    [ToolStrip(StripType = ToolStripAttribute.ToolStripType.RADIO_GROUP)]
+    [ToolStrip(StripType = ToolStripAttribute.ToolStripType.RadioGroup)]
     public class CountSymbolSubPanel : ICountSymbolSubPanel
     {
         public CountSymbolSubPanel()
@@ -33,7 +33,7 @@ namespace Platform.Common.Dock.Properties
         /// Each button takes its icon from its ImagePath; the file names must match images that
         /// ship with the app.
         /// </summary>
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-checkmark.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-checkmark.png")]
         public IReactorToggleCommand Check
         {
             get
@@ -47,7 +47,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iTriangle;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-triangle.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-triangle.png")]
         public IReactorToggleCommand Triangle
         {
             get
@@ -61,7 +61,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iSquare;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-square.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-square.png")]
         public IReactorToggleCommand Square
         {
             get
@@ -75,7 +75,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iCircle;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-circle.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-circle.png")]
         public IReactorToggleCommand Circle
         {
             get
@@ -89,7 +89,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iDiamond;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-diamond.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-diamond.png")]
         public IReactorToggleCommand Diamond
         {
             get
