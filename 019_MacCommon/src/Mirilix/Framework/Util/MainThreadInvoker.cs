@@ -28,6 +28,22 @@ namespace Mirilix.Framework.Util
 		}
 
 		/// <summary>
+		/// Runs pAction on the main thread, waiting until it has run when pWaitUntilDone is set (as
+		/// ExecuteInvokeOnMainThread does), else as ExecuteOnMainThread(pAction).
+		/// </summary>
+		public static void ExecuteOnMainThread(Action pAction, bool pWaitUntilDone)
+		{
+			if (pWaitUntilDone)
+			{
+				ExecuteInvokeOnMainThread(pAction);
+			}
+			else
+			{
+				ExecuteOnMainThread(pAction);
+			}
+		}
+
+		/// <summary>
 		/// Runs pAction on the main thread and waits until it has run.
 		/// </summary>
 		public static void ExecuteInvokeOnMainThread(Action pAction)
