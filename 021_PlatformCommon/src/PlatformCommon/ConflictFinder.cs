@@ -19,7 +19,7 @@ namespace PlatformCommon
 
 		public ConflictFinder()
 		{
-			_findConflictQueue = TaskFactory.CreateQueue("com.mirilix.findconflict");
+			_findConflictQueue = Redline.Factory.TaskFactory.CreateQueue("com.mirilix.findconflict");
 		}
 
 		/// <summary>
