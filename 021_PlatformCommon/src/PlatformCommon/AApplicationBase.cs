@@ -265,7 +265,7 @@ namespace PlatformCommon
 		/// </summary>
 		protected AApplicationBase ()
 		{
-			m_oUnitsManager = new Mirilix.Framework.UnitsManager ();
+			m_oUnitsManager = new UnitsManager ();
 
 		    this.SyncingModel = new SyncingModel();
 
