@@ -517,7 +517,7 @@ namespace Mac.Common
         private void DrawInThread(List<PageView> pPageViews)
         {
             //Create initial image
-            PDFGraphicsCG oPDFGraphics = new PDFGraphicsCG(null);
+            PDFGraphicsCG oPDFGraphics = new PDFGraphicsCG((CGContext)null);
             var oScreenOffset = m_oDocumentContext.GetTarget().ScreenOffset;
             var nScale = m_oDocumentContext.GetTarget().Scale;
             var nIndex = m_oDocumentContext.GetTarget().ActivePageIndex;

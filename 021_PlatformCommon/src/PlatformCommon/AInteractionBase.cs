@@ -16,6 +16,7 @@ using ValviDor.View;
 
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.Measurement.Vector;
+using Vector = Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Annotations.SnapData;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Security;

@@ -133,7 +133,7 @@ namespace PlatformCommon
 						_captionAnnPerimeter.UpdateMouseText(pdfLocation);
 
 						_dragRichText = _captionAnnPerimeter.DragRichText;
-						MeasurementHelpers.UpdateDragCommand (pdfLocation, _captionAnnPerimeter.RichText, _captionAnnPerimeter.TextData, _captionAnnPerimeter, out _mouseTextCommand, out _mouseSegmentIndex);
+						MeasurementHelpers.UpdateDragCommand (pdfLocation, _captionAnnPerimeter.RichText, _captionAnnPerimeter.TextData, _captionAnnPerimeter, ref _mouseTextCommand, ref _mouseSegmentIndex);
 						
 						if (_dragRichText != null)
 						{

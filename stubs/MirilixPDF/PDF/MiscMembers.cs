@@ -155,16 +155,20 @@ namespace Mirilix.PDF.Outlines
 {
 	using Mirilix.PDF.Actions;
 
-	public partial class OutlineItem
+	public partial class Outline
 	{
 		public OutlineItemFlagEnu Flags { get; set; }
 		public BBColor? Color { get; set; }
-		public int Index => Parent == null ? 0 : Parent.Children.IndexOf (this);
 		public OutlineItem First => Children.FirstOrDefault ();
-		public OutlineItem Next => Parent == null ? null : Parent.Children.ElementAtOrDefault (Parent.Children.IndexOf (this) + 1);
 		public Destination Destination => (Action as ActionGoTo)?.Destination;
 
 		public OutlineItem AddChild (string pLabel, AAction pAction) => AddBookmarkItem (pLabel, pAction);
+	}
+
+	public partial class OutlineItem
+	{
+		public int Index => Parent == null ? 0 : Parent.Children.IndexOf (this);
+		public OutlineItem Next => Parent == null ? null : Parent.Children.ElementAtOrDefault (Parent.Children.IndexOf (this) + 1);
 
 		public OutlineItem AddSibling (string pLabel, AAction pAction)
 		{

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Measurement;
 using Mirilix.Types.Core.Measurements;
+using TypesMeasureUnit = Mirilix.Types.Core.Measurements.MeasureUnit;
 
 namespace Mirilix.PDF.Annotations
 {
@@ -36,7 +37,7 @@ namespace Mirilix.PDF.Annotations
 		public virtual bool IsMeasure => Measure != null;
 		public virtual bool SupportsDepth => false;
 		public float Depth { get; set; }
-		public MeasureUnit DepthUnit { get; set; }
+		public TypesMeasureUnit DepthUnit { get; set; }
 
 		/// <summary>The measurement text, formatted with the measure's unit and precision.</summary>
 		public virtual string MeasurementText => string.Empty;

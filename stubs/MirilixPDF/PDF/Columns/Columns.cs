@@ -3,14 +3,19 @@ using System.Collections.Generic;
 
 namespace Mirilix.PDF.Columns
 {
-	public abstract partial class NORLANIAColumnItem
+	// Callers hand a column item on under either name in both directions: this one carries the BSIColumnItem it was made from.
+	public sealed class NORLANIAColumnItem
+	{
+		readonly BSIColumnItem m_oItem;
+		NORLANIAColumnItem (BSIColumnItem pItem) { m_oItem = pItem; }
+		public static implicit operator NORLANIAColumnItem (BSIColumnItem pItem) => pItem == null ? null : new NORLANIAColumnItem (pItem);
+		public static implicit operator BSIColumnItem (NORLANIAColumnItem pItem) => pItem?.m_oItem;
+	}
+
+	public partial class BSIColumnItem
 	{
 		public string Name { get; set; }
 		public int DisplayOrder { get; set; }
-	}
-
-	public partial class BSIColumnItem : NORLANIAColumnItem
-	{
 	}
 
 	public partial class BSIColumnItemNumeric : BSIColumnItem

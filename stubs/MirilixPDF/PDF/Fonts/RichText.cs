@@ -90,7 +90,11 @@ namespace Mirilix.PDF.Fonts.RichText
 			Insert (0, pText ?? string.Empty);
 		}
 
-		public void Insert (int pPosition, string pText)
+		public void Insert (int pPosition, string pText) => Insert (pPosition, pText, true);
+		public void Insert (int pPosition, char pChar) => Insert (pPosition, pChar.ToString (), true);
+		public void Insert (int pPosition, char pChar, bool pRaiseEvent) => Insert (pPosition, pChar.ToString (), pRaiseEvent);
+
+		public void Insert (int pPosition, string pText, bool pRaiseEvent)
 		{
 			pPosition = Math.Clamp (pPosition, 0, m_oChars.Count);
 			var chars = (pText ?? string.Empty).Select (ch => {
@@ -100,7 +104,8 @@ namespace Mirilix.PDF.Fonts.RichText
 				return c;
 			});
 			m_oChars.InsertRange (pPosition, chars);
-			OnTextChange?.Invoke (new TextChangeArgs (GetFlatText ()));
+			if (pRaiseEvent)
+				OnTextChange?.Invoke (new TextChangeArgs (GetFlatText ()));
 		}
 
 		public void Delete (int pStart, int pLength, bool pRaiseEvent = true)
@@ -115,10 +120,10 @@ namespace Mirilix.PDF.Fonts.RichText
 		/// <summary>Sets a style on all the text and as a default for new text.</summary>
 		public void SetStyle (RichTextStyleSetEnu pStyle, object pValue) => SetStyle (pStyle, pValue, 0, m_oChars.Count, true);
 
-		/// <summary>Sets a style on the characters from pStart up to pEnd.</summary>
-		public void SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd) => SetStyle (pStyle, pValue, pStart, pEnd, false);
+		/// <summary>Sets a style on the characters from pStart up to pEnd; true when the range held any.</summary>
+		public bool SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd) => SetStyle (pStyle, pValue, pStart, pEnd, false);
 
-		void SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd, bool pDefault)
+		bool SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd, bool pDefault)
 		{
 			if (pDefault)
 				DefaultStyles [pStyle] = pValue;
@@ -128,6 +133,7 @@ namespace Mirilix.PDF.Fonts.RichText
 			var item = new RichTextStyleItem (pStyle, pValue, s, e);
 			StyleQueue.Add (item);
 			OnStyleAdded?.Invoke (item);
+			return e > s;
 		}
 
 		/// <summary>The last value queued for the style.</summary>

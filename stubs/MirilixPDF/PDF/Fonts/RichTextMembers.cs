@@ -188,6 +188,13 @@ namespace Mirilix.PDF.Fonts.RichText.Elements
 
 	public partial class TextElement
 	{
+		/// <summary>A text element's alignment, as the text form reads it: the element's own justification (Left, Center, Right in both).</summary>
+		public new Mirilix.Types.Core.Enums.HorizontalAlignmentEnum Justification
+		{
+			get => (Mirilix.Types.Core.Enums.HorizontalAlignmentEnum)base.Justification;
+			set => base.Justification = (Annotation.JustificationEnu)value;
+		}
+
 		public RTChar Add (char pChar)
 		{
 			Value += pChar;

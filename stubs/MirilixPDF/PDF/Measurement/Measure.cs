@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using Mirilix.Types.Core.Measurements;
+using TypesMeasureUnit = Mirilix.Types.Core.Measurements.MeasureUnit;
 
 namespace Mirilix.PDF.Measurement
 {
@@ -18,7 +19,7 @@ namespace Mirilix.PDF.Measurement
 	public partial class Measure
 	{
 		/// <summary>A scale of pBase units on the page to pTarget units in the world, e.g. 1 in = 10 ft.</summary>
-		public Measure (float pBase, MeasureUnit pBaseUnit, float pTarget, MeasureUnit pTargetUnit, int pPrecision)
+		public Measure (float pBase, TypesMeasureUnit pBaseUnit, float pTarget, TypesMeasureUnit pTargetUnit, int pPrecision)
 		{
 			Base = pBase; BaseUnit = pBaseUnit; Target = pTarget; TargetUnit = pTargetUnit; Precision = pPrecision;
 		}
@@ -40,16 +41,16 @@ namespace Mirilix.PDF.Measurement
 		public float TargetUnitConversion => Base == 0 ? 1f : Target / Base;
 
 		/// <summary>A unit made of one link: the conversion and abbreviation given, at that precision (100 = two places).</summary>
-		public MeasureUnit CreateNumberFormatChain (float pConversion, string pUnit, int pPrecision)
-			=> new MeasureUnit (pUnit, TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
+		public TypesMeasureUnit CreateNumberFormatChain (float pConversion, string pUnit, int pPrecision)
+			=> new TypesMeasureUnit (pUnit, TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
 
 		public bool ComparePointer (Measure pOther) => ReferenceEquals (this, pOther);
 		public void ClearYFormat () { }
 
 		public float Base { get; set; }
-		public MeasureUnit BaseUnit { get; set; }
+		public TypesMeasureUnit BaseUnit { get; set; }
 		public float Target { get; set; }
-		public MeasureUnit TargetUnit { get; set; }
+		public TypesMeasureUnit TargetUnit { get; set; }
 		public int Precision { get; set; }
 
 		public string DisplayRatio => string.Format (CultureInfo.InvariantCulture, "{0} {1} = {2} {3}", Base, BaseUnit?.Name, Target, TargetUnit?.Name);

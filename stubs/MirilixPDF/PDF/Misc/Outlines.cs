@@ -4,13 +4,15 @@ using Mirilix.PDF.Actions;
 
 namespace Mirilix.PDF.Outlines
 {
-	public partial class OutlineItem
+	/// <summary>An outline level: the root (the document's outline) or an item, which callers also take as an outline.</summary>
+	public partial class Outline
 	{
-		public OutlineItem (string pTitle, AAction pAction) { Title = pTitle; Action = pAction; }
+		public Outline () : this (string.Empty, null) { }
+		protected Outline (string pTitle, AAction pAction) { Title = pTitle; Action = pAction; }
 
 		public string Title { get; set; }
 		public AAction Action { get; set; }
-		public OutlineItem Parent { get; private set; }
+		public Outline Parent { get; protected set; }
 		public List<OutlineItem> Children { get; } = new List<OutlineItem> ();
 		public bool IsOpen { get; set; }
 
@@ -22,14 +24,13 @@ namespace Mirilix.PDF.Outlines
 		}
 
 		public bool Delete (OutlineItem pItem) => Children.Remove (pItem);
+	}
+
+	public partial class OutlineItem : Outline
+	{
+		public OutlineItem (string pTitle, AAction pAction) : base (pTitle, pAction) { }
 
 		/// <summary>Takes this item (with its children) out of its parent.</summary>
 		public bool Delete () => Parent != null && Parent.Delete (this);
-	}
-
-	/// <summary>The outline's root: its top-level items.</summary>
-	public partial class Outline : OutlineItem
-	{
-		public Outline () : base (string.Empty, null) { }
 	}
 }
