@@ -9,6 +9,7 @@ namespace Mirilix.Apple.PDF
 		public static CGRect ToRect (this BBRectangleF r) => new CGRect (r.X, r.Y, r.Width, r.Height);
 		public static CGRect ToRect (this BBRectangle r) => new CGRect (r.X, r.Y, r.Width, r.Height);
 		public static CGPoint ToPointF (this BBPointF p) => new CGPoint (p.X, p.Y);
+		public static CGPoint [] ToPointArray (this BBPointF [] pPoints) => System.Array.ConvertAll (pPoints ?? new BBPointF [0], p => new CGPoint (p.X, p.Y));
 		public static CGSize ToSize (this BBSizeF s) => new CGSize (s.Width, s.Height);
 		public static CGSize ToSystem (this BBSizeF s) => new CGSize (s.Width, s.Height);
 		public static BBRectangleF ToBBRectF (this CGRect r) => new BBRectangleF ((float)r.X, (float)r.Y, (float)r.Width, (float)r.Height);

@@ -60,7 +60,7 @@ namespace Mirilix.PDF
 		public bool IsRemote { get; set; }
 		public bool ReadOnly { get; set; }
 		public object RemoteDocument { get; set; }
-		public object DMSDocument { get; set; }
+		public Mirilix.PDF.Dependencies.IDocumentSource DMSDocument { get; set; }
 		public object Tag { get; set; }
 
 		bool m_bDirty;
@@ -141,7 +141,7 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>All annotations of all pages.</summary>
-		public IEnumerable<Annotation> Annotations => Pages.SelectMany (p => p.Annotations);
+		public DocumentAnnotations Annotations => new DocumentAnnotations (this, Pages.SelectMany (p => p.Annotations));
 
 		/// <summary>Writes the document back to its file (the file's bytes are kept as they are: nothing here edits PDF content).</summary>
 		public bool Save ()

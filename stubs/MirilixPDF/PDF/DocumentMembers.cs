@@ -34,7 +34,11 @@ namespace Mirilix.PDF
 		public void SetCustomInfo (string pName, string pValue) => CustomInfo [pName] = pValue;
 	}
 
-	/// <summary>A review state model: its name and the states it allows.</summary>
+}
+
+namespace Mirilix.PDF.Annotations.Status
+{
+	/// <summary>A review state model: its name and the states it allows (the status namespace its callers import).</summary>
 	public partial class AStateModel
 	{
 		public AStateModel (string pName, params string[] pStates) { Name = pName; States = pStates.ToList (); }
@@ -42,6 +46,11 @@ namespace Mirilix.PDF
 		public List<string> States { get; }
 		public string LookupUIText (string pState) => pState;
 	}
+}
+
+namespace Mirilix.PDF
+{
+	using Mirilix.PDF.Annotations.Status;
 
 	/// <summary>The document's state models by name; looking up a name not there gives null.</summary>
 	public partial class StateModelCollection : IEnumerable<AStateModel>

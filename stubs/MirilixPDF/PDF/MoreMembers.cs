@@ -97,14 +97,20 @@ namespace Mirilix.PDF
 
 		public void ReloadList () { }
 	}
+}
 
+namespace Mirilix.PDF.Annotations.Status
+{
 	public partial class AStateModel
 	{
 		public string Key => Name;
 		public string UIText => Name;
 		public string DefaultState => States.FirstOrDefault ();
 	}
+}
 
+namespace Mirilix.PDF
+{
 	public partial class Documents
 	{
 		public partial class PromptPasswordEventArgs

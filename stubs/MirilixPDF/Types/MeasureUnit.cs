@@ -51,5 +51,7 @@ namespace Mirilix.Types.Core.Measurements
 		}
 
 		public override string ToString () => Name;
+		/// <summary>The unit as settings store it: its name, which no culture changes.</summary>
+		public string ToStringCultureInvariant () => Name;
 	}
 }

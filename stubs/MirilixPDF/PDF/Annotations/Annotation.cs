@@ -110,7 +110,7 @@ namespace Mirilix.PDF.Annotations
 			}
 		}
 
-		public virtual List<ControlPoint> ControlPointsHandlebar => new List<ControlPoint> ();
+		public virtual List<ControlPointHandleBar> ControlPointsHandlebar => new List<ControlPointHandleBar> ();
 		public virtual List<ControlPoint> ControlPointsGroup => ControlPoints;
 
 		public virtual ControlPoint GetOppositeControlPoint (ControlPoint pControlPoint)

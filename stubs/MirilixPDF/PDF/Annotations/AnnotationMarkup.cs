@@ -17,7 +17,8 @@ namespace Mirilix.PDF.Annotations
 		public string Author { get; set; }
 		public DateTime CreationDate { get; set; } = DateTime.Now;
 		public AnnotationMarkup InReplyTo { get; set; }
-		public List<AnnotationMarkup> Replies { get; } = new List<AnnotationMarkup> ();
+		readonly List<AnnotationMarkup> m_vReplies = new List<AnnotationMarkup> ();
+		public AnnotationMarkup[] Replies => m_vReplies.ToArray ();
 		public List<FileAttachment> Attachments { get; } = new List<FileAttachment> ();
 		public virtual bool IsTextMarkup => false;
 		public bool RemoteMarkup { get; set; }
@@ -29,6 +30,9 @@ namespace Mirilix.PDF.Annotations
 		public void RemoveTempGroupInfo () => GroupID = null;
 		GroupNestingNode m_oGroupNesting;
 		/// <summary>The markup's node in the group tree while it holds a group; null otherwise.</summary>
+		/// <summary>The subject of the markup's group node (its own subject when it holds no group).</summary>
+		public string GetTempGroupNestingSubject () => GroupNesting?.Subject ?? Subject;
+
 		public GroupNestingNode GroupNesting => IsGroupedParent ? (m_oGroupNesting ??= new GroupNestingNode (this)) : null;
 		public bool IsGrouped => !string.IsNullOrEmpty (GroupID) || IsGroupedChild || IsGroupedParent;
 

@@ -188,7 +188,7 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup AddReplyTo ()
 		{
 			var reply = new AnnotationText { InReplyTo = this, Page = Page };
-			Replies.Add (reply);
+			m_vReplies.Add (reply);
 			return reply;
 		}
 
@@ -519,6 +519,9 @@ namespace Mirilix.PDF.Annotations
 		public BBRectangleF BBox { get; set; }
 
 		/// <summary>Makes the stamp show an area of a page; the stand-in keeps the area as its box.</summary>
+		public bool SetPageAsStamp (Page pPage, BBRectangleF pBounds, List<BBPointF> pPoints, bool pClip, int pEraseID, bool pRebuild)
+			=> SetPageAsStamp (pPage, pBounds, pPoints?.ToArray (), pClip, pEraseID, pRebuild);
+
 		public bool SetPageAsStamp (Page pPage, BBRectangleF pBounds, BBPointF[] pPoints, bool pClip, int pEraseID, bool pRebuild)
 		{
 			if (pPage == null)

@@ -3,5 +3,10 @@ namespace Mirilix.PDF.Dependencies
 {
 	public interface IDocumentSource
 	{
+		string RemoteFilePath { get; }
+		bool IsAvailable (bool pRefresh = false);
+		bool CanEdit (bool pRefresh = false);
+		bool AutomatedCheckout (int pProgressID);
+		bool AutomatedCheckin (int pProgressID, string pComments);
 	}
 }

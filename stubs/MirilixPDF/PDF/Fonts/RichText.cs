@@ -80,6 +80,7 @@ namespace Mirilix.PDF.Fonts.RichText
 
 		public int Count => m_oChars.Count;
 		public RTChar this [int i] => m_oChars [i];
+		public int IndexOf (RTChar pChar) => m_oChars.IndexOf (pChar);
 
 		public string GetFlatText () => new string (m_oChars.Select (c => c.Char).ToArray ());
 

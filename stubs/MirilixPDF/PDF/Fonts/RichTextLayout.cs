@@ -13,6 +13,10 @@ namespace Mirilix.PDF.Fonts.RichText.Renderers
 	{
 		public BBPointF Location { get; set; }
 		public BBRectangleF RectangleF { get; set; }
+		/// <summary>The largest character size on the line (the empty line's: the size it was laid out with).</summary>
+		public float MaxFontSize { get; set; }
+		/// <summary>The line's offset from its top to the baseline the font tables give; the stand-in reads no font tables, so none (0).</summary>
+		public float MaxLineOffset { get; set; }
 	}
 
 	/// <summary>Lines run down from the rectangle's top (Y grows downward, as the editor reads them); a character is
@@ -185,6 +189,7 @@ namespace Mirilix.PDF.Fonts.RichText.Renderers
 					x += RectangleF.Width - lineWidth;
 				l.Location = new BBPointF (x, y);
 				l.RectangleF = new BBRectangleF (x, y, lineWidth, height);
+				l.MaxFontSize = height;
 				if (pRects != null) {
 					float cx = x;
 					foreach (var c in l) {

@@ -11,6 +11,10 @@ namespace Mirilix.PDF.Measurement
 	{
 		public APrecision (int pPrecision) { Precision = pPrecision; }
 
+		/// <summary>Callers hand a precision on as its number of decimal places and back.</summary>
+		public static implicit operator int (APrecision pPrecision) => pPrecision?.Precision ?? 0;
+		public static implicit operator APrecision (int pPrecision) => new APrecision (pPrecision);
+
 		public int Precision { get; set; }
 		public string Display => Precision == 0 ? "1" : "0." + new string ('0', Precision - 1) + "1";
 		public override string ToString () => Display;

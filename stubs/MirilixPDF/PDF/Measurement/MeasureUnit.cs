@@ -29,5 +29,6 @@ namespace Mirilix.PDF.Measurement
 		public override bool Equals (object pOther) => pOther is MeasureUnit o ? ReferenceEquals (o.m_oUnit, m_oUnit) : ReferenceEquals (pOther, m_oUnit);
 		public override int GetHashCode () => m_oUnit.GetHashCode ();
 		public override string ToString () => m_oUnit.ToString ();
+		public string ToStringCultureInvariant () => m_oUnit.ToStringCultureInvariant ();
 	}
 }
