@@ -69,7 +69,7 @@ namespace Mirilix.PDF.Annotations
 
 		// Grouping
 		public Annotation GroupParent { get; set; }
-		public List<Annotation> GroupChildren { get; } = new List<Annotation> ();
+		public List<AnnotationMarkup> GroupChildren { get; } = new List<AnnotationMarkup> ();
 		public bool IsGroupedParent => GroupChildren.Count > 0;
 		public bool IsGroupedChild => GroupParent != null;
 

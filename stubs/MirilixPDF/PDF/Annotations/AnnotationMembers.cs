@@ -116,7 +116,7 @@ namespace Mirilix.PDF.Annotations
 			if (pAnnotations == null || pAnnotations.Count < 2)
 				return null;
 			var parent = pAnnotations [0];
-			foreach (var a in pAnnotations.Skip (1)) {
+			foreach (var a in pAnnotations.Skip (1).OfType<AnnotationMarkup> ()) {
 				if (a.GroupParent != null)
 					a.GroupParent.GroupChildren.Remove (a);
 				a.GroupParent = parent;

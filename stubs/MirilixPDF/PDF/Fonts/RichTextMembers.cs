@@ -161,12 +161,14 @@ namespace Mirilix.PDF.Fonts.RichText.Elements
 	{
 		public List<RichTextStyleItem> Styles { get; } = new List<RichTextStyleItem> ();
 		public bool MarginSet { get; set; }
-		public bool Underline { get; set; }
-		public bool LineThrough { get; set; }
-		public bool Superscript { get; set; }
-		public bool Subscript { get; set; }
+		/// <summary>Whether the element makes its text bold by what it is (a bold element), besides its font style.</summary>
+		public virtual bool ImplicitBold => false;
+		public virtual bool Underline { get; set; }
+		public virtual bool LineThrough { get; set; }
+		public virtual bool Superscript { get; set; }
+		public virtual bool Subscript { get; set; }
 		public string FontFamily { get; set; } = "Helvetica";
-		public Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu FontStyle { get; set; }
+		public virtual Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu FontStyle { get; set; }
 		public float FontSize { get; set; } = 12f;
 		public Annotation.JustificationEnu Justification { get; set; }
 		public BBColor Color { get; set; } = BBColor.Black;
@@ -185,6 +187,15 @@ namespace Mirilix.PDF.Fonts.RichText.Elements
 	public partial class BodyElement : AElement { }
 
 	public partial class SpanElement : AElement { }
+
+	/// <summary>A bold element of the rich text's tree: its text is bold.</summary>
+	public partial class BoldElement : AElement
+	{
+		public BoldElement (PDFRichText pRichText, AElement pParent, string pText) { RichText = pRichText; Parent = pParent; Value = pText; }
+		public PDFRichText RichText { get; }
+		public string Value { get; set; }
+		public override bool ImplicitBold => true;
+	}
 
 	public partial class TextElement
 	{
@@ -364,6 +375,6 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 
 	public partial class SystemFontItemCollection
 	{
-		public IEnumerable<SystemFontItem> FontItems => this;
+		public IEnumerable<SystemFontItem> FontItems => m_vItems;
 	}
 }
