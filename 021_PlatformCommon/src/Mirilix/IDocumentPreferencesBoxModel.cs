@@ -8,7 +8,7 @@ namespace Mirilix
         /// Settings for the document panel. The drop-down lists hold choices, and the plain values
         /// are stored directly.
         /// </summary>
-        public interface IDocumentPreferencesBoxModel : View.Panels.IBoxPanel, View.Panels.IModel
+        public interface IDocumentPreferencesBoxModel : Mirilix.View.Panels.IBoxPanel, Mirilix.View.Panels.IModel
         {
             Tabs.Properties.IDropDownList SaveMode { get; set; }
             Tabs.Properties.IDropDownList PageLayout { get; set; }

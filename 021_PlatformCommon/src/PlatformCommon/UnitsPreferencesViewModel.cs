@@ -19,7 +19,7 @@ namespace PlatformCommon
         {
             // Model must exist before the dropdown is attached to its UnitsBox.
             this.Model = new UnitsPreferencesModel();
-            ThisModel.UnitsBox.Units = PreferencesFactory.Utility.GetUnitsDropDown();
+            ThisModel.UnitsBox.Units = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetUnitsDropDown();
             // The dropdown starts at the stored units, read through SelectedUnits.
             ThisModel.UnitsBox.Units.SelectedIndex = SelectedUnits;
         }

@@ -13,10 +13,10 @@ namespace PlatformCommon.Preferences
 
 	  // Each list is filled from the shared utility so this panel shows the same choices as other
 	  // platforms.
-	  ThisModel.Box.SaveMode = PreferencesFactory.Utility.GetSaveModes();
-	  ThisModel.Box.PageLayout = PreferencesFactory.Utility.GetPageLayout();
-	  ThisModel.Box.SingleDisplay = PreferencesFactory.Utility.GetSingleDisplayList();
-	  ThisModel.Box.ContinuousDisplay = 	PreferencesFactory.Utility.GetContinuousDisplayList();
+	  ThisModel.Box.SaveMode = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetSaveModes();
+	  ThisModel.Box.PageLayout = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetPageLayout();
+	  ThisModel.Box.SingleDisplay = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetSingleDisplayList();
+	  ThisModel.Box.ContinuousDisplay = 	Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetContinuousDisplayList();
     }
 
     /// <summary>

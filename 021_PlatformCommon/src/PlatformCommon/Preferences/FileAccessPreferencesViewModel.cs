@@ -19,7 +19,7 @@ namespace PlatformCommon.Preferences
 
 	  // Seeds the box from stored preferences so the panel opens showing the saved values.
 	  ThisModel.Box.ItemsInRecentFiles = APreferences.Keg.RecentFileMaxCount;
-      ThisModel.Box.RecentHistoryLimit = PreferencesFactory.Utility.GetFileAccessHistoryLimitList();
+      ThisModel.Box.RecentHistoryLimit = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetFileAccessHistoryLimitList();
       // FindIndex gives -1 when the stored day count is not in the list, leaving nothing selected.
       ThisModel.Box.RecentHistoryLimit.SelectedIndex = GetHistoryLimitIndex(APreferences.Keg.RecentFileMaxDays);
 	  
@@ -73,13 +73,13 @@ namespace PlatformCommon.Preferences
 	/// </summary>
 	private int GetSelectedHistoryLimit(Int32 pIndex)
 	{
-	  var items = PreferencesFactory.Utility.GetFileAccessHistoryLimitItems();
+	  var items = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetFileAccessHistoryLimitItems();
 	  return items[pIndex];
 	}
 
 	private int GetHistoryLimitIndex(int pLimit)
 	{
-	  var items = PreferencesFactory.Utility.GetFileAccessHistoryLimitItems();
+	  var items = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetFileAccessHistoryLimitItems();
 	  return items.FindIndex(limit => limit == pLimit);
 	}
   }

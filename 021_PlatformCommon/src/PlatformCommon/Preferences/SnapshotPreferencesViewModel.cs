@@ -14,7 +14,7 @@ namespace PlatformCommon.Preferences
 		{
 			Model = new SnapshotPreferencesModel();
 			// this needs to be set here because the tab constructor reads this value
-			ThisModel.Box.Resolution = PreferencesFactory.Utility.GetEmptyList();
+			ThisModel.Box.Resolution = Mirilix.Framework.Redline.Factory.PreferencesFactory.Utility.GetEmptyList();
 			// Stored values are copied into the box once, at creation. These lines do not write
 			// later box changes back.
 			ThisModel.Box.TakeVectorSnapshots = TakeVectorSnapshots;
