@@ -1,6 +1,4 @@
-using bResponder = Mirilix.Responders;
 using PDF = Mirilix.PDF;
-using Interface = Mirilix.Interface;
 using View = Mirilix.View;
 
 

@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.Annotations;
-using ValviDor.ViewModel.Model.Measure;
 using PlatformCommon;
 using PlatformCommon.Preferences;
 

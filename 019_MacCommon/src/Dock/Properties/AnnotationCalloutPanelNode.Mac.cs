@@ -1,6 +1,5 @@
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Model.PDF;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using Mac.Common.Application;

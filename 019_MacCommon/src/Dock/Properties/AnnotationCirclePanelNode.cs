@@ -2,7 +2,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
-using Mirilix.MacCommon.Utilities;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 

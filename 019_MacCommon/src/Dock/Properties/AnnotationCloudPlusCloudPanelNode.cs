@@ -1,6 +1,5 @@
 using Platform.Common.Dock;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Framework.Authoring.DataCollection;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;

@@ -1,10 +1,4 @@
-using ValviDor.ViewModel.Tabs.Properties.AnnotationProperties;
-using ValviDor.ViewModel.Tabs.Properties.AnnotationProperties.LeafProperties;
-using Mirilix.Tabs.Dock.Impl.Properties;
-using Mac.Common.Tabs.Dock.Impl.Properties;
 using Mirilix.Tabs.Properties;
-using MacMirilixPDF.PDF;
-using ValviDor.ViewModel.Tabs.Properties.AnnotationProperties.NonLeafProperties;
 using PlatformCommon;
 
 namespace Mac.Common.Dock.Properties

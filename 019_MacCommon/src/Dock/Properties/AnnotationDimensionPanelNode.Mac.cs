@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using MacUIControls;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Model.PDF;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using Mirilix.Apple.Resources;

@@ -1,7 +1,3 @@
-using ValviDor.ViewModel.Tabs.Properties.AnnotationProperties;
-using ValviDor.ViewModel.Tabs.Properties.AnnotationProperties.NonLeafProperties;
-using Mirilix.Tabs.Dock.Impl.Properties;
-using Mac.Common.Tabs.Dock.Impl.Properties;
 using Mirilix.Tabs.Properties;
 using PlatformCommon;
 

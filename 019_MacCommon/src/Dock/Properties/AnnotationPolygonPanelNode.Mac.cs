@@ -2,12 +2,10 @@ using System;
 using System.Reactive.Disposables;
 using MacUIControls;
 using Mirilix.Core.Application;
-using Mirilix.Model.PDF;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
-using Platform.Common.Components;
 using PropertyValue = System.ValueTuple<Mirilix.Model.PDF.IPropertyItem, object>;
 
 namespace Mac.Common.Dock.Properties

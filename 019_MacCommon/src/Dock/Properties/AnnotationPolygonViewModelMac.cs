@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.Annotations;
-using ValviDor.ViewModel.Model.Measure;
 
 namespace Mac.Common.Dock.Properties
 {

@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Disposables;
 using MacUIControls;
 using Mirilix.Core.Application;
-using Mirilix.Model.PDF;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using Mirilix.Apple.Resources;

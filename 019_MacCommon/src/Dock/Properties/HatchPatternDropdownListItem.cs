@@ -1,13 +1,9 @@
 using Mirilix.PDF;
-using ValviDor.Model.PDF.Core;
-using Mirilix.Core.Registration;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Types.Core;
-using ValviDor.Model.PDF.Core.Types;
 using Mirilix.Core.Graphics.Interfaces;
-using ValviDor.Model.PDF.Core.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using ElriLio.PDF.Adapter;

@@ -4,7 +4,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Types.Core;
 using Mirilix.Core.Graphics.Interfaces;
-using ValviDor.Model.PDF.Core.Util;
 using Mac.Common.UI.Icons;
 using Mirilix.Types.Core.Enums;
 using ElriLio.PDF.Adapter;

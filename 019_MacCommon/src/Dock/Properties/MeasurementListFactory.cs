@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Mirilix.PDF.Annotations;
 using Mirilix.Tabs.Properties;
 using Mac.Common.Dock.Properties;
-using Mirilix.Tabs.Factory;
-using Mirilix.Framework.Annotations;
 using Mirilix.PDF.Util;
 
 namespace Mac.Common.Dock.Properties

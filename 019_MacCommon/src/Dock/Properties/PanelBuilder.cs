@@ -12,7 +12,6 @@ using MacUIControls;
 using Mirilix.View.Panels;
 using Mirilix.Tabs.Properties;
 using Mac.Common.Dock.Controls;
-using Mirilix.Framework.Mac.Views;
 using Mirilix.Foundation.Core.DockTabs;
 using System.Linq;
 using System.Reflection;

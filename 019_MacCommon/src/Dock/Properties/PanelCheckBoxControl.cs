@@ -2,7 +2,6 @@ using AppKit;
 using SelleTro.Attributes;
 using CoreGraphics;
 using Foundation;
-using Platform.Common.Mac.Common;
 
 namespace Mac.Common.Dock.Properties
 {

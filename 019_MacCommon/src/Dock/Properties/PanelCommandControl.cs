@@ -1,4 +1,3 @@
-using Mirilix.ComponentModel;
 using Foundation;
 using SelleTro.Attributes;
 using System.Windows.Input;

@@ -1,8 +1,6 @@
 using Foundation;
 using Mirilix.Tabs.Properties;
 using PlatformCommon;
-using ValviDor.Model.Core.Properties;
-using ValviDor.ViewModel.Core.Properties;
 using System.Collections.Generic;
 using VeldaTix.Cocoa.Mac;
 using AppKit;
@@ -113,7 +111,7 @@ namespace Mac.Common.Dock.Properties
             return this.Builder as T;
         }
 
-        public float Height { get { return this.Builder.Height; } }
+        public float Height { get { return (float)this.Builder.Height; } }
 
         protected void HandlePanelChanged(object pObj)
         {

@@ -3,7 +3,6 @@ using MacUIControls;
 using AppKit;
 using Foundation;
 using Mirilix.Core.Application;
-using Platform.Common.Properties;
 using System.Collections.Generic;
 using Mirilix.View.Panels;
 using SelleTro.Attributes;

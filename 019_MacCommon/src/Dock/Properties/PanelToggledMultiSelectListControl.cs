@@ -10,7 +10,6 @@ using SelleTro.Attributes;
 
 using Mirilix.Tabs.Properties;
 
-using Mirilix.Tabs.Factory;
 using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Menu;
 using Mirilix.Core.Graphics;
