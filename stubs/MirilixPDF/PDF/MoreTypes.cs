@@ -1,6 +1,7 @@
 // Stand-in for the PDF engine: smaller engine types callers name (line styles, font items, search results, layer orders and configurations, script events, stamps, sound annotations, report fonts).
 using System;
 using System.IO;
+using System.Linq;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
 
@@ -164,5 +165,95 @@ namespace Mirilix.Types.Core.Interfaces
 	/// <summary>A bookmark as shown in the bookmarks tree.</summary>
 	public interface IBookmarkVisual
 	{
+	}
+}
+
+namespace Mirilix.PDF
+{
+	using Mirilix.Core.Graphics;
+	using Mirilix.PDF.Fonts.RichText;
+	using Mirilix.PDF.Fonts.TextData;
+	using Mirilix.PDF.Fonts.TextData.TextCommand;
+
+	/// <summary>Dragging a measurement's caption text: which text command of the caption the mouse is on, and where it goes.</summary>
+	public static partial class MeasurementHelpers
+	{
+		/// <summary>Finds the caption's text command under the point. The stand-in reads no caption text, so none is found: the command is cleared and the segment is -1.</summary>
+		public static void UpdateDragCommand (BBPointF pPoint, PDFRichText pRichText, PDFTextData pTextData, Annotation pAnnotation, ref APDFTextCommand pCommand, ref int pSegmentIndex)
+		{
+			pCommand = null;
+			pSegmentIndex = -1;
+		}
+
+		/// <summary>Where the dragged caption is: a segment's own caption is not modelled, so the caption position given.</summary>
+		public static BBPointF GetDragCaptionPosition (int pSegmentIndex, Annotation pAnnotation, BBPointF pCaptionPosition, APDFTextCommand pCommand) => pCaptionPosition;
+
+		/// <summary>Turns the drag matrix about the point by the page's rotation.</summary>
+		public static void UpdateDraggingMatrixWithRotation (BBPointF pPoint, bool pSegmentText, APDFTextCommand pCommand, Page pPage, BBMatrix pMatrix)
+		{
+			if (pPage != null && pPage.Rotate != 0)
+				pMatrix?.RotateAt (pPage.Rotate, pPoint);
+		}
+
+		/// <summary>The text under the mouse: the command's characters, shown with the rich text given; unchanged when there is no command.</summary>
+		public static void UpdateMouseText (PDFTextData pTextData, APDFTextCommand pCommand, PDFRichText pRichText, ref PDFRichText pMouseRichText, ref string pMouseText)
+		{
+			if (pCommand == null)
+				return;
+			pMouseText = new string (pCommand.Chars.Select (c => c.Char).ToArray ());
+			pMouseRichText = pRichText;
+		}
+	}
+}
+
+namespace Mirilix.PDF.Fonts.RichText.Renderers
+{
+	using System.Collections.Generic;
+	using Mirilix.Core.Graphics;
+
+	/// <summary>Lays rich text out in a rectangle for the screen, with the engine's font metrics (no glyph tables: 0.6 of the size per character).</summary>
+	public partial class DeviceRTRenderer : ARTRenderer
+	{
+		readonly PDFRichText m_oRichText;
+
+		public DeviceRTRenderer (PDFRichText pRichText, BBRectangleF pRect, DisplayModeEnu pDisplayMode, WordWrapModeEnu pWordWrapMode)
+		{
+			m_oRichText = pRichText;
+			RectangleF = pRect;
+			DisplayMode = pDisplayMode;
+			WordWrapMode = pWordWrapMode;
+		}
+
+		public BBRectangleF RectangleF { get; set; }
+
+		/// <summary>The size the text needs: its lines (broken at line returns and, when wrapping by word, at the rectangle's width) by the widest line.</summary>
+		public BBSizeF GetPreferredSize (WordWrapModeEnu pWordWrapMode, bool pDropTrailingWhitespace = true)
+		{
+			float size = m_oRichText?.DefaultFontSize ?? 12f;
+			var font = new Mirilix.PDF.Dependencies.PDFFont ("Helvetica", size);
+			var lines = new List<string> ();
+			foreach (var raw in (m_oRichText?.GetFlatText () ?? string.Empty).Split ('\n')) {
+				string line = pDropTrailingWhitespace ? raw.TrimEnd () : raw;
+				bool wrap = (pWordWrapMode == WordWrapModeEnu.Word || pWordWrapMode == WordWrapModeEnu.DisplayRange) && RectangleF.Width > 0;
+				if (!wrap) {
+					lines.Add (line);
+					continue;
+				}
+				string current = string.Empty;
+				foreach (var word in line.Split (' ')) {
+					string next = current.Length == 0 ? word : current + " " + word;
+					if (current.Length > 0 && font.MeasureText (next).Width > RectangleF.Width) {
+						lines.Add (current);
+						current = word;
+					} else
+						current = next;
+				}
+				lines.Add (current);
+			}
+			float width = 0;
+			foreach (var l in lines)
+				width = Math.Max (width, font.MeasureText (l).Width);
+			return new BBSizeF (width, lines.Count * size);
+		}
 	}
 }
