@@ -1,5 +1,4 @@
 using SelleTro.Attributes;
-using Mirilix.Platform;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF.User.Preferences;
 using Mirilix.PDF.Database;

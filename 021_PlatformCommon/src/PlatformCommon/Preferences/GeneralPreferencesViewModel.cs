@@ -4,7 +4,6 @@ using VeldaTix;
 using Mirilix.View.Panels;
 using Mirilix.Core.Utilities;
 using Mirilix.PDF.Database;
-using Mirilix.Platform;
 
 namespace PlatformCommon.Preferences
 {
