@@ -8,6 +8,7 @@ using ValviDor.Model.Core;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.Models;
+using ValviDor.ViewModel.Core.Measurements;
 using Xunit;
 
 namespace ValviDor.Tests.Framework
@@ -24,7 +25,7 @@ namespace ValviDor.Tests.Framework
             m_oContainer.RegisterInstance<PDFMeasurementContext>(context);
             m_oContainer.RegisterInstance<MeasurementTotalsModel>(new MeasurementTotalsModel());
             m_oContainer.RegisterType<IMeasurementUtility, PDFMeasurementUtility>();
-            m_oContainer.RegisterType<ISetMeasurementInteractor, ValviDor.ViewModel.Core.Measurements.SetMeasurementsInteractor>();
+            m_oContainer.RegisterType<ISetMeasurementInteractor, SetMeasurementsInteractor>();
         }
 
         [Fact]
@@ -90,6 +91,31 @@ namespace ValviDor.Tests.Framework
             interactor.SetCount(1 + 3);
             interactor.AddCurrentToTotalCount(3);
             Assert.Equal(4, totals.TotalCount);
+        }
+            [Fact]
+        public void TotalsPanelShowsTheTotalsInTheMeasureUnitsAndItsCommandsClearThem()
+        {
+            var interactor = m_oContainer.Resolve<ISetMeasurementInteractor>();
+            var totals = m_oContainer.Resolve<MeasurementTotalsModel>();
+            var context = m_oContainer.Resolve<IMeasurementContext>();
+            context.CurrentFormatter = new Measure(1, new MeasureUnit("in", 72), 10, new MeasureUnit("ft", 864), 1);
+            var panel = new MeasurementTotalsViewModel(totals, new PDFSelectedMeasurementsContext(), context);
+            var length = panel.MeasurementItemList[0];
+
+            interactor.SetLength(new BBPointF(0, 0), new BBPointF(72, 0));
+            interactor.AddCurrentToTotalLength();
+            interactor.AddCurrentToTotalLength();
+            Assert.Equal("Length", length.Key);
+            Assert.Equal(10.0.ToString("F1") + " ft", length.Current);
+            Assert.Equal(20.0.ToString("F1") + " ft", length.Total);
+
+            panel.ClearCurrentsCommand.Execute(null);
+            Assert.Equal(string.Empty, length.Current);
+            Assert.Equal(20f, totals.TotalLength, 3);
+
+            panel.ResetTotalsCommand.Execute(null);
+            Assert.Equal(0f, totals.TotalLength);
+            Assert.Equal(string.Empty, length.Total);
         }
     }
 }
