@@ -92,7 +92,7 @@ namespace ValviDor.Tests.Framework
             interactor.AddCurrentToTotalCount(3);
             Assert.Equal(4, totals.TotalCount);
         }
-            [Fact]
+        [Fact]
         public void TotalsPanelShowsTheTotalsInTheMeasureUnitsAndItsCommandsClearThem()
         {
             var interactor = m_oContainer.Resolve<ISetMeasurementInteractor>();
