@@ -6,8 +6,7 @@ using SelleTro.Framework;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF.User.Preferences;
 using Mac.Common.Dock.Properties;
-using Mac.Common.Dock.Properties.PanelBuilder;
-using MacMirilixPDF.PanelModel.Model;
+using static Mac.Common.Dock.Properties.PanelBuilder;
 using MacUIControls;
 using Mirilix.Tabs.Properties;
 
@@ -81,7 +80,7 @@ namespace Mac.Common
 				panel.TranslatesAutoresizingMaskIntoConstraints = false;
 				m_oPanel.AddSubview (panel);
 
-				ConstraintUtilities.ApplyFillConstraint (m_oPanel, panel);
+				ConstraintUtilities.ApplyFillConstraint (m_oPanel, panel, m_oPanel);
 			}
 		}
 
