@@ -100,6 +100,9 @@ namespace Mirilix.Framework
             m_oTempAnnotations = new List<Annotation>();          
 
             PreferenceManager = Factory.GetPreferenceManager();            
+            // The EULA record registers its preference as it is created, so it comes after the
+            // preference manager and before Load.
+            EulaManager = new PlatformCommon.EulaManager();
 
             BatchAnnotationManager = new BatchAnnotationManager();  
             m_oRichTextManager = new RichTextManager();
@@ -260,6 +263,8 @@ namespace Mirilix.Framework
         }
 
         public IPreferenceManager PreferenceManager { get; set; }
+
+        public PlatformCommon.IEulaManager EulaManager { get; private set; }
 
         public PreferenceKegManager PreferenceKegManager
         {
