@@ -1,4 +1,3 @@
-using Mirilix.Core.Annotations;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
@@ -6,7 +5,6 @@ using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using static Mirilix.PDF.APreferences;
 using VeldaTix;
-using ValviDor.Model.Core.Providers;
 using ValviDor.ViewModel.Core;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types;
@@ -19,7 +17,7 @@ namespace Platform.Common.Dock.Properties
     /// <summary>
     /// The radio-group strip lets only one of the five symbol commands below be selected at a time.
     /// </summary>
-    [ToolStrip(StripType = ToolStripAttribute.ToolStripType.RADIO_GROUP)]
+    [ToolStrip(StripType = ToolStripAttribute.ToolStripType.RadioGroup)]
     public class CountSymbolSubPanel : ICountSymbolSubPanel
     {
         public CountSymbolSubPanel()
@@ -35,7 +33,7 @@ namespace Platform.Common.Dock.Properties
         /// Each button takes its icon from its ImagePath; the file names must match images that
         /// ship with the app.
         /// </summary>
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-checkmark.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-checkmark.png")]
         public IReactorToggleCommand Check
         {
             get
@@ -49,7 +47,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iTriangle;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-triangle.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-triangle.png")]
         public IReactorToggleCommand Triangle
         {
             get
@@ -63,7 +61,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iSquare;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-square.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-square.png")]
         public IReactorToggleCommand Square
         {
             get
@@ -77,7 +75,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iCircle;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-circle.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-circle.png")]
         public IReactorToggleCommand Circle
         {
             get
@@ -91,7 +89,7 @@ namespace Platform.Common.Dock.Properties
         }
 
         IReactorToggleCommand iDiamond;
-        [Command(ButtonType = CommandAttribute.CommandButtonType.RADIO, ImagePath = "count-diamond.png")]
+        [Command(ButtonType = CommandAttribute.CommandButtonType.Radio, ImagePath = "count-diamond.png")]
         public IReactorToggleCommand Diamond
         {
             get
