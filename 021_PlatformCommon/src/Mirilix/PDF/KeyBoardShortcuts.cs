@@ -250,7 +250,7 @@ namespace Mirilix.PDF
                 // Deleting first lets Copy succeed, since File.Copy without overwrite fails when
                 // the target exists.
                 System.IO.File.Delete(strFullPath);
-                string pathForResource = BundleManager.PathForResource("Framework/Support/Preferences/KeyboardShortcuts", "xml");
+                string pathForResource = Mirilix.Framework.Redline.Core.Container.BundleManager.PathForResource("Framework/Support/Preferences/KeyboardShortcuts", "xml");
                 System.IO.File.Copy(pathForResource, strFullPath);
             }
             catch (Exception oExc)
