@@ -4,6 +4,7 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Types.Core.Measurements;
+using MeasureUnit = Mirilix.Types.Core.Measurements.MeasureUnit;
 using ValviDor.Model.Core;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core;
