@@ -465,7 +465,7 @@ namespace Mac.Common
                 var brush = pGraphics.CreateBrush(GraphicUtil.SELECT_COLOR);
                 // Even-odd fill keeps overlapping selection rectangles from cancelling out into a
                 // darker fill.
-                path.FillMode = Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.EvenOddFillMode;
+                path.FillMode = Mirilix.PDF.PDFGraphics.Rendering.PDFFillMode.EvenOddFillMode;
                 pGraphics.FillPath(brush, path);
 
                 path.Dispose();

@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: AnnotationProperties, named sets of an annotation's supported properties.
+// Stand-in for the PDF engine: AnnotationProperties and AnnotationSupportedProperties, named sets of an annotation's supported properties.
 namespace Mirilix.PDF.Annotations
 {
 	/// <summary>The code shows no value for these: SupportsInteriorColor is taken as the fill colour property, since a
@@ -6,5 +6,12 @@ namespace Mirilix.PDF.Annotations
 	public static partial class AnnotationProperties
 	{
 		public const AnnotationPropertyEnu SupportsInteriorColor = AnnotationPropertyEnu.FillColor;
+	}
+
+	/// <summary>The supported properties callers test by name: the annotation property of the same name.</summary>
+	public static partial class AnnotationSupportedProperties
+	{
+		public const AnnotationPropertyEnu LayoutLocation = AnnotationPropertyEnu.LayoutLocation;
+		public const AnnotationPropertyEnu LayoutSize = AnnotationPropertyEnu.LayoutSize;
 	}
 }

@@ -9,7 +9,7 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 {
 	public enum APDFGraphicsType { NotSet, None, Screen, Print, PrintPrecise, Buffer, GraphicsContext, Quartz2D, Vector, AntiAliased }
 	public enum PDFSmoothingMode { Default, None, AntiAlias, HighQuality, HighSpeed }
-	public enum PDFFillMode { Alternate, Alternating, Winding, WINDING }
+	public enum PDFFillMode { Alternate, Alternating, Winding, WINDING, EvenOddFillMode }
 
 	public partial interface IPDFBrush
 	{
