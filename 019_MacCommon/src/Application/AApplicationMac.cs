@@ -33,6 +33,7 @@ using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Outlines;
 using Mirilix.PDF.PDFGraphics.Rendering;
+using PDFGraphicsTypes = Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.PDF.Remote;
 using Mirilix.PDF.Util;
 using Mac.Common.CompareDocuments;

@@ -15,7 +15,6 @@ namespace Mirilix.Types.Core.Enums
 {
 	public enum HorizontalAlignmentEnum { Left, Center, Right }
 	public enum VerticalAlignmentEnum { Top, Center, Bottom }
-	public enum CurveToleranceQuality { Optimal, BestPerformance }
 }
 
 namespace Mirilix.Types.Core.Enums

@@ -6,6 +6,7 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
+using PDFGraphicsTypes = Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace PlatformCommon.ToolChest
 {

@@ -7,6 +7,7 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.PDFGraphics.Rendering;
+using PDFGraphicsTypes = Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core.Models;
 using Mirilix.Apple.Resources;
