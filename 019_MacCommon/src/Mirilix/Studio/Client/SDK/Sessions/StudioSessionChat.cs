@@ -1,0 +1,16 @@
+namespace Mirilix.Studio.Client.SDK.Sessions
+{
+    /// <summary>
+    /// One entry in a session's chat list.
+    /// </summary>
+    public class StudioSessionChat
+    {
+        public ChatType Type { get; set; }
+
+        /// <summary>
+        /// For a markup entry, the markup type name the icon is chosen by (an annotation type name,
+        /// or "Status", "Group", "MultipleMarkups"); empty when the markup was deleted.
+        /// </summary>
+        public string IconType { get; set; }
+    }
+}
