@@ -9,7 +9,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Views;
 using PlatformCommon.Support.HeaderFooter;
-using Mirilix.Studio.Client.SDK.StudioGo;
 using Platform.Common;
 
 namespace PlatformCommon
