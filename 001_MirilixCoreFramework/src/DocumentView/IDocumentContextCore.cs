@@ -15,6 +15,8 @@ namespace Mirilix.Core.Framework.DocumentView
         Height = 2,
         Actual = 3,
         Custom = 4,
+        Off = 5,
+        None = 6,
     }
 
     /// <summary>

@@ -46,11 +46,11 @@ namespace Mirilix.PDF
 			get => m_bVisible ?? (!string.IsNullOrEmpty (Text) && !Text.StartsWith ("*", StringComparison.Ordinal));
 			set => m_bVisible = value;
 		}
-		public List<object> TransactionItems { get; } = new List<object> ();
+		public List<ADocumentTransactionItem> TransactionItems { get; } = new List<ADocumentTransactionItem> ();
 		/// <summary>Undoes the change; what must be rebuilt for it (nothing when there was nothing to undo).</summary>
 		public DocTransRebuildEnum Undo () => Document?.Undo () == true ? Rebuild : DocTransRebuildEnum.NoRebuild;
 		public DocTransRebuildEnum Redo () => Document?.Redo () == true ? Rebuild : DocTransRebuildEnum.NoRebuild;
-		public void TransItemRecoverItem (object pItem) => TransactionItems.Add (pItem);
+		public void TransItemRecoverItem (ADocumentTransactionItem pItem) => TransactionItems.Add (pItem);
 		public static DocumentTransaction Recover (Document pDocument, DocTransRebuildEnum pRebuild) => new DocumentTransaction (string.Empty, pRebuild) { Document = pDocument };
 	}
 
