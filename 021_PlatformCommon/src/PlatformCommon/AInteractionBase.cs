@@ -1380,7 +1380,7 @@ namespace PlatformCommon
 
       public enum UndoRedoRetVal
       {
-         Yes, No, Default
+         Yes, No, Default, NotIntercepted
       }
 
       ///<summary>

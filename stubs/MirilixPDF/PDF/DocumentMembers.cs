@@ -73,9 +73,9 @@ namespace Mirilix.PDF
 		public event HandlerPage OnAnnotationBeforeAdd;
 		public event HandlerAnnotation OnAnnotationBeforeDelete;
 		public event HandlerAnnotation OnAnnotationAddCancel;
-		public event HandlerAnnotation OnFormFieldBeforeUpdate;
-		public event HandlerAnnotation OnFormFieldUpdate;
-		public event HandlerDocument OnRemoteDocumentMarkupLoadComplete;
+		public event HandlerDocumentStringBool OnFormFieldBeforeUpdate;
+		public event HandlerDocumentString OnFormFieldUpdate;
+		public event HandlerRemoteDocument OnRemoteDocumentMarkupLoadComplete;
 		public event Action<AnnotationFileAttachment> OnFileAttachmentLaunch;
 		public event Action<Document, string> OnSubmitEmailPost;
 		/// <summary>Asked for an extender when a script object is made (none are made: no script runs in the stand-in).</summary>

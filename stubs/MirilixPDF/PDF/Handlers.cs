@@ -8,6 +8,7 @@ namespace Mirilix.PDF
 	public delegate void HandlerDocumentBool (Document pDocument, bool pBool);
 	public delegate void HandlerDocumentString (Document pDocument, string pString);
 	public delegate void HandlerDocumentStringBool (Document pDocument, string pString, bool pBool);
+	public delegate void HandlerRemoteDocument (Remote.ARemoteDocument pDocument);
 	public delegate void HandlerDocumentProgress (Document pDocument, float pProgress, int pProgressID);
 	public delegate void HandlerPage (Page pPage);
 	public delegate void HandlerPageProgress (Page pPage, float pProgress, int pProgressID);
