@@ -1381,7 +1381,7 @@ namespace PlatformCommon
 
       public enum UndoRedoRetVal
       {
-         Yes, No, Default
+         Yes, No, Default, NotIntercepted
       }
 
       ///<summary>
