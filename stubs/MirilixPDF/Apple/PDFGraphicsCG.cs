@@ -40,6 +40,13 @@ namespace Mirilix.Apple.PDF
 			RawGraphics = new CGBitmapContext (IntPtr.Zero, pWidth, pHeight, pBitsPerComponent, pBytesPerRow, pColorSpace, CGBitmapFlags.PremultipliedLast);
 		}
 
+		/// <summary>As CreateBackgroundGraphics, the bitmap's alpha laid out as given.</summary>
+		public void CreateBackgroundGraphics (int pWidth, int pHeight, int pBitsPerComponent, int pBytesPerRow, CGColorSpace pColorSpace, CGImageAlphaInfo pAlphaInfo)
+		{
+			(RawGraphics as IDisposable)?.Dispose ();
+			RawGraphics = new CGBitmapContext (IntPtr.Zero, pWidth, pHeight, pBitsPerComponent, pBytesPerRow, pColorSpace, pAlphaInfo);
+		}
+
 		/// <summary>As CreateBackgroundGraphics, the size given in device pixels.</summary>
 		public void CreateScaledBackgroundGraphics (int pWidth, int pHeight, int pBitsPerComponent, int pBytesPerRow, CGColorSpace pColorSpace)
 			=> CreateBackgroundGraphics (pWidth, pHeight, pBitsPerComponent, pBytesPerRow, pColorSpace);

@@ -20,6 +20,13 @@ namespace Mirilix.PDF
 				return BBRectangleF.Empty;
 			return new BBRectangleF ((pRect.X - Offset.X) / sx, (pRect.Y - Offset.Y) / sy, pRect.Width / sx, pRect.Height / sy);
 		}
+
+		/// <summary>A screen point in the page's PDF space, the same way as a rectangle's corner.</summary>
+		public BBPointF ScreenToPDF (int pRotation, float pScale, BBPointF pPoint, float pBaseScaleX, float pBaseScaleY)
+		{
+			var r = ScreenToPDF (pRotation, pScale, new BBRectangleF (pPoint.X, pPoint.Y, 0f, 0f), pBaseScaleX, pBaseScaleY);
+			return new BBPointF (r.X, r.Y);
+		}
 	}
 
 	public partial class FileAttachment
