@@ -358,7 +358,7 @@ namespace PlatformCommon.Support.Undo {
                 // An interaction that intercepts but answers NotIntercepted falls through to the
                 // document history.
                 if(oInteraction.InterceptsUndoRedo &&
-                   oInteraction.CanUndo != AInteractionBase.UndoRedoRetVal.NotIntercepted) {
+                   oInteraction.CanUndo != AInteractionBase.UndoRedoRetVal.Default) {
                     return oInteraction.CanUndo == AInteractionBase.UndoRedoRetVal.Yes;
                 }
 
@@ -385,7 +385,7 @@ namespace PlatformCommon.Support.Undo {
             if( pDocument != null ) {
                 AInteractionBase oInteraction = AApplicationBase.Core.InputManagerInterface.CurrentInteraction;
                 if(oInteraction.InterceptsUndoRedo &&
-                   oInteraction.CanRedo != AInteractionBase.UndoRedoRetVal.NotIntercepted) {
+                   oInteraction.CanRedo != AInteractionBase.UndoRedoRetVal.Default) {
                     return oInteraction.CanRedo == AInteractionBase.UndoRedoRetVal.Yes;
                 }
                 
