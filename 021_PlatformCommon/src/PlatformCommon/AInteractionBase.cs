@@ -11,8 +11,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Framework.View.Input;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Core.Container;
-using ValviDor.View;
 
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.Measurement.Vector;
@@ -22,13 +20,10 @@ using Mirilix.PDF.Security;
 using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF;
 using Mirilix.PDF.Forms;
-using Mirilix.Core.Extensions;
 using Mirilix.PDF.Utilities;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics.GeometriesPrimitive;
 using Mirilix.PDF.Database;
-using Mirilix.PDF.Database.Impl;
-using Mirilix.Cloud.Common;
 namespace PlatformCommon
 {
    public abstract class AInteractionBase : IInteraction

@@ -35,4 +35,9 @@ namespace Mirilix.PDF.Forms
 	{
 		public bool Editable { get; set; }
 	}
+
+	/// <summary>A signature field.</summary>
+	public partial class AcroFormFieldSignature : AcroFormField
+	{
+	}
 }
