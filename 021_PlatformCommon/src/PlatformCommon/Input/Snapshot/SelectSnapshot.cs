@@ -180,7 +180,7 @@ namespace PlatformCommon.Input.Snapshot
             }
         }
 
-        private Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath GetScreenPath()
+        private Mirilix.PDF.PDFGraphics.Rendering.IPDFGraphicsPath GetScreenPath()
         {
             Mirilix.Apple.PDF.PDFGraphicsPathCG path = new Mirilix.Apple.PDF.PDFGraphicsPathCG();
             if (PDFVerts != null)
