@@ -1,7 +1,6 @@
 using System;
 
 using Mirilix.PDF.Annotations;
-using PlatformCommon.StudioSession;
 using Mirilix.Apple.Resources;
 
 namespace PlatformCommon.ToolChest

@@ -12,13 +12,10 @@ using Mirilix.Framework.Templates;
 using Mirilix.Framework.View.Input;
 using Mirilix.JavaScript;
 using Mirilix.Framework;
-using Mirilix.Studio.Client.Core;
 using Mirilix.PDF.AnnotationUtil;
-using Mirilix.Apple.Resources.StudioSessionTexts;
 
 using SelleTro.Logging;
 
-using PlatformCommon.StudioSession;
 using PlatformCommon.Util;
 
 using ToolChest;

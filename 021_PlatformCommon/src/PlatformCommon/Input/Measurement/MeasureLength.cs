@@ -28,7 +28,6 @@ using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.Interfaces;
 using ValviDor.Model.PDF.Core.Models;
 using ValviDor.Model.Redline.Core.Interfaces.Redline;
-using Mirilix.Studio.Client.SDK.Schema.File;
 using Mirilix.JavaScript.Document;
 using Redline = Mirilix.Framework.Redline;
 

@@ -1,7 +1,6 @@
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Framework;
 using Mirilix.PDF;
-using Mirilix.Studio.ClientSDK;
 using Mirilix.Tabs.Properties;
 
 namespace Platform.Common.Dock.Properties
