@@ -10,6 +10,7 @@ using IDocumentCanvasCore = Mirilix.Core.Framework.DocumentView.IDocumentCanvasC
 using System;
 using Mirilix.Core.Application;
 using Mirilix.PDF;
+using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.UI.Dialogs;
 using Mirilix.PDF.Framework.User;

@@ -20,6 +20,7 @@ using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple;
 using Mirilix.PDF;
+using Mirilix.PDF.Annotations;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.PDF.Annotations;
 using Mirilix.Apple.Resources;

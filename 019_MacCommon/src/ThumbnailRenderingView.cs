@@ -8,6 +8,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics;
+using Mirilix.PDF.PDFGraphics.Rendering;
 using MacUIControls;
 using PlatformCommon;
 
