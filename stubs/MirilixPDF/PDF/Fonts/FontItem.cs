@@ -31,10 +31,10 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 		public SystemFontItem (string pFamily, bool pBold = false, bool pItalic = false) : base (pFamily, pBold, pItalic) { }
 	}
 
-	/// <summary>The styles of one system font family.</summary>
-	public partial class SystemFontItemCollection : List<SystemFontItem>
+	/// <summary>The styles of one system font family, listed as one font item.</summary>
+	public partial class SystemFontItemCollection : AFontItem
 	{
-		public SystemFontItemCollection (string pFamily) { FamilyName = pFamily; }
-		public string FamilyName { get; }
+		public SystemFontItemCollection (string pFamily) : base (pFamily) { }
+		public List<SystemFontItem> FontItems { get; } = new List<SystemFontItem> ();
 	}
 }

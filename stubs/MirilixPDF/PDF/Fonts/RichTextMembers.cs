@@ -354,9 +354,4 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 			return new StandardFontItem (e.GetAttribute ("Family"), bold, italic);
 		}
 	}
-
-	public partial class SystemFontItemCollection
-	{
-		public IEnumerable<SystemFontItem> FontItems => this;
-	}
 }

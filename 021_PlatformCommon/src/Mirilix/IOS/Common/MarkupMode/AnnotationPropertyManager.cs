@@ -1,13 +1,8 @@
 using Mirilix.Core.Graphics;
-using Mirilix.CSharp.RibbonFramework;
 using Mirilix.Framework;
 using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Views.Mac;
-using Mirilix.IOS.Core;
 using Mirilix.IOS.Common.SelectionItems;
-using Mirilix.IOS.Common.ContextMenu;
-using Mirilix.IOS.Common.Toolbar;
 using AppKit;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts;
@@ -16,16 +11,12 @@ using Mirilix.PDF.Fonts.Cache.FontItem;
 using Mirilix.PDF.Tools;
 using Mirilix.Studio.Client.SDK;
 using PlatformCommon;
-using PlatformCommon.Clients;
-using PlatformCommon.Clients.ViewControllers;
 using PlatformCommon.Localization;
-using PlatformCommon.Localization.Xml;
 using Mirilix.Apple.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities;
-using Mirilix.IOS.Common.Ribbon;
 
 namespace Mirilix.IOS.Common.MarkupMode
 {
@@ -249,7 +240,7 @@ namespace Mirilix.IOS.Common.MarkupMode
 		{
 			// The parameterless overload passes true, so switching temporary annotations refreshes
 			// with the active property cleared.
-			Core.OnTempAnnotationsSwitch += () => RefreshProperties();
+			Redline.Core.OnTempAnnotationsSwitch += () => RefreshProperties();
 		}
 
         #endregion

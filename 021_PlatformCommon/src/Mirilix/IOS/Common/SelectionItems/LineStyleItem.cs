@@ -13,7 +13,7 @@ namespace Mirilix.IOS.Common.SelectionItems
         private float[] m_fPattern;
         private int m_iCloudIntensity;
 
-        public LineStyleItem(String pTitle, float[] pPattern, int pCloudIntensity)
+        public LineStyleItem(String pTitle, float[] pPattern, int pCloudIntensity = 0)
         {
             m_sTitle = pTitle;
             m_fPattern = pPattern;
