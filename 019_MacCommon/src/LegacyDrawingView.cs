@@ -465,7 +465,7 @@ namespace Mac.Common
                 var brush = pGraphics.CreateBrush(GraphicUtil.SELECT_COLOR);
                 // Even-odd fill keeps overlapping selection rectangles from cancelling out into a
                 // darker fill.
-                path.FillMode = Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.EvenOddFillMode;
+                path.FillMode = Mirilix.PDF.PDFGraphics.Rendering.PDFFillMode.EvenOddFillMode;
                 pGraphics.FillPath(brush, path);
 
                 path.Dispose();
@@ -517,7 +517,7 @@ namespace Mac.Common
         private void DrawInThread(List<PageView> pPageViews)
         {
             //Create initial image
-            PDFGraphicsCG oPDFGraphics = new PDFGraphicsCG(null);
+            PDFGraphicsCG oPDFGraphics = new PDFGraphicsCG((CGContext)null);
             var oScreenOffset = m_oDocumentContext.GetTarget().ScreenOffset;
             var nScale = m_oDocumentContext.GetTarget().Scale;
             var nIndex = m_oDocumentContext.GetTarget().ActivePageIndex;

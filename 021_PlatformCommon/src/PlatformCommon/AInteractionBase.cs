@@ -14,6 +14,7 @@ using Mirilix.Core.Framework.DocumentView;
 
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.Measurement.Vector;
+using Vector = Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Annotations.SnapData;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Security;
@@ -1375,7 +1376,7 @@ namespace PlatformCommon
 
       public enum UndoRedoRetVal
       {
-         Yes, No, Default
+         Yes, No, Default, NotIntercepted
       }
 
       ///<summary>

@@ -34,7 +34,11 @@ namespace Mirilix.PDF
 		public void SetCustomInfo (string pName, string pValue) => CustomInfo [pName] = pValue;
 	}
 
-	/// <summary>A review state model: its name and the states it allows.</summary>
+}
+
+namespace Mirilix.PDF.Annotations.Status
+{
+	/// <summary>A review state model: its name and the states it allows (the status namespace its callers import).</summary>
 	public partial class AStateModel
 	{
 		public AStateModel (string pName, params string[] pStates) { Name = pName; States = pStates.ToList (); }
@@ -42,6 +46,11 @@ namespace Mirilix.PDF
 		public List<string> States { get; }
 		public string LookupUIText (string pState) => pState;
 	}
+}
+
+namespace Mirilix.PDF
+{
+	using Mirilix.PDF.Annotations.Status;
 
 	/// <summary>The document's state models by name; looking up a name not there gives null.</summary>
 	public partial class StateModelCollection : IEnumerable<AStateModel>
@@ -73,9 +82,9 @@ namespace Mirilix.PDF
 		public event HandlerPage OnAnnotationBeforeAdd;
 		public event HandlerAnnotation OnAnnotationBeforeDelete;
 		public event HandlerAnnotation OnAnnotationAddCancel;
-		public event HandlerAnnotation OnFormFieldBeforeUpdate;
-		public event HandlerAnnotation OnFormFieldUpdate;
-		public event HandlerDocument OnRemoteDocumentMarkupLoadComplete;
+		public event HandlerDocumentStringBool OnFormFieldBeforeUpdate;
+		public event HandlerDocumentString OnFormFieldUpdate;
+		public event HandlerRemoteDocument OnRemoteDocumentMarkupLoadComplete;
 		public event Action<AnnotationFileAttachment> OnFileAttachmentLaunch;
 		public event Action<Document, string> OnSubmitEmailPost;
 		/// <summary>Asked for an extender when a script object is made (none are made: no script runs in the stand-in).</summary>
