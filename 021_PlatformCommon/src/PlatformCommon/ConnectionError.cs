@@ -4,7 +4,6 @@ using Mirilix.Framework.Doc.Interface;
 namespace PlatformCommon
 {
     public delegate void ConnectionErrorHandler(ACloudStorageAccount pService);
-    public delegate void PDFPackageErrorHandler(Mirilix.PDF.Document pDocument);
 }
 
 namespace Mirilix

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Mirilix;
 using Mirilix.Core;
 using Mirilix.Core.Framework;
-using Mirilix.Core.GUI;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Doc.Interface;
@@ -109,26 +108,6 @@ namespace PlatformCommon
     /// </summary>
     /// <param name="pDocument">Document.</param>
     public delegate void PDFPackageErrorHandler (Mirilix.PDF.Document pDocument);
-
-    /// <summary>
-    /// Interface for the units box platform specific aspect. 
-    /// </summary>
-    public interface IUnitsBoxModel : Mirilix.View.Panels.IBoxPanel, Mirilix.View.Panels.IModel
-    {
-        Mirilix.Tabs.Properties.IDropDownList Units { get; set; }
-    }
-
-    /// <summary>
-    /// Interface for the units preferences panel on both platforms.
-    /// </summary>
-    public interface IUnitsPreferencesModel : Mirilix.PDF.User.Preferences.IPreferenceModel, Mirilix.View.Panels.IModel
-    {
-        IUnitsBoxModel UnitsBox 
-        { 
-            get; 
-            set; 
-        }
-    }
 
     /// <summary>
     /// Each value is the identifier an interaction is registered and looked up by, so the string
