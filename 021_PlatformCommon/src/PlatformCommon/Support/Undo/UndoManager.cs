@@ -6,7 +6,6 @@ using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Framework.Support.Undo;
 using Mirilix.Framework.Support.Undo.Recovery;
 using Mirilix.Framework.Util;
-using Mirilix.JavaScript.Commands;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
@@ -15,10 +14,8 @@ using Mirilix.PDF.JavaScript;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Remote;
 using Mirilix.PDF.Util;
-using Mirilix.UserTracking.Analytics.Commands;
 using SelleTro.Logging;
 using PlatformCommon;
-using ValviDor.Application;
 
 namespace PlatformCommon.Support.Undo {
     /// <summary>
