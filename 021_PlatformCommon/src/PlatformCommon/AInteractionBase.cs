@@ -11,24 +11,20 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Framework.View.Input;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Core.Container;
-using ValviDor.View;
 
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.Measurement.Vector;
+using Vector = Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Annotations.SnapData;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF;
 using Mirilix.PDF.Forms;
-using Mirilix.Core.Extensions;
 using Mirilix.PDF.Utilities;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics.GeometriesPrimitive;
 using Mirilix.PDF.Database;
-using Mirilix.PDF.Database.Impl;
-using Mirilix.Cloud.Common;
 namespace PlatformCommon
 {
    public abstract class AInteractionBase : IInteraction
