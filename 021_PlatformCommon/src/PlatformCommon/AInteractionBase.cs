@@ -1376,7 +1376,7 @@ namespace PlatformCommon
 
       public enum UndoRedoRetVal
       {
-         Yes, No, Default, NotIntercepted
+         Yes, No, Default
       }
 
       ///<summary>

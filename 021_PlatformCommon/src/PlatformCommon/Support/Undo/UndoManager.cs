@@ -352,7 +352,7 @@ namespace PlatformCommon.Support.Undo {
             
             if( pDocument != null ) {
                 AInteractionBase oInteraction = AApplicationBase.Core.InputManagerInterface.CurrentInteraction;
-                // An interaction that intercepts but answers NotIntercepted falls through to the
+                // An interaction that intercepts but answers Default falls through to the
                 // document history.
                 if(oInteraction.InterceptsUndoRedo &&
                    oInteraction.CanUndo != AInteractionBase.UndoRedoRetVal.Default) {
