@@ -12,7 +12,6 @@ using MacUIControls;
 using PlatformCommon;
 using Xamarin.Forms.Mac;
 using Mac.Common.User.Shortcuts;
-using Mirilix.Core.Utilities.Utils;
 using System.Linq;
 
 namespace Mac.Common
