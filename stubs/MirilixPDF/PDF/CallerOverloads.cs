@@ -242,6 +242,9 @@ namespace Mirilix.PDF
 		/// <summary>Inserts all pages of the document at the index.</summary>
 		public bool Insert (int pIndex, Document pSource) => Insert (pIndex, pSource, Enumerable.Range (0, pSource?.Pages.Count ?? 0).ToList (), false, false, false, false, false, 0, false);
 
+		/// <summary>Inserts the listed pages of the document at the index.</summary>
+		public bool Insert (int pIndex, Document pSource, List<int> pPages) => Insert (pIndex, pSource, pPages, false, false, false, false, false, 0, false);
+
 		/// <summary>Inserts copies of the listed pages of the source (their size, rotation, label and annotations' data) at the index.</summary>
 		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3, bool pFlag4, bool pFlag5, int pID, bool pFlag6)
 		{

@@ -91,7 +91,7 @@ namespace Mirilix.PDF
 		public static event Func<Mirilix.PDF.JavaScript.JSObject, Mirilix.PDF.JavaScript.IJSExtender> OnConstructJSExtender;
 
 		public bool IsPreviewDocs { get; set; }
-		public object GlobalPDFRes { get; set; }
+		public Mirilix.PDF.Util.GlobalPDFRes GlobalPDFRes { get; set; }
 
 		/// <summary>The open document of that file, active or not.</summary>
 		public Document GetActiveAndInactiveDocument (string pPath) => this.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));

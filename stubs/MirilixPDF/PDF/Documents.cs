@@ -21,7 +21,8 @@ namespace Mirilix.PDF
 
 		readonly List<Document> m_oDocuments = new List<Document> ();
 
-		public Documents (object pOwner) { }
+		/// <summary>Without a shared resource store given, the documents keep their own.</summary>
+		public Documents (Mirilix.PDF.Util.GlobalPDFRes pGlobalPDFRes) { GlobalPDFRes = pGlobalPDFRes ?? new Mirilix.PDF.Util.GlobalPDFRes (); }
 
 		public event HandlerDocumentBool OnDocOpen;
 		public event HandlerDocument OnDocOpened;

@@ -121,6 +121,10 @@ namespace Mirilix.PDF.Sequences
 		/// <summary>The value at that index with the prefix and suffix.</summary>
 		public string Format (int pIndex) => Prefix + pIndex + Suffix;
 		public string FormatNext () => Next ();
+
+		/// <summary>The value at that index of a sequence that starts and steps as given (index 0 is the start), in decimal, with the prefix and suffix.</summary>
+		public static string Format (Document pDocument, int pIndex, SequenceBuilder.SequenceStyle pStyle, string pPrefix, string pSuffix, int pStart, int pIncrement)
+			=> pPrefix + (pStart + pIndex * pIncrement) + pSuffix;
 	}
 }
 

@@ -55,7 +55,8 @@ namespace Mirilix.PDF.Annotations
 		public bool AllowSimpleSelection { get; set; }
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
-		public object GlobalResList { get; set; }
+		/// <summary>The IDs of the shared resources the annotation uses: none until set.</summary>
+		public List<string> GlobalResList { get; set; } = new List<string> ();
 		public bool GlobalResNeededForDefault { get; set; }
 		public BBPointF Location { get => Rect.Location; set => MoveTo (value); }
 		public BBRectangleF RectangleF { get => Rect; set => Rect = value; }
@@ -128,7 +129,11 @@ namespace Mirilix.PDF.Annotations
 
 		// Drawing draws nothing.
 		public virtual bool Draw (APDFGraphics pGraphics, BBRectangleF pClip, int pDocRotation, float pScale, float pBaseScale, bool pDrawPopups, DrawParams pParams) => true;
+		public virtual bool Draw (APDFGraphics pGraphics, BBRectangleF pClip, int pDocRotation, float pScale, float pBaseScale, bool pDrawPopups, bool pDim, bool pFlag) => true;
 		public virtual void DrawProperties (APDFGraphics pGraphics, BBRectangle pRect) { }
+
+		/// <summary>Takes the page's rotation out of the annotation's stored form; the stand-in stores none, so the annotation stays as it is.</summary>
+		public void Normalize (int pPageRotation, bool pFlag) { }
 	}
 
 	public partial class AnnotationMarkup

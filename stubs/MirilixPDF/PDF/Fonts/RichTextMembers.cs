@@ -321,25 +321,39 @@ namespace Mirilix.PDF.Fonts.TextData
 			return pURL != null;
 		}
 
-		/// <summary>True when the text holds every term (whole words only when asked).</summary>
-		public static bool StringContains (string pText, IEnumerable<string> pTerms, bool pCaseSensitive, bool pWholeWords)
+		/// <summary>Adds to the results each match of the terms in the page's text, its annotations' contents and its form fields' values, as asked; true when any was found.</summary>
+		public bool Search (List<Mirilix.PDF.Fonts.TextData.SearchResult.APDFSearchResult> pResults, string pTerms, bool pCaseSensitive, bool pWholeWords, bool pPages, bool pComments, bool pFormFields)
 		{
-			if (pText == null || pTerms == null)
+			int before = pResults.Count;
+			if (pPages && !string.IsNullOrEmpty (pTerms)) {
+				var text = new string (Characters.Select (c => c.Char).ToArray ());
+				foreach (int i in Search (pTerms, pCaseSensitive))
+					if (!pWholeWords || ((i == 0 || !char.IsLetterOrDigit (text [i - 1])) && (i + pTerms.Length >= text.Length || !char.IsLetterOrDigit (text [i + pTerms.Length]))))
+						pResults.Add (new Mirilix.PDF.Fonts.TextData.SearchResult.PDFTextResult (Page, Characters.GetRange (i, pTerms.Length)));
+			}
+			foreach (var a in Page?.Annotations ?? Enumerable.Empty<Annotation> ()) {
+				if (a is AnnotationWidget w) {
+					if (pFormFields && StringContains (w.FormField?.Value, pTerms, pCaseSensitive, pWholeWords))
+						pResults.Add (new Mirilix.PDF.Fonts.TextData.SearchResult.PDFFormFieldResult (w));
+				} else if (pComments && StringContains (a.Contents, pTerms, pCaseSensitive, pWholeWords))
+					pResults.Add (new Mirilix.PDF.Fonts.TextData.SearchResult.PDFAnnotationResult (a));
+			}
+			return pResults.Count > before;
+		}
+
+		/// <summary>True when the text holds the terms (as a whole word only when asked).</summary>
+		public static bool StringContains (string pText, string pTerms, bool pCaseSensitive, bool pWholeWords)
+		{
+			if (pText == null || string.IsNullOrEmpty (pTerms))
 				return false;
 			var cmp = pCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
-			foreach (var term in pTerms) {
-				if (string.IsNullOrEmpty (term))
-					continue;
-				bool found = false;
-				for (int i = pText.IndexOf (term, cmp); i >= 0 && !found; i = pText.IndexOf (term, i + 1, cmp)) {
-					bool startOk = i == 0 || !char.IsLetterOrDigit (pText [i - 1]);
-					bool endOk = i + term.Length >= pText.Length || !char.IsLetterOrDigit (pText [i + term.Length]);
-					found = !pWholeWords || (startOk && endOk);
-				}
-				if (!found)
-					return false;
+			for (int i = pText.IndexOf (pTerms, cmp); i >= 0; i = pText.IndexOf (pTerms, i + 1, cmp)) {
+				bool startOk = i == 0 || !char.IsLetterOrDigit (pText [i - 1]);
+				bool endOk = i + pTerms.Length >= pText.Length || !char.IsLetterOrDigit (pText [i + pTerms.Length]);
+				if (!pWholeWords || (startOk && endOk))
+					return true;
 			}
-			return true;
+			return false;
 		}
 	}
 }
