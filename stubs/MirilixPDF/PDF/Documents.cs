@@ -159,3 +159,10 @@ namespace Mirilix.PDF
 		internal void RaiseAction (AAction a, object e, bool b) => OnAction?.Invoke (a, e as Mirilix.PDF.JavaScript.JavaScriptEvent, b);
 	}
 }
+
+/// <summary>The two-argument Open that callers call with the result passed by reference: C# cannot overload the instance method on ref against out, so this form is an extension, in the global namespace so that every caller sees it.</summary>
+public static class DocumentsOpenByReference
+{
+	public static Mirilix.PDF.Document Open (this Mirilix.PDF.Documents pDocuments, string pPath, ref Mirilix.PDF.Documents.DocumentOpenResultEnu pResult)
+		=> pDocuments.Open (pPath, false, ref pResult, true);
+}

@@ -154,7 +154,7 @@ namespace Mirilix.PDF.Columns
 		public override BSIColumnItemType Type => BSIColumnItemType.Number;
 
 		/// <summary>The number as shown in the column: with the precision, as a percentage when so formatted.</summary>
-		public string EncodeNumberForDisplay (double pValue)
+		public string EncodeNumberForDisplay (decimal pValue)
 			=> Format == BSIColumnItemNumberFormat.Percentage
 				? (pValue * 100).ToString ("F" + Precision, CultureInfo.CurrentCulture) + "%"
 				: pValue.ToString ("F" + Precision, CultureInfo.CurrentCulture);

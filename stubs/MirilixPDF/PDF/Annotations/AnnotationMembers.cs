@@ -202,7 +202,8 @@ namespace Mirilix.PDF.Annotations
 
 		public string GetCulturallyInvariantDepthUnit () => DepthUnit?.Name ?? string.Empty;
 		public double GetWallAreaScaled () => Measure == null ? 0 : Measure.ScaleDistance (AnnotationPolyBase.PathLength (ControlPoints.Select (c => c.PointF).ToList (), true)) * Depth;
-		public object GetSpace () => null;
+		/// <summary>The name of the page space the markup lies in: the stand-in's spaces keep no outline, so none.</summary>
+		public string GetSpace () => null;
 
 		public BBRectangleF FindGroupControlPointBBoxNormalized () => IsGroupedParent ? FindBoundingBoxControlPoints (GroupChildren.Prepend (this)) : Rect;
 

@@ -67,13 +67,6 @@ namespace Mirilix.PDF.Columns
 
 		/// <summary>The number as the file keeps it (invariant culture).</summary>
 		public string EncodeNumberForPDF (decimal pValue) => pValue.ToString (CultureInfo.InvariantCulture);
-
-		/// <summary>The number as shown: a percentage or a number, to the column's precision.</summary>
-		public string EncodeNumberForDisplay (decimal pValue)
-		{
-			string s = Math.Round (pValue, Math.Max (0, Precision)).ToString ("N" + Math.Max (0, Precision), CultureInfo.CurrentCulture);
-			return Format == BSIColumnItemNumberFormat.Percentage ? s + "%" : s;
-		}
 	}
 
 	/// <summary>A number column with optional bounds.</summary>
