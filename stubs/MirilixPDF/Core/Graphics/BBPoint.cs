@@ -12,6 +12,8 @@ namespace Mirilix.Core.Graphics
 		public int Y { get; set; }
 
 		public BBPoint (int x, int y) { X = x; Y = y; }
+		/// <summary>From fractional coordinates, cut to whole ones.</summary>
+		public BBPoint (float x, float y) : this ((int)x, (int)y) { }
 
 		public bool IsEmpty => X == 0 && Y == 0;
 

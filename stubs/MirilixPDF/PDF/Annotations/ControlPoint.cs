@@ -31,8 +31,10 @@ namespace Mirilix.PDF.Annotations
 		public TypeEnum Type { get; set; }
 		public TypeEnum BallType { get; set; }
 		public int Index { get; set; }
-		public int Group { get; set; }
-		public float CaptionRotation { get; set; }
+		/// <summary>True for a handle of a whole group.</summary>
+		public bool Group { get; set; }
+		/// <summary>True for the handle that rotates the caption.</summary>
+		public bool CaptionRotation { get; set; }
 		public CursorTypeEnum CursorType { get; set; }
 
 		public BBPointF GetScaledPointF (float pScaleX, float pScaleY) => new BBPointF (PointF.X * pScaleX, PointF.Y * pScaleY);
