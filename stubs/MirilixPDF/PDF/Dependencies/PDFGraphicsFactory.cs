@@ -28,8 +28,8 @@ namespace Mirilix.PDF.Dependencies
 		public int Height { get; protected set; }
 		public PDFPixelFormat PixelFormat { get; set; }
 		public bool Interpolate { get; set; }
-		/// <summary>The platform image this wraps, if any.</summary>
-		public object Image => NativeImage;
+		/// <summary>The Core Graphics image this wraps, if any.</summary>
+		public CoreGraphics.CGImage Image => NativeImage as CoreGraphics.CGImage;
 		public virtual object NativeImage => null;
 
 		public void SetResolution (float pX, float pY) { }
