@@ -151,7 +151,8 @@ namespace Mirilix.PDF.Annotations
 		public int SequenceIndex { get; set; } = -1;
 		public string[] BSIColumnData { get; set; }
 		public string[] NORLANIAColumnData { get; set; }
-		public string MeasurementTypes { get; set; }
+		/// <summary>The measurements the markup shows, as MeasurementTypeBits.</summary>
+		public uint MeasurementTypes { get; set; }
 		public AnnotationMarkup InReplyToRoot {
 			get {
 				var a = InReplyTo;
@@ -512,7 +513,7 @@ namespace Mirilix.PDF.Annotations
 			return ((d1 > 0 && d2 < 0) || (d1 < 0 && d2 > 0)) && ((d3 > 0 && d4 < 0) || (d3 < 0 && d4 > 0));
 		}
 
-		public void UpdateMeasurementTypes () => MeasurementTypes = Measure != null ? "Length" : null;
+		public void UpdateMeasurementTypes () => MeasurementTypes = Measure != null ? (uint)Mirilix.PDF.Measurement.MeasurementTypeBits.MEAS_TYPE_LENGTH : 0;
 		public void UpdateContentsFromRichText (string pText) => Contents = pText;
 	}
 
