@@ -154,6 +154,7 @@ namespace AppKit
 		// Drawing: nothing is drawn.
 		public virtual void Draw (CGRect dstSpacePortionRect, CGRect srcSpacePortionRect, NSCompositingOperation op, nfloat requestedAlpha) { }
 		public virtual void Draw (CGPoint point, CGRect fromRect, NSCompositingOperation op, nfloat delta) { }
+		public virtual void Draw (CGRect rect) { }
 		public virtual void DrawInRect (CGRect rect) { }
 		public virtual void DrawInRect (CGRect dstRect, CGRect srcRect, NSCompositingOperation operation, nfloat delta) { }
 		public virtual void LockFocus () { }
