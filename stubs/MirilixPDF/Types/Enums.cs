@@ -25,3 +25,12 @@ namespace Mirilix.Types.Core.Enums
 	/// <summary>How markups are applied to an output (callers name no value).</summary>
 	public enum MarkupApplyMode { }
 }
+
+namespace Mirilix.Types.Core.Enums
+{
+	/// <summary>The shapes a text box can take, as the shape lists name them.</summary>
+	public enum FreeTextShapeEnu { FTS_RECTANGLE, FTS_CLOUD, FTS_TRIANGLE }
+
+	/// <summary>The icons a file attachment can show, as the icon lists name them.</summary>
+	public enum FileAttachmentIconEnum { File, Graph, Paperclip, PushPin, Tag }
+}
