@@ -4,6 +4,7 @@ using Mirilix.Core.PDF.Adapter.PageRenderCaching;
 using Mirilix.Core.PDF.Adapter.PageRenderCaching.Interfaces;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
+using Mirilix.Core.Graphics;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core.Models;
 using ValviDor.Model.PDF.Core.PageRenderCaching;

@@ -32,6 +32,7 @@ using Mirilix.PDF.Fonts;
 using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Outlines;
+using Mirilix.PDF.Actions;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using PDFGraphicsTypes = Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.PDF.Remote;
