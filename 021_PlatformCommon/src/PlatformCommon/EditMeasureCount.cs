@@ -4,6 +4,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
+using Mirilix.Types.Core.Enums;
 using Mirilix.PDF.API;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Fonts.RichText.Renderers;

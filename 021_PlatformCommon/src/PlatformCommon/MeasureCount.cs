@@ -7,6 +7,7 @@ namespace PlatformCommon
     using Mirilix.Core.Graphics;
     using Mirilix.PDF;
     using Mirilix.PDF.Annotations;
+    using Mirilix.Types.Core.Enums;
     using Mirilix.Apple.Resources;
     using Mirilix.PDF.Dependencies;
     using Mirilix.PDF.Measurement;
