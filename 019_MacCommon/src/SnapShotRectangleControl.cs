@@ -5,6 +5,7 @@ using Foundation;
 using ObjCRuntime;
 
 using Mirilix.Core.Graphics;
+using Mirilix.PDF;
 using MacUIControls;
 
 using Mirilix.Apple.Resources;

@@ -1,6 +1,7 @@
 using AppKit;
 using Mirilix;
 using Mirilix.Core.Application;
+using Mirilix.PDF;
 using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using ValviDor.Model.Core.Interfaces.ApplicationModels;
