@@ -132,21 +132,23 @@ namespace TelbeNix
 		/// </summary>
 		private void GetDirectory(string pPath, Action<ICloudDirectory> pComplete, Action<int, string> pFailed, CancellationToken pToken)
 		{
-			PropFind(pPath, 1, entry =>
-			{
-				if (entry is ICloudDirectory)
-					pComplete(entry as ICloudDirectory);
-				else
-					WebUtilities.FileNotFoundError(pFailed);
-			}, pFailed, pToken);
+			PropFindAs(pPath, 1, pComplete, pFailed, pToken);
 		}
 
 		public void GetFile(string pFile, Action<ICloudFile> pComplete, Action<int, string> pFailed, CancellationToken pToken)
 		{
-			PropFind(pFile, 0, entry =>
+			PropFindAs(pFile, 0, pComplete, pFailed, pToken);
+		}
+
+		/// <summary>
+		/// An entry of another kind than the one asked for reports 404.
+		/// </summary>
+		private void PropFindAs<T>(string pPath, int pDepth, Action<T> pComplete, Action<int, string> pFailed, CancellationToken pToken) where T : class
+		{
+			PropFind(pPath, pDepth, entry =>
 			{
-				if (entry is ICloudFile)
-					pComplete(entry as ICloudFile);
+				if (entry is T found)
+					pComplete(found);
 				else
 					WebUtilities.FileNotFoundError(pFailed);
 			}, pFailed, pToken);
