@@ -8,7 +8,6 @@ using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF.Adapter.PageRenderCaching;
 using Mirilix.PDF;
-using Mirilix.PDF.Framework.User.Preferences;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using ValviDor.Model.Core.Interfaces;

@@ -10,7 +10,6 @@ using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Base;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Database;
 using Mirilix.PDF.Fonts.TextData;

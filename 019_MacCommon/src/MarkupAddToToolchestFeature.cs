@@ -4,7 +4,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework;
-using Mirilix.PDF.Framework.Rendering;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Util;
 using ValviDor.ViewModel.Core.Interfaces;

@@ -16,7 +16,6 @@ using Mirilix.Core.Utilities.Graphics;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework;
-using Mirilix.PDF.Framework.User.Preferences;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.PDF.Util;

@@ -1,15 +1,11 @@
 using AppKit;
 using Mirilix.PDF;
-using Mirilix.PDF.PDFGraphics.Document;
 using static Mirilix.PDF.Page;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFTypes.Annotations;
 using Mirilix.PDF.PDFTypes.Context;
 using Mirilix.PDF.PDFTypes.Graphics;
-using Mirilix.PDF.Framework.Search;
-using Mirilix.PDF.Framework.DocumentView;
 using Mirilix.PDF.Security;
-using Mirilix.PDF.Framework.View;
 
 namespace Mac.Common.Util
 {

@@ -34,3 +34,15 @@ namespace Mirilix.Types.Core.Enums
 	/// <summary>The icons a file attachment can show, as the icon lists name them.</summary>
 	public enum FileAttachmentIconEnum { File, Graph, Paperclip, PushPin, Tag }
 }
+
+namespace Mirilix.Types.Core.Enums
+{
+	/// <summary>The line-end styles the property lists offer; Default leaves the markup's own ending.</summary>
+	public enum LineEndEnum { Default }
+}
+
+namespace Mirilix.Types.Core
+{
+	/// <summary>The numbering styles a sequence column offers.</summary>
+	public enum SequenceStyle { Decimal }
+}

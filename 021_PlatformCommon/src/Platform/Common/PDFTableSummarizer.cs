@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Columns;
 using Mirilix.PDF.CustomColumn;
-using Mirilix.PDF.Util.ColumnUtil;
 using Mirilix.PDF.Util.Report;
 using Mirilix.PDF.Markups;
 using Mirilix.PDF.Settings;
