@@ -1,6 +1,5 @@
 using System;
 
-using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
 

@@ -1,7 +1,6 @@
 using Mac.Common;
 
 using PlatformCommon;
-using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
 using static Mirilix.Framework.Redline;

@@ -1,6 +1,5 @@
 using Mac.Common;
 
-using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
 using static Mirilix.Framework.Redline;
@@ -11,7 +10,6 @@ using Mirilix.PDF.Security;
 using Mirilix.PDF.Outlines;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF.Actions;
-using Mirilix.Apple.Common.UI;
 
 namespace Mac.Common
 {

@@ -2,7 +2,6 @@ using System;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework;
 using Mirilix.MacCommon.Properties;
-using ValviDor.Model.PDF.Core.User.Features;
 
 namespace Mac.Common
 {

@@ -4,7 +4,6 @@ using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Fonts.RichText;
-using ValviDor.ViewModel.Framework;
 using Mac.Common.User;
 using PlatformCommon;
 

@@ -33,7 +33,7 @@ namespace Mac.Common
                                            if (r.Result == Mirilix.Core.Utilities.GUI.BBDialogResult.Ok &&
                                                r.Paths.Length > 0 &&
                                                r.Paths[0].EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) &&
-                                               opener.Open(r.Paths[0]) != Mirilix.Framework.User.FileOpenResult.fileOpenResultCompleted)
+                                               opener.Open(r.Paths[0]) != Mirilix.Framework.User.FileOpenResult.Success)
                                            {
                                                dialogService.ShowAlert(Resources.Error, Resources.UnableToOpenFile, AlertButtons.Ok, AlertIcons.Error);
                                            }

@@ -7,7 +7,7 @@ using Mac.Common.Application;
 
 namespace Mac.Common
 {
-    public class FlipAnnotationFeature : Feature
+    public class FlipAnnotationFeature : User.Feature
     {
         private MirrorModeEnum _mirrorMode;
 

@@ -1,12 +1,10 @@
 using Foundation;
 using AppKit;
 using Mirilix.Core.Graphics;
-using Mac.Common.Extension;
 using CoreGraphics;
 
 using Mirilix.PDF.Framework.User;
 using Mirilix.Apple.PDF;
-using Mirilix.Apple.PDF.Extensions;
 
 namespace Mac.Common
 {

@@ -4,7 +4,6 @@ using AppKit;
 using Mirilix.Framework.Menu;
 using Mirilix.Core.Graphics;
 using Foundation;
-using Mac.UI.Controls;
 using MacUIControls;
 
 namespace Mac.Common
@@ -56,6 +55,21 @@ namespace Mac.Common
 			m_oMenuItems.Add(pItem);
 			return pItem;
 		}
+
+        /// <summary>
+        /// The item runs the feature registered under pFeatureKey; pKey is kept on the item.
+        /// </summary>
+        public IMenuItem AddNormalMenuItem(string pTitle, string pImagePath, int pKey, string pFeatureKey)
+        {
+            return AddNormalMenuItem(pTitle, pImagePath, pKey, (sender, e) => Mac.Common.Application.AApplicationMac.Core.FeatureManager[pFeatureKey].Execute(sender, e));
+        }
+
+        public IMenuItem AddNormalMenuItem(string pTitle, string pImagePath, int pKey, EventHandler pAction)
+        {
+            var item = new Menu.NativeMenuItem(pTitle, pImagePath, null, pAction);
+            item.KeyboardShortcut = pKey;
+            return AddMenuItem(item);
+        }
 
         public void Show(BBPointF pLocation)
         {

@@ -8,10 +8,8 @@ using Mirilix.Framework.Menu;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage;
 using Mirilix.Core.Graphics;
-using ImageUtilities = Mirilix.Apple.PDF.DrawImage.ImageUtilities;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
-using PlatformCommon.Application;
 using ValviDor.Model.Core.KeyboardShortcuts;
 using Mac.Common.User.Shortcuts;
 

@@ -3,7 +3,6 @@ using AppKit;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
 using Mac.Common.Docks.Thumbnails;
-using Mac.Common.Tools;
 using Mac.Common.User;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Security;

@@ -3,7 +3,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Framework.User;
-using ValviDor.ViewModel.Framework;
 using Mac.Common.Application;
 using Mac.Common.User;
 using PlatformCommon;

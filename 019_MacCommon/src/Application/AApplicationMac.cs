@@ -80,6 +80,8 @@ namespace Mac.Common.Application
 
 		private IBundleManager m_oBundleManager;
 
+		private Mac.Common.User.Shortcuts.ShortcutManager m_oShortcutManager;
+
 		private ILogger m_oLogger;
 
 		private IProfileManager m_oProfileManager;
@@ -657,6 +659,22 @@ namespace Mac.Common.Application
 					m_oBundleManager = new MacBundleManager();
 				}
 				return m_oBundleManager;
+			}
+		}
+
+		/// <summary>
+		/// Created and loaded from the user's shortcut file on first use.
+		/// </summary>
+		public Mac.Common.User.Shortcuts.ShortcutManager ShortcutManager
+		{
+			get
+			{
+				if (m_oShortcutManager == null)
+				{
+					m_oShortcutManager = new Mac.Common.User.Shortcuts.ShortcutManager();
+					m_oShortcutManager.LoadKeyboardShortcuts();
+				}
+				return m_oShortcutManager;
 			}
 		}
 

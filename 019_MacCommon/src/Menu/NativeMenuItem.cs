@@ -109,6 +109,8 @@ namespace Mac.Common.Menu
 			if (nativeMenuItem != null) m_oSubMenu.AddItem(nativeMenuItem.Item);
 		}
 
+		public IBBImage Icon { get; set; }
+
 		public string Title
 		{
 			get { return m_oItem.Title; }

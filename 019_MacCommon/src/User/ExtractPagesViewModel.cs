@@ -334,7 +334,7 @@ namespace Mac.Common.User
 		/// </summary>
 		internal bool DeleteAfterExtractControl()
 		{
-			return CurrentPageCount > 1 && this.RangeType != PageRangeViewModel.RangeTypeEnum.AllPages;
+			return CurrentPageCount > 1 && this.RangeType != PageRangeViewModel.RangeTypeEnum.All;
 		}
 
 	}

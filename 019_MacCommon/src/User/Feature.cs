@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.Application;
-using Mirilix.PDF.Framework.Menu;
 using Foundation;
 using Mac.Common.Application;
-using Mac.Common.GUI.Menu;
 using Mac.Common.GUI.Toolbars;
 using Mirilix.PDF.Framework.User;
-using Mirilix.Foundation.Core.Tool;
 using AppKit;
 
 namespace Mac.Common.User

@@ -4,7 +4,6 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
 using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Views.DocumentView;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;

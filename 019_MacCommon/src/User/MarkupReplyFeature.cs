@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Mirilix.Forms;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple.Resources;
 using static Mirilix.Framework.Redline;

@@ -9,7 +9,7 @@ namespace Mac.Common.User
     /// <summary>
     /// API-maintained paste handlers. Should only be used for API paste operations.
     /// </summary>
-    public abstract class APasteFeature : Mirilix.PDF.Framework.User.Feature
+    public abstract class APasteFeature : Feature
     {
         /// <summary>
         /// The passed handler goes to the base first and is then replaced by Paste, so every
@@ -59,7 +59,7 @@ namespace Mac.Common.User
         /// </summary>
         protected override void Paste(Object sender, System.EventArgs e)
         {
-            AApplicationMac.Core.ClipboardManager.PasteItem(PasteModeEnum.Paste, false);
+            AApplicationMac.Core.ClipboardManager.PasteItem(PasteModeEnum.Default, false);
         }
     }
 
@@ -78,7 +78,7 @@ namespace Mac.Common.User
         /// </summary>
         protected override void Paste(Object sender, System.EventArgs e)
         {
-            AApplicationMac.Core.ClipboardManager.PasteItem(PasteModeEnum.PasteInPlace, false);
+            AApplicationMac.Core.ClipboardManager.PasteItem(PasteModeEnum.InPlace, false);
         }
     }
 }

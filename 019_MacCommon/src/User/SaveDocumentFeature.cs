@@ -10,7 +10,6 @@ using Mirilix.PDF;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
 using ElriLio.Registration;
-using UamlReactor;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Remote;

@@ -4,7 +4,6 @@ using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.User;
-using Mirilix.Framework.Documents;
 using Mirilix.PDF;
 using Mirilix.PDF.Framework.User;
 

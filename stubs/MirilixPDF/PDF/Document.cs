@@ -59,7 +59,7 @@ namespace Mirilix.PDF
 		public bool IsNew { get; set; }
 		public bool IsRemote { get; set; }
 		public bool ReadOnly { get; set; }
-		public object RemoteDocument { get; set; }
+		public Remote.ARemoteDocument RemoteDocument { get; set; }
 		public Mirilix.PDF.Dependencies.IDocumentSource DMSDocument { get; set; }
 		public object Tag { get; set; }
 

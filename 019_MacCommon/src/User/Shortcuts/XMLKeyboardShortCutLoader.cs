@@ -6,6 +6,7 @@ using Mac.Common;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core.KeyboardShortcuts;
 using SelleTro.Redline;
+using static PlatformCommon.Localization.LocalizationUtilities;
 
 namespace Mac.Common.User.Shortcuts
 {

@@ -5,6 +5,7 @@ namespace Mirilix.PDF.Remote
 	{
 		public string ID { get; set; }
 		public string SessionID { get; set; }
+		public bool SupportsSaveDocument { get; set; }
 	}
 
 	public partial class StudioRemoteDocument : ARemoteDocument

@@ -13,7 +13,16 @@ namespace Mirilix.Framework.Menu
 	{
 		On,
 		Off,
-		Mixed
+		Mixed,
+		/// <summary>
+		/// Other spellings of the same three states used by some callers.
+		/// </summary>
+		ON = On,
+		OFF = Off,
+		MIXED = Mixed,
+		Indeterminate = Mixed,
+		Enabled = On,
+		Disabled = Off
 	}
 
 	public interface IMenuItem

@@ -6,6 +6,10 @@ namespace Mirilix.Framework.User
     public enum FileOpenResult
     {
         Ok,
+        /// <summary>
+        /// The name the openers return for Ok.
+        /// </summary>
+        Success = Ok,
         CouldNotOpen,
         InvalidFile,
         Error

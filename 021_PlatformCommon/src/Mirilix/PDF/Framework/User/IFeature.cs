@@ -6,7 +6,20 @@ namespace Mirilix.PDF.Framework.User
     public enum FeatureToolbarType
     {
         None,
-        Toggle
+        Toggle,
+        /// <summary>
+        /// The older spellings of None that some features still pass.
+        /// </summary>
+        kFeatureToolbarType_None = None,
+        ToolbarNone = None,
+        Disabled,
+        Action,
+        Auxiliary,
+        Secondary,
+        Tool,
+        Toontext,
+        ViewMode,
+        FILE
     }
 
     /// <summary>
