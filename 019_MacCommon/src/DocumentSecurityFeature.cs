@@ -1,9 +1,6 @@
 using System;
 using Mirilix.Core.Registration;
-using Mirilix.Core.Security.Authorization;
 using Mirilix.MacCommon.Properties;
-using ValviDor.ViewModel.Measurement;
-using ValviDor.ViewModel.PDF;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Commands;

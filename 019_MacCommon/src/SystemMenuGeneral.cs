@@ -3,33 +3,22 @@ using System.Runtime;
 using System.Linq;
 using AppKit;
 using Mirilix.Apple.Resources;
-using Mirilix.Commands;
-using Mirilix.Core.Application.Features;
 using Mirilix.Core.Application.EventsCore;
-using Mirilix.Core.Application.Logging;
-using Mirilix.Core.Application.Registration.Features;
 using Mirilix.Core.PDF.User;
-using Mirilix.Designer.Core;
 using Mirilix.Framework.Menu;
-using Mirilix.MacCommon.Framework;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Engine;
 using Mirilix.PDF.Framework;
-using Mirilix.PDF.Framework.GUI.DocumentContainer;
 using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.User;
 using Mirilix.PDF.User.Preferences;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.UI.Commands.Context;
 using CoreGraphics;
 using Foundation;
 using Mac.Common.Application;
-using Mac.Common.Command;
-using Mac.Common.Designer;
 using Mac.Common.GUI.Bar;
-using Mac.Common.GUI.Dialogs;
 using Mac.Common.Menu;
 using MacUIControls;
 using ObjCRuntime;
@@ -345,9 +334,9 @@ namespace Mac.Common
         /// </summary>
         private void RebuildStampMenu()
         {
-            var markupMenu = NSApplication.SharedApplication.MainMenu.ItemWithTitle(Markup);
+            var markupMenu = NSApplication.SharedApplication.MainMenu.ItemWithTitle(Mirilix.Apple.Resources.Resources.Markup);
 
-            RemoveSubItem(Markup, StrFeatureStamp);
+            RemoveSubItem(Mirilix.Apple.Resources.Resources.Markup, StrFeatureStamp);
 
             var stampSubMenu = new NSMenuItem(StrFeatureStamp);
             var stampMenu = new NativeMenu();
@@ -681,7 +670,7 @@ namespace Mac.Common
         {
             if (_preferencesDialog == null)
             {
-                IPreferencesViewModel vm = PreferencesFactory.PreferencesViewModel;
+                IPreferencesViewModel vm = Mirilix.Framework.Redline.Factory.PreferencesFactory.PreferencesViewModel;
                 _preferencesDialog = new PreferencesDialog(vm);
             }
             _preferencesDialog.RunModal();

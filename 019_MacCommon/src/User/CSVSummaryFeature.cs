@@ -4,8 +4,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.PDF.ExtractionEngines.Text;
 using Mirilix.Core.PDF.Filters;
-using ValviDor.Model.Filter;
-using PlatformCommon.TableSummary;
 
 namespace Mac.Common.User
 {

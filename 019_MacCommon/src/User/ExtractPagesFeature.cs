@@ -9,7 +9,6 @@ using Mirilix.Framework.Views;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Apple.Resources;
 using PlatformCommon;
-using PlatformCommon.Mac;
 namespace Mac.Common.User
 {
 	/// <summary>

@@ -27,6 +27,11 @@ namespace Mirilix.IOS.Common.MarkupMode
         Indeterminate = 2,
 
         /// <summary>
+        /// The selection holds both checked and unchecked items; the same state as Indeterminate.
+        /// </summary>
+        Either = Indeterminate,
+
+        /// <summary>
         /// Check box is hidden.
         /// </summary>
         NotUsed = 3
