@@ -8,6 +8,7 @@ namespace ElriLio.Registration
 
     using Mirilix.Core.Registration;
     using Mirilix.Core.Registration.Dependencies;
+    using Core = Mirilix.Core;
     using Mirilix.Core.Utilities.GUI;
 
     public class AuthorizationDialog : RegistrationBaseDialog, IAuthorizationDialog

@@ -202,7 +202,7 @@ namespace ElriLio.Registration
                     // here and be caught and logged by the handler at the end.
                     if (_dataLicense.CheckUnregKey(unregKey))
                     {
-                        _registrationModel.MsgBox(this, Mirilix.Core.Registration.Properties.Resources.WARN_UNREG_KEY, Mirilix.Core.Registration.Dependencies.IUIMsgBoxEnums.MSGBOX_BUTTONS.BUTTON_OK, Mirilix.Core.Registration.Dependencies.IUIMsgBoxEnums.MSGBOX_ICON.BB_ICON_WARNING, (int)RegistrationModel.HelpDocumentation.UnregInstructions, true);
+                        _registrationModel.MsgBox(this, Mirilix.Core.Registration.Properties.Resources.WARN_UNREG_KEY, IUIMsgBoxEnums.MSGBOX_BUTTONS.BUTTON_OK, IUIMsgBoxEnums.MSGBOX_ICON.BB_ICON_WARNING, (int)RegistrationModel.HelpDocumentation.UnregInstructions, true);
                         return;
                     }
 
@@ -230,7 +230,7 @@ namespace ElriLio.Registration
                             // cases.
                             if (_dataLicense.ErrorMessage == RegistrationStrings.RegErrorPrivileges)
                             {
-                                _registrationModel.MsgBox(this, Mirilix.Core.Registration.Properties.Resources.ERR_USER_PRIVILEGES, Mirilix.Core.Registration.Dependencies.IUIMsgBoxEnums.MSGBOX_BUTTONS.BUTTON_OK, Mirilix.Core.Registration.Dependencies.IUIMsgBoxEnums.MSGBOX_ICON.BB_ICON_ERROR, (int)RegistrationModel.HelpDocumentation.Troubleshooting, true);
+                                _registrationModel.MsgBox(this, Mirilix.Core.Registration.Properties.Resources.ERR_USER_PRIVILEGES, IUIMsgBoxEnums.MSGBOX_BUTTONS.BUTTON_OK, IUIMsgBoxEnums.MSGBOX_ICON.BB_ICON_ERROR, (int)RegistrationModel.HelpDocumentation.Troubleshooting, true);
                             }
                             else
                             {
@@ -309,7 +309,7 @@ namespace ElriLio.Registration
                 {
                     // This uses pModel because _registrationModel was only just assigned; with no
                     // license the result is Exit rather than Cancel.
-                    pModel.MsgBox(pOwner, Mirilix.Core.Registration.Properties.Resources.WARN_PROC_LICENSE_FILE, Mirilix.Core.Registration.Dependencies.IUIMsgBoxEnums.MSGBOX_BUTTONS.BUTTON_OK, Mirilix.Core.Registration.Dependencies.IUIMsgBoxEnums.MSGBOX_ICON.BB_ICON_WARNING, (int)RegistrationModel.HelpDocumentation.Troubleshooting);
+                    pModel.MsgBox(pOwner, Mirilix.Core.Registration.Properties.Resources.WARN_PROC_LICENSE_FILE, IUIMsgBoxEnums.MSGBOX_BUTTONS.BUTTON_OK, IUIMsgBoxEnums.MSGBOX_ICON.BB_ICON_WARNING, (int)RegistrationModel.HelpDocumentation.Troubleshooting);
                     return BBDialogResult.Exit;
                 }
             }

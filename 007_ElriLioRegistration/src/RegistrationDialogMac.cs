@@ -11,6 +11,7 @@ namespace ElriLio.Registration
 
     using Mirilix.Core.Registration;
     using Mirilix.Core.Registration.Dependencies;
+    using Core = Mirilix.Core;
     using Mirilix.Core.Utilities.GUI;
     using Mirilix.Core.Utilities;
 

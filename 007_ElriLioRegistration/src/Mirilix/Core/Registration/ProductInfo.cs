@@ -1,0 +1,12 @@
+namespace Mirilix.Core.Registration
+{
+    using System;
+
+    /// <summary>
+    /// What the licence of one product code tells about the product.
+    /// </summary>
+    public class ProductInfo
+    {
+        public String SerialNumber { get; set; }
+    }
+}
