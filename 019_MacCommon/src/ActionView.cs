@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using AppKit;
-using Mirilix.Core.Application.Registration;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Common.Controls;

@@ -7,7 +7,6 @@ using Mirilix.Commands;
 using Mirilix.Core.Application.Features;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Application.Logging;
-using Mirilix.Core.Application.Registration.Features;
 using Mirilix.Core.PDF.User;
 using Mirilix.Designer.Core;
 using Mirilix.Framework.Menu;

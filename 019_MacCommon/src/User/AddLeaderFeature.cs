@@ -1,7 +1,6 @@
 using PlatformCommon;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple.Resources;
-using Mirilix.Core.Registration.Mac;
 using Mirilix.Core.Registration;
 using Mac.Common.Application;
 using Mirilix.PDF.Framework.User;

@@ -1,4 +1,3 @@
-using Mirilix.Core.Registration.Mac;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Apple.Resources;

@@ -5,7 +5,6 @@ using CoreGraphics;
 using Mirilix.Framework;
 using Mirilix.Framework.Util;
 using Mirilix.Core.Registration;
-using Registration = ValviDor.Model.Core.Registration;
 using SelleTro.Framework;
 
 using VeldaTix.Cocoa.Mac; using MacGraphicsUtil = VeldaTix.Cocoa.Mac.MacGraphicsUtil;

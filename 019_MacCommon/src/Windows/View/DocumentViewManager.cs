@@ -22,7 +22,6 @@ using Mirilix.Framework.Template.MenuTab;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Studio.Client.SDK;
-using Mac.Common.Registration;
 using MacUIControls;
 using PlatformCommon;
 using static PlatformCommon.DocumentContext;
