@@ -250,7 +250,7 @@ namespace ValviDor.Mac
       // StartSparkle runs whether or not this block runs.
       if (!IsBetaOver())
       {
-        FactoryRegistrationMac.Create(string.Empty, true);
+        FactoryRegistrationMac.Create(true);
         FactoryUtilitiesMac.Create(true);
         MacFrameworkFactory.Create();
         // The splash window stays up while MainWindowController is built and is hidden before the
