@@ -30,6 +30,11 @@ namespace Mirilix.Core.Framework.DocumentView
         /// </summary>
         void Repaint();
 
+        /// <summary>
+        /// Redraws the canvas with the document context's current view.
+        /// </summary>
+        void Refresh();
+
         void SetupGraphicsForAnnotationRotation( APDFGraphics pGraphics, AnnotationMarkup pAnnotation );
 
         void SetupGraphicsForAnnotationRotation( APDFGraphics pGraphics, AnnotationMarkup pAnnotation, ControlPoint pAnchorPoint );

@@ -17,6 +17,18 @@ namespace Mirilix.Core.Framework.DocumentView
         Custom = 4,
         Off = 5,
         None = 6,
+        // The names the document context and the views use for the same fits.
+        FitWhole = Page,
+        FitPage = Page,
+        Window = Page,
+        FitWidth = Width,
+        WholeWidth = Width,
+        FitHeight = Height,
+        CustomPercentage = Actual,
+        FirstPage = Actual,
+        WholeSize = Actual,
+        CenterPage = Custom,
+        FitVisible = Custom,
     }
 
     /// <summary>

@@ -220,7 +220,7 @@ namespace PlatformCommon
 
 			// Only pages that fit within the current canvas height are candidates for a click.
 			var pages = ((IDocumentContextCore)documentContext).GetFitPages(Size.Height);
-			foreach (PageView pageRect in pages)
+			foreach (Mirilix.PDF.PageView pageRect in pages)
 			{
 				if (pageRect.DisplayRectangleF.Contains(pPoint))
 				{

@@ -1,0 +1,74 @@
+// Stand-in for the PDF engine: what a document view asks of a document and its annotations (scale, reload, stepping through annotations).
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.PDF.Annotations;
+
+namespace Mirilix.PDF
+{
+	public partial class Document
+	{
+		public bool IsSummaryTemplate { get; set; }
+
+		/// <summary>The scale the document is viewed at, as the view last set it.</summary>
+		public float ViewScale { get; private set; } = 1f;
+		public void SetScale (float pScale) => ViewScale = pScale;
+
+		/// <summary>Loads an unloaded document again; the stand-in keeps its pages while unloaded.</summary>
+		public void Reload () => Unloaded = false;
+	}
+
+	public partial class DocumentAnnotations
+	{
+		/// <summary>The next annotation that can take focus after pCurrent, in page order from pPage on (from the start of
+		/// pPage when pCurrent is null); null when there is none.</summary>
+		public Annotation NextFocused (Page pPage, Annotation pCurrent) => Step (pPage, pCurrent, false);
+
+		/// <summary>The previous annotation that can take focus before pCurrent, in page order from pPage back (from the end
+		/// of pPage when pCurrent is null); null when there is none.</summary>
+		public Annotation PrevFocused (Page pPage, Annotation pCurrent) => Step (pPage, pCurrent, true);
+
+		Annotation Step (Page pPage, Annotation pCurrent, bool pBack)
+		{
+			if (pPage == null || pPage.Index < 0)
+				return null;
+			List<Page> pages = m_oDocument.Pages.Skip (pPage.Index).ToList ();
+			if (pBack)
+				pages = m_oDocument.Pages.Take (pPage.Index + 1).Reverse ().ToList ();
+			bool passed = pCurrent == null;
+			foreach (Page page in pages) {
+				IEnumerable<Annotation> annots = pBack ? page.Annotations.Reverse () : page.Annotations;
+				foreach (Annotation a in annots) {
+					if (!passed) {
+						passed = a == pCurrent;
+						continue;
+					}
+					if (a.CanFocus)
+						return a;
+				}
+			}
+			return null;
+		}
+	}
+}
+
+namespace Mirilix.PDF.Annotations
+{
+	public partial class PageAnnotations
+	{
+		/// <summary>The annotation after pAnnotation (the first when pAnnotation is null); null after the last or when it is not on the page.</summary>
+		public Annotation Next (Annotation pAnnotation)
+		{
+			int i = pAnnotation == null ? -1 : m_oItems.IndexOf (pAnnotation);
+			if (pAnnotation != null && i < 0)
+				return null;
+			return i + 1 < m_oItems.Count ? m_oItems [i + 1] : null;
+		}
+
+		/// <summary>The annotation before pAnnotation (the last when pAnnotation is null); null before the first.</summary>
+		public Annotation Previous (Annotation pAnnotation)
+		{
+			int i = pAnnotation == null ? m_oItems.Count : m_oItems.IndexOf (pAnnotation);
+			return i > 0 ? m_oItems [i - 1] : null;
+		}
+	}
+}
