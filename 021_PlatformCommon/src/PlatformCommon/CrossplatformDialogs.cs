@@ -325,6 +325,11 @@ namespace PlatformCommon
         /// PageRange takes the top bit, 0x80. The values 0x20 and 0x40 are unused between it and
         /// CurrentView.
         /// </summary>
-        PageRange = 0x80
+        PageRange = 0x80,
+        // The short names the layer views use for the same ranges.
+        All = AllPages,
+        Current = CurrentPage,
+        Selected = SelectedPages,
+        CustomList = Custom
     }
 }

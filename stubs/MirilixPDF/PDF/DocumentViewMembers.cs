@@ -72,3 +72,13 @@ namespace Mirilix.PDF.Annotations
 		}
 	}
 }
+
+namespace Mirilix.PDF
+{
+	public partial class Page
+	{
+		/// <summary>Builds the page's cached image at a scale; the stand-in renders nothing, so there is nothing to build and it
+		/// is done at once (the page still has no cached image).</summary>
+		public bool BuildCachedImage (float pScale, PageCachedImageType pType) => true;
+	}
+}
