@@ -2,17 +2,14 @@ using System;
 using AppKit;
 using Mirilix.Core.Application;
 using Mirilix.Core.PDF;
-using MacCommon.Services;
 using Mac.Common.Application;
 using Mac.Common.Windows.View;
 using Mirilix.Apple.PDF;
-using Mac.Common.Settings;
 using System.Linq;
 using System.Collections.Generic;
 using Mac.Common.Window;
 using MacUIControls;
 using Mac.Common.Dock;
-using Mac.PDF;
 
 namespace Mac.Common
 {

@@ -26,16 +26,9 @@ using static Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;
 using Mirilix.Core.Framework;
 using Mac.Common.Windows.View;
-using Mac.Common.View.Input;
-using Mac.Common.Interface;
 using PlatformCommon.ToolChest;
-using PlatformCommon.InputManagers.InputManagerEventArgs;
-using PlatformCommon.InputManagers;
-using PlatformCommon.InputManagers.AnnotationManager;
 using Mirilix.PDF.Dependencies;
-using PlatformCommon.ViewPage;
 using System.Timers;
-using PlatformCommon.Interface;
 
 namespace Mac.Common
 {

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.DIContainer;
 using ValviDor.Model.Core;
-using ValviDor.Model.Core.Enums;
 using ValviDor.Model.Core.Interfaces;
-using ValviDor.Model.Core.Models;
-using ValviDor.Model.Core.StateProvider;
 using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.Models;
-using ValviDor.Model.PDF.Core.StateProvider;
-using ValviDor.ViewModel.Core.Markup.MarkupList;
 using PlatformCommon.Input.Snapshot;
 using Mirilix.Framework;
 using SelleTro.Bundle;
@@ -52,8 +47,6 @@ using Mirilix.PDF.Actions.Remote;
 using Mirilix.PDF.Fonts.TextData.SearchResult;
 using Mirilix.PDF.Forms;
 using Mirilix.PDF.Sequences;
-using ValviDor.Model.Core.Events;
-using ValviDor.ViewModel.Core.Areas.Input;
 using PlatformCommon;
 using PlatformCommon.ToolChest;
 using System.IO;
@@ -65,7 +58,6 @@ using PlatformCommon.Input.Measurement;
 using PlatformCommon.Support.Undo;
 using Mirilix.PDF.Annotations;
 using PlatformCommon.Support;
-using PlatformCommon.Scripting;
 using PlatformCommon.JavaScript;
 using Mirilix.PDF.Fonts.FontData;
 using Mirilix.PDF.PDFGraphics.Rendering;
@@ -181,7 +173,7 @@ namespace PlatformCommon
 
 		public ISyncingModel SyncingModel { get; set; }
 
-		public ToolChest ToolChest { get; set; }
+		public ToolChest.ToolChest ToolChest { get; set; }
 
 		public abstract StudioViewModel StudioViewModel { get; }
 		public abstract IInputManager InputManagerInterface { get; }
@@ -1171,7 +1163,7 @@ namespace PlatformCommon
 			IAddAnnotation annotationInteraction = InputManagerInterface.CurrentInteraction as IAddAnnotation;
 			if (annotationInteraction != null)
 			{
-				ToolChest oToolChest = ToolChest;
+				ToolChest.ToolChest oToolChest = ToolChest;
 				if (oToolChest.IsPropertiesMode)
 				{
 					ToolChestItem item = oToolChest.ActiveItem;
@@ -1629,7 +1621,7 @@ namespace PlatformCommon
 				pGraphics.PushGS (GSCloneEnum.All);
 				
 				pGraphics.ClipPathIntersect(path);
-				FontItem.AFontItem font = PDFFactory.Worker.GetFontCache().Helvetica;
+				Mirilix.PDF.Fonts.Cache.FontItem.AFontItem font = PDFFactory.Worker.GetFontCache().Helvetica;
 				AFont afont = font.Font;
 				int fontSize = 12;
 

@@ -17,18 +17,14 @@ using Mirilix.Framework.Util;
 using PlatformCommon;
 using Mirilix.Core.Application;
 using EventsCore = Mirilix.Core.Application.EventsCore;
-using Mac.Common.ToolStrip.Features;
 using Mirilix.Core.Application.EventsCore;
 using Mac.Common.User;
 using Mirilix.Foundation.Core.DockTabs;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Framework.Support.Annotations;
-using Mirilix.Framework.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.Framework;
-using Mac.Common.Docks.Toolsets;
-using Mirilix.Framework.Render;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 
 namespace Mac.Common.Docks.Thumbnails

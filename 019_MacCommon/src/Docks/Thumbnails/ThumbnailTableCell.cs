@@ -24,12 +24,9 @@ using Mirilix.PDF.Util;
 using SelleTro.Framework;
 
 using Mac.Common.Application;
-using Mac.Common.Utilities;
 
 using MacUIControls;
 using PlatformCommon;
-using PlatformCommon.Mac;
-using PlatformCommon.MacOS;
 
 namespace Mac.Common.Docks.Thumbnails
 {

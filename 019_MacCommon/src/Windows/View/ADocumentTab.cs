@@ -4,7 +4,6 @@ using Foundation;
 using CoreGraphics;
 using Mirilix.Framework;
 using Mirilix.Framework.Util;
-using Mirilix.Core.Registration;
 using Registration = ValviDor.Model.Core.Registration;
 using SelleTro.Framework;
 

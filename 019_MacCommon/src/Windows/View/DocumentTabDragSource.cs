@@ -9,13 +9,8 @@ using Mac.Common.Application;
 using Mac.Common.Controls;
 using Mirilix.Core;
 using Mirilix.Core.Framework;
-using Mirilix.Framework.Reactor;
-using Mirilix.Studio.API.Models;
 using CoreAnimation;
 using ValviDor.ViewModel.Core;
-using Mirilix.Studio.API.Model.ViewModels;
-using Mirilix.Studio.Client.Models;
-using Mac.Common.Services;
 
 using RectangleF = CoreGraphics.CGRect;
 using PointF = System.Drawing.PointF;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Framework;
-using Mirilix.Framework.DocumentTranscoding;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
@@ -17,19 +16,12 @@ using Mirilix.Core.Application;
 using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Foundation.Core;
-using Mirilix.Framework.Template.Application;
-using Mirilix.Framework.Template.MenuTab;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Studio.Client.SDK;
-using Mac.Common.Registration;
 using MacUIControls;
 using PlatformCommon;
 using static PlatformCommon.DocumentContext;
-using PlatformCommon.Document.Source;
-using PlatformCommon.Document.Type;
-using PlatformCommon.Template;
-using PlatformCommon.Template.MenuTab;
 
 namespace Mac.Common.Windows.View
 {

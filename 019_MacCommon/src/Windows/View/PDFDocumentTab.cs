@@ -5,7 +5,6 @@ using PlatformCommon;
 using Foundation;
 using System.IO;
 using Mirilix.Framework;
-using Mirilix.Framework.ViewsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Application.EventsCore;
 using Mirilix.PDF.Dependencies;
@@ -17,9 +16,7 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.Dependencies;
 using MacUIControls;
 using Mac.Common.Application;
-using Mac.Common.InternalServices.Base;
 using Mac.Common.Dock.Properties;
-using Mac.Common.Dock.Base;
 using Mac.Common.Util;
 
 namespace Mac.Common.Windows.View

@@ -1,5 +1,4 @@
 using Mac.Common.Application;
-using Mac.Common.Windows.Controller;
 using Mac.Common.Windows.View;
 using static Mirilix.Framework.Redline;
 using AppKit;

@@ -534,7 +534,9 @@ namespace PlatformCommon.ToolChest
         public enum ToolChestItemDisplayMode
         {
             Drawing,
-            Properties
+            Properties,
+            // A properties item sets a tool (an interaction) going.
+            Tool = Properties
         }
 
         public ToolChestSequence Sequence
