@@ -72,6 +72,7 @@ namespace Mirilix.PDF
 				m_bDirty = value;
 				if (value)
 					Documents?.RaiseDocDirty (this);
+				OnDocDirtyUpdate?.Invoke (this, value, false);
 			}
 		}
 

@@ -15,6 +15,16 @@ namespace Mirilix.PDF
 
 		/// <summary>Loads an unloaded document again; the stand-in keeps its pages while unloaded.</summary>
 		public void Reload () => Unloaded = false;
+
+		/// <summary>Raised when this document becomes dirty (after its documents' OnDocDirty).</summary>
+		public event HandlerDocument OnDocDirty;
+		/// <summary>Raised when this document's dirty flag changes: the document, the new flag, and whether views must refresh.</summary>
+		public event System.Action<Document, bool, bool> OnDocDirtyUpdate;
+		/// <summary>Raised when this document has been saved (after its documents' OnDocSaved).</summary>
+		public event HandlerDocument OnDocSaved;
+
+		internal void RaiseOwnDocDirty () => OnDocDirty?.Invoke (this);
+		internal void RaiseOwnDocSaved () => OnDocSaved?.Invoke (this);
 	}
 
 	public partial class DocumentAnnotations
@@ -80,5 +90,33 @@ namespace Mirilix.PDF
 		/// <summary>Builds the page's cached image at a scale; the stand-in renders nothing, so there is nothing to build and it
 		/// is done at once (the page still has no cached image).</summary>
 		public bool BuildCachedImage (float pScale, PageCachedImageType pType) => true;
+	}
+}
+
+namespace Mirilix.PDF
+{
+	using Mirilix.Core.Graphics;
+	using Mirilix.PDF.PDFGraphics.Rendering;
+
+	public partial class Page
+	{
+		// The views' shorter forms: the low resolution image, drawn exactly.
+		public bool HasCachedImage () => HasCachedImage (PageCachedImageType.Low);
+		public bool DrawCachedImage (APDFGraphics pGraphics, BBPointF pLocation, float pScale, float pBaseScale)
+			=> DrawCachedImage (pGraphics, pLocation, pScale, pBaseScale, true, PageCachedImageType.Low);
+
+		// Drawing draws nothing; it reports success.
+		public bool Draw (APDFGraphics pGraphics, BBRectangleF pRect, int pProgressID, float pScale, float pBaseScale, bool pDrawAnnotations, bool pDim) { Drawn = true; return true; }
+	}
+}
+
+namespace Mirilix.PDF.PDFGraphics.Rendering
+{
+	using Mirilix.Core.Graphics;
+
+	public partial class APDFGraphics
+	{
+		/// <summary>Fills the rectangle with the fill colour (nothing is drawn).</summary>
+		public void FillRectangle (float x, float y, float pWidth, float pHeight) => FillRectangle (new BBRectangleF (x, y, pWidth, pHeight));
 	}
 }

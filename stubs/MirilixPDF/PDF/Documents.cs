@@ -143,8 +143,8 @@ namespace Mirilix.PDF
 		}
 
 		internal void RaiseDocSave (Document d) => OnDocSave?.Invoke (d);
-		internal void RaiseDocSaved (Document d) => OnDocSaved?.Invoke (d);
-		internal void RaiseDocDirty (Document d) => OnDocDirty?.Invoke (d);
+		internal void RaiseDocSaved (Document d) { OnDocSaved?.Invoke (d); d.RaiseOwnDocSaved (); }
+		internal void RaiseDocDirty (Document d) { OnDocDirty?.Invoke (d); d.RaiseOwnDocDirty (); }
 		internal void RaiseDocError (Document d, string s) => OnDocError?.Invoke (d, s);
 		internal void RaisePageRotate (Page p) => OnPageRotate?.Invoke (p);
 		internal void RaiseAnnotationBeforeUpdate (Annotation a) => OnAnnotationBeforeUpdate?.Invoke (a);

@@ -44,6 +44,8 @@ namespace AppKit
 		}
 
 		public virtual CGRect DocumentVisibleRect => m_contentView?.DocumentVisibleRect () ?? CGRect.Empty;
+		/// <summary>The cursor shown over the document view.</summary>
+		public virtual NSCursor DocumentCursor { get; set; }
 		public virtual CGSize ContentSize => new CGSize (Frame.Width, Frame.Height);
 
 		public virtual NSScroller VerticalScroller {

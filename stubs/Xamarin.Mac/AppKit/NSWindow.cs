@@ -294,5 +294,16 @@ namespace AppKit
 
 		/// <summary>No event loop here takes posted events, so they are dropped.</summary>
 		public virtual void PostEvent (NSEvent theEvent, bool atStart) { }
+
+		// Dragging destination: the pasteboard types the window accepts.
+		readonly List<string> m_draggedTypes = new List<string> ();
+		public virtual void RegisterForDraggedTypes (string[] newTypes)
+		{
+			if (newTypes == null)
+				return;
+			foreach (string t in newTypes)
+				if (!m_draggedTypes.Contains (t))
+					m_draggedTypes.Add (t);
+		}
 	}
 }

@@ -22,6 +22,7 @@ using Mirilix.Studio.Client.SDK;
 using MacUIControls;
 using PlatformCommon;
 using static PlatformCommon.DocumentContext;
+using PagePosition = PlatformCommon.DocumentContext.PagePosition;
 
 namespace Mac.Common.Windows.View
 {
@@ -482,7 +483,7 @@ namespace Mac.Common.Windows.View
                 }
                 if (!duplicate)
                 {
-                    activeView.AddDocumentTabLight(pdfDocumentTab);
+                    activeView.AddDocumentTabLight(pdfDocumentTab, false);
                     // If the closing pane's active tab survives the move, it stays the active tab
                     // after the merge.
                     if (pdfDocumentTab == existingTabToActiveOnUnsplit)
@@ -1054,7 +1055,7 @@ namespace Mac.Common.Windows.View
 			{
                 // Removed without raising events or deactivating the document, so the move is not
                 // seen as a close.
-                pTab.ViewManager.RemoveDocumentTab(pTab, dispose: true, raiseEvent: false, deactivateDocument: false);
+                pTab.ViewManager.RemoveDocumentTab(pTab, pAllowActivation: false, pCleanup: false, pUnsplit: false);
                 pDestinationViewManager.InsertDocumentTab(pNewIndex, pTab);
 
                 // A source pane left empty by the drag is removed, and its detached window closed

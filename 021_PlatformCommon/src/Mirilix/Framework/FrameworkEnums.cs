@@ -97,7 +97,12 @@ namespace Mirilix.Framework
         Draw,
         Load,
         Save,
-        Snapshot
+        Snapshot,
+        // The states a document tab's progress bar shows.
+        Determinate,
+        Indeterminate,
+        IndeterminateError,
+        Success
     }
 
     public enum TabTruncation

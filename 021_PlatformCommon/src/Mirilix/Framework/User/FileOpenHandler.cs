@@ -8,7 +8,9 @@ namespace Mirilix.Framework.User
         Ok,
         CouldNotOpen,
         InvalidFile,
-        Error
+        Error,
+        // The name the window's drop handler checks for a file that opened.
+        Success = Ok
     }
 
     public interface IFileOpenHandler
