@@ -12,7 +12,9 @@ namespace Mirilix.Framework.User
         Success = Ok,
         CouldNotOpen,
         InvalidFile,
-        Error
+        Error,
+        // The name the window's drop handler checks for a file that opened.
+        Success = Ok
     }
 
     public interface IFileOpenHandler
