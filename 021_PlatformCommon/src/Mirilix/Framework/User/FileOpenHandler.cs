@@ -12,9 +12,7 @@ namespace Mirilix.Framework.User
         Success = Ok,
         CouldNotOpen,
         InvalidFile,
-        Error,
-        // The name the window's drop handler checks for a file that opened.
-        Success = Ok
+        Error
     }
 
     public interface IFileOpenHandler
