@@ -5,7 +5,6 @@ using Mirilix.Core.Utilities;
 using ElriLio.PDF.Adapter;
 using ElriLio.UIControls;
 using Mirilix.PDF.Fonts.Cache.FontItem;
-using ValviDor.ViewModel.HeaderFooter;
 using CoreGraphics;
 using Foundation;
 using Mac.Common.Controls;

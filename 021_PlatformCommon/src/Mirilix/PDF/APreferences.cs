@@ -68,6 +68,14 @@ namespace Mirilix.PDF
 		public int DefaultPageStyle { get => Get<int> (nameof (DefaultPageStyle)); set => Set (nameof (DefaultPageStyle), value); }
 		public float DefaultPageWidth { get => Get<float> (nameof (DefaultPageWidth)); set => Set (nameof (DefaultPageWidth), value); }
 		public string DefaultStateModel { get => Get<string> (nameof (DefaultStateModel)); set => Set (nameof (DefaultStateModel), value); }
+		public bool CombineDocumentsIncludeBookmarks { get => Get<bool> (nameof (CombineDocumentsIncludeBookmarks)); set => Set (nameof (CombineDocumentsIncludeBookmarks), value); }
+		public bool CombineDocumentsIncludeFileAttachments { get => Get<bool> (nameof (CombineDocumentsIncludeFileAttachments)); set => Set (nameof (CombineDocumentsIncludeFileAttachments), value); }
+		public bool CombineDocumentsMergeDocumentProperties { get => Get<bool> (nameof (CombineDocumentsMergeDocumentProperties)); set => Set (nameof (CombineDocumentsMergeDocumentProperties), value); }
+		public bool CombineDocumentsMergeLayers { get => Get<bool> (nameof (CombineDocumentsMergeLayers)); set => Set (nameof (CombineDocumentsMergeLayers), value); }
+		public bool CombineDocumentsUseFileNameInPageLabel { get => Get<bool> (nameof (CombineDocumentsUseFileNameInPageLabel)); set => Set (nameof (CombineDocumentsUseFileNameInPageLabel), value); }
+		public bool CombineDocumentsIncludeBookmarks_Default { get => Get<bool> (nameof (CombineDocumentsIncludeBookmarks_Default)); set => Set (nameof (CombineDocumentsIncludeBookmarks_Default), value); }
+		public bool CombineDocumentsIncludeFileAttachments_Default { get => Get<bool> (nameof (CombineDocumentsIncludeFileAttachments_Default)); set => Set (nameof (CombineDocumentsIncludeFileAttachments_Default), value); }
+		public bool CombineDocumentsMergeDocumentProperties_Default { get => Get<bool> (nameof (CombineDocumentsMergeDocumentProperties_Default)); set => Set (nameof (CombineDocumentsMergeDocumentProperties_Default), value); }
 		public int DocInsertPagesInsertRelativeTo { get => Get<int> (nameof (DocInsertPagesInsertRelativeTo)); set => Set (nameof (DocInsertPagesInsertRelativeTo), value); }
 		public int DocInsertPagesPlacement { get => Get<int> (nameof (DocInsertPagesPlacement)); set => Set (nameof (DocInsertPagesPlacement), value); }
 		public int DocInsertPagesPlacement_Default { get => Get<int> (nameof (DocInsertPagesPlacement_Default)); set => Set (nameof (DocInsertPagesPlacement_Default), value); }

@@ -385,6 +385,15 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 			bool.TryParse (e.GetAttribute ("Italic"), out var italic);
 			return new StandardFontItem (e.GetAttribute ("Family"), bold, italic);
 		}
+
+		public static AFontItem FromXML (Documents pDocuments, System.Xml.Linq.XElement pNode)
+		{
+			if (pNode == null)
+				return null;
+			bool.TryParse ((string) pNode.Attribute ("Bold"), out var bold);
+			bool.TryParse ((string) pNode.Attribute ("Italic"), out var italic);
+			return new StandardFontItem ((string) pNode.Attribute ("Family") ?? string.Empty, bold, italic);
+		}
 	}
 
 	public partial class SystemFontItemCollection

@@ -1,0 +1,80 @@
+using Mirilix.Core.Application.ViewModel;
+using Mirilix.Core.Graphics;
+using Mirilix.Tabs.Properties;
+
+namespace PlatformCommon.HeaderFooter
+{
+    /// <summary>
+    /// The font of the headers and footers as the font row shows it: the family (an index into
+    /// FontList), the size (an index into FontSizes), colour and bold, italic and underline.
+    /// Each change is raised under the property's name.
+    /// </summary>
+    public class FontChooserViewModel : BaseViewModel
+    {
+        /// <summary>
+        /// Point sizes offered for header and footer text.
+        /// </summary>
+        private static readonly string[] FONT_SIZES = { "6", "7", "8", "9", "10", "11", "12", "14", "16", "18", "20", "24", "28", "32", "36", "48", "72" };
+
+        private int _currentFontIndex;
+        private int _currentFontSizeIndex;
+        private BBColor _color;
+        private bool _isBold;
+        private bool _isItalic;
+        private bool _isUnderline;
+
+        public FontChooserViewModel(IDropDownList pFontList, IHeaderFooterManager pManager)
+        {
+            FontList = pFontList;
+            Manager = pManager;
+        }
+
+        public IDropDownList FontList { get; private set; }
+
+        /// <summary>
+        /// Looks up the faces a family offers.
+        /// </summary>
+        public IHeaderFooterManager Manager { get; private set; }
+
+        public string[] FontSizes
+        {
+            get { return FONT_SIZES; }
+        }
+
+        public int CurrentFontIndex
+        {
+            get { return _currentFontIndex; }
+            set { _currentFontIndex = value; NotifyPropertyChanged("CurrentFontIndex"); }
+        }
+
+        public int CurrentFontSizeIndex
+        {
+            get { return _currentFontSizeIndex; }
+            set { _currentFontSizeIndex = value; NotifyPropertyChanged("CurrentFontSizeIndex"); }
+        }
+
+        public BBColor Color
+        {
+            get { return _color; }
+            set { _color = value; NotifyPropertyChanged("Color"); }
+        }
+
+        public bool IsBold
+        {
+            get { return _isBold; }
+            set { _isBold = value; NotifyPropertyChanged("IsBold"); }
+        }
+
+        public bool IsItalic
+        {
+            get { return _isItalic; }
+            set { _isItalic = value; NotifyPropertyChanged("IsItalic"); }
+        }
+
+        public bool IsUnderline
+        {
+            get { return _isUnderline; }
+            set { _isUnderline = value; NotifyPropertyChanged("IsUnderline"); }
+        }
+    }
+}
