@@ -8,6 +8,6 @@ namespace Mirilix.Core.Framework
 	/// </summary>
 	public interface IAsyncCommand : ICommand
 	{
-		Task ExecuteAsync( object pObject );
+		Task ExecuteAsync( object pObject = null );
 	}
 }

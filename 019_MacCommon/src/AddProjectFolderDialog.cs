@@ -6,9 +6,7 @@ using Mirilix.Apple.Resources;
 using SelleTro;
 using Foundation;
 using System.Reactive.Disposables;
-using Mirilix.Studio.Client.SDK.Logging;
 using Mirilix.Core.Application;
-using Mirilix.Ark;
 using Mirilix.Core.Application.ViewModels;
 
 namespace Mac.Common

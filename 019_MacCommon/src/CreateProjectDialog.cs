@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using Mirilix.Apple.Resources;
 
-using Mirilix.Studio.Client.SDK.Constants;
 
 namespace Mac.Common
 {

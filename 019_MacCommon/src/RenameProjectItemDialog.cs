@@ -1,12 +1,7 @@
-using ModelCore=Studio.SDK.ModelCore;
-using testutil;
 using AppKit;
 using Mirilix.Apple.Resources;
-using Mirilix.Studio.ViewModelCore.Project;
 using Foundation;
-using SDK;
 using CoreGraphics;
-using mac;
 
 namespace Mac.Common
 {

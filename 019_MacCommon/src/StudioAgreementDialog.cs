@@ -22,7 +22,7 @@ namespace Mac.Common
         {
             Close();
 
-            (ViewModel.AcceptedCommand as Mirilix.Core.Application.AsyncCommand).Execute(_agreementCallback);
+            (ViewModel.AcceptedCommand as Mirilix.Core.Framework.ViewModels.AsyncCommand).Execute(_agreementCallback);
         }
 
         [Export("Decline")]

@@ -1,4 +1,5 @@
 using Mirilix.Core.Application.ViewModel;
+using Mirilix.Studio.Client.SDK;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -16,6 +17,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         public StudioSessionViewModel SessionViewModel { get; private set; }
+
+        /// <summary>
+        /// The open project; null while no project is open.
+        /// </summary>
+        public StudioProjectViewModel ProjectViewModel { get; set; }
+
+        /// <summary>
+        /// The signed-in user; null while signed out.
+        /// </summary>
+        public StudioUser StudioUser { get; set; }
 
         /// <summary>
         /// The host name of the server in use; links to another host offer to switch to it.

@@ -1,0 +1,12 @@
+namespace Mirilix.Studio.Client.SDK.Projects
+{
+    /// <summary>
+    /// A file of a Studio project.
+    /// </summary>
+    public interface IStudioProjectFile
+    {
+        string Name { get; }
+
+        ProjectFileInfo Info { get; }
+    }
+}

@@ -1,0 +1,20 @@
+using Mirilix.Core.Application.ViewModels.Studio;
+
+namespace Mirilix.Studio.Client.SDK.Projects
+{
+    /// <summary>
+    /// A file of a project's file tree, with the project view model whose commands act on it.
+    /// </summary>
+    public class ProjectFileNode : ProjectFileTreeViewItem
+    {
+        public ProjectFileNode(ProjectFolderNode pParent, IStudioProjectFile pProjectFile, StudioProjectViewModel pProjectViewModel) : base(pParent)
+        {
+            ProjectFile = pProjectFile;
+            ProjectViewModel = pProjectViewModel;
+        }
+
+        public IStudioProjectFile ProjectFile { get; private set; }
+
+        public StudioProjectViewModel ProjectViewModel { get; private set; }
+    }
+}

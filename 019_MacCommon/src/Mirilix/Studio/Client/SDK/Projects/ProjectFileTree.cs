@@ -1,0 +1,46 @@
+namespace Mirilix.Studio.Client.SDK.Projects
+{
+    /// <summary>
+    /// The folders and files of an open project, from its root folder down.
+    /// </summary>
+    public class ProjectFileTree
+    {
+        public ProjectFileTree(ProjectFolderNode pRootNode)
+        {
+            RootNode = pRootNode;
+        }
+
+        public ProjectFolderNode RootNode { get; private set; }
+
+        /// <summary>
+        /// The node of the file with the given id under the folder, searched depth first; null
+        /// when no file under it has that id.
+        /// </summary>
+        public ProjectFileNode GetFileNodeForId(string pId, ProjectFolderNode pFolder)
+        {
+            if (pFolder == null)
+            {
+                return null;
+            }
+            foreach (var child in pFolder.Children)
+            {
+                var fileNode = child as ProjectFileNode;
+                if (fileNode != null)
+                {
+                    var info = fileNode.ProjectFile != null ? fileNode.ProjectFile.Info : null;
+                    if (info != null && info.Id != null && info.Id.Value == pId)
+                    {
+                        return fileNode;
+                    }
+                    continue;
+                }
+                var found = GetFileNodeForId(pId, child as ProjectFolderNode);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}
