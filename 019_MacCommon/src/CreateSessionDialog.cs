@@ -11,7 +11,6 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Foundation;
 using MacUIControls;
 using ObjCRuntime;
-using Xamarin.Controls;
 
 namespace Mac.Common
 {

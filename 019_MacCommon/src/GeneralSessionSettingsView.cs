@@ -8,7 +8,6 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Utilities;
 
-using Mirilix.Cocoa.Utilities;
 
 using MacUIControls;
 

@@ -5,7 +5,6 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Application.API.Studio.Models;
 using Foundation;
 using MacUIControls;
-using Xamarin.Controls;
 
 namespace Mac.Common
 {

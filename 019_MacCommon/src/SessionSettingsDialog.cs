@@ -4,6 +4,7 @@ using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.ViewModels.Studio;
+using MacUIControls;
 using Foundation;
 using ObjCRuntime;
 using Mirilix.Studio.API.Model;
