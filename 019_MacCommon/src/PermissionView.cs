@@ -11,7 +11,6 @@ using System.Text;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Util;
 using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
-using Mirilix.Studio.API.Clients;
 using Mirilix.Studio.API.Model;
 
 namespace Mac.Common

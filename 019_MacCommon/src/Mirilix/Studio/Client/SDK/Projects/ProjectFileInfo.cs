@@ -6,7 +6,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
     /// </summary>
     public class ProjectFileInfo
     {
-        public StudioItemId Id { get; set; }
+        public int? Id { get; set; }
 
         public string Path { get; set; }
 

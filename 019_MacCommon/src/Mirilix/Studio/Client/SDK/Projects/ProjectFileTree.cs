@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// The node of the file with the given id under the folder, searched depth first; null
         /// when no file under it has that id.
         /// </summary>
-        public ProjectFileNode GetFileNodeForId(string pId, ProjectFolderNode pFolder)
+        public ProjectFileNode GetFileNodeForId(int pId, ProjectFolderNode pFolder)
         {
             if (pFolder == null)
             {
@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
                 if (fileNode != null)
                 {
                     var info = fileNode.ProjectFile != null ? fileNode.ProjectFile.Info : null;
-                    if (info != null && info.Id != null && info.Id.Value == pId)
+                    if (info != null && info.Id == pId)
                     {
                         return fileNode;
                     }

@@ -10,6 +10,12 @@ namespace Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges
         Markup,
         MarkupAlert,
         Print,
-        SaveAs
+        SaveAs,
+        AddToSession,
+        AnnotateAndModify,
+        ControlAnnotations,
+        ControlAnnotationsLimited,
+        PrintDocument,
+        SaveDocumentToDesk
     }
 }
