@@ -14,8 +14,6 @@ using Mirilix.Core.Application.ViewModels;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities;
-using ElriLio.Controls;
-using UseCases;
 using MacUIControls;
 
 namespace Mac.Common

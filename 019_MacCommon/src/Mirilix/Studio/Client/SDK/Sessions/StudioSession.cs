@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Mirilix.Studio.Client.SDK.Sessions
+{
+    /// <summary>
+    /// A session the user is in: its documents and the user's id in it.
+    /// </summary>
+    public class StudioSession
+    {
+        public StudioSession(int pUserID)
+        {
+            UserID = pUserID;
+            Documents = new List<StudioSessionDocument>();
+        }
+
+        public int UserID { get; private set; }
+
+        public List<StudioSessionDocument> Documents { get; private set; }
+    }
+}
