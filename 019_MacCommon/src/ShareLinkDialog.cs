@@ -386,7 +386,7 @@ namespace Mac.Common
         {
             // The pop-up's items are the view model's available options in the order they come,
             // shown as their mapped titles.
-            var popUpButtonLabelView = new PopUpButtonLabelView(pTitle, pEventHandler, pFactory, newTitleBackgroundWidth: 190) { Alignment = NSTextAlignment.Right, TranslatesAutoresizingMaskIntoConstraints = false };
+            var popUpButtonLabelView = new PopUpButtonLabelView(pTitle, pEventHandler, pFactory, pPopupButtonWidth: 190) { Alignment = NSTextAlignment.Right, TranslatesAutoresizingMaskIntoConstraints = false };
 
             foreach (ShareLinkViewModel.ShareFileOptionsEnum shareFileDuration in ViewModel.AvailableShareFileOptions)
             {

@@ -8,5 +8,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
         string Name { get; }
 
         ProjectFileInfo Info { get; }
+
+        /// <summary>
+        /// The local working copy's path; null while the file has none.
+        /// </summary>
+        string GetWorkingCopyPath();
     }
 }

@@ -8,6 +8,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
     {
         public int? Id { get; set; }
 
+        public string Name { get; set; }
+
         public string Path { get; set; }
 
         public string LockOwner { get; set; }

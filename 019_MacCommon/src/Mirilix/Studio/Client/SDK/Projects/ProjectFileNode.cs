@@ -16,5 +16,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
         public IStudioProjectFile ProjectFile { get; private set; }
 
         public StudioProjectViewModel ProjectViewModel { get; private set; }
+
+        public string WorkingCopyPath
+        {
+            get { return ProjectFile != null ? ProjectFile.GetWorkingCopyPath() : null; }
+        }
     }
 }
