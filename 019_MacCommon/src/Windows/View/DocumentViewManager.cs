@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Framework;
-using Mirilix.Framework.DocumentTranscoding;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
@@ -17,19 +16,13 @@ using Mirilix.Core.Application;
 using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Foundation.Core;
-using Mirilix.Framework.Template.Application;
-using Mirilix.Framework.Template.MenuTab;
 using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Studio.Client.SDK;
-using Mac.Common.Registration;
 using MacUIControls;
 using PlatformCommon;
 using static PlatformCommon.DocumentContext;
-using PlatformCommon.Document.Source;
-using PlatformCommon.Document.Type;
-using PlatformCommon.Template;
-using PlatformCommon.Template.MenuTab;
+using PagePosition = PlatformCommon.DocumentContext.PagePosition;
 
 namespace Mac.Common.Windows.View
 {
@@ -490,7 +483,7 @@ namespace Mac.Common.Windows.View
                 }
                 if (!duplicate)
                 {
-                    activeView.AddDocumentTabLight(pdfDocumentTab);
+                    activeView.AddDocumentTabLight(pdfDocumentTab, false);
                     // If the closing pane's active tab survives the move, it stays the active tab
                     // after the merge.
                     if (pdfDocumentTab == existingTabToActiveOnUnsplit)
@@ -1062,7 +1055,7 @@ namespace Mac.Common.Windows.View
 			{
                 // Removed without raising events or deactivating the document, so the move is not
                 // seen as a close.
-                pTab.ViewManager.RemoveDocumentTab(pTab, dispose: true, raiseEvent: false, deactivateDocument: false);
+                pTab.ViewManager.RemoveDocumentTab(pTab, pAllowActivation: false, pCleanup: false, pUnsplit: false);
                 pDestinationViewManager.InsertDocumentTab(pNewIndex, pTab);
 
                 // A source pane left empty by the drag is removed, and its detached window closed
