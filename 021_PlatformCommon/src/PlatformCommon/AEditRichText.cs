@@ -15,7 +15,6 @@ using Mirilix.Framework.Util;
 using Mirilix.Apple.PDF;
 using System.Drawing;
 using Mirilix.PDF.PDFGraphics.Fonts;
-using BBPlatform;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF.Defaults;
 using Mirilix.PDF.Util;

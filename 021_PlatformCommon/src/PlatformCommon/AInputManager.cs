@@ -12,9 +12,6 @@ using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Views.Dialogs;
-using Mirilix.Framework.Views.Dockable;
-using Mirilix.Framework.Views.Menu;
 using Mirilix.PDF;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
@@ -32,7 +29,6 @@ using Mirilix.PDF.PDFGraphics.Util;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
 using PlatformCommon.Input;
-using PlatformCommon.Input.Clipboard;
 using PlatformCommon.Input.Snapshot;
 
 namespace PlatformCommon

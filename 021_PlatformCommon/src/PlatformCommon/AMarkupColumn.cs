@@ -7,7 +7,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Tooltip;
 using Mirilix.Apple.PDF;
 using Redline = Mirilix.Framework.Redline;
 

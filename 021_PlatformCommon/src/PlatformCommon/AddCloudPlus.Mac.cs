@@ -12,10 +12,7 @@ using Foundation;
 using qy = Mirilix.Apple.Resources.Resources;
 using Nui = AppKit;
 
-using Mirilix.Services;
 using Mirilix.Framework.View.Input;
-using Mirilix.PlatformCommon.Assets;
-using Mirilix.PlatformCommon.Files;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Util;

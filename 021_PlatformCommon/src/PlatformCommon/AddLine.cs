@@ -12,7 +12,6 @@ using Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Annotations.Properties;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Fonts.RichText;
-using Mirilix.PDF.Data;
 using Mirilix.Apple.PDF;
 
 namespace PlatformCommon

@@ -7,9 +7,6 @@ using Mirilix.Framework.Views;
 using Mirilix.Core.Framework.DocumentView;
 using static Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;
-using Mirilix.Core.Application.Tools;
-using Mirilix.Core.StringTables;
-using Mirilix.Framework.Controls;
 using Mirilix.PDF.Security;
 using Mirilix.Core.Application;
 #endregion // Using Directives

@@ -9,7 +9,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core;
-using ValviDor.Model.Core.Actions;
 using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon

@@ -1,13 +1,11 @@
 using System;
 using Mirilix.PDF.Outlines;
 using Foundation;
-using Mirilix.Common.PDF.Enums;
 using System.Collections.Generic;
 using Mirilix.Core.Framework;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Graphics;
 using ValviDor.ViewModel.Core;
-using ValviDor.ViewModel.Core.Foundation;
 using Mirilix.Core.Utilities;
 using SelleTro.Framework;
 using Mirilix.PDF.Actions;

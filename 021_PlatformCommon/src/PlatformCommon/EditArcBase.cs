@@ -9,7 +9,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Core.Framework;
 using BBRectangle = Mirilix.Core.Graphics.BBRectangle;
 using Mirilix.Framework.Views;
-using ValviDor.Model.Core.Applications;
 
 namespace PlatformCommon
 {

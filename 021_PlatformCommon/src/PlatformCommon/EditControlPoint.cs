@@ -1,15 +1,10 @@
 using System.Collections.Generic;
-using Mirilix.Common.PDF;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
-using Mirilix.Core.Application.Xamarin;
 using Mirilix.Core.Graphics.Xamarin;
-using ValviDor.Model.Core.Accessors;
-using ValviDor.Model.Core.Tools;
-using ValviDor.Model.Core.InputManagers.ControlPointInfo;
 
 namespace PlatformCommon
 {

@@ -13,7 +13,6 @@ using Mirilix.PDF.JavaScript;
 using Mirilix.PDF.Forms;
 using Mirilix.PDF.Security;
 using Mirilix.PDF.Util;
-using Mirilix.ViewModels;
 
 namespace PlatformCommon
 {

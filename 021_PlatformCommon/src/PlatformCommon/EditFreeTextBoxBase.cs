@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Application;
-using Mirilix.Core.Application.Commands;
-using Mirilix.Core.Application.UnitsManager;
-using Mirilix.Core.Application.Views;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Input;
-using Mirilix.Core.Logging;
 using Mirilix.Core.PDF.Annotations;
 using Mirilix.DIContainer;
 using Mirilix.Framework.Views;
@@ -20,10 +15,7 @@ using Mirilix.PDF.Contract.Revision;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.DocumentView;
 using Mirilix.PDF.Util;
-using PlatformCommon.EditShapeBase;
 using Mirilix.PDF.PDFGraphics.Rendering;
-using Mirilix.Apple.PDF.Graphic.Parser;
-using Mirilix.Apple.PDF.Utils.ControlPoints;
 using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon

@@ -1,13 +1,7 @@
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.ObservedObject;
 using Mirilix.Framework;
-using Mirilix.Framework.Debug;
-using Mirilix.Framework.Models;
 using static Mirilix.Framework.Redline;
-using Mirilix.Framework.Services;
-using Mirilix.Framework.Services.Diagnostics;
-using Mirilix.Framework.Services.Shortcuts;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
@@ -15,7 +9,6 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Fonts.RichText.Renderers;
 using Mirilix.PDF.Util;
-using Mirilix.ViewModels;
 
 namespace PlatformCommon
 {

@@ -6,7 +6,6 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Fonts.RichText.Renderers;
 using Mirilix.PDF.Util;
-using Mirilix.ViewModels;
 
 namespace PlatformCommon
 {

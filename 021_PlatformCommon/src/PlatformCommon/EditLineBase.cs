@@ -1,9 +1,6 @@
 using Mirilix.Apple.PDF;
-using Mirilix.Apple.PDF.Model;
-using Mirilix.Apple.UI.Util;
 using Mirilix.Core.Graphics;
 using Mirilix.DIContainer;
-using Mirilix.Framework.Text;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;

@@ -3,9 +3,7 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Editing;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
-using Mirilix.Core.Application.Xamarin;
 using Mirilix.Core.Framework.DocumentView;
-using ValviDor.Model.Core.Accessors;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Graphics.Xamarin;
 

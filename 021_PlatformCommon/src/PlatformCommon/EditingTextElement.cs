@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.IOS.Common.MarkupMode;
-using Mirilix.IOS.Common.MarkupMode.AnnotationWrappers;
-using ElriLio.Common.MarkupMode;
 using Mirilix.PDF.Fonts.RichText.Paragraph;
 using Mirilix.PDF.Types;
 using Mirilix.PDF.Annotations;

@@ -17,7 +17,6 @@ namespace PlatformCommon
 	using Mirilix.PDF.Util;
 	using Mirilix.Framework;
 	using Mirilix.Framework.Doc.Interface;
-	using Mirilix.Framework.Doc.PDF;
 	using Mirilix.Framework.Util;
 	using Foundation;
 

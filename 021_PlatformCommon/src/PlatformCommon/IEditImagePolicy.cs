@@ -1,14 +1,8 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core;
-using Mirilix.Framework.Javascript;
 using Mirilix.Framework;
-using Mirilix.Framework.Forms;
-using Mirilix.Framework.Input;
-using Mirilix.Framework.Preferences;
-using Mirilix.Framework.Video;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.View;
-using Mirilix.Framework.Clipboard;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Measurement;
@@ -22,7 +16,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.User;
 using Mirilix.PDF.Views;
 using Platform.Common;
-using Mirilix.Apple.Framework.Forms;
 
 namespace PlatformCommon
 {

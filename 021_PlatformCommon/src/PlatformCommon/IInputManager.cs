@@ -1,8 +1,5 @@
 using System;
-using Mirilix.Framework.Video;
 using Mirilix.Framework;
-using Mirilix.Framework.Input;
-using Mirilix.Framework.Preferences;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework.Views;
-using Mirilix.Core.Foundation;
 using PlatformCommon;
 
 namespace PlatformCommon

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.PDF.Annotations;
-using Mirilix.Framework.Preferences;
 using Mirilix.Framework.Views;
 using Mirilix.Framework;
 using PlatformCommon;

@@ -2,7 +2,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework;
 using Mirilix.Framework.View;
-using Mirilix.Apple.Application;
 
 namespace PlatformCommon
 {

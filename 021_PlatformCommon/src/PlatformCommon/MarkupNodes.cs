@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.Types.PublicTypes;
-using Mirilix.Common.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.Framework;
 using Mirilix.Core.Utilities;

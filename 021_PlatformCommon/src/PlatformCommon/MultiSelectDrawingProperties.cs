@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AApplication;
 using ACoreApp = Mirilix.Core.Application;
 using ACoreGraphics = Mirilix.Core.Graphics;
 using Platform.Common.Dock.Properties;

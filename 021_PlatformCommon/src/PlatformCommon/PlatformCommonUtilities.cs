@@ -22,7 +22,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.PDF.Stamp;
 using Mirilix.Core.Framework;
-using Mirilix.Platform.Core;
 using Mirilix.Foundation.Core;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.PDF.Plugins;

@@ -3,15 +3,11 @@ using Mirilix.Core.Application;
 using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework;
-using Mirilix.Framework.CommandHandlers;
-using Mirilix.Framework.FormDesigner;
-using Mirilix.Framework.Measurements;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Misc;
 using PlatformCommon;
-using Mirilix.Core.DataCapture.Common.Interfaces;
 
 namespace PlatformCommon
 {

@@ -6,7 +6,6 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize;
-using Mirilix.Core.Application.Types;
 
 namespace PlatformCommon
 {

@@ -1,6 +1,5 @@
 using System;
 using Mirilix.PDF.Columns;
-using Mirilix.Framework.Markups;
 using Mirilix.Framework.Views;
 
 namespace PlatformCommon

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
-using ValviDor.Model.View.Core.Interaction;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Annotations;
 using Mirilix.Core.Framework.DocumentView;

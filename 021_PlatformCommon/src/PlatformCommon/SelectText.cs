@@ -1,8 +1,6 @@
 using Mirilix;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Framework.Content;
-using Mirilix.Framework.Web;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
@@ -14,7 +12,6 @@ using Mirilix.PDF.Fonts.TextData.TextCommand;
 using Mirilix.PDF.Markup;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Security;
-using ValviDor.Model.Core.Properties;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

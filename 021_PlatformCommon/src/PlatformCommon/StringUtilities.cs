@@ -1,5 +1,4 @@
 using System.Text;
-using Mirilix.Core.Application.Resource;
 
 namespace PlatformCommon
 {

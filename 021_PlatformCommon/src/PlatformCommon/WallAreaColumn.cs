@@ -1,6 +1,5 @@
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Markups;
-using Mirilix.PDF.Resources;
 using Mirilix.Apple.Resources;
 
 namespace PlatformCommon

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Mirilix.Core.Application.Lang;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Columns;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
-using Mirilix.Framework.Groups;
 using Mirilix.Framework.Views;
 using Mirilix.Framework.View;
 using Mirilix.PDF.Annotations;

@@ -4,7 +4,6 @@ using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.JavaScript;
 using Mirilix.DIContainer;
-using Mirilix.JavaScript;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Actions;
 

@@ -1,5 +1,3 @@
-using Mirilix.Framework.PDF;
-using Mirilix.Framework.Doc.Objects;
 using Mirilix.PDF.Settings;
 using VeldaTix;
 using Mirilix.Framework.Doc;

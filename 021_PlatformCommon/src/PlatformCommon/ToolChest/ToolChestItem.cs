@@ -14,7 +14,6 @@ using Mirilix.PDF.Annotations;
 using SelleTro.Logging;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Adapter.FormFunct;
-using Mirilix.Formats.MirilixPackage;
 using Mirilix.Framework.Util;
 
 namespace PlatformCommon.ToolChest

@@ -8,17 +8,14 @@ using SelleTro.Redline;
 using Mirilix.PDF;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Annotations;
-using Mirilix.Framework.Templates;
 using Mirilix.Framework.View.Input;
-using Mirilix.JavaScript;
 using Mirilix.Framework;
 using Mirilix.PDF.AnnotationUtil;
 
 using SelleTro.Logging;
 
-using PlatformCommon.Util;
 
-using ToolChest;
+using static PlatformCommon.ToolChest.ToolChest;
 
 
 namespace PlatformCommon.ToolChest

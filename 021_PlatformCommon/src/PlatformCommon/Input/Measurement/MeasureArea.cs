@@ -8,10 +8,8 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Utilities;
-using Mirilix.Framework.ViewModel;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Dependencies;
-using Mirilix.PDF.Dependencies.Text;
 using Mirilix.PDF.Fonts.RichText;
 using Mirilix.PDF.Fonts.TextGeneration;
 using Mirilix.PDF.Geometry;
@@ -21,7 +19,6 @@ using Mirilix.PDF.Measurement.Scale;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
 using Mirilix.Types.Core.Clipper;
-using Mirilix.JavaScript.Document;
 
 namespace PlatformCommon.Input.Measurement
 {

@@ -14,21 +14,15 @@ using Mirilix.PDF.Security;
 using Mirilix.PDF.Types;
 using Mirilix.PDF.Types.Graphics;
 using Mirilix.PDF.Util;
-using Mirilix.Framework.ViewModel;
 using Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Fonts.TextGeneration;
-using Mirilix.IO.HashSearch.PrivateHashSearch;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Application;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Geometry;
-using Mirilix.Core.Application.PDFSelection.Core.Selections;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.PDF.Core;
-using ValviDor.Model.PDF.Core.Interfaces;
 using ValviDor.Model.PDF.Core.Models;
-using ValviDor.Model.Redline.Core.Interfaces.Redline;
-using Mirilix.JavaScript.Document;
 using Redline = Mirilix.Framework.Redline;
 
 namespace PlatformCommon.Input.Measurement

@@ -7,7 +7,6 @@ using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Measurement;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
-using ValviDor.Model.Core.ContextManagement;
 using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.Models;
 using PlatformCommon;
@@ -21,7 +20,6 @@ using PDFVertWrapper = Mirilix.RevuModel.PDF.Core.PolyPointItem;
 using Mirilix.Core.Framework;
 using Mirilix.Framework;
 using PdfPolyPointList = System.Collections.Generic.List<Mirilix.PDF.Annotations.PolyPointItem>;
-using Mirilix.RevuModel.PDF.Core;
 #endif
 
 namespace PlatformCommon.Input.Measurement

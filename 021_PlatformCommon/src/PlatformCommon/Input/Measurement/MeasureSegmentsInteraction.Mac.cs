@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Input;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
@@ -26,7 +25,6 @@ using Mirilix.Core.PDF;
 using MonoTouch.Foundation;
 #elif MAC
 using Mirilix.Core.PDF;
-using Mirilix.Framework.NS;
 #endif
 
 namespace PlatformCommon.Input.Measurement

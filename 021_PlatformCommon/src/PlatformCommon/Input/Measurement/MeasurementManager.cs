@@ -28,7 +28,6 @@ using global::Mirilix.Core.Application;
 using PlatformCommon.ToolChest;
 using global::Mirilix.Core.Application.EventsCore;
 using global::ValviDor.Model.Core.Interfaces;
-using PlatformCommon.Input.Measurement.Interfaces;
 using Mirilix.Apple.Resources;
 using ValviDor.Model.Core;
 using Mirilix.PDF.Measurement;

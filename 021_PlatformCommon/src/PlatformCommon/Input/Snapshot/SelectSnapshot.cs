@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using Mirilix.PDF.Util;
 using Mirilix.Framework.Views;
-using Accounts.View.Annotation;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.PDF.Security;
 

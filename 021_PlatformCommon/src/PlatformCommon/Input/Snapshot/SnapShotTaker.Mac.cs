@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PlatformCommon.Support.Undo;
 using CoreGraphics;
-using Mirilix.Apple.Application;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
 using static Mirilix.Framework.Redline;

@@ -1,4 +1,3 @@
-using Mirilix.Apple.Application;
 using Mirilix.Apple.Resources;
 using static Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Mirilix.DIContainer;
-using Mirilix.IOS.Common.Core;
 using Mirilix.PDF.MarkupMode;
 using Mirilix.Tabs.Properties;
 namespace Mirilix.IOS.Common.MarkupMode
