@@ -299,6 +299,42 @@ namespace PlatformCommon
 			}
 		}
 
+		// The box takes the quarter of the dragged rectangle at the pan point's corner; the leader
+		// runs from the touch point to the middle of the box's side facing it, with the knee halfway
+		// on the box's level. E.g. a drag from (0,0) to (100,60) gives the box (50,30,50,30) and the
+		// points (0,0), (25,45), (50,45).
+		private List<BBPointF> GetCalloutPointsUpperRight(AnnotationFreeText pAnnFreeText, ref BBRectangleF pRect)
+		{
+			return GetCalloutPointsForCorner(true, true, ref pRect);
+		}
+
+		private List<BBPointF> GetCalloutPointsLowerRight(AnnotationFreeText pAnnFreeText, ref BBRectangleF pRect)
+		{
+			return GetCalloutPointsForCorner(true, false, ref pRect);
+		}
+
+		private List<BBPointF> GetCalloutPointsUpperLeft(AnnotationFreeText pAnnFreeText, ref BBRectangleF pRect)
+		{
+			return GetCalloutPointsForCorner(false, true, ref pRect);
+		}
+
+		private List<BBPointF> GetCalloutPointsLowerLeft(AnnotationFreeText pAnnFreeText, ref BBRectangleF pRect)
+		{
+			return GetCalloutPointsForCorner(false, false, ref pRect);
+		}
+
+		private List<BBPointF> GetCalloutPointsForCorner(bool pRight, bool pUpper, ref BBRectangleF pRect)
+		{
+			float rHalfWidth = pRect.Width / 2;
+			float rHalfHeight = pRect.Height / 2;
+			pRect = new BBRectangleF(pRight ? pRect.X + rHalfWidth : pRect.X, pUpper ? pRect.Y + rHalfHeight : pRect.Y, rHalfWidth, rHalfHeight);
+
+			BBPointF oStart = TouchPoint;
+			BBPointF oEnd = new BBPointF(pRight ? pRect.Left : pRect.Right, pRect.CenterPoint.Y);
+			BBPointF oKnee = new BBPointF((oStart.X + oEnd.X) / 2, oEnd.Y);
+			return new List<BBPointF> { oStart, oKnee, oEnd };
+		}
+
         private void SetAnnotationData(Annotation pAnn)
         {
 			if (Mirilix.Framework.Redline.Core.TempAnnotation is AnnotationFreeText)

@@ -1152,5 +1152,27 @@ namespace PlatformCommon
 			}
 		}
 		#endregion Speech Bubble Callout Leader Addition/Removal
+
+		#region Callout Knee and End
+		/// <summary>
+		/// Puts the callout's end in the middle of the box side that faces the start, and the knee
+		/// pKneeLength away from it toward the start on the same level. E.g. the box (100,100,50,20)
+		/// with the start (0,0) and knee length 30 gives the end (100,110) and the knee (70,110).
+		/// </summary>
+		public static void CalculateKneeAndEndFromStartAndRectangle(BBRectangleF pRect, BBPointF pStart, float pKneeLength, out BBPointF pKnee, out BBPointF pEnd)
+		{
+			bool bStartOnLeft = pStart.X < pRect.CenterPoint.X;
+			pEnd = new BBPointF(bStartOnLeft ? pRect.Left : pRect.Right, pRect.CenterPoint.Y);
+			pKnee = new BBPointF(bStartOnLeft ? pEnd.X - pKneeLength : pEnd.X + pKneeLength, pEnd.Y);
+		}
+
+		/// <summary>
+		/// As above, keeping the knee as far from the end as it was.
+		/// </summary>
+		public static void CalculateKneeAndEndFromStartAndRectangle(BBRectangleF pRect, BBPointF pStart, BBPointF pOldKnee, BBPointF pOldEnd, out BBPointF pKnee, out BBPointF pEnd)
+		{
+			CalculateKneeAndEndFromStartAndRectangle(pRect, pStart, GraphicUtil.LineLength(pOldKnee, pOldEnd), out pKnee, out pEnd);
+		}
+		#endregion Callout Knee and End
 	}
 }

@@ -139,7 +139,7 @@ namespace PlatformCommon
 
 			Columns.Add(new SubjectColumn(Resources.StrSubject, "Subject", 200, true));
 			Columns.Add(new PageColumn(Resources.StrPage, "Page", 75, true));
-			Columns.Add(new PageIndexColumn(Resources.StrPageIndex, "Page Index", 120));
+			Columns.Add(new PageIndexColumn(Resources.StrPageIndex, "Page Index", 120, false));
 
 			LockColumn = new LockColumn(Resources.StrLock, "Lock", 75, true);
 			Columns.Add(LockColumn);
@@ -149,32 +149,32 @@ namespace PlatformCommon
 			Columns.Add(CheckmarkColumn);
 			Columns.Add(new AuthorColumn(Resources.StrAuthor, "Author", 150, true));
 			Columns.Add(new DateColumn(Resources.StrDate, "Date", 150, true));
-			Columns.Add(new CreationDateColumn(Resources.StrCreationDate, "Creation Date", 160));
+			Columns.Add(new CreationDateColumn(Resources.StrCreationDate, "Creation Date", 160, false));
 
 			Columns.Add(new ColorColumn(Resources.StrColor, "Color", 100, true));
-			Columns.Add(new XColumn(Resources.StrX, "X", 75));
-			Columns.Add(new YColumn(Resources.StrY, "Y", 75));
-			Columns.Add(new WidthColumn(Resources.StrDocumentWidth, "Width", 180));
-			Columns.Add(new HeightColumn(Resources.StrDocumentHeight, "Height", 190));
+			Columns.Add(new XColumn(Resources.StrX, "X", 75, false));
+			Columns.Add(new YColumn(Resources.StrY, "Y", 75, false));
+			Columns.Add(new WidthColumn(Resources.StrDocumentWidth, "Width", 180, false));
+			Columns.Add(new HeightColumn(Resources.StrDocumentHeight, "Height", 190, false));
 
 			CommentsColumn = new CommentsColumn(Resources.StrComments, "Comments", 300, true);
 			Columns.Add(CommentsColumn);
-			Columns.Add(new LengthColumn(Resources.StrLength, "Length", 150));
-			Columns.Add(new MeasurementWidthColumn(Resources.StrWidth, "Measurement Width", 80));
-			Columns.Add(new MeasurementHeightColumn(Resources.StrHeight, "Measurement Height", 90));
-			Columns.Add(new AreaColumn(Resources.StrFeatureArea, "Area", 150));
+			Columns.Add(new LengthColumn(Resources.StrLength, "Length", 150, false));
+			Columns.Add(new MeasurementWidthColumn(Resources.StrWidth, "Measurement Width", 80, false));
+			Columns.Add(new MeasurementHeightColumn(Resources.StrHeight, "Measurement Height", 90, false));
+			Columns.Add(new AreaColumn(Resources.StrFeatureArea, "Area", 150, false));
 			Columns.Add(new WallAreaColumn());
-			Columns.Add((Redline.Factory as IPlatformCommonFactory).CreateMarkupListCaptureColumn(Resources.StrCapture, "Capture", 100));
+			Columns.Add((Redline.Factory as IPlatformCommonFactory).CreateMarkupListCaptureColumn(Resources.StrCapture, "Capture", 100, false));
 			Columns.Add(new DepthColumn());
-			Columns.Add(new VolumeColumn(Resources.StrFeatureVolume, "Volume", 150));
-			Columns.Add(new CountColumn(Resources.StrCount, "Count", 150));
-			Columns.Add(new MeasurementColumn(Resources.StrMeasurement, "Measurement", 150));
-			Columns.Add(new SlopeColumn(Resources.StrSlope, "Slope", 150));
-			Columns.Add(new RiseDropColumn(Resources.StrRiseDrop, "RiseDrop", 150));
-			Columns.Add(new LabelColumn(Resources.StrLabel, "Label", 200));
-			Columns.Add(new SequenceColumn(Resources.StrSequence, "Sequence", 150));
-			Columns.Add(new LayerColumn(Resources.StrLayer, "Layer", 100));
-			Columns.Add(new SpaceColumn(Resources.StrSpace, "Space", 100));
+			Columns.Add(new VolumeColumn(Resources.StrFeatureVolume, "Volume", 150, false));
+			Columns.Add(new CountColumn(Resources.StrCount, "Count", 150, false));
+			Columns.Add(new MeasurementColumn(Resources.StrMeasurement, "Measurement", 150, false));
+			Columns.Add(new SlopeColumn(Resources.StrSlope, "Slope", 150, false));
+			Columns.Add(new RiseDropColumn(Resources.StrRiseDrop, "RiseDrop", 150, false));
+			Columns.Add(new LabelColumn(Resources.StrLabel, "Label", 200, false));
+			Columns.Add(new SequenceColumn(Resources.StrSequence, "Sequence", 150, false));
+			Columns.Add(new LayerColumn(Resources.StrLayer, "Layer", 100, false));
+			Columns.Add(new SpaceColumn(Resources.StrSpace, "Space", 100, false));
 
 			// The default grouping column is Page, at index 1 of the list as built above.
 			SelectedColumn = Columns[1];

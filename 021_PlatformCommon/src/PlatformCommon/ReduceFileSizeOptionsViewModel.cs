@@ -213,7 +213,7 @@ namespace PlatformCommon
         /// <param name="pBytesOnly">Whether or not the the UI should only return size as bytes.</param>
         /// <param name="pEstimate">Whether or not the the information is an estimate.</param>
         /// <returns>Returns a formatted version of the file size</returns>
-        public static string FormatSizeOfBytes(long pSize, bool pBytesOnly, bool pEstimate)
+        public static string FormatSizeOfBytes(long pSize, bool pBytesOnly = false, bool pEstimate = false)
         {
             StringBuilder detail = new StringBuilder();
             // Zero or negative sizes yield an empty string.

@@ -523,7 +523,7 @@ namespace PlatformCommon
         /// <param name="pAllowSnapToMarkup">Allow the point to snap to existing annotations?</param>
         /// <param name="pInvalidate">Force the location to be invalidated (true/false)?</param>
         /// <returns>A value for the snap point.</returns>
-        public BBPointF GetSnapPointScreen(IDocumentCanvas pDocumentCanvas, BBPointF pPoint, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate)
+        public BBPointF GetSnapPointScreen(IDocumentCanvas pDocumentCanvas, BBPointF pPoint, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate = false)
         {
             try
             {

@@ -32,6 +32,7 @@ namespace Platform.Common
 			Markups,
 			Totals,
 			MarkupsAndTotals,
+			None,
 		}
 
 		/// <summary>

@@ -189,8 +189,11 @@ namespace Mirilix.PDF.Annotations
 			return sb.ToString ();
 		}
 
+		/// <summary>The same lines; the flags ask for page checks, resources and clone actions, which carry nothing more here.</summary>
+		public string GetData (GetDataFlgs pFlags) => GetData (false);
+
 		/// <summary>Applies "Name=Value" lines from GetData (of this or another annotation).</summary>
-		public virtual bool SetData (string pData, bool pRebuild = true, bool pRaiseEvent = false)
+		public virtual bool SetData (string pData, bool pRebuild = true, bool update = false)
 		{
 			if (pData == null)
 				return false;
@@ -203,7 +206,7 @@ namespace Mirilix.PDF.Annotations
 			}
 			if (pRebuild)
 				Rebuild ();
-			if (pRaiseEvent)
+			if (update)
 				Document?.Documents?.RaiseAnnotationUpdate (this);
 			return true;
 		}

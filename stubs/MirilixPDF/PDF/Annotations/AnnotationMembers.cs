@@ -149,7 +149,7 @@ namespace Mirilix.PDF.Annotations
 		public float Slope { get; set; }
 		public virtual bool SupportsSlope => false;
 		public int SequenceIndex { get; set; } = -1;
-		public string[] BSIColumnData { get; set; }
+		public List<string> BSIColumnData { get; set; }
 		public string[] NORLANIAColumnData { get; set; }
 		/// <summary>The measurements the markup shows, as MeasurementTypeBits.</summary>
 		public uint MeasurementTypes { get; set; }
@@ -178,9 +178,9 @@ namespace Mirilix.PDF.Annotations
 		public void SetSubject () { if (string.IsNullOrEmpty (Subject)) Subject = Type.ToString (); }
 		public void SetBSIColumnData (int pIndex, string pData)
 		{
-			var data = BSIColumnData ?? Array.Empty<string> ();
-			if (pIndex >= data.Length)
-				Array.Resize (ref data, pIndex + 1);
+			var data = BSIColumnData ?? new List<string> ();
+			while (pIndex >= data.Count)
+				data.Add (null);
 			data [pIndex] = pData;
 			BSIColumnData = data;
 		}

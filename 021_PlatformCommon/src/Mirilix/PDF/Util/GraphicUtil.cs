@@ -71,6 +71,19 @@ namespace Mirilix.PDF.Util
         }
 
         /// <summary>
+        /// The same for a poly annotation's points.
+        /// </summary>
+        public static BBRectangleF FindBoundingBoxPoints(IEnumerable<PolyPointItem> pPoints)
+        {
+            List<BBPointF> oPoints = new List<BBPointF>();
+            foreach (PolyPointItem oItem in pPoints)
+            {
+                oPoints.Add(oItem.Point);
+            }
+            return FindBoundingBoxPoints(oPoints);
+        }
+
+        /// <summary>
         /// The smallest rectangle that holds every rectangle (empty when there are none).
         /// </summary>
         public static BBRectangleF FindBoundingBoxRectangles(IEnumerable<BBRectangleF> pRectangles)
