@@ -36,8 +36,10 @@ namespace Mirilix.PDF.Measurement
 		public const string StrCm = "cm";
 		public const string StrMm = "mm";
 
-		public static event Action<Measure> OnMeasurementMigration;
-		public static event Action<Measure> OnLengthRemeasure;
+		/// <summary>Asked for the measure an annotation without one moves to.</summary>
+		public static event Func<Mirilix.PDF.Annotations.Annotation, Measure> OnMeasurementMigration;
+		/// <summary>Asked for a length, in points, that a measurement text names on a measure.</summary>
+		public static event Func<Measure, string, float> OnLengthRemeasure;
 
 		public MeasureTypeEnu MeasureType { get; set; }
 

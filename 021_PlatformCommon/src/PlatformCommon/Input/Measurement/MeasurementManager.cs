@@ -15,6 +15,7 @@ using global::Mirilix.PDF.Annotations;
 using global::Mirilix.PDF.Measurement;
 using global::Mirilix.PDF.Fonts;
 using global::Mirilix.PDF.Fonts.Cache.FontItem;
+using FontItem = global::Mirilix.PDF.Fonts.Cache.FontItem;
 using global::Mirilix.Fonts;
 using global::Mirilix.Framework;
 using global::Mirilix.Framework.Views;
