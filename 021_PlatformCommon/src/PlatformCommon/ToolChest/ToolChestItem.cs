@@ -14,7 +14,6 @@ using Mirilix.PDF.Annotations;
 using SelleTro.Logging;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Adapter.FormFunct;
-using Mirilix.Formats.MirilixPackage;
 using Mirilix.Framework.Util;
 
 namespace PlatformCommon.ToolChest
@@ -534,7 +533,9 @@ namespace PlatformCommon.ToolChest
         public enum ToolChestItemDisplayMode
         {
             Drawing,
-            Properties
+            Properties,
+            // A properties item sets a tool (an interaction) going.
+            Tool = Properties
         }
 
         public ToolChestSequence Sequence
