@@ -121,6 +121,13 @@ namespace AppKit
 			get { return m_frame; }
 		}
 
+		/// <summary>A rect in the window's coordinates, moved by the window's origin on the screen.</summary>
+		public virtual CGRect ConvertRectToScreen (CGRect aRect)
+		{
+			var f = Frame;
+			return new CGRect (aRect.X + f.X, aRect.Y + f.Y, aRect.Width, aRect.Height);
+		}
+
 		public virtual void SetFrame (CGRect frameRect, bool display)
 		{
 			m_frame = frameRect;

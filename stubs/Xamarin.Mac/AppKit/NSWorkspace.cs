@@ -1,5 +1,6 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSWorkspace.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using CoreGraphics;
 using Foundation;
@@ -21,6 +22,26 @@ namespace AppKit
 		public virtual bool OpenFile (string fullPath, string appName) => false;
 		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers) => false;
 		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
+
+		readonly Dictionary<string, NSUrl> m_oDefaultApplications = new Dictionary<string, NSUrl> ();
+
+		/// <summary>The application set here for the URL's scheme; null when none is (files are not matched to kinds here).</summary>
+		public virtual NSUrl UrlForApplication (NSUrl url)
+			=> url != null && !url.IsFileUrl ? UrlForApplication (url.Scheme) : null;
+
+		/// <summary>The application set here for the content type or URL scheme; null when none is.</summary>
+		public virtual NSUrl UrlForApplication (string contentType)
+			=> contentType != null && m_oDefaultApplications.TryGetValue (contentType, out var app) ? app : null;
+
+		/// <summary>Only this application is had here: its bundle's URL for its own identifier, null for any other.</summary>
+		public virtual NSUrl UrlForApplicationWithBundleIdentifier (string bundleIdentifier)
+			=> bundleIdentifier != null && bundleIdentifier == NSBundle.MainBundle.BundleIdentifier ? NSUrl.FromFilename (NSBundle.MainBundle.BundlePath) : null;
+
+		/// <summary>Sets the application for a content type or URL scheme.</summary>
+		public virtual void SetDefaultApplication (NSUrl applicationUrl, string contentType)
+		{
+			m_oDefaultApplications [contentType] = applicationUrl;
+		}
 
 		/// <summary>No icons are had here: an image of no size.</summary>
 		public virtual NSImage IconForFileType (string fileType) => new NSImage ();
