@@ -1,37 +1,20 @@
 using System;
 using AppKit;
-using Mirilix.Apple.Core.Application;
-using Mirilix.Apple.PDF.MirilixPDF.Mac;
 using Mirilix.Apple.Resources;
 using Mirilix.Apple.Utilities;
-using Mirilix.Common.Application;
 
-using Mirilix.Common.PDF.Annotations;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Core.Application.DataTransfer;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Reporting;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using static Mirilix.Framework.Redline;
-using Mirilix.Framework.Users;
-using Mirilix.Framework.Users.Settings;
-using Mirilix.Framework.ViewModels;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Views.PDF;
 using ElriLio.Registration;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
-using Mirilix.PDF.Action;
-using Mirilix.PDF.Action.View;
-using Mirilix.PDF.Actions.Document;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Annotations.Action;
-using Mirilix.PDF.Annotations.Action.Group;
-using Mirilix.PDF.Annotations.Action.Markup;
 using Mirilix.PDF.Framework.User;
-using Mirilix.PDF.Framework.User.Dialogs;
 using Mirilix.PDF.Users;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Workers;
@@ -40,14 +23,11 @@ using ValviDor.Model.PDF.Core;
 using ValviDor.ViewModel.Core;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.General;
-using Core.Graphics;
 using Foundation;
 using Mac.Common.Application;
 using Mac.Common.Dock;
-using Mac.Common.User.Reporting;
 using Mac.Common.Views;
 using Mac.Common.Windows.View;
-using MacCommon.Util;
 using MacUIControl.Interop;
 using MacUIControls;
 using PlatformCommon;
@@ -475,7 +455,7 @@ namespace Mac.Common.User
             {
                 ViewManager viewManager = AApplicationMac.Core.ActiveViewManager;
                 if (viewManager != null)
-                    viewManager.DocumentView.SetPageLayoutAndScaleType(PageLayoutEnum.ScrollingPages, DocumentView.ZoomFitEnu.FitWidth);
+                    viewManager.DocumentView.SetPageLayoutAndScaleType(PageLayoutEnum.ScrollingPages, Mirilix.Core.Framework.DocumentView.ZoomFitEnu.FitWidth);
             }));
 
             pFeatureManager.Register(Pan, new FeatureInteraction(Pan, Mirilix.MacCommon.Properties.ResourcesMac.Pan, Apple.Resources.Resources.StrPan, delegate (Object sender, EventArgs e)
@@ -528,21 +508,21 @@ namespace Mac.Common.User
             {
                 IDocumentContext context = AApplicationMac.Core.ActiveDocumentContext;
                 if (context != null)
-                    context.ZoomFit(DocumentView.ZoomFitEnu.ActualSize);
+                    context.ZoomFit(Mirilix.Core.Framework.DocumentView.ZoomFitEnu.ActualSize);
             }));
 
             pFeatureManager.Register(ViewFitPage, new Feature(ViewFitPage, Mirilix.MacCommon.Properties.ResourcesMac.FitPage, Apple.Resources.Resources.StrFeatureFitPage, delegate (Object sender, EventArgs e)
             {
                 IDocumentContext context = AApplicationMac.Core.ActiveDocumentContext;
                 if (context != null)
-                    context.ZoomFit(DocumentView.ZoomFitEnu.FitPage);
+                    context.ZoomFit(Mirilix.Core.Framework.DocumentView.ZoomFitEnu.FitPage);
             }));
 
             pFeatureManager.Register(ViewFitWidth, new Feature(ViewFitWidth, Mirilix.MacCommon.Properties.ResourcesMac.FitWidth, Apple.Resources.Resources.StrFeatureFitWidth, delegate (Object sender, EventArgs e)
             {
                 IDocumentContext context = AApplicationMac.Core.ActiveDocumentContext;
                 if (context != null)
-                    context.ZoomFit(DocumentView.ZoomFitEnu.FitWidth);
+                    context.ZoomFit(Mirilix.Core.Framework.DocumentView.ZoomFitEnu.FitWidth);
             }));
 
             pFeatureManager.Register(ViewSingle, new Feature(ViewSingle, Mirilix.MacCommon.Properties.ResourcesMac.SinglePage, Apple.Resources.Resources.StrFeatureViewSingle, delegate (Object sender, EventArgs e)

@@ -37,6 +37,51 @@ namespace PlatformCommon
 	{
 		public delegate AInteractionBase HandlerStringRetInteractionMode(string pKey);
 
+		/// <summary>
+		/// Interactions the menus switch to by name: each value's name is the key the interaction
+		/// is registered under.
+		/// </summary>
+		public enum InputManagerModes
+		{
+			AddArc,
+			AddArrow,
+			AddBBImage,
+			AddCallout,
+			AddCircle,
+			AddCloud,
+			AddCloudPlus,
+			AddFileAttachment,
+			AddFreeText,
+			AddInk,
+			AddInkHighlight,
+			AddLeaderLine,
+			AddLine,
+			AddLink,
+			AddPolyLine,
+			AddPolygon,
+			AddRectangle,
+			AddSquiggly,
+			AddStamp,
+			AddStrikeOut,
+			AddText,
+			AddTypewriter,
+			AddUnderline,
+			CutContent,
+			EraseContent,
+			GetPrintWindow,
+			MeasureArea,
+			MeasureAreaCutout,
+			MeasureCount,
+			MeasureLength,
+			MeasurePerimeter,
+			MeasureRadius,
+			MeasureVolume,
+			ReviewText,
+			SelectRectangle,
+			SelectText,
+			ZoomRectangle
+		}
+
 		public event HandlerStringString OnBeforeInteractionModeSwitch;
 
 		public event HandlerString OnAfterInteractionModeSwitch;

@@ -337,6 +337,16 @@ namespace Mac.Common.Windows.View
 
 		public DocumentCanvas DocumentCanvas { get { return m_oDocumentCanvas; } }
 
+		/// <summary>
+		/// Changes the page layout and keeps the zoom fit the document has.
+		/// </summary>
+		public void SetPageLayoutAndScaleType(PageLayoutEnum pPageLayout) {
+			var context = m_oDocumentCanvas.DocumentContext as Mirilix.Framework.Views.IDocumentContext;
+			if(context != null) {
+				SetPageLayoutAndScaleType(pPageLayout, context.ScaleType);
+			}
+		}
+
 		public void SetPageLayoutAndScaleType(PageLayoutEnum pPageLayout, ZoomFitEnu pZoomFit) {
 			var context = m_oDocumentCanvas.DocumentContext as Mirilix.Framework.Views.IDocumentContext;
 			if(context == null) {
