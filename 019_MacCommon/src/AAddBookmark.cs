@@ -4,7 +4,6 @@ using Mac.Common.Application;
 using Mac.Common.User;
 
 using PlatformCommon;
-using PlatformCommon.Helper;
 
 using Mirilix.Framework.Views;
 using static Mirilix.Framework.Redline;

@@ -6,11 +6,9 @@ using AppKit;
 using ValviDor.Model.Core;
 using PlatformCommon;
 using PlatformCommon.Input;
-using Mac.Common.Windows.Management;
 using Mac.Common.Application;
 using Mac.Common.Windows.View;
 using Quartz;
-using PlatformCommon.Utilities;
 
 namespace Mac.Common
 {

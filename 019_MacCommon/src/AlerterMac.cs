@@ -89,7 +89,7 @@ namespace Mac.Common
 
 	            if (modalResult == (nint)(1))
 	            {
-		            dialogResult = DialogResult.Okay;
+		            dialogResult = DialogResult.OK;
 	            }
 
 	            if (alert != null && alert.SuppressionButton.State == NSCellStateValue.On)
@@ -97,7 +97,7 @@ namespace Mac.Common
                     AApplicationMac.Core.ShowAgainManager.SetShowAgain(id, false, dialogResult);
                 }
 
-                if (dialogResult == DialogResult.Okay)
+                if (dialogResult == DialogResult.OK)
                 {
                     pCompletionAction();
                 }

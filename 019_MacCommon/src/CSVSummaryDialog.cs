@@ -4,7 +4,6 @@ using ObjCRuntime;
 using Foundation;
 using MacUIControls;
 using PlatformCommon;
-using Mac.Common.Application.Interfaces;
 using Mirilix.Apple.Resources;
 
 namespace Mac.Common

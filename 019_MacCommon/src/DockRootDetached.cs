@@ -1,9 +1,7 @@
 using AppKit;
 using CoreGraphics;
 using Mac.Common.Dock;
-using Mac.Common.DockFormAttachment;
 using Mac.Common.Dock.Slider;
-using Reactor.Cocoa.Mac;
 using Foundation;
 namespace Mac.Common
 {

@@ -6,7 +6,6 @@ using Foundation;
 using Mac.Common.Windows.View;
 using CoreGraphics;
 
-using PlatformCommon.Application;
 using Mac.Common.Application;
 using System.Timers;
 using SelleTro.Framework;
@@ -154,7 +153,7 @@ namespace Mac.Common
 		{
 			// Outside Fit mode AppKit's default clamping applies unchanged.
 			ZoomFitEnu scaleType = m_oDocumentContext.GetTarget().ScaleType;
-			if (scaleType != ZoomFitEnu.Fit) 
+			if (scaleType != ZoomFitEnu.Page) 
 			{
 				return base.AdjustScroll (newVisible);
 			}

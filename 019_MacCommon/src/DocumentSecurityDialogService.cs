@@ -1,7 +1,6 @@
 using System;
 using Mirilix.Core.Application;
 using Mirilix.PDF;
-using Mirilix.Framework.Authentication;
 using PlatformCommon;
 using Mirilix.PDF.Util;
 using Mirilix.Apple.Resources;

@@ -4,10 +4,8 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
-using Mirilix.Studio.Client.Model;
-using Mirilix.Studio.SDK.Mac.Model;
+using PDF = Mirilix.PDF;
 using Foundation;
-using Foundation.Custom;
 using Mac.Common.Application;
 using System.Collections.Generic;
 

@@ -14,8 +14,6 @@ using Mac.Common.Factory.FileAccess;
 using Mirilix.Framework.User;
 using Mirilix.PDF;
 using static Mirilix.Framework.Redline;
-using Common;
-using Mirilix.Common.Undo.Recovery;
 using CoreGraphics;
 using CoreAnimation;
 using Mac.Common.Application;

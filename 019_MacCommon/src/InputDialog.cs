@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using AppKit;
 
-using Mirilix.Studio.Client.SDK.Constants;
 using Mirilix.Apple.Resources;
 
 namespace Mac.Common

@@ -13,7 +13,6 @@ using System.Timers;
 using AppKit;
 using Mirilix.Framework.Util;
 using Mirilix.PDF.Dependencies.PDFControls;
-using Mac.Common.PDF;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Framework.DocumentView;
 using Mac.Common.Windows.View;

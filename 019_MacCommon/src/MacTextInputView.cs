@@ -15,7 +15,6 @@ using Mirilix.Apple.PDF;
 using Mirilix.PDF.Fonts.Type1.Standard14;
 using System.Linq;
 using Mac.Common.Application;
-using Mirilix.Common.PDF.Util;
 using Mirilix.PDF.Fonts.RichText.Elements;
 using Mirilix.PDF.Fonts.Cache.FontItem;
 using Mirilix.PDF;
@@ -203,6 +202,25 @@ namespace Mac.Common
 
 		public bool DoNotScroll { get; set; }
 
+		/// <summary>
+		/// Insets the text from the box edge by the markup's margin plus its border width, scaled to
+		/// the view, plus 6. Leader-line content has no default margin; other content uses 5.
+		/// </summary>
+		public void SetInsets()
+		{
+			float pMargin = ((EditRichText is EditLeaderLineRichTextContent) ? 0 : 5);
+
+			var activeAnnotation = AApplicationMac.Core.ActiveDocumentContext.ActiveAnnotation;
+
+			if (activeAnnotation != null)
+			{
+				float pBorderWidth = activeAnnotation.BorderWidth;
+				float borderMargin = EditRichText.RichText.Body.MarginSet ? EditRichText.RichText.Body.Margin : pMargin;
+				float lMargin = AApplicationMac.Core.ActiveDocumentContext.Scale * (borderMargin + pBorderWidth) + 6;
+				TextContainerInset = new CGSize(lMargin, lMargin);
+			}
+		}
+
 		private TextDelegate _textDelegate
 		{
 			get { return Delegate as TextDelegate; }
@@ -220,7 +238,7 @@ namespace Mac.Common
 			 to enter tab characters while typing to inside a PDF.
 			 */
 
-			if ((int)e.KeyCode == (int)MacKeyCode.Tab)
+			if ((int)e.KeyCode == (int)MacKeyCodes.Tab)
 			{
 				//We need to ensure text values are committed or interpreted.
 				EditingEnded();

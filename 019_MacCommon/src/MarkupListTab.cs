@@ -7,10 +7,8 @@ using Foundation;
 using CoreGraphics;
 
 using PlatformCommon;
-using PlatformBase.PlatformBaseUI;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Util;
-using Mirilix.Foundation.App;
 using Mirilix.PDF.Columns;
 using SelleTro.Framework;
 using Mirilix.Framework.Menu;
@@ -22,7 +20,6 @@ using Mirilix.Apple;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.Apple.PDF;
-using Mirilix.Apple.PDF.Annotations;
 using Mirilix.Apple.Resources;
 using IKeyboardShortCut = Mirilix.Framework.Menu.IKeyboardShortCut;
 

@@ -8,7 +8,6 @@ namespace Mac.Common
     using global::Mirilix.Framework.Views;
     using global::Mirilix.PDF;
     using global::Mirilix.PDF.Annotations;
-    using global::Mirilix.Apple.Extensions;
     using global::Mirilix.MacCommon.Properties;
     using global::Mirilix.Foundation.Core.Features;
     using global::Mirilix.Apple.Resources;

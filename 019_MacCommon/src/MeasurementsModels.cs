@@ -4,19 +4,15 @@ using System.Collections.Generic;
 using AppKit;
 using Foundation;
 
-using Mac.Common.Forms;
 
 using Mirilix.Apple.Resources;
 
 using PlatformCommon;
 using Mac.Common.ToolStrip;
-using Mirilix.Framework.Commands;
 using SelleTro;
 using SD = System.Drawing;
 using Mac.Common.Application;
-using Mac.Common.Overlays;
 using MacUIControls;
-using Utilities.Mac;
 using Mirilix.PDF.Measurement;
 
 namespace Mac.Common

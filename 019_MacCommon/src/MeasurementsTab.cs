@@ -15,7 +15,6 @@ using MacUIControls;
 
 using Local = Mirilix.Apple.Resources.Resources;
 
-using Mac.Common.Forms;
 using Mac.Common.Dock;
 using Mac.Common.Dock.Properties;
 

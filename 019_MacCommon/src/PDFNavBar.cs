@@ -14,7 +14,6 @@ using CoreGraphics;
 using Mirilix.Core.Application;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Framework.Resources;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Menu;
 using Mirilix.Framework.Views;
@@ -25,7 +24,6 @@ using ValviDor.ViewModel.Core;
 using System.Globalization;
 using Mirilix.Apple.Resources;
 using PlatformCommon;
-using PlatformCommon.Utilities;
 using ValviDor.Model.Core;
 using Mirilix.MacCommon.Properties;
 
@@ -126,15 +124,15 @@ namespace Mac.Common
 
                 if (sSelection == Resources.StrFeatureActualSize)
                 {
-                    oCurrentContext.ZoomFit(ZoomFitEnu.eActual);
+                    oCurrentContext.ZoomFit(ZoomFitEnu.Actual);
                 }
                 else if (sSelection == Resources.StrFeatureFitPage)
                 {
-                    oCurrentContext.ZoomFit(ZoomFitEnu.ePage);
+                    oCurrentContext.ZoomFit(ZoomFitEnu.Page);
                 }
                 else if (sSelection == Resources.StrFeatureFitWidth)
                 {
-                    oCurrentContext.ZoomFit(ZoomFitEnu.eWidth);
+                    oCurrentContext.ZoomFit(ZoomFitEnu.Width);
                 }
                 else
                 {
@@ -520,7 +518,7 @@ namespace Mac.Common
             catch
             {
                 // Any failure resets to actual size at scale 1.0.
-                oCurrentContext.SetScale(1.0f, ZoomFitEnu.eActual, true);
+                oCurrentContext.SetScale(1.0f, ZoomFitEnu.Actual, true);
             }      
         }
 
@@ -610,9 +608,9 @@ namespace Mac.Common
             }
             // Each layout button is on only for the exact pairing it sets: fit page with single
             // page, fit width with one column.
-            ToggleButton(m_oSinglePageButton, oCurrentContext.ScaleType == ZoomFitEnu.ePage
+            ToggleButton(m_oSinglePageButton, oCurrentContext.ScaleType == ZoomFitEnu.Page
                 && oCurrentContext.PageLayout == PageLayoutEnum.eSinglePage);
-            ToggleButton(m_oContinuousPageButton, oCurrentContext.ScaleType == ZoomFitEnu.eWidth
+            ToggleButton(m_oContinuousPageButton, oCurrentContext.ScaleType == ZoomFitEnu.Width
                 && oCurrentContext.PageLayout == PageLayoutEnum.eOneColumn);
         }
 

@@ -3,7 +3,6 @@ using Mirilix.Core.PDF;
 using Mirilix.Core.Application;
 using Mac.Common.Application;
 using Mirilix.Core.PDF.Dependencies;
-using Mirilix.Platform.Common.Utilities;
 using PlatformCommon;
 
 namespace Mac.Common

@@ -8,7 +8,6 @@ using Mirilix.PDF.Actions;
 using Mirilix.Core.Graphics;
 
 using PlatformCommon;
-using ClassLibraryCommon;
 
 using Mirilix.Apple.Resources;
 

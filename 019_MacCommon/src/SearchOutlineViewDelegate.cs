@@ -3,7 +3,6 @@ using AppKit;
 using CoreGraphics;
 using CoreText;
 using Foundation;
-using Mac.Common.Ui.Docks.Home.Home_Storyboard_Components;
 using MacUIControls;
 using PlatformCommon;
 

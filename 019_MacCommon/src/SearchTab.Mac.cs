@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Apple.Resources;
 using Resources = Mirilix.Apple.Resources.Resources;
-using Mirilix.Core.Utils;
 using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using ElriLio.UIControls;

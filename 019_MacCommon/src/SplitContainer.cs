@@ -7,7 +7,6 @@ using MacUIControls;
 using Mirilix.Apple.Resources;
 using Mirilix.MacCommon.Properties;
 using ValviDor.ViewModel;
-using ValviDor.ViewModel.Types;
 using Mac.Common.Windows.View;
 
 namespace Mac.Common

@@ -4,22 +4,15 @@ using AppKit;
 using Foundation;
 using System.IO;
 using Xamarin.Sparkle;
-using Mirilix.Core.Application.Legacy;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Views;
-using ValviDor.ViewModel.ToolChest;
-using Mirilix.Framework.UI;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
-using ValviDor.Model.Tools;
 using Mirilix.PDF.Common;
 using Mirilix.MacCommon;
-using Mirilix.MacCommon.Shell;
 using Mirilix.MacCommon.Properties;
-using Mirilix.MacCommon.Utilities;
-using Mirilix.MacCommon.Collections;
 using Mirilix.PDF.Registration;
 using Mirilix.PDF.Util;
 using Mirilix.Core.PDF;
@@ -30,8 +23,6 @@ using PlatformCommon;
 using PlatformCommon.ToolChest;
 using MacCommon;
 using PlatformCommon.Localization;
-using ValviDor.ViewModel.Resources;
-using Mirilix.ComponentModel;
 using Redline = Mirilix.Framework.Redline;
 
 namespace Mac.Common
@@ -85,7 +76,7 @@ namespace Mac.Common
 
         protected override void CopyDefaultToolSetFiles()
 		{
-			LocalizationUtilities.DeployLocalizedFiles(LocalizationUtilities.LocalizedFileTypes.ToolSets);
+			LocalizationUtilities.DeployLocalizedFiles(LocalizationUtilities.LocalizedFileTypes.Toolsets);
 		}
 
         protected override PlatformCommon.ToolChest.ToolSetRecents CreateRecentToolSet()

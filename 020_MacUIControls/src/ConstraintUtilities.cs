@@ -46,6 +46,19 @@ namespace MacUIControls
 		}
 
 		/// <summary>
+		/// Insets pChild from pParent by padding on the left, top and right, and by bottomPadding at
+		/// the bottom.
+		/// </summary>
+		public static void ApplyFillConstraint(this NSView pParent, NSView pChild, nfloat padding, nfloat bottomPadding)
+		{
+			var dictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { pParent, pChild }, new NSObject[] { new NSString("Parent"), new NSString("Child") });
+			string layoutFormat = string.Format("|-{0}-[Child]-{0}-|", padding);
+			string verticalFormat = string.Format("V:|-{0}-[Child]-{1}-|", padding, bottomPadding);
+			pParent.AddConstraints(NSLayoutConstraint.FromVisualFormat(layoutFormat, 0, new NSDictionary(), dictionary));
+			pParent.AddConstraints(NSLayoutConstraint.FromVisualFormat(verticalFormat, 0, new NSDictionary(), dictionary));
+		}
+
+		/// <summary>
 		/// Ties every current subview's center Y to the parent's. Subviews added later get no
 		/// constraint. The returned array lets callers remove these constraints again.
 		/// </summary>

@@ -4,7 +4,6 @@ using CoreGraphics;
 using System.Collections.Generic;
 using System;
 using Mac.Common.Application;
-using Mac.Common.Helpers;
 
 namespace Mac.Common.Controls
 {

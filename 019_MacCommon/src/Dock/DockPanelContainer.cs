@@ -12,7 +12,6 @@ using Mac.Common.Application;
 using Mac.Common.Controls;
 using Mac.Common.Windows;
 using Mac.Common.Windows.View;
-using Mac.Common.Windows.Population;
 using Mac.Common.User;
 using Mac.Common.Dock.Nubbie;
 using Mac.Common.Dock.Slider;

@@ -168,7 +168,7 @@ namespace Mac.Common.Dock
 		#region Protected/Internal
 		/*****************************************************************/
 
-		internal int RemoveTab(IDockTab pDockTab, bool pCheckFormClose)
+		internal int RemoveTab(IDockTab pDockTab, bool pCheckFormClose = true)
 		{
 			if (m_oDockTabs.Contains(pDockTab))
 			{

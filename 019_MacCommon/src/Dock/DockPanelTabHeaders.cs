@@ -14,7 +14,6 @@ using Mirilix.Foundation.Core.DockTabs;
 using Foundation;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Menu;
-using ValviDor.ViewModel.PDF;
 using Mirilix.Apple.Utilities;
 
 namespace Mac.Common.Dock

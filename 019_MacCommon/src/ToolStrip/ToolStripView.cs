@@ -6,7 +6,6 @@ using Mirilix.Foundation.Core.DockTabs;
 using Mirilix.PDF.ToolStrip;
 using Mac.Common.Application;
 using Mac.Common.User;
-using Mac.Common.ToolStrip.Features;
 using MacUIControls;
 
 namespace Mac.Common.ToolStrip

@@ -61,6 +61,17 @@ namespace AppKit
 			m_selected = new NSRange (loc + (aString ?? string.Empty).Length, 0);
 		}
 
+		/// <summary>Raised when the text stops being edited (it gives up first responder).</summary>
+		public event EventHandler TextDidEndEditing;
+
+		public override bool ResignFirstResponder ()
+		{
+			if (!base.ResignFirstResponder ())
+				return false;
+			TextDidEndEditing?.Invoke (this, EventArgs.Empty);
+			return true;
+		}
+
 		public virtual void DidChangeText () { }
 	}
 }

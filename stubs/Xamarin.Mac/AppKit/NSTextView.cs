@@ -50,11 +50,19 @@ namespace AppKit
 		public virtual bool AutomaticSpellingCorrectionEnabled { get; set; }
 		public virtual bool ContinuousSpellCheckingEnabled { get; set; }
 
+		public virtual bool UsesFontPanel { get; set; } = true;
+		public virtual void SetSelectedRange (NSRange charRange) => SelectedRange = charRange;
+
+		/// <summary>Asked before typing changes the text in the ranges; false refuses the change.</summary>
+		public NSTextViewChangeText ShouldChangeTextInRanges { get; set; }
+
 		/// <summary>Types the text at the selection, after asking the delegate; then DidChangeText runs.</summary>
 		public virtual void InsertText (NSObject insertString)
 		{
 			string text = (insertString as NSAttributedString)?.Value ?? insertString?.ToString () ?? string.Empty;
 			if (TextDelegate != null && !TextDelegate.ShouldChangeTextInRange (this, SelectedRange, text))
+				return;
+			if (ShouldChangeTextInRanges != null && !ShouldChangeTextInRanges (this, new [] { NSValue.FromRange (SelectedRange) }, new [] { text }))
 				return;
 			Replace (SelectedRange, text);
 			DidChangeText ();

@@ -280,6 +280,23 @@ namespace AppKit
 		public virtual void Display () { NeedsDisplay = false; }
 		public virtual void DisplayIfNeeded () { NeedsDisplay = false; }
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) { NeedsDisplay = true; }
+		// Tooltip rectangles, by the tag AddToolTip hands out.
+		readonly Dictionary<nint, (CGRect Rect, NSObject Owner)> m_toolTips = new Dictionary<nint, (CGRect, NSObject)> ();
+		nint m_nextToolTipTag = 1;
+
+		public virtual nint AddToolTip (CGRect rect, NSObject owner, IntPtr userData)
+		{
+			nint tag = m_nextToolTipTag++;
+			m_toolTips [tag] = (rect, owner);
+			return tag;
+		}
+
+		public virtual void RemoveToolTip (nint tag) => m_toolTips.Remove (tag);
+		public virtual void RemoveAllToolTips () => m_toolTips.Clear ();
+
+		/// <summary>There is no mouse here to drag with: the drag session ends at once, with nothing dropped.</summary>
+		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }
+
 		public virtual void LockFocus () { }
 		public virtual void UnlockFocus () { }
 

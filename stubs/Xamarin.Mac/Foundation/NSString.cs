@@ -35,6 +35,14 @@ namespace Foundation
 
 		public NSString AppendPathComponent(NSString component) => new NSString(System.IO.Path.Combine(m_value, component.ToString()));
 
+		/// <summary>A new string with the characters in range replaced by newValue.</summary>
+		public NSString Replace(NSRange range, NSString newValue)
+		{
+			int loc = (int)Math.Min(Math.Max(0, (long)range.Location), m_value.Length);
+			int len = (int)Math.Min(Math.Max(0, (long)range.Length), m_value.Length - loc);
+			return new NSString(m_value.Substring(0, loc) + (newValue?.m_value ?? string.Empty) + m_value.Substring(loc + len));
+		}
+
 		public static implicit operator string(NSString str) => str?.m_value;
 
 		public static explicit operator NSString(string str) => str == null ? null : new NSString(str);

@@ -1,4 +1,5 @@
 using AppKit;
+using System.Reflection;
 using SelleTro.Attributes;
 using CoreGraphics;
 using Foundation;

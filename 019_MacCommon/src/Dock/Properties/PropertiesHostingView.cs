@@ -7,6 +7,7 @@ using CoreGraphics;
 using static Mirilix.Framework.Redline;
 using Mirilix.Tabs.Properties;
 using SelleTro.Framework;
+using PlatformCommon;
 using WeakReferenceExtensions = SelleTro.Framework.WeakReferenceExtensions;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
+using Mirilix.Foundation.Core;
 
 namespace ElriLio.Profiles
 {

@@ -59,7 +59,7 @@ namespace ElriLio.Profiles
         {
             try
             {
-                LocalizationUtilities.DeployLocalizedFiles(LocalizationUtilities.LocalizedFileTypes.xml);
+                LocalizationUtilities.DeployLocalizedFiles(LocalizationUtilities.LocalizedFileTypes.Profiles);
             }
             catch (Exception ex)
             {
@@ -176,6 +176,19 @@ namespace ElriLio.Profiles
                 m_oActiveProfileItem = pProfile;
                 Load();
             }
+        }
+
+        /// <summary>
+        /// The active profile's file is gone: the first profile found in the profile folder becomes
+        /// active and is loaded. With no profile file at all, the current settings stay as they are.
+        /// </summary>
+        private void ForceSelectProfile()
+        {
+            if (m_oProfiles == null || m_oProfiles.Count == 0)
+            {
+                return;
+            }
+            SetActiveProfile(m_oProfiles[0], true);
         }
 
         internal void LoadProfileList()

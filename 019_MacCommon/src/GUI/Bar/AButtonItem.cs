@@ -3,7 +3,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Foundation.Core.ButtonBar;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
-using Mirilix.Foundation.Controls.PlatformBridge;
 
 namespace Mac.Common.GUI.Bar
 {

@@ -1,8 +1,6 @@
 using Mac.Common.Application;
 using Mac.Common.GUI.Toolbars;
 using PlatformCommon.Stamp;
-using PlatformCommon.Markup;
-using Mirilix.Framework.Undo.MacApi;
 using PlatformCommon;
 using PlatformCommon.Support.Undo;
 using System.IO;

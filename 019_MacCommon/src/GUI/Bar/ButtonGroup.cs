@@ -7,7 +7,6 @@ using System.Linq;
 using AppKit;
 using Mirilix.Apple.PDF;
 using Mirilix.Foundation.Core.ButtonBar;
-using Mirilix.Foundation.Controls.PlatformBridge;
 using MacUIControls;
 
 namespace Mac.Common.GUI.Bar

@@ -1,6 +1,5 @@
 using System;
 using Mac.Common.GUI.Bar;
-using Mac.Common.GUI.Menu;
 using Mac;
 using Mac.Common.Application;
 using Mirilix.Foundation.Core.ButtonBar;

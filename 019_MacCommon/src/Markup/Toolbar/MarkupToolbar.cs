@@ -3,7 +3,6 @@ using AppKit;
 using Mac.Common.Application;
 using Mac.Common.GUI;
 using Mac.Common.ToolStrip;
-using Mac.UI.Controls;
 using Mirilix.PDF;
 using VeldaTix;
 using Mirilix.Framework.Menu;

@@ -11,7 +11,8 @@ namespace Mirilix.Framework
         iPadRevu,
         iPadVu,
         MacRevu,
-        MacVu
+        MacVu,
+        WebTakeoffs
     }
 
     public enum DialogResult

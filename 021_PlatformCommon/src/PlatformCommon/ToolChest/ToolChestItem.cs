@@ -534,7 +534,8 @@ namespace PlatformCommon.ToolChest
         public enum ToolChestItemDisplayMode
         {
             Drawing,
-            Properties
+            Properties,
+            Icon
         }
 
         public ToolChestSequence Sequence

@@ -6,6 +6,7 @@ namespace Mirilix.Framework.User
     public enum FileOpenResult
     {
         Ok,
+        Success = Ok,
         CouldNotOpen,
         InvalidFile,
         Error

@@ -11,5 +11,6 @@ namespace Mirilix.Foundation.Core.DockTabs
 		Left = 3,
 		Right = 4,
 		Fill = 5,
+		Undocked = 6,
 	}
 }
