@@ -7,6 +7,10 @@ namespace Mirilix.Core.Registration
     /// </summary>
     public class ProductInfo
     {
+        public String ProductName { get; set; }
+
+        public String VersionNumber { get; set; }
+
         public String SerialNumber { get; set; }
     }
 }

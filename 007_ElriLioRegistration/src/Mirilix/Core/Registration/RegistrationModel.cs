@@ -148,7 +148,8 @@ namespace Mirilix.Core.Registration
 
         public ProductInfo GetInfo(Int32 pProductCode)
         {
-            return new ProductInfo() { SerialNumber = GetLicense(pProductCode).SerialNumber };
+            IDataLicense license = GetLicense(pProductCode);
+            return new ProductInfo() { ProductName = license.ProductName, VersionNumber = license.VersionNumberString, SerialNumber = license.SerialNumber };
         }
 
         #endregion
