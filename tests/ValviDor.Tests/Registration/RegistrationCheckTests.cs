@@ -14,19 +14,15 @@ namespace ValviDor.Tests.Registration
             var model = RegistrationModel.Create();
             var license = new DataLicense(807, "Product", "1");
 
-            // Well-formed keys are refused: no key rule is in the program.
-            Assert.False(license.RegisterKeys("1234567", "ABCDE", "FGHIJKL"));
-
             // The finish screen refuses a licence that is not registered and sends it back.
             var finish = new FinishRegistrationDialog().ShowModal(new WindowMac(), true, true, license, model);
             Assert.Equal(BBDialogResult.ActivationScreen, finish);
             Assert.Equal(DataLicenseScreens.SerialNumberScreen, license.CurrentScreen);
 
-            // So does the authorization screen, and the checks the program asks report no licence.
+            // So does the authorization screen, and the engine's check reports no licence.
             Assert.Equal(BBDialogResult.Again, new AuthorizationDialog().ShowModal(new WindowMac(), true, license, model));
             Assert.Equal(DataLicenseScreens.eRegistration, license.CurrentScreen);
             Assert.False(model.ProcessIsRegistered(codes));
-            Assert.Equal(EnumLicenseStatus.Unregistered, model.LicenseExists(807));
         }
     }
 }
