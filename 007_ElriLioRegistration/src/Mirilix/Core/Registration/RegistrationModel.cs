@@ -29,7 +29,7 @@ namespace Mirilix.Core.Registration
 
         #region Attributes
         /// <summary>
-        /// Logs while the platform's utilities are not created yet.
+        /// The log until the platform's utilities are created; like the platform's logger, it keeps nothing.
         /// </summary>
         private static readonly ILogger _sDefaultLog = new LoggerMac();
 
