@@ -4,7 +4,6 @@ using System.IO;
 using AppKit;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Common.Controls;
 using Mirilix.PDF;
 using Mirilix.PDF.Actions;
 using CoreGraphics;
