@@ -27,6 +27,7 @@ namespace Mirilix.Core.Framework.DocumentView
         CustomPercentage = Actual,
         FirstPage = Actual,
         WholeSize = Actual,
+        ActualSize = Actual,
         CenterPage = Custom,
         FitVisible = Custom,
     }
