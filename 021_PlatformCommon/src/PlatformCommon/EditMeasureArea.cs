@@ -12,6 +12,7 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
+using static PlatformCommon.AApplicationBase;
 
 namespace PlatformCommon
 {

@@ -14,7 +14,7 @@ namespace PlatformCommon
 		/// <summary>
 		/// True if the pasteboard holds any of the given types.
 		/// </summary>
-		bool Contains(string[] pTypes);
+		bool Contains(params string[] pTypes);
 		void SetText(string pText);
 		string GetText();
 		bool ContainsText();

@@ -374,7 +374,7 @@ namespace PlatformCommon
 						pMarkups.Add(root);
 
 						var key = MarkupListUtil.GetKey(root, SelectedColumn);
-						var annNode = MarkupListUtil.CreateNode(root);
+						var annNode = MarkupListUtil.CreateNode(root, false);
 
 						m_oMarkupNodes.AddAnnotation(annNode, SelectedColumn, key);
 					}

@@ -163,7 +163,7 @@ namespace PlatformCommon
         {
           pActiveDocument.DocCatalog.Pages.Delete(pSelectedPages);
           var lDocContext = AApplicationBase.Core.ActiveDocumentContext;
-          AApplicationBase.Core.PagesChanged(lDocContext, lDocContext.ActivePageIndex);
+          AApplicationBase.Core.PagesChanged(lDocContext, lDocContext.ActivePageIndex, true);
         }
         finally
         {
@@ -262,7 +262,7 @@ namespace PlatformCommon
               pActiveDocument.TransactionEnd();
 
               var lDocContext = AApplicationBase.Core.ActiveDocumentContext;
-              AApplicationBase.Core.PagesChanged(lDocContext, lDocContext.ActivePageIndex);
+              AApplicationBase.Core.PagesChanged(lDocContext, lDocContext.ActivePageIndex, true);
             }
             catch (Exception ex)
             {

@@ -145,7 +145,7 @@ namespace PlatformCommon
         //C2CRB-1830 API Support
         public void RebuildDocEvent(Document pDoc, string pText)
         {
-            DocumentContext pDocCtx = Mirilix.Framework.AApplicationBase.Core.FindDocumentContext(pDoc);
+            DocumentContext pDocCtx = AApplicationBase.Core.FindDocumentContext(pDoc);
             if (pDocCtx == null)
                 return;
 
@@ -187,7 +187,7 @@ namespace PlatformCommon
 
         public virtual void RebuildDocAnnotationsEvent(Document pDoc, string pText)
         {
-            DocumentContext pDocCtx = Mirilix.Framework.AApplicationBase.Core.FindDocumentContext(pDoc);
+            DocumentContext pDocCtx = AApplicationBase.Core.FindDocumentContext(pDoc);
 
             if (pDocCtx == null)
                 return;

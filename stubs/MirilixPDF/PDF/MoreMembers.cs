@@ -192,6 +192,14 @@ namespace Mirilix.PDF.Columns
 			pWriter.WriteEndElement ();
 		}
 
+		public void LoadFromXml (System.Xml.Linq.XElement pElement)
+		{
+			var doc = new XmlDocument ();
+			if (pElement != null)
+				doc.LoadXml (pElement.ToString ());
+			LoadFromXml (doc.DocumentElement);
+		}
+
 		public void LoadFromXml (XmlNode pNode)
 		{
 			Clear ();

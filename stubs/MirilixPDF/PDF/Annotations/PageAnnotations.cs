@@ -122,7 +122,7 @@ namespace Mirilix.PDF.Annotations
 		public int IndexOf (Annotation pAnnotation) => m_oItems.IndexOf (pAnnotation);
 
 		/// <summary>Annotations of the file cannot be read here; loading marks the list as loaded.</summary>
-		public void Load (bool pForce, bool pRaiseEvents) { IsLoaded = true; }
+		public void Load (bool load, bool includeRemote) { IsLoaded = true; }
 
 		public IEnumerable<Annotation> AnnotationsWithRemote => m_oItems;
 

@@ -1,9 +1,9 @@
 namespace Mirilix.Framework.Views
 {
     /// <summary>
-    /// Marks an annotation node whose markup is a reply to another markup.
+    /// An annotation node whose markup is a reply to another markup.
     /// </summary>
-    public interface IReplyNode
+    public interface IReplyNode : IAnnotationNode
     {
     }
 }

@@ -1234,6 +1234,16 @@ namespace Platform.Common.Dock.Properties
             return AnnotationPropertyManager.FONTS.FindIndex(s => s.FamilyName == pItem.FamilyName);
         }
 
+        /// <summary>
+        /// The note icon list's entry at that index (the list whose index Icon maps to an icon name),
+        /// or null outside the list.
+        /// </summary>
+        public IDropDownListItem GetDropDownItem(int pIndex)
+        {
+            List<IDropDownListItem> oItems = ThisModel.Icon == null ? null : ThisModel.Icon.Items;
+            return (oItems != null && pIndex >= 0 && pIndex < oItems.Count) ? oItems[pIndex] : null;
+        }
+
         private int GetSelectedIconIndex(string pName)
         {
             string pKey;
