@@ -533,7 +533,10 @@ namespace PlatformCommon.ToolChest
         public enum ToolChestItemDisplayMode
         {
             Drawing,
-            Properties
+            Properties,
+            // A properties item sets a tool (an interaction) going.
+            Tool = Properties,
+            Icon
         }
 
         public ToolChestSequence Sequence

@@ -1,0 +1,17 @@
+namespace Mirilix.Studio.Client.SDK.Projects
+{
+    /// <summary>
+    /// A file of a Studio project.
+    /// </summary>
+    public interface IStudioProjectFile
+    {
+        string Name { get; }
+
+        ProjectFileInfo Info { get; }
+
+        /// <summary>
+        /// The local working copy's path; null while the file has none.
+        /// </summary>
+        string GetWorkingCopyPath();
+    }
+}
