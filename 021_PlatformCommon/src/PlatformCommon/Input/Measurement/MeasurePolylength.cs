@@ -1,4 +1,3 @@
-using Mirilix.Icons.VectorImages;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics;
@@ -6,16 +5,11 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core;
 using ValviDor.Model.Core.Interfaces;
-using ValviDor.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using ValviDor.Model.PDF.Core;
 using ValviDor.Model.PDF.Core.Models;
 using System.Collections.Generic;
-using Mirilix.Updater;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.PDFTypes.Extended;
-using Mirilix.Core.Localization;
-using Mirilix.Core.Vector.PlatformImpl;
-using Mirilix.Core.VectorImageRenderer;
 
 namespace PlatformCommon.Input.Measurement
 {

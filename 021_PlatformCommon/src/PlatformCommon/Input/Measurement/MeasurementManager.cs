@@ -329,6 +329,15 @@ namespace PlatformCommon.Input.Measurement
         }
 
         /// <summary>
+        /// Places the segment's length along the line and the running total as a perimeter label.
+        /// </summary>
+        public void DrawDistanceAndPerimeterText(APDFGraphics pGraphics, BBPointF pScreenPoint1, BBPointF pScreenPoint2, Measure pMeasure, float pLength, float pPerimeter)
+        {
+            DrawDistanceText(pGraphics, pScreenPoint1, pScreenPoint2, pMeasure, pLength);
+            DrawPerimeterText(pGraphics, pScreenPoint1, pScreenPoint2, pMeasure, pPerimeter);
+        }
+
+        /// <summary>
         /// Place the list of distances on the DC according to the line position
         /// </summary>
         public void DrawPerimeterText(APDFGraphics pGraphics, BBPointF pScreenPoint1, BBPointF pScreenPoint2, Measure pMeasure, float pLength)
