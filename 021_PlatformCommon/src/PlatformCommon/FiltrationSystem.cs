@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Doc.PDF;
 
 namespace PlatformCommon
 {

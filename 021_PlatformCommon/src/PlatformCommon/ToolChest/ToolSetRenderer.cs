@@ -6,6 +6,7 @@ namespace PlatformCommon.ToolChest
     using Mirilix.Core.Graphics;
     using ValviDor.Model.Core;
     using static Mirilix.PDF.Adapter.Adapters;
+    using Revu = PlatformCommon.AApplicationBase;
 
     /// <summary>
     /// Rendering class for ToolChest. Contains the logic to render a tool chest ToolSet.

@@ -90,12 +90,18 @@ namespace Mirilix.PDF.Annotations
 		public bool Open { get; set; }
 	}
 
-	public partial class AnnotationSquare : AnnotationMarkup
+	/// <summary>The shapes drawn from a rectangle: squares and circles.</summary>
+	public abstract partial class AnnotationShapeBase : AnnotationMarkup
+	{
+		protected AnnotationShapeBase (AnnotationTypeEnu pType) : base (pType) { }
+	}
+
+	public partial class AnnotationSquare : AnnotationShapeBase
 	{
 		public AnnotationSquare () : base (AnnotationTypeEnu.Rectangle) { }
 	}
 
-	public partial class AnnotationCircle : AnnotationMarkup
+	public partial class AnnotationCircle : AnnotationShapeBase
 	{
 		public AnnotationCircle () : base (AnnotationTypeEnu.Circle) { }
 	}

@@ -1,12 +1,8 @@
-using Mirilix.IOS.Common.Properties;
-using Mirilix.IOS.Common.Types;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Apple.PDF;
 using TelbeNix.Mac;
 using CoreGraphics;
 using AppKit;
-using Mirilix.Core.Localization.Properties;
-using Mirilix.IOS.Common.UISystem.Mac.Convert;
 
 namespace Mirilix.IOS.Common.SelectionItems
 {
