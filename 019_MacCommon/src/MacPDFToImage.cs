@@ -5,6 +5,7 @@ using AppKit;
 using Foundation;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Application;
+using MacUIControl.Interop;
 
 namespace Mac.Common
 {
