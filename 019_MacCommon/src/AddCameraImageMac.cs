@@ -8,7 +8,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.UI;
 using Mirilix.Core.Application;
 using Mirilix.MacCommon.Properties;
-using Mirilix.Framework.Logging;
 using CoreGraphics;
 
 namespace Mac.Common

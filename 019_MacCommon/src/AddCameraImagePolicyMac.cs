@@ -12,7 +12,6 @@ using CoreGraphics;
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Application.Annotations;
 using static Mirilix.Framework.Redline;
-using Mirilix.PDF.Framework.DocumentView;
 
 namespace Mac.Common
 {

@@ -4,20 +4,17 @@ using Mirilix.Apple.PDF;
 using System.Collections.Generic;
 using CoreGraphics;
 using System.Linq;
-using Mirilix.Studio.Client.Model;
 using Mirilix.PDF;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;
 using ValviDor.Model.PDF.Core;
 using Mirilix.Studio.Client.SDK;
-using Mac.Common.PDF;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModel;
 using AppKit;
 using SelleTro.Framework;
 using Mac.Common.Application;
 using System.IO;
-using Mac.Common.UIComponents;
 
 namespace Mac.Common
 {

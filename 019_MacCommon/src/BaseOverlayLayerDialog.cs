@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
-using Mac.Common.Utilities;
 using PlatformCommon;
 using AppKit;
 using CoreGraphics;
@@ -46,7 +45,7 @@ namespace Mac.Common
         {
             // The page range starts at the first page and uses the application's current page
             // selection, so page range settings must be assigned after this call.
-            _pageRangeViewModel = new PageRangeViewModel(_viewModel.PageCount) { CurrentPageIndex = 0, SelectedPages = Mirilix.Apple.PDF.DialogUtilities.GetSelectedPageIndices() };
+            _pageRangeViewModel = new PageRangeViewModel(_viewModel.PageCount) { CurrentPageIndex = 0, SelectedPages = DialogUtilities.GetSelectedPageIndices() };
 
             var fileDisplay = CreateFileLabelView();
             ContentView.AddSubview(fileDisplay);

@@ -128,7 +128,7 @@ namespace Mac.Common
             var takePhoto = new NativeMenuItem(
                 Mirilix.Apple.Resources.Resources.PhotoCategory,
                 ResourcesMac.CaptureTakePhoto,
-                onItemSelected: (sender, e) =>
+                pAction: (sender, e) =>
                 {
                     // Both menu items go through the same command with different states; the view
                     // model change then reaches ToggleState through PropertyChanged.
@@ -139,7 +139,7 @@ namespace Mac.Common
             var takeVideo = new NativeMenuItem(
                 Mirilix.Apple.Resources.Resources.StrVideo,
                 ResourcesMac.CaptureTakeVideo,
-                onItemSelected: (sender, e) =>
+                pAction: (sender, e) =>
                 {
                     _viewModel.PresentCaptureFromCameraViewCommand.Execute(CaptureStateEnum.CaptureStateVideo);
                 });

@@ -169,10 +169,10 @@ namespace Mac.Common
 
             _exportCapture = new CapturePopover.CaptureToolStripDropDown(ResourcesMac.MarkupListExport, Resources.StrExportCaptureMedia, CapturePopover.TOOLSTRIP_BUTTON_RECT, new Action<object, EventArgs>(ExportCaptureClicked));
 
-            var exportCurrentMenuItem = new NativeMenuItem(Resources.StrExportCurrent, null, null, new EventHandler(ExportCaptureClicked));
+            var exportCurrentMenuItem = new Menu.NativeMenuItem(Resources.StrExportCurrent, null, null, new EventHandler(ExportCaptureClicked));
             _exportCapture.AddMenuItem(exportCurrentMenuItem);
 
-            var exportAllMenuItem = new NativeMenuItem(Resources.StrExportAll, null, null, new EventHandler(ExportAllClicked));
+            var exportAllMenuItem = new Menu.NativeMenuItem(Resources.StrExportAll, null, null, new EventHandler(ExportAllClicked));
             _exportCapture.AddMenuItem(exportAllMenuItem);
 
             _exportCapture.TranslatesAutoresizingMaskIntoConstraints = false;

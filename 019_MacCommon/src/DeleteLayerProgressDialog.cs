@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application;
 using AppKit;
-using Mirilix.Apple.Framework.ViewHelpers;
 using Foundation;
 using CoreGraphics;
 namespace Mac.Common

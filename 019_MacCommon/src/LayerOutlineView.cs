@@ -1,6 +1,5 @@
 using AppKit;
 using Mirilix.Core.Application;
-using Mirilix.Framework.Dock;
 using static Mirilix.Framework.Redline;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Menu;

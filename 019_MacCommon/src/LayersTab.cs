@@ -16,7 +16,6 @@ using Mirilix.Framework.Menu;
 using static Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Utilities;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.OptionalContent;
@@ -24,14 +23,11 @@ using Mirilix.PDF.Dependencies;
 
 using SelleTro.Framework;
 using Mirilix.Apple.Resources;
-using Mirilix.Apple.Framework.Util;
 using Mirilix.MacCommon.Properties;
 using MacUIControls;
 using PlatformCommon;
 
-using Mac.Common.Core.Control_Views;
 using Mac.Common.Dock;
-using Mac.Common.Files;
 using Mac.Common.ToolStrip;
 using Mac.Common.User;
 using Mac.Common.Application;

@@ -1,6 +1,5 @@
 using System;
 
-using Mirilix.UI_Shared.Mac;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;

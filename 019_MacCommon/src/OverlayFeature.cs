@@ -9,10 +9,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Application;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
-using Mirilix.Framework.Attachments;
-using Mac.Common.User.Toolbar;
-using Mirilix.Framework.Utilities.Command;
-using Mirilix.Framework.Dock;
 using static Mirilix.Framework.Redline;
 using Mirilix.MacCommon.Properties;
 

@@ -1,6 +1,5 @@
 namespace Mac.Common
 {
-	using Mirilix.Framework.Resources;
 	using SelleTro;
 	using CoreGraphics;
 	using Foundation;

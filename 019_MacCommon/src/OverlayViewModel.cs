@@ -475,9 +475,9 @@ namespace Mac.Common
 				// good reading of which docs have set align points. Basically
 				// tells us that we cancelled so we need to re-enable the
 				// show addOpenFiles button.
-				foreach (var dli in this.Layers)
+				foreach (var layer in this.Layers)
 				{
-					dli.AlignPoints = null;
+					layer.AlignPoints = null;
 				}
 
 				return;

@@ -5,9 +5,6 @@ using CoreGraphics;
 using MacUIControls;
 using PlatformCommon;
 using AppKit;
-using ElriLio.ViewModel.UITranslation.BBColor;
-using ElriLio.ViewModel.Translation.BBColor;
-using DialogsCommon.UI;
 
 
 namespace Mac.Common

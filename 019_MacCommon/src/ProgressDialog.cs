@@ -29,6 +29,13 @@ namespace Mac.Common
             _viewModel.PropertyChanged += ProgressPropertyChanged;
             SetupElements();
         }
+
+        /// <summary>
+        /// The dialog's title is the view model's message.
+        /// </summary>
+        public ProgressDialog(ProgressDialogViewModel pViewModel) : this(pViewModel, pViewModel.Message)
+        {
+        }
         #endregion
 
         #region Delegates

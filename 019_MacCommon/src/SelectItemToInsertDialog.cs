@@ -5,9 +5,6 @@ using CoreGraphics;
 using MacUIControls;
 using AppKit;
 using PlatformCommon;
-using ElriLio.ViewModel.UITranslation.BBColor;
-using ElriLio.ViewModel.Translation.BBColor;
-using DialogsCommon.UI;
 
 namespace Mac.Common
 {

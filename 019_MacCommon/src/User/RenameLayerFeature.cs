@@ -3,9 +3,7 @@ using Mirilix.PDF.Framework.User;
 using Mirilix.Core.Application;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
-using Mirilix.Framework.Attachments;
 using static Mirilix.Framework.Redline;
-using Mirilix.Core.Application.Command;
 
 namespace Mac.Common.User
 {

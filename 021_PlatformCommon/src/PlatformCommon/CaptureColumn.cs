@@ -1,15 +1,11 @@
 using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Support.Annotations;
-using Mirilix.Framework.Views.Annotations;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
-using Mirilix.Framework.Support.Services.Audit;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Views.Action;
-using Mirilix.Framework.Views.MarkupList;
 using Mirilix.Framework.Views.MarkupList.Columns;
 using Mirilix.PDF.Annotations.PDFAnnotationInternals;
 

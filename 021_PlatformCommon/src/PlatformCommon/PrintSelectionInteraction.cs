@@ -1,7 +1,6 @@
 using System;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.Markups;
 using Mirilix.Framework.View;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Cursors;

@@ -24,6 +24,15 @@ namespace AppKit
 			Size = new CGSize (PixelsWide, PixelsHigh);
 		}
 
+		/// <summary>A bitmap of the Core Image image's extent (its image, when it was made from one).</summary>
+		public NSBitmapImageRep (CoreImage.CIImage ciImage) : base ()
+		{
+			m_cgImage = ciImage?.CGImage;
+			PixelsWide = ciImage == null ? 0 : (nint)(double)ciImage.Extent.Width;
+			PixelsHigh = ciImage == null ? 0 : (nint)(double)ciImage.Extent.Height;
+			Size = new CGSize (PixelsWide, PixelsHigh);
+		}
+
 		/// <summary>The bitmap of image data whose size can be read, else null.</summary>
 		public static NSImageRep ImageRepFromData (NSData data)
 		{

@@ -1,17 +1,13 @@
-using ValviDor.UI;
-using ValviDor.UI.Hostables;
 using Mirilix.Core.Framework;
 using ValviDor.Model;
 using Mirilix.Core.Application;
 using ValviDor.Model.PDF;
 using Mirilix.PDF.UI;
 using Mirilix.PDF;
-using ValviDor.UI.Dialogs;
 using Mirilix.PDF.Util;
 using PageModel = ValviDor.Model.PDF.PageModel;
 using ImageObject = Mirilix.PDF.ImageObject;
 using PdfObject = Mirilix.PDF.PdfObject;
-using Mirilix.PDF.Resources;
 
 using AppKit;
 using CoreGraphics;
@@ -21,7 +17,6 @@ using Mirilix.PDF.Annotations;
 using AppKit;
 using Foundation;
 using ObjCRuntime;
-using Mirilix.UI_Shared.Mac;
 using MacUIControls;
 using PlatformCommon;
 using PlatformCommon.HeaderFooter;

@@ -1,15 +1,11 @@
 using Mirilix.MacCommon.Properties;
 using Mirilix.Core.Application;
-using ValviDor.UI;
 using Mirilix.Core.Application.ViewModel;
-using Mirilix.UI_Shared.Mac;
 using AppKit;
 using Foundation;
 using ObjCRuntime;
 using System;
 using System.ComponentModel;
-using ValviDor.UI.Dialogs;
-using Mirilix.PDF.Resources;
 using Mirilix.PDF.Util;
 using Mirilix.Framework.Util;
 using System.Text;
