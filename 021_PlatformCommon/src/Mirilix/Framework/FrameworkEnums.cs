@@ -11,7 +11,8 @@ namespace Mirilix.Framework
         iPadRevu,
         iPadVu,
         MacRevu,
-        MacVu
+        MacVu,
+        WebTakeoffs
     }
 
     public enum DialogResult
@@ -97,7 +98,12 @@ namespace Mirilix.Framework
         Draw,
         Load,
         Save,
-        Snapshot
+        Snapshot,
+        // The states a document tab's progress bar shows.
+        Determinate,
+        Indeterminate,
+        IndeterminateError,
+        Success
     }
 
     public enum TabTruncation
