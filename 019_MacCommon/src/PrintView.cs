@@ -8,7 +8,6 @@ using ValviDor.ViewModel.Core.Interfaces;
 using CoreGraphics;
 using Foundation;
 using System;
-using PlatApp = PlatformCommon.PlatformApplication;
 using PlatAppMac = Mac.Common.Application.AApplicationMac;
 
 namespace Mac.Common
