@@ -178,7 +178,7 @@ namespace Mac.Common
 			// The overlay runs off the main thread; both callbacks marshal back to it because
 			// Increment and Finished drive the progress dialog.
 			Task.Run(() => this._model.ProcessOverlay(
-				pProgressDelegate: pProgress =>
+				pProgressCallback: pProgress =>
 				{
 					MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
 					{
@@ -192,7 +192,7 @@ namespace Mac.Common
 					});
 				},
 
-				pCompletionDelegate: () =>
+				pFinished: () =>
 				{
 					MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
 					Finished = true);

@@ -986,6 +986,18 @@ namespace PlatformCommon
 
             OverlayBase = 2,
             OverlayNormal = 3,
+
+            /// <summary>
+            /// A layer added to an overlay from an open document; it takes the target's colours.
+            /// </summary>
+            Close = 4,
+
+            /// <summary>
+            /// A layer added through the add-layer dialog: the first one is the reference
+            /// (Ref), every later one a project layer (Project).
+            /// </summary>
+            Ref = 5,
+            Project = 6,
         }
         #endregion
         #region enum LayerTypeEnum

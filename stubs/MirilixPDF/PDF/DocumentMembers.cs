@@ -151,7 +151,7 @@ namespace Mirilix.PDF
 		public BSIColumns BSIColumns { get; private set; }
 		public BSISequences BSISequences { get; } = new BSISequences ();
 		public List<AnnotationFileAttachment> FileAttachments { get; } = new List<AnnotationFileAttachment> ();
-		public object OCProperties { get; set; }
+		public Mirilix.PDF.OptionalContent.OCProperties OCProperties { get; set; }
 		public bool NeedsRendering { get; set; }
 
 		public BSIColumns CreateBSIColumns () => BSIColumns ??= new BSIColumns ();

@@ -1,5 +1,6 @@
 // Stand-in for the PDF engine: smaller engine types callers name (line styles, font items, search results, layer orders and configurations, script events, stamps, sound annotations, report fonts).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Mirilix.PDF.Annotations;
@@ -60,12 +61,25 @@ namespace Mirilix.PDF.OptionalContent
 	public partial class OCConfiguration
 	{
 		public string Name { get; set; }
+		/// <summary>The root of the layer order this configuration shows.</summary>
+		public OCOrder Order { get; set; } = new OCOrder ();
 	}
 
-	/// <summary>An entry of the layer order: the group it shows.</summary>
+	/// <summary>An entry of the layer order: the group it shows, and the entries nested under it.</summary>
 	public partial class OCOrder
 	{
 		public OCGroup OCGroup { get; set; }
+		public List<OCOrder> Children { get; } = new List<OCOrder> ();
+	}
+
+	/// <summary>A document's layers: its groups and its default configuration.</summary>
+	public partial class OCProperties
+	{
+		readonly List<OCGroup> m_vGroups = new List<OCGroup> ();
+
+		public OCConfiguration DefaultConfiguration { get; set; } = new OCConfiguration ();
+
+		public List<OCGroup> GetOCGroups () => m_vGroups;
 	}
 }
 
