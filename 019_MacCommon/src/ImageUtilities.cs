@@ -40,7 +40,7 @@ namespace Mac.Common
         /// Takes "name.ext" resolved in the main bundle; returns null for an empty path or on any
         /// error, which is reported as a warning.
         /// </summary>
-        public static NSImage GetImage(String pPath)
+        public static NSImage GetImage(this String pPath)
         {
             if(String.IsNullOrEmpty(pPath))
                 return null;

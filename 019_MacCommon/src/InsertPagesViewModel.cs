@@ -162,7 +162,7 @@ namespace Mac.Common
             {
                 Redline.Core.BatchAnnotationManager.Begin(targetDoc, Resources.StrFeatureInsertPages, true,
                                                             Mirilix.Framework.Support.Annotations.BatchAnnotationManager.
-                                                            BatchRebuildType.Annotations);
+                                                            BatchRebuildType.AnnotationRebuild);
 
                 docCombine.CombineDocuments(targetDoc, DocumentList, PageRangeMap, Redline.Core.AnnotationManager);
             }

@@ -6,7 +6,6 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.Framework.Views;
-using Mirilix.Framework.Views.MarkupList.Columns;
 using Mirilix.PDF.Annotations.PDFAnnotationInternals;
 
 namespace PlatformCommon

@@ -15,6 +15,9 @@ namespace Mirilix.PDF
 	{
 		public enum SynchronizeViewsModeEnum { LocationAndZoom, LocationOnly }
 
+		/// <summary>The resolutions the camera takes photos and videos in, and images from files are attached in.</summary>
+		public enum CameraToolResolutionEnu { Low, Medium, High }
+
 		/// <summary>The preferences the engine and the program read and set.</summary>
 		public static PreferenceKeg Keg { get; } = new PreferenceKeg ();
 
@@ -60,8 +63,8 @@ namespace Mirilix.PDF
 		public UnitsEnu ApplicationUnits { get => Get<UnitsEnu> (nameof (ApplicationUnits)); set => Set (nameof (ApplicationUnits), value); }
 		public bool AutoSizeFreeText { get => Get<bool> (nameof (AutoSizeFreeText)); set => Set (nameof (AutoSizeFreeText), value); }
 		public int CameraMode { get => Get<int> (nameof (CameraMode)); set => Set (nameof (CameraMode), value); }
-		public int CameraToolResolution { get => Get<int> (nameof (CameraToolResolution)); set => Set (nameof (CameraToolResolution), value); }
-		public int CaptureImageResolution { get => Get<int> (nameof (CaptureImageResolution)); set => Set (nameof (CaptureImageResolution), value); }
+		public APreferences.CameraToolResolutionEnu CameraToolResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (CameraToolResolution)); set => Set (nameof (CameraToolResolution), value); }
+		public APreferences.CameraToolResolutionEnu CaptureImageResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (CaptureImageResolution)); set => Set (nameof (CaptureImageResolution), value); }
 		public bool CopyTextIntoTextMarkups { get => Get<bool> (nameof (CopyTextIntoTextMarkups)); set => Set (nameof (CopyTextIntoTextMarkups), value); }
 		public Mirilix.PDF.PDFTypes.ImageTypeEnum DefaultImageEncoding { get => Get<Mirilix.PDF.PDFTypes.ImageTypeEnum> (nameof (DefaultImageEncoding)); set => Set (nameof (DefaultImageEncoding), value); }
 		public float DefaultPageHeight { get => Get<float> (nameof (DefaultPageHeight)); set => Set (nameof (DefaultPageHeight), value); }
@@ -201,7 +204,7 @@ namespace Mirilix.PDF
 		public int ToolSetRecentsMaxRecents { get => Get<int> (nameof (ToolSetRecentsMaxRecents)); set => Set (nameof (ToolSetRecentsMaxRecents), value); }
 		public bool ToolSetRecentsProperiesMode { get => Get<bool> (nameof (ToolSetRecentsProperiesMode)); set => Set (nameof (ToolSetRecentsProperiesMode), value); }
 		public string UserName { get => Get<string> (nameof (UserName)); set => Set (nameof (UserName), value); }
-		public int VideoToolResolution { get => Get<int> (nameof (VideoToolResolution)); set => Set (nameof (VideoToolResolution), value); }
+		public APreferences.CameraToolResolutionEnu VideoToolResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (VideoToolResolution)); set => Set (nameof (VideoToolResolution), value); }
 
 		public void SaveUserSettings (XmlWriter pWriter)
 		{

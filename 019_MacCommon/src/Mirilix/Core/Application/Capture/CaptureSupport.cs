@@ -49,7 +49,7 @@ namespace Mirilix.Core.Application
         /// (the files attached until then stay). The files are attached as they are;
         /// pImageResolution is the capture resolution preference the caller read.
         /// </summary>
-        public static Task AttachMediaFromFilesToMarkup(AnnotationMarkup pMarkup, List<string> pFilePaths, int pImageResolution, IBatchAnnotationManager pBatchAnnotationManager,
+        public static Task AttachMediaFromFilesToMarkup(AnnotationMarkup pMarkup, List<string> pFilePaths, Mirilix.PDF.APreferences.CameraToolResolutionEnu pImageResolution, IBatchAnnotationManager pBatchAnnotationManager,
                                                         CancellationToken pCancelToken, Action<float> pProgress, Action pFinished)
         {
             return Task.Run(() =>
