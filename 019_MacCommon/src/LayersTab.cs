@@ -644,8 +644,8 @@ namespace Mac.Common
 		public void LaunchDeleteDialog()
 		{
 			var node = _outline.ItemAtRow(_outline.SelectedRow) as LayerTreeNode;
-			LayerModel childToDelete = node.Model;
-			LayerModel parentModel = node.Parent.Model;
+			LayerModel childToDelete = node.Model as LayerModel;
+			LayerModel parentModel = node.Parent.Model as LayerModel;
 
 			var dialog = new DeleteLayerDialog(parentModel, childToDelete, DeleteLayerDialogCompletion, _deleteAnnotations, _deleteContent);
 			dialog.RunModal(); //show warning box asking for user comformation

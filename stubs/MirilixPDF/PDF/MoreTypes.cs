@@ -77,7 +77,12 @@ namespace Mirilix.PDF.OptionalContent
 	{
 		readonly List<OCGroup> m_vGroups = new List<OCGroup> ();
 
+		public OCProperties () { Configurations.Add (DefaultConfiguration); }
+
 		public OCConfiguration DefaultConfiguration { get; set; } = new OCConfiguration ();
+
+		/// <summary>The document's layer configurations, the default one first.</summary>
+		public List<OCConfiguration> Configurations { get; } = new List<OCConfiguration> ();
 
 		public List<OCGroup> GetOCGroups () => m_vGroups;
 	}
