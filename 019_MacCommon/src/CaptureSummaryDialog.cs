@@ -7,7 +7,7 @@ using Mirilix.Framework.Util;
 using Foundation;
 using MacUIControls;
 using PlatformCommon;
-using PlatformCommon.SummarySupport;
+using static PlatformCommon.SummarySupport;
 
 namespace Mac.Common
 {
@@ -332,7 +332,7 @@ namespace Mac.Common
             topView.ApplyEqualWidthConstraint(checkboxView, checkboxView);
             topView.ApplyEqualWidthConstraint(bottomView, bottomView);
 
-            AddSection(topView, Resources.StrOptions, TitleField, ButtonStrip: ButtonStrip);
+            AddSection(topView, Resources.StrOptions, TitleField, pControlBelow: ButtonStrip);
         }
 
         #endregion

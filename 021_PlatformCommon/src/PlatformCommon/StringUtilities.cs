@@ -9,7 +9,7 @@ namespace PlatformCommon
         /// be up to 3 characters longer than pMaxCharacters. For example, 16 characters with a
         /// limit of 10 gives "abcde...lmnop", which is 13 characters.
         /// </summary>
-        public static string TruncateMiddle(string pInitial, int pMaxCharacters)
+        public static string TruncateMiddle(this string pInitial, int pMaxCharacters)
         {
             int length = pInitial.Length;
             if (length > pMaxCharacters)

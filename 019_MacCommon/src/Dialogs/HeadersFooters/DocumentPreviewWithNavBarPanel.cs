@@ -5,9 +5,6 @@ using ValviDor.Model.PDF;
 using Mirilix.PDF.UI;
 using Mirilix.PDF;
 using Mirilix.PDF.Util;
-using PageModel = ValviDor.Model.PDF.PageModel;
-using ImageObject = Mirilix.PDF.ImageObject;
-using PdfObject = Mirilix.PDF.PdfObject;
 
 using AppKit;
 using CoreGraphics;

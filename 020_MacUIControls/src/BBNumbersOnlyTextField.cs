@@ -1,0 +1,31 @@
+using AppKit;
+using Foundation;
+
+namespace MacUIControls
+{
+	/// <summary>
+	/// Text field that takes only whole numbers from a minimum to a maximum; its formatter does
+	/// the checking, so other fields can borrow it.
+	/// </summary>
+	public class BBNumbersOnlyTextField : NSTextField
+	{
+		/// <summary>
+		/// Numbers from 1 to pMaximum, such as the page numbers of a document.
+		/// </summary>
+		public BBNumbersOnlyTextField(int pMaximum) : this(1, pMaximum)
+		{
+		}
+
+		public BBNumbersOnlyTextField(int pMinimum, int pMaximum) : base()
+		{
+			Formatter = new NSNumberFormatter
+			{
+				NumberStyle = NSNumberFormatterStyle.None,
+				AllowsFloats = false,
+				PartialStringValidationEnabled = true,
+				Minimum = NSNumber.FromInt32(pMinimum),
+				Maximum = NSNumber.FromInt32(pMaximum)
+			};
+		}
+	}
+}
