@@ -4,7 +4,6 @@ using Foundation;
 using CoreGraphics;
 using Mirilix.Framework;
 using Mirilix.Framework.Util;
-using Registration = ValviDor.Model.Core.Registration;
 using SelleTro.Framework;
 
 using VeldaTix.Cocoa.Mac; using MacGraphicsUtil = VeldaTix.Cocoa.Mac.MacGraphicsUtil;

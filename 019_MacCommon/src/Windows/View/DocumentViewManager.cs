@@ -121,7 +121,7 @@ namespace Mac.Common.Windows.View
 			
 			m_oViewManagers.Add(m_oActiveViewManager);
 
-			m_oActiveViewManager.Dock = DockTabs.DockTabStyle.Fill;
+			m_oActiveViewManager.Dock = Mirilix.Foundation.Core.DockTabs.DockTabStyle.Fill;
 
 			View.AddSubview(_splitContainer);
 
