@@ -4,6 +4,7 @@ using Foundation;
 using CoreGraphics;
 using Mirilix.Framework;
 using Mirilix.Framework.Util;
+using Mirilix.Core.Registration;
 using SelleTro.Framework;
 
 using VeldaTix.Cocoa.Mac; using MacGraphicsUtil = VeldaTix.Cocoa.Mac.MacGraphicsUtil;

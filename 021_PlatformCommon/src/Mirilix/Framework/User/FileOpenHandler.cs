@@ -6,11 +6,13 @@ namespace Mirilix.Framework.User
     public enum FileOpenResult
     {
         Ok,
+        /// <summary>
+        /// The name the openers return for Ok.
+        /// </summary>
+        Success = Ok,
         CouldNotOpen,
         InvalidFile,
-        Error,
-        // The name the window's drop handler checks for a file that opened.
-        Success = Ok
+        Error
     }
 
     public interface IFileOpenHandler
