@@ -67,8 +67,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Dependencies;
+using SelleTro.Bundle;
+using Mirilix.Foundation.Core;
+using Mirilix.Foundation.Core.ButtonBar;
+using Mac.Common.GUI.Menus;
 using ILogger = SelleTro.Logging.ILogger;
-using Mirilix.PDF.FileAttachment;
 
 namespace Mac.Common.Application
 {

@@ -85,8 +85,10 @@ namespace Mirilix.PDF
 		public event HandlerDocumentStringBool OnFormFieldBeforeUpdate;
 		public event HandlerDocumentString OnFormFieldUpdate;
 		public event HandlerRemoteDocument OnRemoteDocumentMarkupLoadComplete;
-		public event Action<AnnotationFileAttachment> OnFileAttachmentLaunch;
-		public event Action<Document, string> OnSubmitEmailPost;
+		/// <summary>A file attachment is to be opened or saved (the stand-in runs no document action that launches one).</summary>
+		public event Action<FileAttachment, FileAttachment.FileAttachmentLaunchMode> OnFileAttachmentLaunch;
+		/// <summary>A form asks to submit by e-mail: address, CCs, BCCs, subject, contents and the file to attach.</summary>
+		public event Action<string, string, string, string, string, string> OnSubmitEmailPost;
 		/// <summary>Asked for an extender when a script object is made (none are made: no script runs in the stand-in).</summary>
 		public static event Func<Mirilix.PDF.JavaScript.JSObject, Mirilix.PDF.JavaScript.IJSExtender> OnConstructJSExtender;
 

@@ -20,6 +20,11 @@ namespace Mirilix.PDF
         /// Bit 23 is used for Function; bits 21 and 22 are skipped in this enum.
         /// </summary>
         Function = 1 << 23,
+        // The names the application gives the modifier keys of a key event.
+        ModifierShift = Shift,
+        ModifierControl = Control,
+        ModifierOption = Alt,
+        ModifierCommand = Command,
     }
 
     public interface IKeyboardShortCut
