@@ -20,13 +20,18 @@ namespace Mirilix.Core.Framework.DocumentView
         // The names the document context and the views use for the same fits.
         FitWhole = Page,
         FitPage = Page,
+        Fit = Page,
+        ePage = Page,
         Window = Page,
         FitWidth = Width,
         WholeWidth = Width,
+        eWidth = Width,
         FitHeight = Height,
         CustomPercentage = Actual,
         FirstPage = Actual,
         WholeSize = Actual,
+        ActualSize = Actual,
+        eActual = Actual,
         CenterPage = Custom,
         FitVisible = Custom,
     }
