@@ -535,7 +535,8 @@ namespace PlatformCommon.ToolChest
             Drawing,
             Properties,
             // A properties item sets a tool (an interaction) going.
-            Tool = Properties
+            Tool = Properties,
+            Icon
         }
 
         public ToolChestSequence Sequence
