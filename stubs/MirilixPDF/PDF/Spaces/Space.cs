@@ -3,5 +3,7 @@ namespace Mirilix.PDF.Spaces
 {
 	public partial class Space
 	{
+		/// <summary>The region's outline, corner by corner, in PDF space.</summary>
+		public Mirilix.Core.Graphics.BBPointF[] Points { get; set; } = new Mirilix.Core.Graphics.BBPointF[0];
 	}
 }
