@@ -1,19 +1,21 @@
 #region Using Directives
 using System.Collections.Generic;
-using Mirilix.Core.Framework.DocumentView;
+using Mirilix.Core.Graphics;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Security;
-using PlatformCommon.ToolChest;
+using Mirilix.PDF.Util;
+using Mirilix.Core.Framework.DocumentView;
+using Mirilix.Framework.Views;
+using Mirilix.PDF.Dependencies;
+using Redline = Mirilix.Framework.Redline;
 #endregion // Using Directives
 
 namespace PlatformCommon
 {
     /// <summary>
-    /// Places the active tool chest item (a drawing item holding one or more markups): a click
-    /// pastes its markups onto the active page, centred on the clicked point, and selects them.
+    /// Places a drawing from the tool chest ("MyToolChest"): the tool chest puts the item's markups
+    /// in the temp annotations, and a click pastes a copy of them centered on the point clicked.
     /// </summary>
     public class AddMyToolChest : AInteractionBase
     {
@@ -24,14 +26,16 @@ namespace PlatformCommon
         #endregion
 
         #region Properties
+        public override ICursor Cursor
+        {
+            get { return this.GetCursor(CursorEnum.Crosshair); }
+        }
+
         public override bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
         {
             return pDocSecurityFlags != null ? pDocSecurityFlags.CanComment : false;
         }
 
-        public override bool IsMarkup { get { return true; } }
-
-        // Overrides of base properties
         public override bool AllowAnnotationSelection { get { return false; } }
         #endregion
 
@@ -49,14 +53,26 @@ namespace PlatformCommon
         private void InputDown(BBMouseEventArgs e)
         {
             IDocumentCanvas dc = DocumentCanvas;
-            IDocumentContextCore context = dc.DocumentContext;
-            ToolChestItem item = AApplicationBase.Core.ToolChest.ActiveItem;
-            // Nothing to place without a document or a tool chest item.
-            if (context == null || context.ActivePage == null || item == null || item.CopyItem == null)
+            IDocumentContextCore context = dc == null ? null : dc.DocumentContext;
+            List<Annotation> oDrawing = Redline.Core.TempAnnotations;
+            if (context == null || context.ActivePage == null || oDrawing == null || oDrawing.Count == 0)
                 return;
 
-            List<Annotation> newAnnotations;
-            item.CopyItem.PasteItem(context.ActivePage, context, dc.ScreenToPDF(e.Location), true, false, out newAnnotations, true);
+            // The drawing is copied as one item, so its markups keep their places to each other.
+            List<BBRectangleF> oRects = new List<BBRectangleF>();
+            foreach (Annotation oAnnotation in oDrawing)
+                oRects.Add(oAnnotation.Rect);
+            BBRectangleF oBounds = GraphicUtil.FindBoundingBoxRectangles(oRects);
+
+            BBCopyItem oCopy = new BBCopyItem(oDrawing[0].Page, oBounds);
+            foreach (Annotation oAnnotation in oDrawing)
+                oCopy.AddItem(oAnnotation, oBounds);
+
+            List<Annotation> oPlaced;
+            oCopy.PasteItem(context.ActivePage, context, dc.ScreenToPDF(e.Location), true, false, out oPlaced);
+
+            if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+                AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction();
         }
         #endregion // Event Handlers
     }
