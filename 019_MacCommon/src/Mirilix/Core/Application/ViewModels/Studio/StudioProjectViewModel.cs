@@ -17,6 +17,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             set { SetValue(ref _fileTree, value); }
         }
 
+        public IStudioFileManager StudioFileManager { get; set; }
+
         public ICommand UploadFileCommand { get; set; }
 
         public ICommand UploadFolderCommand { get; set; }
