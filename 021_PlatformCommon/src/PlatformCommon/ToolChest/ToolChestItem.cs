@@ -14,7 +14,6 @@ using Mirilix.PDF.Annotations;
 using SelleTro.Logging;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Adapter.FormFunct;
-using Mirilix.Formats.MirilixPackage;
 using Mirilix.Framework.Util;
 
 namespace PlatformCommon.ToolChest
@@ -536,7 +535,8 @@ namespace PlatformCommon.ToolChest
             Drawing,
             Properties,
             // A properties item sets a tool (an interaction) going.
-            Tool = Properties
+            Tool = Properties,
+            Icon
         }
 
         public ToolChestSequence Sequence
