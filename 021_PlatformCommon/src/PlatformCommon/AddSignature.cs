@@ -3,7 +3,6 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Events;
 using Mirilix.PDF.Measurement.Vector;
 using Mirilix.PDF.Util;
 using Mirilix.PDF.Security;

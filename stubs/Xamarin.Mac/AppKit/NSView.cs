@@ -216,7 +216,7 @@ namespace AppKit
 			}
 		}
 
-		public virtual void AddConstraints (NSLayoutConstraint[] constraints)
+		public virtual void AddConstraints (params NSLayoutConstraint[] constraints)
 		{
 			if (constraints != null)
 				foreach (var c in constraints)

@@ -90,12 +90,12 @@ namespace Mirilix.PDF.Annotations
 		public bool Open { get; set; }
 	}
 
-	public partial class AnnotationSquare : AnnotationMarkup
+	public partial class AnnotationSquare : AnnotationShapeBase
 	{
 		public AnnotationSquare () : base (AnnotationTypeEnu.Rectangle) { }
 	}
 
-	public partial class AnnotationCircle : AnnotationMarkup
+	public partial class AnnotationCircle : AnnotationShapeBase
 	{
 		public AnnotationCircle () : base (AnnotationTypeEnu.Circle) { }
 	}
