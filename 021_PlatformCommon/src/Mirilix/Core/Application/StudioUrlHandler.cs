@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.PDF.Actions;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application
 {
@@ -22,6 +24,16 @@ namespace Mirilix.Core.Application
 		public StudioViewModel ViewModel { get; private set; }
 
 		public abstract void HandleUrl();
+
+		/// <summary>
+		/// Joins the project the link names, on the active server, as the signed-in user; false
+		/// when it could not be joined.
+		/// </summary>
+		protected Task<bool> JoinByID()
+		{
+			var projectId = new StudioProjectId(new StudioEndpoint(ViewModel.ActiveServer), StudioID);
+			return ViewModel.JoinStudioProject(projectId, ViewModel.StudioUser);
+		}
 
 		/// <summary>
 		/// The completion action runs once the target is open; pActionGoToR is the link's action,

@@ -8,6 +8,23 @@ namespace Mirilix.Core.Application
 	/// </summary>
 	public abstract class StudioUrlHandlerChooser
 	{
+		/// <summary>
+		/// A link's path is "/{Studio ID}/{path in the project}". Null for a path without both
+		/// parts.
+		/// </summary>
+		public StudioUrlHandler ChooseUrlHandler(string pUrlPath, StudioViewModel pViewModel)
+		{
+			var path = (pUrlPath ?? string.Empty).TrimStart('/');
+			var index = path.IndexOf('/');
+			if (index <= 0 || index == path.Length - 1)
+			{
+				return null;
+			}
+			var studioID = path.Substring(0, index);
+			var studioPath = path.Substring(index + 1);
+			return CreateProjectFileUrlHandler(path, studioID, studioPath, index, pViewModel);
+		}
+
 		public abstract StudioUrlHandler CreateProjectFileUrlHandler(string pUrlPath, string pStudioID, string pStudioPath, int pIndex, StudioViewModel pViewModel);
 	}
 }

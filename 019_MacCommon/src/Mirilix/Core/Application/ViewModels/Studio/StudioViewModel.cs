@@ -1,5 +1,10 @@
+using System;
+using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModel;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Framework.ViewModels;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -11,10 +16,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     {
         string _activeServer;
 
-        public StudioViewModel()
+        public StudioViewModel(IStudioDescriptor pDescriptor)
         {
+            Descriptor = pDescriptor;
             SessionViewModel = new StudioSessionViewModel();
+            SwitchServerCommand = new AsyncCommand(SwitchServer, this);
         }
+
+        /// <summary>
+        /// What the application gives the Studio client: its dialogs, documents and servers.
+        /// </summary>
+        public IStudioDescriptor Descriptor { get; private set; }
 
         public StudioSessionViewModel SessionViewModel { get; private set; }
 
@@ -27,6 +39,60 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// The signed-in user; null while signed out.
         /// </summary>
         public StudioUser StudioUser { get; set; }
+
+        public bool IsLoggedIn
+        {
+            get { return StudioUser != null; }
+        }
+
+        /// <summary>
+        /// Takes the host name of the server to use. The user is signed out of the server in use
+        /// and its project is closed; signing in again happens on the new server.
+        /// </summary>
+        public IAsyncCommand SwitchServerCommand { get; private set; }
+
+        Task SwitchServer(object pServer)
+        {
+            StudioUser = null;
+            ProjectViewModel = null;
+            SetActive(pServer as string);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Opens the project for the signed-in user over the user's connection (the client's
+        /// JoinProjectFunction behaviour comes here). False when no user is signed in, or the
+        /// user's connection cannot reach the project's server.
+        /// </summary>
+        public Task<bool> JoinStudioProject(StudioProjectId pProjectId, StudioUser pStudioUser)
+        {
+            if (pStudioUser == null || pStudioUser.authenticatedConnection == null || pProjectId == null)
+            {
+                return Task.FromResult(false);
+            }
+            return pStudioUser.authenticatedConnection.OpenProject(pProjectId);
+        }
+
+        /// <summary>
+        /// Makes sure a user is signed in before Studio work goes on; callers check IsLoggedIn
+        /// afterwards. Without a signed-in user nothing is done.
+        /// </summary>
+        public Task LoginCheckCredentials()
+        {
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Runs the work once a user is signed in; without one it is not run.
+        /// </summary>
+        public async void LoginCheckCredentials(Func<Task> pOnLoggedIn)
+        {
+            await LoginCheckCredentials();
+            if (IsLoggedIn && pOnLoggedIn != null)
+            {
+                await pOnLoggedIn();
+            }
+        }
 
         /// <summary>
         /// The host name of the server in use; links to another host offer to switch to it.

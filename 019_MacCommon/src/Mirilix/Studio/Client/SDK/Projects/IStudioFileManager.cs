@@ -12,5 +12,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// instead of downloading it again.
         /// </summary>
         Task ReloadLocalCachedFile(IStudioProjectFile pFile, string pLocalPath);
+
+        /// <summary>
+        /// Opens the project file at the path relative to the project's root.
+        /// </summary>
+        Task OpenProjectFile(string pRelativePath);
     }
 }
