@@ -90,6 +90,12 @@ namespace Mirilix.PDF.Annotations
 		public bool Open { get; set; }
 	}
 
+	/// <summary>The shapes drawn from a rectangle: squares and circles.</summary>
+	public abstract partial class AnnotationShapeBase : AnnotationMarkup
+	{
+		protected AnnotationShapeBase (AnnotationTypeEnu pType) : base (pType) { }
+	}
+
 	public partial class AnnotationSquare : AnnotationShapeBase
 	{
 		public AnnotationSquare () : base (AnnotationTypeEnu.Rectangle) { }
