@@ -306,7 +306,7 @@ namespace Mac.Common
                         case PageRangeViewModel.RangeTypeEnum.Custom:
 							_pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[1]);
                             break;
-                        case PageRangeViewModel.RangeTypeEnum.CurrentPage:
+                        case PageRangeViewModel.RangeTypeEnum.Current:
                             _pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[2]);
                             break;
                         case PageRangeViewModel.RangeTypeEnum.Selected:

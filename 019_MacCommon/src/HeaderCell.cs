@@ -39,7 +39,7 @@ namespace Mac.Common
             var _oFilterInfo = AApplicationBase.Core.ActiveDocumentContext != null
                                         ? AApplicationBase.Core.MarkupList.GetMarkupFilterInfo(
                                             (IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext)
-                                        : new MarkupFilterInfo();
+                                        : new MarkupFilterInfo(0);
 
             CGContext _oContext = NSGraphicsContext.CurrentContext.GraphicsPort;
             var _bFiltered = false;

@@ -35,7 +35,7 @@ namespace Mac.Common
                 {
                     // Vertical header: the offset is measured down from the top, and the triangle
                     // points right with its tip 4 points in.
-                    case TabOrientation.Right:
+                    case TabOrientation.Vertical:
                         context.MoveTo(0, Frame.Height - offset);
                         context.AddLineToPoint(4, Frame.Height - offset - 2);
                         context.AddLineToPoint(0, Frame.Height - offset - 4);
@@ -43,7 +43,7 @@ namespace Mac.Common
                     
                     // Horizontal header: the triangle sits at the top edge with its tip pointing
                     // down, 4 points wide.
-                    case TabOrientation.Top:
+                    case TabOrientation.Horizontal:
                         context.MoveTo(offset, Frame.Height);
                         context.AddLineToPoint(offset + 2, Frame.Height - 4);
                         context.AddLineToPoint(offset + 4, Frame.Height);

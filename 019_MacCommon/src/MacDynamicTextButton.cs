@@ -32,7 +32,7 @@ namespace Mac.Common
 			SizeToFit();
 			_dynamicOptions = new NativeMenu(string.Empty);
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("User", null, null, (object sender, EventArgs e) => 
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("User", null, null, (object sender, EventArgs e) => 
 			{
 				if (_textView == null)
 					return;
@@ -41,98 +41,98 @@ namespace Mac.Common
 				_textView.InsertText(new NSString("&[User]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("File", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("File", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[File]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("File Without Extension", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("File Without Extension", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[FileNoExt]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Path", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Path", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[Path]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Date", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Date", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[Date]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Time", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Time", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[Time]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Day", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Day", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[dd]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Month (2 Digit)", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Month (2 Digit)", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[mm]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Month (3 Letter Abbreviation)", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Month (3 Letter Abbreviation)", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[mmm]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Month (Full Name)", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Month (Full Name)", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[mmmm]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Year (2 Digit)", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Year (2 Digit)", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[yy]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Year (4 Digit)", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Year (4 Digit)", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[yyyy]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Hour", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Hour", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[HH]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Minutes", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Minutes", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;
 				_textView.InsertText(new NSString("&[MM]"));
 			}));
 
-			_dynamicOptions.AddMenuItem(new NativeMenuItem("Seconds", null, null, (object sender, EventArgs e) =>
+			_dynamicOptions.AddMenuItem(new Menu.NativeMenuItem("Seconds", null, null, (object sender, EventArgs e) =>
 			{
 				if (_textView == null)
 					return;

@@ -379,12 +379,12 @@ namespace Mac.Common
             // Check is offered when all active markups are checked or mixed, and Uncheck when all
             // are unchecked or mixed. A mixed selection shows both.
             CheckState checkable = AApplicationMac.Core.AnnotationPropertyManager.GetCheckState(((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).ActiveAnnotations);
-            if (checkable == CheckState.Checked || checkable == CheckState.Mixed)
+            if (checkable == CheckState.Checked || checkable == CheckState.Indeterminate)
 			{
                 items.Add(itemCheck);
 			}
 
-            if (checkable == CheckState.Mixed || checkable == CheckState.Unchecked)
+            if (checkable == CheckState.Indeterminate || checkable == CheckState.Unchecked)
 			{
                 items.Add(itemUncheck);
 			}

@@ -90,7 +90,7 @@ namespace Mac.Common
             List<AnnotationMarkup> annotations = AApplicationBase.Core.MarkupList.GetFilterAnnotations(tableColumn.MarkupColumn);
 
             var menuWindow = Redline.Factory.GetMenuWindow(string.Empty);
-            menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuItem($"[{Apple.Resources.Resources.StrAll}]", 
+            menuWindow.BBMenu.AddMenuItem(Redline.Factory.GetMenuItem($"[{Mirilix.Apple.Resources.Resources.StrAll}]", 
 				                                              string.Empty, null, (sender, e) =>
 			{
                 MarkupTable.MarkupList.AllFilterItemSelected(tableColumn.MarkupColumn);

@@ -22,7 +22,7 @@ using Mac.Common.Application;
 using Mac.Common.ToolStrip;
 
 using PlatformCommon;
-using Constants = PlatformCommon.Constants;
+using Constants = MacUIControls.Constants;
 
 using PDFMeasurement = Mirilix.PDF.Measurement;
 

@@ -99,13 +99,13 @@ namespace Mac.Common
         {
             switch (pRangeType)
             {
-                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.ALL:
+                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.All:
                     return Resources.StrAllPages;
-                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.CUSTOM:
+                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom:
                     return Resources.StrCustomRange;
-                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.CURRENT:
+                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.Current:
                     return Resources.StrCurrent;
-                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.SELECTED:
+                case PlatformCommon.PageRangeViewModel.RangeTypeEnum.Selected:
                     return Resources.StrSelected;
                 default:
                     // An unknown range type gives an empty string, which every title contains, so
@@ -351,19 +351,19 @@ namespace Mac.Common
             // prefix.
             if (PageSelectionRadio.SelectedCell.Title == Resources.StrCustomRange)
             {
-                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.CUSTOM;
+                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom;
             }
             else if (PageSelectionRadio.SelectedCell.Title.StartsWith(Resources.StrSelected))
             {
-                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.SELECTED;
+                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.Selected;
             }
             else if (PageSelectionRadio.SelectedCell.Title.StartsWith(Resources.StrCurrent))
             {
-                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.CURRENT;
+                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.Current;
             }
             else
             {
-                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.ALL;
+                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.All;
             }
         }
 
@@ -375,7 +375,7 @@ namespace Mac.Common
             if (_customCell != null)
             {
                 PageSelectionRadio.SelectCell(_customCell);
-                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.CUSTOM;
+                ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom;
             }
         }
 
@@ -405,7 +405,7 @@ namespace Mac.Common
                     return;
 
                 // Clicking the field switches to the custom range and selects its radio button.
-                pageRangeView.ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.CUSTOM;
+                pageRangeView.ViewModel.RangeType = PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom;
                 base.TextField.MouseDown(e);
                 pageRangeView.SelectCustomCell();
             }

@@ -266,7 +266,7 @@ namespace Mac.Common
 					oPageArray.Add (i);
 				}
 
-				var oItem = new SearchManager.SearchModeItem (SearchManager.SearchModeItem.SearchModeEnum.CurrentDocument, oPageArray);
+				var oItem = new SearchManager.SearchModeItem (SearchManager.SearchModeItem.SearchModeEnum.CurrentFile, oPageArray);
 				if (m_oSearchField.StringValue.Length > 0) {
 					SearchManager.Search (oItem, m_oSearchField.StringValue);
 				}

@@ -154,12 +154,12 @@ namespace Mac.Common
 
             var pageRangeSection = new LabeledSectionView(Resources.StrPageRange, _pageRangeView, verticalSpacing, 
                                                           sectionHeight, padding, minRequiredWidthForComponents,
-                                                          accessibilityIdentifier: "PageRangeSection");
+                                                          pName: "PageRangeSection");
             var summaryOptionsSection = new LabeledSectionView(Resources.StrSummaryOptions, _summaryOptionsView, 
 			                                                        summaryBoxHeight, sectionHeight, 
 			                                                        excludeLabelVerticalPosition, 
 			                                                        minRequiredWidthForComponents,
-                                                                   accessibilityIdentifier: "SummaryOptionsSection");
+                                                                   pName: "SummaryOptionsSection");
 			
 			AddSectionView (pageRangeSection, pageRangeBoxHeight);
 			AddSectionView (summaryOptionsSection, summaryOptionsHeight);

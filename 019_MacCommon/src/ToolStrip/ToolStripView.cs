@@ -26,7 +26,7 @@ namespace Mac.Common.ToolStrip
             m_oButtons = new List<IToolStripItem>();
             m_oConstraints = new List<NSLayoutConstraint>();
 			BackgroundColor = Constants.DARK_GREY;
-			Orientation = TabOrientation.Top;
+			Orientation = TabOrientation.Horizontal;
 			m_fButtonWidth = pButtonWidth;
 
         }
@@ -64,7 +64,7 @@ namespace Mac.Common.ToolStrip
 				// installed below and removed on the next call.
 				oFacilitator.Contraints = m_oConstraints;
 				oFacilitator.Orientation = Orientation;
-				oFacilitator.Padding = 0f;
+				oFacilitator.Padding = 0;
 				oFacilitator.Width = m_fButtonWidth;
 
 				// Apply the constraints

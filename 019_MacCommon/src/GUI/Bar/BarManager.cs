@@ -337,7 +337,7 @@ namespace Mac.Common.GUI.Bar
 			// if the menu does not have a stamp selected, pick the first one in the menu
 			if (string.IsNullOrEmpty(lAddStamp.ActiveStamp) && lList.Count > 0)
 			{
-				var defaultStampAnnotation = AApplicationMac.Core.DefaultsManager.GetDefaultAnnotation(ToolNames.AddStamp) as AnnotationBRXStamp;
+				var defaultStampAnnotation = AApplicationMac.Core.DefaultsManager.GetDefaultAnnotation(Interactions.AddStamp) as AnnotationBRXStamp;
 				// The default stamp annotation's file name is used when it is set and not blank.
 				// Otherwise the first stamp in the list is used.
 				lAddStamp.ActiveStamp = String.IsNullOrWhiteSpace(defaultStampAnnotation?.BRXFileName) ? lList.FirstOrDefault() : defaultStampAnnotation.BRXFileName;
@@ -689,7 +689,7 @@ namespace Mac.Common.GUI.Bar
                     // Each entry captures its own item, because the foreach variable is fresh for
                     // each pass. Choosing an entry undoes or redoes through that item and then
                     // redraws.
-                    pButton.DropDown.BBMenu.AddMenuItem(new NativeMenuItem(item.DocumentTransaction.Text, string.Empty, null, (obj, evt) =>
+                    pButton.DropDown.BBMenu.AddMenuItem(new Menu.NativeMenuItem(item.DocumentTransaction.Text, string.Empty, null, (obj, evt) =>
                         {
                             AApplicationMac.Core.Undo.UndoRedoItemHandler(item, AApplicationMac.Core.ActiveDocumentContext.Document);
                             AApplicationMac.Core.RefreshDisplay();

@@ -25,7 +25,7 @@ namespace Mac.Common.Markup.Toolbar
 
 			BackgroundColor = Constants.DARK_GREY;
 
-            Orientation = TabOrientation.Bottom;
+            Orientation = TabOrientation.Horizontal;
 
 			Add ("Markup.TextBox", false);
 			Add ("Markup.Typewriter", false);
