@@ -1,20 +1,19 @@
-using System;
-
 namespace Mirilix.Types.Core.Enums
 {
 	/// <summary>
-	/// What to do when a file being written already exists: the alert's choices (Replace, KeepBoth,
-	/// Cancel) and the remembered behaviour of a batch download (Show asks again; Overwrite, Keep and
-	/// Skip apply to every remaining file).
+	/// What to do when a file being written already exists. Show asks the user first.
 	/// </summary>
 	public enum FileOverwriteEnum
 	{
-		Cancel,
-		Replace,
-		KeepBoth,
-		Overwrite,
 		Show,
+		Overwrite,
+		// The overwrite question's "Replace" button.
+		Replace = Overwrite,
+		/// <summary>Keep the existing file and do not write the new one.</summary>
 		Keep,
-		Skip
+		/// <summary>Keep the existing file and write the new one beside it.</summary>
+		KeepBoth,
+		Skip,
+		Cancel,
 	}
 }

@@ -1,11 +1,10 @@
-using System;
 using Mirilix.Types.Core.Enums;
 
 namespace ValviDor.Model.Core.Structs
 {
 	/// <summary>
-	/// The answer of the file overwrite alert: the option picked, and whether it applies to every
-	/// remaining file.
+	/// The answer to the file-overwrite question: what to do with the file, and whether to do the
+	/// same for every following file.
 	/// </summary>
 	public struct FileOverwriteDialogResult
 	{
