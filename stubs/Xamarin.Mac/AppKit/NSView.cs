@@ -294,9 +294,6 @@ namespace AppKit
 		public virtual void RemoveToolTip (nint tag) => m_toolTips.Remove (tag);
 		public virtual void RemoveAllToolTips () => m_toolTips.Clear ();
 
-		/// <summary>There is no mouse here to drag with: the drag session ends at once, with nothing dropped.</summary>
-		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }
-
 		public virtual void LockFocus () { }
 		public virtual void UnlockFocus () { }
 
