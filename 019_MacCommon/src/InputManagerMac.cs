@@ -199,7 +199,7 @@ namespace Mac.Common
 						Mirilix.PDF.Actions.TriggerItem trigger = new Mirilix.PDF.Actions.TriggerItem(pdfPoint, Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release, pArgs, false);
 
 						Mirilix.PDF.Annotations.Annotation annot = null;
-						IDocumentContext context = DocumentCanvas.DocumentContext;
+						IDocumentContext context = (IDocumentContext)DocumentCanvas.DocumentContext;
 						Mirilix.PDF.Page page = context.ActivePage;
 						if (CurrentInteraction.AllowAnnotationSelection)
 						{
@@ -520,8 +520,8 @@ namespace Mac.Common
 
 		public void AutoPanIfNecessary(BBMouseEventArgs e)
 		{
-			// Auto-pan runs for both the Normal and MouseUpOnly modes during drags.
-			if (CurrentInteraction.AutoPan == AInteractionBase.AutoPanTypeEnu.Normal || CurrentInteraction.AutoPan == AInteractionBase.AutoPanTypeEnu.MouseUpOnly)
+			// Auto-pan runs during drags for both mouse-move modes (button held or not).
+			if (CurrentInteraction.AutoPan == AInteractionBase.AutoPanTypeEnu.MouseMoveDown || CurrentInteraction.AutoPan == AInteractionBase.AutoPanTypeEnu.MouseMove)
 			{
 				ProcessAutoPan(ActiveDocumentCanvas, e);
 			}
@@ -789,6 +789,11 @@ namespace Mac.Common
 		public override IEditDropDownPolicy CreateEditListBoxPolicy(EditDropdownBase pInteraction)
 		{
 			return new EditListBoxPolicyMac(pInteraction);
+		}
+
+		public override IEditMarkupPolicy CreateEditMarkupPolicy(EditMarkupBase pInteraction)
+		{
+			return new EditMarkupPolicyMac();
 		}
 
 		public override IProgressDialogPolicy CreateProgressDialogPolicy()

@@ -8,7 +8,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Windows;
-using UtilitiesModel = SelleTro.Model;
 using static Mirilix.Framework.Redline;
 using Mirilix.PDF;
 using Mirilix.Core.Application;

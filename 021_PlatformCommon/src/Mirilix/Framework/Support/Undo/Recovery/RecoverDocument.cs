@@ -23,6 +23,8 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             NotFound,
             Remove,
             Later,
+            Recovered,
+            Opened,
         }
         #endregion
 
