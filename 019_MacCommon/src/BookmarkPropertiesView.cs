@@ -3,7 +3,6 @@ using ValviDor.ViewModel.Core;
 using ElriLio.UIControls;
 using Foundation;
 using AppKit;
-using ValviDor.ViewModel.Core.Bookmarks;
 using ValviDor.ViewModel.Core.Interfaces;
 using Xamarin.Forms.Mac;
 
