@@ -379,6 +379,8 @@ namespace AppKit
 				m_draggedTypes.AddRange (newTypes.Where (t => !m_draggedTypes.Contains (t)));
 		}
 		public virtual void UnregisterDraggedTypes () { m_draggedTypes.Clear (); }
+		// Dragging source: no drag session runs here, so starting a drag changes nothing.
+		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }
 		public virtual NSDragOperation DraggingEntered (NSDraggingInfo sender) { return NSDragOperation.None; }
 		public virtual NSDragOperation DraggingUpdated (NSDraggingInfo sender) { return NSDragOperation.None; }
 		public virtual void DraggingExited (NSDraggingInfo sender) { }
