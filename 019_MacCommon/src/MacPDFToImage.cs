@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using AppKit;
 using Foundation;
 using Mirilix.Core.Utilities;
+using MacUIControl.Interop;
 using Mirilix.Core.Application;
 
 namespace Mac.Common

@@ -6,7 +6,6 @@ using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
 using static Mirilix.PDF.APreferences;
 using Mirilix.PDF.Columns;
-using ValviDor.ViewModel.Core.Forms.Panels;
 
 namespace PlatformCommon {
 

@@ -146,7 +146,7 @@ namespace Mirilix.PDF
 		public int MarkupSummaryPageSize { get => Get<int> (nameof (MarkupSummaryPageSize)); set => Set (nameof (MarkupSummaryPageSize), value); }
 		public int MarkupSummaryPreviewSize { get => Get<int> (nameof (MarkupSummaryPreviewSize)); set => Set (nameof (MarkupSummaryPreviewSize), value); }
 		public float MarkupSummaryRightMargin { get => Get<float> (nameof (MarkupSummaryRightMargin)); set => Set (nameof (MarkupSummaryRightMargin), value); }
-		public bool MarkupSummaryStyle { get => Get<bool> (nameof (MarkupSummaryStyle)); set => Set (nameof (MarkupSummaryStyle), value); }
+		public int MarkupSummaryStyle { get => Get<int> (nameof (MarkupSummaryStyle)); set => Set (nameof (MarkupSummaryStyle), value); }
 		public float MarkupSummaryTopMargin { get => Get<float> (nameof (MarkupSummaryTopMargin)); set => Set (nameof (MarkupSummaryTopMargin), value); }
 		public bool MarkupSummaryUseCurrentColumnWidths { get => Get<bool> (nameof (MarkupSummaryUseCurrentColumnWidths)); set => Set (nameof (MarkupSummaryUseCurrentColumnWidths), value); }
 		public bool MarkupTabUseRichText { get => Get<bool> (nameof (MarkupTabUseRichText)); set => Set (nameof (MarkupTabUseRichText), value); }

@@ -1637,7 +1637,7 @@ namespace Platform.Common
                     m_iInitialPage,
                     true);
 
-                var oCanvas = oContext.DocumentCanvas;
+                var oCanvas = (IDocumentCanvas)oContext.DocumentCanvas;
 
                 oCanvas.RefreshDisplay();
             }

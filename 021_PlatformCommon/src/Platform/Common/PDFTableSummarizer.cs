@@ -250,7 +250,7 @@ namespace Platform.Common
 
             // Add the row of tabular data
             m_oTableReportText.Add(pDataText);
-            m_oSummaryRowInfo.Add(new SummaryRowInfo(annotColor, pLevel, annotAspectRatio, pAnnMarkup));
+            m_oSummaryRowInfo.Add(new SummaryRowInfo(annotColor, pLevel, annotAspectRatio, pAnnMarkup, false));
 
             // Add any status text lines as indented text
             if (m_oStatusText.Count > 1)

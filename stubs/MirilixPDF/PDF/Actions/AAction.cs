@@ -26,6 +26,7 @@ namespace Mirilix.PDF.Actions
 			case ActionTypeEnu.GoToR: case ActionTypeEnu.GoToRemote: return new ActionGoToR (pDocument);
 			case ActionTypeEnu.URI: return new ActionURI (pDocument);
 			case ActionTypeEnu.Launch: return new ActionLaunch (pDocument);
+			case ActionTypeEnu.GoTo3DView: return new ActionGoTo3DView (pDocument);
 			default: return new ActionGoTo (pDocument);
 			}
 		}
