@@ -1,12 +1,9 @@
-using Mirilix.PDF.Annotations;
-
 namespace Mirilix.Framework.Views
 {
     /// <summary>
-    /// A group node nested inside another group. It stands for the markups of the subgroup and
-    /// cannot be selected or edited on its own.
+    /// A group node inside another group, which the markup list does not let be selected.
     /// </summary>
-    public interface ISubGroupNode : IGroupNode
+    public interface ISubGroupNode
     {
     }
 }
