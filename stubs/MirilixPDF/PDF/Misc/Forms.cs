@@ -20,9 +20,17 @@ namespace Mirilix.PDF.Forms
 		public int MaxLength { get; set; }
 	}
 
+	/// <summary>One choice of a combo box or list box field: the text it shows.</summary>
+	public partial class AcroFormChoiceOption
+	{
+		public AcroFormChoiceOption (string pOption) { Option = pOption; }
+
+		public string Option { get; set; }
+	}
+
 	public partial class AcroFormFieldChoice : AcroFormField
 	{
-		public List<string> Options { get; } = new List<string> ();
+		public List<AcroFormChoiceOption> Options { get; } = new List<AcroFormChoiceOption> ();
 		public int SelectedIndex { get; set; } = -1;
 	}
 
