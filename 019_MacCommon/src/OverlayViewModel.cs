@@ -178,7 +178,7 @@ namespace Mac.Common
 			// The overlay runs off the main thread; both callbacks marshal back to it because
 			// Increment and Finished drive the progress dialog.
 			Task.Run(() => this._model.ProcessOverlay(
-				pProgressDelegate: pProgress =>
+				pProgressCallback: pProgress =>
 				{
 					MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
 					{
@@ -192,7 +192,7 @@ namespace Mac.Common
 					});
 				},
 
-				pCompletionDelegate: () =>
+				pFinished: () =>
 				{
 					MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
 					Finished = true);
@@ -475,9 +475,9 @@ namespace Mac.Common
 				// good reading of which docs have set align points. Basically
 				// tells us that we cancelled so we need to re-enable the
 				// show addOpenFiles button.
-				foreach (var dli in this.Layers)
+				foreach (var layer in this.Layers)
 				{
-					dli.AlignPoints = null;
+					layer.AlignPoints = null;
 				}
 
 				return;
