@@ -29,25 +29,25 @@ namespace Mac.Common
         protected override void FeatureHandler(object sender, EventArgs e)
         {
             // Any key not listed below falls back to PNG.
-            ImageType exportType = ImageType.PNG;
+            ImageType exportType = ImageType.Png;
             string extension = ".png";
             //Save result dialog stops us from doing some clever selecting from a string.
             switch (Key)
             {
                 case "Document.ExportAsPNG":
-                    exportType = ImageType.PNG;
+                    exportType = ImageType.Png;
                     extension = ".png";
                     break;
                 case "Document.ExportAsJPEG":
-                    exportType = ImageType.JPEG;
+                    exportType = ImageType.Jpg;
                     extension = ".jpg";
                     break;
                 case "Document.ExportAsGIF":
-                    exportType = ImageType.GIF;
+                    exportType = ImageType.Gif;
                     extension = ".gif";
                     break;
                 case "Document.ExportAsTIFF":
-                    exportType = ImageType.TIFF;
+                    exportType = ImageType.Tif;
                     extension = ".tif";
                     break;
             }
@@ -88,7 +88,7 @@ namespace Mac.Common
             
         SaveDialogResult GetExportLocation(string pDefaultName, List<string> pSupportedExtensions)
         {
-            ISaveOpenUtilities utilitiesFactory = Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities();
+            ISaveOpenUtilities utilitiesFactory = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities();
             return utilitiesFactory.GetSaveFileLocation(pDefaultName, pSupportedExtensions, string.Empty, string.Empty);
 
         }
