@@ -6,7 +6,6 @@ using Foundation;
 using Mirilix.Core.Utilities;
 using MacUIControl.Interop;
 using Mirilix.Core.Application;
-using MacUIControl.Interop;
 
 namespace Mac.Common
 {
