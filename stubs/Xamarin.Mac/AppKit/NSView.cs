@@ -216,7 +216,7 @@ namespace AppKit
 			}
 		}
 
-		public virtual void AddConstraints (NSLayoutConstraint[] constraints)
+		public virtual void AddConstraints (params NSLayoutConstraint[] constraints)
 		{
 			if (constraints != null)
 				foreach (var c in constraints)
@@ -293,9 +293,6 @@ namespace AppKit
 
 		public virtual void RemoveToolTip (nint tag) => m_toolTips.Remove (tag);
 		public virtual void RemoveAllToolTips () => m_toolTips.Clear ();
-
-		/// <summary>There is no mouse here to drag with: the drag session ends at once, with nothing dropped.</summary>
-		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }
 
 		public virtual void LockFocus () { }
 		public virtual void UnlockFocus () { }
@@ -382,6 +379,8 @@ namespace AppKit
 				m_draggedTypes.AddRange (newTypes.Where (t => !m_draggedTypes.Contains (t)));
 		}
 		public virtual void UnregisterDraggedTypes () { m_draggedTypes.Clear (); }
+		// Dragging source: no drag session runs here, so starting a drag changes nothing.
+		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }
 		public virtual NSDragOperation DraggingEntered (NSDraggingInfo sender) { return NSDragOperation.None; }
 		public virtual NSDragOperation DraggingUpdated (NSDraggingInfo sender) { return NSDragOperation.None; }
 		public virtual void DraggingExited (NSDraggingInfo sender) { }
