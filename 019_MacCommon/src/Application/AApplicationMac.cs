@@ -8,7 +8,6 @@ using Mirilix.Core.Application;
 using EventsCore = Mirilix.Core.Application.EventsCore;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.Authenticators;
-using Mirilix.Core.Application.PDF.Remote;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
@@ -18,14 +17,12 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Framework;
 using Mirilix.Framework.Doc.Interface;
 using Mirilix.Framework.Support.Preferences;
-using Mirilix.Framework.Support.Search;
 using Mirilix.Framework.Support.Undo;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Views;
 using ElriLio;
 using ElriLio.Profiles;
 using ElriLio.Registration;
-using ElriLio.Settings;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts;
@@ -41,7 +38,6 @@ using Mac.Common.CompareDocuments;
 using Mac.Common.Dialogs.HeadersFooters;
 using Mac.Common.Dock;
 using Mac.Common.Factory;
-using Mac.Common.Settings;
 using Mac.Common.Support.Annotations;
 using Mac.Common.User;
 using Mac.Common.Windows.View;
@@ -51,14 +47,11 @@ using Xamarin;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 
-using Bookmarks;
 
 using PlatformCommon;
-using PlatformCommon.Annotations;
 using PlatformCommon.HeaderFooter;
 using PlatformCommon.Support.Search;
 using PlatformCommon.ToolChest;
-using PlatformCommon.User;
 
 using System;
 using System.Collections.Generic;
@@ -71,6 +64,7 @@ using SelleTro.Bundle;
 using Mirilix.Foundation.Core;
 using Mirilix.Foundation.Core.ButtonBar;
 using Mac.Common.GUI.Menus;
+using ValviDor.ViewModel.Core.CompareDocuments;
 using ILogger = SelleTro.Logging.ILogger;
 
 namespace Mac.Common.Application
