@@ -17,7 +17,7 @@ namespace ValviDor.Tests.Dialogs
             public string Key;
             public IUserSettings Settings;
             public event Mirilix.PDF.HandlerDouble OnLoaded { add { } remove { } }
-            public event PlatformCommon.HandlerStringUserSettingsRetBool OnRemoteRegister { add { } remove { } }
+            public event global::PlatformCommon.HandlerStringUserSettingsRetBool OnRemoteRegister { add { } remove { } }
             public void SetSaveAfterLoad() { }
             public bool RegisterLocalLast(string pKey, IUserSettings pUserSettings) => Register(pKey, pUserSettings, true);
             public bool Register(string pKey, IUserSettings pUserSettings, bool pLocal) { Key = pKey; Settings = pUserSettings; return true; }
