@@ -1,3 +1,5 @@
+using ValviDor.Model.Core.Interfaces;
+
 namespace ValviDor.ViewModel.Core.CompareDocuments
 {
 	/// <summary>

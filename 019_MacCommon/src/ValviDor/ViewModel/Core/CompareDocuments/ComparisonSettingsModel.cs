@@ -1,4 +1,5 @@
 using Mirilix.Core.Utilities.Eventing.Weak;
+using ValviDor.Model.Core.Interfaces;
 
 namespace ValviDor.ViewModel.Core.CompareDocuments
 {

@@ -1,7 +1,8 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using ValviDor.Model.Core.Interfaces;
 
-namespace ValviDor.ViewModel.Core.CompareDocuments
+namespace Mac.Common.CompareDocuments
 {
 	/// <summary>
 	/// The compare-documents presets the user can choose from, and the one in use.

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace ValviDor.ViewModel.Core.CompareDocuments
+namespace ValviDor.Model.Core.Interfaces
 {
 	/// <summary>
 	/// One named set of compare-documents settings: how the pages are rendered and compared, how
