@@ -121,6 +121,13 @@ namespace AppKit
 			get { return m_frame; }
 		}
 
+		/// <summary>A rect in the window's coordinates, moved by the window's origin on the screen.</summary>
+		public virtual CGRect ConvertRectToScreen (CGRect aRect)
+		{
+			var f = Frame;
+			return new CGRect (aRect.X + f.X, aRect.Y + f.Y, aRect.Width, aRect.Height);
+		}
+
 		public virtual void SetFrame (CGRect frameRect, bool display)
 		{
 			m_frame = frameRect;
@@ -156,7 +163,6 @@ namespace AppKit
 		public virtual bool SetFrameUsingName (string name) { return false; }
 
 		public virtual CGPoint ConvertBaseToScreen (CGPoint aPoint) => new CGPoint (aPoint.X + m_frame.X, aPoint.Y + m_frame.Y);
-		public virtual CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (aRect.X + m_frame.X, aRect.Y + m_frame.Y, aRect.Width, aRect.Height);
 		public virtual CGPoint ConvertScreenToBase (CGPoint aPoint) => new CGPoint (aPoint.X - m_frame.X, aPoint.Y - m_frame.Y);
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;

@@ -689,7 +689,7 @@ namespace Mac.Common.GUI.Bar
                     // Each entry captures its own item, because the foreach variable is fresh for
                     // each pass. Choosing an entry undoes or redoes through that item and then
                     // redraws.
-                    pButton.DropDown.BBMenu.AddMenuItem(new Menu.NativeMenuItem(item.DocumentTransaction.Text, string.Empty, null, (obj, evt) =>
+                    pButton.DropDown.BBMenu.AddMenuItem(new Mac.Common.Menu.NativeMenuItem(item.DocumentTransaction.Text, string.Empty, null, (obj, evt) =>
                         {
                             AApplicationMac.Core.Undo.UndoRedoItemHandler(item, AApplicationMac.Core.ActiveDocumentContext.Document);
                             AApplicationMac.Core.RefreshDisplay();

@@ -6,7 +6,6 @@ using AppKit;
 using Mirilix.Apple.PDF;
 using Mirilix.Foundation.Core.ButtonBar;
 using Mirilix.Foundation.Core.Features;
-using IEvents = Mirilix.PDF.IEvents;
 using MacUIControls;
 using Mac.Common.Controls;
 using Mac.Common.GUI.Toolbars;
