@@ -104,6 +104,10 @@ namespace Mirilix.PDF
 
 	public partial class Document
 	{
+		/// <summary>The name a new document is offered under when it is first saved (an imported image's path, say).</summary>
+		public string SuggestedFileName { get; private set; }
+		public void SetSuggestedFileName (string pFileName) => SuggestedFileName = pFileName;
+
 		public DocumentInfo DocumentInfo { get; } = new DocumentInfo ();
 		public StateModelCollection StateModels { get; } = new StateModelCollection ();
 		public Mirilix.PDF.OptionalContent.OCGroup ActiveOCGroup { get; set; }

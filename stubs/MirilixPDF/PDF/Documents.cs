@@ -142,6 +142,7 @@ namespace Mirilix.PDF
 			return true;
 		}
 
+		internal void RaiseProgressDoc (Document d, float pProgress, int pProgressID) => OnProgressDoc?.Invoke (d, pProgress, pProgressID);
 		internal void RaiseDocSave (Document d) => OnDocSave?.Invoke (d);
 		internal void RaiseDocSaved (Document d) { OnDocSaved?.Invoke (d); d.RaiseOwnDocSaved (); }
 		internal void RaiseDocDirty (Document d) { OnDocDirty?.Invoke (d); d.RaiseOwnDocDirty (); }
