@@ -10,7 +10,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.IO;
 using Mirilix.Apple.Resources;
-using Mac.Common.Factory.FileAccess;
 using Mirilix.Framework.User;
 using Mirilix.PDF;
 using static Mirilix.Framework.Redline;

@@ -7,6 +7,17 @@ namespace Mac.Common.Util
 	public static class ConvertUtilities
 	{
 		/// <summary>
+		/// Converts a rectangle in pView's coordinates into its window's coordinates (pWindowRect)
+		/// and into screen coordinates (pScreenRect). A view outside any window gives the window
+		/// rectangle for both.
+		/// </summary>
+		public static void ConvertToWindowRect(CGRect pRect, NSView pView, out CGRect pWindowRect, out CGRect pScreenRect)
+		{
+			pWindowRect = pView.ConvertRectToView(pRect, null);
+			pScreenRect = pView.Window != null ? pView.Window.ConvertRectToScreen(pWindowRect) : pWindowRect;
+		}
+
+		/// <summary>
 		/// Maps the app's blend modes to CoreGraphics one by one; any value not listed falls back
 		/// to Normal.
 		/// </summary>

@@ -16,6 +16,8 @@ namespace Mirilix.PDF.Measurement
 		public static implicit operator APrecision (int pPrecision) => new APrecision (pPrecision);
 
 		public int Precision { get; set; }
+		/// <summary>The decimal places to show a value with; a precision counted in decimal places is its own.</summary>
+		public int PrecisionDecimalAlternate => Precision;
 		public string Display => Precision == 0 ? "1" : "0." + new string ('0', Precision - 1) + "1";
 		public override string ToString () => Display;
 	}

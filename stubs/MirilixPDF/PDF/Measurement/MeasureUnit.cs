@@ -19,12 +19,15 @@ namespace Mirilix.PDF.Measurement
 		public string Name { get => m_oUnit.Name; set => m_oUnit.Name = value; }
 		public string Display => m_oUnit.Display;
 		public float PointsPerUnit { get => m_oUnit.PointsPerUnit; set => m_oUnit.PointsPerUnit = value; }
-		public int Precision { get => m_oUnit.Precision; set => m_oUnit.Precision = value; }
+		/// <summary>The unit's precision; it shows as its display ("0.01") and hands on as its number of decimal places.</summary>
+		public APrecision Precision { get => new APrecision (m_oUnit.Precision); set => m_oUnit.Precision = value?.Precision ?? 0; }
 		public int Count => m_oUnit.Count;
 		public NumberFormat FirstMeasureUnit => m_oUnit.FirstMeasureUnit;
 		public NumberFormat this [int i] => m_oUnit [i];
 		public void AddLink (NumberFormat pFormat) => m_oUnit.AddLink (pFormat);
 		public string Format (double pValue, int pPrecision, bool pWithUnit) => m_oUnit.Format (pValue, pPrecision, pWithUnit);
+		/// <summary>The value alone, without the unit (callers show the unit beside it).</summary>
+		public string Format (double pValue, int pPrecision) => m_oUnit.Format (pValue, pPrecision, false);
 
 		public override bool Equals (object pOther) => pOther is MeasureUnit o ? ReferenceEquals (o.m_oUnit, m_oUnit) : ReferenceEquals (pOther, m_oUnit);
 		public override int GetHashCode () => m_oUnit.GetHashCode ();
