@@ -418,7 +418,7 @@ namespace PlatformCommon.ToolChest
 		/// matches an existing set is only replaced if the user answers yes. In that case
 		/// pAfterImportAction and the imported event run only after confirmation.
 		/// </summary>
-		public void ImportBTXFile(String pBtxFile, Action pAfterImportAction)
+		public void ImportBTXFile(String pBtxFile, Action pAfterImportAction = null)
 		{
 			int offset;
 			ToolSet ts = FindToolSetByFullPath(pBtxFile, out offset);
