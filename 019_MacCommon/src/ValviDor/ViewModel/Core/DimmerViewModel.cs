@@ -1,4 +1,6 @@
 using System;
+using System.Windows.Input;
+using Mirilix.Core.Framework;
 using Mirilix.PDF;
 
 namespace ValviDor.ViewModel.Core
@@ -19,10 +21,32 @@ namespace ValviDor.ViewModel.Core
         {
             _keg = pKeg;
             _refreshDisplay = pRefreshDisplay;
+            MenuItemPressedCommand = new RelayCommand(pTitle =>
+            {
+                // A title not in MenuItemTexts chooses nothing.
+                int index = Array.IndexOf(MenuItemTexts, pTitle as string);
+                if (index >= 0) { SelectedMenuItemIndex = index; }
+            });
         }
         #endregion
 
         #region Properties
+        /// <summary>
+        /// The titles of the dimmer button's menu items, one a dim level. The first commit names no
+        /// level, so the menu offers none.
+        /// </summary>
+        public static readonly string[] MenuItemTexts = new string[0];
+
+        /// <summary>
+        /// Chooses the menu item whose title it is given.
+        /// </summary>
+        public ICommand MenuItemPressedCommand { get; }
+
+        /// <summary>
+        /// The index in MenuItemTexts of the item chosen last, or -1 before any.
+        /// </summary>
+        public int SelectedMenuItemIndex { get; private set; } = -1;
+
         public bool Enabled
         {
             get { return _enabled; }
