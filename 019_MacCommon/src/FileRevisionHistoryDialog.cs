@@ -9,6 +9,7 @@ using MacUIControls;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModel;
+using Mirilix.Studio.API.Model;
 using Mirilix.MacCommon.Properties;
 
 using Mac.Common.Application;
