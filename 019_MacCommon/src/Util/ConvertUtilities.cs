@@ -93,15 +93,5 @@ namespace Mac.Common.Util
 
 			return retVal;
 		}
-
-		/// <summary>
-		/// Takes a rect in pView's coordinates to its window's coordinates (pWindowRect) and to the
-		/// screen (pScreenRect); outside a window both are the rect in the view's root coordinates.
-		/// </summary>
-		public static void ConvertToWindowRect(CGRect pRect, NSView pView, out CGRect pWindowRect, out CGRect pScreenRect)
-		{
-			pWindowRect = pView.ConvertRectToView(pRect, null);
-			pScreenRect = pView.Window != null ? pView.Window.ConvertRectToScreen(pWindowRect) : pWindowRect;
-		}
 	}
 }

@@ -163,7 +163,6 @@ namespace AppKit
 		public virtual bool SetFrameUsingName (string name) { return false; }
 
 		public virtual CGPoint ConvertBaseToScreen (CGPoint aPoint) => new CGPoint (aPoint.X + m_frame.X, aPoint.Y + m_frame.Y);
-		public virtual CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (aRect.X + m_frame.X, aRect.Y + m_frame.Y, aRect.Width, aRect.Height);
 		public virtual CGPoint ConvertScreenToBase (CGPoint aPoint) => new CGPoint (aPoint.X - m_frame.X, aPoint.Y - m_frame.Y);
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
