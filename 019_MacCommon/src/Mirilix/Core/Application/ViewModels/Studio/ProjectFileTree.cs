@@ -1,4 +1,4 @@
-namespace Mirilix.Studio.Client.SDK.Projects
+namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// The folders and files of an open project, from its root folder down.

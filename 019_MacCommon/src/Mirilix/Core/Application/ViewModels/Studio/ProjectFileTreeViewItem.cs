@@ -1,4 +1,4 @@
-namespace Mirilix.Studio.Client.SDK.Projects
+namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// A folder or file row of a project's file tree; the root folder has no parent.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mirilix.Studio.Client.SDK.Projects
+namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// A folder of a project's file tree, holding its subfolders and files.

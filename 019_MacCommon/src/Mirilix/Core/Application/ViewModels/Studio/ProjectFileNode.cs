@@ -1,6 +1,6 @@
-using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Studio.Client.SDK.Projects;
 
-namespace Mirilix.Studio.Client.SDK.Projects
+namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// A file of a project's file tree, with the project view model whose commands act on it.
