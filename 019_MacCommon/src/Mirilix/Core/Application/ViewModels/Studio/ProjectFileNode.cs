@@ -17,6 +17,47 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         public StudioProjectViewModel ProjectViewModel { get; private set; }
 
+        /// <summary>
+        /// True while the file is open in a document tab.
+        /// </summary>
+        public bool IsOpen { get; set; }
+
+        /// <summary>
+        /// True when the user may change the file (the folder's rights allow writing).
+        /// </summary>
+        public bool CanWrite { get; set; }
+
+        /// <summary>
+        /// True when the signed-in user has the file checked out.
+        /// </summary>
+        public bool IsCheckedOutByMe { get; set; }
+
+        /// <summary>
+        /// The local copy and the server's copy were both changed.
+        /// </summary>
+        public bool IsInConflict { get; set; }
+
+        /// <summary>
+        /// The local copy was changed without the file being checked out.
+        /// </summary>
+        public bool IsRogueEdit { get; set; }
+
+        /// <summary>
+        /// True when the file is in a session.
+        /// </summary>
+        public bool InSession
+        {
+            get { return ProjectFile != null && ProjectFile.Info != null && ProjectFile.Info.SessionId != null; }
+        }
+
+        /// <summary>
+        /// True when someone has the file checked out.
+        /// </summary>
+        public bool IsCheckedOut()
+        {
+            return ProjectFile != null && ProjectFile.Info != null && !string.IsNullOrEmpty(ProjectFile.Info.LockOwner);
+        }
+
         public string WorkingCopyPath
         {
             get { return ProjectFile != null ? ProjectFile.GetWorkingCopyPath() : null; }

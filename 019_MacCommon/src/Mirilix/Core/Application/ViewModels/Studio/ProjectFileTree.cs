@@ -13,8 +13,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public ProjectFolderNode RootNode { get; private set; }
 
         /// <summary>
-        /// The node of the file with the given id under the folder, searched depth first; null
-        /// when no file under it has that id.
+        /// The node of the file with the given id under the folder (its own files first, then its
+        /// subfolders'); null when no file under it has that id.
         /// </summary>
         public ProjectFileNode GetFileNodeForId(int pId, ProjectFolderNode pFolder)
         {
@@ -22,19 +22,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 return null;
             }
-            foreach (var child in pFolder.Children)
+            foreach (var fileNode in pFolder.ChildFiles)
             {
-                var fileNode = child as ProjectFileNode;
-                if (fileNode != null)
+                var info = fileNode.ProjectFile != null ? fileNode.ProjectFile.Info : null;
+                if (info != null && info.Id == pId)
                 {
-                    var info = fileNode.ProjectFile != null ? fileNode.ProjectFile.Info : null;
-                    if (info != null && info.Id == pId)
-                    {
-                        return fileNode;
-                    }
-                    continue;
+                    return fileNode;
                 }
-                var found = GetFileNodeForId(pId, child as ProjectFolderNode);
+            }
+            foreach (var folderNode in pFolder.ChildFolders)
+            {
+                var found = GetFileNodeForId(pId, folderNode);
                 if (found != null)
                 {
                     return found;

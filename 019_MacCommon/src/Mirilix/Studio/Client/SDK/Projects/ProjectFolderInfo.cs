@@ -8,5 +8,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
         public int? Id { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// The folder's path in the project.
+        /// </summary>
+        public string Path { get; set; }
     }
 }
