@@ -65,7 +65,7 @@ namespace Mac.Common
             _recording = false;
             _recordingElapsedSeconds = 0;
             _muted = false;
-            _cameraPreferences = PreferencesFactory.PreferencesViewModel.GetEntity("Camera").ViewModel as CameraPreferencesViewModel;
+            _cameraPreferences = Mirilix.Framework.Redline.Factory.PreferencesFactory.PreferencesViewModel.GetEntity("Camera").ViewModel as CameraPreferencesViewModel;
         }
 
         #endregion Construction / Destruction
