@@ -11,8 +11,6 @@ using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Application.UI;
-using Mirilix.Core.Application.Commands;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Framework.Menu;
 using Mirilix.Framework.Util;

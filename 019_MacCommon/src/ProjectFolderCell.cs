@@ -1,5 +1,4 @@
 using AppKit;
-using Mirilix.Core.Application.UI;
 using Mirilix.Core.Application.ViewModels.Studio;
 
 namespace Mac.Common

@@ -23,9 +23,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public bool IsOpen { get; set; }
 
         /// <summary>
-        /// True when the user may change the file (the folder's rights allow writing).
+        /// True when the file can be reached: online, or its working copy is on this computer.
         /// </summary>
-        public bool CanWrite { get; set; }
+        public bool IsAvailable { get; set; }
 
         /// <summary>
         /// True when the signed-in user has the file checked out.
@@ -58,9 +58,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             return ProjectFile != null && ProjectFile.Info != null && !string.IsNullOrEmpty(ProjectFile.Info.LockOwner);
         }
 
-        public string WorkingCopyPath
-        {
-            get { return ProjectFile != null ? ProjectFile.GetWorkingCopyPath() : null; }
-        }
+        /// <summary>
+        /// The path of the file's local working copy, as the file manager last reported it; null
+        /// while there is none.
+        /// </summary>
+        public string WorkingCopyPath { get; set; }
     }
 }

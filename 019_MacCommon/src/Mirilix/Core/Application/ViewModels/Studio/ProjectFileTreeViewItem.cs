@@ -52,6 +52,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             set { SetValue(ref _isCut, value, "IsCut"); }
         }
 
+        // What the user's rights in the folder allow for the row.
+
+        public bool CanWrite { get; set; }
+
+        public bool CanDelete { get; set; }
+
+        public bool CanRename { get; set; }
+
         protected void SetValue(ref bool pField, bool pValue, string pPropertyName)
         {
             if (pField == pValue)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -8,11 +9,43 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// </summary>
     public class ProjectFolderNode : ProjectFileTreeViewItem
     {
-        public ProjectFolderNode(ProjectFolderNode pParent, IStudioProjectFolder pProjectFolder) : base(pParent)
+        public ProjectFolderNode(ProjectFolderNode pParent, IStudioProjectFolder pProjectFolder, StudioProjectViewModel pProjectViewModel) : base(pParent)
         {
             ProjectFolder = pProjectFolder;
+            ProjectViewModel = pProjectViewModel;
             ChildFolders = new List<ProjectFolderNode>();
             ChildFiles = new List<ProjectFileNode>();
+            HasDummyChild = true;
+        }
+
+        public StudioProjectViewModel ProjectViewModel { get; private set; }
+
+        /// <summary>
+        /// True until the folder's contents were taken into the tree: the row shows a
+        /// placeholder child so it can be expanded.
+        /// </summary>
+        public bool HasDummyChild { get; private set; }
+
+        /// <summary>
+        /// Takes the folder's current subfolders and files into the tree as new rows.
+        /// </summary>
+        public Task UpdateContents()
+        {
+            ChildFolders.Clear();
+            ChildFiles.Clear();
+            if (ProjectFolder != null)
+            {
+                foreach (var folder in ProjectFolder.GetFolders())
+                {
+                    ChildFolders.Add(new ProjectFolderNode(this, folder, ProjectViewModel));
+                }
+                foreach (var file in ProjectFolder.GetFiles())
+                {
+                    ChildFiles.Add(new ProjectFileNode(this, file, ProjectViewModel));
+                }
+            }
+            HasDummyChild = false;
+            return Task.CompletedTask;
         }
 
         public IStudioProjectFolder ProjectFolder { get; private set; }

@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace Mirilix.Studio.Client.SDK.Projects
 {
     /// <summary>
@@ -12,6 +14,11 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// <summary>
         /// The local working copy's path; null while the file has none.
         /// </summary>
-        string GetWorkingCopyPath();
+        Task<string> GetWorkingCopyPath();
+
+        /// <summary>
+        /// The path of the file's project copy, a local copy that is not kept in step.
+        /// </summary>
+        Task<string> GetProjectCopyPath();
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace Mirilix.Studio.Client.SDK.Projects
 {
@@ -13,5 +14,16 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// The folder's direct subfolders.
         /// </summary>
         IEnumerable<IStudioProjectFolder> GetFolders();
+
+        /// <summary>
+        /// The folder's own files.
+        /// </summary>
+        IEnumerable<IStudioProjectFile> GetFiles();
+
+        /// <summary>
+        /// Loads the folder's subfolders and files, from the client's cache when pFromCache is
+        /// true, else from the server.
+        /// </summary>
+        Task GetContents(bool pFromCache);
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Mirilix.Studio.Client.SDK.Projects
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
     public class ProjectInfo
     {
         public string Name { get; set; }
+
+        /// <summary>
+        /// The project's sessions that files can be added to.
+        /// </summary>
+        public List<ProjectSessionInfo> Sessions { get; set; } = new List<ProjectSessionInfo>();
     }
 }
