@@ -58,7 +58,7 @@ namespace Mac.Common
             TranslatesAutoresizingMaskIntoConstraints = false;
 
             _sections = new List<OutlineNode>();
-            HeaderCell = new ProjectFilesHeaderCell(_viewModel, string.Empty);
+            HeaderCell = new ProjectFilesHeaderCell(_viewModel, string.Empty, null);
             _sections.Add(new OutlineNode( HeaderCell ));
 
             _pendingChangesNodes = new List<OutlineNode>();
@@ -530,11 +530,11 @@ namespace Mac.Common
                 {
                     if (currentFolderIndex >= pFolderNode.ChildFolders.Count)
                     {
-                        child.View = new ProjectFolderCell( _viewModel, pFolderNode.ChildFolders[ pFolderNode.ChildFolders.Count - 1], string.Empty );
+                        child.View = new ProjectFolderCell( _viewModel, string.Empty, pFolderNode.ChildFolders[ pFolderNode.ChildFolders.Count - 1] );
                     }
                     else
                     {
-                        child.View = new ProjectFolderCell(_viewModel, pFolderNode.ChildFolders[currentFolderIndex], string.Empty);
+                        child.View = new ProjectFolderCell(_viewModel, string.Empty, pFolderNode.ChildFolders[currentFolderIndex]);
                     }
                     UpdateFileTree(pFolderNode.ChildFolders[currentFolderIndex], child);
                     currentFolderIndex++;
@@ -582,7 +582,7 @@ namespace Mac.Common
             pNode.Children.Clear();
             foreach (var childFolder in pFolder.ChildFolders)
             {
-                ProjectFolderCell folderCell = new ProjectFolderCell(_viewModel, childFolder, string.Empty);
+                ProjectFolderCell folderCell = new ProjectFolderCell(_viewModel, string.Empty, childFolder);
                 var childNode = new OutlineNode(folderCell);
                 AddChildren(childFolder, childNode);
                 pNode.Children.Add(childNode);

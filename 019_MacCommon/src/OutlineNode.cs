@@ -26,7 +26,7 @@ namespace Mac.Common
         public NSView View
         {
             get;
-            private set;
+            set;
         }
 
         public List<OutlineNode> Children

@@ -202,7 +202,7 @@ namespace Mac.Common
 			}
 		}
 
-		public async void UpdateStatusIcon()
+		public async System.Threading.Tasks.Task UpdateStatusIcon()
 		{
 		    ProjectFileNode projectFileNode = ItemNode as ProjectFileNode;
 			if (projectFileNode == null)

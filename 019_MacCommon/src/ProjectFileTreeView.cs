@@ -68,9 +68,9 @@ namespace Mac.Common
             // The key equivalent is the backspace character with no modifier mask, so the menu
             // shows the plain delete key.
             _keyShortCut = new KeyboardShortcut(0, "\b");
-            _cutShortCut = new KeyboardShortcut(NSEventModifierMask.CommandKeyMask, "x");
-            _copyShortCut = new KeyboardShortcut(NSEventModifierMask.CommandKeyMask, "c");
-            _pasteShortCut = new KeyboardShortcut(NSEventModifierMask.CommandKeyMask, "v");
+            _cutShortCut = new KeyboardShortcut((int)NSEventModifierMask.CommandKeyMask, "x");
+            _copyShortCut = new KeyboardShortcut((int)NSEventModifierMask.CommandKeyMask, "c");
+            _pasteShortCut = new KeyboardShortcut((int)NSEventModifierMask.CommandKeyMask, "v");
             // NSFunctionKey.F5 is cast to a char so the function key can serve as a key-equivalent
             // string.
             _refreshShortCut = new KeyboardShortcut(0, ((char)NSFunctionKey.F5).ToString());
