@@ -29,6 +29,14 @@ namespace Mac.Common
 			}
 		}
 
+		/// <summary>
+		/// The bundled EULA text file, against which its acceptance is recorded.
+		/// </summary>
+		public string EULAPath
+		{
+			get { return NSBundle.MainBundle.PathForResource(ResourcesMac.ValviDorEULA, "txt"); }
+		}
+
 		protected override void FeatureHandler(object sender, System.EventArgs e)
 		{
 			var eulaPath = NSBundle.MainBundle.PathForResource(ResourcesMac.ValviDorEULA, "txt");

@@ -4,13 +4,9 @@ using Foundation;
 using AppKit;
 using ElriLio.UIControls;
 using Mac.Common.Views;
-using ValviDor.Mac.Tool.Dependencies;
 using Mac.Common;
 using Mac.Common.Application;
-using ValviDor.Model.Core.Dependencies;
-using ValviDor.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Foundation.Core.Features;
-using ElriLio.UIControl.Dependencies;
 using Mirilix.PDF.Adapter;
 using Mirilix.PDF.Dependencies;
 using Mirilix.Framework;
@@ -162,9 +158,9 @@ namespace ValviDor.Mac
         {
         }
 
-        public void OnInitialize(IRevuContextModel pRevuContext, IFeatureManager pFeatureManager)
+        public void OnInitialize()
         {
-            m_oViewContainer = new ViewContainer(pRevuContext, pFeatureManager);
+            m_oViewContainer = new ViewContainer();
 
             // The container must be in the content view before the fill constraints, which relate
             // the two views.

@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 using Mirilix.Foundation.Core.DockTabs;
 using Mirilix.Framework;
-using Mirilix.Framework.Tool;
-using ElriLio.UIControl.Dependencies;
 using ElriLio.UIControls;
 using ElriLio.Utilities;
 using Mirilix.PDF.Annotations;
 using ValviDor.Mac;
 using Mac.Common;
 using Mac.Common.Application;
-using Mac.Common.Dependencies;
 using Mac.Common.Views;
 
 namespace ValviDor.Mac
@@ -64,7 +61,7 @@ namespace ValviDor.Mac
             base.OnInitialize();
 
             (ValviDor.Mac.MainWindowController.MainController as ValviDor.Mac.MainWindowController)
-                .OnInitialize(m_oRevuContextModel, FeatureManager);
+                .OnInitialize();
         }
 
         public override void DoAnnotationPrimarySwitch(Annotation pAnnotation)
@@ -83,6 +80,20 @@ namespace ValviDor.Mac
         public override void PresentToolSetImportedAlert()
         {
             
+        }
+
+        /// <summary>
+        /// The set holds lower-case extensions with their dot, as PlatformCommonUtilities.IsValidFile
+        /// reads them.
+        /// </summary>
+        public override bool IsValidFileExtension(string pExt, HashSet<string> pExtensions)
+        {
+            return pExtensions != null && pExtensions.Contains(System.IO.Path.GetExtension(pExt).ToLower());
+        }
+
+        public override bool IsValidFileExtension(string pExt)
+        {
+            return IsValidFileExtension(pExt, ValidExtensions());
         }
 
         public override bool IsReader

@@ -26,7 +26,6 @@ using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using VeldaTix;
 using ValviDor.Model.Core.KeyboardShortcuts;
-using Mirilix.Studio.Client.SDK.StudioGo;
 using Mirilix.Studio.HttpServices;
 using Mirilix.Tabs.Properties;
 using SelleTro.Collaboration;
@@ -102,7 +101,7 @@ namespace ValviDor.Mac
         /// </summary>
         private void RegisterTypes()
         {
-            m_oInjector.Register(typeof(IRecentFileAccess), typeof(RecentFileAccess), Injector.RegisterType.Transient);
+            m_oInjector.Register(typeof(IRecentFileAccess), typeof(RecentFileAccess), VeldaTix.Injector.RegisterType.Single);
         }
 
         #endregion
@@ -148,7 +147,7 @@ namespace ValviDor.Mac
         public IHeaderFooterManager GetHeaderFooterManager()
         {
             if (m_oHeaderFooterManager == null)
-                m_oHeaderFooterManager = new HeaderFooterManager(() => Redline.Core.TempDocument);
+                m_oHeaderFooterManager = new HeaderFooterManager();
             return m_oHeaderFooterManager;
         }
         
@@ -248,15 +247,15 @@ namespace ValviDor.Mac
             var oTabs = new DockTabs();
             var thumbnailTab = new ADockTabs.DockTabItem("Thumbnails",
                 Strings.StrThumbnails,
-                new ThemedIcon(ResourcesMac.IconThumbnails_Dark, ResourcesMac.IconThumbnails_Light),
+                ResourcesMac.Thumbnails,
                 NSKey.Function,
                 "Thumbnails",
                 false,
-                (key, text) =>
+                key =>
                 {
                     // RefreshDisplay is called only for thumbnails, right after Initialize, so the
                     // new tab draws its content straight away.
-                    var tab = new ThumbnailTab(text);
+                    var tab = new ThumbnailTab();
                     tab.Initialize(key, null);
                     tab.RefreshDisplay();
                     return tab;
@@ -264,111 +263,111 @@ namespace ValviDor.Mac
 
             var propertiesTab = new ADockTabs.DockTabItem("Properties",
                 Strings.StrProperties,
-                new ThemedIcon(ResourcesMac.IconProperties_Dark, ResourcesMac.IconProperties_Light),
+                ResourcesMac.PropertiesTab,
                 NSKey.Command,
                 "Properties",
                 false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new PropertiesTab(text);
+                    var tab = new PropertiesTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var markupListTab = new ADockTabs.DockTabItem("MarkupList",
                 Strings.StrMarkups,
-                new ThemedIcon(ResourcesMac.IconMarkupsList_Dark, ResourcesMac.IconMarkupsList_Light),
+                ResourcesMac.MarkupsList,
                 NSKey.M,
                 "MarkupList",
                 false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new MarkupListTab(text);
+                    var tab = new MarkupListTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var bookmarksTab = new ADockTabs.DockTabItem("Bookmarks",
                 Strings.StrBookmarks,
-                new ThemedIcon(ResourcesMac.IconBookmarks_Dark, ResourcesMac.IconBookmarks_Light),
+                ResourcesMac.Bookmarks,
                 NSKey.M,
                 "Bookmarks",
                 false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new BookmarksTab(text);
+                    var tab = new BookmarksTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var toolchestTab = new ADockTabs.DockTabItem("Tool Chest",
                 Strings.StrToolChest,
-                new ThemedIcon(ResourcesMac.IconToolchest_Dark, ResourcesMac.IconToolchest_Light),
+                ResourcesMac.ToolChest,
                 NSKey.M,
                 "Tool Chest",
                 false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new ToolChestTab(text);
+                    var tab = new ToolChestTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var fileAccessTab = new ADockTabs.DockTabItem("FileAccess",
                 Strings.StrFileAccess,
-                new ThemedIcon(ResourcesMac.IconFileAccess_Dark, ResourcesMac.IconFileAccess_Light),
+                ResourcesMac.FileAccess,
                 NSKey.F,
                 "FileAccess",
                 false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new FileAccessTab(text);
+                    var tab = new FileAccessTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var measurementsTab = new ADockTabs.DockTabItem("Measurements",
                 Strings.StrMeasurements,
-                new ThemedIcon(ResourcesMac.MeasurementTabDark, ResourcesMac.MeasurementTabLight),
+                ResourcesMac.MeasurementTab,
                 NSKey.F, "Measurements", false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new MeasurementsTab(text);
+                    var tab = new MeasurementsTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var searchTab = new ADockTabs.DockTabItem("Search",
                 Strings.StrFeatureSearch,
-                new ThemedIcon(ResourcesMac.IconSearch_Dark, ResourcesMac.IconSearch_Light),
+                ResourcesMac.SearchTab,
                 NSKey.F, "Search", false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new SearchTab(text);
+                    var tab = new SearchTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var studioTab = new ADockTabs.DockTabItem("Studio",
                 Strings.StrStudio,
-                new ThemedIcon(ResourcesMac.StudioDark, ResourcesMac.StudioLight),
+                ResourcesMac.Studio,
                 NSKey.C, "Studio", false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new StudioDockTab(text);
+                    var tab = new StudioDockTab(Strings.StrStudio);
                     tab.Initialize(key, null);
                     return tab;
                 });
 
             var layersTab = new ADockTabs.DockTabItem("Layers",
                 Strings.StrLayers,
-                new ThemedIcon(ResourcesMac.IconLayers_Dark, ResourcesMac.IconLayers_Light),
+                ResourcesMac.Layers,
                 NSKey.M,
                 "Layers",
                 false,
-                (key, text) =>
+                key =>
                 {
-                    var tab = new LayersTab(text);
+                    var tab = new LayersTab();
                     tab.Initialize(key, null);
                     return tab;
                 });
@@ -378,11 +377,11 @@ namespace ValviDor.Mac
             {
                 var spacesTab = new ADockTabs.DockTabItem("Spaces",
                     LocalizedStrings.StrSpaces,
-                    new ThemedIcon(ResourcesMac.IconSpaces_Dark, ResourcesMac.IconSpaces_Light),
+                    ResourcesMac.BlankMenuIcon,
                     NSKey.F, "Spaces", false,
-                    (key, text) =>
+                    key =>
                     {
-                        var tab = new SpacesTab(text);
+                        var tab = new SpacesTab(LocalizedStrings.StrSpaces);
                         tab.Initialize(key, null);
                         return tab;
                     });

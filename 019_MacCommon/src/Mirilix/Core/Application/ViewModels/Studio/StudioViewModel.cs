@@ -117,5 +117,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             ActiveServer = pServer;
         }
+
+        /// <summary>
+        /// Signs the user out of the server in use and closes its project, as quitting does. The
+        /// argument says whether the sign-out is announced to the user; nothing is shown here.
+        /// </summary>
+        public void SignOut(bool? pAnnounce = null)
+        {
+            StudioUser = null;
+            ProjectViewModel = null;
+        }
     }
 }
