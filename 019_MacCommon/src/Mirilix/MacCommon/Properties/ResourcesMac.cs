@@ -298,6 +298,14 @@ namespace Mirilix.MacCommon.Properties{
                 return "tabs-32x32.png";
             }
         }
+        /// <summary>
+        /// The icon of a menu item that has none of its own: a blank placeholder.
+        /// </summary>
+        public static string BlankMenuIcon {
+            get {
+                return "blank-menu.png";
+            }
+        }
         public static string Thumbnails {
             get {
                 return "thumbnails.png";
