@@ -1,0 +1,81 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Input;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Utilities.GUI;
+using ValviDor.ViewModel.Core.EventArgs;
+using ValviDor.ViewModel.Core.Interfaces;
+
+namespace ValviDor.ViewModel.Core.Layers
+{
+    /// <summary>
+    /// Names the layer to create.
+    /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
+    /// </summary>
+    public class CreateNewLayerDialogViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    {
+        private string _layerName;
+
+        #region Instancing methods
+        public CreateNewLayerDialogViewModel(string pLayerName)
+        {
+            _layerName = pLayerName;
+            Result = BBDialogResult.Cancel;
+
+            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK));
+            CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
+        }
+        #endregion
+
+        #region Events
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
+        #endregion
+
+        #region Properties
+        public string LayerName
+        {
+            get { return _layerName; }
+            set
+            {
+                if (_layerName == value) { return; }
+                _layerName = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(LayerName)));
+            }
+        }
+
+        public ICommand OkCommand { get; private set; }
+
+        public ICommand CancelCommand { get; private set; }
+
+        public bool IsOpen { get; private set; }
+
+        public BBDialogResult Result { get; private set; }
+        #endregion
+
+        #region Window
+        public void OnWindowOpened()
+        {
+            IsOpen = true;
+        }
+
+        public void OnWindowClosing(CancelEventArgs pArgs)
+        {
+        }
+
+        public void OnWindowClosed()
+        {
+            IsOpen = false;
+        }
+        #endregion
+
+        #region Private methods
+        private void Close(BBDialogResult pResult)
+        {
+            Result = pResult;
+            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
+        }
+        #endregion
+    }
+}
