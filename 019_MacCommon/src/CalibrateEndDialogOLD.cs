@@ -1,6 +1,7 @@
 using System;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Core.Measurements;
 using Mirilix.Core.Measurements.Factory;
 using Mirilix.Core.UI.MacUI.Input;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Input;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Core.Utilities.Threading;
 using ElriLio.UIControls;
 using Mirilix.MacCommon.Properties;

@@ -1,6 +1,7 @@
 using System;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Core.Utilities.GUI;
 using ElriLio.UIControls;
 using Mirilix.PDF.Annotations;

@@ -3,6 +3,7 @@ namespace Mac.Common
     using System.ComponentModel;
     using AppKit;
     using Mirilix.Core.Localization.Properties;
+    using Resources = Mirilix.Core.Localization.Properties.Resources;
     using ElriLio.UIControls;
     using ValviDor.ViewModel.Core.PageRange;
     using Xamarin.Forms.Mac;

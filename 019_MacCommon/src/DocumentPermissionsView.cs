@@ -5,6 +5,7 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using Mirilix.Studio.API.Client.Model;
 using MacUIControls;

@@ -1,6 +1,7 @@
 using System;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.PDF.Adapter;
 using ElriLio.UIControls;
 using CoreGraphics;

@@ -7,6 +7,7 @@ namespace Mac.Common
 	using AppKit;
 	using Mirilix.Core.Localization;
 	using Mirilix.Core.Localization.Properties;
+	using Resources = Mirilix.Core.Localization.Properties.Resources;
 	using ValviDor.Model;
 	using ValviDor.ViewModel.Core;
 	using ValviDor.ViewModel.Core.Interfaces;

@@ -9,6 +9,7 @@ using AppKit;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Diagnostics;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Framework.Menu;
 using Mirilix.Framework.Util;
 using ElriLio.PDF.Adapter;

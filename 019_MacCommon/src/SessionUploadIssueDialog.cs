@@ -6,6 +6,8 @@ using ObjCRuntime;
 using AppKit;
 
 using Mirilix.Core.Localization.Properties;
+
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Studio.Client.SDK;
 using ElriLio.UIControls;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;

@@ -9,6 +9,7 @@ using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Framework.Menu;
 using static Mirilix.Framework.Redline;

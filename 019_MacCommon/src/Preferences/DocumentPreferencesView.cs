@@ -9,6 +9,7 @@ using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Foundation;
 using PlatformCommon.Preferences;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using RectangleF = CoreGraphics.CGRect;
 using SizeF = CoreGraphics.CGSize;
 using System.Drawing;

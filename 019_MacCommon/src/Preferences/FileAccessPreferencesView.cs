@@ -2,6 +2,7 @@ using System.Reactive;
 using AppKit;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;

@@ -4,6 +4,7 @@ using System.Reactive.Linq;
 using Mirilix.Core.Localization;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;

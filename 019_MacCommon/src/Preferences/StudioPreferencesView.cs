@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using ElriLio.UIControls;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using MacUIControls;
 using ElriLio.PDF;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core;
 using Foundation;

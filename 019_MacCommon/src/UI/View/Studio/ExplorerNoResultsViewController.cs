@@ -9,6 +9,8 @@ using Foundation;
 using Xamarin.Forms.Mac;
 
 using Mirilix.Core.Localization.Properties;
+
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 
 namespace Mac.Common.UI.View.Studio

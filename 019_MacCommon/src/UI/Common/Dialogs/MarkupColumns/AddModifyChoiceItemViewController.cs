@@ -2,6 +2,7 @@ using System;
 using AppKit;
 using Mirilix.ComponentModel;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.MarkupColumns.AMarkupColumn;

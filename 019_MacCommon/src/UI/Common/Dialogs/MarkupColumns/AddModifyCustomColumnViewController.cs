@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.Interfaces;

@@ -1,4 +1,5 @@
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.Model.Core.CustomColumns.CustomColumnCheckmark;
 using ValviDor.ViewModel.Core.Interfaces;

@@ -3,6 +3,7 @@ using System.Reactive.Disposables;
 using System.Windows.Input;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.Model.Core.CustomColumns;
 using ValviDor.Model.Core.CustomColumns.CustomColumnDate;

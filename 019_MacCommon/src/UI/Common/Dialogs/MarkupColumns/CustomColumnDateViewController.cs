@@ -1,6 +1,7 @@
 using System;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.Model.Core.CustomColumns;
 using ValviDor.Model.Core.CustomColumns.CustomColumnDate;

@@ -9,6 +9,7 @@ using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using ValviDor.ViewModel.Core.Interfaces.MarkupColumns;
 using Xamarin.Forms.Mac;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 
 namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 {

@@ -3,6 +3,7 @@ using System;
 using Foundation;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using Mirilix.Core.Application.ViewModels.Studio;
 using ValviDor.ViewModel.Core.Interfaces;

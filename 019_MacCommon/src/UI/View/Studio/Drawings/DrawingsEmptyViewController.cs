@@ -1,5 +1,6 @@
 using AppKit;
 using Mirilix.Core.Localization.Properties;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using System;
 using Foundation;
