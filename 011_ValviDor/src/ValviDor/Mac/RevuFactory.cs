@@ -216,7 +216,7 @@ namespace ValviDor.Mac
             return new NativeMenuItem(pDisplayString, pImage, pAction, pFeatureKey);
         }
 
-        public IMenuItem GetMenuItem(string pDisplayString, string pImage, EventHandler pAction, IKeyboardShortCut pShortcut)
+        public IMenuItem GetMenuItem(string pDisplayString, string pImage, IKeyboardShortCut pShortcut, EventHandler pAction)
         {
             return new NativeMenuItem(pDisplayString, pImage, pAction, pShortcut);
         }
