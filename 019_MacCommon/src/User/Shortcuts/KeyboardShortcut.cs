@@ -96,6 +96,8 @@ namespace Mac.Common.User.Shortcuts
 
         public int ModifierKeys { get; private set; }
 
+        int IKeyboardShortCut.ModifierFlags { get { return ModifierKeys; } }
+
         public string Characters { get; private set; }
 
         /// <summary>

@@ -38,6 +38,11 @@ namespace Mirilix.PDF
 
         List<string> ModifierStrings { get; }
 
+        /// <summary>
+        /// The modifier symbols followed by the key, as menus and the shortcut editor show it.
+        /// </summary>
+        string DisplayString { get; }
+
         string GetShortcutString();
     }
 

@@ -83,6 +83,14 @@ namespace Mirilix.PDF
         }
 
         /// <summary>
+        /// The text GetShortcutString puts in parentheses.
+        /// </summary>
+        public String DisplayString
+        {
+            get { return String.Concat(ModifierStrings) + GetDisplayString(); }
+        }
+
+        /// <summary>
         /// Gets the shortcut string.
         /// </summary>
         /// <returns>The shortcut string.</returns>

@@ -1,13 +1,3 @@
-namespace ValviDor.Model.Core.KeyboardShortcuts
-{
-	/// <summary>
-	/// One key combination; the platform type adds the modifier and key values it stores.
-	/// </summary>
-	public interface IKeyboardShortCut
-	{
-		/// <summary>
-		/// The modifiers as glyphs followed by the key, as shown in menus and the shortcut editor.
-		/// </summary>
-		string DisplayString { get; }
-	}
-}
+// The files that import ValviDor.Model.Core.KeyboardShortcuts name the one keyboard shortcut contract the
+// first commit declares, Mirilix.PDF.IKeyboardShortCut (the type ICoreClassFactory and IFeatureManager use).
+global using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
