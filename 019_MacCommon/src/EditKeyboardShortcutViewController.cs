@@ -5,6 +5,7 @@ using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using Mirilix.MacCommon.Properties;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.Interfaces;
 using CoreGraphics;

@@ -4,6 +4,7 @@ using Foundation;
 using Mac.Common.Application;
 using ElriLio.UIControls;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 
 namespace Mac.Common
 {

@@ -8,6 +8,7 @@ using ValviDor.ViewModel.Core.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Mac;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 using ElriLio.UIControls;
 
 namespace Mac.Common

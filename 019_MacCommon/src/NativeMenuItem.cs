@@ -11,6 +11,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 using Mac.Common.User.Shortcuts;
 
 namespace Mac.Common

@@ -26,6 +26,7 @@ using Mirilix.Framework.Views;
 using Mirilix.MacCommon.Properties;
 using VeldaTix;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 using Mirilix.Studio.HttpServices;
 using Mirilix.Tabs.Properties;
 using SelleTro.Collaboration;

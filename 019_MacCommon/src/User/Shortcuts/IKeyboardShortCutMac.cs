@@ -1,4 +1,5 @@
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 
 namespace Mac.Common.User.Shortcuts
 {

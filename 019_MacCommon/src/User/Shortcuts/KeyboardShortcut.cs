@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 
 namespace Mac.Common.User.Shortcuts
 {

@@ -5,6 +5,7 @@ using System.Xml;
 using Mac.Common;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 using SelleTro.Redline;
 using static PlatformCommon.Localization.LocalizationUtilities;
 

@@ -1,3 +1,5 @@
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
+
 namespace ValviDor.Model.Core.KeyboardShortcuts
 {
 	/// <summary>

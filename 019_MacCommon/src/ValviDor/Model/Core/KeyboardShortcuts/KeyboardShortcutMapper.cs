@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
+
 namespace ValviDor.Model.Core.KeyboardShortcuts
 {
 	/// <summary>
