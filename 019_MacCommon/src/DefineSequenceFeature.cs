@@ -40,9 +40,9 @@ namespace Mac.Common
 
 			var sequenceViewModel = new SequenceViewModel(sequence, isNewSequence);
 
-			BBDialogResult result = sequenceViewModel.DialogService.ShowModal(sequenceViewModel);
+			sequenceViewModel.DialogService.ShowModal(sequenceViewModel, pClosed => {
 
-            if (result == BBDialogResult.OK)
+            if (pClosed.Result == BBDialogResult.OK)
 			{
 				if (isNewSequence)
 				{
@@ -56,7 +56,7 @@ namespace Mac.Common
 				// existing one in place.
 				activeItem.ToolSetOwner.SaveToFile();
 			}
-
+			});
 		}
 
 		public override bool Visible

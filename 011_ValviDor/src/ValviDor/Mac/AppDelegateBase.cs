@@ -109,9 +109,9 @@ namespace ValviDor.Mac
       pDialogService.Register<OfflineAccessViewModel>(vm => new OfflineAccessViewController(vm as OfflineAccessViewModel));
       pDialogService.Register<global::ValviDor.ViewModel.Core.MessageBoxViewModel>(vm => new BBMessageBoxController(vm));
       pDialogService.Register<global::ValviDor.ViewModel.Core.InputBoxViewModel>(vm => new InputBoxController((vm as global::ValviDor.ViewModel.Core.InputBoxViewModel)));
-      pDialogService.Register<CalibrateViewModel>(vm => new CalibrateEndDialog(vm as CalibrateViewModel, true));
-      pDialogService.Register<ScaleNotSetViewModel>(vm => new ScaleNotSetDialog(vm as ScaleNotSetViewModel, true));
-      pDialogService.Register<ToolSetScaleViewModel>(vm => new ToolSetScaleDialog(vm as ToolSetScaleViewModel));
+      pDialogService.Register<CalibrateViewModel>(vm => new NSViewController { View = new CalibrateEndDialog((vm as CalibrateViewModel).BaseScale).ContentView });
+      pDialogService.Register<ScaleNotSetViewModel>(vm => new NSViewController { View = new ScaleNotSetDialog(vm as ScaleNotSetViewModel, true).ContentView });
+      pDialogService.Register<ToolSetScaleViewModel>(vm => new NSViewController { View = new ToolSetScaleDialog(vm as ToolSetScaleViewModel).ContentView });
       pDialogService.Register<global::ValviDor.ViewModel.Core.Studio.Dialogs.ADialogEditSheetViewModel>(vm => new DialogEditSheetDataViewController(vm as ValviDor.ViewModel.Core.Studio.Dialogs.ADialogEditSheetViewModel));
       pDialogService.Register<MeasurementTotalsViewModel>(vm => new MeasurementTotalsViewController(vm as MeasurementTotalsViewModel));
     }
