@@ -65,7 +65,7 @@ namespace AppKit
 		public event EventHandler DidChangeScreen;
 
 		/// <summary>Asked before the window closes by PerformClose; false keeps it open.</summary>
-		public Func<NSObject, bool> WindowShouldClose { get; set; }
+		public NSObjectPredicate WindowShouldClose { get; set; }
 
 		public virtual NSWindowDelegate Delegate { get; set; }
 		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSWindowDelegate; } }

@@ -44,7 +44,7 @@ namespace ValviDor.Mac
         {
             get
             {
-                return ApplicationType.Revu;
+                return ApplicationType.MacRevu;
             }
         }
 
