@@ -104,6 +104,7 @@ namespace Mac.Common.Application
 		private Mirilix.Framework.Support.PageMan.PageManager m_oPageManager;
 
 		private StudioViewModel m_oStudioViewModel;
+		private global::ValviDor.ViewModel.Core.Studio.DockTabStudioViewModel m_oStudioTabViewModel;
 
 		private IChangePermissionsManager m_oChangePermissionsManager;
 
@@ -703,6 +704,21 @@ namespace Mac.Common.Application
 					m_oStudioViewModel = new StudioViewModel(CreateDescriptor());
 				}
 				return m_oStudioViewModel;
+			}
+		}
+
+		/// <summary>
+		/// The Studio dock tab's state, over the application's StudioViewModel; made on first use.
+		/// </summary>
+		public global::ValviDor.ViewModel.Core.Studio.DockTabStudioViewModel StudioTabViewModel
+		{
+			get
+			{
+				if (m_oStudioTabViewModel == null)
+				{
+					m_oStudioTabViewModel = new global::ValviDor.ViewModel.Core.Studio.DockTabStudioViewModel(StudioViewModel);
+				}
+				return m_oStudioTabViewModel;
 			}
 		}
 
