@@ -14,6 +14,19 @@ namespace Mac.Common
 		}
 
 		/// <summary>
+		/// A row that shows one of two disclosure images, collapsed or expanded.
+		/// </summary>
+		public EmptySelectionRowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : this()
+		{
+			RowImage = pRowImage;
+			AlternativeImage = pAlternativeImage;
+		}
+
+		public PlatformCommon.IThemedIcon RowImage { get; private set; }
+
+		public PlatformCommon.IThemedIcon AlternativeImage { get; private set; }
+
+		/// <summary>
 		/// An empty override draws nothing when the row is selected.
 		/// </summary>
 		public override void DrawSelection(CGRect dirtyRect)

@@ -2,7 +2,6 @@ using System;
 using Mirilix.Apple.PDF;
 using ElriLio.PDF.Adapter;
 using Foundation;
-using MacMirilixPDF.Schema;
 
 namespace Mac.Common
 {
