@@ -229,11 +229,11 @@ namespace Mac.Common
                     return CURSOR_CLOUD_PLUS;
                 case CursorEnum.Polygon:
                     return CURSOR_POLYGON;
-                case CursorEnum.CrossHair:
+                case CursorEnum.Crosshair:
                     return CURSOR_CROSSHAIR;
                 case CursorEnum.Measure:
                     return CURSOR_MEASURE;
-                case CursorEnum.Leader:
+                case CursorEnum.LeaderLine:
                     return CURSOR_LEADER;
                 case CursorEnum.Callout:
                     return CURSOR_CALLOUT;

@@ -1,13 +1,11 @@
 using MacMirilixPDF;
 using AppKit;
-using Mirilix.Apple.Foundation;
 using ObjCRuntime;
 using CoreGraphics;
 using Foundation;
 using Mirilix.Apple.PDF;
 using ElriLio.PDF.Adapter;
 using SelleTro;
-using ElriLio.Framework;
 
 namespace Mac.Common
 {

@@ -1,7 +1,5 @@
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.Foundation;
-using Mirilix.Core.Util;
 using Mirilix.PDF.Property;
 using Mirilix.PDF.Remote;
 using Mac.Common.Util;

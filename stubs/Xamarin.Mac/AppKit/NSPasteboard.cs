@@ -63,6 +63,8 @@ namespace AppKit
 			return ChangeCount;
 		}
 
+		public virtual nint DeclareTypes (NSString[] newTypes, NSObject newOwner) => DeclareTypes (newTypes?.Select (t => t.ToString ()).ToArray (), newOwner);
+
 		public virtual nint AddTypes (string[] newTypes, NSObject newOwner)
 		{
 			foreach (var t in newTypes ?? new string[0])

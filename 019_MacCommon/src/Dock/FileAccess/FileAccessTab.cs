@@ -1,5 +1,4 @@
 using Mac.Common.Application;
-using Mac.Common.Events;
 using MacUIControls;
 using System;
 using AppKit;

@@ -12,7 +12,7 @@ namespace Mac.Common.Dock.Properties
 			// current units.
 			ViewModel = new LayoutPropertiesViewModel (Application.AApplicationMac.Core.AnnotationPropertyProvider,
 				Application.AApplicationMac.Core.UnitsManager);
-			Label = Apple.Resources.Resources.StrLayout;
+			Label = Mirilix.Apple.Resources.Resources.StrLayout;
 			// The child panel shares this node's view model instance.
 			Child = new LayoutPropertiesPanelNode (ViewModel);
 		}
@@ -28,7 +28,7 @@ namespace Mac.Common.Dock.Properties
 	{
 		public LayoutPropertiesPanelNode(ILayoutPropertiesViewModel pViewModel)
 		{
-			Label = Apple.Resources.Resources.StrLayout;
+			Label = Mirilix.Apple.Resources.Resources.StrLayout;
 			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
 

@@ -8,7 +8,7 @@ namespace Mac.Common.Dock.Properties
 		public OptionsNode ()
 		{
 			ViewModel = new OptionsViewModel (PlatformCommon.AApplicationBase.Core.AnnotationPropertyProvider);
-			Label = Apple.Resources.Resources.StrOptions;
+			Label = Mirilix.Apple.Resources.Resources.StrOptions;
 			Child = new OptionsPanelNode(ViewModel);
 		}
 
@@ -23,7 +23,7 @@ namespace Mac.Common.Dock.Properties
 	{
 		public OptionsPanelNode(IOptionsViewModel pViewModel)
 		{
-			Label = Apple.Resources.Resources.StrOptions;
+			Label = Mirilix.Apple.Resources.Resources.StrOptions;
 			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
 		}

@@ -18,6 +18,9 @@ namespace Mirilix.PDF
 		/// <summary>The resolutions the camera takes photos and videos in, and images from files are attached in.</summary>
 		public enum CameraToolResolutionEnu { Low, Medium, High }
 
+		/// <summary>What dropping a photo on a page does: attach it to a markup, or link to it.</summary>
+		public enum PhotoDragDropBehaviorEnu { AttachPhoto, CreateLink }
+
 		/// <summary>The preferences the engine and the program read and set.</summary>
 		public static PreferenceKeg Keg { get; } = new PreferenceKeg ();
 
