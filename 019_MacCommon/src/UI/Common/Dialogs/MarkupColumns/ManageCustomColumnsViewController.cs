@@ -1,5 +1,4 @@
 using AppKit;
-using Mirilix.ComponentModel.Extension;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
@@ -236,7 +235,7 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
                 switch (tableColumn.Identifier)
                 {
                     case "Warning":
-                        InvertibleIconButton warningImage = new InvertibleIconButton(pThemedIconPath: new ThemedIcon(ResourcesMac.ConflictIcon));
+                        InvertibleIconButton warningImage = new InvertibleIconButton(pIcon: new ThemedIcon(ResourcesMac.ConflictIcon));
                         warningImage.ToolTip = pItem.ToolTipText;
                         // Negated so the icon is hidden when DisplayWarningImage is false.
                         warningImage.SetOneWayBinding<ColumnListItem2>("Hidden", source => source.DisplayWarningImage, pItem, new BoolNegationConverter());
@@ -297,7 +296,7 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
                 nint destinationRow = row;
 
                 // account for initial removal of the source drag row
-                if (destinationRow > rowIndexes.FirstIndex)
+                if (destinationRow > (nint)rowIndexes.FirstIndex)
                     destinationRow--;
 
                 // Reordering the model list is what makes the new order stick; ReloadData then
