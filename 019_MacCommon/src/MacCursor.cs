@@ -1,7 +1,6 @@
 using System;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Adapter;
-using Mirilix.Framework.Adapter;
 using Mirilix.Framework.View.Input;
 using AppKit;
 

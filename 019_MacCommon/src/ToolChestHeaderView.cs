@@ -1,7 +1,6 @@
 using AppKit;
 using Foundation;
 using MacUIControls;
-using Mac.Common.Tabs;
 using Mac.Common.Application;
 using static Mirilix.Framework.Redline;
 using Redline = Mirilix.Framework.Redline;
