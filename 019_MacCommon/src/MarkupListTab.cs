@@ -21,7 +21,7 @@ using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
-using IKeyboardShortCut = Mirilix.Framework.Menu.IKeyboardShortCut;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 
 using Mac.Common.Dock;
 using Mac.Common.Application;
