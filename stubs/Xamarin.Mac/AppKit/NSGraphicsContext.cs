@@ -12,6 +12,8 @@ namespace AppKit
 		public NSGraphicsContext () : base () { }
 		protected NSGraphicsContext (NSObjectFlag t) : base (t) { }
 		protected internal NSGraphicsContext (IntPtr handle) : base (handle) { }
+		/// <summary>The context an image's LockFocus makes current: drawing into it draws nothing.</summary>
+		internal NSGraphicsContext (CGContext port, bool flipped) : base () { GraphicsPort = port; IsFlipped = flipped; }
 
 		[ThreadStatic] static NSGraphicsContext s_current;
 

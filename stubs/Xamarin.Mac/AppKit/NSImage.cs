@@ -157,8 +157,19 @@ namespace AppKit
 		public virtual void Draw (CGRect rect) { }
 		public virtual void DrawInRect (CGRect rect) { }
 		public virtual void DrawInRect (CGRect dstRect, CGRect srcRect, NSCompositingOperation operation, nfloat delta) { }
-		public virtual void LockFocus () { }
-		public virtual void LockFocusFlipped (bool flipped) { }
-		public virtual void UnlockFocus () { }
+		// LockFocus makes the image the current drawing destination until UnlockFocus gives the
+		// previous one back.
+		readonly Stack<NSGraphicsContext> m_focusStack = new Stack<NSGraphicsContext> ();
+		public virtual void LockFocus () => LockFocusFlipped (false);
+		public virtual void LockFocusFlipped (bool flipped)
+		{
+			m_focusStack.Push (NSGraphicsContext.CurrentContext);
+			NSGraphicsContext.CurrentContext = new NSGraphicsContext (new CGContext (), flipped);
+		}
+		public virtual void UnlockFocus ()
+		{
+			if (m_focusStack.Count > 0)
+				NSGraphicsContext.CurrentContext = m_focusStack.Pop ();
+		}
 	}
 }

@@ -1,125 +1,251 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
+using CoreGraphics;
+using Foundation;
+using ElriLio.PDF.Adapter;
 using Mac.Common.UI.DockTabs.Properties.Panels.Controls;
 using Mac.Common.UI.Icons;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.Core.Graphics;
 using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.IOS.Common.SelectionItems;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Fonts;
 using Mirilix.Tabs.Properties;
+using Mirilix.PDF.Fonts.Cache.FontItem;
+using LineEndEnum = Mirilix.Types.Core.Enums.LineEndEnum;
 
 namespace Mac.Common.Dock.Properties
 {
     /// <summary>
-    /// Builds the appearance panel's lists from the choices AnnotationPropertyManager and Constants
-    /// hold. Every Get call returns a new list, so each panel keeps its own selection. The items'
-    /// images are blank placeholders: no preview art ships with the program.
+    /// The Mac appearance utility: builds the appearance panel's drop-down lists from the style
+    /// tables of AnnotationPropertyManager and Constants, in the same order, so an index that the
+    /// view model finds in a table selects the matching list item. Line and shape items carry an
+    /// image drawn by the style item itself; font items an image of the family name, made once by
+    /// LoadFontImages.
     /// </summary>
     public class AppearanceUtility : IAppearanceUtility
     {
-        private List<FontDropdownListItem> m_oFontItems;
+        private const float ITEM_IMAGE_WIDTH = 100;
+        private const float ITEM_IMAGE_HEIGHT = 20;
+        private const float FONT_IMAGE_SIZE = 13;
 
+        private readonly Dictionary<string, DarkLightImage> m_oFontImages = new Dictionary<string, DarkLightImage>();
+
+        #region Instancing methods
+        public AppearanceUtility()
+        {
+        }
+        #endregion
+
+        #region Fonts
         /// <summary>
-        /// Builds the font items once, so later GetFonts calls reuse them instead of walking the
-        /// font cache again.
+        /// Makes the image of each font family in AnnotationPropertyManager.FONTS (its name set in
+        /// that font), dark and light. Fonts already loaded are kept; with no font list yet there is
+        /// nothing to load.
         /// </summary>
         public void LoadFontImages()
         {
-            m_oFontItems = AnnotationPropertyManager.FONTS
-                .Select(f => new FontDropdownListItem(BlankImage()) { FontItem = f, Title = f.FamilyName, ButtonDisplayTitle = f.FamilyName })
-                .ToList();
+            if (AnnotationPropertyManager.FONTS == null)
+            {
+                return;
+            }
+
+            foreach (AFontItem oFont in AnnotationPropertyManager.FONTS)
+            {
+                string sFamily = oFont.FamilyName;
+                if (sFamily == null || m_oFontImages.ContainsKey(sFamily))
+                {
+                    continue;
+                }
+                m_oFontImages[sFamily] = new DarkLightImage(CreateFontImage(sFamily, NSColor.White), CreateFontImage(sFamily, NSColor.Black));
+            }
         }
 
+        private static NSImage CreateFontImage(string pFamily, NSColor pColor)
+        {
+            NSFont oFont = NSFont.FromFontName(pFamily, FONT_IMAGE_SIZE) ?? NSFont.SystemFontOfSize(FONT_IMAGE_SIZE);
+            var oText = new NSAttributedString(pFamily, new NSStringAttributes { Font = oFont, ForegroundColor = pColor });
+            var oImage = new NSImage(new CGSize(ITEM_IMAGE_WIDTH * 2, ITEM_IMAGE_HEIGHT));
+            oImage.LockFocus();
+            oText.DrawString(new CGPoint(0, 0));
+            oImage.UnlockFocus();
+            return oImage;
+        }
+        #endregion
+
+        #region IAppearanceUtility implementation
         public IDropDownList GetStyles()
         {
-            return BuildList(AnnotationPropertyManager.LINE_STYLE_ALL_ITEMS.Select(s => (IDropDownListItem)new LineStyleDropdownListItem(BlankImage()) { Title = s.Title, ButtonDisplayTitle = s.Title }));
+            return CreateLineStyleList(AnnotationPropertyManager.LINE_STYLE_ALL_ITEMS);
         }
 
         /// <summary>
-        /// The start list is given for Line_Start and AP_LINE_STARTSTYLE, the end list otherwise.
+        /// The start list for Line_Start (or the line start style), the end list otherwise.
         /// </summary>
         public IDropDownList GetLineStartEnd(AnnotationPropertyEnu pLineType)
         {
             bool bStart = pLineType == AnnotationPropertyEnu.Line_Start || pLineType == AnnotationPropertyEnu.AP_LINE_STARTSTYLE;
             LineEndItem[] oItems = bStart ? AnnotationPropertyManager.LINE_START_ITEMS : AnnotationPropertyManager.LINE_END_ITEMS;
-            return BuildList(oItems.Select(i => (IDropDownListItem)new LineStartEndStyleDropdownListItem(BlankImage()) { Title = i.Name, ButtonDisplayTitle = i.Name }));
+
+            var oList = new List<IDropDownListItem>();
+            foreach (LineEndItem oItem in oItems)
+            {
+                NSImage oImage = CreateItemImage(oItem);
+                oList.Add(new LineStartEndStyleDropdownListItem(new DarkLightImage(oImage, oImage))
+                {
+                    Title = oItem.Name,
+                    ButtonDisplayTitle = oItem.Name,
+                    // Both enumerations list the same line endings in the same order.
+                    Style = (LineEndEnum)(int)oItem.LineEndEnu,
+                    HasFill = IsFilled(oItem.LineEndEnu)
+                });
+            }
+            return new DropDownList { Items = oList };
         }
 
         /// <summary>
-        /// Start and end share the same scales.
+        /// The scales are the same for the line start and the line end.
         /// </summary>
         public IDropDownList GetLineStyleScales(AnnotationPropertyEnu pLineType)
         {
-            return BuildList(AnnotationPropertyManager.LINE_START_END_SCALES.Select(TextItem));
+            return CreateTitleList(AnnotationPropertyManager.LINE_START_END_SCALES);
         }
 
         public IDropDownList GetFontSizes()
         {
-            return BuildList(global::Platform.Common.Constants.SUPPORTED_FONT_SIZES.Select(TextItem));
+            return CreateTitleList(global::Platform.Common.Constants.SUPPORTED_FONT_SIZES);
         }
 
         public IDropDownList GetTextBoxShapes()
         {
-            return BuildList(AnnotationPropertyManager.TEXT_SHAPE_ITEMS.Select(s => TextItem(s.Name)));
+            var oList = new List<IDropDownListItem>();
+            foreach (TextShapeItem oItem in AnnotationPropertyManager.TEXT_SHAPE_ITEMS)
+            {
+                oList.Add(new DropDownListItem { Title = oItem.Name, ButtonDisplayTitle = oItem.Name, Image = new BBImageMac(CreateItemImage(oItem)) });
+            }
+            return new DropDownList { Items = oList };
         }
 
         public IDropDownList GetUnderlineStyles()
         {
-            return BuildList(AnnotationPropertyManager.UNDERLINE_STYLES.Select(s => TextItem(s.Name)));
+            return CreateTitleList(AnnotationPropertyManager.UNDERLINE_STYLES.Select(s => s.Name));
         }
 
         public IDropDownList GetNoteIcons()
         {
-            return BuildList(global::Platform.Common.Constants.NOTE_ICONS.Select(TextItem));
+            return CreateTitleList(global::Platform.Common.Constants.NOTE_ICONS);
         }
 
+        /// <summary>
+        /// Each font item shows the image LoadFontImages made for its family, or none when the
+        /// images were not loaded.
+        /// </summary>
         public IDropDownList GetFonts()
         {
-            if (m_oFontItems == null)
-                LoadFontImages();
-            return BuildList(m_oFontItems);
+            var oList = new List<IDropDownListItem>();
+            foreach (AFontItem oFont in AnnotationPropertyManager.FONTS ?? new List<AFontItem>())
+            {
+                DarkLightImage oImage;
+                m_oFontImages.TryGetValue(oFont.FamilyName ?? string.Empty, out oImage);
+                oList.Add(new FontDropdownListItem(oImage) { FontItem = oFont, Title = oFont.FamilyName });
+            }
+            return new DropDownList { Items = oList };
         }
 
         public IDropDownList GetHyperlinkStyles()
         {
-            return BuildList(AnnotationPropertyManager.HYPERLINK_STYLE_ITEMS.Select(s => TextItem(s.Title)));
+            return CreateLineStyleList(AnnotationPropertyManager.HYPERLINK_STYLE_ITEMS);
         }
 
         /// <summary>
-        /// Empty until UpdateMeasurementTypes fills it from the annotation.
+        /// The caption measurements offered for the single selected markup of the active document.
         /// </summary>
         public IToggledMultiSelectList GetMeasurementList()
         {
-            return new ToggledMultiSelectList();
+            List<Annotation> oAnnotations = PlatformCommon.AApplicationBase.Core.ActiveDocumentContext?.ActiveAnnotations ?? new List<Annotation>();
+            return new MeasurementListFactory(oAnnotations).CreateMeasurementList();
         }
 
         /// <summary>
-        /// Takes the items MeasurementListFactory offers for the provider's active annotations;
-        /// with no single markup selected the list ends up empty.
+        /// Writes the selected items' bits, as one mask, to each selected markup.
         /// </summary>
         public void UpdateMeasurementTypes(IToggledMultiSelectList pMeasurementList, IAnnotationPropertyProvider pPropertyProvider)
         {
-            List<Annotation> oAnnotations = pPropertyProvider == null ? null : pPropertyProvider.ActiveAnnotations;
-            MeasurementListFactory oFactory = new MeasurementListFactory(oAnnotations ?? new List<Annotation>());
-            pMeasurementList.Items = oFactory.CreateMeasurementList().Items;
+            if (pMeasurementList?.Items == null || pPropertyProvider?.ActiveAnnotations == null)
+            {
+                return;
+            }
+
+            uint iTypes = 0;
+            foreach (IMultiSelectListItem oItem in pMeasurementList.Items.Where(i => i.Selected))
+            {
+                iTypes |= oItem.Id;
+            }
+            foreach (AnnotationMarkup oMarkup in pPropertyProvider.ActiveAnnotations.OfType<AnnotationMarkup>())
+            {
+                oMarkup.MeasurementTypes = iTypes;
+            }
+        }
+        #endregion
+
+        #region Private methods
+        private static IDropDownList CreateLineStyleList(LineStyleItem[] pStyles)
+        {
+            var oList = new List<IDropDownListItem>();
+            foreach (LineStyleItem oStyle in pStyles)
+            {
+                NSImage oImage = CreateItemImage(oStyle);
+                oList.Add(new LineStyleDropdownListItem(new DarkLightImage(oImage, oImage))
+                {
+                    Title = oStyle.Title,
+                    ButtonDisplayTitle = oStyle.Title,
+                    LineStyle = oStyle
+                });
+            }
+            return new DropDownList { Items = oList };
         }
 
-        private static DropDownList BuildList(IEnumerable<IDropDownListItem> pItems)
+        private static IDropDownList CreateTitleList(IEnumerable<string> pTitles)
         {
-            DropDownList oList = new DropDownList();
-            oList.Items.AddRange(pItems);
-            return oList;
+            var oList = new List<IDropDownListItem>();
+            foreach (string sTitle in pTitles)
+            {
+                oList.Add(new DropDownListItem { Title = sTitle, ButtonDisplayTitle = sTitle });
+            }
+            return new DropDownList { Items = oList };
         }
 
-        private static IDropDownListItem TextItem(string pTitle)
+        /// <summary>
+        /// The style item draws itself into the image.
+        /// </summary>
+        private static NSImage CreateItemImage(AStyleItem pItem)
         {
-            return new DropDownListItem { Title = pTitle, ButtonDisplayTitle = pTitle };
+            var oImage = new NSImage(new CGSize(ITEM_IMAGE_WIDTH, ITEM_IMAGE_HEIGHT));
+            oImage.LockFocus();
+            pItem.DrawItem(new BBRectangleF(0, 0, ITEM_IMAGE_WIDTH, ITEM_IMAGE_HEIGHT));
+            oImage.UnlockFocus();
+            return oImage;
         }
 
-        private static DarkLightImage BlankImage()
+        private static bool IsFilled(Annotation.LineEndEnum pEnd)
         {
-            return new DarkLightImage(new NSImage(), new NSImage());
+            switch (pEnd)
+            {
+                case Annotation.LineEndEnum.ClosedArrow:
+                case Annotation.LineEndEnum.RClosedArrow:
+                case Annotation.LineEndEnum.ReverseClosedArrow:
+                case Annotation.LineEndEnum.Closed_Arrow:
+                case Annotation.LineEndEnum.Diamond:
+                case Annotation.LineEndEnum.Square:
+                case Annotation.LineEndEnum.Circle:
+                    return true;
+                default:
+                    return false;
+            }
         }
+        #endregion
     }
 }
