@@ -9,7 +9,6 @@ using Mirilix.Foundation.Core.DockTabs;
 using Mac.Common.Markup.Toolbar;
 using Mac.Common.Dock.Slider;
 using Mac.Common.Dock.Nubbie;
-using Mac.Common.PDF.CommandInvoker;
 using Mac.Common.Markup;
 
 namespace Mac.Common.Views
