@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using ValviDor.Model.Core.KeyboardShortcuts;
+using IKeyboardShortCut = Mirilix.PDF.IKeyboardShortCut;
 
 namespace Mac.Common.User.Shortcuts
 {
@@ -95,6 +96,8 @@ namespace Mac.Common.User.Shortcuts
         public const int COMMAND = 0x2318;
 
         public int ModifierKeys { get; private set; }
+
+        int IKeyboardShortCut.ModifierFlags { get { return ModifierKeys; } }
 
         public string Characters { get; private set; }
 
