@@ -6,7 +6,6 @@ using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.Studio;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using CoreGraphics;
-using RevuMac.Common.Custom.Controls;
 using Foundation;
 using PlatformCommon;
 

@@ -7,7 +7,6 @@ using ValviDor.ViewModel.Core.Studio;
 using SelleTro.Mac;
 using Mac.Common;
 using PlatformCommon;
-using PlatformCommon.Mac;
 using AppKit;
 using CoreGraphics;
 using Foundation;

@@ -180,7 +180,7 @@ namespace Mac.Common
             {
                 // When already signed in, this item does nothing when clicked. It still serves as
                 // the parent for the server submenu.
-                signInItem = new NativeMenuItem(_viewModel.TextSignIn, string.Empty, new EventHandler((s, e) => { }), null);
+                signInItem = new NativeMenuItem(_viewModel.TextSignIn, string.Empty, new EventHandler((s, e) => { }), (string)null);
             }
             else
             {

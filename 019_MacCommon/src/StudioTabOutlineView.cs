@@ -66,8 +66,8 @@ namespace Mac.Common
                 Enabled = _tabViewModel.DeleteProjectCommand.CanExecute(project)
             };
             // The owner and creation time are shown as disabled, informational entries.
-            IMenuItem creatorMenuItem = new NativeMenuItem(project.OwnerEmail, "", null, null) { Enabled = false };
-            IMenuItem creationMenuItem = new NativeMenuItem(project.CreationTime.ToString(), "", null, null) { Enabled = false };
+            IMenuItem creatorMenuItem = new NativeMenuItem(project.OwnerEmail, "", null, (string)null) { Enabled = false };
+            IMenuItem creationMenuItem = new NativeMenuItem(project.CreationTime.ToString(), "", null, (string)null) { Enabled = false };
 
             window.BBMenu.AddMenuItem(openMenuItem);
             window.BBMenu.AddMenuItem(copyProjectIdMenuItem);

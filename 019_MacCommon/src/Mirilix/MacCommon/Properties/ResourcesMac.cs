@@ -248,6 +248,26 @@ namespace Mirilix.MacCommon.Properties{
                 return "delete.png";
             }
         }
+        public static string EditDeleteDark {
+            get {
+                return "delete-dark.png";
+            }
+        }
+        public static string EditDeleteLight {
+            get {
+                return "delete-light.png";
+            }
+        }
+        public static string IconChevronDown_Dark {
+            get {
+                return "chevron-down-dark.png";
+            }
+        }
+        public static string IconChevronDown_Light {
+            get {
+                return "chevron-down-light.png";
+            }
+        }
         public static string DocumentNew {
             get {
                 return "new-32x32.png";

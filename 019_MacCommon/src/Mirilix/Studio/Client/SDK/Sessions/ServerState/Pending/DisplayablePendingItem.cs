@@ -16,5 +16,27 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
             Notification,
             Markup
         }
+
+        public DisplayablePendingItem(ItemType pType, string pMarkupIconType, string pStatusString, string pMessage)
+        {
+            Type = pType;
+            MarkupIconType = pMarkupIconType;
+            StatusString = pStatusString;
+            Message = pMessage;
+        }
+
+        public ItemType Type { get; private set; }
+
+        /// <summary>
+        /// For a markup, the markup type whose icon is shown; otherwise null.
+        /// </summary>
+        public string MarkupIconType { get; private set; }
+
+        /// <summary>
+        /// What is waiting ("Uploading", "Sending" …), shown bold before the message.
+        /// </summary>
+        public string StatusString { get; private set; }
+
+        public string Message { get; private set; }
     }
 }
