@@ -4,7 +4,6 @@ using System.Linq;
 using AppKit;
 using Mirilix.Framework.Menu;
 using ValviDor.ViewModel.Core.Studio;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.Synced;
 using CoreGraphics;
 using Foundation;
 using Mirilix.Core.Localization.Properties;
@@ -115,7 +114,7 @@ namespace Mac.Common
             if (!_filterSortButton.SubItems.Any())
             {
                 // A disabled item used as a non-clickable section label.
-                _subMenuShow = new NativeMenuItem(Resources.StrFeatureShow, "", null, null) { Enabled = false };
+                _subMenuShow = new NativeMenuItem(Resources.StrFeatureShow, "", null, (string)null) { Enabled = false };
 
                 _filterAllMenuItem = new NativeMenuItem(MENU_INDENT + Resources.StrAll, "", (o, args) =>
                 {
@@ -145,7 +144,7 @@ namespace Mac.Common
                     _filterSortButton.ResignFirstResponder();
                 });
 
-                _subMenuSortBy = new NativeMenuItem(Resources.StrSortBy, "", null, null) { Enabled = false };
+                _subMenuSortBy = new NativeMenuItem(Resources.StrSortBy, "", null, (string)null) { Enabled = false };
                 
                 _sortByDateMenuItem = new NativeMenuItem(MENU_INDENT + Resources.StrRecentlyAccessed, "", (o, args) => _viewModel.SortSessionsByDateCommand.Execute(o));
                 _sortByNameMenuItem = new NativeMenuItem(MENU_INDENT + Resources.StrName, "", (o, args) => _viewModel.SortSessionsByNameCommand.Execute(o));

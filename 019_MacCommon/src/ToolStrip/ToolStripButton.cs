@@ -97,6 +97,57 @@ namespace Mac.Common.ToolStrip
 		    
         }
 
+		/// <summary>
+		/// A button whose icon follows the colour theme. The frame is laid out as for an image
+		/// path: the icon fills ImageFrame and the title follows it.
+		/// </summary>
+		public ToolStripButton(PMC.IThemedIcon pIcon, string pToolTipText, CGRect pFrame, Action<object, EventArgs> pClickHandler = null, Feature pFeature = null, string pTitle = null) : this((string)null, pToolTipText, pFrame, pClickHandler, pFeature, pTitle)
+		{
+			Icon = pIcon;
+			if (pIcon != null)
+			{
+				int buttonTitleWidth = GetTitleWidth() == 0 ? 0 : GetTitleWidth() + TITLE_OFFSET * 2;
+				Frame = new CGRect(pFrame.X, pFrame.Y, pFrame.Width + buttonTitleWidth + ExtraBuffer, pFrame.Height);
+				ImageFrame = pFrame;
+			}
+		}
+
+		PMC.IThemedIcon m_oIcon;
+
+		/// <summary>
+		/// The themed icon drawn when no image path is set; a change redraws the button.
+		/// </summary>
+		public PMC.IThemedIcon Icon
+		{
+			get { return m_oIcon; }
+			set
+			{
+				m_oIcon = value;
+				NeedsDisplay = true;
+			}
+		}
+
+		/// <summary>
+		/// The outline colour of the hovered or toggled button; null keeps the feature's or the
+		/// default colour.
+		/// </summary>
+		public NSColor HighlightColor { get; set; }
+
+		/// <summary>
+		/// Replaces the mouse tracking area with one over the current bounds, after the button
+		/// has moved or been resized.
+		/// </summary>
+		public void ReloadTrackingArea()
+		{
+			foreach (NSTrackingArea area in TrackingAreas())
+				RemoveTrackingArea(area);
+			var options = NSTrackingAreaOptions.MouseEnteredAndExited
+			                       | NSTrackingAreaOptions.MouseMoved
+			                       | NSTrackingAreaOptions.ActiveAlways
+			                       | NSTrackingAreaOptions.InVisibleRect;
+			AddTrackingArea(new NSTrackingArea(Bounds, options, this, new NSDictionary()));
+		}
+
 		public override string ToolTip
 		{
 			get
@@ -364,6 +415,12 @@ namespace Mac.Common.ToolStrip
 					var y = Frame.Height - 4 < ImageSize ? Frame.Height - 4 : ImageSize;
 					img.Draw(ImageUtilities.GetCenterRectangle(ImageFrame.ToBBRectF(), new BBSizeF((float)y, (float)y)));
                 }
+                else if (Icon != null && Icon.HasImage)
+                {
+					img = Icon.GetBBImage();
+					var y = Frame.Height - 4 < ImageSize ? Frame.Height - 4 : ImageSize;
+					img?.Draw(ImageUtilities.GetCenterRectangle(ImageFrame.ToBBRectF(), new BBSizeF((float)y, (float)y)));
+                }
 				context.SetShouldAntialias(true);
 
                 if(ShowText)
@@ -381,7 +438,9 @@ namespace Mac.Common.ToolStrip
 
 		protected virtual void DrawSelectedRect(CGContext pContext, CGRect pRect)
 		{
-		    if (ButtonFeature != null)
+		    if (HighlightColor != null)
+                pContext.SetStrokeColor(HighlightColor.CGColor);
+		    else if (ButtonFeature != null)
                 pContext.SetStrokeColor(ButtonFeature.SelectedColor.ToCGColor());
 		    else
 		        pContext.SetStrokeColor(Constants.JUICY_BLUE.GetCGColor());

@@ -42,6 +42,29 @@ namespace Mac.Common.ToolStrip
 		public ToolStripButtonDropDown(string pImagePath, string pToolTip, Action<object, EventArgs> pClickHandler = null, Feature pFeature = null, string pTitle = null)
             : this(pImagePath, pToolTip, new CGRect(0, 0, 32, 32), pClickHandler, pFeature, pTitle){}
 
+		/// <summary>
+		/// The 32x32 image frame the buttons take unless they are given another.
+		/// </summary>
+		public static CGRect DefaultFrame
+		{
+			get { return new CGRect(0, 0, 32, 32); }
+		}
+
+		/// <summary>
+		/// A drop-down button with a themed icon, laid out as one with an image path.
+		/// </summary>
+		public ToolStripButtonDropDown (PlatformCommon.IThemedIcon pIcon, string pToolTip, CGRect pImageFrame, Action<object, EventArgs> pClickHandler = null, Feature pFeature = null, string pTitle = null)
+        : base(pIcon, pToolTip, new CGRect(0, 0, pImageFrame.Width + 10, pImageFrame.Height), pClickHandler, pFeature, pTitle)
+		{
+            ImageFrame = pImageFrame;
+            m_oDropDown = Redline.Factory.GetMenuWindow(string.Empty);
+			m_oDropDown.BBMenu.Delegate = this;
+            DrawArrow = true;
+		}
+
+		public ToolStripButtonDropDown(PlatformCommon.IThemedIcon pIcon, string pToolTip, Action<object, EventArgs> pClickHandler = null, Feature pFeature = null, string pTitle = null)
+            : this(pIcon, pToolTip, DefaultFrame, pClickHandler, pFeature, pTitle){}
+
         public void DoOnBeforeDropDown()
 		{
 		    if(OnBeforeDropDown != null)
@@ -148,7 +171,7 @@ namespace Mac.Common.ToolStrip
 			// Buttons without an image ask for twice the triangle width (10 by default) of extra
 			// room for the arrow; buttons with an image already have the 10 extra points added in
 			// the constructor.
-			get { return string.IsNullOrEmpty(ImagePath) ? DropDownTriangleWidth * 2 : 0; }
+			get { return string.IsNullOrEmpty(ImagePath) && Icon == null ? DropDownTriangleWidth * 2 : 0; }
         }
 	}
 }
