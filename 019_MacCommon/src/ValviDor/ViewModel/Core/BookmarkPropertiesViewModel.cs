@@ -14,7 +14,7 @@ namespace ValviDor.ViewModel.Core
     /// a value changed in the dialog is marked as set. OK closes with BBDialogResult.OK, Cancel
     /// (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class BookmarkPropertiesViewModel : ViewModel, IBookmarkPropertiesViewModel, INotifyPropertyChanged
+    public class BookmarkPropertiesViewModel : WindowViewModel, IBookmarkPropertiesViewModel, INotifyPropertyChanged
     {
         private string _bookmarkTitle;
         private BBColor _color;
@@ -39,8 +39,6 @@ namespace ValviDor.ViewModel.Core
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -108,35 +106,9 @@ namespace ValviDor.ViewModel.Core
         public ICommand CancelCommand { get; private set; }
 
         public ICommand SetAsDefaultCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
         #endregion
 
         #region Private methods
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
-        }
-
         private void OnPropertyChanged(string pPropertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));

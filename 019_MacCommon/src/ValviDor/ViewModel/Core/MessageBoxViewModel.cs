@@ -15,7 +15,7 @@ namespace ValviDor.ViewModel.Core
     /// again" box. Clicking a button closes the box with that button's result; closing it any other
     /// way leaves the default result.
     /// </summary>
-    public class MessageBoxViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    public class MessageBoxViewModel : WindowViewModel, INotifyPropertyChanged
     {
         /// <summary>
         /// One button of the box: its text and the result it closes the box with.
@@ -55,8 +55,7 @@ namespace ValviDor.ViewModel.Core
                 var button = pArgs as ButtonViewModel;
                 if (button != null)
                 {
-                    Result = button.Result;
-                    RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
+                    Close(button.Result);
                 }
             });
         }
@@ -64,8 +63,6 @@ namespace ValviDor.ViewModel.Core
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -101,26 +98,6 @@ namespace ValviDor.ViewModel.Core
                 _isDoNotShowAgainChecked = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsDoNotShowAgainChecked)));
             }
-        }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
         }
         #endregion
 

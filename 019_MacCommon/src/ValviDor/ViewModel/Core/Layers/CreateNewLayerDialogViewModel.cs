@@ -12,7 +12,7 @@ namespace ValviDor.ViewModel.Core.Layers
     /// Names the layer to create.
     /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class CreateNewLayerDialogViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    public class CreateNewLayerDialogViewModel : WindowViewModel, INotifyPropertyChanged
     {
         private string _layerName;
 
@@ -29,8 +29,6 @@ namespace ValviDor.ViewModel.Core.Layers
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -48,34 +46,6 @@ namespace ValviDor.ViewModel.Core.Layers
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
-        #endregion
-
-        #region Private methods
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
-        }
         #endregion
     }
 }

@@ -15,7 +15,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
     /// tab (ChildViewModels[1]) edit one ColumnListModel of the markups list's columns. OK writes
     /// order, visibility and removals back to the list; Cancel leaves it as it was.
     /// </summary>
-    public class ManageColumnsViewModel : ViewModel, IWindowViewModel
+    public class ManageColumnsViewModel : WindowViewModel
     {
         #region Instancing methods
         public ManageColumnsViewModel(IList<AMarkupColumn> pColumns)
@@ -37,10 +37,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
         }
         #endregion
 
-        #region Events
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
-        #endregion
-
         #region Properties
         public ColumnListModel ColumnListModel { get; private set; }
 
@@ -49,34 +45,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
-        #endregion
-
-        #region Private methods
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
-        }
         #endregion
     }
 }

@@ -12,7 +12,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
     /// The custom-columns tab (or dialog): the custom columns in their order, the one selected, and
     /// deleting it. OK writes the columns back to the markups list, Cancel leaves the list as it was.
     /// </summary>
-    public class ManageCustomColumnsViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    public class ManageCustomColumnsViewModel : WindowViewModel, INotifyPropertyChanged
     {
         private ColumnListItem2 _selectedColumn;
 
@@ -41,8 +41,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -72,26 +70,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
         #endregion
 
         #region Private methods
@@ -99,12 +77,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
         {
             ColumnListModel.RemoveColumn(SelectedColumn);
             SelectedColumn = null;
-        }
-
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
         }
         #endregion
     }

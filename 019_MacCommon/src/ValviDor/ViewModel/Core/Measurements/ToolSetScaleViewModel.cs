@@ -13,7 +13,7 @@ namespace ValviDor.ViewModel.Core.Measurements
     /// Sets the scale of a tool set's measurement tools.
     /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class ToolSetScaleViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    public class ToolSetScaleViewModel : WindowViewModel, INotifyPropertyChanged
     {
         private Scale _selectedScale;
 
@@ -32,8 +32,6 @@ namespace ValviDor.ViewModel.Core.Measurements
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -55,34 +53,6 @@ namespace ValviDor.ViewModel.Core.Measurements
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
-        #endregion
-
-        #region Private methods
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
-        }
         #endregion
     }
 }

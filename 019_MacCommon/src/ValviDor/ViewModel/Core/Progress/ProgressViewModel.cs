@@ -12,7 +12,7 @@ namespace ValviDor.ViewModel.Core.Progress
     /// Progress of a running job shown in a window of its own. The job sets Progress and
     /// DisplayText as it goes; Cancel closes with BBDialogResult.Cancel.
     /// </summary>
-    public class ProgressViewModel : ViewModel, IProgressViewModel, IWindowViewModel
+    public class ProgressViewModel : WindowViewModel, IProgressViewModel
     {
         private double _progress;
         private string _displayText;
@@ -27,8 +27,6 @@ namespace ValviDor.ViewModel.Core.Progress
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -55,34 +53,6 @@ namespace ValviDor.ViewModel.Core.Progress
         }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
-        #endregion
-
-        #region Private methods
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
-        }
         #endregion
     }
 }

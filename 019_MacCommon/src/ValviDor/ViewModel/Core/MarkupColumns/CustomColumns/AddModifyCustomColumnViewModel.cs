@@ -14,7 +14,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
     /// The add/modify custom column dialog: the column's name, its type (one options page per
     /// type) and the options of the type chosen. OK needs a name that is not blank.
     /// </summary>
-    public class AddModifyCustomColumnViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    public class AddModifyCustomColumnViewModel : WindowViewModel, INotifyPropertyChanged
     {
         private string _name;
         private ICustomColumnViewModel _selectedTypeViewModel;
@@ -34,8 +34,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -66,38 +64,12 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
         #endregion
 
         #region Private methods
         private void OnPropertyChanged(string pPropertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
-
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
         }
         #endregion
     }
