@@ -14,6 +14,7 @@ using Foundation;
 using MacUIControls;
 using AppKit;
 using Mirilix.Core.Application.Helpers;
+using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Types.Core.Enums;
 using Mac.Common.Application;
 using Mirilix.Studio.Client.SDK.Projects;

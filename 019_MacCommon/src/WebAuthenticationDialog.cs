@@ -8,6 +8,7 @@ using Foundation;
 using WebKit;
 
 using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Core.Utilities.Authenticators;
 using MacUIControls;
 
 namespace Mac.Common
