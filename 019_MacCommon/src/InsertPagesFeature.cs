@@ -14,7 +14,7 @@ namespace Mac.Common
     public class InsertPagesFeature : Feature
     {
 
-        public InsertPagesFeature() : base("Document.InsertPages", Mirilix.MacCommon.Properties.ResourcesMac.DocumentInsertPages, Resources.StrFeatureInsertPages, toolbarType: FeatureToolbarType.None)
+        public InsertPagesFeature() : base("Document.InsertPages", Mirilix.MacCommon.Properties.ResourcesMac.DocumentInsertPages, Resources.StrFeatureInsertPages, pType: FeatureToolbarType.None)
         {
             Handler = InsertPages;
         }

@@ -5,7 +5,6 @@ using Foundation;
 using CoreGraphics;
 using CoreMedia;
 using System.Collections.Generic;
-using Mirilix.Apple.PDF.Common;
 using Mirilix.Apple.PDF;
 using Mirilix.MacCommon.Properties;
 using Mirilix.PDF.Util.Report;

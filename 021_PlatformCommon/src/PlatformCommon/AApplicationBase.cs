@@ -196,7 +196,17 @@ namespace PlatformCommon
 			}
 		}
 
-		public IDocumentContext ActiveDocumentContext { get; set; }
+		private IDocumentContext m_oActiveDocumentContext;
+		public IDocumentContext ActiveDocumentContext {
+			get { return m_oActiveDocumentContext; }
+			set
+			{
+				m_oActiveDocumentContext = value;
+				RevuContextModel.ActiveDocument = value == null ? null : value.Document;
+			}
+		}
+
+		public ValviDor.Model.Core.RevuContextModel RevuContextModel { get; } = new ValviDor.Model.Core.RevuContextModel ();
 
 		public TextManager TextManager
 		{

@@ -205,8 +205,8 @@ namespace PlatformCommon
                 // Annotation changes on the new document are batched until End or Cancel below, so
                 // every path after this point must close the batch exactly once.
                 Mirilix.Framework.Redline.Core.BatchAnnotationManager.Begin(destDoc, "*",
-                                            useReactorThreadManager: true,
-                                            rebuildStyle: BatchAnnotationManager.BatchRebuildType.DocumentRebuild);
+                                            pSilent: true,
+                                            pRebuildType: BatchAnnotationManager.BatchRebuildType.DocumentRebuild);
 
                 ReportBuilder reportBuilder = new ReportBuilder(destDoc);
 
@@ -262,7 +262,7 @@ namespace PlatformCommon
                         else // cancel, or exception thrown
                         {
                             Mirilix.Framework.Redline.Core.BatchAnnotationManager.Cancel(destDoc);
-                            Mirilix.Framework.Redline.Core.Documents.Close(destDoc, swAskToSave: false);
+                            Mirilix.Framework.Redline.Core.Documents.Close(destDoc, false);
                         }
 
                         ProgressViewModel.Finished = true;

@@ -21,6 +21,9 @@ namespace Mirilix.PDF
 		/// <summary>What dropping a photo on a page does: attach it to a markup, or link to it.</summary>
 		public enum PhotoDragDropBehaviorEnu { AttachPhoto, CreateLink }
 
+		/// <summary>The capture summary's title, from the source file's name ({0}).</summary>
+		public const string DEFAULT_CAPTURE_SUMMARY_TITLE = "{0}";
+
 		/// <summary>The preferences the engine and the program read and set.</summary>
 		public static PreferenceKeg Keg { get; } = new PreferenceKeg ();
 

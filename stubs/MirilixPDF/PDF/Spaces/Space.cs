@@ -5,5 +5,8 @@ namespace Mirilix.PDF.Spaces
 	{
 		/// <summary>The region's outline, corner by corner, in PDF space.</summary>
 		public Mirilix.Core.Graphics.BBPointF[] Points { get; set; } = new Mirilix.Core.Graphics.BBPointF[0];
+
+		/// <summary>The region's name.</summary>
+		public string Title { get; set; }
 	}
 }
