@@ -206,7 +206,7 @@ namespace PlatformCommon
                 // every path after this point must close the batch exactly once.
                 Mirilix.Framework.Redline.Core.BatchAnnotationManager.Begin(destDoc, "*",
                                             pSilent: true,
-                                            pRebuildType: BatchAnnotationManager.BatchRebuildType.DocumentRebuild);
+                                            pBuildType: BatchAnnotationManager.BatchRebuildType.DocumentRebuild);
 
                 ReportBuilder reportBuilder = new ReportBuilder(destDoc);
 
