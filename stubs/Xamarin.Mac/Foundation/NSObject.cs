@@ -82,6 +82,9 @@ namespace Foundation
 
 		public virtual string DebugDescription => Description;
 
+		/// <summary>The object itself (Objective-C's self).</summary>
+		public NSObject Self => this;
+
 		public override string ToString() => Description;
 
 		public virtual bool IsEqual(NSObject anObject) => Equals(anObject);

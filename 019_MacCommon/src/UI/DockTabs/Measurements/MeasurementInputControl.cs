@@ -143,7 +143,7 @@ namespace Mac.Common.UI.DockTabs.Measurements
 				// The parse result is ignored; if parsing fails the value is whatever the call
 				// leaves in its out parameter. Any unit typed in the text is replaced by the
 				// chosen one.
-				Application.AApplicationMac.Core.MeasurementManager.MeasureUnitManager.TryParseMeasureText(_measureInputType == MeasureInputType.Target, _inputTextFieldMeasureDistance.StringValue, out float value, out MeasureUnit newUnitFromStr);
+				Application.AApplicationMac.Core.MeasurementManager.MeasureUnitManager.TryParseMeasureText(_measureInputType == MeasureInputType.Target, _inputTextFieldMeasureDistance.StringValue, out float value, out var newUnitFromStr);
 				MeasureInputValue = value;
 
                 // Stops the unit setter from selecting the dropdown item that was just chosen.

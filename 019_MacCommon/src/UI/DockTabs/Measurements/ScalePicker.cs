@@ -275,8 +275,8 @@ namespace Mac.Common.UI.DockTabs.Measurements
 
             // Units given to the constructor win; otherwise the manager's full lists are used. The
             // trailing 4 is passed through as it stands.
-            _baseMeasureInput = new MeasurementInputControl(MeasureInputType.Base, _baseUnits ?? muManager.MeasureUnitsBase, 4);
-            _targetMeasureInput = new MeasurementInputControl(MeasureInputType.Target, _targetUnits ?? muManager.MeasureUnitsTarget, 4);
+            _baseMeasureInput = new MeasurementInputControl(MeasureInputType.Base, _baseUnits ?? muManager.MeasureUnitsBase.Select(u => (MeasureUnit)u), 4);
+            _targetMeasureInput = new MeasurementInputControl(MeasureInputType.Target, _targetUnits ?? muManager.MeasureUnitsTarget.Select(u => (MeasureUnit)u), 4);
             _equalsLabel = new BBStyledTextLabel("=");
 
             // Binds each input to the matching convenience property, so editing a field creates a
