@@ -6,9 +6,7 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Utilities;
 using Mac.Common.Application;
 using Mac.Common.User;
-using MacUIControl.Setup;
 using Mirilix.PDF;
-using PlatformCommon.Registration;
 using System.Threading.Tasks;
 using Mirilix.PDF.Framework.User;
 

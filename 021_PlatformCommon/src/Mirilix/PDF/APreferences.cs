@@ -202,6 +202,7 @@ namespace Mirilix.PDF
 		public bool SnapToGrid { get => Get<bool> (nameof (SnapToGrid)); set => Set (nameof (SnapToGrid), value); }
 		public bool SnapToMarkup { get => Get<bool> (nameof (SnapToMarkup)); set => Set (nameof (SnapToMarkup), value); }
 		public bool SnapshotIncludeMarkups { get => Get<bool> (nameof (SnapshotIncludeMarkups)); set => Set (nameof (SnapshotIncludeMarkups), value); }
+		public float ExportImageResolution { get => Get<float> (nameof (ExportImageResolution)); set => Set (nameof (ExportImageResolution), value); }
 		public float SnapshotResolution { get => Get<float> (nameof (SnapshotResolution)); set => Set (nameof (SnapshotResolution), value); }
 		public bool SnapshotTakeVector { get => Get<bool> (nameof (SnapshotTakeVector)); set => Set (nameof (SnapshotTakeVector), value); }
 		public string StudioURL { get => Get<string> (nameof (StudioURL)); set => Set (nameof (StudioURL), value); }
