@@ -7,11 +7,12 @@ using SkiaSharp;
 
 namespace ImageIO
 {
-	/// <summary>Writes images to a file in the format named by its type identifier. PNG, JPEG and WebP are
-	/// encoded with SkiaSharp (the first image); a type it cannot encode makes Close fail.</summary>
+	/// <summary>Writes images to a file, or into data in memory, in the format named by its type identifier. PNG,
+	/// JPEG and WebP are encoded with SkiaSharp (the first image); a type it cannot encode makes Close fail.</summary>
 	public class CGImageDestination : IDisposable
 	{
 		readonly string m_path;
+		readonly NSMutableData m_data;
 		readonly string m_type;
 		readonly List<(CGImageSource, int)> m_images = new List<(CGImageSource, int)>();
 		readonly List<CoreGraphics.CGImage> m_cgImages = new List<CoreGraphics.CGImage>();
@@ -22,6 +23,21 @@ namespace ImageIO
 			m_type = type;
 		}
 
+		CGImageDestination(NSMutableData data, string type)
+		{
+			m_data = data;
+			m_type = type;
+		}
+
+		/// <summary>The encoded image goes to the file, or becomes the data's bytes.</summary>
+		void Emit(byte[] bytes)
+		{
+			if (m_path != null)
+				File.WriteAllBytes(m_path, bytes);
+			else
+				m_data.SetData(NSData.FromArray(bytes));
+		}
+
 		public static CGImageDestination Create(NSUrl url, string typeIdentifier, int imageCount)
 			=> url != null && url.IsFileUrl ? new CGImageDestination(url.Path, typeIdentifier) : null;
 
@@ -29,9 +45,9 @@ namespace ImageIO
 
 		public void AddImage(CGImageSource source, int index) => AddImage(source, index, null);
 
-		/// <summary>A destination in memory; with no encoder for it, Close writes nothing into the data.</summary>
+		/// <summary>A destination in memory: Close puts the encoded image into the data.</summary>
 		public static CGImageDestination Create(NSMutableData data, string typeIdentifier, int imageCount, NSDictionary options)
-			=> data != null ? new CGImageDestination(null, typeIdentifier) : null;
+			=> data != null ? new CGImageDestination(data, typeIdentifier) : null;
 
 		public void AddImage(CoreGraphics.CGImage image, NSDictionary properties) => m_cgImages.Add(image);
 
@@ -45,7 +61,7 @@ namespace ImageIO
 				case "org.webmproject.webp": format = SKEncodedImageFormat.Webp; break;
 				default: return false;
 			}
-			if (m_path == null)
+			if (m_path == null && m_data == null)
 				return false;
 			if (m_cgImages.Count > 0)
 				return Write(m_cgImages[0], format);
@@ -64,7 +80,7 @@ namespace ImageIO
 					{
 						if (data == null)
 							return false;
-						File.WriteAllBytes(m_path, data.ToArray());
+						Emit(data.ToArray());
 						return true;
 					}
 				}
@@ -90,7 +106,7 @@ namespace ImageIO
 					{
 						if (data == null)
 							return false;
-						File.WriteAllBytes(m_path, data.ToArray());
+						Emit(data.ToArray());
 						return true;
 					}
 				}
