@@ -24,8 +24,8 @@ namespace Mirilix.Core.Application
 	/// <summary>
 	/// Mirrors the selected markups across the centre line of the box around them all, as one
 	/// undoable change: Horizontal swaps left and right, Vertical top and bottom. A markup made of
-	/// points has its points mirrored; any other markup is moved to its mirrored place. Locked and
-	/// read-only markups stay as they are.
+	/// points, or a line, has its points mirrored; any other markup is moved to its mirrored place.
+	/// Locked and read-only markups stay as they are.
 	/// </summary>
 	public class AnnotationFlipper
 	{
@@ -62,10 +62,16 @@ namespace Mirilix.Core.Application
 				{
 					lAnnotation.Edit();
 					AnnotationPolyBase lPoly = lAnnotation as AnnotationPolyBase;
+					AnnotationLine lLine = lAnnotation as AnnotationLine;
 					if (lPoly != null && lPoly.Points.Count > 0)
 					{
 						foreach (PolyPointItem lPoint in lPoly.Points)
 							lPoint.Transform(lMirror);
+					}
+					else if (lLine != null)
+					{
+						lLine.StartPoint = lMirror.TransformPoint(lLine.StartPoint);
+						lLine.EndPoint = lMirror.TransformPoint(lLine.EndPoint);
 					}
 					else
 					{
