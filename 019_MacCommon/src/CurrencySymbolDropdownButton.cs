@@ -6,7 +6,6 @@ using System;
 using ValviDor.Model.Core.CustomColumns;
 using ValviDor.ViewModel.Core.MarkupColumns;
 using ValviDor.ViewModel.Core.Interfaces;
-using ValviDor.ViewModel.Core.MarkupColumns.DataChecks;
 using ValviDor.Model.Core;
 
 namespace Mac.Common

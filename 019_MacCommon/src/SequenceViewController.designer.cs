@@ -15,6 +15,7 @@ namespace Mac.Common
 	using Foundation;
 	using Mac.Common.Application;
 	using ElriLio.UIControls;	
+	using MacUIControls;
 	using Xamarin.Forms.Mac;
 
 	[Register ("SequenceViewController")]
@@ -61,37 +62,37 @@ namespace Mac.Common
 			if (_viewModel != null ) {
 
 				OkayButton.Title = Resources.StrOK1;
-				OkayButton.BindToCommand(this._viewModel, source => source.OkCommand);
+				OkayButton.BindToCommand<ISequenceViewModel>(this._viewModel, source => source.OkCommand);
 
 				CancelButton.Title = Resources.StrCancel;
-				CancelButton.BindToCommand(this._viewModel, source => source.CancelCommand);
+				CancelButton.BindToCommand<ISequenceViewModel>(this._viewModel, source => source.CancelCommand);
 
 				NumberingBox.Title = Resources.StrNumbering;
 
 				SequenceStyleLabel.StringValue = Resources.StrStyleColon;
 
 				SequenceStyleDropDown.BindCollection(nameof(ISequenceViewModel.SequenceStyleOptions),this._viewModel);
-				SequenceStyleDropDown.SetTwoWayBinding("Title", nameof(ISequenceViewModel.Style), this._viewModel, nameof(_viewModel.Activated), new SequenceStyleValueConverterMac());
+				SequenceStyleDropDown.SetTwoWayBinding("Title", nameof(ISequenceViewModel.Style), this._viewModel, "Activated", new SequenceStyleValueConverterMac());
 
 				PrefixLabel.StringValue = CoreLocBind.Strings.StrPrefixColon;
-				PrefixTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Prefix), this._viewModel, nameof(_viewModel.Changed));
+				PrefixTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Prefix), this._viewModel, "Changed");
 
 				SuffixLabel.StringValue = CoreLocBind.Strings.StrSuffixColon;
-				SuffixTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Suffix), this._viewModel, nameof(_viewModel.Changed));
+				SuffixTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Suffix), this._viewModel, "Changed");
 
 				StartLabel.StringValue = Resources.StrStartColon;
 				StartTextField.SetMinimum(this._viewModel.StartMinimum);
-				StartTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Start), this._viewModel, nameof(_viewModel.Changed));
+				StartTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Start), this._viewModel, "Changed");
 				StartStepper.MinValue = _viewModel.StartMinimum;
 				StartStepper.MaxValue = _viewModel.StartMaximum;
-				StartStepper.SetTwoWayBinding("IntValue", nameof(ISequenceViewModel.Start), this._viewModel, nameof(_viewModel.Activated));
+				StartStepper.SetTwoWayBinding("IntValue", nameof(ISequenceViewModel.Start), this._viewModel, "Activated");
 				StartStepper.ValueWraps = false;
 
 				IncrementLabel.StringValue = Resources.StrIncrementColon;
-				IncrementTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Increment), this._viewModel, nameof(_viewModel.Changed));
+				IncrementTextField.SetTwoWayBinding("StringValue", nameof(ISequenceViewModel.Increment), this._viewModel, "Changed");
 				IncrementStepper.MinValue = _viewModel.IncrementMinimum;
 				IncrementStepper.MaxValue = _viewModel.IncrementMaximum;
-				IncrementStepper.SetTwoWayBinding("IntValue", nameof(ISequenceViewModel.Increment), this._viewModel, nameof(_viewModel.Activated));
+				IncrementStepper.SetTwoWayBinding("IntValue", nameof(ISequenceViewModel.Increment), this._viewModel, "Activated");
 				IncrementStepper.ValueWraps = false;
 
 				OptionsBox.Title = Resources.StrOptions;
@@ -99,10 +100,10 @@ namespace Mac.Common
 				ResetModeLabel.StringValue = Resources.StrResetSequencePerColon;
 
 				ResetModeDropDown.BindCollection(nameof(ISequenceViewModel.ResetModeOptions), this._viewModel);
-				ResetModeDropDown.SetTwoWayBinding("Title", nameof(ISequenceViewModel.ResetMode), this._viewModel, nameof(_viewModel.Activated), new SequenceResetModeValueConverterMac());
+				ResetModeDropDown.SetTwoWayBinding("Title", nameof(ISequenceViewModel.ResetMode), this._viewModel, "Activated", new SequenceResetModeValueConverterMac());
 
 				RenumberCheckbox.Title = Resources.StrRenumberWhenMarkupsDeleted;
-				RenumberCheckbox.SetTwoWayBinding("State", nameof(ISequenceViewModel.Renumber), this._viewModel, nameof(_viewModel.Activated), new CheckBoxConverter());
+				RenumberCheckbox.SetTwoWayBinding("State", nameof(ISequenceViewModel.Renumber), this._viewModel, "Activated", new CheckBoxConverter());
 			}
 		}
 

@@ -27,5 +27,13 @@ namespace MacUIControls
 				Maximum = NSNumber.FromInt32(pMaximum)
 			};
 		}
+
+		/// <summary>
+		/// Changes the smallest number the field takes.
+		/// </summary>
+		public void SetMinimum(int pMinimum)
+		{
+			((NSNumberFormatter)Formatter).Minimum = NSNumber.FromInt32(pMinimum);
+		}
 	}
 }

@@ -45,4 +45,6 @@ namespace Mirilix.Types.Core
 {
 	/// <summary>The numbering styles a sequence column offers.</summary>
 	public enum SequenceStyle { Decimal }
+	/// <summary>When a sequence starts again: never, on each page, in each document (as a document's sequences reset).</summary>
+	public enum SequenceResetModeEnum { None, Page, Document }
 }

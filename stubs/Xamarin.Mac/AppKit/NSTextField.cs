@@ -44,6 +44,8 @@ namespace AppKit
 		public virtual nint MaximumNumberOfLines { get; set; }
 		public virtual NSTextFieldDelegate Delegate { get; set; }
 		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSTextFieldDelegate; } }
+		/// <summary>The handler asked first about a key command typed in the field; kept as set.</summary>
+		public virtual NSControlCommand DoCommandBySelector { get; set; }
 
 		public virtual void SelectText (NSObject sender)
 		{

@@ -536,7 +536,9 @@ namespace PlatformCommon.ToolChest
             Properties,
             // A properties item sets a tool (an interaction) going.
             Tool = Properties,
-            Icon
+            Icon,
+            // A normal item places its markups, as a drawing item does.
+            Normal = Drawing
         }
 
         public ToolChestSequence Sequence

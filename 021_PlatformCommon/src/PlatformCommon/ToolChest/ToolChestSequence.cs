@@ -172,6 +172,7 @@ namespace PlatformCommon.ToolChest
         public SequenceBuilder.SequenceStyle Style
         {
             get { return m_eStyle; }
+            internal set { m_eStyle = value; }
         }
 
         /// <summary>
@@ -180,6 +181,7 @@ namespace PlatformCommon.ToolChest
         public string Prefix
         {
             get { return m_sPrefix; }
+            internal set { m_sPrefix = value; }
         }
 
         /// <summary>
@@ -188,6 +190,7 @@ namespace PlatformCommon.ToolChest
         public string Suffix
         {
             get { return m_sSuffix; }
+            internal set { m_sSuffix = value; }
         }
 
         /// <summary>
@@ -196,6 +199,7 @@ namespace PlatformCommon.ToolChest
         public int Start
         {
             get { return m_iStart; }
+            internal set { m_iStart = value; }
         }
 
         /// <summary>
@@ -204,6 +208,7 @@ namespace PlatformCommon.ToolChest
         public int Increment
         {
             get { return m_iIncrement; }
+            internal set { m_iIncrement = value; }
         }
 
         /// <summary>
@@ -212,6 +217,7 @@ namespace PlatformCommon.ToolChest
         public BSISequenceItem.ResetModeEnum ResetMode
         {
             get { return m_eResetMode; }
+            internal set { m_eResetMode = value; }
         }
 
         /// <summary>
@@ -220,6 +226,7 @@ namespace PlatformCommon.ToolChest
         public bool Renumber
         {
             get { return m_bRenumber; }
+            internal set { m_bRenumber = value; }
         }
 
         /// <summary>

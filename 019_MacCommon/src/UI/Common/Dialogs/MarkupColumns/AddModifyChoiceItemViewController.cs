@@ -1,11 +1,9 @@
 using System;
 using AppKit;
-using Mirilix.ComponentModel;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.Interfaces;
-using ValviDor.ViewModel.Core.MarkupColumns.AMarkupColumn;
 using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using Foundation;
 using SkiaSharp.Views.Mac;

@@ -88,13 +88,13 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 
 			//Bindings
 			NameField.SetTwoWayBinding<AddModifyCustomColumnViewModel>(nameof(NSTextField.StringValue),
-				source => source.Name, _vm);
+				source => source.Name, _vm, "Changed");
 
 			TypeDropdown.BindCollection<ICustomColumnViewModel>(nameof(_vm.TypeViewModels), _vm);
 
 			// Selection writes back to the view model on the Activated event, which fires when the
 			// user chooses an item.
-			TypeDropdown.SetTwoWayBinding<AddModifyCustomColumnViewModel>(nameof(BBStyledPopUpButton.SelectedObject),
+			TypeDropdown.SetTwoWayBinding<AddModifyCustomColumnViewModel>(nameof(TypeDropdown.SelectedObject),
 				source => source.SelectedTypeViewModel, _vm, "Activated");
 
 			// Maps each column type view model to the controller showing its options; a type

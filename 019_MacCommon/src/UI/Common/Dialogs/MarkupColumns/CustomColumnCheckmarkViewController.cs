@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
-using ValviDor.Model.Core.CustomColumns.CustomColumnCheckmark;
+using static ValviDor.Model.Core.CustomColumns.CustomColumnCheckmark;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using AppKit;
@@ -61,7 +61,7 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 			DefaultValueDropdown.BindCollection<CheckmarkValue>(nameof(_vm.DefaultValueOptionsEnumerable), _vm);
 			// Binds the button Title rather than a selected object, so the converter translates
 			// between the shown text and DefaultValue both ways.
-			DefaultValueDropdown.SetTwoWayBinding<CreateCustomColumnCheckmarkViewModel>(nameof(BBStyledPopUpButton.Title),
+			DefaultValueDropdown.SetTwoWayBinding<CreateCustomColumnCheckmarkViewModel>(nameof(DefaultValueDropdown.Title),
 				source => source.DefaultValue, _vm, "Activated", new CheckmarkDefaultValuesValueConverterMac());
 		}
 	}

@@ -6,7 +6,7 @@ using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
 using ValviDor.Model.Core.CustomColumns;
-using ValviDor.Model.Core.CustomColumns.CustomColumnDate;
+using static ValviDor.Model.Core.CustomColumns.CustomColumnDate;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using Foundation;

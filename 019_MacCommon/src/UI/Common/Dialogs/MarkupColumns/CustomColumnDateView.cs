@@ -3,7 +3,7 @@ using AppKit;
 using Mirilix.Core.Localization.Properties;
 using ElriLio.UIControls;
 using ValviDor.Model.Core.CustomColumns;
-using ValviDor.Model.Core.CustomColumns.CustomColumnDate;
+using static ValviDor.Model.Core.CustomColumns.CustomColumnDate;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using Foundation;

@@ -2,11 +2,9 @@ using System;
 
 using AppKit;
 using Foundation;
-using Mirilix.ComponentModel;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
-using ValviDor.ViewModel.Core.Interfaces.MarkupColumns;
 using Xamarin.Forms.Mac;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;

@@ -4,7 +4,7 @@ using AppKit;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
-using ValviDor.Model.Core.CustomColumns.ACustomColumnNumeric;
+using static ValviDor.Model.Core.CustomColumns.ACustomColumnNumeric;
 using ValviDor.ViewModel.Core.Interfaces;
 using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using Foundation;

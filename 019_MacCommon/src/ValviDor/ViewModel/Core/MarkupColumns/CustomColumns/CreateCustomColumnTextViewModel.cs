@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Mirilix.Apple.Resources;
+using ValviDor.ViewModel.Core.Interfaces;
 
 namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
 {

@@ -1,7 +1,6 @@
 using System;
-using ValviDor.ViewModel.Core.Interfaces;
 
-namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
+namespace ValviDor.ViewModel.Core.Interfaces
 {
     /// <summary>
     /// The options page of one custom column type in the add/modify dialog. The type dropdown
