@@ -94,13 +94,13 @@ namespace Mac.Common
                 var converter = new Converters.ColorConverter();
 
                 // Setup bindings
-                Subject.SetTwoWayBinding("StringValue", nameof(_viewModel.Subject), _viewModel);
-                Author.SetTwoWayBinding("StringValue", nameof(_viewModel.Author), _viewModel);
+                Subject.SetTwoWayBinding("StringValue", nameof(_viewModel.Subject), _viewModel, "Changed");
+                Author.SetTwoWayBinding("StringValue", nameof(_viewModel.Author), _viewModel, "Changed");
                 // Width, Height and Opacity bind to their own sub-models, not the dialog model, so
                 // each keeps its own text and validity.
-                Width.SetTwoWayBinding("StringValue", nameof(_viewModel.Width.Text), _viewModel.Width);
-                Height.SetTwoWayBinding("StringValue", nameof(_viewModel.Height.Text), _viewModel.Height);
-                Opacity.SetTwoWayBinding("StringValue", nameof(_viewModel.Opacity.Text), _viewModel.Opacity);
+                Width.SetTwoWayBinding("StringValue", nameof(_viewModel.Width.Text), _viewModel.Width, "Changed");
+                Height.SetTwoWayBinding("StringValue", nameof(_viewModel.Height.Text), _viewModel.Height, "Changed");
+                Opacity.SetTwoWayBinding("StringValue", nameof(_viewModel.Opacity.Text), _viewModel.Opacity, "Changed");
                 // The stepper writes the same Opacity text as the field, so both stay in step; it
                 // pushes on "Activated" when clicked.
                 OpacityStepper.SetTwoWayBinding("StringValue", nameof(_viewModel.Opacity.Text), _viewModel.Opacity, "Activated");

@@ -5,6 +5,7 @@ using AppKit;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
+using MacUIControls;
 using Mirilix.Core.Application.ViewModels.Studio;
 using ValviDor.ViewModel.Core.Interfaces;
 using Xamarin.Forms.Mac;

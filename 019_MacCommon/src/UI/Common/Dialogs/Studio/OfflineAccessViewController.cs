@@ -1,14 +1,12 @@
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
 using ElriLio.UIControls;
-using ValviDor.ViewModel.Core.InterfaceUtilities;
-using Mirilix.Studio.Client.SDK.Model.Authentication;
+using MacUIControls;
 using AppKit;
 using CoreAnimation;
 using CoreGraphics;
 using Foundation;
 using Xamarin.Forms.Mac;
-using static PlatformCommon.ViewConstants;
 
 namespace Mac.Common.UI.Common.Dialogs.Studio
 {
@@ -145,7 +143,7 @@ namespace Mac.Common.UI.Common.Dialogs.Studio
 
 			// Each digit binds to its own view model property; the view model, not this
 			// controller, joins the four into a PIN.
-			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit1), _vm);
+			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit1), _vm, "Changed");
 
 			return field;
 		}
@@ -162,7 +160,7 @@ namespace Mac.Common.UI.Common.Dialogs.Studio
 				}
 			};
 
-			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit2), _vm);
+			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit2), _vm, "Changed");
 
 			return field;
 		}
@@ -179,7 +177,7 @@ namespace Mac.Common.UI.Common.Dialogs.Studio
 				}
 			};
 
-			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit3), _vm);
+			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit3), _vm, "Changed");
 
 			return field;
 		}
@@ -191,7 +189,7 @@ namespace Mac.Common.UI.Common.Dialogs.Studio
 		{
 			var field = CreatePinDigitField();
 
-			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit4), _vm);
+			field.SetTwoWayBinding(nameof(NSTextField.StringValue), nameof(_vm.PinDigit4), _vm, "Changed");
 
 			return field;
 		}
