@@ -4,7 +4,6 @@ using Mirilix.Core.Application;
 using Mirilix.MacCommon.Properties;
 using Mac.Common.Application;
 using Mac.Common.User;
-using MacUIControl.Setup;
 using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.CompareDocuments;
 using Mirilix.Studio.Client.SDK;

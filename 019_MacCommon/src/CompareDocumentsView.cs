@@ -3,10 +3,8 @@ using Mirilix.Core.Utilities;
 using CoreGraphics;
 using Foundation;
 using ImageIO;
-using MacUIControl.Views;
 
 using AppKit;
-using Mirilix.Studio.API.Model.Responses;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Types;
 

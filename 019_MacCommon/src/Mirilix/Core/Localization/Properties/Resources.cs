@@ -55,7 +55,9 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrAll { get { return "StrAll"; } }
         public static String StrAllow { get { return "StrAllow"; } }
         public static String StrAllowCustomText { get { return "StrAllowCustomText"; } }
+        public static String StrAllPages { get { return "StrAllPages"; } }
         public static String StrApplyScale { get { return "StrApplyScale"; } }
+        public static String StrApplyToColon { get { return "StrApplyToColon"; } }
         public static String StrAssignNumericValueColon { get { return "StrAssignNumericValueColon"; } }
         public static String StrAttendedProjects { get { return "StrAttendedProjects"; } }
         public static String StrAttendedSessions { get { return "StrAttendedSessions"; } }
@@ -77,6 +79,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrClear { get { return "StrClear"; } }
         public static String StrClearDate { get { return "StrClearDate"; } }
         public static String StrCommandsColon { get { return "StrCommandsColon"; } }
+        public static String StrComparisonTypeColon { get { return "StrComparisonTypeColon"; } }
         public static String StrContinuousDisplayColon { get { return "StrContinuousDisplayColon"; } }
         public static String StrCopyProjectID { get { return "StrCopyProjectID"; } }
         public static String StrCopySessionID { get { return "StrCopySessionID"; } }
@@ -84,6 +87,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrCreateNewLayer { get { return "StrCreateNewLayer"; } }
         public static String StrCreatedColon { get { return "StrCreatedColon"; } }
         public static String StrCurrencySymbolColon { get { return "StrCurrencySymbolColon"; } }
+        public static String StrCurrentPage { get { return "StrCurrentPage"; } }
         public static String StrCustom { get { return "StrCustom"; } }
         public static String StrCustomColon { get { return "StrCustomColon"; } }
         public static String StrCustomColumns { get { return "StrCustomColumns"; } }
@@ -102,6 +106,9 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrDiscipline { get { return "StrDiscipline"; } }
         public static String StrDisciplineColon { get { return "StrDisciplineColon"; } }
         public static String StrDisplayOrder { get { return "StrDisplayOrder"; } }
+        public static String StrDocumentA { get { return "StrDocumentA"; } }
+        public static String StrDocumentB { get { return "StrDocumentB"; } }
+        public static String StrDocumentColon { get { return "StrDocumentColon"; } }
         public static String StrDoNotShowAgain { get { return "StrDoNotShowAgain"; } }
         public static String StrDoYouWantToSetUpPIN { get { return "StrDoYouWantToSetUpPIN"; } }
         public static String StrDocument { get { return "StrDocument"; } }
@@ -166,6 +173,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrManagePermissionsColon { get { return "StrManagePermissionsColon"; } }
         public static String StrManageServersDot3X { get { return "StrManageServersDot3X"; } }
         public static String StrManageUserAccessColon { get { return "StrManageUserAccessColon"; } }
+        public static String StrManualAlign { get { return "StrManualAlign"; } }
         public static String StrMarginColon { get { return "StrMarginColon"; } }
         public static String StrMarkup { get { return "StrMarkup"; } }
         public static String StrMarkupAlertColon { get { return "StrMarkupAlertColon"; } }
@@ -204,6 +212,8 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrOpenSession { get { return "StrOpenSession"; } }
         public static String StrOptions { get { return "StrOptions"; } }
         public static String StrOrSelectOptionBelow { get { return "StrOrSelectOptionBelow"; } }
+        public static String StrOtherOptions { get { return "StrOtherOptions"; } }
+        public static String StrOutput { get { return "StrOutput"; } }
         public static String StrPINColon { get { return "StrPINColon"; } }
         public static String StrPINInstructions { get { return "StrPINInstructions"; } }
         public static String StrPINSetupLocation { get { return "StrPINSetupLocation"; } }
@@ -247,6 +257,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrScaleNotSetOnPage { get { return "StrScaleNotSetOnPage"; } }
         public static String StrSelectEnterOrCalibrate { get { return "StrSelectEnterOrCalibrate"; } }
         public static String StrSelectPrintWindow { get { return "StrSelectPrintWindow"; } }
+        public static String StrSelectWindow { get { return "StrSelectWindow"; } }
         public static String StrSendInvitationsColon { get { return "StrSendInvitationsColon"; } }
         public static String StrSendMirilixUsageData { get { return "StrSendMirilixUsageData"; } }
         public static String StrSendPDFsToSessionsColon { get { return "StrSendPDFsToSessionsColon"; } }
@@ -269,6 +280,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrSortAlphabetically { get { return "StrSortAlphabetically"; } }
         public static String StrSortBy { get { return "StrSortBy"; } }
         public static String StrSpaces { get { return "StrSpaces"; } }
+        public static String StrSplitScreen { get { return "StrSplitScreen"; } }
         public static String StrStartColon { get { return "StrStartColon"; } }
         public static String StrStatusColon { get { return "StrStatusColon"; } }
         public static String StrStudioSignIn { get { return "StrStudioSignIn"; } }
@@ -284,8 +296,10 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrToleranceColon { get { return "StrToleranceColon"; } }
         public static String StrTools { get { return "StrTools"; } }
         public static String StrTrue { get { return "StrTrue"; } }
+        public static String StrTurnOnDimmer { get { return "StrTurnOnDimmer"; } }
         public static String StrType { get { return "StrType"; } }
         public static String StrTypeColon { get { return "StrTypeColon"; } }
+        public static String StrUnableToCompareDocuments { get { return "StrUnableToCompareDocuments"; } }
         public static String StrUnits { get { return "StrUnits"; } }
         public static String StrUnitsForGridAndLayoutColon { get { return "StrUnitsForGridAndLayoutColon"; } }
         public static String StrUpdateProjectCopy { get { return "StrUpdateProjectCopy"; } }

@@ -16,5 +16,9 @@ namespace ValviDor.ViewModel.Core.Interfaces
         void ShowModal(IViewModel pViewModel, Action<ClosedEventArgs> pCompletion = null);
 
         void ShowAlert(string pTitle = null, string pMessage = null, AlertButtons pButtons = default(AlertButtons), AlertIcons pIcon = default(AlertIcons), Action<ClosedEventArgs> pCompletion = null);
+
+        void ShowOpenFile(string pTitle, string pPath, FileDialogFilter[] pFilters, bool pIsMultiSelect, Action<OpenFileClosedEventArgs> pCompletion);
+
+        void ShowOpenFolder(string pTitle, string pPath, bool pIsMultiSelect, Action<OpenFolderClosedEventArgs> pCompletion);
     }
 }
