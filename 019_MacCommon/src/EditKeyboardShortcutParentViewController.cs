@@ -68,13 +68,13 @@ namespace Mac.Common
 			        // When the current tab has pending edits the user decides whether to keep
 			        // them; selection is then made programmatically and this call returns false,
 			        // so the switch does not happen twice.
-			        var res = _viewModel.DialogService.ShowAlert(
+			        _viewModel.DialogService.ShowAlert(
 				        Mirilix.Core.Localization.Properties.Resources.StrFeatureKeyboardShortcuts, 
 				        "Apply unsaved changes?", 
 				        ValviDor.ViewModel.Core.Interfaces.AlertButtons.YesNo, 
-				        ValviDor.ViewModel.Core.Interfaces.AlertIcons.Question);
-			        viewModel.HandleUnsavedChanges(res == Mirilix.Core.Utilities.GUI.BBDialogResult.Yes);
-			        tabView.Select(item);
+				        ValviDor.ViewModel.Core.Interfaces.AlertIcons.Question, res => {
+			        viewModel.HandleUnsavedChanges(res.Result == Mirilix.Core.Utilities.GUI.BBDialogResult.Yes);
+			        tabView.Select(item); });
 			        return false;
 		        }
 		        return true;

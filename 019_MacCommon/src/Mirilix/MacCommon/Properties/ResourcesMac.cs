@@ -1397,6 +1397,16 @@ namespace Mirilix.MacCommon.Properties{
                 return "distribute-vertically.png";
             }
         }
+        public static string IconPDFAWarning_Dark {
+            get {
+                return "pdf-a-warning-dark.png";
+            }
+        }
+        public static string IconPDFAWarning_Light {
+            get {
+                return "pdf-a-warning-light.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.

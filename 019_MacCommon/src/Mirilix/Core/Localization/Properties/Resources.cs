@@ -87,6 +87,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrCreateNewLayer { get { return "StrCreateNewLayer"; } }
         public static String StrCreatedColon { get { return "StrCreatedColon"; } }
         public static String StrCurrencySymbolColon { get { return "StrCurrencySymbolColon"; } }
+        public static String StrCurrentlyAssignedToColon { get { return "StrCurrentlyAssignedToColon"; } }
         public static String StrCurrentPage { get { return "StrCurrentPage"; } }
         public static String StrCustom { get { return "StrCustom"; } }
         public static String StrCustomColon { get { return "StrCustomColon"; } }
@@ -233,6 +234,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrProjectSettings { get { return "StrProjectSettings"; } }
         public static String StrProjects { get { return "StrProjects"; } }
         public static String StrPublished { get { return "StrPublished"; } }
+        public static String StrReassign { get { return "StrReassign"; } }
         public static String StrRebuildSequencesInDocument { get { return "StrRebuildSequencesInDocument"; } }
         public static String StrRecentHistoryLimitColon { get { return "StrRecentHistoryLimitColon"; } }
         public static String StrRecentlyAccessed { get { return "StrRecentlyAccessed"; } }
@@ -257,6 +259,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrScaleNotSetOnPage { get { return "StrScaleNotSetOnPage"; } }
         public static String StrSelectEnterOrCalibrate { get { return "StrSelectEnterOrCalibrate"; } }
         public static String StrSelectPrintWindow { get { return "StrSelectPrintWindow"; } }
+        public static String StrSelectReassignToMoveShortcut { get { return "StrSelectReassignToMoveShortcut"; } }
         public static String StrSelectWindow { get { return "StrSelectWindow"; } }
         public static String StrSendInvitationsColon { get { return "StrSendInvitationsColon"; } }
         public static String StrSendMirilixUsageData { get { return "StrSendMirilixUsageData"; } }
@@ -314,6 +317,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrVideoResolutionColon { get { return "StrVideoResolutionColon"; } }
         public static String StrWorkOffline { get { return "StrWorkOffline"; } }
         public static String StrWorkOnline { get { return "StrWorkOnline"; } }
+        public static String StrXMLFiles { get { return "StrXMLFiles"; } }
         public static String StrYes { get { return "StrYes"; } }
         public static String strError { get { return "strError"; } }
     }

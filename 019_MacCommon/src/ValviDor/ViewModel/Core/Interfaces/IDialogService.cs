@@ -19,6 +19,8 @@ namespace ValviDor.ViewModel.Core.Interfaces
 
         void ShowOpenFile(string pTitle, string pPath, FileDialogFilter[] pFilters, bool pIsMultiSelect, Action<OpenFileClosedEventArgs> pCompletion);
 
+        void ShowSaveFile(string pTitle, string pPath, FileDialogFilter[] pFilters, Action<SaveFileClosedEventArgs> pCompletion);
+
         void ShowOpenFolder(string pTitle, string pPath, bool pIsMultiSelect, Action<OpenFolderClosedEventArgs> pCompletion);
     }
 }
