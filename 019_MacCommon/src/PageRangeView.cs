@@ -286,6 +286,16 @@ namespace Mac.Common
             _intrinsicContentSize = new CoreGraphics.CGSize(intrinsicContentSizeWidth, radioHeight);
         }
 
+        /// <summary>
+        /// Turns the whole view on or off: the range choices, and the custom field only while a
+        /// custom range is chosen.
+        /// </summary>
+        public void SetControlsEnabledState(bool pEnabled)
+        {
+            PageSelectionRadio.Enabled = pEnabled;
+            PageRangeField.TextField.Enabled = pEnabled && ViewModel.CustomRangeEnabled;
+        }
+
         protected virtual CustomRangeField CreatePageRangeField()
         {
             CustomRangeField pageRangeField = new CustomRangeField(this);

@@ -79,7 +79,7 @@ namespace MacUIControls
         #region Properties
 
         protected NSTextField TitleField { get; private set; }
-        protected NSButton OKButton { get; private set; }
+        protected NSButton OKButton { get; set; }
         protected NSButton CancelButton { get; private set; }
 		protected NSButton DefaultsButton { get; private set; }
 

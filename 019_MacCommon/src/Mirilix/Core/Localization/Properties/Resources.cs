@@ -256,6 +256,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrSaveAsColon { get { return "StrSaveAsColon"; } }
         public static String StrSaveScaleInPage { get { return "StrSaveScaleInPage"; } }
         public static String StrScaleColon { get { return "StrScaleColon"; } }
+        public static String StrScaleNotSavedInPageNote { get { return "StrScaleNotSavedInPageNote"; } }
         public static String StrScaleNotSetOnPage { get { return "StrScaleNotSetOnPage"; } }
         public static String StrSelectEnterOrCalibrate { get { return "StrSelectEnterOrCalibrate"; } }
         public static String StrSelectPrintWindow { get { return "StrSelectPrintWindow"; } }
