@@ -4,6 +4,7 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
+using MacUIControls;
 using ValviDor.ViewModel.Core.Interfaces;
 using Foundation;
 using Xamarin.Forms.Mac;
