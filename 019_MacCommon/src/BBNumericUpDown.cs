@@ -55,9 +55,22 @@ namespace Mac.Common
 			AddConstraints (new NSLayoutConstraint[]{ lCenterY, lStepperCenterY });
 		}
 
+		/// <summary>
+		/// For panes that place it by constraints: the frame matches the 200-point width the preference
+		/// panes give it and the 20-point height the other callers use.
+		/// </summary>
+		public BBNumericUpDown () : this (new CGRect (0, 0, 200, 20))
+		{
+		}
+
 		#endregion
 
 		public NumericTextField TextField{ get; private set; }
+
+		/// <summary>
+		/// Runs on each edit of the text, before editing ends.
+		/// </summary>
+		public Action TextFieldChangedAction { get { return TextField.ChangedAction; } set { TextField.ChangedAction = value; } }
 
 		public NSStepper Stepper{ get; private set; }
 

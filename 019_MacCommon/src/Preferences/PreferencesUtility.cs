@@ -30,6 +30,24 @@ namespace Mac.Common.Preferences
 		{
 		}
 
+		/// <summary>
+		/// Adds a drop-down to the pane that lists the titles of the list's items, localized, and shows
+		/// the given index; the pane handles a choice through the drop-down's Activated event.
+		/// </summary>
+		public static global::ElriLio.UIControls.BBStyledDropdownButtonDefault AddDropdown (global::AppKit.NSView pParent, IDropDownList pList, int pSelectedIndex)
+		{
+			var dropdown = new global::ElriLio.UIControls.BBStyledDropdownButtonDefault ();
+			dropdown.TranslatesAutoresizingMaskIntoConstraints = false;
+			var titles = new List<object> ();
+			foreach (var item in pList.Items) {
+				titles.Add (global::Foundation.NSBundle.MainBundle.LocalizedString (item.Title, string.Empty, string.Empty));
+			}
+			dropdown.ItemsSource = titles;
+			dropdown.SelectItem (pSelectedIndex);
+			pParent.AddSubview (dropdown);
+			return dropdown;
+		}
+
 		public IDropDownList GetEmptyList ()
 		{
 			return new DropDownList ();

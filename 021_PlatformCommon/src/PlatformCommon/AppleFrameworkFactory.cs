@@ -10,6 +10,14 @@ namespace PlatformCommon
 	{
 		public abstract IDocumentContextCore CreateDocumentContext(IDocumentCanvasCore pDocumentCanvas, Document pDocument, PageLayoutEnum pDefaultPageLayout);
 		
+		/// <summary>
+		/// Apple platforms drag and drop through their views, so there is no shared provider.
+		/// </summary>
+		public Mirilix.Core.Framework.DragDrop.IDragDropProvider GetDragDropProvider ()
+		{
+			return null;
+		}
+
 		public Mirilix.Core.Framework.ICommandManager CreateCommandManager ()
 		{
 			// Returns a new manager on each call.

@@ -93,7 +93,7 @@ namespace Mac.Common.Dock.FileAccess
             /// </summary>
             private FileAccessSectionNode GetSectionNode(int pIndex)
             {
-                FileAccessRecentsSection section = new FileAccessRecentsSection(FileAccessFactory.FileAccessViewModel);
+                FileAccessRecentsSection section = new FileAccessRecentsSection(Mirilix.Framework.Redline.Factory.FileAccessFactory.FileAccessViewModel);
                 Sections.Add(section);
                 return section;
             }

@@ -2,12 +2,10 @@ using Foundation;
 using ObjCRuntime;
 using AppKit;
 using CoreGraphics;
-using Mirilix.Common.Security;
 using System.Dynamic;
 using MacMirilixPDF;
 using MacUIControls;
 using Mirilix.Foundation.Core.FileAccess;
-using Mirilix.ComponentModel;
 using SelleTro.Framework;
 using ElriLio.UIControls;
 

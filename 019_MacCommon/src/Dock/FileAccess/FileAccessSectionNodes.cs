@@ -1,4 +1,6 @@
+using Mirilix.Foundation;
 using Mirilix.Foundation.Core.FileAccess;
+using SelleTro.Framework;
 using AppKit;
 using CoreGraphics;
 using Foundation;
@@ -22,7 +24,7 @@ namespace Mac.Common.Dock.FileAccess
         public FileAccessRecentsSection(IFileAccessViewModel pViewModel) : base()
         {
             ViewModel = pViewModel;
-            Recents = FileAccessFactory.GetFileAccessRecentsModel();
+            Recents = Mirilix.Framework.Redline.Factory.FileAccessFactory.GetFileAccessRecentsModel();
             // Refreshes the model here, and Update refreshes it again.
             Recents.Update();
             Label = Resources.StrRecents;

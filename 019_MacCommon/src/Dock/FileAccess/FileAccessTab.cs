@@ -49,7 +49,7 @@ namespace Mac.Common.Dock.FileAccess
             if (Core != null)
                 Core.Documents.OnDocClosed += Documents_OnDocClosed;
 
-            IFileAccessViewModel viewModel = FileAccessFactory.FileAccessViewModel;
+            IFileAccessViewModel viewModel = Mirilix.Framework.Redline.Factory.FileAccessFactory.FileAccessViewModel;
             viewModel.OnRecentsUpdated += () => { m_oHost.Refresh(); };
             viewModel.OnRecentItemAdded += (pItem) => { m_oHost.Refresh(); };
 
@@ -84,7 +84,7 @@ namespace Mac.Common.Dock.FileAccess
                     // answers Yes.
                     AApplicationMac.Core.PresentAlertViewYesNo(Resources.UnableToOpenDocument, message, () =>
                     {
-                        var viewModel = FileAccessFactory.FileAccessViewModel;
+                        var viewModel = Mirilix.Framework.Redline.Factory.FileAccessFactory.FileAccessViewModel;
                         viewModel.RemoveReferencingFiles(item);
                         viewModel.RemoveRecentsFile(item);
 

@@ -7,7 +7,6 @@ using Platform.Common.Dock.Properties;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
 using Mirilix.Core.Application.Annotations;
-using PropertyValue = System.ValueTuple<Mirilix.Model.PDF.IPropertyItem, object>;
 
 namespace Mac.Common.Dock.Properties
 {

@@ -7,7 +7,6 @@ using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using Mirilix.Apple.Resources;
 using Mac.Common.Application;
-using PropertyValue = System.ValueTuple<Mirilix.Model.PDF.IPropertyItem, object>;
 
 namespace Mac.Common.Dock.Properties
 {

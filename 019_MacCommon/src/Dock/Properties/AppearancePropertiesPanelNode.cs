@@ -6,7 +6,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.PDF.Util;
 using VeldaTix;
 using Mirilix.Tabs.Properties;
-using PlatformCommon.AApplicationBase;
+using static PlatformCommon.AApplicationBase;
 using Platform.Common.Dock.Properties;
 
 namespace Mac.Common.Dock.Properties

@@ -37,7 +37,7 @@ namespace PlatformCommon.Preferences
 		// once.
 		APreferences.Keg.RecentFileMaxCount = value;
 		
-		var manager = FileAccessFactory.FileAccessViewModel;
+		var manager = Mirilix.Framework.Redline.Factory.FileAccessFactory.FileAccessViewModel;
 		manager.DoRecentsUpdated();
 	  }
 	}
@@ -53,7 +53,7 @@ namespace PlatformCommon.Preferences
 		// throws.
 		APreferences.Keg.RecentFileMaxDays = GetSelectedHistoryLimit(value);
 	
-		var manager = FileAccessFactory.FileAccessViewModel;
+		var manager = Mirilix.Framework.Redline.Factory.FileAccessFactory.FileAccessViewModel;
 		manager.DoRecentsUpdated();
       }
     }
@@ -65,7 +65,7 @@ namespace PlatformCommon.Preferences
     {
 	  AApplicationBase.Core.PresentAlertViewYesNo(Mirilix.Apple.Resources.Resources.ClearRecentHistory,
                                                   Mirilix.Apple.Resources.Resources.WarnRecentHistoryLost,
-		                                          FileAccessFactory.FileAccessViewModel.ClearList);
+		                                          Mirilix.Framework.Redline.Factory.FileAccessFactory.FileAccessViewModel.ClearList);
     }
 
 	/// <summary>

@@ -21,7 +21,7 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup[] Replies => m_vReplies.ToArray ();
 		public List<FileAttachment> Attachments { get; } = new List<FileAttachment> ();
 		public virtual bool IsTextMarkup => false;
-		public bool RemoteMarkup { get; set; }
+		public Mirilix.PDF.Remote.ARemoteMarkup RemoteMarkup { get; set; }
 		public Mirilix.PDF.Sequences.BSISequenceItem Sequence { get; set; }
 		public float CaptionRotation { get; set; }
 

@@ -16,22 +16,16 @@ using Mirilix.Framework.FileAccess;
 using Mirilix.Framework.Util;
 using SelleTro.Logging;
 using PlatformCommon;
-using PlatformCommon.Core.Services.PlatformCommon;
-using PlatformCommon.ViewModels.Core.Studio;
-using Mirilix.Option;
 using PlatformCommon.Util;
 using Mirilix.PDF.Database;
 using Mirilix.PDF;
 using static Mirilix.PDF.Documents;
 using VeldaTix;
 using Mirilix.PDF.Util;
-using PlatformCommon.Util.Interfaces;
 using Mirilix.Core.Utilities.IO;
-using PlatformCommon.ViewModels.Core;
 using System.IO;
 using System.Reactive;
 using System.Reactive.Linq;
-using Mirilix.Framework.Doc.BlueV2;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels;
 using Mirilix.Core.Utilities.Dependencies;
@@ -1571,11 +1565,11 @@ namespace Mirilix.Core.FileAccess
                 // For a cloud folder, the document manager is shown only after login succeeds. A
                 // failed login shows nothing.
                 pCloudAccount.Service.TryLoginBeforeAction(
-                    successAction: () =>
+                    pSucceed: () =>
                     {
                         base.SendMessage(message);
                     },
-                    failureAction: () => { }
+                    pFail: () => { }
                 );
             }
             else

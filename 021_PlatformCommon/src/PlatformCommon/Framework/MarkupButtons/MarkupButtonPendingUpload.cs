@@ -1,5 +1,4 @@
 using Mirilix.Apple.PDF;
-using Mirilix.Apple.PDF.Mac;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;

@@ -95,6 +95,30 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
+        /// Opens a Studio project file that the recents list keeps as "studio://" followed by its
+        /// path in the project, in the project open for the signed-in user. Without a signed-in
+        /// user, an open project or its file manager, or when opening fails, pOnFailed runs (the
+        /// recents list then reports the link as broken).
+        /// </summary>
+        public async void OpenProjectFile(string pStudioPath, Action pOnFailed)
+        {
+            const string prefix = "studio://";
+            if (IsLoggedIn && ProjectViewModel != null && ProjectViewModel.StudioFileManager != null
+                && pStudioPath != null && pStudioPath.StartsWith(prefix))
+            {
+                try
+                {
+                    await ProjectViewModel.OpenProjectHyperlink(pStudioPath.Substring(prefix.Length));
+                    return;
+                }
+                catch (Exception)
+                {
+                }
+            }
+            pOnFailed?.Invoke();
+        }
+
+        /// <summary>
         /// The host name of the server in use; links to another host offer to switch to it.
         /// </summary>
         public string ActiveServer
