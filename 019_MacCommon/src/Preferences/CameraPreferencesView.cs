@@ -8,7 +8,6 @@ using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using ElriLio.UIControls;
 using PlatformCommon;
-using Mirilix.Marshal;
 
 namespace Mac.Common.Preferences
 {

@@ -48,6 +48,20 @@ namespace Mac.Common.Preferences
 			return dropdown;
 		}
 
+		/// <summary>
+		/// Adds a checkbox to the pane, bound both ways to the view model's bool property of the given
+		/// name: it shows the property's value and writes it back when clicked.
+		/// </summary>
+		public static global::ElriLio.UIControls.BBStyledCheckbox AddCheckbox (global::AppKit.NSView pParent, string pTitle, object pViewModel, string pPropertyName)
+		{
+			var checkbox = new global::ElriLio.UIControls.BBStyledCheckbox ();
+			checkbox.TranslatesAutoresizingMaskIntoConstraints = false;
+			checkbox.Title = pTitle;
+			global::Xamarin.Forms.Mac.NSObjectExtensions.SetTwoWayBinding (checkbox, nameof (checkbox.State), pPropertyName, pViewModel, nameof (checkbox.Activated), new global::Xamarin.Forms.Mac.CheckBoxConverter ());
+			pParent.AddSubview (checkbox);
+			return checkbox;
+		}
+
 		public IDropDownList GetEmptyList ()
 		{
 			return new DropDownList ();
