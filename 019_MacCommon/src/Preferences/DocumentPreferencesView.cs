@@ -59,7 +59,7 @@ namespace Mac.Common.Preferences
             _pageLayoutDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.PageLayout, (int)_viewModel.PageLayout);
             // The dropdown index is cast straight to the enum, so the item order in PageLayout
             // must match the enum's values.
-            _pageLayoutDropdown.Activated += (sender, e) => { _viewModel.PageLayout = (Mirilix.PDF.APreferences.DocumentPageLayoutEnum)(int)_pageLayoutDropdown.IndexOfSelectedItem; };
+            _pageLayoutDropdown.Activated += (sender, e) => { _viewModel.PageLayout = (int)_pageLayoutDropdown.IndexOfSelectedItem; };
 
             _singleDisplayLabel = new BBStyledTextLabel(Resources.StrSingleDisplayColon);
             AddSubview(_singleDisplayLabel);
@@ -67,7 +67,7 @@ namespace Mac.Common.Preferences
             _singleDisplayDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.SingleDisplay, (int)_viewModel.SingleDisplay);
             // Index-to-enum cast: the SingleDisplay items must be listed in DocumentDisplayEnum
             // order.
-            _singleDisplayDropdown.Activated += (sender, e) => { _viewModel.SingleDisplay = (Mirilix.PDF.APreferences.DocumentDisplayEnum)(int)_singleDisplayDropdown.IndexOfSelectedItem; };
+            _singleDisplayDropdown.Activated += (sender, e) => { _viewModel.SingleDisplay = (int)_singleDisplayDropdown.IndexOfSelectedItem; };
 
             _continuousDisplayLabel = new BBStyledTextLabel(Resources.StrContinuousDisplayColon);
             AddSubview(_continuousDisplayLabel);
@@ -75,7 +75,7 @@ namespace Mac.Common.Preferences
             _continuousDisplayDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.ContinuousDisplay, (int)_viewModel.ContinuousDisplay);
             // Same rule as the single display dropdown: item order must follow
             // DocumentDisplayEnum.
-            _continuousDisplayDropdown.Activated += (sender, e) => { _viewModel.ContinuousDisplay = (Mirilix.PDF.APreferences.DocumentDisplayEnum)(int)_continuousDisplayDropdown.IndexOfSelectedItem; };
+            _continuousDisplayDropdown.Activated += (sender, e) => { _viewModel.ContinuousDisplay = (int)_continuousDisplayDropdown.IndexOfSelectedItem; };
         }
 
         private void SetupConstraints()
