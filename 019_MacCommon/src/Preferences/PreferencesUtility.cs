@@ -30,6 +30,38 @@ namespace Mac.Common.Preferences
 		{
 		}
 
+		/// <summary>
+		/// Adds a drop-down to the pane that lists the titles of the list's items, localized, and shows
+		/// the given index; the pane handles a choice through the drop-down's Activated event.
+		/// </summary>
+		public static global::ElriLio.UIControls.BBStyledDropdownButtonDefault AddDropdown (global::AppKit.NSView pParent, IDropDownList pList, int pSelectedIndex)
+		{
+			var dropdown = new global::ElriLio.UIControls.BBStyledDropdownButtonDefault ();
+			dropdown.TranslatesAutoresizingMaskIntoConstraints = false;
+			var titles = new List<object> ();
+			foreach (var item in pList.Items) {
+				titles.Add (global::Foundation.NSBundle.MainBundle.LocalizedString (item.Title, string.Empty, string.Empty));
+			}
+			dropdown.ItemsSource = titles;
+			dropdown.SelectItem (pSelectedIndex);
+			pParent.AddSubview (dropdown);
+			return dropdown;
+		}
+
+		/// <summary>
+		/// Adds a checkbox to the pane, bound both ways to the view model's bool property of the given
+		/// name: it shows the property's value and writes it back when clicked.
+		/// </summary>
+		public static global::ElriLio.UIControls.BBStyledCheckbox AddCheckbox (global::AppKit.NSView pParent, string pTitle, object pViewModel, string pPropertyName)
+		{
+			var checkbox = new global::ElriLio.UIControls.BBStyledCheckbox ();
+			checkbox.TranslatesAutoresizingMaskIntoConstraints = false;
+			checkbox.Title = pTitle;
+			global::Xamarin.Forms.Mac.NSObjectExtensions.SetTwoWayBinding (checkbox, nameof (checkbox.State), pPropertyName, pViewModel, nameof (checkbox.Activated), new global::Xamarin.Forms.Mac.CheckBoxConverter ());
+			pParent.AddSubview (checkbox);
+			return checkbox;
+		}
+
 		public IDropDownList GetEmptyList ()
 		{
 			return new DropDownList ();
