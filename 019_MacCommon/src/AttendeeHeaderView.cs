@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AppKit;
-using Mirilix.Core.Application.Interface.Services.Studio;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Menu;

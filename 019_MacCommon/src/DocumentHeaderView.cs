@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CoreGraphics;
 using AppKit;
-using Mirilix.Core.Application.Interface.Services.Studio;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Framework.Menu;
 using ElriLio.UIControls;
@@ -97,11 +96,11 @@ namespace Mac.Common
         void OnBeforeDropDownSortButton(object sender, EventArgs e)
         {
             _sortButton.RemoveAllItems();
-            _sortButton.AddMenuItem(new NativeMenuItem(Mirilix.Core.Localization.CoreLocBind.Strings.StrByAlpha, _iconSortAlpha.GetImagePath(), new EventHandler(SortByName), null)
+            _sortButton.AddMenuItem(new NativeMenuItem(Mirilix.Core.Localization.CoreLocBind.Strings.StrByAlpha, _iconSortAlpha.GetImagePath(), new EventHandler(SortByName), (string)null)
             {
                 Toggled = _viewModel.DocumentSortType == StudioSortType.Alpha,
             });
-            _sortButton.AddMenuItem(new NativeMenuItem(Mirilix.Core.Localization.CoreLocBind.Strings.StrByDate, _iconSortDate.GetImagePath(), new EventHandler(SortByDate), null)
+            _sortButton.AddMenuItem(new NativeMenuItem(Mirilix.Core.Localization.CoreLocBind.Strings.StrByDate, _iconSortDate.GetImagePath(), new EventHandler(SortByDate), (string)null)
             {
                 Toggled = _viewModel.DocumentSortType == StudioSortType.Date
             });

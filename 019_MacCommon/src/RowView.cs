@@ -16,6 +16,18 @@ namespace Mac.Common {
 
         }
 
+        /// <summary>
+        /// A row that shows one of two disclosure images, collapsed or expanded.
+        /// </summary>
+        public RowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : this() {
+            RowImage = pRowImage;
+            AlternativeImage = pAlternativeImage;
+        }
+
+        public PlatformCommon.IThemedIcon RowImage { get; private set; }
+
+        public PlatformCommon.IThemedIcon AlternativeImage { get; private set; }
+
         public override void DrawSelection (CGRect dirtyRect) {
 			// Rows whose highlight style is None draw no selection.
 			if (SelectionHighlightStyle != NSTableViewSelectionHighlightStyle.None) {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Timers;
 using AppKit;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.Diagnostics;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Framework.Menu;

@@ -22,7 +22,7 @@ using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Mac.Common.ToolStrip;
 using Constants = ElriLio.UIControls.Constants;
-using VectorThemedIcon = MacCommon.VectorThemedIcon;
+using VectorThemedIcon = Mac.Common.VectorThemedIcon;
 using ElriLio.UIControls;
 using PlatformCommon;
 using Mirilix.Core.Graphics;

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using AppKit;
-using Mirilix.Core.Application.Interface.Services.Studio;
-using Mirilix.Core.Application.Services.Studio;
 using Mirilix.Core.Localization.Properties;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Menu;

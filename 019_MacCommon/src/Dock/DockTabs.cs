@@ -209,10 +209,92 @@ namespace Mac.Common.Dock
 
 		private Mac.Common.GUI.Menus.Menu m_oContextMenu;
 
+		private IToolStrip m_oSecondaryToolStrip;
+
+		private NSView m_oContentView;
+
 		public DockTab()
 		{
 			m_oToolStrip = new Mac.Common.ToolStrip.ToolStripView(32);
 			ToolStripItems = new List<Mac.Common.ToolStrip.IToolStripItem>();
+		}
+
+		/// <summary>
+		/// A tab laid out by itself: ToolStrip at the left and SecondaryToolStrip at the right of a
+		/// 32-point top row, and ContentView filling the rest. When IsToolStripDropdown is set, the
+		/// row starts with a drop-down titled with the tab's text whose items GetTabMenuItems gives
+		/// each time it opens.
+		/// </summary>
+		public DockTab(string pText) : this()
+		{
+			m_sText = pText;
+
+			var oToolStrip = (Mac.Common.ToolStrip.ToolStripView)m_oToolStrip;
+			var oSecondaryToolStrip = new Mac.Common.ToolStrip.ToolStripView(32);
+			m_oSecondaryToolStrip = oSecondaryToolStrip;
+			m_oContentView = new NSView { TranslatesAutoresizingMaskIntoConstraints = false };
+			oToolStrip.TranslatesAutoresizingMaskIntoConstraints = false;
+			oSecondaryToolStrip.TranslatesAutoresizingMaskIntoConstraints = false;
+
+			View.AddSubview(oToolStrip);
+			View.AddSubview(oSecondaryToolStrip);
+			View.AddSubview(m_oContentView);
+
+			var oViews = Foundation.NSMutableDictionary.FromObjectsAndKeys(
+				new object[] { oToolStrip, oSecondaryToolStrip, m_oContentView },
+				new object[] { new Foundation.NSString("ToolStrip"), new Foundation.NSString("SecondaryToolStrip"), new Foundation.NSString("Content") });
+			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("V:|[ToolStrip(==32)][Content]|", 0, null, oViews));
+			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("V:|[SecondaryToolStrip(==32)]", 0, null, oViews));
+			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("|[ToolStrip]", 0, null, oViews));
+			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("[SecondaryToolStrip]|", 0, null, oViews));
+			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("|[Content]|", 0, null, oViews));
+
+			if (IsToolStripDropdown)
+			{
+				var oMenuButton = new Mac.Common.ToolStrip.ToolStripButtonDropDown(string.Empty, string.Empty, CGRect.Empty, null, null, pText);
+				// The items are asked for on every opening, so they follow the tab's state.
+				oMenuButton.OnBeforeDropDown += (sender, e) =>
+				{
+					oMenuButton.RemoveAllItems();
+					foreach (var oItem in GetTabMenuItems())
+					{
+						oMenuButton.AddMenuItem(oItem);
+					}
+				};
+				oToolStrip.Add(oMenuButton);
+			}
+		}
+
+		/// <summary>
+		/// The area below the tool strips that a tab built with a text fills with its own views.
+		/// </summary>
+		public NSView ContentView
+		{
+			get { return m_oContentView; }
+		}
+
+		/// <summary>
+		/// The tool strip at the right of the top row; null for a tab that lays itself out.
+		/// </summary>
+		public IToolStrip SecondaryToolStrip
+		{
+			get { return m_oSecondaryToolStrip; }
+		}
+
+		/// <summary>
+		/// True when the tab's menu is offered by a drop-down at the start of its tool strip.
+		/// </summary>
+		protected virtual bool IsToolStripDropdown
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// The items of the tab's menu; none by default.
+		/// </summary>
+		public virtual List<Mirilix.Framework.Menu.IMenuItem> GetTabMenuItems()
+		{
+			return new List<Mirilix.Framework.Menu.IMenuItem>();
 		}
 
 		public string Key

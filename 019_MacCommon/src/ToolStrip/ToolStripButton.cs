@@ -203,6 +203,33 @@ namespace Mac.Common.ToolStrip
 		}
 
 		/// <summary>
+		/// The bitmap drawn as the button's image, by path; setting it redraws the button and
+		/// takes the place of a themed icon.
+		/// </summary>
+		public string BitmapImagePath
+		{
+			get { return ImagePath; }
+			set
+			{
+				ImagePath = value;
+				NeedsDisplay = true;
+			}
+		}
+
+		/// <summary>
+		/// The font of the title; setting it redraws the button.
+		/// </summary>
+		public NSFont Font
+		{
+			get { return m_oFont; }
+			set
+			{
+				m_oFont = value;
+				NeedsDisplay = true;
+			}
+		}
+
+		/// <summary>
 		/// This is the frame of the image for the button. If you need to change the image size just change this value.
 		/// </summary>
 		public virtual CGRect ImageFrame 

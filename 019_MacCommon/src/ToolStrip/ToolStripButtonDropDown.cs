@@ -39,6 +39,15 @@ namespace Mac.Common.ToolStrip
             DrawArrow = true;
 		}
 
+		/// <summary>
+		/// A drop-down whose title is drawn in the given font.
+		/// </summary>
+		public ToolStripButtonDropDown (string pImagePath, string pToolTip, CGRect pImageFrame, Action<object, EventArgs> pClickHandler, Feature pFeature, string pTitle, NSFont pFont)
+			: this(pImagePath, pToolTip, pImageFrame, pClickHandler, pFeature, pTitle)
+		{
+			Font = pFont;
+		}
+
 		public ToolStripButtonDropDown(string pImagePath, string pToolTip, Action<object, EventArgs> pClickHandler = null, Feature pFeature = null, string pTitle = null)
             : this(pImagePath, pToolTip, new CGRect(0, 0, 32, 32), pClickHandler, pFeature, pTitle){}
 

@@ -53,6 +53,8 @@ namespace AppKit
 		public override nint Tag { get { return Cell.Tag; } set { Cell.Tag = value; } }
 
 		public virtual void SizeToFit () { }
+		/// <summary>The size the control's content needs: its cell's size (text is not measured).</summary>
+		public virtual CGSize SizeThatFits (CGSize size) => Cell.CellSize;
 		public virtual bool AbortEditing () { CurrentEditor = null; return true; }
 
 		/// <summary>Performs the control as a click would: fires Activated, then sends the action to the target.</summary>

@@ -1397,6 +1397,176 @@ namespace Mirilix.MacCommon.Properties{
                 return "distribute-vertically.png";
             }
         }
+        public static string Email_Dark {
+            get {
+                return "email-dark.png";
+            }
+        }
+        public static string Email_Light {
+            get {
+                return "email-light.png";
+            }
+        }
+        public static string IconLock_Dark {
+            get {
+                return "lock-dark.png";
+            }
+        }
+        public static string IconLock_Light {
+            get {
+                return "lock-light.png";
+            }
+        }
+        public static string IconSortAlpha_Dark {
+            get {
+                return "sort-alpha-dark.png";
+            }
+        }
+        public static string IconSortAlpha_Light {
+            get {
+                return "sort-alpha-light.png";
+            }
+        }
+        public static string IconSortDate_Dark {
+            get {
+                return "sort-date-dark.png";
+            }
+        }
+        public static string IconSortDate_Light {
+            get {
+                return "sort-date-light.png";
+            }
+        }
+        public static string IconStudioUploadFile_Dark {
+            get {
+                return "studio-upload-file-dark.png";
+            }
+        }
+        public static string IconStudioUploadFile_Light {
+            get {
+                return "studio-upload-file-light.png";
+            }
+        }
+        public static string IconStudioAttendee_Dark {
+            get {
+                return "studio-attendee-dark.png";
+            }
+        }
+        public static string IconStudioAttendee_Light {
+            get {
+                return "studio-attendee-light.png";
+            }
+        }
+        public static string IconCloud_Dark {
+            get {
+                return "cloud-dark.png";
+            }
+        }
+        public static string IconCloud_Light {
+            get {
+                return "cloud-light.png";
+            }
+        }
+        public static string IconMarkupsList_Dark {
+            get {
+                return "markups-list-dark.png";
+            }
+        }
+        public static string IconMarkupsList_Light {
+            get {
+                return "markups-list-light.png";
+            }
+        }
+        public static string IconPDFFile_Dark {
+            get {
+                return "pdf-file-dark.png";
+            }
+        }
+        public static string IconPDFFile_Light {
+            get {
+                return "pdf-file-light.png";
+            }
+        }
+        public static string IconStudioChatMultipleMarkups_Dark {
+            get {
+                return "studio-chat-multiple-markups-dark.png";
+            }
+        }
+        public static string IconStudioChatMultipleMarkups_Light {
+            get {
+                return "studio-chat-multiple-markups-light.png";
+            }
+        }
+        public static string IconStudioChat_Dark {
+            get {
+                return "studio-chat-dark.png";
+            }
+        }
+        public static string IconStudioChat_Light {
+            get {
+                return "studio-chat-light.png";
+            }
+        }
+        public static string IconStudioNotification_Dark {
+            get {
+                return "studio-notification-dark.png";
+            }
+        }
+        public static string IconStudioNotification_Light {
+            get {
+                return "studio-notification-light.png";
+            }
+        }
+        public static string IconStudioSession_Dark {
+            get {
+                return "studio-session-dark.png";
+            }
+        }
+        public static string IconStudioSession_Light {
+            get {
+                return "studio-session-light.png";
+            }
+        }
+        public static string MarkupListFilterDark {
+            get {
+                return "filter-dark.png";
+            }
+        }
+        public static string MarkupListFilterLight {
+            get {
+                return "filter-light.png";
+            }
+        }
+        public static string MarkupListStatusIconDark {
+            get {
+                return "status-dark.png";
+            }
+        }
+        public static string MarkupListStatusIconLight {
+            get {
+                return "status-light.png";
+            }
+        }
+        public static string IconChevronRight_Dark {
+            get {
+                return "chevron-right-dark.png";
+            }
+        }
+        public static string IconChevronRight_Light {
+            get {
+                return "chevron-right-light.png";
+            }
+        }
+        public static string UpdateServerCopyIconDark {
+            get {
+                return "dms-update-server-copy-dark.png";
+            }
+        }
+        public static string UpdateServerCopyIconLight {
+            get {
+                return "dms-update-server-copy-light.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.

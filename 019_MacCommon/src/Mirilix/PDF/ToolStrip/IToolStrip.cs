@@ -5,5 +5,9 @@ namespace Mirilix.PDF.ToolStrip
     /// </summary>
     public interface IToolStrip
     {
+        /// <summary>
+        /// Puts the item at the end of the strip.
+        /// </summary>
+        void Add(Mac.Common.ToolStrip.IToolStripItem pItem);
     }
 }

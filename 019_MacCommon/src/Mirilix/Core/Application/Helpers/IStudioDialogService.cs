@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Mirilix.Core.Application.ViewModels.Studio;
 
 namespace Mirilix.Core.Application.Helpers
 {
@@ -11,5 +12,17 @@ namespace Mirilix.Core.Application.Helpers
         /// Asks a yes/no question; true when the user answered yes.
         /// </summary>
         Task<bool> PresentAlertViewYesNoAsync(string pTitle, string pQuestion, YesNoDialogType Type);
+
+        /// <summary>
+        /// Shows the finish-session dialog; true when the user confirmed it.
+        /// </summary>
+        bool PresentFinishSessionDialog(FinalizeSessionViewModel pViewModel);
+
+        /// <summary>
+        /// Shows the session report dialog; true when the user confirmed it.
+        /// </summary>
+        bool PresentSessionReportDialog(SessionReportViewModel pViewModel);
+
+        void PresentAttendeeInvitationDialog(AttendeeInvitationViewModel pViewModel);
     }
 }

@@ -1,16 +1,75 @@
+using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Mirilix.Core.Application.Helpers;
+using Mirilix.Core.Application.StudioRemote.Reporting;
 using Mirilix.Core.Application.ViewModel;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Framework.ViewModels;
+using Mirilix.Core.Graphics;
+using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// State of the session the user is in. The application redraws the document views when
-    /// MyPermissions changes, because the rights decide what may be marked up.
+    /// MyPermissions changes, because the rights decide what may be marked up. While the user is in
+    /// no session, Session is null, the lists are empty and the session commands cannot run.
     /// </summary>
     public class StudioSessionViewModel : BaseViewModel
     {
         IReadOnlyCollection<SessionPermissionType> _myPermissions;
+        readonly IStudioDialogService _dialogService;
+        readonly CommandRequery _requery = new CommandRequery();
+
+        StudioSession _session;
+        string _sessionTitle;
+        string _selectedStatus;
+        string _chatMessage;
+        BBColor _chatBackgroundColor = BBColor.Transparent;
+        StudioSortType _documentSortType = StudioSortType.Alpha;
+        List<string> _availableStatuses = new List<string>();
+        ObservableCollection<StudioSessionAttendee> _sessionAttendeesList = new ObservableCollection<StudioSessionAttendee>();
+        ObservableCollection<StudioSessionDocument> _sessionDocumentList = new ObservableCollection<StudioSessionDocument>();
+        ObservableCollection<StudioSessionChat> _chatList = new ObservableCollection<StudioSessionChat>();
+        ObservableCollection<DisplayablePendingItem> _pendingList = new ObservableCollection<DisplayablePendingItem>();
+
+        /// <summary>
+        /// pDialogService shows the finish, report and invitation dialogs; without one those
+        /// commands show nothing.
+        /// </summary>
+        public StudioSessionViewModel(IStudioDialogService pDialogService = null)
+        {
+            _dialogService = pDialogService;
+
+            LeaveSessionCommand = new AsyncCommand(LeaveSession, o => InSession, _requery);
+            FinishSessionCommand = new RelayCommand(o => FinishSession(), o => HasPermission(SessionPermissionType.FullControl), _requery);
+            SessionReportCommand = new RelayCommand(o => SessionReport(), o => InSession, _requery);
+            LaunchSettingsCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.FullControl), _requery);
+            AttendeeAccessCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.FullControl), _requery);
+            InviteAttendeesCommand = new RelayCommand(o => InviteAttendees(), o => HasPermission(SessionPermissionType.AddToSession), _requery);
+            UploadSessionDocumentsCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.AddDocuments), _requery);
+            DeleteDocumentCommand = new AsyncCommand(DeleteDocument, CanDeleteDocument, _requery);
+            CheckinFromSessionCommand = new AsyncCommand(o => Task.CompletedTask, o => o is StudioSessionDocument && HasPermission(SessionPermissionType.FullControl), _requery);
+            OpenSessionDocumentCommand = new RelayCommand(o => { }, o => InSession, _requery);
+            ChatCommand = new AsyncCommand(Chat, o => InSession && !string.IsNullOrWhiteSpace(ChatMessage), _requery);
+            ChatSelectedCommand = new RelayCommand(o => SelectedChat = o as StudioSessionChat, _requery);
+            AttendeeSelectedCommand = new RelayCommand(o => SelectedAttendee = o as StudioSessionAttendee, _requery);
+            FollowAttendeeCommand = new RelayCommand(o => FollowAttendee(o as StudioSessionAttendee), CanFollow, _requery);
+            PendingItemCommand = new RelayCommand(o => SelectedChat = o as StudioSessionChat, _requery);
+            PendingDocOpenCommand = new RelayCommand(o => { }, o => InSession, _requery);
+        }
+
+        /// <summary>
+        /// Raised when the user starts following another attendee; the application then switches
+        /// to the follow interaction.
+        /// </summary>
+        public event Action FollowingStarted;
 
         /// <summary>
         /// The rights the session gives the signed-in user; null while the user is in no session.
@@ -25,6 +84,341 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 _myPermissions = value;
                 NotifyPropertyChanged("MyPermissions");
+                _requery.Raise();
+            }
+        }
+
+        /// <summary>
+        /// The session the user is in; null when in none. Setting it takes its documents and its
+        /// record into the lists; clearing it empties them and drops the rights.
+        /// </summary>
+        public StudioSession Session
+        {
+            get
+            {
+                return _session;
+            }
+            set
+            {
+                _session = value;
+                if (_session == null)
+                {
+                    _myPermissions = null;
+                    SessionTitle = string.Empty;
+                    SessionAttendeesList = new ObservableCollection<StudioSessionAttendee>();
+                    PendingList = new ObservableCollection<DisplayablePendingItem>();
+                    SelectedChat = null;
+                    SelectedAttendee = null;
+                    NotifyPropertyChanged("MyPermissions");
+                }
+                SessionDocumentList = new ObservableCollection<StudioSessionDocument>(SortedDocuments());
+                ChatList = _session != null ? _session.History.Chats : new ObservableCollection<StudioSessionChat>();
+                NotifyPropertyChanged("Session");
+                _requery.Raise();
+            }
+        }
+
+        public string SessionTitle
+        {
+            get { return _sessionTitle; }
+            set { _sessionTitle = value; NotifyPropertyChanged("SessionTitle"); }
+        }
+
+        public ObservableCollection<StudioSessionAttendee> SessionAttendeesList
+        {
+            get { return _sessionAttendeesList; }
+            set { _sessionAttendeesList = value; NotifyPropertyChanged("SessionAttendeesList"); }
+        }
+
+        /// <summary>
+        /// The session's documents in the order DocumentSortType gives.
+        /// </summary>
+        public ObservableCollection<StudioSessionDocument> SessionDocumentList
+        {
+            get { return _sessionDocumentList; }
+            private set { _sessionDocumentList = value; NotifyPropertyChanged("SessionDocumentList"); }
+        }
+
+        /// <summary>
+        /// Alpha lists the documents by name; Date in the order they were added to the session.
+        /// </summary>
+        public StudioSortType DocumentSortType
+        {
+            get
+            {
+                return _documentSortType;
+            }
+            set
+            {
+                _documentSortType = value;
+                NotifyPropertyChanged("DocumentSortType");
+                SessionDocumentList = new ObservableCollection<StudioSessionDocument>(SortedDocuments());
+            }
+        }
+
+        /// <summary>
+        /// The session record shown in the record tab, oldest first.
+        /// </summary>
+        public ObservableCollection<StudioSessionChat> ChatList
+        {
+            get { return _chatList; }
+            private set { _chatList = value; NotifyPropertyChanged("ChatList"); }
+        }
+
+        /// <summary>
+        /// What the user has typed in the chat field and not yet sent.
+        /// </summary>
+        public string ChatMessage
+        {
+            get
+            {
+                return _chatMessage;
+            }
+            set
+            {
+                _chatMessage = value;
+                NotifyPropertyChanged("ChatMessage");
+                _requery.Raise();
+            }
+        }
+
+        /// <summary>
+        /// Session changes waiting to be sent: chats and documents.
+        /// </summary>
+        public ObservableCollection<DisplayablePendingItem> PendingList
+        {
+            get { return _pendingList; }
+            private set { _pendingList = value; NotifyPropertyChanged("PendingList"); }
+        }
+
+        /// <summary>
+        /// The statuses offered in the status box.
+        /// </summary>
+        public List<string> AvailableStatuses
+        {
+            get { return _availableStatuses; }
+            set { _availableStatuses = value ?? new List<string>(); NotifyPropertyChanged("AvailableStatuses"); }
+        }
+
+        /// <summary>
+        /// The user's status in the session; it is shown after the user's name in the attendee
+        /// list.
+        /// </summary>
+        public string SelectedStatus
+        {
+            get
+            {
+                return _selectedStatus;
+            }
+            set
+            {
+                _selectedStatus = value;
+                var me = Me;
+                if (me != null)
+                {
+                    me.StatusMessage = value;
+                }
+                NotifyPropertyChanged("SelectedStatus");
+            }
+        }
+
+        /// <summary>
+        /// The colour behind the record tabs; anything but transparent asks for the user's
+        /// attention.
+        /// </summary>
+        public BBColor ChatBackgroundColor
+        {
+            get { return _chatBackgroundColor; }
+            set { _chatBackgroundColor = value; NotifyPropertyChanged("ChatBackgroundColor"); }
+        }
+
+        /// <summary>
+        /// The record entry last picked in the record or pending list.
+        /// </summary>
+        public StudioSessionChat SelectedChat { get; private set; }
+
+        /// <summary>
+        /// The attendee last picked in the attendee list.
+        /// </summary>
+        public StudioSessionAttendee SelectedAttendee { get; private set; }
+
+        public IAsyncCommand LeaveSessionCommand { get; private set; }
+
+        public ICommand FinishSessionCommand { get; private set; }
+
+        public ICommand SessionReportCommand { get; private set; }
+
+        public ICommand LaunchSettingsCommand { get; private set; }
+
+        public ICommand AttendeeAccessCommand { get; private set; }
+
+        public ICommand InviteAttendeesCommand { get; private set; }
+
+        public ICommand UploadSessionDocumentsCommand { get; private set; }
+
+        /// <summary>
+        /// Takes the StudioSessionDocument to remove from the session.
+        /// </summary>
+        public IAsyncCommand DeleteDocumentCommand { get; private set; }
+
+        public IAsyncCommand CheckinFromSessionCommand { get; private set; }
+
+        public ICommand OpenSessionDocumentCommand { get; private set; }
+
+        /// <summary>
+        /// Sends ChatMessage: it joins the pending list until the session takes it, and the chat
+        /// field is emptied.
+        /// </summary>
+        public IAsyncCommand ChatCommand { get; private set; }
+
+        public ICommand ChatSelectedCommand { get; private set; }
+
+        public ICommand AttendeeSelectedCommand { get; private set; }
+
+        /// <summary>
+        /// Takes the StudioSessionAttendee the user is to follow.
+        /// </summary>
+        public ICommand FollowAttendeeCommand { get; private set; }
+
+        public ICommand PendingItemCommand { get; private set; }
+
+        public ICommand PendingDocOpenCommand { get; private set; }
+
+        bool InSession
+        {
+            get { return _session != null; }
+        }
+
+        /// <summary>
+        /// The signed-in user's own row in the attendee list; null when in no session.
+        /// </summary>
+        StudioSessionAttendee Me
+        {
+            get { return _session == null ? null : _sessionAttendeesList.FirstOrDefault(a => a.UserID == _session.UserID); }
+        }
+
+        /// <summary>
+        /// Full control gives every right.
+        /// </summary>
+        bool HasPermission(SessionPermissionType pPermission)
+        {
+            return InSession && _myPermissions != null
+                && (_myPermissions.Contains(pPermission) || _myPermissions.Contains(SessionPermissionType.FullControl));
+        }
+
+        IEnumerable<StudioSessionDocument> SortedDocuments()
+        {
+            if (_session == null)
+            {
+                return Enumerable.Empty<StudioSessionDocument>();
+            }
+            if (_documentSortType == StudioSortType.Alpha)
+            {
+                return _session.Documents.OrderBy(d => d.Id?.name, StringComparer.CurrentCultureIgnoreCase);
+            }
+            return _session.Documents;
+        }
+
+        /// <summary>
+        /// A document may be removed by the user who added it, or by a user with full control.
+        /// </summary>
+        bool CanDeleteDocument(object pDocument)
+        {
+            var document = pDocument as StudioSessionDocument;
+            if (document == null || !InSession)
+            {
+                return false;
+            }
+            if (HasPermission(SessionPermissionType.FullControl))
+            {
+                return true;
+            }
+            return document.Info?.data != null && document.Info.data.UploaderID == _session.UserID;
+        }
+
+        Task DeleteDocument(object pDocument)
+        {
+            if (CanDeleteDocument(pDocument))
+            {
+                var document = (StudioSessionDocument)pDocument;
+                _session.Documents.Remove(document);
+                _sessionDocumentList.Remove(document);
+            }
+            return Task.CompletedTask;
+        }
+
+        Task Chat(object pUnused)
+        {
+            if (!InSession || string.IsNullOrWhiteSpace(ChatMessage))
+            {
+                return Task.CompletedTask;
+            }
+            _pendingList.Add(new DisplayablePendingItem(DisplayablePendingItem.ItemType.Chat, null, string.Empty, ChatMessage.Trim()));
+            ChatMessage = string.Empty;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The user cannot follow himself, nobody while out of a session, nor an attendee who is
+        /// offline.
+        /// </summary>
+        bool CanFollow(object pAttendee)
+        {
+            var attendee = pAttendee as StudioSessionAttendee;
+            var me = Me;
+            return attendee != null && me != null && attendee != me && attendee.UserID != me.UserID && attendee.Online;
+        }
+
+        void FollowAttendee(StudioSessionAttendee pAttendee)
+        {
+            if (!CanFollow(pAttendee))
+            {
+                return;
+            }
+            Me.FollowTarget = pAttendee;
+            FollowingStarted?.Invoke();
+        }
+
+        /// <summary>
+        /// Ends following: the user's row shows his own position again.
+        /// </summary>
+        public void StopFollowing()
+        {
+            var me = Me;
+            if (me != null)
+            {
+                me.FollowTarget = null;
+            }
+        }
+
+        Task LeaveSession(object pUnused)
+        {
+            StopFollowing();
+            Session = null;
+            return Task.CompletedTask;
+        }
+
+        void FinishSession()
+        {
+            if (_dialogService != null && InSession)
+            {
+                _dialogService.PresentFinishSessionDialog(new FinalizeSessionViewModel(_session, _sessionAttendeesList));
+            }
+        }
+
+        void SessionReport()
+        {
+            if (_dialogService != null && InSession)
+            {
+                _dialogService.PresentSessionReportDialog(new SessionReportViewModel(null, SessionTitle, new SessionReportOptions()));
+            }
+        }
+
+        void InviteAttendees()
+        {
+            if (_dialogService != null && InSession)
+            {
+                _dialogService.PresentAttendeeInvitationDialog(new AttendeeInvitationViewModel());
             }
         }
     }

@@ -19,7 +19,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public StudioViewModel(IStudioDescriptor pDescriptor)
         {
             Descriptor = pDescriptor;
-            SessionViewModel = new StudioSessionViewModel();
+            SessionViewModel = new StudioSessionViewModel(pDescriptor?.DialogService);
             SwitchServerCommand = new AsyncCommand(SwitchServer, this);
         }
 

@@ -11,6 +11,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         Notification,
         Markup,
         SendReceipt,
-        LoadMoreChats
+        LoadMoreChats,
+        Attendee,
+        ChatMessage,
+        Cloud9,
+        Document,
+        Session
     }
 }

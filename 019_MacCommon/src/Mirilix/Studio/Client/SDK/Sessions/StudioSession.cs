@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Mirilix.Studio.Client.SDK.Sessions
 {
     /// <summary>
-    /// A session the user is in: its documents and the user's id in it.
+    /// A session the user is in: its documents, its record and the user's id in it.
     /// </summary>
     public class StudioSession
     {
@@ -11,10 +11,16 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         {
             UserID = pUserID;
             Documents = new List<StudioSessionDocument>();
+            History = new SessionHistory();
         }
 
         public int UserID { get; private set; }
 
         public List<StudioSessionDocument> Documents { get; private set; }
+
+        /// <summary>
+        /// The session's record: chats, markup changes and notices, oldest first.
+        /// </summary>
+        public SessionHistory History { get; private set; }
     }
 }

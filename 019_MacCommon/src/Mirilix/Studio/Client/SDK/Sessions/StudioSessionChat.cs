@@ -12,5 +12,17 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         /// or "Status", "Group", "MultipleMarkups"); empty when the markup was deleted.
         /// </summary>
         public string IconType { get; set; }
+
+        /// <summary>
+        /// The entry's number in the session record, shown before it; the first entry is 1.
+        /// </summary>
+        public int Index { get; set; }
+
+        /// <summary>
+        /// Who the entry is from, shown bold before the message.
+        /// </summary>
+        public string Name { get; set; }
+
+        public string Message { get; set; }
     }
 }

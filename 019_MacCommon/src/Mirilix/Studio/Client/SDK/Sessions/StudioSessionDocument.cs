@@ -5,6 +5,16 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     /// </summary>
     public class StudioSessionDocument
     {
+        public StudioSessionDocument()
+        {
+            Info = new StudioSessionDocumentInfo();
+        }
+
+        /// <summary>
+        /// The document's number in the session and its file name.
+        /// </summary>
+        public SessionDocumentId Id { get; set; }
+
         public StudioSessionDocumentInfo Info { get; set; }
     }
 }

@@ -14,7 +14,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
             Pdf,
             Chat,
             Notification,
-            Markup
+            Markup,
+            Document,
+            DocumentOpen
         }
 
         public DisplayablePendingItem(ItemType pType, string pMarkupIconType, string pStatusString, string pMessage)
@@ -38,5 +40,24 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
         public string StatusString { get; private set; }
 
         public string Message { get; private set; }
+
+        /// <summary>
+        /// For a document, the name of the file waiting to be sent or opened; otherwise null.
+        /// </summary>
+        public string DocumentName { get; set; }
+
+        /// <summary>
+        /// The record entry a pending chat becomes: the next entry of the session record, holding
+        /// the message.
+        /// </summary>
+        public StudioSessionChat CreateChat(SessionHistory pHistory)
+        {
+            return new StudioSessionChat
+            {
+                Type = ChatType.ChatMessage,
+                Index = pHistory.Chats.Count + 1,
+                Message = Message
+            };
+        }
     }
 }
