@@ -25,7 +25,7 @@ using MacUIControls;
 using Mac.Common.ToolStrip;
 using Mac.Common.User;
 using ObjCRuntime;
-using PlatformCommon.AApplicationBase;
+using PlatformCommon;
 
 namespace Mac.Common
 {
@@ -52,7 +52,7 @@ namespace Mac.Common
         ToolStripButton _finishButton, _settingsButton, _reportButton;
 
         // Chat Controls
-        ChatPanel _chatPanel;
+        SessionChatView _chatPanel;
 
         // Outline Dynamic Height
         NSLayoutConstraint _preferedAttendeeHeight;
@@ -144,7 +144,7 @@ namespace Mac.Common
             AddSubview(_statusBox);
 
 
-            _chatPanel = new ChatPanel(_viewModel);
+            _chatPanel = new SessionChatView(_viewModel);
             _bottomTabs = new TabbedHeaderView();
             AddSubview(_bottomTabs);
 

@@ -17,6 +17,20 @@ namespace MacUIControls
 		{
 		}
 
+		/// <summary>
+		/// pItems, when given, are the combo box's entries.
+		/// </summary>
+		public BBComboBoxWithLabel(string pLabel, System.Collections.Generic.IEnumerable<string> pItems, IControlFactory pControlFactory) : this(pLabel, pControlFactory)
+		{
+			if (pItems != null)
+			{
+				foreach (var sItem in pItems)
+				{
+					m_oComboBox.Add(new NSString(sItem));
+				}
+			}
+		}
+
 		public BBComboBoxWithLabel(string pLabel, IControlFactory pControlFactory)
 		{
 			m_oLabel = new BBLabel(pLabel);
@@ -43,6 +57,19 @@ namespace MacUIControls
 		public NSComboBox ComboBox
 		{
 			get { return m_oComboBox; }
+		}
+
+		/// <summary>
+		/// The colour of the label's and the box's text.
+		/// </summary>
+		public NSColor TextColor
+		{
+			get { return m_oLabel.TextColor; }
+			set
+			{
+				m_oLabel.TextColor = value;
+				m_oComboBox.TextColor = value;
+			}
 		}
 	}
 }

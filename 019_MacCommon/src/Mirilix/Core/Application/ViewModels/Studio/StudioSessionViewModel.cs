@@ -63,6 +63,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             FollowAttendeeCommand = new RelayCommand(o => FollowAttendee(o as StudioSessionAttendee), CanFollow, _requery);
             PendingItemCommand = new RelayCommand(o => SelectedChat = o as StudioSessionChat, _requery);
             PendingDocOpenCommand = new RelayCommand(o => { }, o => InSession, _requery);
+            ChangeChatFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowChat = !f.ShowChat), o => InSession, _requery);
+            ChangeMarkupFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowMarkup = !f.ShowMarkup), o => InSession, _requery);
+            ChangeDocumentFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowDocument = !f.ShowDocument), o => InSession, _requery);
+            ChangeAttendeeFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowAttendee = !f.ShowAttendee), o => InSession, _requery);
+            ChangeAlertFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowAlert = !f.ShowAlert), o => InSession, _requery);
         }
 
         /// <summary>
@@ -283,6 +288,27 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public ICommand PendingItemCommand { get; private set; }
 
         public ICommand PendingDocOpenCommand { get; private set; }
+
+        /// <summary>
+        /// Each of these shows or hides one kind of entry of the session record.
+        /// </summary>
+        public ICommand ChangeChatFilterCommand { get; private set; }
+
+        public ICommand ChangeMarkupFilterCommand { get; private set; }
+
+        public ICommand ChangeDocumentFilterCommand { get; private set; }
+
+        public ICommand ChangeAttendeeFilterCommand { get; private set; }
+
+        public ICommand ChangeAlertFilterCommand { get; private set; }
+
+        void ChangeFilter(Action<HistoryFilters> pToggle)
+        {
+            if (InSession)
+            {
+                pToggle(_session.History.Filters);
+            }
+        }
 
         bool InSession
         {

@@ -11,7 +11,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public SessionHistory()
         {
             Chats = new ObservableCollection<StudioSessionChat>();
+            Filters = new HistoryFilters();
         }
+
+        /// <summary>
+        /// The kinds of entries the user has chosen to see.
+        /// </summary>
+        public HistoryFilters Filters { get; private set; }
 
         public ObservableCollection<StudioSessionChat> Chats { get; private set; }
     }

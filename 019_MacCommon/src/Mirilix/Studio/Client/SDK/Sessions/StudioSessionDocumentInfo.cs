@@ -9,7 +9,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     public class StudioSessionDocumentInfo : INotifyPropertyChanged
     {
         string _transferName;
-        double _transferProgress;
+        float _transferProgress;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -27,7 +27,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         /// <summary>
         /// How far the transfer is, from 0 to 1.
         /// </summary>
-        public double TransferProgress
+        public float TransferProgress
         {
             get { return _transferProgress; }
             set { _transferProgress = value; OnPropertyChanged(nameof(TransferProgress)); }
