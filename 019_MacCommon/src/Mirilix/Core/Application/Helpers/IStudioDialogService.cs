@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
 
@@ -24,5 +26,10 @@ namespace Mirilix.Core.Application.Helpers
         bool PresentSessionReportDialog(SessionReportViewModel pViewModel);
 
         void PresentAttendeeInvitationDialog(AttendeeInvitationViewModel pViewModel);
+
+        /// <summary>
+        /// Lets the user pick files; the completion is given them only when the user confirms.
+        /// </summary>
+        void PresentSystemFileBrowser(Func<IEnumerable<FileModel>, Task> pCompletionCommand, string pExtention = null, bool pDMSBrowser = false, bool pIsFromSession = false);
     }
 }

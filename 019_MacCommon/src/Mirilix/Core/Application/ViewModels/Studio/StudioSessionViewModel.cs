@@ -53,7 +53,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             LaunchSettingsCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.FullControl), _requery);
             AttendeeAccessCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.FullControl), _requery);
             InviteAttendeesCommand = new RelayCommand(o => InviteAttendees(), o => HasPermission(SessionPermissionType.AddToSession), _requery);
-            UploadSessionDocumentsCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.AddDocuments), _requery);
+            UploadSessionDocumentsCommand = new RelayCommand(o => UploadSessionDocuments(), o => HasPermission(SessionPermissionType.AddDocuments), _requery);
             DeleteDocumentCommand = new AsyncCommand(DeleteDocument, CanDeleteDocument, _requery);
             CheckinFromSessionCommand = new AsyncCommand(o => Task.CompletedTask, o => o is StudioSessionDocument && HasPermission(SessionPermissionType.FullControl), _requery);
             OpenSessionDocumentCommand = new RelayCommand(o => { }, o => InSession, _requery);
@@ -438,6 +438,31 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 _dialogService.PresentSessionReportDialog(new SessionReportViewModel(null, SessionTitle, new SessionReportOptions()));
             }
+        }
+
+        void UploadSessionDocuments()
+        {
+            if (_dialogService != null && InSession)
+            {
+                _dialogService.PresentSystemFileBrowser(QueueUploads, null, false, true);
+            }
+        }
+
+        /// <summary>
+        /// Each chosen file waits in the pending list, under its file name, until the session takes
+        /// it.
+        /// </summary>
+        Task QueueUploads(IEnumerable<FileModel> pFiles)
+        {
+            foreach (var file in pFiles)
+            {
+                var name = System.IO.Path.GetFileName(file.FilePath);
+                _pendingList.Add(new DisplayablePendingItem(DisplayablePendingItem.ItemType.Document, null, Mirilix.Core.Localization.Properties.Resources.StrPendingUpload, name)
+                {
+                    DocumentName = name
+                });
+            }
+            return Task.CompletedTask;
         }
 
         void InviteAttendees()
