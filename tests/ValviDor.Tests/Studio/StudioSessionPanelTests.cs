@@ -27,9 +27,12 @@ namespace ValviDor.Tests.Studio
 			Assert.Equal("a.pdf", vm.SessionDocumentList[0].Id.name);
 			Assert.True(vm.DeleteDocumentCommand.CanExecute(mine));
 			Assert.False(vm.DeleteDocumentCommand.CanExecute(theirs));
+			// Asked without a document, as the rows do for their delete button.
+			Assert.False(vm.DeleteDocumentCommand.CanExecute(null));
 
 			vm.MyPermissions = new List<SessionPermissionType> { SessionPermissionType.FullControl };
 			Assert.True(vm.DeleteDocumentCommand.CanExecute(theirs));
+			Assert.True(vm.DeleteDocumentCommand.CanExecute(null));
 			vm.DeleteDocumentCommand.ExecuteAsync(theirs).Wait();
 			Assert.DoesNotContain(theirs, vm.SessionDocumentList);
 			Assert.DoesNotContain(theirs, session.Documents);

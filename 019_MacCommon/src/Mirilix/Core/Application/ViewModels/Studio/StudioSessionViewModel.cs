@@ -347,9 +347,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// A document may be removed by the user who added it, or by a user with full control.
+        /// Asked without a document (the rows do, to show their delete button), the answer is
+        /// whether the user may add, and so remove, documents at all.
         /// </summary>
         bool CanDeleteDocument(object pDocument)
         {
+            if (pDocument == null)
+            {
+                return HasPermission(SessionPermissionType.AddDocuments);
+            }
             var document = pDocument as StudioSessionDocument;
             if (document == null || !InSession)
             {
