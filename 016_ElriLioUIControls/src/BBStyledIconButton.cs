@@ -29,6 +29,12 @@ namespace ElriLio.UIControls
             Image = pImage;
             Init(DefaultStyleSingleton.DefaultStyles.DefaultToggleableFieldStyle);
         }
+        /// <summary>
+        /// A button with no image yet; the image is bound or set later.
+        /// </summary>
+        public BBStyledIconButton():this((NSImage)null)
+        {
+        }
         public BBStyledIconButton(IntPtr pIntPtr):base(pIntPtr)
         {
             Init (DefaultStyleSingleton.DefaultStyles.DefaultToggleableFieldStyle);

@@ -16,6 +16,23 @@ namespace Mac.Common {
 
         }
 
+        /// <summary>
+        /// A row whose disclosure button shows the given images: the first while the row is
+        /// closed, the second while it is open. Either may be null, which leaves the button's own.
+        /// </summary>
+        public RowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : base() {
+            m_RowImage = pRowImage;
+            m_AlternativeImage = pAlternativeImage;
+        }
+
+        private readonly PlatformCommon.IThemedIcon m_RowImage;
+        private readonly PlatformCommon.IThemedIcon m_AlternativeImage;
+
+        /// <summary>
+        /// How far right of where the outline puts it the disclosure button is moved.
+        /// </summary>
+        public nfloat IconOffset { get; set; }
+
         public override void DrawSelection (CGRect dirtyRect) {
 			// Rows whose highlight style is None draw no selection.
 			if (SelectionHighlightStyle != NSTableViewSelectionHighlightStyle.None) {
@@ -33,7 +50,15 @@ namespace Mac.Common {
 		public override void DidAddSubview(NSView subview) {
 			base.DidAddSubview(subview);
 
-			if (subview is NSButton) {
+			if (subview is NSButton button) {
+				// The disclosure button takes the row's own images and moves by the offset.
+				if (m_RowImage != null && m_RowImage.HasImage)
+					button.Image = m_RowImage.GetImage();
+				if (m_AlternativeImage != null && m_AlternativeImage.HasImage)
+					button.AlternateImage = m_AlternativeImage.GetImage();
+				if (IconOffset != 0)
+					subview.Frame = new CGRect(subview.Frame.X + IconOffset, subview.Frame.Y, subview.Frame.Width, subview.Frame.Height);
+
 				// Keeps a button's bottom edge no lower than y = 20 in the row; for example, at Y
 				// 4 with height 22 the height becomes 16.
 				var validHeight = (nfloat)Math.Min(20 - subview.Frame.Y, subview.Frame.Height);

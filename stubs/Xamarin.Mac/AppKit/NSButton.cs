@@ -39,6 +39,8 @@ namespace AppKit
 		public virtual bool Transparent { get { return ButtonCell.Transparent; } set { ButtonCell.Transparent = value; } }
 		public virtual string KeyEquivalent { get { return ButtonCell.KeyEquivalent; } set { ButtonCell.KeyEquivalent = value; } }
 		public virtual NSEventModifierMask KeyEquivalentModifierMask { get; set; }
+		public virtual NSImage AlternateImage { get; set; }
+		public virtual bool ImageHugsTitle { get; set; }
 
 		public virtual void SetButtonType (NSButtonType aType)
 		{

@@ -101,6 +101,15 @@ namespace AppKit
 
 		public virtual NSCollectionViewItem ItemAtIndex (nint index) => ItemAtIndexPath (NSIndexPath.FromItemSection (index, 0));
 
+		/// <summary>The index path of the item made so far whose view's frame holds the point, or null.</summary>
+		public virtual NSIndexPath GetIndexPath (CGPoint point)
+		{
+			foreach (var pair in m_items)
+				if (pair.Value?.View != null && pair.Value.View.Frame.Contains (point))
+					return pair.Key;
+			return null;
+		}
+
 		public virtual NSCollectionViewItem[] VisibleItems {
 			get {
 				var items = new List<NSCollectionViewItem> ();

@@ -378,6 +378,11 @@ namespace AppKit
 			if (newTypes != null)
 				m_draggedTypes.AddRange (newTypes.Where (t => !m_draggedTypes.Contains (t)));
 		}
+
+		public virtual void RegisterForDraggedTypes (NSString[] newTypes)
+		{
+			RegisterForDraggedTypes (newTypes?.Select (t => t?.ToString ()).ToArray ());
+		}
 		public virtual void UnregisterDraggedTypes () { m_draggedTypes.Clear (); }
 		// Dragging source: no drag session runs here, so starting a drag changes nothing.
 		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }

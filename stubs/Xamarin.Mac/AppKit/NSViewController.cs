@@ -90,6 +90,9 @@ namespace AppKit
 		[Export("viewDidLoad")]
 		public virtual void ViewDidLoad() { }
 
+		[Export("viewDidLayout")]
+		public virtual void ViewDidLayout() { }
+
 		[Export("viewWillAppear")]
 		public virtual void ViewWillAppear() { }
 

@@ -1397,6 +1397,16 @@ namespace Mirilix.MacCommon.Properties{
                 return "distribute-vertically.png";
             }
         }
+        public static string IconChevronRight_Dark {
+            get {
+                return "chevron-right-dark.png";
+            }
+        }
+        public static string IconChevronRight_Light {
+            get {
+                return "chevron-right-light.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.

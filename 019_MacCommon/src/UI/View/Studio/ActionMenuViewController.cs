@@ -63,7 +63,7 @@ namespace Mac.Common.UI.View.Studio
 
         protected virtual NSButton CreateButton(IMenuItemViewModel vm)
         {
-            var button = new BBStyledIconButton(null);
+            var button = new BBStyledIconButton((NSImage)null);
             button.TranslatesAutoresizingMaskIntoConstraints = false;
             button.CornerRadius = 0;
             button.ImageScaling = NSImageScale.None;

@@ -2,6 +2,7 @@ using System;
 using AppKit;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.Studio.Documents;
+using ValviDor.ViewModel.Core.Studio.Interfaces;
 using CoreGraphics;
 using Foundation;
 using Mac.Common.UI.View.Studio.Components;
@@ -267,7 +268,7 @@ namespace Mac.Common.UI.View.Studio
 
         protected virtual NSButton CreateSyncButton()
         {
-            var button = new BBStyledIconButton(null)
+            var button = new BBStyledIconButton((NSImage)null)
             {
                 ImageScaling = NSImageScale.None,
                 ShowsSelection = false

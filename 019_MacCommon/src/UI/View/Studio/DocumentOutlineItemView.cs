@@ -391,7 +391,7 @@ namespace Mac.Common.UI.View.Studio
                 return null;
             }
 
-            var button = new BBStyledIconButton(null)
+            var button = new BBStyledIconButton((NSImage)null)
             {
                 ImageScaling = NSImageScale.None,
                 ShowsSelection = false
@@ -416,7 +416,7 @@ namespace Mac.Common.UI.View.Studio
 
         protected NSButton CreateInviteButton()
         {
-            var button = new BBStyledIconButton(null)
+            var button = new BBStyledIconButton((NSImage)null)
             {
                 ImageScaling = NSImageScale.None,
                 ShowsSelection = false

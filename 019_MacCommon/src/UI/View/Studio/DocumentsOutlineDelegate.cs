@@ -71,9 +71,9 @@ namespace Mac.Common.UI.View.Studio
             // The expansion is restored from the model once the row exists. It is deferred to the
             // main thread so the outline isn't changed while it is adding the row.
             if (model.IsExpanded)
-                BeginInvokeOnMainThread(() => outlineView.ExpandItem(item));
+                BeginInvokeOnMainThread(() => outlineView.ExpandItem((NSObject)item));
             else
-                BeginInvokeOnMainThread(() => outlineView.CollapseItem(item));
+                BeginInvokeOnMainThread(() => outlineView.CollapseItem((NSObject)item));
         }
 
         public override void ItemWillCollapse(NSNotification notification)

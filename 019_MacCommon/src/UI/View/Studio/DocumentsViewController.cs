@@ -5,8 +5,6 @@ using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.Studio;
 using ValviDor.ViewModel.Core.Studio.Documents;
 using ValviDor.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Studio.Model;
-using Mirilix.Studio.Services;
 using Foundation;
 using Mac.Common.UI.View.Studio.Documents;
 using Xamarin.Forms;

@@ -3,7 +3,6 @@ using AppKit;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core;
 using ValviDor.ViewModel.Core.Studio;
-using ValviDor.ViewModel.Core.Studio.Drawings;
 using Foundation;
 using Mac.Common.UI.View.Studio.Drawings;
 using Xamarin.Forms;

@@ -3,7 +3,6 @@ using AppKit;
 using Mirilix.FeatureFlags.Core;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.Studio;
-using Mirilix.Studio.Services;
 using CoreGraphics;
 using Foundation;
 using Xamarin.Forms.Mac;
@@ -197,7 +196,7 @@ namespace Mac.Common.UI.View.Studio
             // Two-way: typing updates SearchText, with the field's Changed event as the update
             // trigger.
             SetBinding(field.Field, nameof(field.Field.StringValue),
-                nameof(ExplorerState.SearchText),
+                nameof(ExplorerViewModel.SearchText),
                 nameof(field.Field.Changed),
                 Xamarin.Forms.BindingMode.TwoWay);
 
@@ -212,7 +211,7 @@ namespace Mac.Common.UI.View.Studio
         protected virtual ActionMenuViewController CreateActionMenuController()
         {
             var ctrl = new ActionMenuViewController();
-            SetBinding(ctrl, nameof(ctrl.DataContext), nameof(ExplorerState.ActionMenu));
+            SetBinding(ctrl, nameof(ctrl.DataContext), nameof(ExplorerViewModel.ActionMenu));
 
             return ctrl;
         }
@@ -220,7 +219,7 @@ namespace Mac.Common.UI.View.Studio
         private ActionMenuViewController CreateLayoutsActionMenuController()
         {
             var ctrl = new ActionMenuViewController();
-            SetBinding(ctrl, nameof(ctrl.DataContext), nameof(ExplorerState.LayoutsActionMenu));
+            SetBinding(ctrl, nameof(ctrl.DataContext), nameof(ExplorerViewModel.LayoutsActionMenu));
 
             return ctrl;
         }

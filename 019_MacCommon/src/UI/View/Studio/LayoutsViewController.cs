@@ -50,7 +50,7 @@ namespace Mac.Common.UI.View.Studio
 
         protected override NSView CreateContainer(object item)
         {
-            var button = new BBStyledIconButton(null);
+            var button = new BBStyledIconButton((NSImage)null);
             button.CornerRadius = 0;
             button.ImageScaling = NSImageScale.None;
             // The checked state is mirrored through State so the active layout stays highlighted.

@@ -121,9 +121,9 @@ namespace Mac.Common.UI.View.Studio
             tableView.AddColumn(new NSTableColumn());
             // The table and its source both take their data from this controller's binding
             // context: items one way, selection both ways.
-            SetBinding(tableView, "DataContext");
-            SetBinding(tableSource, "ItemsSource", "Items", BindingMode.OneWay);
-            SetBinding(tableSource, "SelectedObjects", "SelectedObjects", BindingMode.TwoWay);
+            SetBinding(tableView, "DataContext", null);
+            SetBinding(tableSource, "ItemsSource", "Items", mode: BindingMode.OneWay);
+            SetBinding(tableSource, "SelectedObjects", "SelectedObjects", mode: BindingMode.TwoWay);
             return tableView;
         }
 

@@ -95,7 +95,7 @@ namespace Mac.Common.UI.View.Studio
 
             // Height is 35 times the number of items, so 3 tabs give 105. A null or non-enumerable
             // value gives 0.
-            SetBinding(_settingsButtonConstraint, nameof(NSLayoutConstraint.Constant), "Navigation.Items", mode: BindingMode.OneWay, convert: new GenericValueConverter(arg =>
+            SetBinding(_settingsButtonConstraint, nameof(NSLayoutConstraint.Constant), "Navigation.Items", mode: BindingMode.OneWay, converter: new GenericValueConverter(arg =>
             {
                 var height = TabSize.Height;
                 var count = (arg as IEnumerable<object>)?.Count() ?? 0;

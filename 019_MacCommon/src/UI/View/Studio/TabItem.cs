@@ -48,7 +48,7 @@ namespace Mac.Common.UI.View.Studio
             View.AddConstraint(NSLayoutConstraint.Create(Image, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, View, NSLayoutAttribute.CenterY, 1, 0));
             // Binds against the item's data context, which is the tab view model set by the data
             // source.
-            SetBinding(View, nameof(NSView.ToolTip), nameof(ITabItemViewModel.ToolTip), mode: BindingMode.OneWay, convert: _nullValueConverter);
+            SetBinding(View, nameof(NSView.ToolTip), nameof(ITabItemViewModel.ToolTip), mode: BindingMode.OneWay, converter: _nullValueConverter);
         }
 
         protected NSImageView CreateImage()
@@ -61,7 +61,7 @@ namespace Mac.Common.UI.View.Studio
             // result.
             var converterBindingPath = string.Join(".", "Icon", nameof(ScreenImageLoader.Result));
 
-            SetBinding(imageView, nameof(imageView.Image), converterBindingPath, mode: BindingMode.OneWay, convert: _imageConverter);
+            SetBinding(imageView, nameof(imageView.Image), converterBindingPath, mode: BindingMode.OneWay, converter: _imageConverter);
             return imageView;
         }
 

@@ -5,7 +5,6 @@ using CoreGraphics;
 using Foundation;
 using Mirilix.Core.Localization.Properties;
 using ValviDor.ViewModel.Core.Studio;
-using Mac.Common.UI.StudioCommands;
 using ValviDor.ViewModel.Core.Studio.Interfaces;
 using System.Linq;
 

@@ -1,11 +1,8 @@
 using System;
 using ElriLio.UIControls;
 using Foundation;
-using Mac.Common.UI.StudioCommands;
 using Mac.Common.UI.View.Studio.Components;
-using PlatformCommon.Studio;
 using ValviDor.ViewModel.Core.Studio;
-using Mac.Common.UI.StudioViews;
 using Xamarin.Forms;
 using AppKit;
 

@@ -1,0 +1,16 @@
+namespace ValviDor.ViewModel.Core.Studio.Interfaces
+{
+    /// <summary>
+    /// The title block facts of a drawing sheet.
+    /// </summary>
+    public interface IDrawingInfoViewModel
+    {
+        string Title { get; }
+
+        string Discipline { get; }
+
+        string Revision { get; }
+
+        int? PublishVersion { get; }
+    }
+}

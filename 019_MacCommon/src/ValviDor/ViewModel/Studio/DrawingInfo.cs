@@ -1,0 +1,26 @@
+using ValviDor.ViewModel.Core.Studio.Interfaces;
+
+namespace ValviDor.ViewModel.Studio
+{
+    /// <summary>
+    /// The title block facts of a drawing sheet.
+    /// </summary>
+    public class DrawingInfo : IDrawingInfoViewModel
+    {
+        public DrawingInfo(string pTitle, string pDiscipline, string pRevision, int? pPublishVersion)
+        {
+            Title = pTitle;
+            Discipline = pDiscipline;
+            Revision = pRevision;
+            PublishVersion = pPublishVersion;
+        }
+
+        public string Title { get; }
+
+        public string Discipline { get; }
+
+        public string Revision { get; }
+
+        public int? PublishVersion { get; }
+    }
+}
