@@ -7,13 +7,16 @@ namespace ValviDor.ViewModel.Studio
     /// </summary>
     public class DrawingInfo : IDrawingInfoViewModel
     {
-        public DrawingInfo(string pTitle, string pDiscipline, string pRevision, int? pPublishVersion)
+        public DrawingInfo(string pDrawingNumber, string pTitle, string pDiscipline, string pRevision, int? pPublishVersion)
         {
+            DrawingNumber = pDrawingNumber;
             Title = pTitle;
             Discipline = pDiscipline;
             Revision = pRevision;
             PublishVersion = pPublishVersion;
         }
+
+        public string DrawingNumber { get; }
 
         public string Title { get; }
 

@@ -5,6 +5,8 @@ namespace ValviDor.ViewModel.Core.Studio.Interfaces
     /// </summary>
     public interface IDrawingInfoViewModel
     {
+        string DrawingNumber { get; }
+
         string Title { get; }
 
         string Discipline { get; }
