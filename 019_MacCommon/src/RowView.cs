@@ -17,21 +17,16 @@ namespace Mac.Common {
         }
 
         /// <summary>
-        /// A row whose disclosure button shows the given images: the first while the row is
-        /// closed, the second while it is open. Either may be null, which leaves the button's own.
+        /// A row that shows one of two disclosure images, collapsed or expanded.
         /// </summary>
-        public RowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : base() {
-            m_RowImage = pRowImage;
-            m_AlternativeImage = pAlternativeImage;
+        public RowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : this() {
+            RowImage = pRowImage;
+            AlternativeImage = pAlternativeImage;
         }
 
-        private readonly PlatformCommon.IThemedIcon m_RowImage;
-        private readonly PlatformCommon.IThemedIcon m_AlternativeImage;
+        public PlatformCommon.IThemedIcon RowImage { get; private set; }
 
-        /// <summary>
-        /// How far right of where the outline puts it the disclosure button is moved.
-        /// </summary>
-        public nfloat IconOffset { get; set; }
+        public PlatformCommon.IThemedIcon AlternativeImage { get; private set; }
 
         public override void DrawSelection (CGRect dirtyRect) {
 			// Rows whose highlight style is None draw no selection.
@@ -51,11 +46,11 @@ namespace Mac.Common {
 			base.DidAddSubview(subview);
 
 			if (subview is NSButton button) {
-				// The disclosure button takes the row's own images and moves by the offset.
-				if (m_RowImage != null && m_RowImage.HasImage)
-					button.Image = m_RowImage.GetImage();
-				if (m_AlternativeImage != null && m_AlternativeImage.HasImage)
-					button.AlternateImage = m_AlternativeImage.GetImage();
+				// The disclosure button shows the row's own images, moved right by IconOffset.
+				if (RowImage != null && RowImage.HasImage)
+					button.Image = RowImage.GetImage();
+				if (AlternativeImage != null && AlternativeImage.HasImage)
+					button.AlternateImage = AlternativeImage.GetImage();
 				if (IconOffset != 0)
 					subview.Frame = new CGRect(subview.Frame.X + IconOffset, subview.Frame.Y, subview.Frame.Width, subview.Frame.Height);
 
@@ -81,5 +76,10 @@ namespace Mac.Common {
 
 			return base.MenuForEvent(theEvent);
 		}
+
+		/// <summary>
+		/// How far right of where the outline puts it the disclosure button is moved.
+		/// </summary>
+		public nfloat IconOffset { get; set; }
     }
 }
