@@ -49,7 +49,7 @@ namespace Xamarin.Forms.Mac
             }
         }
 
-        protected IEnumerable<T> SourceChildren
+        public IEnumerable<T> SourceChildren
         {
             get
             {
