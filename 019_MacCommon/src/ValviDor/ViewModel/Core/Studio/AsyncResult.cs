@@ -5,8 +5,9 @@ namespace ValviDor.ViewModel.Core.Studio
 {
     /// <summary>
     /// A value that is being loaded. Result is the default until the task has run to completion,
-    /// then the task's result, and bound views are told when it arrives. A failed or cancelled
-    /// load leaves Result at the default and keeps the exception.
+    /// then the task's result, and bound views are told when it arrives, on the thread that
+    /// created this (the main thread for the views). A failed or cancelled load leaves Result at
+    /// the default and keeps the exception.
     /// </summary>
     public class AsyncResult<T> : INotifyPropertyChanged
     {
@@ -26,7 +27,7 @@ namespace ValviDor.ViewModel.Core.Studio
                     Take(t);
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Result)));
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsCompleted)));
-                }, TaskScheduler.Default);
+                }, System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default);
             }
         }
 
