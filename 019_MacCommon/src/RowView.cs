@@ -17,9 +17,9 @@ namespace Mac.Common {
         }
 
         /// <summary>
-        /// A row that shows one of two disclosure images, collapsed or expanded.
+        /// A row that shows one of two icons (say, collapsed and expanded); null icons show none.
         /// </summary>
-        public RowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : this() {
+        public RowView(PlatformCommon.IThemedIcon pRowImage, PlatformCommon.IThemedIcon pAlternativeImage) : base() {
             RowImage = pRowImage;
             AlternativeImage = pAlternativeImage;
         }

@@ -1407,6 +1407,16 @@ namespace Mirilix.MacCommon.Properties{
                 return "chevron-right-light.png";
             }
         }
+        public static string IconPDFAWarning_Dark {
+            get {
+                return "pdf-a-warning-dark.png";
+            }
+        }
+        public static string IconPDFAWarning_Light {
+            get {
+                return "pdf-a-warning-light.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.
