@@ -45,7 +45,15 @@ namespace Mac.Common {
 		public override void DidAddSubview(NSView subview) {
 			base.DidAddSubview(subview);
 
-			if (subview is NSButton) {
+			if (subview is NSButton button) {
+				// The disclosure button shows the row's own images, moved right by IconOffset.
+				if (RowImage != null && RowImage.HasImage)
+					button.Image = RowImage.GetImage();
+				if (AlternativeImage != null && AlternativeImage.HasImage)
+					button.AlternateImage = AlternativeImage.GetImage();
+				if (IconOffset != 0)
+					subview.Frame = new CGRect(subview.Frame.X + IconOffset, subview.Frame.Y, subview.Frame.Width, subview.Frame.Height);
+
 				// Keeps a button's bottom edge no lower than y = 20 in the row; for example, at Y
 				// 4 with height 22 the height becomes 16.
 				var validHeight = (nfloat)Math.Min(20 - subview.Frame.Y, subview.Frame.Height);
@@ -68,5 +76,10 @@ namespace Mac.Common {
 
 			return base.MenuForEvent(theEvent);
 		}
+
+		/// <summary>
+		/// How far right of where the outline puts it the disclosure button is moved.
+		/// </summary>
+		public nfloat IconOffset { get; set; }
     }
 }
