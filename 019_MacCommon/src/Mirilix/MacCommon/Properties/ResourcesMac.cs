@@ -1567,16 +1567,6 @@ namespace Mirilix.MacCommon.Properties{
                 return "status-light.png";
             }
         }
-        public static string IconChevronRight_Dark {
-            get {
-                return "chevron-right-dark.png";
-            }
-        }
-        public static string IconChevronRight_Light {
-            get {
-                return "chevron-right-light.png";
-            }
-        }
         public static string UpdateServerCopyIconDark {
             get {
                 return "dms-update-server-copy-dark.png";
