@@ -42,7 +42,7 @@ namespace ValviDor.ViewModel.Core
 			LoadPresetCommand = new RelayCommand(pArgs => LoadPreset());
 			ExportMenuItems = new List<CommandMenuItem>
 			{
-				new CommandMenuItem(Resources.StrExportEllipsis, null, new[] { new CommandMenuItem(Resources.StrExportEllipsis, new RelayCommand(pArgs => Export())) })
+				new CommandMenuItem(Mirilix.Apple.Resources.Resources.StrExport, null, new[] { new CommandMenuItem(Resources.StrExportEllipsis, new RelayCommand(pArgs => Export())) })
 			};
 		}
 
