@@ -158,7 +158,7 @@ namespace PlatformCommon
 			return sb.ToString();
 		}
 
-		public static async Task SwitchToCorrectStudioServer(NSUrl pUrl, StudioViewModel pViewModel)
+		public static async Task<bool> SwitchToCorrectStudioServer(NSUrl pUrl, StudioViewModel pViewModel)
 		{
 			var scheme = pUrl.Scheme.ToLower();
 
@@ -181,6 +181,8 @@ namespace PlatformCommon
 					}
 				}
 			}
+			// true when the link's server is (now) the active one, or the link needs no Studio server
+			return !serverNeedsToChange || pViewModel.ActiveServer == aServer;
 		}
 
 		public static NSUrl EscapeSpecialCharacters(string fileName)

@@ -98,7 +98,7 @@ namespace AppKit
 		public virtual bool TitlebarAppearsTransparent { get; set; }
 		public virtual NSAppearance Appearance { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
-		public virtual bool Opaque { get; set; } = true;
+		public virtual bool IsOpaque { get; set; } = true;
 		public virtual nfloat AlphaValue { get; set; } = 1;
 		public virtual CGSize MinSize { get; set; }
 		public virtual CGSize MaxSize { get; set; }
@@ -109,8 +109,8 @@ namespace AppKit
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
 		public virtual NSButtonCell DefaultButtonCell { get; set; }
-		public virtual bool IsVisible { get; private set; }
-		public virtual bool IsMiniaturized { get; private set; }
+		public virtual bool IsVisible { get; set; }
+		public virtual bool IsMiniaturized { get; set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
 		public virtual bool IsKeyWindow => s_keyWindow == this;
 		public virtual NSWindow AttachedSheet { get; internal set; }
