@@ -104,7 +104,9 @@ namespace AppKit
 		public virtual CGSize MaxSize { get; set; }
 		public virtual string FrameAutosaveName { get; set; }
 		public virtual NSToolbar Toolbar { get; set; }
-		public virtual NSScreen Screen { get; set; }
+		/// <summary>The screen set on the window, else the one screen there is.</summary>
+		public virtual NSScreen Screen { get { return m_screen ?? NSScreen.MainScreen; } set { m_screen = value; } }
+		NSScreen m_screen;
 		public virtual NSWindow ParentWindow { get; set; }
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }

@@ -54,15 +54,16 @@ namespace Foundation
 			return null;
 		}
 
-		/// <summary>The resource in the named localization's folder (&lt;localization&gt;.lproj) under the subpath, or null.</summary>
+		/// <summary>The resource under the subpath of the named localization's folder (&lt;localization&gt;.lproj at the
+		/// resources' top, where the callers look for a language), or null.</summary>
 		public string PathForResource(string name, string ofType, string subpath, string localization)
 			=> string.IsNullOrEmpty(localization) ? PathForResource(name, ofType, subpath)
-				: PathForResource(name, ofType, Path.Combine(subpath ?? string.Empty, localization + ".lproj"));
+				: PathForResource(name, ofType, Path.Combine(localization + ".lproj", subpath ?? string.Empty));
 
-		/// <summary>The files with that extension in the subpath (and the localization's folder when one is named).</summary>
+		/// <summary>The files with that extension in the subpath (of the localization's folder when one is named).</summary>
 		public string[] PathsForResources(string fileExtension, string subpath, string localization)
 		{
-			string dir = Path.Combine(ResourcePath, subpath ?? string.Empty, string.IsNullOrEmpty(localization) ? string.Empty : localization + ".lproj");
+			string dir = Path.Combine(ResourcePath, string.IsNullOrEmpty(localization) ? string.Empty : localization + ".lproj", subpath ?? string.Empty);
 			return Directory.Exists(dir)
 				? Directory.GetFiles(dir, "*." + fileExtension.TrimStart('.')).OrderBy(f => f, StringComparer.Ordinal).ToArray()
 				: new string[0];

@@ -21,8 +21,9 @@ namespace Foundation
 		{
 			get
 			{
+				// The invariant culture (a C locale) names no language: English then, as a system without a choice has.
 				var ui = CultureInfo.CurrentUICulture;
-				return new[] { ui.Name, ui.TwoLetterISOLanguageName }.Where(n => !string.IsNullOrEmpty(n)).Distinct().DefaultIfEmpty("en").ToArray();
+				return new[] { ui.Name, ui.TwoLetterISOLanguageName }.Where(n => !string.IsNullOrEmpty(n) && !ui.Equals(CultureInfo.InvariantCulture)).Distinct().DefaultIfEmpty("en").ToArray();
 			}
 		}
 

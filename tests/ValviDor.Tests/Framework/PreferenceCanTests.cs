@@ -4,6 +4,7 @@ using Xunit;
 
 namespace ValviDor.Tests.Framework
 {
+    [Collection("UserPreferences")]
     public class PreferenceCanTests
     {
         class Descriptor : IPreferenceDescriptor

@@ -90,7 +90,8 @@ namespace Mirilix.Core.Registration
             if (!_licenses.TryGetValue(pProductCode, out license))
             {
                 IProductInformation info = UtilitiesFactory.Worker != null ? UtilitiesFactory.Worker.GetProductInformation() : null;
-                license = new DataLicense(pProductCode, info != null ? info.ProductNameShort : null, info != null ? info.MajorVersion : null);
+                // The Mac product information gives its long name and no version (its other members throw).
+                license = new DataLicense(pProductCode, info != null ? info.ProductNameLong : null, null);
                 _licenses.Add(pProductCode, license);
             }
             return license;
@@ -255,7 +256,7 @@ namespace Mirilix.Core.Registration
         {
             PDFUtil.Report.MsgSilent("RegistrationModel.MsgBox", pMessage);
             IProductInformation info = UtilitiesFactory.Worker != null ? UtilitiesFactory.Worker.GetProductInformation() : null;
-            IUIMsgBox box = RegistrationFactory.Worker.CreateMsgBox(typeof(Properties.Resources).FullName, String.Empty, info != null ? info.ProductNameShort : String.Empty, Log);
+            IUIMsgBox box = RegistrationFactory.Worker.CreateMsgBox(typeof(Properties.Resources).FullName, String.Empty, info != null ? info.ProductNameLong : String.Empty, Log);
             return box.MsgBox(pOwner as IWindow, pMessage, pButtons, pIcon, pHelpId);
         }
 

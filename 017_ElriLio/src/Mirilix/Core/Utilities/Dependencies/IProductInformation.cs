@@ -9,6 +9,8 @@ namespace Mirilix.Core.Utilities.Dependencies
     {
         string ProductNameShort { get; }
 
+        string ProductNameLong { get; }
+
         string MajorVersion { get; }
 
         string LogFolderLocation { get; }
