@@ -85,6 +85,7 @@ namespace AppKit
 			Init();
 			Running = true;
 			Notify(d => d.WillFinishLaunching(Note("NSApplicationWillFinishLaunchingNotification")), "WillFinishLaunching");
+			AddEditMenuSystemItems();
 			Notify(d => d.DidFinishLaunching(Note("NSApplicationDidFinishLaunchingNotification")), "DidFinishLaunching");
 			ActivateIgnoringOtherApps(true);
 			var files = m_arguments.Where(a => !a.StartsWith("-", StringComparison.Ordinal) && System.IO.File.Exists(a)).Select(System.IO.Path.GetFullPath).ToArray();
@@ -98,6 +99,18 @@ namespace AppKit
 		}
 
 		NSNotification Note(string name) => new NSNotification(name, this, null);
+
+		/// <summary>As the system does at launch, the main menu's Edit menu ends with its own items (dictation and the
+		/// character palette) after a separator; the program counts them when it inserts items by position.</summary>
+		void AddEditMenuSystemItems()
+		{
+			var edit = MainMenu?.ItemWithTitle("Edit")?.Submenu;
+			if (edit == null || edit.ItemWithTitle("Start Dictation\u2026") != null)
+				return;
+			edit.AddItem(NSMenuItem.SeparatorItem);
+			edit.AddItem(new NSMenuItem("Start Dictation\u2026", new Selector("startDictation:"), string.Empty));
+			edit.AddItem(new NSMenuItem("Emoji & Symbols", new Selector("orderFrontCharacterPalette:"), string.Empty));
+		}
 
 		/// <summary>An exception thrown by the delegate is reported and the application goes on, as AppKit does.</summary>
 		void Notify(Action<NSApplicationDelegate> call, string what)

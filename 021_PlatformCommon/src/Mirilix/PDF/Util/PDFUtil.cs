@@ -36,11 +36,11 @@ namespace Mirilix.PDF.Util
 
             /// <summary>
             /// The folder that holds the program's log files ("Mirilix Software" in the user's
-            /// application data folder).
+            /// application data folder, made on a first run where it does not exist yet).
             /// </summary>
             public static string LogFolder
             {
-                get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mirilix Software"); }
+                get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "Mirilix Software"); }
             }
 
             /// <summary>
