@@ -34,6 +34,7 @@ namespace AppKit
 			{ "customView", "NSView" }, { "button", "NSButton" }, { "textField", "NSTextField" },
 			{ "windowController", "NSWindowController" }, { "viewController", "NSViewController" },
 			{ "userDefaultsController", "NSUserDefaultsController" }, { "panel", "NSPanel" },
+			{ "tableView", "NSTableView" }, { "tableColumn", "NSTableColumn" },
 		};
 
 		public static string FindNib(NSBundle bundle, string nibName)
@@ -117,17 +118,17 @@ namespace AppKit
 			if (id != null && obj != null)
 				ids[id] = obj;
 
-			// Children: items of a menu, subviews of a view, keyed children go to the property the key names.
+			// Children: items of a menu, subviews of a view, columns of a table, keyed children go to the property the key names.
 			foreach (var child in element.Elements())
 			{
 				string childName = child.Name.LocalName;
-				if (childName == "items" || childName == "subviews")
+				if (childName == "items" || childName == "subviews" || childName == "tableColumns")
 				{
 					foreach (var item in child.Elements())
 					{
 						var sub = Create(item, owner, ids, created);
 						if (sub != null && obj != null)
-							Call(obj, childName == "items" ? "AddItem" : "AddSubview", sub);
+							Call(obj, childName == "items" ? "AddItem" : childName == "tableColumns" ? "AddColumn" : "AddSubview", sub);
 					}
 				}
 				else if (child.Attribute("key") != null && s_elementClasses.ContainsKey(childName) || child.Attribute("customClass") != null)
