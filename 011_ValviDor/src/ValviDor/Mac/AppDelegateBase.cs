@@ -310,7 +310,7 @@ namespace ValviDor.Mac
       {
         try
         {
-          AApplicationMac.Core.FeatureManager["ShowStudioDockTab"].Execute(null, EventArgs.Empty);
+          AApplicationMac.Core.FeatureManager["ShowStudioTab"].Execute(null, EventArgs.Empty);
           StudioViewModel studioViewModel = AApplicationMac.Core.StudioViewModel;
           // Stops when the link's server could not be made the active Studio server, so the path
           // is never handled against the wrong server.
