@@ -10,7 +10,11 @@ using Xunit;
 
 namespace ValviDor.Tests.Framework
 {
-    // PreferenceCan finds the user's file once per process: the tests that touch it run one at a time.
+    // PreferenceCan finds the user's file once per process, and the start sets the program's factories: the tests
+    // that touch them run alone.
+    [CollectionDefinition("UserPreferences", DisableParallelization = true)]
+    public class UserPreferencesCollection { }
+
     [Collection("UserPreferences")]
     public class PreferenceManagerTests
     {
