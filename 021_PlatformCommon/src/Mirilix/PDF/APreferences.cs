@@ -21,6 +21,9 @@ namespace Mirilix.PDF
 		/// <summary>What dropping a photo on a page does: attach it to a markup, or link to it.</summary>
 		public enum PhotoDragDropBehaviorEnu { AttachPhoto, CreateLink }
 
+		/// <summary>The capture summary's title, from the source file's name ({0}).</summary>
+		public const string DEFAULT_CAPTURE_SUMMARY_TITLE = "{0}";
+
 		/// <summary>The preferences the engine and the program read and set.</summary>
 		public static PreferenceKeg Keg { get; } = new PreferenceKeg ();
 
@@ -199,6 +202,7 @@ namespace Mirilix.PDF
 		public bool SnapToGrid { get => Get<bool> (nameof (SnapToGrid)); set => Set (nameof (SnapToGrid), value); }
 		public bool SnapToMarkup { get => Get<bool> (nameof (SnapToMarkup)); set => Set (nameof (SnapToMarkup), value); }
 		public bool SnapshotIncludeMarkups { get => Get<bool> (nameof (SnapshotIncludeMarkups)); set => Set (nameof (SnapshotIncludeMarkups), value); }
+		public float ExportImageResolution { get => Get<float> (nameof (ExportImageResolution)); set => Set (nameof (ExportImageResolution), value); }
 		public float SnapshotResolution { get => Get<float> (nameof (SnapshotResolution)); set => Set (nameof (SnapshotResolution), value); }
 		public bool SnapshotTakeVector { get => Get<bool> (nameof (SnapshotTakeVector)); set => Set (nameof (SnapshotTakeVector), value); }
 		public string StudioURL { get => Get<string> (nameof (StudioURL)); set => Set (nameof (StudioURL), value); }
