@@ -13,11 +13,11 @@ namespace Xamarin.Forms.Mac {
 		/// <summary>
 		/// Event Handler for Converting a value.
 		/// </summary>
-		/// <param name="convert">Convert Event.</param>
-		/// <param name="back">Convert Back Event.</param>
-		public GenericValueConverter(Func<object, object> convert, Func<object, object> back = null) {
-			_convert = convert;
-			_back = back;
+		/// <param name="pValueToDisplay">Convert Event.</param>
+		/// <param name="pValueToModel">Convert Back Event.</param>
+		public GenericValueConverter(Func<object, object> pValueToDisplay, Func<object, object> pValueToModel = null) {
+			_convert = pValueToDisplay;
+			_back = pValueToModel;
 		}
 
 		/// <summary>

@@ -109,7 +109,7 @@ namespace ElriLio.UIControls
 			LayerContentsRedrawPolicy = NSViewLayerContentsRedrawPolicy.DuringViewResize;
 		}
 
-		private void HandleColorChanged(object sender, EventArgs e)
+		protected virtual void HandleColorChanged(object sender, EventArgs e)
 		{
 			Style.ApplyState(UIStateEnum.Normal, this);
 		}

@@ -41,9 +41,21 @@ namespace ElriLio.UIControls
 			Initialize (DefaultStyleSingleton.DefaultStyles.DefaultFieldStyle);
 		}
 
+		public BBStyledColorPickerButton () : this (DefaultStyleSingleton.DefaultStyles.DefaultFieldStyle)
+		{
+		}
+
 		public BBStyledColorPickerButton (IFieldStyle pStyle)
 		{
 			Initialize (pStyle);
+		}
+
+		/// <summary>
+		/// A picker whose colour grid offers "no colour" only when pClearAllowed is set.
+		/// </summary>
+		public BBStyledColorPickerButton (IFieldStyle pStyle, bool pClearAllowed) : this (pStyle)
+		{
+			ItemsSource = new BBStyledColorPickerColors (pClearAllowed);
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace ElriLio.UIControls
 		/// When pClearAllowed is true the list holds 41 entries and the transparent one is always
 		/// the final index; otherwise it holds exactly 40.
 		/// </summary>
-		public BBStyledColorPickerColors (bool pClearAllowed)
+		public BBStyledColorPickerColors (bool pClearAllowed = true)
 		{
 
 			List<NSColor> list = new List<NSColor> ();

@@ -24,6 +24,14 @@ namespace ElriLio.UIControls
 	    public UIState UIState { get; set; }
 
 		/// <summary>
+		/// The vertical offset of the title; subclasses whose items are taller move it.
+		/// </summary>
+		protected virtual int CELL_TEXT_ADJUSTMENT_Y
+		{
+			get { return CELL_ADJUSTMENT_Y; }
+		}
+
+		/// <summary>
 		/// Falls back to the system highlight when no UIState has been assigned.
 		/// </summary>
 		public override NSColor HighlightColor(CGRect cellFrame, NSView controlView)
@@ -58,7 +66,7 @@ namespace ElriLio.UIControls
 				// 2. It also calculates the size of the the separate nested _NSButtonCell, and
 				// 3. Moving the frame around for the arrow bitmap drawn elsewhere will move the text here
 				// This means the text has to be constantly adjusted to keep it in place.
-				cellFrame = AdjustRectForBezel (cellFrame, CELL_TEXT_ADJUSTMENT_X, CELL_ADJUSTMENT_Y);
+				cellFrame = AdjustRectForBezel (cellFrame, CELL_TEXT_ADJUSTMENT_X, CELL_TEXT_ADJUSTMENT_Y);
 			}
 
 			base.DrawInteriorWithFrame (cellFrame, inView);

@@ -92,7 +92,7 @@ namespace Mac.Common
             string lineStyleCloudSizePath = string.Join(".",pLineStyleComponent.LineStyleOptionsPath, nameof(pLineStyleComponent.CloudSize));
             string lineStyleInvertedPath = string.Join(".",pLineStyleComponent.LineStyleOptionsPath, nameof(pLineStyleComponent.Inverted));
                         
-            _bindings.Add(_sizeLabel.SetOneWayBinding(nameof(_sizeLabel.StringValue), nameof(CoreLocBind.Strings.StrSizeColon), CoreLocBind.Strings));
+            _bindings.Add(_sizeLabel.SetOneWayBinding(nameof(_sizeLabel.StringValue), nameof(CoreLocBind.Strings.StrSizeColon), new CoreLocBind.Strings()));
 
             _bindings.Add(_sizeUpDownField.SetTwoWayBinding(nameof(_sizeUpDownField.StringValue), lineStyleCloudSizePath, sourceObject:pLineStyleComponent.SourceObject,updateSourceEventName: NSControlsAndCellsEventNames.EditingEnded, converter: new NullableDecimalAndFloatConverter(_cloudSizeFieldFormatter)));
             _bindings.Add(_sizeUpDownStepper.SetTwoWayBinding(nameof(_sizeUpDownStepper.FloatValue), lineStyleCloudSizePath, sourceObject:pLineStyleComponent.SourceObject, updateSourceEventName: NSControlsAndCellsEventNames.Activated));

@@ -114,6 +114,8 @@ namespace Mac.Common.Application
 
 		private IDialogShowAgainManager m_oDialogShowAgainManager;
 
+		private HatchSetManager m_oHatchSetManager;
+
 		private NSPopover m_oCommentsPopover;
 
 		public event EventHandler OnFinishedLoading;
@@ -300,6 +302,21 @@ namespace Mac.Common.Application
 			get
 			{
 				return m_oDialogShowAgainManager;
+			}
+		}
+
+		/// <summary>
+		/// The hatch patterns shared by the dropdowns and the importer, loaded when first asked for.
+		/// </summary>
+		public HatchSetManager HatchSetManager
+		{
+			get
+			{
+				if (m_oHatchSetManager == null)
+				{
+					m_oHatchSetManager = new HatchSetManager(new HatchSetImporter(new AlerterMac()));
+				}
+				return m_oHatchSetManager;
 			}
 		}
 

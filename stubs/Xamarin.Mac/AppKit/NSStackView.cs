@@ -27,6 +27,7 @@ namespace AppKit
 		public virtual NSLayoutAttribute Alignment { get; set; } = NSLayoutAttribute.CenterY;
 		public virtual NSStackViewDistribution Distribution { get; set; } = NSStackViewDistribution.GravityAreas;
 		public virtual nfloat Spacing { get; set; } = 8;
+		public virtual bool HasEqualSpacing { get; set; }
 		public virtual NSEdgeInsets EdgeInsets { get; set; }
 		public virtual bool DetachesHiddenViews { get; set; } = true;
 

@@ -46,6 +46,8 @@ namespace AppKit
 		public virtual NSObject WeakDelegate { get { return Delegate; } set { Delegate = value as NSTextFieldDelegate; } }
 		/// <summary>The handler asked first about a key command typed in the field; kept as set.</summary>
 		public virtual NSControlCommand DoCommandBySelector { get; set; }
+		/// <summary>The handler asked when the formatter refuses the typed text; kept as set.</summary>
+		public virtual NSControlTextError DidFailToFormatString { get; set; }
 
 		public virtual void SelectText (NSObject sender)
 		{

@@ -22,7 +22,8 @@ namespace PlatformCommon.Localization
         {
             Toolsets,
             Profiles,
-            Stamps
+            Stamps,
+            HatchPatterns
         }
 
         public static IBundleManager BundleManager

@@ -1577,6 +1577,726 @@ namespace Mirilix.MacCommon.Properties{
                 return "dms-update-server-copy-light.png";
             }
         }
+        public static string CheckoutFileIconDark {
+            get {
+                return "checkout-file-dark.png";
+            }
+        }
+        public static string CheckoutFileIconLight {
+            get {
+                return "checkout-file-light.png";
+            }
+        }
+        public static string DocumentInsertBlankPageDark {
+            get {
+                return "document-insert-blank-page-dark.png";
+            }
+        }
+        public static string DocumentInsertBlankPageLight {
+            get {
+                return "document-insert-blank-page-light.png";
+            }
+        }
+        public static string IconArc_Dark {
+            get {
+                return "arc-dark.png";
+            }
+        }
+        public static string IconArc_Light {
+            get {
+                return "arc-light.png";
+            }
+        }
+        public static string IconArrow_Dark {
+            get {
+                return "arrow-dark.png";
+            }
+        }
+        public static string IconArrow_Light {
+            get {
+                return "arrow-light.png";
+            }
+        }
+        public static string IconAttachment_Dark {
+            get {
+                return "attachment-dark.png";
+            }
+        }
+        public static string IconAttachment_Light {
+            get {
+                return "attachment-light.png";
+            }
+        }
+        public static string IconAutoSizeText_Dark {
+            get {
+                return "auto-size-text-dark.png";
+            }
+        }
+        public static string IconAutoSizeText_Light {
+            get {
+                return "auto-size-text-light.png";
+            }
+        }
+        public static string IconCallout_Dark {
+            get {
+                return "callout-dark.png";
+            }
+        }
+        public static string IconCallout_Light {
+            get {
+                return "callout-light.png";
+            }
+        }
+        public static string IconChevronLeft_Dark {
+            get {
+                return "chevron-left-dark.png";
+            }
+        }
+        public static string IconChevronLeft_Light {
+            get {
+                return "chevron-left-light.png";
+            }
+        }
+        public static string IconCloudPlus_Dark {
+            get {
+                return "cloud-plus-dark.png";
+            }
+        }
+        public static string IconCloudPlus_Light {
+            get {
+                return "cloud-plus-light.png";
+            }
+        }
+        public static string IconCloudStyle_Dark {
+            get {
+                return "cloud-style-dark.png";
+            }
+        }
+        public static string IconCloudStyle_Light {
+            get {
+                return "cloud-style-light.png";
+            }
+        }
+        public static string IconComment_Dark {
+            get {
+                return "comment-dark.png";
+            }
+        }
+        public static string IconComment_Light {
+            get {
+                return "comment-light.png";
+            }
+        }
+        public static string IconCountCheckmark_Dark {
+            get {
+                return "count-checkmark-dark.png";
+            }
+        }
+        public static string IconCountCheckmark_Light {
+            get {
+                return "count-checkmark-light.png";
+            }
+        }
+        public static string IconCountCircle_Dark {
+            get {
+                return "count-circle-dark.png";
+            }
+        }
+        public static string IconCountCircle_Light {
+            get {
+                return "count-circle-light.png";
+            }
+        }
+        public static string IconCountDiamond_Dark {
+            get {
+                return "count-diamond-dark.png";
+            }
+        }
+        public static string IconCountDiamond_Light {
+            get {
+                return "count-diamond-light.png";
+            }
+        }
+        public static string IconCountSquare_Dark {
+            get {
+                return "count-square-dark.png";
+            }
+        }
+        public static string IconCountSquare_Light {
+            get {
+                return "count-square-light.png";
+            }
+        }
+        public static string IconCountTriangle_Dark {
+            get {
+                return "count-triangle-dark.png";
+            }
+        }
+        public static string IconCountTriangle_Light {
+            get {
+                return "count-triangle-light.png";
+            }
+        }
+        public static string IconDimension_Dark {
+            get {
+                return "dimension-dark.png";
+            }
+        }
+        public static string IconDimension_Light {
+            get {
+                return "dimension-light.png";
+            }
+        }
+        public static string IconEditBold_Dark {
+            get {
+                return "edit-bold-dark.png";
+            }
+        }
+        public static string IconEditBold_Light {
+            get {
+                return "edit-bold-light.png";
+            }
+        }
+        public static string IconEditItalic_Dark {
+            get {
+                return "edit-italic-dark.png";
+            }
+        }
+        public static string IconEditItalic_Light {
+            get {
+                return "edit-italic-light.png";
+            }
+        }
+        public static string IconEditStrikeout_Dark {
+            get {
+                return "edit-strikeout-dark.png";
+            }
+        }
+        public static string IconEditStrikeout_Light {
+            get {
+                return "edit-strikeout-light.png";
+            }
+        }
+        public static string IconEditSubscript_Dark {
+            get {
+                return "edit-subscript-dark.png";
+            }
+        }
+        public static string IconEditSubscript_Light {
+            get {
+                return "edit-subscript-light.png";
+            }
+        }
+        public static string IconEditSuperscript_Dark {
+            get {
+                return "edit-superscript-dark.png";
+            }
+        }
+        public static string IconEditSuperscript_Light {
+            get {
+                return "edit-superscript-light.png";
+            }
+        }
+        public static string IconEditTextAlignBottom_Dark {
+            get {
+                return "edit-text-align-bottom-dark.png";
+            }
+        }
+        public static string IconEditTextAlignBottom_Light {
+            get {
+                return "edit-text-align-bottom-light.png";
+            }
+        }
+        public static string IconEditTextAlignCenterHorizontal_Dark {
+            get {
+                return "edit-text-align-center-horizontal-dark.png";
+            }
+        }
+        public static string IconEditTextAlignCenterHorizontal_Light {
+            get {
+                return "edit-text-align-center-horizontal-light.png";
+            }
+        }
+        public static string IconEditTextAlignLeft_Dark {
+            get {
+                return "edit-text-align-left-dark.png";
+            }
+        }
+        public static string IconEditTextAlignLeft_Light {
+            get {
+                return "edit-text-align-left-light.png";
+            }
+        }
+        public static string IconEditTextAlignMiddleVertical_Dark {
+            get {
+                return "edit-text-align-middle-vertical-dark.png";
+            }
+        }
+        public static string IconEditTextAlignMiddleVertical_Light {
+            get {
+                return "edit-text-align-middle-vertical-light.png";
+            }
+        }
+        public static string IconEditTextAlignRight_Dark {
+            get {
+                return "edit-text-align-right-dark.png";
+            }
+        }
+        public static string IconEditTextAlignRight_Light {
+            get {
+                return "edit-text-align-right-light.png";
+            }
+        }
+        public static string IconEditTextAlignTop_Dark {
+            get {
+                return "edit-text-align-top-dark.png";
+            }
+        }
+        public static string IconEditTextAlignTop_Light {
+            get {
+                return "edit-text-align-top-light.png";
+            }
+        }
+        public static string IconEditUnderline_Dark {
+            get {
+                return "edit-underline-dark.png";
+            }
+        }
+        public static string IconEditUnderline_Light {
+            get {
+                return "edit-underline-light.png";
+            }
+        }
+        public static string IconEllipse_Dark {
+            get {
+                return "ellipse-dark.png";
+            }
+        }
+        public static string IconEllipse_Light {
+            get {
+                return "ellipse-light.png";
+            }
+        }
+        public static string IconHelp_Dark {
+            get {
+                return "help-dark.png";
+            }
+        }
+        public static string IconHelp_Light {
+            get {
+                return "help-light.png";
+            }
+        }
+        public static string IconHighlighter_Dark {
+            get {
+                return "highlighter-dark.png";
+            }
+        }
+        public static string IconHighlighter_Light {
+            get {
+                return "highlighter-light.png";
+            }
+        }
+        public static string IconHyperlink_Dark {
+            get {
+                return "hyperlink-dark.png";
+            }
+        }
+        public static string IconHyperlink_Light {
+            get {
+                return "hyperlink-light.png";
+            }
+        }
+        public static string IconImage_Dark {
+            get {
+                return "image-dark.png";
+            }
+        }
+        public static string IconImage_Light {
+            get {
+                return "image-light.png";
+            }
+        }
+        public static string IconKey_Dark {
+            get {
+                return "key-dark.png";
+            }
+        }
+        public static string IconKey_Light {
+            get {
+                return "key-light.png";
+            }
+        }
+        public static string IconLine_Dark {
+            get {
+                return "line-dark.png";
+            }
+        }
+        public static string IconLine_Light {
+            get {
+                return "line-light.png";
+            }
+        }
+        public static string IconMeasureAngle_Dark {
+            get {
+                return "measure-angle-dark.png";
+            }
+        }
+        public static string IconMeasureAngle_Light {
+            get {
+                return "measure-angle-light.png";
+            }
+        }
+        public static string IconMeasureArea_Dark {
+            get {
+                return "measure-area-dark.png";
+            }
+        }
+        public static string IconMeasureArea_Light {
+            get {
+                return "measure-area-light.png";
+            }
+        }
+        public static string IconMeasureCaption_Dark {
+            get {
+                return "measure-caption-dark.png";
+            }
+        }
+        public static string IconMeasureCaption_Light {
+            get {
+                return "measure-caption-light.png";
+            }
+        }
+        public static string IconMeasureCenterRadius_Dark {
+            get {
+                return "measure-center-radius-dark.png";
+            }
+        }
+        public static string IconMeasureCenterRadius_Light {
+            get {
+                return "measure-center-radius-light.png";
+            }
+        }
+        public static string IconMeasureCount_Dark {
+            get {
+                return "measure-count-dark.png";
+            }
+        }
+        public static string IconMeasureCount_Light {
+            get {
+                return "measure-count-light.png";
+            }
+        }
+        public static string IconMeasureDiameter_Dark {
+            get {
+                return "measure-diameter-dark.png";
+            }
+        }
+        public static string IconMeasureDiameter_Light {
+            get {
+                return "measure-diameter-light.png";
+            }
+        }
+        public static string IconMeasureEllipseSketchToScale_Dark {
+            get {
+                return "measure-ellipse-sketch-to-scale-dark.png";
+            }
+        }
+        public static string IconMeasureEllipseSketchToScale_Light {
+            get {
+                return "measure-ellipse-sketch-to-scale-light.png";
+            }
+        }
+        public static string IconMeasureLength_Dark {
+            get {
+                return "measure-length-dark.png";
+            }
+        }
+        public static string IconMeasureLength_Light {
+            get {
+                return "measure-length-light.png";
+            }
+        }
+        public static string IconMeasurePerimeter_Dark {
+            get {
+                return "measure-perimeter-dark.png";
+            }
+        }
+        public static string IconMeasurePerimeter_Light {
+            get {
+                return "measure-perimeter-light.png";
+            }
+        }
+        public static string IconMeasurePolygonSketchToScale_Dark {
+            get {
+                return "measure-polygon-sketch-to-scale-dark.png";
+            }
+        }
+        public static string IconMeasurePolygonSketchToScale_Light {
+            get {
+                return "measure-polygon-sketch-to-scale-light.png";
+            }
+        }
+        public static string IconMeasurePolylength_Dark {
+            get {
+                return "measure-polylength-dark.png";
+            }
+        }
+        public static string IconMeasurePolylength_Light {
+            get {
+                return "measure-polylength-light.png";
+            }
+        }
+        public static string IconMeasureRectangleSketchToScale_Dark {
+            get {
+                return "measure-rectangle-sketch-to-scale-dark.png";
+            }
+        }
+        public static string IconMeasureRectangleSketchToScale_Light {
+            get {
+                return "measure-rectangle-sketch-to-scale-light.png";
+            }
+        }
+        public static string IconMeasureShowSegments_Dark {
+            get {
+                return "measure-show-segments-dark.png";
+            }
+        }
+        public static string IconMeasureShowSegments_Light {
+            get {
+                return "measure-show-segments-light.png";
+            }
+        }
+        public static string IconMeasureVolume_Dark {
+            get {
+                return "measure-volume-dark.png";
+            }
+        }
+        public static string IconMeasureVolume_Light {
+            get {
+                return "measure-volume-light.png";
+            }
+        }
+        public static string IconMultiSelect_Dark {
+            get {
+                return "multi-select-dark.png";
+            }
+        }
+        public static string IconMultiSelect_Light {
+            get {
+                return "multi-select-light.png";
+            }
+        }
+        public static string IconNewParagraph_Dark {
+            get {
+                return "new-paragraph-dark.png";
+            }
+        }
+        public static string IconNewParagraph_Light {
+            get {
+                return "new-paragraph-light.png";
+            }
+        }
+        public static string IconNoteCross_Dark {
+            get {
+                return "note-cross-dark.png";
+            }
+        }
+        public static string IconNoteCross_Light {
+            get {
+                return "note-cross-light.png";
+            }
+        }
+        public static string IconNoteInsert_Dark {
+            get {
+                return "note-insert-dark.png";
+            }
+        }
+        public static string IconNoteInsert_Light {
+            get {
+                return "note-insert-light.png";
+            }
+        }
+        public static string IconNote_Dark {
+            get {
+                return "note-dark.png";
+            }
+        }
+        public static string IconNote_Light {
+            get {
+                return "note-light.png";
+            }
+        }
+        public static string IconParagraph_Dark {
+            get {
+                return "paragraph-dark.png";
+            }
+        }
+        public static string IconParagraph_Light {
+            get {
+                return "paragraph-light.png";
+            }
+        }
+        public static string IconPen_Dark {
+            get {
+                return "pen-dark.png";
+            }
+        }
+        public static string IconPen_Light {
+            get {
+                return "pen-light.png";
+            }
+        }
+        public static string IconPolygon_Dark {
+            get {
+                return "polygon-dark.png";
+            }
+        }
+        public static string IconPolygon_Light {
+            get {
+                return "polygon-light.png";
+            }
+        }
+        public static string IconPolylineSketchToScale_Dark {
+            get {
+                return "polyline-sketch-to-scale-dark.png";
+            }
+        }
+        public static string IconPolylineSketchToScale_Light {
+            get {
+                return "polyline-sketch-to-scale-light.png";
+            }
+        }
+        public static string IconPolyline_Dark {
+            get {
+                return "polyline-dark.png";
+            }
+        }
+        public static string IconPolyline_Light {
+            get {
+                return "polyline-light.png";
+            }
+        }
+        public static string IconRectangle_Dark {
+            get {
+                return "rectangle-dark.png";
+            }
+        }
+        public static string IconRectangle_Light {
+            get {
+                return "rectangle-light.png";
+            }
+        }
+        public static string IconRightArrow_Dark {
+            get {
+                return "right-arrow-dark.png";
+            }
+        }
+        public static string IconRightArrow_Light {
+            get {
+                return "right-arrow-light.png";
+            }
+        }
+        public static string IconRightPointer_Dark {
+            get {
+                return "right-pointer-dark.png";
+            }
+        }
+        public static string IconRightPointer_Light {
+            get {
+                return "right-pointer-light.png";
+            }
+        }
+        public static string IconSnapshot_Dark {
+            get {
+                return "snapshot-dark.png";
+            }
+        }
+        public static string IconSnapshot_Light {
+            get {
+                return "snapshot-light.png";
+            }
+        }
+        public static string IconStar_Dark {
+            get {
+                return "star-dark.png";
+            }
+        }
+        public static string IconStar_Light {
+            get {
+                return "star-light.png";
+            }
+        }
+        public static string IconTextBox_Dark {
+            get {
+                return "text-box-dark.png";
+            }
+        }
+        public static string IconTextBox_Light {
+            get {
+                return "text-box-light.png";
+            }
+        }
+        public static string IconTypewriter_Dark {
+            get {
+                return "typewriter-dark.png";
+            }
+        }
+        public static string IconTypewriter_Light {
+            get {
+                return "typewriter-light.png";
+            }
+        }
+        public static string IconUpArrow_Dark {
+            get {
+                return "up-arrow-dark.png";
+            }
+        }
+        public static string IconUpArrow_Light {
+            get {
+                return "up-arrow-light.png";
+            }
+        }
+        public static string IconUpLeftArrow_Dark {
+            get {
+                return "up-left-arrow-dark.png";
+            }
+        }
+        public static string IconUpLeftArrow_Light {
+            get {
+                return "up-left-arrow-light.png";
+            }
+        }
+        public static string MarkupListGroupMarkupsDark {
+            get {
+                return "markup-list-group-markups-dark.png";
+            }
+        }
+        public static string MarkupListGroupMarkupsLight {
+            get {
+                return "markup-list-group-markups-light.png";
+            }
+        }
+        public static string MarkupListHideMarkupsDark {
+            get {
+                return "markup-list-hide-markups-dark.png";
+            }
+        }
+        public static string MarkupListHideMarkupsLight {
+            get {
+                return "markup-list-hide-markups-light.png";
+            }
+        }
+        public static string UserCheckedOutIconDark {
+            get {
+                return "user-checked-out-dark.png";
+            }
+        }
+        public static string UserCheckedOutIconLight {
+            get {
+                return "user-checked-out-light.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.

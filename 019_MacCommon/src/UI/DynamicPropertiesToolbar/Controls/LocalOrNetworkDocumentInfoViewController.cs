@@ -82,11 +82,11 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls
 		private void BindToComponent(LocalOrNetworkPDFDocumentInfoComponent pDocInfoComponent)
 		{
 			// Captions bind to localized strings so they update when the language changes.
-			_bindings.Add(FileTypeLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrFileTypeColon), CoreLocBind.Strings));
-			_bindings.Add(CreatedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrCreatedColon), CoreLocBind.Strings));
-			_bindings.Add(ModifiedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrModifiedColon), CoreLocBind.Strings));
-			_bindings.Add(AuthorLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrAuthorColon), CoreLocBind.Strings));
-			_bindings.Add(SizeLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrSizeColon), CoreLocBind.Strings));
+			_bindings.Add(FileTypeLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrFileTypeColon), new CoreLocBind.Strings()));
+			_bindings.Add(CreatedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrCreatedColon), new CoreLocBind.Strings()));
+			_bindings.Add(ModifiedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrModifiedColon), new CoreLocBind.Strings()));
+			_bindings.Add(AuthorLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrAuthorColon), new CoreLocBind.Strings()));
+			_bindings.Add(SizeLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrSizeColon), new CoreLocBind.Strings()));
 
 			// Fixed text; this panel is shown only for PDF documents.
 			FileTypeValue.StringValue = "PDF";

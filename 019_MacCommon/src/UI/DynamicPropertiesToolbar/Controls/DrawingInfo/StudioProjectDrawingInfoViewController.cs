@@ -99,9 +99,9 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.DrawingInfo
 
 		private void BindToComponent(StudioProjectDrawingInfoDynamicPropertiesToolbarComponent pDocInfoComponent)
 		{
-			_bindings.Add(DateIssuedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrDateIssuedColon), CoreLocBind.Strings));
-			_bindings.Add(DateModifiedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrModifiedColon), CoreLocBind.Strings));
-			_bindings.Add(AuthorLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrAuthorColon), CoreLocBind.Strings));
+			_bindings.Add(DateIssuedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrDateIssuedColon), new CoreLocBind.Strings()));
+			_bindings.Add(DateModifiedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrModifiedColon), new CoreLocBind.Strings()));
+			_bindings.Add(AuthorLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrAuthorColon), new CoreLocBind.Strings()));
 
 			// "d" is the short date alone, for example 3/5/2024 in en-US, while modified uses "g"
 			// to include the time.

@@ -1,6 +1,6 @@
 using ElriLio.UIControls;
 using AppKit;
-using Mirilix.Core.Localization.CoreLocBind;
+using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.PDF.Adapter;
 using Mirilix.PDF.Fonts;
 using ValviDor.ViewModel.Core.Controls.Appearance.Fonts;

@@ -1,4 +1,4 @@
-using Mirilix.Core.Localization.CoreLocBind;
+using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.UIControls;
 using Mirilix.Tabs.Properties.Appearance.HatchPattern;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown;

@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Core.Annotations;
-using Mirilix.Core.Localization.CoreLocBind;
+using static Mirilix.Core.Localization.CoreLocBind;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Views;

@@ -1,7 +1,7 @@
 using AppKit;
 using Mirilix.Core.Application.BqlMath;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Localization.CoreLocBind;
+using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.PDF.Adapter;
 using ElriLio.UIControls;
 using Mirilix.PDF.Annotations;

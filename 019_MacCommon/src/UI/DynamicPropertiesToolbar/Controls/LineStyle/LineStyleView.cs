@@ -4,7 +4,7 @@ using ValviDor.Model.Core.Enums;
 using ValviDor.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Xamarin.Forms;
 using Xamarin.Forms.Mac;
-using Mirilix.Core.Localization.CoreLocBind;
+using static Mirilix.Core.Localization.CoreLocBind;
 using PlatformCommon;
 
 namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.LineStyle {

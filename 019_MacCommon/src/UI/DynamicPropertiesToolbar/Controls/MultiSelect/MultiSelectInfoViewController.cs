@@ -113,7 +113,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.MultiSelect
 		{
 			//This have to be set manually, or it'll throw an error
 			_subjectField.StringValue = string.Empty;
-			_bindings.Add(this._subjectLabel.SetOneWayBinding(nameof(this._subjectLabel.StringValue), nameof(CoreLocBind.Strings.StrSubjectColon), CoreLocBind.Strings));
+			_bindings.Add(this._subjectLabel.SetOneWayBinding(nameof(this._subjectLabel.StringValue), nameof(CoreLocBind.Strings.StrSubjectColon), new CoreLocBind.Strings()));
 			_bindings.Add(this._subjectField.SetTwoWayBinding(nameof(this._subjectField.StringValue), pComponent.SubjectPath, pComponent.SourceObject, "Activated"));
 
 			this._bindings.Add(_labelStackView.SetOneWayBinding(nameof(AppKit.NSStackView.Hidden), pComponent.HasLabelPath, pComponent.SourceObject, new BoolNegationConverter()));
@@ -126,7 +126,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.MultiSelect
 				this._bindings.Add(this._labelField.SetTwoWayBinding(nameof(this._labelField.StringValue), pComponent.LabelPath, pComponent.SourceObject, "Activated"));
 
 
-			_bindings.Add(this._layerLabel.SetOneWayBinding(nameof(this._layerLabel.StringValue), nameof(CoreLocBind.Strings.StrLayerColon), CoreLocBind.Strings));
+			_bindings.Add(this._layerLabel.SetOneWayBinding(nameof(this._layerLabel.StringValue), nameof(CoreLocBind.Strings.StrLayerColon), new CoreLocBind.Strings()));
 			var layerDataSource = pComponent.LayersDataSource;
 			// Items are bound before SelectedObject so the converter can find the selected layer
 			// among the loaded items.

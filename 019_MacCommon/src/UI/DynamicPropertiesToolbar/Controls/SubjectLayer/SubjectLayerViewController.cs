@@ -96,11 +96,11 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
          // Clears any leftover text before the two-way binding pushes the current subject.
          SubjectTextField.StringValue = string.Empty;
 
-         _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", sourceObject: CoreLocBind.Strings));
+         _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", sourceObject: new CoreLocBind.Strings()));
          _bindings.Add(SubjectTextField.SetTwoWayBinding(
             "StringValue", pComponent.SubjectPath, source: pComponent.SourceObject, aTargetNullValue: "Activated"));
 
-         _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", sourceObject: CoreLocBind.Strings));
+         _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", sourceObject: new CoreLocBind.Strings()));
 
          LayersDataSource layersDataSource = pComponent.LayersDataSourceObject;
          _bindings.Add(_layersDropdownButton.SetOneWayBinding("ItemsSource", "Items", sourceObject: layersDataSource));
