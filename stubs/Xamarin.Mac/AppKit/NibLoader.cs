@@ -17,7 +17,7 @@ namespace AppKit
 	/// customClass (else the AppKit class its element names), hands the File's Owner placeholder the owner, sets
 	/// the keyed children (a menu item's submenu, a window's content view), the titles, tags, key equivalents and
 	/// frames written on the elements, then connects outlets (the property of that name) and actions (Target and
-	/// Action), and last calls AwakeFromNib on each object it created.
+	/// Action), and last calls AwakeFromNib on each object it created and on the owner.
 	/// </summary>
 	internal static class NibLoader
 	{
@@ -75,6 +75,8 @@ namespace AppKit
 				Connect(element, ids);
 			foreach (var obj in created)
 				obj.AwakeFromNib();
+			// The owner hears it too, once its outlets are connected.
+			owner?.AwakeFromNib();
 			topLevelObjects = top.ToArray();
 			return true;
 		}

@@ -1,3 +1,5 @@
+using AppKit;
+using Mac.Common.UI.DockTabs.Spaces;
 using Mirilix.PDF;
 using Mirilix.PDF.Spaces;
 using ValviDor.Model.Core;
@@ -36,6 +38,22 @@ namespace ValviDor.Tests.UI
             context.ActiveDocument = documents.CreateNewDocument("other.pdf", false);
             Assert.Null(spaces.SelectedSpaceNode);
             Assert.Empty(spaces.Pages);
+        }
+
+        [Fact]
+        public void TheSpacesViewShowsEachPageWithItsSpacesOpened()
+        {
+            var plan = new Documents(null).CreateNewDocument("plan.pdf", false);
+            plan.Pages.Add(new Page(plan, 100, 200));
+            plan.Pages.Add(new Page(plan, 100, 200));
+            plan.Pages[1].Spaces.Add(new Space { Title = "Kitchen" });
+            var context = new RevuContextModel { ActiveDocument = plan };
+
+            // The view comes from SpacesView.xib; the outline is bound once the nib has loaded.
+            var controller = new SpacesViewController(new SpacesViewModel(context));
+            var outline = (NSOutlineView)controller.View.Subviews[0];
+
+            Assert.Equal(3, (int)outline.RowCount);
         }
     }
 }
