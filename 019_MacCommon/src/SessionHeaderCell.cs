@@ -3,7 +3,6 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Apple.Resources;
 using System.ComponentModel;
 using Mac.Common.ToolStrip;
-using NXTries;
 namespace Mac.Common
 {
 	/// <summary>
