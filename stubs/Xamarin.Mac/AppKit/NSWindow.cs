@@ -98,19 +98,21 @@ namespace AppKit
 		public virtual bool TitlebarAppearsTransparent { get; set; }
 		public virtual NSAppearance Appearance { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }
-		public virtual bool Opaque { get; set; } = true;
+		public virtual bool IsOpaque { get; set; } = true;
 		public virtual nfloat AlphaValue { get; set; } = 1;
 		public virtual CGSize MinSize { get; set; }
 		public virtual CGSize MaxSize { get; set; }
 		public virtual string FrameAutosaveName { get; set; }
 		public virtual NSToolbar Toolbar { get; set; }
-		public virtual NSScreen Screen { get; set; }
+		/// <summary>The screen set on the window, else the one screen there is.</summary>
+		public virtual NSScreen Screen { get { return m_screen ?? NSScreen.MainScreen; } set { m_screen = value; } }
+		NSScreen m_screen;
 		public virtual NSWindow ParentWindow { get; set; }
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
 		public virtual NSButtonCell DefaultButtonCell { get; set; }
-		public virtual bool IsVisible { get; private set; }
-		public virtual bool IsMiniaturized { get; private set; }
+		public virtual bool IsVisible { get; set; }
+		public virtual bool IsMiniaturized { get; set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
 		public virtual bool IsKeyWindow => s_keyWindow == this;
 		public virtual NSWindow AttachedSheet { get; internal set; }
