@@ -27,6 +27,10 @@ namespace Mirilix.Core.Application.Helpers
 
         void PresentAttendeeInvitationDialog(AttendeeInvitationViewModel pViewModel);
 
+        void PresentSessionSettingsDialog(SessionSettingsViewModel pViewModel);
+
+        void PresentAttendeeAccessDialog(AttendeeAccessViewModel pViewModel);
+
         /// <summary>
         /// Lets the user pick files; the completion is given them only when the user confirms.
         /// </summary>

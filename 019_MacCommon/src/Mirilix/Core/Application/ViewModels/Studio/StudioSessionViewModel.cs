@@ -50,8 +50,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             LeaveSessionCommand = new AsyncCommand(LeaveSession, o => InSession, _requery);
             FinishSessionCommand = new RelayCommand(o => FinishSession(), o => HasPermission(SessionPermissionType.FullControl), _requery);
             SessionReportCommand = new RelayCommand(o => SessionReport(), o => InSession, _requery);
-            LaunchSettingsCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.FullControl), _requery);
-            AttendeeAccessCommand = new RelayCommand(o => { }, o => HasPermission(SessionPermissionType.FullControl), _requery);
+            LaunchSettingsCommand = new RelayCommand(o => LaunchSettings(), o => HasPermission(SessionPermissionType.FullControl), _requery);
+            AttendeeAccessCommand = new RelayCommand(o => AttendeeAccess(), o => HasPermission(SessionPermissionType.FullControl), _requery);
             InviteAttendeesCommand = new RelayCommand(o => InviteAttendees(), o => HasPermission(SessionPermissionType.AddToSession), _requery);
             UploadSessionDocumentsCommand = new RelayCommand(o => UploadSessionDocuments(), o => HasPermission(SessionPermissionType.AddDocuments), _requery);
             DeleteDocumentCommand = new AsyncCommand(DeleteDocument, CanDeleteDocument, _requery);
@@ -442,7 +442,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             if (_dialogService != null && InSession)
             {
-                _dialogService.PresentSessionReportDialog(new SessionReportViewModel(null, SessionTitle, new SessionReportOptions()));
+                _dialogService.PresentSessionReportDialog(new SessionReportViewModel(_session.ID, SessionTitle, new SessionReportOptions()));
             }
         }
 
@@ -469,6 +469,36 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 });
             }
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The session as its settings show it; the user is its host with full control.
+        /// </summary>
+        SessionModel CreateSessionModel()
+        {
+            return new SessionModel(_session.ID, SessionTitle, HasPermission(SessionPermissionType.FullControl));
+        }
+
+        /// <summary>
+        /// A session's settings have the general, attendee and permissions pages; folder
+        /// permissions belong to projects.
+        /// </summary>
+        void LaunchSettings()
+        {
+            if (_dialogService != null && InSession)
+            {
+                var model = CreateSessionModel();
+                _dialogService.PresentSessionSettingsDialog(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
+                    new AttendeeAccessViewModel(model), new SessionSettingsUserPermissionsViewModel(), null));
+            }
+        }
+
+        void AttendeeAccess()
+        {
+            if (_dialogService != null && InSession)
+            {
+                _dialogService.PresentAttendeeAccessDialog(new AttendeeAccessViewModel(CreateSessionModel()));
+            }
         }
 
         void InviteAttendees()

@@ -16,6 +16,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
         public int UserID { get; private set; }
 
+        /// <summary>
+        /// The session's id as the server knows it; null until the server has given one.
+        /// </summary>
+        public string ID { get; set; }
+
         public List<StudioSessionDocument> Documents { get; private set; }
 
         /// <summary>
