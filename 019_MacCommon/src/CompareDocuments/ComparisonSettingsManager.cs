@@ -271,9 +271,11 @@ namespace Mac.Common.CompareDocuments
 
         private void SavePresetsToHelper()
         {
+            // Presets is built from the helper on first use, so it is taken before the helper is cleared.
+            var presets = Presets;
             _savedSettingsHelper.Clear();
 
-            foreach (var p in Presets)
+            foreach (var p in presets)
             {
                 _savedSettingsHelper.Add(p.Name, p);
             }
