@@ -27,7 +27,7 @@ namespace Xamarin.Forms.Mac {
 			return SetNestedBinding(view, propertyName, propertyGetter, sourceObject, null, BindingMode.OneWay, converter);
 		}
 
-		public static Binding SetTwoWayBinding(this NSObject view, string propertyName, string path, object sourceObject, string updateSourceEventName, IValueConverter converter = null) {
+		public static Binding SetTwoWayBinding(this NSObject view, string propertyName, string path, object sourceObject, string updateSourceEventName = null, IValueConverter converter = null) {
 			return SetBinding(view, propertyName, path, sourceObject, updateSourceEventName, BindingMode.TwoWay, converter);
 		}
 

@@ -86,8 +86,8 @@ namespace Mac.Common
         {
             _bindings.Add(_showCaptionCheckbox.SetTwoWayBinding(nameof(NSCell.State),
                 path: pComponent.ShowCaptionPath,
-                source: pComponent.SourceObject,
-                sourcePath: nameof(BaseDynamicPropertiesToolbarComponent.Activated),
+                sourceObject: pComponent.SourceObject,
+                updateSourceEventName: nameof(NSControl.Activated),
                 converter: new NullableBoolCellStateConverter()));
 
             _showCaptionCheckbox.Title = CoreLocBind.Strings.StrShowCaption;
@@ -115,12 +115,12 @@ namespace Mac.Common
 
                 _bindings.Add(checkbox.SetOneWayBinding(nameof(NSControl.Enabled),
                     path: "Enabled",
-                    source: captionOption));
+                    sourceObject: captionOption));
 
                 _bindings.Add(checkbox.SetTwoWayBinding(nameof(NSCell.State),
                     path: "Selected",
-                    source: captionOption,
-                    sourcePath: nameof(BaseDynamicPropertiesToolbarComponent.Activated),
+                    sourceObject: captionOption,
+                    updateSourceEventName: nameof(NSControl.Activated),
                     converter: new NullableBoolCellStateConverter()));
 
                 _captionOptionsStackView.AddArrangedSubview(checkbox);

@@ -4,7 +4,6 @@ using AppKit;
 
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
-using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Services;
 using Mirilix.PDF.Util;
 
 

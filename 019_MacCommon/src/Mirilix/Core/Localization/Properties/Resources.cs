@@ -297,6 +297,16 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrTakeVectorSnapshots { get { return "StrTakeVectorSnapshots"; } }
         public static String StrThereWasAProblemUploadingAnActionToTheServer { get { return "StrThereWasAProblemUploadingAnActionToTheServer"; } }
         public static String StrTitleColon { get { return "StrTitleColon"; } }
+        public static String StrStartSize { get { return "StrStartSize"; } }
+        public static String StrLineStart { get { return "StrLineStart"; } }
+        public static String StrLineEnd { get { return "StrLineEnd"; } }
+        public static String StrHatchColon { get { return "StrHatchColon"; } }
+        public static String StrFillColor { get { return "StrFillColor"; } }
+        public static String StrEndSize { get { return "StrEndSize"; } }
+        public static String StrEndColon { get { return "StrEndColon"; } }
+        public static String StrEditHyperlinkAction { get { return "StrEditHyperlinkAction"; } }
+        public static String StrEditEllipses { get { return "StrEditEllipses"; } }
+        public static String StrCloudSizeAndInvert { get { return "StrCloudSizeAndInvert"; } }
         public static String StrToleranceColon { get { return "StrToleranceColon"; } }
         public static String StrTools { get { return "StrTools"; } }
         public static String StrTrue { get { return "StrTrue"; } }

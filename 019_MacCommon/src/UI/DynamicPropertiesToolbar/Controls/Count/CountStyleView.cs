@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using ElriLio.UIControls;
-using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.ControlViewModels;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Types.Core.Enums;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using PlatformCommon;
 using System;
 using AppKit;
-using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.ControlViewModels;
 
 namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Count
 {

@@ -6,7 +6,6 @@ using CoreGraphics;
 
 using Foundation;
 
-using Mac.Common.UI.Constraints;
 
 using ObjCRuntime;
 

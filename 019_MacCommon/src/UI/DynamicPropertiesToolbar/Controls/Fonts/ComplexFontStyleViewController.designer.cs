@@ -10,25 +10,25 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts
 		ElriLio.UIControls.BBStyledTextLabel _alignmentLabel { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _boldButton { get; set; }
+		Mac.Common.InvertibleIconButton _boldButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _bottomAlignmentButton { get; set; }
+		Mac.Common.InvertibleIconButton _bottomAlignmentButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _centerHorizontalAlignmentButton { get; set; }
+		Mac.Common.InvertibleIconButton _centerHorizontalAlignmentButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _centerVerticalAlignmentButton { get; set; }
+		Mac.Common.InvertibleIconButton _centerVerticalAlignmentButton { get; set; }
 
 		[Outlet]
 		ElriLio.UIControls.BBStyledTextLabel _fontStyleLabel { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _italicButton { get; set; }
+		Mac.Common.InvertibleIconButton _italicButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _leftAlignmentButton { get; set; }
+		Mac.Common.InvertibleIconButton _leftAlignmentButton { get; set; }
 
 		[Outlet]
 		AppKit.NSStackView _lineSpaceStackView { get; set; }
@@ -55,22 +55,22 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts
 		ElriLio.UIControls.BBStyledStepper _marginStepper { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _rightAlignmentButton { get; set; }
+		Mac.Common.InvertibleIconButton _rightAlignmentButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _strikethroughButton { get; set; }
+		Mac.Common.InvertibleIconButton _strikethroughButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _subscriptButton { get; set; }
+		Mac.Common.InvertibleIconButton _subscriptButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _superscriptButton { get; set; }
+		Mac.Common.InvertibleIconButton _superscriptButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _topAlignmentButton { get; set; }
+		Mac.Common.InvertibleIconButton _topAlignmentButton { get; set; }
 
 		[Outlet]
-		Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.InvertibleIconButton _underlineButton { get; set; }
+		Mac.Common.InvertibleIconButton _underlineButton { get; set; }
 		
 		void ReleaseDesignerOutlets ()
 		{

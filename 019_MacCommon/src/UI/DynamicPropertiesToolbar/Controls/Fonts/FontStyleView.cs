@@ -3,7 +3,6 @@ using AppKit;
 using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.PDF.Adapter;
 using Mirilix.PDF.Fonts;
-using ValviDor.ViewModel.Core.Controls.Appearance.Fonts;
 using Foundation;
 using Mac.Common.UI.DockTabs.Properties.Panels.Controls;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown;

@@ -1,6 +1,5 @@
 using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.UIControls;
-using Mirilix.Tabs.Properties.Appearance.HatchPattern;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown;
 using Xamarin.Forms;
 using Xamarin.Forms.Mac;

@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.Annotations;
 using static Mirilix.Core.Localization.CoreLocBind;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework.Support.Annotations;

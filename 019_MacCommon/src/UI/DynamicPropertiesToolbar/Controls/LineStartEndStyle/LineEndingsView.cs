@@ -1,5 +1,4 @@
 using AppKit;
-using Mirilix.Core.Application.BqlMath;
 using Mirilix.Core.Graphics;
 using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.PDF.Adapter;

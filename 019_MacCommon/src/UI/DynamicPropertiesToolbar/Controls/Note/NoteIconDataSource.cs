@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Mirilix.Common.Utilities;
-using Mirilix.MacCommon.Constants;
 using Mirilix.MacCommon.Properties;
 using ValviDor.Model.Core.Enums.Annotations;
 using Xamarin.Forms;

@@ -8,7 +8,6 @@ using Mirilix.Core.Localization;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
-using Common.Mac.UI.Fonts;
 using Foundation;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.Converters;
 using PlatformCommon.ToolChest;
@@ -98,7 +97,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
 
          _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", sourceObject: new CoreLocBind.Strings()));
          _bindings.Add(SubjectTextField.SetTwoWayBinding(
-            "StringValue", pComponent.SubjectPath, source: pComponent.SourceObject, aTargetNullValue: "Activated"));
+            "StringValue", pComponent.SubjectPath, sourceObject: pComponent.SourceObject, updateSourceEventName: "Activated"));
 
          _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", sourceObject: new CoreLocBind.Strings()));
 
@@ -106,7 +105,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
          _bindings.Add(_layersDropdownButton.SetOneWayBinding("ItemsSource", "Items", sourceObject: layersDataSource));
          LayerItemConverter converter = new LayerItemConverter(layersDataSource);
          _bindings.Add(_layersDropdownButton.SetTwoWayBinding(
-            "SelectedObject", pComponent.LayerPath, source: pComponent.SourceObject, aTargetNullValue: "Activated", converter: converter));
+            "SelectedObject", pComponent.LayerPath, sourceObject: pComponent.SourceObject, updateSourceEventName: "Activated", converter: converter));
 
 
          // Set directly rather than bound, so later changes to the data source's Items are not

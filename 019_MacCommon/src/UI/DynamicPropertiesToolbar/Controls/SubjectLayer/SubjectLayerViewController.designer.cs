@@ -1,5 +1,4 @@
 using ElriLio.UIControls;
-using Common.Mac.UI.Fonts;
 using Foundation;
 using Xamarin.Forms.Mac;
 

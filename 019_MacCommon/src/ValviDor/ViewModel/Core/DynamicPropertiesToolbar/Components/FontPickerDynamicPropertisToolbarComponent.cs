@@ -1,0 +1,12 @@
+namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
+{
+    /// <summary>
+    /// The font name dropdown.
+    /// </summary>
+    public class FontPickerDynamicPropertisToolbarComponent : BaseDynamicPropertiesToolbarComponent
+    {
+        public string BindingPath { get; set; }
+
+        public object CanEditSource { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
+{
+    /// <summary>
+    /// The flyout with a local or network file's author, dates and size.
+    /// </summary>
+    public class LocalOrNetworkPDFDocumentInfoComponent : BaseDynamicPropertiesToolbarComponent
+    {
+        public string AuthorPath { get; set; }
+
+        public string CreatedPath { get; set; }
+
+        public string LastModifiedPath { get; set; }
+
+        public string SizePath { get; set; }
+    }
+}

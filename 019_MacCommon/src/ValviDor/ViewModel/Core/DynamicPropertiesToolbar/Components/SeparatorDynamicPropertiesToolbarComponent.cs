@@ -1,0 +1,9 @@
+namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
+{
+    /// <summary>
+    /// A line between groups of controls.
+    /// </summary>
+    public class SeparatorDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
+    {
+    }
+}
