@@ -12,11 +12,9 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.PDF.Annotations;
 using Mirilix.Core.Utilities;
 using Mirilix.Foundation.Core.Features;
-using Mirilix.Framework.Application;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Views;
-using Mirilix.Fx.Text.Composing;
 using ElriLio.PDF.Adapter;
 using ElriLio.UIControls;
 using Mirilix.MacCommon.Properties;
@@ -24,17 +22,13 @@ using Mirilix.PDF.Framework.User;
 using Mirilix.PDF.Util;
 using ValviDor.Model.Core;
 using ValviDor.Model.Core.Enums.Annotations;
-using ValviDor.Model.Studio.StudioNotificationServices;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
-using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.MarkupAlignment;
 using Mirilix.Tabs.Properties;
 using Mirilix.Types.Core.Enums;
 using SelleTro;
 using Mac.Common.Application;
 using Mac.Common.Converters;
 using Mac.Common.User;
-using Mac.Common.User.Markup;
-using Mac.Common.User.Markup.UI.ViewModel;
 using Mac.Common.UI.DockTabs.Properties.Panels.Controls;
 using Mac.Common.UI.DynamicPropertiesToolbar.Cache;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls;
@@ -687,7 +681,7 @@ namespace Mac.Common
                     // selection before the binding first updates.
                     hatchColorPicker.Hidden = hatchColorVisibilityConverter.ColorHidden();
                     _bindings.Add(hatchColorPicker.SetOneWayBinding(nameof(hatchColorPicker.Hidden),
-                        $"{nameof(hatchPatternDropdown.SelectedObject)}.{nameof(HatchPatternDropdownItem.Name)}",
+                        $"{nameof(hatchPatternDropdown.SelectedObject)}.{nameof(HatchPatternItem.Name)}",
                         hatchPatternDropdown,
                         converter: hatchColorVisibilityConverter));
                 });
@@ -788,13 +782,13 @@ namespace Mac.Common
             {
                 var lineStartStyleDropdown = lineEndingsView.LineStartStyleDropdown;
                 _bindings.Add(fillColorPickerButton.SetOneWayBinding(nameof(fillColorPickerButton.Hidden),
-                    $"{nameof(lineStartStyleDropdown.SelectedObject)}.{nameof(LineStyleItem.HasFill)}",
+                    $"{nameof(lineStartStyleDropdown.SelectedObject)}.{nameof(Dock.Properties.LineStartEndStyleDropdownListItem.HasFill)}",
                     lineStartStyleDropdown,
                     converter: lineEndingsView.FillColorVisibilityConverter));
             }
 
             _bindings.Add(fillColorPickerButton.SetOneWayBinding(nameof(fillColorPickerButton.Hidden),
-                $"{nameof(lineEndStyleDropdown.SelectedObject)}.{nameof(LineStyleItem.HasFill)}",
+                $"{nameof(lineEndStyleDropdown.SelectedObject)}.{nameof(Dock.Properties.LineStartEndStyleDropdownListItem.HasFill)}",
                 lineEndStyleDropdown,
                 converter: lineEndingsView.FillColorVisibilityConverter));
 

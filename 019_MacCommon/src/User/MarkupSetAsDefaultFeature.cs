@@ -3,6 +3,7 @@ using Mirilix.PDF.Framework.User;
 using Mirilix.Apple.Resources;
 using Mirilix.PDF.Annotations;
 using Mac.Common.Application;
+using Mirilix.Core.Framework;
 
 namespace Mac.Common.User
 {
@@ -13,12 +14,19 @@ namespace Mac.Common.User
     public class MarkupSetAsDefaultFeature : Feature
     {
         /// <summary>
+        /// Set as default command, for the markup flyout's button.
+        /// </summary>
+        public System.Windows.Input.ICommand SetAsDefaultCommand;
+
+        /// <summary>
         /// Constructor for the Markup Set As Default Menu Feature
         /// </summary>
         public MarkupSetAsDefaultFeature()
             : base("Markup.SetAsDefault", string.Empty, Resources.StrSetAsDefault, null, FeatureToolbarType.None)
         {
             Handler = SetAsDefault;
+
+            SetAsDefaultCommand = new RelayCommand(SetAsDefault, pParameter => Enabled);
         }
 
         /// <summary>

@@ -12,6 +12,11 @@ namespace Mac.Common.User
 	{
 		public ProjectFileRevisionHistory() : base("Document.DMSRevisionHistory", ResourcesMac.RevisionHistoryIcon, Mirilix.Apple.Resources.Resources.StrRevisionHistory) { }
 
+		/// <summary>
+		/// The open project's command that shows a file's revision history; null without a project.
+		/// </summary>
+		public System.Windows.Input.ICommand ViewRevisionHistoryCommand => ViewModel?.PresentFileRevisionHistoryDialogCommand;
+
 		protected override void FeatureHandler(object sender, EventArgs e)
 		{
 			if (ViewModel == null || DocumentSource == null) { return; }

@@ -6,7 +6,7 @@ namespace Mirilix.Core.Utilities.Eventing
     /// A relay command whose parameter is of type T: the framework's RelayCommand with the
     /// parameter cast for the delegates. A parameter that is not a T reaches them as T's default.
     /// </summary>
-    public class RelayCommand<T> : Mirilix.Core.Framework.RelayCommand
+    public class RelayCommand<T> : Mirilix.Core.Framework.RelayCommand, IBBCommand
     {
         public RelayCommand(Action<T> pExecute)
             : this(pExecute, null)
