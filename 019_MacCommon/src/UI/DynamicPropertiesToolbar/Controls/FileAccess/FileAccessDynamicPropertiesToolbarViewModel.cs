@@ -6,7 +6,6 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using System;
 
 using Mirilix.Core.Utilities.Threading;
-using ValviDor.ViewModel.Core.FileAccess;
 
 namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.FileAccess
 {
