@@ -2,10 +2,8 @@ using AppKit;
 using Mirilix.Core.Localization.Properties;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.PDF.User.Preferences;
-using Mirilix.Studio.Client.SDK.Account;
 using Foundation;
 using Mac.Common.Application;
-using Mac.Common.UI.Controls;
 using Mac.Common.UI.View;
 using PlatformCommon.Preferences;
 

@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Framework.Settings;
 
 namespace SQLite
 {

@@ -1,7 +1,6 @@
 using AppKit;
 using Mirilix.Core.Application;
 using ElriLio.UIControls;
-using ValviDor.Framework.Mac.Common;
 using SelleTro.Logging;
 using CoreGraphics;
 using Foundation;
