@@ -56,6 +56,15 @@ namespace Mac.Common
             DrawSeparatorLine(_oContext, cellFrame);
             DrawBottomLine(_oContext, cellFrame);
 
+            DrawHeaderContents(_oFilterInfo, cellFrame);
+        }
+
+        /// <summary>
+        /// Draws the column's text, sort arrow and filter drop-down over the background.
+        /// </summary>
+        protected virtual void DrawHeaderContents(MarkupFilterInfo _oFilterInfo, CGRect cellFrame)
+        {
+            CGContext _oContext = NSGraphicsContext.CurrentContext.GraphicsPort;
             if (Column != null)
             {
                 if (_oFilterInfo.FilteringEnabled)
@@ -65,7 +74,7 @@ namespace Mac.Common
                                              cellFrame.Width - (nfloat) FILTER_DROPDOWN_WIDTH, cellFrame.Height);
                     DrawText(_oContext, _oFrame);
                     DrawSortArrow(_oContext, _oFrame);
-                    DrawFilterArrow(_oContext, cellFrame);
+                    DrawFilterImage(_oContext, cellFrame);
                 }
                 else
                 {
@@ -93,7 +102,7 @@ namespace Mac.Common
             pContext.StrokePath();
         }
 
-        private void DrawText(CGContext pContext, CGRect pCellFrame)
+        protected void DrawText(CGContext pContext, CGRect pCellFrame)
         {
             var _oText = new NSString(Title);
             var _oParagraphStyle = new NSMutableParagraphStyle();
@@ -140,7 +149,7 @@ namespace Mac.Common
             pContext.FillRect(pCellFrame);
         }
 
-        private void DrawSortArrow(CGContext pContext, CGRect pCellFrame)
+        protected void DrawSortArrow(CGContext pContext, CGRect pCellFrame)
         {
             // Only the selected (sort) column shows an arrow.
             if (Selected)
@@ -170,7 +179,7 @@ namespace Mac.Common
             }
         }
 
-        private void DrawFilterArrow(CGContext pContext, CGRect pCellFrame)
+        protected void DrawFilterImage(CGContext pContext, CGRect pCellFrame)
         {
             var x = pCellFrame.Width + pCellFrame.X;
             pContext.SetLineWidth(1);

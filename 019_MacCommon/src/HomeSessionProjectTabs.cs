@@ -3,7 +3,6 @@ using System.ComponentModel;
 using AppKit;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Application.ViewModel;
-using Mirilix.Core.Application.ViewModel.Studio;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.MacCommon.Properties;
 using Mirilix.Types.Core.Constraints;

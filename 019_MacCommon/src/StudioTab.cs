@@ -83,7 +83,7 @@ namespace Mac.Common
 			_homeSessionProjectTabs.Hidden = true;
 			View.AddSubview(_homeSessionProjectTabs);
 			
-			ApplyEqualWidthConstraint(View, _homeSessionProjectTabs, View);
+			ConstraintUtilities.ApplyEqualWidthConstraint(View, _homeSessionProjectTabs, View);
 
 			Spinner = new NSProgressIndicator();
 			Spinner.TranslatesAutoresizingMaskIntoConstraints = false;
@@ -138,7 +138,7 @@ namespace Mac.Common
 			_toolStrip = new ToolStripView(32f);
 			View.AddSubview(_toolStrip);
 			_toolStrip.TranslatesAutoresizingMaskIntoConstraints = false;
-			ApplyEqualWidthConstraint(View, _toolStrip, View);
+			ConstraintUtilities.ApplyEqualWidthConstraint(View, _toolStrip, View);
 
 			_loginButton = AddSplitButton(ResourcesMac.DisconnectIcon, string.Empty, LaunchLoginDialog, _toolStrip, null);
 			_loginButton.OnBeforeDropDown += HandleOnBeforeDropDown;
@@ -267,7 +267,7 @@ namespace Mac.Common
 				subview.RemoveFromSuperview();
 
 			_hostView.AddSubview(_loggedInView);
-			ApplyFillConstraint(_hostView, _loggedInView, _hostView);
+			ConstraintUtilities.ApplyFillConstraint(_hostView, _loggedInView, _hostView);
 
 			_loginButton.ImagePath = ViewModel.Online ? ResourcesMac.ConnectIcon : ResourcesMac.DisconnectIcon;
 			// The cast gives the conditional a common delegate type. Clicking the button toggles
@@ -313,7 +313,7 @@ namespace Mac.Common
 				subview.RemoveFromSuperview();
 
 			_hostView.AddSubview(_currentSessionView);
-			ApplyFillConstraint(_hostView, _currentSessionView, _hostView);
+			ConstraintUtilities.ApplyFillConstraint(_hostView, _currentSessionView, _hostView);
 
 			_homeSessionProjectTabs.Hidden = false;
 		}
@@ -324,7 +324,7 @@ namespace Mac.Common
 				subview.RemoveFromSuperview();
 
 			_hostView.AddSubview(_currentProjectView);
-			ApplyFillConstraint(_hostView, _currentProjectView, _hostView);
+			ConstraintUtilities.ApplyFillConstraint(_hostView, _currentProjectView, _hostView);
 			_homeSessionProjectTabs.Hidden = false;
 		}
 
@@ -399,7 +399,7 @@ namespace Mac.Common
 				// Covers the whole panel above other subviews to block mouse input while busy. The
 				// panel gets fill constraints each time it is added.
 				View.AddSubview(_disableMouseView, NSWindowOrderingMode.Above, null);
-				ApplyFillConstraint(View, _disableMouseView, View);
+				ConstraintUtilities.ApplyFillConstraint(View, _disableMouseView, View);
 			}
 			else
 			{

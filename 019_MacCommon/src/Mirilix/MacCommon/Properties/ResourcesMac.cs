@@ -1581,6 +1581,26 @@ namespace Mirilix.MacCommon.Properties{
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.
         /// </summary>
+        public static string MarkupListCollapseDark {
+            get {
+                return "collapse-dark.png";
+            }
+        }
+        public static string MarkupListCollapseLight {
+            get {
+                return "collapse-light.png";
+            }
+        }
+        public static string MarkupListExpandDark {
+            get {
+                return "expand-dark.png";
+            }
+        }
+        public static string MarkupListExpandLight {
+            get {
+                return "expand-light.png";
+            }
+        }
         private static global::Foundation.NSBundle main = global::Foundation.NSBundle.MainBundle;
         /// <summary>
         /// Returns the bundle's localized string for the key. An empty string is passed as the

@@ -9,7 +9,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// The signed-in user's recent sessions and projects, and the order each list is shown in;
     /// the list headers redraw their sort button when an order changes.
     /// </summary>
-    public class StudioRecentsViewModel : BaseViewModel
+    public partial class StudioRecentsViewModel : BaseViewModel
     {
         StudioSortType _sessionSortType;
         StudioSortType _projectSortType;

@@ -14,11 +14,31 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         ICommand _showOfflineAccessViewCommand;
 
         /// <summary>
-        /// The known server profiles and the one in use.
+        /// The known server profiles and the one in use: the application's allowed servers when it
+        /// names some, otherwise the server in use alone.
         /// </summary>
         public ServerList ServerManager
         {
-            get { return _serverManager ?? (_serverManager = new ServerList()); }
+            get
+            {
+                if (_serverManager == null)
+                {
+                    var provider = Descriptor?.ServerProvider;
+                    _serverManager = provider != null && provider.HasWhiteList && provider.WhiteList != null
+                        ? provider.WhiteList
+                        : new ServerList();
+                    if (_serverManager.Active == null)
+                    {
+                        _serverManager.Active = _serverManager.Servers.Find(s => s.ServerURL == ActiveServer);
+                    }
+                    if (_serverManager.Active == null)
+                    {
+                        _serverManager.Active = new ServerConfig { ServerURL = ActiveServer };
+                        _serverManager.Servers.Add(_serverManager.Active);
+                    }
+                }
+                return _serverManager;
+            }
         }
 
         /// <summary>
@@ -32,7 +52,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 return _showManageServersViewCommand ?? (_showManageServersViewCommand = new RelayCommand(o =>
                 {
                     var dialogs = Descriptor?.DialogService as global::Mac.Common.StudioDialogService;
-                    dialogs?.PresentManageServersDialog(new StudioManageServersViewModel(ServerManager));
+                    if (dialogs != null)
+                    {
+                        dialogs.PresentManageServersDialog(new StudioManageServersViewModel(ServerManager));
+                        OnServerListUpdate?.Invoke(ServerManager);
+                    }
                 }, this));
             }
         }

@@ -12,7 +12,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// Root of the Studio state. Its session view model exists from the start, so the application
     /// can attach to it before any session is joined.
     /// </summary>
-    public partial class StudioViewModel : BaseViewModel
+    public partial class StudioViewModel : ApplicationViewModel
     {
         string _activeServer;
 
