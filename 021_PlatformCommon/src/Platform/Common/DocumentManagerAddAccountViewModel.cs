@@ -1,6 +1,5 @@
 using Mirilix.Core.Framework;
 using Mirilix.Framework.Doc.Interface;
-using PlatformCommon.Classes;
 using System;
 using System.Windows.Input;
 
