@@ -1,10 +1,7 @@
 using Mirilix.Core.PDF;
 using Mirilix.Core.Framework;
-using Mirilix.Core.Application.Model;
 using Mirilix.Framework.Doc.Interface;
-using Mirilix.Framework.Doc.Local;
 using SelleTro.Framework;
-using Platform.Common.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
