@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
 using Mirilix.Framework.Doc.Interface;
-using ValviDor.Model.Core.Remote;
 using SelleTro.Framework;
 using Platform.Common;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Mirilix.Framework.Doc.Interface;
 using PlatformCommon;
 
 namespace Platform.Common
@@ -16,5 +17,20 @@ namespace Platform.Common
 		/// Tells the list which rows (section and row) were removed or changed.
 		/// </summary>
 		public delegate void RowsChangedEventHandler(List<IndexPath> pRows);
+
+		private ACloudStorageAccount m_oCurrentEditAccount;
+
+		/// <summary>
+		/// The account whose name and password the user is editing; null when none is.
+		/// </summary>
+		public ACloudStorageAccount CurrentEditAccount
+		{
+			get { return m_oCurrentEditAccount; }
+			set
+			{
+				m_oCurrentEditAccount = value;
+				NotifyPropertyChanged("CurrentEditAccount");
+			}
+		}
 	}
 }
