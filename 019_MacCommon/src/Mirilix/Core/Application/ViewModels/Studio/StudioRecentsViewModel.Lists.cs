@@ -32,6 +32,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             DeleteProjectCommand = new RelayCommand(o => DeleteProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo p && _myProjectList.Contains(p), this);
             JoinByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(new JoinByIDViewModel()), o => IsLoggedIn, this);
             CreateSessionCommand = new RelayCommand(o => Dialogs?.PresentCreateSessionDialog(new CreateSessionViewModel()), o => IsLoggedIn, this);
+            // Creating is the server's work: the dialogs are shown, but the user's connection
+            // offers no creating, so the name given is not sent anywhere.
             CreateProjectCommand = new RelayCommand(o => Dialogs?.PresentCreateProjectDialog(pName => { }), o => IsLoggedIn, this);
         }
 

@@ -224,6 +224,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 list.Servers.Add(active);
             }
             list.Active = active;
+            // Switching servers signs the user out, so the panel goes back to signed out.
+            if (!IsLoggedIn)
+            {
+                CurrentViewModel = null;
+            }
             _onActiveUpdate?.Invoke(active);
         }
     }
