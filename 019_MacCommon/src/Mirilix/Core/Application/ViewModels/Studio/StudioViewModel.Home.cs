@@ -21,7 +21,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         IAsyncCommand _showHomeViewCommand;
         IAsyncCommand _showSessionViewCommand;
         IAsyncCommand _showProjectViewCommand;
-        ICommand _connectCommand;
+        IAsyncCommand _connectCommand;
         ICommand _logoutCommand;
         ICommand _switchUserCommand;
         ICommand _goOnlineCommand;
@@ -125,11 +125,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// Opens the sign-in dialog through the application's Studio dialogs; once a user is
         /// signed in the panel shows the recents.
         /// </summary>
-        public ICommand ConnectCommand
+        public IAsyncCommand ConnectCommand
         {
             get
             {
-                return _connectCommand ?? (_connectCommand = new RelayCommand(o => Connect(), this));
+                return _connectCommand ?? (_connectCommand = new AsyncCommand(o => { Connect(); return Task.CompletedTask; }, this));
             }
         }
 
