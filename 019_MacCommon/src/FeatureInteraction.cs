@@ -3,6 +3,7 @@ using Mirilix.PDF.Framework.User;
 using Mac.Common.Application;
 using Mac.Common.User;
 using PlatformCommon;
+using Mirilix.Types.Core.Enums;
 
 namespace Mac.Common
 {
@@ -16,6 +17,12 @@ namespace Mac.Common
 
         public FeatureInteraction(string pKey, string pImagePath, string pDisplayString, System.EventHandler pHandler, string pInteractionKey, FeatureToolbarType pType = FeatureToolbarType.Tool)
             : base(pKey, pImagePath, pDisplayString, pHandler, pType)
+        {
+            m_sInteractionKey = pInteractionKey;
+        }
+
+        public FeatureInteraction(string pKey, ThemedIcon pIcon, string pDisplayString, System.EventHandler pHandler, string pInteractionKey, FeatureToolbarType pType, FeatureGroups pGroup)
+            : base(pKey, pIcon, pDisplayString, pHandler, pType, pGroup)
         {
             m_sInteractionKey = pInteractionKey;
         }

@@ -1,9 +1,7 @@
 using Mac.Common;
 using Mirilix.Framework;
 using Mac.Common.Application;
-using Mac.Common.Registration;
 using Mirilix.Core.Application;
-using Mirilix.Framework.Registration.Mac;
 using Mirilix.PDF;
 
 namespace Mac.Common

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mac.Common.Application;
 using ValviDor.Model.Core;
-using ValviDor.ViewModel.Core.ViewModels;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interface;
 using Foundation;

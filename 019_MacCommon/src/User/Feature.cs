@@ -6,6 +6,7 @@ using Mac.Common.Application;
 using Mac.Common.GUI.Toolbars;
 using Mirilix.PDF.Framework.User;
 using AppKit;
+using Mirilix.Types.Core.Enums;
 
 namespace Mac.Common.User
 {
@@ -36,6 +37,39 @@ namespace Mac.Common.User
 			else
 				Handler = pHandler;
 		}
+
+		/// <summary>
+		/// Same as above, with the group the feature is listed under.
+		/// </summary>
+		public Feature(string pKey, string pImagePath, string pDisplayString, EventHandler handler, FeatureToolbarType toolbarType, FeatureGroups featureGroup) : this(pKey, pImagePath, pDisplayString, handler, toolbarType)
+		{
+			FeatureGroup = featureGroup;
+		}
+
+		/// <summary>
+		/// A feature shown with a themed icon; the dark theme icon stands as its image path.
+		/// </summary>
+		public Feature(string pKey, ThemedIcon pIcon, string pDisplayString, EventHandler pHandler, FeatureToolbarType pType, FeatureGroups pGroup) : this(pKey, pIcon?.DarkThemeIconPath, pDisplayString, pHandler, pType)
+		{
+			Icon = pIcon;
+			FeatureGroup = pGroup;
+		}
+
+		public Feature(string pKey, ThemedIcon pIcon, string pDisplayString) : this(pKey, pIcon, pDisplayString, null, FeatureToolbarType.FILE, FeatureGroups.General)
+		{
+		}
+
+		public Feature(string pKey, ThemedIcon pIcon, string pDisplayString, FeatureGroups pGroup) : this(pKey, pIcon, pDisplayString, null, FeatureToolbarType.FILE, pGroup)
+		{
+		}
+
+		#endregion
+
+		#region Properties
+
+		public ThemedIcon Icon { get; private set; }
+
+		public FeatureGroups FeatureGroup { get; private set; }
 
 		#endregion
 

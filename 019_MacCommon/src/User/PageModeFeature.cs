@@ -1,6 +1,7 @@
 using System;
 using Mirilix.Core.Localization;
 using Mirilix.PDF;
+using Mirilix.Core.Framework.DocumentView;
 using Mirilix.PDF.Framework.User;
 using ValviDor.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Types.Core.Enums;

@@ -138,6 +138,14 @@ namespace SelleTro.Attributes
 			get;
 			set;
 		}
+
+		/// <summary>
+		/// The label as shown; subclasses that look it up elsewhere override this.
+		/// </summary>
+		public virtual string GetLocalizedString ()
+		{
+			return Label;
+		}
 	}
 
 	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Property)]

@@ -1577,6 +1577,91 @@ namespace Mirilix.MacCommon.Properties{
                 return "dms-update-server-copy-light.png";
             }
         }
+        public static string CreateProjectMenuIcon {
+            get {
+                return "studio-project-create-menu.png";
+            }
+        }
+        public static string Crosshair_Dark {
+            get {
+                return "crosshair-dark.png";
+            }
+        }
+        public static string Crosshair_Light {
+            get {
+                return "crosshair-light.png";
+            }
+        }
+        public static string Crosshair_Menu {
+            get {
+                return "crosshair-menu.png";
+            }
+        }
+        public static string IconFirstPage_Dark {
+            get {
+                return "first-page-dark.png";
+            }
+        }
+        public static string IconFirstPage_Light {
+            get {
+                return "first-page-light.png";
+            }
+        }
+        public static string IconLastPage_Dark {
+            get {
+                return "last-page-dark.png";
+            }
+        }
+        public static string IconLastPage_Light {
+            get {
+                return "last-page-light.png";
+            }
+        }
+        public static string IconNextPage_Dark {
+            get {
+                return "next-page-dark.png";
+            }
+        }
+        public static string IconNextPage_Light {
+            get {
+                return "next-page-light.png";
+            }
+        }
+        public static string IconPreviousPage_Dark {
+            get {
+                return "previous-page-dark.png";
+            }
+        }
+        public static string IconPreviousPage_Light {
+            get {
+                return "previous-page-light.png";
+            }
+        }
+        public static string IconShare_Dark {
+            get {
+                return "share-dark.png";
+            }
+        }
+        public static string IconShare_Light {
+            get {
+                return "share-light.png";
+            }
+        }
+        public static string MeasureCalibrateDark {
+            get {
+                return "measure-calibrate-dark.png";
+            }
+        }
+        public static string MeasureCalibrateLight {
+            get {
+                return "measure-calibrate-light.png";
+            }
+        }
+        public static string MeasureCalibrateMenu {
+            get {
+                return "measure-calibrate-menu.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.

@@ -50,6 +50,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrAddColumn { get { return "StrAddColumn"; } }
         public static String StrAddDocumentsColon { get { return "StrAddDocumentsColon"; } }
         public static String StrAddFiles { get { return "StrAddFiles"; } }
+        public static String StrAddViewport { get { return "StrAddViewport"; } }
         public static String StrAlert { get { return "StrAlert"; } }
         public static String StrAlignmentColon { get { return "StrAlignmentColon"; } }
         public static String StrAll { get { return "StrAll"; } }
@@ -259,8 +260,10 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrScaleNotSavedInPageNote { get { return "StrScaleNotSavedInPageNote"; } }
         public static String StrScaleNotSetOnPage { get { return "StrScaleNotSetOnPage"; } }
         public static String StrSelectEnterOrCalibrate { get { return "StrSelectEnterOrCalibrate"; } }
+        public static String StrSelectNameForNewViewport { get { return "StrSelectNameForNewViewport"; } }
         public static String StrSelectPrintWindow { get { return "StrSelectPrintWindow"; } }
         public static String StrSelectReassignToMoveShortcut { get { return "StrSelectReassignToMoveShortcut"; } }
+        public static String StrSelectRegionToDefineScale { get { return "StrSelectRegionToDefineScale"; } }
         public static String StrSelectWindow { get { return "StrSelectWindow"; } }
         public static String StrSendInvitationsColon { get { return "StrSendInvitationsColon"; } }
         public static String StrSendMirilixUsageData { get { return "StrSendMirilixUsageData"; } }
@@ -284,6 +287,8 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrSortAlphabetically { get { return "StrSortAlphabetically"; } }
         public static String StrSortBy { get { return "StrSortBy"; } }
         public static String StrSpaces { get { return "StrSpaces"; } }
+        public static String StrSplitPoly { get { return "StrSplitPoly"; } }
+        public static String StrSplitPolyAll { get { return "StrSplitPolyAll"; } }
         public static String StrSplitScreen { get { return "StrSplitScreen"; } }
         public static String StrStartColon { get { return "StrStartColon"; } }
         public static String StrStatusColon { get { return "StrStatusColon"; } }
@@ -316,6 +321,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrUserColon { get { return "StrUserColon"; } }
         public static String StrVersionHistory { get { return "StrVersionHistory"; } }
         public static String StrVideoResolutionColon { get { return "StrVideoResolutionColon"; } }
+        public static String StrViewport { get { return "StrViewport"; } }
         public static String StrWorkOffline { get { return "StrWorkOffline"; } }
         public static String StrWorkOnline { get { return "StrWorkOnline"; } }
         public static String StrXMLFiles { get { return "StrXMLFiles"; } }
