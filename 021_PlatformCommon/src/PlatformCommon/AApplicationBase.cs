@@ -178,6 +178,11 @@ namespace PlatformCommon
 		public abstract StudioViewModel StudioViewModel { get; }
 		public abstract IInputManager InputManagerInterface { get; }
 
+		/// <summary>
+		/// The input manager as the view models see it: what sets and tells the current interaction.
+		/// </summary>
+		public ValviDor.Model.Core.Interfaces.ApplicationModels.Interactions.IInteractionManager InteractionManager => InputManagerInterface as ValviDor.Model.Core.Interfaces.ApplicationModels.Interactions.IInteractionManager;
+
 		public virtual IDialogShowAgainManager ShowAgainManager
 		{
 			get
@@ -203,6 +208,7 @@ namespace PlatformCommon
 			{
 				m_oActiveDocumentContext = value;
 				RevuContextModel.ActiveDocument = value == null ? null : value.Document;
+				RevuContextModel.ActiveDocumentContext = value;
 			}
 		}
 

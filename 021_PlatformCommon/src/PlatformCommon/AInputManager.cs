@@ -33,7 +33,7 @@ using PlatformCommon.Input.Snapshot;
 
 namespace PlatformCommon
 {
-	public abstract class AInputManager : IInputManager
+	public abstract class AInputManager : IInputManager, ValviDor.Model.Core.Interfaces.ApplicationModels.Interactions.IInteractionManager
 	{
 		public delegate AInteractionBase HandlerStringRetInteractionMode(string pKey);
 
@@ -123,6 +123,8 @@ namespace PlatformCommon
 		public BBPointF ShiftDownPoint { get; protected set; }
 
 		public IInteraction CurrentInteractionInterface => CurrentInteraction;
+
+		public string CurrentInteractionKey => CurrentInteraction?.Key;
 
 		public bool IsDefaultInteractionMode => CurrentInteraction.Key == DefaultInterractionMode;
 

@@ -1,7 +1,6 @@
 using AppKit;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Localization;
-using Mirilix.Core.VectorImageRenderer;
 using ValviDor.Model.Core;
 using ValviDor.Model.Core.Interfaces;
 using ValviDor.Model.Core.Measurements;

@@ -5,7 +5,6 @@ using ValviDor.Model.Core.Interfaces.ApplicationModels;
 using ValviDor.Model.Core.Interfaces.ApplicationModels.Interactions;
 using ValviDor.ViewModel.Core.Measurements;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Updater.Core;
 
 namespace PlatformCommon.Input.Measurement
 {
