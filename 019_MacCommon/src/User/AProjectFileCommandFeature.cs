@@ -15,6 +15,10 @@ namespace Mac.Common.User
         {
         }
 
+        public AProjectFileCommandFeature(string pKey, ThemedIcon pIcon, string pDisplayString) : base(pKey, pIcon, pDisplayString)
+        {
+        }
+
         public StudioProjectViewModel ViewModel => GetProjectViewModel();
 
         public IDocumentSource DocumentSource => GetDocumentSource();
