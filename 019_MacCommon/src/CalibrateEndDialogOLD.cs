@@ -2,21 +2,15 @@ using System;
 using AppKit;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
-using Mirilix.Core.Measurements;
-using Mirilix.Core.Measurements.Factory;
-using Mirilix.Core.UI.MacUI.Input;
-using Mirilix.Core.UI.MacUI.Setup;
-using Mirilix.Framework.ViewModels.Measurements;
 using Mirilix.Framework.Views;
 using ElriLio.UIControls;
-using Mirilix.Types.Core.Measurements;
+using Mirilix.PDF.Measurement;
 using CoreGraphics;
 using Foundation;
 using MacUIControls;
 using ConstraintUtilities = MacUIControls.ConstraintUtilities;
 using Mac.Common.Application;
 using Mac.Common.UI.View;
-using Mirilix.Core.Application.ViewModels.Measurements.Scale;
 
 namespace Mac.Common
 {

@@ -498,6 +498,21 @@ namespace PlatformCommon.Input.Measurement
             DoScaleChanged();
         }
 
+        /// <summary>
+        /// With pStoreInPage the scale goes into the active page even when the page has none yet,
+        /// as calibrating a page does; without it, as above.
+        /// </summary>
+        public void UpdateScale(string pScaleBaseValue, string pScaleTargetValue, MeasureUnit pScaleTargetUnit, bool pStoreInPage)
+        {
+            if (!pStoreInPage || PageScale != null)
+            {
+                UpdateScale(pScaleBaseValue, pScaleTargetValue, pScaleTargetUnit);
+                return;
+            }
+            StoreScaleInPage(BaseUnit, pScaleTargetUnit, pScaleBaseValue, pScaleTargetValue, pScaleTargetUnit.Precision);
+            DoScaleChanged();
+        }
+
         public Scale PageScale
         {
             get
