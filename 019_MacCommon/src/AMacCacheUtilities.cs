@@ -14,14 +14,11 @@ using Mindscape.Raygun4Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Apple.PDFGraphics;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Interface;
 using Mirilix.Core.PDF.Adapter.PageRenderCaching;
 using Mirilix.Core.Utilities.Graphics;
 using Mirilix.FeatureFlags.Core;
-using Mirilix.Framework.CrossPlatform.Controls;
 using Mirilix.Framework.Util;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
@@ -34,9 +31,6 @@ using Mac.Common;
 using Mac.Common.Application;
 using Mac.Common.Windows.View;
 using PlatformCommon;
-using ValviDor.Model.PDF.Core.Rendering;
-using PlatformCommon.Interfaces;
-using PlatformCommon.PDF.Render;
 using PlatformCommon.ToolChest;
 
 namespace Mac.Common

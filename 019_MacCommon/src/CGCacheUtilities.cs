@@ -1,7 +1,5 @@
 using System;
 using AppKit;
-using Mirilix.Apple.Framework.Redline.Core;
-using Mirilix.Apple.Framework.Redline.Drawing;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage;
 using Mirilix.Core.Framework.DocumentView;

@@ -5,9 +5,7 @@ using System.Threading;
 
 using AppKit;
 using Mirilix.Apple.PDF;
-using Mirilix.Common.Items;
 using Mirilix.Core.Graphics;
-using Mirilix.DataStructures;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts.TextData;
@@ -25,7 +23,6 @@ using Mirilix.Core.Image;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Framework;
 using Mac.Common.Application;
-using Mac.Common.Code;
 using Mac.Common.Extensions;
 using PlatformCommon.ToolChest;
 

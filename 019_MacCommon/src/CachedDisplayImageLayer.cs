@@ -11,6 +11,7 @@ using Mac.Common.Windows.View;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.PDFGraphics;
+using Mirilix.PDF.PDFGraphics.Rendering;
 using PlatformCommon;
 using System;
 using System.Linq;
@@ -302,7 +303,7 @@ namespace Mac.Common
                             // without an implicit fade.
                             CATransaction.DisableActions = true;
                         
-                            var renderSurface = response.RenderSurface as PDFGraphicsApple.DrawImage.BitmapSurfaceCG;
+                            var renderSurface = response.RenderSurface as Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage.BitmapSurfaceCG;
                             Contents = renderSurface?.BitmapContext.ToImage();
                             
                             response.Dispose();

@@ -7,7 +7,7 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization.Properties;
 using Resources = Mirilix.Core.Localization.Properties.Resources;
 using ElriLio.UIControls;
-using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 using MacUIControls;
 
 namespace Mac.Common

@@ -4,7 +4,6 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework;
-using Mirilix.Framework.Common;
 using Mirilix.Framework.View.Input;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
@@ -16,7 +15,6 @@ using Mirilix.PDF.Fonts.TextData;
 using Mirilix.PDF.PDFGraphics;
 using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.Spaces;
-using ValviDor.Windows.Common.Tools;
 using SelleTro.Framework;
 using CoreGraphics;
 using Foundation;
@@ -36,7 +34,7 @@ using DrawParams = Mirilix.PDF.PDFGraphics.DrawParams;
 
 namespace Mac.Common
 {
-    public class LegacyDrawingView : DrawingViewBase
+    public partial class LegacyDrawingView : DrawingViewBase
     {
         private const int RENDER_WAIT = 20;
         private const int BUFFER_THRESHOLD = 33;

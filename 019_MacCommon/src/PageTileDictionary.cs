@@ -5,8 +5,6 @@ using ElriLio.PDF.Adapter;
 using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Graphics;
 using System.Collections.Generic;
-using Mac.Common.Utilities;
-using PlatformCommon.Mac;
 using Mirilix.PDF;
 using static Mirilix.PDF.Adapter.Adapters;
 

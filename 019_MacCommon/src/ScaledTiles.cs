@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using PlatformCommon.Mac;
 
 using Mirilix.Core.Graphics;
 using ElriLio.PDF;

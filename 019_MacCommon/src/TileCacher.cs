@@ -12,7 +12,6 @@ using Mirilix.PDF.PDFGraphics.Rendering;
 using Mirilix.PDF.PDFGraphics;
 using static Mirilix.Framework.Redline;
 
-using Framework.Redline.Settings;
 using static Mirilix.PDF.Adapter.Adapters;
 using Mirilix.PDF.Util;
 
@@ -157,7 +156,7 @@ namespace Mac.Common
 				// Pages are centred horizontally within pWidth and placed at their vertical offset
 				// relative to this tile and the rectangle offset.
 				context.TranslateTransform(-rect.X + (pWidth - pContext.GetScaledWidth(page.Page)) / 2, pContext.GetPageHeightOffset((page.Page)) - rect.Y + pOffset.Y);
-				page.Page.Draw(context, BBRectangleF.Empty, -1, pContext.Rotation, scale, BaseScaleX.Universal, false, false);
+				page.Page.Draw(context, BBRectangleF.Empty, -1, pContext.Rotation, scale, BaseScaleX, false, false);
 				context.PopGS();
 			}
 
@@ -268,7 +267,7 @@ namespace Mac.Common
 			var width = (int)pContext.GetScaledWidth(pPage);
 			var height = (int)pContext.GetScaledHeight(pPage);
 			context.CreateBackgroundGraphics (width, height , 8, width * 4, CGColorSpace.CreateDeviceRGB());
-			pPage.Draw(context, BBRectangleF.Empty, -1, pContext.Rotation, pContext.Scale, BaseScaleX.Universal, false, false);
+			pPage.Draw(context, BBRectangleF.Empty, -1, pContext.Rotation, pContext.Scale, BaseScaleX, false, false);
 
 			CGImage image = ((CGBitmapContext)context.RawGraphics).ToImage();
 			m_oPages.Add(pPage.Index, image);

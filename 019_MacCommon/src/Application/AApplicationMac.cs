@@ -191,6 +191,35 @@ namespace Mac.Common.Application
 			eopMac.SendEmail(pEmailAddress, pCCs, pBCCs, pSubject, pContents, pFileName, string.Empty);
 		}
 
+		private Mirilix.Apple.PDF.AppleRenderService m_oRenderServiceOLD;
+		private readonly System.Threading.Tasks.ConcurrentExclusiveSchedulerPair m_oRenderSchedulers = new System.Threading.Tasks.ConcurrentExclusiveSchedulerPair();
+
+		/// <summary>
+		/// The render service that draws page requests on its serial operation queue; made on first use.
+		/// </summary>
+		public Mirilix.Core.Application.Rendering.IRenderService RenderServiceOLD
+		{
+			get
+			{
+				if (m_oRenderServiceOLD == null)
+				{
+					m_oRenderServiceOLD = new Mirilix.Apple.PDF.AppleRenderService();
+				}
+				return m_oRenderServiceOLD;
+			}
+		}
+
+		/// <summary>
+		/// Where queued bitmap renders run: one at a time, in the order they are queued.
+		/// </summary>
+		public System.Threading.Tasks.TaskScheduler RenderService
+		{
+			get
+			{
+				return m_oRenderSchedulers.ExclusiveScheduler;
+			}
+		}
+
 		public Mirilix.Framework.Support.PageMan.PageManager PageManager
 		{
 			get

@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.Document;
 using Mirilix.Foundation.Core.DockTabs;
 
 namespace Mac.Common.Dock

@@ -11,7 +11,6 @@ using AppKit;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage;
 using Mirilix.Core.Application;
-using Mirilix.Core.Application.Previews;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization.Properties;

@@ -1596,10 +1596,18 @@ namespace PlatformCommon
 
 		public void DrawViewports (Page pPage, APDFGraphics g)
 		{
+			DrawViewports (pPage, g, ActiveDocumentContext);
+		}
+
+		/// <summary>
+		/// As above, for a view showing the given document context rather than the active one.
+		/// </summary>
+		public void DrawViewports (Page pPage, APDFGraphics g, IDocumentContext pDocumentContext)
+		{
 			g.PushGS (GSCloneEnum.All);
 
 		    var oCurrentInteraction = this.InputManagerInterface.CurrentInteraction;
-			AnnotationMarkup oActiveAnnotation = ActiveDocumentContext.ActiveAnnotation as AnnotationMarkup;
+			AnnotationMarkup oActiveAnnotation = pDocumentContext.ActiveAnnotation as AnnotationMarkup;
 		    // Viewports are drawn only when the interaction asks for them or a measure markup is
 		    // active. Only geospatial viewports are painted.
 		    if (oCurrentInteraction.DrawViewportsInDrawBuffer || (oActiveAnnotation != null && oActiveAnnotation.IsMeasure))
@@ -1608,17 +1616,17 @@ namespace PlatformCommon
 		        {
 					if(v.Measure.MeasureType!= Measure.MeasureTypeEnu.Geospatial)
 						continue;
-					PaintViewPort (g, v);
+					PaintViewPort (g, v, pDocumentContext);
 		        }
 		    }
 
 			g.PopGS ();
 		}
 
-		private void PaintViewPort(APDFGraphics pGraphics, ViewPort pViewPort)
+		private void PaintViewPort(APDFGraphics pGraphics, ViewPort pViewPort, IDocumentContext pDocumentContext)
 		{
-			BBPointF botLeft = ActiveDocumentContext.DocumentCanvas.PDFToScreen(pViewPort.LowerLeftCorner);
-			BBPointF topRight = ActiveDocumentContext.DocumentCanvas.PDFToScreen(pViewPort.UpperRightCorner);
+			BBPointF botLeft = pDocumentContext.DocumentCanvas.PDFToScreen(pViewPort.LowerLeftCorner);
+			BBPointF topRight = pDocumentContext.DocumentCanvas.PDFToScreen(pViewPort.UpperRightCorner);
 			using (var path = new PDFGraphicsPathCG())
 			{
 				path.AddLine(botLeft.X, botLeft.Y, topRight.X, botLeft.Y);

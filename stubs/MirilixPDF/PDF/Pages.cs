@@ -53,6 +53,9 @@ namespace Mirilix.PDF
 				Monitor.Exit (m_oLock);
 		}
 
+		/// <summary>Takes the page lock for drawing the whole document.</summary>
+		public bool PriorityLockEnter (float pPriority) => PriorityLockEnter (pPriority, (Page) null, false);
+
 		/// <summary>Takes the page lock for drawing the whole document (the flag only matters to the real scheduler).</summary>
 		public bool PriorityLockEnter (float pPriority, bool pAbortLower) => PriorityLockEnter (pPriority, (Page) null, pAbortLower);
 

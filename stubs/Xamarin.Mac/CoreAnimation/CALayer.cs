@@ -68,7 +68,7 @@ namespace CoreAnimation
 
 		public string Name { get; set; }
 
-		public NSObject Contents { get; set; }
+		public CGImage Contents { get; set; }
 
 		public nfloat ContentsScale { get; set; } = 1;
 
@@ -77,6 +77,18 @@ namespace CoreAnimation
 		public CGSize ShadowOffset { get; set; }
 
 		public CALayer Mask { get; set; }
+
+		public bool Opaque { get; set; }
+
+		public bool DrawsAsynchronously { get; set; }
+
+		/// <summary>Whether the layer's contents are upside down; a plain layer's are not.</summary>
+		public virtual bool ContentsAreFlipped => false;
+
+		/// <summary>Set by SetNeedsLayout until the layer is laid out (nothing lays it out here).</summary>
+		public bool NeedsLayout { get; private set; }
+
+		public void SetNeedsLayout() => NeedsLayout = true;
 
 		public CGAffineTransform AffineTransform { get; set; } = CGAffineTransform.MakeIdentity();
 

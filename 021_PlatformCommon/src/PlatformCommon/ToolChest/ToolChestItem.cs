@@ -538,7 +538,11 @@ namespace PlatformCommon.ToolChest
             Tool = Properties,
             Icon,
             // A normal item places its markups, as a drawing item does.
-            Normal = Drawing
+            Normal = Drawing,
+            // The older drawing views name the tool state that refuses drops by these names.
+            DragOnly = Tool,
+            SingleClick = Tool,
+            VerticalList = Tool
         }
 
         public ToolChestSequence Sequence

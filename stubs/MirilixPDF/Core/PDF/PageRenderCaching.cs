@@ -123,10 +123,15 @@ namespace Mirilix.Core.PDF.Adapter.PageRenderCaching
 		{
 			ScreenBounds = pScreenBounds;
 			PageViews = pPageViews ?? new List<CachePageView> ();
+			Scale = pScale; BaseScale = pBaseScale; Rotation = pRotation; ProgressID = pProgressID;
 		}
 
 		public BBRectangle ScreenBounds { get; }
 		public List<CachePageView> PageViews { get; }
+		public float Scale { get; }
+		public float BaseScale { get; }
+		public int Rotation { get; }
+		public int ProgressID { get; }
 	}
 }
 

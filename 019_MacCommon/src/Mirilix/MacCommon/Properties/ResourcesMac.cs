@@ -1577,6 +1577,16 @@ namespace Mirilix.MacCommon.Properties{
                 return "dms-update-server-copy-light.png";
             }
         }
+        public static string ShowPageLabelDark {
+            get {
+                return "show-page-label-dark.png";
+            }
+        }
+        public static string ShowPageLabelLight {
+            get {
+                return "show-page-label-light.png";
+            }
+        }
         /// <summary>
         /// The bundle is captured once when the type is first used, and every lookup below reads
         /// from it.

@@ -7,7 +7,7 @@ using Mirilix.PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.PDF
 {
-	public enum DrawResult { OK, Normal, Fail, Cancelled }
+	public enum DrawResult { OK, Normal = OK, Fail, Cancelled }
 }
 
 namespace Mirilix.Core.Graphics.Transformations { internal static class NamespaceMarker { } }

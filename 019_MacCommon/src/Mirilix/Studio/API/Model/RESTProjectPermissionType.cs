@@ -11,6 +11,13 @@ namespace Mirilix.Studio.API.Model
         SendPdfs,
         RevokeUserSessions,
         UnrestrictedFileLinks,
-        Owner
+        Owner,
+        // The same rights under the names the document permissions view gives them.
+        InviteOthers = AddUsers,
+        ManageUserAccess = ManageUsers,
+        SendPDFToSession = SendPdfs,
+        RevokeCheckOut = RevokeUserSessions,
+        CREATEANDMANAGEFILESHARINGLINKS = UnrestrictedFileLinks,
+        ALLACCESS = Owner
     }
 }

@@ -12,5 +12,6 @@ namespace Mirilix.Foundation.Core.DockTabs
 		Right = 4,
 		Fill = 5,
 		Undocked = 6,
+		Document = 7,
 	}
 }
