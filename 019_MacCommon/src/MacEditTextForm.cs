@@ -20,8 +20,6 @@ using Mac.Common.Application;
 using Mirilix.PDF.Forms;
 using System.Runtime.CompilerServices;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Common.PDF.Util;
-using Mirilix.Apple.PDF.Util;
 using Mirilix.Core.Graphics;
 
 namespace Mac.Common
@@ -715,63 +713,63 @@ namespace Mac.Common
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("User", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[User]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("File", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[File]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("File Without Extension", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[FileNoExt]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Path", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[Path]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Date", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[Date]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Time", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[Time]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Day", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[dd]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Month (2 Digit)", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[mm]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Month (3 Letter Abbreviation)", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[mmm]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Month (Full Name)", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[mmmm]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Year (2 Digit)", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[yy]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Year (4 Digit)", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[yyyy]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Hour", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[HH]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Minutes", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[MM]"));
-			}, null));
+			}, (string)null));
 			_dynamicOptions.AddMenuItem(new NativeMenuItem("Seconds", null, delegate
 			{
 				_textView?.InsertText(new NSString("&[SS]"));
-			}, null));
+			}, (string)null));
 		}
 
 
