@@ -1,9 +1,8 @@
 using ElriLio.UIControls;
 using AppKit;
-using Mirilix.Core.Localization.CoreLocBind;
+using static Mirilix.Core.Localization.CoreLocBind;
 using ElriLio.PDF.Adapter;
 using Mirilix.PDF.Fonts;
-using ValviDor.ViewModel.Core.Controls.Appearance.Fonts;
 using Foundation;
 using Mac.Common.UI.DockTabs.Properties.Panels.Controls;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown;

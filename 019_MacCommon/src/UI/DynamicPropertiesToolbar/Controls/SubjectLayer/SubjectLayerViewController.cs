@@ -8,7 +8,6 @@ using Mirilix.Core.Localization;
 using ElriLio.UIControls;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
-using Common.Mac.UI.Fonts;
 using Foundation;
 using Mac.Common.UI.DynamicPropertiesToolbar.Controls.Converters;
 using PlatformCommon.ToolChest;
@@ -96,17 +95,17 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
          // Clears any leftover text before the two-way binding pushes the current subject.
          SubjectTextField.StringValue = string.Empty;
 
-         _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", sourceObject: CoreLocBind.Strings));
+         _bindings.Add(SubjectLabel.SetOneWayBinding("StringValue", "StrSubjectColon", sourceObject: new CoreLocBind.Strings()));
          _bindings.Add(SubjectTextField.SetTwoWayBinding(
-            "StringValue", pComponent.SubjectPath, source: pComponent.SourceObject, aTargetNullValue: "Activated"));
+            "StringValue", pComponent.SubjectPath, sourceObject: pComponent.SourceObject, updateSourceEventName: "Activated"));
 
-         _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", sourceObject: CoreLocBind.Strings));
+         _bindings.Add(LayerLabel.SetOneWayBinding("StringValue", "StrLayerColon", sourceObject: new CoreLocBind.Strings()));
 
          LayersDataSource layersDataSource = pComponent.LayersDataSourceObject;
          _bindings.Add(_layersDropdownButton.SetOneWayBinding("ItemsSource", "Items", sourceObject: layersDataSource));
          LayerItemConverter converter = new LayerItemConverter(layersDataSource);
          _bindings.Add(_layersDropdownButton.SetTwoWayBinding(
-            "SelectedObject", pComponent.LayerPath, source: pComponent.SourceObject, aTargetNullValue: "Activated", converter: converter));
+            "SelectedObject", pComponent.LayerPath, sourceObject: pComponent.SourceObject, updateSourceEventName: "Activated", converter: converter));
 
 
          // Set directly rather than bound, so later changes to the data source's Items are not
