@@ -1,5 +1,3 @@
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Utilities.GUI;
@@ -11,12 +9,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// Asks whether to set up a four-digit PIN for working offline. Setting it up (OK) needs all
     /// four digits; skipping (Cancel) is possible only when the PIN is not required.
     /// </summary>
-    public class DialogCreateOfflinePINViewModel : WindowViewModel, INotifyPropertyChanged
+    public class DialogCreateOfflinePINViewModel : OfflinePinViewModel
     {
-        private string _pinDigit1;
-        private string _pinDigit2;
-        private string _pinDigit3;
-        private string _pinDigit4;
 
         public DialogCreateOfflinePINViewModel(bool pRequirePIN)
         {
@@ -26,8 +20,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => PIN != null);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePIN);
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public bool RequirePIN { get; private set; }
 
@@ -60,21 +52,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// </summary>
         public string PIN
         {
-            get { return OfflinePin.Join(_pinDigit1, _pinDigit2, _pinDigit3, _pinDigit4); }
+            get { return JoinedPin; }
         }
 
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        private void SetValue(ref string pField, string pValue, [CallerMemberName] string pPropertyName = null)
-        {
-            if (pField == pValue)
-            {
-                return;
-            }
-            pField = pValue;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
     }
 }

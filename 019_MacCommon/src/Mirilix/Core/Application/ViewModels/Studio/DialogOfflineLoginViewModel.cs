@@ -1,5 +1,3 @@
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Utilities.GUI;
@@ -12,13 +10,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// the four digits of the offline PIN. OK is possible once the e-mail is given and, if a PIN is
     /// required, each of the four fields holds one digit.
     /// </summary>
-    public class DialogOfflineLoginViewModel : WindowViewModel, INotifyPropertyChanged
+    public class DialogOfflineLoginViewModel : OfflinePinViewModel
     {
         private string _userEmail;
-        private string _pinDigit1;
-        private string _pinDigit2;
-        private string _pinDigit3;
-        private string _pinDigit4;
 
         public DialogOfflineLoginViewModel(string pUserEmail, bool pRequiresOfflinePIN)
         {
@@ -29,8 +23,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => CanLogin);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public bool RequiresOfflinePIN { get; private set; }
 
@@ -69,7 +61,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// </summary>
         public string PIN
         {
-            get { return OfflinePin.Join(_pinDigit1, _pinDigit2, _pinDigit3, _pinDigit4); }
+            get { return JoinedPin; }
         }
 
         public bool CanLogin
@@ -80,15 +72,5 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        private void SetValue(ref string pField, string pValue, [CallerMemberName] string pPropertyName = null)
-        {
-            if (pField == pValue)
-            {
-                return;
-            }
-            pField = pValue;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
     }
 }

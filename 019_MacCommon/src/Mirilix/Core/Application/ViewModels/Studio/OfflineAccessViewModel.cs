@@ -1,5 +1,3 @@
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Localization.Properties;
@@ -12,12 +10,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// Setting up offline access to Studio: the user picks a four-digit PIN. Setting it up (OK)
     /// needs all four digits; skipping (Cancel) is offered only when the PIN is not required.
     /// </summary>
-    public class OfflineAccessViewModel : WindowViewModel, INotifyPropertyChanged
+    public class OfflineAccessViewModel : OfflinePinViewModel
     {
-        private string _pinDigit1;
-        private string _pinDigit2;
-        private string _pinDigit3;
-        private string _pinDigit4;
 
         public OfflineAccessViewModel(bool pRequirePin)
         {
@@ -27,8 +21,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => Pin != null);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePin);
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public bool RequirePin { get; private set; }
 
@@ -69,21 +61,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// </summary>
         public string Pin
         {
-            get { return OfflinePin.Join(_pinDigit1, _pinDigit2, _pinDigit3, _pinDigit4); }
+            get { return JoinedPin; }
         }
 
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        private void SetValue(ref string pField, string pValue, [CallerMemberName] string pPropertyName = null)
-        {
-            if (pField == pValue)
-            {
-                return;
-            }
-            pField = pValue;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
     }
 }

@@ -1,0 +1,50 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using ValviDor.ViewModel.Core;
+
+namespace Mirilix.Core.Application.ViewModels.Studio
+{
+    /// <summary>
+    /// Base of the Studio dialogs that take the offline PIN as four one-digit fields; each dialog
+    /// names the fields as its view binds them.
+    /// </summary>
+    public abstract class OfflinePinViewModel : WindowViewModel, INotifyPropertyChanged
+    {
+        protected string _pinDigit1;
+        protected string _pinDigit2;
+        protected string _pinDigit3;
+        protected string _pinDigit4;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The four digits as one PIN, or null when a field is empty or holds anything but one
+        /// digit.
+        /// </summary>
+        protected string JoinedPin
+        {
+            get
+            {
+                string[] digits = { _pinDigit1, _pinDigit2, _pinDigit3, _pinDigit4 };
+                foreach (string digit in digits)
+                {
+                    if (digit == null || digit.Length != 1 || digit[0] < '0' || digit[0] > '9')
+                    {
+                        return null;
+                    }
+                }
+                return string.Concat(digits);
+            }
+        }
+
+        protected void SetValue(ref string pField, string pValue, [CallerMemberName] string pPropertyName = null)
+        {
+            if (pField == pValue)
+            {
+                return;
+            }
+            pField = pValue;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
+        }
+    }
+}
