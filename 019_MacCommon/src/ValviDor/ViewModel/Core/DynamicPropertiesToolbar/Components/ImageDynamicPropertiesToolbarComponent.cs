@@ -11,7 +11,6 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
             Cloud
         }
 
-
         public ImageType Type { get; set; }
     }
 }

@@ -10,7 +10,6 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
             Factor = 1;
         }
 
-
         public NumUpDownDynamicPropertiesToolbarComponent(object pSourceObject, string pBindingPath, string pToolTipText, string pCanEditPath,
             decimal pMinimumValue, decimal pMaximumValue, double pIncrement, bool pValueWraps, int pPrecision,
             object pTransactionManager, string pStringFormat, int pFactor)
@@ -28,7 +27,6 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
             StringFormat = pStringFormat;
             Factor = pFactor;
         }
-
 
         public string BindingPath { get; set; }
 

@@ -28,7 +28,6 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
             return OpenedVersion;
         }
 
-
         /// <summary>
         /// The text a version is listed under.
         /// </summary>

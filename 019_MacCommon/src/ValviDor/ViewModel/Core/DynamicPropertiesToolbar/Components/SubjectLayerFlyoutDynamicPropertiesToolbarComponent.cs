@@ -53,7 +53,6 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
             volume
         }
 
-
         public bool CanAddToToolChest { get; set; }
 
         public ICommand CreateNewLayerCommand { get; set; }
