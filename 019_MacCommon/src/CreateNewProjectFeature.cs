@@ -30,7 +30,7 @@ namespace Mac.Common
                {
                    if (studioVM.IsLoggedIn)
                    {
-                       ((ICommand)studioVM.CreateNewProjectCommand).Execute(null);
+                       studioVM.RecentsViewModel.CreateProjectCommand.Execute(null);
                    }
                });
         }

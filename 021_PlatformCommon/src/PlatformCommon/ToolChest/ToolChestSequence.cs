@@ -423,6 +423,70 @@ namespace PlatformCommon.ToolChest
             this.Reset();
         }
 
+        /// <summary>
+        /// Renumbers, in page order, the document's markups that carry this sequence, from this
+        /// sequence's Style, Prefix, Suffix, Start and Increment; a Page reset mode starts again on
+        /// each page. Each number goes into the markup's free text (or the first free text of its
+        /// group), in one transaction.
+        /// </summary>
+        public void RebuildSequencesInDocument(Mirilix.Core.Framework.DocumentView.IDocumentContextCore pDocumentContext)
+        {
+            if (pDocumentContext == null || pDocumentContext.Document == null)
+                return;
+
+            Document oDoc = pDocumentContext.Document;
+            if (oDoc.DocCatalog == null || oDoc.DocCatalog.BSISequences == null || !oDoc.DocCatalog.BSISequences.ContainsSequences(m_sID))
+                return;
+
+            oDoc.TransactionStart(Mirilix.Core.Localization.Properties.Resources.StrRebuildSequencesInDocument, DocTransRebuildEnum.Annots, null);
+            try
+            {
+                int iIndex = 0;
+                foreach (Page oPage in oDoc.DocCatalog.Pages)
+                {
+                    if (m_eResetMode == BSISequenceItem.ResetModeEnum.Page)
+                        iIndex = 0;
+
+                    // Annotations of pages not viewed yet may not be in memory.
+                    oPage.Annotations.Load(false, true);
+                    foreach (Annotation oAnnotation in oPage.Annotations)
+                    {
+                        // A grouped child travels with its parent, which carries the sequence.
+                        AnnotationMarkup oMarkup = oAnnotation as AnnotationMarkup;
+                        if (oMarkup == null || oMarkup.IsGroupedChild || oMarkup.Sequence == null || oMarkup.Sequence.SequenceID != m_sID)
+                            continue;
+
+                        AnnotationFreeText oTextAnnot = oMarkup as AnnotationFreeText;
+                        if (oTextAnnot == null && oMarkup.IsGroupedParent)
+                        {
+                            foreach (AnnotationMarkup oChild in oMarkup.GroupChildren)
+                            {
+                                oTextAnnot = oChild as AnnotationFreeText;
+                                if (oTextAnnot != null)
+                                    break;
+                            }
+                        }
+
+                        if (oTextAnnot != null)
+                        {
+                            oTextAnnot.Edit();
+                            oTextAnnot.Contents = BSISequenceItem.Format(oDoc, iIndex, m_eStyle, m_sPrefix, m_sSuffix, m_iStart, m_iIncrement);
+                            oTextAnnot.Rebuild();
+                        }
+
+                        iIndex++;
+                    }
+                }
+            }
+            finally
+            {
+                oDoc.TransactionEnd();
+            }
+
+            // Links the sequence again so the tool's preview shows the document's next number.
+            this.UpdateDocument(pDocumentContext);
+        }
+
         internal void UpdatePage(Mirilix.Core.Framework.DocumentView.IDocumentContextCore pDocumentContext)
         {
             if (!m_bEnabled)
