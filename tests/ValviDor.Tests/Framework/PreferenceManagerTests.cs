@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using ElriLio.Registration;
 using ElriLio.Utilities;
 using Mac.Common;
@@ -55,6 +56,8 @@ namespace ValviDor.Tests.Framework
 
                 APreferences.Keg.GridSpacing = 24f;
                 Redline.Core.PreferenceManager.Save();
+                // Every registered setting writes its record, the three built-in comparison presets too on a first save.
+                Assert.Equal(3, System.Xml.Linq.XDocument.Load(file).Descendants("ComparisonSettingsItem").Count());
                 APreferences.Keg.GridSpacing = 0f;
                 Redline.Core.PreferenceManager.Load();
 
