@@ -14,20 +14,6 @@ namespace ValviDor.Tests.Measurements
 {
     public class ScaleCheckTests
     {
-        class PageModel : IPageModel
-        {
-            public int Index { get; set; }
-            public Scale XScale { get; set; }
-        }
-
-        class DocumentModel : IDocumentContextModel
-        {
-            public PageModel[] Pages = Enumerable.Range(0, 3).Select(i => new PageModel { Index = i }).ToArray();
-            public int PageCount => Pages.Length;
-            public IPageModel ActivePageModel => Pages[1];
-            public IPageModel GetPageModel(int pIndex) => Pages[pIndex];
-        }
-
         class Interactions : IInteractionManager
         {
             public string CurrentInteractionKey { get; private set; } = "Select";
@@ -53,7 +39,7 @@ namespace ValviDor.Tests.Measurements
 
         class Checker : CheckScaleOnPageModel
         {
-            public Checker(DocumentModel pDocument, IInteractionManager pInteractions, IDialogService pDialogs, bool pLimited)
+            public Checker(ThreePageDocumentModel pDocument, IInteractionManager pInteractions, IDialogService pDialogs, bool pLimited)
                 : base(pDocument, new MeasurementsModelContext(() => null), new CalibrationHelper(pInteractions, pDocument),
                        new ScaleNotSetViewModel(new Scale("1", "10", null, null, "1", "10", null, null), pDocument, pLimited))
             {
@@ -64,7 +50,7 @@ namespace ValviDor.Tests.Measurements
         [Fact]
         public void AMissingScaleAsksAndCalibrateSwitchesToTheCalibrateTool()
         {
-            var document = new DocumentModel();
+            var document = new ThreePageDocumentModel();
             document.Pages[1].XScale = new Scale("1", "4", null, null, "1", "4", null, null);
             var interactions = new Interactions();
             var dialogs = new CalibrateAnswer();
