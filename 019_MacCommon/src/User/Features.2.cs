@@ -1212,6 +1212,7 @@ namespace Mac.Common.User
             pFeatureManager.Register(MarkupFlatten, new MarkupFlattenFeature());
 
             pFeatureManager.Register(MarkupSetAsSefault, new MarkupSetAsDefaultFeature());            
+            pFeatureManager.Register("Markup.AddToToolchest", new MarkupAddToToolchestFeature());
 
             pFeatureManager.Register(AutosizeTextBox, new AutoSizeTextboxFeature());
 
@@ -1336,12 +1337,15 @@ namespace Mac.Common.User
             pFeatureManager.Register(DocumentDMSRevisionHistory, new ProjectFileRevisionHistory());
 
             pFeatureManager.Register(DocumentDMSDiscardChanges, new DiscardChangesProjectFileFeature());
+            pFeatureManager.Register("Document.DMSReplaceFile", new ProjectFileReplaceFileFeature());
+            pFeatureManager.Register("Document.DMSShareLink", new ProjectFileShareLinkFeature());
 
             pFeatureManager.Register(ShowGettingStarted, new ShowGettingStartedFeature());
 
             pFeatureManager.Register(ShowKeyboardShortcuts, new ShowKeyboardShortcutsFeature());
 
             pFeatureManager.Register(ShowRevuMacEULA, new ShowRevuMacEULAFeature());
+            pFeatureManager.Register("ShowAnalyticsOptIn", new ShowAnalyticsOptInFeature());
 
             pFeatureManager.Register(DocumentSecurity, new DocumentSecurityFeature());
 
