@@ -1,10 +1,7 @@
-using System;
 using System.ComponentModel;
 using System.Windows.Input;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Utilities.GUI;
-using ValviDor.ViewModel.Core.EventArgs;
-using ValviDor.ViewModel.Core.Interfaces;
 
 namespace ValviDor.ViewModel.Core
 {
@@ -12,7 +9,7 @@ namespace ValviDor.ViewModel.Core
     /// Asks for one value: a title, a statement, a prompt beside the text field holding Value.
     /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class InputBoxViewModel : ViewModel, IWindowViewModel, INotifyPropertyChanged
+    public class InputBoxViewModel : WindowViewModel, INotifyPropertyChanged
     {
         private string _value;
 
@@ -31,8 +28,6 @@ namespace ValviDor.ViewModel.Core
 
         #region Events
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler<RequestedCloseEventArgs> RequestedClose;
         #endregion
 
         #region Properties
@@ -56,34 +51,6 @@ namespace ValviDor.ViewModel.Core
         public ICommand OkCommand { get; private set; }
 
         public ICommand CancelCommand { get; private set; }
-
-        public bool IsOpen { get; private set; }
-
-        public BBDialogResult Result { get; private set; }
-        #endregion
-
-        #region Window
-        public void OnWindowOpened()
-        {
-            IsOpen = true;
-        }
-
-        public void OnWindowClosing(CancelEventArgs pArgs)
-        {
-        }
-
-        public void OnWindowClosed()
-        {
-            IsOpen = false;
-        }
-        #endregion
-
-        #region Private methods
-        private void Close(BBDialogResult pResult)
-        {
-            Result = pResult;
-            RequestedClose?.Invoke(this, new RequestedCloseEventArgs());
-        }
         #endregion
     }
 }
