@@ -11,11 +11,6 @@ namespace PlatformCommon.HeaderFooter
     /// </summary>
     public class FontChooserViewModel : BaseViewModel
     {
-        /// <summary>
-        /// Point sizes offered for header and footer text.
-        /// </summary>
-        private static readonly string[] FONT_SIZES = { "6", "7", "8", "9", "10", "11", "12", "14", "16", "18", "20", "24", "28", "32", "36", "48", "72" };
-
         private int _currentFontIndex;
         private int _currentFontSizeIndex;
         private BBColor _color;
@@ -36,9 +31,12 @@ namespace PlatformCommon.HeaderFooter
         /// </summary>
         public IHeaderFooterManager Manager { get; private set; }
 
+        /// <summary>
+        /// Point sizes offered for header and footer text: the same sizes the property panels offer.
+        /// </summary>
         public string[] FontSizes
         {
-            get { return FONT_SIZES; }
+            get { return Platform.Common.Constants.SUPPORTED_FONT_SIZES; }
         }
 
         public int CurrentFontIndex
