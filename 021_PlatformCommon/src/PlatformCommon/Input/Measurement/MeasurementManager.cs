@@ -504,11 +504,12 @@ namespace PlatformCommon.Input.Measurement
         /// </summary>
         public void UpdateScale(string pScaleBaseValue, string pScaleTargetValue, MeasureUnit pScaleTargetUnit, bool pStoreInPage)
         {
-            if (!pStoreInPage || PageScale != null)
+            if (!pStoreInPage)
             {
                 UpdateScale(pScaleBaseValue, pScaleTargetValue, pScaleTargetUnit);
                 return;
             }
+            // A page that has a scale gets the same store as in the overload above.
             StoreScaleInPage(BaseUnit, pScaleTargetUnit, pScaleBaseValue, pScaleTargetValue, pScaleTargetUnit.Precision);
             DoScaleChanged();
         }
