@@ -41,9 +41,9 @@ namespace Mirilix.PDF
 		{
 			if (pPage == null || pPage.Index < 0)
 				return null;
-			List<Page> pages = m_oDocument.Pages.Skip (pPage.Index).ToList ();
-			if (pBack)
-				pages = m_oDocument.Pages.Take (pPage.Index + 1).Reverse ().ToList ();
+			List<Page> pages = pBack
+				? m_oDocument.Pages.Take (pPage.Index + 1).Reverse ().ToList ()
+				: m_oDocument.Pages.Skip (pPage.Index).ToList ();
 			bool passed = pCurrent == null;
 			foreach (Page page in pages) {
 				IEnumerable<Annotation> annots = pBack ? page.Annotations.Reverse () : page.Annotations;
