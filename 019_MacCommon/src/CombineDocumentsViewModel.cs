@@ -49,7 +49,7 @@ namespace Mac.Common
         /// </summary>
         public bool AddDocument(string pPath)
         {
-            Document doc = FindOpenDocument(pPath);
+            Document doc = Redline.Core.Documents[pPath];
             bool opened = false;
             if (doc == null)
             {
@@ -159,16 +159,6 @@ namespace Mac.Common
             Document newDoc = Redline.Core.Documents.CreateNewDocument(Resources.StrCombineDocuments + ".pdf", true);
             var combiner = new DocumentCombiner(IncludeBookmarks, IncludeFileAttachments, MergeDocumentProperties, MergeLayers, UseFileNameInPageLabel);
             combiner.CombineDocuments(newDoc, DocumentList, PageRangeMap, Redline.Core.AnnotationManager);
-        }
-
-        private Document FindOpenDocument(string pPath)
-        {
-            foreach (Document doc in Redline.Core.Documents)
-            {
-                if (string.Equals(doc.FullFileName, pPath))
-                    return doc;
-            }
-            return null;
         }
 
         private static bool CanAssemble(Document pDocument)
