@@ -3,25 +3,17 @@ using System.IO;
 using ElriLio.PDF.Adapter;
 using ElriLio.Utilities;
 using Mac.Common;
-using Mirilix.Apple.PDF;
 using Mirilix.Core.Application;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
+using ValviDor.Tests.PDF;
 using Xunit;
 
 namespace ValviDor.Tests.Features
 {
     public class ExportAsImageTests
     {
-        /// <summary>A platform factory whose licence checks never pass.</summary>
-        class RenderFactory : AFactoryComponents
-        {
-            public override bool RegistrationCheck() => false;
-            public override bool RegistrationShow() => false;
-            public override IPDFGraphicsFactory CreatePDFGraphicsFactory() => ApplePDFGraphicsFactory.Instance;
-        }
-
         [Fact]
         public void ADeclinedRegistrationWritesNothingAndEachPageOfAnExportIsItsOwnNumberedFile()
         {

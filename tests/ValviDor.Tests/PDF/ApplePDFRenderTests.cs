@@ -22,14 +22,6 @@ namespace ValviDor.Tests.PDF
     /// </summary>
     public class ApplePDFRenderTests
     {
-        /// <summary>A platform factory whose licence checks never pass.</summary>
-        class RenderFactory : AFactoryComponents
-        {
-            public override bool RegistrationCheck() => false;
-            public override bool RegistrationShow() => false;
-            public override IPDFGraphicsFactory CreatePDFGraphicsFactory() => ApplePDFGraphicsFactory.Instance;
-        }
-
         static RenderRequest RequestFor(float pScale, CancellationToken pToken)
         {
             var documents = new Documents(null);

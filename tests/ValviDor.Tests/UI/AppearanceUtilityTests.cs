@@ -1,30 +1,22 @@
 using System.Linq;
 using Mac.Common.Dock.Properties;
-using Mirilix.Apple.PDF;
 using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.Annotations;
+using ValviDor.Tests.PDF;
 using Xunit;
 
 namespace ValviDor.Tests.UI
 {
     public class AppearanceUtilityTests
     {
-        /// <summary>A platform factory whose licence checks never pass.</summary>
-        class PlainFactory : AFactoryComponents
-        {
-            public override bool RegistrationCheck() => false;
-            public override bool RegistrationShow() => false;
-            public override IPDFGraphicsFactory CreatePDFGraphicsFactory() => ApplePDFGraphicsFactory.Instance;
-        }
-
         // The appearance view model selects list items by their index in AnnotationPropertyManager's
         // tables, so each list must follow its table: start items for the start, end items otherwise.
         [Fact]
         public void LineStartAndEndListsFollowTheirTables()
         {
             // The tables are built from the PDF engine's font cache, so the engine is set up first.
-            PDFFactory.Create(new PlainFactory());
+            PDFFactory.Create(new RenderFactory());
             var utility = new AppearanceUtility();
 
             var start = utility.GetLineStartEnd(AnnotationPropertyEnu.Line_Start).Items;

@@ -7,6 +7,7 @@ using Mirilix.Apple.PDF;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
+using ValviDor.Tests.PDF;
 using Xunit;
 
 namespace ValviDor.Tests.UI
@@ -16,14 +17,6 @@ namespace ValviDor.Tests.UI
     /// </summary>
     public class PageRenderCacheTests
     {
-        /// <summary>A platform factory whose licence checks never pass.</summary>
-        class RenderFactory : AFactoryComponents
-        {
-            public override bool RegistrationCheck() => false;
-            public override bool RegistrationShow() => false;
-            public override IPDFGraphicsFactory CreatePDFGraphicsFactory() => ApplePDFGraphicsFactory.Instance;
-        }
-
         class GridTiles : TileCacherBase
         {
             public List<BBPoint> Needed(BBRectangleF pRect, float pScale) => GetNeededTileCoords(pRect, pScale);
