@@ -53,8 +53,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         Task SwitchServer(object pServer)
         {
-            StudioUser = null;
-            ProjectViewModel = null;
+            SignOut();
             SetActive(pServer as string);
             return Task.CompletedTask;
         }
