@@ -217,12 +217,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 return;
             }
             var list = ServerManager;
-            var active = list.Servers.Find(s => s.ServerURL == ActiveServer);
-            if (active == null)
-            {
-                active = new ServerConfig { ServerURL = ActiveServer };
-                list.Servers.Add(active);
-            }
+            var active = FindOrAddActiveServer(list);
             list.Active = active;
             // Switching servers signs the user out, so the panel goes back to signed out.
             if (!IsLoggedIn)

@@ -29,16 +29,25 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                         : new ServerList();
                     if (_serverManager.Active == null)
                     {
-                        _serverManager.Active = _serverManager.Servers.Find(s => s.ServerURL == ActiveServer);
-                    }
-                    if (_serverManager.Active == null)
-                    {
-                        _serverManager.Active = new ServerConfig { ServerURL = ActiveServer };
-                        _serverManager.Servers.Add(_serverManager.Active);
+                        _serverManager.Active = FindOrAddActiveServer(_serverManager);
                     }
                 }
                 return _serverManager;
             }
+        }
+
+        /// <summary>
+        /// The profile in pList for the server in use; one is added to the list when it has none.
+        /// </summary>
+        ServerConfig FindOrAddActiveServer(ServerList pList)
+        {
+            var active = pList.Servers.Find(s => s.ServerURL == ActiveServer);
+            if (active == null)
+            {
+                active = new ServerConfig { ServerURL = ActiveServer };
+                pList.Servers.Add(active);
+            }
+            return active;
         }
 
         /// <summary>
