@@ -5,6 +5,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Util;
 
 namespace Mirilix.Core.Application
 {
@@ -103,7 +104,7 @@ namespace Mirilix.Core.Application
             for (int i = 0; i < points.Length - 1; i++)
             {
                 var nearest = NearestOnSegment(pScreenPoint, points[i], points[i + 1]);
-                if (Distance(nearest, pScreenPoint) <= tolerance)
+                if (GraphicUtil.LineLength(nearest, pScreenPoint) <= tolerance)
                 {
                     return i;
                 }
@@ -121,12 +122,6 @@ namespace Mirilix.Core.Application
             }
             float t = Math.Max(0, Math.Min(1, ((pPoint.X - pStart.X) * dx + (pPoint.Y - pStart.Y) * dy) / lengthSquared));
             return new BBPointF(pStart.X + t * dx, pStart.Y + t * dy);
-        }
-
-        private static float Distance(BBPointF pA, BBPointF pB)
-        {
-            float dx = pA.X - pB.X, dy = pA.Y - pB.Y;
-            return (float)Math.Sqrt(dx * dx + dy * dy);
         }
 
         /// <summary>
