@@ -210,25 +210,27 @@ namespace Mirilix.Core.Application
         {
             if (RequirePassword)
             {
-                if (OpenPassword.Length == 0)
+                string problem = PasswordProblem(OpenPassword, OpenPasswordConfirm);
+                if (problem != null)
                 {
-                    return Resources.StrPasswordRequired;
-                }
-                if (OpenPassword != OpenPasswordConfirm)
-                {
-                    return Resources.StrPasswordsDontMatchError;
+                    return problem;
                 }
             }
-            if (EnablePermissions)
+            return EnablePermissions ? PasswordProblem(MasterPassword, MasterPasswordConfirm) : null;
+        }
+
+        /// <summary>
+        /// A password asked for must be given and typed the same twice.
+        /// </summary>
+        static string PasswordProblem(string pPassword, string pConfirm)
+        {
+            if (pPassword.Length == 0)
             {
-                if (MasterPassword.Length == 0)
-                {
-                    return Resources.StrPasswordRequired;
-                }
-                if (MasterPassword != MasterPasswordConfirm)
-                {
-                    return Resources.StrPasswordsDontMatchError;
-                }
+                return Resources.StrPasswordRequired;
+            }
+            if (pPassword != pConfirm)
+            {
+                return Resources.StrPasswordsDontMatchError;
             }
             return null;
         }
