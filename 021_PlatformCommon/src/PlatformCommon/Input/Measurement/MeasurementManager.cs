@@ -630,9 +630,17 @@ namespace PlatformCommon.Input.Measurement
                 return;
             }
             // current page
-            Page lPage = AApplicationBase.Core.ActiveDocumentContext.ActivePage;
+            StoreScaleInPage(AApplicationBase.Core.ActiveDocumentContext.ActivePage, pBaseUnit, pTargetUnit, pBaseScale, pTargetScale, pPrecision);
+        }
+
+        /// <summary>
+        /// Stores the scale in the given page, in its document.
+        /// </summary>
+        public void StoreScaleInPage(Page lPage, MeasureUnit pBaseUnit, MeasureUnit pTargetUnit,
+                                     string pBaseScale, string pTargetScale, APrecision pPrecision)
+        {
             // Document on the page
-            Document lDoc = AApplicationBase.Core.ActiveDocumentContext.Document;
+            Document lDoc = lPage.Document;
 
             try
             {

@@ -36,22 +36,7 @@ namespace ValviDor.Model.Core
             set
             {
                 if (value == null) { return; }
-                var manager = AApplicationBase.Core.MeasurementManager;
-                Document document = _page.Document;
-                try
-                {
-                    document.TransactionStart("Store Scale", DocTransRebuildEnum.FullRebuild, null);
-                    ViewPort viewPort = _page.ViewPortWholePage ?? _page.AddViewPortWholePage();
-                    var definition = new MeasureDefinition(value.BaseUnits, value.TargetUnits, value.BaseScale, value.TargetScale, value.TargetUnits.Precision);
-                    viewPort.Measure.ClearYFormat();
-                    manager.MeasureUnitManager.PopulateMeasure(viewPort.Measure, definition, null);
-                    viewPort.Rebuild();
-                    manager.Recalculate(_page, viewPort.Measure, false);
-                }
-                finally
-                {
-                    document.TransactionEnd();
-                }
+                AApplicationBase.Core.MeasurementManager.StoreScaleInPage(_page, value.BaseUnits, value.TargetUnits, value.BaseScale, value.TargetScale, value.TargetUnits.Precision);
             }
         }
     }
