@@ -14,7 +14,7 @@ namespace ValviDor.ViewModel.Core
     /// a value changed in the dialog is marked as set. OK closes with BBDialogResult.OK, Cancel
     /// (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class BookmarkPropertiesViewModel : WindowViewModel, IBookmarkPropertiesViewModel, INotifyPropertyChanged
+    public class BookmarkPropertiesViewModel : WindowViewModel, IBookmarkPropertiesViewModel
     {
         private string _bookmarkTitle;
         private BBColor _color;
@@ -35,10 +35,6 @@ namespace ValviDor.ViewModel.Core
             // No default bookmark style is kept anywhere, so there is nothing to set it as.
             SetAsDefaultCommand = new RelayCommand(pArgs => { }, pArgs => CanSetAsDefault);
         }
-        #endregion
-
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 
         #region Properties
@@ -109,10 +105,6 @@ namespace ValviDor.ViewModel.Core
         #endregion
 
         #region Private methods
-        private void OnPropertyChanged(string pPropertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
         #endregion
     }
 }

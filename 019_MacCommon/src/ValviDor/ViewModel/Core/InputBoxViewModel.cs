@@ -9,7 +9,7 @@ namespace ValviDor.ViewModel.Core
     /// Asks for one value: a title, a statement, a prompt beside the text field holding Value.
     /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class InputBoxViewModel : WindowViewModel, INotifyPropertyChanged
+    public class InputBoxViewModel : WindowViewModel
     {
         private string _value;
 
@@ -26,10 +26,6 @@ namespace ValviDor.ViewModel.Core
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public string Title { get; private set; }
 
@@ -44,7 +40,7 @@ namespace ValviDor.ViewModel.Core
             {
                 if (_value == value) { return; }
                 _value = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
+                OnPropertyChanged(nameof(Value));
             }
         }
 

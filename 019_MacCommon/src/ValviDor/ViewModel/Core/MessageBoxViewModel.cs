@@ -15,7 +15,7 @@ namespace ValviDor.ViewModel.Core
     /// again" box. Clicking a button closes the box with that button's result; closing it any other
     /// way leaves the default result.
     /// </summary>
-    public class MessageBoxViewModel : WindowViewModel, INotifyPropertyChanged
+    public class MessageBoxViewModel : WindowViewModel
     {
         /// <summary>
         /// One button of the box: its text and the result it closes the box with.
@@ -61,10 +61,6 @@ namespace ValviDor.ViewModel.Core
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public string MessageHeader { get; private set; }
 
@@ -96,7 +92,7 @@ namespace ValviDor.ViewModel.Core
             {
                 if (_isDoNotShowAgainChecked == value) { return; }
                 _isDoNotShowAgainChecked = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsDoNotShowAgainChecked)));
+                OnPropertyChanged(nameof(IsDoNotShowAgainChecked));
             }
         }
         #endregion

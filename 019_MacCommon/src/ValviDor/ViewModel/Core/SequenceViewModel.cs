@@ -18,7 +18,7 @@ namespace ValviDor.ViewModel.Core
     /// ranges (a sequence starts at 0 or more and steps by 1 or more); Cancel leaves the sequence
     /// as it was.
     /// </summary>
-    public class SequenceViewModel : WindowViewModel, ISequenceViewModel, INotifyPropertyChanged
+    public class SequenceViewModel : WindowViewModel, ISequenceViewModel
     {
         private readonly ToolChestSequence _sequence;
         private SequenceStyle _style;
@@ -49,10 +49,6 @@ namespace ValviDor.ViewModel.Core
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public IEnumerable<SequenceStyle> SequenceStyleOptions
         {
@@ -62,25 +58,25 @@ namespace ValviDor.ViewModel.Core
         public SequenceStyle Style
         {
             get { return _style; }
-            set { SetField(ref _style, value, nameof(Style)); }
+            set { SetValue(ref _style, value, nameof(Style)); }
         }
 
         public string Prefix
         {
             get { return _prefix; }
-            set { SetField(ref _prefix, value, nameof(Prefix)); }
+            set { SetValue(ref _prefix, value, nameof(Prefix)); }
         }
 
         public string Suffix
         {
             get { return _suffix; }
-            set { SetField(ref _suffix, value, nameof(Suffix)); }
+            set { SetValue(ref _suffix, value, nameof(Suffix)); }
         }
 
         public int Start
         {
             get { return _start; }
-            set { SetField(ref _start, value, nameof(Start)); }
+            set { SetValue(ref _start, value, nameof(Start)); }
         }
 
         public int StartMinimum
@@ -96,7 +92,7 @@ namespace ValviDor.ViewModel.Core
         public int Increment
         {
             get { return _increment; }
-            set { SetField(ref _increment, value, nameof(Increment)); }
+            set { SetValue(ref _increment, value, nameof(Increment)); }
         }
 
         public int IncrementMinimum
@@ -117,13 +113,13 @@ namespace ValviDor.ViewModel.Core
         public SequenceResetModeEnum ResetMode
         {
             get { return _resetMode; }
-            set { SetField(ref _resetMode, value, nameof(ResetMode)); }
+            set { SetValue(ref _resetMode, value, nameof(ResetMode)); }
         }
 
         public bool Renumber
         {
             get { return _renumber; }
-            set { SetField(ref _renumber, value, nameof(Renumber)); }
+            set { SetValue(ref _renumber, value, nameof(Renumber)); }
         }
 
         public ICommand OkCommand { get; private set; }
@@ -153,12 +149,6 @@ namespace ValviDor.ViewModel.Core
             Close(BBDialogResult.OK);
         }
 
-        private void SetField<T>(ref T pField, T pValue, string pPropertyName)
-        {
-            if (EqualityComparer<T>.Default.Equals(pField, pValue)) { return; }
-            pField = pValue;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
         #endregion
     }
 }

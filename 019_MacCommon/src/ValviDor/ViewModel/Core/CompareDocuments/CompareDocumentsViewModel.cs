@@ -65,8 +65,6 @@ namespace ValviDor.ViewModel.Core.CompareDocuments
 			CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
 		}
 
-		public event PropertyChangedEventHandler PropertyChanged;
-
 		#region Labels
 		public string LabelDocumentA => Resources.StrDocumentA;
 		public string LabelDocumentB => Resources.StrDocumentB;
@@ -176,16 +174,6 @@ namespace ValviDor.ViewModel.Core.CompareDocuments
 			{
 				CompareWindow = selected.Rectangle;
 			}
-		}
-
-		private void SetValue<T>(ref T pField, T pValue, [CallerMemberName] string pPropertyName = null)
-		{
-			if (Equals(pField, pValue))
-			{
-				return;
-			}
-			pField = pValue;
-			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace ValviDor.ViewModel.Core.Layers
     /// Names the layer to create.
     /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class CreateNewLayerDialogViewModel : WindowViewModel, INotifyPropertyChanged
+    public class CreateNewLayerDialogViewModel : WindowViewModel
     {
         private string _layerName;
 
@@ -27,10 +27,6 @@ namespace ValviDor.ViewModel.Core.Layers
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public string LayerName
         {
@@ -39,7 +35,7 @@ namespace ValviDor.ViewModel.Core.Layers
             {
                 if (_layerName == value) { return; }
                 _layerName = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(LayerName)));
+                OnPropertyChanged(nameof(LayerName));
             }
         }
 

@@ -12,7 +12,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
     /// The custom-columns tab (or dialog): the custom columns in their order, the one selected, and
     /// deleting it. OK writes the columns back to the markups list, Cancel leaves the list as it was.
     /// </summary>
-    public class ManageCustomColumnsViewModel : WindowViewModel, INotifyPropertyChanged
+    public class ManageCustomColumnsViewModel : WindowViewModel
     {
         private ColumnListItem2 _selectedColumn;
 
@@ -39,10 +39,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public ColumnListModel ColumnListModel { get; private set; }
 
@@ -53,7 +49,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
             {
                 if (_selectedColumn == value) { return; }
                 _selectedColumn = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedColumn)));
+                OnPropertyChanged(nameof(SelectedColumn));
             }
         }
 

@@ -17,7 +17,7 @@ namespace ValviDor.ViewModel.Core.Measurements
     /// user leaves it out of the pages (the note then says so); the range starts at the current
     /// page when the check is limited to it, and at all pages otherwise.
     /// </summary>
-    public class ScaleNotSetViewModel : WindowViewModel, INotifyPropertyChanged
+    public class ScaleNotSetViewModel : WindowViewModel
     {
         private readonly IDocumentContextModel _documentContextModel;
         private Scale _selectedScale;
@@ -40,8 +40,6 @@ namespace ValviDor.ViewModel.Core.Measurements
             PerformCalibrate = new RelayCommand(pArgs => RequestCalibration());
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public string Title => Resources.StrSetScaleNoEllipses;
 
         public Scale SelectedScale
@@ -54,7 +52,7 @@ namespace ValviDor.ViewModel.Core.Measurements
                     return;
                 }
                 _selectedScale = value;
-                Notify(nameof(SelectedScale));
+                OnPropertyChanged(nameof(SelectedScale));
             }
         }
 
@@ -75,7 +73,7 @@ namespace ValviDor.ViewModel.Core.Measurements
                     return;
                 }
                 _saveScaleInPage = value;
-                Notify(nameof(SaveScaleInPage));
+                OnPropertyChanged(nameof(SaveScaleInPage));
             }
         }
 
@@ -118,11 +116,6 @@ namespace ValviDor.ViewModel.Core.Measurements
         {
             CalibrationRequested = true;
             Close(BBDialogResult.Cancel);
-        }
-
-        private void Notify(string pPropertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
         }
     }
 }

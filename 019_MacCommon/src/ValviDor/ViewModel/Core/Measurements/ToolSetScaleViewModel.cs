@@ -13,7 +13,7 @@ namespace ValviDor.ViewModel.Core.Measurements
     /// Sets the scale of a tool set's measurement tools.
     /// OK closes with BBDialogResult.OK, Cancel (or closing the window) with BBDialogResult.Cancel.
     /// </summary>
-    public class ToolSetScaleViewModel : WindowViewModel, INotifyPropertyChanged
+    public class ToolSetScaleViewModel : WindowViewModel
     {
         private Scale _selectedScale;
 
@@ -30,10 +30,6 @@ namespace ValviDor.ViewModel.Core.Measurements
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public string Title { get; private set; }
 
@@ -46,7 +42,7 @@ namespace ValviDor.ViewModel.Core.Measurements
             {
                 if (_selectedScale == value) { return; }
                 _selectedScale = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedScale)));
+                OnPropertyChanged(nameof(SelectedScale));
             }
         }
 

@@ -25,10 +25,6 @@ namespace ValviDor.ViewModel.Core.Progress
         }
         #endregion
 
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
-        #endregion
-
         #region Properties
         public double Progress
         {
@@ -37,7 +33,7 @@ namespace ValviDor.ViewModel.Core.Progress
             {
                 if (_progress == value) { return; }
                 _progress = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Progress)));
+                OnPropertyChanged(nameof(Progress));
             }
         }
 
@@ -48,7 +44,7 @@ namespace ValviDor.ViewModel.Core.Progress
             {
                 if (_displayText == value) { return; }
                 _displayText = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DisplayText)));
+                OnPropertyChanged(nameof(DisplayText));
             }
         }
 

@@ -51,8 +51,6 @@ namespace ValviDor.ViewModel.Core.Stamps
 			CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
 		}
 
-		public event PropertyChangedEventHandler PropertyChanged;
-
 		public ObservableCollection<string> TemplateOptions { get; private set; }
 
 		/// <summary>
@@ -157,17 +155,6 @@ namespace ValviDor.ViewModel.Core.Stamps
 		private static string Format(float pValue)
 		{
 			return Math.Round(pValue, 2).ToString(System.Globalization.CultureInfo.CurrentCulture);
-		}
-
-		private bool SetValue<T>(ref T pField, T pValue, [CallerMemberName] string pPropertyName = null)
-		{
-			if (Equals(pField, pValue))
-			{
-				return false;
-			}
-			pField = pValue;
-			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-			return true;
 		}
 	}
 }

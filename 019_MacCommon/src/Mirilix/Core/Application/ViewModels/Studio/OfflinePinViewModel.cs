@@ -8,14 +8,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// Base of the Studio dialogs that take the offline PIN as four one-digit fields; each dialog
     /// names the fields as its view binds them.
     /// </summary>
-    public abstract class OfflinePinViewModel : WindowViewModel, INotifyPropertyChanged
+    public abstract class OfflinePinViewModel : WindowViewModel
     {
         protected string _pinDigit1;
         protected string _pinDigit2;
         protected string _pinDigit3;
         protected string _pinDigit4;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// The four digits as one PIN, or null when a field is empty or holds anything but one
@@ -35,16 +33,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 }
                 return string.Concat(digits);
             }
-        }
-
-        protected void SetValue(ref string pField, string pValue, [CallerMemberName] string pPropertyName = null)
-        {
-            if (pField == pValue)
-            {
-                return;
-            }
-            pField = pValue;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
     /// with a dropdown of the subjects known), an optional number and whether it is the default.
     /// The item is changed only by OK, which needs text in the item field.
     /// </summary>
-    public class AddModifyChoiceItemViewModel : WindowViewModel, INotifyPropertyChanged
+    public class AddModifyChoiceItemViewModel : WindowViewModel
     {
         private readonly ChoiceItem _choiceItem;
         private string _item;
@@ -45,10 +45,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
             OkCommand = new RelayCommand(pArgs => Ok(), pArgs => !string.IsNullOrWhiteSpace(Item));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
         }
-        #endregion
-
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 
         #region Properties
@@ -122,10 +118,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
             Close(BBDialogResult.OK);
         }
 
-        private void OnPropertyChanged(string pPropertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
         #endregion
     }
 }

@@ -14,7 +14,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
     /// The add/modify custom column dialog: the column's name, its type (one options page per
     /// type) and the options of the type chosen. OK needs a name that is not blank.
     /// </summary>
-    public class AddModifyCustomColumnViewModel : WindowViewModel, INotifyPropertyChanged
+    public class AddModifyCustomColumnViewModel : WindowViewModel
     {
         private string _name;
         private ICustomColumnViewModel _selectedTypeViewModel;
@@ -30,10 +30,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => !string.IsNullOrWhiteSpace(Name));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
         }
-        #endregion
-
-        #region Events
-        public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 
         #region Properties
@@ -67,10 +63,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
         #endregion
 
         #region Private methods
-        private void OnPropertyChanged(string pPropertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
-        }
         #endregion
     }
 }

@@ -16,7 +16,7 @@ namespace ValviDor.ViewModel.Core.Studio.Dialogs
     /// revision. The date is picked as month, day and year; it is either left out (none of the
     /// three chosen) or a real date. OK closes only then.
     /// </summary>
-    public abstract class ADialogEditSheetViewModel : WindowViewModel, INotifyPropertyChanged
+    public abstract class ADialogEditSheetViewModel : WindowViewModel
     {
         /// <summary>
         /// How many years before and after the present (or the date given) the year list offers.
@@ -53,8 +53,6 @@ namespace ValviDor.ViewModel.Core.Studio.Dialogs
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => IsDateValid);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public ObservableCollection<string> DisciplineOptions { get; private set; }
 
@@ -132,16 +130,6 @@ namespace ValviDor.ViewModel.Core.Studio.Dialogs
             SelectedDay = null;
             SelectedMonth = null;
             SelectedYear = null;
-        }
-
-        protected void SetValue(ref string pField, string pValue, [CallerMemberName] string pPropertyName = null)
-        {
-            if (pField == pValue)
-            {
-                return;
-            }
-            pField = pValue;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
         }
     }
 }
