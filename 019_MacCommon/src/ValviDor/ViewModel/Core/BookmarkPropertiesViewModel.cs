@@ -28,7 +28,6 @@ namespace ValviDor.ViewModel.Core
             _color = pColor;
             _isBold = pIsBold;
             _isItalic = pIsItalic;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

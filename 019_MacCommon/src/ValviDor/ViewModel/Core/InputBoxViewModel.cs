@@ -19,7 +19,6 @@ namespace ValviDor.ViewModel.Core
             Title = pTitle;
             Statement = pStatement;
             Prompt = pPrompt;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

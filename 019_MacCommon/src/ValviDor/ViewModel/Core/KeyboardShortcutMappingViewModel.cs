@@ -32,7 +32,6 @@ namespace ValviDor.ViewModel.Core
 			_features = tools.Concat(commands).ToList();
 			_loader = pLoader;
 			_writer = pWriter;
-			Result = BBDialogResult.Cancel;
 
 			Tools = new KeyboardShortcutGroupViewModel(tools, _features, pLoader, pPermissions);
 			Commands = new KeyboardShortcutGroupViewModel(commands, _features, pLoader, pPermissions);

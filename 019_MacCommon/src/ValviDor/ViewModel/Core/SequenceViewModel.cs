@@ -42,7 +42,6 @@ namespace ValviDor.ViewModel.Core
             _increment = pSequence.Increment;
             _resetMode = (SequenceResetModeEnum)pSequence.ResetMode;
             _renumber = pSequence.Renumber;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Ok(), pArgs => IsValid);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

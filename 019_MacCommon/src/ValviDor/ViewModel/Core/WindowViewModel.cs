@@ -21,6 +21,16 @@ namespace ValviDor.ViewModel.Core
         public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 
+        #region Instancing methods
+        /// <summary>
+        /// A window closed without an answer (its close button) leaves the result at Cancel.
+        /// </summary>
+        protected WindowViewModel()
+        {
+            Result = BBDialogResult.Cancel;
+        }
+        #endregion
+
         #region Properties
         public bool IsOpen { get; private set; }
 

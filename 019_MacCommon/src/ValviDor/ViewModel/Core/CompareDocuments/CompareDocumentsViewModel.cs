@@ -51,7 +51,6 @@ namespace ValviDor.ViewModel.Core.CompareDocuments
 			_engine = pEngine;
 			SettingsManager = pSettingsManager;
 			_selectWindowInteraction = pSelectWindowInteraction;
-			Result = BBDialogResult.Cancel;
 
 			OutputOptions = Enum.GetValues(typeof(MarkupApplyMode)).Cast<MarkupApplyMode>()
 				.Select(m => new DropDownItem<MarkupApplyMode>(m, m.ToString())).ToList();

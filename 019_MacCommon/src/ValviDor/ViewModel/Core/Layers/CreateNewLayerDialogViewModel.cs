@@ -20,7 +20,6 @@ namespace ValviDor.ViewModel.Core.Layers
         public CreateNewLayerDialogViewModel(string pLayerName)
         {
             _layerName = pLayerName;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

@@ -26,7 +26,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
                 new ManageDisplayOrderViewModel(ColumnListModel),
                 new ManageCustomColumnsViewModel(ColumnListModel)
             };
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs =>
             {

@@ -20,7 +20,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns
         public ManageCustomColumnsViewModel(ColumnListModel pColumnListModel)
         {
             ColumnListModel = pColumnListModel;
-            Result = BBDialogResult.Cancel;
 
             // Adding, modifying, importing and exporting go through the add/modify dialog's view
             // model and the column file reader, not joined yet: until then these stay disabled.

@@ -27,7 +27,6 @@ namespace ValviDor.ViewModel.Core.Measurements
         {
             _selectedScale = pScale;
             _documentContextModel = pDocumentContextModel;
-            Result = BBDialogResult.Cancel;
 
             CurrentPageRangeViewModel = new PageRangeViewModel(pDocumentContextModel == null ? 0 : pDocumentContextModel.PageCount);
             if (pDocumentContextModel != null && pDocumentContextModel.ActivePageModel != null)

@@ -23,7 +23,6 @@ namespace ValviDor.ViewModel.Core.Measurements
             Title = pTitle;
             ToolSetName = pToolSetName;
             _selectedScale = pScale;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

@@ -20,7 +20,6 @@ namespace ValviDor.ViewModel.Core.Progress
         #region Instancing methods
         public ProgressViewModel()
         {
-            Result = BBDialogResult.Cancel;
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
         }
         #endregion

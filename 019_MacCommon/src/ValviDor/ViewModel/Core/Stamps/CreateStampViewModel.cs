@@ -36,7 +36,6 @@ namespace ValviDor.ViewModel.Core.Stamps
 			_creator = pCreator;
 			_unitsManager = pUnitsManager;
 			_author = pAuthor;
-			Result = BBDialogResult.Cancel;
 
 			TemplateOptions = new ObservableCollection<string>(pCreator.GetTemplateNames());
 			Width = new ValidatedFloatText(0, 0);

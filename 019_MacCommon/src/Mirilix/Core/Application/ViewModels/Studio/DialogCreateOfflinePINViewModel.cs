@@ -11,11 +11,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// </summary>
     public class DialogCreateOfflinePINViewModel : OfflinePinViewModel
     {
-
         public DialogCreateOfflinePINViewModel(bool pRequirePIN)
         {
             RequirePIN = pRequirePIN;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => PIN != null);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePIN);

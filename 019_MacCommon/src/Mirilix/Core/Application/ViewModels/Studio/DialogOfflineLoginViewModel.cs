@@ -18,7 +18,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             _userEmail = pUserEmail;
             RequiresOfflinePIN = pRequiresOfflinePIN;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => CanLogin);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

@@ -12,11 +12,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// </summary>
     public class OfflineAccessViewModel : OfflinePinViewModel
     {
-
         public OfflineAccessViewModel(bool pRequirePin)
         {
             RequirePin = pRequirePin;
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => Pin != null);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePin);

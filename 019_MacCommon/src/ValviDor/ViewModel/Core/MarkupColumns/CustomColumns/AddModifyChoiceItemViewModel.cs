@@ -39,7 +39,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
                     OnPropertyChanged(nameof(IsPopupOpen));
                 }
             };
-            Result = BBDialogResult.Cancel;
 
             HideAutoCompleteDropdownCommand = new RelayCommand(pArgs => SubjectDropdownVM.Hide());
             OkCommand = new RelayCommand(pArgs => Ok(), pArgs => !string.IsNullOrWhiteSpace(Item));

@@ -25,7 +25,6 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
             _name = pName;
             TypeViewModels = pTypeViewModels.ToList();
             _selectedTypeViewModel = TypeViewModels.FirstOrDefault();
-            Result = BBDialogResult.Cancel;
 
             OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => !string.IsNullOrWhiteSpace(Name));
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));

@@ -35,7 +35,6 @@ namespace ValviDor.ViewModel.Core.Studio.Dialogs
             DisciplineOptions = new ObservableCollection<string>(pDisciplines);
             _selectedDiscipline = pDiscipline;
             _revision = pRevision;
-            Result = BBDialogResult.Cancel;
 
             DateTimeFormatInfo format = CultureInfo.CurrentCulture.DateTimeFormat;
             DayOptions = new ObservableCollection<string>(Enumerable.Range(1, 31).Select(d => d.ToString(CultureInfo.CurrentCulture)));
