@@ -33,7 +33,7 @@ namespace Mirilix.Core.Application
         void RunOption(WelcomeWizardOptions pOption)
         {
             // Without the application's Studio dialogs there is nothing to show.
-            var dialogs = _studioViewModel?.Descriptor?.DialogService as global::Mac.Common.StudioDialogService;
+            var dialogs = _studioViewModel?.Dialogs;
             if (dialogs == null)
             {
                 return;

@@ -257,7 +257,7 @@ namespace ValviDor.ViewModel.Core.Studio
 
         private void Login()
         {
-            var dialogs = _studio.Descriptor?.DialogService as StudioDialogService;
+            var dialogs = _studio.Dialogs;
             if (dialogs == null)
             {
                 return;
@@ -280,7 +280,7 @@ namespace ValviDor.ViewModel.Core.Studio
 
         private void ShowManageServers()
         {
-            var dialogs = _studio.Descriptor?.DialogService as StudioDialogService;
+            var dialogs = _studio.Dialogs;
             dialogs?.PresentManageServersDialog(new StudioManageServersViewModel(_serverList));
             RefreshServers();
         }

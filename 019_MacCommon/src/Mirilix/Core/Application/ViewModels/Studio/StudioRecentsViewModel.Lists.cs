@@ -125,7 +125,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         global::Mac.Common.StudioDialogService Dialogs
         {
-            get { return _studio?.Descriptor?.DialogService as global::Mac.Common.StudioDialogService; }
+            get { return _studio?.Dialogs; }
         }
 
         async Task JoinProject(StudioProjectInfo pProject)

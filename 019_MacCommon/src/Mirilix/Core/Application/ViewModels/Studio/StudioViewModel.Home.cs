@@ -180,7 +180,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         void Connect()
         {
-            var dialogs = Descriptor?.DialogService as global::Mac.Common.StudioDialogService;
+            var dialogs = Dialogs;
             if (dialogs == null)
             {
                 return;

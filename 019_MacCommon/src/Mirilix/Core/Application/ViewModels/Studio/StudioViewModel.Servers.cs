@@ -60,7 +60,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 return _showManageServersViewCommand ?? (_showManageServersViewCommand = new RelayCommand(o =>
                 {
-                    var dialogs = Descriptor?.DialogService as global::Mac.Common.StudioDialogService;
+                    var dialogs = Dialogs;
                     if (dialogs != null)
                     {
                         dialogs.PresentManageServersDialog(new StudioManageServersViewModel(ServerManager));

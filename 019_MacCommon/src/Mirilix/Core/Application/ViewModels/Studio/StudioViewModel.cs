@@ -28,6 +28,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// </summary>
         public IStudioDescriptor Descriptor { get; private set; }
 
+        /// <summary>
+        /// The application's Studio dialogs, or null when it gave none.
+        /// </summary>
+        internal global::Mac.Common.StudioDialogService Dialogs
+        {
+            get { return Descriptor?.DialogService as global::Mac.Common.StudioDialogService; }
+        }
+
         public StudioSessionViewModel SessionViewModel { get; private set; }
 
         /// <summary>
