@@ -98,6 +98,20 @@ namespace AppKit
 			Running = false;
 		}
 
+		/// <summary>For a host that runs the delegate's DidFinishLaunching steps itself (a test): WillFinishLaunching
+		/// as Run does it, then pDidFinishLaunching in place of the delegate's, then the main loop on the calling
+		/// thread, reading no standard input, until the application terminates.</summary>
+		public void RunLaunch(Action pDidFinishLaunching)
+		{
+			Init();
+			m_terminated = false;
+			Notify(d => d.WillFinishLaunching(Note("NSApplicationWillFinishLaunchingNotification")), "WillFinishLaunching");
+			AddEditMenuSystemItems();
+			pDidFinishLaunching();
+			ActivateIgnoringOtherApps(true);
+			MainLoop.Run(() => m_terminated);
+		}
+
 		NSNotification Note(string name) => new NSNotification(name, this, null);
 
 		/// <summary>As the system does at launch, the main menu's Edit menu ends with its own items (dictation and the

@@ -32,6 +32,25 @@ namespace ElriLio.Utilities.IO
                 case BBFolders.LocalAppData:
                     DirectoryPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     break;
+                // The folder is made when it does not exist yet, so the path is never empty.
+                case BBFolders.AppDataLocal:
+                    DirectoryPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+                    break;
+                // Application Support, where the logger writes its files.
+                case BBFolders.ApplicationSupport:
+                    DirectoryPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
+                    break;
+                case BBFolders.Library:
+                    DirectoryPath = IOUtilities.LibraryPath;
+                    break;
+                case BBFolders.Cache:
+                    DirectoryPath = Path.Combine(IOUtilities.LibraryPath, "Caches");
+                    break;
+                // The program's own data folder, beside its recovery files.
+                case BBFolders.Revu:
+                case BBFolders.RootDirectory:
+                    DirectoryPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Mirilix Software", "Revu");
+                    break;
                 case BBFolders.CommonAppData:
                     DirectoryPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                     break;

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using AppKit;
+using ElriLio.Registration;
+using ElriLio.Utilities;
+using Foundation;
+using Mac.Common;
+using Mac.Common.Application;
+using ValviDor.Mac;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ValviDor.Tests.Launch
+{
+	/// <summary>The tests that run the launched program share it, one at a time.</summary>
+	[CollectionDefinition("Launched")]
+	public class LaunchedCollection { }
+
+	/// <summary>
+	/// The program as its start joins it: MainMenu.xib creates the "AppDelegate", WillFinishLaunching runs, then
+	/// DidFinishLaunching's steps (the factories, MainWindowController(new RevuFactory()), SetTheme,
+	/// LaunchMainWindow, RunFirstLaunchWelcome), on a main thread of its own that then runs the main loop. The
+	/// licence check's answer is the test's own: it is given after the main window is built and before the Help
+	/// menu asks for it. The user's home folder is a fresh one, so the first launch is a new user's.
+	/// </summary>
+	public static class Launched
+	{
+		static readonly object s_lock = new object();
+		static Thread s_main;
+		static readonly AutoResetEvent s_launch = new AutoResetEvent(false);
+		static ManualResetEventSlim s_ready;
+		static Exception s_error;
+		static bool s_running;
+		static bool s_registered = true;
+
+		public static readonly string Home = Path.Combine(Path.GetTempPath(), "valvidor-home-" + Guid.NewGuid().ToString("N"));
+
+		/// <summary>Files the tests write, under the fresh home folder.</summary>
+		public static string Files => Directory.CreateDirectory(Path.Combine(Home, "Files")).FullName;
+
+		public static AppDelegateBase Delegate { get; private set; }
+
+		public static AApplicationMac Core => AApplicationMac.Core;
+
+		/// <summary>Launches the program unless it runs already; pRegistered is the licence answer.</summary>
+		public static void Start(bool pRegistered = true)
+		{
+			lock (s_lock)
+			{
+				if (s_running)
+					return;
+				s_registered = pRegistered;
+				if (s_main == null)
+				{
+					Directory.CreateDirectory(Home);
+					Environment.SetEnvironmentVariable("HOME", Home);
+					// the folder where LocalApplicationData lives must exist, else .NET gives an empty path
+					Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
+					s_main = new Thread(MainThread) { IsBackground = true, Name = "main" };
+					s_main.Start();
+				}
+				s_ready = new ManualResetEventSlim(false);
+				s_error = null;
+				s_launch.Set();
+				if (!s_ready.Wait(TimeSpan.FromMinutes(2)))
+					throw new TimeoutException("the launch did not finish");
+				if (s_error != null)
+					throw new Exception("the launch failed", s_error);
+				s_running = true;
+			}
+		}
+
+		static void MainThread()
+		{
+			while (true)
+			{
+				s_launch.WaitOne();
+				var app = NSApplication.SharedApplication;
+				try
+				{
+					NSApplication.Init();
+					var nib = NSBundle.MainBundle.ObjectForInfoDictionary("NSMainNibFile")?.ToString();
+					if (!NSBundle.MainBundle.LoadNibNamed(nib, app, out _))
+						throw new Exception("the main nib was not loaded");
+					Delegate = (AppDelegateBase)app.Delegate;
+				}
+				catch (Exception ex)
+				{
+					s_error = ex;
+					s_ready.Set();
+					continue;
+				}
+				app.RunLaunch(() =>
+				{
+					try
+					{
+						DidFinishLaunching();
+					}
+					catch (Exception ex)
+					{
+						s_error = ex;
+					}
+					s_ready.Set();
+				});
+			}
+		}
+
+		/// <summary>AppDelegateBase.DidFinishLaunching, step by step, with the licence answer given before the
+		/// main window is launched.</summary>
+		static void DidFinishLaunching()
+		{
+			NSUserDefaults.StandardUserDefaults.SetBool(false, "NSFullScreenMenuItemEverywhere");
+			FactoryRegistrationMac.Create(true);
+			FactoryUtilitiesMac.Create(true);
+			MacFrameworkFactory.Create();
+			var controller = new MainWindowController((RevuFactory)Call("GetAppFactory"));
+			typeof(AppDelegateBase).GetField("mainWindowController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Delegate, controller);
+			Call("SetTheme");
+			typeof(AApplicationMac).GetField("_isRegistered", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AApplicationMac.Core, (bool?)s_registered);
+			Delegate.LaunchMainWindow();
+			Call("RunFirstLaunchWelcome");
+		}
+
+		static object Call(string pName) =>
+			typeof(AppDelegateBase).GetMethod(pName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Delegate, null);
+
+		/// <summary>Runs pWork on the main thread and gives back its result; then lets the main loop run what the
+		/// work posted.</summary>
+		public static T OnMain<T>(Func<T> pWork)
+		{
+			T result = default(T);
+			Exception error = null;
+			using (var done = new ManualResetEventSlim(false))
+			{
+				NSApplication.SharedApplication.BeginInvokeOnMainThread(() =>
+				{
+					try { result = pWork(); }
+					catch (Exception ex) { error = ex; }
+					finally { done.Set(); }
+				});
+				if (!done.Wait(TimeSpan.FromMinutes(2)))
+					throw new TimeoutException("the main thread did not answer");
+			}
+			if (error != null)
+				throw new Exception("on the main thread: " + error.Message, error);
+			Settle();
+			return result;
+		}
+
+		public static void OnMain(Action pWork) => OnMain<object>(() => { pWork(); return null; });
+
+		/// <summary>Waits until the work posted to the main loop so far has run.</summary>
+		public static void Settle()
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				using (var done = new ManualResetEventSlim(false))
+				{
+					NSApplication.SharedApplication.BeginInvokeOnMainThread(() => done.Set());
+					done.Wait(TimeSpan.FromMinutes(1));
+				}
+			}
+		}
+
+		/// <summary>Opens files as the Finder does (the delegate's OpenFiles); gives back the active document.</summary>
+		public static Mirilix.PDF.Document Open(params string[] pPaths)
+		{
+			OnMain(() => Delegate.OpenFiles(NSApplication.SharedApplication, pPaths.Select(Path.GetFullPath).ToArray()));
+			return OnMain(() => Core.ActiveDocument);
+		}
+
+		/// <summary>Chooses a main-menu item by its titles, e.g. "File > Close"; false when it is missing or disabled
+		/// or nothing answers it.</summary>
+		public static bool Menu(string pPath) => OnMain(() => NSApplication.SharedApplication.RunCommand(pPath));
+
+		/// <summary>Quits as File > Quit does; the next Start launches the program again, in the same home folder.</summary>
+		public static void Quit()
+		{
+			lock (s_lock)
+			{
+				if (!s_running)
+					return;
+				OnMain(() => NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication));
+				s_running = false;
+			}
+		}
+
+		/// <summary>Writes a small PDF of our own: one page per size given (width, height, rotation).</summary>
+		public static string WritePdf(string pName, params (int Width, int Height, int Rotate)[] pPages)
+		{
+			var objects = new List<string> { null, null };
+			var kids = new List<string>();
+			foreach (var page in pPages)
+			{
+				kids.Add((objects.Count + 1) + " 0 R");
+				objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + page.Width + " " + page.Height + "] /Rotate " + page.Rotate + " >>");
+			}
+			objects[0] = "<< /Type /Catalog /Pages 2 0 R >>";
+			objects[1] = "<< /Type /Pages /Kids [" + string.Join(" ", kids) + "] /Count " + pPages.Length + " >>";
+			var pdf = new StringBuilder("%PDF-1.4\n");
+			var offsets = new List<int>();
+			for (int i = 0; i < objects.Count; i++)
+			{
+				offsets.Add(pdf.Length);
+				pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+			}
+			int xref = pdf.Length;
+			pdf.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
+			foreach (int offset in offsets)
+				pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
+			pdf.Append("trailer\n<< /Size ").Append(objects.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+			string path = Path.Combine(Files, pName);
+			File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
+			return path;
+		}
+
+		/// <summary>A PDF of pCount letter-size pages.</summary>
+		public static string WritePdf(string pName, int pCount) =>
+			WritePdf(pName, Enumerable.Repeat((612, 792, 0), pCount).ToArray());
+	}
+}
