@@ -236,6 +236,7 @@ namespace Mirilix.PDF
 				return false;
 			for (int i = 0; i < pCount; i++)
 				Insert (pIndex + i, new Page (m_oDocument, pWidthInches * 72f, pHeightInches * 72f));
+			m_oDocument?.Documents?.AnnounceNewDocument (m_oDocument);
 			return true;
 		}
 
@@ -260,6 +261,7 @@ namespace Mirilix.PDF
 				foreach (var a in src.Annotations.ToList ())
 					copy.Annotations.Add (a.TYPE.ToString (), a.GetData (false), true, false);
 			}
+			m_oDocument?.Documents?.AnnounceNewDocument (m_oDocument);
 			return true;
 		}
 

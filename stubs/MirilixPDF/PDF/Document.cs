@@ -36,11 +36,30 @@ namespace Mirilix.PDF
 		internal static Document FromFile (Documents pDocuments, string pPath)
 		{
 			var doc = new Document (pDocuments, Path.GetFullPath (pPath));
-			foreach (var (box, rotate) in PdfFileReader.ReadPages (pPath)) {
-				var page = new Page (doc, box) { Rotate = rotate };
+			var pages = PdfFileReader.ReadPages (pPath, out var objects);
+			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
+			for (int i = 0; i < pages.Count; i++) {
+				var page = new Page (doc, pages [i].Box) { Rotate = pages [i].Rotate };
 				doc.DocCatalog.Pages.Add (page);
+				if (labels [i] != null)
+					page.SetPageLabel (labels [i]);
+				foreach (var (type, data) in PdfFileReader.ReadAnnotations (pages [i].Body, objects))
+					page.Annotations.Add (type, data, false, false);
 			}
+			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
+			if (outline.Count > 0)
+				AddOutlineItems (doc, doc.DocCatalog.CreateOutline (), outline);
 			return doc;
+		}
+
+		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, object Children)> pItems)
+		{
+			foreach (var (title, page, children) in pItems) {
+				var go = new Mirilix.PDF.Actions.ActionGoTo (pDocument);
+				if (page >= 0)
+					go.EditFit (pDocument.Pages [page]);
+				AddOutlineItems (pDocument, pParent.AddBookmarkItem (title, page >= 0 ? go : null), (List<(string, int, object)>) children);
+			}
 		}
 
 		public Documents Documents { get; }
@@ -49,12 +68,15 @@ namespace Mirilix.PDF
 		public DocSecurityFlags DocSecurityFlags { get; set; }
 
 		public string FullFileName { get => m_sFullFileName; set => m_sFullFileName = value; }
-		public string FileName => Path.GetFileName (m_sFullFileName ?? string.Empty);
+		/// <summary>The document's path as callers read and set it: the full path of an opened or saved file, the name alone for a new one.</summary>
+		public string FileName { get => m_sFullFileName; set => m_sFullFileName = value; }
 		public string BaseFileName => Path.GetFileNameWithoutExtension (m_sFullFileName ?? string.Empty);
 		public string LocalFileName { get => m_sLocalFileName ?? m_sFullFileName; set => m_sLocalFileName = value; }
 		string m_sLocalFileName;
 
 		public bool IsTemp { get; set; }
+		/// <summary>For a new document not yet announced: whether it is to be activated when it is.</summary>
+		internal bool? PendingOpen { get; set; }
 		public bool IsTempRemote { get; set; }
 		public bool IsNew { get; set; }
 		public bool IsRemote { get; set; }
@@ -144,16 +166,13 @@ namespace Mirilix.PDF
 		/// <summary>All annotations of all pages.</summary>
 		public DocumentAnnotations Annotations => new DocumentAnnotations (this, Pages.SelectMany (p => p.Annotations));
 
-		/// <summary>Writes the document back to its file (the file's bytes are kept as they are: nothing here edits PDF content).</summary>
+		/// <summary>Writes the document to its file as a PDF (see PdfFileWriter for what is kept).</summary>
 		public bool Save ()
 		{
 			Documents?.RaiseDocSave (this);
 			if (string.IsNullOrEmpty (m_sFullFileName))
 				return false;
-			if (!File.Exists (m_sFullFileName))
-				File.WriteAllBytes (m_sFullFileName, Array.Empty<byte> ());
-			else
-				File.SetLastWriteTimeUtc (m_sFullFileName, DateTime.UtcNow);
+			PdfFileWriter.Write (this, m_sFullFileName);
 			IsDirty = false;
 			IsNew = false;
 			Documents?.RaiseDocSaved (this);
@@ -162,18 +181,13 @@ namespace Mirilix.PDF
 
 		public bool Save (SaveTypeEnum pSaveType, int pVersion) => Save ();
 
-		/// <summary>Copies the document's file to the new path, which becomes the document's file.</summary>
+		/// <summary>Writes the document to the new path, which becomes the document's file.</summary>
 		public bool SaveAs (string pPath)
 		{
 			if (string.IsNullOrEmpty (pPath))
 				return false;
 			Documents?.RaiseDocSave (this);
-			if (!string.IsNullOrEmpty (m_sFullFileName) && File.Exists (m_sFullFileName)) {
-				if (!string.Equals (Path.GetFullPath (m_sFullFileName), Path.GetFullPath (pPath), StringComparison.Ordinal))
-					File.Copy (m_sFullFileName, pPath, true);
-			} else {
-				File.WriteAllBytes (pPath, Array.Empty<byte> ());
-			}
+			PdfFileWriter.Write (this, pPath);
 			m_sFullFileName = pPath;
 			m_sLocalFileName = null;
 			IsDirty = false;
@@ -183,14 +197,15 @@ namespace Mirilix.PDF
 			return true;
 		}
 
+		/// <summary>Writes a copy of the document to the path; the document keeps its own file.</summary>
 		public bool SaveAsTempFile (string pPath)
 		{
-			if (string.IsNullOrEmpty (m_sFullFileName) || !File.Exists (m_sFullFileName))
+			if (string.IsNullOrEmpty (pPath))
 				return false;
-			File.Copy (m_sFullFileName, pPath, true);
+			PdfFileWriter.Write (this, pPath);
 			return true;
 		}
 
-		public override string ToString () => FileName;
+		public override string ToString () => Path.GetFileName (m_sFullFileName ?? string.Empty);
 	}
 }

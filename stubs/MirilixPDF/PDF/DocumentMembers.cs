@@ -118,7 +118,9 @@ namespace Mirilix.PDF
 		public bool IsBusy { get; set; }
 		public bool Unloaded { get; private set; }
 		public bool IsSaveable => !ReadOnly;
-		public bool IsTempLocation => !string.IsNullOrEmpty (FullFileName) && FullFileName.StartsWith (System.IO.Path.GetTempPath (), StringComparison.Ordinal);
+		/// <summary>A temporary document, or a file in the program's own temp folders (the engine's and "Mirilix Software").</summary>
+		public bool IsTempLocation => IsTemp || !string.IsNullOrEmpty (FullFileName)
+			&& new [] { "MirilixPDF", "Mirilix Software" }.Any (f => FullFileName.StartsWith (System.IO.Path.Combine (System.IO.Path.GetTempPath (), f) + "/", StringComparison.Ordinal));
 		public bool SecurityEnabled => SecurityUserPasswordSet || SecurityOwnerPasswordSet;
 		public bool SecurityUserPasswordSet { get; set; }
 		public bool SecurityOwnerPasswordSet { get; set; }

@@ -103,19 +103,33 @@ namespace Mirilix.PDF
 		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate, object pSource, object pCloudDocument)
 			=> Open (pPath, pReadOnly, ref pResult, pActivate);
 
-		/// <summary>A new document that is not yet on disk; it starts with no pages.</summary>
+		/// <summary>A new document that is not yet on disk; it starts with no pages, and is announced (OnDocOpen,
+		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document).</summary>
 		public Document CreateNewDocument (string pFileName, bool pActivate)
 		{
 			var doc = new Document (this, pFileName) { IsNew = true };
 			m_oDocuments.Add (doc);
-			OnDocOpen?.Invoke (doc, pActivate);
-			OnDocOpened?.Invoke (doc);
+			doc.PendingOpen = pActivate;
 			return doc;
 		}
 
+		/// <summary>Announces a new document once its pages exist.</summary>
+		internal void AnnounceNewDocument (Document pDocument)
+		{
+			if (pDocument.PendingOpen == null || pDocument.Pages.Count == 0)
+				return;
+			bool activate = pDocument.PendingOpen.Value;
+			pDocument.PendingOpen = null;
+			OnDocOpen?.Invoke (pDocument, activate);
+			OnDocOpened?.Invoke (pDocument);
+		}
+
+		/// <summary>A scratch document with one blank letter-size page.</summary>
 		public Document CreateTempDocument (string pFileName)
 		{
-			return new Document (this, pFileName) { IsTemp = true, IsNew = true };
+			var doc = new Document (this, pFileName) { IsTemp = true, IsNew = true };
+			doc.Pages.Add (new Page (doc, 612, 792));
+			return doc;
 		}
 
 		public void ActivateNewDocument (Document pDocument)

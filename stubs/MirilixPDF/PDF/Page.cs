@@ -59,6 +59,8 @@ namespace Mirilix.PDF
 		/// <summary>The page's label; with none set it is its number counted from one.</summary>
 		public string PageLabel (bool pIncludeIndex) => m_sLabel ?? (Index + 1).ToString ();
 		public void SetPageLabel (string pLabel) => m_sLabel = pLabel;
+		/// <summary>The label set on the page, null when it has none of its own.</summary>
+		internal string OwnLabel => m_sLabel;
 
 		public List<ViewPort> ViewPorts { get; } = new List<ViewPort> ();
 		public ViewPort ViewPortWholePage { get; set; }

@@ -36,11 +36,11 @@ namespace Mirilix.PDF
 			}
 		}
 
-		/// <summary>The size and rotation of each page, in file order.</summary>
-		public static List<(BBRectangleF Box, int Rotate)> ReadPages (string pPath)
+		/// <summary>The size, rotation and dictionary of each page, in file order; pObjects gets the file's objects by number.</summary>
+		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (string pPath, out Dictionary<string, string> pObjects)
 		{
 			var text = Encoding.Latin1.GetString (File.ReadAllBytes (pPath));
-			var objects = new Dictionary<string, string> ();
+			var objects = pObjects = new Dictionary<string, string> ();
 			foreach (Match m in s_oObject.Matches (text))
 				objects [m.Groups [1].Value] = m.Groups [2].Value;
 			// Objects kept in compressed object streams (PDF 1.5) are read out of them too.
@@ -50,7 +50,7 @@ namespace Mirilix.PDF
 			}
 
 			// The pages in page-tree order: from the root /Pages node down its /Kids.
-			var pages = new List<(BBRectangleF, int)> ();
+			var pages = new List<(BBRectangleF, int, string, string)> ();
 			int rootCount = 0;
 			string root = null;
 			foreach (var kv in objects) {
@@ -65,19 +65,19 @@ namespace Mirilix.PDF
 			if (root != null)
 				AddKids (root, objects, pages, new HashSet<string> ());
 			for (int i = pages.Count; i < rootCount; i++)
-				pages.Add ((BBRectangleF.Empty, 0));
+				pages.Add ((BBRectangleF.Empty, 0, string.Empty, null));
 			return pages;
 		}
 
 		static readonly Regex s_oKids = new Regex (@"/Kids\s*\[([^\]]*)\]");
 		static readonly Regex s_oRef = new Regex (@"(\d+)\s+\d+\s+R");
 
-		static void AddKids (string pNode, Dictionary<string, string> pObjects, List<(BBRectangleF, int)> pPages, HashSet<string> pSeen)
+		static void AddKids (string pNode, Dictionary<string, string> pObjects, List<(BBRectangleF, int, string, string)> pPages, HashSet<string> pSeen)
 		{
 			if (!pSeen.Add (pNode) || !pObjects.TryGetValue (pNode, out var body))
 				return;
 			if (Regex.IsMatch (body, @"/Type\s*/Page\b")) {
-				pPages.Add ((FindBox (body, pObjects), FindRotate (body, pObjects)));
+				pPages.Add ((FindBox (body, pObjects), FindRotate (body, pObjects), body, pNode));
 				return;
 			}
 			var kids = s_oKids.Match (body);
@@ -146,6 +146,86 @@ namespace Mirilix.PDF
 				pBody = p.Success && pObjects.TryGetValue (p.Groups [1].Value, out var parent) ? parent : null;
 			}
 			return 0;
+		}
+
+		static readonly Regex s_oAnnots = new Regex (@"/Annots\s*\[([^\]]*)\]");
+
+		/// <summary>The engine's own annotations of a page (those written with /BBType and /BBData): type name and data.</summary>
+		public static List<(string Type, string Data)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects)
+		{
+			var list = new List<(string, string)> ();
+			var annots = s_oAnnots.Match (pPageBody);
+			if (!annots.Success)
+				return list;
+			foreach (Match r in s_oRef.Matches (annots.Groups [1].Value)) {
+				if (!pObjects.TryGetValue (r.Groups [1].Value, out var body))
+					continue;
+				var type = Regex.Match (body, @"/BBType\s*/(\w+)");
+				var data = TextOf (body, "BBData");
+				if (type.Success && data != null)
+					list.Add ((type.Groups [1].Value, data));
+			}
+			return list;
+		}
+
+		/// <summary>The page labels of the catalog's /PageLabels (a flat /Nums array): a label per page index, null
+		/// where the page's label is its number.</summary>
+		public static string[] ReadPageLabels (Dictionary<string, string> pObjects, int pCount)
+		{
+			var labels = new string [pCount];
+			var catalog = Catalog (pObjects);
+			var nums = catalog == null ? Match.Empty : Regex.Match (catalog, @"/PageLabels\s*<<\s*/Nums\s*\[(.*?)\]\s*>>", RegexOptions.Singleline);
+			if (!nums.Success)
+				return labels;
+			var ranges = Regex.Matches (nums.Groups [1].Value, @"(\d+)\s*<<(.*?)>>", RegexOptions.Singleline).Cast<Match> ().ToList ();
+			for (int k = 0; k < ranges.Count; k++) {
+				int start = int.Parse (ranges [k].Groups [1].Value), end = k + 1 < ranges.Count ? int.Parse (ranges [k + 1].Groups [1].Value) : pCount;
+				string dict = ranges [k].Groups [2].Value, prefix = TextOf (dict, "P") ?? "";
+				var st = Regex.Match (dict, @"/St\s+(\d+)");
+				bool numbered = Regex.IsMatch (dict, @"/S\s*/");
+				for (int i = start; i < end && i < pCount; i++) {
+					string label = prefix + (numbered ? ((st.Success ? int.Parse (st.Groups [1].Value) : 1) + i - start).ToString () : "");
+					labels [i] = label == (i + 1).ToString () ? null : label;
+				}
+			}
+			return labels;
+		}
+
+		/// <summary>The outline's items under the catalog's /Outlines: title, the index of the page its /Dest shows
+		/// (-1 when none) and the item's children.</summary>
+		public static List<(string Title, int Page, object Children)> ReadOutline (Dictionary<string, string> pObjects, List<string> pPageNumbers)
+		{
+			var catalog = Catalog (pObjects);
+			var root = catalog == null ? Match.Empty : Regex.Match (catalog, @"/Outlines\s+(\d+)\s+\d+\s+R");
+			return root.Success && pObjects.TryGetValue (root.Groups [1].Value, out var body) ? OutlineItems (body, pObjects, pPageNumbers, 0) : new List<(string, int, object)> ();
+		}
+
+		static List<(string, int, object)> OutlineItems (string pParent, Dictionary<string, string> pObjects, List<string> pPageNumbers, int pDepth)
+		{
+			var items = new List<(string, int, object)> ();
+			var next = Regex.Match (pParent, @"/First\s+(\d+)\s+\d+\s+R");
+			var seen = new HashSet<string> ();
+			while (next.Success && pDepth < 32 && seen.Add (next.Groups [1].Value) && pObjects.TryGetValue (next.Groups [1].Value, out var item)) {
+				var dest = Regex.Match (item, @"/Dest\s*\[\s*(\d+)\s+\d+\s+R");
+				items.Add ((TextOf (item, "Title") ?? "", dest.Success ? pPageNumbers.IndexOf (dest.Groups [1].Value) : -1, OutlineItems (item, pObjects, pPageNumbers, pDepth + 1)));
+				next = Regex.Match (item, @"/Next\s+(\d+)\s+\d+\s+R");
+			}
+			return items;
+		}
+
+		static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
+
+		/// <summary>A text string under the key: hex (UTF-16BE with its mark, else Latin-1) or literal with its escapes.</summary>
+		static string TextOf (string pBody, string pKey)
+		{
+			var hex = Regex.Match (pBody, "/" + pKey + @"\s*<([0-9A-Fa-f\s]*)>");
+			if (hex.Success) {
+				var digits = Regex.Replace (hex.Groups [1].Value, @"\s", "");
+				var bytes = Enumerable.Range (0, digits.Length / 2).Select (i => Convert.ToByte (digits.Substring (2 * i, 2), 16)).ToArray ();
+				return bytes.Length >= 2 && bytes [0] == 0xFE && bytes [1] == 0xFF ? Encoding.BigEndianUnicode.GetString (bytes, 2, bytes.Length - 2) : Encoding.Latin1.GetString (bytes);
+			}
+			var lit = Regex.Match (pBody, "/" + pKey + @"\s*\(((?:\\.|[^\\)])*)\)", RegexOptions.Singleline);
+			return lit.Success ? Regex.Replace (lit.Groups [1].Value, @"\\(.)", m => m.Groups [1].Value == "n" ? "\n" : m.Groups [1].Value) : null;
 		}
 
 		static float F (string s) => float.Parse (s, CultureInfo.InvariantCulture);

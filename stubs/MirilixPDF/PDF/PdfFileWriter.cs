@@ -1,0 +1,147 @@
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, page labels, bookmarks; no page content).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Actions;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Outlines;
+
+namespace Mirilix.PDF
+{
+	/// <summary>
+	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
+	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them), the page
+	/// labels set on pages and the outline. Page content is not read by the stand-in, so none is written.
+	/// </summary>
+	internal static class PdfFileWriter
+	{
+		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
+
+		public static void Write (Document pDocument, string pPath)
+		{
+			var objects = new List<string> { null, null };
+			int Add (string body) { objects.Add (body); return objects.Count; }
+			var pages = pDocument.Pages.ToList ();
+			// page objects first, so their numbers are known to the outline
+			int firstPage = objects.Count + 1;
+			foreach (var p in pages)
+				objects.Add (null);
+			for (int i = 0; i < pages.Count; i++) {
+				var p = pages [i];
+				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
+				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
+					+ " /Rotate " + p.Rotate + (annots.Count > 0 ? " /Annots [" + string.Join (" ", annots.Select (n => n + " 0 R")) + "]" : "") + " >>";
+			}
+			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
+			string labels = Labels (pages);
+			if (labels != null)
+				catalog.Append (" /PageLabels << /Nums [").Append (labels).Append ("] >>");
+			var outline = pDocument.DocCatalog.Outline;
+			if (outline != null && outline.Children.Count > 0) {
+				int root = Add (null);
+				var (first, last) = AddOutlineItems (outline.Children, root, objects, pages, firstPage);
+				objects [root - 1] = "<< /Type /Outlines /First " + first + " 0 R /Last " + last + " 0 R /Count " + outline.Children.Count + " >>";
+				catalog.Append (" /Outlines ").Append (root).Append (" 0 R");
+			}
+			objects [0] = catalog.Append (" >>").ToString ();
+			objects [1] = "<< /Type /Pages /Kids [" + string.Join (" ", pages.Select ((p, i) => (firstPage + i) + " 0 R")) + "] /Count " + pages.Count + " >>";
+
+			var pdf = new StringBuilder ("%PDF-1.7\n");
+			var offsets = new List<int> ();
+			for (int i = 0; i < objects.Count; i++) {
+				offsets.Add (pdf.Length);
+				pdf.Append (i + 1).Append (" 0 obj\n").Append (objects [i]).Append ("\nendobj\n");
+			}
+			int xref = pdf.Length;
+			pdf.Append ("xref\n0 ").Append (objects.Count + 1).Append ("\n0000000000 65535 f \n");
+			foreach (int offset in offsets)
+				pdf.Append (offset.ToString ("D10")).Append (" 00000 n \n");
+			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
+			File.WriteAllBytes (pPath, Encoding.ASCII.GetBytes (pdf.ToString ()));
+		}
+
+		static string AnnotationBody (Annotation a, int pPage)
+		{
+			var r = a.Rect;
+			var c = a.Color;
+			var sb = new StringBuilder ("<< /Type /Annot /Subtype /").Append (Subtype (a)).Append (" /P ").Append (pPage).Append (" 0 R /Rect ")
+				.Append (Box (r)).Append (" /NM ").Append (Text (a.NameID));
+			if (a.Contents != null)
+				sb.Append (" /Contents ").Append (Text (a.Contents));
+			if (a.Subject != null)
+				sb.Append (" /Subj ").Append (Text (a.Subject));
+			sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append ("] /CA ").Append (N (a.Opacity));
+			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
+		}
+
+		/// <summary>The PDF subtype of the annotation's kind (its class is named after it).</summary>
+		static string Subtype (Annotation a)
+		{
+			switch (a) {
+			case AnnotationMeasureArea _: return "Polygon";
+			case AnnotationMeasurePerimeter _: return "PolyLine";
+			case AnnotationHyperlink _: return "Link";
+			case AnnotationBRXStamp _: return "Stamp";
+			}
+			string name = a.GetType ().Name.Replace ("Annotation", "");
+			return new [] { "Line", "Ink", "FreeText", "Text", "Polygon", "Polyline", "Square", "Circle", "FileAttachment", "Caret", "Redact", "Highlight", "Underline", "StrikeOut", "Popup" }
+				.FirstOrDefault (s => s.Equals (name, StringComparison.OrdinalIgnoreCase)) ?? "Square";
+		}
+
+		/// <summary>One /Nums entry where a page's label is its own, and a decimal range where numbering goes on after one.</summary>
+		static string Labels (List<Page> pPages)
+		{
+			var nums = new StringBuilder ();
+			bool own = false;
+			for (int i = 0; i < pPages.Count; i++) {
+				string label = pPages [i].OwnLabel;
+				if (label != null)
+					nums.Append (i).Append (" << /P ").Append (Text (label)).Append (" >> ");
+				else if (own)
+					nums.Append (i).Append (" << /S /D /St ").Append (i + 1).Append (" >> ");
+				own = label != null;
+			}
+			return nums.Length == 0 ? null : nums.ToString ().TrimEnd ();
+		}
+
+		static (int First, int Last) AddOutlineItems (List<OutlineItem> pItems, int pParent, List<string> pObjects, List<Page> pPages, int pFirstPage)
+		{
+			var numbers = pItems.Select (i => { pObjects.Add (null); return pObjects.Count; }).ToList ();
+			for (int i = 0; i < pItems.Count; i++) {
+				var item = pItems [i];
+				var sb = new StringBuilder ("<< /Title ").Append (Text (item.Title ?? "")).Append (" /Parent ").Append (pParent).Append (" 0 R");
+				if (i > 0)
+					sb.Append (" /Prev ").Append (numbers [i - 1]).Append (" 0 R");
+				if (i < pItems.Count - 1)
+					sb.Append (" /Next ").Append (numbers [i + 1]).Append (" 0 R");
+				if (item.Children.Count > 0) {
+					var (first, last) = AddOutlineItems (item.Children, numbers [i], pObjects, pPages, pFirstPage);
+					sb.Append (" /First ").Append (first).Append (" 0 R /Last ").Append (last).Append (" 0 R /Count ").Append (item.IsOpen ? item.Children.Count : -item.Children.Count);
+				}
+				if (item.Action is ActionGoTo go && !(go is ActionGoToR) && go.Page != null && pPages.Contains (go.Page)) {
+					sb.Append (" /Dest [").Append (pFirstPage + pPages.IndexOf (go.Page)).Append (" 0 R ");
+					sb.Append (go.Fit == DestinationFitEnu.XYZ ? "/XYZ " + N (go.Left) + " " + N (go.Top) + " " + N (go.Zoom) : "/Fit").Append (']');
+				}
+				pObjects [numbers [i] - 1] = sb.Append (" >>").ToString ();
+			}
+			return (numbers [0], numbers [numbers.Count - 1]);
+		}
+
+		static string Box (BBRectangleF r) => "[" + N (r.Left) + " " + N (r.Top) + " " + N (r.Right) + " " + N (r.Bottom) + "]";
+
+		static string N (float f) => f.ToString ("0.######", s_oInv);
+
+		/// <summary>A PDF text string: UTF-16BE with its byte order mark, written in hex.</summary>
+		internal static string Text (string s)
+		{
+			var sb = new StringBuilder ("<FEFF");
+			foreach (var b in Encoding.BigEndianUnicode.GetBytes (s))
+				sb.Append (b.ToString ("X2"));
+			return sb.Append ('>').ToString ();
+		}
+	}
+}
