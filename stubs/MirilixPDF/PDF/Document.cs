@@ -15,8 +15,6 @@ namespace Mirilix.PDF
 
 		string m_sFullFileName;
 		readonly Stack<DocumentTransaction> m_oTransactions = new Stack<DocumentTransaction> ();
-		readonly List<string> m_oUndo = new List<string> ();
-		readonly List<string> m_oRedo = new List<string> ();
 
 		public Document (Documents pDocuments, string pFileName)
 		{
@@ -36,11 +34,18 @@ namespace Mirilix.PDF
 		internal static Document FromFile (Documents pDocuments, string pPath)
 		{
 			var doc = new Document (pDocuments, Path.GetFullPath (pPath));
-			var pages = PdfFileReader.ReadPages (pPath, out var objects);
+			doc.Read (File.ReadAllBytes (pPath));
+			return doc;
+		}
+
+		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
+		internal void Read (byte[] pBytes)
+		{
+			var pages = PdfFileReader.ReadPages (pBytes, out var objects);
 			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
 			for (int i = 0; i < pages.Count; i++) {
-				var page = new Page (doc, pages [i].Box) { Rotate = pages [i].Rotate };
-				doc.DocCatalog.Pages.Add (page);
+				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
+				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
 				foreach (var (type, data) in PdfFileReader.ReadAnnotations (pages [i].Body, objects))
@@ -48,8 +53,7 @@ namespace Mirilix.PDF
 			}
 			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
 			if (outline.Count > 0)
-				AddOutlineItems (doc, doc.DocCatalog.CreateOutline (), outline);
-			return doc;
+				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);
 		}
 
 		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, object Children)> pItems)
@@ -98,69 +102,33 @@ namespace Mirilix.PDF
 			}
 		}
 
-		// Transactions and undo markers: a transaction started at depth zero becomes one undo step when it ends.
+		// Transactions: one started at depth zero keeps the document's state before it, and when it ends, the state
+		// after it, which its item carries (as the PDF that saving writes) for the recovery journal.
 		public bool InTransaction => m_oTransactions.Count > 0;
 		public string TransactionText => m_oTransactions.Count > 0 ? m_oTransactions.Peek ().Text : string.Empty;
 		public bool IsInUndoRedo { get; set; }
-		public bool CanUndo => m_oUndo.Count > 0;
-		public bool CanRedo => m_oRedo.Count > 0;
 
 		public DocumentTransaction TransactionStart (string pText) => TransactionStart (pText, DocTransRebuildEnum.Default, null);
 		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild) => TransactionStart (pText, pRebuild, null);
 		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild, object pData)
 		{
 			var t = new DocumentTransaction (pText ?? string.Empty, pRebuild) { Document = this };
+			if (m_oTransactions.Count == 0)
+				t.Before = DocumentState.Take (this);
 			m_oTransactions.Push (t);
 			return t;
 		}
 
-		public void TransactionEnd ()
+		public void TransactionEnd () => TransactionEnd (null, null);
+
+		/// <summary>Drops the transaction; with pRollback, one at depth zero puts back the state it started from.</summary>
+		public void TransactionCancel (bool pRollback)
 		{
 			if (m_oTransactions.Count == 0)
 				return;
 			var t = m_oTransactions.Pop ();
-			if (m_oTransactions.Count == 0) {
-				m_oUndo.Add (t.Text);
-				m_oRedo.Clear ();
-				IsDirty = true;
-				Documents?.RaiseDocTransEnd (this, t);
-			}
-		}
-
-		public void TransactionCancel (bool pRollback)
-		{
-			if (m_oTransactions.Count > 0)
-				m_oTransactions.Pop ();
-		}
-
-		public bool Undo ()
-		{
-			if (m_oUndo.Count == 0)
-				return false;
-			IsInUndoRedo = true;
-			try {
-				var t = m_oUndo [m_oUndo.Count - 1];
-				m_oUndo.RemoveAt (m_oUndo.Count - 1);
-				m_oRedo.Add (t);
-			} finally {
-				IsInUndoRedo = false;
-			}
-			return true;
-		}
-
-		public bool Redo ()
-		{
-			if (m_oRedo.Count == 0)
-				return false;
-			IsInUndoRedo = true;
-			try {
-				var t = m_oRedo [m_oRedo.Count - 1];
-				m_oRedo.RemoveAt (m_oRedo.Count - 1);
-				m_oUndo.Add (t);
-			} finally {
-				IsInUndoRedo = false;
-			}
-			return true;
+			if (pRollback && m_oTransactions.Count == 0)
+				t.Before?.Restore (this);
 		}
 
 		/// <summary>All annotations of all pages.</summary>

@@ -20,7 +20,7 @@ namespace Mirilix.PDF
 	public partial class DocumentTransaction
 	{
 		public DocumentTransaction (string pText, DocTransRebuildEnum pRebuild) { Text = pText; Rebuild = pRebuild; }
-		public string Text { get; }
+		public string Text { get; internal set; }
 		public DocTransRebuildEnum Rebuild { get; }
 	}
 

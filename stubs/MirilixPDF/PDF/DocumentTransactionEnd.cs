@@ -10,8 +10,9 @@ namespace Mirilix.PDF
 				return;
 			var t = m_oTransactions.Pop ();
 			if (m_oTransactions.Count == 0) {
-				m_oUndo.Add (pText ?? t.Text);
-				m_oRedo.Clear ();
+				t.Text = pText ?? t.Text;
+				t.After = DocumentState.Take (this);
+				t.TransactionItems.Add (new ADocumentTransactionItem (this) { Data = PdfFileWriter.ToBytes (this) });
 				IsDirty = true;
 				Documents?.RaiseDocTransEnd (this, t);
 			}

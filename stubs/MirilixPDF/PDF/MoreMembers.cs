@@ -47,9 +47,33 @@ namespace Mirilix.PDF
 			set => m_bVisible = value;
 		}
 		public List<ADocumentTransactionItem> TransactionItems { get; } = new List<ADocumentTransactionItem> ();
-		/// <summary>Undoes the change; what must be rebuilt for it (nothing when there was nothing to undo).</summary>
-		public DocTransRebuildEnum Undo () => Document?.Undo () == true ? Rebuild : DocTransRebuildEnum.NoRebuild;
-		public DocTransRebuildEnum Redo () => Document?.Redo () == true ? Rebuild : DocTransRebuildEnum.NoRebuild;
+		/// <summary>The document's state when the transaction started and when it ended.</summary>
+		internal DocumentState Before { get; set; }
+		internal DocumentState After { get; set; }
+
+		/// <summary>Puts back the state from before the change; what must be rebuilt for it (nothing when there was nothing to undo).</summary>
+		public DocTransRebuildEnum Undo () => Restore (Before);
+
+		/// <summary>Puts back the state from after the change; a transaction rebuilt from the recovery journal applies its items in order.</summary>
+		public DocTransRebuildEnum Redo ()
+		{
+			if (After != null || Document == null || TransactionItems.Count == 0)
+				return Restore (After);
+			Before ??= DocumentState.Take (Document);
+			foreach (var item in TransactionItems.Where (i => i.Data.Length > 0))
+				DocumentState.Restore (Document, item.Data);
+			After = DocumentState.Take (Document);
+			return Rebuild;
+		}
+
+		DocTransRebuildEnum Restore (DocumentState pState)
+		{
+			if (pState == null || Document == null)
+				return DocTransRebuildEnum.NoRebuild;
+			pState.Restore (Document);
+			return Rebuild;
+		}
+
 		public void TransItemRecoverItem (ADocumentTransactionItem pItem) => TransactionItems.Add (pItem);
 		public static DocumentTransaction Recover (Document pDocument, DocTransRebuildEnum pRebuild) => new DocumentTransaction (string.Empty, pRebuild) { Document = pDocument };
 	}

@@ -19,6 +19,14 @@ namespace Mirilix.PDF
 		public void Add (Page pPage) { pPage.Document = m_oDocument; m_oPages.Add (pPage); }
 		public void Insert (int pIndex, Page pPage) { pPage.Document = m_oDocument; m_oPages.Insert (pIndex, pPage); }
 		public bool Delete (Page pPage) => m_oPages.Remove (pPage);
+		/// <summary>The pages become the ones given, in their order (undo and redo put a kept state back).</summary>
+		internal void Reset (IEnumerable<Page> pPages)
+		{
+			var pages = new List<Page> (pPages);
+			m_oPages.Clear ();
+			foreach (var p in pages)
+				Add (p);
+		}
 		public void Delete (int pIndex) => m_oPages.RemoveAt (pIndex);
 		public int IndexOf (Page pPage) => m_oPages.IndexOf (pPage);
 		public int FindPageIndex (Page pPage) => m_oPages.IndexOf (pPage);

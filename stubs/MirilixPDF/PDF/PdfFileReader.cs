@@ -37,9 +37,9 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The size, rotation and dictionary of each page, in file order; pObjects gets the file's objects by number.</summary>
-		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (string pPath, out Dictionary<string, string> pObjects)
+		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (byte[] pBytes, out Dictionary<string, string> pObjects)
 		{
-			var text = Encoding.Latin1.GetString (File.ReadAllBytes (pPath));
+			var text = Encoding.Latin1.GetString (pBytes);
 			var objects = pObjects = new Dictionary<string, string> ();
 			foreach (Match m in s_oObject.Matches (text))
 				objects [m.Groups [1].Value] = m.Groups [2].Value;

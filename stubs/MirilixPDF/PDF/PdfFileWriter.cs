@@ -21,7 +21,9 @@ namespace Mirilix.PDF
 	{
 		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
 
-		public static void Write (Document pDocument, string pPath)
+		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument));
+
+		public static byte[] ToBytes (Document pDocument)
 		{
 			var objects = new List<string> { null, null };
 			int Add (string body) { objects.Add (body); return objects.Count; }
@@ -61,7 +63,7 @@ namespace Mirilix.PDF
 			foreach (int offset in offsets)
 				pdf.Append (offset.ToString ("D10")).Append (" 00000 n \n");
 			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
-			File.WriteAllBytes (pPath, Encoding.ASCII.GetBytes (pdf.ToString ()));
+			return Encoding.ASCII.GetBytes (pdf.ToString ());
 		}
 
 		static string AnnotationBody (Annotation a, int pPage)

@@ -118,6 +118,17 @@ namespace Mirilix.PDF.Annotations
 		}
 
 		public bool Remove (Annotation pAnnotation) => Delete (pAnnotation);
+
+		/// <summary>The annotations become the ones given, in their order; those that leave or come are announced.</summary>
+		internal void Reset (IEnumerable<Annotation> pAnnotations)
+		{
+			var items = new List<Annotation> (pAnnotations);
+			foreach (var a in m_oItems.Except (items).ToList ())
+				Delete (a);
+			foreach (var a in items.Except (m_oItems).ToList ())
+				Add (a);
+			m_oItems.Sort ((x, y) => items.IndexOf (x).CompareTo (items.IndexOf (y)));
+		}
 		public bool Contains (Annotation pAnnotation) => m_oItems.Contains (pAnnotation);
 		public int IndexOf (Annotation pAnnotation) => m_oItems.IndexOf (pAnnotation);
 

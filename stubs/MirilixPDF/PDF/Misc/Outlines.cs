@@ -24,6 +24,17 @@ namespace Mirilix.PDF.Outlines
 		}
 
 		public bool Delete (OutlineItem pItem) => Children.Remove (pItem);
+
+		/// <summary>The children become the items given, in their order (undo and redo put a kept state back).</summary>
+		internal void SetChildren (IEnumerable<OutlineItem> pItems)
+		{
+			var items = new List<OutlineItem> (pItems);
+			Children.Clear ();
+			foreach (var item in items) {
+				item.Parent = this;
+				Children.Add (item);
+			}
+		}
 	}
 
 	public partial class OutlineItem : Outline

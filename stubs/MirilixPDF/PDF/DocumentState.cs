@@ -1,0 +1,85 @@
+// Stand-in for the PDF engine: a document's state at one moment, which transactions keep so undo and redo can put it back.
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Actions;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Outlines;
+
+namespace Mirilix.PDF
+{
+	/// <summary>The pages (in order, with size, rotation, label and annotations with their data) and the bookmarks.
+	/// Restoring keeps the same page, annotation and bookmark objects, so what the program holds stays valid.</summary>
+	internal sealed class DocumentState
+	{
+		sealed class PageState
+		{
+			public Page Page;
+			public BBRectangleF MediaBox, CropBox;
+			public int Rotate;
+			public string Label;
+			public List<(Annotation Annotation, string Data)> Annotations;
+		}
+
+		sealed class ItemState
+		{
+			public OutlineItem Item;
+			public string Title;
+			public AAction Action;
+			public List<ItemState> Children;
+		}
+
+		List<PageState> m_oPages;
+		List<ItemState> m_oOutline;
+
+		public static DocumentState Take (Document pDocument)
+		{
+			return new DocumentState {
+				m_oPages = pDocument.Pages.Select (p => new PageState {
+					Page = p, MediaBox = p.MediaBox, CropBox = p.CropBox, Rotate = p.Rotate, Label = p.OwnLabel,
+					Annotations = p.Annotations.Select (a => (a, a.GetData ())).ToList ()
+				}).ToList (),
+				m_oOutline = TakeItems (pDocument.DocCatalog.Outline?.Children)
+			};
+		}
+
+		static List<ItemState> TakeItems (List<OutlineItem> pItems) =>
+			pItems?.Select (i => new ItemState { Item = i, Title = i.Title, Action = i.Action, Children = TakeItems (i.Children) }).ToList () ?? new List<ItemState> ();
+
+		public void Restore (Document pDocument)
+		{
+			pDocument.Pages.Reset (m_oPages.Select (s => s.Page));
+			foreach (var s in m_oPages) {
+				s.Page.MediaBox = s.MediaBox;
+				s.Page.CropBox = s.CropBox;
+				s.Page.SetPageLabel (s.Label);
+				if (s.Page.Rotate != s.Rotate)
+					s.Page.RotateBy (s.Rotate - s.Page.Rotate);
+				s.Page.Annotations.Reset (s.Annotations.Select (a => a.Annotation));
+				foreach (var (a, data) in s.Annotations)
+					a.SetData (data, true, false);
+			}
+			if (m_oOutline.Count > 0 || pDocument.DocCatalog.Outline != null)
+				RestoreItems (pDocument.DocCatalog.CreateOutline (), m_oOutline);
+		}
+
+		static void RestoreItems (Outline pParent, List<ItemState> pItems)
+		{
+			foreach (var s in pItems) {
+				s.Item.Title = s.Title;
+				s.Item.Action = s.Action;
+				RestoreItems (s.Item, s.Children);
+			}
+			pParent.SetChildren (pItems.Select (s => s.Item));
+		}
+
+		/// <summary>Puts back the state written as a PDF (a recovery journal's item): its pages replace the document's.</summary>
+		public static void Restore (Document pDocument, byte[] pBytes)
+		{
+			var read = new Document (pDocument.Documents, pDocument.FullFileName);
+			read.Read (pBytes);
+			var state = Take (read);
+			state.Restore (pDocument);
+		}
+	}
+}
