@@ -41,7 +41,7 @@ namespace ElriLio.Utilities
             var saveDialogResult = new SaveDialogResult()
             {
                 OK = (int)iModalResult == 1,
-                FileName = sp.Url.Path
+                FileName = sp.Url?.Path
             };
 
             return saveDialogResult;
@@ -68,7 +68,7 @@ namespace ElriLio.Utilities
             var saveDialogResult = new SaveDialogResult()
             {
                 OK = (int)iModalResult == 1,
-                FileName = dialog.Url.Path
+                FileName = dialog.Url?.Path
             };
 
             return saveDialogResult;

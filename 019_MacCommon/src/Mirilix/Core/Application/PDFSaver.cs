@@ -81,7 +81,7 @@ namespace Mirilix.Core.Application
             bool bAllSaved = true;
             foreach (Document oDocument in pDocuments)
             {
-                string sPath = Path.Combine(oFolder.FileName, oDocument.FileName);
+                string sPath = Path.Combine(oFolder.FileName, Path.GetFileName(oDocument.FileName));
                 if (pFileExists != null && pFileExists(sPath) && pAllowSave != null && !pAllowSave(oDocument, sPath))
                 {
                     bAllSaved = false;
@@ -106,7 +106,7 @@ namespace Mirilix.Core.Application
             if (pDocument == null || !IsRegistered())
                 return false;
 
-            SaveDialogResult oResult = m_oSaveOpenUtilities.GetSaveFileLocation(pDocument.FileName, new List<string> { PDF_EXTENSION }, Path.GetDirectoryName(pDocument.FullFileName ?? string.Empty), null);
+            SaveDialogResult oResult = m_oSaveOpenUtilities.GetSaveFileLocation(Path.GetFileName(pDocument.FileName), new List<string> { PDF_EXTENSION }, Path.GetDirectoryName(pDocument.FullFileName ?? string.Empty), null);
             if (!oResult.OK || string.IsNullOrEmpty(oResult.FileName))
                 return false;
 
@@ -132,7 +132,7 @@ namespace Mirilix.Core.Application
 
         private bool SaveDocumentAs(Document pDocument, HandlerDocumentStringRetBool pAllowSave, HandlerStringBool pOnComplete, string pDialogTitle)
         {
-            SaveDialogResult oResult = m_oSaveOpenUtilities.GetSaveFileLocation(pDocument.FileName, new List<string> { PDF_EXTENSION }, Path.GetDirectoryName(pDocument.FullFileName ?? string.Empty), pDialogTitle);
+            SaveDialogResult oResult = m_oSaveOpenUtilities.GetSaveFileLocation(Path.GetFileName(pDocument.FileName), new List<string> { PDF_EXTENSION }, Path.GetDirectoryName(pDocument.FullFileName ?? string.Empty), pDialogTitle);
             if (!oResult.OK || string.IsNullOrEmpty(oResult.FileName))
             {
                 pOnComplete?.Invoke(oResult.FileName, false);
