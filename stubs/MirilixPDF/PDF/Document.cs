@@ -81,6 +81,8 @@ namespace Mirilix.PDF
 		public bool IsTemp { get; set; }
 		/// <summary>For a new document not yet announced: whether it is to be activated when it is.</summary>
 		internal bool? PendingOpen { get; set; }
+		/// <summary>Whether the documents have told of it (OnDocOpen).</summary>
+		internal bool Announced { get; set; }
 		public bool IsTempRemote { get; set; }
 		public bool IsNew { get; set; }
 		public bool IsRemote { get; set; }
@@ -119,7 +121,7 @@ namespace Mirilix.PDF
 			return t;
 		}
 
-		public void TransactionEnd () => TransactionEnd (null, null);
+		public void TransactionEnd () => TransactionEnd (null, (object) null);
 
 		/// <summary>Drops the transaction; with pRollback, one at depth zero puts back the state it started from.</summary>
 		public void TransactionCancel (bool pRollback)

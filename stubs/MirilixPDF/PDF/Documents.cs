@@ -68,6 +68,8 @@ namespace Mirilix.PDF
 		{
 			var existing = m_oDocuments.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
 			if (existing != null) {
+				if (pActivate)
+					Announce (existing);
 				pResult = DocumentOpenResultEnu.Open;
 				return existing;
 			}
@@ -82,8 +84,8 @@ namespace Mirilix.PDF
 			var doc = Document.FromFile (this, pPath);
 			doc.ReadOnly = pReadOnly;
 			m_oDocuments.Add (doc);
-			OnDocOpen?.Invoke (doc, pActivate);
-			OnDocOpened?.Invoke (doc);
+			if (pActivate)
+				Announce (doc);
 			pResult = DocumentOpenResultEnu.Open;
 			return doc;
 		}
@@ -104,23 +106,30 @@ namespace Mirilix.PDF
 			=> Open (pPath, pReadOnly, ref pResult, pActivate);
 
 		/// <summary>A new document that is not yet on disk; it starts with no pages, and is announced (OnDocOpen,
-		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document).</summary>
+		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document), when pActivate.</summary>
 		public Document CreateNewDocument (string pFileName, bool pActivate)
 		{
-			var doc = new Document (this, pFileName) { IsNew = true };
+			var doc = new Document (this, pFileName) { IsNew = true, PendingOpen = pActivate };
 			m_oDocuments.Add (doc);
-			doc.PendingOpen = pActivate;
 			return doc;
 		}
 
-		/// <summary>Announces a new document once its pages exist.</summary>
+		/// <summary>Announces a new document to be activated once its pages exist.</summary>
 		internal void AnnounceNewDocument (Document pDocument)
 		{
-			if (pDocument.PendingOpen == null || pDocument.Pages.Count == 0)
+			if (pDocument.PendingOpen == true && pDocument.Pages.Count > 0)
+				Announce (pDocument);
+		}
+
+		/// <summary>Tells of a document the program is to show (OnDocOpen, OnDocOpened), once: one opened or made
+		/// without activation is told of when it is activated.</summary>
+		void Announce (Document pDocument)
+		{
+			if (pDocument.Announced)
 				return;
-			bool activate = pDocument.PendingOpen.Value;
 			pDocument.PendingOpen = null;
-			OnDocOpen?.Invoke (pDocument, activate);
+			pDocument.Announced = true;
+			OnDocOpen?.Invoke (pDocument, true);
 			OnDocOpened?.Invoke (pDocument);
 		}
 
@@ -134,8 +143,11 @@ namespace Mirilix.PDF
 
 		public void ActivateNewDocument (Document pDocument)
 		{
-			if (pDocument != null && !m_oDocuments.Contains (pDocument))
+			if (pDocument == null)
+				return;
+			if (!m_oDocuments.Contains (pDocument))
 				m_oDocuments.Add (pDocument);
+			Announce (pDocument);
 		}
 
 		public void Close (Document pDocument, bool pSave)
