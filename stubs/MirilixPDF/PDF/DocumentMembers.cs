@@ -122,8 +122,18 @@ namespace Mirilix.PDF
 		public bool IsTempLocation => IsTemp || !string.IsNullOrEmpty (FullFileName)
 			&& new [] { "MirilixPDF", "Mirilix Software" }.Any (f => FullFileName.StartsWith (System.IO.Path.Combine (System.IO.Path.GetTempPath (), f) + "/", StringComparison.Ordinal));
 		public bool SecurityEnabled => SecurityUserPasswordSet || SecurityOwnerPasswordSet;
-		public bool SecurityUserPasswordSet { get; set; }
-		public bool SecurityOwnerPasswordSet { get; set; }
+		public bool SecurityUserPasswordSet => !string.IsNullOrEmpty (m_sUserPassword);
+		public bool SecurityOwnerPasswordSet => !string.IsNullOrEmpty (m_sOwnerPassword);
+		string m_sUserPassword, m_sOwnerPassword;
+
+		/// <summary>Sets the open (user) and permissions (owner) passwords, none where null or empty, and what the
+		/// permissions allow. The stand-in keeps them with the open document; saving does not encrypt the file.</summary>
+		public void SetSecurity (string pUserPassword, string pOwnerPassword, Mirilix.PDF.Security.DocSecurityFlags pFlags)
+		{
+			m_sUserPassword = pUserPassword;
+			m_sOwnerPassword = pOwnerPassword;
+			DocSecurityFlags = pFlags ?? new Mirilix.PDF.Security.DocSecurityFlags ();
+		}
 
 		public void ResetStateModels () => StateModels.Clear ();
 
@@ -140,8 +150,9 @@ namespace Mirilix.PDF
 		public void RecoverSetup () { }
 		public void ReleaseDocument () { Unloaded = true; }
 
-		/// <summary>An unencrypted file needs no password; the stand-in reads no encrypted files.</summary>
-		public bool Authenticate (string pPassword) => !SecurityEnabled;
+		/// <summary>Full access: with no password set, or given the permissions password (the open password where
+		/// there is no permissions password).</summary>
+		public bool Authenticate (string pPassword) => !SecurityEnabled || pPassword == (SecurityOwnerPasswordSet ? m_sOwnerPassword : m_sUserPassword);
 
 		public void CopyDocDataForExtract (Document pSource, bool pIncludeAnnotations)
 		{

@@ -271,9 +271,7 @@ namespace Mirilix.Core.Application
             {
                 return;
             }
-            _document.SecurityUserPasswordSet = RequirePassword;
-            _document.SecurityOwnerPasswordSet = EnablePermissions;
-            _document.DocSecurityFlags = ToFlags();
+            _document.SetSecurity(RequirePassword ? OpenPassword : null, EnablePermissions ? MasterPassword : null, ToFlags());
             _document.IsDirty = true;
             _dialogService.PresentSetPolicyConfirmWithSuppression();
         }
