@@ -8,7 +8,8 @@ using Mirilix.PDF.Outlines;
 
 namespace Mirilix.PDF
 {
-	/// <summary>The pages (in order, with size, rotation, label and annotations with their data) and the bookmarks.
+	/// <summary>The pages (in order, with size, rotation, label, annotations with their data and the markups flattened
+	/// recoverably) and the bookmarks.
 	/// Restoring keeps the same page, annotation and bookmark objects, so what the program holds stays valid.</summary>
 	internal sealed class DocumentState
 	{
@@ -19,6 +20,7 @@ namespace Mirilix.PDF
 			public int Rotate;
 			public string Label;
 			public List<(Annotation Annotation, string Data)> Annotations;
+			public List<Annotation> Flattened;
 		}
 
 		sealed class ItemState
@@ -37,7 +39,7 @@ namespace Mirilix.PDF
 			return new DocumentState {
 				m_oPages = pDocument.Pages.Select (p => new PageState {
 					Page = p, MediaBox = p.MediaBox, CropBox = p.CropBox, Rotate = p.Rotate, Label = p.OwnLabel,
-					Annotations = p.Annotations.Select (a => (a, a.GetData ())).ToList ()
+					Annotations = p.Annotations.Select (a => (a, a.GetData ())).ToList (), Flattened = p.Flattened
 				}).ToList (),
 				m_oOutline = TakeItems (pDocument.DocCatalog.Outline?.Children)
 			};
@@ -58,6 +60,7 @@ namespace Mirilix.PDF
 				s.Page.Annotations.Reset (s.Annotations.Select (a => a.Annotation));
 				foreach (var (a, data) in s.Annotations)
 					a.SetData (data, true, false);
+				s.Page.Flattened = s.Flattened;
 			}
 			if (m_oOutline.Count > 0 || pDocument.DocCatalog.Outline != null)
 				RestoreItems (pDocument.DocCatalog.CreateOutline (), m_oOutline);

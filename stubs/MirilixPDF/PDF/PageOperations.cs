@@ -120,6 +120,15 @@ namespace Mirilix.PDF
 			return true;
 		}
 
+		/// <summary>The markups flattened recoverably, which saving keeps with the page; setting them replaces them.</summary>
+		internal List<Annotation> Flattened {
+			get => m_oFlattened.Select (kv => kv.Value).ToList ();
+			set {
+				m_oFlattened.Clear ();
+				m_oFlattened.AddRange (value.Select (a => new KeyValuePair<int, Annotation> (-1, a)));
+			}
+		}
+
 		/// <summary>Gives back the markups this page flattened recoverably (all of them; the ID only tags the run).</summary>
 		public bool UnFlattenMarkups (int pID, bool pRaiseEvents, object pLayer)
 		{

@@ -148,13 +148,11 @@ namespace Mirilix.PDF
 			return 0;
 		}
 
-		static readonly Regex s_oAnnots = new Regex (@"/Annots\s*\[([^\]]*)\]");
-
-		/// <summary>The engine's own annotations of a page (those written with /BBType and /BBData): type name and data.</summary>
-		public static List<(string Type, string Data)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects)
+		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name and data.</summary>
+		public static List<(string Type, string Data)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
 		{
 			var list = new List<(string, string)> ();
-			var annots = s_oAnnots.Match (pPageBody);
+			var annots = Regex.Match (pPageBody, "/" + pKey + @"\s*\[([^\]]*)\]");
 			if (!annots.Success)
 				return list;
 			foreach (Match r in s_oRef.Matches (annots.Groups [1].Value)) {

@@ -14,7 +14,8 @@ namespace Mirilix.PDF
 {
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
-	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them), the page
+	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
+	/// recoverably are kept the same way under the page's /BBFlattened), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in, so none is written.
 	/// </summary>
 	internal static class PdfFileWriter
@@ -35,8 +36,9 @@ namespace Mirilix.PDF
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
 				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + (annots.Count > 0 ? " /Annots [" + string.Join (" ", annots.Select (n => n + " 0 R")) + "]" : "") + " >>";
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
 			string labels = Labels (pages);
@@ -132,6 +134,9 @@ namespace Mirilix.PDF
 			}
 			return (numbers [0], numbers [numbers.Count - 1]);
 		}
+
+		/// <summary>A key with an array of references; nothing for none.</summary>
+		static string Refs (string pKey, List<int> pNumbers) => pNumbers.Count == 0 ? "" : " /" + pKey + " [" + string.Join (" ", pNumbers.Select (n => n + " 0 R")) + "]";
 
 		static string Box (BBRectangleF r) => "[" + N (r.Left) + " " + N (r.Top) + " " + N (r.Right) + " " + N (r.Bottom) + "]";
 

@@ -109,6 +109,16 @@ namespace Mirilix.PDF.Annotations
 			return a;
 		}
 
+		/// <summary>An annotation made from its type name and data, on no page.</summary>
+		internal static Annotation FromData (string pType, string pData)
+		{
+			if (!Enum.TryParse (pType, true, out AnnotationTypeEnu type))
+				return null;
+			var a = Create (type);
+			a.SetData (pData, false, false);
+			return a;
+		}
+
 		public bool Delete (Annotation pAnnotation)
 		{
 			if (!m_oItems.Remove (pAnnotation))
