@@ -7,7 +7,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>An alert keeps its texts and buttons; with no one to answer it, running it gives the first button's response.</summary>
+	/// <summary>An alert keeps its texts and buttons; running it gives the response of the button a queued answer
+	/// names (NSApplication.QueueAnswers), else of the first button.</summary>
 	public class NSAlert : NSObject
 	{
 		readonly List<NSButton> m_buttons = new List<NSButton> ();
@@ -17,15 +18,16 @@ namespace AppKit
 		protected NSAlert (NSObjectFlag t) : base (t) { }
 		protected internal NSAlert (IntPtr handle) : base (handle) { }
 
-		/// <summary>An alert with the message, the buttons whose titles are not empty (default first), and the informative text.</summary>
+		/// <summary>An alert with the message, the buttons whose titles are not empty (default first), and the informative
+		/// text; as the old API does, its buttons answer 1 (default), 0 (alternate) and -1 (other).</summary>
 		public static NSAlert WithMessage (string message, string defaultButton, string alternateButton, string otherButton, string full)
 		{
 			var a = new NSAlert { MessageText = message, InformativeText = full };
-			a.AddButton (string.IsNullOrEmpty (defaultButton) ? "OK" : defaultButton);
+			a.AddButton (string.IsNullOrEmpty (defaultButton) ? "OK" : defaultButton).Tag = 1;
 			if (!string.IsNullOrEmpty (alternateButton))
-				a.AddButton (alternateButton);
+				a.AddButton (alternateButton).Tag = 0;
 			if (!string.IsNullOrEmpty (otherButton))
-				a.AddButton (otherButton);
+				a.AddButton (otherButton).Tag = -1;
 			return a;
 		}
 
@@ -55,15 +57,20 @@ namespace AppKit
 			return b;
 		}
 
-		nint FirstResponse => m_buttons.Count > 0 ? m_buttons[0].Tag : (nint)(long)NSAlertButtonReturn.First;
+		nint Response ()
+		{
+			string answer = NSApplication.TakeQueuedAnswer ("Alert \"" + MessageText + "\" (" + string.Join (", ", m_buttons.ConvertAll (b => b.Title)) + "):");
+			var button = m_buttons.Find (b => string.Equals (b.Title, answer, StringComparison.OrdinalIgnoreCase)) ?? (m_buttons.Count > 0 ? m_buttons[0] : null);
+			return button != null ? button.Tag : (nint)(long)NSAlertButtonReturn.First;
+		}
 
-		public virtual nint RunModal () => FirstResponse;
+		public virtual nint RunModal () => Response ();
 
 		public virtual void BeginSheet (NSWindow window) { }
 
 		public virtual void BeginSheetForResponse (NSWindow window, Action<nint> onEnded)
 		{
-			onEnded?.Invoke (FirstResponse);
+			onEnded?.Invoke (Response ());
 		}
 	}
 }

@@ -142,6 +142,31 @@ namespace AppKit
 		}
 
 		readonly System.Collections.Concurrent.BlockingCollection<string> m_lines = new System.Collections.Concurrent.BlockingCollection<string>();
+		static readonly System.Collections.Concurrent.ConcurrentQueue<string> s_answers = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		static readonly System.Collections.Concurrent.ConcurrentQueue<Action<NSWindow>> s_modalAnswers = new System.Collections.Concurrent.ConcurrentQueue<Action<NSWindow>>();
+
+		/// <summary>Answers for the next panels and alerts, in order, as a person would give them: a panel takes a
+		/// path (several, separated by ';', for a multiple choice; an empty answer cancels), an alert a button's title.
+		/// For a test, which has no standard input to answer with.</summary>
+		public static void QueueAnswers(params string[] pAnswers)
+		{
+			foreach (var answer in pAnswers)
+				s_answers.Enqueue(answer ?? string.Empty);
+		}
+
+		/// <summary>What the next window run modal gets done to it once it runs (a click on its button, say), for a
+		/// test.</summary>
+		public static void QueueModalAnswer(Action<NSWindow> pAnswer) => s_modalAnswers.Enqueue(pAnswer);
+
+		/// <summary>The next queued answer, or null when none is queued.</summary>
+		internal static string TakeQueuedAnswer(string prompt)
+		{
+			string answer;
+			if (!s_answers.TryDequeue(out answer))
+				return null;
+			Console.Out.WriteLine(prompt + " " + answer);
+			return answer;
+		}
 
 		/// <summary>Standard input, a line at a time: each line is queued and a turn of the main loop runs it as a
 		/// command, unless a modal prompt (ReadInputLine) has taken it first.</summary>
@@ -150,14 +175,11 @@ namespace AppKit
 			string line;
 			while ((line = Console.In.ReadLine()) != null)
 			{
-				string text = line.Trim();
-				if (text.Length == 0)
-					continue;
-				m_lines.Add(text);
+				m_lines.Add(line.Trim());
 				MainLoop.Post(() =>
 				{
 					string command;
-					if (m_lines.TryTake(out command))
+					if (m_lines.TryTake(out command) && command.Length > 0)
 						RunCommand(command);
 				});
 			}
@@ -165,12 +187,13 @@ namespace AppKit
 			MainLoop.Post(() => TerminateNow());
 		}
 
-		/// <summary>For a modal panel or alert that needs an answer: prints the prompt and takes the next line of
-		/// standard input (null at the end of input, or when no command loop runs).</summary>
+		/// <summary>For a modal panel that needs an answer: a queued answer, else prints the prompt and takes the
+		/// next line of standard input (null at the end of input, or when no command loop runs).</summary>
 		internal string ReadInputLine(string prompt)
 		{
-			if (!Running)
-				return null;
+			string answer = TakeQueuedAnswer(prompt);
+			if (answer != null || !Running)
+				return answer;
 			Console.Out.WriteLine(prompt);
 			try
 			{
@@ -374,10 +397,18 @@ namespace AppKit
 			public nint Code = (nint)(long)NSModalResponse.Stop;
 		}
 
+		/// <summary>The window becomes key while it runs modal, and the window below it again after; a queued modal
+		/// answer runs once the modal loop does.</summary>
 		public nint RunModalForWindow(NSWindow theWindow)
 		{
 			var session = new ModalSession { Window = theWindow };
+			var below = KeyWindow;
 			m_modal.Push(session);
+			theWindow.OrderFront(this);
+			theWindow.MakeKeyWindow();
+			Action<NSWindow> answer;
+			if (s_modalAnswers.TryDequeue(out answer))
+				MainLoop.Post(() => answer(theWindow));
 			try
 			{
 				MainLoop.Run(() => session.Stopped || m_terminated);
@@ -385,6 +416,8 @@ namespace AppKit
 			finally
 			{
 				m_modal.Pop();
+				if (below != null && below != theWindow && below.IsVisible)
+					below.MakeKeyWindow();
 			}
 			return session.Code;
 		}

@@ -8,15 +8,15 @@ namespace AppKit
 {
 	public enum NSFunctionKey : long
 	{
-		Delete = 63232,
-		DownArrow = 63233,
-		End = 63234,
-		F5 = 63235,
-		Home = 63236,
-		LeftArrow = 63237,
-		PageDown = 63238,
-		PageUp = 63239,
-		RightArrow = 63240,
-		UpArrow = 63241,
+		Delete = 0xF728,
+		DownArrow = 0xF701,
+		End = 0xF72B,
+		F5 = 0xF708,
+		Home = 0xF729,
+		LeftArrow = 0xF702,
+		PageDown = 0xF72D,
+		PageUp = 0xF72C,
+		RightArrow = 0xF703,
+		UpArrow = 0xF700,
 	}
 }

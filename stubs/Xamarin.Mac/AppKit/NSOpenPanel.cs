@@ -6,7 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>With no one to choose, an open panel is cancelled unless its URLs were set beforehand (as a test does).</summary>
+	/// <summary>An open panel is answered as a save panel is; several paths, for a multiple choice, are separated by ';'.</summary>
 	public class NSOpenPanel : NSSavePanel
 	{
 		NSUrl[] m_urls = new NSUrl[0];
@@ -27,5 +27,11 @@ namespace AppKit
 		public virtual bool AllowsMultipleSelection { get; set; }
 
 		internal override bool HasChoice => m_urls.Length > 0;
+
+		internal override void Choose (string answer)
+		{
+			if (!string.IsNullOrWhiteSpace (answer))
+				Urls = Array.ConvertAll (answer.Split (new[] { ';' }, StringSplitOptions.RemoveEmptyEntries), p => NSUrl.FromFilename (p.Trim ()));
+		}
 	}
 }

@@ -6,7 +6,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>With no one to choose, a save panel is cancelled unless its URL was set beforehand (as a test does).</summary>
+	/// <summary>Running a panel with no URL set asks for the path: a queued answer (NSApplication.QueueAnswers), else the
+	/// next line of standard input in the command loop; an empty answer, or none, cancels.</summary>
 	public class NSSavePanel : NSPanel
 	{
 		public NSSavePanel () : base () { }
@@ -29,7 +30,18 @@ namespace AppKit
 
 		internal virtual bool HasChoice => Url != null;
 
-		public virtual nint RunModal () => HasChoice ? (nint)(long)NSModalResponse.OK : (nint)(long)NSModalResponse.Cancel;
+		public virtual nint RunModal ()
+		{
+			if (!HasChoice)
+				Choose (NSApplication.SharedApplication.ReadInputLine ((Message ?? Prompt ?? "Choose a path") + " (an empty line cancels):"));
+			return HasChoice ? (nint)(long)NSModalResponse.OK : (nint)(long)NSModalResponse.Cancel;
+		}
+
+		internal virtual void Choose (string answer)
+		{
+			if (!string.IsNullOrWhiteSpace (answer))
+				Url = NSUrl.FromFilename (answer.Trim ());
+		}
 
 		public virtual void BeginSheet (NSWindow window, Action<nint> onComplete) => onComplete?.Invoke (RunModal ());
 	}

@@ -19,8 +19,16 @@ namespace ValviDor.Tests.Launch
 			string five = Launched.WritePdf("five.pdf", 5);
 			string three = Launched.WritePdf("three.pdf", 3);
 			Launched.Open(five, three);
-			var counts = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.Select(d => d.DocCatalog.Pages.Count).ToArray());
-			Assert.Equal(new[] { 5, 3 }, counts);
+			var open = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToDictionary(d => Path.GetFileName(d.FullFileName), d => d.DocCatalog.Pages.Count));
+			Assert.Equal(5, open["five.pdf"]);
+			Assert.Equal(3, open["three.pdf"]);
+			Assert.Equal("three.pdf", Launched.OnMain(() => Path.GetFileName(Launched.Core.ActiveDocument.FullFileName)));
+
+			// the first launch's welcome is not shown again: quitting saved the preferences
+			Launched.OnMain(() => { foreach (var d in Mirilix.Framework.Redline.Core.Documents) d.IsDirty = false; });
+			Launched.Quit();
+			Launched.Start();
+			Assert.False(Launched.OnMain(() => Mirilix.Apple.PDF.ApplePreferences.Keg.StartupShowWelcomeDialog));
 		}
 	}
 }

@@ -62,6 +62,8 @@ namespace ValviDor.Tests.Launch
 					Environment.SetEnvironmentVariable("HOME", Home);
 					// the folder where LocalApplicationData lives must exist, else .NET gives an empty path
 					Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
+					// the first launch shows the licence agreement: accepted as a click would
+					NSApplication.QueueModalAnswer(w => ((global::Mac.Common.AgreementDialog)w).AcceptAgreement());
 					s_main = new Thread(MainThread) { IsBackground = true, Name = "main" };
 					s_main.Start();
 				}
@@ -186,7 +188,15 @@ namespace ValviDor.Tests.Launch
 			{
 				if (!s_running)
 					return;
-				OnMain(() => NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication));
+				using (var done = new ManualResetEventSlim(false))
+				{
+					NSApplication.SharedApplication.BeginInvokeOnMainThread(() =>
+					{
+						try { NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication); }
+						finally { done.Set(); }
+					});
+					done.Wait(TimeSpan.FromMinutes(2));
+				}
 				s_running = false;
 			}
 		}
