@@ -154,7 +154,8 @@ namespace Mac.Common.User
 			item.Tag = pParameter;
 			item.Feature = this;
 			item.OnClick += new EventHandler(HandleClickEvent);
-			item.Enabled = Enabled;
+			// Enabled is asked when the item's menu is shown (validation, or the context menu's Show),
+			// not here: a feature may look up the very tab whose menu is being built.
 			item.Toggled = Selected;
 
 			// Visibility is copied only when asked; otherwise the item keeps whatever visibility

@@ -1066,10 +1066,10 @@ namespace Mac.Common.User
             pFeatureManager.Register(ShowLog, new Feature(ShowLog, Mirilix.MacCommon.Properties.ResourcesMac.Pan, Apple.Resources.Resources.StrShowLog, delegate (Object sender, EventArgs e)
             {
                 // The log lives under the Application Support folder in "Mirilix Software", and
-                // the file name comes from the application. Process.Start opens that file with its
-                // default handler.
+                // the file name comes from the application. The workspace opens that file with its
+                // default application.
                 string appSupportFolder = UtilitiesFactory.Worker.CreateDirectorySourceFactory().Create(BBFolders.ApplicationSupport).DirectoryPath + "/Mirilix Software/" + AApplicationMac.Core.LogFileName;
-                System.Diagnostics.Process.Start(appSupportFolder);
+                NSWorkspace.SharedWorkspace.OpenFile(appSupportFolder);
             }));
 
             pFeatureManager.Register(EmailLog, new Feature(EmailLog, Mirilix.MacCommon.Properties.ResourcesMac.Pan, Apple.Resources.Resources.StrEmailLog, delegate (Object sender, EventArgs e)

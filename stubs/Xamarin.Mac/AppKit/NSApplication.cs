@@ -224,7 +224,7 @@ namespace AppKit
 				Console.Error.WriteLine("No menu item \"" + command + "\" (\"menu\" lists them).");
 				return false;
 			}
-			if (!item.Enabled)
+			if (!Validate(item))
 			{
 				Console.Error.WriteLine("The menu item \"" + command + "\" is disabled.");
 				return false;
@@ -284,10 +284,33 @@ namespace AppKit
 			{
 				if (item.Hidden)
 					continue;
-				output.WriteLine(new string(' ', depth * 2) + (item.IsSeparatorItem ? "-" : item.Title));
+				output.WriteLine(new string(' ', depth * 2) + (item.IsSeparatorItem ? "-" : item.Title) + (item.IsSeparatorItem || item.Submenu != null || SharedApplication.Validate(item) ? "" : " (disabled)"));
 				if (item.Submenu != null)
 					Print(item.Submenu, depth + 1, output);
 			}
+		}
+
+		/// <summary>As AppKit does before an item is shown or chosen: in a menu that auto-enables its items, an item
+		/// with an action is enabled when something answers the action (its target, or the first in the chain), and then
+		/// as that receiver's validateMenuItem: or validateUserInterfaceItem: says; other items keep the flag set on them.</summary>
+		public bool Validate(NSMenuItem item)
+		{
+			if (item.Action == null || item.Menu == null || !item.Menu.AutoEnablesItems || item.HasActivated)
+				return item.Enabled;
+			var window = KeyWindow ?? MainWindow;
+			var receiver = item.Target ?? new NSObject[] { window?.WindowController, window, Delegate, this }
+				.FirstOrDefault(o => o != null && Exports.Find(o.GetType(), item.Action.Name) != null);
+			object answer = true;
+			try
+			{
+				item.Enabled = receiver != null && Exports.Find(receiver.GetType(), item.Action.Name) != null
+					&& (!Exports.TryInvoke(receiver, "validateMenuItem:", item, out answer) && !Exports.TryInvoke(receiver, "validateUserInterfaceItem:", item, out answer) || answer is bool b && b);
+			}
+			catch (Exception ex)
+			{
+				Console.Error.WriteLine("Validating the menu item \"" + item.Title + "\" failed: " + ex.Message);
+			}
+			return item.Enabled;
 		}
 
 		/// <summary>Sends the action to the target, or with no target to the first that answers the selector:

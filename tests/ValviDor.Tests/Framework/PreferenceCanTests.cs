@@ -4,7 +4,8 @@ using Xunit;
 
 namespace ValviDor.Tests.Framework
 {
-    [Collection("UserPreferences")]
+    // PreferenceCan finds the user's file once per process: the launched program's is put back after.
+    [Collection("Launched")]
     public class PreferenceCanTests
     {
         class Descriptor : IPreferenceDescriptor
@@ -23,14 +24,23 @@ namespace ValviDor.Tests.Framework
                 "<UIBrightness>0.5</UIBrightness><UIClassicMode>true</UIClassicMode><ShowSplashScreen>false</ShowSplashScreen>" +
                 "</General></Record></RevuUserPreferences>");
 
-            PreferenceCan.Touch(new Descriptor { PreferenceLocation = root });
+            string launched = PreferenceCan.PREFERENCE_LOCATION_PATH;
+            PreferenceCan.PREFERENCE_LOCATION_PATH = null;
+            try
+            {
+                PreferenceCan.Touch(new Descriptor { PreferenceLocation = root });
 
-            Assert.Equal(folder + PreferenceCan.PREFERENCE_LOCATION_SUFFIX, PreferenceCan.PREFERENCE_LOCATION);
-            Assert.Equal(0.5f, PreferenceCan.UIBrightness);
-            Assert.True(PreferenceCan.UIClassicMode);
-            Assert.False(PreferenceCan.ShowSplashScreen);
-            Assert.True(PreferenceCan.MultiRevu);
-            Directory.Delete(root, true);
+                Assert.Equal(folder + PreferenceCan.PREFERENCE_LOCATION_SUFFIX, PreferenceCan.PREFERENCE_LOCATION);
+                Assert.Equal(0.5f, PreferenceCan.UIBrightness);
+                Assert.True(PreferenceCan.UIClassicMode);
+                Assert.False(PreferenceCan.ShowSplashScreen);
+                Assert.True(PreferenceCan.MultiRevu);
+            }
+            finally
+            {
+                PreferenceCan.PREFERENCE_LOCATION_PATH = launched;
+                Directory.Delete(root, true);
+            }
         }
     }
 }

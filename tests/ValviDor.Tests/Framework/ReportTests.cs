@@ -5,6 +5,8 @@ using Xunit;
 
 namespace ValviDor.Tests.Framework
 {
+    // The log is the program's one log: the launched program's is closed first.
+    [Collection("Launched")]
     public class ReportTests
     {
         [Fact]
@@ -12,6 +14,7 @@ namespace ValviDor.Tests.Framework
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".log");
             var logger = new MacLogger();
+            PDFUtil.Report.EndLog();
 
             logger.Log("before the log opens");
             PDFUtil.Report.StartLog(path, "ValviDor", "1.0", "none", false, true);

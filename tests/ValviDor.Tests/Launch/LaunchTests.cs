@@ -1,6 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
+using ClientServers;
 using Mac.Common.Application;
+using Mirilix.PDF.Util;
+using Xamarin.InsightsCore;
 using Xunit;
 
 namespace ValviDor.Tests.Launch
@@ -29,6 +33,22 @@ namespace ValviDor.Tests.Launch
 			Launched.Quit();
 			Launched.Start();
 			Assert.False(Launched.OnMain(() => Mirilix.Apple.PDF.ApplePreferences.Keg.StartupShowWelcomeDialog));
+		}
+	
+
+		[Fact]
+		public void ShowLogOpensTheLogFileAndTheFeatureReachesTheCollector()
+		{
+			Launched.Start();
+			using (var collector = new Collector(0))
+			{
+				CommunicationWorker.CollectorAddress = collector.BaseAddress;
+				Assert.True(Launched.Menu("Help > Show Log"));
+				for (int i = 0; i < 100 && !collector.Journals.Any(j => j.Value.Contains("ShowLog")); i++)
+					Thread.Sleep(100);
+				Assert.Contains(collector.Journals, j => j.Value.Contains("ShowLog"));
+			}
+			Assert.True(File.Exists(Path.Combine(PDFUtil.Report.LogFolder, Launched.OnMain(() => Launched.Core.LogFileName))));
 		}
 	}
 }

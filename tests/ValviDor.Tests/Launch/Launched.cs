@@ -62,6 +62,10 @@ namespace ValviDor.Tests.Launch
 					Environment.SetEnvironmentVariable("HOME", Home);
 					// the folder where LocalApplicationData lives must exist, else .NET gives an empty path
 					Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
+					// as Program.cs does before NSApplication.Main
+					NSObject version;
+					NSBundle.MainBundle.InfoDictionary.TryGetValue(new NSString("CFBundleVersion"), out version);
+					MainClass.StartTelemetry(version);
 					// the first launch shows the licence agreement: accepted as a click would
 					NSApplication.QueueModalAnswer(w => ((global::Mac.Common.AgreementDialog)w).AcceptAgreement());
 					s_main = new Thread(MainThread) { IsBackground = true, Name = "main" };

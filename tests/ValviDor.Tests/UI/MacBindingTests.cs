@@ -3,10 +3,13 @@ using AppKit;
 using MacUIControls;
 using VeldaTix;
 using Xamarin.Forms.Mac;
+using ValviDor.Tests.Launch;
 using Xunit;
 
 namespace ValviDor.Tests.UI
 {
+    // Bindings hand changes on through the main thread: each step runs there, and what it posted runs before the next.
+    [Collection("Launched")]
     public class MacBindingTests
     {
         class Options : ReactorObject
@@ -20,20 +23,20 @@ namespace ValviDor.Tests.UI
         public void TwoWayBindingMovesAValueBetweenViewModelAndCheckBox()
         {
             var options = new Options();
-            var checkBox = new NativeControlFactory().CreateCheckBox();
+            var checkBox = Launched.OnMain(() => new NativeControlFactory().CreateCheckBox());
 
-            var binding = checkBox.SetTwoWayBinding("State", "DoSplitScreen", options, "Activated", new CheckBoxConverter());
-            Assert.Equal(NSCellStateValue.Off, checkBox.State);
+            var binding = Launched.OnMain(() => checkBox.SetTwoWayBinding("State", "DoSplitScreen", options, "Activated", new CheckBoxConverter()));
+            Assert.Equal(NSCellStateValue.Off, Launched.OnMain(() => checkBox.State));
 
-            options.DoSplitScreen = true;
-            Assert.Equal(NSCellStateValue.On, checkBox.State);
+            Launched.OnMain(() => options.DoSplitScreen = true);
+            Assert.Equal(NSCellStateValue.On, Launched.OnMain(() => checkBox.State));
 
-            checkBox.PerformClick(null);
+            Launched.OnMain(() => checkBox.PerformClick(null));
             Assert.False(options.DoSplitScreen);
 
-            binding.Dispose();
-            options.DoSplitScreen = true;
-            Assert.Equal(NSCellStateValue.Off, checkBox.State);
+            Launched.OnMain(() => binding.Dispose());
+            Launched.OnMain(() => options.DoSplitScreen = true);
+            Assert.Equal(NSCellStateValue.Off, Launched.OnMain(() => checkBox.State));
         }
 
         [Fact]

@@ -13,6 +13,11 @@ namespace ValviDor.Mac
     {
         const string RAYGUN_API_KEY = "YOUR_RAYGUN_API_KEY";
 
+        /// <summary>
+        /// XamarinInsights app Id for distributed builds.
+        /// </summary>
+        public const string XAMARIN_INSIGHTS_APP_ID_DISTRIBUTION = "YOUR_XAMARIN_INSIGHTS_APP_ID_DISTRIBUTION";
+
         [DllImport ("/System/Library/Frameworks/Cocoa.framework/Cocoa", EntryPoint = "NSApplicationLoad")]
         private static extern bool NSApplicationLoad ();
         static void Main (string[] args)
@@ -29,6 +34,7 @@ namespace ValviDor.Mac
 
                 NSObject version;
                 NSBundle.MainBundle.InfoDictionary.TryGetValue(new NSString("CFBundleVersion"), out version);
+                StartTelemetry(version);
 
                 // Attached before NSApplication.Main so failures during startup are reported.
                 RaygunClient.Attach(RAYGUN_API_KEY);
@@ -43,6 +49,15 @@ namespace ValviDor.Mac
                 PDFUtil.Report.EndLog();
                 throw ex;
             }
+        }
+
+        /// <summary>
+        /// Telemetry starts, and names this machine, before the application runs.
+        /// </summary>
+        internal static void StartTelemetry(NSObject pVersion)
+        {
+            Xamarin.Insights.Initialize(XAMARIN_INSIGHTS_APP_ID_DISTRIBUTION, pVersion.ToString(), "Revu Mac", null, false);
+            Xamarin.Insights.Identify(Environment.MachineName, "Device Name", Environment.MachineName);
         }
 
         private static void RaygunClient_SendingMessage (object sender, RaygunSendingMessageEventArgs e)

@@ -73,9 +73,9 @@ namespace Mirilix.PDF
 		public APreferences.CameraToolResolutionEnu CaptureImageResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (CaptureImageResolution)); set => Set (nameof (CaptureImageResolution), value); }
 		public bool CopyTextIntoTextMarkups { get => Get<bool> (nameof (CopyTextIntoTextMarkups)); set => Set (nameof (CopyTextIntoTextMarkups), value); }
 		public Mirilix.PDF.PDFTypes.ImageTypeEnum DefaultImageEncoding { get => Get<Mirilix.PDF.PDFTypes.ImageTypeEnum> (nameof (DefaultImageEncoding)); set => Set (nameof (DefaultImageEncoding), value); }
-		public float DefaultPageHeight { get => Get<float> (nameof (DefaultPageHeight)); set => Set (nameof (DefaultPageHeight), value); }
+		public float DefaultPageHeight { get => Get<float> (nameof (DefaultPageHeight), 11f); set => Set (nameof (DefaultPageHeight), value); }
 		public int DefaultPageStyle { get => Get<int> (nameof (DefaultPageStyle)); set => Set (nameof (DefaultPageStyle), value); }
-		public float DefaultPageWidth { get => Get<float> (nameof (DefaultPageWidth)); set => Set (nameof (DefaultPageWidth), value); }
+		public float DefaultPageWidth { get => Get<float> (nameof (DefaultPageWidth), 8.5f); set => Set (nameof (DefaultPageWidth), value); }
 		public string DefaultStateModel { get => Get<string> (nameof (DefaultStateModel)); set => Set (nameof (DefaultStateModel), value); }
 		public bool CombineDocumentsIncludeBookmarks { get => Get<bool> (nameof (CombineDocumentsIncludeBookmarks)); set => Set (nameof (CombineDocumentsIncludeBookmarks), value); }
 		public bool CombineDocumentsIncludeFileAttachments { get => Get<bool> (nameof (CombineDocumentsIncludeFileAttachments)); set => Set (nameof (CombineDocumentsIncludeFileAttachments), value); }
