@@ -109,6 +109,16 @@ namespace Mirilix.PDF.Annotations
 			return a;
 		}
 
+		/// <summary>An annotation made from its type name and data, on no page.</summary>
+		internal static Annotation FromData (string pType, string pData)
+		{
+			if (!Enum.TryParse (pType, true, out AnnotationTypeEnu type))
+				return null;
+			var a = Create (type);
+			a.SetData (pData, false, false);
+			return a;
+		}
+
 		public bool Delete (Annotation pAnnotation)
 		{
 			if (!m_oItems.Remove (pAnnotation))
@@ -118,6 +128,17 @@ namespace Mirilix.PDF.Annotations
 		}
 
 		public bool Remove (Annotation pAnnotation) => Delete (pAnnotation);
+
+		/// <summary>The annotations become the ones given, in their order; those that leave or come are announced.</summary>
+		internal void Reset (IEnumerable<Annotation> pAnnotations)
+		{
+			var items = new List<Annotation> (pAnnotations);
+			foreach (var a in m_oItems.Except (items).ToList ())
+				Delete (a);
+			foreach (var a in items.Except (m_oItems).ToList ())
+				Add (a);
+			m_oItems.Sort ((x, y) => items.IndexOf (x).CompareTo (items.IndexOf (y)));
+		}
 		public bool Contains (Annotation pAnnotation) => m_oItems.Contains (pAnnotation);
 		public int IndexOf (Annotation pAnnotation) => m_oItems.IndexOf (pAnnotation);
 
