@@ -65,6 +65,13 @@ namespace Mirilix.PDF
 		public int Count => m_oModels.Count;
 		public void Add (AStateModel pModel) => m_oModels [pModel.Name] = pModel;
 		public void Clear () => m_oModels.Clear ();
+
+		/// <summary>The state models the PDF format defines, each state list starting with its default state.</summary>
+		public void AddStandard ()
+		{
+			Add (new AStateModel ("Review", "None", "Accepted", "Rejected", "Cancelled", "Completed"));
+			Add (new AStateModel ("Marked", "Unmarked", "Marked"));
+		}
 		public IEnumerator<AStateModel> GetEnumerator () => m_oModels.Values.GetEnumerator ();
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator () => GetEnumerator ();
 	}
@@ -111,7 +118,8 @@ namespace Mirilix.PDF
 		public void SetSuggestedFileName (string pFileName) => SuggestedFileName = pFileName;
 
 		public DocumentInfo DocumentInfo { get; } = new DocumentInfo ();
-		public StateModelCollection StateModels { get; } = new StateModelCollection ();
+		public StateModelCollection StateModels { get; } = NewStateModels ();
+		static StateModelCollection NewStateModels () { var c = new StateModelCollection (); c.AddStandard (); return c; }
 		public Mirilix.PDF.OptionalContent.OCGroup ActiveOCGroup { get; set; }
 		public bool IsStamp { get; set; }
 		public bool IsPackage { get; set; }
@@ -123,7 +131,7 @@ namespace Mirilix.PDF
 		public bool SecurityUserPasswordSet { get; set; }
 		public bool SecurityOwnerPasswordSet { get; set; }
 
-		public void ResetStateModels () => StateModels.Clear ();
+		public void ResetStateModels () { StateModels.Clear (); StateModels.AddStandard (); }
 
 		/// <summary>Rebuilds every annotation of every page.</summary>
 		public void Rebuild ()

@@ -243,7 +243,9 @@ namespace Mirilix.PDF.Annotations
 				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID) && p.GetSetMethod () != null
 					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (decimal)
 						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF)
-						|| p.PropertyType == typeof (List<PolyPointItem>)));
+						|| p.PropertyType == typeof (List<PolyPointItem>)))
+				// A property a class hides with one of its own ("new") is the class's: one per name.
+				.GroupBy (p => p.Name).Select (g => g.First (p => g.All (q => q.DeclaringType.IsAssignableFrom (p.DeclaringType))));
 		}
 
 		public override string ToString () => DisplayText;

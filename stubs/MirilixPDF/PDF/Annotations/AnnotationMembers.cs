@@ -52,7 +52,7 @@ namespace Mirilix.PDF.Annotations
 			var list = pAnnotations?.Where (a => a != null).ToList () ?? new List<Annotation> ();
 			return list.Count > 1 && list.All (a => !a.Locked && !a.ReadOnly);
 		}
-		public bool AllowSimpleSelection { get; set; }
+		public bool AllowSimpleSelection { get; set; } = true;
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
 		/// <summary>The IDs of the shared resources the annotation uses: none until set.</summary>
@@ -237,12 +237,15 @@ namespace Mirilix.PDF.Annotations
 		public void BuildNestedGroupStructure (object pParent, object pNode) { }
 		public void BuildNestedGroupStructureFromTemp () { }
 
-		/// <summary>True when all the annotations are one group: the parent and its children.</summary>
+		/// <summary>True when all the annotations are one group: the parent and its children. The parent given is the
+		/// group's, or the one annotation when only one is given (the single-annotation answer).</summary>
 		public static bool IsGroupOnly (IList<Annotation> pAnnotations, out Annotation pParent, out List<AnnotationMarkup> pChildren)
 		{
 			pParent = pAnnotations?.FirstOrDefault (a => a.IsGroupedParent);
 			pChildren = new List<AnnotationMarkup> ();
-			if (pParent == null)
+			if (pParent == null && pAnnotations?.Count == 1)
+				pParent = pAnnotations [0];
+			if (pParent == null || !pParent.IsGroupedParent)
 				return false;
 			foreach (var a in pAnnotations) {
 				if (a == pParent)

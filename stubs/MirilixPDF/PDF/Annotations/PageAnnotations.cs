@@ -91,16 +91,25 @@ namespace Mirilix.PDF.Annotations
 			if (pAnnotation == null || m_oItems.Contains (pAnnotation))
 				return;
 			pAnnotation.Page = m_oPage;
+			// A new markup goes on the document's markup layer (Layer > Make Markup Layer), if it has one.
+			if (pAnnotation.OptionalContentGroup == null && m_oPage?.Document?.IsTemp == false)
+				pAnnotation.OptionalContentGroup = m_oPage.Document.ActiveOCGroup;
 			m_oItems.Add (pAnnotation);
 			m_oPage?.Document?.Documents?.RaiseAnnotationAdd (pAnnotation);
 		}
 
-		/// <summary>Creates an annotation from its type name and data (as Annotation.GetData gives).</summary>
+		/// <summary>Creates an annotation from its type name, or its class's full name, and data (as Annotation.GetData gives).</summary>
 		public Annotation Add (string pType, string pData, bool pRebuild, bool pRaiseEvent)
 		{
-			if (!Enum.TryParse (pType, true, out AnnotationTypeEnu type))
-				return null;
-			var a = Create (type);
+			Annotation a;
+			if (Enum.TryParse (pType, true, out AnnotationTypeEnu type))
+				a = Create (type);
+			else {
+				var t = AppDomain.CurrentDomain.GetAssemblies ().Select (x => x.GetType (pType ?? string.Empty)).FirstOrDefault (x => x != null);
+				if (t == null || !typeof (Annotation).IsAssignableFrom (t) || t.IsAbstract)
+					return null;
+				a = (Annotation)Activator.CreateInstance (t);
+			}
 			a.SetData (pData, pRebuild, false);
 			a.Page = m_oPage;
 			m_oItems.Add (a);

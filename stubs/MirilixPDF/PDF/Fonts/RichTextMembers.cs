@@ -82,7 +82,8 @@ namespace Mirilix.PDF.Fonts.RichText
 		public bool DefaultMarginSet { get; set; }
 		AFontItem m_oDefaultFontItem;
 
-		public AFontItem GetDefaultFontItem (bool pCreate) => m_oDefaultFontItem ??= pCreate ? new StandardFontItem ("Helvetica") : null;
+		/// <summary>Every rich text has a default font (Helvetica until set); both callers' forms give it.</summary>
+		public AFontItem GetDefaultFontItem (bool pCreate) => m_oDefaultFontItem ??= new StandardFontItem ("Helvetica");
 
 		/// <summary>A new span at the end of the body with one empty text element.</summary>
 		public AElement AddSpan ()
