@@ -94,11 +94,13 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Index of the annotation in its page's list, or -1.</summary>
 		public int GetIndex () => Page?.Annotations.IndexOf (this) ?? -1;
 
-		/// <summary>Moves the annotation so its rect's centre (or top left) is at the point.</summary>
-		public void PositionNormalized (BBPointF pPoint, bool pCenter)
+		/// <summary>Moves the annotation so its rect's top left is at the point (centring is the callers' own step);
+		/// the flag asks for a rebuild.</summary>
+		public void PositionNormalized (BBPointF pPoint, bool pRebuild)
 		{
-			var r = Rect;
-			MoveTo (pCenter ? new BBPointF (pPoint.X - r.Width / 2f, pPoint.Y - r.Height / 2f) : pPoint);
+			MoveTo (pPoint);
+			if (pRebuild)
+				Rebuild ();
 		}
 
 		public virtual void Edit () { Rebuild (); }
