@@ -95,9 +95,8 @@ namespace Platform.Common
                 //Add the base
                 m_oXmlWriter.WriteStartElement("MarkupSummary");
 				m_oXmlWriter.WriteAttributeString("Version", SUMMARY_VERSION_VALUE);
-                // The Document attribute holds the output file's own name, not the source
-                // drawing's.
-                String sPdfName = Path.GetFileName(m_sFileName);
+                // The Document attribute holds the summarized PDF's name.
+                String sPdfName = Path.GetFileName(AApplicationBase.Core.ActiveDocumentContext.Document.LocalFileName);
                 m_oXmlWriter.WriteAttributeString("Document", sPdfName);
                 return true;
             }
