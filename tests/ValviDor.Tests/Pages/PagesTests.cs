@@ -29,6 +29,14 @@ namespace ValviDor.Tests.Pages
 
 		static Document Reopen(string pPath) => new Documents(null).Open(pPath, true, out _);
 
+		/// <summary>Saving as the features save, begun behind their registration call: the licence answer is the
+		/// fixture's.</summary>
+		static Mirilix.Core.Application.PDFSaver Saver() => new Mirilix.Core.Application.PDFSaver(
+			Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities(), Launched.Core.IsRegistered, APreferences.Keg.DocumentSaveMode);
+
+		static T Find<T>(NSView pView) where T : NSView =>
+			pView as T ?? pView.Subviews.Select(Find<T>).FirstOrDefault(v => v != null);
+
 		[Fact]
 		public void InsertBlankPageAndInsertPagesFromAFile()
 		{
@@ -47,6 +55,63 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(8, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[0].Width, doc.Pages[1].Width });
 			Assert.Equal(90, doc.Pages[1].Rotate);
+			CloseAll();
+		}
+	
+		[Fact]
+		public void CombineTwoFilesAndSaveTheNewDocument()
+		{
+			Launched.Start();
+			string five = Launched.WritePdf("combine5.pdf", 5), two = Launched.WritePdf("combine2.pdf", (200, 300, 90), (200, 300, 0));
+			string target = Path.Combine(Launched.Files, "combined.pdf");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (CombineDocumentsDialog)w;
+				NSApplication.QueueAnswers(five + ";" + two);
+				dialog.AddButton.PerformClick(null);
+				dialog.OkPressed();
+			});
+			Run("CombinePDFs");
+			var combined = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			Assert.Equal(7, combined.Pages.Count);
+			Assert.True(combined.IsNew);
+
+			NSApplication.QueueAnswers(target);
+			Assert.True(Launched.OnMain(() => Saver().Save(combined)));
+			var saved = Reopen(target);
+			Assert.Equal(7, saved.Pages.Count);
+			Assert.Equal(new[] { 0, 90, 0 }, saved.Pages.Skip(4).Select(p => p.Rotate).ToArray());
+			CloseAll();
+		}
+
+		[Fact]
+		public void ExtractWritesTheRangeAsAPdfAndABadRangeIsRefused()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("extract5.pdf", (612, 792, 0), (300, 400, 0), (300, 400, 270), (612, 792, 0), (612, 792, 0)));
+			string target = Path.Combine(Launched.Files, "extracted.pdf");
+			bool refused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var range = Find<PageRangeView>(((NSPanel)w).ContentView).ViewModel;
+				range.RangeType = global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom;
+				range.CustomRange = "4-9";
+				NSApplication.QueueAnswers("OK");
+				((ExtractPagesDialog)w).OkPressed();
+				refused = w.IsVisible;
+				w.Close();
+			});
+			Run("Document.ExtractPages");
+			Assert.True(refused);
+
+			// behind the registration call that the dialog's OK makes
+			var extract = (global::Mac.Common.User.ExtractPagesFeature)Launched.OnMain(() => Launched.Core.FeatureManager["Document.ExtractPages"]);
+			NSApplication.QueueAnswers(target);
+			Assert.True(Launched.OnMain(() => Saver().SaveAs(extract.ViewModel.ExtractPagesToNewDocument(new System.Collections.Generic.List<int> { 1, 2 }, "pages"), null, null, null)));
+			var extracted = Reopen(target);
+			Assert.Equal(new[] { 0, 270 }, extracted.Pages.Select(p => p.Rotate).ToArray());
+			Assert.Equal(300f, extracted.Pages[0].MediaBox.Width);
+			Assert.Equal(5, doc.Pages.Count);
 			CloseAll();
 		}
 	}
