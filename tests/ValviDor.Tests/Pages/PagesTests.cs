@@ -114,5 +114,32 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(5, doc.Pages.Count);
 			CloseAll();
 		}
+	
+		[Fact]
+		public void RotateAndDeletePagesUndoRedoThemAndSave()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("rotate5.pdf", 5);
+			var doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+			Assert.Equal(90, doc.Pages[0].Rotate);
+			// behind the registration call of Delete Pages' OK
+			Launched.OnMain(() => Launched.Core.DeletePages(Launched.Core.ActiveDocumentContext, new System.Collections.Generic.List<int> { 3, 4 }));
+			Assert.Equal(3, doc.Pages.Count);
+
+			Run("Edit.Undo");
+			Assert.Equal(5, doc.Pages.Count);
+			Run("Edit.Undo");
+			Assert.Equal(0, doc.Pages[0].Rotate);
+			Run("Edit.Redo");
+			Run("Edit.Redo");
+			Assert.Equal((3, 90), (doc.Pages.Count, doc.Pages[0].Rotate));
+
+			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
+			Assert.False(doc.IsDirty);
+			var saved = Reopen(path);
+			Assert.Equal(new[] { 90, 0, 0 }, saved.Pages.Select(p => p.Rotate).ToArray());
+			CloseAll();
+		}
 	}
 }
