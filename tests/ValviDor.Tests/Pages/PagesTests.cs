@@ -141,5 +141,33 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { 90, 0, 0 }, saved.Pages.Select(p => p.Rotate).ToArray());
 			CloseAll();
 		}
+	
+		[Fact]
+		public void CloseWithUnsavedChangesAnswersCancelDontSaveAndSave()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("close3.pdf", 3);
+			var doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+
+			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).CancelPressed());
+			Run("View.CloseTab");
+			Assert.True(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
+
+			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).NoPressed());
+			Run("View.CloseTab");
+			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
+			Assert.Equal(0, Reopen(path).Pages[0].Rotate);
+
+			// Save: behind the registration call the dialog's OK makes; a cancelled Save As panel saves nothing
+			doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+			NSApplication.QueueAnswers("");
+			Assert.False(Launched.OnMain(() => Saver().SaveAs(doc, null, null, null)));
+			Assert.True(Launched.OnMain(() => Saver().SaveAll(new[] { doc })));
+			Run("View.CloseTab");
+			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
+			Assert.Equal(90, Reopen(path).Pages[0].Rotate);
+		}
 	}
 }
