@@ -169,5 +169,23 @@ namespace ValviDor.Tests.Pages
 			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
 			Assert.Equal(90, Reopen(path).Pages[0].Rotate);
 		}
+	
+		[Fact]
+		public void ExportAsPngWritesAnImagePerPageAndACancelledPanelWritesNothing()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("export2.pdf", (200, 100, 0), (200, 100, 90)));
+			string folder = Directory.CreateDirectory(Path.Combine(Launched.Files, "export")).FullName;
+			NSApplication.QueueAnswers("");
+			Run("Document.ExportAsPNG");
+			Assert.Empty(Directory.GetFiles(folder));
+
+			// behind the registration call that Export makes
+			var progress = new Mirilix.Core.Application.ProgressDialogViewModel();
+			var exporter = new Mirilix.Core.Application.FileExporterHandler(new MacPDFToImage(Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences()), Launched.Core.IsRegistered, null);
+			Assert.True(Launched.OnMain(() => exporter.Export(doc, Path.Combine(folder, "export.png"), new System.Collections.Generic.List<int> { 0, 1 }, false, progress)).Result);
+			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
+			CloseAll();
+		}
 	}
 }

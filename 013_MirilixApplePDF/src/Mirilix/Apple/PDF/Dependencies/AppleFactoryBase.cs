@@ -31,5 +31,13 @@ namespace Mirilix.Apple.PDF.Dependencies
         /// Supplies the ciphers and hashes of document security.
         /// </summary>
         public abstract IBBCryptographyFactory GetBBCryptographyFactory();
+
+        /// <summary>
+        /// The engine draws and renders pages with the Apple graphics.
+        /// </summary>
+        public override IPDFGraphicsFactory CreatePDFGraphicsFactory()
+        {
+            return ApplePDFGraphicsFactory.Instance;
+        }
     }
 }
