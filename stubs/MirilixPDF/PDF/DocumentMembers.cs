@@ -204,7 +204,8 @@ namespace Mirilix.PDF
 
 		public ViewPort AddViewport ()
 		{
-			var v = new ViewPort { Rect = CropBox };
+			// A new view port measures 1 in on the page as 1 in until its measure is set.
+			var v = new ViewPort { Rect = CropBox, Measure = new Measure (1f, new Mirilix.Types.Core.Measurements.MeasureUnit ("in", 72f), 1f, new Mirilix.Types.Core.Measurements.MeasureUnit ("in", 72f), 2) };
 			ViewPorts.Add (v);
 			return v;
 		}

@@ -31,52 +31,27 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationFreeText Cloud { get; set; }
 	}
 
-	public partial class AnnotationLine : AnnotationMarkup
+	/// <summary>A line is a polyline of two points (the line and polyline tools both ask for a Line).</summary>
+	public partial class AnnotationLine : AnnotationPolyline
 	{
 		public AnnotationLine () : base (AnnotationTypeEnu.Line) { }
 		public AnnotationLine (AnnotationTypeEnu pType) : base (pType) { }
 
-		public BBPointF StartPoint { get; set; }
-		public BBPointF EndPoint { get; set; }
+		/// <summary>The first point.</summary>
+		public BBPointF StartPoint {
+			get => Points.Count > 0 ? Points [0].Point : default (BBPointF);
+			set { while (Points.Count < 2) Points.Add (new PolyPointItem ()); Points [0].Point = value; }
+		}
+		/// <summary>The last point.</summary>
+		public BBPointF EndPoint {
+			get => Points.Count > 1 ? Points [Points.Count - 1].Point : default (BBPointF);
+			set { while (Points.Count < 2) Points.Add (new PolyPointItem ()); Points [Points.Count - 1].Point = value; }
+		}
 		public LineEndEnum LineStart { get; set; }
 		public LineEndEnum LineEnd { get; set; }
 		public float LeaderLength { get; set; }
 		public float LeaderExtension { get; set; }
 		public bool Caption { get; set; }
-
-		public override BBRectangleF Rect {
-			get => FindBoundingBoxControlPoints (new [] { StartPoint, EndPoint });
-			set {
-				var old = Rect;
-				float sx = old.Width == 0 ? 1 : value.Width / old.Width, sy = old.Height == 0 ? 1 : value.Height / old.Height;
-				StartPoint = new BBPointF (value.X + (StartPoint.X - old.X) * sx, value.Y + (StartPoint.Y - old.Y) * sy);
-				EndPoint = new BBPointF (value.X + (EndPoint.X - old.X) * sx, value.Y + (EndPoint.Y - old.Y) * sy);
-			}
-		}
-
-		public override List<ControlPoint> ControlPoints {
-			get {
-				m_oControlPoints = new List<ControlPoint> {
-					new ControlPoint (this, StartPoint, ControlPoint.TypeEnum.Point, 0),
-					new ControlPoint (this, EndPoint, ControlPoint.TypeEnum.Point, 1),
-				};
-				return m_oControlPoints;
-			}
-		}
-
-		public override void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
-		{
-			if (pControlPoint?.Index == 0)
-				StartPoint = pPoint;
-			else if (pControlPoint?.Index == 1)
-				EndPoint = pPoint;
-		}
-
-		public override void Offset (float dx, float dy)
-		{
-			StartPoint = new BBPointF (StartPoint.X + dx, StartPoint.Y + dy);
-			EndPoint = new BBPointF (EndPoint.X + dx, EndPoint.Y + dy);
-		}
 
 		/// <summary>Length in PDF points and scaled by the measure.</summary>
 		public float LengthPoints => BBPointF.Distance (StartPoint, EndPoint);

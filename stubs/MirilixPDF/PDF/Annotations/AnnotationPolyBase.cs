@@ -11,19 +11,24 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationPolyBase () { }
 		public AnnotationPolyBase (AnnotationTypeEnu pType) : base (pType) { }
 
-		public List<PolyPointItem> Points { get; set; } = new List<PolyPointItem> ();
+		List<PolyPointItem> m_oPoints = new List<PolyPointItem> ();
+		/// <summary>Setting takes a copy: the input manager clears its own list once the markup is made.</summary>
+		public List<PolyPointItem> Points {
+			get => m_oPoints;
+			set => m_oPoints = value == null ? new List<PolyPointItem> () : value.Select (p => p.Clone ()).ToList ();
+		}
 		public virtual bool IsClosed { get; set; }
 
 		public override BBRectangleF Rect {
 			get => Points.Count == 0 ? base.Rect : FindBoundingBoxControlPoints (Points.Select (p => p.Point));
 			set {
 				var old = Rect;
-				if (Points.Count == 0 || old.Width == 0 || old.Height == 0) {
+				if (Points.Count == 0) {
 					base.Rect = value;
 					return;
 				}
-				// Maps the points from the old box onto the new one.
-				float sx = value.Width / old.Width, sy = value.Height / old.Height;
+				// Maps the points from the old box onto the new one (a flat side keeps its scale).
+				float sx = old.Width == 0 ? 1 : value.Width / old.Width, sy = old.Height == 0 ? 1 : value.Height / old.Height;
 				foreach (var p in Points) {
 					p.Point = new BBPointF (value.X + (p.Point.X - old.X) * sx, value.Y + (p.Point.Y - old.Y) * sy);
 				}
