@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
+using Mirilix.PDF;
 
 namespace PlatformCommon.HeaderFooter
 {
@@ -20,15 +21,17 @@ namespace PlatformCommon.HeaderFooter
         private string _lowerLeftText = string.Empty;
         private string _lowerCenterText = string.Empty;
         private string _lowerRightText = string.Empty;
+        private readonly Document _document;
 
-        public EditHeaderFooterViewModel(IHeaderFooterDialogService pDialogService)
+        public EditHeaderFooterViewModel(IHeaderFooterDialogService pDialogService, Document pDocument)
         {
             DialogService = pDialogService;
+            _document = pDocument;
             PageNumberButtonCommand = new RelayCommand(obj => DialogService.PresentPageNumberDialog(InsertText), this);
             DateButtonCommand = new RelayCommand(obj => DialogService.PresentDateDialog(InsertText), this);
             BatesNumberButtonCommand = new RelayCommand(obj => DialogService.PresentBatesNumberDialog(InsertText), this);
-            // The dialog previews each field by its key; the key is what gets inserted.
-            FileDataButtonCommand = new RelayCommand(obj => DialogService.PresentSelectItemToInsertDialog(pKey => pKey, InsertText), this);
+            // The dialog previews each field's value in the document; the key is what gets inserted.
+            FileDataButtonCommand = new RelayCommand(obj => DialogService.PresentSelectItemToInsertDialog(PreviewFileData, InsertText), this);
         }
 
         public IHeaderFooterDialogService DialogService { get; private set; }
@@ -109,6 +112,31 @@ namespace PlatformCommon.HeaderFooter
             SetText(ActiveEditor, text.Remove(location, length).Insert(location, pText));
             Location = location + pText.Length;
             Length = 0;
+        }
+
+        /// <summary>
+        /// The value a file data field (HeaderFooterSupport.GetFileDataKeys) takes in the document: its file name,
+        /// path, first page label, information entries (title, author, subject and the custom project, revisor and
+        /// client), the file's creation and modification dates and the user's name.
+        /// </summary>
+        private string PreviewFileData(string pKey)
+        {
+            if (_document == null)
+                return string.Empty;
+            string path = _document.FullFileName;
+            switch (pKey)
+            {
+                case "FileName": return _document.FileName;
+                case "Path": return path;
+                case "PageLabel": return _document.Pages.Count > 0 ? _document.Pages[0].PageLabel(false) : string.Empty;
+                case "CreationDate": return System.IO.File.Exists(path) ? System.IO.File.GetCreationTime(path).ToString() : string.Empty;
+                case "ModDate": return System.IO.File.Exists(path) ? System.IO.File.GetLastWriteTime(path).ToString() : string.Empty;
+                case "UserName": return Environment.UserName;
+            }
+            string value = _document.DocumentInfo.GetInfo(pKey);
+            if (value == null)
+                _document.DocumentInfo.GetCustomInfo().TryGetValue(pKey, out value);
+            return value ?? string.Empty;
         }
 
         private string GetText(HeaderTextEditorPosition pPosition)

@@ -156,7 +156,7 @@ namespace PlatformCommon.HeaderFooter
             }
 
             //Edit Header Footer view model
-            EditHeaderFooterViewModel = new EditHeaderFooterViewModel(DialogService);
+            EditHeaderFooterViewModel = new EditHeaderFooterViewModel(DialogService, pActiveDocument);
 
             //Add any display previews
             UpdateHeaderTemplates();

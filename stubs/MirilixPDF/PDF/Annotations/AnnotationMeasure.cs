@@ -22,7 +22,11 @@ namespace Mirilix.PDF.Annotations
 		public double GetAreaScaled () => Measure?.ScaleArea (AreaPoints) ?? AreaPoints;
 		public double GetPerimeterScaled () => Measure?.ScaleDistance (PerimeterPoints) ?? PerimeterPoints;
 
-		public override string MeasurementText => Measure?.FormatAreaScaled (GetAreaScaled ()) ?? string.Empty;
+		/// <summary>The area times the depth.</summary>
+		public double GetVolumeScaled () => GetAreaScaled () * Depth;
+
+		public override string MeasurementText => Measure == null ? string.Empty
+			: MeasureIntent == PolygonMeasureIntentEnum.Volume ? Measure.FormatVolumeScaled (GetVolumeScaled ()) : Measure.FormatAreaScaled (GetAreaScaled ());
 	}
 
 	public partial class AnnotationMeasurePerimeter : AnnotationPolyline

@@ -60,6 +60,8 @@ namespace Mirilix.PDF.Measurement
 		public float Target { get; set; }
 		public TypesMeasureUnit TargetUnit { get; set; }
 		public int Precision { get; set; }
+		/// <summary>The unit depths (and so volumes) are given in; null: the target unit.</summary>
+		public TypesMeasureUnit DepthUnit { get; set; }
 
 		public string DisplayRatio => string.Format (CultureInfo.InvariantCulture, "{0} {1} = {2} {3}", Base, BaseUnit?.Name, Target, TargetUnit?.Name);
 
@@ -77,7 +79,7 @@ namespace Mirilix.PDF.Measurement
 
 		public string FormatDistanceScaled (double pValue) => Format (pValue, TargetUnit?.Name);
 		public string FormatAreaScaled (double pValue) => Format (pValue, TargetUnit?.Name + "²");
-		public string FormatVolumeScaled (double pValue) => Format (pValue, TargetUnit?.Name + "³");
+		public string FormatVolumeScaled (double pValue) => Format (pValue, (DepthUnit ?? TargetUnit)?.Name + "³");
 
 		string Format (double pValue, string pUnit)
 		{

@@ -164,7 +164,7 @@ namespace PlatformCommon.Input.Measurement
 
         /// <summary>
         /// Sets a measure to a definition's units, scale and precision; a scale that does not read as a
-        /// number counts as 1. The measure keeps no separate depth scale, so pDepthDefinition is not used.
+        /// number counts as 1; with pDepthDefinition, the measure's depth takes that definition's unit.
         /// </summary>
         public void PopulateMeasure(Measure pMeasure, MeasureDefinition pBaseDefinition, MeasureDefinition pDepthDefinition)
         {
@@ -178,6 +178,10 @@ namespace PlatformCommon.Input.Measurement
             pMeasure.Base = Measure.TryParseNumber(pBaseDefinition.BaseScale, out fBase, true) ? fBase : 1f;
             pMeasure.Target = Measure.TryParseNumber(pBaseDefinition.TargetScale, out fTarget, true) ? fTarget : 1f;
             pMeasure.Precision = pBaseDefinition.Precision;
+            if (pDepthDefinition != null)
+            {
+                pMeasure.DepthUnit = pDepthDefinition.TargetUnit;
+            }
         }
 
         /// <summary>

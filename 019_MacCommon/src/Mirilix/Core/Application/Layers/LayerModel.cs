@@ -129,8 +129,9 @@ namespace Mirilix.Core.Application
 
         /// <summary>
         /// Deletes pChild and the layers nested in it from the document. The markups on them are
-        /// deleted with pDeleteAnnotations, else they are left on no layer. The stand-in engine
-        /// keeps no page content per layer, so pDeleteContent has nothing more to remove.
+        /// deleted with pDeleteAnnotations, and with pDeleteContent (the engine keeps no other page
+        /// content per layer, so what the pages show on the layer is its markups); else they are
+        /// left on no layer.
         /// </summary>
         public void DeleteLayer(ILayerModel pChild, bool pDeleteAnnotations, bool pDeleteContent, int pProgressID)
         {
@@ -149,7 +150,7 @@ namespace Mirilix.Core.Application
                     {
                         if (annot.OptionalContentGroup == null || !groups.Contains(annot.OptionalContentGroup))
                             continue;
-                        if (pDeleteAnnotations)
+                        if (pDeleteAnnotations || pDeleteContent)
                             page.Annotations.Delete(annot);
                         else
                             annot.OptionalContentGroup = null;
