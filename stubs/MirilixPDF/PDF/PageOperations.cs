@@ -140,8 +140,29 @@ namespace Mirilix.PDF
 			if (name == null)
 				return;
 			pOCGroups ??= new List<OCGroup> ();
-			if (!pOCGroups.Any (g => g.Name == name))
-				pOCGroups.Add (new OCGroup (name));
+			var group = pOCGroups.FirstOrDefault (g => g.Name == name);
+			if (group == null) {
+				group = new OCGroup (name);
+				pOCGroups.Add (group);
+			}
+			// The group becomes one of this document's layers, listed in its default order.
+			var catalog = Document?.DocCatalog;
+			if (catalog != null) {
+				catalog.OCProperties ??= new OCProperties ();
+				if (!catalog.OCProperties.GetOCGroups ().Contains (group)) {
+					catalog.OCProperties.GetOCGroups ().Add (group);
+					catalog.OCProperties.DefaultConfiguration.Order.Children.Add (new OCOrder { OCGroup = group });
+				}
+			}
+			// The source page's markups come onto this page, on the layer.
+			var sourcePage = source < pData.Document.Pages.Count ? pData.Document.Pages [source] : null;
+			if (sourcePage == null || ReferenceEquals (sourcePage, this))
+				return;
+			foreach (var annotation in sourcePage.Annotations.ToList ()) {
+				var copy = Annotations.Add (annotation.TYPE.ToString (), annotation.GetData (false), true, false);
+				if (copy != null)
+					copy.OptionalContentGroup = group;
+			}
 		}
 
 		/// <summary>The stand-in reads no page content: the page is ready to draw at once.</summary>
