@@ -51,6 +51,8 @@ namespace Mac.Common
 			{
 				Menu.NativeMenuItem nativeItem = pItem as Menu.NativeMenuItem;
 				if (nativeItem != null) m_oMenu.AddItem(nativeItem.Item);
+				// The factory's items and separators are Mac.Common.NativeMenuItem.
+				else if (pItem is NativeMenuItem factoryItem) m_oMenu.AddItem(factoryItem.Item);
 			}
 			m_oMenuItems.Add(pItem);
 			return pItem;
