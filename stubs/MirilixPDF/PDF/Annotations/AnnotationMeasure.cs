@@ -22,8 +22,15 @@ namespace Mirilix.PDF.Annotations
 		public double GetAreaScaled () => Measure?.ScaleArea (AreaPoints) ?? AreaPoints;
 		public double GetPerimeterScaled () => Measure?.ScaleDistance (PerimeterPoints) ?? PerimeterPoints;
 
-		/// <summary>The area times the depth.</summary>
-		public double GetVolumeScaled () => GetAreaScaled () * Depth;
+		/// <summary>The area times the depth, the depth taken from its unit (the markup's, else its measure's) into the measure's.</summary>
+		public double GetVolumeScaled ()
+		{
+			double depth = Depth;
+			var unit = DepthUnit ?? Measure?.DepthUnit;
+			if (unit != null && unit.PointsPerUnit > 0 && Measure?.TargetUnit != null && Measure.TargetUnit.PointsPerUnit > 0)
+				depth *= unit.PointsPerUnit / Measure.TargetUnit.PointsPerUnit;
+			return GetAreaScaled () * depth;
+		}
 
 		public override string MeasurementText => Measure == null ? string.Empty
 			: MeasureIntent == PolygonMeasureIntentEnum.Volume ? Measure.FormatVolumeScaled (GetVolumeScaled ()) : Measure.FormatAreaScaled (GetAreaScaled ());

@@ -445,7 +445,11 @@ namespace Mirilix.PDF.Annotations
 		public float Scale { get; set; } = 1f;
 		public MeasureCountStyleEnum CountStyle { get; set; }
 		public bool IsCustom => CountStyle == MeasureCountStyleEnum.Custom;
-		public BBPointF Center { get; set; }
+		/// <summary>Where the marker sits: its one point (the input manager places each marker by its centre).</summary>
+		public BBPointF Center {
+			get => Points.Count > 0 ? Points [0].Point : default (BBPointF);
+			set => Points = new List<PolyPointItem> { new PolyPointItem (value) };
+		}
 		public new BBPointF Location => Center;
 
 		/// <summary>Points placed pCount times from pStart, pSpacing apart in x.</summary>

@@ -84,7 +84,7 @@ namespace Mirilix.PDF.Columns
 		};
 
 		static double Count (AnnotationMarkup m) => m is AnnotationMeasureCount c ? c.Count : double.NaN;
-		static double Volume (AnnotationMarkup m) { var a = Area (m); return double.IsNaN (a) || m.Depth <= 0 ? double.NaN : a * m.Depth; }
+		static double Volume (AnnotationMarkup m) { var a = Area (m); return double.IsNaN (a) || m.Depth <= 0 ? double.NaN : m is AnnotationMeasureArea area ? area.GetVolumeScaled () : a * m.Depth; }
 		static double WallArea (AnnotationMarkup m) => m.Measure == null || m.Depth <= 0 ? double.NaN : m.GetWallAreaScaled ();
 		static double Main (AnnotationMarkup m) { var v = Count (m); if (!double.IsNaN (v)) return v; v = Area (m); return double.IsNaN (v) ? Length (m) : v; }
 		static Figure Side (bool pWidth) => m => m.Measure == null ? double.NaN : m.Measure.ScaleDistance (pWidth ? m.Rect.Width : m.Rect.Height);

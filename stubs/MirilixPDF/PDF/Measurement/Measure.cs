@@ -50,7 +50,24 @@ namespace Mirilix.PDF.Measurement
 
 		/// <summary>A unit made of one link: the conversion and abbreviation given, at that precision (100 = two places).</summary>
 		public TypesMeasureUnit CreateNumberFormatChain (float pConversion, string pUnit, int pPrecision)
-			=> new TypesMeasureUnit (pUnit, TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
+			=> new TypesMeasureUnit (pUnit, PointsPerUnitOf (pUnit) ?? TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
+
+		/// <summary>PDF points (1/72 in) in one of the units the engine knows by abbreviation; null for another.</summary>
+		public static float? PointsPerUnitOf (string pUnit)
+		{
+			switch (pUnit) {
+			case "pt": return 1f;
+			case "in": return 72f;
+			case "ft": return 72f * 12;
+			case "yd": return 72f * 36;
+			case "mi": return 72f * 63360;
+			case "mm": return 72f / 25.4f;
+			case "cm": return 72f / 2.54f;
+			case "m": return 7200f / 2.54f;
+			case "km": return 7200000f / 2.54f;
+			default: return null;
+			}
+		}
 
 		public bool ComparePointer (Measure pOther) => ReferenceEquals (this, pOther);
 		public void ClearYFormat () { }
@@ -60,7 +77,7 @@ namespace Mirilix.PDF.Measurement
 		public float Target { get; set; }
 		public TypesMeasureUnit TargetUnit { get; set; }
 		public int Precision { get; set; }
-		/// <summary>The unit depths (and so volumes) are given in; null: the target unit.</summary>
+		/// <summary>The unit depths are given in, as the caller set it; null: the target unit.</summary>
 		public TypesMeasureUnit DepthUnit { get; set; }
 
 		public string DisplayRatio => string.Format (CultureInfo.InvariantCulture, "{0} {1} = {2} {3}", Base, BaseUnit?.Name, Target, TargetUnit?.Name);
@@ -79,7 +96,7 @@ namespace Mirilix.PDF.Measurement
 
 		public string FormatDistanceScaled (double pValue) => Format (pValue, TargetUnit?.Name);
 		public string FormatAreaScaled (double pValue) => Format (pValue, TargetUnit?.Name + "²");
-		public string FormatVolumeScaled (double pValue) => Format (pValue, (DepthUnit ?? TargetUnit)?.Name + "³");
+		public string FormatVolumeScaled (double pValue) => Format (pValue, TargetUnit?.Name + "³");
 
 		string Format (double pValue, string pUnit)
 		{
