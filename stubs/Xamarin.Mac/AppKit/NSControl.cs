@@ -13,9 +13,20 @@ namespace AppKit
 
 		public NSControl () : base () { }
 		public NSControl (CGRect frameRect) : base (frameRect) { }
-		public NSControl (NSCoder coder) : base (coder) { }
+		public NSControl (NSCoder coder) : base (coder) { m_cell = TakeNibCell (); }
 		protected NSControl (NSObjectFlag t) : base (t) { }
-		protected internal NSControl (IntPtr handle) : base (handle) { }
+		protected internal NSControl (IntPtr handle) : base (handle) { m_cell = TakeNibCell (); }
+
+		/// <summary>The cell a nib names for the control it is creating: as Cocoa decodes it, the control has it
+		/// before its own constructor's body runs.</summary>
+		[ThreadStatic] internal static NSCell NibCell;
+
+		static NSCell TakeNibCell ()
+		{
+			var cell = NibCell;
+			NibCell = null;
+			return cell;
+		}
 
 		public event EventHandler Activated;
 

@@ -61,7 +61,7 @@ namespace AppKit
 			return row < 0 || column < 0 || column >= m_columns || i >= m_cells.Length ? null : m_cells[i];
 		}
 
-		public NSCell this[nint row, nint column] => CellAtRowColumn (row, column);
+		public NSCell this[nint column, nint row] => CellAtRowColumn (row, column);
 
 		public virtual NSCell CellWithTag (nint anInt) => m_cells.FirstOrDefault (c => c.Tag == anInt);
 

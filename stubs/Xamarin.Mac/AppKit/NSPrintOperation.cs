@@ -6,7 +6,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>No printer is had here: an operation keeps its view, print info and panel, and running it prints nothing (false).</summary>
+	/// <summary>No printer is had here: running an operation lays out the view's pages on the print info's paper, as
+	/// the panel's Print button would, draws each page (to nothing) and prints the page count.</summary>
 	public class NSPrintOperation : NSObject
 	{
 		public NSPrintOperation () : base () { }
@@ -23,6 +24,23 @@ namespace AppKit
 		public virtual NSPrintInfo PrintInfo { get; set; }
 		public virtual NSPrintPanel PrintPanel { get; set; } = new NSPrintPanel ();
 
-		public virtual bool RunOperation () => false;
+		public virtual bool RunOperation ()
+		{
+			CurrentOperation = this;
+			try {
+				var range = new NSRange (1, 0);
+				if (!View.KnowsPageRange (ref range)) {
+					// AppKit's own pagination: as many paper heights as the view is high.
+					nfloat height = PrintInfo.ImageablePageBounds.Height;
+					range = new NSRange (1, height <= 0 ? 0 : (nint)Math.Ceiling ((double)(View.Frame.Height / height)));
+				}
+				for (nint page = range.Location; page < range.Location + range.Length; page++)
+					View.DrawRect (View.RectForPage (page));
+				Console.Out.WriteLine ("Printed " + range.Length + " page(s) on paper of " + PrintInfo.PaperSize.Width + " x " + PrintInfo.PaperSize.Height + " points.");
+				return true;
+			} finally {
+				CurrentOperation = null;
+			}
+		}
 	}
 }

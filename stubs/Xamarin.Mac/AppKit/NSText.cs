@@ -49,6 +49,7 @@ namespace AppKit
 		public virtual NSFont Font { get; set; }
 		public virtual NSTextAlignment Alignment { get; set; }
 
+		[Export ("selectAll:")]
 		public virtual void SelectAll (NSObject sender) => SelectedRange = new NSRange (0, Value.Length);
 
 		/// <summary>Replaces the characters in the range and puts the insertion point after the new text.</summary>

@@ -383,6 +383,9 @@ namespace AppKit
 		{
 			RegisterForDraggedTypes (newTypes?.Select (t => t?.ToString ()).ToArray ());
 		}
+		[Export ("registerForDraggedTypes:")]
+		void RegisterForDraggedTypesArray (NSArray newTypes) => RegisterForDraggedTypes (NSArray.FromArray<NSString> (newTypes));
+
 		public virtual void UnregisterDraggedTypes () { m_draggedTypes.Clear (); }
 		// Dragging source: no drag session runs here, so starting a drag changes nothing.
 		public virtual void DragImage (NSImage anImage, CGPoint viewLocation, CGSize initialOffset, NSEvent theEvent, NSPasteboard pboard, NSObject sourceObj, bool slideFlag) { }

@@ -8,7 +8,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>No other applications are had here: nothing is opened or shown, and each request says so (false).</summary>
+	/// <summary>No other applications are had here: opening prints what is opened (and with which application) and answers whether the file exists.</summary>
 	public class NSWorkspace : NSObject
 	{
 		public NSWorkspace () : base () { }
@@ -17,9 +17,24 @@ namespace AppKit
 
 		public static NSWorkspace SharedWorkspace { get; } = new NSWorkspace ();
 
-		public virtual bool OpenUrl (NSUrl url) => false;
-		public virtual bool OpenFile (string fullPath) => false;
-		public virtual bool OpenFile (string fullPath, string appName) => false;
+		/// <summary>A file URL opens its file; any other URL is printed and answers whether it names a scheme.</summary>
+		public virtual bool OpenUrl (NSUrl url)
+		{
+			if (url == null)
+				return false;
+			if (url.IsFileUrl)
+				return OpenFile (url.Path);
+			Console.Out.WriteLine ("Open " + url.AbsoluteString);
+			return !string.IsNullOrEmpty (url.Scheme);
+		}
+
+		public virtual bool OpenFile (string fullPath) => OpenFile (fullPath, null);
+
+		public virtual bool OpenFile (string fullPath, string appName)
+		{
+			Console.Out.WriteLine ("Open " + fullPath + (string.IsNullOrEmpty (appName) ? "" : " with " + appName));
+			return fullPath != null && (File.Exists (fullPath) || Directory.Exists (fullPath));
+		}
 		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers) => false;
 		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
 

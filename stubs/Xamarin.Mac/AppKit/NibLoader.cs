@@ -73,6 +73,10 @@ namespace AppKit
 			}
 			foreach (var element in objectsElement.Descendants("connections"))
 				Connect(element, ids);
+			// The Open Recent submenu is the document controller's to fill.
+			foreach (var element in objectsElement.Descendants("menu").Where(m => (string)m.Attribute("systemMenu") == "recentDocuments"))
+				if (ids.TryGetValue((string)element.Attribute("id") ?? "", out var recent) && recent is NSMenu recentMenu)
+					NSDocumentController.SharedDocumentController.RecentMenu = recentMenu;
 			foreach (var obj in created)
 				obj.AwakeFromNib();
 			// The owner hears it too, once its outlets are connected.
@@ -99,7 +103,18 @@ namespace AppKit
 					s_elementClasses.TryGetValue(name, out className);
 				if (className == null)
 					return null;
+				// A cell class named for a control is made first and handed to the control as it is made.
+				var cellElement = element.Elements().FirstOrDefault(c => (string)c.Attribute("key") == "cell" && c.Attribute("customClass") != null);
+				var cell = cellElement == null ? null : Create(cellElement, owner, ids, created) as NSCell;
+				NSControl.NibCell = cell;
 				obj = (string)element.Attribute("isSeparatorItem") == "YES" ? Separator(className) : Instantiate(className);
+				NSControl.NibCell = null;
+				if (obj is NSControl control && cell != null)
+				{
+					if (control.Cell != cell)
+						control.Cell = cell;
+					cell.ControlView = control;
+				}
 				if (obj == null && element.Attribute("customClass") != null)
 				{
 					// As Cocoa does with an unknown class: say so and make the element's own class instead.
@@ -133,6 +148,8 @@ namespace AppKit
 							Call(obj, childName == "items" ? "AddItem" : childName == "tableColumns" ? "AddColumn" : "AddSubview", sub);
 					}
 				}
+				else if ((string)child.Attribute("key") == "cell" && child.Attribute("customClass") != null && obj is NSControl)
+					continue;
 				else if (child.Attribute("key") != null && s_elementClasses.ContainsKey(childName) || child.Attribute("customClass") != null)
 				{
 					var sub = Create(child, owner, ids, created);
