@@ -46,7 +46,16 @@ namespace Mirilix.PDF
 		public Documents Documents { get; }
 		public DocCatalog DocCatalog { get; private set; }
 		public Pages Pages => DocCatalog.Pages;
-		public DocSecurityFlags DocSecurityFlags { get; set; }
+		/// <summary>The flags name the document they are set on.</summary>
+		public DocSecurityFlags DocSecurityFlags {
+			get => m_oSecurityFlags;
+			set {
+				m_oSecurityFlags = value;
+				if (value != null)
+					value.Document = this;
+			}
+		}
+		DocSecurityFlags m_oSecurityFlags;
 
 		public string FullFileName { get => m_sFullFileName; set => m_sFullFileName = value; }
 		public string FileName => Path.GetFileName (m_sFullFileName ?? string.Empty);

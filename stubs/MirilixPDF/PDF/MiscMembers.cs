@@ -171,7 +171,10 @@ namespace Mirilix.PDF.Outlines
 
 	public partial class OutlineItem
 	{
-		public int Index => Parent == null ? 0 : Parent.Children.IndexOf (this);
+		/// <summary>A number of its own, as the item's object number is in a file: it tells the items apart.</summary>
+		public int Index { get; } = System.Threading.Interlocked.Increment (ref s_iLastIndex);
+		static int s_iLastIndex;
+
 		public OutlineItem Next => Parent == null ? null : Parent.Children.ElementAtOrDefault (Parent.Children.IndexOf (this) + 1);
 
 		public OutlineItem AddSibling (string pLabel, AAction pAction)
@@ -179,7 +182,7 @@ namespace Mirilix.PDF.Outlines
 			if (Parent == null)
 				return AddBookmarkItem (pLabel, pAction);
 			var item = new OutlineItem (pLabel, pAction) { Parent = Parent };
-			Parent.Children.Insert (Index + 1, item);
+			Parent.Children.Insert (Parent.Children.IndexOf (this) + 1, item);
 			return item;
 		}
 	}

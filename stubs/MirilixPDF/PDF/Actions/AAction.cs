@@ -13,11 +13,11 @@ namespace Mirilix.PDF.Actions
 		/// <summary>The action that runs after this one.</summary>
 		public AAction Next { get; set; }
 
-		/// <summary>Runs the action through the document's Documents (its OnAction event) and then the next one.</summary>
-		public virtual void Execute (object pEvent, bool pIsOpenAction)
-		{
-			Document?.Documents?.RaiseAction (this, pEvent, pIsOpenAction);
-		}
+		/// <summary>Does the action's own work: a URI or a launch goes to the platform's path resolver. The views a
+		/// GoTo shows are the platform's, which hears of a triggered action through Documents.OnAction.</summary>
+		public virtual void Execute (object pEvent, bool pIsOpenAction) { }
+
+		protected static Mirilix.PDF.Dependencies.IPDFPathResolver PathResolver => Mirilix.PDF.Dependencies.PDFFactory.Worker?.GetPDFPathResolver ();
 
 		public static AAction CreateAction (Document pDocument, ActionTypeEnu pType)
 		{
@@ -78,11 +78,15 @@ namespace Mirilix.PDF.Actions
 	{
 		public ActionURI (Document pDocument) : base (pDocument, ActionTypeEnu.URI) { }
 		public string URI { get; set; }
+
+		public override void Execute (object pEvent, bool pIsOpenAction) => PathResolver?.LaunchURI (Document, null, URI);
 	}
 
 	public partial class ActionLaunch : AAction
 	{
 		public ActionLaunch (Document pDocument) : base (pDocument, ActionTypeEnu.Launch) { }
 		public string FileName { get; set; }
+
+		public override void Execute (object pEvent, bool pIsOpenAction) => PathResolver?.LaunchPath (Document, FileName, null, pIsOpenAction, out _);
 	}
 }

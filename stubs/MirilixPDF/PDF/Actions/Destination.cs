@@ -3,7 +3,7 @@ namespace Mirilix.PDF.Actions
 {
 	public partial class Destination
 	{
-		public enum DestinationTypeEnu { XYZ, Xyz, Fit, FitH, FitBH, FitR, FitRect }
+		public enum DestinationTypeEnu { XYZ, Xyz = XYZ, Fit, FitH, FitBH, FitR, FitRect = FitR }
 
 		public Destination (Page pPage, DestinationTypeEnu pType, params float[] pParams)
 		{

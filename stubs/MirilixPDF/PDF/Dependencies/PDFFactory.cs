@@ -42,6 +42,9 @@ namespace Mirilix.PDF.Dependencies
 		public virtual IPDFGraphicsFactory GetActiveGraphicsFactory () => CreatePDFGraphicsFactory ();
 
 		public virtual void RebuildDocEvent (Document pDocument, string pText) { }
+
+		/// <summary>Resolves and opens the paths of links and launches; none unless the platform gives one.</summary>
+		public virtual IPDFPathResolver GetPDFPathResolver () => null;
 	}
 
 	/// <summary>Runs an action for the engine; the plain one runs it at once on the calling thread.</summary>

@@ -31,12 +31,15 @@ namespace Mirilix.PDF.Annotations
 {
 	public partial class PageAnnotations
 	{
-		/// <summary>The topmost visible annotation under the trigger's point, the selected ones of a group first; null when none.</summary>
+		/// <summary>The topmost visible annotation under the trigger's point, the selected ones of a group first; null when none.
+		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction.</summary>
 		public Annotation ProcessTrigger (Mirilix.PDF.Actions.TriggerItem pTrigger, int pRotation, float pScaleX, float pScaleY, float pBaseScaleX, float pBaseScaleY, bool pShift, bool pCtrl, bool pAlt, List<Annotation> pSelectedInGroup)
 		{
 			var hit = pSelectedInGroup?.LastOrDefault (a => a != null && !a.Hidden && a.Rect.Contains (pTrigger.Point))
 				?? OverAnnotation (pTrigger.Point, pRotation, pScaleX, pBaseScaleX);
 			pTrigger.Annotation = hit;
+			if (pTrigger.Type == Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && hit is AnnotationHyperlink link && link.ActionClick != null)
+				link.ActionClick.Document?.Documents?.RaiseAction (link.ActionClick, null, false);
 			return hit;
 		}
 	}

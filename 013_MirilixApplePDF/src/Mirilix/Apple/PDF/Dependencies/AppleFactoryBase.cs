@@ -20,7 +20,7 @@ namespace Mirilix.Apple.PDF.Dependencies
         /// <summary>
         /// Resolves the paths of links and launches.
         /// </summary>
-        public abstract IPDFPathResolver GetPDFPathResolver();
+        public abstract override IPDFPathResolver GetPDFPathResolver();
 
         /// <summary>
         /// Sends the HTTP requests of document JavaScript.
