@@ -61,10 +61,13 @@ namespace Mirilix.PDF.Dependencies
 		public void BeginInvoke (Action pAction) => pAction?.Invoke ();
 	}
 
-	/// <summary>The fonts the engine knows: the 14 standard PDF fonts; no system fonts are read here.</summary>
+	/// <summary>The fonts the engine knows: the 14 standard PDF fonts, and the fonts this machine has (SkiaSharp's font
+	/// manager lists them): a family of one face is a system font, a family of several a collection of its faces.</summary>
 	public partial class FontCache : Mirilix.PDF.Fonts.IFontCache
 	{
 		readonly Dictionary<string, StandardFontItem> m_oStandard = new Dictionary<string, StandardFontItem> ();
+		readonly Dictionary<string, SystemFontItem> m_oSystem = new Dictionary<string, SystemFontItem> ();
+		readonly Dictionary<string, SystemFontItemCollection> m_oCollections = new Dictionary<string, SystemFontItemCollection> ();
 
 		public FontCache ()
 		{
@@ -75,6 +78,20 @@ namespace Mirilix.PDF.Dependencies
 				}
 			m_oStandard ["Symbol"] = new StandardFontItem ("Symbol");
 			m_oStandard ["ZapfDingbats"] = new StandardFontItem ("ZapfDingbats");
+			var manager = SkiaSharp.SKFontManager.Default;
+			foreach (var family in manager.FontFamilies.Distinct ()) {
+				using (var styles = manager.GetFontStyles (family)) {
+					var faces = styles.Select (st => new SystemFontItem (family, st.Weight >= (int)SkiaSharp.SKFontStyleWeight.SemiBold, st.Slant != SkiaSharp.SKFontStyleSlant.Upright))
+						.GroupBy (f => f.Name).Select (g => g.First ()).ToList ();
+					if (faces.Count == 1)
+						m_oSystem [faces [0].Name] = faces [0];
+					else if (faces.Count > 1) {
+						var collection = new SystemFontItemCollection (family);
+						collection.m_vItems.AddRange (faces.OrderBy (f => (f.Bold ? 1 : 0) + (f.Italic ? 2 : 0)));
+						m_oCollections [family] = collection;
+					}
+				}
+			}
 		}
 
 		public AFontItem Helvetica => m_oStandard ["Helvetica"];
@@ -82,12 +99,13 @@ namespace Mirilix.PDF.Dependencies
 		/// <summary>The known font of the family and style; the family's regular face when that style is missing; null for an unknown family.</summary>
 		public AFontItem MatchFont (bool pBold, bool pItalic, string pFamily)
 		{
-			var fonts = m_oStandard.Values.Where (f => string.Equals (f.FamilyName, pFamily, StringComparison.OrdinalIgnoreCase)).ToList ();
+			var fonts = m_oStandard.Values.Concat<AFontItem> (m_oSystem.Values).Concat (m_oCollections.Values.SelectMany (c => c.m_vItems))
+				.Where (f => string.Equals (f.FamilyName, pFamily, StringComparison.OrdinalIgnoreCase)).ToList ();
 			return fonts.FirstOrDefault (f => f.Bold == pBold && f.Italic == pItalic) ?? fonts.FirstOrDefault (f => !f.Bold && !f.Italic);
 		}
 		public IReadOnlyDictionary<string, StandardFontItem> Standard14Fonts => m_oStandard;
-		public IReadOnlyDictionary<string, SystemFontItem> SystemFonts { get; } = new Dictionary<string, SystemFontItem> ();
-		public IReadOnlyDictionary<string, SystemFontItemCollection> SystemFontCollections { get; } = new Dictionary<string, SystemFontItemCollection> ();
+		public IReadOnlyDictionary<string, SystemFontItem> SystemFonts => m_oSystem;
+		public IReadOnlyDictionary<string, SystemFontItemCollection> SystemFontCollections => m_oCollections;
 	}
 }
 
