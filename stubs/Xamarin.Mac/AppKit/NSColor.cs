@@ -55,8 +55,10 @@ namespace AppKit
 			}
 		}
 
-		public static NSColor FromDeviceRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (DeviceRgbSpace, red, green, blue, alpha);
-		public static NSColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, red, green, blue, alpha);
+		// As AppKit does, components below 0 are taken as 0 and above 1 as 1.
+		static nfloat Pin (nfloat value) => value < 0 ? 0 : value > 1 ? 1 : value;
+		public static NSColor FromDeviceRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (DeviceRgbSpace, Pin (red), Pin (green), Pin (blue), Pin (alpha));
+		public static NSColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, Pin (red), Pin (green), Pin (blue), Pin (alpha));
 		public static NSColor FromRgb (nfloat red, nfloat green, nfloat blue) => FromRgba (red, green, blue, 1);
 		public static NSColor FromRgba (int red, int green, int blue, int alpha) => FromRgba (red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		public static NSColor FromRgb (int red, int green, int blue) => FromRgba (red / 255f, green / 255f, blue / 255f, 1);

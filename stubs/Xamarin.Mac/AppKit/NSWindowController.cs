@@ -74,7 +74,14 @@ namespace AppKit
 		[Export("windowDidLoad")]
 		public virtual void WindowDidLoad() { }
 
-		public NSViewController ContentViewController { get; set; }
+		/// <summary>The window's content view controller: setting it makes its view the window's content, as AppKit does.</summary>
+		public NSViewController ContentViewController {
+			get { return Window?.ContentViewController; }
+			set {
+				if (Window != null)
+					Window.ContentViewController = value;
+			}
+		}
 
 		[Export("showWindow:")]
 		public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mirilix.PDF;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class BookmarkJobTests
+	{
+		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
+
+		/// <summary>Types the name into the editor the new bookmark opens, as Return ends it.</summary>
+		static void Name(string pTitle) => Launched.OnMain(() =>
+		{
+			var field = (NSTextField)Launched.Core.MainViewController.Window.FirstResponder;
+			field.StringValue = pTitle;
+			field.EndEditing(null);
+		});
+
+		internal static T Find<T>(NSView pView, Func<T, bool> pWhich) where T : NSView =>
+			pView is T found && pWhich(found) ? found : pView.Subviews.Select(v => Find(v, pWhich)).FirstOrDefault(v => v != null);
+
+		[Fact]
+		public void AddAddChildRenameAndDeleteBookmarks()
+		{
+			Launched.Start();
+			Document doc = Launched.Open(Launched.WritePdf("bookmarks.pdf", 3));
+			try
+			{
+				Run("AddBookmark");
+				Name("Plans");
+				// the properties dialog: Bold, then OK
+				NSApplication.QueueModalAnswer(w =>
+				{
+					var style = Find<NSSegmentedControl>(w.ContentView, c => true);
+					style.SetSelected(true, 0);
+					style.PerformClick(null);
+					Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk).PerformClick(null);
+				});
+				Run("EditBookmark");
+				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, doc.DocCatalog.Outline.Children.Single().Flags);
+				Run("AddChildBookmark");
+				Name("Sheet A");
+				var plans = doc.DocCatalog.Outline.Children.Single();
+				Assert.Equal("Plans", plans.Title);
+				Assert.Equal("Sheet A", plans.Children.Single().Title);
+
+				Run("DeleteBookmark");
+				Assert.Empty(plans.Children);
+				Assert.Equal("Plans", doc.DocCatalog.Outline.Children.Single().Title);
+			}
+			finally
+			{
+				Launched.OnMain(() => { doc.IsDirty = false; });
+				Launched.Menu("File > Close");
+			}
+		}
+	}
+}
