@@ -62,6 +62,7 @@ namespace Foundation
 		}
 
 		public NSObject ObjectForKey(string key) => Get(key);
+		public string StringForKey(string defaultName) => (Get(defaultName) as NSString)?.ToString();
 		public NSObject ValueForKey(string key) => Get(key);
 		public override NSObject ValueForKey(NSString key) => Get(key);
 

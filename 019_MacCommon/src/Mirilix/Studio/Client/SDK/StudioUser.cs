@@ -5,11 +5,20 @@ namespace Mirilix.Studio.Client.SDK
     /// </summary>
     public class StudioUser
     {
-        public StudioUser(AuthenticatedConnection pConnection)
+        public StudioUser(AuthenticatedConnection pConnection, string pEmail, string pName)
         {
             authenticatedConnection = pConnection;
+            Email = pEmail;
+            Name = pName;
         }
 
         public AuthenticatedConnection authenticatedConnection { get; private set; }
+
+        public string Email { get; private set; }
+
+        /// <summary>
+        /// The name the user goes by in sessions.
+        /// </summary>
+        public string Name { get; private set; }
     }
 }

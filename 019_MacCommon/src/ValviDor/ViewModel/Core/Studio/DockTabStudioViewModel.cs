@@ -30,7 +30,6 @@ namespace ValviDor.ViewModel.Core.Studio
         public const string ICON_SERVER = "Resources/Misc/connected<theme>.svg";
 
         private readonly StudioViewModel _studio;
-        private readonly ServerList _serverList = new ServerList();
 
         private bool _isOnline;
         private bool _isConnectionInProgress;
@@ -153,12 +152,15 @@ namespace ValviDor.ViewModel.Core.Studio
             private set { SetField(ref _isLoadingSession, value, nameof(IsLoadingSession)); }
         }
 
+        /// <summary>
+        /// The sign-in item's title: the signed-in user with the server, or the offer to sign in.
+        /// </summary>
         public string TextSignIn
         {
             get
             {
                 return IsLoggedIn && !string.IsNullOrEmpty(_studio.ActiveServer)
-                    ? _studio.ActiveServer
+                    ? _studio.StudioUser.Email + " (" + _studio.ActiveServer + ")"
                     : Mirilix.Core.Localization.Properties.Resources.StrStudioSignIn;
             }
         }
@@ -263,7 +265,7 @@ namespace ValviDor.ViewModel.Core.Studio
                 return;
             }
             IsBusy = true;
-            dialogs.PresentLoginDialog(new LoginDialogViewModel(_serverList), () =>
+            dialogs.PresentLoginDialog(_studio.CreateLoginDialogViewModel(), () =>
             {
                 RefreshLoginState();
                 return Task.CompletedTask;
@@ -280,8 +282,7 @@ namespace ValviDor.ViewModel.Core.Studio
 
         private void ShowManageServers()
         {
-            var dialogs = _studio.Dialogs;
-            dialogs?.PresentManageServersDialog(new StudioManageServersViewModel(_serverList));
+            _studio.ShowManageServersViewCommand.Execute(null);
             RefreshServers();
         }
 
@@ -294,7 +295,7 @@ namespace ValviDor.ViewModel.Core.Studio
             {
                 return;
             }
-            _serverList.Active = _serverList.Servers.FirstOrDefault(s => s.ServerURL == pServerUrl) ?? _serverList.Active;
+            _studio.ServerManager.Active = _studio.ServerManager.Servers.FirstOrDefault(s => s.ServerURL == pServerUrl) ?? _studio.ServerManager.Active;
             _studio.SwitchServerCommand.Execute(pServerUrl);
             RefreshServers();
             RefreshLoginState();
@@ -348,11 +349,11 @@ namespace ValviDor.ViewModel.Core.Studio
         private void RefreshServers()
         {
             ServerConfigViewModels.Clear();
-            foreach (ServerConfig server in _serverList.Servers)
+            foreach (ServerConfig server in _studio.ServerManager.Servers)
             {
                 ServerConfigViewModels.Add(new ServerConfigViewModel(server.ServerURL, ICON_SERVER)
                 {
-                    IsActiveServer = server == _serverList.Active || server.ServerURL == _studio.ActiveServer
+                    IsActiveServer = server == _studio.ServerManager.Active || server.ServerURL == _studio.ActiveServer
                 });
             }
         }
@@ -443,7 +444,7 @@ namespace ValviDor.ViewModel.Core.Studio
                 return;
             }
             IEnumerable<DockTabStudioItemProjectViewModel> projects = _allProjects;
-            string user = _serverList.Active?.ServerEmail;
+            string user = _studio.ServerManager.Active?.ServerEmail;
             if (_projectFilter == ListFilter.My)
             {
                 projects = projects.Where(p => string.Equals(p.OwnerEmail, user, StringComparison.OrdinalIgnoreCase));

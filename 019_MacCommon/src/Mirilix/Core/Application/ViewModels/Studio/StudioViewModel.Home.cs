@@ -188,7 +188,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             IsBusy = true;
             try
             {
-                dialogs.PresentLoginDialog(new LoginDialogViewModel(ServerManager), () =>
+                dialogs.PresentLoginDialog(CreateLoginDialogViewModel(), () =>
                 {
                     if (IsLoggedIn)
                     {

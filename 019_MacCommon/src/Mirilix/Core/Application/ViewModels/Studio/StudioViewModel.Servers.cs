@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using Mirilix.Core.Framework;
+using Mirilix.Core.Utilities.GUI;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -26,7 +27,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     var provider = Descriptor?.ServerProvider;
                     _serverManager = provider != null && provider.HasWhiteList && provider.WhiteList != null
                         ? provider.WhiteList
-                        : new ServerList();
+                        : LoadServers();
                     if (_serverManager.Active == null)
                     {
                         _serverManager.Active = FindOrAddActiveServer(_serverManager);
@@ -37,17 +38,28 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// The profile in pList for the server in use; one is added to the list when it has none.
+        /// The profile in pList for the server in use; while none is chosen, a blank profile,
+        /// whose address the user gives when signing in.
         /// </summary>
         ServerConfig FindOrAddActiveServer(ServerList pList)
         {
-            var active = pList.Servers.Find(s => s.ServerURL == ActiveServer);
-            if (active == null)
+            return FindOrAddServer(pList, ActiveServer ?? string.Empty);
+        }
+
+        /// <summary>
+        /// The profile for pServer in pList; the blank profile is taken for it, else one is added.
+        /// </summary>
+        ServerConfig FindOrAddServer(ServerList pList, string pServer)
+        {
+            var server = pList.Servers.Find(s => s.ServerURL == pServer)
+                ?? pList.Servers.Find(s => string.IsNullOrEmpty(s.ServerURL));
+            if (server == null)
             {
-                active = new ServerConfig { ServerURL = ActiveServer };
-                pList.Servers.Add(active);
+                server = new ServerConfig();
+                pList.Servers.Add(server);
             }
-            return active;
+            server.ServerURL = pServer;
+            return server;
         }
 
         /// <summary>
@@ -63,7 +75,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     var dialogs = Dialogs;
                     if (dialogs != null)
                     {
-                        dialogs.PresentManageServersDialog(new StudioManageServersViewModel(ServerManager));
+                        dialogs.PresentManageServersDialog(CreateManageServersViewModel());
                         OnServerListUpdate?.Invoke(ServerManager);
                     }
                 }, this));
@@ -72,7 +84,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// Opens the offline-access setup, where the PIN may be skipped, through the default
-        /// dialog service.
+        /// dialog service; the PIN set up is kept for the account.
         /// </summary>
         public ICommand ShowOfflineAccessViewCommand
         {
@@ -81,7 +93,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 return _showOfflineAccessViewCommand ?? (_showOfflineAccessViewCommand = new RelayCommand(o =>
                 {
                     var viewModel = new OfflineAccessViewModel(false);
-                    viewModel.DialogService?.ShowModal(viewModel);
+                    viewModel.DialogService?.ShowModal(viewModel, e =>
+                    {
+                        if (e.Result == BBDialogResult.OK)
+                        {
+                            SetOfflinePin(viewModel.Pin);
+                        }
+                    });
                 }, this));
             }
         }

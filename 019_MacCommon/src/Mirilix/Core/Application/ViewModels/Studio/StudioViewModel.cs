@@ -81,11 +81,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Makes sure a user is signed in before Studio work goes on; callers check IsLoggedIn
-        /// afterwards. Without a signed-in user nothing is done.
+        /// Makes sure a user is signed in before Studio work goes on: without one the sign-in
+        /// dialog is offered. Callers check IsLoggedIn afterwards.
         /// </summary>
         public Task LoginCheckCredentials()
         {
+            if (!IsLoggedIn)
+            {
+                Connect();
+            }
             return Task.CompletedTask;
         }
 
@@ -155,6 +159,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// </summary>
         public void SignOut(bool? pAnnounce = null)
         {
+            StudioUser?.authenticatedConnection?.SignOut();
             StudioUser = null;
             ProjectViewModel = null;
         }

@@ -1,0 +1,35 @@
+// Stand-in for the Studio server: started from the command line on 127.0.0.1.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace StudioServer
+{
+	/// <summary>
+	/// dotnet StudioServer.dll [--port 5083] [--user EMAIL:PASSWORD[:NAME]]...
+	/// </summary>
+	public static class Program
+	{
+		public static async Task<int> Main(string[] args)
+		{
+			int port = 5083;
+			var users = new List<string>();
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				switch (args[i])
+				{
+					case "--port": port = int.Parse(args[i + 1]); break;
+					case "--user": users.Add(args[i + 1]); break;
+					default:
+						Console.Error.WriteLine("usage: StudioServer [--port PORT] [--user EMAIL:PASSWORD[:NAME]]...");
+						return 2;
+				}
+			}
+			StudioServerHost server = await StudioServerHost.StartAsync(port, users.ToArray());
+			Console.WriteLine("Studio server at " + server.Address);
+			Console.WriteLine("Point the program at it with VALVIDOR_STUDIO_SERVER=" + server.Address);
+			await server.WaitForShutdownAsync();
+			return 0;
+		}
+	}
+}
