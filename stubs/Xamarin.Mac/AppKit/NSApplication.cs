@@ -378,6 +378,11 @@ namespace AppKit
 		{
 			var session = new ModalSession { Window = theWindow };
 			m_modal.Push(session);
+			// The window run modally comes to the front as the key window; the key window before it is key again after.
+			var previousKey = KeyWindow;
+			theWindow?.OrderFront(this);
+			if (theWindow != null && theWindow.CanBecomeKeyWindow)
+				theWindow.MakeKeyWindow();
 			try
 			{
 				MainLoop.Run(() => session.Stopped || m_terminated);
@@ -385,6 +390,8 @@ namespace AppKit
 			finally
 			{
 				m_modal.Pop();
+				if (KeyWindow == null || KeyWindow == theWindow)
+					previousKey?.MakeKeyWindow();
 			}
 			return session.Code;
 		}

@@ -74,7 +74,17 @@ namespace AppKit
 		[Export("windowDidLoad")]
 		public virtual void WindowDidLoad() { }
 
-		public NSViewController ContentViewController { get; set; }
+		NSViewController m_contentViewController;
+
+		/// <summary>The window's content view controller: setting it makes its view the window's content, as the window's own does.</summary>
+		public NSViewController ContentViewController {
+			get { return Window?.ContentViewController ?? m_contentViewController; }
+			set {
+				m_contentViewController = value;
+				if (Window != null)
+					Window.ContentViewController = value;
+			}
+		}
 
 		[Export("showWindow:")]
 		public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);

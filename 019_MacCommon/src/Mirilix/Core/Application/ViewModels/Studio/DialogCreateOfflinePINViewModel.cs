@@ -15,8 +15,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             RequirePIN = pRequirePIN;
 
-            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => PIN != null);
-            CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePIN);
+            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => PIN != null, _requery);
+            CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePIN, _requery);
         }
 
         public bool RequirePIN { get; private set; }

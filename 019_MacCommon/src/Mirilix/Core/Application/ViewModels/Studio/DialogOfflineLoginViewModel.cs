@@ -19,7 +19,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             _userEmail = pUserEmail;
             RequiresOfflinePIN = pRequiresOfflinePIN;
 
-            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => CanLogin);
+            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => CanLogin, _requery);
             CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
         }
 

@@ -16,8 +16,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             RequirePin = pRequirePin;
 
-            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => Pin != null);
-            CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePin);
+            OkCommand = new RelayCommand(pArgs => Close(BBDialogResult.OK), pArgs => Pin != null, _requery);
+            CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel), pArgs => !RequirePin, _requery);
         }
 
         public bool RequirePin { get; private set; }

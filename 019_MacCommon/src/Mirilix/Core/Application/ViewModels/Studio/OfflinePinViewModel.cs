@@ -16,6 +16,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         protected string _pinDigit4;
 
         /// <summary>
+        /// The command manager of the dialog's commands: each change of a field has them check
+        /// again whether they can run.
+        /// </summary>
+        protected readonly CommandRequery _requery = new CommandRequery();
+
+        protected OfflinePinViewModel()
+        {
+            PropertyChanged += (sender, e) => _requery.Raise();
+        }
+
+        /// <summary>
         /// The four digits as one PIN, or null when a field is empty or holds anything but one
         /// digit.
         /// </summary>

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using Mac.Common;
+using MacUIControls;
+using Mac.Common.UI.Common.Dialogs.Studio;
+using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Studio.Client.SDK;
+using StudioServer;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Studio
+{
+	/// <summary>
+	/// Signing in to Studio from the launched program, against stubs/StudioServer hosted in this process; the
+	/// program reaches it through VALVIDOR_STUDIO_SERVER whatever server name the user gives.
+	/// </summary>
+	[Collection("Launched")]
+	public class StudioSignInTests
+	{
+		const string Server = "studio.test";
+		const string Email = "ann@studio.test";
+		static StudioServerHost s_server;
+
+		static StudioViewModel Studio => Launched.Core.StudioViewModel;
+
+		static void Start()
+		{
+			if (s_server == null)
+			{
+				s_server = StudioServerHost.StartAsync(0, Email + ":secret:Ann").GetAwaiter().GetResult();
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
+			}
+			Launched.Start();
+		}
+
+		[Fact]
+		public void AddAServerSignInWithItsPasswordOnTheStudioTabAndSignOut()
+		{
+			Start();
+			// Preferences > Studio > Manage Servers…, Add: the sheet takes the server's address and e-mail.
+			var manage = Modal<ManageServersDialog>(() => Studio.ShowManageServersViewCommand.Execute(null));
+			Launched.OnMain(() =>
+			{
+				manage.Add();
+				var fields = Views<BBLabelWithTextField>(manage.AttachedSheet.ContentView).ToList();
+				fields[0].StringValue = Server;
+				fields[1].StringValue = Email;
+				((BBPanel)manage.AttachedSheet).OkPressed();
+				manage.OkPressed();
+			});
+			Assert.Contains(Launched.OnMain(() => Studio.ServerManager.Servers.Select(s => s.ServerURL).ToList()), s => s == Server);
+			Assert.Contains(Server, Launched.OnMain(() => Foundation.NSUserDefaults.StandardUserDefaults.StringForKey("StudioServers")));
+
+			// The Studio tab's Sign In: a wrong password is refused with the program's message, the right one signs in.
+			var tab = Launched.OnMain(() => Launched.Core.StudioTabViewModel);
+			var login = Modal<StudioLoginDialog>(() => tab.LoginCommand.Execute(null));
+			Assert.Equal(Email, Launched.OnMain(() => login.EmailTextField.StringValue));
+			SignIn(login, "wrong");
+			Assert.False(Launched.OnMain(() => Studio.IsLoggedIn));
+			Assert.Same(login, Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow));
+			SignIn(login, "secret");
+			Assert.True(Launched.OnMain(() => tab.IsLoggedIn));
+			Assert.Equal("Ann", Launched.OnMain(() => Studio.StudioUser.Name));
+			Assert.Equal(Email + " (" + Server + ")", Launched.OnMain(() => tab.TextSignIn));
+
+			Launched.OnMain(() => tab.LogoutCommand.Execute(null));
+			Assert.False(Launched.OnMain(() => tab.IsLoggedIn));
+			Assert.Null(Launched.OnMain(() => tab.ProjectList));
+		}
+
+		[Fact]
+		public void AnOfflinePinOfFourDigitsIsKeptAndSignsInOffline()
+		{
+			Start();
+			Launched.OnMain(() => Studio.SignIn(Server, Email, "secret")).GetAwaiter().GetResult();
+			// Preferences > Studio > Offline Access…: "12x3" is no PIN, "1234" is set up and kept.
+			var window = Modal<NSWindow>(() => Studio.ShowOfflineAccessViewCommand.Execute(null));
+			var access = Launched.OnMain(() => (OfflineAccessViewController)window.ContentViewController);
+			TypePin(access, "12x3");
+			Assert.False(Launched.OnMain(() => access.SetupButton.Enabled));
+			TypePin(access, "1234");
+			Launched.OnMain(() => access.SetupButton.PerformClick(null));
+			Wait(() => Launched.OnMain(() => Studio.HasOfflinePin));
+
+			Launched.OnMain(() => Studio.SignOut(true));
+			Assert.False(Launched.OnMain(() => Studio.SignInOffline(Email, "1243")));
+			Assert.True(Launched.OnMain(() => Studio.SignInOffline(Email, "1234")));
+			Assert.False(Launched.OnMain(() => Studio.Online));
+			Assert.Equal(Email, Launched.OnMain(() => Studio.StudioUser.Email));
+			Launched.OnMain(() => Studio.SignOut(true));
+		}
+
+		/// <summary>Types one character into each of the four PIN fields, as the user does.</summary>
+		static void TypePin(OfflineAccessViewController pAccess, string pPin)
+		{
+			Launched.OnMain(() =>
+			{
+				var fields = new NSTextField[] { pAccess.PinDigit1, pAccess.PinDigit2, pAccess.PinDigit3, pAccess.PinDigit4 };
+				for (int i = 0; i < 4; i++)
+				{
+					fields[i].StringValue = pPin.Substring(i, 1);
+					((EventHandler)typeof(NSTextField).GetField("Changed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fields[i]))?.Invoke(fields[i], EventArgs.Empty);
+				}
+			});
+		}
+
+		static void SignIn(StudioLoginDialog pLogin, string pPassword)
+		{
+			Launched.OnMain(() =>
+			{
+				Views<NSSecureTextField>(pLogin.ContentView).Single().StringValue = pPassword;
+				pLogin.OkPressed();
+			});
+			Wait(() => Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow != pLogin || !LoginDialogViewModelOf(pLogin).IsBusy));
+		}
+
+		static LoginDialogViewModel LoginDialogViewModelOf(StudioLoginDialog pLogin) =>
+			(LoginDialogViewModel)typeof(StudioLoginDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pLogin);
+
+		/// <summary>Runs pOpen on the main thread, where it opens a window modally, and gives back that window.</summary>
+		static T Modal<T>(Action pOpen) where T : NSWindow
+		{
+			NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
+			T window = null;
+			Wait(() => (window = Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow as T)) != null);
+			return window;
+		}
+
+		static void Wait(Func<bool> pDone)
+		{
+			for (int i = 0; i < 200 && !pDone(); i++)
+				Thread.Sleep(50);
+			Assert.True(pDone(), "timed out");
+		}
+
+		static IEnumerable<T> Views<T>(NSView pView) where T : NSView
+		{
+			foreach (var view in pView.Subviews)
+			{
+				if (view is T found)
+					yield return found;
+				foreach (var inner in Views<T>(view))
+					yield return inner;
+			}
+		}
+	}
+}
