@@ -13,9 +13,19 @@ namespace AppKit
 
 		public NSControl () : base () { }
 		public NSControl (CGRect frameRect) : base (frameRect) { }
-		public NSControl (NSCoder coder) : base (coder) { }
+		public NSControl (NSCoder coder) : base (coder) { m_cell = TakeDecodedCell (); }
 		protected NSControl (NSObjectFlag t) : base (t) { }
-		protected internal NSControl (IntPtr handle) : base (handle) { }
+		protected internal NSControl (IntPtr handle) : base (handle) { m_cell = TakeDecodedCell (); }
+
+		/// <summary>The cell a nib names for the control being decoded: the control has it from its creation on.</summary>
+		[ThreadStatic] internal static NSCell DecodedCell;
+
+		static NSCell TakeDecodedCell ()
+		{
+			var cell = DecodedCell;
+			DecodedCell = null;
+			return cell;
+		}
 
 		public event EventHandler Activated;
 

@@ -99,7 +99,11 @@ namespace AppKit
 					s_elementClasses.TryGetValue(name, out className);
 				if (className == null)
 					return null;
+				// A control's cell of a class of its own (key="cell") is decoded with the control, before its constructor ends.
+				var cellClass = (string)element.Elements().FirstOrDefault(c => (string)c.Attribute("key") == "cell")?.Attribute("customClass");
+				NSControl.DecodedCell = cellClass == null ? null : Instantiate(cellClass) as NSCell;
 				obj = (string)element.Attribute("isSeparatorItem") == "YES" ? Separator(className) : Instantiate(className);
+				NSControl.DecodedCell = null;
 				if (obj == null && element.Attribute("customClass") != null)
 				{
 					// As Cocoa does with an unknown class: say so and make the element's own class instead.
@@ -133,6 +137,8 @@ namespace AppKit
 							Call(obj, childName == "items" ? "AddItem" : childName == "tableColumns" ? "AddColumn" : "AddSubview", sub);
 					}
 				}
+				else if ((string)child.Attribute("key") == "cell" && obj is NSControl)
+					continue;
 				else if (child.Attribute("key") != null && s_elementClasses.ContainsKey(childName) || child.Attribute("customClass") != null)
 				{
 					var sub = Create(child, owner, ids, created);

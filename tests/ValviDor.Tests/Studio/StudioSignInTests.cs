@@ -60,6 +60,8 @@ namespace ValviDor.Tests.Studio
 			var tab = Launched.OnMain(() => Launched.Core.StudioTabViewModel);
 			var login = Modal<StudioLoginDialog>(() => tab.LoginCommand.Execute(null));
 			Assert.Equal(Email, Launched.OnMain(() => login.EmailTextField.StringValue));
+			Launched.OnMain(() => login.LostPasswordButton.PerformClick(null));
+			Wait(() => s_server.LostPasswordRequests.Contains(Email));
 			SignIn(login, "wrong");
 			Assert.False(Launched.OnMain(() => Studio.IsLoggedIn));
 			Assert.Same(login, Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow));
@@ -87,24 +89,49 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => access.SetupButton.PerformClick(null));
 			Wait(() => Launched.OnMain(() => Studio.HasOfflinePin));
 
+			// Signed out, with the server out of reach: signing in offers the offline sign-in, where the PIN signs in.
 			Launched.OnMain(() => Studio.SignOut(true));
 			Assert.False(Launched.OnMain(() => Studio.SignInOffline(Email, "1243")));
-			Assert.True(Launched.OnMain(() => Studio.SignInOffline(Email, "1234")));
+			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, "http://127.0.0.1:9/");
+			try
+			{
+				var login = Modal<StudioLoginDialog>(() => Launched.Core.StudioTabViewModel.LoginCommand.Execute(null));
+				Launched.OnMain(() =>
+				{
+					Views<NSComboBox>(login.ContentView).Single().StringValue = Server;
+					login.EmailTextField.StringValue = Email;
+					Views<NSSecureTextField>(login.ContentView).Single().StringValue = "secret";
+					login.OkPressed();
+				});
+				var offline = Modal<NSWindow>(null, login);
+				var fields = Launched.OnMain(() => Views<ElriLio.UIControls.BBStyledTextField>(offline.ContentView).ToArray());
+				Type(fields, Email + "1234");
+				Launched.OnMain(() => Views<ElriLio.UIControls.BBStyledButton>(offline.ContentView).Last().PerformClick(null));
+				Wait(() => Launched.OnMain(() => Studio.IsLoggedIn));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
+			}
 			Assert.False(Launched.OnMain(() => Studio.Online));
 			Assert.Equal(Email, Launched.OnMain(() => Studio.StudioUser.Email));
 			Launched.OnMain(() => Studio.SignOut(true));
 		}
 
-		/// <summary>Types one character into each of the four PIN fields, as the user does.</summary>
-		static void TypePin(OfflineAccessViewController pAccess, string pPin)
+		static void TypePin(OfflineAccessViewController pAccess, string pPin) =>
+			Type(new NSTextField[] { pAccess.PinDigit1, pAccess.PinDigit2, pAccess.PinDigit3, pAccess.PinDigit4 }, pPin);
+
+		/// <summary>Types into the fields as the user does: the text's head into the first, then one character into
+		/// each of the others.</summary>
+		static void Type(NSTextField[] pFields, string pText)
 		{
 			Launched.OnMain(() =>
 			{
-				var fields = new NSTextField[] { pAccess.PinDigit1, pAccess.PinDigit2, pAccess.PinDigit3, pAccess.PinDigit4 };
-				for (int i = 0; i < 4; i++)
+				int head = pText.Length - (pFields.Length - 1);
+				for (int i = 0; i < pFields.Length; i++)
 				{
-					fields[i].StringValue = pPin.Substring(i, 1);
-					((EventHandler)typeof(NSTextField).GetField("Changed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fields[i]))?.Invoke(fields[i], EventArgs.Empty);
+					pFields[i].StringValue = i == 0 ? pText.Substring(0, head) : pText.Substring(head + i - 1, 1);
+					((EventHandler)typeof(NSTextField).GetField("Changed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pFields[i]))?.Invoke(pFields[i], EventArgs.Empty);
 				}
 			});
 		}
@@ -122,12 +149,14 @@ namespace ValviDor.Tests.Studio
 		static LoginDialogViewModel LoginDialogViewModelOf(StudioLoginDialog pLogin) =>
 			(LoginDialogViewModel)typeof(StudioLoginDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pLogin);
 
-		/// <summary>Runs pOpen on the main thread, where it opens a window modally, and gives back that window.</summary>
-		static T Modal<T>(Action pOpen) where T : NSWindow
+		/// <summary>Runs pOpen (if given) on the main thread, where a window other than pNot opens modally, and gives
+		/// back that window.</summary>
+		static T Modal<T>(Action pOpen, NSWindow pNot = null) where T : NSWindow
 		{
-			NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
+			if (pOpen != null)
+				NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
 			T window = null;
-			Wait(() => (window = Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow as T)) != null);
+			Wait(() => (window = Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow as T)) != null && window != pNot);
 			return window;
 		}
 

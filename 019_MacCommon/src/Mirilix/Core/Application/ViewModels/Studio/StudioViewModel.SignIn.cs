@@ -81,12 +81,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 OnMain(() => pLogin.IsBusy = false);
                 // The server cannot be reached: with a PIN kept for the account, the user may
                 // sign in offline instead.
-                if (ex.InnerException is System.Net.Http.HttpRequestException && HasOfflinePin)
+                if (ex.InnerException is System.Net.Http.HttpRequestException && ReadSecret("OfflinePIN", pLogin.ServerURL, pLogin.Username) != null)
                 {
                     OnMain(() =>
                     {
+                        SetActive(pLogin.ServerURL);
                         Dialogs.DismissLoginDialog();
-                        PresentOfflineLogin();
+                        PresentOfflineLogin(pLogin.Username);
                     });
                     return;
                 }
@@ -321,12 +322,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// The offline sign-in dialog, for the account last used on the server in use; OK signs
-        /// in with the PIN typed.
+        /// The offline sign-in dialog for pEmail's account on the server in use; OK signs in with
+        /// the PIN typed.
         /// </summary>
-        public void PresentOfflineLogin()
+        public void PresentOfflineLogin(string pEmail)
         {
-            var login = new DialogOfflineLoginViewModel(OfflineAccount, true);
+            var login = new DialogOfflineLoginViewModel(pEmail, true);
             login.DialogService?.ShowModal(login, e =>
             {
                 if (e.Result == BBDialogResult.OK)
