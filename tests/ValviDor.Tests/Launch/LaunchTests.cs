@@ -50,5 +50,17 @@ namespace ValviDor.Tests.Launch
 			}
 			Assert.True(File.Exists(Path.Combine(PDFUtil.Report.LogFolder, Launched.OnMain(() => Launched.Core.LogFileName))));
 		}
+	
+
+		[Fact]
+		public void TheFirstLaunchOpensGettingStartedAndTheThumbnailsTabOpensWithADocument()
+		{
+			Launched.Start();
+			Assert.Contains("Getting Started.pdf", Launched.OpenedAtFirstLaunch);
+
+			Launched.Open(Launched.WritePdf("thumbs.pdf", 2));
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			Assert.True(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"].IsActive));
+		}
 	}
 }

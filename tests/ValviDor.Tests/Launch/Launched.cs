@@ -46,6 +46,9 @@ namespace ValviDor.Tests.Launch
 
 		public static AppDelegateBase Delegate { get; private set; }
 
+		/// <summary>The file names of the documents open right after the first launch.</summary>
+		public static string[] OpenedAtFirstLaunch { get; private set; }
+
 		public static AApplicationMac Core => AApplicationMac.Core;
 
 		/// <summary>Launches the program unless it runs already; pRegistered is the licence answer.</summary>
@@ -131,6 +134,8 @@ namespace ValviDor.Tests.Launch
 			typeof(AApplicationMac).GetField("_isRegistered", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AApplicationMac.Core, (bool?)s_registered);
 			Delegate.LaunchMainWindow();
 			Call("RunFirstLaunchWelcome");
+			if (OpenedAtFirstLaunch == null)
+				OpenedAtFirstLaunch = Mirilix.Framework.Redline.Core.Documents.Select(d => Path.GetFileName(d.FullFileName)).ToArray();
 		}
 
 		static object Call(string pName) =>
