@@ -59,7 +59,7 @@ namespace AppKit
 
 		nint Response ()
 		{
-			string answer = NSApplication.TakeQueuedAnswer ("Alert \"" + MessageText + "\" (" + string.Join (", ", m_buttons.ConvertAll (b => b.Title)) + "):");
+			string answer = NSApplication.TakeQueuedAnswer ("Alert \"" + MessageText + "\"" + (string.IsNullOrEmpty (InformativeText) ? "" : " \"" + InformativeText + "\"") + " (" + string.Join (", ", m_buttons.ConvertAll (b => b.Title)) + "):");
 			var button = m_buttons.Find (b => string.Equals (b.Title, answer, StringComparison.OrdinalIgnoreCase)) ?? (m_buttons.Count > 0 ? m_buttons[0] : null);
 			return button != null ? button.Tag : (nint)(long)NSAlertButtonReturn.First;
 		}

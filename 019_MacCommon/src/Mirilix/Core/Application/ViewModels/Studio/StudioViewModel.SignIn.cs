@@ -78,13 +78,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             catch (LegacyStudioException ex)
             {
-                OnMain(() => pLogin.IsBusy = false);
                 // The server cannot be reached: with a PIN kept for the account, the user may
                 // sign in offline instead.
                 if (ex.InnerException is System.Net.Http.HttpRequestException && ReadSecret("OfflinePIN", pLogin.ServerURL, pLogin.Username) != null)
                 {
                     OnMain(() =>
                     {
+                        pLogin.IsBusy = false;
                         SetActive(pLogin.ServerURL);
                         Dialogs.DismissLoginDialog();
                         PresentOfflineLogin(pLogin.Username);
@@ -92,11 +92,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     return;
                 }
                 await Dialogs.PresentMessage(ex.Message);
+                OnMain(() => pLogin.IsBusy = false);
                 throw;
             }
-            OnMain(() => pLogin.IsBusy = false);
             OnMain(() =>
             {
+                pLogin.IsBusy = false;
                 var profile = FindOrAddServer(ServerManager, pLogin.ServerURL);
                 profile.ServerEmail = pLogin.Username;
                 profile.ServerPassword = pLogin.RememberPassword ? pPassword : null;
