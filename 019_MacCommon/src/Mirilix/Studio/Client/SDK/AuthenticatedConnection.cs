@@ -24,7 +24,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             Endpoint = pEndpoint;
             UserToken = pUserToken;
-            m_oSender = new HttpRequestSender(pEndpoint.ServiceAddress, null);
+            m_oSender = Sender(pEndpoint);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         public static async Task<AuthenticatedConnection> SignIn(StudioEndpoint pEndpoint, string pEmail, string pPassword)
         {
-            var sender = new HttpRequestSender(pEndpoint.ServiceAddress, null);
+            var sender = Sender(pEndpoint);
             var response = await Send<GetUserTokenResponse>(sender, "GetUserToken", new GetUserTokenRequest { UserEmail = pEmail, UserPassword = pPassword });
             return new AuthenticatedConnection(pEndpoint, response.UserToken);
         }
@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         public static Task CreateAccount(StudioEndpoint pEndpoint, CreateAccountRequest pRequest)
         {
-            return Send<CreateAccountResponse>(new HttpRequestSender(pEndpoint.ServiceAddress, null), "CreateAccount", pRequest);
+            return Send<CreateAccountResponse>(Sender(pEndpoint), "CreateAccount", pRequest);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         public static Task RequestLostPassword(StudioEndpoint pEndpoint, string pEmail)
         {
-            return Send<LostPasswordResponse>(new HttpRequestSender(pEndpoint.ServiceAddress, null), "LostPassword", new LostPasswordRequest { UserEmail = pEmail });
+            return Send<LostPasswordResponse>(Sender(pEndpoint), "LostPassword", new LostPasswordRequest { UserEmail = pEmail });
         }
 
         /// <summary>
@@ -94,6 +94,22 @@ namespace Mirilix.Studio.Client.SDK
         public void ReportLostProjectsConnection()
         {
             LostProjectsConnection?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The sender of requests to the server's HTTP service; a server name that makes no
+        /// address is refused as the server's answers are.
+        /// </summary>
+        private static HttpRequestSender Sender(StudioEndpoint pEndpoint)
+        {
+            try
+            {
+                return new HttpRequestSender(pEndpoint.ServiceAddress, null);
+            }
+            catch (UriFormatException ex)
+            {
+                throw new LegacyStudioException(ex.Message, ex);
+            }
         }
 
         private static async Task<T> Send<T>(HttpRequestSender pSender, string pOperation, object pRequest) where T : StudioHttpResponse

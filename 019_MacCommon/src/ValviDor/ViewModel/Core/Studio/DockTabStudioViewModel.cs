@@ -336,7 +336,7 @@ namespace ValviDor.ViewModel.Core.Studio
             }
             else
             {
-                IsOnline = true;
+                IsOnline = _studio.Online;
                 ApplyProjects();
                 ApplySessions();
             }
