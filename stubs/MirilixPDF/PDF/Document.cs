@@ -71,7 +71,16 @@ namespace Mirilix.PDF
 		public Documents Documents { get; }
 		public DocCatalog DocCatalog { get; private set; }
 		public Pages Pages => DocCatalog.Pages;
-		public DocSecurityFlags DocSecurityFlags { get; set; }
+		/// <summary>The flags name the document they are set on.</summary>
+		public DocSecurityFlags DocSecurityFlags {
+			get => m_oSecurityFlags;
+			set {
+				m_oSecurityFlags = value;
+				if (value != null)
+					value.Document = this;
+			}
+		}
+		DocSecurityFlags m_oSecurityFlags;
 
 		public string FullFileName { get => m_sFullFileName; set => m_sFullFileName = value; }
 		/// <summary>The document's path as callers read and set it: the full path of an opened or saved file, the name alone for a new one.</summary>

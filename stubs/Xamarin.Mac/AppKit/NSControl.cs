@@ -13,17 +13,18 @@ namespace AppKit
 
 		public NSControl () : base () { }
 		public NSControl (CGRect frameRect) : base (frameRect) { }
-		public NSControl (NSCoder coder) : base (coder) { m_cell = TakeDecodedCell (); }
+		public NSControl (NSCoder coder) : base (coder) { m_cell = TakeNibCell (); }
 		protected NSControl (NSObjectFlag t) : base (t) { }
-		protected internal NSControl (IntPtr handle) : base (handle) { m_cell = TakeDecodedCell (); }
+		protected internal NSControl (IntPtr handle) : base (handle) { m_cell = TakeNibCell (); }
 
-		/// <summary>The cell a nib names for the control being decoded: the control has it from its creation on.</summary>
-		[ThreadStatic] internal static NSCell DecodedCell;
+		/// <summary>The cell a nib names for the control it is creating: as Cocoa decodes it, the control has it
+		/// before its own constructor's body runs.</summary>
+		[ThreadStatic] internal static NSCell NibCell;
 
-		static NSCell TakeDecodedCell ()
+		static NSCell TakeNibCell ()
 		{
-			var cell = DecodedCell;
-			DecodedCell = null;
+			var cell = NibCell;
+			NibCell = null;
 			return cell;
 		}
 

@@ -73,6 +73,10 @@ namespace AppKit
 			}
 			foreach (var element in objectsElement.Descendants("connections"))
 				Connect(element, ids);
+			// The Open Recent submenu is the document controller's to fill.
+			foreach (var element in objectsElement.Descendants("menu").Where(m => (string)m.Attribute("systemMenu") == "recentDocuments"))
+				if (ids.TryGetValue((string)element.Attribute("id") ?? "", out var recent) && recent is NSMenu recentMenu)
+					NSDocumentController.SharedDocumentController.RecentMenu = recentMenu;
 			foreach (var obj in created)
 				obj.AwakeFromNib();
 			// The owner hears it too, once its outlets are connected.
@@ -99,11 +103,18 @@ namespace AppKit
 					s_elementClasses.TryGetValue(name, out className);
 				if (className == null)
 					return null;
-				// A control's cell of a class of its own (key="cell") is decoded with the control, before its constructor ends.
-				var cellClass = (string)element.Elements().FirstOrDefault(c => (string)c.Attribute("key") == "cell")?.Attribute("customClass");
-				NSControl.DecodedCell = cellClass == null ? null : Instantiate(cellClass) as NSCell;
+				// A cell class named for a control is made first and handed to the control as it is made.
+				var cellElement = element.Elements().FirstOrDefault(c => (string)c.Attribute("key") == "cell" && c.Attribute("customClass") != null);
+				var cell = cellElement == null ? null : Create(cellElement, owner, ids, created) as NSCell;
+				NSControl.NibCell = cell;
 				obj = (string)element.Attribute("isSeparatorItem") == "YES" ? Separator(className) : Instantiate(className);
-				NSControl.DecodedCell = null;
+				NSControl.NibCell = null;
+				if (obj is NSControl control && cell != null)
+				{
+					if (control.Cell != cell)
+						control.Cell = cell;
+					cell.ControlView = control;
+				}
 				if (obj == null && element.Attribute("customClass") != null)
 				{
 					// As Cocoa does with an unknown class: say so and make the element's own class instead.
@@ -137,7 +148,7 @@ namespace AppKit
 							Call(obj, childName == "items" ? "AddItem" : childName == "tableColumns" ? "AddColumn" : "AddSubview", sub);
 					}
 				}
-				else if ((string)child.Attribute("key") == "cell" && obj is NSControl)
+				else if ((string)child.Attribute("key") == "cell" && child.Attribute("customClass") != null && obj is NSControl)
 					continue;
 				else if (child.Attribute("key") != null && s_elementClasses.ContainsKey(childName) || child.Attribute("customClass") != null)
 				{
