@@ -201,7 +201,13 @@ namespace ValviDor.Tests.Launch
 				{
 					NSApplication.SharedApplication.BeginInvokeOnMainThread(() =>
 					{
-						try { NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication); }
+						try
+						{
+							NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication);
+							// the terminate shut the recovery files; a relaunch in this process starts them
+							// afresh as a new process would (its launch keeps a recovery manager it finds)
+							Core.Undo.ResetRecoveryManager();
+						}
 						finally { done.Set(); }
 					});
 					done.Wait(TimeSpan.FromMinutes(2));

@@ -187,5 +187,65 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
 			CloseAll();
 		}
+	
+		/// <summary>Answers the permissions password prompt.</summary>
+		static void QueuePassword(string pPassword) => NSApplication.QueueModalAnswer(w =>
+		{
+			((InputPasswordDialog)w).InputTextField.StringValue = pPassword;
+			((InputPasswordDialog)w).OkPressed();
+		});
+
+		[Fact]
+		public void SetChangeAndRemoveTheOpenAndPermissionsPasswords()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("secure2.pdf", 2));
+			bool mismatchRefused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				vm.RequirePassword = true;
+				vm.OpenPassword = "open";
+				vm.OpenPasswordConfirm = "opne";
+				mismatchRefused = !vm.OkPressedCommand.CanExecute(null);
+				vm.OpenPasswordConfirm = "open";
+				vm.EnablePermissions = true;
+				vm.MasterPassword = vm.MasterPasswordConfirm = "owner";
+				vm.AllowPrinting = false;
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Run("Document.ChangePermissions");
+			Assert.True(mismatchRefused);
+			Assert.True(doc.SecurityUserPasswordSet && doc.SecurityOwnerPasswordSet);
+			Assert.False(doc.DocSecurityFlags.CanPrint);
+
+			// a wrong permissions password opens no dialog
+			QueuePassword("open");
+			Run("Document.ChangePermissions");
+			Assert.False(doc.DocSecurityFlags.CanPrint);
+
+			QueuePassword("owner");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				vm.RequirePassword = false;
+				vm.MasterPassword = vm.MasterPasswordConfirm = "owner2";
+				vm.AllowPrinting = true;
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Run("Document.ChangePermissions");
+			Assert.False(doc.SecurityUserPasswordSet);
+			Assert.True(doc.DocSecurityFlags.CanPrint && doc.Authenticate("owner2") && !doc.Authenticate("owner"));
+
+			QueuePassword("owner2");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				((ChangePermissionsDialog)w).ViewModel.EnablePermissions = false;
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Run("Document.ChangePermissions");
+			Assert.False(doc.SecurityEnabled);
+			CloseAll();
+		}
 	}
 }
