@@ -247,5 +247,29 @@ namespace ValviDor.Tests.Pages
 			Assert.False(doc.SecurityEnabled);
 			CloseAll();
 		}
+	
+		[Fact]
+		public void FlattenRecoverablySaveReopenAndUnflatten()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("flatten2.pdf", 2);
+			var doc = Launched.Open(path);
+			Launched.OnMain(() => doc.Pages[1].Annotations.Add(Mirilix.PDF.Annotations.AnnotationTypeEnu.Rectangle).Subject = "box");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				((global::Mac.Common.User.DocumentFlattenFeature)Launched.Core.FeatureManager["Document.Flatten"]).ViewModel.AllowMarkupRecovery = true;
+				((FlattenDialog)w).OkPressed();
+			});
+			Run("Document.Flatten");
+			Assert.Empty(doc.Pages[1].Annotations);
+			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
+			CloseAll();
+
+			doc = Launched.Open(path);
+			Assert.Empty(doc.Pages[1].Annotations);
+			Run("Document.Unflatten");
+			Assert.Equal("box", Assert.Single(doc.Pages[1].Annotations).Subject);
+			CloseAll();
+		}
 	}
 }
