@@ -299,5 +299,31 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { 0, 90, 0 }, Reopen(target).Pages.Select(p => p.Rotate).ToArray());
 			CloseAll();
 		}
+	
+		[Fact]
+		public void AfterACrashTheRelaunchRecoversTheEdits()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("recover3.pdf", 3);
+			var doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+			Launched.OnMain(() => Launched.Core.DeletePages(Launched.Core.ActiveDocumentContext, new System.Collections.Generic.List<int> { 2 }));
+
+			// the crash: the recovery files stay as they are now, though the quit removes them
+			string folder = Launched.OnMain(() => Path.Combine(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateDirectorySourceFactory()
+				.Create(Mirilix.Core.Utilities.IO.BBFolders.AppDataLocal).DirectoryPath, "Mirilix Software/Revu/Recovery"));
+			var files = Directory.GetFiles(folder).ToDictionary(f => f, File.ReadAllBytes);
+			Assert.NotEmpty(files);
+			Launched.OnMain(() => doc.IsDirty = false);
+			Launched.Quit();
+			foreach (var f in files)
+				File.WriteAllBytes(f.Key, f.Value);
+
+			NSApplication.QueueModalAnswer(w => ((FileRecoveryDialog)w).OkPressed());
+			Launched.Start();
+			var recovered = Launched.OnMain(() => Redline.Core.Documents.Single(d => d.FullFileName == path));
+			Assert.Equal(new[] { 90, 0 }, recovered.Pages.Select(p => p.Rotate).ToArray());
+			CloseAll();
+		}
 	}
 }
