@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mirilix.Framework.User;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class OpenAndViewTests
+	{
+		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
+
+		static int Page => Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex);
+
+		static string Active => Launched.OnMain(() => Path.GetFileName(Launched.Core.ActiveDocument?.FullFileName));
+
+		static int Count => Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.Count());
+
+		[Fact]
+		public void OpenSwitchNavigateZoomAndClose()
+		{
+			Launched.Start();
+			string five = Launched.WritePdf("view-five.pdf", 5);
+			string two = Launched.WritePdf("view-two.pdf", (612, 792, 0), (792, 612, 90));
+			int before = Count;
+
+			Assert.Equal(5, Launched.Open(five).DocCatalog.Pages.Count);
+			NSApplication.QueueAnswers(two);
+			Assert.True(Launched.Menu("File > Open"));
+			Assert.Equal("view-two.pdf", Active);
+			Assert.Equal(90, Launched.OnMain(() => Launched.Core.ActiveDocument.DocCatalog.Pages[1].Rotate));
+			// a second open of the same file switches to its tab
+			Launched.Open(five);
+			Assert.Equal("view-five.pdf", Active);
+			Assert.Equal(before + 2, Count);
+
+			Run("View.PageLast");
+			Assert.Equal(4, Page);
+			Run("View.PagePrevious");
+			Assert.Equal(3, Page);
+			Run("View.PageFirst");
+			Run("View.PageNext");
+			Assert.Equal(1, Page);
+
+			Run("View.ActualSize");
+			float scale = Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale);
+			Run("Zoom.In");
+			Assert.Equal(scale * 1.333333f, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 3);
+
+			Assert.True(Launched.Menu("File > Close"));
+			Assert.True(Launched.Menu("File > Close"));
+			Assert.Equal(before, Count);
+
+			// the recent files, across a relaunch
+			Launched.Quit();
+			Launched.Start();
+			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));
+			Assert.True(Launched.Menu("File > Open Recent > view-two.pdf"));
+			Assert.Equal("view-two.pdf", Active);
+			Assert.True(Launched.Menu("File > Close"));
+		}
+
+		[Fact]
+		public void NotAPdfAndAMissingFileOpenNothing()
+		{
+			Launched.Start();
+			string text = Path.Combine(Launched.Files, "not-a-pdf.pdf");
+			File.WriteAllText(text, "plain text");
+			int before = Count;
+			foreach (string path in new[] { text, Path.Combine(Launched.Files, "missing.pdf") })
+				Assert.Equal(FileOpenResult.Error, Launched.OnMain(() => Launched.Core.GetFactory().GetFileOpenHandler().Open(path)));
+			Assert.Equal(before, Count);
+		}
+	}
+}
