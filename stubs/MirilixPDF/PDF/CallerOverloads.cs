@@ -199,7 +199,7 @@ namespace Mirilix.PDF
 		public void TransactionCancel () => TransactionCancel (true);
 
 		/// <summary>Ends the transaction under the text; the image (the change's thumbnail) only matters to the real undo list.</summary>
-		public void TransactionEnd (string pText, Mirilix.PDF.Dependencies.ADrawImage pImage) => TransactionEnd ();
+		public void TransactionEnd (string pText, Mirilix.PDF.Dependencies.ADrawImage pImage) => TransactionEnd (pText, (object) null);
 
 		public bool SaveAsTempFile (string pPath, SaveTypeEnum pSaveType) => SaveAsTempFile (pPath);
 		public bool SaveAs (string pPath, SaveTypeEnum pSaveType, int pProgressID) => SaveAs (pPath);
@@ -236,6 +236,7 @@ namespace Mirilix.PDF
 				return false;
 			for (int i = 0; i < pCount; i++)
 				Insert (pIndex + i, new Page (m_oDocument, pWidthInches * 72f, pHeightInches * 72f));
+			m_oDocument?.Documents?.AnnounceNewDocument (m_oDocument);
 			return true;
 		}
 
@@ -260,6 +261,7 @@ namespace Mirilix.PDF
 				foreach (var a in src.Annotations.ToList ())
 					copy.Annotations.Add (a.TYPE.ToString (), a.GetData (false), true, false);
 			}
+			m_oDocument?.Documents?.AnnounceNewDocument (m_oDocument);
 			return true;
 		}
 

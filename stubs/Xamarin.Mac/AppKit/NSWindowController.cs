@@ -74,10 +74,13 @@ namespace AppKit
 		[Export("windowDidLoad")]
 		public virtual void WindowDidLoad() { }
 
-		/// <summary>The window's content view controller: setting it makes its view the window's content, as AppKit does.</summary>
+		NSViewController m_contentViewController;
+
+		/// <summary>The window's content view controller: setting it makes its view the window's content, as the window's own does.</summary>
 		public NSViewController ContentViewController {
-			get { return Window?.ContentViewController; }
+			get { return Window?.ContentViewController ?? m_contentViewController; }
 			set {
+				m_contentViewController = value;
 				if (Window != null)
 					Window.ContentViewController = value;
 			}

@@ -52,7 +52,7 @@ namespace Mirilix.PDF.Annotations
 			var list = pAnnotations?.Where (a => a != null).ToList () ?? new List<Annotation> ();
 			return list.Count > 1 && list.All (a => !a.Locked && !a.ReadOnly);
 		}
-		public bool AllowSimpleSelection { get; set; }
+		public bool AllowSimpleSelection { get; set; } = true;
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
 		/// <summary>The IDs of the shared resources the annotation uses: none until set.</summary>
@@ -94,11 +94,13 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Index of the annotation in its page's list, or -1.</summary>
 		public int GetIndex () => Page?.Annotations.IndexOf (this) ?? -1;
 
-		/// <summary>Moves the annotation so its rect's centre (or top left) is at the point.</summary>
-		public void PositionNormalized (BBPointF pPoint, bool pCenter)
+		/// <summary>Moves the annotation so its rect's top left is at the point (centring is the callers' own step);
+		/// the flag asks for a rebuild.</summary>
+		public void PositionNormalized (BBPointF pPoint, bool pRebuild)
 		{
-			var r = Rect;
-			MoveTo (pCenter ? new BBPointF (pPoint.X - r.Width / 2f, pPoint.Y - r.Height / 2f) : pPoint);
+			MoveTo (pPoint);
+			if (pRebuild)
+				Rebuild ();
 		}
 
 		public virtual void Edit () { Rebuild (); }
@@ -237,12 +239,15 @@ namespace Mirilix.PDF.Annotations
 		public void BuildNestedGroupStructure (object pParent, object pNode) { }
 		public void BuildNestedGroupStructureFromTemp () { }
 
-		/// <summary>True when all the annotations are one group: the parent and its children.</summary>
+		/// <summary>True when all the annotations are one group: the parent and its children. The parent given is the
+		/// group's, or the one annotation when only one is given (the single-annotation answer).</summary>
 		public static bool IsGroupOnly (IList<Annotation> pAnnotations, out Annotation pParent, out List<AnnotationMarkup> pChildren)
 		{
 			pParent = pAnnotations?.FirstOrDefault (a => a.IsGroupedParent);
 			pChildren = new List<AnnotationMarkup> ();
-			if (pParent == null)
+			if (pParent == null && pAnnotations?.Count == 1)
+				pParent = pAnnotations [0];
+			if (pParent == null || !pParent.IsGroupedParent)
 				return false;
 			foreach (var a in pAnnotations) {
 				if (a == pParent)
@@ -445,7 +450,11 @@ namespace Mirilix.PDF.Annotations
 		public float Scale { get; set; } = 1f;
 		public MeasureCountStyleEnum CountStyle { get; set; }
 		public bool IsCustom => CountStyle == MeasureCountStyleEnum.Custom;
-		public BBPointF Center { get; set; }
+		/// <summary>Where the marker sits: its one point (the input manager places each marker by its centre).</summary>
+		public BBPointF Center {
+			get => Points.Count > 0 ? Points [0].Point : default (BBPointF);
+			set => Points = new List<PolyPointItem> { new PolyPointItem (value) };
+		}
 		public new BBPointF Location => Center;
 
 		/// <summary>Points placed pCount times from pStart, pSpacing apart in x.</summary>
