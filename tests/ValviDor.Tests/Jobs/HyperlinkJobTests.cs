@@ -6,6 +6,7 @@ using Mac.Common;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
 using ValviDor.Tests.Launch;
 using Xunit;
 
@@ -15,6 +16,10 @@ namespace ValviDor.Tests.Jobs
 	public class HyperlinkJobTests
 	{
 		static InputManagerMac Input => Launched.Core.InputManager;
+
+		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
+
+		static BBPointF Screen(float pX, float pY) => Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(pX, pY));
 
 		[Fact]
 		public void LinkDialogRefusesAnEmptyUrlAndAClickOpensTheLink()
@@ -34,11 +39,19 @@ namespace ValviDor.Tests.Jobs
 					dialog.ActionView.HyperlinkField.StringValue = "https://example.com/plans";
 					dialog.OkPressed();
 				});
-				var bounds = new BBRectangleF(100, 100, 100, 60);
-				Launched.OnMain(() => ((AddLinkPolicyMac)Launched.Core.InputManagerInterface.CreateAddLinkPolicy()).CreateHyperlinkFromBounds(bounds));
+				// the Hyperlink tool: a drag over the page opens the link dialog
+				Run("View.ActualSize");
+				Run("Markup.Hyperlink");
+				Launched.OnMain(() =>
+				{
+					Input.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Screen(100, 100).X, (int)Screen(100, 100).Y, 0));
+					Input.MouseUp(Screen(200, 160), 1);
+					Input.SetDefaultInteraction();
+				});
 				Assert.True(refused);
 				var link = Launched.OnMain(() => doc.DocCatalog.Pages[0].Annotations.OfType<AnnotationHyperlink>().Single());
 				Assert.Equal("https://example.com/plans", ((ActionURI)link.ActionClick).URI);
+				var bounds = link.RectangleF;
 
 				// a click on the link runs its action: the address is opened
 				var output = new StringWriter();
@@ -46,7 +59,7 @@ namespace ValviDor.Tests.Jobs
 				Console.SetOut(output);
 				try
 				{
-					Launched.OnMain(() => Input.MouseUp(Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(bounds.CenterPoint), 1));
+					Launched.OnMain(() => Input.MouseUp(Screen(bounds.CenterPoint.X, bounds.CenterPoint.Y), 1));
 				}
 				finally
 				{
@@ -56,7 +69,7 @@ namespace ValviDor.Tests.Jobs
 			}
 			finally
 			{
-				Launched.OnMain(() => { Launched.Core.InputManager.SetDefaultInteraction(); doc.IsDirty = false; });
+				Launched.OnMain(() => { doc.IsDirty = false; });
 				Launched.Menu("File > Close");
 			}
 		}
