@@ -4,7 +4,8 @@ using Foundation;
 
 namespace AppKit
 {
-	/// <summary>The text of a text view; each edit raises TextStorageWillProcessEditing before and TextStorageDidProcessEditing after.</summary>
+	/// <summary>The text of a text view; as AppKit's processEditing does once an edit has changed the characters, each edit
+	/// then raises TextStorageWillProcessEditing and TextStorageDidProcessEditing.</summary>
 	public class NSTextStorage : NSMutableAttributedString
 	{
 		public NSTextStorage () { }
@@ -14,8 +15,8 @@ namespace AppKit
 
 		protected override void Edit (Action change)
 		{
-			TextStorageWillProcessEditing?.Invoke (this, EventArgs.Empty);
 			change ();
+			TextStorageWillProcessEditing?.Invoke (this, EventArgs.Empty);
 			TextStorageDidProcessEditing?.Invoke (this, EventArgs.Empty);
 		}
 	}
