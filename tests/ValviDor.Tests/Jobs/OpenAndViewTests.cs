@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using AppKit;
+using Mac.Common;
 using Mirilix.Framework.User;
 using ValviDor.Tests.Launch;
 using Xunit;
@@ -41,6 +42,13 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal(4, Page);
 			Run("View.PagePrevious");
 			Assert.Equal(3, Page);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				((GoToPageDialog)w).InputTextField.StringValue = "3";
+				((GoToPageDialog)w).OkPressed();
+			});
+			Run("View.GoToPage");
+			Assert.Equal(2, Page);
 			Run("View.PageFirst");
 			Run("View.PageNext");
 			Assert.Equal(1, Page);
