@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Actions;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class HyperlinkJobTests
+	{
+		static InputManagerMac Input => Launched.Core.InputManager;
+
+		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
+
+		static BBPointF Screen(float pX, float pY) => Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(pX, pY));
+
+		[Fact]
+		public void LinkDialogRefusesAnEmptyUrlAndAClickOpensTheLink()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("links.pdf", 2));
+			try
+			{
+				bool refused = false;
+				NSApplication.QueueModalAnswer(w =>
+				{
+					var dialog = (HyperlinkEditActionDialog)w;
+					dialog.ActionView.RadioButtons.SelectCell(dialog.ActionView.RadioButtons[0, 2]);
+					NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrOk);
+					dialog.OkPressed();
+					refused = w.IsVisible;
+					dialog.ActionView.HyperlinkField.StringValue = "https://example.com/plans";
+					dialog.OkPressed();
+				});
+				// the Hyperlink tool: a drag over the page opens the link dialog
+				Run("View.ActualSize");
+				Run("Markup.Hyperlink");
+				Launched.OnMain(() =>
+				{
+					Input.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Screen(100, 100).X, (int)Screen(100, 100).Y, 0));
+					Input.MouseUp(Screen(200, 160), 1);
+					Input.SetDefaultInteraction();
+				});
+				Assert.True(refused);
+				var link = Launched.OnMain(() => doc.DocCatalog.Pages[0].Annotations.OfType<AnnotationHyperlink>().Single());
+				Assert.Equal("https://example.com/plans", ((ActionURI)link.ActionClick).URI);
+				var bounds = link.RectangleF;
+
+				// a click on the link runs its action: the address is opened
+				var output = new StringWriter();
+				var standard = Console.Out;
+				Console.SetOut(output);
+				try
+				{
+					Launched.OnMain(() => Input.MouseUp(Screen(bounds.CenterPoint.X, bounds.CenterPoint.Y), 1));
+				}
+				finally
+				{
+					Console.SetOut(standard);
+				}
+				Assert.Contains("Open https://example.com/plans", output.ToString());
+			}
+			finally
+			{
+				Launched.OnMain(() => { doc.IsDirty = false; });
+				Launched.Menu("File > Close");
+			}
+		}
+	}
+}
