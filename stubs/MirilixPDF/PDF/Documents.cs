@@ -113,9 +113,13 @@ namespace Mirilix.PDF
 			return doc;
 		}
 
+		/// <summary>A scratch document: it starts with one blank letter page (the scratch page, which callers that
+		/// insert pages delete).</summary>
 		public Document CreateTempDocument (string pFileName)
 		{
-			return new Document (this, pFileName) { IsTemp = true, IsNew = true };
+			var doc = new Document (this, pFileName) { IsTemp = true, IsNew = true };
+			doc.DocCatalog.Pages.Add (new Page (doc, 612f, 792f));
+			return doc;
 		}
 
 		public void ActivateNewDocument (Document pDocument)

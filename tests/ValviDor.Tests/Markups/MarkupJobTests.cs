@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.Framework.Views;
+using Mirilix.PDF;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Markups
+{
+	/// <summary>The markup jobs through the launched program: tools and menu items down to the markups on the page.</summary>
+	[Collection("Launched")]
+	public class MarkupJobTests
+	{
+		/// <summary>Opens a new PDF of pPages letter pages, as the Finder does.</summary>
+		static Document OpenNew(string pName, int pPages)
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf(pName + "-" + Guid.NewGuid().ToString("N") + ".pdf", pPages));
+			// the canvas as the window lays it out (the stand-in solves no constraints), then the page fit in it
+			Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Frame = new CoreGraphics.CGRect(0, 0, 1000, 800));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ZoomFit(Mirilix.Core.Framework.DocumentView.ZoomFitEnu.Page));
+			return doc;
+		}
+
+		static void Close(Document pDocument) => Launched.OnMain(() =>
+		{
+			pDocument.IsDirty = false;
+			Mirilix.Framework.Redline.Core.Documents.Close(pDocument, false);
+		});
+
+		/// <summary>Presses at pFrom, drags to pTo and releases (page points), through the input manager.</summary>
+		static void Drag(BBPointF pFrom, BBPointF pTo) => Launched.OnMain(() =>
+		{
+			var im = Launched.Core.InputManager;
+			var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+			BBPointF a = canvas.PDFToScreen(pFrom), b = canvas.PDFToScreen(pTo);
+			im.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Math.Round(a.X), (int)Math.Round(a.Y), 0));
+			im.CurrentInteraction.MouseDragged(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Math.Round(b.X), (int)Math.Round(b.Y), 0), im.CurrentInputAnnotation);
+			im.MouseUp(new BBPointF((float)Math.Round(b.X), (float)Math.Round(b.Y)), 1);
+		});
+
+		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
+
+		[Fact]
+		public void RectangleToolDrawsThenMoveAndDelete()
+		{
+			var doc = OpenNew("draw", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(100, square.Rect.X, 1.5);
+			Assert.Equal(120, square.Rect.Width, 1.5);
+
+			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
+			Assert.Equal(140, square.Rect.X, 3.0);
+			Assert.Equal(120, square.Rect.Y, 3.0);
+
+			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Close(doc);
+		}
+	}
+}
