@@ -1154,6 +1154,8 @@ namespace PlatformCommon
 			m_oDefaultsManager = new DefaultsManager ();
 
             MarkupPreferenceManager = new MarkupListPreferenceManager();
+            // The markups list follows the documents from the start: it fills when one becomes active.
+            m_oMarkupList = m_oMarkupList ?? new MarkupList (IgnoreSavedColumnWidthForSpecialCases);
 
             var measurementContext = m_oMeasureTotalsDIContainer.Resolve<IMeasurementContext>();
             var selectedMeasurementsContext = m_oMeasureTotalsDIContainer.Resolve<ISelectedMeasurementsContext>();

@@ -64,5 +64,37 @@ namespace ValviDor.Tests.Markups
 			Assert.Empty(doc.Pages[0].Annotations);
 			Close(doc);
 		}
+	
+		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
+
+		[Fact]
+		public void MarkupsListFollowsTheDocumentsSetsStatusAndReplies()
+		{
+			var first = OpenNew("list-a", 2);
+			// the Markups list panel, as the dock shows it
+			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
+			Assert.Equal(1, ListedMarkups());
+
+			var second = OpenNew("list-b", 3);
+			Assert.Equal(0, ListedMarkups());
+			Close(second);
+			Assert.Equal(1, ListedMarkups());
+
+			// the status menu offers the format's state models; choosing one sets the selected markup's state
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			var models = Launched.OnMain(() => Launched.Core.MenuManager.GetStatusMenuItems().Cast<global::Mac.Common.NativeMenuItem>().ToList());
+			Assert.Equal(new[] { "Review", "Marked" }, models.Select(m => m.Title));
+			var accepted = models[0].Item.Submenu.Items.Single(i => i.Title == "Accepted");
+			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
+			Assert.Equal("Accepted", square.StateLatest.State);
+
+			// Reply, with the markup's row selected
+			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
+			Assert.Single(square.Replies);
+			Close(first);
+		}
 	}
 }
