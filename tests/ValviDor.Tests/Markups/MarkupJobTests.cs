@@ -96,5 +96,28 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(square.Replies);
 			Close(first);
 		}
+	
+		[Fact]
+		public void CopyThenPasteInPlaceAndPasteIntoAnotherDocument()
+		{
+			var doc = OpenNew("paste", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var original = Assert.Single(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Copy"));
+
+			Run("Edit.PasteInPlace");
+			var inPlace = Assert.Single(doc.Pages[0].Annotations, a => a != original);
+			Assert.Equal(original.Rect.X, inPlace.Rect.X, 1.0);
+			Assert.Equal(original.Rect.Y, inPlace.Rect.Y, 1.0);
+
+			var other = OpenNew("paste-into", 3);
+			Assert.True(Launched.Menu("Edit > Paste"));
+			var pasted = Assert.Single(other.Pages[0].Annotations);
+			Assert.Equal(original.Rect.Width, pasted.Rect.Width, 1.0);
+			Assert.True(new BBRectangleF(0, 0, 612, 792).Contains(pasted.Rect), pasted.Rect.ToString());
+			Close(other);
+			Close(doc);
+		}
 	}
 }
