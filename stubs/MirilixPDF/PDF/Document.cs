@@ -15,8 +15,6 @@ namespace Mirilix.PDF
 
 		string m_sFullFileName;
 		readonly Stack<DocumentTransaction> m_oTransactions = new Stack<DocumentTransaction> ();
-		readonly List<string> m_oUndo = new List<string> ();
-		readonly List<string> m_oRedo = new List<string> ();
 
 		public Document (Documents pDocuments, string pFileName)
 		{
@@ -36,25 +34,66 @@ namespace Mirilix.PDF
 		internal static Document FromFile (Documents pDocuments, string pPath)
 		{
 			var doc = new Document (pDocuments, Path.GetFullPath (pPath));
-			foreach (var (box, rotate) in PdfFileReader.ReadPages (pPath)) {
-				var page = new Page (doc, box) { Rotate = rotate };
-				doc.DocCatalog.Pages.Add (page);
-			}
+			doc.Read (File.ReadAllBytes (pPath));
 			return doc;
+		}
+
+		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
+		internal void Read (byte[] pBytes)
+		{
+			var pages = PdfFileReader.ReadPages (pBytes, out var objects);
+			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
+			for (int i = 0; i < pages.Count; i++) {
+				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
+				DocCatalog.Pages.Add (page);
+				if (labels [i] != null)
+					page.SetPageLabel (labels [i]);
+				foreach (var (type, data) in PdfFileReader.ReadAnnotations (pages [i].Body, objects))
+					page.Annotations.Add (type, data, false, false);
+				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
+					.Select (a => PageAnnotations.FromData (a.Type, a.Data)).Where (a => a != null).ToList ();
+			}
+			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
+			if (outline.Count > 0)
+				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);
+		}
+
+		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, object Children)> pItems)
+		{
+			foreach (var (title, page, children) in pItems) {
+				var go = new Mirilix.PDF.Actions.ActionGoTo (pDocument);
+				if (page >= 0)
+					go.EditFit (pDocument.Pages [page]);
+				AddOutlineItems (pDocument, pParent.AddBookmarkItem (title, page >= 0 ? go : null), (List<(string, int, object)>) children);
+			}
 		}
 
 		public Documents Documents { get; }
 		public DocCatalog DocCatalog { get; private set; }
 		public Pages Pages => DocCatalog.Pages;
-		public DocSecurityFlags DocSecurityFlags { get; set; }
+		/// <summary>The flags name the document they are set on.</summary>
+		public DocSecurityFlags DocSecurityFlags {
+			get => m_oSecurityFlags;
+			set {
+				m_oSecurityFlags = value;
+				if (value != null)
+					value.Document = this;
+			}
+		}
+		DocSecurityFlags m_oSecurityFlags;
 
 		public string FullFileName { get => m_sFullFileName; set => m_sFullFileName = value; }
-		public string FileName => Path.GetFileName (m_sFullFileName ?? string.Empty);
+		/// <summary>The document's path as callers read and set it: the full path of an opened or saved file, the name alone for a new one.</summary>
+		public string FileName { get => m_sFullFileName; set => m_sFullFileName = value; }
 		public string BaseFileName => Path.GetFileNameWithoutExtension (m_sFullFileName ?? string.Empty);
 		public string LocalFileName { get => m_sLocalFileName ?? m_sFullFileName; set => m_sLocalFileName = value; }
 		string m_sLocalFileName;
 
 		public bool IsTemp { get; set; }
+		/// <summary>For a new document not yet announced: whether it is to be activated when it is.</summary>
+		internal bool? PendingOpen { get; set; }
+		/// <summary>Whether the documents have told of it (OnDocOpen).</summary>
+		internal bool Announced { get; set; }
 		public bool IsTempRemote { get; set; }
 		public bool IsNew { get; set; }
 		public bool IsRemote { get; set; }
@@ -76,84 +115,45 @@ namespace Mirilix.PDF
 			}
 		}
 
-		// Transactions and undo markers: a transaction started at depth zero becomes one undo step when it ends.
+		// Transactions: one started at depth zero keeps the document's state before it, and when it ends, the state
+		// after it, which its item carries (as the PDF that saving writes) for the recovery journal.
 		public bool InTransaction => m_oTransactions.Count > 0;
 		public string TransactionText => m_oTransactions.Count > 0 ? m_oTransactions.Peek ().Text : string.Empty;
 		public bool IsInUndoRedo { get; set; }
-		public bool CanUndo => m_oUndo.Count > 0;
-		public bool CanRedo => m_oRedo.Count > 0;
 
 		public DocumentTransaction TransactionStart (string pText) => TransactionStart (pText, DocTransRebuildEnum.Default, null);
 		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild) => TransactionStart (pText, pRebuild, null);
 		public DocumentTransaction TransactionStart (string pText, DocTransRebuildEnum pRebuild, object pData)
 		{
 			var t = new DocumentTransaction (pText ?? string.Empty, pRebuild) { Document = this };
+			if (m_oTransactions.Count == 0)
+				t.Before = DocumentState.Take (this);
 			m_oTransactions.Push (t);
 			return t;
 		}
 
-		public void TransactionEnd ()
+		public void TransactionEnd () => TransactionEnd (null, (object) null);
+
+		/// <summary>Drops the transaction; with pRollback, one at depth zero puts back the state it started from.</summary>
+		public void TransactionCancel (bool pRollback)
 		{
 			if (m_oTransactions.Count == 0)
 				return;
 			var t = m_oTransactions.Pop ();
-			if (m_oTransactions.Count == 0) {
-				m_oUndo.Add (t.Text);
-				m_oRedo.Clear ();
-				IsDirty = true;
-				Documents?.RaiseDocTransEnd (this, t);
-			}
-		}
-
-		public void TransactionCancel (bool pRollback)
-		{
-			if (m_oTransactions.Count > 0)
-				m_oTransactions.Pop ();
-		}
-
-		public bool Undo ()
-		{
-			if (m_oUndo.Count == 0)
-				return false;
-			IsInUndoRedo = true;
-			try {
-				var t = m_oUndo [m_oUndo.Count - 1];
-				m_oUndo.RemoveAt (m_oUndo.Count - 1);
-				m_oRedo.Add (t);
-			} finally {
-				IsInUndoRedo = false;
-			}
-			return true;
-		}
-
-		public bool Redo ()
-		{
-			if (m_oRedo.Count == 0)
-				return false;
-			IsInUndoRedo = true;
-			try {
-				var t = m_oRedo [m_oRedo.Count - 1];
-				m_oRedo.RemoveAt (m_oRedo.Count - 1);
-				m_oUndo.Add (t);
-			} finally {
-				IsInUndoRedo = false;
-			}
-			return true;
+			if (pRollback && m_oTransactions.Count == 0)
+				t.Before?.Restore (this);
 		}
 
 		/// <summary>All annotations of all pages.</summary>
 		public DocumentAnnotations Annotations => new DocumentAnnotations (this, Pages.SelectMany (p => p.Annotations));
 
-		/// <summary>Writes the document back to its file (the file's bytes are kept as they are: nothing here edits PDF content).</summary>
+		/// <summary>Writes the document to its file as a PDF (see PdfFileWriter for what is kept).</summary>
 		public bool Save ()
 		{
 			Documents?.RaiseDocSave (this);
 			if (string.IsNullOrEmpty (m_sFullFileName))
 				return false;
-			if (!File.Exists (m_sFullFileName))
-				File.WriteAllBytes (m_sFullFileName, Array.Empty<byte> ());
-			else
-				File.SetLastWriteTimeUtc (m_sFullFileName, DateTime.UtcNow);
+			PdfFileWriter.Write (this, m_sFullFileName);
 			IsDirty = false;
 			IsNew = false;
 			Documents?.RaiseDocSaved (this);
@@ -162,18 +162,13 @@ namespace Mirilix.PDF
 
 		public bool Save (SaveTypeEnum pSaveType, int pVersion) => Save ();
 
-		/// <summary>Copies the document's file to the new path, which becomes the document's file.</summary>
+		/// <summary>Writes the document to the new path, which becomes the document's file.</summary>
 		public bool SaveAs (string pPath)
 		{
 			if (string.IsNullOrEmpty (pPath))
 				return false;
 			Documents?.RaiseDocSave (this);
-			if (!string.IsNullOrEmpty (m_sFullFileName) && File.Exists (m_sFullFileName)) {
-				if (!string.Equals (Path.GetFullPath (m_sFullFileName), Path.GetFullPath (pPath), StringComparison.Ordinal))
-					File.Copy (m_sFullFileName, pPath, true);
-			} else {
-				File.WriteAllBytes (pPath, Array.Empty<byte> ());
-			}
+			PdfFileWriter.Write (this, pPath);
 			m_sFullFileName = pPath;
 			m_sLocalFileName = null;
 			IsDirty = false;
@@ -183,14 +178,15 @@ namespace Mirilix.PDF
 			return true;
 		}
 
+		/// <summary>Writes a copy of the document to the path; the document keeps its own file.</summary>
 		public bool SaveAsTempFile (string pPath)
 		{
-			if (string.IsNullOrEmpty (m_sFullFileName) || !File.Exists (m_sFullFileName))
+			if (string.IsNullOrEmpty (pPath))
 				return false;
-			File.Copy (m_sFullFileName, pPath, true);
+			PdfFileWriter.Write (this, pPath);
 			return true;
 		}
 
-		public override string ToString () => FileName;
+		public override string ToString () => Path.GetFileName (m_sFullFileName ?? string.Empty);
 	}
 }

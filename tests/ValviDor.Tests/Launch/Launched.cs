@@ -46,6 +46,9 @@ namespace ValviDor.Tests.Launch
 
 		public static AppDelegateBase Delegate { get; private set; }
 
+		/// <summary>The file names of the documents open right after the first launch.</summary>
+		public static string[] OpenedAtFirstLaunch { get; private set; }
+
 		public static AApplicationMac Core => AApplicationMac.Core;
 
 		/// <summary>Launches the program unless it runs already; pRegistered is the licence answer.</summary>
@@ -62,6 +65,10 @@ namespace ValviDor.Tests.Launch
 					Environment.SetEnvironmentVariable("HOME", Home);
 					// the folder where LocalApplicationData lives must exist, else .NET gives an empty path
 					Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
+					// as Program.cs does before NSApplication.Main
+					NSObject version;
+					NSBundle.MainBundle.InfoDictionary.TryGetValue(new NSString("CFBundleVersion"), out version);
+					MainClass.StartTelemetry(version);
 					// the first launch shows the licence agreement: accepted as a click would
 					NSApplication.QueueModalAnswer(w => ((global::Mac.Common.AgreementDialog)w).AcceptAgreement());
 					s_main = new Thread(MainThread) { IsBackground = true, Name = "main" };
@@ -127,6 +134,8 @@ namespace ValviDor.Tests.Launch
 			typeof(AApplicationMac).GetField("_isRegistered", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AApplicationMac.Core, (bool?)s_registered);
 			Delegate.LaunchMainWindow();
 			Call("RunFirstLaunchWelcome");
+			if (OpenedAtFirstLaunch == null)
+				OpenedAtFirstLaunch = Mirilix.Framework.Redline.Core.Documents.Select(d => Path.GetFileName(d.FullFileName)).ToArray();
 		}
 
 		static object Call(string pName) =>
