@@ -119,5 +119,36 @@ namespace ValviDor.Tests.Markups
 			Close(other);
 			Close(doc);
 		}
+	
+		[Fact]
+		public void NewMarkupGoesOnTheMarkupLayer()
+		{
+			var doc = OpenNew("layer", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(50, 50), new BBPointF(100, 100));
+			var before = Assert.Single(doc.Pages[0].Annotations);
+
+			// Layers panel: add a layer named "Walls" (its dialog answered as the user would), select it, Make Markup Layer
+			var tab = Assert.IsType<global::Mac.Common.LayersTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Layers"]));
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (global::Mac.Common.TextInputDialog)w;
+				dialog.InputTextField.StringValue = "Walls";
+				dialog.OkPressed();
+			});
+			var add = (global::Mac.Common.ToolStrip.ToolStripButton)typeof(global::Mac.Common.LayersTab).GetField("_addButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
+			Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+			Launched.OnMain(() => tab.Outline.SelectRow(0, false));
+			Run("Layer.MarkupLayer");
+			var layer = Launched.OnMain(() => doc.ActiveOCGroup);
+			Assert.NotNull(layer);
+
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(200, 200), new BBPointF(300, 260));
+			var after = Assert.Single(doc.Pages[0].Annotations, a => a != before);
+			Assert.Same(layer, after.OptionalContentGroup);
+			Assert.Null(before.OptionalContentGroup);
+			Close(doc);
+		}
 	}
 }
