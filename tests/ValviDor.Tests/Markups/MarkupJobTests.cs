@@ -150,5 +150,52 @@ namespace ValviDor.Tests.Markups
 			Assert.Null(before.OptionalContentGroup);
 			Close(doc);
 		}
+	
+		/// <summary>OK on a summary dialog as its feature opens it once the registration check has passed (the test
+		/// begins behind that check); the save panel answered with pPath. Gives the file's text.</summary>
+		static string Summarize(Func<MacUIControls.BBPanel> pDialog, string pPath)
+		{
+			AppKit.NSApplication.QueueAnswers(pPath);
+			Launched.OnMain(() => pDialog().OkPressed());
+			return File.Exists(pPath) ? File.ReadAllText(pPath) : null;
+		}
+
+		[Fact]
+		public void SummariesAndCommentsExportAndImport()
+		{
+			var doc = OpenNew("summary", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => doc.Pages[0].Annotations[0].Contents = "check the wall");
+
+			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.csv"));
+			Assert.Contains("check the wall", csv);
+			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
+			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
+			Assert.Contains("check the wall", xml);
+
+			// comments out to FDF and into another document, as Import/Export Markups do past their registration
+			// check; its second page stays empty; a missing file is reported
+			string fdf = Path.Combine(Launched.Files, "comments.fdf");
+			Assert.True(Launched.OnMain(() => doc.Annotations.ExportComments(fdf, false, false)));
+			var other = OpenNew("summary-into", 2);
+			Launched.OnMain(() => other.Annotations.ImportComments(fdf, false, false, null));
+			var imported = Assert.Single(other.Pages[0].Annotations);
+			Assert.Equal("check the wall", imported.Contents);
+			Assert.Equal(doc.Pages[0].Annotations[0].Rect, imported.Rect);
+			Assert.Empty(other.Pages[1].Annotations);
+			Assert.Equal(1, ListedMarkups());
+
+			string reported = null;
+			Mirilix.PDF.HandlerDocumentString onError = (d, s) => reported = s;
+			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError += onError);
+			Assert.False(Launched.OnMain(() => other.Annotations.ImportComments(Path.Combine(Launched.Files, "missing.bax"), false, false, null)));
+			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError -= onError);
+			Assert.Contains("missing.bax", reported);
+			Close(other);
+			Close(doc);
+		}
 	}
 }
