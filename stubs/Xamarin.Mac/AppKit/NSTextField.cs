@@ -62,6 +62,10 @@ namespace AppKit
 
 		public override bool AcceptsFirstResponder () { return Editable || Selectable; }
 
+		/// <summary>The field editor's report that text was typed into the field: the field tells of it (Changed).</summary>
+		[Export ("textDidChange:")]
+		public virtual void DidChange (NSNotification notification) { Changed?.Invoke (this, EventArgs.Empty); }
+
 		internal void OnEditingEnded () { EditingEnded?.Invoke (this, EventArgs.Empty); }
 
 		public static NSTextField CreateLabel (string stringValue)

@@ -536,7 +536,8 @@ namespace PlatformCommon.ToolChest
             Properties,
             // A properties item sets a tool (an interaction) going.
             Tool = Properties,
-            Icon,
+            // The Mac tool chest's default: an item shown by its tool's icon, which sets the tool going.
+            Icon = Properties,
             // A normal item places its markups, as a drawing item does.
             Normal = Drawing,
             // The older drawing views name the tool state that refuses drops by these names.

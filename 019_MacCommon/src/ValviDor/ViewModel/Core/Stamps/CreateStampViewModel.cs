@@ -30,6 +30,7 @@ namespace ValviDor.ViewModel.Core.Stamps
 		private string _author;
 		private BBColor _textColor = BBColor.Red;
 		private BBColor _lineColor = BBColor.Red;
+		private readonly Mirilix.Core.Application.CommandRequery _requery = new Mirilix.Core.Application.CommandRequery();
 
 		public CreateStampViewModel(IStampCreator pCreator, UnitsManager pUnitsManager, string pAuthor)
 		{
@@ -46,7 +47,12 @@ namespace ValviDor.ViewModel.Core.Stamps
 				SelectedTemplateOption = TemplateOptions[0];
 			}
 
-			OkCommand = new RelayCommand(pArgs => CreateStamp(), pArgs => CanCreateStamp);
+			// OK is asked again whenever the subject or a size or the opacity changes.
+			PropertyChanged += (pSender, pArgs) => _requery.Raise();
+			Width.PropertyChanged += (pSender, pArgs) => _requery.Raise();
+			Height.PropertyChanged += (pSender, pArgs) => _requery.Raise();
+			Opacity.PropertyChanged += (pSender, pArgs) => _requery.Raise();
+			OkCommand = new RelayCommand(pArgs => CreateStamp(), pArgs => CanCreateStamp, _requery);
 			CancelCommand = new RelayCommand(pArgs => Close(BBDialogResult.Cancel));
 		}
 
