@@ -139,38 +139,47 @@ namespace Mirilix.PDF
 			return any;
 		}
 
-		/// <summary>Adds the source page of the insert data as a layer of this page: one optional content group per layer name, shared across calls through pOCGroups.</summary>
+		/// <summary>Adds the source page of the insert data as a layer of this page: one optional content group per layer name, shared across calls through pOCGroups;
+		/// without a layer name (merging) the source's markups keep their own layers. Each group used becomes one of this document's layers.</summary>
 		public void AddPageLayers (ref List<OCGroup> pOCGroups, IInsertLayerData pBase, IInsertLayerData pData, int pIndex, bool pAddToActivePage, bool pUseFileNameAsLayerName, bool pToBackground, int pProgressID)
 		{
 			if (pData?.Document == null || pData.Pages == null || pData.Pages.Count == 0)
 				return;
 			int source = pData.Pages [pIndex < 0 || pIndex >= pData.Pages.Count ? 0 : pIndex];
 			string name = pData.GetLayerName (pUseFileNameAsLayerName, source);
-			if (name == null)
-				return;
-			pOCGroups ??= new List<OCGroup> ();
-			var group = pOCGroups.FirstOrDefault (g => g.Name == name);
-			if (group == null) {
-				group = new OCGroup (name);
-				pOCGroups.Add (group);
-			}
-			// The group becomes one of this document's layers, listed in its default order.
-			var catalog = Document?.DocCatalog;
-			if (catalog != null) {
-				catalog.OCProperties ??= new OCProperties ();
-				if (!catalog.OCProperties.GetOCGroups ().Contains (group)) {
-					catalog.OCProperties.GetOCGroups ().Add (group);
-					catalog.OCProperties.DefaultConfiguration.Order.Children.Add (new OCOrder { OCGroup = group });
+			OCGroup group = null;
+			if (name != null) {
+				pOCGroups ??= new List<OCGroup> ();
+				group = pOCGroups.FirstOrDefault (g => g.Name == name);
+				if (group == null) {
+					group = new OCGroup (name);
+					pOCGroups.Add (group);
 				}
+				AddLayer (group);
 			}
-			// The source page's markups come onto this page, on the layer.
+			// The source page's markups come onto this page.
 			var sourcePage = source < pData.Document.Pages.Count ? pData.Document.Pages [source] : null;
 			if (sourcePage == null || ReferenceEquals (sourcePage, this))
 				return;
 			foreach (var annotation in sourcePage.Annotations.ToList ()) {
 				var copy = Annotations.Add (annotation.TYPE.ToString (), annotation.GetData (false), true, false);
-				if (copy != null)
-					copy.OptionalContentGroup = group;
+				if (copy == null)
+					continue;
+				copy.OptionalContentGroup = group ?? annotation.OptionalContentGroup;
+				AddLayer (copy.OptionalContentGroup);
+			}
+		}
+
+		/// <summary>Lists the group among this document's layers (in its default order) unless it is there.</summary>
+		void AddLayer (OCGroup pGroup)
+		{
+			var catalog = Document?.DocCatalog;
+			if (pGroup == null || catalog == null)
+				return;
+			catalog.OCProperties ??= new OCProperties ();
+			if (!catalog.OCProperties.GetOCGroups ().Contains (pGroup)) {
+				catalog.OCProperties.GetOCGroups ().Add (pGroup);
+				catalog.OCProperties.DefaultConfiguration.Order.Children.Add (new OCOrder { OCGroup = pGroup });
 			}
 		}
 

@@ -22,8 +22,9 @@ namespace Mirilix.Types.Core.Enums
 	[System.Flags]
 	public enum PageRangeFlags { CurrentPage = 1, SelectedPages = 2, CustomRange = 4 }
 
-	/// <summary>How markups are applied to an output (callers name no value).</summary>
-	public enum MarkupApplyMode { }
+	/// <summary>Where a comparison's markups go; callers name no value, the settings store 1 (the default), and the
+	/// compare writes them to the copy of the new document.</summary>
+	public enum MarkupApplyMode { NewDocument = 1 }
 }
 
 namespace Mirilix.Types.Core.Enums

@@ -5,7 +5,8 @@ using System.Globalization;
 
 namespace Mirilix.Types.Core.Measurements
 {
-	/// <summary>One link of a unit chain: its abbreviation and how many of it make one of the chain's first unit.</summary>
+	/// <summary>One link of a unit chain: its abbreviation and its conversion (the first link's: units in one PDF point; a
+	/// further link's: how many of it make one of the chain's first unit).</summary>
 	public partial class NumberFormat
 	{
 		public NumberFormat (float pConversion, string pUnit, bool pFraction = false)
@@ -30,7 +31,7 @@ namespace Mirilix.Types.Core.Measurements
 			Name = pName;
 			PointsPerUnit = pPointsPerUnit;
 			Precision = pPrecision;
-			m_oChain.Add (new NumberFormat (1f, pName));
+			m_oChain.Add (new NumberFormat (pPointsPerUnit == 0 ? 1f : 1f / pPointsPerUnit, pName));
 		}
 
 		public string Name { get; set; }

@@ -45,29 +45,12 @@ namespace Mirilix.PDF.Measurement
 
 		public MeasureTypeEnu MeasureType { get; set; }
 
-		/// <summary>Target units per base unit of the chain's first link.</summary>
-		public float TargetUnitConversion => Base == 0 ? 1f : Target / Base;
+		/// <summary>The target unit's conversion: target units in one PDF point.</summary>
+		public float TargetUnitConversion => TargetUnit?.FirstMeasureUnit.Conversion ?? 1f;
 
-		/// <summary>A unit made of one link: the conversion and abbreviation given, at that precision (100 = two places).</summary>
+		/// <summary>A unit made of one link: the conversion (units in one PDF point) and abbreviation given, at that precision (100 = two places).</summary>
 		public TypesMeasureUnit CreateNumberFormatChain (float pConversion, string pUnit, int pPrecision)
-			=> new TypesMeasureUnit (pUnit, PointsPerUnitOf (pUnit) ?? TargetUnit?.PointsPerUnit ?? 1f, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
-
-		/// <summary>PDF points (1/72 in) in one of the units the engine knows by abbreviation; null for another.</summary>
-		public static float? PointsPerUnitOf (string pUnit)
-		{
-			switch (pUnit) {
-			case "pt": return 1f;
-			case "in": return 72f;
-			case "ft": return 72f * 12;
-			case "yd": return 72f * 36;
-			case "mi": return 72f * 63360;
-			case "mm": return 72f / 25.4f;
-			case "cm": return 72f / 2.54f;
-			case "m": return 7200f / 2.54f;
-			case "km": return 7200000f / 2.54f;
-			default: return null;
-			}
-		}
+			=> new TypesMeasureUnit (pUnit, pConversion == 0 ? TargetUnit?.PointsPerUnit ?? 1f : 1f / pConversion, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
 
 		public bool ComparePointer (Measure pOther) => ReferenceEquals (this, pOther);
 		public void ClearYFormat () { }
