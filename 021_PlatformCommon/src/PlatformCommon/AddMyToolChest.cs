@@ -1,5 +1,9 @@
 #region Using Directives
 using System.Collections.Generic;
+using System.Linq;
+using Mirilix.PDF;
+using Mirilix.PDF.Sequences;
+using PlatformCommon.ToolChest;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF.Annotations;
@@ -68,11 +72,46 @@ namespace PlatformCommon
             foreach (Annotation oAnnotation in oDrawing)
                 oCopy.AddItem(oAnnotation, oBounds);
 
+            // The tool is taken before the paste, which selects what it places (and so ends the tool).
+            ToolChestItem oItem = AApplicationBase.Core.ToolChest.ActiveItem;
             List<Annotation> oPlaced;
             oCopy.PasteItem(context.ActivePage, context, dc.ScreenToPDF(e.Location), true, false, out oPlaced);
 
+            // A tool with a sequence numbers what it places.
+            if (oItem != null && oItem.SequenceEnabled && oPlaced != null)
+                NumberFromSequence(oItem.Sequence, context.Document, oPlaced);
+
             if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction();
+        }
+
+        /// <summary>
+        /// The first text box placed gets the sequence's next value in the document (its prefix, then start plus
+        /// step times the values given so far, then its suffix) and carries the sequence; the document's sequence
+        /// is made from the tool's the first time it is used there.
+        /// </summary>
+        private static void NumberFromSequence(ToolChestSequence pSequence, Document pDocument, List<Annotation> pPlaced)
+        {
+            AnnotationFreeText oText = pPlaced.OfType<AnnotationFreeText>().FirstOrDefault();
+            if (oText == null)
+                return;
+            BSISequences oSequences = pDocument.DocCatalog.BSISequences;
+            BSISequenceItem oNumbers;
+            if (!oSequences.TryFindUniqueInstance(pSequence.ID, out oNumbers))
+            {
+                oNumbers = new SequenceBuilder
+                {
+                    SequenceID = pSequence.ID, InstanceID = pSequence.InstanceID, Style = pSequence.Style, Prefix = pSequence.Prefix,
+                    Suffix = pSequence.Suffix, Start = pSequence.Start, Increment = pSequence.Increment, Current = pSequence.Start,
+                    ResetMode = pSequence.ResetMode, Renumber = pSequence.Renumber
+                };
+                oSequences.Add(oNumbers);
+            }
+            oText.Contents = oNumbers.Next();
+            oText.Sequence = oNumbers;
+            oText.Rebuild();
+            // The tool shows the value its next use gives.
+            pSequence.Update(oNumbers);
         }
         #endregion // Event Handlers
     }

@@ -116,11 +116,13 @@ namespace Mirilix.PDF.Sequences
 		public string SequenceID { get; set; }
 		public ResetModeEnum ResetMode { get; set; }
 		public bool Renumber { get; set; }
-		public int NextIndex => Current;
+		/// <summary>How many values the sequence has given.</summary>
+		public int NextIndex => Increment == 0 ? 0 : (Current - Start) / Increment;
 
 		/// <summary>The value at that index with the prefix and suffix.</summary>
 		public string Format (int pIndex) => Prefix + pIndex + Suffix;
-		public string FormatNext () => Next ();
+		/// <summary>The value the sequence gives next, without giving it.</summary>
+		public string FormatNext () => Prefix + Current + Suffix;
 
 		/// <summary>The value at that index of a sequence that starts and steps as given (index 0 is the start), in decimal, with the prefix and suffix.</summary>
 		public static string Format (Document pDocument, int pIndex, SequenceBuilder.SequenceStyle pStyle, string pPrefix, string pSuffix, int pStart, int pIncrement)
