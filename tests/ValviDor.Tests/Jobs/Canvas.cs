@@ -1,0 +1,50 @@
+using System;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF;
+using Mirilix.PDF.Dependencies;
+using ValviDor.Tests.Launch;
+
+namespace ValviDor.Tests.Jobs
+{
+	/// <summary>The user's hand on the active document's page (call on the main thread): clicks and drags at PDF points.</summary>
+	static class Canvas
+	{
+		public static void Run(string pFeature) => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty);
+
+		/// <summary>Opens the files and shows the active page at its actual size.</summary>
+		public static Document Open(params string[] pPaths)
+		{
+			var doc = Launched.Open(pPaths);
+			Launched.OnMain(() => Run("View.ActualSize"));
+			return doc;
+		}
+
+		static BBPointF Screen(float x, float y) => Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(x, y));
+
+		public static void Click(float x, float y, int pClicks = 1)
+		{
+			var s = Screen(x, y);
+			Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, pClicks, (int)s.X, (int)s.Y, 0));
+			Launched.Core.InputManager.MouseUp(s, pClicks);
+		}
+
+		public static void Drag(float x, float y, float x2, float y2)
+		{
+			var s = Screen(x, y);
+			var s2 = Screen(x2, y2);
+			Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)s.X, (int)s.Y, 0));
+			Launched.Core.InputManager.Drag(s2, 1);
+			Launched.Core.InputManager.MouseUp(s2, 1);
+		}
+
+		/// <summary>Closes the documents as File > Close does, unsaved.</summary>
+		public static void Close(params Document[] pDocuments)
+		{
+			foreach (var doc in pDocuments)
+			{
+				Launched.OnMain(() => { doc.IsDirty = false; Launched.Core.ActivateDocument(doc); });
+				Launched.Menu("File > Close");
+			}
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using ValviDor.Tests.Launch;
+using Xunit;
+using StampUtil = PlatformCommon.Stamp.StampUtil;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class StampJobTests
+	{
+		static string[] StampMenu() => Launched.OnMain(() =>
+			NSApplication.SharedApplication.FindMenuItem("Markup > Stamp").Submenu.Items.Select(i => i.Title).Where(t => t.EndsWith(".pdf")).ToArray());
+
+		[Fact]
+		public void TheDefaultStampIsDeployedCreateStampAddsOneToTheMenuAndEditStampOpensIt()
+		{
+			Launched.Start();
+			Assert.Contains("Review.pdf", StampMenu());
+
+			// Create Stamp: the dialog takes the template's size; a subject enables OK
+			string width = null;
+			bool okWithoutSubject = true;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var fields = w.ContentView.Subviews.OfType<NSTextField>().ToList();
+				var ok = BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK");
+				width = fields[5].StringValue;
+				okWithoutSubject = ok.Enabled;
+				fields[1].StringValue = "Checked";
+				fields[1].DidChange(null);
+				ok.PerformClick(null);
+			});
+			Launched.OnMain(() => Canvas.Run("CreateStamp"));
+			Launched.Settle();
+			Assert.Equal("2.5", width);
+			Assert.False(okWithoutSubject);
+			string stamp = Path.Combine(StampUtil.GetStampFolder(), "Checked.pdf");
+			Assert.True(File.Exists(stamp));
+			Assert.Equal(new[] { "Review.pdf", "Checked.pdf" }, StampMenu());
+
+			NSApplication.QueueAnswers(stamp);
+			Launched.OnMain(() => Canvas.Run("EditStamp"));
+			Launched.Settle();
+			var opened = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			Assert.Equal(stamp, opened.FullFileName);
+			Canvas.Close(opened);
+		}
+	}
+}

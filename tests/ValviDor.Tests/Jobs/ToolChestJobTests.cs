@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Sequences;
+using ValviDor.Tests.Launch;
+using Xunit;
+using DisplayMode = PlatformCommon.ToolChest.ToolChestItem.ToolChestItemDisplayMode;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class ToolChestJobTests
+	{
+		static global::PlatformCommon.ToolChest.ToolChest Chest => Launched.Core.ToolChest;
+
+		/// <summary>Adds the selected markup to My Tools (Markup > Add to Tool Chest); gives back the new tool.</summary>
+		static global::PlatformCommon.ToolChest.ToolChestItem AddToMyTools(Annotation pMarkup)
+		{
+			Launched.Core.ActiveDocumentContext.ActiveAnnotation = pMarkup;
+			Canvas.Run("Markup.AddToToolchest");
+			return Chest.ToolSets.First(t => Chest.IsMyTools(t)).Last();
+		}
+
+		[Fact]
+		public void AToolPlacesItsMarkupDrawnOrAsItsToolAndToolSetsAreAddedExportedAndImported()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("chest.pdf", 3));
+			var page = doc.Pages[0];
+			try
+			{
+				Launched.OnMain(() =>
+				{
+					Launched.Core.InputManager.SetCurrentInteraction("AddRectangle");
+					Canvas.Drag(100, 100, 200, 150);
+					var tool = AddToMyTools(page.Annotations.Single());
+					// a new tool is a properties tool: it starts the rectangle tool, and the tab offers the drawn mode
+					Assert.Equal(DisplayMode.Properties, tool.DisplayMode);
+					Chest.SelectItem(tool);
+					Assert.Equal("AddRectangle", Launched.Core.InputManager.CurrentInteraction.Key);
+					var tab = (ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"];
+					tab.Refresh();
+					Assert.True(tab.PropertiesButton.Hidden);
+					tool.DisplayMode = DisplayMode.Drawing;
+					Chest.SelectItem(tool);
+					Canvas.Click(300, 300);
+				});
+				Assert.Equal(2, page.Annotations.Count(a => a is AnnotationSquare));
+				Assert.Equal(new BBPointF(300, 300), page.Annotations.Last().Rect.CenterPoint);
+
+				string btx = Path.Combine(Launched.Files, "Pipes.btx");
+				string Sets() => string.Join(",", Chest.ToolSets.Select(t => t.Title).Where(t => t != "My Tools"));
+				var seen = new System.Collections.Generic.List<string>();
+				NSApplication.QueueModalAnswer(w =>
+				{
+					var dialog = (ManageToolSetsDialog)w;
+					void Add(string pTitle)
+					{
+						NSApplication.QueueModalAnswer(a => { ((AddToolSetDialog)a).InputTextField.StringValue = pTitle; ((AddToolSetDialog)a).OkPressed(); });
+						dialog.Add();
+						seen.Add(Sets());
+					}
+					NSApplication.QueueAnswers("OK");
+					Add("");
+					Add("Pipes");
+					dialog.Table.TableView.SelectRow(Chest.ToolSets.FindIndex(t => t.Title == "Pipes"), false);
+					NSApplication.QueueAnswers(btx);
+					dialog.Export();
+					dialog.Delete();
+					seen.Add(Sets());
+					NSApplication.QueueAnswers(btx);
+					dialog.Import();
+					seen.Add(Sets());
+					dialog.OkPressed();
+				});
+				Launched.OnMain(() => ((ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"]).LaunchManageToolSetsDialog(null, EventArgs.Empty));
+				// an empty title is refused; the set is exported, deleted and imported back
+				Assert.Equal(new[] { "", "Pipes", "", "Pipes" }, seen);
+				Assert.True(File.Exists(btx));
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void ASequenceToolNumbersTheTextBoxesItPlaces()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("sequence.pdf", 1));
+			try
+			{
+				var texts = Launched.OnMain(() =>
+				{
+					var text = (AnnotationMarkup)doc.Pages[0].Annotations.Add(AnnotationTypeEnu.FreeText);
+					text.Rect = new BBRectangleF(100, 100, 60, 20);
+					text.Sequence = new SequenceBuilder { SequenceID = "tag", Prefix = "P-", Start = 5, Increment = 2, Current = 5 };
+					var tool = AddToMyTools(text);
+					Assert.Equal("tag", tool.Sequence.ID);
+					// numbering is the drawn mode's
+					tool.DisplayMode = DisplayMode.Drawing;
+					Chest.SelectItem(tool);
+					Canvas.Click(300, 300);
+					Chest.SelectItem(tool);
+					Canvas.Click(300, 400);
+					return doc.Pages[0].Annotations.Skip(1).Select(a => a.Contents).ToArray();
+				});
+				Assert.Equal(new[] { "P-5", "P-7" }, texts);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+	}
+}
