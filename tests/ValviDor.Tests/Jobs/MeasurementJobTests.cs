@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mirilix.PDF.Annotations;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class MeasurementJobTests
+	{
+		static void Tool(string pKey) => Launched.Core.InputManager.SetCurrentInteraction(pKey);
+
+		/// <summary>A 100 pt square, closed by clicking its first corner again.</summary>
+		static void Square()
+		{
+			Canvas.Click(100, 100); Canvas.Click(200, 100); Canvas.Click(200, 200); Canvas.Click(100, 200); Canvas.Click(100, 100);
+		}
+
+		[Fact]
+		public void LengthAreaPerimeterVolumeCountAndPolylineKeepTheirPoints()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("measure.pdf", 2));
+			var page = doc.Pages[0];
+			try
+			{
+				Launched.OnMain(() =>
+				{
+					Tool("MeasureLength"); Canvas.Click(100, 100); Canvas.Click(200, 100);
+					Tool("MeasureArea"); Square();
+					Tool("MeasurePerimeter"); Canvas.Click(100, 100); Canvas.Click(200, 100); Canvas.Click(200, 200); Canvas.Click(200, 200, 2);
+					Tool("MeasureVolume"); Square();
+					Tool("MeasureCount"); Canvas.Click(100, 300); Canvas.Click(150, 300); Canvas.Click(200, 300);
+					Tool("AddPolyLine"); Canvas.Click(300, 100); Canvas.Click(400, 100); Canvas.Click(400, 200); Canvas.Click(400, 200, 2);
+					Launched.Core.InputManager.SetDefaultInteraction();
+				});
+				var marks = page.Annotations.ToList();
+				double length = marks.OfType<AnnotationLine>().Single(a => a.IsMeasure).GetLengthScaled();
+				var areas = marks.OfType<AnnotationMeasureArea>().ToList();
+				Assert.True(length > 0);
+				Assert.Equal(length * length, areas[0].GetAreaScaled(), 3);
+				Assert.Equal(2 * length, marks.OfType<AnnotationMeasurePerimeter>().Single().GetPerimeterScaled(), 3);
+				// a volume is its area times the depth, the depth in the measure's unit
+				Assert.Equal(PolygonMeasureIntentEnum.Volume, areas[1].MeasureIntent);
+				double depth = Launched.OnMain(() => Launched.Core.MeasurementManager.CalculateDepthScaled(areas[1].Measure));
+				Assert.Equal(areas[1].GetAreaScaled() * depth, areas[1].GetVolumeScaled(), 3);
+				Assert.NotEqual(areas[1].GetAreaScaled(), areas[1].GetVolumeScaled(), 3);
+				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
+				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
+				Assert.Equal(3, marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Count);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void CalibratingTenFeetScalesTheNextLength()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("calibrate.pdf", 1));
+			var mm = Launched.Core.MeasurementManager;
+			var old = Launched.OnMain(() => (mm.CurrentBaseScale, mm.CurrentTargetScale, mm.CurrentTargetUnit));
+			try
+			{
+				NSApplication.QueueAnswers("OK");
+				NSApplication.QueueModalAnswer(w => { ((CalibrateEndDialog)w).InputTextField.StringValue = "10 ft"; ((CalibrateEndDialog)w).OkPressed(); });
+				var line = Launched.OnMain(() =>
+				{
+					Tool("MeasureCalibrate"); Canvas.Click(100, 100); Canvas.Click(172, 100);
+					Tool("MeasureLength"); Canvas.Click(100, 200); Canvas.Click(172, 200);
+					return doc.Pages[0].Annotations.OfType<AnnotationLine>().Single();
+				});
+				Assert.Equal("ft", line.Measure.TargetUnit.Name);
+				Assert.Equal(10, line.GetLengthScaled(), 3);
+			}
+			finally
+			{
+				Launched.OnMain(() => mm.UpdateScale(old.CurrentBaseScale, old.CurrentTargetScale, old.CurrentTargetUnit));
+				Canvas.Close(doc);
+			}
+		}
+	}
+}
