@@ -4,7 +4,8 @@ using Foundation;
 
 namespace AppKit
 {
-	/// <summary>The text of a text view; each edit raises TextStorageWillProcessEditing before and TextStorageDidProcessEditing after.</summary>
+	/// <summary>The text of a text view; once an edit is made it raises TextStorageWillProcessEditing, then (its attributes
+	/// fixed) TextStorageDidProcessEditing, as AppKit's processEditing does.</summary>
 	public class NSTextStorage : NSMutableAttributedString
 	{
 		public NSTextStorage () { }
@@ -14,8 +15,8 @@ namespace AppKit
 
 		protected override void Edit (Action change)
 		{
-			TextStorageWillProcessEditing?.Invoke (this, EventArgs.Empty);
 			change ();
+			TextStorageWillProcessEditing?.Invoke (this, EventArgs.Empty);
 			TextStorageDidProcessEditing?.Invoke (this, EventArgs.Empty);
 		}
 	}

@@ -150,7 +150,7 @@ namespace Mac.Common.Dock.Properties
             {
                 DarkLightImage oImage;
                 m_oFontImages.TryGetValue(oFont.FamilyName ?? string.Empty, out oImage);
-                oList.Add(new FontDropdownListItem(oImage) { FontItem = oFont, Title = oFont.FamilyName });
+                oList.Add(new FontDropdownListItem(oImage) { FontItem = oFont, Title = oFont.FamilyName, ButtonDisplayTitle = oFont.FamilyName });
             }
             return new DropDownList { Items = oList };
         }

@@ -126,7 +126,7 @@ namespace PlatformCommon.HeaderFooter
             string path = _document.FullFileName;
             switch (pKey)
             {
-                case "FileName": return _document.FileName;
+                case "FileName": return System.IO.Path.GetFileName(path);
                 case "Path": return path;
                 case "PageLabel": return _document.Pages.Count > 0 ? _document.Pages[0].PageLabel(false) : string.Empty;
                 case "CreationDate": return System.IO.File.Exists(path) ? System.IO.File.GetCreationTime(path).ToString() : string.Empty;

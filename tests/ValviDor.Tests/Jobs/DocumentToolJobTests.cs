@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mirilix.Core.Application;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF;
+using Mirilix.PDF.Annotations;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Jobs
+{
+	[Collection("Launched")]
+	public class DocumentToolJobTests
+	{
+		static Annotation Rectangle(Page pPage, float x, float y)
+		{
+			var rect = pPage.Annotations.Add(AnnotationTypeEnu.Rectangle);
+			rect.Rect = new BBRectangleF(x, y, 40, 40);
+			return rect;
+		}
+
+		[Fact]
+		public void CaptureFromFileAttachesTheFileToTheSelectedMarkup()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("capture.pdf", 1));
+			string png = Path.Combine(Launched.Files, "site.png");
+			File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
+			try
+			{
+				var markup = (AnnotationMarkup)Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = Rectangle(doc.Pages[0], 100, 100));
+				NSApplication.QueueAnswers(png);
+				Launched.OnMain(() => Canvas.Run("Markup.CaptureFromFile"));
+				for (int i = 0; i < 50 && markup.Attachments.Count == 0; i++)
+					System.Threading.Thread.Sleep(20);
+				Assert.Equal("site.png", markup.Attachments.Single().FileName);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void OverlayPagesGivesANewDocumentWithALayerPerOverlaidDocument()
+		{
+			Launched.Start();
+			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", 2));
+			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", 2));
+			string[] overlaid = null;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (OverlayPagesDialog)w;
+				dialog.AddOpenPressed();
+				var layers = ((OverlayViewModel)typeof(OverlayPagesDialog).GetField("_viewModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Layers;
+				// the other documents open are taken out of the list; the first left is the base
+				layers.RemoveAll(l => l.Document != first && l.Document != second);
+				overlaid = layers.Skip(1).Select(l => Path.GetFileNameWithoutExtension(l.Document.FileName)).ToArray();
+				NSApplication.QueueModalAnswer(p => { });
+				dialog.OkPressed();
+			});
+			Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
+			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == second; i++)
+				System.Threading.Thread.Sleep(20);
+			var result = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			try
+			{
+				Assert.NotSame(second, result);
+				Assert.Single(overlaid);
+				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+			}
+			finally
+			{
+				Canvas.Close(result, second, first);
+			}
+		}
+
+		[Fact]
+		public void CompareFromTheDialogMarksACopyOfTheNewDocument()
+		{
+			Launched.Start();
+			var newer = Canvas.Open(Launched.WritePdf("rev-b.pdf", 2));
+			var older = Canvas.Open(Launched.WritePdf("rev-a.pdf", 2));
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var newDocument = w.ContentView.Subviews.OfType<Xamarin.Forms.Mac.BindableDropdownButtonDefault>().ElementAt(1);
+				newDocument.SelectItem(newDocument.Items().ToList().FindIndex(i => i.Title == newer.FileName));
+				BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK").PerformClick(null);
+			});
+			Launched.OnMain(() => Canvas.Run("Document.CompareDocuments"));
+			Launched.Settle();
+			var result = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			try
+			{
+				Assert.Equal(Path.Combine(Launched.Files, "rev-b_compare.pdf"), result.FullFileName);
+				Assert.True(File.Exists(result.FullFileName));
+			}
+			finally
+			{
+				Canvas.Close(result, older, newer);
+			}
+		}
+
+		[Fact]
+		public void TheFileDataFieldPreviewsItsValueInTheDocument()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("fields.pdf", 1));
+			Launched.OnMain(() => doc.DocumentInfo.Author = "Ann Lee");
+			var previews = new System.Collections.Generic.List<string>();
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var edit = ((HeadersAndFootersFeature)Launched.Core.FeatureManager["Document.HeadersAndFooters"]).ViewModel.EditHeaderFooterViewModel;
+				NSApplication.QueueModalAnswer(d =>
+				{
+					var select = (SelectItemToInsertDialog)d;
+					previews.Add(select.ValueField.StringValue);
+					select.PopUpButton.SelectItem(4);
+					select.PopUpButton.PerformClick(null);
+					previews.Add(select.ValueField.StringValue);
+					select.OkPressed();
+				});
+				edit.FileDataButtonCommand.Execute(null);
+				previews.Add(edit.UpperLeftText);
+				((MacUIControls.BBPanel)w).CancelPressed();
+			});
+			try
+			{
+				Launched.OnMain(() => Canvas.Run("Document.HeadersAndFooters"));
+				// the file name first, then the author; the field's key is what is inserted
+				Assert.Equal(new[] { "fields.pdf", "Ann Lee", "Author" }, previews);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void DeletingALayerWithItsContentDeletesItsMarkups()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("layers.pdf", 1));
+			try
+			{
+				var left = Launched.OnMain(() =>
+				{
+					var tab = (LayersTab)Mirilix.Framework.Redline.Core.DockTabs["Layers"];
+					var context = Launched.Core.ActiveDocumentContext;
+					foreach (string name in new[] { "Walls", "Doors" })
+					{
+						var layer = new LayerModel(name, doc, tab.ViewModel.Descriptor);
+						context.ActiveAnnotation = Rectangle(doc.Pages[0], name == "Walls" ? 100 : 200, 100);
+						LayerModel.AddMarkupToLayer(Mirilix.Framework.Redline.Core.BatchAnnotationManager, context, layer.Layer.OCGroup);
+					}
+					tab.ViewModel.UpdateRootLayer(doc.DocCatalog.OCProperties);
+					var root = (LayerModel)tab.ViewModel.LayerTree;
+					root.DeleteLayer(root.Children[0], false, true, 0);
+					root.DeleteLayer(root.Children[0], false, false, 0);
+					return doc.Pages[0].Annotations.ToList();
+				});
+				// Walls went with its content; Doors' markup stays, on no layer
+				Assert.Equal(200, left.Single().Rect.X);
+				Assert.Null(left.Single().OptionalContentGroup);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+	}
+}
