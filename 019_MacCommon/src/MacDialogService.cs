@@ -184,7 +184,8 @@ namespace Mac.Common
                 }
                 if (pPath != null)
                 {
-                    string directory = Path.GetDirectoryName(pPath);
+                    // A folder given (Edit Stamp gives the stamp folder) is opened itself, a file's path at its folder.
+                    string directory = Directory.Exists(pPath) ? pPath : Path.GetDirectoryName(pPath);
                     if (!string.IsNullOrEmpty(directory))
                     {
                         panel.Directory = directory;
