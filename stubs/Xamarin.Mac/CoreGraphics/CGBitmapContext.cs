@@ -4,12 +4,13 @@ using System.Runtime.InteropServices;
 
 namespace CoreGraphics
 {
-	/// <summary>A context over a pixel buffer (the caller's, or one of its own, zero-filled); nothing is drawn into
-	/// it, so ToImage gives back the buffer's bytes as they are.</summary>
+	/// <summary>A context over a pixel buffer (the caller's, or one of its own, zero-filled, whose address Data gives);
+	/// nothing is drawn into it, so ToImage gives back the buffer's bytes as they are.</summary>
 	public class CGBitmapContext : CGContext
 	{
-		readonly byte[] m_own;
-		readonly IntPtr m_data;
+		byte[] m_own;
+		IntPtr m_data;
+		GCHandle m_pinned;
 
 		public CGBitmapContext(IntPtr data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
 		{
@@ -21,14 +22,31 @@ namespace CoreGraphics
 			BitmapInfo = bitmapInfo;
 			m_data = data;
 			if (data == IntPtr.Zero)
-				m_own = new byte[(int)(bytesPerRow * height)];
+				Own(new byte[(int)(bytesPerRow * height)]);
+		}
+
+		void Own(byte[] pixels)
+		{
+			if (m_pinned.IsAllocated)
+				m_pinned.Free();
+			m_own = pixels;
+			m_pinned = GCHandle.Alloc(m_own, GCHandleType.Pinned);
+			m_data = m_pinned.AddrOfPinnedObject();
+		}
+
+		public override void Dispose()
+		{
+			if (m_pinned.IsAllocated)
+				m_pinned.Free();
+			m_data = IntPtr.Zero;
+			base.Dispose();
 		}
 
 		public CGBitmapContext(byte[] data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
 			: this(IntPtr.Zero, width, height, bitsPerComponent, bytesPerRow, colorSpace, bitmapInfo)
 		{
 			if (data != null)
-				m_own = data;
+				Own(data);
 		}
 
 		public CGBitmapContext(IntPtr data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGImageAlphaInfo bitmapInfo)
