@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF;
 using Mirilix.PDF.Dependencies;
@@ -44,6 +45,7 @@ namespace ValviDor.Tests.Jobs
 			{
 				Launched.OnMain(() => { doc.IsDirty = false; Launched.Core.ActivateDocument(doc); });
 				Launched.Menu("File > Close");
+				Xunit.Assert.DoesNotContain(doc, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
 			}
 		}
 	}

@@ -160,6 +160,8 @@ namespace ValviDor.Tests.Jobs
 					var root = (LayerModel)tab.ViewModel.LayerTree;
 					root.DeleteLayer(root.Children[0], false, true, 0);
 					root.DeleteLayer(root.Children[0], false, false, 0);
+					// the panel shows the layers left, as after its own delete
+					tab.ViewModel.UpdateRootLayer(doc.DocCatalog.OCProperties);
 					return doc.Pages[0].Annotations.ToList();
 				});
 				// Walls went with its content; Doors' markup stays, on no layer
