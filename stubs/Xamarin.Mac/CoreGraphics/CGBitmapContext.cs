@@ -64,25 +64,7 @@ namespace CoreGraphics
 		public CGBitmapFlags BitmapInfo { get; }
 		public CGImageAlphaInfo AlphaInfo => (CGImageAlphaInfo)(BitmapInfo & CGBitmapFlags.AlphaInfoMask);
 
-		GCHandle m_pin;
-
-		/// <summary>Where the pixels are: the caller's buffer, or the context's own (held in place until disposed).</summary>
-		public IntPtr Data {
-			get {
-				if (m_data != IntPtr.Zero || m_own == null)
-					return m_data;
-				if (!m_pin.IsAllocated)
-					m_pin = GCHandle.Alloc(m_own, GCHandleType.Pinned);
-				return m_pin.AddrOfPinnedObject();
-			}
-		}
-
-		public override void Dispose()
-		{
-			if (m_pin.IsAllocated)
-				m_pin.Free();
-			base.Dispose();
-		}
+		public IntPtr Data => m_data;
 
 		byte[] Pixels()
 		{
