@@ -49,12 +49,26 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(6, doc.Pages.Count);
 			Assert.Equal((612f, 792f), (doc.Pages[1].Width, doc.Pages[1].Height));
 
+			// after page 2; a page past the last is refused
+			bool refused = false;
 			NSApplication.QueueAnswers(two);
-			NSApplication.QueueModalAnswer(w => ((InsertPagesDialog)w).OkPressed());
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (InsertPagesDialog)w;
+				dialog.InsertRelativeTo.SelectCell(2, 0);
+				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
+				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
+				dialog.SpecifyPageInput.StringValue = "7";
+				dialog.OkPressed();
+				refused = w.IsVisible;
+				dialog.SpecifyPageInput.StringValue = "2";
+				dialog.OkPressed();
+			});
 			Run("Document.InsertPages");
+			Assert.True(refused);
 			Assert.Equal(8, doc.Pages.Count);
-			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[0].Width, doc.Pages[1].Width });
-			Assert.Equal(90, doc.Pages[1].Rotate);
+			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[2].Width, doc.Pages[3].Width });
+			Assert.Equal(90, doc.Pages[3].Rotate);
 			CloseAll();
 		}
 	
