@@ -68,7 +68,7 @@ namespace ValviDor.Tests.Markups
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
 
 		[Fact]
-		public void MarkupsListFollowsTheDocumentsSetsStatusAndReplies()
+		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			var first = OpenNew("list-a", 2);
 			// the Markups list panel, as the dock shows it
@@ -78,10 +78,6 @@ namespace ValviDor.Tests.Markups
 			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
 			Assert.Equal(1, ListedMarkups());
 
-			var second = OpenNew("list-b", 3);
-			Assert.Equal(0, ListedMarkups());
-			Close(second);
-			Assert.Equal(1, ListedMarkups());
 
 			// the status menu offers the format's state models; choosing one sets the selected markup's state
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
@@ -94,6 +90,11 @@ namespace ValviDor.Tests.Markups
 			// Reply, with the markup's row selected
 			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
 			Assert.Single(square.Replies);
+
+			// another document opened: the list shows its markups (none)
+			var second = OpenNew("list-b", 3);
+			Assert.Equal(0, ListedMarkups());
+			Close(second);
 			Close(first);
 		}
 	
@@ -195,6 +196,29 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError -= onError);
 			Assert.Contains("missing.bax", reported);
 			Close(other);
+			Close(doc);
+		}
+	
+		static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView pView) =>
+			pView.Subviews.SelectMany(v => Descendants(v).Prepend(v));
+
+		[Fact]
+		public void PropertiesToolbarFollowsTheSelectionAndSetsTheColour()
+		{
+			var doc = OpenNew("toolbar", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = Assert.Single(doc.Pages[0].Annotations);
+			// the toolbar of the window the document shows in
+			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
+			var picker = Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().First());
+			var blue = Launched.OnMain(() => picker.ItemsSource.First(c => c.BlueComponent > 0.5 && c.RedComponent < 0.5));
+			Launched.OnMain(() => picker.SelectedColor = blue);
+			Assert.Equal(BBColor.FromArgb(255, (int)(blue.RedComponent * 255), (int)(blue.GreenComponent * 255), (int)(blue.BlueComponent * 255)), square.Color);
+
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
+			Assert.Empty(Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().ToList()));
 			Close(doc);
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using Foundation;
 using AppKit;
@@ -13,6 +14,9 @@ using Mirilix.Framework;
 using Mirilix.PDF;
 using ElriLio.PDF.Adapter;
 using ValviDor.Mac;
+using ValviDor.ViewModel.Core.DynamicPropertiesToolbar;
+using Mirilix.PDF.Annotations;
+using Mac.Common.UI.DynamicPropertiesToolbar.Cache;
 
 namespace ValviDor.Mac
 {
@@ -172,7 +176,13 @@ namespace ValviDor.Mac
             m_oViewContainer.Layout();
 
 
-            MacUIControls.ConstraintUtilities.ApplyFillConstraint(Window.ContentView, m_oViewContainer, Window.ContentView);
+            // The dynamic properties toolbar sits above the views and shows the selected markups' properties.
+            m_oPropertiesToolbar = CreatePropertiesToolbar();
+            Window.ContentView.AddSubview(m_oPropertiesToolbar.View);
+            MacUIControls.ConstraintUtilities.ApplyHorizontalFillConstraint(Window.ContentView, m_oPropertiesToolbar.View);
+            MacUIControls.ConstraintUtilities.ApplyHorizontalFillConstraint(Window.ContentView, m_oViewContainer);
+            Window.ContentView.AddConstraints(NSLayoutConstraint.FromVisualFormat("V:|[toolbar(40)][views]|", 0, new NSDictionary(),
+                NSDictionary.FromObjectsAndKeys(new NSObject[] { m_oPropertiesToolbar.View, m_oViewContainer }, new NSObject[] { new NSString("toolbar"), new NSString("views") })));
 
             Redline.Core.Documents.OnDocOpened += Documents_OnDocOpened;
 
@@ -193,6 +203,28 @@ namespace ValviDor.Mac
 
             // had to move this here after the main window has been initialized
             AApplicationMac.Core.DoFinishedLoading();
+        }
+
+        private DynamicPropertiesToolbarViewController m_oPropertiesToolbar;
+
+        /// <summary>
+        /// The toolbar is rebuilt for each new primary markup, and emptied when none is selected.
+        /// </summary>
+        private DynamicPropertiesToolbarViewController CreatePropertiesToolbar()
+        {
+            // The controller builds the active toolbar when it is made: an empty one until a markup is selected.
+            var viewModel = new DynamicPropertiesToolbarViewModel { ActiveToolbar = new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, null, false) };
+            var factory = new DynamicPropertiesToolbarControlFactory(new DynamicPropertiesToolbarControlCache(), AApplicationMac.Core.FeatureManager,
+                Redline.Core.BatchAnnotationManager, () => AApplicationMac.Core.ActiveDocumentContext);
+            Action<Annotation> follow = pPrimary =>
+            {
+                var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
+                viewModel.ActiveToolbar = pPrimary == null ? null
+                    : new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, state.CanComment && !state.IsLocked && !state.IsReadOnly);
+            };
+            Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationsSwitch += pSelection => follow(pSelection?.FirstOrDefault());
+            Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationPrimarySwitch += follow;
+            return new DynamicPropertiesToolbarViewController(viewModel, factory);
         }
 
         public void CloseFile()
