@@ -46,7 +46,7 @@ namespace ValviDor.Tests.Markups
 		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
 
 		[Fact]
-		public void RectangleToolDrawsThenMoveAndDelete()
+		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
 			var doc = OpenNew("draw", 2);
 			Run("Markup.Rectangle");
@@ -62,6 +62,9 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.True(Launched.Menu("Edit > Delete"));
 			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			var back = Assert.Single(doc.Pages[0].Annotations);
+			Assert.Equal(140, back.Rect.X, 3.0);
 			Close(doc);
 		}
 	
