@@ -179,6 +179,14 @@ namespace ValviDor.Tests.Markups
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
 			Assert.Contains("check the wall", xml);
+			// the PDF summary opens as a new document, named after the summarized one (made off the main thread)
+			var pdfSummary = new global::PlatformCommon.PDFSummaryViewModel(doc) { CurrentPageCount = 2, CurrentPageIndex = 0 };
+			Launched.OnMain(() => new global::Mac.Common.PDFSummaryDialog("PDF", pdfSummary).OkPressed());
+			for (int i = 0; i < 100 && !pdfSummary.Finished; i++)
+				System.Threading.Thread.Sleep(100);
+			var summary = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.FirstOrDefault(d => d.FullFileName == Path.GetFileNameWithoutExtension(doc.FullFileName) + "_Summary.pdf"));
+			Assert.NotEmpty(summary.Pages);
+			Close(summary);
 
 			// comments out to FDF and into another document, as Import/Export Markups do past their registration
 			// check; its second page stays empty; a missing file is reported
