@@ -134,14 +134,19 @@ namespace ValviDor.Tests.Markups
 
 			// Layers panel: add a layer named "Walls" (its dialog answered as the user would), select it, Make Markup Layer
 			var tab = Assert.IsType<global::Mac.Common.LayersTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Layers"]));
-			AppKit.NSApplication.QueueModalAnswer(w =>
-			{
-				var dialog = (global::Mac.Common.TextInputDialog)w;
-				dialog.InputTextField.StringValue = "Walls";
-				dialog.OkPressed();
-			});
 			var add = (global::Mac.Common.ToolStrip.ToolStripButton)typeof(global::Mac.Common.LayersTab).GetField("_addButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
-			Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+			foreach (string name in new[] { "  ", "Walls" })
+			{
+				AppKit.NSApplication.QueueModalAnswer(w =>
+				{
+					var dialog = (global::Mac.Common.TextInputDialog)w;
+					dialog.InputTextField.StringValue = name;
+					dialog.OkPressed();
+				});
+				Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+				// a blank name makes no layer
+				Assert.Equal(name == "Walls" ? 1 : 0, Launched.OnMain(() => doc.DocCatalog.OCProperties?.GetOCGroups().Count ?? 0));
+			}
 			Launched.OnMain(() => tab.Outline.SelectRow(0, false));
 			Run("Layer.MarkupLayer");
 			var layer = Launched.OnMain(() => doc.ActiveOCGroup);
