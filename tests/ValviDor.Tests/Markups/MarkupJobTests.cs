@@ -55,6 +55,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(100, square.Rect.X, 1.5);
 			Assert.Equal(120, square.Rect.Width, 1.5);
 
+			// nothing selected: pressing on the markup selects it, the drag moves it
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
 			Assert.Equal(140, square.Rect.X, 3.0);
 			Assert.Equal(120, square.Rect.Y, 3.0);
