@@ -70,6 +70,17 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 	
+		[Fact]
+		public void TextBoxToolPlacesABoxToTypeIn()
+		{
+			var doc = OpenNew("textbox", 2);
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
+			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(100, box.Rect.X, 1.5);
+			Close(doc);
+		}
+
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
 
 		[Fact]
