@@ -6,9 +6,8 @@ using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
     /// <summary>
-    /// The toolbar for the selected markups: their colour, and their fill colour when the primary
-    /// markup has one, read and written through the annotation property provider. With no primary
-    /// markup it has no controls.
+    /// The toolbar for the selected markups: their colour, read and written through the annotation
+    /// property provider. With no primary markup it has no controls.
     /// </summary>
     public class MarkupDynamicPropertiesToolbar : IDynamicPropertiesToolbar
     {
@@ -25,20 +24,11 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             {
                 SourceObject = pPropertyProvider,
                 BindingPath = nameof(IAnnotationPropertyProvider.Color),
+                // a text box's border may have no colour
+                AllowTransparent = true,
                 CanEditSource = this,
                 CanEditPath = nameof(CanEdit)
             });
-            if ((pPrimary.SupportedProperties & AnnotationPropertyEnu.FillColor) != 0)
-            {
-                _components.Add(new ColorPickerDynamicPropertiesToolbarComponent
-                {
-                    SourceObject = pPropertyProvider,
-                    BindingPath = nameof(IAnnotationPropertyProvider.ColorFill),
-                    AllowTransparent = true,
-                    CanEditSource = this,
-                    CanEditPath = nameof(CanEdit)
-                });
-            }
         }
 
         /// <summary>
