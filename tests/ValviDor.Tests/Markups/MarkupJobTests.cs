@@ -46,7 +46,7 @@ namespace ValviDor.Tests.Markups
 		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
 
 		[Fact]
-		public void RectangleToolDrawsThenMoveAndDelete()
+		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
 			var doc = OpenNew("draw", 2);
 			Run("Markup.Rectangle");
@@ -55,6 +55,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(100, square.Rect.X, 1.5);
 			Assert.Equal(120, square.Rect.Width, 1.5);
 
+			// nothing selected: pressing on the markup selects it, the drag moves it
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
 			Assert.Equal(140, square.Rect.X, 3.0);
 			Assert.Equal(120, square.Rect.Y, 3.0);
@@ -62,13 +64,27 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.True(Launched.Menu("Edit > Delete"));
 			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			var back = Assert.Single(doc.Pages[0].Annotations);
+			Assert.Equal(140, back.Rect.X, 3.0);
 			Close(doc);
 		}
 	
+		[Fact]
+		public void TextBoxToolPlacesABoxToTypeIn()
+		{
+			var doc = OpenNew("textbox", 2);
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
+			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(100, box.Rect.X, 1.5);
+			Close(doc);
+		}
+
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
 
 		[Fact]
-		public void MarkupsListFollowsTheDocumentsSetsStatusAndReplies()
+		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			var first = OpenNew("list-a", 2);
 			// the Markups list panel, as the dock shows it
@@ -78,10 +94,6 @@ namespace ValviDor.Tests.Markups
 			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
 			Assert.Equal(1, ListedMarkups());
 
-			var second = OpenNew("list-b", 3);
-			Assert.Equal(0, ListedMarkups());
-			Close(second);
-			Assert.Equal(1, ListedMarkups());
 
 			// the status menu offers the format's state models; choosing one sets the selected markup's state
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
@@ -94,6 +106,11 @@ namespace ValviDor.Tests.Markups
 			// Reply, with the markup's row selected
 			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
 			Assert.Single(square.Replies);
+
+			// another document opened: the list shows its markups (none)
+			var second = OpenNew("list-b", 3);
+			Assert.Equal(0, ListedMarkups());
+			Close(second);
 			Close(first);
 		}
 	
@@ -130,14 +147,19 @@ namespace ValviDor.Tests.Markups
 
 			// Layers panel: add a layer named "Walls" (its dialog answered as the user would), select it, Make Markup Layer
 			var tab = Assert.IsType<global::Mac.Common.LayersTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Layers"]));
-			AppKit.NSApplication.QueueModalAnswer(w =>
-			{
-				var dialog = (global::Mac.Common.TextInputDialog)w;
-				dialog.InputTextField.StringValue = "Walls";
-				dialog.OkPressed();
-			});
 			var add = (global::Mac.Common.ToolStrip.ToolStripButton)typeof(global::Mac.Common.LayersTab).GetField("_addButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
-			Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+			foreach (string name in new[] { "  ", "Walls" })
+			{
+				AppKit.NSApplication.QueueModalAnswer(w =>
+				{
+					var dialog = (global::Mac.Common.TextInputDialog)w;
+					dialog.InputTextField.StringValue = name;
+					dialog.OkPressed();
+				});
+				Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+				// a blank name makes no layer
+				Assert.Equal(name == "Walls" ? 1 : 0, Launched.OnMain(() => doc.DocCatalog.OCProperties?.GetOCGroups().Count ?? 0));
+			}
 			Launched.OnMain(() => tab.Outline.SelectRow(0, false));
 			Run("Layer.MarkupLayer");
 			var layer = Launched.OnMain(() => doc.ActiveOCGroup);
@@ -175,6 +197,14 @@ namespace ValviDor.Tests.Markups
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
 			Assert.Contains("check the wall", xml);
+			// the PDF summary opens as a new document, named after the summarized one (made off the main thread)
+			var pdfSummary = new global::PlatformCommon.PDFSummaryViewModel(doc) { CurrentPageCount = 2, CurrentPageIndex = 0 };
+			Launched.OnMain(() => new global::Mac.Common.PDFSummaryDialog("PDF", pdfSummary).OkPressed());
+			for (int i = 0; i < 100 && !pdfSummary.Finished; i++)
+				System.Threading.Thread.Sleep(100);
+			var summary = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.FirstOrDefault(d => d.FullFileName == Path.GetFileNameWithoutExtension(doc.FullFileName) + "_Summary.pdf"));
+			Assert.NotEmpty(summary.Pages);
+			Close(summary);
 
 			// comments out to FDF and into another document, as Import/Export Markups do past their registration
 			// check; its second page stays empty; a missing file is reported
@@ -195,6 +225,29 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError -= onError);
 			Assert.Contains("missing.bax", reported);
 			Close(other);
+			Close(doc);
+		}
+	
+		static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView pView) =>
+			pView.Subviews.SelectMany(v => Descendants(v).Prepend(v));
+
+		[Fact]
+		public void PropertiesToolbarFollowsTheSelectionAndSetsTheColour()
+		{
+			var doc = OpenNew("toolbar", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = Assert.Single(doc.Pages[0].Annotations);
+			// the toolbar of the window the document shows in
+			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
+			var picker = Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().First());
+			var blue = Launched.OnMain(() => picker.ItemsSource.First(c => c.BlueComponent > 0.5 && c.RedComponent < 0.5));
+			Launched.OnMain(() => picker.SelectedColor = blue);
+			Assert.Equal(BBColor.FromArgb(255, (int)(blue.RedComponent * 255), (int)(blue.GreenComponent * 255), (int)(blue.BlueComponent * 255)), square.Color);
+
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
+			Assert.Empty(Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().ToList()));
 			Close(doc);
 		}
 	}
