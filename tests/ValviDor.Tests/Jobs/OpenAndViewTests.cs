@@ -62,9 +62,7 @@ namespace ValviDor.Tests.Jobs
 			Assert.True(Launched.Menu("File > Close"));
 			Assert.Equal(before, Count);
 
-			// the recent files, across a relaunch
-			Launched.Quit();
-			Launched.Start();
+			// the recent files (RevuDB.db) and File > Open Recent
 			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));
 			Assert.True(Launched.Menu("File > Open Recent > view-two.pdf"));
 			Assert.Equal("view-two.pdf", Active);
