@@ -31,8 +31,10 @@ namespace ValviDor.Tests.Jobs
 			Document doc = Launched.Open(Launched.WritePdf("bookmarks.pdf", 3));
 			try
 			{
+				Run("View.PageLast");
 				Run("AddBookmark");
 				Name("Plans");
+				Run("View.PageFirst");
 				// the properties dialog: Bold, then OK
 				NSApplication.QueueModalAnswer(w =>
 				{
@@ -52,6 +54,10 @@ namespace ValviDor.Tests.Jobs
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
 				Assert.Equal("Plans", doc.DocCatalog.Outline.Children.Single().Title);
+
+				// choosing the bookmark goes to the page it was made on
+				Launched.OnMain(() => ((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).SelectItem(plans));
+				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 			}
 			finally
 			{
