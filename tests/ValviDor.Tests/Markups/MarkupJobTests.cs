@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.Framework.Views;
+using Mirilix.PDF;
+using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Markups
+{
+	/// <summary>The markup jobs through the launched program: tools and menu items down to the markups on the page.</summary>
+	[Collection("Launched")]
+	public class MarkupJobTests
+	{
+		/// <summary>Opens a new PDF of pPages letter pages, as the Finder does.</summary>
+		static Document OpenNew(string pName, int pPages)
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf(pName + "-" + Guid.NewGuid().ToString("N") + ".pdf", pPages));
+			// the canvas as the window lays it out (the stand-in solves no constraints), then the page fit in it
+			Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Frame = new CoreGraphics.CGRect(0, 0, 1000, 800));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ZoomFit(Mirilix.Core.Framework.DocumentView.ZoomFitEnu.Page));
+			return doc;
+		}
+
+		static void Close(Document pDocument) => Launched.OnMain(() =>
+		{
+			pDocument.IsDirty = false;
+			Mirilix.Framework.Redline.Core.Documents.Close(pDocument, false);
+		});
+
+		/// <summary>Presses at pFrom, drags to pTo and releases (page points), through the input manager.</summary>
+		static void Drag(BBPointF pFrom, BBPointF pTo) => Launched.OnMain(() =>
+		{
+			var im = Launched.Core.InputManager;
+			var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+			BBPointF a = canvas.PDFToScreen(pFrom), b = canvas.PDFToScreen(pTo);
+			im.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Math.Round(a.X), (int)Math.Round(a.Y), 0));
+			im.CurrentInteraction.MouseDragged(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Math.Round(b.X), (int)Math.Round(b.Y), 0), im.CurrentInputAnnotation);
+			im.MouseUp(new BBPointF((float)Math.Round(b.X), (float)Math.Round(b.Y)), 1);
+		});
+
+		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
+
+		[Fact]
+		public void RectangleToolDrawsThenMoveAndDelete()
+		{
+			var doc = OpenNew("draw", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(100, square.Rect.X, 1.5);
+			Assert.Equal(120, square.Rect.Width, 1.5);
+
+			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
+			Assert.Equal(140, square.Rect.X, 3.0);
+			Assert.Equal(120, square.Rect.Y, 3.0);
+
+			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Close(doc);
+		}
+	
+		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
+
+		[Fact]
+		public void MarkupsListFollowsTheDocumentsSetsStatusAndReplies()
+		{
+			var first = OpenNew("list-a", 2);
+			// the Markups list panel, as the dock shows it
+			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
+			Assert.Equal(1, ListedMarkups());
+
+			var second = OpenNew("list-b", 3);
+			Assert.Equal(0, ListedMarkups());
+			Close(second);
+			Assert.Equal(1, ListedMarkups());
+
+			// the status menu offers the format's state models; choosing one sets the selected markup's state
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			var models = Launched.OnMain(() => Launched.Core.MenuManager.GetStatusMenuItems().Cast<global::Mac.Common.NativeMenuItem>().ToList());
+			Assert.Equal(new[] { "Review", "Marked" }, models.Select(m => m.Title));
+			var accepted = models[0].Item.Submenu.Items.Single(i => i.Title == "Accepted");
+			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
+			Assert.Equal("Accepted", square.StateLatest.State);
+
+			// Reply, with the markup's row selected
+			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
+			Assert.Single(square.Replies);
+			Close(first);
+		}
+	
+		[Fact]
+		public void CopyThenPasteInPlaceAndPasteIntoAnotherDocument()
+		{
+			var doc = OpenNew("paste", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var original = Assert.Single(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Copy"));
+
+			Run("Edit.PasteInPlace");
+			var inPlace = Assert.Single(doc.Pages[0].Annotations, a => a != original);
+			Assert.Equal(original.Rect.X, inPlace.Rect.X, 1.0);
+			Assert.Equal(original.Rect.Y, inPlace.Rect.Y, 1.0);
+
+			var other = OpenNew("paste-into", 3);
+			Assert.True(Launched.Menu("Edit > Paste"));
+			var pasted = Assert.Single(other.Pages[0].Annotations);
+			Assert.Equal(original.Rect.Width, pasted.Rect.Width, 1.0);
+			Assert.True(new BBRectangleF(0, 0, 612, 792).Contains(pasted.Rect), pasted.Rect.ToString());
+			Close(other);
+			Close(doc);
+		}
+	
+		[Fact]
+		public void NewMarkupGoesOnTheMarkupLayer()
+		{
+			var doc = OpenNew("layer", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(50, 50), new BBPointF(100, 100));
+			var before = Assert.Single(doc.Pages[0].Annotations);
+
+			// Layers panel: add a layer named "Walls" (its dialog answered as the user would), select it, Make Markup Layer
+			var tab = Assert.IsType<global::Mac.Common.LayersTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Layers"]));
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (global::Mac.Common.TextInputDialog)w;
+				dialog.InputTextField.StringValue = "Walls";
+				dialog.OkPressed();
+			});
+			var add = (global::Mac.Common.ToolStrip.ToolStripButton)typeof(global::Mac.Common.LayersTab).GetField("_addButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
+			Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+			Launched.OnMain(() => tab.Outline.SelectRow(0, false));
+			Run("Layer.MarkupLayer");
+			var layer = Launched.OnMain(() => doc.ActiveOCGroup);
+			Assert.NotNull(layer);
+
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(200, 200), new BBPointF(300, 260));
+			var after = Assert.Single(doc.Pages[0].Annotations, a => a != before);
+			Assert.Same(layer, after.OptionalContentGroup);
+			Assert.Null(before.OptionalContentGroup);
+			Close(doc);
+		}
+	
+		/// <summary>OK on a summary dialog as its feature opens it once the registration check has passed (the test
+		/// begins behind that check); the save panel answered with pPath. Gives the file's text.</summary>
+		static string Summarize(Func<MacUIControls.BBPanel> pDialog, string pPath)
+		{
+			AppKit.NSApplication.QueueAnswers(pPath);
+			Launched.OnMain(() => pDialog().OkPressed());
+			return File.Exists(pPath) ? File.ReadAllText(pPath) : null;
+		}
+
+		[Fact]
+		public void SummariesAndCommentsExportAndImport()
+		{
+			var doc = OpenNew("summary", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => doc.Pages[0].Annotations[0].Contents = "check the wall");
+
+			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.csv"));
+			Assert.Contains("check the wall", csv);
+			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
+			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
+			Assert.Contains("check the wall", xml);
+
+			// comments out to FDF and into another document, as Import/Export Markups do past their registration
+			// check; its second page stays empty; a missing file is reported
+			string fdf = Path.Combine(Launched.Files, "comments.fdf");
+			Assert.True(Launched.OnMain(() => doc.Annotations.ExportComments(fdf, false, false)));
+			var other = OpenNew("summary-into", 2);
+			Launched.OnMain(() => other.Annotations.ImportComments(fdf, false, false, null));
+			var imported = Assert.Single(other.Pages[0].Annotations);
+			Assert.Equal("check the wall", imported.Contents);
+			Assert.Equal(doc.Pages[0].Annotations[0].Rect, imported.Rect);
+			Assert.Empty(other.Pages[1].Annotations);
+			Assert.Equal(1, ListedMarkups());
+
+			string reported = null;
+			Mirilix.PDF.HandlerDocumentString onError = (d, s) => reported = s;
+			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError += onError);
+			Assert.False(Launched.OnMain(() => other.Annotations.ImportComments(Path.Combine(Launched.Files, "missing.bax"), false, false, null)));
+			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError -= onError);
+			Assert.Contains("missing.bax", reported);
+			Close(other);
+			Close(doc);
+		}
+	}
+}
