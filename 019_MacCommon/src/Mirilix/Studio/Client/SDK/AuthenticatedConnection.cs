@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Client.SDK
     /// the server's error code. LostProjectsConnection is raised when the server's projects
     /// connection drops, which ends the operations running over it.
     /// </summary>
-    public class AuthenticatedConnection
+    public partial class AuthenticatedConnection
     {
         private readonly HttpRequestSender m_oSender;
 

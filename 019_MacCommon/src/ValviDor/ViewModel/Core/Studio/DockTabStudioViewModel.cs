@@ -79,8 +79,8 @@ namespace ValviDor.ViewModel.Core.Studio
             // only for a signed-in user, and the user's connection does them.
             JoinProjectByIdCommand = new RelayCommand(o => RequireLogin(), this);
             CreateNewProjectCommand = new RelayCommand(o => RequireLogin(), this);
-            JoinSessionByIdCommand = new RelayCommand(o => RequireLogin(), this);
-            NewSessionCommand = new RelayCommand(o => RequireLogin(), this);
+            JoinSessionByIdCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.JoinByIDCommand), this);
+            NewSessionCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.CreateSessionCommand), this);
             ProjectItemOpenCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
             SessionItemOpenCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
             ManageNotificationsCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
@@ -313,11 +313,15 @@ namespace ValviDor.ViewModel.Core.Studio
             IsOnline = !IsOnline;
         }
 
-        private void RequireLogin()
+        private void RequireLogin(ICommand pThen = null)
         {
             if (!IsLoggedIn)
             {
                 LoginCommand.Execute(null);
+            }
+            else if (pThen != null)
+            {
+                pThen.Execute(null);
             }
         }
 

@@ -28,10 +28,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             _studio = pStudio;
             JoinProjectCommand = new AsyncCommand(o => JoinProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo, this);
-            JoinSessionCommand = new AsyncCommand(o => Task.CompletedTask, o => IsLoggedIn && o is StudioSessionInfo, this);
+            JoinSessionCommand = new AsyncCommand(o => _studio.JoinSession((o as StudioSessionInfo)?.Id?.Value), o => IsLoggedIn && o is StudioSessionInfo, this);
             DeleteProjectCommand = new RelayCommand(o => DeleteProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo p && _myProjectList.Contains(p), this);
-            JoinByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(new JoinByIDViewModel()), o => IsLoggedIn, this);
-            CreateSessionCommand = new RelayCommand(o => Dialogs?.PresentCreateSessionDialog(new CreateSessionViewModel()), o => IsLoggedIn, this);
+            JoinByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(_studio.CreateJoinByIDViewModel()), o => IsLoggedIn, this);
+            CreateSessionCommand = new RelayCommand(o => Dialogs?.PresentCreateSessionDialog(_studio.CreateCreateSessionViewModel()), o => IsLoggedIn, this);
             // Creating is the server's work: the dialogs are shown, but the user's connection
             // offers no creating, so the name given is not sent anywhere.
             CreateProjectCommand = new RelayCommand(o => Dialogs?.PresentCreateProjectDialog(pName => { }), o => IsLoggedIn, this);
@@ -93,8 +93,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IAsyncCommand JoinProjectCommand { get; private set; }
 
         /// <summary>
-        /// Joining a session is the server's work; the user's connection offers no session
-        /// joining, so nothing is joined.
+        /// Joins the StudioSessionInfo's session for the signed-in user.
         /// </summary>
         public IAsyncCommand JoinSessionCommand { get; private set; }
 

@@ -13,6 +13,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -105,6 +106,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             set
             {
+                Unhook(_session);
                 _session = value;
                 if (_session == null)
                 {
@@ -120,7 +122,115 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 ChatList = _session != null ? _session.History.Chats : new ObservableCollection<StudioSessionChat>();
                 NotifyPropertyChanged("Session");
                 _requery.Raise();
+                Hook(_session);
             }
+        }
+
+        /// <summary>
+        /// A joined session's title, attendees and rights come from the server, and its events
+        /// keep them, the record and the documents up to date.
+        /// </summary>
+        void Hook(StudioSession pSession)
+        {
+            if (pSession == null || !pSession.IsConnected)
+            {
+                return;
+            }
+            SessionTitle = pSession.Name ?? string.Empty;
+            pSession.ChatReceived += OnChatReceived;
+            pSession.AttendeesChanged += OnAttendeesChanged;
+            pSession.AccessChanged += OnAccessChanged;
+            pSession.DocumentsChanged += OnDocumentsChanged;
+            OnAttendeesChanged();
+            OnAccessChanged(null);
+        }
+
+        void Unhook(StudioSession pSession)
+        {
+            if (pSession != null)
+            {
+                pSession.ChatReceived -= OnChatReceived;
+                pSession.AttendeesChanged -= OnAttendeesChanged;
+                pSession.AccessChanged -= OnAccessChanged;
+                pSession.DocumentsChanged -= OnDocumentsChanged;
+            }
+        }
+
+        void OnChatReceived(StudioSessionChat pChat)
+        {
+            var session = _session;
+            OnMain(() =>
+            {
+                if (session == _session && !session.History.Chats.Any(c => c.Index == pChat.Index))
+                {
+                    session.History.Chats.Add(pChat);
+                }
+            });
+        }
+
+        async void OnAttendeesChanged()
+        {
+            var session = _session;
+            try
+            {
+                var attendees = await session.GetAttendees();
+                OnMain(() =>
+                {
+                    if (session == _session)
+                    {
+                        SessionAttendeesList = new ObservableCollection<StudioSessionAttendee>(attendees);
+                    }
+                });
+            }
+            catch (LegacyStudioException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// The user's own rights are asked again when they may have changed (pEmail null: always).
+        /// </summary>
+        async void OnAccessChanged(string pEmail)
+        {
+            var session = _session;
+            try
+            {
+                var permissions = await session.GetMyPermissions();
+                OnMain(() =>
+                {
+                    if (session == _session)
+                    {
+                        MyPermissions = permissions;
+                    }
+                });
+            }
+            catch (LegacyStudioException)
+            {
+            }
+        }
+
+        async void OnDocumentsChanged()
+        {
+            var session = _session;
+            try
+            {
+                await session.RefreshDocuments();
+                OnMain(() =>
+                {
+                    if (session == _session)
+                    {
+                        SessionDocumentList = new ObservableCollection<StudioSessionDocument>(SortedDocuments());
+                    }
+                });
+            }
+            catch (LegacyStudioException)
+            {
+            }
+        }
+
+        static void OnMain(Action pAction)
+        {
+            Mirilix.Framework.Util.MainThreadInvoker.ExecuteInvokeOnMainThread(pAction);
         }
 
         public string SessionTitle
@@ -379,15 +489,24 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             return Task.CompletedTask;
         }
 
-        Task Chat(object pUnused)
+        /// <summary>
+        /// The chat line waits in the pending list until the session has taken it; a session that
+        /// is not connected keeps it there.
+        /// </summary>
+        async Task Chat(object pUnused)
         {
             if (!InSession || string.IsNullOrWhiteSpace(ChatMessage))
             {
-                return Task.CompletedTask;
+                return;
             }
-            _pendingList.Add(new DisplayablePendingItem(DisplayablePendingItem.ItemType.Chat, null, string.Empty, ChatMessage.Trim()));
+            var pending = new DisplayablePendingItem(DisplayablePendingItem.ItemType.Chat, null, string.Empty, ChatMessage.Trim());
+            _pendingList.Add(pending);
             ChatMessage = string.Empty;
-            return Task.CompletedTask;
+            if (_session.IsConnected)
+            {
+                await _session.Chat(pending.Message);
+                _pendingList.Remove(pending);
+            }
         }
 
         /// <summary>
@@ -423,11 +542,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
         }
 
-        Task LeaveSession(object pUnused)
+        async Task LeaveSession(object pUnused)
         {
             StopFollowing();
+            var session = _session;
             Session = null;
-            return Task.CompletedTask;
+            await session.Leave();
         }
 
         void FinishSession()

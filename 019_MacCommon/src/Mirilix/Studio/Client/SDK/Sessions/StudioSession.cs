@@ -5,7 +5,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     /// <summary>
     /// A session the user is in: its documents, its record and the user's id in it.
     /// </summary>
-    public class StudioSession
+    public partial class StudioSession
     {
         public StudioSession(int pUserID)
         {

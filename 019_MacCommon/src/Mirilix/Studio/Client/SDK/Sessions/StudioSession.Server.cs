@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Mirilix.Core.Utilities.Dependencies.Studio;
+using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using Mirilix.Studio.Client.Utilities;
+using Mirilix.Studio.HttpServices;
+using SelleTro.Collaboration;
+
+namespace Mirilix.Studio.Client.SDK.Sessions
+{
+    /// <summary>
+    /// A joined session's work with the server: its record, attendees, documents, markups and
+    /// rights through the HTTP service, and the server's events (CCommands) over the session's hub
+    /// connection, each raised here on the thread it arrives on. A session made by hand (the
+    /// public constructor) has no server: its requests do nothing.
+    /// </summary>
+    public partial class StudioSession
+    {
+        readonly AuthenticatedConnection _connection;
+        readonly ASignalRClient _hub;
+
+        internal StudioSession(AuthenticatedConnection pConnection, ASignalRClient pHub) : this(0)
+        {
+            _connection = pConnection;
+            _hub = pHub;
+            _hub.RegisterCommand(CCommands.CMD_EVENT_CHAT, OnChat);
+            _hub.RegisterCommand(CCommands.CMD_EVENT_ATTENDEE_UPDATE, d => AttendeesChanged?.Invoke());
+            _hub.RegisterCommand(CCommands.CMD_EVENT_DOCUMENT_UPDATE, d => DocumentsChanged?.Invoke());
+            _hub.RegisterCommand(CCommands.CMD_EVENT_ATTENDEE_ACCESS_CHANGED, d => AccessChanged?.Invoke(CCommands.GetString(d, CCommands.KEY_USER_EMAIL, null)));
+            _hub.RegisterCommand(CCommands.CMD_EVENT_SESSION_UPDATE, d => SessionUpdated?.Invoke());
+            _hub.RegisterCommand(CCommands.CMD_EVENT_MARKUP_NOTIFY, d => MarkupChanged?.Invoke(
+                CCommands.GetInt(d, CCommands.KEY_DOCUMENT_ID, 0), CCommands.GetInt(d, CCommands.KEY_MARKUP_ID, 0), CCommands.GetInt(d, CCommands.KEY_USER_ID, 0)));
+        }
+
+        /// <summary>
+        /// A record entry arrived (the user's own ones too, once the server has taken them).
+        /// </summary>
+        public event Action<StudioSessionChat> ChatReceived;
+
+        /// <summary>
+        /// An attendee joined, left, or came back.
+        /// </summary>
+        public event Action AttendeesChanged;
+
+        /// <summary>
+        /// A document was added to the session.
+        /// </summary>
+        public event Action DocumentsChanged;
+
+        /// <summary>
+        /// The rights of the attendee with this e-mail address changed.
+        /// </summary>
+        public event Action<string> AccessChanged;
+
+        /// <summary>
+        /// The session itself changed: it was finished, for one.
+        /// </summary>
+        public event Action SessionUpdated;
+
+        /// <summary>
+        /// A markup (document id, markup id) was added or changed by the attendee with the user id.
+        /// </summary>
+        public event Action<int, int, int> MarkupChanged;
+
+        /// <summary>
+        /// The session's name; null for a session made by hand.
+        /// </summary>
+        public string Name { get; private set; }
+
+        public bool IsHost { get; private set; }
+
+        /// <summary>
+        /// False for a session made by hand, and once the user has left or finished it.
+        /// </summary>
+        public bool IsConnected
+        {
+            get { return _connection != null && _connection.UserToken != null && _hub != null && _hub.Connected; }
+        }
+
+        internal async Task Joined(LoginToSessionResponse pLogin)
+        {
+            UserID = pLogin.UserID;
+            ID = pLogin.SessionPublicID;
+            Name = pLogin.SessionName;
+            IsHost = pLogin.AttendeeIsHost;
+            var history = await _connection.Request<GetSessionChatHistoryResponse>("GetSessionChatHistory",
+                new GetSessionChatHistoryRequest { UserToken = _connection.UserToken, MeetingID = ID });
+            foreach (var chat in Parse(history.Xml))
+            {
+                History.Chats.Add(ChatOf(chat.Attribute("ID").Value, chat.Attribute("Name").Value, chat.Attribute("Message").Value));
+            }
+            await RefreshDocuments();
+        }
+
+        /// <summary>
+        /// Sends a chat line to the session.
+        /// </summary>
+        public Task Chat(string pMessage)
+        {
+            if (_connection == null)
+            {
+                return Task.CompletedTask;
+            }
+            return _connection.Request<ChatResponse>("Chat", new ChatRequest
+            {
+                UserToken = _connection.UserToken,
+                PublicSessionID = ID,
+                ChatMessage = pMessage,
+                ChatType = ChatType.Chat.ToString()
+            });
+        }
+
+        /// <summary>
+        /// The session's attendees as the server lists them.
+        /// </summary>
+        public async Task<List<StudioSessionAttendee>> GetAttendees()
+        {
+            if (_connection == null)
+            {
+                return new List<StudioSessionAttendee>();
+            }
+            var response = await _connection.Request<GetSessionAttendeesResponse>("GetSessionAttendees",
+                new GetSessionAttendeesRequest { UserToken = _connection.UserToken, MeetingID = ID });
+            return Parse(response.Xml).Select(a => new StudioSessionAttendee
+            {
+                UserID = int.Parse(a.Attribute("UserID").Value, CultureInfo.InvariantCulture),
+                Name = a.Attribute("Name").Value,
+                Email = a.Attribute("Email").Value,
+                Online = bool.Parse(a.Attribute("Online").Value)
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Takes the session's documents as the server lists them into Documents, keeping the
+        /// ones already known.
+        /// </summary>
+        public async Task RefreshDocuments()
+        {
+            if (_connection == null)
+            {
+                return;
+            }
+            var response = await _connection.Request<GetSessionDocumentsResponse>("GetSessionDocuments",
+                new GetSessionDocumentsRequest { UserToken = _connection.UserToken, MeetingID = ID });
+            lock (Documents)
+            {
+                foreach (var element in Parse(response.Xml))
+                {
+                    int id = int.Parse(element.Attribute("ID").Value, CultureInfo.InvariantCulture);
+                    if (!Documents.Any(d => d.Id != null && d.Id.id == id))
+                    {
+                        var document = new StudioSessionDocument { Id = new SessionDocumentId(id, element.Attribute("Name").Value) };
+                        document.Info.data = new SessionDocumentData { UploaderID = int.Parse(element.Attribute("UploaderID").Value, CultureInfo.InvariantCulture) };
+                        Documents.Add(document);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Uploads the file to the session under its file name.
+        /// </summary>
+        public Task AddDocument(string pFilePath)
+        {
+            var content = System.IO.File.ReadAllBytes(pFilePath);
+            var name = System.IO.Path.GetFileName(pFilePath);
+            return _connection.Upload<UploadFileResponse>(string.Format(CultureInfo.InvariantCulture,
+                "UploadFile?userToken={0}&publicSessionID={1}&fileName={2}&source={3}&size={4}&crc=&created={5:o}",
+                Uri.EscapeDataString(_connection.UserToken), Uri.EscapeDataString(ID), Uri.EscapeDataString(name),
+                Uri.EscapeDataString(pFilePath), content.Length, DateTime.UtcNow), content);
+        }
+
+        /// <summary>
+        /// The document's content as the session holds it.
+        /// </summary>
+        public Task<byte[]> DownloadDocument(StudioSessionDocument pDocument)
+        {
+            return _connection.Download("DownloadFile", new DownloadFileRequest { UserToken = _connection.UserToken, DocumentID = pDocument.Id.id });
+        }
+
+        /// <summary>
+        /// Uploads a markup of the document (pMarkupId 0 for a new one); the answer is its id in
+        /// the session.
+        /// </summary>
+        public async Task<int> UploadMarkup(StudioSessionDocument pDocument, int pMarkupId, int pPageNumber, string pType, byte[] pContent)
+        {
+            var response = await _connection.Upload<UploadMarkupResponse>(string.Format(CultureInfo.InvariantCulture,
+                "UploadMarkup?userToken={0}&publicSessionID={1}&documentID={2}&markupID={3}&pageNumber={4}&size={5}&crc=&type={6}",
+                Uri.EscapeDataString(_connection.UserToken), Uri.EscapeDataString(ID), pDocument.Id.id, pMarkupId, pPageNumber,
+                pContent.Length, Uri.EscapeDataString(pType ?? string.Empty)), pContent);
+            return response.MarkupID;
+        }
+
+        /// <summary>
+        /// A markup's content as it was uploaded.
+        /// </summary>
+        public Task<byte[]> DownloadMarkup(int pDocumentId, int pMarkupId)
+        {
+            return _connection.Download("DownloadMarkup", new DownloadMarkupRequest
+            {
+                UserToken = _connection.UserToken,
+                PublicSessionID = ID,
+                DocumentID = pDocumentId,
+                MarkupID = pMarkupId
+            });
+        }
+
+        /// <summary>
+        /// The signed-in user's rights in the session; none for a session made by hand.
+        /// </summary>
+        public async Task<IReadOnlyCollection<SessionPermissionType>> GetMyPermissions()
+        {
+            if (_connection == null)
+            {
+                return new List<SessionPermissionType>();
+            }
+            var response = await _connection.Request<GetSessionUserPrivilegesResponse>("GetSessionUserPrivileges",
+                new GetSessionUserPrivilegesRequest { UserToken = _connection.UserToken, PublicSessionID = ID });
+            return Parse(response.MirilixCollaborationResponseXml)
+                .Select(p => (SessionPermissionType)int.Parse(p.Attribute("Type").Value, CultureInfo.InvariantCulture)).ToList();
+        }
+
+        /// <summary>
+        /// Gives (or takes) a right of the attendee with the e-mail address; only a user with full
+        /// control may.
+        /// </summary>
+        public Task SetPermission(string pEmail, SessionPermissionType pPermission, bool pAllowed)
+        {
+            return _connection.Request<UpdateSessionUserPermissionResponse>("UpdateSessionUserPermission", new UpdateSessionUserPermissionRequest
+            {
+                UserToken = _connection.UserToken,
+                PublicSessionID = ID,
+                UserEmail = pEmail,
+                PermissionType = (int)pPermission,
+                PermissionSetting = pAllowed ? 1 : 0
+            });
+        }
+
+        /// <summary>
+        /// Leaves the session: the user is offline in it and its events stop.
+        /// </summary>
+        public Task Leave()
+        {
+            return EndHub("ExitSession");
+        }
+
+        /// <summary>
+        /// Finishes the session for everyone (full control only) and leaves it.
+        /// </summary>
+        public Task Finish()
+        {
+            return EndHub("FinishSession");
+        }
+
+        async Task EndHub(string pMethod)
+        {
+            if (_hub == null)
+            {
+                return;
+            }
+            if (_hub.Connected)
+            {
+                var response = await _hub.Invoke<SignalRResponse>(pMethod, ID);
+                if (response.errorCode != 0)
+                {
+                    throw new LegacyStudioException(response.errorCode);
+                }
+            }
+            _hub.Close(false);
+        }
+
+        void OnChat(Dictionary<string, string> pData)
+        {
+            ChatReceived?.Invoke(ChatOf(CCommands.GetString(pData, CCommands.KEY_CHAT_ID, "0"),
+                CCommands.GetString(pData, CCommands.KEY_ATTENDEE_NAME, string.Empty), CCommands.GetString(pData, CCommands.KEY_CHAT_MESSAGE, string.Empty)));
+        }
+
+        static StudioSessionChat ChatOf(string pIndex, string pName, string pMessage)
+        {
+            return new StudioSessionChat { Type = ChatType.Chat, Index = int.Parse(pIndex, CultureInfo.InvariantCulture), Name = pName, Message = pMessage };
+        }
+
+        static IEnumerable<XElement> Parse(string pXml)
+        {
+            return string.IsNullOrEmpty(pXml) ? Enumerable.Empty<XElement>() : XElement.Parse(pXml).Elements();
+        }
+    }
+}

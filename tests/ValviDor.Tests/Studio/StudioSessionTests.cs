@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using Mac.Common;
+using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Client.Utilities;
+using StudioServer;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Studio
+{
+	/// <summary>
+	/// Studio sessions from the launched program, signed in as Ann against stubs/StudioServer hosted in this process;
+	/// Bob, the other attendee, is the SDK used directly.
+	/// </summary>
+	[Collection("Launched")]
+	public class StudioSessionTests
+	{
+		const string Server = "studio.test";
+		static StudioServerHost s_server;
+
+		static StudioViewModel Studio => Launched.Core.StudioViewModel;
+
+		static StudioSessionViewModel Panel => Launched.Core.StudioViewModel.SessionViewModel;
+
+		static void Start()
+		{
+			s_server ??= StudioServerHost.StartAsync(0, "ann@studio.test:secret:Ann", "bob@studio.test:secret:Bob").GetAwaiter().GetResult();
+			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
+			Launched.Start();
+			Launched.OnMain(() => Studio.SignIn(Server, "ann@studio.test", "secret")).GetAwaiter().GetResult();
+		}
+
+		static StudioSession Bob(string pSessionId = null)
+		{
+			var bob = AuthenticatedConnection.SignIn(new StudioEndpoint(Server), "bob@studio.test", "secret").GetAwaiter().GetResult();
+			return (pSessionId == null ? bob.CreateSession("Bob's", false, null) : bob.JoinSession(pSessionId)).GetAwaiter().GetResult();
+		}
+
+		[Fact]
+		public void CreateASessionWithAnOpenPdfBobJoinsAndTheyChat()
+		{
+			Start();
+			string pdf = Launched.WritePdf("Plans.pdf", 2);
+			var document = Launched.Open(pdf);
+			// The New Session dialog's state and commands (the dialog itself opens behind the registration check).
+			var create = Launched.OnMain(() => Studio.CreateCreateSessionViewModel());
+			// Without a name the session is refused with the program's message.
+			string shown = Answering(() => Launched.OnMain(() => create.CreateSessionCommand.ExecuteAsync()).GetAwaiter().GetResult());
+			Assert.Contains(Mirilix.Apple.Resources.Resources.StrPleaseEnterAValidName, shown);
+			Assert.Null(Launched.OnMain(() => Panel.Session));
+			Launched.OnMain(() =>
+			{
+				create.SessionName = "Review";
+				create.AddOpenFilesCommand.Execute(null);
+				// Only our own PDF goes in: the other open documents are taken out again.
+				foreach (var other in create.AddedDocuments.Where(d => d.Name != "Plans.pdf").ToList())
+				{
+					create.SelectedDocument = other;
+					create.RemoveSessionDocumentCommand.Execute(null);
+				}
+				return create.CreateSessionCommand.ExecuteAsync();
+			}).GetAwaiter().GetResult();
+			Wait(() => Launched.OnMain(() => Panel.Session != null && Panel.SessionDocumentList.Count == 1 && Panel.MyPermissions != null));
+			Assert.Equal("Plans.pdf", Launched.OnMain(() => Panel.SessionDocumentList[0].Id.name));
+			Assert.Equal("Review", Launched.OnMain(() => Panel.SessionTitle));
+			Assert.True(Launched.OnMain(() => Panel.FinishSessionCommand.CanExecute(null)));
+
+			// Bob joins by the session's ID: the attendee list shows both; a chat line from each reaches the other.
+			var bob = Bob(Launched.OnMain(() => Panel.Session.ID));
+			var bobHeard = new List<string>();
+			bob.ChatReceived += c => { lock (bobHeard) bobHeard.Add(c.Name + ": " + c.Message); };
+			Wait(() => Launched.OnMain(() => Panel.SessionAttendeesList.Select(a => a.Name).OrderBy(n => n).SequenceEqual(new[] { "Ann", "Bob" })));
+			bob.Chat("Hello Ann").GetAwaiter().GetResult();
+			Wait(() => Launched.OnMain(() => Panel.ChatList.Any(c => c.Name == "Bob" && c.Message == "Hello Ann")));
+			Launched.OnMain(() => Panel.ChatMessage = "Hi Bob");
+			Launched.OnMain(() => Panel.ChatCommand.ExecuteAsync()).GetAwaiter().GetResult();
+			Wait(() => { lock (bobHeard) return bobHeard.Contains("Ann: Hi Bob"); });
+			Assert.Empty(Launched.OnMain(() => Panel.PendingList));
+
+			bob.Leave().GetAwaiter().GetResult();
+			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
+			Launched.OnMain(() => { document.IsDirty = false; });
+			Launched.Menu("File > Close");
+		}
+
+		[Fact]
+		public void JoinBobsSessionByItsIdAWrongIdIsRefused()
+		{
+			Start();
+			var bob = Bob();
+			var dialog = Modal<JoinByIDDialog>(() => Studio.RecentsViewModel.JoinByIDCommand.Execute(null));
+			Launched.OnMain(() => Type(dialog.InputTextField, "000-000-000"));
+			string shown = Answering(() => Launched.OnMain(() => dialog.OkPressed()));
+			Assert.Contains(new LegacyStudioException(StudioServerHost.ErrorNoSuchSession).Message, shown);
+			Assert.Null(Launched.OnMain(() => Panel.Session));
+
+			dialog = Modal<JoinByIDDialog>(() => Studio.RecentsViewModel.JoinByIDCommand.Execute(null));
+			Launched.OnMain(() =>
+			{
+				Type(dialog.InputTextField, bob.ID);
+				dialog.OkPressed();
+			});
+			Wait(() => Launched.OnMain(() => Panel.Session != null && Panel.SessionAttendeesList.Count == 2));
+			Assert.Equal("Bob's", Launched.OnMain(() => Panel.SessionTitle));
+			Assert.False(Launched.OnMain(() => Panel.FinishSessionCommand.CanExecute(null)));
+			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
+			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
+			bob.Leave().GetAwaiter().GetResult();
+		}
+
+		/// <summary>Runs pWork answering OK to the alerts it shows, and gives back what they said.</summary>
+		static string Answering(Action pWork)
+		{
+			var shown = new StringWriter();
+			var output = Console.Out;
+			Console.SetOut(shown);
+			NSApplication.QueueAnswers("OK");
+			try
+			{
+				pWork();
+				Wait(() => shown.ToString().Length > 0);
+			}
+			finally
+			{
+				Console.SetOut(output);
+			}
+			return shown.ToString();
+		}
+
+		static void Type(NSTextField pField, string pText)
+		{
+			pField.StringValue = pText;
+			((EventHandler)typeof(NSTextField).GetField("Changed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pField))?.Invoke(pField, EventArgs.Empty);
+		}
+
+		static T Modal<T>(Action pOpen) where T : NSWindow
+		{
+			NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
+			T window = null;
+			Wait(() => (window = Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow as T)) != null);
+			return window;
+		}
+
+		static void Wait(Func<bool> pDone)
+		{
+			for (int i = 0; i < 200 && !pDone(); i++)
+				Thread.Sleep(50);
+			Assert.True(pDone(), "timed out");
+		}
+	}
+}
