@@ -111,6 +111,17 @@ namespace ValviDor.Tests.Studio
 			Wait(() => Launched.OnMain(() => Panel.Session != null && Panel.SessionAttendeesList.Count == 2));
 			Assert.Equal("Bob's", Launched.OnMain(() => Panel.SessionTitle));
 			Assert.False(Launched.OnMain(() => Panel.FinishSessionCommand.CanExecute(null)));
+
+			// A document Bob adds reaches Ann's list and opens in a tab, from the session.
+			bob.AddDocument(Launched.WritePdf("Details.pdf", 3)).GetAwaiter().GetResult();
+			Wait(() => Launched.OnMain(() => Panel.SessionDocumentList.Count == 1));
+			Launched.OnMain(() => Panel.OpenSessionDocumentCommand.Execute(Panel.SessionDocumentList[0]));
+			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName?.EndsWith("Details.pdf") == true));
+			var opened = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			Assert.Contains(Path.Combine("SessionCache", bob.ID), opened.LocalFileName);
+			Assert.Equal(3, Launched.OnMain(() => opened.Pages.Count));
+			Launched.OnMain(() => { opened.IsDirty = false; });
+			Launched.Menu("File > Close");
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			bob.Leave().GetAwaiter().GetResult();

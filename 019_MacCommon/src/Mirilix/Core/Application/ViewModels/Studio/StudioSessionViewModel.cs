@@ -57,7 +57,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             UploadSessionDocumentsCommand = new RelayCommand(o => UploadSessionDocuments(), o => HasPermission(SessionPermissionType.AddDocuments), _requery);
             DeleteDocumentCommand = new AsyncCommand(DeleteDocument, CanDeleteDocument, _requery);
             CheckinFromSessionCommand = new AsyncCommand(o => Task.CompletedTask, o => o is StudioSessionDocument && HasPermission(SessionPermissionType.FullControl), _requery);
-            OpenSessionDocumentCommand = new RelayCommand(o => { }, o => InSession, _requery);
+            OpenSessionDocumentCommand = new AsyncCommand(OpenSessionDocument, o => InSession, _requery);
             ChatCommand = new AsyncCommand(Chat, o => InSession && !string.IsNullOrWhiteSpace(ChatMessage), _requery);
             ChatSelectedCommand = new RelayCommand(o => SelectedChat = o as StudioSessionChat, _requery);
             AttendeeSelectedCommand = new RelayCommand(o => SelectedAttendee = o as StudioSessionAttendee, _requery);
@@ -507,6 +507,29 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 await _session.Chat(pending.Message);
                 _pendingList.Remove(pending);
             }
+        }
+
+        /// <summary>
+        /// Opens a StudioSessionDocument in a tab, from the session cache, where it is downloaded
+        /// the first time (under the session's id and the document's name).
+        /// </summary>
+        async Task OpenSessionDocument(object pDocument)
+        {
+            var document = pDocument as StudioSessionDocument;
+            var session = _session;
+            if (document == null || session == null || !session.IsConnected)
+            {
+                return;
+            }
+            var folder = System.IO.Path.Combine(new global::Mac.Common.Application.StudioSessionCacheRootPathProvider().GetBasePath(), session.ID, document.Id.id.ToString());
+            var path = System.IO.Path.Combine(folder, document.Id.name);
+            if (!System.IO.File.Exists(path))
+            {
+                var content = await session.DownloadDocument(document);
+                System.IO.Directory.CreateDirectory(folder);
+                System.IO.File.WriteAllBytes(path, content);
+            }
+            OnMain(() => global::Mac.Common.Application.AApplicationMac.Core.GetFactory().GetFileOpenHandler().Open(path));
         }
 
         /// <summary>
