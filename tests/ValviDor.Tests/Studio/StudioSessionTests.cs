@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using AppKit;
 using Mac.Common;
 using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Annotations;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.Utilities;
@@ -85,9 +88,28 @@ namespace ValviDor.Tests.Studio
 			Wait(() => { lock (bobHeard) return bobHeard.Contains("Ann: Hi Bob"); });
 			Assert.Empty(Launched.OnMain(() => Panel.PendingList));
 
+
+			// Ann's markup on the session's copy of Plans.pdf reaches Bob; Bob's change of it comes into Ann's copy.
+			Launched.OnMain(() => Panel.OpenSessionDocumentCommand.Execute(Panel.SessionDocumentList[0]));
+			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName?.Contains("SessionCache") == true));
+			var copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			var bobGot = new List<(int Document, int Markup, int Page, string Type)>();
+			bob.MarkupChanged += (d, m, u, p, t) => { lock (bobGot) bobGot.Add((d, m, p, t)); };
+			var square = new AnnotationSquare { Subject = "Door", Rect = new BBRectangleF(10, 20, 30, 40) };
+			Launched.OnMain(() => copy.Pages[1].Annotations.Add(square));
+			Wait(() => { lock (bobGot) return bobGot.Count == 1; });
+			var got = bobGot[0];
+			Assert.Equal((1, typeof(AnnotationSquare).ToString()), (got.Page, got.Type));
+			string data = Encoding.UTF8.GetString(bob.DownloadMarkup(got.Document, got.Markup).GetAwaiter().GetResult());
+			Assert.Contains("Subject=Door", data);
+			bob.UploadMarkup(bob.Documents.Single(), got.Markup, 1, got.Type, Encoding.UTF8.GetBytes(data.Replace("Subject=Door", "Subject=Window"))).GetAwaiter().GetResult();
+			Wait(() => Launched.OnMain(() => square.Subject == "Window"));
+			Assert.Single(Launched.OnMain(() => copy.Pages[1].Annotations.ToList()));
+
 			bob.Leave().GetAwaiter().GetResult();
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
-			Launched.OnMain(() => { document.IsDirty = false; });
+			Launched.OnMain(() => { document.IsDirty = false; copy.IsDirty = false; });
+			Launched.Menu("File > Close");
 			Launched.Menu("File > Close");
 		}
 

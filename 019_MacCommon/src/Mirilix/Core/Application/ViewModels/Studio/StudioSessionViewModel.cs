@@ -22,7 +22,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// MyPermissions changes, because the rights decide what may be marked up. While the user is in
     /// no session, Session is null, the lists are empty and the session commands cannot run.
     /// </summary>
-    public class StudioSessionViewModel : BaseViewModel
+    public partial class StudioSessionViewModel : BaseViewModel
     {
         IReadOnlyCollection<SessionPermissionType> _myPermissions;
         readonly IStudioDialogService _dialogService;
@@ -143,6 +143,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             pSession.DocumentsChanged += OnDocumentsChanged;
             OnAttendeesChanged();
             OnAccessChanged(null);
+            HookMarkups(pSession);
         }
 
         void Unhook(StudioSession pSession)
@@ -153,6 +154,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 pSession.AttendeesChanged -= OnAttendeesChanged;
                 pSession.AccessChanged -= OnAccessChanged;
                 pSession.DocumentsChanged -= OnDocumentsChanged;
+                UnhookMarkups(pSession);
             }
         }
 
@@ -521,12 +523,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 return;
             }
-            var folder = System.IO.Path.Combine(new global::Mac.Common.Application.StudioSessionCacheRootPathProvider().GetBasePath(), session.ID, document.Id.id.ToString());
-            var path = System.IO.Path.Combine(folder, document.Id.name);
+            var path = CachePath(session, document);
             if (!System.IO.File.Exists(path))
             {
                 var content = await session.DownloadDocument(document);
-                System.IO.Directory.CreateDirectory(folder);
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
                 System.IO.File.WriteAllBytes(path, content);
             }
             OnMain(() => global::Mac.Common.Application.AApplicationMac.Core.GetFactory().GetFileOpenHandler().Open(path));

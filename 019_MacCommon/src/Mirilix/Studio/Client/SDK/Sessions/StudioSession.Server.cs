@@ -32,8 +32,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             _hub.RegisterCommand(CCommands.CMD_EVENT_DOCUMENT_UPDATE, d => DocumentsChanged?.Invoke());
             _hub.RegisterCommand(CCommands.CMD_EVENT_ATTENDEE_ACCESS_CHANGED, d => AccessChanged?.Invoke(CCommands.GetString(d, CCommands.KEY_USER_EMAIL, null)));
             _hub.RegisterCommand(CCommands.CMD_EVENT_SESSION_UPDATE, d => SessionUpdated?.Invoke());
-            _hub.RegisterCommand(CCommands.CMD_EVENT_MARKUP_NOTIFY, d => MarkupChanged?.Invoke(
-                CCommands.GetInt(d, CCommands.KEY_DOCUMENT_ID, 0), CCommands.GetInt(d, CCommands.KEY_MARKUP_ID, 0), CCommands.GetInt(d, CCommands.KEY_USER_ID, 0)));
+            _hub.RegisterCommand(CCommands.CMD_EVENT_MARKUP_NOTIFY, d => MarkupChanged?.Invoke(CCommands.GetInt(d, CCommands.KEY_DOCUMENT_ID, 0),
+                CCommands.GetInt(d, CCommands.KEY_MARKUP_ID, 0), CCommands.GetInt(d, CCommands.KEY_USER_ID, 0),
+                CCommands.GetInt(d, CCommands.KEY_PAGE_NUMBER, 0), CCommands.GetString(d, CCommands.KEY_MARKUP_TYPE, null)));
         }
 
         /// <summary>
@@ -62,9 +63,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public event Action SessionUpdated;
 
         /// <summary>
-        /// A markup (document id, markup id) was added or changed by the attendee with the user id.
+        /// A markup (document id, markup id) was added or changed by the attendee with the user id,
+        /// on the page (its index) with the markup type given.
         /// </summary>
-        public event Action<int, int, int> MarkupChanged;
+        public event Action<int, int, int, int, string> MarkupChanged;
 
         /// <summary>
         /// The session's name; null for a session made by hand.
