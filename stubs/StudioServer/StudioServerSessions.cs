@@ -70,6 +70,8 @@ namespace StudioServer
 			}));
 			Operation("GetSessionUserPrivileges", request => InSession(request, "PublicSessionID", (account, session) =>
 				Xml("Privileges", RightsOf(session, account.Email).Select(r => $"<Privilege Type=\"{r}\"/>"), "MirilixCollaborationResponseXml")));
+			Operation("GetSessionPermissions", request => InSession(request, "PublicSessionID", (account, session) =>
+				Xml("Permissions", session.Attendees.SelectMany(a => RightsOf(session, a.Account.Email).Select(r => $"<User Email=\"{Esc(a.Account.Email)}\" Type=\"{r}\"/>")), "MirilixCollaborationResponseXml")));
 			Operation("UpdateSessionUserPermission", request => InSession(request, "PublicSessionID", (account, session) =>
 			{
 				string email = Field(request, "UserEmail") ?? "";

@@ -11,7 +11,9 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 using Mirilix.Studio.Client.Utilities;
 using StudioServer;
 using ValviDor.Tests.Launch;
@@ -89,6 +91,18 @@ namespace ValviDor.Tests.Studio
 			Assert.Empty(Launched.OnMain(() => Panel.PendingList));
 
 
+			// Session Settings > Permissions: Ann, the host, takes Bob's right to mark up.
+			var settings = Modal<SessionSettingsDialog>(() => Panel.LaunchSettingsCommand.Execute(null));
+			var rights = settings.ViewModel.PermissionViewModel;
+			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
+			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
+			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));
+			Launched.OnMain(() => rights.SetPermissionCommand.Execute(new SetPermissionArg<RESTPermissionSetting>(RESTPermissionSetting.Deny, (int)SessionPermissionType.ControlAnnotations)));
+			Wait(() => Launched.OnMain(() => Markup(rights)) == RESTPermissionSetting.Deny);
+			Assert.DoesNotContain(SessionPermissionType.Markup, bob.GetMyPermissions().GetAwaiter().GetResult());
+			Launched.OnMain(() => settings.OkPressed());
+			Assert.Null(Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow));
+
 			// Ann's markup on the session's copy of Plans.pdf reaches Bob; Bob's change of it comes into Ann's copy.
 			Launched.OnMain(() => Panel.OpenSessionDocumentCommand.Execute(Panel.SessionDocumentList[0]));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName?.Contains("SessionCache") == true));
@@ -148,6 +162,9 @@ namespace ValviDor.Tests.Studio
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			bob.Leave().GetAwaiter().GetResult();
 		}
+
+		static RESTPermissionSetting Markup(SessionSettingsUserPermissionsViewModel pRights) =>
+			(RESTPermissionSetting)pRights.PermissionList.Single(p => p.Type == (int)SessionPermissionType.ControlAnnotations).Allow;
 
 		/// <summary>Runs pWork answering OK to the alerts it shows, and gives back what they said.</summary>
 		static string Answering(Action pWork)

@@ -624,16 +624,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// A session's settings have the general, attendee and permissions pages; folder
-        /// permissions belong to projects.
+        /// A session's settings have the general and permissions pages; folder permissions belong
+        /// to projects. The attendee access page is left out: the server has no restricted
+        /// attendees for its commands to act on.
         /// </summary>
         void LaunchSettings()
         {
             if (_dialogService != null && InSession)
             {
                 var model = CreateSessionModel();
-                _dialogService.PresentSessionSettingsDialog(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
-                    new AttendeeAccessViewModel(model), new SessionSettingsUserPermissionsViewModel(), null));
+                _dialogService.PresentSessionSettingsDialog(CreateSettingsViewModel(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
+                    null, CreatePermissionsViewModel(), null)));
             }
         }
 

@@ -222,8 +222,29 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             }
             var response = await _connection.Request<GetSessionUserPrivilegesResponse>("GetSessionUserPrivileges",
                 new GetSessionUserPrivilegesRequest { UserToken = _connection.UserToken, PublicSessionID = ID });
-            return Parse(response.MirilixCollaborationResponseXml)
-                .Select(p => (SessionPermissionType)int.Parse(p.Attribute("Type").Value, CultureInfo.InvariantCulture)).ToList();
+            return WithSettingsNames(Parse(response.MirilixCollaborationResponseXml));
+        }
+
+        /// <summary>
+        /// The rights of the attendee with the e-mail address, as the server lists everyone's.
+        /// </summary>
+        public async Task<IReadOnlyCollection<SessionPermissionType>> GetPermissions(string pEmail)
+        {
+            var response = await _connection.Request<GetSessionPermissionsResponse>("GetSessionPermissions",
+                new GetSessionPermissionsRequest { UserToken = _connection.UserToken, PublicSessionID = ID });
+            return WithSettingsNames(Parse(response.MirilixCollaborationResponseXml)
+                .Where(u => string.Equals(u.Attribute("Email").Value, pEmail, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
+        /// The server keeps a right by its first name (AddDocuments … SaveAs); the settings pages
+        /// name the same six rights in the same order under their second names (AddToSession …
+        /// SaveDocumentToDesk), so each right is given under both.
+        /// </summary>
+        static IReadOnlyCollection<SessionPermissionType> WithSettingsNames(IEnumerable<XElement> pRights)
+        {
+            return pRights.Select(p => int.Parse(p.Attribute("Type").Value, CultureInfo.InvariantCulture))
+                .SelectMany(r => new[] { (SessionPermissionType)r, (SessionPermissionType)(r + (int)SessionPermissionType.AddToSession) }).ToList();
         }
 
         /// <summary>
@@ -237,7 +258,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 UserToken = _connection.UserToken,
                 PublicSessionID = ID,
                 UserEmail = pEmail,
-                PermissionType = (int)pPermission,
+                PermissionType = pPermission >= SessionPermissionType.AddToSession ? pPermission - SessionPermissionType.AddToSession : (int)pPermission,
                 PermissionSetting = pAllowed ? 1 : 0
             });
         }
