@@ -54,7 +54,7 @@ namespace StudioServer
 			Operation("GetSessionAttendees", request => InSession(request, "MeetingID", (account, session) =>
 				Xml("Attendees", session.Attendees.Select(a => $"<Attendee UserID=\"{a.UserId}\" Name=\"{Esc(a.Account.Name)}\" Email=\"{Esc(a.Account.Email)}\" Online=\"{a.Online}\"/>"))));
 			Operation("GetSessionDocuments", request => InSession(request, "MeetingID", (account, session) =>
-				Xml("Documents", session.Documents.Select(d => $"<Document ID=\"{d.Id}\" Name=\"{Esc(d.Name)}\" UploaderID=\"{d.UploaderId}\"/>"))));
+				Xml("Documents", session.Documents.Select(d => $"<Document ID=\"{d.Id}\" Name=\"{Esc(d.Name)}\" UploaderID=\"{d.UploaderId}\" Source=\"{Esc(d.Source)}\"/>"))));
 			Operation("GetSessionChatHistory", request => InSession(request, "MeetingID", (account, session) =>
 				Xml("Chats", session.Chats.Select(c => $"<Chat ID=\"{c["CID"]}\" UserID=\"{c["UI"]}\" Name=\"{Esc(c["AN"])}\" Type=\"{Esc(c["CT"])}\" Message=\"{Esc(c["CM"])}\"/>"))));
 			Operation("Chat", request => InSession(request, "PublicSessionID", (account, session) =>
@@ -110,7 +110,7 @@ namespace StudioServer
 				var query = context.Request.Query;
 				if (!Resolve(query["userToken"], query["publicSessionID"], out Account account, out Session session))
 					return Error(ErrorNoSuchSession);
-				var document = new Document { Name = query["fileName"], UploaderId = UserId(account), Content = await Body(context) };
+				var document = new Document { Name = query["fileName"], Source = query["source"], UploaderId = UserId(account), Content = await Body(context) };
 				lock (session)
 				{
 					document.Id = System.Threading.Interlocked.Increment(ref m_iNextId);
@@ -216,7 +216,7 @@ namespace StudioServer
 			}
 			if (pMethod != "LoginToSession" && pMethod != "ExitSession" && pMethod != "FinishSession")
 				return null;
-			if (!m_oSessions.TryGetValue(pSessionId, out Session session) || session.Finished)
+			if (!m_oSessions.TryGetValue(pSessionId, out Session session) || (session.Finished && pMethod != "ExitSession"))
 				return new Dictionary<string, object> { ["errorCode"] = ErrorNoSuchSession, ["errorMessage"] = "No session has the ID " + pSessionId };
 			if (pMethod == "FinishSession")
 			{
@@ -347,6 +347,7 @@ namespace StudioServer
 		{
 			public int Id;
 			public string Name;
+			public string Source;
 			public int UploaderId;
 			public byte[] Content;
 			public readonly ConcurrentDictionary<int, Markup> Markups = new ConcurrentDictionary<int, Markup>();

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using AppKit;
 using Mac.Common;
+using Mirilix.Core.Application.StudioRemote.Reporting;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
@@ -120,10 +121,30 @@ namespace ValviDor.Tests.Studio
 			Wait(() => Launched.OnMain(() => square.Subject == "Window"));
 			Assert.Single(Launched.OnMain(() => copy.Pages[1].Annotations.ToList()));
 
+
+			// Ann finishes the session, saving its documents with their markups into a folder; Bob is told.
+			int finished = 0;
+			bob.SessionUpdated += () => Interlocked.Increment(ref finished);
+			var finish = Modal<FinishSessionDialog>(() => Panel.FinishSessionCommand.Execute(null));
+			string folder = Path.Combine(Launched.Files, "Finished");
+			Launched.OnMain(() =>
+			{
+				finish.ViewModel.SaveOption = SaveOption.SaveInFolder;
+				finish.ViewModel.SpecifiedFolderPath = folder;
+				finish.ViewModel.CloseFiles = true;
+				finish.OkPressed();
+			});
+			Wait(() => Launched.OnMain(() => Panel.Session == null) && finished == 1);
+			Assert.Equal("Window", Launched.OnMain(() =>
+			{
+				var documents = Mirilix.Framework.Redline.Core.Documents;
+				var saved = documents.Open(Path.Combine(folder, "Plans.pdf"), true, out Mirilix.PDF.Documents.DocumentOpenResultEnu result, false);
+				documents.Close(saved, false);
+				return saved.Pages[1].Annotations.Single().Subject;
+			}));
+			Assert.DoesNotContain(copy, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
 			bob.Leave().GetAwaiter().GetResult();
-			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
-			Launched.OnMain(() => { document.IsDirty = false; copy.IsDirty = false; });
-			Launched.Menu("File > Close");
+			Launched.OnMain(() => { document.IsDirty = false; });
 			Launched.Menu("File > Close");
 		}
 

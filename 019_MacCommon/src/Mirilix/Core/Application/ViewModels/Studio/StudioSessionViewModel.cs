@@ -49,7 +49,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             _dialogService = pDialogService;
 
             LeaveSessionCommand = new AsyncCommand(LeaveSession, o => InSession, _requery);
-            FinishSessionCommand = new RelayCommand(o => FinishSession(), o => HasPermission(SessionPermissionType.FullControl), _requery);
+            FinishSessionCommand = new RelayCommand(async o => await FinishSession(), o => HasPermission(SessionPermissionType.FullControl), _requery);
             SessionReportCommand = new RelayCommand(o => SessionReport(), o => InSession, _requery);
             LaunchSettingsCommand = new RelayCommand(o => LaunchSettings(), o => HasPermission(SessionPermissionType.FullControl), _requery);
             AttendeeAccessCommand = new RelayCommand(o => AttendeeAccess(), o => HasPermission(SessionPermissionType.FullControl), _requery);
@@ -574,13 +574,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             await session.Leave();
         }
 
-        void FinishSession()
-        {
-            if (_dialogService != null && InSession)
-            {
-                _dialogService.PresentFinishSessionDialog(new FinalizeSessionViewModel(_session, _sessionAttendeesList));
-            }
-        }
 
         void SessionReport()
         {

@@ -156,7 +156,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                     if (!Documents.Any(d => d.Id != null && d.Id.id == id))
                     {
                         var document = new StudioSessionDocument { Id = new SessionDocumentId(id, element.Attribute("Name").Value) };
-                        document.Info.data = new SessionDocumentData { UploaderID = int.Parse(element.Attribute("UploaderID").Value, CultureInfo.InvariantCulture) };
+                        document.Info.data = new SessionDocumentData
+                        {
+                            UploaderID = int.Parse(element.Attribute("UploaderID").Value, CultureInfo.InvariantCulture),
+                            Source = element.Attribute("Source")?.Value
+                        };
                         Documents.Add(document);
                     }
                 }
@@ -195,6 +199,17 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 Uri.EscapeDataString(_connection.UserToken), Uri.EscapeDataString(ID), pDocument.Id.id, pMarkupId, pPageNumber,
                 pContent.Length, Uri.EscapeDataString(pType ?? string.Empty)), pContent);
             return response.MarkupID;
+        }
+
+        /// <summary>
+        /// The document's markups in the session: each one's id, page index and type.
+        /// </summary>
+        public async Task<List<Tuple<int, int, string>>> GetMarkups(StudioSessionDocument pDocument)
+        {
+            var response = await _connection.Request<GetDocumentMarkupsResponse>("GetDocumentMarkups",
+                new GetDocumentMarkupsRequest { UserToken = _connection.UserToken, DocumentID = pDocument.Id.id });
+            return Parse(response.Xml).Select(m => Tuple.Create(int.Parse(m.Attribute("ID").Value, CultureInfo.InvariantCulture),
+                int.Parse(m.Attribute("Page").Value, CultureInfo.InvariantCulture), m.Attribute("Type").Value)).ToList();
         }
 
         /// <summary>
