@@ -181,7 +181,10 @@ namespace ValviDor.Tests.Studio
 			Launched.Menu("File > Close");
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
-			bob.Leave().GetAwaiter().GetResult();
+			// Back in, Ann is out of the session once Bob finishes it.
+			Assert.True(Launched.OnMain(() => Studio.JoinSession(bob.ID)).GetAwaiter().GetResult());
+			bob.Finish().GetAwaiter().GetResult();
+			Wait(() => Launched.OnMain(() => Panel.Session == null));
 		}
 
 		static RESTPermissionSetting Markup(SessionSettingsUserPermissionsViewModel pRights) =>

@@ -141,6 +141,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             pSession.AttendeesChanged += OnAttendeesChanged;
             pSession.AccessChanged += OnAccessChanged;
             pSession.DocumentsChanged += OnDocumentsChanged;
+            pSession.SessionUpdated += OnSessionUpdated;
             OnAttendeesChanged();
             OnAccessChanged(null);
             HookMarkups(pSession);
@@ -154,6 +155,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 pSession.AttendeesChanged -= OnAttendeesChanged;
                 pSession.AccessChanged -= OnAccessChanged;
                 pSession.DocumentsChanged -= OnDocumentsChanged;
+                pSession.SessionUpdated -= OnSessionUpdated;
                 UnhookMarkups(pSession);
             }
         }
@@ -228,6 +230,21 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             catch (LegacyStudioException)
             {
             }
+        }
+
+        /// <summary>
+        /// The session was finished by its host: the user is out of it.
+        /// </summary>
+        void OnSessionUpdated()
+        {
+            var session = _session;
+            OnMain(() =>
+            {
+                if (session != null && session == _session)
+                {
+                    LeaveSessionCommand.ExecuteAsync();
+                }
+            });
         }
 
         static void OnMain(Action pAction)
