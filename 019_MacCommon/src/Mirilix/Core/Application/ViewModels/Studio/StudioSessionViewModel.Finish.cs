@@ -95,7 +95,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     if (pClose)
                     {
                         open.IsDirty = false;
-                        documents.Close(open, false);
+                        global::Mac.Common.Application.AApplicationMac.Core.DocumentViewManager.Close(open);
                     }
                 });
                 return;
