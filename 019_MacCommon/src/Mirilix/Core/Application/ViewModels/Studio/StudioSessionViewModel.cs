@@ -13,6 +13,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -21,7 +22,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// MyPermissions changes, because the rights decide what may be marked up. While the user is in
     /// no session, Session is null, the lists are empty and the session commands cannot run.
     /// </summary>
-    public class StudioSessionViewModel : BaseViewModel
+    public partial class StudioSessionViewModel : BaseViewModel
     {
         IReadOnlyCollection<SessionPermissionType> _myPermissions;
         readonly IStudioDialogService _dialogService;
@@ -48,7 +49,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             _dialogService = pDialogService;
 
             LeaveSessionCommand = new AsyncCommand(LeaveSession, o => InSession, _requery);
-            FinishSessionCommand = new RelayCommand(o => FinishSession(), o => HasPermission(SessionPermissionType.FullControl), _requery);
+            FinishSessionCommand = new RelayCommand(async o => await FinishSession(), o => HasPermission(SessionPermissionType.FullControl), _requery);
             SessionReportCommand = new RelayCommand(o => SessionReport(), o => InSession, _requery);
             LaunchSettingsCommand = new RelayCommand(o => LaunchSettings(), o => HasPermission(SessionPermissionType.FullControl), _requery);
             AttendeeAccessCommand = new RelayCommand(o => AttendeeAccess(), o => HasPermission(SessionPermissionType.FullControl), _requery);
@@ -56,7 +57,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             UploadSessionDocumentsCommand = new RelayCommand(o => UploadSessionDocuments(), o => HasPermission(SessionPermissionType.AddDocuments), _requery);
             DeleteDocumentCommand = new AsyncCommand(DeleteDocument, CanDeleteDocument, _requery);
             CheckinFromSessionCommand = new AsyncCommand(o => Task.CompletedTask, o => o is StudioSessionDocument && HasPermission(SessionPermissionType.FullControl), _requery);
-            OpenSessionDocumentCommand = new RelayCommand(o => { }, o => InSession, _requery);
+            OpenSessionDocumentCommand = new AsyncCommand(OpenSessionDocument, o => InSession, _requery);
             ChatCommand = new AsyncCommand(Chat, o => InSession && !string.IsNullOrWhiteSpace(ChatMessage), _requery);
             ChatSelectedCommand = new RelayCommand(o => SelectedChat = o as StudioSessionChat, _requery);
             AttendeeSelectedCommand = new RelayCommand(o => SelectedAttendee = o as StudioSessionAttendee, _requery);
@@ -105,6 +106,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             set
             {
+                Unhook(_session);
                 _session = value;
                 if (_session == null)
                 {
@@ -120,7 +122,134 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 ChatList = _session != null ? _session.History.Chats : new ObservableCollection<StudioSessionChat>();
                 NotifyPropertyChanged("Session");
                 _requery.Raise();
+                Hook(_session);
             }
+        }
+
+        /// <summary>
+        /// A joined session's title, attendees and rights come from the server, and its events
+        /// keep them, the record and the documents up to date.
+        /// </summary>
+        void Hook(StudioSession pSession)
+        {
+            if (pSession == null || !pSession.IsConnected)
+            {
+                return;
+            }
+            SessionTitle = pSession.Name ?? string.Empty;
+            pSession.ChatReceived += OnChatReceived;
+            pSession.AttendeesChanged += OnAttendeesChanged;
+            pSession.AccessChanged += OnAccessChanged;
+            pSession.DocumentsChanged += OnDocumentsChanged;
+            pSession.SessionUpdated += OnSessionUpdated;
+            OnAttendeesChanged();
+            OnAccessChanged(null);
+            HookMarkups(pSession);
+        }
+
+        void Unhook(StudioSession pSession)
+        {
+            if (pSession != null)
+            {
+                pSession.ChatReceived -= OnChatReceived;
+                pSession.AttendeesChanged -= OnAttendeesChanged;
+                pSession.AccessChanged -= OnAccessChanged;
+                pSession.DocumentsChanged -= OnDocumentsChanged;
+                pSession.SessionUpdated -= OnSessionUpdated;
+                UnhookMarkups(pSession);
+            }
+        }
+
+        void OnChatReceived(StudioSessionChat pChat)
+        {
+            var session = _session;
+            OnMain(() =>
+            {
+                if (session == _session && !session.History.Chats.Any(c => c.Index == pChat.Index))
+                {
+                    session.History.Chats.Add(pChat);
+                }
+            });
+        }
+
+        async void OnAttendeesChanged()
+        {
+            var session = _session;
+            try
+            {
+                var attendees = await session.GetAttendees();
+                OnMain(() =>
+                {
+                    if (session == _session)
+                    {
+                        SessionAttendeesList = new ObservableCollection<StudioSessionAttendee>(attendees);
+                    }
+                });
+            }
+            catch (LegacyStudioException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// The user's own rights are asked again when they may have changed (pEmail null: always).
+        /// </summary>
+        async void OnAccessChanged(string pEmail)
+        {
+            var session = _session;
+            try
+            {
+                var permissions = await session.GetMyPermissions();
+                OnMain(() =>
+                {
+                    if (session == _session)
+                    {
+                        MyPermissions = permissions;
+                    }
+                });
+            }
+            catch (LegacyStudioException)
+            {
+            }
+        }
+
+        async void OnDocumentsChanged()
+        {
+            var session = _session;
+            try
+            {
+                await session.RefreshDocuments();
+                OnMain(() =>
+                {
+                    if (session == _session)
+                    {
+                        SessionDocumentList = new ObservableCollection<StudioSessionDocument>(SortedDocuments());
+                    }
+                });
+            }
+            catch (LegacyStudioException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// The session was finished by its host: the user is out of it.
+        /// </summary>
+        void OnSessionUpdated()
+        {
+            var session = _session;
+            OnMain(() =>
+            {
+                if (session != null && session == _session)
+                {
+                    LeaveSessionCommand.ExecuteAsync();
+                }
+            });
+        }
+
+        static void OnMain(Action pAction)
+        {
+            Mirilix.Framework.Util.MainThreadInvoker.ExecuteInvokeOnMainThread(pAction);
         }
 
         public string SessionTitle
@@ -379,15 +508,46 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             return Task.CompletedTask;
         }
 
-        Task Chat(object pUnused)
+        /// <summary>
+        /// The chat line waits in the pending list until the session has taken it; a session that
+        /// is not connected keeps it there.
+        /// </summary>
+        async Task Chat(object pUnused)
         {
             if (!InSession || string.IsNullOrWhiteSpace(ChatMessage))
             {
-                return Task.CompletedTask;
+                return;
             }
-            _pendingList.Add(new DisplayablePendingItem(DisplayablePendingItem.ItemType.Chat, null, string.Empty, ChatMessage.Trim()));
+            var pending = new DisplayablePendingItem(DisplayablePendingItem.ItemType.Chat, null, string.Empty, ChatMessage.Trim());
+            _pendingList.Add(pending);
             ChatMessage = string.Empty;
-            return Task.CompletedTask;
+            if (_session.IsConnected)
+            {
+                await _session.Chat(pending.Message);
+                _pendingList.Remove(pending);
+            }
+        }
+
+        /// <summary>
+        /// Opens a StudioSessionDocument in a tab, from the session cache, where it is downloaded
+        /// the first time (under the session's id and the document's name).
+        /// </summary>
+        async Task OpenSessionDocument(object pDocument)
+        {
+            var document = pDocument as StudioSessionDocument;
+            var session = _session;
+            if (document == null || session == null || !session.IsConnected)
+            {
+                return;
+            }
+            var path = CachePath(session, document);
+            if (!System.IO.File.Exists(path))
+            {
+                var content = await session.DownloadDocument(document);
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                System.IO.File.WriteAllBytes(path, content);
+            }
+            OnMain(() => global::Mac.Common.Application.AApplicationMac.Core.GetFactory().GetFileOpenHandler().Open(path));
         }
 
         /// <summary>
@@ -423,20 +583,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
         }
 
-        Task LeaveSession(object pUnused)
+        async Task LeaveSession(object pUnused)
         {
             StopFollowing();
+            var session = _session;
             Session = null;
-            return Task.CompletedTask;
+            await session.Leave();
         }
 
-        void FinishSession()
-        {
-            if (_dialogService != null && InSession)
-            {
-                _dialogService.PresentFinishSessionDialog(new FinalizeSessionViewModel(_session, _sessionAttendeesList));
-            }
-        }
 
         void SessionReport()
         {
@@ -480,16 +634,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// A session's settings have the general, attendee and permissions pages; folder
-        /// permissions belong to projects.
+        /// A session's settings have the general and permissions pages; folder permissions belong
+        /// to projects. The attendee access page is left out: the server has no restricted
+        /// attendees for its commands to act on.
         /// </summary>
         void LaunchSettings()
         {
             if (_dialogService != null && InSession)
             {
                 var model = CreateSessionModel();
-                _dialogService.PresentSessionSettingsDialog(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
-                    new AttendeeAccessViewModel(model), new SessionSettingsUserPermissionsViewModel(), null));
+                _dialogService.PresentSessionSettingsDialog(CreateSettingsViewModel(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
+                    null, CreatePermissionsViewModel(), null)));
             }
         }
 
