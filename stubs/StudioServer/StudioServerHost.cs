@@ -22,7 +22,7 @@ namespace StudioServer
 	/// signing in needs, each as POST /Operation with the request's fields as JSON, answered with the response's
 	/// fields; ErrorCode is 0 on success. Accounts and tokens live in memory.
 	/// </summary>
-	public class StudioServerHost : IAsyncDisposable
+	public partial class StudioServerHost : IAsyncDisposable
 	{
 		public const int ErrorNotSignedIn = 1;
 		public const int ErrorWrongEmailOrPassword = 2;
@@ -113,6 +113,7 @@ namespace StudioServer
 				LostPasswordRequests.Enqueue(email);
 				return Answer(null);
 			});
+			MapProjects();
 		}
 
 		private void Operation(string pName, Func<JsonElement, IResult> pHandler)

@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Client.SDK
     /// the server's error code. LostProjectsConnection is raised when the server's projects
     /// connection drops, which ends the operations running over it.
     /// </summary>
-    public class AuthenticatedConnection
+    public partial class AuthenticatedConnection
     {
         private readonly HttpRequestSender m_oSender;
 
@@ -77,16 +77,6 @@ namespace Mirilix.Studio.Client.SDK
         public void SignOut()
         {
             UserToken = null;
-        }
-
-        /// <summary>
-        /// Opens a project of this connection's server. A project of another server cannot be
-        /// opened over it, and this client has no projects service to open one with, so the
-        /// answer is false.
-        /// </summary>
-        public Task<bool> OpenProject(StudioProjectId pProjectId)
-        {
-            return Task.FromResult(false);
         }
 
         public event EventHandler LostProjectsConnection;

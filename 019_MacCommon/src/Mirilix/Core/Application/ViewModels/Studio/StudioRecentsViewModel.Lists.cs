@@ -4,8 +4,10 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.ViewModels;
+using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -30,11 +32,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             JoinProjectCommand = new AsyncCommand(o => JoinProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo, this);
             JoinSessionCommand = new AsyncCommand(o => Task.CompletedTask, o => IsLoggedIn && o is StudioSessionInfo, this);
             DeleteProjectCommand = new RelayCommand(o => DeleteProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo p && _myProjectList.Contains(p), this);
-            JoinByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(new JoinByIDViewModel()), o => IsLoggedIn, this);
+            JoinByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(CreateJoinByIDViewModel()), o => IsLoggedIn, this);
             CreateSessionCommand = new RelayCommand(o => Dialogs?.PresentCreateSessionDialog(new CreateSessionViewModel()), o => IsLoggedIn, this);
-            // Creating is the server's work: the dialogs are shown, but the user's connection
-            // offers no creating, so the name given is not sent anywhere.
-            CreateProjectCommand = new RelayCommand(o => Dialogs?.PresentCreateProjectDialog(pName => { }), o => IsLoggedIn, this);
+            CreateProjectCommand = new RelayCommand(o => Dialogs?.PresentCreateProjectDialog(CreateProject), o => IsLoggedIn, this);
         }
 
         /// <summary>
@@ -134,6 +134,38 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 await _studio.JoinStudioProject(pProject.Id, _studio.StudioUser);
             }
+        }
+
+        /// <summary>
+        /// The join-by-ID dialog's state: its command opens the project with the id typed in, on
+        /// the server in use.
+        /// </summary>
+        JoinByIDViewModel CreateJoinByIDViewModel()
+        {
+            var join = new JoinByIDViewModel();
+            join.JoinByIDCommand = new AsyncCommand(o => _studio.JoinStudioProject(
+                new StudioProjectId(new StudioEndpoint(_studio.ActiveServer), (join.StudioID ?? string.Empty).Trim()), _studio.StudioUser), this);
+            return join;
+        }
+
+        /// <summary>
+        /// Creates a project with the name given, owned by the signed-in user, and opens it; a
+        /// refusal is shown.
+        /// </summary>
+        async void CreateProject(string pName)
+        {
+            var user = _studio.StudioUser;
+            StudioProjectId id;
+            try
+            {
+                id = await user.authenticatedConnection.CreateProject(pName);
+            }
+            catch (LegacyStudioException ex)
+            {
+                await Dialogs.PresentMessage(ex.Message);
+                return;
+            }
+            await _studio.JoinStudioProject(id, user);
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.ViewModels;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -68,16 +69,38 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// Opens the project for the signed-in user over the user's connection (the client's
-        /// JoinProjectFunction behaviour comes here). False when no user is signed in, or the
-        /// user's connection cannot reach the project's server.
+        /// JoinProjectFunction behaviour comes here), and shows it. False when no user is signed
+        /// in, the user's connection cannot reach the project's server, or the server refuses
+        /// (its refusal is shown).
         /// </summary>
-        public Task<bool> JoinStudioProject(StudioProjectId pProjectId, StudioUser pStudioUser)
+        public async Task<bool> JoinStudioProject(StudioProjectId pProjectId, StudioUser pStudioUser)
         {
             if (pStudioUser == null || pStudioUser.authenticatedConnection == null || pProjectId == null)
             {
-                return Task.FromResult(false);
+                return false;
             }
-            return pStudioUser.authenticatedConnection.OpenProject(pProjectId);
+            var connection = pStudioUser.authenticatedConnection;
+            connection.ProjectCacheRootPathProvider = new global::Mac.Common.Application.StudioProjectCacheRootPathProvider();
+            try
+            {
+                if (!await connection.OpenProject(pProjectId))
+                {
+                    return false;
+                }
+            }
+            catch (LegacyStudioException ex)
+            {
+                await Dialogs.PresentMessage(ex.Message);
+                return false;
+            }
+            OnMain(() =>
+            {
+                var project = new StudioProjectViewModel(this, connection.Project);
+                new StudioFileManager(this, project, connection.Project);
+                ProjectViewModel = project;
+                CurrentViewModel = project;
+            });
+            return true;
         }
 
         /// <summary>

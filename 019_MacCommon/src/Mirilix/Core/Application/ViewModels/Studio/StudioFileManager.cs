@@ -1,0 +1,273 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Framework.ViewModels;
+using Mirilix.Framework.Util;
+using Mirilix.PDF;
+using Mirilix.Studio.Client.SDK.Projects;
+using Resources = Mirilix.Apple.Resources.Resources;
+
+namespace Mirilix.Core.Application.ViewModels.Studio
+{
+    /// <summary>
+    /// The open project's files as the user works on them: opened in document tabs from their
+    /// working copies, checked out and in, and their revisions. It gives the project view model
+    /// its file tree and the commands on the files, which take a file node, a list of tree
+    /// rows, the check-out or check-in arguments, or the file's path in the project.
+    /// </summary>
+    public class StudioFileManager : IStudioFileManager
+    {
+        readonly StudioViewModel _studio;
+        readonly StudioProjectViewModel _viewModel;
+        readonly StudioProject _project;
+        readonly List<ProjectFileNode> _otherNodes = new List<ProjectFileNode>();
+
+        public StudioFileManager(StudioViewModel pStudio, StudioProjectViewModel pViewModel, StudioProject pProject)
+        {
+            _studio = pStudio;
+            _viewModel = pViewModel;
+            _project = pProject;
+            var root = new ProjectFolderNode(null, pProject.Root, pViewModel);
+            root.UpdateContents();
+            pViewModel.FileTree = new ProjectFileTree(root);
+            pViewModel.StudioFileManager = this;
+            pViewModel.CheckinString = Resources.StrCheckin;
+            pViewModel.CheckoutString = Resources.StrCheckout;
+            pViewModel.OpenProjectFileCommand = new AsyncCommand(OpenFiles, o => Nodes(o).Any(), pStudio);
+            pViewModel.CheckoutFileCommand = new AsyncCommand(Checkout, o => Nodes(o).Any() && Nodes(o).All(n => !n.IsCheckedOut()), pStudio);
+            pViewModel.CheckinFileCommand = new AsyncCommand(Checkin, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
+            pViewModel.UndoCheckoutFileCommand = new AsyncCommand(UndoCheckout, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
+            pViewModel.PresentFileRevisionHistoryDialogCommand = new AsyncCommand(o => PresentRevisions(Nodes(o).Single()), o => Nodes(o).Count() == 1, pStudio);
+        }
+
+        public Task ReloadLocalCachedFile(IStudioProjectFile pFile, string pLocalPath)
+        {
+            var file = (StudioProjectFile)pFile;
+            if (pLocalPath != file.WorkingCopyPath)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.WorkingCopyPath));
+                File.Copy(pLocalPath, file.WorkingCopyPath, true);
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Opens the file the server finds at the path, relative to the project's root.
+        /// </summary>
+        public async Task OpenProjectFile(string pRelativePath)
+        {
+            var file = await _project.GetFileByPath(pRelativePath);
+            await Open(NodeOf(file));
+        }
+
+        /// <summary>
+        /// The file nodes a command's argument names.
+        /// </summary>
+        IEnumerable<ProjectFileNode> Nodes(object pArgument)
+        {
+            IEnumerable<ProjectFileNode> nodes;
+            if (pArgument is CheckoutFileArgs checkout)
+            {
+                nodes = new[] { checkout.File };
+            }
+            else if (pArgument is CheckinFileArgs checkin)
+            {
+                nodes = new[] { checkin.File };
+            }
+            else if (pArgument is IEnumerable<ProjectFileTreeViewItem> items)
+            {
+                nodes = items.OfType<ProjectFileNode>();
+            }
+            else if (pArgument is string path)
+            {
+                nodes = AllNodes(_viewModel.FileTree.RootNode).Concat(_otherNodes).Where(n => n.ProjectFile.Info.Path == path).Take(1);
+            }
+            else
+            {
+                nodes = new[] { pArgument as ProjectFileNode };
+            }
+            return nodes.Where(n => n != null && n.ProjectFile is StudioProjectFile);
+        }
+
+        static IEnumerable<ProjectFileNode> AllNodes(ProjectFolderNode pFolder)
+        {
+            return pFolder.ChildFiles.Concat(pFolder.ChildFolders.SelectMany(AllNodes));
+        }
+
+        /// <summary>
+        /// The tree's node of the file; a file of a folder not listed yet gets a node of its own.
+        /// </summary>
+        ProjectFileNode NodeOf(StudioProjectFile pFile)
+        {
+            var node = AllNodes(_viewModel.FileTree.RootNode).Concat(_otherNodes).FirstOrDefault(n => n.ProjectFile == pFile);
+            if (node == null)
+            {
+                node = new ProjectFileNode(null, pFile, _viewModel);
+                _otherNodes.Add(node);
+            }
+            return node;
+        }
+
+        async Task OpenFiles(object pArgument)
+        {
+            foreach (var node in Nodes(pArgument).ToList())
+            {
+                await Open(node);
+            }
+        }
+
+        /// <summary>
+        /// Opens the file's working copy in a document tab, editable while the user has it
+        /// checked out; a file that is not open yet is downloaded first unless the user has it
+        /// checked out with its working copy here.
+        /// </summary>
+        async Task Open(ProjectFileNode pNode)
+        {
+            var file = (StudioProjectFile)pNode.ProjectFile;
+            if (!pNode.IsOpen && !(pNode.IsCheckedOutByMe && File.Exists(file.WorkingCopyPath)))
+            {
+                await _project.Download(file);
+            }
+            pNode.WorkingCopyPath = file.WorkingCopyPath;
+            var source = new ProjectDocumentSource(file, _project.Id.ProjectId, file.Info.Path, file.WorkingCopyPath, false, false) { IsReadOnly = !pNode.IsCheckedOutByMe };
+            OpenDocument(file.WorkingCopyPath, source);
+            pNode.IsOpen = true;
+        }
+
+        /// <summary>
+        /// Opens the local file as a document of the project file (a document already open for
+        /// it is brought forward).
+        /// </summary>
+        void OpenDocument(string pPath, ProjectDocumentSource pSource)
+        {
+            MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
+            {
+                var documents = _studio.Descriptor.Documents;
+                Documents.DocumentOpenResultEnu result;
+                var document = documents.FirstOrDefault(d => d.FullFileName == pPath);
+                if (document == null)
+                {
+                    document = documents.Open(pPath, false, out result, false);
+                    if (document == null)
+                    {
+                        throw new IOException(result.ToString());
+                    }
+                    document.DMSDocument = pSource;
+                }
+                documents.Open(pPath, false, out result);
+                _studio.Descriptor.ActivateDocument?.Invoke(document);
+            });
+        }
+
+        ProjectDocumentSource SourceOf(StudioProjectFile pFile)
+        {
+            return _studio.Descriptor.Documents.Select(d => d.DMSDocument as ProjectDocumentSource)
+                .FirstOrDefault(s => s != null && s.ProjectFile == pFile && !s.IsRevisionDocument);
+        }
+
+        /// <summary>
+        /// Checks the files out to the user, whose open documents of them become editable; a file
+        /// that is not open gets the latest revision as its working copy.
+        /// </summary>
+        async Task Checkout(object pArgument)
+        {
+            var args = pArgument as CheckoutFileArgs;
+            foreach (var node in Nodes(pArgument).ToList())
+            {
+                var file = (StudioProjectFile)node.ProjectFile;
+                await _project.Checkout(file);
+                node.IsCheckedOutByMe = file.Info.LockOwner == _studio.StudioUser.Email;
+                var source = SourceOf(file);
+                if (source == null)
+                {
+                    await _project.Download(file);
+                }
+                else
+                {
+                    MainThreadInvoker.ExecuteInvokeOnMainThread(() => source.IsReadOnly = !node.IsCheckedOutByMe);
+                }
+                if (args != null && args.OpenFile)
+                {
+                    await Open(node);
+                }
+            }
+            args?.Completed?.Invoke();
+        }
+
+        /// <summary>
+        /// Checks the files' working copies in as their new revisions, with the comment given or
+        /// asked for (no comment given, nothing is checked in); their open documents become
+        /// read-only.
+        /// </summary>
+        async Task Checkin(object pArgument)
+        {
+            var args = pArgument as CheckinFileArgs;
+            string comment = args?.Comment;
+            bool commented = comment != null;
+            if (!commented)
+            {
+                MainThreadInvoker.ExecuteInvokeOnMainThread(() => _studio.Dialogs.PresentCheckinCommentDialog(c => { comment = c; commented = true; }, null));
+            }
+            if (!commented)
+            {
+                return;
+            }
+            foreach (var node in Nodes(pArgument).ToList())
+            {
+                var file = (StudioProjectFile)node.ProjectFile;
+                await _project.Checkin(file, comment);
+                EndCheckout(node);
+            }
+            args?.Completed?.Invoke();
+        }
+
+        async Task UndoCheckout(object pArgument)
+        {
+            foreach (var node in Nodes(pArgument).ToList())
+            {
+                await _project.UndoCheckout((StudioProjectFile)node.ProjectFile);
+                EndCheckout(node);
+            }
+        }
+
+        void EndCheckout(ProjectFileNode pNode)
+        {
+            pNode.IsCheckedOutByMe = false;
+            var source = SourceOf((StudioProjectFile)pNode.ProjectFile);
+            if (source != null)
+            {
+                MainThreadInvoker.ExecuteInvokeOnMainThread(() => source.IsReadOnly = true);
+            }
+        }
+
+        /// <summary>
+        /// The revision history dialog of the file, newest revision first: the selected revision
+        /// opens read-only, or, while the user has the file checked out, becomes its working copy.
+        /// </summary>
+        async Task PresentRevisions(ProjectFileNode pNode)
+        {
+            var file = (StudioProjectFile)pNode.ProjectFile;
+            var history = new FileRevisionHistoryViewModel(pNode);
+            var revisions = await _project.GetHistory(file);
+            revisions.Reverse();
+            history.RevisionHistory = revisions;
+            history.NewestVersionOnServer = revisions.FirstOrDefault();
+            // The dialog's buttons follow the selected revision.
+            var requery = new CommandRequery();
+            history.PropertyChanged += (s, e) => requery.Raise();
+            history.OpenRevisionCommand = new AsyncCommand(async o =>
+            {
+                string path = await _project.DownloadRevision(file, history.SelectedVersion.RevisionNumber);
+                OpenDocument(path, new ProjectDocumentSource(file, _project.Id.ProjectId, file.Info.Path, path, true, false));
+            }, o => history.SelectedVersion != null, requery);
+            history.RestoreVersionCommand = new AsyncCommand(async o =>
+            {
+                string path = await _project.DownloadRevision(file, history.SelectedVersion.RevisionNumber);
+                File.Copy(path, file.WorkingCopyPath, true);
+            }, o => history.SelectedVersion != null && pNode.IsCheckedOutByMe && SourceOf(file) == null, requery);
+            MainThreadInvoker.ExecuteInvokeOnMainThread(() => _studio.Dialogs.PresentFileRevisionHistoryDialog(history));
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.Utilities;
+using Mirilix.Studio.HttpServices;
+using Newtonsoft.Json;
+
+namespace Mirilix.Studio.Client.SDK
+{
+    /// <summary>
+    /// The projects of the connection's server, through the project operations of its HTTP
+    /// service. The answers that describe project items carry them as XML
+    /// (MirilixCollaborationResponseXml); a file's content travels as a request's or an
+    /// answer's body.
+    /// </summary>
+    public partial class AuthenticatedConnection
+    {
+        private HttpClient m_oContentClient;
+
+        /// <summary>
+        /// The project opened last over the connection; null before one is opened.
+        /// </summary>
+        public StudioProject Project { get; private set; }
+
+        /// <summary>
+        /// Where the local copies of the projects' files are kept.
+        /// </summary>
+        public ICacheRootPathProvider ProjectCacheRootPathProvider { get; set; }
+
+        /// <summary>
+        /// Joins the signed-in user to the project and opens it, with its root folder's contents;
+        /// a project of another server cannot be opened over this connection (false). An id the
+        /// server does not know is refused with the server's error.
+        /// </summary>
+        public async Task<bool> OpenProject(StudioProjectId pProjectId)
+        {
+            if (pProjectId == null || pProjectId.Endpoint == null || pProjectId.Endpoint.Server != Endpoint.Server)
+            {
+                return false;
+            }
+            await Send<JoinProjectResponse>(m_oSender, "JoinProject", new JoinProjectRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }).ConfigureAwait(false);
+            var info = await SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
+            string cacheRoot = ProjectCacheRootPathProvider != null ? ProjectCacheRootPathProvider.GetBasePath() : Path.Combine(Path.GetTempPath(), "ProjectCache");
+            var project = new StudioProject(this, pProjectId, (string)info.Attribute("Name"), Path.Combine(cacheRoot, pProjectId.ProjectId));
+            await project.Root.GetContents(false).ConfigureAwait(false);
+            Project = project;
+            return true;
+        }
+
+        /// <summary>
+        /// Creates a project owned by the signed-in user; gives back its id.
+        /// </summary>
+        public async Task<StudioProjectId> CreateProject(string pName)
+        {
+            var response = await Send<CreateProjectResponse>(m_oSender, "CreateProject", new CreateProjectRequest { UserToken = UserToken, ProjectName = pName }).ConfigureAwait(false);
+            return new StudioProjectId(Endpoint, response.PublicProjectID);
+        }
+
+        internal async Task<XElement> SendXml<T>(string pOperation, object pRequest, Func<T, string> pXml) where T : StudioHttpResponse
+        {
+            return XElement.Parse(pXml(await Send<T>(m_oSender, pOperation, pRequest).ConfigureAwait(false)));
+        }
+
+        internal Task<T> SendProjectRequest<T>(string pOperation, object pRequest) where T : StudioHttpResponse
+        {
+            return Send<T>(m_oSender, pOperation, pRequest);
+        }
+
+        /// <summary>
+        /// Posts the request and writes the answer's body, a file's content, to pPath.
+        /// </summary>
+        internal async Task DownloadTo(string pOperation, object pRequest, string pPath)
+        {
+            var content = new StringContent(JsonConvert.SerializeObject(pRequest), Encoding.UTF8, "application/json");
+            byte[] body = await Post(pOperation, content).ConfigureAwait(false);
+            Directory.CreateDirectory(Path.GetDirectoryName(pPath));
+            File.WriteAllBytes(pPath, body);
+        }
+
+        /// <summary>
+        /// Checks the file at pPath in as the item's new revision (CheckinProjectItem, the
+        /// request's fields in the address and the file as its body).
+        /// </summary>
+        internal Task CheckinProjectItem(string pProjectId, int pItemId, string pPath, string pComment)
+        {
+            string address = "CheckinProjectItem?" + CheckinProjectItemParameters.UserToken + "=" + Uri.EscapeDataString(UserToken ?? string.Empty)
+                + "&" + CheckinProjectItemParameters.PublicProjectID + "=" + Uri.EscapeDataString(pProjectId)
+                + "&" + CheckinProjectItemParameters.ProjectItemID + "=" + pItemId
+                + "&" + CheckinProjectItemParameters.CRC + "="
+                + "&" + CheckinProjectItemParameters.Comment + "=" + Uri.EscapeDataString(pComment ?? string.Empty);
+            return Post(address, new ByteArrayContent(File.ReadAllBytes(pPath)));
+        }
+
+        /// <summary>
+        /// The answer's body; an answer in JSON is the server's refusal, thrown with its code.
+        /// </summary>
+        private async Task<byte[]> Post(string pAddress, HttpContent pContent)
+        {
+            if (m_oContentClient == null)
+            {
+                m_oContentClient = new HttpClient { BaseAddress = Endpoint.ServiceAddress };
+            }
+            HttpResponseMessage response;
+            try
+            {
+                response = await m_oContentClient.PostAsync(pAddress, pContent).ConfigureAwait(false);
+            }
+            catch (HttpRequestException ex)
+            {
+                throw new LegacyStudioException(ex.Message, ex);
+            }
+            byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+            if (!response.IsSuccessStatusCode)
+            {
+                throw new LegacyStudioException((int)response.StatusCode);
+            }
+            if (response.Content.Headers.ContentType?.MediaType == "application/json")
+            {
+                var answer = JsonConvert.DeserializeObject<StudioHttpResponse>(Encoding.UTF8.GetString(body));
+                if (answer != null && answer.ErrorCode != 0)
+                {
+                    throw new LegacyStudioException(answer.ErrorCode);
+                }
+            }
+            return body;
+        }
+    }
+}

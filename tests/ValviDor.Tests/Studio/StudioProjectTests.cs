@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using Mac.Common;
+using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Core.Framework;
+using Mirilix.PDF;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.Utilities;
+using StudioServer;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Studio
+{
+	/// <summary>
+	/// Studio projects from the launched program, against stubs/StudioServer hosted in this process: a project of
+	/// Bob's with one file, "Plans/A101.pdf", that Ann joins by its ID and works on.
+	/// </summary>
+	[Collection("Launched")]
+	public class StudioProjectTests
+	{
+		const string Server = "studio.test";
+		const string Email = "ann@studio.test";
+		static StudioServerHost s_server;
+		static string s_project;
+		static byte[] s_original;
+
+		static StudioViewModel Studio => Launched.Core.StudioViewModel;
+
+		/// <summary>Starts the server (once), points the program at it and signs Ann in; gives back the setting's
+		/// value before, for the test to put back.</summary>
+		static string Start()
+		{
+			if (s_server == null)
+			{
+				s_server = StudioServerHost.StartAsync(0, Email + ":secret:Ann", "bob@studio.test:secret:Bob").GetAwaiter().GetResult();
+				s_project = s_server.AddProject("bob@studio.test", "Tower");
+				s_original = File.ReadAllBytes(Launched.WritePdf("A101.pdf", 2));
+				s_server.AddProjectFile(s_project, "Plans/A101.pdf", s_original);
+			}
+			string before = Environment.GetEnvironmentVariable(StudioEndpoint.ServerSetting);
+			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
+			Launched.Start();
+			Launched.OnMain(() => Studio.SignIn(Server, Email, "secret")).GetAwaiter().GetResult();
+			return before;
+		}
+
+		[Fact]
+		public void JoinByIdBrowseOpenCheckOutChangeCheckInAndOpenAnOlderRevision()
+		{
+			string before = Start();
+			Document document = null;
+			try
+			{
+				// Join by ID: an ID the server does not know is refused with the program's message.
+				string shown = Shown(() => JoinById("000-000-000"), new LegacyStudioException(StudioServerHost.ErrorNoSuchProject).Message);
+				Assert.Contains(new LegacyStudioException(StudioServerHost.ErrorNoSuchProject).Message, shown);
+				Assert.Null(Launched.OnMain(() => Studio.ProjectViewModel));
+				JoinById(s_project);
+				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel) != null);
+				var project = Launched.OnMain(() => Studio.ProjectViewModel);
+				Assert.Equal("Tower", project.ProjectTitle);
+				Assert.Same(project, Launched.OnMain(() => Studio.CurrentViewModel));
+
+				// Browse: the root holds the folder Plans, whose contents come when it is expanded.
+				var plans = project.FileTree.RootNode.ChildFolders.Single();
+				Assert.Equal("Plans", plans.ProjectFolder.Info.Name);
+				plans.ProjectFolder.GetContents(false).GetAwaiter().GetResult();
+				plans.UpdateContents().GetAwaiter().GetResult();
+				var file = plans.ChildFiles.Single();
+				Assert.Equal("A101.pdf", file.ProjectFile.Name);
+
+				// Open it in a tab, read-only until it is checked out (Document.DMSCheckOut, as the menu runs it).
+				project.OpenProjectFileCommand.ExecuteAsync(file).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				var source = Assert.IsType<ProjectDocumentSource>(document.DMSDocument);
+				Assert.Equal("/Plans/A101.pdf", source.RemoteFilePath);
+				Assert.False(source.CanEdit());
+				Run("Document.DMSCheckOut");
+				Wait(() => file.IsCheckedOutByMe && source.CanEdit());
+				Assert.Equal(Email, file.ProjectFile.Info.LockOwner);
+
+				// Change it (a page turned, and the document written) and check it in with a comment: a new revision.
+				Run("Document.RotatePageClockwise");
+				Launched.OnMain(() => document.Save());
+				byte[] changed = File.ReadAllBytes(source.LocalFilePath);
+				Assert.NotEqual(s_original, changed);
+				((IAsyncCommand)project.CheckinFileCommand).ExecuteAsync(new CheckinFileArgs(plans, file, null, "turned")).GetAwaiter().GetResult();
+				Assert.Equal(changed, s_server.ProjectFileContent(s_project, "Plans/A101.pdf"));
+				Assert.False(file.IsCheckedOut());
+				Assert.False(source.CanEdit());
+
+				// Its revisions, newest first; the older one opens read-only in a tab of its own.
+				var history = Modal<FileRevisionHistoryDialog>(() => project.PresentFileRevisionHistoryDialogCommand.Execute("/Plans/A101.pdf"));
+				var revisions = Launched.OnMain(() => ViewModelOf(history));
+				Assert.Equal(new[] { 2, 1 }, revisions.RevisionHistory.Select(r => r.RevisionNumber));
+				Assert.Equal("turned", revisions.RevisionHistory[0].Comment);
+				Launched.OnMain(() =>
+				{
+					revisions.SelectedVersion = revisions.RevisionHistory[1];
+					history.OpenRevisionButton.PerformClick(null);
+				});
+				Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument) != document);
+				var older = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.True(((ProjectDocumentSource)older.DMSDocument).IsRevisionDocument);
+				Assert.Equal(s_original, File.ReadAllBytes(older.FullFileName));
+				Launched.OnMain(() => history.CancelPressed());
+				Launched.Menu("File > Close");
+			}
+			finally
+			{
+				if (document != null)
+				{
+					Launched.OnMain(() => { document.IsDirty = false; Launched.Core.ActivateDocument(document); });
+					Launched.Menu("File > Close");
+				}
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
+		/// <summary>The Studio panel's Join by ID with the ID typed in, then OK.</summary>
+		static void JoinById(string pId)
+		{
+			var dialog = Modal<JoinByIDDialog>(() => Studio.RecentsViewModel.JoinByIDCommand.Execute(null));
+			Launched.OnMain(() =>
+			{
+				dialog.InputTextField.StringValue = pId;
+				((EventHandler)typeof(NSTextField).GetField("Changed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog.InputTextField))?.Invoke(dialog.InputTextField, EventArgs.Empty);
+				dialog.OkPressed();
+			});
+		}
+
+		/// <summary>What the program prints (its alerts) while pWork runs, until pExpected has been shown.</summary>
+		static string Shown(Action pWork, string pExpected)
+		{
+			var shown = new StringWriter();
+			var output = Console.Out;
+			Console.SetOut(TextWriter.Synchronized(shown));
+			try
+			{
+				NSApplication.QueueAnswers("OK");
+				pWork();
+				Wait(() => shown.ToString().Contains(pExpected));
+			}
+			finally
+			{
+				Console.SetOut(output);
+			}
+			return shown.ToString();
+		}
+
+		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
+
+		static FileRevisionHistoryViewModel ViewModelOf(FileRevisionHistoryDialog pDialog) =>
+			(FileRevisionHistoryViewModel)typeof(FileRevisionHistoryDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pDialog);
+
+		/// <summary>Runs pOpen on the main thread, where a window opens modally, and gives back that window.</summary>
+		static T Modal<T>(Action pOpen) where T : NSWindow
+		{
+			NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
+			T window = null;
+			Wait(() => (window = Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow as T)) != null);
+			return window;
+		}
+
+		static void Wait(Func<bool> pDone)
+		{
+			for (int i = 0; i < 200 && !pDone(); i++)
+				Thread.Sleep(50);
+			Assert.True(pDone(), "timed out");
+		}
+	}
+}
