@@ -27,6 +27,7 @@ namespace StudioServer
 		public const int ErrorNotCheckedOut = 8;
 
 		private readonly ConcurrentDictionary<string, Project> m_oProjects = new ConcurrentDictionary<string, Project>();
+		private readonly ConcurrentDictionary<string, ShareLink> m_oShareLinks = new ConcurrentDictionary<string, ShareLink>();
 
 		/// <summary>
 		/// Creates a project owned by pOwner and gives back its public id.
@@ -157,6 +158,26 @@ namespace StudioServer
 					return refusal ?? Results.Bytes(content, "application/octet-stream");
 				}
 			});
+			// The contract has no share links: a file's link is asked for with its fields, the password (empty
+			// for none) and the days it lasts (0: as long as the project); the link gives the file's latest
+			// revision to whoever has it and its password.
+			Operation("CreateProjectFileShareLink", request => WithItem(request, (account, project, item) =>
+			{
+				string token = Guid.NewGuid().ToString("N");
+				int days = Number(request, "ExpiresInDays");
+				m_oShareLinks[token] = new ShareLink { Item = item, Password = Field(request, "Password") ?? string.Empty,
+					Expires = days > 0 ? DateTime.UtcNow.AddDays(days) : DateTime.MaxValue };
+				return Answer(new Dictionary<string, object> { ["ShareLink"] = Address + "share/" + token });
+			}));
+			m_oApp.MapGet("/share/{token}", (string token, HttpContext context) =>
+			{
+				if (!m_oShareLinks.TryGetValue(token, out ShareLink link) || link.Expires < DateTime.UtcNow)
+					return Results.NotFound();
+				if (link.Password != context.Request.Query["password"].ToString())
+					return Results.StatusCode(403);
+				lock (link.Item)
+					return Results.Bytes(link.Item.Revisions.Last().Content, "application/pdf");
+			});
 			m_oApp.MapPost("/CheckinProjectItem", async (HttpContext context) =>
 			{
 				var query = context.Request.Query;
@@ -261,6 +282,13 @@ namespace StudioServer
 			public bool IsFolder;
 			public string LockOwner;
 			public readonly List<Revision> Revisions = new List<Revision>();
+		}
+
+		private class ShareLink
+		{
+			public Item Item;
+			public string Password;
+			public DateTime Expires;
 		}
 
 		private class Revision

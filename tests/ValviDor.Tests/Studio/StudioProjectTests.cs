@@ -10,6 +10,7 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Framework;
 using Mirilix.PDF;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.Utilities;
 using StudioServer;
 using ValviDor.Tests.Launch;
@@ -122,6 +123,56 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Studio.SignOut(true));
 				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
 			}
+		}
+
+		[Fact]
+		public void AShareLinkWantsItsPasswordTwiceAndGivesTheFile()
+		{
+			string before = Start();
+			try
+			{
+				var project = Join();
+				var dialog = Modal<ShareLinkDialog>(() => project.PresentShareLinkDialogCommand.Execute("/Plans/A101.pdf"));
+				var share = Launched.OnMain(() => (ShareLinkViewModel)typeof(ShareLinkDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog));
+				Launched.OnMain(() => share.PasswordRequired = true);
+				// two passwords that differ are refused, and the fields are emptied
+				Shown(() => Launched.OnMain(() => Passwords(dialog, "pw1", "pw2")), Mirilix.Apple.Resources.Resources.StrPasswordsDontMatchError);
+				Assert.Equal(string.Empty, Launched.OnMain(() => dialog.Password.StringValue));
+				Assert.Null(share.ShareLink);
+
+				var result = Modal<ShareLinkResultDialog>(() => Passwords(dialog, "pw1", "pw1"));
+				string link = Launched.OnMain(() => result.Link.StringValue);
+				Assert.Equal(share.ShareLink, link);
+				Launched.OnMain(() => result.OkPressed());
+				using (var client = new System.Net.Http.HttpClient())
+				{
+					Assert.Equal(System.Net.HttpStatusCode.Forbidden, client.GetAsync(link + "?password=pw2").GetAwaiter().GetResult().StatusCode);
+					Assert.Equal(s_server.ProjectFileContent(s_project, "Plans/A101.pdf"), client.GetByteArrayAsync(link + "?password=pw1").GetAwaiter().GetResult());
+				}
+			}
+			finally
+			{
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
+		static void Passwords(ShareLinkDialog pDialog, string pPassword, string pConfirmation)
+		{
+			pDialog.Password.TextField.StringValue = pPassword;
+			pDialog.ConfirmPassword.TextField.StringValue = pConfirmation;
+			pDialog.OkPressed();
+		}
+
+		/// <summary>Opens the project for Ann, its folder Plans listed; gives back its view model.</summary>
+		static StudioProjectViewModel Join()
+		{
+			Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(new StudioProjectId(new StudioEndpoint(Server), s_project), Studio.StudioUser)).GetAwaiter().GetResult());
+			var project = Launched.OnMain(() => Studio.ProjectViewModel);
+			var plans = project.FileTree.RootNode.ChildFolders.Single();
+			plans.ProjectFolder.GetContents(false).GetAwaiter().GetResult();
+			plans.UpdateContents().GetAwaiter().GetResult();
+			return project;
 		}
 
 		/// <summary>The Studio panel's Join by ID with the ID typed in, then OK.</summary>

@@ -60,6 +60,24 @@ namespace Mirilix.Studio.Client.SDK
             return new StudioProjectId(Endpoint, response.PublicProjectID);
         }
 
+        /// <summary>
+        /// A link that gives the project file to whoever has it and the password (none when
+        /// empty), for pDays days (0: as long as the project lasts). The contract has no share
+        /// links, so the request is posted under its own name.
+        /// </summary>
+        internal async Task<string> CreateShareLink(string pProjectId, int pItemId, string pPassword, int pDays, bool pFlatten)
+        {
+            var request = new { UserToken = UserToken, PublicProjectID = pProjectId, ProjectItemID = pItemId, Password = pPassword ?? string.Empty, ExpiresInDays = pDays, Flatten = pFlatten };
+            return (await Send<ShareLinkResponse>(m_oSender, "CreateProjectFileShareLink", request).ConfigureAwait(false)).ShareLink;
+        }
+
+        [System.Runtime.Serialization.DataContract(Namespace = "")]
+        private class ShareLinkResponse : StudioHttpResponse
+        {
+            [System.Runtime.Serialization.DataMember]
+            public string ShareLink;
+        }
+
         internal async Task<XElement> SendXml<T>(string pOperation, object pRequest, Func<T, string> pXml) where T : StudioHttpResponse
         {
             return XElement.Parse(pXml(await Send<T>(m_oSender, pOperation, pRequest).ConfigureAwait(false)));

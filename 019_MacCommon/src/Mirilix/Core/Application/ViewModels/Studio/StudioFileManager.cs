@@ -7,6 +7,7 @@ using Mirilix.Core.Framework.ViewModels;
 using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.Utilities;
 using Resources = Mirilix.Apple.Resources.Resources;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -39,6 +40,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             pViewModel.CheckoutFileCommand = new AsyncCommand(Checkout, o => Nodes(o).Any() && Nodes(o).All(n => !n.IsCheckedOut()), pStudio);
             pViewModel.CheckinFileCommand = new AsyncCommand(Checkin, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
             pViewModel.UndoCheckoutFileCommand = new AsyncCommand(UndoCheckout, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
+            pViewModel.PresentShareLinkDialogCommand = new RelayCommand(o => PresentShareLink(Nodes(o).Single()), o => Nodes(o).Count() == 1, pStudio);
             pViewModel.PresentFileRevisionHistoryDialogCommand = new AsyncCommand(o => PresentRevisions(Nodes(o).Single()), o => Nodes(o).Count() == 1, pStudio);
         }
 
@@ -240,6 +242,36 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 MainThreadInvoker.ExecuteInvokeOnMainThread(() => source.IsReadOnly = true);
             }
+        }
+
+        /// <summary>
+        /// The share-link dialog of the file: OK asks the server for the link with the password
+        /// given (empty for none), then the link is shown.
+        /// </summary>
+        void PresentShareLink(ProjectFileNode pNode)
+        {
+            var file = (StudioProjectFile)pNode.ProjectFile;
+            var share = new ShareLinkViewModel(_project, pNode);
+            share.OkCommand = new AsyncCommand(async o =>
+            {
+                MainThreadInvoker.ExecuteInvokeOnMainThread(() => share.IsBusy = true);
+                try
+                {
+                    int days = share.SelectedShareFileDuration == ShareLinkViewModel.ShareFileOptionsEnum.OneDay ? 1 : 0;
+                    share.ShareLink = await _project.CreateShareLink(file, o as string, days, share.Flatten);
+                }
+                catch (LegacyStudioException ex)
+                {
+                    await _studio.Dialogs.PresentMessage(ex.Message);
+                    return;
+                }
+                finally
+                {
+                    MainThreadInvoker.ExecuteInvokeOnMainThread(() => share.IsBusy = false);
+                }
+                MainThreadInvoker.ExecuteOnMainThread(() => _studio.Dialogs.PresentShareLinkResultDialog(share));
+            }, share);
+            _studio.Dialogs.PresentShareLinkDialog(share);
         }
 
         /// <summary>

@@ -114,6 +114,15 @@ namespace Mirilix.Studio.Client.SDK.Projects
         }
 
         /// <summary>
+        /// A link to the file's latest revision, with a password (none when empty) and lasting
+        /// pDays days (0: as long as the project).
+        /// </summary>
+        public Task<string> CreateShareLink(StudioProjectFile pFile, string pPassword, int pDays, bool pFlatten)
+        {
+            return Connection.CreateShareLink(Id.ProjectId, pFile.Info.Id.Value, pPassword, pDays, pFlatten);
+        }
+
+        /// <summary>
         /// The file's revisions, oldest first.
         /// </summary>
         public async Task<List<RESTProjectItemRevision>> GetHistory(StudioProjectFile pFile)
