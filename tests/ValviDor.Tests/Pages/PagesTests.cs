@@ -1,0 +1,251 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mirilix.PDF;
+using ValviDor.Tests.Launch;
+using Xunit;
+using Redline = Mirilix.Framework.Redline;
+
+namespace ValviDor.Tests.Pages
+{
+	/// <summary>The page jobs through the launched program: features and their dialogs, down to the document and
+	/// the file it is saved to (read back as the program reads a file).</summary>
+	[Collection("Launched")]
+	public class PagesTests
+	{
+		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
+
+		/// <summary>Closes the documents open now, unsaved.</summary>
+		static void CloseAll() => Launched.OnMain(() =>
+		{
+			foreach (var d in Redline.Core.Documents.ToList())
+			{
+				d.IsDirty = false;
+				Redline.Core.Documents.Close(d, false);
+			}
+		});
+
+		static Document Reopen(string pPath) => new Documents(null).Open(pPath, true, out _);
+
+		/// <summary>Saving as the features save, begun behind their registration call: the licence answer is the
+		/// fixture's.</summary>
+		static Mirilix.Core.Application.PDFSaver Saver() => new Mirilix.Core.Application.PDFSaver(
+			Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities(), Launched.Core.IsRegistered, APreferences.Keg.DocumentSaveMode);
+
+		static T Find<T>(NSView pView) where T : NSView =>
+			pView as T ?? pView.Subviews.Select(Find<T>).FirstOrDefault(v => v != null);
+
+		[Fact]
+		public void InsertBlankPageAndInsertPagesFromAFile()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("insert5.pdf", 5));
+			string two = Launched.WritePdf("insert2.pdf", (200, 300, 0), (200, 300, 90));
+
+			NSApplication.QueueModalAnswer(w => ((InsertBlankPageDialog)w).OkPressed());
+			Run("Document.InsertBlankPage");
+			Assert.Equal(6, doc.Pages.Count);
+			Assert.Equal((612f, 792f), (doc.Pages[1].Width, doc.Pages[1].Height));
+
+			NSApplication.QueueAnswers(two);
+			NSApplication.QueueModalAnswer(w => ((InsertPagesDialog)w).OkPressed());
+			Run("Document.InsertPages");
+			Assert.Equal(8, doc.Pages.Count);
+			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[0].Width, doc.Pages[1].Width });
+			Assert.Equal(90, doc.Pages[1].Rotate);
+			CloseAll();
+		}
+	
+		[Fact]
+		public void CombineTwoFilesAndSaveTheNewDocument()
+		{
+			Launched.Start();
+			string five = Launched.WritePdf("combine5.pdf", 5), two = Launched.WritePdf("combine2.pdf", (200, 300, 90), (200, 300, 0));
+			string target = Path.Combine(Launched.Files, "combined.pdf");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (CombineDocumentsDialog)w;
+				NSApplication.QueueAnswers(five + ";" + two);
+				dialog.AddButton.PerformClick(null);
+				dialog.OkPressed();
+			});
+			Run("CombinePDFs");
+			var combined = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			Assert.Equal(7, combined.Pages.Count);
+			Assert.True(combined.IsNew);
+
+			NSApplication.QueueAnswers(target);
+			Assert.True(Launched.OnMain(() => Saver().Save(combined)));
+			var saved = Reopen(target);
+			Assert.Equal(7, saved.Pages.Count);
+			Assert.Equal(new[] { 0, 90, 0 }, saved.Pages.Skip(4).Select(p => p.Rotate).ToArray());
+			CloseAll();
+		}
+
+		[Fact]
+		public void ExtractWritesTheRangeAsAPdfAndABadRangeIsRefused()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("extract5.pdf", (612, 792, 0), (300, 400, 0), (300, 400, 270), (612, 792, 0), (612, 792, 0)));
+			string target = Path.Combine(Launched.Files, "extracted.pdf");
+			bool refused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var range = Find<PageRangeView>(((NSPanel)w).ContentView).ViewModel;
+				range.RangeType = global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom;
+				range.CustomRange = "4-9";
+				NSApplication.QueueAnswers("OK");
+				((ExtractPagesDialog)w).OkPressed();
+				refused = w.IsVisible;
+				w.Close();
+			});
+			Run("Document.ExtractPages");
+			Assert.True(refused);
+
+			// behind the registration call that the dialog's OK makes
+			var extract = (global::Mac.Common.User.ExtractPagesFeature)Launched.OnMain(() => Launched.Core.FeatureManager["Document.ExtractPages"]);
+			NSApplication.QueueAnswers(target);
+			Assert.True(Launched.OnMain(() => Saver().SaveAs(extract.ViewModel.ExtractPagesToNewDocument(new System.Collections.Generic.List<int> { 1, 2 }, "pages"), null, null, null)));
+			var extracted = Reopen(target);
+			Assert.Equal(new[] { 0, 270 }, extracted.Pages.Select(p => p.Rotate).ToArray());
+			Assert.Equal(300f, extracted.Pages[0].MediaBox.Width);
+			Assert.Equal(5, doc.Pages.Count);
+			CloseAll();
+		}
+	
+		[Fact]
+		public void RotateAndDeletePagesUndoRedoThemAndSave()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("rotate5.pdf", 5);
+			var doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+			Assert.Equal(90, doc.Pages[0].Rotate);
+			// behind the registration call of Delete Pages' OK
+			Launched.OnMain(() => Launched.Core.DeletePages(Launched.Core.ActiveDocumentContext, new System.Collections.Generic.List<int> { 3, 4 }));
+			Assert.Equal(3, doc.Pages.Count);
+
+			Run("Edit.Undo");
+			Assert.Equal(5, doc.Pages.Count);
+			Run("Edit.Undo");
+			Assert.Equal(0, doc.Pages[0].Rotate);
+			Run("Edit.Redo");
+			Run("Edit.Redo");
+			Assert.Equal((3, 90), (doc.Pages.Count, doc.Pages[0].Rotate));
+
+			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
+			Assert.False(doc.IsDirty);
+			var saved = Reopen(path);
+			Assert.Equal(new[] { 90, 0, 0 }, saved.Pages.Select(p => p.Rotate).ToArray());
+			CloseAll();
+		}
+	
+		[Fact]
+		public void CloseWithUnsavedChangesAnswersCancelDontSaveAndSave()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("close3.pdf", 3);
+			var doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+
+			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).CancelPressed());
+			Run("View.CloseTab");
+			Assert.True(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
+
+			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).NoPressed());
+			Run("View.CloseTab");
+			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
+			Assert.Equal(0, Reopen(path).Pages[0].Rotate);
+
+			// Save: behind the registration call the dialog's OK makes; a cancelled Save As panel saves nothing
+			doc = Launched.Open(path);
+			Run("Document.RotatePageClockwise");
+			NSApplication.QueueAnswers("");
+			Assert.False(Launched.OnMain(() => Saver().SaveAs(doc, null, null, null)));
+			Assert.True(Launched.OnMain(() => Saver().SaveAll(new[] { doc })));
+			Run("View.CloseTab");
+			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
+			Assert.Equal(90, Reopen(path).Pages[0].Rotate);
+		}
+	
+		[Fact]
+		public void ExportAsPngWritesAnImagePerPageAndACancelledPanelWritesNothing()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("export2.pdf", (200, 100, 0), (200, 100, 90)));
+			string folder = Directory.CreateDirectory(Path.Combine(Launched.Files, "export")).FullName;
+			NSApplication.QueueAnswers("");
+			Run("Document.ExportAsPNG");
+			Assert.Empty(Directory.GetFiles(folder));
+
+			// behind the registration call that Export makes
+			var progress = new Mirilix.Core.Application.ProgressDialogViewModel();
+			var exporter = new Mirilix.Core.Application.FileExporterHandler(new MacPDFToImage(Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences()), Launched.Core.IsRegistered, null);
+			Assert.True(Launched.OnMain(() => exporter.Export(doc, Path.Combine(folder, "export.png"), new System.Collections.Generic.List<int> { 0, 1 }, false, progress)).Result);
+			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
+			CloseAll();
+		}
+	
+		/// <summary>Answers the permissions password prompt.</summary>
+		static void QueuePassword(string pPassword) => NSApplication.QueueModalAnswer(w =>
+		{
+			((InputPasswordDialog)w).InputTextField.StringValue = pPassword;
+			((InputPasswordDialog)w).OkPressed();
+		});
+
+		[Fact]
+		public void SetChangeAndRemoveTheOpenAndPermissionsPasswords()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("secure2.pdf", 2));
+			bool mismatchRefused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				vm.RequirePassword = true;
+				vm.OpenPassword = "open";
+				vm.OpenPasswordConfirm = "opne";
+				mismatchRefused = !vm.OkPressedCommand.CanExecute(null);
+				vm.OpenPasswordConfirm = "open";
+				vm.EnablePermissions = true;
+				vm.MasterPassword = vm.MasterPasswordConfirm = "owner";
+				vm.AllowPrinting = false;
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Run("Document.ChangePermissions");
+			Assert.True(mismatchRefused);
+			Assert.True(doc.SecurityUserPasswordSet && doc.SecurityOwnerPasswordSet);
+			Assert.False(doc.DocSecurityFlags.CanPrint);
+
+			// a wrong permissions password opens no dialog
+			QueuePassword("open");
+			Run("Document.ChangePermissions");
+			Assert.False(doc.DocSecurityFlags.CanPrint);
+
+			QueuePassword("owner");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				vm.RequirePassword = false;
+				vm.MasterPassword = vm.MasterPasswordConfirm = "owner2";
+				vm.AllowPrinting = true;
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Run("Document.ChangePermissions");
+			Assert.False(doc.SecurityUserPasswordSet);
+			Assert.True(doc.DocSecurityFlags.CanPrint && doc.Authenticate("owner2") && !doc.Authenticate("owner"));
+
+			QueuePassword("owner2");
+			NSApplication.QueueModalAnswer(w =>
+			{
+				((ChangePermissionsDialog)w).ViewModel.EnablePermissions = false;
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Run("Document.ChangePermissions");
+			Assert.False(doc.SecurityEnabled);
+			CloseAll();
+		}
+	}
+}
