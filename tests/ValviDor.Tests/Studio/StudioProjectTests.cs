@@ -157,6 +157,60 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
+		[Fact]
+		public void AStudioLinkOfAnotherServerSignsInThereAndOpensTheFileOrTheProject()
+		{
+			string before = Start();
+			Document document = null;
+			try
+			{
+				// The link names another server: Yes to the switch, then its sign-in, and the file opens.
+				Link("studio://studio2.test/" + s_project + "/Plans/A101.pdf", "Yes");
+				var login = Modal<StudioLoginDialog>(null);
+				Launched.OnMain(() =>
+				{
+					Views<NSComboBox>(login.ContentView).Single().StringValue = "studio2.test";
+					login.EmailTextField.StringValue = Email;
+					Views<NSSecureTextField>(login.ContentView).Single().StringValue = "secret";
+					login.OkPressed();
+				});
+				Wait(() => (document = Launched.OnMain(() => Launched.Core.ActiveDocument))?.DMSDocument is ProjectDocumentSource);
+				Assert.Equal("/Plans/A101.pdf", document.DMSDocument.RemoteFilePath);
+				Assert.Equal("studio2.test", Launched.OnMain(() => Studio.ActiveServer));
+				Assert.Equal(Email, Launched.OnMain(() => Studio.StudioUser.Email));
+
+				// A link of the project alone, on the server in use, opens the project.
+				Launched.OnMain(() => Studio.ProjectViewModel = null);
+				Link("studio://studio2.test/" + s_project, null);
+				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel) != null);
+				Assert.Equal("Tower", Launched.OnMain(() => Studio.ProjectViewModel.ProjectTitle));
+			}
+			finally
+			{
+				if (document != null)
+				{
+					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+					Launched.Menu("File > Close");
+				}
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
+		/// <summary>Hands the link to the program as the system does (the URL Apple event), answering its question.</summary>
+		static void Link(string pUrl, string pAnswer)
+		{
+			var getUrl = new Foundation.NSAppleEventDescriptor();
+			getUrl.SetParamDescriptorforKeyword(Foundation.NSAppleEventDescriptor.DescriptorWithString(pUrl), BitConverter.ToUInt32(System.Text.Encoding.ASCII.GetBytes("----"), 0));
+			if (pAnswer != null)
+				NSApplication.QueueAnswers(pAnswer);
+			NSApplication.SharedApplication.BeginInvokeOnMainThread(() =>
+				Foundation.NSAppleEventManager.SharedAppleEventManager.Dispatch(Foundation.AEEventClass.Internet, Foundation.AEEventID.GetUrl, getUrl, null));
+		}
+
+		static IEnumerable<T> Views<T>(NSView pView) where T : NSView =>
+			pView.Subviews.SelectMany(v => (v is T found ? new[] { found } : new T[0]).Concat(Views<T>(v)));
+
 		static void Passwords(ShareLinkDialog pDialog, string pPassword, string pConfirmation)
 		{
 			pDialog.Password.TextField.StringValue = pPassword;
@@ -214,7 +268,8 @@ namespace ValviDor.Tests.Studio
 		/// <summary>Runs pOpen on the main thread, where a window opens modally, and gives back that window.</summary>
 		static T Modal<T>(Action pOpen) where T : NSWindow
 		{
-			NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
+			if (pOpen != null)
+				NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
 			T window = null;
 			Wait(() => (window = Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow as T)) != null);
 			return window;

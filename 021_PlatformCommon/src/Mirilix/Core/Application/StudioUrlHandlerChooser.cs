@@ -9,14 +9,18 @@ namespace Mirilix.Core.Application
 	public abstract class StudioUrlHandlerChooser
 	{
 		/// <summary>
-		/// A link's path is "/{Studio ID}/{path in the project}". Null for a path without both
-		/// parts.
+		/// A link's path is "/{Studio ID}/{path in the project}"; a link of the Studio ID alone
+		/// opens the project. Null for a path without a Studio ID.
 		/// </summary>
 		public StudioUrlHandler ChooseUrlHandler(string pUrlPath, StudioViewModel pViewModel)
 		{
 			var path = (pUrlPath ?? string.Empty).TrimStart('/');
+			if (path.IndexOf('/') < 0)
+			{
+				path += "/";
+			}
 			var index = path.IndexOf('/');
-			if (index <= 0 || index == path.Length - 1)
+			if (index <= 0)
 			{
 				return null;
 			}

@@ -56,11 +56,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IStudioFileManager StudioFileManager { get; set; }
 
         /// <summary>
-        /// Opens the project file a link points to, by its path relative to the project's root.
+        /// Opens the project file a link points to, by its path relative to the project's root; a
+        /// link without one points to the project itself, which is open.
         /// </summary>
         public Task OpenProjectHyperlink(string pRelativePath)
         {
-            return StudioFileManager == null ? Task.CompletedTask : StudioFileManager.OpenProjectFile(pRelativePath);
+            return StudioFileManager == null || string.IsNullOrEmpty(pRelativePath) ? Task.CompletedTask : StudioFileManager.OpenProjectFile(pRelativePath);
         }
 
         public ICommand UploadFileCommand { get; set; }
