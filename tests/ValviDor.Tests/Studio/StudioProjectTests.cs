@@ -211,6 +211,26 @@ namespace ValviDor.Tests.Studio
 		static IEnumerable<T> Views<T>(NSView pView) where T : NSView =>
 			pView.Subviews.SelectMany(v => (v is T found ? new[] { found } : new T[0]).Concat(Views<T>(v)));
 
+		/// <summary>The create-project dialog stands behind the licence check, which the launched tests do not pass
+		/// again; the project it names is created on the server and opened.</summary>
+		[Fact]
+		public void AProjectCreatedWithANameOpens()
+		{
+			string before = Start();
+			try
+			{
+				var id = Studio.StudioUser.authenticatedConnection.CreateProject("Annex").GetAwaiter().GetResult();
+				Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(id, Studio.StudioUser)).GetAwaiter().GetResult());
+				Assert.Equal("Annex", Launched.OnMain(() => Studio.ProjectViewModel.ProjectTitle));
+				Assert.Empty(Launched.OnMain(() => Studio.ProjectViewModel.FileTree.RootNode.ChildFolders));
+			}
+			finally
+			{
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
 		static void Passwords(ShareLinkDialog pDialog, string pPassword, string pConfirmation)
 		{
 			pDialog.Password.TextField.StringValue = pPassword;
