@@ -249,10 +249,10 @@ namespace ValviDor.Tests.Studio
 			return project;
 		}
 
-		/// <summary>The Studio panel's Join by ID with the ID typed in, then OK.</summary>
+		/// <summary>The Studio tab's Join Project by ID with the ID typed in, then OK.</summary>
 		static void JoinById(string pId)
 		{
-			var dialog = Modal<JoinByIDDialog>(() => Studio.RecentsViewModel.JoinByIDCommand.Execute(null));
+			var dialog = Modal<JoinByIDDialog>(() => Launched.Core.StudioTabViewModel.JoinProjectByIdCommand.Execute(null));
 			Launched.OnMain(() =>
 			{
 				dialog.InputTextField.StringValue = pId;

@@ -77,8 +77,8 @@ namespace ValviDor.ViewModel.Core.Studio
 
             // Joining, creating, opening, deleting and finishing are the server's work: they run
             // only for a signed-in user, and the user's connection does them.
-            JoinProjectByIdCommand = new RelayCommand(o => RequireLogin(), this);
-            CreateNewProjectCommand = new RelayCommand(o => RequireLogin(), this);
+            JoinProjectByIdCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.JoinByIDCommand), this);
+            CreateNewProjectCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.CreateProjectCommand), this);
             JoinSessionByIdCommand = new RelayCommand(o => RequireLogin(), this);
             NewSessionCommand = new RelayCommand(o => RequireLogin(), this);
             ProjectItemOpenCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
@@ -318,6 +318,18 @@ namespace ValviDor.ViewModel.Core.Studio
             if (!IsLoggedIn)
             {
                 LoginCommand.Execute(null);
+            }
+        }
+
+        /// <summary>
+        /// Runs the Studio panel's command once a user is signed in.
+        /// </summary>
+        private void RequireLogin(ICommand pCommand)
+        {
+            RequireLogin();
+            if (IsLoggedIn)
+            {
+                pCommand.Execute(null);
             }
         }
 
