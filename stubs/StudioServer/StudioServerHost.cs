@@ -114,6 +114,7 @@ namespace StudioServer
 				return Answer(null);
 			});
 			MapSessions();
+			MapProjects();
 		}
 
 		private void Operation(string pName, Func<JsonElement, IResult> pHandler)

@@ -79,16 +79,6 @@ namespace Mirilix.Studio.Client.SDK
             UserToken = null;
         }
 
-        /// <summary>
-        /// Opens a project of this connection's server. A project of another server cannot be
-        /// opened over it, and this client has no projects service to open one with, so the
-        /// answer is false.
-        /// </summary>
-        public Task<bool> OpenProject(StudioProjectId pProjectId)
-        {
-            return Task.FromResult(false);
-        }
-
         public event EventHandler LostProjectsConnection;
 
         public void ReportLostProjectsConnection()
