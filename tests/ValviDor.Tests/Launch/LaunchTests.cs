@@ -43,9 +43,12 @@ namespace ValviDor.Tests.Launch
 			using (var collector = new Collector(0))
 			{
 				CommunicationWorker.CollectorAddress = collector.BaseAddress;
-				Assert.True(Launched.Menu("Help > Show Log"));
-				for (int i = 0; i < 100 && !collector.Journals.Any(j => j.Value.Contains("ShowLog")); i++)
-					Thread.Sleep(100);
+				// a send still under way (to the collector of an earlier test) leaves the journal for the next one
+				for (int i = 0; i < 30 && !collector.Journals.Any(j => j.Value.Contains("ShowLog")); i++)
+				{
+					Assert.True(Launched.Menu("Help > Show Log"));
+					Thread.Sleep(500);
+				}
 				Assert.Contains(collector.Journals, j => j.Value.Contains("ShowLog"));
 			}
 			Assert.True(File.Exists(Path.Combine(PDFUtil.Report.LogFolder, Launched.OnMain(() => Launched.Core.LogFileName))));
