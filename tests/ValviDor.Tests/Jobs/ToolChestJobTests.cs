@@ -89,6 +89,49 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void AToolCopiedAndPastedIntoAnotherSetPlacesItsMarkup()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("chest-paste.pdf", 1));
+			try
+			{
+				Launched.OnMain(() =>
+				{
+					Launched.Core.InputManager.SetCurrentInteraction("AddCircle");
+					Canvas.Drag(100, 100, 200, 150);
+					var tool = AddToMyTools(doc.Pages[0].Annotations.Single());
+					Assert.Null(Chest.AddBlankToolSet("Valves"));
+					var valves = Chest.ToolSets.Single(t => t.Title == "Valves");
+					Chest.SelectItem(tool);
+					Chest.ClipBoardCopy();
+					Chest.ClipBoardPaste(valves);
+					var pasted = valves.Items.Single();
+					Assert.NotSame(tool.CopyItem, pasted.CopyItem);
+					pasted.DisplayMode = DisplayMode.Drawing;
+					Chest.SelectItem(pasted);
+					Canvas.Click(300, 300);
+					// dragged from My Tools onto the Valves set's view: a copy
+					var tab = (ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"];
+					ToolSetView View(global::PlatformCommon.ToolChest.ToolSet pSet) => tab.ToolChestModel.GetToolSetNSObject(pSet, tab.OutlineView).ToolSetView;
+					Chest.SelectItem(tool);
+					View(tool.ToolSetOwner).MouseDragged(NSEvent.MouseEvent(NSEventType.MouseMoved, new CoreGraphics.CGPoint(5, 5), 0, 0, 0, null, 0, 1, 1));
+					var dragged = NSPasteboard.FromName(NSPasteboard.NSDragPasteboardName).GetDataForType(Mirilix.Framework.View.Input.BBCopyItem.NAME).ToArray();
+					Assert.Equal(typeof(AnnotationCircle).ToString(), ((Mirilix.Framework.View.Input.BBCopyItem)global::PlatformCommon.PlatformCommonUtilities.ByteArrayToObject(dragged)).CopyItemItems.Single().Type);
+					var source = new ToolSetView.ToolChestItemDragSource(tool, View(tool.ToolSetOwner));
+					Assert.True(View(valves).PerformDragOperation(new NSDraggingInfo(new CoreGraphics.CGPoint(5, 5), NSPasteboard.FromName(NSPasteboard.NSDragPasteboardName), source, NSDragOperation.Copy)));
+					Assert.Equal(2, valves.Items.Count);
+				});
+				Assert.Equal(new BBPointF(300, 300), doc.Pages[0].Annotations.Last().Rect.CenterPoint);
+				Assert.Equal(2, doc.Pages[0].Annotations.Count(a => a is AnnotationCircle));
+			}
+			finally
+			{
+				Launched.OnMain(() => Chest.ToolSets.Where(t => t.Title == "Valves").ToList().ForEach(Chest.DeleteToolSet));
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
 		public void ASequenceToolNumbersTheTextBoxesItPlaces()
 		{
 			Launched.Start();
@@ -111,6 +154,10 @@ namespace ValviDor.Tests.Jobs
 					return doc.Pages[0].Annotations.Skip(1).Select(a => a.Contents).ToArray();
 				});
 				Assert.Equal(new[] { "P-5", "P-7" }, texts);
+				// a copy of a sequence tool pasted back into the chest is refused: the sequence is there already
+				NSApplication.QueueAnswers("OK");
+				Launched.OnMain(() => { Chest.SelectItem(Chest.ToolSets[0].Items.Last()); Chest.ClipBoardCopy(); Chest.ClipBoardPaste(Chest.ToolSets[0]); });
+				Assert.Single(Chest.ToolSets[0].Items, i => i.Sequence?.ID == "tag");
 			}
 			finally
 			{

@@ -140,8 +140,8 @@ namespace Mirilix.PDF.PDFGraphics.Rendering
 		public void FillPath (IPDFBrush pBrush, IPDFGraphicsPath pPath) { }
 		public void DrawImage (object pImage, BBRectangleF pRect, bool pInterpolate) { }
 
-		/// <summary>No background buffer is kept: nothing is drawn.</summary>
-		public object GetBackgroundBuffer () => null;
+		/// <summary>The bitmap context the graphics draws into, as a bitmap of its size from the factory (blank: nothing is drawn); null without one.</summary>
+		public object GetBackgroundBuffer () => RawGraphics is CoreGraphics.CGBitmapContext c ? PDFGraphicsFactory?.CreatePDFBitmap ((int)c.Width, (int)c.Height, PDFPixelFormat.Format32bppPArgb, 1) : null;
 
 		public virtual void Dispose () { }
 	}
