@@ -138,6 +138,24 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
+		public void CopiedPagesCarryTheirMarkupsIntoAnotherDocument()
+		{
+			var doc = OpenNew("pages-from", 2);
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Run("Document.CopyPages");
+
+			var other = OpenNew("pages-into", 3);
+			Run("Document.PastePages");
+			Assert.Equal(4, other.Pages.Count);
+			var pasted = Assert.IsType<AnnotationSquare>(Assert.Single(other.Pages[1].Annotations));
+			Assert.Empty(other.Pages.Where((p, i) => i != 1).SelectMany(p => p.Annotations));
+			Assert.Equal(120, pasted.Rect.Width, 1.5);
+			Close(other);
+			Close(doc);
+		}
+
+		[Fact]
 		public void NewMarkupGoesOnTheMarkupLayer()
 		{
 			var doc = OpenNew("layer", 2);
