@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, page labels, bookmarks; no page content).
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, page labels, bookmarks; only the page content built onto it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,8 @@ namespace Mirilix.PDF
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened), the page
-	/// labels set on pages and the outline. Page content is not read by the stand-in, so none is written.
+	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
+	/// (a report's text, with its fonts) is written.
 	/// </summary>
 	internal static class PdfFileWriter
 	{
@@ -38,7 +39,7 @@ namespace Mirilix.PDF
 				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
 				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + " >>";
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add) + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
 			string labels = Labels (pages);
@@ -66,6 +67,17 @@ namespace Mirilix.PDF
 				pdf.Append (offset.ToString ("D10")).Append (" 00000 n \n");
 			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
 			return Encoding.ASCII.GetBytes (pdf.ToString ());
+		}
+
+		/// <summary>The page's content stream and font resources, when content was built onto it.</summary>
+		static string Content (Page pPage, Func<string, int> pAdd)
+		{
+			if (pPage.Content.Length == 0)
+				return "";
+			string content = pPage.Content.ToString ();
+			int stream = pAdd ("<< /Length " + Encoding.ASCII.GetByteCount (content) + " >>\nstream\n" + content + "endstream");
+			var fonts = pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R");
+			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
 		}
 
 		static string AnnotationBody (Annotation a, int pPage)

@@ -131,6 +131,7 @@ namespace ValviDor.Tests.Studio
 			{
 				finish.ViewModel.SaveOption = SaveOption.SaveInFolder;
 				finish.ViewModel.SpecifiedFolderPath = folder;
+				finish.ViewModel.ReportPath = folder;
 				finish.ViewModel.CloseFiles = true;
 				finish.OkPressed();
 			});
@@ -143,6 +144,10 @@ namespace ValviDor.Tests.Studio
 				return saved.Pages[1].Annotations.Single().Subject;
 			}));
 			Assert.DoesNotContain(copy, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
+			// The session report, written into the report folder, shows its title and the record's chat lines.
+			string report = File.ReadAllText(Path.Combine(folder, "Review.pdf"));
+			Assert.Contains("(Review) Tj", report);
+			Assert.Contains("(2. Ann: Hi Bob) Tj", report);
 			bob.Leave().GetAwaiter().GetResult();
 			Launched.OnMain(() => { document.IsDirty = false; });
 			Launched.Menu("File > Close");

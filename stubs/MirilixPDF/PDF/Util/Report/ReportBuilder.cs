@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: ReportBuilder and its content builder, which add report pages to a document (nothing is drawn on them).
+// Stand-in for the PDF engine: ReportBuilder and its content builder, which add report pages to a document (their text is kept as the page's content; nothing else is drawn).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -50,7 +50,7 @@ namespace Mirilix.PDF.Util.Report
 		{
 			string key = pFamily + "/" + pStyle + "/" + pWeight;
 			if (!m_oFonts.TryGetValue (key, out var font)) {
-				font = new BuilderFont (new Mirilix.PDF.Dependencies.PDFFont (pFamily, 12f, pWeight == "Bold", pStyle == "Italic"), "F" + (m_oFonts.Count + 1));
+				font = new BuilderFont (new Mirilix.PDF.Dependencies.PDFFont (pFamily, 12f, pWeight == "Bold", pStyle == "Italic"), "F" + (m_oFonts.Count + 1), pFamily);
 				m_oFonts [key] = font;
 			}
 			pResourceName = font.AddDependency (Page);
@@ -60,9 +60,9 @@ namespace Mirilix.PDF.Util.Report
 		/// <summary>Shows the text at the current text position (nothing is drawn).</summary>
 		public void TextShow (string pFamily, string pStyle, string pWeight, float pSize, string pText)
 		{
-			GetFont (pFamily, pStyle, pWeight, pText, out string res);
+			var font = GetFont (pFamily, pStyle, pWeight, pText, out string res);
 			PCB?.SetTextFont (res, pSize);
-			PCB?.TextShow (pText);
+			PCB?.TextShow (font.EncodeStringForContentStream (pText));
 		}
 
 		public void AddImage (IPDFBitmap pImage, BBRectangleF pRect, float pDpi) { }
@@ -112,9 +112,9 @@ namespace Mirilix.PDF.Util.Report
 		/// <summary>A font of the report with its resource name; text is encoded as a PDF literal string.</summary>
 		class BuilderFont : IBuilderFont
 		{
-			readonly string m_sResourceName;
+			readonly string m_sResourceName, m_sFamily;
 
-			public BuilderFont (Mirilix.Fonts.AFont pFont, string pResourceName) { Font = pFont; m_sResourceName = pResourceName; }
+			public BuilderFont (Mirilix.Fonts.AFont pFont, string pResourceName, string pFamily) { Font = pFont; m_sResourceName = pResourceName; m_sFamily = pFamily; }
 
 			public Mirilix.Fonts.AFont Font { get; }
 
@@ -129,7 +129,13 @@ namespace Mirilix.PDF.Util.Report
 				return sb.Append (')').ToString ();
 			}
 
-			public string AddDependency (Page pPage) => m_sResourceName;
+			/// <summary>The page's font resources name it, by its family.</summary>
+			public string AddDependency (Page pPage)
+			{
+				if (pPage != null)
+					pPage.ContentFonts [m_sResourceName] = m_sFamily;
+				return m_sResourceName;
+			}
 		}
 	}
 }
@@ -137,7 +143,7 @@ namespace Mirilix.PDF.Util.Report
 namespace Mirilix.PDF.PDFGraphics
 {
 	/// <summary>Builds a page's content: keeps the graphics state (colours, line width, dash) with its stack and the
-	/// text position; draws nothing.</summary>
+	/// text position; the text operators go into the page's content, nothing else is drawn.</summary>
 	public partial class PDFContentBuilder
 	{
 		class State
@@ -168,12 +174,23 @@ namespace Mirilix.PDF.PDFGraphics
 		public void SetLineWidth (float pWidth) => m_oState.LineWidth = pWidth;
 		public void SetDashPattern (float [] pDash, float pPhase) => m_oState.Dash = pDash ?? new float [0];
 
-		public void BeginText () => TextPosition = BBPointF.Empty;
-		public void EndText () { }
+		public void BeginText () { TextPosition = BBPointF.Empty; Write ("BT"); }
+		public void EndText () => Write ("ET");
 		/// <summary>Moves to the start of the next line, offset from the current line's start (PDF's Td).</summary>
-		public void TextStartLine (float pX, float pY) => TextPosition = new BBPointF (TextPosition.X + pX, TextPosition.Y + pY);
-		public void SetTextFont (string pResourceName, float pSize) { TextFont = pResourceName; TextSize = pSize; }
-		public void TextShow (string pEncodedText) { }
+		public void TextStartLine (float pX, float pY)
+		{
+			TextPosition = new BBPointF (TextPosition.X + pX, TextPosition.Y + pY);
+			Write (string.Format (System.Globalization.CultureInfo.InvariantCulture, "{0} {1} Td", pX, pY));
+		}
+		public void SetTextFont (string pResourceName, float pSize)
+		{
+			TextFont = pResourceName;
+			TextSize = pSize;
+			Write (string.Format (System.Globalization.CultureInfo.InvariantCulture, "/{0} {1} Tf", pResourceName, pSize));
+		}
+		public void TextShow (string pEncodedText) => Write (pEncodedText + " Tj");
+
+		void Write (string pOperator) => Page?.Content.Append (pOperator).Append ('\n');
 
 		public void MoveTo (float pX, float pY) { }
 		public void MoveTo (BBPointF pPoint) { }
@@ -238,6 +255,10 @@ namespace Mirilix.PDF
 {
 	public partial class Page
 	{
+		/// <summary>The content built onto the page (PDF operators) and its fonts by resource name; empty for a page read from a file.</summary>
+		internal StringBuilder Content { get; } = new StringBuilder ();
+		internal Dictionary<string, string> ContentFonts { get; } = new Dictionary<string, string> ();
+
 		/// <summary>Takes the page out of its document (the flag asks for no undo step; the stand-in keeps none).</summary>
 		public bool Delete (bool pUndo) => Document?.DocCatalog?.Pages.Delete (this) ?? false;
 	}

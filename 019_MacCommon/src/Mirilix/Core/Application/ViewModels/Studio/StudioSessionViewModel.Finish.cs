@@ -28,7 +28,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             var finish = new FinalizeSessionViewModel(session, _sessionAttendeesList) { ReportPath = documentsFolder, SpecifiedFolderPath = documentsFolder };
             finish.SelectReportPath = new RelayCommand(o => ChooseFolder(p => finish.ReportPath = p));
             finish.SelectOutputFolder = new RelayCommand(o => ChooseFolder(p => finish.SpecifiedFolderPath = p));
-            finish.ShowReportSettingsOptions = new RelayCommand(o => SessionReport());
+            finish.ShowReportSettingsOptions = new RelayCommand(o => EditReportSettings());
             if (!_dialogService.PresentFinishSessionDialog(finish))
             {
                 return;
@@ -46,6 +46,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                             await SaveDocument(session, document, target, finish.CloseFiles);
                         }
                     }
+                }
+                if (finish.ReportEnabled)
+                {
+                    OnMain(() => WriteReport(ReportSettings, Path.Combine(finish.ReportPath, (session.Name ?? session.ID) + ".pdf")));
                 }
                 StopFollowing();
                 Session = null;

@@ -592,14 +592,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
 
-        void SessionReport()
-        {
-            if (_dialogService != null && InSession)
-            {
-                _dialogService.PresentSessionReportDialog(new SessionReportViewModel(_session.ID, SessionTitle, new SessionReportOptions()));
-            }
-        }
-
         void UploadSessionDocuments()
         {
             if (_dialogService != null && InSession)
