@@ -184,6 +184,13 @@ namespace ValviDor.Tests.Studio
 			Assert.Equal(3, Launched.OnMain(() => opened.Pages.Count));
 			Launched.OnMain(() => { opened.IsDirty = false; });
 			Launched.Menu("File > Close");
+			// The Report button: its settings, then the file named.
+			string report = Path.Combine(Launched.Files, "Bobs.pdf");
+			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
+			NSApplication.QueueAnswers(report);
+			Launched.OnMain(() => settings.OkPressed());
+			Wait(() => File.Exists(report));
+			Assert.Contains("(Bob's) Tj", File.ReadAllText(report));
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			// Back in, Ann is out of the session once Bob finishes it.

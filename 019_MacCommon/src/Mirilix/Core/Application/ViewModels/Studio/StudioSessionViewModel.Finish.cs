@@ -13,7 +13,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// <summary>
     /// Finishing the session (full control only): the finish dialog says what becomes of its
     /// documents, each saved with the session's markups over its original, into a folder, or not
-    /// at all; then the session is finished on the server for everyone and left.
+    /// at all; the report is written when asked for; then the session is finished on the server
+    /// for everyone and left.
     /// </summary>
     public partial class StudioSessionViewModel
     {
