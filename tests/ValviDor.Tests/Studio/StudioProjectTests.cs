@@ -211,17 +211,25 @@ namespace ValviDor.Tests.Studio
 		static IEnumerable<T> Views<T>(NSView pView) where T : NSView =>
 			pView.Subviews.SelectMany(v => (v is T found ? new[] { found } : new T[0]).Concat(Views<T>(v)));
 
-		/// <summary>The create-project dialog stands behind the licence check, which the launched tests do not pass
-		/// again; the project it names is created on the server and opened.</summary>
+		/// <summary>The create-project dialog as the Studio tab's New Project opens it once the licence check has
+		/// passed (the test begins right behind that check, with the recents' own action): an empty name is refused;
+		/// the project it names is created on the server and opened.</summary>
 		[Fact]
 		public void AProjectCreatedWithANameOpens()
 		{
 			string before = Start();
 			try
 			{
-				var id = Studio.StudioUser.authenticatedConnection.CreateProject("Annex").GetAwaiter().GetResult();
-				Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(id, Studio.StudioUser)).GetAwaiter().GetResult());
-				Assert.Equal("Annex", Launched.OnMain(() => Studio.ProjectViewModel.ProjectTitle));
+				var create = (Action<string>)Delegate.CreateDelegate(typeof(Action<string>), Studio.RecentsViewModel, "CreateProject");
+				var dialog = Modal<CreateProjectDialog>(() => new CreateProjectDialog(create).RunModal());
+				Shown(() => Launched.OnMain(() => dialog.OkPressed()), Mirilix.Apple.Resources.Resources.StrPleaseEnterAValidName);
+				Assert.Same(dialog, Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow));
+				Launched.OnMain(() =>
+				{
+					dialog.InputTextField.StringValue = "Annex";
+					dialog.OkPressed();
+				});
+				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel?.ProjectTitle) == "Annex");
 				Assert.Empty(Launched.OnMain(() => Studio.ProjectViewModel.FileTree.RootNode.ChildFolders));
 			}
 			finally
