@@ -13,7 +13,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// <summary>
     /// Finishing the session (full control only): the finish dialog says what becomes of its
     /// documents, each saved with the session's markups over its original, into a folder, or not
-    /// at all; then the session is finished on the server for everyone and left.
+    /// at all; the report is written when asked for; then the session is finished on the server
+    /// for everyone and left.
     /// </summary>
     public partial class StudioSessionViewModel
     {
@@ -28,7 +29,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             var finish = new FinalizeSessionViewModel(session, _sessionAttendeesList) { ReportPath = documentsFolder, SpecifiedFolderPath = documentsFolder };
             finish.SelectReportPath = new RelayCommand(o => ChooseFolder(p => finish.ReportPath = p));
             finish.SelectOutputFolder = new RelayCommand(o => ChooseFolder(p => finish.SpecifiedFolderPath = p));
-            finish.ShowReportSettingsOptions = new RelayCommand(o => SessionReport());
+            finish.ShowReportSettingsOptions = new RelayCommand(o => EditReportSettings());
             if (!_dialogService.PresentFinishSessionDialog(finish))
             {
                 return;
@@ -46,6 +47,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                             await SaveDocument(session, document, target, finish.CloseFiles);
                         }
                     }
+                }
+                if (finish.ReportEnabled)
+                {
+                    OnMain(() => WriteReport(ReportSettings, Path.Combine(finish.ReportPath, (session.Name ?? session.ID) + ".pdf")));
                 }
                 StopFollowing();
                 Session = null;
