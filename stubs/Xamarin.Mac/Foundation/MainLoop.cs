@@ -75,6 +75,8 @@ namespace Foundation
 		public static void Run(Func<bool> stop)
 		{
 			ClaimMainThread();
+			// a modal run nests in the main loop: once it ends, the loop around it still runs
+			bool outer = s_running;
 			s_running = true;
 			try
 			{
@@ -87,7 +89,7 @@ namespace Foundation
 			}
 			finally
 			{
-				s_running = false;
+				s_running = outer;
 			}
 		}
 
