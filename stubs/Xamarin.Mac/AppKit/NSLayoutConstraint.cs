@@ -20,8 +20,8 @@ namespace AppKit
 		public static NSLayoutConstraint Create (NSObject view1, NSLayoutAttribute attribute1, NSLayoutRelation relation, NSObject view2, NSLayoutAttribute attribute2, nfloat multiplier, nfloat constant)
 		{
 			return new NSLayoutConstraint {
-				FirstItem = view1, FirstAttribute = attribute1,
-				SecondItem = view2, Multiplier = multiplier, Constant = constant,
+				FirstItem = view1, FirstAttribute = attribute1, Relation = relation,
+				SecondItem = view2, SecondAttribute = attribute2, Multiplier = multiplier, Constant = constant,
 			};
 		}
 
@@ -185,7 +185,9 @@ namespace AppKit
 
 		public virtual NSObject FirstItem { get; private set; }
 		public virtual NSLayoutAttribute FirstAttribute { get; private set; }
+		public virtual NSLayoutRelation Relation { get; private set; }
 		public virtual NSObject SecondItem { get; private set; }
+		public virtual NSLayoutAttribute SecondAttribute { get; private set; }
 		public virtual nfloat Multiplier { get; private set; } = 1;
 		public virtual nfloat Constant { get; set; }
 		public virtual float Priority { get; set; } = 1000f;

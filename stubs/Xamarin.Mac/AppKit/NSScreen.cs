@@ -6,7 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>No display is attached here: the one screen has no area and draws one pixel per point.</summary>
+	/// <summary>No display is attached here: the one screen is taken for a 1440 by 900 point display, one pixel per point.</summary>
 	public class NSScreen : NSObject
 	{
 		public NSScreen () : base () { }
@@ -16,7 +16,7 @@ namespace AppKit
 		public static NSScreen MainScreen { get; } = new NSScreen ();
 		public static NSScreen[] Screens => new[] { MainScreen };
 
-		public virtual CGRect Frame => CGRect.Empty;
+		public virtual CGRect Frame => new CGRect (0, 0, 1440, 900);
 		public virtual nfloat BackingScaleFactor => 1;
 	}
 }

@@ -31,12 +31,16 @@ namespace AppKit
 		protected NSView (NSObjectFlag t) : base (t) { }
 		protected internal NSView (IntPtr handle) : base (handle) { }
 
-		/// <summary>A change of frame is told to the observers of FrameChangedNotification (from this view).</summary>
+		/// <summary>A change of frame is told to the observers of FrameChangedNotification (from this view); a change of
+		/// size lays out the views its constraints name.</summary>
 		public virtual CGRect Frame {
 			get { return m_frame; }
 			set {
 				bool changed = !m_frame.Equals (value);
+				bool resized = m_frame.Width != value.Width || m_frame.Height != value.Height;
 				m_frame = value;
+				if (resized)
+					NSLayoutEngine.Layout (this);
 				if (changed)
 					NSNotificationCenter.DefaultCenter.PostNotification (new NSNotification (FrameChangedNotification, this, null));
 			}
@@ -203,7 +207,7 @@ namespace AppKit
 		public virtual void ViewDidUnhide () { }
 		public virtual void PrepareForReuse () { }
 
-		// Constraints: kept, not solved.
+		// Constraints: kept, and their equalities solved by NSLayoutEngine when one is added or the view resized.
 		public virtual NSLayoutConstraint[] Constraints {
 			get { return m_constraints.ToArray (); }
 		}
@@ -213,6 +217,7 @@ namespace AppKit
 			if (constraint != null && !m_constraints.Contains (constraint)) {
 				m_constraints.Add (constraint);
 				constraint.Owner = this;
+				NSLayoutEngine.Layout (this);
 			}
 		}
 

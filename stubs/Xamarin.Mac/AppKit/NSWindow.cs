@@ -130,8 +130,10 @@ namespace AppKit
 			return new CGRect (aRect.X + f.X, aRect.Y + f.Y, aRect.Width, aRect.Height);
 		}
 
+		/// <summary>The frame is put on whole pixels (one per point here), as AppKit places windows.</summary>
 		public virtual void SetFrame (CGRect frameRect, bool display)
 		{
+			frameRect = new CGRect (Math.Round (frameRect.X), Math.Round (frameRect.Y), Math.Round (frameRect.Width), Math.Round (frameRect.Height));
 			m_frame = frameRect;
 			if (m_contentView != null)
 				m_contentView.Frame = new CGRect (0, 0, frameRect.Width, frameRect.Height);

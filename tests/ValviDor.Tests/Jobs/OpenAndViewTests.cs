@@ -70,6 +70,33 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void SplitShowsTheDocumentInTwoPanesUntilTooSmall()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("view-split.pdf", 3));
+			var views = Launched.Core.DocumentViewManager;
+			int count = Count;
+
+			// side by side, then the new (right) pane stacked in two; a pane under 250 points is not split again
+			Assert.True(Launched.Menu("Window > Split Vertical"));
+			Assert.Equal(2, views.ViewManagerCount);
+			var frames = Launched.OnMain(() => views.ViewManagers.Select(v => v.View.Frame).ToArray());
+			Assert.True(frames[0].Width > 300 && frames[0].Width == frames[1].Width && frames[0].Height == frames[1].Height);
+			Assert.True(Launched.Menu("Window > Split Horizontal"));
+			Assert.Equal(3, views.ViewManagerCount);
+			Assert.True(Launched.OnMain(() => views.ActiveViewManager.View.Frame.Height) < 250);
+			Assert.True(Launched.Menu("Window > Split Horizontal"));
+			Assert.Equal(3, views.ViewManagerCount);
+			Assert.All(views.ViewManagers, v => Assert.Same(doc, Launched.OnMain(() => v.DocumentCanvas.DocumentContext.Document)));
+
+			// each close takes the document out of one pane, the last one closes it
+			for (int i = 3; i > 0; i--)
+				Assert.True(Launched.Menu("File > Close"));
+			Assert.Equal(1, views.ViewManagerCount);
+			Assert.Equal(count - 1, Count);
+		}
+
+		[Fact]
 		public void NotAPdfAndAMissingFileOpenNothing()
 		{
 			Launched.Start();

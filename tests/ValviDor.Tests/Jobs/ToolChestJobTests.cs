@@ -50,7 +50,9 @@ namespace ValviDor.Tests.Jobs
 					Canvas.Click(300, 300);
 				});
 				Assert.Equal(2, page.Annotations.Count(a => a is AnnotationSquare));
-				Assert.Equal(new BBPointF(300, 300), page.Annotations.Last().Rect.CenterPoint);
+				// the mouse is at whole screen points, the page wherever the canvas centres it: within a point
+				var center = page.Annotations.Last().Rect.CenterPoint;
+				Assert.True(Math.Abs(center.X - 300) < 1 && Math.Abs(center.Y - 300) < 1, center.ToString());
 
 				string btx = Path.Combine(Launched.Files, "Pipes.btx");
 				string Sets() => string.Join(",", Chest.ToolSets.Select(t => t.Title).Where(t => t != "My Tools"));

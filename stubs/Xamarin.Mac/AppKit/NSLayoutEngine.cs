@@ -1,0 +1,133 @@
+// Stand-in for Apple's AppKit (Xamarin.Mac): the Auto Layout engine, for the plain equalities the program sets.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreGraphics;
+
+namespace AppKit
+{
+	/// <summary>
+	/// Lays out the views a view's constraints name: each edge, centre or size is known from the holder's bounds or
+	/// from another one known already through an equality (required ones first, then the optional ones by priority);
+	/// inequalities are not solved. What no equality decides keeps the frame the view had.
+	/// </summary>
+	static class NSLayoutEngine
+	{
+		// one axis of a view, from the holder's top-left corner: start, size, end and centre, any two giving the rest
+		class Span
+		{
+			public nfloat? Start, Size, End, Center;
+
+			public bool Set (int slot, nfloat value)
+			{
+				if (Get (slot) != null)
+					return false;
+				if (slot == 0) Start = value; else if (slot == 1) Size = value; else if (slot == 2) End = value; else Center = value;
+				for (int i = 0; i < 2; i++) {
+					if (Start == null && Size != null && End != null) Start = End - Size;
+					if (Start == null && Size != null && Center != null) Start = Center - Size / 2;
+					if (Start == null && End != null && Center != null) Start = 2 * Center - End;
+					if (Size == null && Start != null && End != null) Size = End - Start;
+					if (Size == null && Start != null && Center != null) Size = 2 * (Center - Start);
+					if (Start != null && Size != null) {
+						End = End ?? Start + Size;
+						Center = Center ?? Start + Size / 2;
+					}
+				}
+				return true;
+			}
+
+			public nfloat? Get (int slot) => slot == 0 ? Start : slot == 1 ? Size : slot == 2 ? End : Center;
+		}
+
+		static bool Vertical (NSLayoutAttribute a) =>
+			a == NSLayoutAttribute.Top || a == NSLayoutAttribute.Bottom || a == NSLayoutAttribute.CenterY || a == NSLayoutAttribute.Height;
+
+		static int Slot (NSLayoutAttribute a)
+		{
+			switch (a) {
+			case NSLayoutAttribute.Left: case NSLayoutAttribute.Leading: case NSLayoutAttribute.Top: return 0;
+			case NSLayoutAttribute.Width: case NSLayoutAttribute.Height: return 1;
+			case NSLayoutAttribute.Right: case NSLayoutAttribute.Trailing: case NSLayoutAttribute.Bottom: return 2;
+			case NSLayoutAttribute.CenterX: case NSLayoutAttribute.CenterY: return 3;
+			default: return -1;
+			}
+		}
+
+		// the view's frame in the holder's coordinates, y measured down from the holder's top
+		static CGRect InHolder (NSView view, NSView holder)
+		{
+			nfloat x = 0, y = 0;
+			for (var v = view; v != holder; v = v.Superview) {
+				var s = v.Superview;
+				x += v.Frame.X;
+				y += s.IsFlipped ? v.Frame.Y : s.Bounds.Height - v.Frame.Y - v.Frame.Height;
+			}
+			return new CGRect (x, y, view.Frame.Width, view.Frame.Height);
+		}
+
+		static int Depth (NSView view) => view.Superview == null ? 0 : 1 + Depth (view.Superview);
+
+		public static void Layout (NSView holder)
+		{
+			var constraints = holder.Constraints.Where (c => Slot (c.FirstAttribute) >= 0 && c.FirstItem is NSView a && a.IsDescendantOf (holder)
+				&& (c.SecondItem == null || c.SecondItem is NSView b && b.IsDescendantOf (holder) && Slot (c.SecondAttribute) >= 0)).ToList ();
+			if (constraints.Count == 0)
+				return;
+			var spans = new Dictionary<(NSView, bool), Span> ();
+			Func<NSView, bool, Span> span = (v, vertical) => {
+				if (!spans.TryGetValue ((v, vertical), out var s)) {
+					spans[(v, vertical)] = s = new Span ();
+					// the holder, and a view placed by its frame, are known
+					if (v == holder || v.TranslatesAutoresizingMaskIntoConstraints) {
+						var r = v == holder ? new CGRect (0, 0, v.Bounds.Width, v.Bounds.Height) : InHolder (v, holder);
+						s.Set (0, vertical ? r.Y : r.X);
+						s.Set (1, vertical ? r.Height : r.Width);
+					}
+				}
+				return s;
+			};
+			// a = m * b + c: gives the unknown side from the known one; true when something new is known
+			Func<NSLayoutConstraint, bool> apply = c => {
+				bool vertical = Vertical (c.FirstAttribute);
+				var a = span ((NSView)c.FirstItem, vertical);
+				var b = c.SecondItem == null ? null : span ((NSView)c.SecondItem, Vertical (c.SecondAttribute));
+				nfloat? bValue = b == null ? (nfloat?)0 : b.Get (Slot (c.SecondAttribute));
+				nfloat? aValue = a.Get (Slot (c.FirstAttribute));
+				if (aValue == null && bValue != null)
+					return a.Set (Slot (c.FirstAttribute), c.Multiplier * bValue.Value + c.Constant);
+				if (aValue != null && bValue == null && c.Multiplier != 0)
+					return b.Set (Slot (c.SecondAttribute), (aValue.Value - c.Constant) / c.Multiplier);
+				return false;
+			};
+			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
+			var required = equal.Where (c => c.Priority >= 1000).ToList ();
+			Action settle = () => {
+				while (required.Aggregate (false, (changed, c) => apply (c) | changed)) { }
+			};
+			settle ();
+			foreach (var c in equal.Where (c => c.Priority < 1000).OrderByDescending (c => c.Priority))
+				if (apply (c))
+					settle ();
+
+			// the outer views first, as the inner ones are placed in them
+			foreach (var view in spans.Keys.Select (k => k.Item1).Distinct ().OrderBy (Depth).ToList ()) {
+				if (view == holder || view.TranslatesAutoresizingMaskIntoConstraints)
+					continue;
+				var now = InHolder (view, holder);
+				var h = span (view, false);
+				var v = span (view, true);
+				nfloat width = h.Size ?? now.Width, height = v.Size ?? now.Height;
+				nfloat x = h.Start ?? (h.End - width) ?? now.X, y = v.Start ?? (v.End - height) ?? now.Y;
+				// back from the holder's coordinates to the superview's
+				var origin = InHolder (view.Superview, holder);
+				x -= origin.X;
+				y -= origin.Y;
+				if (!view.Superview.IsFlipped)
+					y = view.Superview.Bounds.Height - y - height;
+				// on whole pixels, as Auto Layout places views (one pixel per point here)
+				view.Frame = new CGRect (Math.Round (x), Math.Round (y), Math.Round (x + width) - Math.Round (x), Math.Round (y + height) - Math.Round (y));
+			}
+		}
+	}
+}
