@@ -118,13 +118,16 @@ namespace AppKit
 				var h = span (view, false);
 				var v = span (view, true);
 				nfloat width = h.Size ?? now.Width, height = v.Size ?? now.Height;
-				nfloat x = h.Start ?? (h.End - width) ?? now.X, y = v.Start ?? (v.End - height) ?? now.Y;
-				// back from the holder's coordinates to the superview's
+				// back from the holder's coordinates to the superview's; a place nothing decides stays the frame's
 				var origin = InHolder (view.Superview, holder);
-				x -= origin.X;
-				y -= origin.Y;
-				if (!view.Superview.IsFlipped)
-					y = view.Superview.Bounds.Height - y - height;
+				nfloat x = view.Frame.X, y = view.Frame.Y;
+				if (h.Start != null || h.End != null)
+					x = (h.Start ?? h.End - width).Value - origin.X;
+				if (v.Start != null || v.End != null) {
+					y = (v.Start ?? v.End - height).Value - origin.Y;
+					if (!view.Superview.IsFlipped)
+						y = view.Superview.Bounds.Height - y - height;
+				}
 				// on whole pixels, as Auto Layout places views (one pixel per point here)
 				view.Frame = new CGRect (Math.Round (x), Math.Round (y), Math.Round (x + width) - Math.Round (x), Math.Round (y + height) - Math.Round (y));
 			}

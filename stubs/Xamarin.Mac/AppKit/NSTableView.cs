@@ -167,11 +167,29 @@ namespace AppKit
 			foreach (var kv in m_views)
 				Recycle (kv.Value);
 			m_views.Clear ();
+			foreach (var kv in m_rowViews)
+				kv.Value.RemoveFromSuperview ();
 			m_rowViews.Clear ();
 			var count = RowCount;
 			foreach (var i in m_selected.ToArray ())
 				if ((nint)i >= count)
 					m_selected.Remove (i);
+			Tile ();
+		}
+
+		/// <summary>As AppKit shows a table in a window: the views of the rows in its visible rect are made through the
+		/// delegate, placed in their rows, and displayed.</summary>
+		void Tile ()
+		{
+			for (NSView v = this; v != null; v = v.Superview)
+				if (v.Hidden)
+					return;
+			if (Window == null)
+				return;
+			var rows = RowsInRect (VisibleRect ());
+			for (nint row = rows.Location; row < rows.Location + rows.Length; row++)
+				for (int column = 0; column < m_columns.Count; column++)
+					GetView (column, row, true)?.Display ();
 		}
 
 		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes)
@@ -212,7 +230,10 @@ namespace AppKit
 			v = AskView (m_columns[(int)column], row);
 			if (v != null) {
 				m_views[(row, column)] = v;
-				GetRowView (row, true)?.AddSubview (v);
+				var rowView = GetRowView (row, true);
+				nfloat x = m_columns.Take ((int)column).Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
+				v.Frame = new CGRect (x, 0, m_columns[(int)column].Width, RowHeight);
+				rowView.AddSubview (v);
 			}
 			return v;
 		}
@@ -226,6 +247,8 @@ namespace AppKit
 			rv = AskRowView (row) ?? new NSTableRowView ();
 			rv.Selected = m_selected.Contains (row);
 			m_rowViews[row] = rv;
+			rv.Frame = RectForRow (row);
+			AddSubview (rv);
 			return rv;
 		}
 

@@ -282,7 +282,24 @@ namespace AppKit
 
 		// Drawing: nothing is drawn.
 		public virtual void DrawRect (CGRect dirtyRect) { }
-		public virtual void Display () { NeedsDisplay = false; }
+		/// <summary>In a window, the view draws its bounds and then its visible subviews draw theirs, into a context
+		/// that draws nothing.</summary>
+		public virtual void Display ()
+		{
+			NeedsDisplay = false;
+			if (Window == null || Hidden)
+				return;
+			var previous = NSGraphicsContext.CurrentContext;
+			NSGraphicsContext.CurrentContext = new NSGraphicsContext (new CGContext (), IsFlipped);
+			try {
+				DrawRect (Bounds);
+			} finally {
+				NSGraphicsContext.CurrentContext = previous;
+			}
+			foreach (var v in m_subviews.ToArray ())
+				v.Display ();
+		}
+
 		public virtual void DisplayIfNeeded () { NeedsDisplay = false; }
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) { NeedsDisplay = true; }
 		// Tooltip rectangles, by the tag AddToolTip hands out.

@@ -157,6 +157,27 @@ namespace ValviDor.Tests.Pages
 		}
 	
 		[Fact]
+		public void RenameAPageLabelInTheThumbnailsTabAndSaveIt()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("labels.pdf", 3);
+			var doc = Launched.Open(path);
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex = 1);
+			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
+			Run("Document.PageLabelRename");
+			// the editor opens on the page's row with its label; ending the edit sets it
+			var editor = Launched.OnMain(() => table.GetView(0, 1, false).Subviews.OfType<NSTextField>().Single());
+			Assert.Equal("2", editor.StringValue);
+			Launched.OnMain(() => { editor.StringValue = "A-2"; editor.EndEditing(null); });
+			Assert.Equal(new[] { "1", "A-2", "3" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
+
+			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
+			Assert.Equal("A-2", Reopen(path).Pages[1].PageLabel(false));
+			CloseAll();
+		}
+
+		[Fact]
 		public void CloseWithUnsavedChangesAnswersCancelDontSaveAndSave()
 		{
 			Launched.Start();
