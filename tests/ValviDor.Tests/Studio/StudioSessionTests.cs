@@ -131,6 +131,7 @@ namespace ValviDor.Tests.Studio
 			{
 				finish.ViewModel.SaveOption = SaveOption.SaveInFolder;
 				finish.ViewModel.SpecifiedFolderPath = folder;
+				finish.ViewModel.ReportPath = folder;
 				finish.ViewModel.CloseFiles = true;
 				finish.OkPressed();
 			});
@@ -143,6 +144,10 @@ namespace ValviDor.Tests.Studio
 				return saved.Pages[1].Annotations.Single().Subject;
 			}));
 			Assert.DoesNotContain(copy, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
+			// The session report, written into the report folder, shows its title and the record's chat lines.
+			string report = File.ReadAllText(Path.Combine(folder, "Review.pdf"));
+			Assert.Contains("(Review) Tj", report);
+			Assert.Contains("(2. Ann: Hi Bob) Tj", report);
 			bob.Leave().GetAwaiter().GetResult();
 			Launched.OnMain(() => { document.IsDirty = false; });
 			Launched.Menu("File > Close");
@@ -179,6 +184,13 @@ namespace ValviDor.Tests.Studio
 			Assert.Equal(3, Launched.OnMain(() => opened.Pages.Count));
 			Launched.OnMain(() => { opened.IsDirty = false; });
 			Launched.Menu("File > Close");
+			// The Report button: its settings, then the file named.
+			string report = Path.Combine(Launched.Files, "Bobs.pdf");
+			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
+			NSApplication.QueueAnswers(report);
+			Launched.OnMain(() => settings.OkPressed());
+			Wait(() => File.Exists(report));
+			Assert.Contains("(Bob's) Tj", File.ReadAllText(report));
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			// Back in, Ann is out of the session once Bob finishes it.
