@@ -29,6 +29,10 @@ namespace ValviDor.Tests.Jobs
 			Launched.Core.InputManager.MouseUp(s, pClicks);
 		}
 
+		/// <summary>The mouse is at whole screen points and the canvas places the page where it centres it: a click
+		/// lands within a point of the PDF point aimed at.</summary>
+		public static bool Near(BBPointF pPoint, float x, float y) => Math.Abs(pPoint.X - x) < 1 && Math.Abs(pPoint.Y - y) < 1;
+
 		public static void Drag(float x, float y, float x2, float y2)
 		{
 			var s = Screen(x, y);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AppKit;
 using Mac.Common;
+using Mirilix.Foundation.Core.FileAccess;
 using Mirilix.Framework.User;
 using ValviDor.Tests.Launch;
 using Xunit;
@@ -94,6 +95,26 @@ namespace ValviDor.Tests.Jobs
 				Assert.True(Launched.Menu("File > Close"));
 			Assert.Equal(1, views.ViewManagerCount);
 			Assert.Equal(count - 1, Count);
+		}
+
+		[Fact]
+		public void RecentFilesAreInRevuDBAndInOpenRecentAfterARelaunch()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("view-recent.pdf", 2);
+			Launched.Open(path);
+			Assert.True(Launched.Menu("File > Close"));
+			string db = Launched.OnMain(() => Path.Combine(new MacFileAccessDatabaseDescriptor().Location, "RevuDB.db"));
+			Launched.Quit();
+
+			// what a new process reads: the file, as the quit left it
+			using (var read = new SQLite.SQLiteConnection(db, true))
+				Assert.Contains(Path.GetDirectoryName(path), read.Query<Mirilix.PDF.Database.RecentFile>("select * from RecentFile where sFileName = ?", "view-recent.pdf").Select(f => f.sPath));
+			Launched.Start();
+			Assert.Contains("view-recent.pdf", Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecent(RecentFileSortType.byDate, out _).Select(r => r.Name)));
+			Assert.True(Launched.Menu("File > Open Recent > view-recent.pdf"));
+			Assert.Equal("view-recent.pdf", Active);
+			Assert.True(Launched.Menu("File > Close"));
 		}
 
 		[Fact]

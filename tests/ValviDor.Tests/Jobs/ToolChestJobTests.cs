@@ -50,9 +50,7 @@ namespace ValviDor.Tests.Jobs
 					Canvas.Click(300, 300);
 				});
 				Assert.Equal(2, page.Annotations.Count(a => a is AnnotationSquare));
-				// the mouse is at whole screen points, the page wherever the canvas centres it: within a point
-				var center = page.Annotations.Last().Rect.CenterPoint;
-				Assert.True(Math.Abs(center.X - 300) < 1 && Math.Abs(center.Y - 300) < 1, center.ToString());
+				Assert.True(Canvas.Near(page.Annotations.Last().Rect.CenterPoint, 300, 300));
 
 				string btx = Path.Combine(Launched.Files, "Pipes.btx");
 				string Sets() => string.Join(",", Chest.ToolSets.Select(t => t.Title).Where(t => t != "My Tools"));
@@ -123,7 +121,7 @@ namespace ValviDor.Tests.Jobs
 					Assert.True(View(valves).PerformDragOperation(new NSDraggingInfo(new CoreGraphics.CGPoint(5, 5), NSPasteboard.FromName(NSPasteboard.NSDragPasteboardName), source, NSDragOperation.Copy)));
 					Assert.Equal(2, valves.Items.Count);
 				});
-				Assert.Equal(new BBPointF(300, 300), doc.Pages[0].Annotations.Last().Rect.CenterPoint);
+				Assert.True(Canvas.Near(doc.Pages[0].Annotations.Last().Rect.CenterPoint, 300, 300));
 				Assert.Equal(2, doc.Pages[0].Annotations.Count(a => a is AnnotationCircle));
 			}
 			finally
