@@ -31,12 +31,16 @@ namespace AppKit
 		protected NSView (NSObjectFlag t) : base (t) { }
 		protected internal NSView (IntPtr handle) : base (handle) { }
 
-		/// <summary>A change of frame is told to the observers of FrameChangedNotification (from this view).</summary>
+		/// <summary>A change of frame is told to the observers of FrameChangedNotification (from this view); a change of
+		/// size lays out the views its constraints name.</summary>
 		public virtual CGRect Frame {
 			get { return m_frame; }
 			set {
 				bool changed = !m_frame.Equals (value);
+				bool resized = m_frame.Width != value.Width || m_frame.Height != value.Height;
 				m_frame = value;
+				if (resized)
+					NSLayoutEngine.Layout (this);
 				if (changed)
 					NSNotificationCenter.DefaultCenter.PostNotification (new NSNotification (FrameChangedNotification, this, null));
 			}
@@ -203,7 +207,7 @@ namespace AppKit
 		public virtual void ViewDidUnhide () { }
 		public virtual void PrepareForReuse () { }
 
-		// Constraints: kept, not solved.
+		// Constraints: kept, and their equalities solved by NSLayoutEngine when one is added or the view resized.
 		public virtual NSLayoutConstraint[] Constraints {
 			get { return m_constraints.ToArray (); }
 		}
@@ -213,6 +217,7 @@ namespace AppKit
 			if (constraint != null && !m_constraints.Contains (constraint)) {
 				m_constraints.Add (constraint);
 				constraint.Owner = this;
+				NSLayoutEngine.Layout (this);
 			}
 		}
 
@@ -277,7 +282,24 @@ namespace AppKit
 
 		// Drawing: nothing is drawn.
 		public virtual void DrawRect (CGRect dirtyRect) { }
-		public virtual void Display () { NeedsDisplay = false; }
+		/// <summary>In a window, the view draws its bounds and then its visible subviews draw theirs, into a context
+		/// that draws nothing.</summary>
+		public virtual void Display ()
+		{
+			NeedsDisplay = false;
+			if (Window == null || Hidden)
+				return;
+			var previous = NSGraphicsContext.CurrentContext;
+			NSGraphicsContext.CurrentContext = new NSGraphicsContext (new CGContext (), IsFlipped);
+			try {
+				DrawRect (Bounds);
+			} finally {
+				NSGraphicsContext.CurrentContext = previous;
+			}
+			foreach (var v in m_subviews.ToArray ())
+				v.Display ();
+		}
+
 		public virtual void DisplayIfNeeded () { NeedsDisplay = false; }
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) { NeedsDisplay = true; }
 		// Tooltip rectangles, by the tag AddToolTip hands out.

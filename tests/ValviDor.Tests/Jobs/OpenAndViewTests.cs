@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AppKit;
 using Mac.Common;
+using Mirilix.Foundation.Core.FileAccess;
 using Mirilix.Framework.User;
 using ValviDor.Tests.Launch;
 using Xunit;
@@ -66,6 +67,53 @@ namespace ValviDor.Tests.Jobs
 			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));
 			Assert.True(Launched.Menu("File > Open Recent > view-two.pdf"));
 			Assert.Equal("view-two.pdf", Active);
+			Assert.True(Launched.Menu("File > Close"));
+		}
+
+		[Fact]
+		public void SplitShowsTheDocumentInTwoPanesUntilTooSmall()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("view-split.pdf", 3));
+			var views = Launched.Core.DocumentViewManager;
+			int count = Count;
+
+			// side by side, then the new (right) pane stacked in two; a pane under 250 points is not split again
+			Assert.True(Launched.Menu("Window > Split Vertical"));
+			Assert.Equal(2, views.ViewManagerCount);
+			var frames = Launched.OnMain(() => views.ViewManagers.Select(v => v.View.Frame).ToArray());
+			Assert.True(frames[0].Width > 300 && frames[0].Width == frames[1].Width && frames[0].Height == frames[1].Height);
+			Assert.True(Launched.Menu("Window > Split Horizontal"));
+			Assert.Equal(3, views.ViewManagerCount);
+			Assert.True(Launched.OnMain(() => views.ActiveViewManager.View.Frame.Height) < 250);
+			Assert.True(Launched.Menu("Window > Split Horizontal"));
+			Assert.Equal(3, views.ViewManagerCount);
+			Assert.All(views.ViewManagers, v => Assert.Same(doc, Launched.OnMain(() => v.DocumentCanvas.DocumentContext.Document)));
+
+			// each close takes the document out of one pane, the last one closes it
+			for (int i = 3; i > 0; i--)
+				Assert.True(Launched.Menu("File > Close"));
+			Assert.Equal(1, views.ViewManagerCount);
+			Assert.Equal(count - 1, Count);
+		}
+
+		[Fact]
+		public void RecentFilesAreInRevuDBAndInOpenRecentAfterARelaunch()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("view-recent.pdf", 2);
+			Launched.Open(path);
+			Assert.True(Launched.Menu("File > Close"));
+			string db = Launched.OnMain(() => Path.Combine(new MacFileAccessDatabaseDescriptor().Location, "RevuDB.db"));
+			Launched.Quit();
+
+			// what a new process reads: the file, as the quit left it
+			using (var read = new SQLite.SQLiteConnection(db, true))
+				Assert.Contains(Path.GetDirectoryName(path), read.Query<Mirilix.PDF.Database.RecentFile>("select * from RecentFile where sFileName = ?", "view-recent.pdf").Select(f => f.sPath));
+			Launched.Start();
+			Assert.Contains("view-recent.pdf", Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecent(RecentFileSortType.byDate, out _).Select(r => r.Name)));
+			Assert.True(Launched.Menu("File > Open Recent > view-recent.pdf"));
+			Assert.Equal("view-recent.pdf", Active);
 			Assert.True(Launched.Menu("File > Close"));
 		}
 
