@@ -158,6 +158,13 @@ namespace AppKit
 		/// test.</summary>
 		public static void QueueModalAnswer(Action<NSWindow> pAnswer) => s_modalAnswers.Enqueue(pAnswer);
 
+		/// <summary>Drops the answers no panel, alert or modal window took, for a test that begins afresh.</summary>
+		public static void ClearQueuedAnswers()
+		{
+			while (s_answers.TryDequeue(out _)) { }
+			while (s_modalAnswers.TryDequeue(out _)) { }
+		}
+
 		/// <summary>The next queued answer, or null when none is queued.</summary>
 		internal static string TakeQueuedAnswer(string prompt)
 		{

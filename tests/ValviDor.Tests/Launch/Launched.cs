@@ -56,8 +56,12 @@ namespace ValviDor.Tests.Launch
 		{
 			lock (s_lock)
 			{
+				// a test begins with no answer an earlier test queued and nothing took
 				if (s_running)
+				{
+					NSApplication.ClearQueuedAnswers();
 					return;
+				}
 				s_registered = pRegistered;
 				if (s_main == null)
 				{
