@@ -54,6 +54,11 @@ namespace ValviDor.Tests.Jobs
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
 				Assert.Equal("Plans", doc.DocCatalog.Outline.Children.Single().Title);
+				// Edit > Undo brings the deleted bookmark back
+				Run("Edit.Undo");
+				Assert.Equal("Sheet A", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
+				Run("Edit.Redo");
+				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
 
 				// choosing the bookmark goes to the page it was made on
 				Launched.OnMain(() => ((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).SelectItem(plans));

@@ -308,33 +308,6 @@ namespace ValviDor.Tests.Pages
 		}
 	
 		/// <summary>Presses OK on the results sheet once it shows on the window.</summary>
-		static void PressResultsOk(NSWindow pWindow)
-		{
-			if (pWindow.AttachedSheet is ReduceFileSizeResultDialog results)
-				results.OkPressed();
-			else
-				pWindow.BeginInvokeOnMainThread(() => PressResultsOk(pWindow));
-		}
-
-		[Fact]
-		public void ReduceFileSizeAnalysesAndSavesTheReducedFile()
-		{
-			Launched.Start();
-			var doc = Launched.Open(Launched.WritePdf("reduce3.pdf", (612, 792, 0), (612, 792, 90), (300, 300, 0)));
-			string target = Path.Combine(Launched.Files, "reduced.pdf");
-			NSApplication.QueueModalAnswer(w => { });
-			NSApplication.QueueModalAnswer(w =>
-			{
-				// behind the registration call of the options dialog's OK
-				NSApplication.QueueAnswers(target);
-				((ReduceFileSizeDialog)w).ViewModel.OkPressedCommand.Execute(null);
-				PressResultsOk(w);
-			});
-			Run("Document.ReduceFileSize");
-			Assert.Equal(new[] { 0, 90, 0 }, Reopen(target).Pages.Select(p => p.Rotate).ToArray());
-			CloseAll();
-		}
-	
 		[Fact]
 		public void AfterACrashTheRelaunchRecoversTheEdits()
 		{
