@@ -31,8 +31,8 @@ namespace Mac.Common
             // The success value is read once at creation, then kept current from PropertyChanged
             // and re-read on close, so it holds the view model's final value.
             _success = ViewModel.Success;
-            ViewModel.PropertyChanged += ViewModel_PropertyChanged;
             SetupElements();
+            ViewModel.PropertyChanged += ViewModel_PropertyChanged;
         }        
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {

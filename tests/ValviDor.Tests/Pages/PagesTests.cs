@@ -307,7 +307,37 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 	
-		/// <summary>Presses OK on the results sheet once it shows on the window.</summary>
+		/// <summary>Asks the main thread, from the test's, until pFind finds the window (a minute at most).</summary>
+		static T WaitForWindow<T>(Func<T> pFind) where T : NSWindow
+		{
+			for (int i = 0; i < 600; i++, System.Threading.Thread.Sleep(100))
+			{
+				var window = Launched.OnMain(pFind);
+				if (window != null)
+					return window;
+			}
+			throw new TimeoutException("no " + typeof(T).Name + " showed");
+		}
+
+		[Fact]
+		public void ReduceFileSizeAnalysesAndSavesTheReducedFile()
+		{
+			Launched.Start();
+			Launched.Open(Launched.WritePdf("reduce3.pdf", (612, 792, 0), (612, 792, 90), (300, 300, 0)));
+			string target = Path.Combine(Launched.Files, "reduced.pdf");
+			// the job runs its dialogs modal on the main thread; the test answers each once it shows
+			var job = System.Threading.Tasks.Task.Run(() => Run("Document.ReduceFileSize"));
+			var options = WaitForWindow(() => NSApplication.SharedApplication.ModalWindow as ReduceFileSizeDialog);
+			NSApplication.QueueAnswers(target);
+			// OK, behind the options dialog's registration call
+			Launched.OnMain(() => options.ViewModel.OkPressedCommand.Execute(null));
+			var results = WaitForWindow(() => options.AttachedSheet as ReduceFileSizeResultDialog);
+			Launched.OnMain(() => results.OkPressed());
+			Assert.True(job.Wait(TimeSpan.FromMinutes(2)));
+			Assert.Equal(new[] { 0, 90, 0 }, Reopen(target).Pages.Select(p => p.Rotate).ToArray());
+			CloseAll();
+		}
+	
 		[Fact]
 		public void AfterACrashTheRelaunchRecoversTheEdits()
 		{
