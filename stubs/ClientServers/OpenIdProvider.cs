@@ -129,16 +129,19 @@ namespace ClientServers
 			}
 
 			var accessToken = Jwt(grant.ClientId, null);
+			var idToken = Jwt(grant.ClientId, grant.Nonce);
 			var refreshToken = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 			lock (codes)
 			{
 				accessTokens.Add(accessToken);
+				// The user info also answers for the ID token, which a Studio server checks a sign-in with.
+				accessTokens.Add(idToken);
 				refreshTokens[refreshToken] = grant.ClientId;
 			}
 			Reply(context, 200, "application/json", JsonSerializer.Serialize(new Dictionary<string, object>
 			{
 				{ "access_token", accessToken },
-				{ "id_token", Jwt(grant.ClientId, grant.Nonce) },
+				{ "id_token", idToken },
 				{ "refresh_token", refreshToken },
 				{ "token_type", "Bearer" },
 				{ "expires_in", lifetimeSeconds }

@@ -4,6 +4,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -29,6 +31,9 @@ namespace StudioServer
 		public const int ErrorAccountExists = 3;
 		public const int ErrorNoSuchAccount = 4;
 
+		public const string OpenIDSetting = "VALVIDOR_OPENID_CONFIGURATION";
+
+		private static readonly HttpClient s_oHttp = new HttpClient();
 		private readonly WebApplication m_oApp;
 		private readonly ConcurrentDictionary<string, Account> m_oAccounts = new ConcurrentDictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 		private readonly ConcurrentDictionary<string, Account> m_oTokens = new ConcurrentDictionary<string, Account>();
@@ -92,6 +97,21 @@ namespace StudioServer
 				m_oTokens[token] = account;
 				return Answer(new Dictionary<string, object> { ["UserToken"] = token });
 			});
+			// Not in the contract, which has no way to trade an OpenID sign-in for a user token: the ID token is
+			// checked with the OpenID provider that gave it, and the account with the e-mail it names is used (made
+			// if missing, with a password nobody knows).
+			m_oApp.MapPost("/GetUserTokenForOpenID", async (HttpContext context) =>
+			{
+				string email;
+				using (JsonDocument body = await JsonDocument.ParseAsync(context.Request.Body))
+					email = await OpenIDEmail(Field(body.RootElement, "IDToken"));
+				if (email == null)
+					return Error(ErrorWrongEmailOrPassword);
+				AddAccount(email, Guid.NewGuid().ToString("N"), email);
+				string token = Guid.NewGuid().ToString("N");
+				m_oTokens[token] = m_oAccounts[email];
+				return Answer(new Dictionary<string, object> { ["UserToken"] = token });
+			});
 			Operation("GetIdentity", request =>
 			{
 				if (!m_oTokens.TryGetValue(Field(request, "UserToken") ?? string.Empty, out Account account))
@@ -124,6 +144,30 @@ namespace StudioServer
 				using (JsonDocument body = await JsonDocument.ParseAsync(context.Request.Body))
 					return pHandler(body.RootElement);
 			});
+		}
+
+		/// <summary>
+		/// The e-mail of the user pToken was given to, as the OpenID provider's user info tells it (the provider found
+		/// through its discovery document at VALVIDOR_OPENID_CONFIGURATION, as the program finds it); null when the
+		/// provider does not know the token.
+		/// </summary>
+		private static async Task<string> OpenIDEmail(string pToken)
+		{
+			if (string.IsNullOrEmpty(pToken))
+				return null;
+			string discovery = Environment.GetEnvironmentVariable(OpenIDSetting) ?? "http://127.0.0.1:5082/.well-known/openid-configuration";
+			using (JsonDocument configuration = JsonDocument.Parse(await s_oHttp.GetStringAsync(discovery)))
+			using (var request = new HttpRequestMessage(HttpMethod.Get, Field(configuration.RootElement, "userinfo_endpoint")))
+			{
+				request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", pToken);
+				using (HttpResponseMessage response = await s_oHttp.SendAsync(request))
+				{
+					if (!response.IsSuccessStatusCode)
+						return null;
+					using (JsonDocument info = JsonDocument.Parse(await response.Content.ReadAsStringAsync()))
+						return Field(info.RootElement, "email");
+				}
+			}
 		}
 
 		private static string Field(JsonElement pRequest, string pName)

@@ -10,7 +10,7 @@ namespace Mirilix.Studio.Client.SDK
 {
     /// <summary>
     /// A signed-in connection to a Studio server: the user token the server gave for the user's
-    /// e-mail and password, which every request of the user's carries. The requests are the
+    /// e-mail and password (or OpenID sign-in), which every request of the user's carries. The requests are the
     /// operations of the server's HTTP service (IHttpService), each posted to the service's
     /// address under its name. A request the server refuses throws a LegacyStudioException with
     /// the server's error code. LostProjectsConnection is raised when the server's projects
@@ -44,6 +44,17 @@ namespace Mirilix.Studio.Client.SDK
         {
             var sender = Sender(pEndpoint);
             var response = await Send<GetUserTokenResponse>(sender, "GetUserToken", new GetUserTokenRequest { UserEmail = pEmail, UserPassword = pPassword });
+            return new AuthenticatedConnection(pEndpoint, response.UserToken);
+        }
+
+        /// <summary>
+        /// Signs the user in to the server with the ID token its OpenID provider gave. The
+        /// contract has no operation that trades an OpenID token for a user token, so the request
+        /// is posted under its own name.
+        /// </summary>
+        public static async Task<AuthenticatedConnection> SignInWithOpenID(StudioEndpoint pEndpoint, string pIDToken)
+        {
+            var response = await Send<GetUserTokenResponse>(Sender(pEndpoint), "GetUserTokenForOpenID", new { IDToken = pIDToken });
             return new AuthenticatedConnection(pEndpoint, response.UserToken);
         }
 
