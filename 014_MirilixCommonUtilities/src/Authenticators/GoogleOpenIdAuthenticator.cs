@@ -47,7 +47,7 @@ namespace Mirilix.Common.Utilities.Authenticators
 		/// OpenIdConfiguration: a setting (environment variable VALVIDOR_OPENID_CONFIGURATION), by
 		/// default the local sign-in replacement on this machine (stubs/ClientServers).
 		/// </summary>
-		internal static string OpenIdConfigurationSetting = Environment.GetEnvironmentVariable("VALVIDOR_OPENID_CONFIGURATION") ?? "http://127.0.0.1:5082/.well-known/openid-configuration";
+		internal static string OpenIdConfigurationSetting => Environment.GetEnvironmentVariable("VALVIDOR_OPENID_CONFIGURATION") ?? "http://127.0.0.1:5082/.well-known/openid-configuration";
 		public const string ResponseType = "code id_token";
 		public const string Scopes = "openid email profile";
 		/// <summary>

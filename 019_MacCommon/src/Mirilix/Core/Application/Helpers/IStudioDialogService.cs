@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Core.Utilities.Authenticators;
 
 namespace Mirilix.Core.Application.Helpers
 {
@@ -35,5 +36,11 @@ namespace Mirilix.Core.Application.Helpers
         /// Lets the user pick files; the completion is given them only when the user confirms.
         /// </summary>
         void PresentSystemFileBrowser(Func<IEnumerable<FileModel>, Task> pCompletionCommand, string pExtention = null, bool pDMSBrowser = false, bool pIsFromSession = false);
+
+        /// <summary>
+        /// Shows a web page modally (an OpenID sign-in page), telling onNavigated each page's
+        /// title; AttemptLogin runs unless it answered Cancel, and closes the dialog when true.
+        /// </summary>
+        Task ShowBrowserDialog(string url, Func<string, BrowserNavigationResult> onNavigated, Func<Task<bool>> AttemptLogin);
     }
 }

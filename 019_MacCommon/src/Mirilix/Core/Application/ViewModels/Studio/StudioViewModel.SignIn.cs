@@ -17,9 +17,9 @@ using AppleResources = Mirilix.Apple.Resources.Resources;
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
-    /// Signing in to a Studio server (with e-mail and password, or offline with the PIN kept for
-    /// the account), creating an account, asking for a lost password, and the server profiles as
-    /// the user manages them. The profiles are kept in the user defaults, their remembered
+    /// Signing in to a Studio server (with e-mail and password, through OpenID, or offline with
+    /// the PIN kept for the account), creating an account, asking for a lost password, and the
+    /// server profiles as the user manages them. The profiles are kept in the user defaults, their remembered
     /// passwords and the offline PINs in the keychain.
     /// </summary>
     public partial class StudioViewModel
@@ -41,6 +41,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 login.Password = active.ServerPassword;
                 login.RememberPassword = !string.IsNullOrEmpty(active.ServerPassword);
             }
+            login.UseOpenID = Descriptor?.ServerProvider?.OpenIDAuthenticationOnly == true;
             login.FocusUsername = string.IsNullOrEmpty(login.Username);
             login.LoginCommandAsync = new AsyncCommand(o => Login(login, o as string), this);
             login.RequestLostPasswordCommand = new RelayCommand(o => RequestLostPassword(login), this);
@@ -54,12 +55,31 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// </summary>
         public async Task SignIn(string pServer, string pEmail, string pPassword)
         {
-            var connection = await AuthenticatedConnection.SignIn(new StudioEndpoint(pServer), pEmail, pPassword);
-            var identity = await connection.GetIdentity();
+            await SignedIn(pServer, await AuthenticatedConnection.SignIn(new StudioEndpoint(pServer), pEmail, pPassword), pEmail);
+        }
+
+        /// <summary>
+        /// Signs the user in to pServer through the server's OpenID provider, in the browser dialog;
+        /// gives back the e-mail signed in with, or null when the dialog was closed first.
+        /// </summary>
+        async Task<string> SignInWithOpenID(string pServer)
+        {
+            var openID = await Descriptor.StudioBehaviors.OpenIDAuthenticator.SignIn();
+            if (openID == null)
+            {
+                return null;
+            }
+            await SignedIn(pServer, await AuthenticatedConnection.SignInWithOpenID(new StudioEndpoint(pServer), openID.Token), openID.User);
+            return openID.User;
+        }
+
+        async Task SignedIn(string pServer, AuthenticatedConnection pConnection, string pEmail)
+        {
+            var identity = await pConnection.GetIdentity();
             OnMain(() =>
             {
                 SetActive(pServer);
-                StudioUser = new StudioUser(connection, identity.EmailAddress ?? pEmail, identity.DefaultName);
+                StudioUser = new StudioUser(pConnection, identity.EmailAddress ?? pEmail, identity.DefaultName);
                 Online = true;
             });
         }
@@ -72,9 +92,19 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         async Task Login(LoginDialogViewModel pLogin, string pPassword)
         {
             pLogin.IsBusy = true;
+            string email = pLogin.Username;
             try
             {
-                await SignIn(pLogin.ServerURL, pLogin.Username, pPassword);
+                if (!pLogin.UseOpenID)
+                {
+                    await SignIn(pLogin.ServerURL, pLogin.Username, pPassword);
+                }
+                else if ((email = await SignInWithOpenID(pLogin.ServerURL)) == null)
+                {
+                    // The browser dialog was closed: the sign-in dialog stays open.
+                    OnMain(() => pLogin.IsBusy = false);
+                    return;
+                }
             }
             catch (LegacyStudioException ex)
             {
@@ -99,7 +129,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 pLogin.IsBusy = false;
                 var profile = FindOrAddServer(ServerManager, pLogin.ServerURL);
-                profile.ServerEmail = pLogin.Username;
+                profile.ServerEmail = email;
                 profile.ServerPassword = pLogin.RememberPassword ? pPassword : null;
                 ServerManager.Active = profile;
                 SaveServers();

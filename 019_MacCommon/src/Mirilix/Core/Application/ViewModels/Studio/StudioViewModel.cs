@@ -183,6 +183,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public void SignOut(bool? pAnnounce = null)
         {
             StudioUser?.authenticatedConnection?.SignOut();
+            Descriptor?.StudioBehaviors?.OpenIDAuthenticator?.SignOut();
             StudioUser = null;
             ProjectViewModel = null;
         }
