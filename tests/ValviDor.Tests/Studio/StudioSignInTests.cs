@@ -83,6 +83,52 @@ namespace ValviDor.Tests.Studio
 		}
 
 		[Fact]
+		public void SignInThroughTheServersOpenIDProviderOnTheStudioTab()
+		{
+			Start();
+			const string user = "olga@openid.test";
+			var provider = Launched.OnMain(() => Studio.Descriptor.ServerProvider);
+			// The profile in use, as it was: signing in takes it for the server and the OpenID e-mail.
+			var active = Launched.OnMain(() => Studio.ServerManager.Active);
+			string url = active.ServerURL, email = active.ServerEmail, server = Launched.OnMain(() => Studio.ActiveServer);
+			using (var openID = new ClientServers.OpenIdProvider(0, user))
+			{
+				Environment.SetEnvironmentVariable(StudioServerHost.OpenIDSetting, openID.DiscoveryAddress);
+				// A deployment's setting: the server signs users in through its OpenID provider only.
+				Launched.OnMain(() => provider.OpenIDAuthenticationOnly = true);
+				try
+				{
+					var tab = Launched.OnMain(() => Launched.Core.StudioTabViewModel);
+					var login = Modal<StudioLoginDialog>(() => tab.LoginCommand.Execute(null));
+					Assert.False(Launched.OnMain(() => login.EmailTextField.Enabled));
+					Launched.OnMain(() =>
+					{
+						Views<NSComboBox>(login.ContentView).Single().StringValue = Server;
+						login.OkPressed();
+					});
+					Wait(() => Launched.OnMain(() => tab.IsLoggedIn));
+					Assert.Equal(user + " (" + Server + ")", Launched.OnMain(() => tab.TextSignIn));
+					Launched.OnMain(() => tab.LogoutCommand.Execute(null));
+
+					// A token the provider did not give is refused.
+					var refused = Assert.ThrowsAsync<LegacyStudioException>(() => AuthenticatedConnection.SignInWithOpenID(new StudioEndpoint(Server), "not.a.token")).GetAwaiter().GetResult();
+					Assert.Equal(StudioServerHost.ErrorWrongEmailOrPassword, refused.ErrorCode);
+				}
+				finally
+				{
+					Launched.OnMain(() =>
+					{
+						provider.OpenIDAuthenticationOnly = false;
+						active.ServerURL = url;
+						active.ServerEmail = email;
+						Studio.SetActive(server);
+					});
+					Environment.SetEnvironmentVariable(StudioServerHost.OpenIDSetting, null);
+				}
+			}
+		}
+
+		[Fact]
 		public void AnOfflinePinOfFourDigitsIsKeptAndSignsInOffline()
 		{
 			Start();
