@@ -317,7 +317,7 @@ namespace Mac.Common
         #endregion
 
         #region Private methods
-        private NSViewController CreateViewController(IViewModel pViewModel)
+        internal NSViewController CreateViewController(IViewModel pViewModel)
         {
             Func<IViewModel, NSViewController> factory = null;
             Type type = pViewModel.GetType();

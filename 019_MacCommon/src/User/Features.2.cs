@@ -1301,6 +1301,8 @@ namespace Mac.Common.User
 
             pFeatureManager.Register(Unsplit, new UnsplitFeature());
 
+            pFeatureManager.Register("View.OpenStudioProjectTab", new ViewOpenStudioProjectTab());
+
             pFeatureManager.Register(ApplyToAllPages, new ApplyToAllPagesFeature());
 
             // The four markup groups list their member keys in menu order. Every key listed must

@@ -6,6 +6,7 @@ using Mirilix.Framework;
 using Mirilix.Framework.Util;
 using Mirilix.Core.Registration;
 using SelleTro.Framework;
+using MacUIControls;
 
 using VeldaTix.Cocoa.Mac; using MacGraphicsUtil = VeldaTix.Cocoa.Mac.MacGraphicsUtil;
 
@@ -75,6 +76,41 @@ namespace Mac.Common.Windows.View
 
 		public virtual void Cleanup()
 		{
+		}
+
+		/// <summary>
+		/// The name the tab shows, after its icon when it has one.
+		/// </summary>
+		protected virtual string Title
+		{
+			get { return string.Empty; }
+		}
+
+		protected virtual bool HasIcon
+		{
+			get { return false; }
+		}
+
+		protected virtual NSImage Icon
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// Draws the icon and the title; the PDF document tab draws its own.
+		/// </summary>
+		public override void DrawRect(CGRect dirtyRect)
+		{
+			BackgroundColor = IsSelected ? Constants.LIGHTEST_GREY : NSColor.Black;
+			nfloat x = 5;
+			if (HasIcon && Icon != null)
+			{
+				Icon.Draw(new CGRect(2, (int)((Bounds.Height - 18) / 2), 18, 18));
+				x = 23;
+			}
+			var attrs = NSMutableDictionary.FromObjectAndKey(NSColor.White, NSStringAttributeKey.ForegroundColor);
+			var size = TextRenderingUtilities.MeasureText(Title, attrs);
+			new NSString(Title).DrawString(new CGRect(x, (Bounds.Height - size.Height) / 2, Bounds.Width - x - 5, size.Height), attrs);
 		}
 	}
 }

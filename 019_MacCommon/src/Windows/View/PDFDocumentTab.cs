@@ -82,6 +82,10 @@ namespace Mac.Common.Windows.View
 
 		public CoreGraphics.CGRect CloseBox { get; set; }
 		bool Dirty { get; set; }
+
+		protected override string Title {
+			get { return Path.GetFileNameWithoutExtension (DocumentContext.Document.FileName); }
+		}
 		#endregion
 		#region Setup
 		public void SetDocument(Mirilix.PDF.Document pDocument)
@@ -332,7 +336,7 @@ namespace Mac.Common.Windows.View
 			}
 		}
 
-		bool HasIcon 
+		protected override bool HasIcon 
 		{
 			get {
 				return IsStudioDocument || IsProjectDocument || IsStampDocument;
@@ -402,7 +406,7 @@ namespace Mac.Common.Windows.View
 
 		NSString InitializeDrawing (out NSMutableDictionary attrs)
 		{
-			var fileName = new NSString (Path.GetFileNameWithoutExtension (DocumentContext.Document.FileName));
+			var fileName = new NSString (Title);
 			attrs = NSMutableDictionary.FromObjectAndKey (NSColor.White, NSStringAttributeKey.ForegroundColor);
 
 			var paragraphStyle = new NSMutableParagraphStyle ();

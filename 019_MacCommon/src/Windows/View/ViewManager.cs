@@ -38,6 +38,8 @@ namespace Mac.Common.Windows.View
 
 		List<ADocumentTab> m_oActivationOrder = new List<ADocumentTab>();
 
+		Dictionary<ADocumentTab, NSViewController> m_oDashboards = new Dictionary<ADocumentTab, NSViewController>();
+
 		private HandlerDocumentContext m_oOnBeforeActiveEventProcessor;
 		
 		public ViewManager() {
@@ -123,9 +125,8 @@ namespace Mac.Common.Windows.View
 						m_oOnBeforeActiveEventProcessor = null;
 					}
 					
-					// Assumes every non-null active tab is a PDFDocumentTab; any other tab type
-					// reaches here as null.
-					AApplicationMac.Core.DoDocumentContextSwitch((m_oActiveTab as PDFDocumentTab).DocumentContext);
+					// A tab that is not a document (a Studio dashboard) switches to no document.
+					AApplicationMac.Core.DoDocumentContextSwitch(oNewDocumentContext);
 					// Size is refreshed after the context switch because fit-to-height, window or
 					// width zooms depend on the new document.
 					oCanvas.RefreshSize();
@@ -138,6 +139,10 @@ namespace Mac.Common.Windows.View
 					// With no active tab the canvas and the application both get a null context,
 					// which clears the current document.
 					AApplicationMac.Core.DoDocumentContextSwitch(oNewDocumentContext);
+				}
+				// A dashboard's view covers the canvas while its tab is the active one.
+				foreach (var oDashboard in m_oDashboards) {
+					oDashboard.Value.View.Hidden = oDashboard.Key != m_oActiveTab;
 				}
 				// The tab strip is updated last, after the selection flags and canvas match the
 				// new tab.
@@ -163,6 +168,18 @@ namespace Mac.Common.Windows.View
 			ActiveTab = pTab;
 
 			return pTab;
+		}
+
+		/// <summary>
+		/// Adds a tab whose view (a Studio dashboard) takes the document view's place while the
+		/// tab is active, and activates it.
+		/// </summary>
+		internal void AddDocumentTab(ADocumentTab pTab, NSViewController pViewController) {
+			m_oDashboards[pTab] = pViewController;
+			m_oDocumentView.View.AddSubview(pViewController.View);
+			pViewController.View.TranslatesAutoresizingMaskIntoConstraints = false;
+			m_oDocumentView.View.ApplyFillConstraint(pViewController.View, m_oDocumentView.View);
+			AddDocumentTabLight(pTab, true);
 		}
 
 		public void InsertDocumentTab(int pIndex, ADocumentTab pDocumentTab) {
@@ -245,6 +262,10 @@ namespace Mac.Common.Windows.View
 				}
 				
 				m_oDocumentTabs.RemoveTab(pDocumetTab, pCleanup);
+				if (m_oDashboards.TryGetValue(pDocumetTab, out var oDashboard)) {
+					oDashboard.View.RemoveFromSuperview();
+					m_oDashboards.Remove(pDocumetTab);
+				}
 
 				if (pAllowActivation) {
 					int oCount = m_oDocumentTabs.Tabs.Count;

@@ -837,6 +837,21 @@ namespace Mirilix.MacCommon.Properties{
                 return "split-delete.png";
             }
         }
+        public static string IconUnsplit_Dark {
+            get {
+                return "split-delete-dark.png";
+            }
+        }
+        public static string IconUnsplit_Light {
+            get {
+                return "split-delete-light.png";
+            }
+        }
+        public static string IconUnsplit_Menu {
+            get {
+                return "split-delete-menu.png";
+            }
+        }
         public static string Print {
             get {
                 return "print-32x32.png";

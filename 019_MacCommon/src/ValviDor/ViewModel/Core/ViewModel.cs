@@ -28,6 +28,14 @@ namespace ValviDor.ViewModel.Core
             _defaultDialogService = pDialogService;
         }
 
+        /// <summary>
+        /// The dialog service set at start, whose registered factories make the views of view models.
+        /// </summary>
+        public static IDialogService DefaultDialogService
+        {
+            get { return _defaultDialogService; }
+        }
+
         public static void SetDefaultMainThreadInvoker(IMainThreadInvoker pMainThreadInvoker)
         {
             _defaultMainThreadInvoker = pMainThreadInvoker;

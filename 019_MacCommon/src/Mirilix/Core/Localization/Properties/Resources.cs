@@ -115,6 +115,7 @@ namespace Mirilix.Core.Localization.Properties
         public static String StrDoYouWantToSetUpPIN { get { return "StrDoYouWantToSetUpPIN"; } }
         public static String StrDocument { get { return "StrDocument"; } }
         public static String StrDocuments { get { return "StrDocuments"; } }
+        public static String StrDrawings { get { return "StrDrawings"; } }
         public static String StrDragAndDropFilesFolders { get { return "StrDragAndDropFilesFolders"; } }
         public static String StrDrawingNumberColon { get { return "StrDrawingNumberColon"; } }
         public static String StrEmailColon { get { return "StrEmailColon"; } }

@@ -56,6 +56,21 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IStudioFileManager StudioFileManager { get; set; }
 
         /// <summary>
+        /// The dashboard tabs open on the project.
+        /// </summary>
+        public int TabCount { get; private set; }
+
+        public void IncrementTabCount()
+        {
+            TabCount++;
+        }
+
+        public void DecrementTabCount()
+        {
+            TabCount--;
+        }
+
+        /// <summary>
         /// Opens the project file a link points to, by its path relative to the project's root; a
         /// link without one points to the project itself, which is open.
         /// </summary>

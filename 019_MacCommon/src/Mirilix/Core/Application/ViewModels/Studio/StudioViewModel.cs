@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
@@ -43,6 +44,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// The open project; null while no project is open.
         /// </summary>
         public StudioProjectViewModel ProjectViewModel { get; set; }
+
+        /// <summary>
+        /// The projects the user has open, by their project ID.
+        /// </summary>
+        public Dictionary<string, StudioProjectViewModel> ActiveProjects { get; } = new Dictionary<string, StudioProjectViewModel>();
 
         /// <summary>
         /// The signed-in user; null while signed out.
@@ -98,6 +104,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 var project = new StudioProjectViewModel(this, connection.Project);
                 new StudioFileManager(this, project, connection.Project);
                 ProjectViewModel = project;
+                ActiveProjects[connection.Project.Id.ProjectId] = project;
                 CurrentViewModel = project;
             });
             return true;
@@ -185,6 +192,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             StudioUser?.authenticatedConnection?.SignOut();
             StudioUser = null;
             ProjectViewModel = null;
+            ActiveProjects.Clear();
         }
     }
 }

@@ -1,0 +1,41 @@
+using Mac.Common;
+using Mac.Common.Windows.View;
+using Mirilix.Core.Application.Rendering;
+using Mirilix.Core.Application.ViewModels.Studio;
+using ValviDor.ViewModel.Core.Studio;
+using ValviDor.ViewModel.Core.Studio.Interfaces;
+using Strings = Mirilix.Core.Localization.Properties.Resources;
+
+namespace Mirilix.Core.Application.Extension.Studio
+{
+    /// <summary>
+    /// A Studio project's dashboard in a document tab of a view manager.
+    /// </summary>
+    public static class StudioDashboardTabExtensions
+    {
+        /// <summary>
+        /// Adds a tab showing the project's dashboard, its view made by the dialog service's registered factory, and
+        /// activates it; the project counts the tab until the tab is cleaned up.
+        /// </summary>
+        public static StudioDashboardTab AddStudioDashboardTab(this ViewManager pViewManager, StudioProjectViewModel pProject)
+        {
+            var documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), null, null);
+            var drawings = new DrawingTabViewModel(Strings.StrDrawings, new ScreenImageLoader("Resources/Studio/studio_drawings<theme>.svg"), new DisciplinesViewModel(Strings.StrDiscipline, Strings.StrAll));
+            var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
+            var tab = new StudioDashboardTab { ViewModel = viewModel };
+            pProject.IncrementTabCount();
+            var dialogService = (MacDialogService)global::ValviDor.ViewModel.Core.ViewModel.DefaultDialogService;
+            pViewManager.AddDocumentTab(tab, dialogService.CreateViewController(viewModel));
+            return tab;
+        }
+
+        /// <summary>
+        /// Makes the dashboard's tab the active one, on the page given (its documents or its drawings).
+        /// </summary>
+        public static void ActivateStudioDashboardTab(this ViewManager pViewManager, StudioDashboardTab pTab, ITabItemViewModel pPage)
+        {
+            pViewManager.ActiveTab = pTab;
+            pTab.ViewModel.Navigation.SelectedItem = pPage;
+        }
+    }
+}
