@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using AppKit;
 using Mac.Common;
+using Mac.Common.Windows.View;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Framework;
 using Mirilix.PDF;
@@ -187,6 +188,50 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
+				if (document != null)
+				{
+					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+					Launched.Menu("File > Close");
+				}
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
+		/// <summary>With a project file active, View.OpenStudioProjectTab opens the project's dashboard in a tab of its own,
+		/// on the documents page with the project's folders; run again from the file, it brings that same tab back.</summary>
+		[Fact]
+		public void TheProjectDashboardOpensInATabFromAProjectFileAndIsReused()
+		{
+			string before = Start();
+			Document document = null;
+			StudioDashboardTab tab = null;
+			try
+			{
+				var project = Join();
+				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["View.OpenStudioProjectTab"].Enabled));
+				Run("View.OpenStudioProjectTab");
+				var manager = Launched.OnMain(() => Launched.Core.ActiveViewManager);
+				tab = Launched.OnMain(() => manager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+				Assert.Same(tab, Launched.OnMain(() => manager.ActiveTab));
+				Assert.Same(project, tab.ViewModel.ProjectViewModel);
+				Assert.Same(tab.ViewModel.Documents, tab.ViewModel.Navigation.SelectedItem);
+				// the documents page lists the project's top folder
+				Wait(() => tab.ViewModel.Documents.Explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans" }) == true);
+				Assert.Null(Launched.OnMain(() => Launched.Core.ActiveDocument));
+
+				Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+				Run("View.OpenStudioProjectTab");
+				Assert.Same(tab, Launched.OnMain(() => manager.DocumentTabs.OfType<StudioDashboardTab>().Single()));
+				Assert.Same(tab, Launched.OnMain(() => manager.ActiveTab));
+				Assert.Equal(1, project.TabCount);
+			}
+			finally
+			{
+				if (tab != null)
+					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
 				if (document != null)
 				{
 					Launched.OnMain(() => Launched.Core.ActivateDocument(document));

@@ -14,12 +14,12 @@ namespace Mirilix.Core.Application.Extension.Studio
     public static class StudioDashboardTabExtensions
     {
         /// <summary>
-        /// Adds a tab showing the project's dashboard, its view made by the dialog service's registered factory, and
+        /// Adds a tab showing the project's dashboard (its documents from the project's file tree), its view made by the dialog service's registered factory, and
         /// activates it; the project counts the tab until the tab is cleaned up.
         /// </summary>
         public static StudioDashboardTab AddStudioDashboardTab(this ViewManager pViewManager, StudioProjectViewModel pProject)
         {
-            var documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), null, null);
+            var documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), new ProjectDirectoryViewModel(pProject.ProjectTitle, pProject.FileTree.RootNode), null);
             var drawings = new DrawingTabViewModel(Strings.StrDrawings, new ScreenImageLoader("Resources/Studio/studio_drawings<theme>.svg"), new DisciplinesViewModel(Strings.StrDiscipline, Strings.StrAll));
             var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
             var tab = new StudioDashboardTab { ViewModel = viewModel };
