@@ -93,9 +93,7 @@ namespace StudioServer
 			{
 				if (!m_oAccounts.TryGetValue(Field(request, "UserEmail") ?? string.Empty, out Account account) || account.Password != Field(request, "UserPassword"))
 					return Error(ErrorWrongEmailOrPassword);
-				string token = Guid.NewGuid().ToString("N");
-				m_oTokens[token] = account;
-				return Answer(new Dictionary<string, object> { ["UserToken"] = token });
+				return SignIn(account);
 			});
 			// Not in the contract, which has no way to trade an OpenID sign-in for a user token: the ID token is
 			// checked with the OpenID provider that gave it, and the account with the e-mail it names is used (made
@@ -108,9 +106,7 @@ namespace StudioServer
 				if (email == null)
 					return Error(ErrorWrongEmailOrPassword);
 				AddAccount(email, Guid.NewGuid().ToString("N"), email);
-				string token = Guid.NewGuid().ToString("N");
-				m_oTokens[token] = m_oAccounts[email];
-				return Answer(new Dictionary<string, object> { ["UserToken"] = token });
+				return SignIn(m_oAccounts[email]);
 			});
 			Operation("GetIdentity", request =>
 			{
@@ -135,6 +131,16 @@ namespace StudioServer
 			});
 			MapSessions();
 			MapProjects();
+		}
+
+		/// <summary>
+		/// A new user token for pAccount, as a sign-in's answer.
+		/// </summary>
+		private IResult SignIn(Account pAccount)
+		{
+			string token = Guid.NewGuid().ToString("N");
+			m_oTokens[token] = pAccount;
+			return Answer(new Dictionary<string, object> { ["UserToken"] = token });
 		}
 
 		private void Operation(string pName, Func<JsonElement, IResult> pHandler)
