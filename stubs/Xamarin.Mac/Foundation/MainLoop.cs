@@ -30,8 +30,22 @@ namespace Foundation
 			lock (s_lock)
 			{
 				if (s_mainThread == null)
+				{
 					s_mainThread = Thread.CurrentThread;
+					// as on the Mac, an await begun on the main thread goes on there
+					SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+				}
 			}
+		}
+
+		/// <summary>The main thread's synchronization context: what is posted to it runs on the main loop.</summary>
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback d, object state) => MainLoop.Post(() => d(state));
+
+			public override void Send(SendOrPostCallback d, object state) => MainLoop.Send(() => d(state));
+
+			public override SynchronizationContext CreateCopy() => this;
 		}
 
 		public static void Post(Action action)
