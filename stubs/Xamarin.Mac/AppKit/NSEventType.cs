@@ -8,6 +8,7 @@ namespace AppKit
 {
 	public enum NSEventType : long
 	{
-		MouseMoved = 0,
+		LeftMouseDown = 1,
+		MouseMoved = 5,
 	}
 }

@@ -8,10 +8,11 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A constraint keeps its items, attributes, relation, multiplier, constant and priority; nothing solves it here.</summary>
+	/// <summary>A constraint keeps its items, attributes, relation, multiplier, constant and priority; NSLayoutEngine solves it.</summary>
 	public class NSLayoutConstraint : NSObject
 	{
 		bool m_active;
+		nfloat m_constant;
 
 		public NSLayoutConstraint () : base () { }
 		protected NSLayoutConstraint (NSObjectFlag t) : base (t) { }
@@ -189,7 +190,15 @@ namespace AppKit
 		public virtual NSObject SecondItem { get; private set; }
 		public virtual NSLayoutAttribute SecondAttribute { get; private set; }
 		public virtual nfloat Multiplier { get; private set; } = 1;
-		public virtual nfloat Constant { get; set; }
+		/// <summary>A new constant lays out again the view that holds the constraint.</summary>
+		public virtual nfloat Constant {
+			get { return m_constant; }
+			set {
+				m_constant = value;
+				if (Owner != null)
+					NSLayoutEngine.Layout (Owner);
+			}
+		}
 		public virtual float Priority { get; set; } = 1000f;
 		public virtual string Identifier { get; set; }
 

@@ -1,4 +1,4 @@
-// Stand-in for Apple's AppKit (Xamarin.Mac): the Auto Layout engine, for the plain equalities the program sets.
+// Stand-in for Apple's AppKit (Xamarin.Mac): the Auto Layout engine, for the equalities and inequalities the program sets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +8,9 @@ namespace AppKit
 {
 	/// <summary>
 	/// Lays out the views a view's constraints name: each edge, centre or size is known from the holder's bounds or
-	/// from another one known already through an equality (required ones first, then the optional ones by priority);
-	/// inequalities are not solved. What no equality decides keeps the frame the view had.
+	/// from another one known already through an equality (required ones first, then the optional ones by priority),
+	/// kept within the inequalities of no lower priority. What no equality decides is the least its inequalities allow
+	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask).
 	/// </summary>
 	static class NSLayoutEngine
 	{
@@ -87,6 +88,29 @@ namespace AppKit
 				}
 				return s;
 			};
+			// the side of an inequality that is not known yet, and the bound the known side gives it (at least when lower)
+			Func<NSLayoutConstraint, (Span Span, int Slot, nfloat Bound, bool Lower)?> bound = c => {
+				var a = span ((NSView)c.FirstItem, Vertical (c.FirstAttribute));
+				var b = c.SecondItem == null ? null : span ((NSView)c.SecondItem, Vertical (c.SecondAttribute));
+				nfloat? bValue = b == null ? (nfloat?)0 : b.Get (Slot (c.SecondAttribute));
+				nfloat? aValue = a.Get (Slot (c.FirstAttribute));
+				bool atLeast = c.Relation == NSLayoutRelation.GreaterThanOrEqual;
+				if (aValue == null && bValue != null)
+					return (a, Slot (c.FirstAttribute), c.Multiplier * bValue.Value + c.Constant, atLeast);
+				if (aValue != null && bValue == null && c.Multiplier != 0)
+					return (b, Slot (c.SecondAttribute), (aValue.Value - c.Constant) / c.Multiplier, atLeast == c.Multiplier < 0);
+				return null;
+			};
+			var unequal = constraints.Where (c => c.Relation != NSLayoutRelation.Equal).ToList ();
+			// the value within the bounds that inequalities of at least pPriority put on the slot
+			Func<Span, int, nfloat, float, nfloat> within = (s, slot, value, priority) => {
+				foreach (var c in unequal.Where (c => c.Priority >= priority).OrderByDescending (c => c.Priority)) {
+					var d = bound (c);
+					if (d != null && d.Value.Span == s && d.Value.Slot == slot)
+						value = d.Value.Lower ? (nfloat)Math.Max (value, d.Value.Bound) : (nfloat)Math.Min (value, d.Value.Bound);
+				}
+				return value;
+			};
 			// a = m * b + c: gives the unknown side from the known one; true when something new is known
 			Func<NSLayoutConstraint, bool> apply = c => {
 				bool vertical = Vertical (c.FirstAttribute);
@@ -95,9 +119,9 @@ namespace AppKit
 				nfloat? bValue = b == null ? (nfloat?)0 : b.Get (Slot (c.SecondAttribute));
 				nfloat? aValue = a.Get (Slot (c.FirstAttribute));
 				if (aValue == null && bValue != null)
-					return a.Set (Slot (c.FirstAttribute), c.Multiplier * bValue.Value + c.Constant);
+					return a.Set (Slot (c.FirstAttribute), within (a, Slot (c.FirstAttribute), c.Multiplier * bValue.Value + c.Constant, c.Priority));
 				if (aValue != null && bValue == null && c.Multiplier != 0)
-					return b.Set (Slot (c.SecondAttribute), (aValue.Value - c.Constant) / c.Multiplier);
+					return b.Set (Slot (c.SecondAttribute), within (b, Slot (c.SecondAttribute), (aValue.Value - c.Constant) / c.Multiplier, c.Priority));
 				return false;
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
@@ -109,6 +133,20 @@ namespace AppKit
 			foreach (var c in equal.Where (c => c.Priority < 1000).OrderByDescending (c => c.Priority))
 				if (apply (c))
 					settle ();
+			// what the equalities leave open: the least its inequalities allow, else the frame's value within them
+			foreach (var c in unequal.OrderByDescending (c => c.Priority)) {
+				var d = bound (c);
+				if (d == null)
+					continue;
+				var (s, slot, _, _) = d.Value;
+				var view = spans.First (k => k.Value == s).Key;
+				var now = InHolder (view.Item1, holder);
+				nfloat start = view.Item2 ? now.Y : now.X, size = view.Item2 ? now.Height : now.Width;
+				nfloat value = slot == 0 ? start : slot == 1 ? size : slot == 2 ? start + size : start + size / 2;
+				bool atLeast = unequal.Select (bound).Any (e => e != null && e.Value.Span == s && e.Value.Slot == slot && e.Value.Lower);
+				if (s.Set (slot, within (s, slot, atLeast ? nfloat.MinValue : value, 0)))
+					settle ();
+			}
 
 			// the outer views first, as the inner ones are placed in them
 			foreach (var view in spans.Keys.Select (k => k.Item1).Distinct ().OrderBy (Depth).ToList ()) {

@@ -71,6 +71,22 @@ namespace AppKit
 		public virtual nfloat Magnification { get; set; } = 1;
 		public virtual bool AutomaticallyAdjustsContentInsets { get; set; } = true;
 
-		public virtual void Tile () { }
+		/// <summary>A new size tiles the clip view again.</summary>
+		public override CGRect Frame {
+			get { return base.Frame; }
+			set {
+				bool resized = base.Frame.Size != value.Size;
+				base.Frame = value;
+				if (resized)
+					Tile ();
+			}
+		}
+
+		/// <summary>The clip view fills the content size.</summary>
+		public virtual void Tile ()
+		{
+			if (m_contentView != null)
+				m_contentView.Frame = new CGRect (0, 0, ContentSize.Width, ContentSize.Height);
+		}
 	}
 }

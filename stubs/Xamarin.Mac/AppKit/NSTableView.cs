@@ -389,6 +389,23 @@ namespace AppKit
 			ReloadData ();
 		}
 
+		/// <summary>A click on a row (the event's place in the window) makes it the clicked row and selects it, and sends
+		/// the action; a double-click sends the double action (and tells DoubleClick) instead.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			ClickedRow = GetRow (p);
+			ClickedColumn = ClickedRow < 0 ? -1 : GetColumn (p);
+			if (ClickedRow >= 0)
+				SelectRow (ClickedRow, (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0);
+			if (theEvent.ClickCount == 2) {
+				if (DoubleAction != null)
+					SendAction (DoubleAction, Target);
+				DoubleClick?.Invoke (this, EventArgs.Empty);
+			} else if (Action != null)
+				SendAction (Action, Target);
+		}
+
 		// Dragging.
 		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation) { }
 	}

@@ -21,7 +21,7 @@ namespace AppKit
 
 		internal override NSCell CreateCell ()
 		{
-			return new NSTextFieldCell { ControlView = this, Editable = true, Selectable = true, Bezeled = true, DrawsBackground = true };
+			return new NSTextFieldCell { ControlView = this, Editable = true, Selectable = true, Bezeled = true, DrawsBackground = true, Font = NSFont.SystemFontOfSize (NSFont.SystemFontSize) };
 		}
 
 		public new NSTextFieldCell Cell {

@@ -32,15 +32,26 @@ namespace AppKit
 		protected internal NSView (IntPtr handle) : base (handle) { }
 
 		/// <summary>A change of frame is told to the observers of FrameChangedNotification (from this view); a change of
-		/// size lays out the views its constraints name.</summary>
+		/// size changes the bounds' size as much, grows or shrinks the subviews whose autoresizing mask says so and lays
+		/// out the views its constraints name.</summary>
 		public virtual CGRect Frame {
 			get { return m_frame; }
 			set {
 				bool changed = !m_frame.Equals (value);
-				bool resized = m_frame.Width != value.Width || m_frame.Height != value.Height;
+				nfloat dw = value.Width - m_frame.Width, dh = value.Height - m_frame.Height;
 				m_frame = value;
-				if (resized)
+				if (dw != 0 || dh != 0) {
+					if (m_bounds != null)
+						m_bounds = new CGRect (m_bounds.Value.X, m_bounds.Value.Y, m_bounds.Value.Width + dw, m_bounds.Value.Height + dh);
+					foreach (var v in m_subviews.Where (v => v.TranslatesAutoresizingMaskIntoConstraints).ToArray ()) {
+						var mask = v.AutoresizingMask;
+						if ((mask & (NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable)) != 0)
+							v.Frame = new CGRect (v.Frame.X, v.Frame.Y,
+								(mask & NSViewResizingMask.WidthSizable) != 0 ? v.Frame.Width + dw : v.Frame.Width,
+								(mask & NSViewResizingMask.HeightSizable) != 0 ? v.Frame.Height + dh : v.Frame.Height);
+					}
 					NSLayoutEngine.Layout (this);
+				}
 				if (changed)
 					NSNotificationCenter.DefaultCenter.PostNotification (new NSNotification (FrameChangedNotification, this, null));
 			}

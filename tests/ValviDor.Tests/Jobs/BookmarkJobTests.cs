@@ -51,12 +51,23 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Plans", plans.Title);
 				Assert.Equal("Sheet A", plans.Children.Single().Title);
 
+				// a double-click on the child's row opens its name for editing
+				Launched.OnMain(() =>
+				{
+					var outline = Find<NSOutlineView>(((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, o => true);
+					var row = outline.RectForRow(1);
+					var at = outline.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null);
+					outline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, outline.Window.WindowNumber, null, 0, 2, 1));
+				});
+				Name("Sheet A1");
+				Assert.Equal("Sheet A1", plans.Children.Single().Title);
+
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
 				Assert.Equal("Plans", doc.DocCatalog.Outline.Children.Single().Title);
 				// Edit > Undo brings the deleted bookmark back
 				Run("Edit.Undo");
-				Assert.Equal("Sheet A", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
+				Assert.Equal("Sheet A1", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
 

@@ -12,13 +12,8 @@ namespace ValviDor.Tests.Jobs
 	{
 		public static void Run(string pFeature) => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty);
 
-		/// <summary>Opens the files and shows the active page at its actual size.</summary>
-		public static Document Open(params string[] pPaths)
-		{
-			var doc = Launched.Open(pPaths);
-			Launched.OnMain(() => Run("View.ActualSize"));
-			return doc;
-		}
+		/// <summary>Opens the files, the active page at the zoom the program opens it with.</summary>
+		public static Document Open(params string[] pPaths) => Launched.Open(pPaths);
 
 		static BBPointF Screen(float x, float y) => Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(x, y));
 
@@ -30,8 +25,12 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		/// <summary>The mouse is at whole screen points and the canvas places the page where it centres it: a click
-		/// lands within a point of the PDF point aimed at.</summary>
-		public static bool Near(BBPointF pPoint, float x, float y) => Math.Abs(pPoint.X - x) < 1 && Math.Abs(pPoint.Y - y) < 1;
+		/// lands within a screen point of the PDF point aimed at.</summary>
+		public static bool Near(BBPointF pPoint, float x, float y)
+		{
+			BBPointF a = Screen(pPoint.X, pPoint.Y), b = Screen(x, y);
+			return Math.Abs(a.X - b.X) <= 1 && Math.Abs(a.Y - b.Y) <= 1;
+		}
 
 		public static void Drag(float x, float y, float x2, float y2)
 		{

@@ -40,18 +40,19 @@ namespace ValviDor.Tests.Jobs
 					dialog.OkPressed();
 				});
 				// the Hyperlink tool: a drag over the page opens the link dialog
-				Run("View.ActualSize");
 				Run("Markup.Hyperlink");
 				Launched.OnMain(() =>
 				{
-					Input.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Screen(100, 100).X, (int)Screen(100, 100).Y, 0));
-					Input.MouseUp(Screen(200, 160), 1);
+					Canvas.Drag(100, 100, 260, 160);
 					Input.SetDefaultInteraction();
 				});
 				Assert.True(refused);
 				var link = Launched.OnMain(() => doc.DocCatalog.Pages[0].Annotations.OfType<AnnotationHyperlink>().Single());
 				Assert.Equal("https://example.com/plans", ((ActionURI)link.ActionClick).URI);
 				var bounds = link.RectangleF;
+				// the link covers the drag, at the zoom the file opened with (a screen point is about two page points)
+				Assert.Equal(100, bounds.X, 2.5); Assert.Equal(100, bounds.Y, 2.5);
+				Assert.Equal(160, bounds.Width, 2.5); Assert.Equal(60, bounds.Height, 2.5);
 
 				// a click on the link runs its action: the address is opened
 				var output = new StringWriter();

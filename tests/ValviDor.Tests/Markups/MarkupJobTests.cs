@@ -19,11 +19,7 @@ namespace ValviDor.Tests.Markups
 		static Document OpenNew(string pName, int pPages)
 		{
 			Launched.Start();
-			var doc = Launched.Open(Launched.WritePdf(pName + "-" + Guid.NewGuid().ToString("N") + ".pdf", pPages));
-			// the canvas as the window lays it out (the stand-in solves no constraints), then the page fit in it
-			Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Frame = new CoreGraphics.CGRect(0, 0, 1000, 800));
-			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ZoomFit(Mirilix.Core.Framework.DocumentView.ZoomFitEnu.Page));
-			return doc;
+			return Launched.Open(Launched.WritePdf(pName + "-" + Guid.NewGuid().ToString("N") + ".pdf", pPages));
 		}
 
 		static void Close(Document pDocument) => Launched.OnMain(() =>
@@ -39,7 +35,7 @@ namespace ValviDor.Tests.Markups
 			var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
 			BBPointF a = canvas.PDFToScreen(pFrom), b = canvas.PDFToScreen(pTo);
 			im.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Math.Round(a.X), (int)Math.Round(a.Y), 0));
-			im.CurrentInteraction.MouseDragged(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)Math.Round(b.X), (int)Math.Round(b.Y), 0), im.CurrentInputAnnotation);
+			im.Drag(new BBPointF((float)Math.Round(b.X), (float)Math.Round(b.Y)), 1);
 			im.MouseUp(new BBPointF((float)Math.Round(b.X), (float)Math.Round(b.Y)), 1);
 		});
 
@@ -52,8 +48,11 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
+			// the size and place of the drag, at the zoom the file opened with
 			Assert.Equal(100, square.Rect.X, 1.5);
+			Assert.Equal(100, square.Rect.Y, 1.5);
 			Assert.Equal(120, square.Rect.Width, 1.5);
+			Assert.Equal(100, square.Rect.Height, 1.5);
 
 			// nothing selected: pressing on the markup selects it, the drag moves it
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);

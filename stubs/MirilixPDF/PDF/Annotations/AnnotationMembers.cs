@@ -84,12 +84,9 @@ namespace Mirilix.PDF.Annotations
 			return m.TransformRect (pRect);
 		}
 
-		/// <summary>The rect on screen at that rotation and scale.</summary>
-		public BBRectangleF GetRect (int pRotation, float pScale, float pBaseScale)
-		{
-			var r = Rect;
-			return new BBRectangleF (r.X * pScale, r.Y * pScale, r.Width * pScale, r.Height * pScale);
-		}
+		/// <summary>The rect in page space, as the view at that rotation and scale shows it (its callers map it to the
+		/// screen themselves); nothing here is drawn at a fixed screen size, so the scale changes nothing.</summary>
+		public BBRectangleF GetRect (int pRotation, float pScale, float pBaseScale) => Rect;
 
 		/// <summary>Index of the annotation in its page's list, or -1.</summary>
 		public int GetIndex () => Page?.Annotations.IndexOf (this) ?? -1;
