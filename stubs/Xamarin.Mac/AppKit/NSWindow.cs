@@ -183,11 +183,13 @@ namespace AppKit
 			return true;
 		}
 
+		/// <summary>As AppKit shows a window: it comes to the front and its views are displayed.</summary>
 		public virtual void OrderFront (NSObject sender)
 		{
 			s_windows.Remove (this);
 			s_windows.Insert (0, this);
 			IsVisible = true;
+			Display ();
 		}
 
 		public virtual void OrderOut (NSObject sender)
@@ -299,7 +301,28 @@ namespace AppKit
 
 		readonly NSView m_titleBar = new NSView ();
 
-		public virtual void Display () { }
+		/// <summary>The content view and all its subviews draw.</summary>
+		public virtual void Display ()
+		{
+			ViewsNeedDisplay = false;
+			ContentView?.Display ();
+		}
+
+		/// <summary>A view of the shown window asked for display: the window displays the views that need it once the
+		/// main loop comes round, as the run loop's display pass does.</summary>
+		internal void ViewNeedsDisplay ()
+		{
+			if (m_displayPosted || !IsVisible)
+				return;
+			m_displayPosted = true;
+			MainLoop.Post (() => {
+				m_displayPosted = false;
+				if (IsVisible)
+					ContentView?.DisplayIfNeeded ();
+			});
+		}
+
+		bool m_displayPosted;
 		public virtual void Update () { }
 		public virtual void ResetCursorRects () { }
 

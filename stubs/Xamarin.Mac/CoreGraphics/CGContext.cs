@@ -107,7 +107,12 @@ namespace CoreGraphics
 		public void AddArcToPoint(nfloat x1, nfloat y1, nfloat x2, nfloat y2, nfloat radius) => m_path.AddArcToPoint(x1, y1, x2, y2, radius);
 		public void AddQuadCurveToPoint(nfloat cpx, nfloat cpy, nfloat x, nfloat y) => m_path.AddQuadCurveToPoint(cpx, cpy, x, y);
 		public void AddCurveToPoint(nfloat cp1x, nfloat cp1y, nfloat cp2x, nfloat cp2y, nfloat x, nfloat y) => m_path.AddCurveToPoint(cp1x, cp1y, cp2x, cp2y, x, y);
-		public void AddPath(CGPath path) => m_path.AddPath(path);
+		// as Quartz does, no path adds nothing
+		public void AddPath(CGPath path)
+		{
+			if (path != null)
+				m_path.AddPath(path);
+		}
 
 		// Painting: nothing is drawn; painting the path uses it up.
 
