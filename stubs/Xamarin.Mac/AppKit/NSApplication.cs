@@ -158,6 +158,15 @@ namespace AppKit
 		/// test.</summary>
 		public static void QueueModalAnswer(Action<NSWindow> pAnswer) => s_modalAnswers.Enqueue(pAnswer);
 
+		/// <summary>Does to the window what the next queued modal answer does, if one is queued (a panel that runs without a
+		/// modal loop of its own).</summary>
+		internal static void RunQueuedModalAnswer(NSWindow window)
+		{
+			Action<NSWindow> answer;
+			if (s_modalAnswers.TryDequeue(out answer))
+				answer(window);
+		}
+
 		/// <summary>Drops the answers no panel, alert or modal window took, for a test that begins afresh.</summary>
 		public static void ClearQueuedAnswers()
 		{

@@ -6,8 +6,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>No printer is had here: running an operation lays out the view's pages on the print info's paper, as
-	/// the panel's Print button would, draws each page (to nothing) and prints the page count.</summary>
+	/// <summary>No printer is had here: running an operation lays out the view's pages on the print info's paper, runs
+	/// the print panel, draws each page chosen there (to nothing) and prints their count.</summary>
 	public class NSPrintOperation : NSObject
 	{
 		public NSPrintOperation () : base () { }
@@ -34,6 +34,11 @@ namespace AppKit
 					nfloat height = PrintInfo.ImageablePageBounds.Height;
 					range = new NSRange (1, height <= 0 ? 0 : (nint)Math.Ceiling ((double)(View.Frame.Height / height)));
 				}
+				// the pages the print panel's user chose among them
+				var chosen = PrintPanel.Run (range);
+				if (chosen == null)
+					return false;
+				range = chosen.Value;
 				for (nint page = range.Location; page < range.Location + range.Length; page++)
 					View.DrawRect (View.RectForPage (page));
 				Console.Out.WriteLine ("Printed " + range.Length + " page(s) on paper of " + PrintInfo.PaperSize.Width + " x " + PrintInfo.PaperSize.Height + " points.");

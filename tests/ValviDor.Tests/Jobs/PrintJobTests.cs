@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using AppKit;
 using ValviDor.Tests.Launch;
 using Xunit;
 
@@ -9,23 +11,37 @@ namespace ValviDor.Tests.Jobs
 	public class PrintJobTests
 	{
 		[Fact]
-		public void PrintRunsEveryPageOfTheDocument()
+		public void PrintRunsThePagesChosenInThePrintPanel()
 		{
 			Launched.Start();
 			var doc = Launched.Open(Launched.WritePdf("print.pdf", (612, 792, 0), (792, 612, 90), (612, 792, 0)));
 			var output = new StringWriter();
 			var standard = Console.Out;
 			Console.SetOut(output);
+			bool customScale = false;
 			try
 			{
-				Launched.OnMain(() => Launched.Core.FeatureManager["Document.Print"].Execute(null, EventArgs.Empty));
+				// the print panel shows the print settings accessory: a custom scale chosen there opens its field
+				NSApplication.QueueModalAnswer(w =>
+				{
+					var field = BookmarkJobTests.Find<NSTextField>(w.ContentView, f => f.Frame.X == 176 && f.Frame.Y == 72); // the scale, beside Custom scale
+					bool before = field.Enabled;
+					BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCustomScale).PerformClick(null);
+					customScale = !before && field.Enabled;
+				});
+				NSApplication.QueueAnswers("all", "2-3", "");
+				for (int i = 0; i < 3; i++)
+					Launched.OnMain(() => Launched.Core.FeatureManager["Document.Print"].Execute(null, EventArgs.Empty));
 			}
 			finally
 			{
 				Console.SetOut(standard);
 				Launched.Menu("File > Close");
 			}
-			Assert.Contains("Printed 3 page(s) on paper of 612 x 792 points.", output.ToString());
+			Assert.True(customScale);
+			// all pages, then the range chosen in the panel; an empty answer cancels
+			var printed = output.ToString().Split('\n').Where(l => l.StartsWith("Printed")).ToList();
+			Assert.Equal(new[] { "Printed 3 page(s) on paper of 612 x 792 points.", "Printed 2 page(s) on paper of 612 x 792 points." }, printed.Select(l => l.Trim()));
 		}
 	}
 }
