@@ -45,15 +45,28 @@ namespace ValviDor.Tests.Studio
 			Start();
 			// Preferences > Studio > Manage Servers…, Add: the sheet takes the server's address and e-mail.
 			var manage = Modal<ManageServersDialog>(() => Studio.ShowManageServersViewCommand.Execute(null));
+			var servers = Launched.OnMain(() => Studio.ServerManager);
 			Launched.OnMain(() =>
 			{
-				manage.Add();
-				var fields = Views<BBLabelWithTextField>(manage.AttachedSheet.ContentView).ToList();
-				fields[0].StringValue = Server;
-				fields[1].StringValue = Email;
-				((BBPanel)manage.AttachedSheet).OkPressed();
+				foreach (string url in new[] { Server, "spare.test" })
+				{
+					manage.Add();
+					var fields = Views<BBLabelWithTextField>(manage.AttachedSheet.ContentView).ToList();
+					fields[0].StringValue = url;
+					fields[1].StringValue = Email;
+					((BBPanel)manage.AttachedSheet).OkPressed();
+				}
+				// Selecting a row enables Edit, and Remove for a server not in use; the spare one is removed.
+				Assert.False(manage.EditServerButton.Enabled);
+				manage.ServerListTable.TableView.SelectRow(servers.Servers.IndexOf(servers.Active), false);
+				Assert.True(manage.EditServerButton.Enabled);
+				Assert.False(manage.RemoveServerButton.Enabled);
+				manage.ServerListTable.TableView.SelectRow(servers.Servers.FindIndex(s => s.ServerURL == "spare.test"), false);
+				Assert.True(manage.EditServerButton.Enabled && manage.RemoveServerButton.Enabled);
+				manage.Remove();
 				manage.OkPressed();
 			});
+			Assert.DoesNotContain(servers.Servers, s => s.ServerURL == "spare.test");
 			Assert.Contains(Launched.OnMain(() => Studio.ServerManager.Servers.Select(s => s.ServerURL).ToList()), s => s == Server);
 			Assert.Contains(Server, Launched.OnMain(() => Foundation.NSUserDefaults.StandardUserDefaults.StringForKey("StudioServers")));
 

@@ -206,15 +206,18 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         StudioManageServersViewModel CreateManageServersViewModel()
         {
             var manage = new StudioManageServersViewModel(ServerManager);
+            // A change of selection (or list) tells the edit and remove commands to check again.
+            var requery = new CommandRequery();
+            manage.PropertyChanged += (s, e) => requery.Raise();
             manage.LaunchAddServerCommand = new RelayCommand(o => Dialogs.PresentAddServerDialog(EditServer(manage, null)), this);
             manage.LaunchEditServerCommand = new RelayCommand(o => Dialogs.PresentEditServerDialog(EditServer(manage, manage.SelectedServer)),
-                o => manage.SelectedServer != null, this);
+                o => manage.SelectedServer != null, requery);
             manage.RemoveServerCommand = new RelayCommand(o =>
             {
                 ServerManager.Servers.Remove(manage.SelectedServer);
                 manage.SelectedServer = null;
                 manage.ServerManager = ServerManager;
-            }, o => manage.SelectedServer != null && manage.SelectedServer != ServerManager.Active, this);
+            }, o => manage.SelectedServer != null && manage.SelectedServer != ServerManager.Active, requery);
             manage.SaveCommand = new RelayCommand(o => SaveServers(), this);
             return manage;
         }
