@@ -21,19 +21,28 @@ namespace StudioServer
 	/// HubConnection speaks: LoginToSession, ExitSession and FinishSession are invoked on it, and the server's events (CCommands:
 	/// EC chat, EAU attendees, EDU documents, EMA markup, EAAC access, EMU session) are pushed to every attendee
 	/// connected to the session, each as a dictionary of the protocol's keys. Rights are the client's
-	/// SessionPermissionType numbers; the host has full control (1).
+	/// SessionPermissionType numbers; the host has full control (1). A restricted session lets in only the users
+	/// allowed (by the host, or by an invitation): the others are refused, and one who is neither allowed nor denied
+	/// waits as pending; the access right is number -1 (UpdateSessionPermission sets it for everyone, that is whether
+	/// the session is open, UpdateSessionUserPermission for one user).
 	/// </summary>
 	public partial class StudioServerHost
 	{
 		public const int ErrorNoSuchSession = 5;
 		public const int ErrorNotAllowed = 6;
 		const int FullControl = 1;
+		const int Access = -1;
 		static readonly int[] s_attendeeRights = { 0, 2, 4, 5 };
 
 		readonly ConcurrentDictionary<string, Session> m_oSessions = new ConcurrentDictionary<string, Session>(StringComparer.OrdinalIgnoreCase);
 		readonly ConcurrentDictionary<string, int> m_oUserIds = new ConcurrentDictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 		readonly ConcurrentDictionary<string, HubClient> m_oHubClients = new ConcurrentDictionary<string, HubClient>();
 		int m_iNextId;
+
+		/// <summary>
+		/// The invitations sent (session ID, e-mail address, message), in order.
+		/// </summary>
+		public ConcurrentQueue<(string Session, string Email, string Message)> Invitations { get; } = new ConcurrentQueue<(string, string, string)>();
 
 		int UserId(Account pAccount) => m_oUserIds.GetOrAdd(pAccount.Email, e => System.Threading.Interlocked.Increment(ref m_iNextId));
 
@@ -44,7 +53,7 @@ namespace StudioServer
 				string name = Field(request, "Name");
 				if (string.IsNullOrWhiteSpace(name))
 					return Error(ErrorNotAllowed);
-				var session = new Session { Id = NewPublicId(), Name = name, Host = account };
+				var session = new Session { Id = NewPublicId(), Name = name, Host = account, Restricted = Int(request, "RestrictAttendees") != 0 };
 				session.Rights[account.Email] = new HashSet<int> { FullControl };
 				m_oSessions[session.Id] = session;
 				return Answer(new Dictionary<string, object> { ["Session"] = new Dictionary<string, object> { ["Name"] = name, ["PublicID"] = session.Id, ["Permission"] = FullControl } });
@@ -72,9 +81,35 @@ namespace StudioServer
 				Xml("Privileges", RightsOf(session, account.Email).Select(r => $"<Privilege Type=\"{r}\"/>"), "MirilixCollaborationResponseXml")));
 			Operation("GetSessionPermissions", request => InSession(request, "PublicSessionID", (account, session) =>
 				Xml("Permissions", session.Attendees.SelectMany(a => RightsOf(session, a.Account.Email).Select(r => $"<User Email=\"{Esc(a.Account.Email)}\" Type=\"{r}\"/>")), "MirilixCollaborationResponseXml")));
+			Operation("GetSessionRestrictedUsers", request => InSession(request, "PublicSessionID", (account, session) =>
+				!RightsOf(session, account.Email).Contains(FullControl) ? Error(ErrorNotAllowed)
+					: Xml("Users", session.Access.Select(u => $"<User Name=\"{Esc(m_oAccounts.TryGetValue(u.Key, out Account a) ? a.Name : u.Key)}\" Email=\"{Esc(u.Key)}\" Status=\"{u.Value}\"/>"))));
+			Operation("UpdateSessionPermission", request => InSession(request, "PublicSessionID", (account, session) =>
+			{
+				if (!RightsOf(session, account.Email).Contains(FullControl) || Int(request, "PermissionType") != Access)
+					return Error(ErrorNotAllowed);
+				session.Restricted = Int(request, "PermissionSetting") == 0;
+				return Answer(null);
+			}));
+			Operation("InviteToSession", request => InSession(request, "PublicSessionID", (account, session) =>
+			{
+				if (!session.Attendees.Any(a => a.Account == account && a.Online))
+					return Error(ErrorNotAllowed);
+				foreach (string email in (Field(request, "EmailList") ?? "").Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					session.Access[email] = "Allowed";
+					Invitations.Enqueue((session.Id, email, Field(request, "InviteMessage")));
+				}
+				return Answer(null);
+			}));
 			Operation("UpdateSessionUserPermission", request => InSession(request, "PublicSessionID", (account, session) =>
 			{
 				string email = Field(request, "UserEmail") ?? "";
+				if (RightsOf(session, account.Email).Contains(FullControl) && Int(request, "PermissionType") == Access && email.Length > 0)
+				{
+					session.Access[email] = Int(request, "PermissionSetting") != 0 ? "Allowed" : "Denied";
+					return Answer(null);
+				}
 				if (!RightsOf(session, account.Email).Contains(FullControl) || !session.Attendees.Any(a => a.Account.Email.Equals(email, StringComparison.OrdinalIgnoreCase)))
 					return Error(ErrorNotAllowed);
 				lock (session)
@@ -228,6 +263,10 @@ namespace StudioServer
 				return new Dictionary<string, object> { ["errorCode"] = 0 };
 			}
 			int userId = UserId(pClient.Account);
+			// Into a restricted session only the host and the users allowed; one the host has not decided on waits as pending.
+			if (pMethod == "LoginToSession" && session.Restricted && session.Host != pClient.Account
+				&& session.Access.GetOrAdd(pClient.Account.Email, "Pending") != "Allowed")
+				return new Dictionary<string, object> { ["errorCode"] = ErrorNotAllowed, ["errorMessage"] = "Not allowed into session " + session.Id };
 			lock (session)
 			{
 				var attendee = session.Attendees.FirstOrDefault(x => x.UserId == userId);
@@ -243,7 +282,7 @@ namespace StudioServer
 			return new Dictionary<string, object>
 			{
 				["errorCode"] = 0, ["SessionPublicID"] = session.Id, ["SessionName"] = session.Name, ["AttendeeName"] = pClient.Account.Name,
-				["AttendeeIsHost"] = session.Host == pClient.Account, ["UserID"] = userId, ["DefaultName"] = pClient.Account.Name
+				["AttendeeIsHost"] = session.Host == pClient.Account, ["SessionRestrictedAttendees"] = session.Restricted, ["UserID"] = userId, ["DefaultName"] = pClient.Account.Name
 			};
 		}
 
@@ -330,6 +369,8 @@ namespace StudioServer
 			public string Name;
 			public Account Host;
 			public volatile bool Finished;
+			public volatile bool Restricted;
+			public readonly ConcurrentDictionary<string, string> Access = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			public readonly List<Attendee> Attendees = new List<Attendee>();
 			public readonly List<Dictionary<string, string>> Chats = new List<Dictionary<string, string>>();
 			public readonly List<Document> Documents = new List<Document>();

@@ -70,12 +70,12 @@ namespace AppKit
 						Connect (result, previous.Superview, trailing, previous, trailing, pending, StandardSuperviewSpacing, metrics, format);
 					pending = null;
 				} else if (c == '-') {
-					// "-" alone is the standard spacing; "-N-" or "-(predicates)-" a given one
+					// "-" alone is the standard spacing; "-N-", "->=N-" or "-(predicates)-" a given one
 					int j = i + 1;
 					if (j < f.Length && f[j] == '(')
 						j = f.IndexOf (')', j) + 1;
 					else
-						while (j < f.Length && (char.IsLetterOrDigit (f[j]) || f[j] == '_' || f[j] == '.'))
+						while (j < f.Length && (char.IsLetterOrDigit (f[j]) || "_.<>=@".IndexOf (f[j]) >= 0))
 							j++;
 					if (j > i + 1 && j < f.Length && f[j] == '-') {
 						pending = f.Substring (i + 1, j - i - 1);

@@ -38,15 +38,15 @@ namespace ValviDor.Tests.Studio
 
 		static void Start()
 		{
-			s_server ??= StudioServerHost.StartAsync(0, "ann@studio.test:secret:Ann", "bob@studio.test:secret:Bob").GetAwaiter().GetResult();
+			s_server ??= StudioServerHost.StartAsync(0, "ann@studio.test:secret:Ann", "bob@studio.test:secret:Bob", "cid@studio.test:secret:Cid").GetAwaiter().GetResult();
 			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
 			Launched.Start();
 			Launched.OnMain(() => Studio.SignIn(Server, "ann@studio.test", "secret")).GetAwaiter().GetResult();
 		}
 
-		static StudioSession Bob(string pSessionId = null)
+		static StudioSession Bob(string pSessionId = null, string pEmail = "bob@studio.test")
 		{
-			var bob = AuthenticatedConnection.SignIn(new StudioEndpoint(Server), "bob@studio.test", "secret").GetAwaiter().GetResult();
+			var bob = AuthenticatedConnection.SignIn(new StudioEndpoint(Server), pEmail, "secret").GetAwaiter().GetResult();
 			return (pSessionId == null ? bob.CreateSession("Bob's", false, null) : bob.JoinSession(pSessionId)).GetAwaiter().GetResult();
 		}
 
@@ -65,6 +65,7 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() =>
 			{
 				create.SessionName = "Review";
+				create.RestrictAttendees = true;
 				create.AddOpenFilesCommand.Execute(null);
 				// Only our own PDF goes in: the other open documents are taken out again.
 				foreach (var other in create.AddedDocuments.Where(d => d.Name != "Plans.pdf").ToList())
@@ -79,8 +80,31 @@ namespace ValviDor.Tests.Studio
 			Assert.Equal("Review", Launched.OnMain(() => Panel.SessionTitle));
 			Assert.True(Launched.OnMain(() => Panel.FinishSessionCommand.CanExecute(null)));
 
+			// The session is restricted: Bob is refused (and waits as pending); Invite Attendees invites Cid, who is allowed.
+			string id = Launched.OnMain(() => Panel.Session.ID);
+			Assert.Equal(StudioServerHost.ErrorNotAllowed, Assert.Throws<LegacyStudioException>(() => Bob(id)).ErrorCode);
+			var invite = Modal<AttendeeInvitationDialog>(() => Panel.InviteAttendeesCommand.Execute(null));
+			Launched.OnMain(() => { invite.InputTextField.StringValue = "cid@studio.test"; invite.OkPressed(); });
+			Wait(() => s_server.Invitations.Contains((id, "cid@studio.test", null)));
+			// Attendee Access: Ann allows Bob and denies Cid; then Bob joins and Cid is refused.
+			var access = Modal<AttendeeAccessDialog>(() => Panel.AttendeeAccessCommand.Execute(null));
+			var users = access.ViewModel;
+			Wait(() => Launched.OnMain(() => users.RestrictedUserList.Select(u => u.Name + " " + u.RestrictedStatus).OrderBy(n => n).SequenceEqual(new[] { "Bob Pending", "Cid Allowed" })));
+			Launched.OnMain(() =>
+			{
+				var view = access.AttendeeAccessView;
+				Assert.False(view.AllowButton.Enabled);
+				view.AttendeesTable.TableView.SelectRow(users.RestrictedUserList.FindIndex(u => u.Name == "Bob"), false);
+				view.AllowButton.PerformClick(null);
+				view.AttendeesTable.TableView.SelectRow(users.RestrictedUserList.FindIndex(u => u.Name == "Cid"), false);
+				view.DenyButton.PerformClick(null);
+				access.OkPressed();
+			});
+			Wait(() => Launched.OnMain(() => Panel.Session).GetRestrictedUsers().GetAwaiter().GetResult().Count(u => u.RestrictedStatus == SessionRestrictedStatus.Denied) == 1);
+			Assert.Equal(StudioServerHost.ErrorNotAllowed, Assert.Throws<LegacyStudioException>(() => Bob(id, "cid@studio.test")).ErrorCode);
+
 			// Bob joins by the session's ID: the attendee list shows both; a chat line from each reaches the other.
-			var bob = Bob(Launched.OnMain(() => Panel.Session.ID));
+			var bob = Bob(id);
 			var bobHeard = new List<string>();
 			bob.ChatReceived += c => { lock (bobHeard) bobHeard.Add(c.Name + ": " + c.Message); };
 			Wait(() => Launched.OnMain(() => Panel.SessionAttendeesList.Select(a => a.Name).OrderBy(n => n).SequenceEqual(new[] { "Ann", "Bob" })));
@@ -95,6 +119,7 @@ namespace ValviDor.Tests.Studio
 			// Session Settings > Permissions: Ann, the host, takes Bob's right to mark up.
 			var settings = Modal<SessionSettingsDialog>(() => Panel.LaunchSettingsCommand.Execute(null));
 			var rights = settings.ViewModel.PermissionViewModel;
+			Assert.NotNull(settings.AttendeeView);
 			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
 			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
 			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));

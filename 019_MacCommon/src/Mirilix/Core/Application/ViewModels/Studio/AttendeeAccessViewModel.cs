@@ -14,6 +14,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     {
         List<SessionRestrictedUser> _restrictedUserList = new List<SessionRestrictedUser>();
         bool _restrictAttendees;
+        SessionRestrictedUser? _selectedRestrictedUser;
 
         public AttendeeAccessViewModel(IStudioItemModel pModel)
         {
@@ -34,7 +35,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             set { SetValue(ref _restrictedUserList, value); }
         }
 
-        public SessionRestrictedUser? SelectedRestrictedUser { get; set; }
+        public SessionRestrictedUser? SelectedRestrictedUser
+        {
+            get { return _selectedRestrictedUser; }
+            set { SetValue(ref _selectedRestrictedUser, value); }
+        }
 
         public ICommand AllowAccessCommand { get; set; }
 

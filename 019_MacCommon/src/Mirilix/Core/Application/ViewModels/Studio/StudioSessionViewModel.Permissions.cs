@@ -26,12 +26,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         };
 
         /// <summary>
-        /// Rights are set as they are chosen, so there is nothing to apply; OK closes the dialog.
+        /// Rights are set as they are chosen, so there is nothing to apply; OK sends the attendee
+        /// access page's changes and closes the dialog.
         /// </summary>
         SessionSettingsViewModel CreateSettingsViewModel(SessionSettingsViewModel pSettings)
         {
             pSettings.ApplyCommand = new RelayCommand(o => { }, o => false);
-            pSettings.OkCommand = new RelayCommand(o => (_dialogService as global::Mac.Common.StudioDialogService)?.DismissSessionSettingsDialog());
+            pSettings.OkCommand = new RelayCommand(o =>
+            {
+                pSettings.AttendeeAccessViewModel?.UpdateAttendeesCommand.Execute(null);
+                (_dialogService as global::Mac.Common.StudioDialogService)?.DismissSessionSettingsDialog();
+            });
             return pSettings;
         }
 

@@ -626,9 +626,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// A session's settings have the general and permissions pages; folder permissions belong
-        /// to projects. The attendee access page is left out: the server has no restricted
-        /// attendees for its commands to act on.
+        /// A session's settings have the general, attendee access and permissions pages; folder
+        /// permissions belong to projects.
         /// </summary>
         void LaunchSettings()
         {
@@ -636,7 +635,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 var model = CreateSessionModel();
                 _dialogService.PresentSessionSettingsDialog(CreateSettingsViewModel(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
-                    null, CreatePermissionsViewModel(), null)));
+                    CreateAttendeeAccessViewModel(), CreatePermissionsViewModel(), null)));
             }
         }
 
@@ -644,7 +643,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             if (_dialogService != null && InSession)
             {
-                _dialogService.PresentAttendeeAccessDialog(new AttendeeAccessViewModel(CreateSessionModel()));
+                _dialogService.PresentAttendeeAccessDialog(CreateAttendeeAccessViewModel());
             }
         }
 
@@ -652,7 +651,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             if (_dialogService != null && InSession)
             {
-                _dialogService.PresentAttendeeInvitationDialog(new AttendeeInvitationViewModel());
+                var invitation = new AttendeeInvitationViewModel();
+                invitation.InviteCommand = new AsyncCommand(o => Invite(_session, invitation), _requery);
+                _dialogService.PresentAttendeeInvitationDialog(invitation);
             }
         }
     }

@@ -76,6 +76,18 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public bool IsHost { get; private set; }
 
         /// <summary>
+        /// Only the attendees allowed in may join (the others wait as pending, or are denied).
+        /// </summary>
+        public bool RestrictAttendees { get; private set; }
+
+        /// <summary>
+        /// The right to be in the session at all, by the server's number: set for everyone
+        /// (UpdateSessionPermission: the session is restricted while it is denied) or for one
+        /// attendee (UpdateSessionUserPermission: allowed or denied in).
+        /// </summary>
+        public const int AccessPermission = -1;
+
+        /// <summary>
         /// False for a session made by hand, and once the user has left or finished it.
         /// </summary>
         public bool IsConnected
@@ -89,6 +101,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             ID = pLogin.SessionPublicID;
             Name = pLogin.SessionName;
             IsHost = pLogin.AttendeeIsHost;
+            RestrictAttendees = pLogin.SessionRestrictedAttendees;
             var history = await _connection.Request<GetSessionChatHistoryResponse>("GetSessionChatHistory",
                 new GetSessionChatHistoryRequest { UserToken = _connection.UserToken, MeetingID = ID });
             foreach (var chat in Parse(history.Xml))
@@ -268,13 +281,68 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         /// </summary>
         public Task SetPermission(string pEmail, SessionPermissionType pPermission, bool pAllowed)
         {
+            return SetPermission(pEmail, pPermission >= SessionPermissionType.AddToSession ? pPermission - SessionPermissionType.AddToSession : (int)pPermission, pAllowed);
+        }
+
+        /// <summary>
+        /// Allows the attendee with the e-mail address into the restricted session, or denies him.
+        /// </summary>
+        public Task SetAccess(string pEmail, bool pAllowed)
+        {
+            return SetPermission(pEmail, AccessPermission, pAllowed);
+        }
+
+        Task SetPermission(string pEmail, int pType, bool pAllowed)
+        {
             return _connection.Request<UpdateSessionUserPermissionResponse>("UpdateSessionUserPermission", new UpdateSessionUserPermissionRequest
             {
                 UserToken = _connection.UserToken,
                 PublicSessionID = ID,
                 UserEmail = pEmail,
-                PermissionType = pPermission >= SessionPermissionType.AddToSession ? pPermission - SessionPermissionType.AddToSession : (int)pPermission,
+                PermissionType = pType,
                 PermissionSetting = pAllowed ? 1 : 0
+            });
+        }
+
+        /// <summary>
+        /// Restricts the session to the attendees allowed in, or opens it to everyone.
+        /// </summary>
+        public async Task SetRestricted(bool pRestricted)
+        {
+            await _connection.Request<UpdateSessionPermissionResponse>("UpdateSessionPermission", new UpdateSessionPermissionRequest
+            {
+                UserToken = _connection.UserToken,
+                PublicSessionID = ID,
+                PermissionType = AccessPermission,
+                PermissionSetting = pRestricted ? 0 : 1
+            });
+            RestrictAttendees = pRestricted;
+        }
+
+        /// <summary>
+        /// The users a restricted session knows, with their access: allowed or denied by the
+        /// host, or pending (they asked to join).
+        /// </summary>
+        public async Task<List<SessionRestrictedUser>> GetRestrictedUsers()
+        {
+            var response = await _connection.Request<GetSessionRestrictedUsersResponse>("GetSessionRestrictedUsers",
+                new GetSessionRestrictedUsersRequest { UserToken = _connection.UserToken, PublicSessionID = ID });
+            return Parse(response.Xml).Select(u => new SessionRestrictedUser(u.Attribute("Name").Value, u.Attribute("Email").Value,
+                (SessionRestrictedStatus)Enum.Parse(typeof(SessionRestrictedStatus), u.Attribute("Status").Value))).ToList();
+        }
+
+        /// <summary>
+        /// Invites the e-mail addresses (separated by commas, semicolons or spaces) to the session;
+        /// an invited user is allowed in.
+        /// </summary>
+        public Task Invite(string pEmails, string pMessage)
+        {
+            return _connection.Request<InviteToSessionResponse>("InviteToSession", new InviteToSessionRequest
+            {
+                UserToken = _connection.UserToken,
+                PublicSessionID = ID,
+                EmailList = pEmails,
+                InviteMessage = pMessage
             });
         }
 
