@@ -63,7 +63,7 @@ namespace ValviDor.Tests.Studio
 				Assert.False(manage.RemoveServerButton.Enabled);
 				manage.ServerListTable.TableView.SelectRow(servers.Servers.FindIndex(s => s.ServerURL == "spare.test"), false);
 				Assert.True(manage.EditServerButton.Enabled && manage.RemoveServerButton.Enabled);
-				manage.Remove();
+				manage.RemoveServerButton.PerformClick(null);
 				manage.OkPressed();
 			});
 			Assert.DoesNotContain(servers.Servers, s => s.ServerURL == "spare.test");
