@@ -333,6 +333,17 @@ namespace AppKit
 			return chain.Any(o => o != null && Exports.TryInvoke(o, theAction.Name, sender, out ignored));
 		}
 
+		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
+		/// window and then the main menu; one that neither takes goes to the key window.</summary>
+		public void SendEvent(NSEvent theEvent)
+		{
+			var window = KeyWindow;
+			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
+				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
+				return;
+			window?.SendEvent(theEvent);
+		}
+
 		// Termination
 
 		[Export("terminate:")]

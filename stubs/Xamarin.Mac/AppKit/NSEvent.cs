@@ -46,11 +46,33 @@ namespace AppKit
 			};
 		}
 
-		/// <summary>The Quartz event behind a handle is not readable here: the event built from it carries nothing.</summary>
+		public static NSEvent KeyEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, string characters, string unmodCharacters, bool isARepeat, ushort code)
+		{
+			return new NSEvent {
+				Type = type, LocationInWindow = location, ModifierFlags = flags, Timestamp = time, WindowNumber = wNum,
+				Context = context, Characters = characters, CharactersIgnoringModifiers = unmodCharacters, KeyCode = code,
+			};
+		}
+
+		/// <summary>A key event made from a Quartz key event (CGEvent) has its key's characters as the US layout gives
+		/// them; any other handle gives an event that carries nothing.</summary>
 		public static NSEvent EventWithCGEvent (IntPtr cgEventPtr)
 		{
-			return new NSEvent ();
+			var key = CGEvent.FromHandle (cgEventPtr);
+			if (key == null)
+				return new NSEvent ();
+			string chars;
+			if (!s_functionKeys.TryGetValue (key.VirtualKey, out chars))
+				chars = key.VirtualKey < s_keys.Length && s_keys [key.VirtualKey] != '\0' ? s_keys [key.VirtualKey].ToString () : string.Empty;
+			return KeyEvent (key.KeyDown ? NSEventType.KeyDown : NSEventType.KeyUp, CGPoint.Empty, (NSEventModifierMask)(ulong)key.Flags, 0, 0, null, chars, chars, false, key.VirtualKey);
 		}
+
+		/// <summary>The characters of the keys by virtual key code (US layout, no modifier), and of the function keys.</summary>
+		static readonly string s_keys = "asdfhgzxcv\0bqweryt123465=97-80]ou[ip\rlj'k;\\,/nm.\t `\u007f\0\u001b";
+		static readonly Dictionary<ushort, string> s_functionKeys = new Dictionary<ushort, string> {
+			{ 96, "\uF708" }, { 115, "\uF729" }, { 116, "\uF72C" }, { 117, "\uF728" }, { 119, "\uF72B" }, { 121, "\uF72D" },
+			{ 123, "\uF702" }, { 124, "\uF703" }, { 125, "\uF701" }, { 126, "\uF700" },
+		};
 
 		class Monitor : NSObject
 		{

@@ -6,12 +6,13 @@ using ObjCRuntime;
 
 namespace AppKit
 {
+	/// <summary>AppKit's bits, which the program's ModifierFlags and the shortcut files share.</summary>
 	[Flags]
 	public enum NSEventModifierMask : ulong
 	{
-		AlternateKeyMask = 2,
-		CommandKeyMask = 4,
-		ControlKeyMask = 8,
-		ShiftKeyMask = 16,
+		ShiftKeyMask = 1 << 17,
+		ControlKeyMask = 1 << 18,
+		AlternateKeyMask = 1 << 19,
+		CommandKeyMask = 1 << 20,
 	}
 }

@@ -9,5 +9,7 @@ namespace AppKit
 	public enum NSEventType : long
 	{
 		MouseMoved = 0,
+		KeyDown = 10,
+		KeyUp = 11,
 	}
 }

@@ -96,6 +96,38 @@ namespace AppKit
 
 		public INSMenuDelegate Delegate { get; set; }
 
+		const NSEventModifierMask KeyModifiers = NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.ControlKeyMask | NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.CommandKeyMask;
+
+		/// <summary>As AppKit does: the item (here or in a submenu) whose key equivalent and modifiers are the key
+		/// event's (an upper-case key equivalent wants Shift) sends its action when it is enabled; true when it did.</summary>
+		public bool PerformKeyEquivalent (NSEvent theEvent)
+		{
+			string key = theEvent.CharactersIgnoringModifiers ?? string.Empty;
+			foreach (var item in m_items) {
+				if (item.Submenu != null) {
+					if (item.Submenu.PerformKeyEquivalent (theEvent))
+						return true;
+					continue;
+				}
+				string equivalent = item.KeyEquivalent ?? string.Empty;
+				var modifiers = item.KeyEquivalentModifierMask & KeyModifiers;
+				if (equivalent != equivalent.ToLowerInvariant ())
+					modifiers |= NSEventModifierMask.ShiftKeyMask;
+				if (equivalent.Length == 0 || item.IsSeparatorItem || item.Hidden || modifiers != (theEvent.ModifierFlags & KeyModifiers)
+					|| !string.Equals (equivalent, key, StringComparison.OrdinalIgnoreCase))
+					continue;
+				var app = NSApplication.SharedApplication;
+				if (!app.Validate (item))
+					return false;
+				if (item.HasActivated) {
+					item.RaiseActivated ();
+					return true;
+				}
+				return item.Action != null && app.SendAction (item.Action, item.Target, item);
+			}
+			return false;
+		}
+
 		public void Update() { }
 
 		/// <summary>Pops the menu up at the location in the view; there is no one to choose from it here, so it

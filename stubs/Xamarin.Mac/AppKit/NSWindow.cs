@@ -171,6 +171,15 @@ namespace AppKit
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
+		/// <summary>A key event goes to the first responder.</summary>
+		public virtual void SendEvent (NSEvent theEvent)
+		{
+			if (theEvent.Type == NSEventType.KeyDown)
+				FirstResponder.KeyDown (theEvent);
+			else if (theEvent.Type == NSEventType.KeyUp)
+				FirstResponder.KeyUp (theEvent);
+		}
+
 		public virtual bool MakeFirstResponder (NSResponder aResponder)
 		{
 			if (m_firstResponder == aResponder)

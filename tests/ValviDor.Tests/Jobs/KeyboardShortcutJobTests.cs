@@ -1,0 +1,49 @@
+using System.Linq;
+using AppKit;
+using CoreGraphics;
+using ValviDor.Tests.Launch;
+using Xunit;
+
+namespace ValviDor.Tests.Jobs
+{
+	/// <summary>The fixed keyboard shortcuts, pressed in the launched program's key window.</summary>
+	[Collection("Launched")]
+	public class KeyboardShortcutJobTests
+	{
+		static void Press(string pKey, ushort pCode, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
+		{
+			var app = NSApplication.SharedApplication;
+			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
+			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyUp, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
+		});
+
+		[Fact]
+		public void FixedShortcutsReachSaveDeleteUndoAndTurnThePageAndAnUnboundKeyDoesNothing()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("keys.pdf", 2));
+			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 220, 200); });
+			var square = Assert.Single(doc.Pages[0].Annotations);
+
+			// Cmd-S runs Save, which first asks for the licence: its key files are not here, so nothing is saved
+			Assert.Contains("LicenseMac.Key", Assert.ThrowsAny<System.Exception>(() => Press("s", 1, NSEventModifierMask.CommandKeyMask)).ToString());
+			Assert.True(doc.IsDirty);
+
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			Press("\u007f", 51);
+			Assert.Empty(doc.Pages[0].Annotations);
+			Press("z", 6, NSEventModifierMask.CommandKeyMask);
+			Assert.Single(doc.Pages[0].Annotations);
+
+			// End turns to the last page (Page Down turns none in the single page layout a file opens in)
+			Press("\uF72B", 119);
+			Assert.Equal(1, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+
+			Press("k", 40, NSEventModifierMask.CommandKeyMask);
+			Press("k", 40);
+			Assert.Single(doc.Pages[0].Annotations);
+			Assert.Equal(1, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+			Canvas.Close(doc);
+		}
+	}
+}
