@@ -37,7 +37,7 @@ namespace CloudDrives
 
 			CloudDrivesServer server = await CloudDrivesServer.StartAsync(root, port, subdomain, webdavUser, true);
 			Console.WriteLine("Cloud drives at " + server.Address + ", serving " + server.Root);
-			Console.WriteLine("Point the program at it with TELBENIX_SERVICE_ADDRESS=" + server.Address);
+			Console.WriteLine("Point the connectors at it with TELBENIX_SERVICE_ADDRESS=" + server.Address);
 			await server.WaitForShutdownAsync();
 			return 0;
 		}

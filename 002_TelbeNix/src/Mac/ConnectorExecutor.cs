@@ -12,8 +12,8 @@ using TelbeNix.Utilities;
 namespace TelbeNix.Mac
 {
 	/// <summary>
-	/// Hands out a ConnectorExecutor; the program assigns one to ConnectorExecutorFactory.Factory at
-	/// start.
+	/// Hands out a ConnectorExecutor; a caller of the connectors assigns one to
+	/// ConnectorExecutorFactory.Factory before using them (the program's start assigns none).
 	/// </summary>
 	public class ConnectorExecutorFactorySync : ConnectorExecutorFactory
 	{

@@ -13,8 +13,8 @@ namespace ValviDor.Tests.Cloud
 {
 	/// <summary>
 	/// Starts the cloud drives' replacement server in this process on a free port, points the
-	/// connectors at it (WebUtilities.ServiceAddress) and installs the executor factory, as the
-	/// program's start does.
+	/// connectors at it (WebUtilities.ServiceAddress) and installs the executor factory, as a
+	/// caller of the connectors does (the program's start installs none).
 	/// </summary>
 	public sealed class CloudDrivesFixture : IDisposable
 	{
