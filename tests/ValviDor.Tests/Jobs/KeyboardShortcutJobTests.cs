@@ -18,7 +18,7 @@ namespace ValviDor.Tests.Jobs
 		});
 
 		[Fact]
-		public void FixedShortcutsReachSaveDeleteUndoAndTurnThePageAndAnUnboundKeyDoesNothing()
+		public void FixedShortcutsReachSaveDeleteUndoRedoAndTurnThePageAndAnUnboundKeyDoesNothing()
 		{
 			Launched.Start();
 			var doc = Canvas.Open(Launched.WritePdf("keys.pdf", 2));
@@ -34,6 +34,8 @@ namespace ValviDor.Tests.Jobs
 			Assert.Empty(doc.Pages[0].Annotations);
 			Press("z", 6, NSEventModifierMask.CommandKeyMask);
 			Assert.Single(doc.Pages[0].Annotations);
+			Press("Z", 6, NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.CommandKeyMask);
+			Assert.Empty(doc.Pages[0].Annotations);
 
 			// End turns to the last page (Page Down turns none in the single page layout a file opens in)
 			Press("\uF72B", 119);
@@ -41,7 +43,7 @@ namespace ValviDor.Tests.Jobs
 
 			Press("k", 40, NSEventModifierMask.CommandKeyMask);
 			Press("k", 40);
-			Assert.Single(doc.Pages[0].Annotations);
+			Assert.Empty(doc.Pages[0].Annotations);
 			Assert.Equal(1, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 			Canvas.Close(doc);
 		}
