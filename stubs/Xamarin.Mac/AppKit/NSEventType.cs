@@ -8,7 +8,8 @@ namespace AppKit
 {
 	public enum NSEventType : long
 	{
-		MouseMoved = 0,
+		LeftMouseDown = 1,
+		MouseMoved = 5,
 		KeyDown = 10,
 		KeyUp = 11,
 	}
