@@ -10,5 +10,7 @@ namespace AppKit
 	{
 		LeftMouseDown = 1,
 		MouseMoved = 5,
+		KeyDown = 10,
+		KeyUp = 11,
 	}
 }
