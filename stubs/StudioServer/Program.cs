@@ -6,7 +6,8 @@ using System.Threading.Tasks;
 namespace StudioServer
 {
 	/// <summary>
-	/// dotnet StudioServer.dll [--port 5083] [--user EMAIL:PASSWORD[:NAME]]...
+	/// dotnet StudioServer.dll [--port 5083] [--user EMAIL:PASSWORD[:NAME]]... [--project OWNER:NAME:FOLDER]...
+	/// (a project of OWNER's holding the files under the local FOLDER; its id is printed)
 	/// </summary>
 	public static class Program
 	{
@@ -14,19 +15,26 @@ namespace StudioServer
 		{
 			int port = 5083;
 			var users = new List<string>();
+			var projects = new List<string>();
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				switch (args[i])
 				{
 					case "--port": port = int.Parse(args[i + 1]); break;
 					case "--user": users.Add(args[i + 1]); break;
+					case "--project": projects.Add(args[i + 1]); break;
 					default:
-						Console.Error.WriteLine("usage: StudioServer [--port PORT] [--user EMAIL:PASSWORD[:NAME]]...");
+						Console.Error.WriteLine("usage: StudioServer [--port PORT] [--user EMAIL:PASSWORD[:NAME]]... [--project OWNER:NAME:FOLDER]...");
 						return 2;
 				}
 			}
 			StudioServerHost server = await StudioServerHost.StartAsync(port, users.ToArray());
 			Console.WriteLine("Studio server at " + server.Address);
+			foreach (string project in projects)
+			{
+				string[] parts = project.Split(':', 3);
+				Console.WriteLine("Project " + parts[1] + " of " + parts[0] + ": " + server.AddProject(parts[0], parts[1], parts[2]));
+			}
 			Console.WriteLine("Point the program at it with VALVIDOR_STUDIO_SERVER=" + server.Address);
 			await server.WaitForShutdownAsync();
 			return 0;

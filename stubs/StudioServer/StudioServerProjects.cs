@@ -78,6 +78,7 @@ namespace StudioServer
 
 		private void MapProjects()
 		{
+			MapProjectFiles();
 			Operation("CreateProject", request => WithUser(request, account =>
 				Answer(new Dictionary<string, object> { ["PublicProjectID"] = AddProject(account.Email, Field(request, "ProjectName")) })));
 			Operation("JoinProject", request => WithProject(request, (account, project) =>
@@ -250,12 +251,21 @@ namespace StudioServer
 			public string Owner;
 			public readonly HashSet<string> Members = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			public readonly List<Item> Items = new List<Item>();
+			private int m_iLastId;
 
 			public Item Add(int pParent, string pName, bool pIsFolder)
 			{
-				var item = new Item { Id = Items.Count + 1, ParentId = pParent, Name = pName, IsFolder = pIsFolder };
+				var item = new Item { Id = ++m_iLastId, ParentId = pParent, Name = pName, IsFolder = pIsFolder };
 				Items.Add(item);
 				return item;
+			}
+
+			/// <summary>
+			/// The item and everything in it.
+			/// </summary>
+			public IEnumerable<Item> Subtree(Item pItem)
+			{
+				return new[] { pItem }.Concat(Items.Where(it => it.ParentId == pItem.Id && pItem.IsFolder).SelectMany(Subtree));
 			}
 
 			public string PathOf(Item pItem)

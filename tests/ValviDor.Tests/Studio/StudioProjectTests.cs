@@ -99,7 +99,7 @@ namespace ValviDor.Tests.Studio
 
 				// Its revisions, newest first; the older one opens read-only in a tab of its own.
 				var history = Modal<FileRevisionHistoryDialog>(() => project.PresentFileRevisionHistoryDialogCommand.Execute("/Plans/A101.pdf"));
-				var revisions = Launched.OnMain(() => ViewModelOf(history));
+				var revisions = Launched.OnMain(() => ViewModelOf<FileRevisionHistoryViewModel>(history));
 				Assert.Equal(new[] { 2, 1 }, revisions.RevisionHistory.Select(r => r.RevisionNumber));
 				Assert.Equal("turned", revisions.RevisionHistory[0].Comment);
 				Launched.OnMain(() =>
@@ -242,6 +242,145 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
+		/// <summary>Ann's own project, from empty, as the project view's buttons and its tree's menu items run the
+		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
+		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
+		/// and that copy deleted; a file checked out, opened and closed answering the prompt with a check-in; a
+		/// check-out given back from the review; a copy downloaded and opened.</summary>
+		[Fact]
+		public void FilesAndFoldersAreUploadedMadeRenamedMovedCopiedDeletedCheckedOutReviewedAndDownloaded()
+		{
+			string before = Start();
+			Document document = null, copy = null;
+			try
+			{
+				string id = s_server.AddProject(Email, "Site");
+				Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(new StudioProjectId(new StudioEndpoint(Server), id), Studio.StudioUser)).GetAwaiter().GetResult());
+				var project = Launched.OnMain(() => Studio.ProjectViewModel);
+				var root = project.FileTree.RootNode;
+				Func<string[]> paths = () => s_server.ProjectPaths(id);
+
+				// New Folder: no name, then Plans, then Plans again.
+				var add = Modal<AddProjectFolderDialog>(() => project.PresentAddFolderDialogCommand.Execute(root));
+				Shown(() => Launched.OnMain(() => add.OkPressed()), Mirilix.Apple.Resources.Resources.StrPleaseEnterAValidName);
+				Type(add, "Plans");
+				Wait(() => paths().SequenceEqual(new[] { "/Plans/" }));
+				add = Modal<AddProjectFolderDialog>(() => project.PresentAddFolderDialogCommand.Execute(root));
+				Shown(() => Type(add, "plans"), new LegacyStudioException(StudioServerHost.ErrorNameTaken).Message);
+
+				// Upload Files into Plans, Upload Folder into the root.
+				string a = Launched.WritePdf("A.pdf", 1), b = Launched.WritePdf("B.pdf", 2);
+				string specs = Directory.CreateDirectory(Path.Combine(Launched.Files, "Specs")).FullName;
+				File.Copy(a, Path.Combine(specs, "S1.pdf"), true);
+				NSApplication.QueueAnswers(a + ";" + b);
+				var plans = Folder(project, "Plans");
+				Launched.OnMain(() => project.PresentUploadFilesDialogCommand.Execute(plans));
+				NSApplication.QueueAnswers(specs);
+				Launched.OnMain(() => project.PresentUploadFolderDialogCommand.Execute(root));
+				Wait(() => paths().OrderBy(p => p).SequenceEqual(new[] { "/Plans/", "/Plans/A.pdf", "/Plans/B.pdf", "/Specs/", "/Specs/S1.pdf" }));
+				Assert.Equal(File.ReadAllBytes(b), s_server.ProjectFileContent(id, "Plans/B.pdf"));
+
+				// Rename B.pdf: to A.pdf (taken), then to B2.pdf.
+				var item = Item(project, "Plans/B.pdf");
+				var rename = Modal<RenameProjectItemDialog>(() => project.PresentRenameDialogCommand.Execute(item));
+				Shown(() => Launched.OnMain(() => { rename.InputTextField.StringValue = "A.pdf"; rename.OkPressed(); }), new LegacyStudioException(StudioServerHost.ErrorNameTaken).Message);
+				rename = Modal<RenameProjectItemDialog>(() => project.PresentRenameDialogCommand.Execute(item));
+				Launched.OnMain(() => { rename.InputTextField.StringValue = "B2.pdf"; rename.OkPressed(); });
+				Wait(() => paths().Contains("/Plans/B2.pdf"));
+
+				// Cut B2.pdf and paste it into Specs; copy A.pdf there, and delete that copy.
+				var (b2, specsNode) = (Item(project, "Plans/B2.pdf"), Folder(project, "Specs"));
+				Launched.OnMain(() => project.CutItemCommand.Execute(new PasteArgs(b2.Parent, b2)));
+				Launched.OnMain(() => project.PasteCommand.ExecuteAsync(specsNode)).GetAwaiter().GetResult();
+				item = Item(project, "Plans/A.pdf");
+				Launched.OnMain(() => project.CopyItemCommand.Execute(new PasteArgs(item.Parent, item)));
+				Launched.OnMain(() => project.PasteCommand.ExecuteAsync(specsNode)).GetAwaiter().GetResult();
+				Assert.Equal(new[] { "/Plans/", "/Plans/A.pdf", "/Specs/", "/Specs/A.pdf", "/Specs/B2.pdf", "/Specs/S1.pdf" }, paths().OrderBy(p => p));
+				Assert.Equal(File.ReadAllBytes(a), s_server.ProjectFileContent(id, "Specs/A.pdf"));
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.Yes);
+				item = Item(project, "Specs/A.pdf");
+				Launched.OnMain(() => project.PresentDeleteFileDialogCommand.Execute(item));
+				Wait(() => !paths().Contains("/Specs/A.pdf"));
+
+				// Check Plans/A.pdf out and open it; closing it asks, and OK checks it in with the comment.
+				var file = (ProjectFileNode)Item(project, "Plans/A.pdf");
+				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(new CheckoutFileArgs(file, null, true)).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.Equal(Email, s_server.ProjectFileLockOwner(id, "Plans/A.pdf"));
+				NSApplication.QueueModalAnswer(window =>
+				{
+					var close = (CloseCheckedOutFileDialog)window;
+					Assert.Equal("/Plans/A.pdf", close.ProjectPathLabelField.TextField.StringValue);
+					close.CommentTextView.Value = "reviewed";
+					close.OkPressed();
+				});
+				Launched.Menu("File > Close");
+				Wait(() => s_server.ProjectFileLockOwner(id, "Plans/A.pdf") == null);
+				document = null;
+				var history = Launched.OnMain(() => Studio.StudioUser.authenticatedConnection.Project)
+					.GetHistory((StudioProjectFile)file.ProjectFile).GetAwaiter().GetResult();
+				Assert.Equal("reviewed", history.Last().Comment);
+
+				// The check-out review lists Specs/B2.pdf checked out, and gives it back.
+				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(Item(project, "Specs/B2.pdf")).GetAwaiter().GetResult();
+				var review = Modal<CheckoutReviewDialog>(() => project.PresentCheckoutReviewDialogCommand.Execute(null));
+				var checkouts = ViewModelOf<CheckoutReviewViewModel>(review);
+				Assert.Equal(new[] { "/Specs/B2.pdf" }, checkouts.Files.Select(f => f.Info.Path));
+				Launched.OnMain(() => { review.FileTable.TableView.SelectRow(0, false); review.UndoCheckoutButton.PerformClick(null); });
+				Wait(() => s_server.ProjectFileLockOwner(id, "Specs/B2.pdf") == null && checkouts.Files.Count == 0);
+				Launched.OnMain(() => review.OkPressed());
+
+				// Download Copy of Plans/A.pdf, then open that project copy (read-only).
+				var a1 = (ProjectFileNode)Item(project, "Plans/A.pdf");
+				Launched.OnMain(() => ((IAsyncCommand)project.PresentDownloadCopyDialogCommand).ExecuteAsync(a1)).GetAwaiter().GetResult();
+				string copyPath = a1.ProjectFile.GetProjectCopyPath().Result;
+				Assert.Equal(s_server.ProjectFileContent(id, "Plans/A.pdf"), File.ReadAllBytes(copyPath));
+				Launched.OnMain(() => ((IAsyncCommand)project.OpenProjectCopyCommand).ExecuteAsync(a1)).GetAwaiter().GetResult();
+				copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.True(((ProjectDocumentSource)copy.DMSDocument).IsProjectCopy);
+				Assert.Equal(copyPath, copy.FullFileName);
+			}
+			finally
+			{
+				foreach (var open in new[] { document, copy }.Where(d => d != null))
+				{
+					Launched.OnMain(() => { open.IsDirty = false; Launched.Core.ActivateDocument(open); });
+					Launched.Menu("File > Close");
+				}
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
+		/// <summary>Types the name into the dialog (as typing tells its view model) and presses OK.</summary>
+		static void Type(TextInputDialog pDialog, string pName) => Launched.OnMain(() =>
+		{
+			pDialog.InputTextField.StringValue = pName;
+			((EventHandler)typeof(NSTextField).GetField("Changed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pDialog.InputTextField))?.Invoke(pDialog.InputTextField, EventArgs.Empty);
+			pDialog.OkPressed();
+		});
+
+		/// <summary>The tree's row at the path, the folders on the way listed as expanding them does.</summary>
+		static ProjectFileTreeViewItem Item(StudioProjectViewModel pProject, string pPath)
+		{
+			ProjectFileTreeViewItem item = pProject.FileTree.RootNode;
+			foreach (string name in pPath.Split('/'))
+			{
+				var folder = (ProjectFolderNode)item;
+				if (folder.HasDummyChild)
+				{
+					folder.ProjectFolder.GetContents(false).GetAwaiter().GetResult();
+					Launched.OnMain(() => folder.UpdateContents());
+				}
+				// the tree is listed again after the server's change
+				Wait(() => (item = Launched.OnMain(() => folder.ChildFolders.Cast<ProjectFileTreeViewItem>().Concat(folder.ChildFiles)
+					.SingleOrDefault(i => (i is ProjectFileNode f ? f.ProjectFile.Name : ((ProjectFolderNode)i).ProjectFolder.Info.Name) == name))) != null);
+			}
+			return item;
+		}
+
+		static ProjectFolderNode Folder(StudioProjectViewModel pProject, string pPath) => (ProjectFolderNode)Item(pProject, pPath);
+
 		/// <summary>Hands the link to the program as the system does (the URL Apple event), answering its question.</summary>
 		static void Link(string pUrl, string pAnswer)
 		{
@@ -335,8 +474,8 @@ namespace ValviDor.Tests.Studio
 
 		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
 
-		static FileRevisionHistoryViewModel ViewModelOf(FileRevisionHistoryDialog pDialog) =>
-			(FileRevisionHistoryViewModel)typeof(FileRevisionHistoryDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pDialog);
+		static T ViewModelOf<T>(NSWindow pDialog) =>
+			(T)pDialog.GetType().GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pDialog);
 
 		/// <summary>Runs pOpen on the main thread, where a window opens modally, and gives back that window.</summary>
 		static T Modal<T>(Action pOpen) where T : NSWindow

@@ -114,6 +114,23 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
+        /// Uploads the file at pPath into the folder as a new project file named pFileName
+        /// (UploadProjectFile, the request's fields in the address and the file as its body);
+        /// gives back its item id.
+        /// </summary>
+        internal async Task<int> UploadProjectFile(string pProjectId, int pFolderId, string pFileName, string pPath)
+        {
+            string address = "UploadProjectFile?" + UploadProjectFileParameters.UserToken + "=" + Uri.EscapeDataString(UserToken ?? string.Empty)
+                + "&" + UploadProjectFileParameters.PublicProjectID + "=" + Uri.EscapeDataString(pProjectId)
+                + "&" + UploadProjectFileParameters.DestinationFolderID + "=" + pFolderId
+                + "&" + UploadProjectFileParameters.FileName + "=" + Uri.EscapeDataString(pFileName)
+                + "&" + UploadProjectFileParameters.CRC + "="
+                + "&" + UploadProjectFileParameters.Comment + "=";
+            byte[] answer = await Post(address, new ByteArrayContent(File.ReadAllBytes(pPath))).ConfigureAwait(false);
+            return JsonConvert.DeserializeObject<UploadProjectFileResponse>(Encoding.UTF8.GetString(answer)).ProjectItemID;
+        }
+
+        /// <summary>
         /// The answer's body; an answer in JSON is the server's refusal, thrown with its code.
         /// </summary>
         private async Task<byte[]> Post(string pAddress, HttpContent pContent)

@@ -18,7 +18,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// its file tree and the commands on the files, which take a file node, a list of tree
     /// rows, the check-out or check-in arguments, or the file's path in the project.
     /// </summary>
-    public class StudioFileManager : IStudioFileManager
+    public partial class StudioFileManager : IStudioFileManager
     {
         readonly StudioViewModel _studio;
         readonly StudioProjectViewModel _viewModel;
@@ -42,6 +42,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             pViewModel.UndoCheckoutFileCommand = new AsyncCommand(UndoCheckout, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
             pViewModel.PresentShareLinkDialogCommand = new RelayCommand(o => PresentShareLink(Nodes(o).Single()), o => Nodes(o).Count() == 1, pStudio);
             pViewModel.PresentFileRevisionHistoryDialogCommand = new AsyncCommand(o => PresentRevisions(Nodes(o).Single()), o => Nodes(o).Count() == 1, pStudio);
+            SetFileCommands(pStudio);
         }
 
         public Task ReloadLocalCachedFile(IStudioProjectFile pFile, string pLocalPath)

@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
     /// them, and the work on its files. Each file has a working copy under the project's cache
     /// folder, at its path in the project.
     /// </summary>
-    public class StudioProject : IStudioProject, IProjectFileRepository
+    public partial class StudioProject : IStudioProject, IProjectFileRepository
     {
         private readonly Dictionary<int, StudioProjectFile> m_oFiles = new Dictionary<int, StudioProjectFile>();
 

@@ -1,0 +1,277 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Framework.ViewModels;
+using Mirilix.Framework.Util;
+using Mirilix.PDF;
+using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.Utilities;
+using Resources = Mirilix.Apple.Resources.Resources;
+
+namespace Mirilix.Core.Application.ViewModels.Studio
+{
+    /// <summary>
+    /// The work on the project's tree: upload, new folder, rename, delete, cut, copy and paste,
+    /// copies downloaded and opened, the check-out review and the prompt when a checked-out file
+    /// is closed. A folder command takes the folder's node (none: the root); the server's refusal
+    /// is shown, and the tree is listed again after each change.
+    /// </summary>
+    public partial class StudioFileManager
+    {
+        List<ProjectFileTreeViewItem> _clipboard = new List<ProjectFileTreeViewItem>();
+        bool _clipboardCut;
+
+        void SetFileCommands(StudioViewModel pStudio)
+        {
+            _viewModel.UploadFileCommand = new AsyncCommand(o => Change(async () =>
+            {
+                foreach (var file in ((AddProjectFilesArgs)o).Files)
+                {
+                    await _project.Upload(IdOf(((AddProjectFilesArgs)o).Parent), file);
+                }
+            }), o => o is AddProjectFilesArgs, pStudio);
+            _viewModel.UploadFolderCommand = new AsyncCommand(o => Change(() => _project.UploadFolder(IdOf(((UploadProjectFolderArgs)o).Parent), ((UploadProjectFolderArgs)o).FolderPath)), o => o is UploadProjectFolderArgs, pStudio);
+            _viewModel.PresentUploadFilesDialogCommand = new RelayCommand(o => OnMain(() => _studio.Dialogs.PresentUploadProjectFilesDialog(_viewModel, FolderOf(o))), pStudio);
+            _viewModel.PresentUploadFolderDialogCommand = new RelayCommand(o => OnMain(() => _studio.Dialogs.PresentUploadProjectFolderDialog(_viewModel, FolderOf(o))), pStudio);
+            _viewModel.PresentAddFolderDialogCommand = new RelayCommand(o =>
+            {
+                var add = new AddProjectFolderViewModel();
+                add.AddFolderCommand = new AsyncCommand(x => Change(() => _project.CreateFolder(IdOf(FolderOf(o)), add.FolderName)), pStudio);
+                OnMain(() => _studio.Dialogs.PresentAddProjectFolderDialog(add));
+            }, pStudio);
+            _viewModel.PresentRenameDialogCommand = new RelayCommand(o => OnMain(() => _studio.Dialogs.PresentRenameDialog(
+                async name => await Change(() => _project.Rename(IdOf(o), name)), (ProjectFileTreeViewItem)o, NameOf(o))), o => o is ProjectFileTreeViewItem, pStudio);
+            _viewModel.PresentDeleteItemsDialogCommand = new RelayCommand(o => PresentDelete(((IEnumerable<PasteArgs>)o).Select(a => a.Item)), o => o is IEnumerable<PasteArgs>, pStudio);
+            _viewModel.PresentDeleteFileDialogCommand = new RelayCommand(o => PresentDelete(new[] { (ProjectFileTreeViewItem)o }), o => o is ProjectFileNode, pStudio);
+            _viewModel.PresentDeleteFolderDialogCommand = new RelayCommand(o => PresentDelete(new[] { (ProjectFileTreeViewItem)o }), o => o is ProjectFolderNode, pStudio);
+            _viewModel.CopyItemCommand = new RelayCommand(o => Clip(o, false), o => Clipped(o).Any(), pStudio);
+            _viewModel.CutItemCommand = new RelayCommand(o => Clip(o, true), o => Clipped(o).Any(), pStudio);
+            _viewModel.PasteCommand = new AsyncCommand(Paste, o => _clipboard.Count > 0, pStudio);
+            _viewModel.RefreshProjectCommand = new AsyncCommand(o => Change(() => Task.CompletedTask), pStudio);
+            _viewModel.PresentDownloadCopyDialogCommand = new AsyncCommand(PresentDownloadCopy, pStudio);
+            _viewModel.OpenProjectCopyCommand = new AsyncCommand(async o =>
+            {
+                var file = (StudioProjectFile)((ProjectFileNode)o).ProjectFile;
+                string path = await file.GetProjectCopyPath();
+                OpenDocument(path, new ProjectDocumentSource(file, _project.Id.ProjectId, file.Info.Path, path, false, true));
+            }, o => o is ProjectFileNode node && File.Exists(((StudioProjectFile)node.ProjectFile).GetProjectCopyPath().Result), pStudio);
+            _viewModel.PresentCheckoutReviewDialogCommand = new AsyncCommand(o => PresentCheckoutReview(), pStudio);
+            _studio.Descriptor.Documents.OnDocClose += PromptCheckedOutFileClose;
+        }
+
+        static void OnMain(System.Action pWork)
+        {
+            MainThreadInvoker.ExecuteInvokeOnMainThread(pWork);
+        }
+
+        ProjectFolderNode FolderOf(object pArgument)
+        {
+            return pArgument as ProjectFolderNode ?? (pArgument as ProjectFileNode)?.Parent ?? _viewModel.FileTree.RootNode;
+        }
+
+        static int IdOf(object pItem)
+        {
+            return pItem is ProjectFileNode file ? file.ProjectFile.Info.Id.Value : ((ProjectFolderNode)pItem).ProjectFolder.Info.Id ?? 0;
+        }
+
+        static string NameOf(object pItem)
+        {
+            return pItem is ProjectFileNode file ? file.ProjectFile.Name : ((ProjectFolderNode)pItem).ProjectFolder.Info.Name;
+        }
+
+        /// <summary>
+        /// Does the work on the server, showing its refusal, then lists the tree again.
+        /// </summary>
+        async Task Change(System.Func<Task> pWork)
+        {
+            try
+            {
+                await pWork();
+            }
+            catch (LegacyStudioException ex)
+            {
+                await _studio.Dialogs.PresentMessage(ex.Message);
+            }
+            await Relist(_viewModel.FileTree.RootNode);
+        }
+
+        /// <summary>
+        /// Lists the folder again, and the folders in it that were listed; the files' rows get
+        /// their check-out and open state back.
+        /// </summary>
+        async Task Relist(ProjectFolderNode pFolder)
+        {
+            var listed = pFolder.ChildFolders.Where(f => !f.HasDummyChild).Select(f => f.ProjectFolder.Info.Id).ToList();
+            await pFolder.ProjectFolder.GetContents(false);
+            await pFolder.UpdateContents();
+            foreach (var node in pFolder.ChildFiles)
+            {
+                var file = (StudioProjectFile)node.ProjectFile;
+                node.IsCheckedOutByMe = file.Info.LockOwner == _studio.StudioUser.Email;
+                node.IsOpen = SourceOf(file) != null;
+                node.WorkingCopyPath = node.IsOpen ? file.WorkingCopyPath : null;
+            }
+            foreach (var folder in pFolder.ChildFolders.Where(f => listed.Contains(f.ProjectFolder.Info.Id)))
+            {
+                await Relist(folder);
+            }
+        }
+
+        void PresentDelete(IEnumerable<ProjectFileTreeViewItem> pItems)
+        {
+            var items = pItems.ToList();
+            OnMain(() => _studio.Dialogs.PresentYesNoDialog(Resources.StrDelete, string.Format(Resources.StrDeleteX, string.Join(", ", items.Select(NameOf))),
+                async () => await Change(async () =>
+                {
+                    foreach (var item in items)
+                    {
+                        await _project.Delete(IdOf(item));
+                    }
+                }), YesNoDialogType.Normal));
+        }
+
+        /// <summary>
+        /// The rows a cut or copy names: one PasteArgs, or a list of them.
+        /// </summary>
+        static IEnumerable<ProjectFileTreeViewItem> Clipped(object pArgument)
+        {
+            var args = pArgument as IEnumerable<PasteArgs> ?? (pArgument is PasteArgs one ? new[] { one } : new PasteArgs[0]);
+            return args.Select(a => a.Item).Where(i => i != null);
+        }
+
+        void Clip(object pArgument, bool pCut)
+        {
+            _clipboard.ForEach(i => i.IsCut = false);
+            _clipboard = Clipped(pArgument).ToList();
+            _clipboardCut = pCut;
+            _clipboard.ForEach(i => i.IsCut = pCut);
+        }
+
+        /// <summary>
+        /// Moves the cut rows into the folder (or the folder of the file) given, or copies the
+        /// copied ones there, a folder with all it holds.
+        /// </summary>
+        Task Paste(object pArgument)
+        {
+            int folder = IdOf(FolderOf(pArgument));
+            var items = _clipboard;
+            if (_clipboardCut)
+            {
+                _clipboard = new List<ProjectFileTreeViewItem>();
+            }
+            return Change(async () =>
+            {
+                foreach (var item in items)
+                {
+                    if (_clipboardCut)
+                    {
+                        await _project.Move(IdOf(item), folder, NameOf(item));
+                    }
+                    else
+                    {
+                        await CopyItem(IdOf(item), item is ProjectFolderNode, NameOf(item), folder);
+                    }
+                }
+            });
+        }
+
+        async Task CopyItem(int pItemId, bool pIsFolder, string pName, int pFolderId)
+        {
+            if (!pIsFolder)
+            {
+                await _project.Copy(pItemId, pFolderId, pName);
+                return;
+            }
+            int copy = await _project.CreateFolder(pFolderId, pName);
+            foreach (var item in await _project.ListFolder(pItemId))
+            {
+                await CopyItem((int)item.Attribute("ID"), (string)item.Attribute("Type") == "Folder", (string)item.Attribute("Name"), copy);
+            }
+        }
+
+        /// <summary>
+        /// Downloads the latest revision of the file, or of every file in the folder (none: the
+        /// project), as its project copy; copies already here are overwritten, kept or skipped as
+        /// the user answers.
+        /// </summary>
+        async Task PresentDownloadCopy(object pArgument)
+        {
+            try
+            {
+                var files = pArgument is ProjectFileNode node ? new List<StudioProjectFile> { (StudioProjectFile)node.ProjectFile } : await _project.ListFiles(IdOf(FolderOf(pArgument)));
+                var existing = new Dictionary<IStudioProjectFile, string>();
+                foreach (var file in files)
+                {
+                    string path = await file.GetProjectCopyPath();
+                    if (File.Exists(path))
+                    {
+                        existing[file] = path;
+                    }
+                    else
+                    {
+                        await _project.DownloadCopy(file, path);
+                    }
+                }
+                if (existing.Count > 0)
+                {
+                    await _studio.Dialogs.PresentFileOverwriteDialog(Resources.StrDownloadCopy, Resources.StrOverwriteFileMessage, new DownloadCopyArgs(_viewModel, existing),
+                        (f, p) => _project.DownloadCopy((StudioProjectFile)f, p), new CancellationTokenSource());
+                }
+            }
+            catch (LegacyStudioException ex)
+            {
+                await _studio.Dialogs.PresentMessage(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The files the user has checked out, as the server lists them; the dialog gives them
+        /// back (undo check-out) and lists them again.
+        /// </summary>
+        async Task PresentCheckoutReview()
+        {
+            var review = new CheckoutReviewViewModel(_viewModel);
+            review.RefreshCommand = new AsyncCommand(async o =>
+                review.Files = (await _project.ListFiles(0)).Where(f => f.Info.LockOwner == _studio.StudioUser.Email).Cast<IStudioProjectFile>().ToList(), _studio);
+            review.UndoCheckoutCommand = new AsyncCommand(async o =>
+            {
+                await UndoCheckout(o);
+                await review.RefreshCommand.ExecuteAsync(null);
+                await Relist(_viewModel.FileTree.RootNode);
+            }, _studio);
+            await review.RefreshCommand.ExecuteAsync(null);
+            OnMain(() => _studio.Dialogs.PresentCheckoutReviewDialog(review));
+        }
+
+        /// <summary>
+        /// Closing the document of a file the user has checked out asks what becomes of it: checked
+        /// in with the comment, the server's copy updated and the file kept checked out, or the
+        /// check-out undone. Only the manager of the project as it is open now asks.
+        /// </summary>
+        void PromptCheckedOutFileClose(Document pDocument)
+        {
+            var source = pDocument.DMSDocument as ProjectDocumentSource;
+            var file = source?.ProjectFile as StudioProjectFile;
+            StudioProjectViewModel open;
+            if (source == null || source.IsRevisionDocument || source.IsProjectCopy || file == null || _project.GetById(file.Info.Id) != file
+                || !_studio.ActiveProjects.TryGetValue(_project.Id.ProjectId, out open) || open != _viewModel || file.Info.LockOwner != _studio.StudioUser?.Email)
+            {
+                return;
+            }
+            var node = NodeOf(file);
+            node.IsOpen = false;
+            var prompt = new CloseCheckedOutFileViewModel(file.Info.Path);
+            prompt.CheckinCommand = new AsyncCommand(o => Checkin(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty)), _studio);
+            prompt.UpdateServerCopyCommand = new AsyncCommand(async o =>
+            {
+                await Checkin(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty));
+                await Checkout(node);
+            }, _studio);
+            prompt.UndoCheckoutCommand = new AsyncCommand(o => UndoCheckout(node), _studio);
+            _studio.Dialogs.PresentCloseCheckedOutFileDialog(prompt);
+        }
+    }
+}
