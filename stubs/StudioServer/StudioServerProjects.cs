@@ -123,9 +123,10 @@ namespace StudioServer
 				item.LockOwner = account.Email;
 				return Answer(null);
 			}));
+			// The user's own check-out, or, for the project's owner, anyone's (revoked).
 			Operation("UndoProjectItemCheckout", request => WithItem(request, (account, project, item) =>
 			{
-				if (item.LockOwner != account.Email)
+				if (item.LockOwner == null || (item.LockOwner != account.Email && !account.Email.Equals(project.Owner, StringComparison.OrdinalIgnoreCase)))
 					return Error(ErrorNotCheckedOut);
 				item.LockOwner = null;
 				return Answer(null);

@@ -246,9 +246,10 @@ namespace ValviDor.Tests.Studio
 		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
 		/// and that copy deleted; a file checked out, opened and closed answering the prompt with a check-in; a
-		/// check-out given back from the review; a copy downloaded and opened.</summary>
+		/// check-out given back from the review; a copy downloaded and opened; a file replaced and checked in; the
+		/// project left.</summary>
 		[Fact]
-		public void FilesAndFoldersAreUploadedMadeRenamedMovedCopiedDeletedCheckedOutReviewedAndDownloaded()
+		public void FilesAndFoldersAreUploadedMadeRenamedMovedCopiedDeletedCheckedOutReviewedDownloadedAndReplaced()
 		{
 			string before = Start();
 			Document document = null, copy = null;
@@ -339,6 +340,20 @@ namespace ValviDor.Tests.Studio
 				copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				Assert.True(((ProjectDocumentSource)copy.DMSDocument).IsProjectCopy);
 				Assert.Equal(copyPath, copy.FullFileName);
+
+				// Replace File on a checked-out file, then check it in: the server has the file chosen.
+				var s1 = (ProjectFileNode)Item(project, "Specs/S1.pdf");
+				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(s1).GetAwaiter().GetResult();
+				NSApplication.QueueAnswers(b);
+				Launched.OnMain(() => project.PresentReplaceFileDialogCommand.Execute(s1));
+				Wait(() => File.ReadAllBytes(((StudioProjectFile)s1.ProjectFile).WorkingCopyPath).SequenceEqual(File.ReadAllBytes(b)));
+				((IAsyncCommand)project.CheckinFileCommand).ExecuteAsync(new CheckinFileArgs(s1.Parent, s1, null, "replaced")).GetAwaiter().GetResult();
+				Assert.Equal(File.ReadAllBytes(b), s_server.ProjectFileContent(id, "Specs/S1.pdf"));
+
+				// Leave: the project closes and the Studio panel shows the recents.
+				Launched.OnMain(() => project.LeaveProjectCommand.Execute(null));
+				Assert.Null(Launched.OnMain(() => Studio.ProjectViewModel));
+				Assert.Same(Studio.RecentsViewModel, Launched.OnMain(() => Studio.CurrentViewModel));
 			}
 			finally
 			{

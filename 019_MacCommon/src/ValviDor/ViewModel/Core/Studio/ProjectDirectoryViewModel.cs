@@ -32,6 +32,11 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public string Name { get; }
 
+        /// <summary>
+        /// The folder's row in the project's file tree.
+        /// </summary>
+        public ProjectFolderNode Node => _node;
+
         public GenericIconResult Icon => null;
 
         public ICommand OpenCommand => null;

@@ -60,6 +60,124 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }, o => o is ProjectFileNode node && File.Exists(((StudioProjectFile)node.ProjectFile).GetProjectCopyPath().Result), pStudio);
             _viewModel.PresentCheckoutReviewDialogCommand = new AsyncCommand(o => PresentCheckoutReview(), pStudio);
             _studio.Descriptor.Documents.OnDocClose += PromptCheckedOutFileClose;
+            _viewModel.UpdateServerCopyCommand = new AsyncCommand(UpdateServerCopy, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
+            _viewModel.PresentReplaceFileDialogCommand = new RelayCommand(o => _studio.Dialogs.PresentSystemFileBrowser(files => ReplaceFile(Nodes(o).Single(), files), "pdf"),
+                o => Nodes(o).Count() == 1 && Nodes(o).Single().IsCheckedOutByMe, pStudio);
+            _viewModel.RevertChangesCommand = new AsyncCommand(o => Change(() => _project.Download((StudioProjectFile)((RevertChangesArgs)o).File.ProjectFile)), o => o is RevertChangesArgs, pStudio);
+            _viewModel.EditOfflineCommand = new RelayCommand(o => Nodes(o).ToList().ForEach(n => SetRogueEdit(n, true)), o => Nodes(o).Any() && Nodes(o).All(n => !n.IsCheckedOut()), pStudio);
+            _viewModel.DiscardChangesCommand = new AsyncCommand(async o =>
+            {
+                foreach (var node in Nodes(o).ToList())
+                {
+                    await Change(() => _project.Download((StudioProjectFile)node.ProjectFile));
+                    SetRogueEdit(node, false);
+                }
+            }, o => Nodes(o).Any() && Nodes(o).All(n => n.IsRogueEdit || n.IsInConflict), pStudio);
+            _viewModel.RevokeCheckoutCommand = new AsyncCommand(o => Change(() => _project.UndoCheckout((StudioProjectFile)Nodes(o).Single().ProjectFile)),
+                o => Nodes(o).Count() == 1 && Nodes(o).Single().IsCheckedOut() && !Nodes(o).Single().IsCheckedOutByMe, pStudio);
+            _viewModel.PresentPropertiesCommand = new AsyncCommand(PresentProperties, o => o is PropertiesArgs, pStudio);
+            _viewModel.SetSyncIncludeCommand = new RelayCommand(o => SetSyncInclude(((SetSyncIncludeArgs)o).Item, ((SetSyncIncludeArgs)o).IncludeInSync), o => o is SetSyncIncludeArgs, pStudio);
+            _viewModel.SyncProjectFilesCommand = new AsyncCommand(o => Change(async () =>
+            {
+                foreach (var node in AllNodes(_viewModel.FileTree.RootNode).Where(n => n.IncludeInSync && !n.IsCheckedOutByMe && !n.IsRogueEdit && !n.IsOpen).ToList())
+                {
+                    await _project.Download((StudioProjectFile)node.ProjectFile);
+                }
+            }), pStudio);
+            _viewModel.LeaveProjectCommand = new RelayCommand(o => OnMain(() =>
+            {
+                _studio.ActiveProjects.Remove(_project.Id.ProjectId);
+                _studio.ProjectViewModel = null;
+                _studio.ShowHomeViewCommand.Execute(null);
+            }), o => _studio.ProjectViewModel == _viewModel, pStudio);
+        }
+
+        /// <summary>
+        /// Checks the files' working copies in as new revisions (the comment asked for) and keeps
+        /// them checked out.
+        /// </summary>
+        async Task UpdateServerCopy(object pArgument)
+        {
+            var nodes = Nodes(pArgument).ToList();
+            await Checkin(pArgument);
+            foreach (var node in nodes.Where(n => !n.IsCheckedOutByMe))
+            {
+                await Checkout(node);
+            }
+        }
+
+        /// <summary>
+        /// The chosen file becomes the working copy of the file the user has checked out; checking
+        /// in sends it to the server.
+        /// </summary>
+        Task ReplaceFile(ProjectFileNode pNode, IEnumerable<FileModel> pFiles)
+        {
+            var chosen = pFiles.FirstOrDefault();
+            if (chosen != null)
+            {
+                var file = (StudioProjectFile)pNode.ProjectFile;
+                Directory.CreateDirectory(Path.GetDirectoryName(file.WorkingCopyPath));
+                File.Copy(chosen.FilePath, file.WorkingCopyPath, true);
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Lets the file be edited here without a check-out (it shows as a rogue edit), or ends that.
+        /// </summary>
+        void SetRogueEdit(ProjectFileNode pNode, bool pEditing)
+        {
+            pNode.IsRogueEdit = pEditing;
+            pNode.IsInConflict = false;
+            var source = SourceOf((StudioProjectFile)pNode.ProjectFile);
+            if (source != null)
+            {
+                OnMain(() =>
+                {
+                    source.IsRogueEdit = pEditing;
+                    source.IsReadOnly = !pEditing && !pNode.IsCheckedOutByMe;
+                });
+            }
+        }
+
+        static void SetSyncInclude(ProjectFileTreeViewItem pItem, bool pInclude)
+        {
+            pItem.IncludeInSync = pInclude;
+            if (pItem is ProjectFolderNode folder)
+            {
+                folder.ChildFolders.Cast<ProjectFileTreeViewItem>().Concat(folder.ChildFiles).ToList().ForEach(i => SetSyncInclude(i, pInclude));
+            }
+        }
+
+        /// <summary>
+        /// The item's name and path as the server has them; a file's also who has it checked out
+        /// and its latest revision.
+        /// </summary>
+        async Task PresentProperties(object pArgument)
+        {
+            var item = ((PropertiesArgs)pArgument).Item;
+            var properties = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(Resources.StrName, NameOf(item)) };
+            if (item is ProjectFileNode node)
+            {
+                var file = (StudioProjectFile)node.ProjectFile;
+                try
+                {
+                    await _project.Refresh(file);
+                }
+                catch (LegacyStudioException ex)
+                {
+                    await _studio.Dialogs.PresentMessage(ex.Message);
+                    return;
+                }
+                properties.Add(new KeyValuePair<string, string>(Resources.StrProjectPath, file.Info.Path));
+                properties.Add(new KeyValuePair<string, string>(Resources.StrCheckedOutBy, file.Info.LockOwner));
+                properties.Add(new KeyValuePair<string, string>(Resources.StrVersion, file.Revision.ToString()));
+            }
+            else
+            {
+                properties.Add(new KeyValuePair<string, string>(Resources.StrProjectPath, ((ProjectFolderNode)item).ProjectFolder.Info.Path));
+            }
+            OnMain(() => _studio.Dialogs.PresentProjectDocumentPropertiesDialog(new ProjectDocumentPropertiesViewModel(properties)));
         }
 
         static void OnMain(System.Action pWork)
