@@ -217,24 +217,40 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Lists the folder again, and the folders in it that were listed; the files' rows get
-        /// their check-out and open state back.
+        /// Lists the folder again, and the folders in it that were listed; the rows get their
+        /// check-out and open state, and the state the user gave them, back.
         /// </summary>
         async Task Relist(ProjectFolderNode pFolder)
         {
-            var listed = pFolder.ChildFolders.Where(f => !f.HasDummyChild).Select(f => f.ProjectFolder.Info.Id).ToList();
+            var folders = pFolder.ChildFolders.ToDictionary(f => f.ProjectFolder.Info.Id);
+            var files = pFolder.ChildFiles.ToDictionary(f => f.ProjectFile);
             await pFolder.ProjectFolder.GetContents(false);
             await pFolder.UpdateContents();
             foreach (var node in pFolder.ChildFiles)
             {
                 var file = (StudioProjectFile)node.ProjectFile;
+                ProjectFileNode was;
+                if (files.TryGetValue(file, out was))
+                {
+                    node.IsRogueEdit = was.IsRogueEdit;
+                    node.IsInConflict = was.IsInConflict;
+                    node.IncludeInSync = was.IncludeInSync;
+                }
                 node.IsCheckedOutByMe = file.Info.LockOwner == _studio.StudioUser.Email;
                 node.IsOpen = SourceOf(file) != null;
                 node.WorkingCopyPath = node.IsOpen ? file.WorkingCopyPath : null;
             }
-            foreach (var folder in pFolder.ChildFolders.Where(f => listed.Contains(f.ProjectFolder.Info.Id)))
+            foreach (var folder in pFolder.ChildFolders)
             {
-                await Relist(folder);
+                ProjectFolderNode was;
+                if (folders.TryGetValue(folder.ProjectFolder.Info.Id, out was))
+                {
+                    folder.IncludeInSync = was.IncludeInSync;
+                    if (!was.HasDummyChild)
+                    {
+                        await Relist(folder);
+                    }
+                }
             }
         }
 
