@@ -245,7 +245,8 @@ namespace ValviDor.Tests.Studio
 		/// <summary>Ann's own project, from empty, as the project view's buttons and its tree's menu items run the
 		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
-		/// and that copy deleted; a file checked out, opened and closed answering the prompt with a check-in; a
+		/// and that copy deleted; a file checked out, opened, its server copy updated from the document's menu, and
+		/// closed answering the prompt with a check-in; a
 		/// check-out given back from the review; a copy downloaded and opened; a file replaced and checked in; the
 		/// project left.</summary>
 		[Fact]
@@ -308,6 +309,11 @@ namespace ValviDor.Tests.Studio
 				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(new CheckoutFileArgs(file, null, true)).GetAwaiter().GetResult();
 				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				Assert.Equal(Email, s_server.ProjectFileLockOwner(id, "Plans/A.pdf"));
+				// Update Server Copy from the document's menu: a new revision with its comment, the file still checked out.
+				var sdk = Launched.OnMain(() => Studio.StudioUser.authenticatedConnection.Project);
+				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "halfway"; ((CheckinCommentDialog)window).OkPressed(); });
+				Run("Document.DMSUpdateServerCopy");
+				Wait(() => sdk.GetHistory((StudioProjectFile)file.ProjectFile).Result.Count == 2 && s_server.ProjectFileLockOwner(id, "Plans/A.pdf") == Email);
 				NSApplication.QueueModalAnswer(window =>
 				{
 					var close = (CloseCheckedOutFileDialog)window;
@@ -318,9 +324,7 @@ namespace ValviDor.Tests.Studio
 				Launched.Menu("File > Close");
 				Wait(() => s_server.ProjectFileLockOwner(id, "Plans/A.pdf") == null);
 				document = null;
-				var history = Launched.OnMain(() => Studio.StudioUser.authenticatedConnection.Project)
-					.GetHistory((StudioProjectFile)file.ProjectFile).GetAwaiter().GetResult();
-				Assert.Equal("reviewed", history.Last().Comment);
+				Assert.Equal(new[] { "", "halfway", "reviewed" }, sdk.GetHistory((StudioProjectFile)file.ProjectFile).GetAwaiter().GetResult().Select(r => r.Comment));
 
 				// The check-out review lists Specs/B2.pdf checked out, and gives it back.
 				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(Item(project, "Specs/B2.pdf")).GetAwaiter().GetResult();
