@@ -247,13 +247,14 @@ namespace ValviDor.Tests.Studio
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
 		/// and that copy deleted; a file checked out, opened, its server copy updated from the document's menu, and
 		/// closed answering the prompt with a check-in; a
-		/// check-out given back from the review; a copy downloaded and opened; a file replaced and checked in; the
-		/// project left.</summary>
+		/// check-out given back from the review; a copy downloaded and opened; a file dropped on the project's dashboard;
+		/// a file replaced and checked in; the project left.</summary>
 		[Fact]
 		public void FilesAndFoldersAreUploadedMadeRenamedMovedCopiedDeletedCheckedOutReviewedDownloadedAndReplaced()
 		{
 			string before = Start();
 			Document document = null, copy = null;
+			StudioDashboardTab tab = null;
 			try
 			{
 				string id = s_server.AddProject(Email, "Site");
@@ -345,6 +346,14 @@ namespace ValviDor.Tests.Studio
 				Assert.True(((ProjectDocumentSource)copy.DMSDocument).IsProjectCopy);
 				Assert.Equal(copyPath, copy.FullFileName);
 
+				// Files dropped on the project dashboard's documents page go into the folder it shows (the top one).
+				Run("View.OpenStudioProjectTab");
+				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+				var explorer = tab.ViewModel.Documents.Explorer;
+				string c = Launched.WritePdf("C.pdf", 1);
+				Launched.OnMain(() => explorer.DropFilesCommand.Execute(new[] { c }));
+				Wait(() => paths().Contains("/C.pdf") && Launched.OnMain(() => explorer.Items.Any(i => i.Name == "C.pdf")));
+
 				// Replace File on a checked-out file, then check it in: the server has the file chosen.
 				var s1 = (ProjectFileNode)Item(project, "Specs/S1.pdf");
 				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(s1).GetAwaiter().GetResult();
@@ -361,6 +370,8 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
+				if (tab != null)
+					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
 				foreach (var open in new[] { document, copy }.Where(d => d != null))
 				{
 					Launched.OnMain(() => { open.IsDirty = false; Launched.Core.ActivateDocument(open); });

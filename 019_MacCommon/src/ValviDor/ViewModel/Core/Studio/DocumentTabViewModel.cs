@@ -44,6 +44,15 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public BreadcrumbsViewModel Breadcrumbs { get; } = new BreadcrumbsViewModel();
 
+        /// <summary>
+        /// Shows the selected folder's content again.
+        /// </summary>
+        public void Refresh()
+        {
+            if (_shownDirectory != null)
+                ShowDirectory(_shownDirectory);
+        }
+
         private void OnNavigationChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(DocumentNavigationViewModel.SelectedItem) && Navigation.SelectedItem is IDirectoryViewModel directory)

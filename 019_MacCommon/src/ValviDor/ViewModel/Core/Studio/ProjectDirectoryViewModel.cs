@@ -45,6 +45,17 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public AsyncResult<IEnumerable<IStudioItemViewModel>> Directories => _directories ?? (_directories = new AsyncResult<IEnumerable<IStudioItemViewModel>>(LoadDirectories()));
 
+        /// <summary>
+        /// Lists the folder on the server again; its content is then asked for afresh.
+        /// </summary>
+        public async Task Reload()
+        {
+            await _node.ProjectFolder.GetContents(false);
+            await _node.UpdateContents();
+            _items = null;
+            _directories = null;
+        }
+
         private async Task<IEnumerable<IStudioItemViewModel>> Load()
         {
             if (_node.HasDummyChild)

@@ -2,6 +2,7 @@ using System.Linq;
 using Mac.Common;
 using Mac.Common.Windows.View;
 using Mirilix.Core.Application.Rendering;
+using Mirilix.Core.Framework;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Utilities.Eventing;
 using ValviDor.ViewModel.Core.Studio;
@@ -22,9 +23,14 @@ namespace Mirilix.Core.Application.Extension.Studio
         public static StudioDashboardTab AddStudioDashboardTab(this ViewManager pViewManager, StudioProjectViewModel pProject)
         {
             var documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), new ProjectDirectoryViewModel(pProject.ProjectTitle, pProject.FileTree.RootNode), null);
-            // Files dropped on the explorer are uploaded into the folder it shows.
-            documents.Explorer.DropFilesCommand = new RelayCommand<string[]>(files => pProject.UploadFileCommand.Execute(new AddProjectFilesArgs(((ProjectDirectoryViewModel)documents.Navigation.SelectedItem).Node, files.ToList())),
-                files => files != null && documents.Navigation.SelectedItem is ProjectDirectoryViewModel);
+            // Files dropped on the explorer are uploaded into the folder it shows, which then shows them.
+            documents.Explorer.DropFilesCommand = new RelayCommand<string[]>(async files =>
+            {
+                var folder = (ProjectDirectoryViewModel)documents.Navigation.SelectedItem;
+                await ((IAsyncCommand)pProject.UploadFileCommand).ExecuteAsync(new AddProjectFilesArgs(folder.Node, files.ToList()));
+                await folder.Reload();
+                documents.Refresh();
+            }, files => files != null && documents.Navigation.SelectedItem is ProjectDirectoryViewModel);
             var drawings = new DrawingTabViewModel(Strings.StrDrawings, new ScreenImageLoader("Resources/Studio/studio_drawings<theme>.svg"), new DisciplinesViewModel(Strings.StrDiscipline, Strings.StrAll));
             var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
             var tab = new StudioDashboardTab { ViewModel = viewModel };
