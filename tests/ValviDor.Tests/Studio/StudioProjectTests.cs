@@ -303,7 +303,8 @@ namespace ValviDor.Tests.Studio
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.Yes);
 				item = Item(project, "Specs/A.pdf");
 				Launched.OnMain(() => project.PresentDeleteFileDialogCommand.Execute(item));
-				Wait(() => !paths().Contains("/Specs/A.pdf"));
+				// (the tree listed again down to Specs, the last folder, before the file is checked out)
+				Wait(() => !paths().Contains("/Specs/A.pdf") && Launched.OnMain(() => root.ChildFolders.Last() is var now && !now.HasDummyChild && now.ChildFiles.Count == 2));
 
 				// Check Plans/A.pdf out and open it; closing it asks, and OK checks it in with the comment.
 				var file = (ProjectFileNode)Item(project, "Plans/A.pdf");
@@ -314,7 +315,8 @@ namespace ValviDor.Tests.Studio
 				var sdk = Launched.OnMain(() => Studio.StudioUser.authenticatedConnection.Project);
 				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "halfway"; ((CheckinCommentDialog)window).OkPressed(); });
 				Run("Document.DMSUpdateServerCopy");
-				Wait(() => sdk.GetHistory((StudioProjectFile)file.ProjectFile).Result.Count == 2 && s_server.ProjectFileLockOwner(id, "Plans/A.pdf") == Email);
+				Wait(() => sdk.GetHistory((StudioProjectFile)file.ProjectFile).Result.Count == 2 && s_server.ProjectFileLockOwner(id, "Plans/A.pdf") == Email
+					&& file.ProjectFile.Info.LockOwner == Email);
 				NSApplication.QueueModalAnswer(window =>
 				{
 					var close = (CloseCheckedOutFileDialog)window;

@@ -59,7 +59,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 OpenDocument(path, new ProjectDocumentSource(file, _project.Id.ProjectId, file.Info.Path, path, false, true));
             }, o => o is ProjectFileNode node && File.Exists(((StudioProjectFile)node.ProjectFile).GetProjectCopyPath().Result), pStudio);
             _viewModel.PresentCheckoutReviewDialogCommand = new AsyncCommand(o => PresentCheckoutReview(), pStudio);
-            _studio.Descriptor.Documents.OnDocClose += PromptCheckedOutFileClose;
+            _studio.Descriptor.Documents.OnDocClosed += PromptCheckedOutFileClose;
             _viewModel.UpdateServerCopyCommand = new AsyncCommand(UpdateServerCopy, o => Nodes(o).Any() && Nodes(o).All(n => n.IsCheckedOutByMe), pStudio);
             _viewModel.PresentReplaceFileDialogCommand = new RelayCommand(o => _studio.Dialogs.PresentSystemFileBrowser(files => ReplaceFile(Nodes(o).Single(), files), "pdf"),
                 o => Nodes(o).Count() == 1 && Nodes(o).Single().IsCheckedOutByMe, pStudio);
@@ -383,9 +383,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// <summary>
         /// Closing the document of a file the user has checked out asks what becomes of it: checked
         /// in with the comment, the server's copy updated and the file kept checked out, or the
-        /// check-out undone. Only the manager of the project as it is open now asks.
+        /// check-out undone, once the document is closed. Only the manager of the project as it is
+        /// open now asks.
         /// </summary>
-        void PromptCheckedOutFileClose(Document pDocument)
+        void PromptCheckedOutFileClose(Document pDocument, bool pSaved)
         {
             var source = pDocument.DMSDocument as ProjectDocumentSource;
             var file = source?.ProjectFile as StudioProjectFile;
