@@ -50,6 +50,7 @@ namespace Mirilix.PDF
 					page.SetPageLabel (labels [i]);
 				foreach (var (type, data) in PdfFileReader.ReadAnnotations (pages [i].Body, objects))
 					page.Annotations.Add (type, data, false, false);
+				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
 					.Select (a => PageAnnotations.FromData (a.Type, a.Data)).Where (a => a != null).ToList ();
 			}

@@ -1,8 +1,9 @@
-// Stand-in for the PDF engine: page headers and footers, kept on each page as a record of what was applied (nothing is drawn; no template field is expanded).
+// Stand-in for the PDF engine: page headers and footers, kept on each page as a record of what was applied, with the fields filled in (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Fonts.Cache.FontItem;
@@ -72,11 +73,30 @@ namespace Mirilix.PDF.HeaderFooter
 		public string Template { get; set; }
 		public PageHeaderFooterJustificationEnum Justification { get; }
 
-		/// <summary>The stand-in fills in no fields, so no template changes from page to page.</summary>
-		public bool IsTemplateDynamic => false;
+		/// <summary>The fields a template holds as the insert dialogs write them: a Bates number ("Bates Number#digits#start#prefix#suffix"),
+		/// a date format of the date dialog's list, a page number format ("1", "1 of n", "1/n", "Page 1", "Page 1 of n",
+		/// with "#start" when numbering does not start at 1).</summary>
+		static readonly Regex s_oFields = new Regex (@"Bates Number#(?<digits>\d+)#(?<start>-?\d+)#(?<prefix>[^#]*)#(?<suffix>[^#\s]*)"
+			+ "|(?<![\\w/])(?:(?<date>" + string.Join ("|", new [] { "M/d", "M/d/yy", "MM/dd/yy", "MM/dd/yyyy", "d/M/yy", "d/M/yyyy", "dd/MM/yy",
+				"dd/MM/yyyy", "MM/yy", "MM/yyyy", "ddd MMM d, yyyy", "dddd MMMM d, yyyy", "MM/dd/yyyy h:mm tt", "dd/MM/yyyy HH:mm", "yyyy/MMM/dd",
+				"dd, yyyy/MMM/dd HH:mm" }.OrderByDescending (f => f.Length).Select (Regex.Escape))
+			+ ")|(?<page>Page 1 of n|Page 1|1 of n|1/n|1)(?:#(?<first>\\d+))?)(?![\\w/])");
 
-		/// <summary>The text shown on the page: the template as it is (no fields are filled in).</summary>
-		public string LoadContentString (Document pDocument, Page pPage, int pPageNumber, int pPageTotal, int pPageProcessCount) => Template ?? string.Empty;
+		/// <summary>Page number and Bates fields change from page to page.</summary>
+		public bool IsTemplateDynamic => s_oFields.Matches (Template ?? string.Empty).Cast<Match> ().Any (m => !m.Groups ["date"].Success);
+
+		/// <summary>The text shown on the page: the template with its fields filled in (the page's number counted from the
+		/// field's start, the page count, today's date, the Bates number of the pPageProcessCount'th page processed).</summary>
+		public string LoadContentString (Document pDocument, Page pPage, int pPageNumber, int pPageTotal, int pPageProcessCount)
+			=> s_oFields.Replace (Template ?? string.Empty, m => {
+				if (m.Groups ["date"].Success)
+					return DateTime.Now.ToString (m.Value, CultureInfo.CurrentCulture);
+				if (!m.Groups ["page"].Success)
+					return m.Groups ["prefix"].Value + (long.Parse (m.Groups ["start"].Value) + pPageProcessCount).ToString ("D" + m.Groups ["digits"].Value) + m.Groups ["suffix"].Value;
+				int first = m.Groups ["first"].Success ? int.Parse (m.Groups ["first"].Value) : 1;
+				string n = (pPageNumber + first - 1).ToString (), total = (pPageTotal + first - 1).ToString ();
+				return m.Groups ["page"].Value.Replace ("1", n).Replace ("n", total);
+			});
 
 		/// <summary>Draws the slot's text on a preview of the page; the stand-in draws nothing.</summary>
 		public void PreviewDraw (Mirilix.PDF.PDFGraphics.Rendering.APDFGraphics pGraphics, Page pPage, float pScale, Margins pMargins, AFontItem pFont, float pFontSize, BBColor pFontColor, bool pUnderline) { }
@@ -169,7 +189,8 @@ namespace Mirilix.PDF
 					new XElement ("FilterSize", pRange?.PageRangeFilterSize ?? 0),
 					new XElement ("RangeType", pRange?.PageRangeType ?? 0),
 					new XElement ("SelectedPages", pRange?.SelectedPages ?? string.Empty),
-					slots.Select (s => new XElement ("Template", s?.Template ?? string.Empty)));
+					slots.Select (s => new XElement ("Template", s?.Template ?? string.Empty)),
+					slots.Select (s => new XElement ("Text", s?.LoadContentString (m_oDocument, this [index], index + 1, Count, count) ?? string.Empty)));
 				this [index].HeaderFooterXML = record.ToString ();
 				pProgress?.Invoke (++count);
 			}

@@ -214,7 +214,7 @@ namespace Mirilix.PDF
 		static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
 
 		/// <summary>A text string under the key: hex (UTF-16BE with its mark, else Latin-1) or literal with its escapes.</summary>
-		static string TextOf (string pBody, string pKey)
+		internal static string TextOf (string pBody, string pKey)
 		{
 			var hex = Regex.Match (pBody, "/" + pKey + @"\s*<([0-9A-Fa-f\s]*)>");
 			if (hex.Success) {

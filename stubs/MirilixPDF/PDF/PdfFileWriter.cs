@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, page labels, bookmarks; only the page content built onto it).
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks; only the page content built onto it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,7 +15,8 @@ namespace Mirilix.PDF
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
-	/// recoverably are kept the same way under the page's /BBFlattened), the page
+	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
+	/// under /BBHeaderFooter), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
 	/// (a report's text, with its fonts) is written.
 	/// </summary>
@@ -39,7 +40,8 @@ namespace Mirilix.PDF
 				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
 				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add) + " >>";
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add)
+					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
 			string labels = Labels (pages);

@@ -3,6 +3,7 @@ using System.Linq;
 using AppKit;
 using Mac.Common;
 using PlatformCommon;
+using PlatformCommon.HeaderFooter;
 using ValviDor.Tests.Launch;
 using Xunit;
 
@@ -12,31 +13,54 @@ namespace ValviDor.Tests.Jobs
 	public class HeaderFooterJobTests
 	{
 		[Fact]
-		public void AHeaderAndAFooterGoOnTheChosenPages()
+		public void AHeaderAndAFooterGoOnTheChosenPagesWithTheirFieldsFilledAndAreSaved()
 		{
 			Launched.Start();
-			var doc = Launched.Open(Launched.WritePdf("headers.pdf", 4));
+			string path = Launched.WritePdf("headers.pdf", 4);
+			var doc = Launched.Open(path);
 			var feature = Launched.OnMain(() => (HeadersAndFootersFeature)Launched.Core.FeatureManager["Document.HeadersAndFootersAdd"]);
 			try
 			{
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var vm = feature.ViewModel;
+					var edit = vm.EditHeaderFooterViewModel;
 					vm.DocItemList[0].PageRangeType = PageRangeEnum.Custom;
 					vm.DocItemList[0].SelectedPagesText = "2-3";
-					vm.EditHeaderFooterViewModel.UpperCenterText = "Plans";
-					vm.EditHeaderFooterViewModel.LowerRightText = "Sheet";
+					edit.UpperCenterText = "Plans ";
+					// the fields go in through their dialogs, at the end of the upper center text
+					edit.ActiveEditor = HeaderTextEditorPosition.UpperCenter;
+					edit.Location = 6;
+					NSApplication.QueueModalAnswer(d => { var p = (PageNumberDialog)d; p.PopUpButton.SelectItem(4); p.OkPressed(); });
+					edit.PageNumberButtonCommand.Execute(null);
+					NSApplication.QueueModalAnswer(d => { var p = (DateDialog)d; p.PopUpButton.SelectItem(3); p.OkPressed(); });
+					edit.ActiveEditor = HeaderTextEditorPosition.LowerLeft;
+					edit.DateButtonCommand.Execute(null);
+					NSApplication.QueueModalAnswer(d =>
+					{
+						var b = (BatesNumberDialog)d;
+						b.DigitsStepper.SetValue(6);
+						b.StartStepper.SetValue(100);
+						b.PrefixField.StringValue = "ABC";
+						b.OkPressed();
+					});
+					edit.ActiveEditor = HeaderTextEditorPosition.LowerRight;
+					edit.BatesNumberButtonCommand.Execute(null);
 					vm.ApplyHeadersFootersCommand.Execute(null);
 				});
 				Launched.OnMain(() => feature.Execute(null, EventArgs.Empty));
-				var records = Launched.OnMain(() => doc.DocCatalog.Pages.Select(p => p.HeaderFooterXML).ToList());
+				Launched.OnMain(() => doc.Save());
+				// read back as a new process would
+				var records = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages.Select(p => p.HeaderFooterXML).ToList();
 				Assert.Null(records[0]);
 				Assert.Null(records[3]);
-				foreach (string record in records.Skip(1).Take(2))
-				{
-					Assert.Contains("<Template>Plans</Template>", record);
-					Assert.Contains("<Template>Sheet</Template>", record);
-				}
+				string date = DateTime.Now.ToString("MM/dd/yyyy");
+				Assert.Contains("<Template>Plans Page 1 of n</Template>", records[1]);
+				Assert.Contains("<Text>Plans Page 2 of 4</Text>", records[1]);
+				Assert.Contains("<Text>Plans Page 3 of 4</Text>", records[2]);
+				Assert.Contains("<Text>" + date + "</Text>", records[1]);
+				Assert.Contains("<Text>ABC000100</Text>", records[1]);
+				Assert.Contains("<Text>ABC000101</Text>", records[2]);
 			}
 			finally
 			{
