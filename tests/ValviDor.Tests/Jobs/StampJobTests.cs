@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AppKit;
 using Mac.Common;
+using Mirilix.PDF.Annotations;
 using ValviDor.Tests.Launch;
 using Xunit;
 using StampUtil = PlatformCommon.Stamp.StampUtil;
@@ -48,6 +49,31 @@ namespace ValviDor.Tests.Jobs
 			var opened = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			Assert.Equal(stamp, opened.FullFileName);
 			Canvas.Close(opened);
+		}
+
+		[Fact]
+		public void AnImportedStampChosenFromTheMenuIsPlacedAtItsFilesSizeAndSaved()
+		{
+			Launched.Start();
+			NSApplication.QueueAnswers(Launched.WritePdf("Approved.pdf", (200, 60, 0)));
+			Launched.OnMain(() => Canvas.Run("ImportStamp"));
+			string path = Launched.WritePdf("stamped.pdf", 1);
+			var doc = Launched.Open(path);
+			try
+			{
+				Assert.True(Launched.Menu("Markup > Stamp > Approved.pdf"));
+				Launched.OnMain(() => Canvas.Click(300, 400));
+				Launched.OnMain(() => doc.Save());
+				var stamp = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single();
+				Assert.Equal("Approved.pdf", Path.GetFileName(stamp.BRXFileName));
+				Assert.Equal((200f, 60f), (stamp.BBox.Width, stamp.BBox.Height));
+				Assert.Equal((200f, 60f), (stamp.Rect.Width, stamp.Rect.Height));
+			}
+			finally
+			{
+				Launched.OnMain(() => Launched.Core.InputManager.SetDefaultInteraction());
+				Canvas.Close(doc);
+			}
 		}
 	}
 }

@@ -531,7 +531,24 @@ namespace Mirilix.PDF.Annotations
 		public bool Snapshot { get; set; }
 		public float ScaleX { get; set; } = 1f;
 		public float ScaleY { get; set; } = 1f;
-		public string BRXFileName { get; set; }
+		string m_sBRXFileName;
+
+		/// <summary>The stamp file the stamp shows; setting it takes the stamp's natural size (BBox) from the file's first
+		/// page (its displayed size, after the page's rotation). A file that cannot be read leaves the box as it was.</summary>
+		public string BRXFileName {
+			get => m_sBRXFileName;
+			set {
+				m_sBRXFileName = value;
+				if (string.IsNullOrEmpty (value) || !PdfFileReader.IsPdf (value))
+					return;
+				var pages = PdfFileReader.ReadPages (System.IO.File.ReadAllBytes (value), out _);
+				if (pages.Count == 0 || pages [0].Box.IsEmpty)
+					return;
+				var box = pages [0].Box;
+				bool turned = pages [0].Rotate % 180 != 0;
+				BBox = new BBRectangleF (0, 0, turned ? box.Height : box.Width, turned ? box.Width : box.Height);
+			}
+		}
 		public BBRectangleF BBox { get; set; }
 
 		/// <summary>Makes the stamp show an area of a page; the stand-in keeps the area as its box.</summary>
