@@ -54,6 +54,9 @@ namespace Mirilix.PDF
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
 					.Select (a => PageAnnotations.FromData (a.Type, a.Data)).Where (a => a != null).ToList ();
 			}
+			string columns = PdfFileReader.TextOf (PdfFileReader.Catalog (objects) ?? "", "BBColumns");
+			if (columns != null)
+				DocCatalog.CreateBSIColumns ().LoadFromXml (System.Xml.Linq.XElement.Parse (columns));
 			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
 			if (outline.Count > 0)
 				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);

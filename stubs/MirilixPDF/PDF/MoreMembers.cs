@@ -228,7 +228,7 @@ namespace Mirilix.PDF.Columns
 		{
 			Clear ();
 			foreach (XmlElement e in pNode?.SelectNodes (".//Column")?.OfType<XmlElement> () ?? Enumerable.Empty<XmlElement> ()) {
-				BSIColumnItem item = e.GetAttribute ("Type") == "Number" ? new BSIColumnItemNumeric () : e.GetAttribute ("Type") == "Date" ? new BSIColumnItemDate () : new BSIColumnItem ();
+				BSIColumnItem item = e.GetAttribute ("Type") == "Number" ? new NORLANIAColumnItemNumber () : e.GetAttribute ("Type") == "Date" ? new NORLANIAColumnItemDate () : new BSIColumnItem ();
 				item.Name = e.GetAttribute ("Name");
 				int.TryParse (e.GetAttribute ("DisplayOrder"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var order);
 				item.DisplayOrder = order;

@@ -211,7 +211,7 @@ namespace Mirilix.PDF
 			return items;
 		}
 
-		static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
+		internal static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
 
 		/// <summary>A text string under the key: hex (UTF-16BE with its mark, else Latin-1) or literal with its escapes.</summary>
 		internal static string TextOf (string pBody, string pKey)

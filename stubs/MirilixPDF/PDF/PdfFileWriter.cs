@@ -16,7 +16,7 @@ namespace Mirilix.PDF
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
-	/// under /BBHeaderFooter), the page
+	/// under /BBHeaderFooter), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
 	/// (a report's text, with its fonts) is written.
 	/// </summary>
@@ -47,6 +47,12 @@ namespace Mirilix.PDF
 			string labels = Labels (pages);
 			if (labels != null)
 				catalog.Append (" /PageLabels << /Nums [").Append (labels).Append ("] >>");
+			if (pDocument.DocCatalog.BSIColumns?.Count > 0) {
+				var xml = new StringBuilder ();
+				using (var writer = System.Xml.XmlWriter.Create (xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+					pDocument.DocCatalog.BSIColumns.SaveToXml (writer);
+				catalog.Append (" /BBColumns ").Append (Text (xml.ToString ()));
+			}
 			var outline = pDocument.DocCatalog.Outline;
 			if (outline != null && outline.Children.Count > 0) {
 				int root = Add (null);

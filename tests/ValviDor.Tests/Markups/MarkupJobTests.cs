@@ -107,6 +107,24 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
 			Assert.Single(square.Replies);
 
+			// a Number column imported from a file as opening it does; the value typed in its cell shows, the Colour
+			// column shows the markup's colour; both read back from the saved file
+			string columns = Path.Combine(Launched.Files, "columns.xml");
+			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /></Columns></MirilixUserDefinedColumns>");
+			Launched.Open(columns);
+			var list = (global::PlatformCommon.MarkupList)Launched.OnMain(() => Launched.Core.MarkupList);
+			var node = Launched.OnMain(() => list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<IAnnotationNode>().Single(n => n.Annotation == square));
+			var cost = Launched.OnMain(() => Assert.IsType<global::PlatformCommon.CustomColumnNumber>(Assert.Single(list.UserDefinedColumns)));
+			Launched.OnMain(() => cost.EditColumnValue(node, "12.5"));
+			Assert.Equal("12.50", Launched.OnMain(() => cost.GetStringValue(node)));
+			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
+			Launched.OnMain(() => first.Save());
+			var saved = new Documents(null).Open(first.FullFileName, true, out _);
+			Assert.IsAssignableFrom<Mirilix.PDF.Columns.NORLANIAColumnItemNumeric>(Assert.Single(saved.DocCatalog.BSIColumns));
+			var savedSquare = saved.Pages[0].Annotations.OfType<AnnotationSquare>().Single();
+			Assert.Equal("12.5", savedSquare.BSIColumnData[0]);
+			Assert.Equal(BBColor.Red, savedSquare.FilterColor);
+
 			// another document opened: the list shows its markups (none)
 			var second = OpenNew("list-b", 3);
 			Assert.Equal(0, ListedMarkups());

@@ -143,7 +143,8 @@ namespace Mirilix.PDF.Annotations
 		public enum MirrorModeEnum { Horizontal, Vertical }
 
 		public bool CanEditContents => !Locked && !ReadOnly;
-		public BBColor FilterColor { get; set; }
+		/// <summary>The colour the markup is listed and filtered by: its stroke colour.</summary>
+		public BBColor FilterColor => Color;
 		public bool HasToolchestFeature { get; set; }
 		public bool HasSessionStateHistoryColor { get; set; }
 		public float RiseDrop { get; set; }
