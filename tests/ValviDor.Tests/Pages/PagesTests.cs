@@ -7,6 +7,7 @@ using Mirilix.PDF;
 using ValviDor.Tests.Launch;
 using Xunit;
 using Redline = Mirilix.Framework.Redline;
+using ReduceSizes = PlatformCommon.ReduceFileSizeOptionsViewModel;
 
 namespace ValviDor.Tests.Pages
 {
@@ -323,7 +324,11 @@ namespace ValviDor.Tests.Pages
 		public void ReduceFileSizeAnalysesAndSavesTheReducedFile()
 		{
 			Launched.Start();
-			Launched.Open(Launched.WritePdf("reduce3.pdf", (612, 792, 0), (612, 792, 90), (300, 300, 0)));
+			string path = Launched.WritePdf("reduce3.pdf", (612, 792, 0), (612, 792, 90), (300, 300, 0));
+			// 20 KB that no object uses, which the reduced file leaves out
+			File.AppendAllText(path, new string('%', 20000) + "\n");
+			long before = new FileInfo(path).Length;
+			Launched.Open(path);
 			string target = Path.Combine(Launched.Files, "reduced.pdf");
 			// the job runs its dialogs modal on the main thread; the test answers each once it shows
 			var job = System.Threading.Tasks.Task.Run(() => Run("Document.ReduceFileSize"));
@@ -332,6 +337,11 @@ namespace ValviDor.Tests.Pages
 			// OK, behind the options dialog's registration call
 			Launched.OnMain(() => options.ViewModel.OkPressedCommand.Execute(null));
 			var results = WaitForWindow(() => options.AttachedSheet as ReduceFileSizeResultDialog);
+			long after = new FileInfo(target).Length;
+			Assert.True(after < before / 10);
+			Assert.Contains(ReduceSizes.FormatSizeOfBytes(after, false, true), options.ViewModel.Estimated);
+			Assert.Equal((ReduceSizes.FormatSizeOfBytes(before), ReduceSizes.FormatSizeOfBytes(after), ReduceSizes.FormatPercent(100 - after * 100f / before)),
+				(results.ViewModel.Original, results.ViewModel.Final, results.ViewModel.Percent));
 			Launched.OnMain(() => results.OkPressed());
 			Assert.True(job.Wait(TimeSpan.FromMinutes(2)));
 			Assert.Equal(new[] { 0, 90, 0 }, Reopen(target).Pages.Select(p => p.Rotate).ToArray());

@@ -86,7 +86,11 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 	/// <summary>A document and the reduction to apply to it.</summary>
 	public partial class ReduceFileSizeData
 	{
-		public ReduceFileSizeData (Document pDocument, ReduceFileSizeOptions pOptions) { Document = pDocument; Options = pOptions; }
+		public ReduceFileSizeData (Document pDocument, ReduceFileSizeOptions pOptions)
+		{
+			Document = pDocument; Options = pOptions;
+			FileSize = pDocument != null && File.Exists (pDocument.FullFileName) ? new FileInfo (pDocument.FullFileName).Length : -1;
+		}
 		public Document Document { get; }
 		public ReduceFileSizeOptions Options { get; set; }
 		public int ProgressID { get; private set; }
@@ -97,12 +101,15 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 		public string FileName { get; private set; }
 		public void SetFileName (string pFileName, string pPassword, string pOwnerPassword) => FileName = pFileName;
 
-		/// <summary>The document file's size in bytes, -1 while it has no file on disk.</summary>
-		public long FileSize => Document != null && File.Exists (Document.FullFileName) ? new FileInfo (Document.FullFileName).Length : -1;
+		/// <summary>The size in bytes of the document's file as the reduction found it, -1 when it had no file on disk
+		/// (saving the reduced file makes that file the document's, so it is measured at the start).</summary>
+		public long FileSize { get; }
 
-		/// <summary>The stand-in reduces nothing, so the estimate is the file's own size.</summary>
-		public long FileSizeReduced => FileSize;
-		public float PercentTotal => 0f;
+		/// <summary>The size of the file the reduction writes: the document as saving writes it (the stand-in writes what
+		/// it keeps, whichever the preset).</summary>
+		public long FileSizeReduced => Document == null ? -1 : PdfFileWriter.ToBytes (Document).LongLength;
+		/// <summary>The part of the file's size the reduction takes off, in percent.</summary>
+		public float PercentTotal => FileSize <= 0 ? 0f : 100f - FileSizeReduced * 100f / FileSize;
 
 		/// <summary>The stand-in keeps no per-object counts to reset.</summary>
 		public void ResetReducedCounts () { }
