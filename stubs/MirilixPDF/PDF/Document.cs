@@ -62,13 +62,17 @@ namespace Mirilix.PDF
 				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);
 		}
 
-		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, object Children)> pItems)
+		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, int Flags, float[] Color, object Children)> pItems)
 		{
-			foreach (var (title, page, children) in pItems) {
+			foreach (var (title, page, flags, color, children) in pItems) {
 				var go = new Mirilix.PDF.Actions.ActionGoTo (pDocument);
 				if (page >= 0)
 					go.EditFit (pDocument.Pages [page]);
-				AddOutlineItems (pDocument, pParent.AddBookmarkItem (title, page >= 0 ? go : null), (List<(string, int, object)>) children);
+				var item = pParent.AddBookmarkItem (title, page >= 0 ? go : null);
+				item.Flags = (Mirilix.Types.Core.Enums.OutlineItemFlagEnu) (flags & 3);
+				if (color != null)
+					item.Color = BBColor.FromArgb (255, (int) Math.Round (color [0] * 255), (int) Math.Round (color [1] * 255), (int) Math.Round (color [2] * 255));
+				AddOutlineItems (pDocument, item, (List<(string, int, int, float[], object)>) children);
 			}
 		}
 

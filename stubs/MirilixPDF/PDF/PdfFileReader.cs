@@ -190,22 +190,25 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The outline's items under the catalog's /Outlines: title, the index of the page its /Dest shows
-		/// (-1 when none) and the item's children.</summary>
-		public static List<(string Title, int Page, object Children)> ReadOutline (Dictionary<string, string> pObjects, List<string> pPageNumbers)
+		/// (-1 when none), its style (/F) and colour (/C, RGB from 0 to 1; null when none) and the item's children.</summary>
+		public static List<(string Title, int Page, int Flags, float[] Color, object Children)> ReadOutline (Dictionary<string, string> pObjects, List<string> pPageNumbers)
 		{
 			var catalog = Catalog (pObjects);
 			var root = catalog == null ? Match.Empty : Regex.Match (catalog, @"/Outlines\s+(\d+)\s+\d+\s+R");
-			return root.Success && pObjects.TryGetValue (root.Groups [1].Value, out var body) ? OutlineItems (body, pObjects, pPageNumbers, 0) : new List<(string, int, object)> ();
+			return root.Success && pObjects.TryGetValue (root.Groups [1].Value, out var body) ? OutlineItems (body, pObjects, pPageNumbers, 0) : new List<(string, int, int, float[], object)> ();
 		}
 
-		static List<(string, int, object)> OutlineItems (string pParent, Dictionary<string, string> pObjects, List<string> pPageNumbers, int pDepth)
+		static List<(string, int, int, float[], object)> OutlineItems (string pParent, Dictionary<string, string> pObjects, List<string> pPageNumbers, int pDepth)
 		{
-			var items = new List<(string, int, object)> ();
+			var items = new List<(string, int, int, float[], object)> ();
 			var next = Regex.Match (pParent, @"/First\s+(\d+)\s+\d+\s+R");
 			var seen = new HashSet<string> ();
 			while (next.Success && pDepth < 32 && seen.Add (next.Groups [1].Value) && pObjects.TryGetValue (next.Groups [1].Value, out var item)) {
 				var dest = Regex.Match (item, @"/Dest\s*\[\s*(\d+)\s+\d+\s+R");
-				items.Add ((TextOf (item, "Title") ?? "", dest.Success ? pPageNumbers.IndexOf (dest.Groups [1].Value) : -1, OutlineItems (item, pObjects, pPageNumbers, pDepth + 1)));
+				var flags = Regex.Match (item, @"/F\s+(\d+)");
+				var color = Regex.Match (item, @"/C\s*\[\s*([-\d.]+)\s+([-\d.]+)\s+([-\d.]+)\s*\]");
+				items.Add ((TextOf (item, "Title") ?? "", dest.Success ? pPageNumbers.IndexOf (dest.Groups [1].Value) : -1, flags.Success ? int.Parse (flags.Groups [1].Value) : 0,
+					color.Success ? new [] { F (color.Groups [1].Value), F (color.Groups [2].Value), F (color.Groups [3].Value) } : null, OutlineItems (item, pObjects, pPageNumbers, pDepth + 1)));
 				next = Regex.Match (item, @"/Next\s+(\d+)\s+\d+\s+R");
 			}
 			return items;

@@ -142,6 +142,10 @@ namespace Mirilix.PDF
 					sb.Append (" /Prev ").Append (numbers [i - 1]).Append (" 0 R");
 				if (i < pItems.Count - 1)
 					sb.Append (" /Next ").Append (numbers [i + 1]).Append (" 0 R");
+				if (item.Flags != Mirilix.Types.Core.Enums.OutlineItemFlagEnu.None)
+					sb.Append (" /F ").Append ((int) item.Flags);
+				if (item.Color is BBColor c)
+					sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append (']');
 				if (item.Children.Count > 0) {
 					var (first, last) = AddOutlineItems (item.Children, numbers [i], pObjects, pPages, pFirstPage);
 					sb.Append (" /First ").Append (first).Append (" 0 R /Last ").Append (last).Append (" 0 R /Count ").Append (item.IsOpen ? item.Children.Count : -item.Children.Count);

@@ -61,6 +61,7 @@ namespace AppKit
 		public static NSColor FromRgba (nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor (CalibratedRgbSpace, Pin (red), Pin (green), Pin (blue), Pin (alpha));
 		public static NSColor FromRgb (nfloat red, nfloat green, nfloat blue) => FromRgba (red, green, blue, 1);
 		public static NSColor FromRgba (int red, int green, int blue, int alpha) => FromRgba (red / 255f, green / 255f, blue / 255f, alpha / 255f);
+		public static NSColor FromDeviceRgba (int red, int green, int blue, int alpha) => FromDeviceRgba (red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		public static NSColor FromRgb (int red, int green, int blue) => FromRgba (red / 255f, green / 255f, blue / 255f, 1);
 		public static NSColor FromCalibratedWhite (nfloat white, nfloat alpha) => new NSColor (CalibratedWhiteSpace, white, white, white, alpha);
 

@@ -28,16 +28,19 @@ namespace ValviDor.Tests.Jobs
 		public void AddAddChildRenameAndDeleteBookmarks()
 		{
 			Launched.Start();
-			Document doc = Launched.Open(Launched.WritePdf("bookmarks.pdf", 3));
+			string path = Launched.WritePdf("bookmarks.pdf", 3);
+			Document doc = Launched.Open(path);
 			try
 			{
 				Run("View.PageLast");
 				Run("AddBookmark");
 				Name("Plans");
 				Run("View.PageFirst");
-				// the properties dialog: Bold, then OK
+				// the properties dialog: Bold, a red colour, then OK
 				NSApplication.QueueModalAnswer(w =>
 				{
+					var picker = Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, c => true);
+					picker.SelectedColor = picker.ItemsSource.First(c => c.RedComponent == 1 && c.GreenComponent == 0 && c.BlueComponent == 0);
 					var style = Find<NSSegmentedControl>(w.ContentView, c => true);
 					style.SetSelected(true, 0);
 					style.PerformClick(null);
@@ -63,6 +66,12 @@ namespace ValviDor.Tests.Jobs
 				// choosing the bookmark goes to the page it was made on
 				Launched.OnMain(() => ((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).SelectItem(plans));
 				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+
+				// saved, the style and colour read back from the file's outline
+				Launched.OnMain(() => doc.Save());
+				var saved = new Documents(null).Open(path, true, out _).DocCatalog.Outline.Children.Single();
+				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, saved.Flags);
+				Assert.Equal(Mirilix.Core.Graphics.BBColor.FromArgb(255, 255, 0, 0), saved.Color);
 			}
 			finally
 			{
