@@ -43,13 +43,23 @@ namespace Mirilix.PDF
 		{
 			var pages = PdfFileReader.ReadPages (pBytes, out var objects);
 			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
+			var layers = new Dictionary<string, Mirilix.PDF.OptionalContent.OCGroup> ();
+			foreach (var (number, name, visible, locked) in PdfFileReader.ReadLayers (objects)) {
+				var group = layers [number] = new Mirilix.PDF.OptionalContent.OCGroup (name) { Visible = visible, Locked = locked };
+				DocCatalog.OCProperties ??= new Mirilix.PDF.OptionalContent.OCProperties ();
+				DocCatalog.OCProperties.GetOCGroups ().Add (group);
+				DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Add (new Mirilix.PDF.OptionalContent.OCOrder { OCGroup = group });
+			}
 			for (int i = 0; i < pages.Count; i++) {
 				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
-				foreach (var (type, data) in PdfFileReader.ReadAnnotations (pages [i].Body, objects))
-					page.Annotations.Add (type, data, false, false);
+				foreach (var (type, data, layer) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
+					var annotation = page.Annotations.Add (type, data, false, false);
+					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
+						annotation.OptionalContentGroup = group;
+				}
 				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
 					.Select (a => PageAnnotations.FromData (a.Type, a.Data)).Where (a => a != null).ToList ();

@@ -148,10 +148,11 @@ namespace Mirilix.PDF
 			return 0;
 		}
 
-		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name and data.</summary>
-		public static List<(string Type, string Data)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
+		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name, data
+		/// and the object number of its layer (/OC; null when none).</summary>
+		public static List<(string Type, string Data, string Layer)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
 		{
-			var list = new List<(string, string)> ();
+			var list = new List<(string, string, string)> ();
 			var annots = Regex.Match (pPageBody, "/" + pKey + @"\s*\[([^\]]*)\]");
 			if (!annots.Success)
 				return list;
@@ -160,8 +161,9 @@ namespace Mirilix.PDF
 					continue;
 				var type = Regex.Match (body, @"/BBType\s*/(\w+)");
 				var data = TextOf (body, "BBData");
+				var layer = Regex.Match (body, @"/OC\s+(\d+)\s+\d+\s+R");
 				if (type.Success && data != null)
-					list.Add ((type.Groups [1].Value, data));
+					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null));
 			}
 			return list;
 		}
@@ -212,6 +214,27 @@ namespace Mirilix.PDF
 				next = Regex.Match (item, @"/Next\s+(\d+)\s+\d+\s+R");
 			}
 			return items;
+		}
+
+		/// <summary>The layers of the catalog's /OCProperties by object number: name, whether shown (not in the default
+		/// configuration's /OFF) and whether locked, in /OCGs order.</summary>
+		public static List<(string Number, string Name, bool Visible, bool Locked)> ReadLayers (Dictionary<string, string> pObjects)
+		{
+			var layers = new List<(string, string, bool, bool)> ();
+			var oc = Regex.Match (Catalog (pObjects) ?? "", @"/OCProperties\s*<<\s*/OCGs\s*\[([^\]]*)\](.*?)>>\s*>>", RegexOptions.Singleline);
+			if (!oc.Success)
+				return layers;
+			HashSet<string> Refs (string pKey)
+			{
+				var m = Regex.Match (oc.Groups [2].Value, "/" + pKey + @"\s*\[([^\]]*)\]");
+				return new HashSet<string> (m.Success ? s_oRef.Matches (m.Groups [1].Value).Select (r => r.Groups [1].Value) : Enumerable.Empty<string> ());
+			}
+			HashSet<string> off = Refs ("OFF"), locked = Refs ("Locked");
+			foreach (Match r in s_oRef.Matches (oc.Groups [1].Value)) {
+				string n = r.Groups [1].Value;
+				layers.Add ((n, pObjects.TryGetValue (n, out var body) ? TextOf (body, "Name") ?? "" : "", !off.Contains (n), locked.Contains (n)));
+			}
+			return layers;
 		}
 
 		internal static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));

@@ -8,6 +8,7 @@ using System.Text;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.OptionalContent;
 using Mirilix.PDF.Outlines;
 
 namespace Mirilix.PDF
@@ -16,7 +17,8 @@ namespace Mirilix.PDF
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
-	/// under /BBHeaderFooter), the custom markup columns (the catalog's /BBColumns), the page
+	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
+	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
 	/// (a report's text, with its fonts) is written.
 	/// </summary>
@@ -35,10 +37,15 @@ namespace Mirilix.PDF
 			int firstPage = objects.Count + 1;
 			foreach (var p in pages)
 				objects.Add (null);
+			// the layers, so their numbers are known to the annotations on them
+			var layers = new Dictionary<OCGroup, int> ();
+			foreach (var g in pDocument.DocCatalog.OCProperties?.GetOCGroups () ?? new List<OCGroup> ())
+				if (!layers.ContainsKey (g))
+					layers [g] = Add ("<< /Type /OCG /Name " + Text (g.Name ?? "") + " >>");
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
-				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
-				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
+				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i, layers))).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers))).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
 					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add)
 					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
@@ -52,6 +59,11 @@ namespace Mirilix.PDF
 				using (var writer = System.Xml.XmlWriter.Create (xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
 					pDocument.DocCatalog.BSIColumns.SaveToXml (writer);
 				catalog.Append (" /BBColumns ").Append (Text (xml.ToString ()));
+			}
+			if (layers.Count > 0) {
+				string Groups (IEnumerable<OCGroup> g) => "[" + string.Join (" ", g.Select (x => layers [x] + " 0 R")) + "]";
+				catalog.Append (" /OCProperties << /OCGs ").Append (Groups (layers.Keys)).Append (" /D << /Order ").Append (Groups (layers.Keys))
+					.Append (" /OFF ").Append (Groups (layers.Keys.Where (g => !g.Visible))).Append (" /Locked ").Append (Groups (layers.Keys.Where (g => g.Locked))).Append (" >> >>");
 			}
 			var outline = pDocument.DocCatalog.Outline;
 			if (outline != null && outline.Children.Count > 0) {
@@ -88,7 +100,7 @@ namespace Mirilix.PDF
 			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
 		}
 
-		static string AnnotationBody (Annotation a, int pPage)
+		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers)
 		{
 			var r = a.Rect;
 			var c = a.Color;
@@ -98,6 +110,8 @@ namespace Mirilix.PDF
 				sb.Append (" /Contents ").Append (Text (a.Contents));
 			if (a.Subject != null)
 				sb.Append (" /Subj ").Append (Text (a.Subject));
+			if (a.OptionalContentGroup != null && pLayers.TryGetValue (a.OptionalContentGroup, out int layer))
+				sb.Append (" /OC ").Append (layer).Append (" 0 R");
 			sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append ("] /CA ").Append (N (a.Opacity));
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}

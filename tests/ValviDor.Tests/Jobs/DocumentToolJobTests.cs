@@ -69,8 +69,18 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.NotSame(second, result);
-				Assert.Single(overlaid);
+				Assert.Equal(new[] { "plan-a" }, overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+				// its layer made the markup layer (in the Layers panel), a markup drawn goes on it; saved, both read back
+				var tab = Launched.OnMain(() => (LayersTab)Mirilix.Framework.Redline.Core.DockTabs["Layers"]);
+				Launched.OnMain(() => tab.Outline.SelectRow(0, false));
+				Launched.OnMain(() => { Canvas.Run("Layer.MarkupLayer"); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				string saved = Path.Combine(Launched.Files, "overlaid.pdf");
+				Launched.OnMain(() => result.SaveAs(saved));
+				var reopened = new Mirilix.PDF.Documents(null).Open(saved, true, out _);
+				var layer = Assert.Single(reopened.DocCatalog.OCProperties.GetOCGroups());
+				Assert.Equal("plan-a", layer.Name);
+				Assert.Same(layer, Assert.Single(reopened.Pages[0].Annotations).OptionalContentGroup);
 			}
 			finally
 			{
