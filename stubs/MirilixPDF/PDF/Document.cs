@@ -31,17 +31,53 @@ namespace Mirilix.PDF
 				DocCatalog.Pages.Add (p);
 		}
 
+		/// <summary>A document of the file; an encrypted file that its empty open password does not open stays locked
+		/// (no pages) until Unlock is given its password.</summary>
 		internal static Document FromFile (Documents pDocuments, string pPath)
 		{
 			var doc = new Document (pDocuments, Path.GetFullPath (pPath));
-			doc.Read (File.ReadAllBytes (pPath));
+			var bytes = File.ReadAllBytes (pPath);
+			var text = System.Text.Encoding.Latin1.GetString (bytes);
+			doc.m_oFileSecurity = StandardSecurity.Read (text, n => System.Text.RegularExpressions.Regex.Match (text, @"(?<!\d)" + n + @"\s+\d+\s+obj\b(.*?)\bendobj",
+				System.Text.RegularExpressions.RegexOptions.Singleline).Groups [1].Value);
+			if (doc.m_oFileSecurity == null)
+				doc.Read (bytes);
+			else {
+				doc.m_oLockedBytes = bytes;
+				doc.Unlock (string.Empty);
+			}
 			return doc;
 		}
 
-		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
-		internal void Read (byte[] pBytes)
+		StandardSecurity m_oFileSecurity;
+		byte[] m_oLockedBytes;
+		bool m_bOwnerPasswordUnknown;
+
+		/// <summary>An encrypted file not opened yet: its password is wanted.</summary>
+		internal bool Locked => m_oLockedBytes != null;
+
+		/// <summary>Opens a locked file's content with its open or permissions password: the permissions password gives
+		/// every permission, the open password those the file allows; false (still locked) for another password.</summary>
+		internal bool Unlock (string pPassword)
 		{
-			var pages = PdfFileReader.ReadPages (pBytes, out var objects);
+			var key = m_oFileSecurity.Check (pPassword, out bool owner, out string user);
+			if (!Locked || key == null)
+				return false;
+			m_oFileSecurity.Key = key;
+			m_sUserPassword = user;
+			m_sOwnerPassword = owner ? pPassword : null;
+			m_bOwnerPasswordUnknown = !owner && m_oFileSecurity.HasOwnPermissionsPassword (user);
+			DocSecurityFlags = owner || !m_bOwnerPasswordUnknown ? new DocSecurityFlags () : m_oFileSecurity.Flags;
+			Security = m_oFileSecurity;
+			Read (m_oLockedBytes, m_oFileSecurity);
+			m_oLockedBytes = null;
+			return true;
+		}
+
+		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
+		internal void Read (byte[] pBytes, StandardSecurity pSecurity = null)
+		{
+			var pages = PdfFileReader.ReadPages (pBytes, out var objects, pSecurity);
 			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
 			var layers = new Dictionary<string, Mirilix.PDF.OptionalContent.OCGroup> ();
 			foreach (var (number, name, visible, locked) in PdfFileReader.ReadLayers (objects)) {

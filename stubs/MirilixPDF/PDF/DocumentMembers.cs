@@ -131,16 +131,24 @@ namespace Mirilix.PDF
 			&& new [] { "MirilixPDF", "Mirilix Software" }.Any (f => FullFileName.StartsWith (System.IO.Path.Combine (System.IO.Path.GetTempPath (), f) + "/", StringComparison.Ordinal));
 		public bool SecurityEnabled => SecurityUserPasswordSet || SecurityOwnerPasswordSet;
 		public bool SecurityUserPasswordSet => !string.IsNullOrEmpty (m_sUserPassword);
-		public bool SecurityOwnerPasswordSet => !string.IsNullOrEmpty (m_sOwnerPassword);
+		/// <summary>Set too for a file opened with its open password whose permissions password is another.</summary>
+		public bool SecurityOwnerPasswordSet => !string.IsNullOrEmpty (m_sOwnerPassword) || m_bOwnerPasswordUnknown;
 		string m_sUserPassword, m_sOwnerPassword;
 
+		/// <summary>The security handler saving encrypts the file with: the one the passwords set make, or the one of the
+		/// encrypted file opened; null for none.</summary>
+		internal Mirilix.PDF.Security.StandardSecurity Security { get; private set; }
+
 		/// <summary>Sets the open (user) and permissions (owner) passwords, none where null or empty, and what the
-		/// permissions allow. The stand-in keeps them with the open document; saving does not encrypt the file.</summary>
+		/// permissions allow. Saving encrypts the file with them (see StandardSecurity).</summary>
 		public void SetSecurity (string pUserPassword, string pOwnerPassword, Mirilix.PDF.Security.DocSecurityFlags pFlags)
 		{
 			m_sUserPassword = pUserPassword;
 			m_sOwnerPassword = pOwnerPassword;
+			m_bOwnerPasswordUnknown = false;
+			m_oFileSecurity = null;
 			DocSecurityFlags = pFlags ?? new Mirilix.PDF.Security.DocSecurityFlags ();
+			Security = SecurityEnabled ? Mirilix.PDF.Security.StandardSecurity.Create (pUserPassword, pOwnerPassword, DocSecurityFlags) : null;
 		}
 
 		public void ResetStateModels () { StateModels.Clear (); StateModels.AddStandard (); }
@@ -159,8 +167,15 @@ namespace Mirilix.PDF
 		public void ReleaseDocument () { Unloaded = true; }
 
 		/// <summary>Full access: with no password set, or given the permissions password (the open password where
-		/// there is no permissions password).</summary>
-		public bool Authenticate (string pPassword) => !SecurityEnabled || pPassword == (SecurityOwnerPasswordSet ? m_sOwnerPassword : m_sUserPassword);
+		/// there is no permissions password). A locked file takes its open password too, as opening it does.</summary>
+		public bool Authenticate (string pPassword)
+		{
+			if (Locked || m_bOwnerPasswordUnknown) {
+				bool owner;
+				return m_oFileSecurity.Check (pPassword, out owner) != null && (owner || Locked);
+			}
+			return !SecurityEnabled || pPassword == (SecurityOwnerPasswordSet ? m_sOwnerPassword : m_sUserPassword);
+		}
 
 		public void CopyDocDataForExtract (Document pSource, bool pIncludeAnnotations)
 		{

@@ -82,6 +82,15 @@ namespace Mirilix.PDF
 				return null;
 			}
 			var doc = Document.FromFile (this, pPath);
+			if (doc.Locked) {
+				// the open password, asked for through the prompt; a cancelled prompt or none opens nothing
+				var args = new PromptPasswordEventArgs { CancelLoad = true };
+				OnPromptPassword?.Invoke (doc, args);
+				if (args.CancelLoad || !doc.Unlock (args.Password)) {
+					pResult = OnPromptPassword == null ? DocumentOpenResultEnu.BadPassword : DocumentOpenResultEnu.Cancelled;
+					return null;
+				}
+			}
 			doc.ReadOnly = pReadOnly;
 			m_oDocuments.Add (doc);
 			if (pActivate)

@@ -36,13 +36,19 @@ namespace Mirilix.PDF
 			}
 		}
 
-		/// <summary>The size, rotation and dictionary of each page, in file order; pObjects gets the file's objects by number.</summary>
-		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (byte[] pBytes, out Dictionary<string, string> pObjects)
+		/// <summary>The size, rotation and dictionary of each page, in file order; pObjects gets the file's objects by number,
+		/// decrypted by the file's security handler where one is given.</summary>
+		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (byte[] pBytes, out Dictionary<string, string> pObjects,
+			Mirilix.PDF.Security.StandardSecurity pSecurity = null)
 		{
 			var text = Encoding.Latin1.GetString (pBytes);
 			var objects = pObjects = new Dictionary<string, string> ();
 			foreach (Match m in s_oObject.Matches (text))
 				objects [m.Groups [1].Value] = m.Groups [2].Value;
+			// cross-reference streams and the security handler's own dictionary are not encrypted
+			foreach (var kv in pSecurity == null ? new List<KeyValuePair<string, string>> () : objects.ToList ())
+				if (kv.Key != pSecurity.Number && !Regex.IsMatch (kv.Value, @"/Type\s*/XRef\b"))
+					objects [kv.Key] = pSecurity.Transform (int.Parse (kv.Key), kv.Value, false);
 			// Objects kept in compressed object streams (PDF 1.5) are read out of them too.
 			foreach (var body in objects.Values.ToList ()) {
 				if (Regex.IsMatch (body, @"/Type\s*/ObjStm\b"))

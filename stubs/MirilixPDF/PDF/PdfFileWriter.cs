@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks; only the page content built onto it).
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks; only the page content built onto it), encrypted when it has passwords.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,9 +26,10 @@ namespace Mirilix.PDF
 	{
 		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
 
-		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument));
+		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument, pDocument.Security));
 
-		public static byte[] ToBytes (Document pDocument)
+		/// <summary>The document as a PDF; encrypted by the security handler where one is given.</summary>
+		public static byte[] ToBytes (Document pDocument, Mirilix.PDF.Security.StandardSecurity pSecurity = null)
 		{
 			var objects = new List<string> { null, null };
 			int Add (string body) { objects.Add (body); return objects.Count; }
@@ -75,18 +76,22 @@ namespace Mirilix.PDF
 			objects [0] = catalog.Append (" >>").ToString ();
 			objects [1] = "<< /Type /Pages /Kids [" + string.Join (" ", pages.Select ((p, i) => (firstPage + i) + " 0 R")) + "] /Count " + pages.Count + " >>";
 
+			int encrypt = pSecurity == null ? 0 : Add (pSecurity.Dictionary);
 			var pdf = new StringBuilder ("%PDF-1.7\n");
 			var offsets = new List<int> ();
 			for (int i = 0; i < objects.Count; i++) {
 				offsets.Add (pdf.Length);
-				pdf.Append (i + 1).Append (" 0 obj\n").Append (objects [i]).Append ("\nendobj\n");
+				pdf.Append (i + 1).Append (" 0 obj\n").Append (pSecurity == null || i + 1 == encrypt ? objects [i] : pSecurity.Transform (i + 1, objects [i], true)).Append ("\nendobj\n");
 			}
 			int xref = pdf.Length;
 			pdf.Append ("xref\n0 ").Append (objects.Count + 1).Append ("\n0000000000 65535 f \n");
 			foreach (int offset in offsets)
 				pdf.Append (offset.ToString ("D10")).Append (" 00000 n \n");
-			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
-			return Encoding.ASCII.GetBytes (pdf.ToString ());
+			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R");
+			if (pSecurity != null)
+				pdf.Append (" /Encrypt ").Append (encrypt).Append (" 0 R /ID [<").Append (Convert.ToHexString (pSecurity.ID)).Append ("> <").Append (Convert.ToHexString (pSecurity.ID)).Append (">]");
+			pdf.Append (" >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
+			return Encoding.Latin1.GetBytes (pdf.ToString ());
 		}
 
 		/// <summary>The page's content stream and font resources, when content was built onto it.</summary>

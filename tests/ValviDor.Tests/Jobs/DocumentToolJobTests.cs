@@ -89,6 +89,50 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void ChangePermissionsSavesAnEncryptedFileThatOpensWithItsPasswordWithoutPrinting()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("secured.pdf", 2);
+			var doc = Launched.Open(path);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				(vm.RequirePassword, vm.OpenPassword, vm.OpenPasswordConfirm) = (true, "open", "open");
+				(vm.EnablePermissions, vm.AllowPrinting, vm.MasterPassword, vm.MasterPasswordConfirm) = (true, false, "owner", "owner");
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Launched.OnMain(() => Canvas.Run("Document.ChangePermissions"));
+			Launched.OnMain(() => doc.Save());
+			Canvas.Close(doc);
+			Assert.Contains("/Encrypt", File.ReadAllText(path, System.Text.Encoding.Latin1));
+
+			// opened again as the Finder does: the password is asked for; a wrong one is refused, the open password opens it
+			bool refused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (DocumentPasswordDialog)w;
+				dialog.InputTextField.StringValue = "wrong";
+				dialog.OkPressed();
+				refused = dialog.IsVisible;
+				dialog.InputTextField.StringValue = "open";
+				dialog.OkPressed();
+			});
+			var reopened = Launched.Open(path);
+			try
+			{
+				Assert.True(refused);
+				Assert.Equal((path, 2), (reopened.FullFileName, reopened.Pages.Count));
+				Assert.False(reopened.DocSecurityFlags.CanPrint);
+				Assert.True(reopened.DocSecurityFlags.CanCopy);
+				Assert.True(reopened.SecurityOwnerPasswordSet);
+			}
+			finally
+			{
+				Canvas.Close(reopened);
+			}
+		}
+
+		[Fact]
 		public void CompareFromTheDialogMarksACopyOfTheNewDocument()
 		{
 			Launched.Start();
