@@ -71,10 +71,13 @@ namespace ValviDor.Tests.Jobs
 				Assert.NotSame(second, result);
 				Assert.Equal(new[] { "plan-a" }, overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
-				// its layer made the markup layer (in the Layers panel), a markup drawn goes on it; saved, both read back
-				var tab = Launched.OnMain(() => (LayersTab)Mirilix.Framework.Redline.Core.DockTabs["Layers"]);
-				Launched.OnMain(() => tab.Outline.SelectRow(0, false));
-				Launched.OnMain(() => { Canvas.Run("Layer.MarkupLayer"); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				// a markup drawn on it and put on its layer (the markup's Layer menu); saved, both read back
+				Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				Launched.OnMain(() =>
+				{
+					Launched.Core.ActiveDocumentContext.ActiveAnnotation = result.Pages[0].Annotations[0];
+					((global::Mac.Common.GUI.Menus.MenuManager)Launched.Core.MenuManager).GetLayerMenuItems().Cast<NativeMenuItem>().Single(i => i.Title == "plan-a").MenuAction();
+				});
 				string saved = Path.Combine(Launched.Files, "overlaid.pdf");
 				Launched.OnMain(() => result.SaveAs(saved));
 				var reopened = new Mirilix.PDF.Documents(null).Open(saved, true, out _);
