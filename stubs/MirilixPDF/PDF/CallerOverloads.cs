@@ -249,9 +249,10 @@ namespace Mirilix.PDF
 		/// <summary>Inserts copies of the listed pages of the source (their size, rotation, label and annotations' data) at the index.</summary>
 		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3, bool pFlag4, bool pFlag5, int pID, bool pFlag6)
 		{
-			if (pSource == null || pPages == null || pIndex < 0)
+			if (pSource == null || pPages == null || pIndex < -1)
 				return false;
-			int at = Math.Min (pIndex, Count);
+			// -1 inserts after the last page
+			int at = pIndex < 0 ? Count : Math.Min (pIndex, Count);
 			foreach (int n in pPages) {
 				if (n < 0 || n >= pSource.Pages.Count)
 					continue;
@@ -270,7 +271,8 @@ namespace Mirilix.PDF
 
 		public bool Delete (List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3)
 		{
-			if (pPages == null)
+			// a document keeps at least one page: deleting them all is refused
+			if (pPages == null || pPages.Where (i => i >= 0 && i < Count).Distinct ().Count () >= Count)
 				return false;
 			foreach (int i in pPages.Where (i => i >= 0 && i < Count).Distinct ().OrderByDescending (i => i))
 				Delete (i);

@@ -109,6 +109,8 @@ namespace Mirilix.PDF
 		public void DoDebug (string pMessage) => Console.Error.WriteLine (pMessage);
 
 		internal void RaiseDocTransEnd (Document d, DocumentTransaction t) => OnDocTransEnd?.Invoke (d, t);
+		internal void RaiseAnnotationBeforeAdd (Page p) => OnAnnotationBeforeAdd?.Invoke (p);
+		internal void RaiseAnnotationAddCancel (Annotation a) => OnAnnotationAddCancel?.Invoke (a);
 	}
 
 	public partial class Document
@@ -155,7 +157,8 @@ namespace Mirilix.PDF
 		public void DoDirtyUpdate (bool pDirty) { if (pDirty) IsDirty = true; }
 		public void SecurityTransactionEventRebuild (bool pIsUndo) { }
 		public void SecurityTransactionEventClear (bool pAll) { }
-		public void RecoverSetup () { }
+		/// <summary>A document reopened to replay its recovered edits holds changes its file lacks: it is changed.</summary>
+		public void RecoverSetup () { IsDirty = true; }
 		public void ReleaseDocument () { Unloaded = true; }
 
 		/// <summary>Full access: with no password set, or given the permissions password (the open password where

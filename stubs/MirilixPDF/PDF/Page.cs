@@ -58,7 +58,15 @@ namespace Mirilix.PDF
 
 		/// <summary>The page's label; with none set it is its number counted from one.</summary>
 		public string PageLabel (bool pIncludeIndex) => m_sLabel ?? (Index + 1).ToString ();
-		public void SetPageLabel (string pLabel) => m_sLabel = pLabel;
+		/// <summary>Sets the label; a new label on an open document changes it.</summary>
+		public void SetPageLabel (string pLabel)
+		{
+			if (pLabel == m_sLabel)
+				return;
+			m_sLabel = pLabel;
+			if (Document?.Announced == true)
+				Document.IsDirty = true;
+		}
 		/// <summary>The label set on the page, null when it has none of its own.</summary>
 		internal string OwnLabel => m_sLabel;
 

@@ -49,10 +49,19 @@ namespace ValviDor.Tests.Markups
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
 			var doc = OpenNew("draw", 2);
+			// the tool kept for reuse (the preference), so the new markup is not selected
+			Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.Reuse = true);
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => { Mirilix.PDF.APreferences.Keg.Reuse = false; Launched.Core.InputManager.SetDefaultInteraction(); });
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(100, square.Rect.X, 1.5);
+			Assert.Equal(120, square.Rect.Width, 1.5);
+			// the drawing is one undo step, redone with its shape
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.Same(square, Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(120, square.Rect.Width, 1.5);
 
 			// nothing selected: pressing on the markup selects it, the drag moves it

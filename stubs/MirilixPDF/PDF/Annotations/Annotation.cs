@@ -153,8 +153,58 @@ namespace Mirilix.PDF.Annotations
 			Rect = r;
 		}
 
-		public virtual void Rebuild () { }
+		/// <summary>Rebuilds the appearance (nothing is drawn). The first rebuild of a new annotation tells of its add;
+		/// a later one, within an edit the document records (a transaction), tells of the change.</summary>
+		public virtual void Rebuild ()
+		{
+			if (m_bAddPending)
+				EndAdd ();
+			else if (!m_bUpdating && Document?.InTransaction == true && Page?.Annotations.Contains (this) == true)
+				RaiseUpdate (null);
+		}
 		public virtual void Rebuild (string pText) { Rebuild (); }
+
+		// The add begun by PageAnnotations.Add(type) is told of once the caller has set the shape: at the first
+		// rebuild, else when the caller's turn of the main loop ends.
+		bool m_bAddPending, m_bUpdating;
+
+		internal void BeginAdd ()
+		{
+			m_bAddPending = true;
+			var context = System.Threading.SynchronizationContext.Current;
+			if (context == null)
+				EndAdd ();
+			else
+				context.Post (_ => { if (m_bAddPending) EndAdd (); }, null);
+		}
+
+		void EndAdd ()
+		{
+			m_bAddPending = false;
+			Document?.Documents?.RaiseAnnotationAdd (this);
+		}
+
+		/// <summary>True when the add was not yet told of (it is then never told of).</summary>
+		internal bool CancelAdd ()
+		{
+			bool pending = m_bAddPending;
+			m_bAddPending = false;
+			return pending;
+		}
+
+		/// <summary>Raises the before-update event, makes the change, rebuilds without telling of it again, then raises the update event.</summary>
+		void RaiseUpdate (Action pChange)
+		{
+			var documents = Document?.Documents;
+			documents?.RaiseAnnotationBeforeUpdate (this);
+			m_bUpdating = true;
+			try {
+				pChange?.Invoke ();
+			} finally {
+				m_bUpdating = false;
+			}
+			documents?.RaiseAnnotationUpdate (this);
+		}
 
 		public virtual void Activate () { IsActive = true; }
 		public virtual void DeActivate () { IsActive = false; }
@@ -197,6 +247,10 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (pData == null)
 				return false;
+			if (update && !m_bAddPending) {
+				RaiseUpdate (() => SetData (pData, pRebuild, false));
+				return true;
+			}
 			var props = DataProperties (GetType ()).ToDictionary (p => p.Name);
 			foreach (var line in pData.Split ('\n')) {
 				var i = line.IndexOf ('=');
@@ -206,8 +260,6 @@ namespace Mirilix.PDF.Annotations
 			}
 			if (pRebuild)
 				Rebuild ();
-			if (update)
-				Document?.Documents?.RaiseAnnotationUpdate (this);
 			return true;
 		}
 

@@ -12,7 +12,13 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMeasureArea () : base (AnnotationTypeEnu.AreaMeasure) { }
 
 		/// <summary>Holes cut out of the area.</summary>
-		public List<List<PolyPointItem>> Cutouts { get; } = new List<List<PolyPointItem>> ();
+		public CutoutList Cutouts { get; } = new CutoutList ();
+
+		/// <summary>The holes: each added keeps a copy of the points given, which the tool that drew it clears.</summary>
+		public class CutoutList : List<List<PolyPointItem>>
+		{
+			public new void Add (List<PolyPointItem> pPoints) => base.Add (new List<PolyPointItem> (pPoints));
+		}
 		public override bool SupportsDepth => true;
 
 		/// <summary>Area in square PDF points, less the cut-outs.</summary>

@@ -52,7 +52,9 @@ namespace Mirilix.PDF.Annotations
 			var list = pAnnotations?.Where (a => a != null).ToList () ?? new List<Annotation> ();
 			return list.Count > 1 && list.All (a => !a.Locked && !a.ReadOnly);
 		}
-		public bool AllowSimpleSelection { get; set; } = true;
+		/// <summary>Whether a click selects it: a markup yes, a link or form field no (a click runs it).</summary>
+		public bool AllowSimpleSelection { get => m_bAllowSimpleSelection ?? !(this is AnnotationHyperlink || this is AnnotationWidget); set => m_bAllowSimpleSelection = value; }
+		bool? m_bAllowSimpleSelection;
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
 		/// <summary>The IDs of the shared resources the annotation uses: none until set.</summary>
@@ -84,12 +86,9 @@ namespace Mirilix.PDF.Annotations
 			return m.TransformRect (pRect);
 		}
 
-		/// <summary>The rect on screen at that rotation and scale.</summary>
-		public BBRectangleF GetRect (int pRotation, float pScale, float pBaseScale)
-		{
-			var r = Rect;
-			return new BBRectangleF (r.X * pScale, r.Y * pScale, r.Width * pScale, r.Height * pScale);
-		}
+		/// <summary>The rect on the page (PDF points), as callers shift and hit-test it; the view's rotation and scale
+		/// change nothing for an annotation that is drawn at the page's scale.</summary>
+		public BBRectangleF GetRect (int pRotation, float pScale, float pBaseScale) => Rect;
 
 		/// <summary>Index of the annotation in its page's list, or -1.</summary>
 		public int GetIndex () => Page?.Annotations.IndexOf (this) ?? -1;

@@ -78,11 +78,14 @@ namespace Mirilix.PDF.Annotations
 			}
 		}
 
-		/// <summary>Creates an annotation of the type on this page and adds it.</summary>
+		/// <summary>Creates an annotation of the type on this page and adds it. The before-add event is raised now; the
+		/// added event once the caller has given the new annotation its shape (see Annotation.BeginAdd).</summary>
 		public Annotation Add (AnnotationTypeEnu pType)
 		{
+			m_oPage?.Document?.Documents?.RaiseAnnotationBeforeAdd (m_oPage);
 			var a = Create (pType);
-			Add (a);
+			Insert (a);
+			a.BeginAdd ();
 			return a;
 		}
 
@@ -90,12 +93,17 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (pAnnotation == null || m_oItems.Contains (pAnnotation))
 				return;
+			Insert (pAnnotation);
+			m_oPage?.Document?.Documents?.RaiseAnnotationAdd (pAnnotation);
+		}
+
+		void Insert (Annotation pAnnotation)
+		{
 			pAnnotation.Page = m_oPage;
 			// A new markup goes on the document's markup layer (Layer > Make Markup Layer), if it has one.
 			if (pAnnotation.OptionalContentGroup == null && m_oPage?.Document?.IsTemp == false)
 				pAnnotation.OptionalContentGroup = m_oPage.Document.ActiveOCGroup;
 			m_oItems.Add (pAnnotation);
-			m_oPage?.Document?.Documents?.RaiseAnnotationAdd (pAnnotation);
 		}
 
 		/// <summary>Creates an annotation from its type name, or its class's full name, and data (as Annotation.GetData gives).</summary>
@@ -110,6 +118,8 @@ namespace Mirilix.PDF.Annotations
 					return null;
 				a = (Annotation)Activator.CreateInstance (t);
 			}
+			if (pRaiseEvent)
+				m_oPage?.Document?.Documents?.RaiseAnnotationBeforeAdd (m_oPage);
 			a.SetData (pData, pRebuild, false);
 			a.Page = m_oPage;
 			m_oItems.Add (a);
@@ -132,7 +142,11 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (!m_oItems.Remove (pAnnotation))
 				return false;
-			m_oPage?.Document?.Documents?.RaiseAnnotationDelete (pAnnotation);
+			// one removed before its add was told of cancels the add
+			if (pAnnotation.CancelAdd ())
+				m_oPage?.Document?.Documents?.RaiseAnnotationAddCancel (pAnnotation);
+			else
+				m_oPage?.Document?.Documents?.RaiseAnnotationDelete (pAnnotation);
 			return true;
 		}
 
