@@ -11,6 +11,7 @@ using Mirilix.Core.Application.StudioRemote.Reporting;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Dependencies;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
@@ -110,16 +111,33 @@ namespace ValviDor.Tests.Studio
 			var copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			var bobGot = new List<(int Document, int Markup, int Page, string Type)>();
 			bob.MarkupChanged += (d, m, u, p, t) => { lock (bobGot) bobGot.Add((d, m, p, t)); };
-			var square = new AnnotationSquare { Subject = "Door", Rect = new BBRectangleF(10, 20, 30, 40) };
-			Launched.OnMain(() => copy.Pages[1].Annotations.Add(square));
+			// Ann draws a 120 x 100 rectangle (the tool kept for reuse, so nothing is selected after)
+			// (the canvas as the window lays it out: the stand-in solves no constraints)
+			Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Frame = new CoreGraphics.CGRect(0, 0, 1000, 800));
+			Launched.OnMain(() => Jobs.Canvas.Run("View.ActualSize"));
+			Launched.OnMain(() =>
+			{
+				Mirilix.PDF.APreferences.Keg.Reuse = true;
+				Jobs.Canvas.Run("Markup.Rectangle");
+				var im = Launched.Core.InputManager;
+				var canvas = Launched.Core.ActiveDocumentContext.DocumentCanvas;
+				BBPointF a = canvas.PDFToScreen(new BBPointF(100, 100)), b = canvas.PDFToScreen(new BBPointF(220, 200));
+				im.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)a.X, (int)a.Y, 0));
+				im.CurrentInteraction.MouseDragged(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)b.X, (int)b.Y, 0), null);
+				im.MouseUp(new BBPointF((int)b.X, (int)b.Y), 1);
+				Mirilix.PDF.APreferences.Keg.Reuse = false;
+				im.SetDefaultInteraction();
+			});
+			var square = Launched.OnMain(() => copy.Pages[0].Annotations.OfType<AnnotationSquare>().Single());
 			Wait(() => { lock (bobGot) return bobGot.Count == 1; });
 			var got = bobGot[0];
-			Assert.Equal((1, typeof(AnnotationSquare).ToString()), (got.Page, got.Type));
+			Assert.Equal((0, typeof(AnnotationSquare).ToString()), (got.Page, got.Type));
 			string data = Encoding.UTF8.GetString(bob.DownloadMarkup(got.Document, got.Markup).GetAwaiter().GetResult());
-			Assert.Contains("Subject=Door", data);
-			bob.UploadMarkup(bob.Documents.Single(), got.Markup, 1, got.Type, Encoding.UTF8.GetBytes(data.Replace("Subject=Door", "Subject=Window"))).GetAwaiter().GetResult();
+			var rect = data.Split('\n').Single(l => l.StartsWith("Rect=")).Substring(5).Split(',').Select(f => float.Parse(f, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			Assert.Equal((120, 100), (Math.Round(rect[2]), Math.Round(rect[3])));
+			bob.UploadMarkup(bob.Documents.Single(), got.Markup, 0, got.Type, Encoding.UTF8.GetBytes(data + "Subject=Window\n")).GetAwaiter().GetResult();
 			Wait(() => Launched.OnMain(() => square.Subject == "Window"));
-			Assert.Single(Launched.OnMain(() => copy.Pages[1].Annotations.ToList()));
+			Assert.Single(Launched.OnMain(() => copy.Pages[0].Annotations.ToList()));
 
 
 			// Ann finishes the session, saving its documents with their markups into a folder; Bob is told.
@@ -141,7 +159,7 @@ namespace ValviDor.Tests.Studio
 				var documents = Mirilix.Framework.Redline.Core.Documents;
 				var saved = documents.Open(Path.Combine(folder, "Plans.pdf"), true, out Mirilix.PDF.Documents.DocumentOpenResultEnu result, false);
 				documents.Close(saved, false);
-				return saved.Pages[1].Annotations.Single().Subject;
+				return saved.Pages[0].Annotations.Single().Subject;
 			}));
 			Assert.DoesNotContain(copy, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
 			// The session report, written into the report folder, shows its title and the record's chat lines.
