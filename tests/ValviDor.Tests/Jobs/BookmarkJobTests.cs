@@ -24,6 +24,13 @@ namespace ValviDor.Tests.Jobs
 		internal static T Find<T>(NSView pView, Func<T, bool> pWhich) where T : NSView =>
 			pView is T found && pWhich(found) ? found : pView.Subviews.Select(v => Find(v, pWhich)).FirstOrDefault(v => v != null);
 
+		/// <summary>The rows the Bookmarks panel shows.</summary>
+		static string[] Rows() => Launched.OnMain(() =>
+		{
+			var outline = Find<NSOutlineView>(((NSViewController)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true);
+			return Enumerable.Range(0, (int)outline.RowCount).Select(i => ((global::PlatformCommon.Bookmark)outline.ItemAtRow(i)).Title).ToArray();
+		});
+
 		[Fact]
 		public void AddAddChildRenameAndDeleteBookmarks()
 		{
@@ -51,14 +58,20 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Plans", plans.Title);
 				Assert.Equal("Sheet A", plans.Children.Single().Title);
 
+				Launched.OnMain(() => Find<NSOutlineView>(((NSViewController)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true).ExpandItem(null, true));
+				Assert.Equal(new[] { "Plans", "Sheet A" }, Rows());
+
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
 				Assert.Equal("Plans", doc.DocCatalog.Outline.Children.Single().Title);
-				// Edit > Undo brings the deleted bookmark back
+				Assert.Equal(new[] { "Plans" }, Rows());
+				// Edit > Undo brings the deleted bookmark back, in the panel too
 				Run("Edit.Undo");
 				Assert.Equal("Sheet A", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
+				Assert.Equal(new[] { "Plans", "Sheet A" }, Rows());
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
+				Assert.Equal(new[] { "Plans" }, Rows());
 
 				// choosing the bookmark goes to the page it was made on
 				Launched.OnMain(() => ((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).SelectItem(plans));
