@@ -53,13 +53,14 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("https://example.com/plans", ((ActionURI)link.ActionClick).URI);
 				var bounds = link.RectangleF;
 
-				// a click on the link runs its action: the address is opened
+				// a click (press and release) on the link runs its action: the address is opened; the link is not selected
 				var output = new StringWriter();
 				var standard = Console.Out;
 				Console.SetOut(output);
 				try
 				{
-					Launched.OnMain(() => Input.MouseUp(Screen(bounds.CenterPoint.X, bounds.CenterPoint.Y), 1));
+					Launched.OnMain(() => Canvas.Click(bounds.CenterPoint.X, bounds.CenterPoint.Y));
+					Assert.Null(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				}
 				finally
 				{

@@ -52,9 +52,7 @@ namespace Mirilix.PDF.Annotations
 			var list = pAnnotations?.Where (a => a != null).ToList () ?? new List<Annotation> ();
 			return list.Count > 1 && list.All (a => !a.Locked && !a.ReadOnly);
 		}
-		/// <summary>Whether a click selects it: a markup yes, a link or form field no (a click runs it).</summary>
-		public bool AllowSimpleSelection { get => m_bAllowSimpleSelection ?? !(this is AnnotationHyperlink || this is AnnotationWidget); set => m_bAllowSimpleSelection = value; }
-		bool? m_bAllowSimpleSelection;
+		public bool AllowSimpleSelection { get; set; } = true;
 		public bool Dim { get; set; }
 		public float UserUnit => Page?.UserUnit ?? 1f;
 		/// <summary>The IDs of the shared resources the annotation uses: none until set.</summary>

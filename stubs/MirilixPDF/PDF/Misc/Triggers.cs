@@ -32,7 +32,8 @@ namespace Mirilix.PDF.Annotations
 	public partial class PageAnnotations
 	{
 		/// <summary>The topmost visible annotation under the trigger's point, the selected ones of a group first; null when none.
-		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction.</summary>
+		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction. A press on a
+		/// link gives no annotation to select and edit unless links are being edited (their outlines shown).</summary>
 		public Annotation ProcessTrigger (Mirilix.PDF.Actions.TriggerItem pTrigger, int pRotation, float pScaleX, float pScaleY, float pBaseScaleX, float pBaseScaleY, bool pShift, bool pCtrl, bool pAlt, List<Annotation> pSelectedInGroup)
 		{
 			var hit = pSelectedInGroup?.LastOrDefault (a => a != null && !a.Hidden && a.Rect.Contains (pTrigger.Point))
@@ -40,6 +41,8 @@ namespace Mirilix.PDF.Annotations
 			pTrigger.Annotation = hit;
 			if (pTrigger.Type == Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && hit is AnnotationHyperlink link && link.ActionClick != null)
 				link.ActionClick.Document?.Documents?.RaiseAction (link.ActionClick, null, false);
+			if (hit is AnnotationHyperlink && pTrigger.Type != Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && !AnnotationHyperlink.SHOW_OUTLINE_MODE)
+				return null;
 			return hit;
 		}
 	}
