@@ -48,8 +48,8 @@ namespace ValviDor.Tests.Jobs
 		public void OverlayPagesGivesANewDocumentWithALayerPerOverlaidDocument()
 		{
 			Launched.Start();
-			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", 2));
-			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", 2));
+			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", (400, 300, 0), (400, 300, 0)));
+			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", (400, 300, 0), (400, 300, 0)));
 			string[] overlaid = null;
 			NSApplication.QueueModalAnswer(w =>
 			{
@@ -71,6 +71,8 @@ namespace ValviDor.Tests.Jobs
 				Assert.NotSame(second, result);
 				Assert.Single(overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+				// a page of the base document's size
+				Assert.Equal((400f, 300f), (result.Pages[0].Width, result.Pages[0].Height));
 			}
 			finally
 			{

@@ -148,6 +148,11 @@ namespace ValviDor.Tests.Pages
 			Run("Edit.Redo");
 			Run("Edit.Redo");
 			Assert.Equal((3, 90), (doc.Pages.Count, doc.Pages[0].Rotate));
+			// every page selected in Thumbnails, then Delete Pages: a document keeps a page, so it is refused
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView.SelectAll(null));
+			Run("Document.DeletePages");
+			Assert.Equal(3, doc.Pages.Count);
 
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
 			Assert.False(doc.IsDirty);
@@ -172,6 +177,8 @@ namespace ValviDor.Tests.Pages
 			Launched.OnMain(() => { editor.StringValue = "A-2"; editor.EndEditing(null); });
 			Assert.Equal(new[] { "1", "A-2", "3" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
 
+			// the rename enables Save; saving, behind the registration call Save makes
+			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.Save"].Enabled));
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
 			Assert.Equal("A-2", Reopen(path).Pages[1].PageLabel(false));
 			CloseAll();
@@ -361,6 +368,12 @@ namespace ValviDor.Tests.Pages
 			Launched.Start();
 			var recovered = Launched.OnMain(() => Redline.Core.Documents.Single(d => d.FullFileName == path));
 			Assert.Equal(new[] { 90, 0 }, recovered.Pages.Select(p => p.Rotate).ToArray());
+			// the recovered edits are not in the file: closing asks to save them
+			bool asked = false;
+			NSApplication.QueueModalAnswer(w => { asked = true; ((SaveChangesDialog)w).NoPressed(); });
+			Launched.OnMain(() => Launched.Core.ActivateDocument(recovered));
+			Assert.True(Launched.Menu("File > Close"));
+			Assert.True(asked);
 			CloseAll();
 		}
 	}
