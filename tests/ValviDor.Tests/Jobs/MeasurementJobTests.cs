@@ -13,10 +13,10 @@ namespace ValviDor.Tests.Jobs
 	{
 		static void Tool(string pKey) => Launched.Core.InputManager.SetCurrentInteraction(pKey);
 
-		/// <summary>A 100 pt square, closed by clicking its first corner again.</summary>
-		static void Square()
+		/// <summary>A square of pSide pt from (x, y), closed by clicking its first corner again.</summary>
+		static void Square(float x = 100, float y = 100, float pSide = 100)
 		{
-			Canvas.Click(100, 100); Canvas.Click(200, 100); Canvas.Click(200, 200); Canvas.Click(100, 200); Canvas.Click(100, 100);
+			Canvas.Click(x, y); Canvas.Click(x + pSide, y); Canvas.Click(x + pSide, y + pSide); Canvas.Click(x, y + pSide); Canvas.Click(x, y);
 		}
 
 		[Fact]
@@ -51,6 +51,17 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
 				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
 				Assert.Equal(3, marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Count);
+
+				// a 50 pt square cut out of the topmost area there (the volume's) takes its quarter away
+				Launched.OnMain(() =>
+				{
+					Tool("MeasureAreaCutout");
+					var over = Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new Mirilix.Core.Graphics.BBPointF(150, 150));
+					Launched.Core.InputManager.MouseMoved(new Mirilix.PDF.Dependencies.BBMouseEventArgs(Mirilix.PDF.Dependencies.BBMouseButtons.None, 0, (int)over.X, (int)over.Y, 0));
+					Square(120, 120, 50);
+					Launched.Core.InputManager.SetDefaultInteraction();
+				});
+				Assert.Equal(0.75 * length * length, areas[1].GetAreaScaled(), 3);
 			}
 			finally
 			{
