@@ -27,7 +27,7 @@ namespace ValviDor.Tests.Jobs
 		/// <summary>The rows the Bookmarks panel shows.</summary>
 		static string[] Rows() => Launched.OnMain(() =>
 		{
-			var outline = Find<NSOutlineView>(((NSViewController)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true);
+			var outline = Find<NSOutlineView>(((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true);
 			return Enumerable.Range(0, (int)outline.RowCount).Select(i => ((global::PlatformCommon.Bookmark)outline.ItemAtRow(i)).Title).ToArray();
 		});
 
@@ -58,8 +58,17 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Plans", plans.Title);
 				Assert.Equal("Sheet A", plans.Children.Single().Title);
 
-				Launched.OnMain(() => Find<NSOutlineView>(((NSViewController)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true).ExpandItem(null, true));
-				Assert.Equal(new[] { "Plans", "Sheet A" }, Rows());
+				// a double-click on the child's row opens its name for editing
+				Launched.OnMain(() =>
+				{
+					var outline = Find<NSOutlineView>(((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, o => true);
+					var row = outline.RectForRow(1);
+					var at = outline.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null);
+					outline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, outline.Window.WindowNumber, null, 0, 2, 1));
+				});
+				Name("Sheet A1");
+				Assert.Equal("Sheet A1", plans.Children.Single().Title);
+				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
 
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
@@ -67,8 +76,8 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(new[] { "Plans" }, Rows());
 				// Edit > Undo brings the deleted bookmark back, in the panel too
 				Run("Edit.Undo");
-				Assert.Equal("Sheet A", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
-				Assert.Equal(new[] { "Plans", "Sheet A" }, Rows());
+				Assert.Equal("Sheet A1", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
+				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
 				Assert.Equal(new[] { "Plans" }, Rows());

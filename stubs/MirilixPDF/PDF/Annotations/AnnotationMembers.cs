@@ -84,8 +84,8 @@ namespace Mirilix.PDF.Annotations
 			return m.TransformRect (pRect);
 		}
 
-		/// <summary>The rect on the page (PDF points), as callers shift and hit-test it; the view's rotation and scale
-		/// change nothing for an annotation that is drawn at the page's scale.</summary>
+		/// <summary>The rect in page space, as the view at that rotation and scale shows it (its callers map it to the
+		/// screen themselves); nothing here is drawn at a fixed screen size, so the scale changes nothing.</summary>
 		public BBRectangleF GetRect (int pRotation, float pScale, float pBaseScale) => Rect;
 
 		/// <summary>Index of the annotation in its page's list, or -1.</summary>
