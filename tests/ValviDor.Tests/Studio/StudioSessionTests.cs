@@ -11,7 +11,6 @@ using Mirilix.Core.Application.StudioRemote.Reporting;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
-using Mirilix.PDF.Dependencies;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
@@ -112,21 +111,13 @@ namespace ValviDor.Tests.Studio
 			var bobGot = new List<(int Document, int Markup, int Page, string Type)>();
 			bob.MarkupChanged += (d, m, u, p, t) => { lock (bobGot) bobGot.Add((d, m, p, t)); };
 			// Ann draws a 120 x 100 rectangle (the tool kept for reuse, so nothing is selected after)
-			// (the canvas as the window lays it out: the stand-in solves no constraints)
-			Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Frame = new CoreGraphics.CGRect(0, 0, 1000, 800));
-			Launched.OnMain(() => Jobs.Canvas.Run("View.ActualSize"));
 			Launched.OnMain(() =>
 			{
 				Mirilix.PDF.APreferences.Keg.Reuse = true;
 				Jobs.Canvas.Run("Markup.Rectangle");
-				var im = Launched.Core.InputManager;
-				var canvas = Launched.Core.ActiveDocumentContext.DocumentCanvas;
-				BBPointF a = canvas.PDFToScreen(new BBPointF(100, 100)), b = canvas.PDFToScreen(new BBPointF(220, 200));
-				im.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)a.X, (int)a.Y, 0));
-				im.CurrentInteraction.MouseDragged(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)b.X, (int)b.Y, 0), null);
-				im.MouseUp(new BBPointF((int)b.X, (int)b.Y), 1);
+				Jobs.Canvas.Drag(100, 100, 220, 200);
 				Mirilix.PDF.APreferences.Keg.Reuse = false;
-				im.SetDefaultInteraction();
+				Launched.Core.InputManager.SetDefaultInteraction();
 			});
 			var square = Launched.OnMain(() => copy.Pages[0].Annotations.OfType<AnnotationSquare>().Single());
 			Wait(() => { lock (bobGot) return bobGot.Count == 1; });
