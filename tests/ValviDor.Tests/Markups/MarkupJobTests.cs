@@ -68,6 +68,18 @@ namespace ValviDor.Tests.Markups
 			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
 			Assert.Equal(140, square.Rect.X, 3.0);
 			Assert.Equal(120, square.Rect.Y, 3.0);
+			// selected, its top right corner (on screen) dragged 30 right and 20 up resizes it from the opposite corner
+			// (a screen point is 2 page points at this zoom, Fit Page)
+			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.InRange(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 0.3f, 0.7f);
+			var moved = square.Rect;
+			Drag(new BBPointF(moved.Right, moved.Bottom), new BBPointF(moved.Right + 30, moved.Bottom + 20));
+			Assert.Equal(moved.Location, square.Rect.Location);
+			Assert.Equal(moved.Width + 30, square.Rect.Width, 2.5);
+			Assert.Equal(moved.Height + 20, square.Rect.Height, 2.5);
+			// the resize is an undo step
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(moved, square.Rect);
 
 			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.True(Launched.Menu("Edit > Delete"));

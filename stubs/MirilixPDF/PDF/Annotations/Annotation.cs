@@ -135,9 +135,10 @@ namespace Mirilix.PDF.Annotations
 			return BBRectangleF.FromLTRB (Math.Min (o.X, pPoint.X), Math.Min (o.Y, pPoint.Y), Math.Max (o.X, pPoint.X), Math.Max (o.Y, pPoint.Y));
 		}
 
+		/// <summary>Moves the handle: an edit of the annotation, told of by the update events.</summary>
 		public virtual void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
 		{
-			Rect = CalculateNewRectangle (pControlPoint, pPoint);
+			Edit (() => Rect = CalculateNewRectangle (pControlPoint, pPoint));
 		}
 
 		/// <summary>Moves the annotation so its rect's top left is at the point.</summary>
@@ -190,6 +191,15 @@ namespace Mirilix.PDF.Annotations
 			bool pending = m_bAddPending;
 			m_bAddPending = false;
 			return pending;
+		}
+
+		/// <summary>An edit made here: told of by the update events once the annotation's add has been.</summary>
+		protected void Edit (Action pChange)
+		{
+			if (m_bAddPending || Page == null || m_bUpdating)
+				pChange ();
+			else
+				RaiseUpdate (pChange);
 		}
 
 		/// <summary>Raises the before-update event, makes the change, rebuilds without telling of it again, then raises the update event.</summary>

@@ -45,7 +45,7 @@ namespace Mirilix.PDF.Annotations
 		public override void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
 		{
 			if (pControlPoint != null && pControlPoint.Index >= 0 && pControlPoint.Index < Points.Count)
-				Points [pControlPoint.Index].Point = pPoint;
+				Edit (() => Points [pControlPoint.Index].Point = pPoint);
 		}
 
 		public override void Offset (float dx, float dy)

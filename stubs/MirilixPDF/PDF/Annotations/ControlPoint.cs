@@ -37,6 +37,8 @@ namespace Mirilix.PDF.Annotations
 		public bool CaptionRotation { get; set; }
 		public CursorTypeEnum CursorType { get; set; }
 
-		public BBPointF GetScaledPointF (float pScaleX, float pScaleY) => new BBPointF (PointF.X * pScaleX, PointF.Y * pScaleY);
+		/// <summary>The handle's point in page space, which its callers map to the screen themselves at the view's scale
+		/// (the stand-in keeps no point in any other space, so the scale changes nothing).</summary>
+		public BBPointF GetScaledPointF (float pScaleX, float pScaleY) => PointF;
 	}
 }

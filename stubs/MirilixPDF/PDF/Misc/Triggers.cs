@@ -36,7 +36,11 @@ namespace Mirilix.PDF.Annotations
 		/// link gives no annotation to select and edit unless links are being edited (their outlines shown).</summary>
 		public Annotation ProcessTrigger (Mirilix.PDF.Actions.TriggerItem pTrigger, int pRotation, float pScaleX, float pScaleY, float pBaseScaleX, float pBaseScaleY, bool pShift, bool pCtrl, bool pAlt, List<Annotation> pSelectedInGroup)
 		{
+			// a selected annotation's handles sit on its edge and a little past it: within their reach (screen points at
+			// the view's scale) the point is on that annotation
+			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScaleX > 0 ? pScaleX : 1f);
 			var hit = pSelectedInGroup?.LastOrDefault (a => a != null && !a.Hidden && a.Rect.Contains (pTrigger.Point))
+				?? this.Reverse ().FirstOrDefault (a => a.IsActive && !a.Hidden && a.ControlPoints.Any (c => BBPointF.Distance (c.PointF, pTrigger.Point) <= reach))
 				?? OverAnnotation (pTrigger.Point, pRotation, pScaleX, pBaseScaleX);
 			pTrigger.Annotation = hit;
 			if (pTrigger.Type == Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && hit is AnnotationHyperlink link && link.ActionClick != null)
