@@ -37,7 +37,11 @@ namespace ValviDor.Tests.Jobs
 			Press("Z", 6, NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.CommandKeyMask);
 			Assert.Empty(doc.Pages[0].Annotations);
 
-			// End turns to the last page (Page Down turns none in the single page layout a file opens in)
+			// Page Down turns to the next page in the single page layout a file opens in, Page Up back, End to the last
+			Press("\uF72D", 121);
+			Assert.Equal(1, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+			Press("\uF72C", 116);
+			Assert.Equal(0, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 			Press("\uF72B", 119);
 			Assert.Equal(1, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 
