@@ -308,7 +308,8 @@ namespace Mirilix.PDF.Annotations
 				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID) && p.GetSetMethod () != null
 					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (decimal)
 						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF)
-						|| p.PropertyType == typeof (List<PolyPointItem>) || p.PropertyType == typeof (List<string>)))
+						|| p.PropertyType == typeof (List<PolyPointItem>) || p.PropertyType == typeof (List<string>) && p.Name != nameof (GlobalResList)))
+				// (GlobalResList names the engine's shared resources the markup uses, not data of its own.)
 				// A property a class hides with one of its own ("new") is the class's: one per name.
 				.GroupBy (p => p.Name).Select (g => g.First (p => g.All (q => q.DeclaringType.IsAssignableFrom (p.DeclaringType))));
 		}
