@@ -88,7 +88,8 @@ namespace PlatformCommon
         /// <summary>
         /// The first text box placed gets the sequence's next value in the document (its prefix, then start plus
         /// step times the values given so far, then its suffix) and carries the sequence; the document's sequence
-        /// is made from the tool's the first time it is used there.
+        /// (the one of the tool's instance) is made from the tool's the first time it is used there, and anew after
+        /// Reset Sequence gives the tool a new instance.
         /// </summary>
         private static void NumberFromSequence(ToolChestSequence pSequence, Document pDocument, List<Annotation> pPlaced)
         {
@@ -97,7 +98,7 @@ namespace PlatformCommon
                 return;
             BSISequences oSequences = pDocument.DocCatalog.BSISequences;
             BSISequenceItem oNumbers;
-            if (!oSequences.TryFindUniqueInstance(pSequence.ID, out oNumbers))
+            if ((oNumbers = oSequences.FindInstance(pSequence.InstanceID)) == null)
             {
                 oNumbers = new SequenceBuilder
                 {

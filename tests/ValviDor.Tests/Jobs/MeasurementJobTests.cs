@@ -48,6 +48,9 @@ namespace ValviDor.Tests.Jobs
 				double depth = Launched.OnMain(() => Launched.Core.MeasurementManager.CalculateDepthScaled(areas[1].Measure));
 				Assert.Equal(areas[1].GetAreaScaled() * depth, areas[1].GetVolumeScaled(), 3);
 				Assert.NotEqual(areas[1].GetAreaScaled(), areas[1].GetVolumeScaled(), 3);
+				// Select All shows each measurement's total, the volume's too
+				Assert.True(Launched.Menu("Edit > Select All"));
+				Assert.Equal(areas[1].GetVolumeScaled(), Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalVolume), 1);
 				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
 				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
 				Assert.Equal(3, marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Count);

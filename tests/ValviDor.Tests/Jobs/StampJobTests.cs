@@ -47,6 +47,7 @@ namespace ValviDor.Tests.Jobs
 			Launched.Settle();
 			var opened = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			Assert.Equal(stamp, opened.FullFileName);
+			Assert.Single(opened.Pages);
 			Canvas.Close(opened);
 		}
 	}

@@ -151,9 +151,14 @@ namespace ValviDor.Tests.Jobs
 					Canvas.Click(300, 300);
 					Chest.SelectItem(tool);
 					Canvas.Click(300, 400);
+					// Reset Sequence (the tool's context menu) restarts the numbering
+					Chest.SelectItem(tool);
+					Canvas.Run("ResetSequence");
+					Chest.SelectItem(tool);
+					Canvas.Click(300, 500);
 					return doc.Pages[0].Annotations.Skip(1).Select(a => a.Contents).ToArray();
 				});
-				Assert.Equal(new[] { "P-5", "P-7" }, texts);
+				Assert.Equal(new[] { "P-5", "P-7", "P-5" }, texts);
 				// a copy of a sequence tool pasted back into the chest is refused: the sequence is there already
 				NSApplication.QueueAnswers("OK");
 				Launched.OnMain(() => { Chest.SelectItem(Chest.ToolSets[0].Items.Last()); Chest.ClipBoardCopy(); Chest.ClipBoardPaste(Chest.ToolSets[0]); });

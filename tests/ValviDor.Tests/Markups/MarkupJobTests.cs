@@ -67,6 +67,15 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Undo"));
 			var back = Assert.Single(doc.Pages[0].Annotations);
 			Assert.Equal(140, back.Rect.X, 3.0);
+
+			// among other markups too
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(300, 400), new BBPointF(400, 500));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = back);
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.Single(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(2, doc.Pages[0].Annotations.Count);
 			Close(doc);
 		}
 	
@@ -256,6 +265,13 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.Single(doc.Pages[0].Annotations);
+			// selecting a markup leaves its colour as it was and records no undo step
+			var navy = BBColor.FromArgb(255, 0, 0, 128);
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; square.Color = navy; });
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			Assert.Equal(navy, square.Color);
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());

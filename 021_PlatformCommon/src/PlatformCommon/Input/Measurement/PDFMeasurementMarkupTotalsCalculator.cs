@@ -7,8 +7,8 @@ namespace PlatformCommon.Input.Measurement
     /// <summary>
     /// Adds up the measurements of the selected markups, each kind in the units of its markup's
     /// measure: the totals are the sums, the current values those of the last markup selected, and
-    /// kinds no selected markup has are zero. Volumes are left as they are (an area markup counts as
-    /// an area).
+    /// kinds no selected markup has are zero. An area markup counts as an area, and a volume markup
+    /// also as a volume.
     /// </summary>
     public class PDFMeasurementMarkupTotalsCalculator
     {
@@ -43,6 +43,12 @@ namespace PlatformCommon.Input.Measurement
                 float f = (float)((AnnotationMeasureArea)pMarkup).GetAreaScaled();
                 m_oSums.TotalArea += f;
                 m_oLast.CurrentArea = f;
+                if (((AnnotationMeasureArea)pMarkup).MeasureIntent == PolygonMeasureIntentEnum.Volume)
+                {
+                    f = (float)((AnnotationMeasureArea)pMarkup).GetVolumeScaled();
+                    m_oSums.TotalVolume += f;
+                    m_oLast.CurrentVolume = f;
+                }
             }
             else if (pMarkup is AnnotationMeasureRadius)
             {
@@ -88,6 +94,8 @@ namespace PlatformCommon.Input.Measurement
             pTotals.TotalPerimeter = m_oSums.TotalPerimeter;
             pTotals.CurrentArea = m_oLast.CurrentArea;
             pTotals.TotalArea = m_oSums.TotalArea;
+            pTotals.CurrentVolume = m_oLast.CurrentVolume;
+            pTotals.TotalVolume = m_oSums.TotalVolume;
             pTotals.CurrentRadius = m_oLast.CurrentRadius;
             pTotals.TotalRadius = m_oSums.TotalRadius;
             pTotals.CurrentAngle = m_oLast.CurrentAngle;

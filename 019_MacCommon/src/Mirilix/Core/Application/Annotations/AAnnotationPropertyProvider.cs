@@ -269,7 +269,8 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual BBColor? Color
 		{
 			get { return ActiveAnnotation?.Color; }
-			set { if (value.HasValue) UpdateAnnotation(true, AnnotationPropertyEnu.Color, value.Value); }
+			// the toolbar's picker sets back the colour it was given: the markups' own colour is not written again
+			set { if (value.HasValue && ActiveAnnotations?.Any(a => a?.Color != value) == true) UpdateAnnotation(true, AnnotationPropertyEnu.Color, value.Value); }
 		}
 
 		public virtual BBColor? ColorFill

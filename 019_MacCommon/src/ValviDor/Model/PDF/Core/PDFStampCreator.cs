@@ -60,6 +60,8 @@ namespace ValviDor.Model.PDF.Core
 
 			var builder = new ReportBuilder(stamp);
 			builder.NewPage(pWidth, pHeight);
+			// the temp document's blank first page goes: the stamp file holds the stamp's page alone
+			stamp.DocCatalog.Pages.Delete(new List<int> { 0 }, false, false, true);
 			builder.PCB.SetStrokeRGB(BBColor.FromArgb(alpha, pLineColor));
 			builder.PCB.Rectangle(new BBRectangleF(0, 0, pWidth, pHeight));
 			builder.PCB.Stroke();
