@@ -48,7 +48,9 @@ namespace ValviDor.Tests.Jobs
 				double depth = Launched.OnMain(() => Launched.Core.MeasurementManager.CalculateDepthScaled(areas[1].Measure));
 				Assert.Equal(areas[1].GetAreaScaled() * depth, areas[1].GetVolumeScaled(), 3);
 				Assert.NotEqual(areas[1].GetAreaScaled(), areas[1].GetVolumeScaled(), 3);
-				// Select All shows each measurement's total, the volume's too
+				// the Measurements tab clears its totals with nothing selected; Select All shows each one's, the volume's too
+				Assert.True(Launched.Menu("View > Tabs > Measurements"));
+				Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 				Assert.True(Launched.Menu("Edit > Select All"));
 				Assert.Equal(areas[1].GetVolumeScaled(), Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalVolume), 1);
 				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
