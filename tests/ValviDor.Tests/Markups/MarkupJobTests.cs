@@ -272,6 +272,11 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
 			Assert.Equal(navy, square.Color);
 			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			// the Properties tab opened now shows the selected markup's appearance
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			var appearance = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"])
+				.PanelHost.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
+			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());

@@ -254,8 +254,8 @@ namespace ValviDor.Mac
                 false,
                 key =>
                 {
-                    // RefreshDisplay is called only for thumbnails, right after Initialize, so the
-                    // new tab draws its content straight away.
+                    // RefreshDisplay is called right after Initialize, here and for properties, so the
+                    // new tab draws its content (the selection it opens on) straight away.
                     var tab = new ThumbnailTab();
                     tab.Initialize(key, null);
                     tab.RefreshDisplay();
@@ -272,6 +272,7 @@ namespace ValviDor.Mac
                 {
                     var tab = new PropertiesTab();
                     tab.Initialize(key, null);
+                    tab.RefreshDisplay();
                     return tab;
                 });
 
