@@ -8,7 +8,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>An image keeps its size, its encoded data (the size read from a PNG, GIF, BMP or JPEG header) and its
+	/// <summary>An image keeps its size, its encoded data (the size read from a PNG, GIF, BMP, JPEG or TIFF header) and its
 	/// representations; nothing is decoded or drawn.</summary>
 	public class NSImage : NSObject
 	{
@@ -91,7 +91,7 @@ namespace AppKit
 			}
 		}
 
-		/// <summary>The pixel size written in a PNG, GIF, BMP or JPEG header.</summary>
+		/// <summary>The pixel size written in a PNG, GIF, BMP, JPEG or little-endian TIFF header.</summary>
 		internal static CGSize? ReadSize (byte[] d)
 		{
 			if (d == null || d.Length < 26)
@@ -102,6 +102,15 @@ namespace AppKit
 				return new CGSize (d[6] | d[7] << 8, d[8] | d[9] << 8);
 			if (d[0] == 'B' && d[1] == 'M')
 				return new CGSize (BitConverter.ToInt32 (d, 18), Math.Abs (BitConverter.ToInt32 (d, 22)));
+			if (d[0] == 'I' && d[1] == 'I' && d[2] == 42) {
+				int ifd = BitConverter.ToInt32 (d, 4), w = 0, h = 0;
+				for (int e = ifd + 2; e + 12 <= d.Length && e < ifd + 2 + 12 * BitConverter.ToUInt16 (d, ifd); e += 12) {
+					int tag = BitConverter.ToUInt16 (d, e), value = BitConverter.ToUInt16 (d, e + 2) == 3 ? BitConverter.ToUInt16 (d, e + 8) : BitConverter.ToInt32 (d, e + 8);
+					if (tag == 256) w = value;
+					if (tag == 257) h = value;
+				}
+				return new CGSize (w, h);
+			}
 			if (d[0] == 0xFF && d[1] == 0xD8) {
 				int i = 2;
 				while (i + 9 < d.Length && d[i] == 0xFF) {
@@ -146,7 +155,29 @@ namespace AppKit
 		public virtual CGImage AsCGImage (ref CGRect proposedDestRect, NSGraphicsContext referenceContext, NSDictionary hints) => CGImage;
 
 		/// <summary>The image's data as it was read; no TIFF encoder is had here, so an image made otherwise has none.</summary>
-		public virtual NSData AsTiff () => m_data == null ? null : NSData.FromArray (m_data);
+		public virtual NSData AsTiff () => m_data != null ? NSData.FromArray (m_data) : m_cgImage != null ? NSData.FromArray (Tiff ((int)m_cgImage.Width, (int)m_cgImage.Height)) : null;
+
+		/// <summary>A Quartz image as a baseline TIFF of its pixel size: grey, white (its pixels are not drawn here).</summary>
+		static byte[] Tiff (int w, int h)
+		{
+			var tags = new[] { (256, 4, w), (257, 4, h), (258, 3, 8), (259, 3, 1), (262, 3, 1), (273, 4, 122), (277, 3, 1), (278, 4, h), (279, 4, w * h) };
+			var tiff = new MemoryStream ();
+			var writer = new BinaryWriter (tiff);
+			writer.Write (new byte[] { (byte)'I', (byte)'I', 42, 0 });
+			writer.Write (8);
+			writer.Write ((ushort)tags.Length);
+			foreach (var (tag, type, value) in tags) {
+				writer.Write ((ushort)tag);
+				writer.Write ((ushort)type);
+				writer.Write (1);
+				writer.Write (value);
+			}
+			writer.Write (0);
+			var white = new byte[w * h];
+			Array.Fill (white, (byte)0xFF);
+			writer.Write (white);
+			return tiff.ToArray ();
+		}
 
 		public virtual NSImageRep[] Representations () => m_reps.ToArray ();
 		public virtual void AddRepresentation (NSImageRep imageRep) { if (imageRep != null) m_reps.Add (imageRep); }

@@ -45,6 +45,33 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void SnapshotCopiesTheAreaAtTheResolutionANewUserHas()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("snapshot.pdf", 1));
+			try
+			{
+				// the area clicked corner by corner, closed on its first corner
+				Launched.OnMain(() =>
+				{
+					NSPasteboard.GeneralPasteboard.ClearContents();
+					Canvas.Run("Snapshot");
+					Canvas.Click(100, 100); Canvas.Click(244, 100); Canvas.Click(244, 172); Canvas.Click(100, 172); Canvas.Click(100, 100);
+				});
+				Mirilix.Apple.PDF.IBBImage image = null;
+				for (int i = 0; i < 100 && (image = Launched.OnMain(() => Launched.Core.Pasteboard.Image)) == null; i++)
+					System.Threading.Thread.Sleep(20);
+				// 144 by 72 points at 72 dpi
+				Assert.Equal(144, Assert.IsAssignableFrom<Mirilix.Apple.PDF.IBBImage>(image).Size.Width, 1.0);
+				Assert.Equal(72, image.Size.Height, 1.0);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
 		public void OverlayPagesGivesANewDocumentWithALayerPerOverlaidDocument()
 		{
 			Launched.Start();

@@ -80,6 +80,22 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
+		public void ImageToolPlacesAnImageFromAFileAtItsOwnSize()
+		{
+			var doc = OpenNew("image", 1);
+			// a 4 x 4 PNG, the largest image side left as a new user has it
+			string png = Path.Combine(Launched.Files, "dot.png");
+			File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR4nGP4z8AARwzEcQCukw/x0F8jngAAAABJRU5ErkJggg=="));
+			AppKit.NSApplication.QueueAnswers(png);
+			Run("Markup.Image");
+			Launched.OnMain(() => ValviDor.Tests.Jobs.Canvas.Click(200, 300));
+			var image = Assert.IsType<AnnotationBBImage>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(4, image.Rect.Width, 1.0);
+			Assert.Equal(4, image.Rect.Height, 1.0);
+			Close(doc);
+		}
+
+		[Fact]
 		public void TextBoxToolPlacesABoxToTypeIn()
 		{
 			var doc = OpenNew("textbox", 2);

@@ -118,7 +118,8 @@ namespace Mirilix.PDF
 		public int LayerAddPagesColor6 { get => Get<int> (nameof (LayerAddPagesColor6)); set => Set (nameof (LayerAddPagesColor6), value); }
 		public int LayerAddPagesColor7 { get => Get<int> (nameof (LayerAddPagesColor7)); set => Set (nameof (LayerAddPagesColor7), value); }
 		public int LayerAddPagesColor8 { get => Get<int> (nameof (LayerAddPagesColor8)); set => Set (nameof (LayerAddPagesColor8), value); }
-		public float LayerAddPagesDefaultOpacity { get => Get<float> (nameof (LayerAddPagesDefaultOpacity)); set => Set (nameof (LayerAddPagesDefaultOpacity), value); }
+		/// <summary>Until the user sets it 1, opaque, as the target layer is.</summary>
+		public float LayerAddPagesDefaultOpacity { get => Get (nameof (LayerAddPagesDefaultOpacity), 1f); set => Set (nameof (LayerAddPagesDefaultOpacity), value); }
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
 		public object LayerAddPagesLayerNameType { get => Get<object> (nameof (LayerAddPagesLayerNameType)); set => Set (nameof (LayerAddPagesLayerNameType), value); }
 		public byte LayerAddPagesOffsetUnits { get => Get<byte> (nameof (LayerAddPagesOffsetUnits)); set => Set (nameof (LayerAddPagesOffsetUnits), value); }
@@ -160,7 +161,8 @@ namespace Mirilix.PDF
 		public bool MarkupSummaryUseCurrentColumnWidths { get => Get<bool> (nameof (MarkupSummaryUseCurrentColumnWidths)); set => Set (nameof (MarkupSummaryUseCurrentColumnWidths), value); }
 		public bool MarkupTabUseRichText { get => Get<bool> (nameof (MarkupTabUseRichText)); set => Set (nameof (MarkupTabUseRichText), value); }
 		public bool MouseWheelInvert { get => Get<bool> (nameof (MouseWheelInvert)); set => Set (nameof (MouseWheelInvert), value); }
-		public int MouseWheelSensitivity { get => Get<int> (nameof (MouseWheelSensitivity)); set => Set (nameof (MouseWheelSensitivity), value); }
+		/// <summary>Until the user sets it 10, which gives the wheel zoom its base step of 1.</summary>
+		public int MouseWheelSensitivity { get => Get (nameof (MouseWheelSensitivity), 10); set => Set (nameof (MouseWheelSensitivity), value); }
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
 		public object MouseWheelZoomContinuous { get => Get<object> (nameof (MouseWheelZoomContinuous)); set => Set (nameof (MouseWheelZoomContinuous), value); }
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
@@ -175,7 +177,8 @@ namespace Mirilix.PDF
 		public int OverlayPagesColor6 { get => Get<int> (nameof (OverlayPagesColor6)); set => Set (nameof (OverlayPagesColor6), value); }
 		public int OverlayPagesColor7 { get => Get<int> (nameof (OverlayPagesColor7)); set => Set (nameof (OverlayPagesColor7), value); }
 		public int OverlayPagesColor8 { get => Get<int> (nameof (OverlayPagesColor8)); set => Set (nameof (OverlayPagesColor8), value); }
-		public float OverlayPagesDefaultOpacity { get => Get<float> (nameof (OverlayPagesDefaultOpacity)); set => Set (nameof (OverlayPagesDefaultOpacity), value); }
+		/// <summary>Until the user sets it 1, opaque, as the target layer is.</summary>
+		public float OverlayPagesDefaultOpacity { get => Get (nameof (OverlayPagesDefaultOpacity), 1f); set => Set (nameof (OverlayPagesDefaultOpacity), value); }
 		public bool OverlayPagesIncludeFlattenedMarkups { get => Get<bool> (nameof (OverlayPagesIncludeFlattenedMarkups)); set => Set (nameof (OverlayPagesIncludeFlattenedMarkups), value); }
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
 		public object OverlayPagesLayerNameType { get => Get<object> (nameof (OverlayPagesLayerNameType)); set => Set (nameof (OverlayPagesLayerNameType), value); }
@@ -203,12 +206,14 @@ namespace Mirilix.PDF
 		public bool SnapToMarkup { get => Get<bool> (nameof (SnapToMarkup)); set => Set (nameof (SnapToMarkup), value); }
 		public bool SnapshotIncludeMarkups { get => Get<bool> (nameof (SnapshotIncludeMarkups)); set => Set (nameof (SnapshotIncludeMarkups), value); }
 		public float ExportImageResolution { get => Get<float> (nameof (ExportImageResolution)); set => Set (nameof (ExportImageResolution), value); }
-		public float SnapshotResolution { get => Get<float> (nameof (SnapshotResolution)); set => Set (nameof (SnapshotResolution), value); }
+		/// <summary>Dots per inch; until the user sets it, 72 (the first of the 72, 96, 120 and 150 offered), one pixel a point.</summary>
+		public float SnapshotResolution { get => Get (nameof (SnapshotResolution), 72f); set => Set (nameof (SnapshotResolution), value); }
 		public bool SnapshotTakeVector { get => Get<bool> (nameof (SnapshotTakeVector)); set => Set (nameof (SnapshotTakeVector), value); }
 		public string StudioURL { get => Get<string> (nameof (StudioURL)); set => Set (nameof (StudioURL), value); }
 		public bool SynchronizeViews { get => Get<bool> (nameof (SynchronizeViews)); set => Set (nameof (SynchronizeViews), value); }
 		public APreferences.SynchronizeViewsModeEnum SynchronizeViewsMode { get => Get<APreferences.SynchronizeViewsModeEnum> (nameof (SynchronizeViewsMode)); set => Set (nameof (SynchronizeViewsMode), value); }
-		public int ToolSetRecentsMaxRecents { get => Get<int> (nameof (ToolSetRecentsMaxRecents)); set => Set (nameof (ToolSetRecentsMaxRecents), value); }
+		/// <summary>Until the user sets it 12, the first of the limits the tool chest offers (12, 18, 24, 30).</summary>
+		public int ToolSetRecentsMaxRecents { get => Get (nameof (ToolSetRecentsMaxRecents), 12); set => Set (nameof (ToolSetRecentsMaxRecents), value); }
 		public bool ToolSetRecentsProperiesMode { get => Get<bool> (nameof (ToolSetRecentsProperiesMode)); set => Set (nameof (ToolSetRecentsProperiesMode), value); }
 		public string UserName { get => Get<string> (nameof (UserName)); set => Set (nameof (UserName), value); }
 		public APreferences.CameraToolResolutionEnu VideoToolResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (VideoToolResolution)); set => Set (nameof (VideoToolResolution), value); }

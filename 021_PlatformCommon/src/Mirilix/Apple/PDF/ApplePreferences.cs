@@ -54,7 +54,8 @@ namespace Mirilix.PDF
 		public bool DocumentManagerNaturalSortOrder { get => Get<bool> (nameof (DocumentManagerNaturalSortOrder)); set => Set (nameof (DocumentManagerNaturalSortOrder), value); }
 		public CloudStorageMode DocumentManagerOnlineMode { get => Get<CloudStorageMode> (nameof (DocumentManagerOnlineMode)); set => Set (nameof (DocumentManagerOnlineMode), value); }
 		public bool EnableTextHighlighting { get => Get<bool> (nameof (EnableTextHighlighting)); set => Set (nameof (EnableTextHighlighting), value); }
-		public float ImageLongSideLength { get => Get<float> (nameof (ImageLongSideLength)); set => Set (nameof (ImageLongSideLength), value); }
+		/// <summary>The longest side an image from a file is placed at; until the user sets it 1000, the limit AddBBImage's comment gives.</summary>
+		public float ImageLongSideLength { get => Get (nameof (ImageLongSideLength), 1000f); set => Set (nameof (ImageLongSideLength), value); }
 		public bool MagnifierViewOnMarkup { get => Get<bool> (nameof (MagnifierViewOnMarkup)); set => Set (nameof (MagnifierViewOnMarkup), value); }
 		/// <summary>Milliseconds; zero leaves the pen's commit timer at its own interval.</summary>
 		public int PenCommitInterval { get => Get<int> (nameof (PenCommitInterval)); set => Set (nameof (PenCommitInterval), value); }
