@@ -154,7 +154,7 @@ namespace AppKit
 
 		public virtual CGImage AsCGImage (ref CGRect proposedDestRect, NSGraphicsContext referenceContext, NSDictionary hints) => CGImage;
 
-		/// <summary>The image's data as it was read; no TIFF encoder is had here, so an image made otherwise has none.</summary>
+		/// <summary>The image's data as it was read, else a TIFF of its Quartz image's size; an image made otherwise has none.</summary>
 		public virtual NSData AsTiff () => m_data != null ? NSData.FromArray (m_data) : m_cgImage != null ? NSData.FromArray (Tiff ((int)m_cgImage.Width, (int)m_cgImage.Height)) : null;
 
 		/// <summary>A Quartz image as a baseline TIFF of its pixel size: grey, white (its pixels are not drawn here).</summary>
