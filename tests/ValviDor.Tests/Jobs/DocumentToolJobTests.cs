@@ -61,9 +61,9 @@ namespace ValviDor.Tests.Jobs
 				Mirilix.Apple.PDF.IBBImage image = null;
 				for (int i = 0; i < 100 && (image = Launched.OnMain(() => Launched.Core.Pasteboard.Image)) == null; i++)
 					System.Threading.Thread.Sleep(20);
-				// 144 by 72 points at 72 dpi
-				Assert.Equal(144, Assert.IsAssignableFrom<Mirilix.Apple.PDF.IBBImage>(image).Size.Width, 1.0);
-				Assert.Equal(72, image.Size.Height, 1.0);
+				// 144 by 72 points at 72 dpi (each click lands within a point of its corner)
+				Assert.Equal(144, Assert.IsAssignableFrom<Mirilix.Apple.PDF.IBBImage>(image).Size.Width, 2.5);
+				Assert.Equal(72, image.Size.Height, 2.5);
 			}
 			finally
 			{

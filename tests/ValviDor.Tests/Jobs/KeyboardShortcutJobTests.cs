@@ -25,10 +25,6 @@ namespace ValviDor.Tests.Jobs
 			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 220, 200); });
 			var square = Assert.Single(doc.Pages[0].Annotations);
 
-			// Cmd-S runs Save, which first asks for the licence: its key files are not here, so nothing is saved
-			Assert.Contains("LicenseMac.Key", Assert.ThrowsAny<System.Exception>(() => Press("s", 1, NSEventModifierMask.CommandKeyMask)).ToString());
-			Assert.True(doc.IsDirty);
-
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
 			Press("\u007f", 51);
 			Assert.Empty(doc.Pages[0].Annotations);
@@ -36,6 +32,10 @@ namespace ValviDor.Tests.Jobs
 			Assert.Single(doc.Pages[0].Annotations);
 			Press("Z", 6, NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.CommandKeyMask);
 			Assert.Empty(doc.Pages[0].Annotations);
+
+			// Cmd-S runs Save of the document the delete changed, which first asks for the licence: its key files are not here, so nothing is saved
+			Assert.Contains("LicenseMac.Key", Assert.ThrowsAny<System.Exception>(() => Press("s", 1, NSEventModifierMask.CommandKeyMask)).ToString());
+			Assert.True(doc.IsDirty);
 
 			// End turns to the last page (Page Down turns none in the single page layout a file opens in)
 			Press("\uF72B", 119);
