@@ -45,20 +45,41 @@ namespace ValviDor.Tests.Markups
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
 			var doc = OpenNew("draw", 2);
+			// the tool kept for reuse (the preference), so the new markup is not selected
+			Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.Reuse = true);
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => { Mirilix.PDF.APreferences.Keg.Reuse = false; Launched.Core.InputManager.SetDefaultInteraction(); });
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
 			// the size and place of the drag, at the zoom the file opened with
 			Assert.Equal(100, square.Rect.X, 1.5);
 			Assert.Equal(100, square.Rect.Y, 1.5);
 			Assert.Equal(120, square.Rect.Width, 1.5);
 			Assert.Equal(100, square.Rect.Height, 1.5);
+			// the drawing is one undo step, redone with its shape
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.Same(square, Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(120, square.Rect.Width, 1.5);
 
 			// nothing selected: pressing on the markup selects it, the drag moves it
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
 			Assert.Equal(140, square.Rect.X, 3.0);
 			Assert.Equal(120, square.Rect.Y, 3.0);
+			// selected, its top right corner (on screen) dragged 30 right and 20 up resizes it from the opposite corner
+			// (a screen point is 2 page points at this zoom, Fit Page)
+			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.InRange(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 0.3f, 0.7f);
+			var moved = square.Rect;
+			Drag(new BBPointF(moved.Right, moved.Bottom), new BBPointF(moved.Right + 30, moved.Bottom + 20));
+			Assert.Equal(moved.Location, square.Rect.Location);
+			Assert.Equal(moved.Width + 30, square.Rect.Width, 2.5);
+			Assert.Equal(moved.Height + 20, square.Rect.Height, 2.5);
+			// the resize is an undo step
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(moved, square.Rect);
 
 			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.True(Launched.Menu("Edit > Delete"));

@@ -32,14 +32,21 @@ namespace Mirilix.PDF.Annotations
 	public partial class PageAnnotations
 	{
 		/// <summary>The topmost visible annotation under the trigger's point, the selected ones of a group first; null when none.
-		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction.</summary>
+		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction. A press on a
+		/// link gives no annotation to select and edit unless links are being edited (their outlines shown).</summary>
 		public Annotation ProcessTrigger (Mirilix.PDF.Actions.TriggerItem pTrigger, int pRotation, float pScaleX, float pScaleY, float pBaseScaleX, float pBaseScaleY, bool pShift, bool pCtrl, bool pAlt, List<Annotation> pSelectedInGroup)
 		{
+			// a selected annotation's handles sit on its edge and a little past it: within their reach (screen points at
+			// the view's scale) the point is on that annotation
+			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScaleX > 0 ? pScaleX : 1f);
 			var hit = pSelectedInGroup?.LastOrDefault (a => a != null && !a.Hidden && a.Rect.Contains (pTrigger.Point))
+				?? this.Reverse ().FirstOrDefault (a => a.IsActive && !a.Hidden && a.ControlPoints.Any (c => BBPointF.Distance (c.PointF, pTrigger.Point) <= reach))
 				?? OverAnnotation (pTrigger.Point, pRotation, pScaleX, pBaseScaleX);
 			pTrigger.Annotation = hit;
 			if (pTrigger.Type == Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && hit is AnnotationHyperlink link && link.ActionClick != null)
 				link.ActionClick.Document?.Documents?.RaiseAction (link.ActionClick, null, false);
+			if (hit is AnnotationHyperlink && pTrigger.Type != Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && !AnnotationHyperlink.SHOW_OUTLINE_MODE)
+				return null;
 			return hit;
 		}
 	}
