@@ -292,6 +292,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             history.OpenRevisionCommand = new AsyncCommand(async o =>
             {
                 string path = await _project.DownloadRevision(file, history.SelectedVersion.RevisionNumber);
+                // The dialog brings the working copy's tab forward once the click's Execute returns, so the
+                // revision opens on a later turn of the main loop, even when the download ended at once.
+                await Task.Yield();
                 OpenDocument(path, new ProjectDocumentSource(file, _project.Id.ProjectId, file.Info.Path, path, true, false));
             }, o => history.SelectedVersion != null, requery);
             history.RestoreVersionCommand = new AsyncCommand(async o =>
