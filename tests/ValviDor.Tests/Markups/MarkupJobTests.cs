@@ -87,9 +87,34 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Undo"));
 			var back = Assert.Single(doc.Pages[0].Annotations);
 			Assert.Equal(140, back.Rect.X, 3.0);
+
+			// among other markups too
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(300, 400), new BBPointF(400, 500));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = back);
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.Single(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(2, doc.Pages[0].Annotations.Count);
 			Close(doc);
 		}
 	
+		[Fact]
+		public void ImageToolPlacesAnImageFromAFileAtItsOwnSize()
+		{
+			var doc = OpenNew("image", 1);
+			// a 4 x 4 PNG, the largest image side left as a new user has it
+			string png = Path.Combine(Launched.Files, "dot.png");
+			File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR4nGP4z8AARwzEcQCukw/x0F8jngAAAABJRU5ErkJggg=="));
+			AppKit.NSApplication.QueueAnswers(png);
+			Run("Markup.Image");
+			Launched.OnMain(() => ValviDor.Tests.Jobs.Canvas.Click(200, 300));
+			var image = Assert.IsType<AnnotationBBImage>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(4, image.Rect.Width, 1.0);
+			Assert.Equal(4, image.Rect.Height, 1.0);
+			Close(doc);
+		}
+
 		[Fact]
 		public void TextBoxToolPlacesABoxToTypeIn()
 		{
@@ -294,6 +319,18 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.Single(doc.Pages[0].Annotations);
+			// selecting a markup leaves its colour as it was and records no undo step
+			var navy = BBColor.FromArgb(255, 0, 0, 128);
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; square.Color = navy; });
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			Assert.Equal(navy, square.Color);
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			// the Properties tab opened now shows the selected markup's appearance
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			var appearance = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"])
+				.PanelHost.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
+			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
