@@ -227,18 +227,22 @@ namespace Mirilix.PDF
 		public static List<(string Number, string Name, bool Visible, bool Locked)> ReadLayers (Dictionary<string, string> pObjects)
 		{
 			var layers = new List<(string, string, bool, bool)> ();
-			var oc = Regex.Match (Catalog (pObjects) ?? "", @"/OCProperties\s*<<\s*/OCGs\s*\[([^\]]*)\](.*?)>>\s*>>", RegexOptions.Singleline);
-			if (!oc.Success)
-				return layers;
+			// the properties in the catalog, or in an object of their own
+			string catalog = Catalog (pObjects) ?? "";
+			var own = Regex.Match (catalog, @"/OCProperties\s+(\d+)\s+\d+\s+R");
+			string oc = own.Success && pObjects.TryGetValue (own.Groups [1].Value, out var body) ? body : catalog;
 			HashSet<string> Refs (string pKey)
 			{
-				var m = Regex.Match (oc.Groups [2].Value, "/" + pKey + @"\s*\[([^\]]*)\]");
+				var m = Regex.Match (oc, "/" + pKey + @"\s*\[([^\]]*)\]");
 				return new HashSet<string> (m.Success ? s_oRef.Matches (m.Groups [1].Value).Select (r => r.Groups [1].Value) : Enumerable.Empty<string> ());
 			}
+			var groups = Regex.Match (oc, @"/OCGs\s*\[([^\]]*)\]");
+			if (!groups.Success)
+				return layers;
 			HashSet<string> off = Refs ("OFF"), locked = Refs ("Locked");
-			foreach (Match r in s_oRef.Matches (oc.Groups [1].Value)) {
+			foreach (Match r in s_oRef.Matches (groups.Groups [1].Value)) {
 				string n = r.Groups [1].Value;
-				layers.Add ((n, pObjects.TryGetValue (n, out var body) ? TextOf (body, "Name") ?? "" : "", !off.Contains (n), locked.Contains (n)));
+				layers.Add ((n, pObjects.TryGetValue (n, out var group) ? TextOf (group, "Name") ?? "" : "", !off.Contains (n), locked.Contains (n)));
 			}
 			return layers;
 		}
