@@ -81,7 +81,14 @@ namespace Mirilix.PDF
 				pResult = DocumentOpenResultEnu.Invalid;
 				return null;
 			}
-			var doc = Document.FromFile (this, pPath);
+			Document doc;
+			try {
+				doc = Document.FromFile (this, pPath);
+			} catch (NotSupportedException) {
+				// encrypted by a security handler or revision the stand-in does not read (AES-256)
+				pResult = DocumentOpenResultEnu.Invalid;
+				return null;
+			}
 			if (doc.Locked) {
 				// the open password, asked for through the prompt; a cancelled prompt or none opens nothing
 				var args = new PromptPasswordEventArgs { CancelLoad = true };
