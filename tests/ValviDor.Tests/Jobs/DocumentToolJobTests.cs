@@ -96,14 +96,71 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.NotSame(second, result);
-				Assert.Single(overlaid);
+				Assert.Equal(new[] { "plan-a" }, overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
 				// a page of the base document's size
 				Assert.Equal((400f, 300f), (result.Pages[0].Width, result.Pages[0].Height));
+				// a markup drawn on it and put on its layer (the markup's Layer menu); saved, both read back
+				Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				Launched.OnMain(() =>
+				{
+					Launched.Core.ActiveDocumentContext.ActiveAnnotation = result.Pages[0].Annotations[0];
+					((global::Mac.Common.GUI.Menus.MenuManager)Launched.Core.MenuManager).GetLayerMenuItems().Cast<NativeMenuItem>().Single(i => i.Title == "plan-a").MenuAction();
+				});
+				string saved = Path.Combine(Launched.Files, "overlaid.pdf");
+				Launched.OnMain(() => result.SaveAs(saved));
+				var reopened = new Mirilix.PDF.Documents(null).Open(saved, true, out _);
+				var layer = Assert.Single(reopened.DocCatalog.OCProperties.GetOCGroups());
+				Assert.Equal("plan-a", layer.Name);
+				Assert.Same(layer, Assert.Single(reopened.Pages[0].Annotations).OptionalContentGroup);
 			}
 			finally
 			{
 				Canvas.Close(result, second, first);
+			}
+		}
+
+		[Fact]
+		public void ChangePermissionsSavesAnEncryptedFileThatOpensWithItsPasswordWithoutPrinting()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("secured.pdf", 2);
+			var doc = Launched.Open(path);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				(vm.RequirePassword, vm.OpenPassword, vm.OpenPasswordConfirm) = (true, "open", "open");
+				(vm.EnablePermissions, vm.AllowPrinting, vm.MasterPassword, vm.MasterPasswordConfirm) = (true, false, "owner", "owner");
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Launched.OnMain(() => Canvas.Run("Document.ChangePermissions"));
+			Launched.OnMain(() => doc.Save());
+			Canvas.Close(doc);
+			Assert.Contains("/Encrypt", File.ReadAllText(path, System.Text.Encoding.Latin1));
+
+			// opened again as the Finder does: the password is asked for; a wrong one is refused, the open password opens it
+			bool refused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (DocumentPasswordDialog)w;
+				dialog.InputTextField.StringValue = "wrong";
+				dialog.OkPressed();
+				refused = dialog.IsVisible;
+				dialog.InputTextField.StringValue = "open";
+				dialog.OkPressed();
+			});
+			var reopened = Launched.Open(path);
+			try
+			{
+				Assert.True(refused);
+				Assert.Equal((path, 2), (reopened.FullFileName, reopened.Pages.Count));
+				Assert.False(reopened.DocSecurityFlags.CanPrint);
+				Assert.True(reopened.DocSecurityFlags.CanCopy);
+				Assert.True(reopened.SecurityOwnerPasswordSet);
+			}
+			finally
+			{
+				Canvas.Close(reopened);
 			}
 		}
 
