@@ -31,40 +31,94 @@ namespace Mirilix.PDF
 				DocCatalog.Pages.Add (p);
 		}
 
+		/// <summary>A document of the file; an encrypted file that its empty open password does not open stays locked
+		/// (no pages) until Unlock is given its password.</summary>
 		internal static Document FromFile (Documents pDocuments, string pPath)
 		{
 			var doc = new Document (pDocuments, Path.GetFullPath (pPath));
-			doc.Read (File.ReadAllBytes (pPath));
+			var bytes = File.ReadAllBytes (pPath);
+			var text = System.Text.Encoding.Latin1.GetString (bytes);
+			doc.m_oFileSecurity = StandardSecurity.Read (text, n => System.Text.RegularExpressions.Regex.Match (text, @"(?<!\d)" + n + @"\s+\d+\s+obj\b(.*?)\bendobj",
+				System.Text.RegularExpressions.RegexOptions.Singleline).Groups [1].Value);
+			if (doc.m_oFileSecurity == null)
+				doc.Read (bytes);
+			else {
+				doc.m_oLockedBytes = bytes;
+				doc.Unlock (string.Empty);
+			}
 			return doc;
 		}
 
-		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
-		internal void Read (byte[] pBytes)
+		StandardSecurity m_oFileSecurity;
+		byte[] m_oLockedBytes;
+		bool m_bOwnerPasswordUnknown;
+
+		/// <summary>An encrypted file not opened yet: its password is wanted.</summary>
+		internal bool Locked => m_oLockedBytes != null;
+
+		/// <summary>Opens a locked file's content with its open or permissions password: the permissions password gives
+		/// every permission, the open password those the file allows; false (still locked) for another password.</summary>
+		internal bool Unlock (string pPassword)
 		{
-			var pages = PdfFileReader.ReadPages (pBytes, out var objects);
+			var key = m_oFileSecurity.Check (pPassword, out bool owner, out string user);
+			if (!Locked || key == null)
+				return false;
+			m_oFileSecurity.Key = key;
+			m_sUserPassword = user;
+			m_sOwnerPassword = owner ? pPassword : null;
+			m_bOwnerPasswordUnknown = !owner && m_oFileSecurity.HasOwnPermissionsPassword (user);
+			DocSecurityFlags = owner || !m_bOwnerPasswordUnknown ? new DocSecurityFlags () : m_oFileSecurity.Flags;
+			Security = m_oFileSecurity;
+			Read (m_oLockedBytes, m_oFileSecurity);
+			m_oLockedBytes = null;
+			return true;
+		}
+
+		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
+		internal void Read (byte[] pBytes, StandardSecurity pSecurity = null)
+		{
+			var pages = PdfFileReader.ReadPages (pBytes, out var objects, pSecurity);
 			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
+			var layers = new Dictionary<string, Mirilix.PDF.OptionalContent.OCGroup> ();
+			foreach (var (number, name, visible, locked) in PdfFileReader.ReadLayers (objects)) {
+				var group = layers [number] = new Mirilix.PDF.OptionalContent.OCGroup (name) { Visible = visible, Locked = locked };
+				DocCatalog.OCProperties ??= new Mirilix.PDF.OptionalContent.OCProperties ();
+				DocCatalog.OCProperties.GetOCGroups ().Add (group);
+				DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Add (new Mirilix.PDF.OptionalContent.OCOrder { OCGroup = group });
+			}
 			for (int i = 0; i < pages.Count; i++) {
 				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
-				foreach (var (type, data) in PdfFileReader.ReadAnnotations (pages [i].Body, objects))
-					page.Annotations.Add (type, data, false, false);
+				foreach (var (type, data, layer) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
+					var annotation = page.Annotations.Add (type, data, false, false);
+					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
+						annotation.OptionalContentGroup = group;
+				}
+				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
 					.Select (a => PageAnnotations.FromData (a.Type, a.Data)).Where (a => a != null).ToList ();
 			}
+			string columns = PdfFileReader.TextOf (PdfFileReader.Catalog (objects) ?? "", "BBColumns");
+			if (columns != null)
+				DocCatalog.CreateBSIColumns ().LoadFromXml (System.Xml.Linq.XElement.Parse (columns));
 			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
 			if (outline.Count > 0)
 				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);
 		}
 
-		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, object Children)> pItems)
+		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, int Flags, float[] Color, object Children)> pItems)
 		{
-			foreach (var (title, page, children) in pItems) {
+			foreach (var (title, page, flags, color, children) in pItems) {
 				var go = new Mirilix.PDF.Actions.ActionGoTo (pDocument);
 				if (page >= 0)
 					go.EditFit (pDocument.Pages [page]);
-				AddOutlineItems (pDocument, pParent.AddBookmarkItem (title, page >= 0 ? go : null), (List<(string, int, object)>) children);
+				var item = pParent.AddBookmarkItem (title, page >= 0 ? go : null);
+				item.Flags = (Mirilix.Types.Core.Enums.OutlineItemFlagEnu) (flags & 3);
+				if (color != null)
+					item.Color = BBColor.FromArgb (255, (int) Math.Round (color [0] * 255), (int) Math.Round (color [1] * 255), (int) Math.Round (color [2] * 255));
+				AddOutlineItems (pDocument, item, (List<(string, int, int, float[], object)>) children);
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, page labels, bookmarks; only the page content built onto it).
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks; only the page content built onto it), encrypted when it has passwords.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,6 +8,7 @@ using System.Text;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.OptionalContent;
 using Mirilix.PDF.Outlines;
 
 namespace Mirilix.PDF
@@ -15,7 +16,9 @@ namespace Mirilix.PDF
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
-	/// recoverably are kept the same way under the page's /BBFlattened), the page
+	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
+	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
+	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
 	/// (a report's text, with its fonts) is written.
 	/// </summary>
@@ -23,9 +26,10 @@ namespace Mirilix.PDF
 	{
 		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
 
-		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument));
+		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument, pDocument.Security));
 
-		public static byte[] ToBytes (Document pDocument)
+		/// <summary>The document as a PDF; encrypted by the security handler where one is given.</summary>
+		public static byte[] ToBytes (Document pDocument, Mirilix.PDF.Security.StandardSecurity pSecurity = null)
 		{
 			var objects = new List<string> { null, null };
 			int Add (string body) { objects.Add (body); return objects.Count; }
@@ -34,17 +38,34 @@ namespace Mirilix.PDF
 			int firstPage = objects.Count + 1;
 			foreach (var p in pages)
 				objects.Add (null);
+			// the layers, so their numbers are known to the annotations on them
+			var layers = new Dictionary<OCGroup, int> ();
+			foreach (var g in pDocument.DocCatalog.OCProperties?.GetOCGroups () ?? new List<OCGroup> ())
+				if (!layers.ContainsKey (g))
+					layers [g] = Add ("<< /Type /OCG /Name " + Text (g.Name ?? "") + " >>");
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
-				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
-				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i))).ToList ();
+				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i, layers))).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers))).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add) + " >>";
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add)
+					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
 			string labels = Labels (pages);
 			if (labels != null)
 				catalog.Append (" /PageLabels << /Nums [").Append (labels).Append ("] >>");
+			if (pDocument.DocCatalog.BSIColumns?.Count > 0) {
+				var xml = new StringBuilder ();
+				using (var writer = System.Xml.XmlWriter.Create (xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+					pDocument.DocCatalog.BSIColumns.SaveToXml (writer);
+				catalog.Append (" /BBColumns ").Append (Text (xml.ToString ()));
+			}
+			if (layers.Count > 0) {
+				string Groups (IEnumerable<OCGroup> g) => "[" + string.Join (" ", g.Select (x => layers [x] + " 0 R")) + "]";
+				catalog.Append (" /OCProperties << /OCGs ").Append (Groups (layers.Keys)).Append (" /D << /Order ").Append (Groups (layers.Keys))
+					.Append (" /OFF ").Append (Groups (layers.Keys.Where (g => !g.Visible))).Append (" /Locked ").Append (Groups (layers.Keys.Where (g => g.Locked))).Append (" >> >>");
+			}
 			var outline = pDocument.DocCatalog.Outline;
 			if (outline != null && outline.Children.Count > 0) {
 				int root = Add (null);
@@ -55,18 +76,22 @@ namespace Mirilix.PDF
 			objects [0] = catalog.Append (" >>").ToString ();
 			objects [1] = "<< /Type /Pages /Kids [" + string.Join (" ", pages.Select ((p, i) => (firstPage + i) + " 0 R")) + "] /Count " + pages.Count + " >>";
 
+			int encrypt = pSecurity == null ? 0 : Add (pSecurity.Dictionary);
 			var pdf = new StringBuilder ("%PDF-1.7\n");
 			var offsets = new List<int> ();
 			for (int i = 0; i < objects.Count; i++) {
 				offsets.Add (pdf.Length);
-				pdf.Append (i + 1).Append (" 0 obj\n").Append (objects [i]).Append ("\nendobj\n");
+				pdf.Append (i + 1).Append (" 0 obj\n").Append (pSecurity == null || i + 1 == encrypt ? objects [i] : pSecurity.Transform (i + 1, objects [i], true)).Append ("\nendobj\n");
 			}
 			int xref = pdf.Length;
 			pdf.Append ("xref\n0 ").Append (objects.Count + 1).Append ("\n0000000000 65535 f \n");
 			foreach (int offset in offsets)
 				pdf.Append (offset.ToString ("D10")).Append (" 00000 n \n");
-			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
-			return Encoding.ASCII.GetBytes (pdf.ToString ());
+			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R");
+			if (pSecurity != null)
+				pdf.Append (" /Encrypt ").Append (encrypt).Append (" 0 R /ID [<").Append (Convert.ToHexString (pSecurity.ID)).Append ("> <").Append (Convert.ToHexString (pSecurity.ID)).Append (">]");
+			pdf.Append (" >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
+			return Encoding.Latin1.GetBytes (pdf.ToString ());
 		}
 
 		/// <summary>The page's content stream and font resources, when content was built onto it.</summary>
@@ -80,7 +105,7 @@ namespace Mirilix.PDF
 			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
 		}
 
-		static string AnnotationBody (Annotation a, int pPage)
+		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers)
 		{
 			var r = a.Rect;
 			var c = a.Color;
@@ -90,6 +115,8 @@ namespace Mirilix.PDF
 				sb.Append (" /Contents ").Append (Text (a.Contents));
 			if (a.Subject != null)
 				sb.Append (" /Subj ").Append (Text (a.Subject));
+			if (a.OptionalContentGroup != null && pLayers.TryGetValue (a.OptionalContentGroup, out int layer))
+				sb.Append (" /OC ").Append (layer).Append (" 0 R");
 			sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append ("] /CA ").Append (N (a.Opacity));
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
@@ -134,6 +161,10 @@ namespace Mirilix.PDF
 					sb.Append (" /Prev ").Append (numbers [i - 1]).Append (" 0 R");
 				if (i < pItems.Count - 1)
 					sb.Append (" /Next ").Append (numbers [i + 1]).Append (" 0 R");
+				if (item.Flags != Mirilix.Types.Core.Enums.OutlineItemFlagEnu.None)
+					sb.Append (" /F ").Append ((int) item.Flags);
+				if (item.Color is BBColor c)
+					sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append (']');
 				if (item.Children.Count > 0) {
 					var (first, last) = AddOutlineItems (item.Children, numbers [i], pObjects, pPages, pFirstPage);
 					sb.Append (" /First ").Append (first).Append (" 0 R /Last ").Append (last).Append (" 0 R /Count ").Append (item.IsOpen ? item.Children.Count : -item.Children.Count);

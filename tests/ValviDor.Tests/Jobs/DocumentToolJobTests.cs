@@ -45,11 +45,38 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void SnapshotCopiesTheAreaAtTheResolutionANewUserHas()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePdf("snapshot.pdf", 1));
+			try
+			{
+				// the area clicked corner by corner, closed on its first corner
+				Launched.OnMain(() =>
+				{
+					NSPasteboard.GeneralPasteboard.ClearContents();
+					Canvas.Run("Snapshot");
+					Canvas.Click(100, 100); Canvas.Click(244, 100); Canvas.Click(244, 172); Canvas.Click(100, 172); Canvas.Click(100, 100);
+				});
+				Mirilix.Apple.PDF.IBBImage image = null;
+				for (int i = 0; i < 100 && (image = Launched.OnMain(() => Launched.Core.Pasteboard.Image)) == null; i++)
+					System.Threading.Thread.Sleep(20);
+				// 144 by 72 points at 72 dpi (each click lands within a point of its corner)
+				Assert.Equal(144, Assert.IsAssignableFrom<Mirilix.Apple.PDF.IBBImage>(image).Size.Width, 2.5);
+				Assert.Equal(72, image.Size.Height, 2.5);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
 		public void OverlayPagesGivesANewDocumentWithALayerPerOverlaidDocument()
 		{
 			Launched.Start();
-			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", 2));
-			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", 2));
+			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", (400, 300, 0), (400, 300, 0)));
+			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", (400, 300, 0), (400, 300, 0)));
 			string[] overlaid = null;
 			NSApplication.QueueModalAnswer(w =>
 			{
@@ -69,12 +96,71 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.NotSame(second, result);
-				Assert.Single(overlaid);
+				Assert.Equal(new[] { "plan-a" }, overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+				// a page of the base document's size
+				Assert.Equal((400f, 300f), (result.Pages[0].Width, result.Pages[0].Height));
+				// a markup drawn on it and put on its layer (the markup's Layer menu); saved, both read back
+				Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				Launched.OnMain(() =>
+				{
+					Launched.Core.ActiveDocumentContext.ActiveAnnotation = result.Pages[0].Annotations[0];
+					((global::Mac.Common.GUI.Menus.MenuManager)Launched.Core.MenuManager).GetLayerMenuItems().Cast<NativeMenuItem>().Single(i => i.Title == "plan-a").MenuAction();
+				});
+				string saved = Path.Combine(Launched.Files, "overlaid.pdf");
+				Launched.OnMain(() => result.SaveAs(saved));
+				var reopened = new Mirilix.PDF.Documents(null).Open(saved, true, out _);
+				var layer = Assert.Single(reopened.DocCatalog.OCProperties.GetOCGroups());
+				Assert.Equal("plan-a", layer.Name);
+				Assert.Same(layer, Assert.Single(reopened.Pages[0].Annotations).OptionalContentGroup);
 			}
 			finally
 			{
 				Canvas.Close(result, second, first);
+			}
+		}
+
+		[Fact]
+		public void ChangePermissionsSavesAnEncryptedFileThatOpensWithItsPasswordWithoutPrinting()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("secured.pdf", 2);
+			var doc = Launched.Open(path);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var vm = ((ChangePermissionsDialog)w).ViewModel;
+				(vm.RequirePassword, vm.OpenPassword, vm.OpenPasswordConfirm) = (true, "open", "open");
+				(vm.EnablePermissions, vm.AllowPrinting, vm.MasterPassword, vm.MasterPasswordConfirm) = (true, false, "owner", "owner");
+				((ChangePermissionsDialog)w).OkPressed();
+			});
+			Launched.OnMain(() => Canvas.Run("Document.ChangePermissions"));
+			Launched.OnMain(() => doc.Save());
+			Canvas.Close(doc);
+			Assert.Contains("/Encrypt", File.ReadAllText(path, System.Text.Encoding.Latin1));
+
+			// opened again as the Finder does: the password is asked for; a wrong one is refused, the open password opens it
+			bool refused = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (DocumentPasswordDialog)w;
+				dialog.InputTextField.StringValue = "wrong";
+				dialog.OkPressed();
+				refused = dialog.IsVisible;
+				dialog.InputTextField.StringValue = "open";
+				dialog.OkPressed();
+			});
+			var reopened = Launched.Open(path);
+			try
+			{
+				Assert.True(refused);
+				Assert.Equal((path, 2), (reopened.FullFileName, reopened.Pages.Count));
+				Assert.False(reopened.DocSecurityFlags.CanPrint);
+				Assert.True(reopened.DocSecurityFlags.CanCopy);
+				Assert.True(reopened.SecurityOwnerPasswordSet);
+			}
+			finally
+			{
+				Canvas.Close(reopened);
 			}
 		}
 

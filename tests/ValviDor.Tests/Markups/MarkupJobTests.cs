@@ -45,20 +45,41 @@ namespace ValviDor.Tests.Markups
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
 			var doc = OpenNew("draw", 2);
+			// the tool kept for reuse (the preference), so the new markup is not selected
+			Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.Reuse = true);
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => { Mirilix.PDF.APreferences.Keg.Reuse = false; Launched.Core.InputManager.SetDefaultInteraction(); });
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
 			// the size and place of the drag, at the zoom the file opened with
 			Assert.Equal(100, square.Rect.X, 1.5);
 			Assert.Equal(100, square.Rect.Y, 1.5);
 			Assert.Equal(120, square.Rect.Width, 1.5);
 			Assert.Equal(100, square.Rect.Height, 1.5);
+			// the drawing is one undo step, redone with its shape
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.Same(square, Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(120, square.Rect.Width, 1.5);
 
 			// nothing selected: pressing on the markup selects it, the drag moves it
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 			Drag(new BBPointF(160, 150), new BBPointF(200, 170));
 			Assert.Equal(140, square.Rect.X, 3.0);
 			Assert.Equal(120, square.Rect.Y, 3.0);
+			// selected, its top right corner (on screen) dragged 30 right and 20 up resizes it from the opposite corner
+			// (a screen point is 2 page points at this zoom, Fit Page)
+			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.InRange(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 0.3f, 0.7f);
+			var moved = square.Rect;
+			Drag(new BBPointF(moved.Right, moved.Bottom), new BBPointF(moved.Right + 30, moved.Bottom + 20));
+			Assert.Equal(moved.Location, square.Rect.Location);
+			Assert.Equal(moved.Width + 30, square.Rect.Width, 2.5);
+			Assert.Equal(moved.Height + 20, square.Rect.Height, 2.5);
+			// the resize is an undo step
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(moved, square.Rect);
 
 			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.True(Launched.Menu("Edit > Delete"));
@@ -66,9 +87,34 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Undo"));
 			var back = Assert.Single(doc.Pages[0].Annotations);
 			Assert.Equal(140, back.Rect.X, 3.0);
+
+			// among other markups too
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(300, 400), new BBPointF(400, 500));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = back);
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.Single(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(2, doc.Pages[0].Annotations.Count);
 			Close(doc);
 		}
 	
+		[Fact]
+		public void ImageToolPlacesAnImageFromAFileAtItsOwnSize()
+		{
+			var doc = OpenNew("image", 1);
+			// a 4 x 4 PNG, the largest image side left as a new user has it
+			string png = Path.Combine(Launched.Files, "dot.png");
+			File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAAECAIAAAAmkwkpAAAAEElEQVR4nGP4z8AARwzEcQCukw/x0F8jngAAAABJRU5ErkJggg=="));
+			AppKit.NSApplication.QueueAnswers(png);
+			Run("Markup.Image");
+			Launched.OnMain(() => ValviDor.Tests.Jobs.Canvas.Click(200, 300));
+			var image = Assert.IsType<AnnotationBBImage>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Equal(4, image.Rect.Width, 1.0);
+			Assert.Equal(4, image.Rect.Height, 1.0);
+			Close(doc);
+		}
+
 		[Fact]
 		public void TextBoxToolPlacesABoxToTypeIn()
 		{
@@ -105,6 +151,24 @@ namespace ValviDor.Tests.Markups
 			// Reply, with the markup's row selected
 			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
 			Assert.Single(square.Replies);
+
+			// a Number column imported from a file as opening it does; the value typed in its cell shows, the Colour
+			// column shows the markup's colour; both read back from the saved file
+			string columns = Path.Combine(Launched.Files, "columns.xml");
+			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /></Columns></MirilixUserDefinedColumns>");
+			Launched.Open(columns);
+			var list = (global::PlatformCommon.MarkupList)Launched.OnMain(() => Launched.Core.MarkupList);
+			var node = Launched.OnMain(() => list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<IAnnotationNode>().Single(n => n.Annotation == square));
+			var cost = Launched.OnMain(() => Assert.IsType<global::PlatformCommon.CustomColumnNumber>(Assert.Single(list.UserDefinedColumns)));
+			Launched.OnMain(() => cost.EditColumnValue(node, "12.5"));
+			Assert.Equal("12.50", Launched.OnMain(() => cost.GetStringValue(node)));
+			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
+			Launched.OnMain(() => first.Save());
+			var saved = new Documents(null).Open(first.FullFileName, true, out _);
+			Assert.IsAssignableFrom<Mirilix.PDF.Columns.NORLANIAColumnItemNumeric>(Assert.Single(saved.DocCatalog.BSIColumns));
+			var savedSquare = saved.Pages[0].Annotations.OfType<AnnotationSquare>().Single();
+			Assert.Equal("12.5", savedSquare.BSIColumnData[0]);
+			Assert.Equal(BBColor.Red, savedSquare.FilterColor);
 
 			// another document opened: the list shows its markups (none)
 			var second = OpenNew("list-b", 3);
@@ -255,6 +319,18 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.Single(doc.Pages[0].Annotations);
+			// selecting a markup leaves its colour as it was and records no undo step
+			var navy = BBColor.FromArgb(255, 0, 0, 128);
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; square.Color = navy; });
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			Assert.Equal(navy, square.Color);
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			// the Properties tab opened now shows the selected markup's appearance
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			var appearance = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"])
+				.PanelHost.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
+			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());

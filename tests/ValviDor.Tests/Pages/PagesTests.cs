@@ -7,6 +7,7 @@ using Mirilix.PDF;
 using ValviDor.Tests.Launch;
 using Xunit;
 using Redline = Mirilix.Framework.Redline;
+using ReduceSizes = PlatformCommon.ReduceFileSizeOptionsViewModel;
 
 namespace ValviDor.Tests.Pages
 {
@@ -148,6 +149,11 @@ namespace ValviDor.Tests.Pages
 			Run("Edit.Redo");
 			Run("Edit.Redo");
 			Assert.Equal((3, 90), (doc.Pages.Count, doc.Pages[0].Rotate));
+			// every page selected in Thumbnails, then Delete Pages: a document keeps a page, so it is refused
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView.SelectAll(null));
+			Run("Document.DeletePages");
+			Assert.Equal(3, doc.Pages.Count);
 
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
 			Assert.False(doc.IsDirty);
@@ -172,6 +178,8 @@ namespace ValviDor.Tests.Pages
 			Launched.OnMain(() => { editor.StringValue = "A-2"; editor.EndEditing(null); });
 			Assert.Equal(new[] { "1", "A-2", "3" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
 
+			// the rename enables Save; saving, behind the registration call Save makes
+			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.Save"].Enabled));
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
 			Assert.Equal("A-2", Reopen(path).Pages[1].PageLabel(false));
 			CloseAll();
@@ -323,7 +331,11 @@ namespace ValviDor.Tests.Pages
 		public void ReduceFileSizeAnalysesAndSavesTheReducedFile()
 		{
 			Launched.Start();
-			Launched.Open(Launched.WritePdf("reduce3.pdf", (612, 792, 0), (612, 792, 90), (300, 300, 0)));
+			string path = Launched.WritePdf("reduce3.pdf", (612, 792, 0), (612, 792, 90), (300, 300, 0));
+			// 20 KB that no object uses, which the reduced file leaves out
+			File.AppendAllText(path, new string('%', 20000) + "\n");
+			long before = new FileInfo(path).Length;
+			Launched.Open(path);
 			string target = Path.Combine(Launched.Files, "reduced.pdf");
 			// the job runs its dialogs modal on the main thread; the test answers each once it shows
 			var job = System.Threading.Tasks.Task.Run(() => Run("Document.ReduceFileSize"));
@@ -332,6 +344,11 @@ namespace ValviDor.Tests.Pages
 			// OK, behind the options dialog's registration call
 			Launched.OnMain(() => options.ViewModel.OkPressedCommand.Execute(null));
 			var results = WaitForWindow(() => options.AttachedSheet as ReduceFileSizeResultDialog);
+			long after = new FileInfo(target).Length;
+			Assert.True(after < before / 10);
+			Assert.Contains(ReduceSizes.FormatSizeOfBytes(after, false, true), options.ViewModel.Estimated);
+			Assert.Equal((ReduceSizes.FormatSizeOfBytes(before), ReduceSizes.FormatSizeOfBytes(after), ReduceSizes.FormatPercent(100 - after * 100f / before)),
+				(results.ViewModel.Original, results.ViewModel.Final, results.ViewModel.Percent));
 			Launched.OnMain(() => results.OkPressed());
 			Assert.True(job.Wait(TimeSpan.FromMinutes(2)));
 			Assert.Equal(new[] { 0, 90, 0 }, Reopen(target).Pages.Select(p => p.Rotate).ToArray());
@@ -361,6 +378,12 @@ namespace ValviDor.Tests.Pages
 			Launched.Start();
 			var recovered = Launched.OnMain(() => Redline.Core.Documents.Single(d => d.FullFileName == path));
 			Assert.Equal(new[] { 90, 0 }, recovered.Pages.Select(p => p.Rotate).ToArray());
+			// the recovered edits are not in the file: closing asks to save them
+			bool asked = false;
+			NSApplication.QueueModalAnswer(w => { asked = true; ((SaveChangesDialog)w).NoPressed(); });
+			Launched.OnMain(() => Launched.Core.ActivateDocument(recovered));
+			Assert.True(Launched.Menu("File > Close"));
+			Assert.True(asked);
 			CloseAll();
 		}
 	}

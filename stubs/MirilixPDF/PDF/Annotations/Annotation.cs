@@ -135,9 +135,10 @@ namespace Mirilix.PDF.Annotations
 			return BBRectangleF.FromLTRB (Math.Min (o.X, pPoint.X), Math.Min (o.Y, pPoint.Y), Math.Max (o.X, pPoint.X), Math.Max (o.Y, pPoint.Y));
 		}
 
+		/// <summary>Moves the handle: an edit of the annotation, told of by the update events.</summary>
 		public virtual void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
 		{
-			Rect = CalculateNewRectangle (pControlPoint, pPoint);
+			Edit (() => Rect = CalculateNewRectangle (pControlPoint, pPoint));
 		}
 
 		/// <summary>Moves the annotation so its rect's top left is at the point.</summary>
@@ -153,8 +154,67 @@ namespace Mirilix.PDF.Annotations
 			Rect = r;
 		}
 
-		public virtual void Rebuild () { }
+		/// <summary>Rebuilds the appearance (nothing is drawn). The first rebuild of a new annotation tells of its add;
+		/// a later one, within an edit the document records (a transaction), tells of the change.</summary>
+		public virtual void Rebuild ()
+		{
+			if (m_bAddPending)
+				EndAdd ();
+			else if (!m_bUpdating && Document?.InTransaction == true && Page?.Annotations.Contains (this) == true)
+				RaiseUpdate (null);
+		}
 		public virtual void Rebuild (string pText) { Rebuild (); }
+
+		// The add begun by PageAnnotations.Add(type) is told of once the caller has set the shape: at the first
+		// rebuild, else when the caller's turn of the main loop ends.
+		bool m_bAddPending, m_bUpdating;
+
+		internal void BeginAdd ()
+		{
+			m_bAddPending = true;
+			var context = System.Threading.SynchronizationContext.Current;
+			if (context == null)
+				EndAdd ();
+			else
+				context.Post (_ => { if (m_bAddPending) EndAdd (); }, null);
+		}
+
+		void EndAdd ()
+		{
+			m_bAddPending = false;
+			Document?.Documents?.RaiseAnnotationAdd (this);
+		}
+
+		/// <summary>True when the add was not yet told of (it is then never told of).</summary>
+		internal bool CancelAdd ()
+		{
+			bool pending = m_bAddPending;
+			m_bAddPending = false;
+			return pending;
+		}
+
+		/// <summary>An edit made here: told of by the update events once the annotation's add has been.</summary>
+		protected void Edit (Action pChange)
+		{
+			if (m_bAddPending || Page == null || m_bUpdating)
+				pChange ();
+			else
+				RaiseUpdate (pChange);
+		}
+
+		/// <summary>Raises the before-update event, makes the change, rebuilds without telling of it again, then raises the update event.</summary>
+		void RaiseUpdate (Action pChange)
+		{
+			var documents = Document?.Documents;
+			documents?.RaiseAnnotationBeforeUpdate (this);
+			m_bUpdating = true;
+			try {
+				pChange?.Invoke ();
+			} finally {
+				m_bUpdating = false;
+			}
+			documents?.RaiseAnnotationUpdate (this);
+		}
 
 		public virtual void Activate () { IsActive = true; }
 		public virtual void DeActivate () { IsActive = false; }
@@ -177,7 +237,7 @@ namespace Mirilix.PDF.Annotations
 			return BBRectangleF.FromLTRB (pts.Min (p => p.X), pts.Min (p => p.Y), pts.Max (p => p.X), pts.Max (p => p.Y));
 		}
 
-		/// <summary>The annotation's settable properties of simple type, geometry and points, as "Name=Value" lines.</summary>
+		/// <summary>The annotation's settable properties of simple type, geometry, points and lists of text, as "Name=Value" lines.</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
 			var sb = new StringBuilder ();
@@ -197,6 +257,10 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (pData == null)
 				return false;
+			if (update && !m_bAddPending) {
+				RaiseUpdate (() => SetData (pData, pRebuild, false));
+				return true;
+			}
 			var props = DataProperties (GetType ()).ToDictionary (p => p.Name);
 			foreach (var line in pData.Split ('\n')) {
 				var i = line.IndexOf ('=');
@@ -206,8 +270,6 @@ namespace Mirilix.PDF.Annotations
 			}
 			if (pRebuild)
 				Rebuild ();
-			if (update)
-				Document?.Documents?.RaiseAnnotationUpdate (this);
 			return true;
 		}
 
@@ -220,6 +282,7 @@ namespace Mirilix.PDF.Annotations
 			case BBPointF p: return p.X.ToString ("R", s_oInv) + "," + p.Y.ToString ("R", s_oInv);
 			case BBRectangleF r: return string.Join (",", new [] { r.X, r.Y, r.Width, r.Height }.Select (f => f.ToString ("R", s_oInv)));
 			case List<PolyPointItem> pts: return string.Join (";", pts.Select (q => Format (q.Point)));
+			case List<string> list: return string.Join ("\u001F", list.Select (x => x?.Replace ("\n", "\u001E")));
 			default: return Convert.ToString (v, s_oInv);
 			}
 		}
@@ -233,6 +296,8 @@ namespace Mirilix.PDF.Annotations
 			if (t == typeof (BBRectangleF)) { var f = F (s); return new BBRectangleF (f [0], f [1], f [2], f [3]); }
 			if (t == typeof (List<PolyPointItem>))
 				return s.Length == 0 ? new List<PolyPointItem> () : s.Split (';').Select (q => { var f = F (q); return new PolyPointItem (f [0], f [1]); }).ToList ();
+			if (t == typeof (List<string>))
+				return s.Length == 0 ? new List<string> () : s.Split ('\u001F').Select (x => x.Length == 0 ? null : x.Replace ('\u001E', '\n')).ToList ();
 			if (t.IsEnum) return Enum.Parse (t, s);
 			return Convert.ChangeType (s, t, s_oInv);
 		}
@@ -243,7 +308,8 @@ namespace Mirilix.PDF.Annotations
 				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID) && p.GetSetMethod () != null
 					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (decimal)
 						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF)
-						|| p.PropertyType == typeof (List<PolyPointItem>)))
+						|| p.PropertyType == typeof (List<PolyPointItem>) || p.PropertyType == typeof (List<string>) && p.Name != nameof (GlobalResList)))
+				// (GlobalResList names the engine's shared resources the markup uses, not data of its own.)
 				// A property a class hides with one of its own ("new") is the class's: one per name.
 				.GroupBy (p => p.Name).Select (g => g.First (p => g.All (q => q.DeclaringType.IsAssignableFrom (p.DeclaringType))));
 		}

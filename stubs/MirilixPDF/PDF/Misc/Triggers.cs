@@ -32,14 +32,21 @@ namespace Mirilix.PDF.Annotations
 	public partial class PageAnnotations
 	{
 		/// <summary>The topmost visible annotation under the trigger's point, the selected ones of a group first; null when none.
-		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction.</summary>
+		/// A release over a link runs the link's action: the platform hears of it through Documents.OnAction. A press on a
+		/// link gives no annotation to select and edit unless links are being edited (their outlines shown).</summary>
 		public Annotation ProcessTrigger (Mirilix.PDF.Actions.TriggerItem pTrigger, int pRotation, float pScaleX, float pScaleY, float pBaseScaleX, float pBaseScaleY, bool pShift, bool pCtrl, bool pAlt, List<Annotation> pSelectedInGroup)
 		{
+			// a selected annotation's handles sit on its edge and a little past it: within their reach (screen points at
+			// the view's scale) the point is on that annotation
+			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScaleX > 0 ? pScaleX : 1f);
 			var hit = pSelectedInGroup?.LastOrDefault (a => a != null && !a.Hidden && a.Rect.Contains (pTrigger.Point))
+				?? this.Reverse ().FirstOrDefault (a => a.IsActive && !a.Hidden && a.ControlPoints.Any (c => BBPointF.Distance (c.PointF, pTrigger.Point) <= reach))
 				?? OverAnnotation (pTrigger.Point, pRotation, pScaleX, pBaseScaleX);
 			pTrigger.Annotation = hit;
 			if (pTrigger.Type == Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && hit is AnnotationHyperlink link && link.ActionClick != null)
 				link.ActionClick.Document?.Documents?.RaiseAction (link.ActionClick, null, false);
+			if (hit is AnnotationHyperlink && pTrigger.Type != Mirilix.PDF.Actions.TriggerItem.TriggerItemEnu.Release && !AnnotationHyperlink.SHOW_OUTLINE_MODE)
+				return null;
 			return hit;
 		}
 	}
@@ -86,7 +93,11 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 	/// <summary>A document and the reduction to apply to it.</summary>
 	public partial class ReduceFileSizeData
 	{
-		public ReduceFileSizeData (Document pDocument, ReduceFileSizeOptions pOptions) { Document = pDocument; Options = pOptions; }
+		public ReduceFileSizeData (Document pDocument, ReduceFileSizeOptions pOptions)
+		{
+			Document = pDocument; Options = pOptions;
+			FileSize = pDocument != null && File.Exists (pDocument.FullFileName) ? new FileInfo (pDocument.FullFileName).Length : -1;
+		}
 		public Document Document { get; }
 		public ReduceFileSizeOptions Options { get; set; }
 		public int ProgressID { get; private set; }
@@ -97,12 +108,15 @@ namespace Mirilix.PDF.PDFGraphics.Cleanse.ReduceFileSize
 		public string FileName { get; private set; }
 		public void SetFileName (string pFileName, string pPassword, string pOwnerPassword) => FileName = pFileName;
 
-		/// <summary>The document file's size in bytes, -1 while it has no file on disk.</summary>
-		public long FileSize => Document != null && File.Exists (Document.FullFileName) ? new FileInfo (Document.FullFileName).Length : -1;
+		/// <summary>The size in bytes of the document's file as the reduction found it, -1 when it had no file on disk
+		/// (saving the reduced file makes that file the document's, so it is measured at the start).</summary>
+		public long FileSize { get; }
 
-		/// <summary>The stand-in reduces nothing, so the estimate is the file's own size.</summary>
-		public long FileSizeReduced => FileSize;
-		public float PercentTotal => 0f;
+		/// <summary>The size of the file the reduction writes: the document as saving writes it (the stand-in writes what
+		/// it keeps, whichever the preset).</summary>
+		public long FileSizeReduced => Document == null ? -1 : PdfFileWriter.ToBytes (Document).LongLength;
+		/// <summary>The part of the file's size the reduction takes off, in percent.</summary>
+		public float PercentTotal => FileSize <= 0 ? 0f : 100f - FileSizeReduced * 100f / FileSize;
 
 		/// <summary>The stand-in keeps no per-object counts to reset.</summary>
 		public void ResetReducedCounts () { }
