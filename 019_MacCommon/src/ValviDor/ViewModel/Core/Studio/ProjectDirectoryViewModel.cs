@@ -32,6 +32,11 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public string Name { get; }
 
+        /// <summary>
+        /// The folder's row in the project's file tree.
+        /// </summary>
+        public ProjectFolderNode Node => _node;
+
         public GenericIconResult Icon => null;
 
         public ICommand OpenCommand => null;
@@ -39,6 +44,17 @@ namespace ValviDor.ViewModel.Core.Studio
         public AsyncResult<IEnumerable<IStudioItemViewModel>> Items => _items ?? (_items = new AsyncResult<IEnumerable<IStudioItemViewModel>>(Load()));
 
         public AsyncResult<IEnumerable<IStudioItemViewModel>> Directories => _directories ?? (_directories = new AsyncResult<IEnumerable<IStudioItemViewModel>>(LoadDirectories()));
+
+        /// <summary>
+        /// Lists the folder on the server again; its content is then asked for afresh.
+        /// </summary>
+        public async Task Reload()
+        {
+            await _node.ProjectFolder.GetContents(false);
+            await _node.UpdateContents();
+            _items = null;
+            _directories = null;
+        }
 
         private async Task<IEnumerable<IStudioItemViewModel>> Load()
         {
