@@ -36,13 +36,19 @@ namespace Mirilix.PDF
 			}
 		}
 
-		/// <summary>The size, rotation and dictionary of each page, in file order; pObjects gets the file's objects by number.</summary>
-		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (byte[] pBytes, out Dictionary<string, string> pObjects)
+		/// <summary>The size, rotation and dictionary of each page, in file order; pObjects gets the file's objects by number,
+		/// decrypted by the file's security handler where one is given.</summary>
+		public static List<(BBRectangleF Box, int Rotate, string Body, string Number)> ReadPages (byte[] pBytes, out Dictionary<string, string> pObjects,
+			Mirilix.PDF.Security.StandardSecurity pSecurity = null)
 		{
 			var text = Encoding.Latin1.GetString (pBytes);
 			var objects = pObjects = new Dictionary<string, string> ();
 			foreach (Match m in s_oObject.Matches (text))
 				objects [m.Groups [1].Value] = m.Groups [2].Value;
+			// cross-reference streams and the security handler's own dictionary are not encrypted
+			foreach (var kv in pSecurity == null ? new List<KeyValuePair<string, string>> () : objects.ToList ())
+				if (kv.Key != pSecurity.Number && !Regex.IsMatch (kv.Value, @"/Type\s*/XRef\b"))
+					objects [kv.Key] = pSecurity.Transform (int.Parse (kv.Key), kv.Value, false);
 			// Objects kept in compressed object streams (PDF 1.5) are read out of them too.
 			foreach (var body in objects.Values.ToList ()) {
 				if (Regex.IsMatch (body, @"/Type\s*/ObjStm\b"))
@@ -148,10 +154,11 @@ namespace Mirilix.PDF
 			return 0;
 		}
 
-		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name and data.</summary>
-		public static List<(string Type, string Data)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
+		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name, data
+		/// and the object number of its layer (/OC; null when none).</summary>
+		public static List<(string Type, string Data, string Layer)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
 		{
-			var list = new List<(string, string)> ();
+			var list = new List<(string, string, string)> ();
 			var annots = Regex.Match (pPageBody, "/" + pKey + @"\s*\[([^\]]*)\]");
 			if (!annots.Success)
 				return list;
@@ -160,8 +167,9 @@ namespace Mirilix.PDF
 					continue;
 				var type = Regex.Match (body, @"/BBType\s*/(\w+)");
 				var data = TextOf (body, "BBData");
+				var layer = Regex.Match (body, @"/OC\s+(\d+)\s+\d+\s+R");
 				if (type.Success && data != null)
-					list.Add ((type.Groups [1].Value, data));
+					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null));
 			}
 			return list;
 		}
@@ -190,31 +198,59 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The outline's items under the catalog's /Outlines: title, the index of the page its /Dest shows
-		/// (-1 when none) and the item's children.</summary>
-		public static List<(string Title, int Page, object Children)> ReadOutline (Dictionary<string, string> pObjects, List<string> pPageNumbers)
+		/// (-1 when none), its style (/F) and colour (/C, RGB from 0 to 1; null when none) and the item's children.</summary>
+		public static List<(string Title, int Page, int Flags, float[] Color, object Children)> ReadOutline (Dictionary<string, string> pObjects, List<string> pPageNumbers)
 		{
 			var catalog = Catalog (pObjects);
 			var root = catalog == null ? Match.Empty : Regex.Match (catalog, @"/Outlines\s+(\d+)\s+\d+\s+R");
-			return root.Success && pObjects.TryGetValue (root.Groups [1].Value, out var body) ? OutlineItems (body, pObjects, pPageNumbers, 0) : new List<(string, int, object)> ();
+			return root.Success && pObjects.TryGetValue (root.Groups [1].Value, out var body) ? OutlineItems (body, pObjects, pPageNumbers, 0) : new List<(string, int, int, float[], object)> ();
 		}
 
-		static List<(string, int, object)> OutlineItems (string pParent, Dictionary<string, string> pObjects, List<string> pPageNumbers, int pDepth)
+		static List<(string, int, int, float[], object)> OutlineItems (string pParent, Dictionary<string, string> pObjects, List<string> pPageNumbers, int pDepth)
 		{
-			var items = new List<(string, int, object)> ();
+			var items = new List<(string, int, int, float[], object)> ();
 			var next = Regex.Match (pParent, @"/First\s+(\d+)\s+\d+\s+R");
 			var seen = new HashSet<string> ();
 			while (next.Success && pDepth < 32 && seen.Add (next.Groups [1].Value) && pObjects.TryGetValue (next.Groups [1].Value, out var item)) {
 				var dest = Regex.Match (item, @"/Dest\s*\[\s*(\d+)\s+\d+\s+R");
-				items.Add ((TextOf (item, "Title") ?? "", dest.Success ? pPageNumbers.IndexOf (dest.Groups [1].Value) : -1, OutlineItems (item, pObjects, pPageNumbers, pDepth + 1)));
+				var flags = Regex.Match (item, @"/F\s+(\d+)");
+				var color = Regex.Match (item, @"/C\s*\[\s*([-\d.]+)\s+([-\d.]+)\s+([-\d.]+)\s*\]");
+				items.Add ((TextOf (item, "Title") ?? "", dest.Success ? pPageNumbers.IndexOf (dest.Groups [1].Value) : -1, flags.Success ? int.Parse (flags.Groups [1].Value) : 0,
+					color.Success ? new [] { F (color.Groups [1].Value), F (color.Groups [2].Value), F (color.Groups [3].Value) } : null, OutlineItems (item, pObjects, pPageNumbers, pDepth + 1)));
 				next = Regex.Match (item, @"/Next\s+(\d+)\s+\d+\s+R");
 			}
 			return items;
 		}
 
-		static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
+		/// <summary>The layers of the catalog's /OCProperties by object number: name, whether shown (not in the default
+		/// configuration's /OFF) and whether locked, in /OCGs order.</summary>
+		public static List<(string Number, string Name, bool Visible, bool Locked)> ReadLayers (Dictionary<string, string> pObjects)
+		{
+			var layers = new List<(string, string, bool, bool)> ();
+			// the properties in the catalog, or in an object of their own
+			string catalog = Catalog (pObjects) ?? "";
+			var own = Regex.Match (catalog, @"/OCProperties\s+(\d+)\s+\d+\s+R");
+			string oc = own.Success && pObjects.TryGetValue (own.Groups [1].Value, out var body) ? body : catalog;
+			HashSet<string> Refs (string pKey)
+			{
+				var m = Regex.Match (oc, "/" + pKey + @"\s*\[([^\]]*)\]");
+				return new HashSet<string> (m.Success ? s_oRef.Matches (m.Groups [1].Value).Select (r => r.Groups [1].Value) : Enumerable.Empty<string> ());
+			}
+			var groups = Regex.Match (oc, @"/OCGs\s*\[([^\]]*)\]");
+			if (!groups.Success)
+				return layers;
+			HashSet<string> off = Refs ("OFF"), locked = Refs ("Locked");
+			foreach (Match r in s_oRef.Matches (groups.Groups [1].Value)) {
+				string n = r.Groups [1].Value;
+				layers.Add ((n, pObjects.TryGetValue (n, out var group) ? TextOf (group, "Name") ?? "" : "", !off.Contains (n), locked.Contains (n)));
+			}
+			return layers;
+		}
+
+		internal static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
 
 		/// <summary>A text string under the key: hex (UTF-16BE with its mark, else Latin-1) or literal with its escapes.</summary>
-		static string TextOf (string pBody, string pKey)
+		internal static string TextOf (string pBody, string pKey)
 		{
 			var hex = Regex.Match (pBody, "/" + pKey + @"\s*<([0-9A-Fa-f\s]*)>");
 			if (hex.Success) {

@@ -24,20 +24,30 @@ namespace ValviDor.Tests.Jobs
 		internal static T Find<T>(NSView pView, Func<T, bool> pWhich) where T : NSView =>
 			pView is T found && pWhich(found) ? found : pView.Subviews.Select(v => Find(v, pWhich)).FirstOrDefault(v => v != null);
 
+		/// <summary>The rows the Bookmarks panel shows.</summary>
+		static string[] Rows() => Launched.OnMain(() =>
+		{
+			var outline = Find<NSOutlineView>(((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true);
+			return Enumerable.Range(0, (int)outline.RowCount).Select(i => ((global::PlatformCommon.Bookmark)outline.ItemAtRow(i)).Title).ToArray();
+		});
+
 		[Fact]
 		public void AddAddChildRenameAndDeleteBookmarks()
 		{
 			Launched.Start();
-			Document doc = Launched.Open(Launched.WritePdf("bookmarks.pdf", 3));
+			string path = Launched.WritePdf("bookmarks.pdf", 3);
+			Document doc = Launched.Open(path);
 			try
 			{
 				Run("View.PageLast");
 				Run("AddBookmark");
 				Name("Plans");
 				Run("View.PageFirst");
-				// the properties dialog: Bold, then OK
+				// the properties dialog: Bold, a red colour, then OK
 				NSApplication.QueueModalAnswer(w =>
 				{
+					var picker = Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, c => true);
+					picker.SelectedColor = picker.ItemsSource.First(c => c.RedComponent == 1 && c.GreenComponent == 0 && c.BlueComponent == 0);
 					var style = Find<NSSegmentedControl>(w.ContentView, c => true);
 					style.SetSelected(true, 0);
 					style.PerformClick(null);
@@ -61,19 +71,29 @@ namespace ValviDor.Tests.Jobs
 				});
 				Name("Sheet A1");
 				Assert.Equal("Sheet A1", plans.Children.Single().Title);
+				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
 
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
 				Assert.Equal("Plans", doc.DocCatalog.Outline.Children.Single().Title);
-				// Edit > Undo brings the deleted bookmark back
+				Assert.Equal(new[] { "Plans" }, Rows());
+				// Edit > Undo brings the deleted bookmark back, in the panel too
 				Run("Edit.Undo");
 				Assert.Equal("Sheet A1", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
+				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
+				Assert.Equal(new[] { "Plans" }, Rows());
 
 				// choosing the bookmark goes to the page it was made on
 				Launched.OnMain(() => ((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).SelectItem(plans));
 				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+
+				// saved, the style and colour read back from the file's outline
+				Launched.OnMain(() => doc.Save());
+				var saved = new Documents(null).Open(path, true, out _).DocCatalog.Outline.Children.Single();
+				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, saved.Flags);
+				Assert.Equal(Mirilix.Core.Graphics.BBColor.FromArgb(255, 255, 0, 0), saved.Color);
 			}
 			finally
 			{

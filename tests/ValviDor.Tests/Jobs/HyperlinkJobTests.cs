@@ -54,13 +54,14 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(100, bounds.X, 2.5); Assert.Equal(100, bounds.Y, 2.5);
 				Assert.Equal(160, bounds.Width, 2.5); Assert.Equal(60, bounds.Height, 2.5);
 
-				// a click on the link runs its action: the address is opened
+				// a click (press and release) on the link runs its action: the address is opened; the link is not selected
 				var output = new StringWriter();
 				var standard = Console.Out;
 				Console.SetOut(output);
 				try
 				{
-					Launched.OnMain(() => Input.MouseUp(Screen(bounds.CenterPoint.X, bounds.CenterPoint.Y), 1));
+					Launched.OnMain(() => Canvas.Click(bounds.CenterPoint.X, bounds.CenterPoint.Y));
+					Assert.Null(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				}
 				finally
 				{
