@@ -87,9 +87,13 @@ namespace Mirilix.PDF
 {
 	public partial class Page
 	{
-		/// <summary>Builds the page's cached image at a scale; the stand-in renders nothing, so there is nothing to build and it
-		/// is done at once (the page still has no cached image).</summary>
-		public bool BuildCachedImage (float pScale, PageCachedImageType pType) => true;
+		/// <summary>Builds the page's cached image at a scale; the stand-in renders nothing, so it is done at once and the
+		/// page has a cached image (of nothing) at that scale.</summary>
+		public bool BuildCachedImage (float pScale, PageCachedImageType pType)
+		{
+			m_fCachedImageScale = pScale;
+			return true;
+		}
 	}
 }
 

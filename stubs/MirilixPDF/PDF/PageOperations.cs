@@ -284,9 +284,10 @@ namespace Mirilix.PDF
 
 	public partial class Page
 	{
-		// The stand-in renders nothing, so a page never has a cached image.
-		public bool HasCachedImage (PageCachedImageType pType) => false;
-		public float GetCachedImageScale (PageCachedImageType pType) => 0f;
-		public bool DrawCachedImage (APDFGraphics pGraphics, BBPointF pLocation, float pScale, float pBaseScale, bool pExact, PageCachedImageType pType) => false;
+		// The stand-in renders nothing: a page has a cached image (of nothing) once one is built, at the scale built.
+		float? m_fCachedImageScale;
+		public bool HasCachedImage (PageCachedImageType pType) => m_fCachedImageScale != null;
+		public float GetCachedImageScale (PageCachedImageType pType) => m_fCachedImageScale ?? 0f;
+		public bool DrawCachedImage (APDFGraphics pGraphics, BBPointF pLocation, float pScale, float pBaseScale, bool pExact, PageCachedImageType pType) => HasCachedImage (pType);
 	}
 }

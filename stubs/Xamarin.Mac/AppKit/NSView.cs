@@ -116,7 +116,16 @@ namespace AppKit
 		public virtual nint Tag { get; set; }
 		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
 		public virtual NSViewResizingMask AutoresizingMask { get; set; }
-		public virtual bool NeedsDisplay { get; set; }
+		bool m_needsDisplay;
+		/// <summary>A view of a shown window that needs display is displayed by its window when the main loop comes round.</summary>
+		public virtual bool NeedsDisplay {
+			get { return m_needsDisplay; }
+			set {
+				m_needsDisplay = value;
+				if (value)
+					Window?.ViewNeedsDisplay ();
+			}
+		}
 		public virtual bool NeedsLayout { get; set; }
 		public virtual bool NeedsUpdateConstraints { get; set; }
 		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
@@ -311,7 +320,15 @@ namespace AppKit
 				v.Display ();
 		}
 
-		public virtual void DisplayIfNeeded () { NeedsDisplay = false; }
+		/// <summary>The view displays if it needs to, else its subviews that need to.</summary>
+		public virtual void DisplayIfNeeded ()
+		{
+			if (NeedsDisplay)
+				Display ();
+			else
+				foreach (var v in m_subviews.ToArray ())
+					v.DisplayIfNeeded ();
+		}
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) { NeedsDisplay = true; }
 		// Tooltip rectangles, by the tag AddToolTip hands out.
 		readonly Dictionary<nint, (CGRect Rect, NSObject Owner)> m_toolTips = new Dictionary<nint, (CGRect, NSObject)> ();

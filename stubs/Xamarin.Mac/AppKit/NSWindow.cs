@@ -317,6 +317,21 @@ namespace AppKit
 			ContentView?.Display ();
 		}
 
+		/// <summary>A view of the shown window asked for display: the window displays the views that need it once the
+		/// main loop comes round, as the run loop's display pass does.</summary>
+		internal void ViewNeedsDisplay ()
+		{
+			if (m_displayPosted || !IsVisible)
+				return;
+			m_displayPosted = true;
+			MainLoop.Post (() => {
+				m_displayPosted = false;
+				if (IsVisible)
+					ContentView?.DisplayIfNeeded ();
+			});
+		}
+
+		bool m_displayPosted;
 		public virtual void Update () { }
 		public virtual void ResetCursorRects () { }
 
