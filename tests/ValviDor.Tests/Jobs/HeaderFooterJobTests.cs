@@ -19,36 +19,50 @@ namespace ValviDor.Tests.Jobs
 			string path = Launched.WritePdf("headers.pdf", 4);
 			var doc = Launched.Open(path);
 			var feature = Launched.OnMain(() => (HeadersAndFootersFeature)Launched.Core.FeatureManager["Document.HeadersAndFootersAdd"]);
+			var pages = new System.Collections.Generic.List<int>();
 			try
 			{
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var vm = feature.ViewModel;
-					var edit = vm.EditHeaderFooterViewModel;
-					vm.DocItemList[0].PageRangeType = PageRangeEnum.Custom;
-					vm.DocItemList[0].SelectedPagesText = "2-3";
-					edit.UpperCenterText = "Plans ";
-					// the fields go in through their dialogs, at the end of the upper center text
-					edit.ActiveEditor = HeaderTextEditorPosition.UpperCenter;
-					edit.Location = 6;
-					NSApplication.QueueModalAnswer(d => { var p = (PageNumberDialog)d; p.PopUpButton.SelectItem(4); p.OkPressed(); });
-					edit.PageNumberButtonCommand.Execute(null);
-					NSApplication.QueueModalAnswer(d => { var p = (DateDialog)d; p.PopUpButton.SelectItem(3); p.OkPressed(); });
-					edit.ActiveEditor = HeaderTextEditorPosition.LowerLeft;
-					edit.DateButtonCommand.Execute(null);
-					NSApplication.QueueModalAnswer(d =>
+					try
 					{
-						var b = (BatesNumberDialog)d;
-						b.DigitsStepper.SetValue(6);
-						b.StartStepper.SetValue(100);
-						b.PrefixField.StringValue = "ABC";
-						b.OkPressed();
-					});
-					edit.ActiveEditor = HeaderTextEditorPosition.LowerRight;
-					edit.BatesNumberButtonCommand.Execute(null);
-					vm.ApplyHeadersFootersCommand.Execute(null);
+						// the preview pages forward and back with its nav bar's buttons
+						foreach (var tip in new[] { Mirilix.Apple.Resources.Resources.StrNextPage, Mirilix.Apple.Resources.Resources.StrPreviousPage })
+						{
+							BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(w.ContentView, b => b.ToolTip == tip).MouseDown(new NSEvent());
+							pages.Add(vm.PreviewViewModel.CurrentPageIndex);
+						}
+					}
+					finally
+					{
+						var edit = vm.EditHeaderFooterViewModel;
+						vm.DocItemList[0].PageRangeType = PageRangeEnum.Custom;
+						vm.DocItemList[0].SelectedPagesText = "2-3";
+						edit.UpperCenterText = "Plans ";
+						// the fields go in through their dialogs, at the end of the upper center text
+						edit.ActiveEditor = HeaderTextEditorPosition.UpperCenter;
+						edit.Location = 6;
+						NSApplication.QueueModalAnswer(d => { var p = (PageNumberDialog)d; p.PopUpButton.SelectItem(4); p.OkPressed(); });
+						edit.PageNumberButtonCommand.Execute(null);
+						NSApplication.QueueModalAnswer(d => { var p = (DateDialog)d; p.PopUpButton.SelectItem(3); p.OkPressed(); });
+						edit.ActiveEditor = HeaderTextEditorPosition.LowerLeft;
+						edit.DateButtonCommand.Execute(null);
+						NSApplication.QueueModalAnswer(d =>
+						{
+							var b = (BatesNumberDialog)d;
+							b.DigitsStepper.SetValue(6);
+							b.StartStepper.SetValue(100);
+							b.PrefixField.StringValue = "ABC";
+							b.OkPressed();
+						});
+						edit.ActiveEditor = HeaderTextEditorPosition.LowerRight;
+						edit.BatesNumberButtonCommand.Execute(null);
+						vm.ApplyHeadersFootersCommand.Execute(null);
+					}
 				});
 				Launched.OnMain(() => feature.Execute(null, EventArgs.Empty));
+				Assert.Equal(new[] { 1, 0 }, pages);
 				Launched.OnMain(() => doc.Save());
 				// read back as a new process would
 				var records = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages.Select(p => p.HeaderFooterXML).ToList();
