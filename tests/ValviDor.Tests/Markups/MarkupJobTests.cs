@@ -45,11 +45,8 @@ namespace ValviDor.Tests.Markups
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
 			var doc = OpenNew("draw", 2);
-			// the tool kept for reuse (the preference), so the new markup is not selected
-			Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.Reuse = true);
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
-			Launched.OnMain(() => { Mirilix.PDF.APreferences.Keg.Reuse = false; Launched.Core.InputManager.SetDefaultInteraction(); });
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
 			// the size and place of the drag, at the zoom the file opened with
 			Assert.Equal(100, square.Rect.X, 1.5);
@@ -77,9 +74,13 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(moved.Location, square.Rect.Location);
 			Assert.Equal(moved.Width + 30, square.Rect.Width, 2.5);
 			Assert.Equal(moved.Height + 20, square.Rect.Height, 2.5);
-			// the resize is an undo step
+			// the resize is an undo step, redone
+			var resized = square.Rect;
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(moved, square.Rect);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.Equal(resized, square.Rect);
+			Assert.True(Launched.Menu("Edit > Undo"));
 
 			Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.True(Launched.Menu("Edit > Delete"));

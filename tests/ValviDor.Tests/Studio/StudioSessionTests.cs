@@ -135,14 +135,11 @@ namespace ValviDor.Tests.Studio
 			var copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			var bobGot = new List<(int Document, int Markup, int Page, string Type)>();
 			bob.MarkupChanged += (d, m, u, p, t) => { lock (bobGot) bobGot.Add((d, m, p, t)); };
-			// Ann draws a 120 x 100 rectangle (the tool kept for reuse, so nothing is selected after)
+			// Ann draws a 120 x 100 rectangle
 			Launched.OnMain(() =>
 			{
-				Mirilix.PDF.APreferences.Keg.Reuse = true;
 				Jobs.Canvas.Run("Markup.Rectangle");
 				Jobs.Canvas.Drag(100, 100, 220, 200);
-				Mirilix.PDF.APreferences.Keg.Reuse = false;
-				Launched.Core.InputManager.SetDefaultInteraction();
 			});
 			var square = Launched.OnMain(() => copy.Pages[0].Annotations.OfType<AnnotationSquare>().Single());
 			Wait(() => { lock (bobGot) return bobGot.Count == 1; });
