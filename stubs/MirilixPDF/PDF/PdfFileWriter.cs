@@ -108,7 +108,6 @@ namespace Mirilix.PDF
 		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers)
 		{
 			var r = a.Rect;
-			var c = a.Color;
 			var sb = new StringBuilder ("<< /Type /Annot /Subtype /").Append (Subtype (a)).Append (" /P ").Append (pPage).Append (" 0 R /Rect ")
 				.Append (Box (r)).Append (" /NM ").Append (Text (a.NameID));
 			if (a.Contents != null)
@@ -117,7 +116,7 @@ namespace Mirilix.PDF
 				sb.Append (" /Subj ").Append (Text (a.Subject));
 			if (a.OptionalContentGroup != null && pLayers.TryGetValue (a.OptionalContentGroup, out int layer))
 				sb.Append (" /OC ").Append (layer).Append (" 0 R");
-			sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append ("] /CA ").Append (N (a.Opacity));
+			sb.Append (" /C ").Append (Rgb (a.Color)).Append (" /CA ").Append (N (a.Opacity));
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
 
@@ -164,7 +163,7 @@ namespace Mirilix.PDF
 				if (item.Flags != Mirilix.Types.Core.Enums.OutlineItemFlagEnu.None)
 					sb.Append (" /F ").Append ((int) item.Flags);
 				if (item.Color is BBColor c)
-					sb.Append (" /C [").Append (N (c.R / 255f)).Append (' ').Append (N (c.G / 255f)).Append (' ').Append (N (c.B / 255f)).Append (']');
+					sb.Append (" /C ").Append (Rgb (c));
 				if (item.Children.Count > 0) {
 					var (first, last) = AddOutlineItems (item.Children, numbers [i], pObjects, pPages, pFirstPage);
 					sb.Append (" /First ").Append (first).Append (" 0 R /Last ").Append (last).Append (" 0 R /Count ").Append (item.IsOpen ? item.Children.Count : -item.Children.Count);
@@ -182,6 +181,9 @@ namespace Mirilix.PDF
 		static string Refs (string pKey, List<int> pNumbers) => pNumbers.Count == 0 ? "" : " /" + pKey + " [" + string.Join (" ", pNumbers.Select (n => n + " 0 R")) + "]";
 
 		static string Box (BBRectangleF r) => "[" + N (r.Left) + " " + N (r.Top) + " " + N (r.Right) + " " + N (r.Bottom) + "]";
+
+		/// <summary>A colour as a PDF RGB array (each part from 0 to 1).</summary>
+		static string Rgb (BBColor c) => "[" + N (c.R / 255f) + " " + N (c.G / 255f) + " " + N (c.B / 255f) + "]";
 
 		static string N (float f) => f.ToString ("0.######", s_oInv);
 
