@@ -67,18 +67,21 @@ namespace Mirilix.PDF.Security
 			pOwner = false;
 			pUserPassword = pPassword;
 			var key = ComputeKey (Padded (pPassword));
-			if (ComputeU (key).Take (R == 2 ? 32 : 16).SequenceEqual (U.Take (R == 2 ? 32 : 16)))
+			if (Opens (key))
 				return key;
 			// the permissions password gives the open password back out of /O
 			byte[] user = O, rc4 = OwnerKey (pPassword);
 			for (int i = R == 2 ? 0 : 19; i >= 0; i--)
 				user = Rc4 (rc4.Select (b => (byte) (b ^ i)).ToArray (), user);
 			key = ComputeKey (user);
-			pOwner = ComputeU (key).Take (R == 2 ? 32 : 16).SequenceEqual (U.Take (R == 2 ? 32 : 16));
+			pOwner = Opens (key);
 			int length = Enumerable.Range (0, 33).First (n => n == 32 || user.Skip (n).SequenceEqual (s_oPad.Take (32 - n)));
 			pUserPassword = Encoding.Latin1.GetString (user, 0, length);
 			return pOwner ? key : null;
 		}
+
+		/// <summary>Whether the file key gives the file's /U (its first 16 bytes from revision 3 on).</summary>
+		bool Opens (byte[] pKey) => ComputeU (pKey).Take (R == 2 ? 32 : 16).SequenceEqual (U.Take (R == 2 ? 32 : 16));
 
 		/// <summary>Whether the file has a permissions password other than its open password.</summary>
 		public bool HasOwnPermissionsPassword (string pUserPassword) => !ComputeO (pUserPassword, pUserPassword).SequenceEqual (O);
