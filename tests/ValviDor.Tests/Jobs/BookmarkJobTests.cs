@@ -24,10 +24,15 @@ namespace ValviDor.Tests.Jobs
 		internal static T Find<T>(NSView pView, Func<T, bool> pWhich) where T : NSView =>
 			pView is T found && pWhich(found) ? found : pView.Subviews.Select(v => Find(v, pWhich)).FirstOrDefault(v => v != null);
 
+		static BookmarksTab Tab => (BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY];
+
+		/// <summary>The Bookmarks panel's outline view.</summary>
+		static NSOutlineView Outline() => Find<NSOutlineView>(Tab.View, v => true);
+
 		/// <summary>The rows the Bookmarks panel shows.</summary>
 		static string[] Rows() => Launched.OnMain(() =>
 		{
-			var outline = Find<NSOutlineView>(((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, v => true);
+			var outline = Outline();
 			return Enumerable.Range(0, (int)outline.RowCount).Select(i => ((global::PlatformCommon.Bookmark)outline.ItemAtRow(i)).Title).ToArray();
 		});
 
@@ -64,7 +69,7 @@ namespace ValviDor.Tests.Jobs
 				// a double-click on the child's row opens its name for editing
 				Launched.OnMain(() =>
 				{
-					var outline = Find<NSOutlineView>(((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).View, o => true);
+					var outline = Outline();
 					var row = outline.RectForRow(1);
 					var at = outline.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null);
 					outline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, outline.Window.WindowNumber, null, 0, 2, 1));
@@ -86,7 +91,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(new[] { "Plans" }, Rows());
 
 				// choosing the bookmark goes to the page it was made on
-				Launched.OnMain(() => ((BookmarksTab)Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY]).SelectItem(plans));
+				Launched.OnMain(() => Tab.SelectItem(plans));
 				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 
 				// saved, the style and colour read back from the file's outline
