@@ -17,10 +17,9 @@ namespace Mac.Common.Converters
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			// The cast throws if the bound value is not a BBColor. Its 0..255 components are scaled to
-			// NSColor's 0..1, which ConvertBack below scales back exactly.
+			// The cast throws if the bound value is not a BBColor.
 			var color = (BBColor)value;
-			return NSColor.FromDeviceRgba(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
+			return NSColor.FromDeviceRgba(color.R, color.G, color.B, color.A);
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
