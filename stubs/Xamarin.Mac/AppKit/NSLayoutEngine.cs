@@ -88,7 +88,8 @@ namespace AppKit
 				}
 				return s;
 			};
-			// the side of an inequality that is not known yet, and the bound the known side gives it (at least when lower)
+			// the side of a constraint that is not known yet, and the value the known side gives it (for an inequality a
+			// bound: at least when lower)
 			Func<NSLayoutConstraint, (Span Span, int Slot, nfloat Bound, bool Lower)?> bound = c => {
 				var a = span ((NSView)c.FirstItem, Vertical (c.FirstAttribute));
 				var b = c.SecondItem == null ? null : span ((NSView)c.SecondItem, Vertical (c.SecondAttribute));
@@ -113,16 +114,8 @@ namespace AppKit
 			};
 			// a = m * b + c: gives the unknown side from the known one; true when something new is known
 			Func<NSLayoutConstraint, bool> apply = c => {
-				bool vertical = Vertical (c.FirstAttribute);
-				var a = span ((NSView)c.FirstItem, vertical);
-				var b = c.SecondItem == null ? null : span ((NSView)c.SecondItem, Vertical (c.SecondAttribute));
-				nfloat? bValue = b == null ? (nfloat?)0 : b.Get (Slot (c.SecondAttribute));
-				nfloat? aValue = a.Get (Slot (c.FirstAttribute));
-				if (aValue == null && bValue != null)
-					return a.Set (Slot (c.FirstAttribute), within (a, Slot (c.FirstAttribute), c.Multiplier * bValue.Value + c.Constant, c.Priority));
-				if (aValue != null && bValue == null && c.Multiplier != 0)
-					return b.Set (Slot (c.SecondAttribute), within (b, Slot (c.SecondAttribute), (aValue.Value - c.Constant) / c.Multiplier, c.Priority));
-				return false;
+				var d = bound (c);
+				return d != null && d.Value.Span.Set (d.Value.Slot, within (d.Value.Span, d.Value.Slot, d.Value.Bound, c.Priority));
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
 			var required = equal.Where (c => c.Priority >= 1000).ToList ();
