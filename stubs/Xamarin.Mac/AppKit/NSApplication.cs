@@ -247,12 +247,7 @@ namespace AppKit
 			}
 			try
 			{
-				if (item.HasActivated)
-				{
-					item.RaiseActivated();
-					return true;
-				}
-				if (item.Action != null && SendAction(item.Action, item.Target, item))
+				if (Perform(item))
 					return true;
 			}
 			catch (Exception ex)
@@ -262,6 +257,17 @@ namespace AppKit
 			}
 			Console.Error.WriteLine("Nothing answers the menu item \"" + command + "\"" + (item.Action != null ? " (" + item.Action.Name + ")" : "") + ".");
 			return false;
+		}
+
+		/// <summary>Chooses the menu item: its Activated handler runs, else its action is sent; true when something took it.</summary>
+		internal bool Perform(NSMenuItem item)
+		{
+			if (item.HasActivated)
+			{
+				item.RaiseActivated();
+				return true;
+			}
+			return item.Action != null && SendAction(item.Action, item.Target, item);
 		}
 
 		/// <summary>Finds a main-menu item by its titles, e.g. "File > Open…" ("..." matches "…", any case).</summary>

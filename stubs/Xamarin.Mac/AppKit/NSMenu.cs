@@ -117,13 +117,7 @@ namespace AppKit
 					|| !string.Equals (equivalent, key, StringComparison.OrdinalIgnoreCase))
 					continue;
 				var app = NSApplication.SharedApplication;
-				if (!app.Validate (item))
-					return false;
-				if (item.HasActivated) {
-					item.RaiseActivated ();
-					return true;
-				}
-				return item.Action != null && app.SendAction (item.Action, item.Target, item);
+				return app.Validate (item) && app.Perform (item);
 			}
 			return false;
 		}
