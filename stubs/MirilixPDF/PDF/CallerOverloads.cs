@@ -271,10 +271,11 @@ namespace Mirilix.PDF
 
 		public bool Delete (List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3)
 		{
+			var pages = pPages?.Where (i => i >= 0 && i < Count).Distinct ().OrderByDescending (i => i).ToList ();
 			// a document keeps at least one page: deleting them all is refused
-			if (pPages == null || pPages.Where (i => i >= 0 && i < Count).Distinct ().Count () >= Count)
+			if (pages == null || pages.Count >= Count)
 				return false;
-			foreach (int i in pPages.Where (i => i >= 0 && i < Count).Distinct ().OrderByDescending (i => i))
+			foreach (int i in pages)
 				Delete (i);
 			return true;
 		}
