@@ -113,13 +113,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         Task ReplaceFile(ProjectFileNode pNode, IEnumerable<FileModel> pFiles)
         {
             var chosen = pFiles.FirstOrDefault();
-            if (chosen != null)
-            {
-                var file = (StudioProjectFile)pNode.ProjectFile;
-                Directory.CreateDirectory(Path.GetDirectoryName(file.WorkingCopyPath));
-                File.Copy(chosen.FilePath, file.WorkingCopyPath, true);
-            }
-            return Task.CompletedTask;
+            return chosen != null ? ReloadLocalCachedFile(pNode.ProjectFile, chosen.FilePath) : Task.CompletedTask;
         }
 
         /// <summary>
