@@ -394,11 +394,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             node.IsOpen = false;
             var prompt = new CloseCheckedOutFileViewModel(file.Info.Path);
             prompt.CheckinCommand = new AsyncCommand(o => Checkin(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty)), _studio);
-            prompt.UpdateServerCopyCommand = new AsyncCommand(async o =>
-            {
-                await Checkin(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty));
-                await Checkout(node);
-            }, _studio);
+            prompt.UpdateServerCopyCommand = new AsyncCommand(o => UpdateServerCopy(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty)), _studio);
             prompt.UndoCheckoutCommand = new AsyncCommand(o => UndoCheckout(node), _studio);
             _studio.Dialogs.PresentCloseCheckedOutFileDialog(prompt);
         }
