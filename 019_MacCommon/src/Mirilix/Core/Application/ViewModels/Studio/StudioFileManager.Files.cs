@@ -69,8 +69,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 foreach (var node in Nodes(o).ToList())
                 {
-                    await Change(() => _project.Download((StudioProjectFile)node.ProjectFile));
-                    SetRogueEdit(node, false);
+                    // Cleared before the tree is listed again, whose new row takes the state from this one.
+                    await Change(async () =>
+                    {
+                        await _project.Download((StudioProjectFile)node.ProjectFile);
+                        SetRogueEdit(node, false);
+                    });
                 }
             }, o => Nodes(o).Any() && Nodes(o).All(n => n.IsRogueEdit || n.IsInConflict), pStudio);
             _viewModel.RevokeCheckoutCommand = new AsyncCommand(o => Change(() => _project.UndoCheckout((StudioProjectFile)Nodes(o).Single().ProjectFile)),
