@@ -77,7 +77,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// </summary>
         public Task Download(StudioProjectFile pFile)
         {
-            return Connection.DownloadTo("DownloadProjectFile", ItemRequest<DownloadProjectFileRequest>(pFile.Info.Id.Value), pFile.WorkingCopyPath);
+            return DownloadCopy(pFile, pFile.WorkingCopyPath);
         }
 
         /// <summary>
