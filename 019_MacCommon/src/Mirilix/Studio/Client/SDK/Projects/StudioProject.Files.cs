@@ -89,9 +89,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// </summary>
         public async Task<List<StudioProjectFile>> ListFiles(int pFolderId)
         {
-            var request = new ListProjectFolderContentsRequest { UserToken = Connection.UserToken, PublicProjectID = Id.ProjectId, FolderItemID = pFolderId, Recursive = true };
-            var items = await Connection.SendXml<ListProjectFolderContentsResponse>("ListProjectFolderContents", request, r => r.MirilixCollaborationResponseXml);
-            return items.Elements("Item").Where(i => (string)i.Attribute("Type") == "File").Select(TakeFile).ToList();
+            return (await ListFolder(pFolderId, true)).Where(i => (string)i.Attribute("Type") == "File").Select(TakeFile).ToList();
         }
     }
 }

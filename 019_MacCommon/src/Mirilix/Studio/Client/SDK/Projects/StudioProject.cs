@@ -139,11 +139,11 @@ namespace Mirilix.Studio.Client.SDK.Projects
         }
 
         /// <summary>
-        /// The folder's items as the server lists them.
+        /// The folder's items as the server lists them (recursive: and the items in its folders).
         /// </summary>
-        internal async Task<IEnumerable<XElement>> ListFolder(int pFolderId)
+        internal async Task<IEnumerable<XElement>> ListFolder(int pFolderId, bool pRecursive = false)
         {
-            var request = new ListProjectFolderContentsRequest { UserToken = Connection.UserToken, PublicProjectID = Id.ProjectId, FolderItemID = pFolderId };
+            var request = new ListProjectFolderContentsRequest { UserToken = Connection.UserToken, PublicProjectID = Id.ProjectId, FolderItemID = pFolderId, Recursive = pRecursive };
             return (await Connection.SendXml<ListProjectFolderContentsResponse>("ListProjectFolderContents", request, r => r.MirilixCollaborationResponseXml)).Elements("Item");
         }
 
