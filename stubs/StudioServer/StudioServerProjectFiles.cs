@@ -51,24 +51,14 @@ namespace StudioServer
 
 		private void MapProjectFiles()
 		{
-			m_oApp.MapPost("/UploadProjectFile", async (HttpContext context) =>
-			{
-				var query = context.Request.Query;
-				var content = new MemoryStream();
-				await context.Request.Body.CopyToAsync(content);
-				if (!m_oTokens.TryGetValue(query["userToken"].ToString(), out Account account))
-					return Error(ErrorNotSignedIn);
-				if (!m_oProjects.TryGetValue(query["publicProjectID"].ToString(), out Project project) || !project.Members.Contains(account.Email))
-					return Error(ErrorNoSuchProject);
-				lock (project)
-					return Place(project, int.TryParse(query["destinationFolderID"], out int folder) ? folder : -1, query["fileName"].ToString(), null, name =>
-					{
-						Item file = project.Add(folder, name, false);
-						file.Revisions.Add(new Revision { Number = 1, Time = DateTime.UtcNow, Operation = "Add", User = account.Email,
-							Comment = query["comment"].ToString(), Content = content.ToArray() });
-						return Answer(new Dictionary<string, object> { ["ProjectItemID"] = file.Id });
-					});
-			});
+			ContentOperation("UploadProjectFile", (query, account, project, content) =>
+				Place(project, int.TryParse(query["destinationFolderID"], out int folder) ? folder : -1, query["fileName"].ToString(), null, name =>
+				{
+					Item file = project.Add(folder, name, false);
+					file.Revisions.Add(new Revision { Number = 1, Time = DateTime.UtcNow, Operation = "Add", User = account.Email,
+						Comment = query["comment"].ToString(), Content = content });
+					return Answer(new Dictionary<string, object> { ["ProjectItemID"] = file.Id });
+				}));
 			Operation("CreateProjectFolder", request => WithProject(request, (account, project) =>
 				Place(project, Number(request, "ParentFolderID"), Field(request, "FolderName"), null, name =>
 					Answer(new Dictionary<string, object> { ["ProjectFolderID"] = project.Add(Number(request, "ParentFolderID"), name, true).Id }))));

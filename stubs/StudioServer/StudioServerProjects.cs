@@ -180,7 +180,27 @@ namespace StudioServer
 				lock (link.Item)
 					return Results.Bytes(link.Item.Revisions.Last().Content, "application/pdf");
 			});
-			m_oApp.MapPost("/CheckinProjectItem", async (HttpContext context) =>
+			ContentOperation("CheckinProjectItem", (query, account, project, content) =>
+			{
+				Item item = project.Items.FirstOrDefault(it => it.Id.ToString() == query["projectItemID"].ToString() && !it.IsFolder);
+				if (item == null)
+					return Error(ErrorNoSuchItem);
+				if (item.LockOwner != account.Email)
+					return Error(ErrorNotCheckedOut);
+				item.Revisions.Add(new Revision { Number = item.Revisions.Count + 1, Time = DateTime.UtcNow, Operation = "Checkin",
+					User = account.Email, Comment = query["comment"].ToString(), Content = content });
+				item.LockOwner = null;
+				return Answer(null);
+			});
+		}
+
+		/// <summary>
+		/// Maps an operation whose fields are in the address and whose body is a file's content: pHandler runs, with
+		/// the project locked, for the signed-in user and the project the address names, if he is a member.
+		/// </summary>
+		private void ContentOperation(string pOperation, Func<IQueryCollection, Account, Project, byte[], IResult> pHandler)
+		{
+			m_oApp.MapPost("/" + pOperation, async (HttpContext context) =>
 			{
 				var query = context.Request.Query;
 				var content = new MemoryStream();
@@ -190,17 +210,7 @@ namespace StudioServer
 				if (!m_oProjects.TryGetValue(query["publicProjectID"].ToString(), out Project project) || !project.Members.Contains(account.Email))
 					return Error(ErrorNoSuchProject);
 				lock (project)
-				{
-					Item item = project.Items.FirstOrDefault(it => it.Id.ToString() == query["projectItemID"].ToString() && !it.IsFolder);
-					if (item == null)
-						return Error(ErrorNoSuchItem);
-					if (item.LockOwner != account.Email)
-						return Error(ErrorNotCheckedOut);
-					item.Revisions.Add(new Revision { Number = item.Revisions.Count + 1, Time = DateTime.UtcNow, Operation = "Checkin",
-						User = account.Email, Comment = query["comment"].ToString(), Content = content.ToArray() });
-					item.LockOwner = null;
-					return Answer(null);
-				}
+					return pHandler(query, account, project, content.ToArray());
 			});
 		}
 
