@@ -69,8 +69,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 foreach (var node in Nodes(o).ToList())
                 {
-                    await Change(() => _project.Download((StudioProjectFile)node.ProjectFile));
-                    SetRogueEdit(node, false);
+                    // Cleared before the tree is listed again, whose new row takes the state from this one.
+                    await Change(async () =>
+                    {
+                        await _project.Download((StudioProjectFile)node.ProjectFile);
+                        SetRogueEdit(node, false);
+                    });
                 }
             }, o => Nodes(o).Any() && Nodes(o).All(n => n.IsRogueEdit || n.IsInConflict), pStudio);
             _viewModel.RevokeCheckoutCommand = new AsyncCommand(o => Change(() => _project.UndoCheckout((StudioProjectFile)Nodes(o).Single().ProjectFile)),
@@ -113,13 +117,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         Task ReplaceFile(ProjectFileNode pNode, IEnumerable<FileModel> pFiles)
         {
             var chosen = pFiles.FirstOrDefault();
-            if (chosen != null)
-            {
-                var file = (StudioProjectFile)pNode.ProjectFile;
-                Directory.CreateDirectory(Path.GetDirectoryName(file.WorkingCopyPath));
-                File.Copy(chosen.FilePath, file.WorkingCopyPath, true);
-            }
-            return Task.CompletedTask;
+            return chosen != null ? ReloadLocalCachedFile(pNode.ProjectFile, chosen.FilePath) : Task.CompletedTask;
         }
 
         /// <summary>
@@ -400,11 +398,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             node.IsOpen = false;
             var prompt = new CloseCheckedOutFileViewModel(file.Info.Path);
             prompt.CheckinCommand = new AsyncCommand(o => Checkin(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty)), _studio);
-            prompt.UpdateServerCopyCommand = new AsyncCommand(async o =>
-            {
-                await Checkin(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty));
-                await Checkout(node);
-            }, _studio);
+            prompt.UpdateServerCopyCommand = new AsyncCommand(o => UpdateServerCopy(new CheckinFileArgs(node.Parent, node, null, prompt.Comment ?? string.Empty)), _studio);
             prompt.UndoCheckoutCommand = new AsyncCommand(o => UndoCheckout(node), _studio);
             _studio.Dialogs.PresentCloseCheckedOutFileDialog(prompt);
         }
