@@ -59,7 +59,14 @@ namespace ValviDor.Tests.Jobs
 			Run("Zoom.In");
 			Assert.Equal(scale * 1.333333f, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 3);
 
+			// a close with the Markups list shown, which then lists the other document's markup, and one with the
+			// File Access tab shown (that markup not saved)
+			Assert.True(Launched.Menu("View > Tabs > Markups"));
+			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 200); });
+			Launched.Open(two);
 			Assert.True(Launched.Menu("File > Close"));
+			Assert.True(Launched.Menu("View > Tabs > File Access"));
+			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).NoPressed());
 			Assert.True(Launched.Menu("File > Close"));
 			Assert.Equal(before, Count);
 
