@@ -123,7 +123,8 @@ namespace AppKit
 			if (!m_expanded.Contains (item) && (Delegate?.ShouldExpandItem (this, item) ?? true)) {
 				Post (ItemWillExpandNotification, item, n => Delegate?.ItemWillExpand (n));
 				m_expanded.Add (item);
-				m_rows = null;
+				// the rows below it come into the table: the visible ones are made and displayed
+				ReloadData ();
 				Post (ItemDidExpandNotification, item, n => Delegate?.ItemDidExpand (n));
 			}
 			if (expandChildren) {

@@ -25,6 +25,8 @@ namespace ValviDor.Tests.Jobs
 		public void OpenSwitchNavigateZoomAndClose()
 		{
 			Launched.Start();
+			string log = Mirilix.PDF.Util.PDFUtil.Report.OpenLogFilePath;
+			long logged = new FileInfo(log).Length;
 			string five = Launched.WritePdf("view-five.pdf", 5);
 			string two = Launched.WritePdf("view-two.pdf", (612, 792, 0), (792, 612, 90));
 			int before = Count;
@@ -69,6 +71,12 @@ namespace ValviDor.Tests.Jobs
 			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).NoPressed());
 			Assert.True(Launched.Menu("File > Close"));
 			Assert.Equal(before, Count);
+			// nothing drawn on the way threw: the log keeps what the drawing code catches
+			using (var read = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+			{
+				read.BaseStream.Seek(logged, SeekOrigin.Begin);
+				Assert.DoesNotContain("NullReferenceException", read.ReadToEnd());
+			}
 
 			// the recent files (RevuDB.db) and File > Open Recent
 			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));

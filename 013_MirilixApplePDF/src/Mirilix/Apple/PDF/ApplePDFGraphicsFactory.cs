@@ -17,9 +17,12 @@ namespace Mirilix.Apple.PDF
             return new APDFGraphics(this, APDFGraphicsType.Quartz2D);
         }
 
+        /// <summary>
+        /// With no context given, the graphics draw into the current one (a view's, while it draws).
+        /// </summary>
         public APDFGraphics CreatePDFGraphics(object pContext, APDFGraphicsType pType)
         {
-            return new APDFGraphics(this, pType) { RawGraphics = pContext };
+            return new APDFGraphics(this, pType) { RawGraphics = pContext ?? AppKit.NSGraphicsContext.CurrentContext?.CGContext };
         }
 
         /// <summary>
