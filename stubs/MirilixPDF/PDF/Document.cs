@@ -91,10 +91,13 @@ namespace Mirilix.PDF
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
-				foreach (var (type, data, layer) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
+				foreach (var (type, data, layer, states) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
 					var annotation = page.Annotations.Add (type, data, false, false);
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
+					if (annotation is AnnotationMarkup markup && states != null)
+						foreach (var state in states.Split ('\n'))
+							markup.AddState (state.Substring (0, state.IndexOf ('=')), state.Substring (state.IndexOf ('=') + 1));
 				}
 				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")

@@ -154,11 +154,11 @@ namespace Mirilix.PDF
 			return 0;
 		}
 
-		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name, data
-		/// and the object number of its layer (/OC; null when none).</summary>
-		public static List<(string Type, string Data, string Layer)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
+		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name, data,
+		/// the object number of its layer (/OC; null when none) and its review states (/BBStates; null when none).</summary>
+		public static List<(string Type, string Data, string Layer, string States)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
 		{
-			var list = new List<(string, string, string)> ();
+			var list = new List<(string, string, string, string)> ();
 			var annots = Regex.Match (pPageBody, "/" + pKey + @"\s*\[([^\]]*)\]");
 			if (!annots.Success)
 				return list;
@@ -169,7 +169,7 @@ namespace Mirilix.PDF
 				var data = TextOf (body, "BBData");
 				var layer = Regex.Match (body, @"/OC\s+(\d+)\s+\d+\s+R");
 				if (type.Success && data != null)
-					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null));
+					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null, TextOf (body, "BBStates")));
 			}
 			return list;
 		}

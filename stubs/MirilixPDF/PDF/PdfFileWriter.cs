@@ -15,7 +15,8 @@ namespace Mirilix.PDF
 {
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
-	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them; markups flattened
+	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, and a markup's review
+	/// states, "model=state" lines under /BBStates; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
@@ -117,6 +118,8 @@ namespace Mirilix.PDF
 			if (a.OptionalContentGroup != null && pLayers.TryGetValue (a.OptionalContentGroup, out int layer))
 				sb.Append (" /OC ").Append (layer).Append (" 0 R");
 			sb.Append (" /C ").Append (Rgb (a.Color)).Append (" /CA ").Append (N (a.Opacity));
+			if (a is AnnotationMarkup m && m.States.Count > 0)
+				sb.Append (" /BBStates ").Append (Text (string.Join ("\n", m.States.Select (st => st.StateModel + "=" + st.State))));
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
 

@@ -153,23 +153,29 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
 			Assert.Single(square.Replies);
 
-			// a Number column imported from a file as opening it does; the value typed in its cell shows, the Colour
-			// column shows the markup's colour; both read back from the saved file
+			// a Number column and a Room column imported from a file as opening it does; the value typed in Cost's cell
+			// shows (Room, after it, left empty), the Colour column shows the markup's colour; they and the status read
+			// back from the saved file, whose CSV summary lists the markup
 			string columns = Path.Combine(Launched.Files, "columns.xml");
-			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /></Columns></MirilixUserDefinedColumns>");
+			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /><Column Name=\"Room\" DisplayOrder=\"1\" /></Columns></MirilixUserDefinedColumns>");
 			Launched.Open(columns);
 			var list = (global::PlatformCommon.MarkupList)Launched.OnMain(() => Launched.Core.MarkupList);
 			var node = Launched.OnMain(() => list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<IAnnotationNode>().Single(n => n.Annotation == square));
-			var cost = Launched.OnMain(() => Assert.IsType<global::PlatformCommon.CustomColumnNumber>(Assert.Single(list.UserDefinedColumns)));
+			var cost = Launched.OnMain(() => list.UserDefinedColumns.OfType<global::PlatformCommon.CustomColumnNumber>().Single());
 			Launched.OnMain(() => cost.EditColumnValue(node, "12.5"));
 			Assert.Equal("12.50", Launched.OnMain(() => cost.GetStringValue(node)));
+			Assert.True(string.IsNullOrEmpty(Launched.OnMain(() => list.UserDefinedColumns.Single(c => c != cost).GetStringValue(node))));
 			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
 			Launched.OnMain(() => first.Save());
 			var saved = new Documents(null).Open(first.FullFileName, true, out _);
-			Assert.IsAssignableFrom<Mirilix.PDF.Columns.NORLANIAColumnItemNumeric>(Assert.Single(saved.DocCatalog.BSIColumns));
+			Assert.Equal(2, saved.DocCatalog.BSIColumns.Count);
 			var savedSquare = saved.Pages[0].Annotations.OfType<AnnotationSquare>().Single();
 			Assert.Equal("12.5", savedSquare.BSIColumnData[0]);
 			Assert.Equal(BBColor.Red, savedSquare.FilterColor);
+			Assert.Equal("Accepted", savedSquare.StateLatest?.State);
+			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "list.csv"));
+			Assert.Contains("12.50", csv);
 
 			// another document opened: the list shows its markups (none)
 			var second = OpenNew("list-b", 3);

@@ -149,7 +149,16 @@ namespace Mirilix.PDF.Annotations
 		public float Slope { get; set; }
 		public virtual bool SupportsSlope => false;
 		public int SequenceIndex { get; set; } = -1;
-		public List<string> BSIColumnData { get; set; }
+		List<string> m_vBSIColumnData;
+		/// <summary>The custom column values once one is set: one per column of the document (null where a column has none).</summary>
+		public List<string> BSIColumnData {
+			get {
+				while (m_vBSIColumnData != null && m_vBSIColumnData.Count < (Document?.DocCatalog.BSIColumns?.Count ?? 0))
+					m_vBSIColumnData.Add (null);
+				return m_vBSIColumnData;
+			}
+			set => m_vBSIColumnData = value;
+		}
 		public string[] NORLANIAColumnData { get; set; }
 		/// <summary>The measurements the markup shows, as MeasurementTypeBits.</summary>
 		public uint MeasurementTypes { get; set; }
