@@ -14,7 +14,8 @@ namespace Mirilix.PDF
 		public Pages (Document pDocument) { m_oDocument = pDocument; }
 
 		public int Count => m_oPages.Count;
-		public Page this [int i] => m_oPages [i];
+		/// <summary>The page at the index; null outside the pages (the hyperlink dialog reports a bad page number so).</summary>
+		public Page this [int i] => i >= 0 && i < m_oPages.Count ? m_oPages [i] : null;
 
 		public void Add (Page pPage) { pPage.Document = m_oDocument; m_oPages.Add (pPage); }
 		public void Insert (int pIndex, Page pPage) { pPage.Document = m_oDocument; m_oPages.Insert (pIndex, pPage); }

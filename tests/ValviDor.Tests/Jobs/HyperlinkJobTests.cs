@@ -32,10 +32,16 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var dialog = (HyperlinkEditActionDialog)w;
+					// Jump to page 9 of this 2-page document: the bad page message, and the dialog stays open
+					dialog.ActionView.RadioButtons.SelectCell(dialog.ActionView.RadioButtons[0, 0]);
+					dialog.ActionView.JumpToPageControl.PageUpDown.TextField.StringValue = "9";
+					NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrOk);
+					dialog.OkPressed();
+					refused = w.IsVisible && dialog.ActionView.ErrorMsg == Mirilix.Apple.Resources.Resources.ErrMsgBadPageValue;
 					dialog.ActionView.RadioButtons.SelectCell(dialog.ActionView.RadioButtons[0, 2]);
 					NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrOk);
 					dialog.OkPressed();
-					refused = w.IsVisible;
+					refused &= w.IsVisible;
 					dialog.ActionView.HyperlinkField.StringValue = "https://example.com/plans";
 					dialog.OkPressed();
 				});
