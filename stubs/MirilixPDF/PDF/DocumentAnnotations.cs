@@ -14,7 +14,7 @@ namespace Mirilix.PDF
 {
 	/// <summary>All annotations of a document's pages. Comments are exported as FDF (.fdf) or as a markup XML file (.bax,
 	/// .xml), each annotation with its page, class and data (Annotation.GetData); importing reads either back, or the
-	/// annotations of a PDF file, onto the pages of the same index. Rebuilding from text parses nothing and reports false.</summary>
+	/// annotations of a PDF file, onto the pages of the same index; an FDF or XML file that is not one is reported. Rebuilding from text parses nothing and reports false.</summary>
 	public partial class DocumentAnnotations : IEnumerable<Annotation>
 	{
 		readonly Document m_oDocument;
@@ -36,8 +36,12 @@ namespace Mirilix.PDF
 					items = source.Pages.SelectMany (p => p.Annotations.Select (a => (p.Index, a.GetType ().FullName, a.NameID, a.GetData ()))).ToList ();
 				} else if (ext == ".fdf")
 					items = ReadFdf (File.ReadAllText (pPath, Encoding.Latin1));
-				else
-					items = XDocument.Load (pPath).Root.Elements ("Markup").Select (e => ((int)e.Attribute ("Page"), (string)e.Attribute ("Class"), (string)e.Attribute ("ID"), e.Value)).ToList ();
+				else {
+					var root = XDocument.Load (pPath).Root;
+					if (root.Name != "Markups" || root.Elements ("Markup").Any (e => e.Attribute ("Page") == null))
+						throw new FormatException ("Not a markup XML file.");
+					items = root.Elements ("Markup").Select (e => ((int)e.Attribute ("Page"), (string)e.Attribute ("Class"), (string)e.Attribute ("ID"), e.Value)).ToList ();
+				}
 			} catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is System.Xml.XmlException || ex is FormatException) {
 				m_oDocument.Documents?.RaiseDocError (m_oDocument, ex.Message);
 				return false;

@@ -310,8 +310,13 @@ namespace ValviDor.Tests.Markups
 			Mirilix.PDF.HandlerDocumentString onError = (d, s) => reported = s;
 			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError += onError);
 			Assert.False(Launched.OnMain(() => other.Annotations.ImportComments(Path.Combine(Launched.Files, "missing.bax"), false, false, null)));
-			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError -= onError);
 			Assert.Contains("missing.bax", reported);
+			// so is an XML file that is not a comments file (the XML summary), which imports nothing
+			reported = null;
+			Assert.False(Launched.OnMain(() => other.Annotations.ImportComments(Path.Combine(Launched.Files, "summary.xml"), false, false, null)));
+			Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.OnDocError -= onError);
+			Assert.Equal("Not a markup XML file.", reported);
+			Assert.Same(imported, Assert.Single(other.Pages[0].Annotations));
 			Close(other);
 			Close(doc);
 		}
