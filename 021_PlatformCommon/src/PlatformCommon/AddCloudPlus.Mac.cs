@@ -56,7 +56,7 @@ namespace PlatformCommon
         {
             _cursor = GetCursor(CursorEnum.CloudPlus);
             m_oCloudAdder = new AddPoly(pKey, PolyTypeEnum.CloudPlus);
-            m_oCalloutAdder = new AddFreeText(pKey, AnnotationFreeText.FreeTextTypeEnu.Callout);
+            m_oCalloutAdder = new AddFreeText(pKey, AnnotationFreeText.FreeTextTypeEnu.CloudPlus);
             // Grouping and committing happen at this point, before the user types any text.
             m_oCalloutAdder.OnBeforeSwitchToEditText += GroupAnnotations;
             m_oCloudAdder.OnSelectPolygon += AddPolyComplete;

@@ -312,6 +312,7 @@ namespace Foundation
 				case nfloat nf: return NSNumber.FromNFloat(nf);
 				case DateTime dt: return (NSDate)dt;
 				case Uri u: return new NSUrl(u.ToString());
+				case Enum e: return FromObject(Convert.ChangeType(e, Enum.GetUnderlyingType(e.GetType())));
 				default: throw new ArgumentException("Cannot box an object of type " + obj.GetType() + " into an NSObject");
 			}
 		}

@@ -24,6 +24,13 @@ namespace ValviDor.Tests.Jobs
 			Launched.Core.InputManager.MouseUp(s, pClicks);
 		}
 
+		/// <summary>The mouse moved to the point, no button down.</summary>
+		public static void Move(float x, float y)
+		{
+			var s = Screen(x, y);
+			Launched.Core.InputManager.MouseMoved(new BBMouseEventArgs(BBMouseButtons.None, 1, (int)s.X, (int)s.Y, 0));
+		}
+
 		/// <summary>The mouse is at whole screen points and the canvas places the page where it centres it: a click
 		/// lands within a screen point of the PDF point aimed at.</summary>
 		public static bool Near(BBPointF pPoint, float x, float y)

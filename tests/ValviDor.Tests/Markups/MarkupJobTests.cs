@@ -124,6 +124,23 @@ namespace ValviDor.Tests.Markups
 			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
 			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(100, box.Rect.X, 1.5);
+
+			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
+			// placed with a click where the mouse moved to, its text typed: the cloud and the callout stay, grouped
+			Run("Markup.CloudPlus");
+			Launched.OnMain(() =>
+			{
+				foreach (var (x, y) in new[] { (100, 500), (200, 500), (200, 600), (100, 600), (100, 500) })
+					Jobs.Canvas.Click(x, y);
+				Jobs.Canvas.Move(250, 400);
+				Jobs.Canvas.Click(250, 400);
+				((AppKit.NSTextView)((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.FirstResponder).InsertText(new Foundation.NSString("Fix"));
+				Jobs.Canvas.Click(400, 100);
+			});
+			var cloud = Assert.IsType<AnnotationPolygon>(doc.Pages[0].Annotations[1]);
+			var callout = Assert.IsType<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations, a => a != box && a != cloud));
+			Assert.Same(callout, cloud.GroupParent);
+			Assert.Equal("Fix", callout.Contents);
 			Close(doc);
 		}
 

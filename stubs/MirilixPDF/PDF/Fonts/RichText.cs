@@ -98,8 +98,11 @@ namespace Mirilix.PDF.Fonts.RichText
 		public void Insert (int pPosition, string pText, bool pRaiseEvent)
 		{
 			pPosition = Math.Clamp (pPosition, 0, m_oChars.Count);
+			// new characters join the element of the character before them (else after them), or the body's last span
+			var parent = (pPosition > 0 ? m_oChars [pPosition - 1] : m_oChars.FirstOrDefault ())?.Parent
+				?? Body.Children.LastOrDefault ()?.Children.OfType<Elements.TextElement> ().LastOrDefault () ?? (Elements.TextElement)AddSpan ().Children [0];
 			var chars = (pText ?? string.Empty).Select (ch => {
-				var c = new RTChar (ch);
+				var c = new RTChar (ch) { Parent = parent };
 				foreach (var kv in DefaultStyles)
 					c.Styles [kv.Key] = kv.Value;
 				return c;
