@@ -476,6 +476,7 @@ namespace Mac.Common
                 source.OnReadOnlyChanged += RefreshLayerButtons;
             }
 
+            ViewModel.UpdateRootLayer(_currentDocContext?.Document?.DocCatalog.OCProperties);
             RefreshLayerButtons();
         }
 

@@ -71,6 +71,13 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		/// <summary>The layers the Layers panel lists, row by row.</summary>
+		static string[] LayersListed() => Launched.OnMain(() =>
+		{
+			var outline = ((LayersTab)Mirilix.Framework.Redline.Core.DockTabs["Layers"]).Outline;
+			return Enumerable.Range(0, (int)outline.RowCount).Select(r => ((LayerTreeNode)outline.ItemAtRow(r)).Model.Title).ToArray();
+		});
+
 		[Fact]
 		public void OverlayPagesGivesANewDocumentWithALayerPerOverlaidDocument()
 		{
@@ -98,6 +105,12 @@ namespace ValviDor.Tests.Jobs
 				Assert.NotSame(second, result);
 				Assert.Equal(new[] { "plan-a" }, overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+				// the Layers panel lists the active document's layers, back and forth between documents
+				Assert.Equal(overlaid, LayersListed());
+				Launched.OnMain(() => Launched.Core.ActivateDocument(second));
+				Assert.Empty(LayersListed());
+				Launched.OnMain(() => Launched.Core.ActivateDocument(result));
+				Assert.Equal(overlaid, LayersListed());
 				// a page of the base document's size
 				Assert.Equal((400f, 300f), (result.Pages[0].Width, result.Pages[0].Height));
 				// a markup drawn on it and put on its layer (the markup's Layer menu); saved, both read back
@@ -109,7 +122,10 @@ namespace ValviDor.Tests.Jobs
 				});
 				string saved = Path.Combine(Launched.Files, "overlaid.pdf");
 				Launched.OnMain(() => result.SaveAs(saved));
-				var reopened = new Mirilix.PDF.Documents(null).Open(saved, true, out _);
+				// closed and opened again: the panel lists the opened file's layers
+				Canvas.Close(result);
+				var reopened = result = Canvas.Open(saved);
+				Assert.Equal(overlaid, LayersListed());
 				var layer = Assert.Single(reopened.DocCatalog.OCProperties.GetOCGroups());
 				Assert.Equal("plan-a", layer.Name);
 				Assert.Same(layer, Assert.Single(reopened.Pages[0].Annotations).OptionalContentGroup);
