@@ -39,6 +39,15 @@ namespace Mac.Common
                 ?? (AApplicationMac.Core.ActiveDocument.RemoteDocument as DrawingRemoteDocument).ProjectDisplayId;
             // The project must already be in ActiveProjects; that lookup is not guarded here.
             var viewModel = AApplicationMac.Core.StudioViewModel.ActiveProjects[projectIdString];
+            ShowDashboard(viewModel, isDrawing);
+        }
+
+        /// <summary>
+        /// Shows the project's dashboard, on its drawings page or its documents page (the Studio
+        /// panel opens a project so).
+        /// </summary>
+        public static void ShowDashboard(StudioProjectViewModel viewModel, bool isDrawing)
+        {
             // Reuses an open dashboard tab for this project in any window and only adds a new one
             // to the active window when none exists.
             var tab = AApplicationMac.Core.DocumentViewManager.ViewManagers

@@ -131,6 +131,7 @@ namespace StudioServer
 			});
 			MapSessions();
 			MapProjects();
+			MapLists();
 		}
 
 		/// <summary>

@@ -260,6 +260,7 @@ namespace StudioServer
 			public string Id;
 			public string Name;
 			public string Owner;
+			public readonly DateTime Created = DateTime.UtcNow;
 			public readonly HashSet<string> Members = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			public readonly List<Item> Items = new List<Item>();
 			private int m_iLastId;

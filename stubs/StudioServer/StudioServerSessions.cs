@@ -368,6 +368,7 @@ namespace StudioServer
 			public string Id;
 			public string Name;
 			public Account Host;
+			public string ProjectId;
 			public volatile bool Finished;
 			public volatile bool Restricted;
 			public readonly ConcurrentDictionary<string, string> Access = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);

@@ -1,9 +1,23 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using Mac.Common;
+using Mac.Common.ToolStrip;
+using Mac.Common.Windows.View;
 using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.Utilities;
+using StudioServer;
+using ValviDor.Tests.Launch;
 using ValviDor.ViewModel.Core.Studio;
 using Xunit;
+using static ValviDor.Tests.Studio.StudioSignInTests;
 
 namespace ValviDor.Tests.Studio
 {
+    [Collection("Launched")]
     public class DockTabStudioTests
     {
         [Fact]
@@ -25,5 +39,77 @@ namespace ValviDor.Tests.Studio
             Assert.Empty(oTab.ProjectSortByDateIcon);
             Assert.NotEmpty(oTab.SessionSortByDateIcon);
         }
+
+        /// <summary>Ann owns Site, with her session Review in it, and has joined Bob's Tower. Signed in on the Studio
+        /// panel, she finds both projects listed (Review under Site) and Review in the session list; a click on Tower
+        /// shows its dashboard with its files, a click on Review joins it.</summary>
+        [Fact]
+        public void ThePanelListsTheUsersProjectsAndSessionsAndOpensThem()
+        {
+            const string server = "studio.test", ann = "ann@studio.test";
+            var host = StudioServerHost.StartAsync(0, ann + ":secret:Ann", "bob@studio.test:secret:Bob").GetAwaiter().GetResult();
+            string site = host.AddProject(ann, "Site"), tower = host.AddProject("bob@studio.test", "Tower");
+            host.AddProjectFile(tower, "Plans/A101.pdf", File.ReadAllBytes(Launched.WritePdf("A101.pdf", 1)));
+            string review = host.AddSession(ann, "Review", site);
+            string before = Environment.GetEnvironmentVariable(StudioEndpoint.ServerSetting);
+            Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, host.Address);
+            Launched.Start();
+            var studio = Launched.OnMain(() => Launched.Core.StudioViewModel);
+            StudioDashboardTab dashboard = null;
+            try
+            {
+                AuthenticatedConnection.SignIn(new StudioEndpoint(server), ann, "secret").GetAwaiter().GetResult()
+                    .OpenProject(new StudioProjectId(new StudioEndpoint(server), tower)).GetAwaiter().GetResult();
+                var login = Modal<StudioLoginDialog>(() => Launched.Core.StudioTabViewModel.LoginCommand.Execute(null));
+                Launched.OnMain(() =>
+                {
+                    Views<NSComboBox>(login.ContentView).Single().StringValue = server;
+                    login.EmailTextField.StringValue = ann;
+                });
+                SignIn(login, "secret");
+
+                var panel = Launched.OnMain(() => (StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]);
+                var outline = Launched.OnMain(() => Views<StudioTabOutlineView>(panel.View).Single());
+                Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)outline.RowCount).Select(i => ((OutlineNode)outline.ItemAtRow(i)).View)
+                    .Select(v => (v as ProjectItemCell)?.ViewModel.Name ?? (v as SessionItemCell)?.ViewModel.Name).ToArray());
+                Wait(() => rows().Skip(1).OrderBy(n => n).SequenceEqual(new[] { "Site", "Tower" }));
+                // the disclosure of Site shows its session
+                int siteRow = Array.IndexOf(rows(), "Site");
+                Launched.OnMain(() => outline.ExpandItem(outline.ItemAtRow(siteRow)));
+                Assert.Equal("Review", rows()[siteRow + 1]);
+
+                Click(outline, Array.IndexOf(rows(), "Tower"));
+                var manager = Launched.OnMain(() => Launched.Core.ActiveViewManager);
+                Wait(() => (dashboard = Launched.OnMain(() => manager.ActiveTab as StudioDashboardTab)) != null);
+                Assert.Equal("Tower", dashboard.ViewModel.ProjectViewModel.ProjectTitle);
+                Wait(() => dashboard.ViewModel.Documents.Explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans" }) == true);
+
+                // the Sessions button shows the session list, where a click on Review joins it
+                Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions)
+                    .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
+                Wait(() => rows().SequenceEqual(new[] { null, "Review" }));
+                Click(outline, 1);
+                Wait(() => Launched.OnMain(() => studio.SessionViewModel.Session?.ID) == review);
+                // and the panel shows it
+                Assert.Single(Launched.OnMain(() => Views<SessionView>(panel.View).ToList()));
+            }
+            finally
+            {
+                if (dashboard != null)
+                    Launched.OnMain(() => dashboard.ViewManager.RemoveDocumentTab(dashboard));
+                if (Launched.OnMain(() => studio.SessionViewModel.Session) != null)
+                    Launched.OnMain(() => studio.SessionViewModel.LeaveSessionCommand.ExecuteAsync(null)).GetAwaiter().GetResult();
+                Launched.OnMain(() => studio.SignOut(true));
+                Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+            }
+        }
+
+        /// <summary>A click on the outline's row, where the user clicks it.</summary>
+        static void Click(NSOutlineView pOutline, int pRow) => Launched.OnMain(() =>
+        {
+            var row = pOutline.RectForRow(pRow);
+            var at = pOutline.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null);
+            pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, 1, 1));
+        });
     }
 }

@@ -202,7 +202,7 @@ namespace ValviDor.Tests.Studio
 			});
 		}
 
-		static void SignIn(StudioLoginDialog pLogin, string pPassword)
+		internal static void SignIn(StudioLoginDialog pLogin, string pPassword)
 		{
 			Launched.OnMain(() =>
 			{
@@ -217,7 +217,7 @@ namespace ValviDor.Tests.Studio
 
 		/// <summary>Runs pOpen (if given) on the main thread, where a window other than pNot opens modally, and gives
 		/// back that window.</summary>
-		static T Modal<T>(Action pOpen, NSWindow pNot = null) where T : NSWindow
+		internal static T Modal<T>(Action pOpen, NSWindow pNot = null) where T : NSWindow
 		{
 			if (pOpen != null)
 				NSApplication.SharedApplication.BeginInvokeOnMainThread(pOpen);
@@ -226,14 +226,14 @@ namespace ValviDor.Tests.Studio
 			return window;
 		}
 
-		static void Wait(Func<bool> pDone)
+		internal static void Wait(Func<bool> pDone)
 		{
 			for (int i = 0; i < 200 && !pDone(); i++)
 				Thread.Sleep(50);
 			Assert.True(pDone(), "timed out");
 		}
 
-		static IEnumerable<T> Views<T>(NSView pView) where T : NSView
+		internal static IEnumerable<T> Views<T>(NSView pView) where T : NSView
 		{
 			foreach (var view in pView.Subviews)
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -58,6 +59,41 @@ namespace Mirilix.Studio.Client.SDK
         {
             var response = await Send<CreateProjectResponse>(m_oSender, "CreateProject", new CreateProjectRequest { UserToken = UserToken, ProjectName = pName }).ConfigureAwait(false);
             return new StudioProjectId(Endpoint, response.PublicProjectID);
+        }
+
+        /// <summary>
+        /// The projects the signed-in user owns (pOwned), or has joined without owning them, each
+        /// with its owner, its creation time and the sessions held in it.
+        /// </summary>
+        public async Task<List<StudioProjectInfo>> GetProjects(bool pOwned)
+        {
+            var list = pOwned
+                ? await SendXml<GetProjectsOwnedResponse>("GetProjectsOwned", new GetProjectsOwnedRequest { UserToken = UserToken }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false)
+                : await SendXml<GetProjectsJoinedResponse>("GetProjectsJoined", new GetProjectsJoinedRequest { UserToken = UserToken }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
+            var projects = new List<StudioProjectInfo>();
+            foreach (var element in list.Elements("Project"))
+            {
+                var project = new StudioProjectInfo(new StudioProjectId(Endpoint, (string)element.Attribute("ID")), (string)element.Attribute("Name"))
+                {
+                    Owner = (string)element.Attribute("Owner"),
+                    Created = ((DateTime)element.Attribute("Created")).ToLocalTime()
+                };
+                var sessions = await SendXml<GetProjectSessionsResponse>("GetProjectSessions", new GetProjectSessionsRequest { UserToken = UserToken, PublicProjectID = project.Id.ProjectId }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
+                foreach (var session in sessions.Elements("Session"))
+                {
+                    project.Sessions.Add(new ProjectSessionInfo { PublicID = (string)session.Attribute("ID"), Name = (string)session.Attribute("Name"), Archived = (bool)session.Attribute("Finished") });
+                }
+                projects.Add(project);
+            }
+            return projects;
+        }
+
+        /// <summary>
+        /// Deletes the project on the server; only its owner may.
+        /// </summary>
+        public Task DeleteProject(StudioProjectId pProjectId)
+        {
+            return Send<DeleteProjectResponse>(m_oSender, "DeleteProject", new DeleteProjectRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId });
         }
 
         /// <summary>

@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Common.Utilities.Studio.Sessions.ServerState.SignalR;
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Studio.HttpServices;
@@ -64,6 +67,15 @@ namespace Mirilix.Studio.Client.SDK
             }
             await session.Joined(login);
             return session;
+        }
+
+        /// <summary>
+        /// The sessions the signed-in user hosts or has attended; a finished one is archived.
+        /// </summary>
+        public async Task<List<StudioSessionInfo>> GetSessions()
+        {
+            var list = await SendXml<GetUserSessionsResponse>("GetUserSessions", new GetUserSessionsRequest { UserToken = UserToken }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
+            return list.Elements("Session").Select(s => new StudioSessionInfo(new StudioItemId((string)s.Attribute("ID")), (string)s.Attribute("Name")) { Archived = (bool)s.Attribute("Finished") }).ToList();
         }
 
         /// <summary>

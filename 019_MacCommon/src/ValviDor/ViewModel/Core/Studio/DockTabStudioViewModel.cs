@@ -10,6 +10,12 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Framework;
+using Mirilix.Core.Framework.ViewModels;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using Mirilix.Studio.Client.Utilities;
 
 namespace ValviDor.ViewModel.Core.Studio
 {
@@ -29,6 +35,10 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public const string ICON_SERVER = "Resources/Misc/connected<theme>.svg";
 
+        public const string ICON_PROJECT = "Resources/Studio/studio_project<theme>.svg";
+
+        public const string ICON_SESSION = "Resources/Studio/studio_session<theme>.svg";
+
         private readonly StudioViewModel _studio;
 
         private bool _isOnline;
@@ -36,6 +46,7 @@ namespace ValviDor.ViewModel.Core.Studio
         private bool _isBusy;
         private bool _isInProjectListView;
         private bool _isLoadingSession;
+        private int _listLoads;
 
         private List<DockTabStudioItemProjectViewModel> _allProjects = new List<DockTabStudioItemProjectViewModel>();
         private List<DockTabStudioItemSessionViewModel> _allSessions = new List<DockTabStudioItemSessionViewModel>();
@@ -52,6 +63,10 @@ namespace ValviDor.ViewModel.Core.Studio
             _studio = pStudio;
             _isInProjectListView = true;
             ServerConfigViewModels = new ObservableCollection<ServerConfigViewModel>();
+            // What the Studio panel shows changes when the user signs in or out, switches server,
+            // or opens or leaves a project or a session: the lists are fetched again then.
+            _studio.PropertyChanged += (s, e) => { if (e.PropertyName == "CurrentViewModel") RefreshLoginState(); };
+            _studio.SessionViewModel.PropertyChanged += (s, e) => { if (e.PropertyName == "Session") RefreshLoginState(); };
 
             LoginCommand = new RelayCommand(o => Login(), this);
             LogoutCommand = new RelayCommand(o => Logout(), o => IsLoggedIn, this);
@@ -81,11 +96,12 @@ namespace ValviDor.ViewModel.Core.Studio
             CreateNewProjectCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.CreateProjectCommand), this);
             JoinSessionByIdCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.JoinByIDCommand), this);
             NewSessionCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.CreateSessionCommand), this);
-            ProjectItemOpenCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
-            SessionItemOpenCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
+            ProjectItemOpenCommand = new AsyncCommand(o => OpenProject((DockTabStudioItemProjectViewModel)o), o => IsLoggedIn, this);
+            SessionItemOpenCommand = new AsyncCommand(o => OpenSession((DockTabStudioItemSessionViewModel)o), o => IsLoggedIn, this);
+            // The first commit offers nothing to manage notifications with.
             ManageNotificationsCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
-            DeleteProjectCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn && o is DockTabStudioItemProjectViewModel, this);
-            FinishSessionCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn && o is DockTabStudioItemSessionViewModel session && !session.IsArchieved, this);
+            DeleteProjectCommand = new AsyncCommand(o => DeleteProject((DockTabStudioItemProjectViewModel)o), o => IsLoggedIn && o is DockTabStudioItemProjectViewModel, this);
+            FinishSessionCommand = new AsyncCommand(o => FinishSession((DockTabStudioItemSessionViewModel)o), o => IsLoggedIn && o is DockTabStudioItemSessionViewModel session && !session.IsArchieved, this);
 
             CopyProjectIdCommand = new RelayCommand(o => CopyToPasteboard((o as DockTabStudioItemProjectViewModel)?.Id), this);
             CopySessionIdCommand = new RelayCommand(o => CopyToPasteboard((o as DockTabStudioItemSessionViewModel)?.Id), this);
@@ -138,13 +154,16 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public bool IsInSessionListView
         {
-            get { return !_isInProjectListView && !IsInSessionView; }
+            get { return !_isInProjectListView; }
         }
 
         /// <summary>
         /// A session is joined and its panel can be shown.
         /// </summary>
-        public bool IsInSessionView { get; private set; }
+        public bool IsInSessionView
+        {
+            get { return IsLoggedIn && _studio.SessionViewModel.Session != null; }
+        }
 
         public bool IsLoadingSession
         {
@@ -343,11 +362,120 @@ namespace ValviDor.ViewModel.Core.Studio
                 IsOnline = _studio.Online;
                 ApplyProjects();
                 ApplySessions();
+                LoadLists();
             }
             NotifyPropertyChanged(nameof(IsLoggedIn));
             NotifyPropertyChanged(nameof(TextSignIn));
             NotifyPropertyChanged(nameof(IsInSessionView));
             NotifyPropertyChanged(nameof(IsInSessionListView));
+        }
+
+        /// <summary>
+        /// Fetches the signed-in user's projects (his own and those he joined, each with the
+        /// sessions held in it) and his sessions from the server. A user signed in offline has no
+        /// connection and no lists; of fetches that overlap, the last one started is kept, and one
+        /// the server refuses leaves the lists as they were.
+        /// </summary>
+        private async void LoadLists()
+        {
+            var connection = _studio.StudioUser.authenticatedConnection;
+            if (connection == null)
+            {
+                return;
+            }
+            int load = ++_listLoads;
+            IsConnectionInProgress = true;
+            try
+            {
+                var projects = (await connection.GetProjects(true)).Concat(await connection.GetProjects(false)).ToList();
+                var sessions = await connection.GetSessions();
+                if (load != _listLoads || !IsLoggedIn)
+                {
+                    return;
+                }
+                _allSessions = sessions.Select(s => new DockTabStudioItemSessionViewModel(s.Id.Value, s.Name, ICON_SESSION, s.Archived)).ToList();
+                _allProjects = projects.Select(p =>
+                {
+                    var project = new DockTabStudioItemProjectViewModel(p.Id.ProjectId, p.Name, ICON_PROJECT, p.Owner, p.Created);
+                    // A session the user has is the same row in both lists.
+                    project.ProjectSessions.AddRange(p.Sessions.Select(s => _allSessions.FirstOrDefault(a => a.Id == s.PublicID)
+                                                                           ?? new DockTabStudioItemSessionViewModel(s.PublicID, s.Name, ICON_SESSION, s.Archived)));
+                    return project;
+                }).ToList();
+            }
+            catch (LegacyStudioException)
+            {
+                return;
+            }
+            finally
+            {
+                if (load == _listLoads)
+                {
+                    IsConnectionInProgress = false;
+                }
+            }
+            ApplyProjects();
+            ApplySessions();
+        }
+
+        /// <summary>
+        /// Opens the project as Join Project by ID does, unless it is open already, and shows its
+        /// dashboard; its row shows a spinner meanwhile.
+        /// </summary>
+        private async Task OpenProject(DockTabStudioItemProjectViewModel pProject)
+        {
+            pProject.IsInProgress = true;
+            if (!_studio.ActiveProjects.ContainsKey(pProject.Id))
+            {
+                await _studio.RecentsViewModel.JoinProjectCommand.ExecuteAsync(ProjectInfo(pProject));
+            }
+            pProject.IsInProgress = false;
+            StudioProjectViewModel project;
+            if (_studio.ActiveProjects.TryGetValue(pProject.Id, out project))
+            {
+                ViewOpenStudioProjectTab.ShowDashboard(project, false);
+            }
+        }
+
+        /// <summary>
+        /// Joins the session, unless the user is in it already, and shows it; true when the user
+        /// is in it.
+        /// </summary>
+        private async Task<bool> OpenSession(DockTabStudioItemSessionViewModel pSession)
+        {
+            if (_studio.SessionViewModel.Session?.ID != pSession.Id)
+            {
+                await _studio.RecentsViewModel.JoinSessionCommand.ExecuteAsync(new StudioSessionInfo(new StudioItemId(pSession.Id), pSession.Name));
+            }
+            if (_studio.SessionViewModel.Session?.ID != pSession.Id)
+            {
+                return false;
+            }
+            IsInProjectListView = false;
+            return true;
+        }
+
+        private async Task DeleteProject(DockTabStudioItemProjectViewModel pProject)
+        {
+            await _studio.RecentsViewModel.DeleteProjectCommand.ExecuteAsync(ProjectInfo(pProject));
+            RefreshLoginState();
+        }
+
+        /// <summary>
+        /// Finishes the session as its panel's Finish does, in the session, when the user's rights
+        /// there allow it.
+        /// </summary>
+        private async Task FinishSession(DockTabStudioItemSessionViewModel pSession)
+        {
+            if (await OpenSession(pSession) && (await _studio.SessionViewModel.Session.GetMyPermissions()).Contains(SessionPermissionType.FullControl))
+            {
+                _studio.SessionViewModel.FinishSessionCommand.Execute(null);
+            }
+        }
+
+        private StudioProjectInfo ProjectInfo(DockTabStudioItemProjectViewModel pProject)
+        {
+            return new StudioProjectInfo(new StudioProjectId(new StudioEndpoint(_studio.ActiveServer), pProject.Id), pProject.Name);
         }
 
         private void RefreshServers()

@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             _studio = pStudio;
             JoinProjectCommand = new AsyncCommand(o => JoinProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo, this);
             JoinSessionCommand = new AsyncCommand(o => _studio.JoinSession((o as StudioSessionInfo)?.Id?.Value), o => IsLoggedIn && o is StudioSessionInfo, this);
-            DeleteProjectCommand = new RelayCommand(o => DeleteProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo p && _myProjectList.Contains(p), this);
+            DeleteProjectCommand = new AsyncCommand(o => DeleteProject(o as StudioProjectInfo), o => IsLoggedIn && o is StudioProjectInfo p && _myProjectList.Contains(p), this);
             JoinByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(_studio.CreateJoinByIDViewModel()), o => IsLoggedIn, this);
             JoinProjectByIDCommand = new RelayCommand(o => Dialogs?.PresentJoinByIDDialog(CreateJoinProjectByIDViewModel()), o => IsLoggedIn, this);
             CreateSessionCommand = new RelayCommand(o => Dialogs?.PresentCreateSessionDialog(_studio.CreateCreateSessionViewModel()), o => IsLoggedIn, this);
@@ -101,7 +101,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// <summary>
         /// Only the user's own projects may be deleted.
         /// </summary>
-        public ICommand DeleteProjectCommand { get; private set; }
+        public IAsyncCommand DeleteProjectCommand { get; private set; }
 
         public ICommand JoinByIDCommand { get; private set; }
 
@@ -174,11 +174,20 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// The user's connection offers no deletion on the server, so the project leaves the
-        /// user's recents only.
+        /// Deletes the project on the server, and it leaves the user's recents; a refusal is
+        /// shown.
         /// </summary>
-        void DeleteProject(StudioProjectInfo pProject)
+        async Task DeleteProject(StudioProjectInfo pProject)
         {
+            try
+            {
+                await _studio.StudioUser.authenticatedConnection.DeleteProject(pProject.Id);
+            }
+            catch (LegacyStudioException ex)
+            {
+                await Dialogs.PresentMessage(ex.Message);
+                return;
+            }
             MyProjectList = _myProjectList.Where(p => p != pProject).ToList();
         }
     }

@@ -8,5 +8,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
         public string Name { get; set; }
 
         public string PublicID { get; set; }
+
+        /// <summary>
+        /// The session is finished.
+        /// </summary>
+        public bool Archived { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Mirilix.Studio.Client.SDK.Projects
@@ -17,6 +18,13 @@ namespace Mirilix.Studio.Client.SDK.Projects
         public StudioProjectId Id { get; private set; }
 
         public string Name { get; private set; }
+
+        /// <summary>
+        /// The e-mail address of the project's owner.
+        /// </summary>
+        public string Owner { get; set; }
+
+        public DateTime Created { get; set; }
 
         /// <summary>
         /// The project's sessions by their public ids; the recents look each one up.
