@@ -77,25 +77,25 @@ namespace ValviDor.Tests.Studio
 				var file = plans.ChildFiles.Single();
 				Assert.Equal("A101.pdf", file.ProjectFile.Name);
 
-				// Open it in a tab, read-only until it is checked out (Document.DMSCheckOut, as the menu runs it).
+				// Open it in a tab, read-only until it is checked out (Check Out in the tab's menu).
 				project.OpenProjectFileCommand.ExecuteAsync(file).GetAwaiter().GetResult();
 				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				var source = Assert.IsType<ProjectDocumentSource>(document.DMSDocument);
 				Assert.Equal("/Plans/A101.pdf", source.RemoteFilePath);
 				Assert.False(source.CanEdit());
-				Run("Document.DMSCheckOut");
+				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckout);
 				Wait(() => file.IsCheckedOutByMe && source.CanEdit());
 				Assert.Equal(Email, file.ProjectFile.Info.LockOwner);
 
-				// Change it (a page turned, and the document written) and check it in with a comment: a new revision.
+				// Change it (a page turned, and the document written) and check it in from the tab's menu with a comment: a new revision.
 				Run("Document.RotatePageClockwise");
 				Launched.OnMain(() => document.Save());
 				byte[] changed = File.ReadAllBytes(source.LocalFilePath);
 				Assert.NotEqual(s_original, changed);
-				((IAsyncCommand)project.CheckinFileCommand).ExecuteAsync(new CheckinFileArgs(plans, file, null, "turned")).GetAwaiter().GetResult();
+				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "turned"; ((CheckinCommentDialog)window).OkPressed(); });
+				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckin);
+				Wait(() => !file.IsCheckedOut() && !source.CanEdit());
 				Assert.Equal(changed, s_server.ProjectFileContent(s_project, "Plans/A101.pdf"));
-				Assert.False(file.IsCheckedOut());
-				Assert.False(source.CanEdit());
 
 				// Its revisions, newest first; the older one opens read-only in a tab of its own.
 				var history = Modal<FileRevisionHistoryDialog>(() => project.PresentFileRevisionHistoryDialogCommand.Execute("/Plans/A101.pdf"));
@@ -503,6 +503,14 @@ namespace ValviDor.Tests.Studio
 			}
 			return shown.ToString();
 		}
+
+		/// <summary>Right-clicks the active document's tab and chooses pTitle in its menu, as AppKit sends the item's action.</summary>
+		static void TabMenu(string pTitle) => Launched.OnMain(() =>
+		{
+			var item = ((PDFDocumentTab)Launched.Core.ActiveViewManager.ActiveTab).MenuForEvent(null).Items.Single(i => i.Title == pTitle);
+			Assert.True(((NativeMenuItem)item.Target).ValidateUserInterfaceItem(item));
+			NSApplication.SharedApplication.SendAction(item.Action, item.Target, item);
+		});
 
 		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
 
