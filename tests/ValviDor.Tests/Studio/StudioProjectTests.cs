@@ -130,10 +130,15 @@ namespace ValviDor.Tests.Studio
 		public void AShareLinkWantsItsPasswordTwiceAndGivesTheFile()
 		{
 			string before = Start();
+			Document document = null;
 			try
 			{
+				// Share Link for the project file open in a tab (Document.DMSShareLink; no menu the program shows holds it).
 				var project = Join();
-				var dialog = Modal<ShareLinkDialog>(() => project.PresentShareLinkDialogCommand.Execute("/Plans/A101.pdf"));
+				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.DMSShareLink"].Enabled));
+				var dialog = Modal<ShareLinkDialog>(() => Launched.Core.FeatureManager["Document.DMSShareLink"].Execute(null, EventArgs.Empty));
 				var share = Launched.OnMain(() => (ShareLinkViewModel)typeof(ShareLinkDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog));
 				Launched.OnMain(() => share.PasswordRequired = true);
 				// two passwords that differ are refused, and the fields are emptied
@@ -153,6 +158,11 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
+				if (document != null)
+				{
+					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+					Launched.Menu("File > Close");
+				}
 				Launched.OnMain(() => Studio.SignOut(true));
 				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
 			}

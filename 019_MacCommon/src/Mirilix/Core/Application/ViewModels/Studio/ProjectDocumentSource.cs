@@ -10,7 +10,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// copy is never saved back. Check-out and check-in need the signed-in Studio client; with
     /// none, both are refused.
     /// </summary>
-    public class ProjectDocumentSource : IDocumentSource
+    public class ProjectDocumentSource : IDocumentSource, IDMSDocumentPaths
     {
         bool _isReadOnly = true;
 
