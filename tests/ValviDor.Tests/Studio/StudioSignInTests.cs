@@ -74,12 +74,14 @@ namespace ValviDor.Tests.Studio
 			var tab = Launched.OnMain(() => Launched.Core.StudioTabViewModel);
 			var login = Modal<StudioLoginDialog>(() => tab.LoginCommand.Execute(null));
 			Assert.Equal(Email, Launched.OnMain(() => login.EmailTextField.StringValue));
-			Launched.OnMain(() => login.LostPasswordButton.PerformClick(null));
-			Wait(() => s_server.LostPasswordRequests.Contains(Email));
+			// Lost password for her address: the server takes the request and the program says the message was sent.
 			var shown = new System.IO.StringWriter();
 			var output = Console.Out;
-			Console.SetOut(shown);
-			NSApplication.QueueAnswers("OK");
+			Console.SetOut(System.IO.TextWriter.Synchronized(shown));
+			NSApplication.QueueAnswers("OK", "OK");
+			Launched.OnMain(() => login.LostPasswordButton.PerformClick(null));
+			Wait(() => shown.ToString().Contains(string.Format(Mirilix.Apple.Resources.Resources.StudioLostPasswordEmailSentMessage, Email)));
+			Assert.Contains(Email, s_server.LostPasswordRequests);
 			SignIn(login, "wrong");
 			Console.SetOut(output);
 			Assert.Contains(new LegacyStudioException(StudioServerHost.ErrorWrongEmailOrPassword).Message, shown.ToString());

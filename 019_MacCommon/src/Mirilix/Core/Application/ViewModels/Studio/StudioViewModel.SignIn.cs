@@ -142,6 +142,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             try
             {
                 await AuthenticatedConnection.RequestLostPassword(new StudioEndpoint(pLogin.ServerURL), pLogin.Username);
+                await Dialogs.PresentMessage(string.Format(AppleResources.StudioLostPasswordEmailSentMessage, pLogin.Username));
             }
             catch (LegacyStudioException ex)
             {
