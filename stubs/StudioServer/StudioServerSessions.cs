@@ -31,6 +31,7 @@ namespace StudioServer
 		public const int ErrorNoSuchSession = 5;
 		public const int ErrorNotAllowed = 6;
 		const int FullControl = 1;
+		const int MarkupRight = 2;
 		const int Access = -1;
 		static readonly int[] s_attendeeRights = { 0, 2, 4, 5 };
 
@@ -159,6 +160,9 @@ namespace StudioServer
 				var query = context.Request.Query;
 				if (!Resolve(query["userToken"], query["publicSessionID"], out Account account, out Session session))
 					return Error(ErrorNoSuchSession);
+				// An attendee whose rights lack Markup (the host has full control) is refused, as a denied user's join is.
+				if (!RightsOf(session, account.Email).Any(r => r == FullControl || r == MarkupRight))
+					return Error(ErrorNotAllowed);
 				var document = session.Documents.FirstOrDefault(d => d.Id.ToString() == query["documentID"]);
 				if (document == null)
 					return Error(ErrorNoSuchSession);

@@ -116,19 +116,6 @@ namespace ValviDor.Tests.Studio
 			Assert.Empty(Launched.OnMain(() => Panel.PendingList));
 
 
-			// Session Settings > Permissions: Ann, the host, takes Bob's right to mark up.
-			var settings = Modal<SessionSettingsDialog>(() => Panel.LaunchSettingsCommand.Execute(null));
-			var rights = settings.ViewModel.PermissionViewModel;
-			Assert.NotNull(settings.AttendeeView);
-			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
-			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
-			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));
-			Launched.OnMain(() => rights.SetPermissionCommand.Execute(new SetPermissionArg<RESTPermissionSetting>(RESTPermissionSetting.Deny, (int)SessionPermissionType.ControlAnnotations)));
-			Wait(() => Launched.OnMain(() => Markup(rights)) == RESTPermissionSetting.Deny);
-			Assert.DoesNotContain(SessionPermissionType.Markup, bob.GetMyPermissions().GetAwaiter().GetResult());
-			Launched.OnMain(() => settings.OkPressed());
-			Assert.Null(Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow));
-
 			// Ann's markup on the session's copy of Plans.pdf reaches Bob; Bob's change of it comes into Ann's copy.
 			Launched.OnMain(() => Panel.OpenSessionDocumentCommand.Execute(Panel.SessionDocumentList[0]));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName?.Contains("SessionCache") == true));
@@ -150,6 +137,23 @@ namespace ValviDor.Tests.Studio
 			Assert.Equal((120, 100), (Math.Round(rect[2]), Math.Round(rect[3])));
 			bob.UploadMarkup(bob.Documents.Single(), got.Markup, 0, got.Type, Encoding.UTF8.GetBytes(data + "Subject=Window\n")).GetAwaiter().GetResult();
 			Wait(() => Launched.OnMain(() => square.Subject == "Window"));
+			Assert.Single(Launched.OnMain(() => copy.Pages[0].Annotations.ToList()));
+
+			// Session Settings > Permissions: Ann, the host, takes Bob's right to mark up: his next markup is refused and does not reach her.
+			var settings = Modal<SessionSettingsDialog>(() => Panel.LaunchSettingsCommand.Execute(null));
+			var rights = settings.ViewModel.PermissionViewModel;
+			Assert.NotNull(settings.AttendeeView);
+			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
+			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
+			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));
+			Launched.OnMain(() => rights.SetPermissionCommand.Execute(new SetPermissionArg<RESTPermissionSetting>(RESTPermissionSetting.Deny, (int)SessionPermissionType.ControlAnnotations)));
+			Wait(() => Launched.OnMain(() => Markup(rights)) == RESTPermissionSetting.Deny);
+			Assert.DoesNotContain(SessionPermissionType.Markup, bob.GetMyPermissions().GetAwaiter().GetResult());
+			Launched.OnMain(() => settings.OkPressed());
+			Assert.Null(Launched.OnMain(() => NSApplication.SharedApplication.ModalWindow));
+			var refused = Assert.Throws<LegacyStudioException>(() => bob.UploadMarkup(bob.Documents.Single(), 0, 0, got.Type, Encoding.UTF8.GetBytes(data)).GetAwaiter().GetResult());
+			Assert.Equal(StudioServerHost.ErrorNotAllowed, refused.ErrorCode);
+			Assert.Single(bob.GetMarkups(bob.Documents.Single()).GetAwaiter().GetResult());
 			Assert.Single(Launched.OnMain(() => copy.Pages[0].Annotations.ToList()));
 
 
