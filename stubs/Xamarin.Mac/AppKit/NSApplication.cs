@@ -319,9 +319,7 @@ namespace AppKit
 		{
 			if (item.Action == null || item.Menu == null || !item.Menu.AutoEnablesItems || item.HasActivated)
 				return item.Enabled;
-			var window = KeyWindow ?? MainWindow;
-			var receiver = item.Target ?? new NSObject[] { window?.WindowController, window, Delegate, this }
-				.FirstOrDefault(o => o != null && Exports.Find(o.GetType(), item.Action.Name) != null);
+			var receiver = item.Target ?? ResponderChain().FirstOrDefault(o => o != null && Exports.Find(o.GetType(), item.Action.Name) != null);
 			object answer = true;
 			try
 			{
@@ -335,17 +333,34 @@ namespace AppKit
 			return item.Enabled;
 		}
 
-		/// <summary>Sends the action to the target, or with no target to the first that answers the selector:
-		/// the key window's controller, the key window, the application's delegate, the application.</summary>
+		/// <summary>Sends the action to the target, or with no target to the first in the responder chain that answers
+		/// the selector.</summary>
 		[Export("sendAction:to:from:")]
 		public bool SendAction(Selector theAction, NSObject theTarget, NSObject sender)
 		{
 			object ignored;
 			if (theTarget != null)
 				return Exports.TryInvoke(theTarget, theAction.Name, sender, out ignored);
-			var window = KeyWindow ?? MainWindow;
-			var chain = new NSObject[] { window?.WindowController, window, Delegate, this };
-			return chain.Any(o => o != null && Exports.TryInvoke(o, theAction.Name, sender, out ignored));
+			return ResponderChain().Any(o => o != null && Exports.TryInvoke(o, theAction.Name, sender, out ignored));
+		}
+
+		/// <summary>Where an action with no target goes, in AppKit's order: for the key window, then the main window, its
+		/// first responder and that one's next responders (a view's superviews), the window, its delegate and its
+		/// controller; then the application and its delegate.</summary>
+		IEnumerable<NSObject> ResponderChain()
+		{
+			foreach (var window in new[] { KeyWindow, MainWindow }.Distinct())
+			{
+				if (window == null)
+					continue;
+				for (var responder = window.FirstResponder; responder != null && responder != window; responder = responder.NextResponder)
+					yield return responder;
+				yield return window;
+				yield return window.Delegate;
+				yield return window.WindowController;
+			}
+			yield return this;
+			yield return Delegate;
 		}
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key

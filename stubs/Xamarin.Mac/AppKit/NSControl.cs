@@ -86,10 +86,12 @@ namespace AppKit
 			return SendActionToTarget (theAction, theTarget, this);
 		}
 
-		/// <summary>Runs on the target the method exported under the action's selector, with the sender when it takes one.</summary>
+		/// <summary>Runs on the target the method exported under the action's selector, with the sender when it takes one;
+		/// with no target the application sends it up the responder chain.</summary>
 		internal static bool SendActionToTarget (Selector action, object target, NSObject sender)
 		{
-			return action != null && Exports.TryInvoke (target, action.Name, sender, out _);
+			return action != null && (target == null ? NSApplication.SharedApplication.SendAction (action, null, sender)
+				: Exports.TryInvoke (target, action.Name, sender, out _));
 		}
 	}
 }

@@ -101,6 +101,19 @@ namespace AppKit
 					m_cells[i].State = i == index ? NSCellStateValue.On : NSCellStateValue.Off;
 		}
 
+		/// <summary>A click on a cell (the event's place in the window; rows go down from the top, as the matrix is
+		/// flipped) selects it and sends the action, in an enabled matrix and cell.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			var cell = CellAtRowColumn ((nint)Math.Floor ((double)(p.Y / (CellSize.Height + IntercellSpacing.Height))),
+				(nint)Math.Floor ((double)(p.X / (CellSize.Width + IntercellSpacing.Width))));
+			if (!Enabled || cell == null || !cell.Enabled)
+				return;
+			SelectCell (cell);
+			OnActivated ();
+		}
+
 		public virtual void DeselectAllCells ()
 		{
 			if (!AllowsEmptySelection && Mode == NSMatrixMode.Radio)

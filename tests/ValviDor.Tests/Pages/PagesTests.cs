@@ -38,6 +38,13 @@ namespace ValviDor.Tests.Pages
 		static T Find<T>(NSView pView) where T : NSView =>
 			pView as T ?? pView.Subviews.Select(Find<T>).FirstOrDefault(v => v != null);
 
+		/// <summary>A click in the middle of the matrix's cell in pRow, as the user clicks a radio button.</summary>
+		static void Click(NSMatrix pMatrix, int pRow)
+		{
+			var at = pMatrix.ConvertPointToView(new CoreGraphics.CGPoint(pMatrix.CellSize.Width / 2, pRow * (pMatrix.CellSize.Height + pMatrix.IntercellSpacing.Height) + pMatrix.CellSize.Height / 2), null);
+			pMatrix.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pMatrix.Window.WindowNumber, null, 0, 1, 1));
+		}
+
 		[Fact]
 		public void InsertBlankPageAndInsertPagesFromAFile()
 		{
@@ -56,7 +63,7 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (InsertPagesDialog)w;
-				dialog.InsertRelativeTo.SelectCell(2, 0);
+				Click(dialog.InsertRelativeTo, 2);
 				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
 				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
 				dialog.SpecifyPageInput.StringValue = "7";
@@ -70,6 +77,20 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(8, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[2].Width, doc.Pages[3].Width });
 			Assert.Equal(90, doc.Pages[3].Rotate);
+
+			// after the last page: at the end
+			NSApplication.QueueAnswers(two);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (InsertPagesDialog)w;
+				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
+				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
+				Click(dialog.InsertRelativeTo, 1);
+				dialog.OkPressed();
+			});
+			Run("Document.InsertPages");
+			Assert.Equal(10, doc.Pages.Count);
+			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[8].Width, doc.Pages[9].Width });
 			CloseAll();
 		}
 	
