@@ -115,31 +115,31 @@ namespace AppKit
 
 		public static NSColor FromControlTint (NSControlTint controlTint) => new NSColor ("controlTint" + controlTint);
 
-		// Colours defined by their names.
-		public static NSColor Black => FromCalibratedWhite (0, 1);
-		public static NSColor White => FromCalibratedWhite (1, 1);
-		public static NSColor Gray => FromCalibratedWhite (0.5f, 1);
-		public static NSColor LightGray => FromCalibratedWhite (2f / 3f, 1);
-		public static NSColor DarkGray => FromCalibratedWhite (1f / 3f, 1);
-		public static NSColor Clear => FromCalibratedWhite (0, 0);
-		public static NSColor Red => FromRgba ((nfloat)1, 0, 0, 1);
-		public static NSColor Green => FromRgba ((nfloat)0, 1, 0, 1);
-		public static NSColor Blue => FromRgba ((nfloat)0, 0, 1, 1);
-		public static NSColor Yellow => FromRgba ((nfloat)1, 1, 0, 1);
-		public static NSColor Brown => FromRgba ((nfloat)0.6f, 0.4f, 0.2f, 1);
+		// Colours defined by their names, each one object as AppKit keeps it.
+		public static NSColor Black { get; } = FromCalibratedWhite (0, 1);
+		public static NSColor White { get; } = FromCalibratedWhite (1, 1);
+		public static NSColor Gray { get; } = FromCalibratedWhite (0.5f, 1);
+		public static NSColor LightGray { get; } = FromCalibratedWhite (2f / 3f, 1);
+		public static NSColor DarkGray { get; } = FromCalibratedWhite (1f / 3f, 1);
+		public static NSColor Clear { get; } = FromCalibratedWhite (0, 0);
+		public static NSColor Red { get; } = FromRgba ((nfloat)1, 0, 0, 1);
+		public static NSColor Green { get; } = FromRgba ((nfloat)0, 1, 0, 1);
+		public static NSColor Blue { get; } = FromRgba ((nfloat)0, 0, 1, 1);
+		public static NSColor Yellow { get; } = FromRgba ((nfloat)1, 1, 0, 1);
+		public static NSColor Brown { get; } = FromRgba ((nfloat)0.6f, 0.4f, 0.2f, 1);
 
-		// System colours: catalog colours known by name only.
-		public static NSColor Text => new NSColor ("textColor");
-		public static NSColor Control => new NSColor ("controlColor");
-		public static NSColor ControlBackground => new NSColor ("controlBackgroundColor");
-		public static NSColor ControlHighlight => new NSColor ("controlHighlightColor");
-		public static NSColor ControlLightHighlight => new NSColor ("controlLightHighlightColor");
-		public static NSColor DisabledControlText => new NSColor ("disabledControlTextColor");
-		public static NSColor SelectedControl => new NSColor ("selectedControlColor");
-		public static NSColor SelectedControlText => new NSColor ("selectedControlTextColor");
-		public static NSColor AlternateSelectedControl => new NSColor ("alternateSelectedControlColor");
-		public static NSColor Header => new NSColor ("headerColor");
-		public static NSColor WindowFrame => new NSColor ("windowFrameColor");
-		public static NSColor QuaternaryLabelColor => new NSColor ("quaternaryLabelColor");
+		// System colours: catalog colours known by name only, each one object.
+		public static NSColor Text { get; } = new NSColor ("textColor");
+		public static NSColor Control { get; } = new NSColor ("controlColor");
+		public static NSColor ControlBackground { get; } = new NSColor ("controlBackgroundColor");
+		public static NSColor ControlHighlight { get; } = new NSColor ("controlHighlightColor");
+		public static NSColor ControlLightHighlight { get; } = new NSColor ("controlLightHighlightColor");
+		public static NSColor DisabledControlText { get; } = new NSColor ("disabledControlTextColor");
+		public static NSColor SelectedControl { get; } = new NSColor ("selectedControlColor");
+		public static NSColor SelectedControlText { get; } = new NSColor ("selectedControlTextColor");
+		public static NSColor AlternateSelectedControl { get; } = new NSColor ("alternateSelectedControlColor");
+		public static NSColor Header { get; } = new NSColor ("headerColor");
+		public static NSColor WindowFrame { get; } = new NSColor ("windowFrameColor");
+		public static NSColor QuaternaryLabelColor { get; } = new NSColor ("quaternaryLabelColor");
 	}
 }

@@ -9,6 +9,7 @@ namespace AppKit
 	public enum NSEventType : long
 	{
 		LeftMouseDown = 1,
+		LeftMouseUp = 2,
 		MouseMoved = 5,
 		KeyDown = 10,
 		KeyUp = 11,

@@ -342,6 +342,21 @@ namespace ValviDor.Tests.Markups
 
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 			Assert.Empty(Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().ToList()));
+			// selected again, in the Properties tab the line colour's popover: its "no colour" tile (first of the last row,
+			// at 20, 130) is not for a line and leaves the colour as it was
+			var colour = square.Color;
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			Launched.OnMain(() =>
+			{
+				var line = Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+					.OfType<global::Mac.Common.Dock.Properties.PanelColorControl>().Single(c => c.PropertyInfo.Name == "Color");
+				Descendants(line).OfType<global::Mac.Common.Dock.Properties.ColorPickerButton>().Single().PerformClick(null);
+				var tiles = ((global::Mac.Common.Controls.BBColorPopover)typeof(global::Mac.Common.Dock.Properties.PanelColorControl)
+					.GetField("m_oColorPopover", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(line)).ColorController.ColorView;
+				var at = tiles.ConvertPointToView(new CoreGraphics.CGPoint(28, 138), null);
+				tiles.MouseUp(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseUp, at, 0, 0, 0, null, 0, 1, 1));
+			});
+			Assert.Equal(colour, square.Color);
 			Close(doc);
 		}
 	}
