@@ -62,6 +62,16 @@ namespace AppKit
 
 		public override bool AcceptsFirstResponder () { return Editable || Selectable; }
 
+		/// <summary>A click on an enabled field that can be edited or selected is the field's: it begins editing (becomes
+		/// its window's first responder). A label's or a disabled field's click goes on to the next responder.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			if (Enabled && AcceptsFirstResponder ())
+				Window?.MakeFirstResponder (this);
+			else
+				base.MouseDown (theEvent);
+		}
+
 		/// <summary>The field editor's report that text was typed into the field: the field tells of it (Changed).</summary>
 		[Export ("textDidChange:")]
 		public virtual void DidChange (NSNotification notification) { Changed?.Invoke (this, EventArgs.Empty); }

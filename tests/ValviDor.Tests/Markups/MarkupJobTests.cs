@@ -275,6 +275,19 @@ namespace ValviDor.Tests.Markups
 			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.csv"));
 			Assert.Contains("check the wall", csv);
+			// a click in the custom range field chooses Custom; the summary runs on the range typed there (page 2, no markup)
+			csv = Summarize(() =>
+			{
+				var dialog = new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+					{ CurrentPageCount = 2, CurrentPageIndex = 0 });
+				var field = dialog.PageRangeView.PageRangeField.TextField;
+				field.MouseDown(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, field.ConvertPointToView(new CoreGraphics.CGPoint(5, 5), null), 0, 0, 0, null, 0, 1, 1));
+				Assert.Equal(global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom, dialog.PageRangeView.ViewModel.RangeType);
+				field.StringValue = "2";
+				field.DidChange(null);
+				return dialog;
+			}, Path.Combine(Launched.Files, "summary-page2.csv"));
+			Assert.DoesNotContain("check the wall", Assert.IsType<string>(csv));
 			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
