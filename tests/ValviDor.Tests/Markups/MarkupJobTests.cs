@@ -298,6 +298,19 @@ namespace ValviDor.Tests.Markups
 			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.csv"));
 			Assert.Contains("check the wall", csv);
+			// a click in the custom range field chooses Custom; the summary runs on the range typed there (page 2, no markup)
+			csv = Summarize(() =>
+			{
+				var dialog = new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+					{ CurrentPageCount = 2, CurrentPageIndex = 0 });
+				var field = dialog.PageRangeView.PageRangeField.TextField;
+				field.MouseDown(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, field.ConvertPointToView(new CoreGraphics.CGPoint(5, 5), null), 0, 0, 0, null, 0, 1, 1));
+				Assert.Equal(global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom, dialog.PageRangeView.ViewModel.RangeType);
+				field.StringValue = "2";
+				field.DidChange(null);
+				return dialog;
+			}, Path.Combine(Launched.Files, "summary-page2.csv"));
+			Assert.DoesNotContain("check the wall", Assert.IsType<string>(csv));
 			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
@@ -370,6 +383,21 @@ namespace ValviDor.Tests.Markups
 
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 			Assert.Empty(Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().ToList()));
+			// selected again, in the Properties tab the line colour's popover: its "no colour" tile (first of the last row,
+			// at 20, 130) is not for a line and leaves the colour as it was
+			var colour = square.Color;
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			Launched.OnMain(() =>
+			{
+				var line = Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+					.OfType<global::Mac.Common.Dock.Properties.PanelColorControl>().Single(c => c.PropertyInfo.Name == "Color");
+				Descendants(line).OfType<global::Mac.Common.Dock.Properties.ColorPickerButton>().Single().PerformClick(null);
+				var tiles = ((global::Mac.Common.Controls.BBColorPopover)typeof(global::Mac.Common.Dock.Properties.PanelColorControl)
+					.GetField("m_oColorPopover", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(line)).ColorController.ColorView;
+				var at = tiles.ConvertPointToView(new CoreGraphics.CGPoint(28, 138), null);
+				tiles.MouseUp(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseUp, at, 0, 0, 0, null, 0, 1, 1));
+			});
+			Assert.Equal(colour, square.Color);
 			Close(doc);
 		}
 	}
