@@ -122,8 +122,7 @@ namespace AppKit
 				return;
 			if (!m_expanded.Contains (item) && (Delegate?.ShouldExpandItem (this, item) ?? true)) {
 				Post (ItemWillExpandNotification, item, n => Delegate?.ItemWillExpand (n));
-				m_expanded.Add (item);
-				m_rows = null;
+				RowsChange (() => m_expanded.Add (item));
 				Post (ItemDidExpandNotification, item, n => Delegate?.ItemDidExpand (n));
 			}
 			if (expandChildren) {
@@ -150,10 +149,20 @@ namespace AppKit
 			}
 			if (m_expanded.Contains (item) && (Delegate?.ShouldCollapseItem (this, item) ?? true)) {
 				Post (ItemWillCollapseNotification, item, n => Delegate?.ItemWillCollapse (n));
-				m_expanded.Remove (item);
-				m_rows = null;
+				RowsChange (() => m_expanded.Remove (item));
 				Post (ItemDidCollapseNotification, item, n => Delegate?.ItemDidCollapse (n));
 			}
+		}
+
+		/// <summary>As AppKit keeps the selected items selected when rows come or go (those hidden in a collapsed
+		/// item are deselected), and shows the rows anew.</summary>
+		void RowsChange (Action change)
+		{
+			var selected = SelectedRows.Select (i => ItemAtRow ((nint)i)).ToList ();
+			change ();
+			m_rows = null;
+			MoveSelection (selected.Select (RowForItem).Where (row => row >= 0));
+			base.ReloadData ();
 		}
 
 		void Post (NSString name, NSObject item, Action<NSNotification> toDelegate)

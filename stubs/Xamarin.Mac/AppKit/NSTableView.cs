@@ -192,6 +192,7 @@ namespace AppKit
 					GetView (column, row, true)?.Display ();
 		}
 
+		/// <summary>The views of those cells are given back and, where the rows are shown, asked of the delegate again.</summary>
 		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes)
 		{
 			foreach (var r in rowIndexes)
@@ -200,6 +201,7 @@ namespace AppKit
 						Recycle (v);
 						m_views.Remove (((nint)r, (nint)c));
 					}
+			Tile ();
 		}
 
 		void Recycle (NSView v)
@@ -348,6 +350,18 @@ namespace AppKit
 			if (!AllowsMultipleSelection)
 				return;
 			SelectRows (NSIndexSet.FromNSRange (new NSRange (0, RowCount)), false);
+		}
+
+		/// <summary>The selected rows become these (the rows the selected items are shown in after rows came or went);
+		/// the observers hear of it only when selected rows went.</summary>
+		internal void MoveSelection (IEnumerable<nint> rows)
+		{
+			var before = new NSIndexSet (m_selected);
+			m_selected.Clear ();
+			foreach (var row in rows)
+				m_selected.Add ((nuint)row);
+			if (m_selected.Count < before.Count)
+				SelectionChanged (before);
 		}
 
 		void SelectionChanged (NSIndexSet before)

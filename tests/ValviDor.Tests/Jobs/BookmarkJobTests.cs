@@ -29,6 +29,17 @@ namespace ValviDor.Tests.Jobs
 		/// <summary>The Bookmarks panel's outline view.</summary>
 		static NSOutlineView Outline() => Find<NSOutlineView>(Tab.View, v => true);
 
+		/// <summary>Clicks (pCount 2: double-clicks) the row's title, the middle of its cell in the column.</summary>
+		static void ClickRow(int pRow, int pCount) => Launched.OnMain(() =>
+		{
+			var outline = Outline();
+			var at = outline.ConvertPointToView(new CoreGraphics.CGPoint(outline.TableColumns()[0].Width / 2, outline.RectForRow(pRow).GetMidY()), null);
+			outline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, outline.Window.WindowNumber, null, 0, pCount, 1));
+		});
+
+		/// <summary>Clicks the panel's tool strip button with that tooltip.</summary>
+		static void ClickButton(string pTip) => Launched.OnMain(() => Find<global::Mac.Common.ToolStrip.ToolStripButton>(Tab.View, b => b.ToolTip == pTip).MouseDown(new NSEvent()));
+
 		/// <summary>The rows the Bookmarks panel shows.</summary>
 		static string[] Rows() => Launched.OnMain(() =>
 		{
@@ -48,9 +59,12 @@ namespace ValviDor.Tests.Jobs
 				Run("AddBookmark");
 				Name("Plans");
 				Run("View.PageFirst");
-				// the properties dialog: Bold, a red colour, then OK
+				// the properties dialog: the title Plan, Bold, a red colour, then OK
 				NSApplication.QueueModalAnswer(w =>
 				{
+					var title = Find<ElriLio.UIControls.BBStyledTextField>(w.ContentView, f => f.StringValue == "Plans");
+					title.StringValue = "Plan";
+					title.DidChange(null);
 					var picker = Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, c => true);
 					picker.SelectedColor = picker.ItemsSource.First(c => c.RedComponent == 1 && c.GreenComponent == 0 && c.BlueComponent == 0);
 					var style = Find<NSSegmentedControl>(w.ContentView, c => true);
@@ -60,6 +74,10 @@ namespace ValviDor.Tests.Jobs
 				});
 				Run("EditBookmark");
 				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, doc.DocCatalog.Outline.Children.Single().Flags);
+				Assert.Equal(new[] { "Plan" }, Rows());
+				// renamed in its properties, the bookmark is renamed again by a double-click on its row
+				ClickRow(0, 2);
+				Name("Plans");
 				Run("AddChildBookmark");
 				Name("Sheet A");
 				var plans = doc.DocCatalog.Outline.Children.Single();
@@ -67,16 +85,18 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Sheet A", plans.Children.Single().Title);
 
 				// a double-click on the child's row opens its name for editing
-				Launched.OnMain(() =>
-				{
-					var outline = Outline();
-					var row = outline.RectForRow(1);
-					var at = outline.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null);
-					outline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, outline.Window.WindowNumber, null, 0, 2, 1));
-				});
+				ClickRow(1, 2);
 				Name("Sheet A1");
 				Assert.Equal("Sheet A1", plans.Children.Single().Title);
 				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
+
+				// after Collapse All and Expand All, a click on the child goes to its page (the first)
+				ClickButton(Mirilix.Apple.Resources.Resources.StrCollapseAll);
+				Assert.Equal(new[] { "Plans" }, Rows());
+				Run("View.PageLast");
+				ClickButton(Mirilix.Apple.Resources.Resources.StrExpandAll);
+				ClickRow(1, 1);
+				Assert.Equal(0, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 
 				Run("DeleteBookmark");
 				Assert.Empty(plans.Children);
