@@ -192,6 +192,18 @@ namespace AppKit
 					GetView (column, row, true)?.Display ();
 		}
 
+		/// <summary>As AppKit lays out a table that enters a window or is resized: the views of the rows it shows are made.</summary>
+		public override void ViewDidMoveToWindow ()
+		{
+			base.ViewDidMoveToWindow ();
+			Tile ();
+		}
+
+		public override CGRect Frame {
+			get { return base.Frame; }
+			set { base.Frame = value; Tile (); }
+		}
+
 		/// <summary>The views of those cells are given back and, where the rows are shown, asked of the delegate again.</summary>
 		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes)
 		{

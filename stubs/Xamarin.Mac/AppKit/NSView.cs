@@ -92,7 +92,15 @@ namespace AppKit
 		internal void SetWindow (NSWindow window)
 		{
 			m_window = window;
+			MovedToWindow ();
+		}
+
+		/// <summary>As AppKit tells the view, and every view below it, that it moved to a window.</summary>
+		void MovedToWindow ()
+		{
 			ViewDidMoveToWindow ();
+			foreach (var v in m_subviews.ToArray ())
+				v.MovedToWindow ();
 		}
 
 		public virtual NSScrollView EnclosingScrollView {
@@ -179,7 +187,7 @@ namespace AppKit
 			DidAddSubview (aView);
 			aView.ViewDidMoveToSuperview ();
 			if (Window != null)
-				aView.ViewDidMoveToWindow ();
+				aView.MovedToWindow ();
 		}
 
 		public virtual void AddSubview (NSView aView, NSWindowOrderingMode place, NSView otherView)

@@ -329,9 +329,11 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
 			// the Properties tab opened now shows the selected markup's appearance
 			Assert.True(Launched.Menu("View > Tabs > Properties"));
-			var appearance = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"])
-				.PanelHost.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
+			var host = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost);
+			var appearance = Launched.OnMain(() => host.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
 			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
+			// and lists its rows, each section and its panel
+			Assert.Equal(8, Launched.OnMain(() => Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
