@@ -13,10 +13,11 @@ namespace ValviDor.Tests.Jobs
 	{
 		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
 
-		/// <summary>Types the name into the editor the new bookmark opens, as Return ends it.</summary>
+		/// <summary>Types the name into the editor laid over the bookmark's row, as Return ends it.</summary>
 		static void Name(string pTitle) => Launched.OnMain(() =>
 		{
 			var field = (NSTextField)Launched.Core.MainViewController.Window.FirstResponder;
+			Assert.True(field.IsDescendantOf(Outline()));
 			field.StringValue = pTitle;
 			field.EndEditing(null);
 		});
