@@ -15,6 +15,7 @@ namespace Mirilix.PDF
 				t.TransactionItems.Add (new ADocumentTransactionItem (this) { Data = PdfFileWriter.ToBytes (this) });
 				IsDirty = true;
 				Documents?.RaiseDocTransEnd (this, t);
+				Documents?.AnnounceNewDocument (this);
 			}
 		}
 	}

@@ -122,7 +122,8 @@ namespace Mirilix.PDF
 			=> Open (pPath, pReadOnly, ref pResult, pActivate);
 
 		/// <summary>A new document that is not yet on disk; it starts with no pages, and is announced (OnDocOpen,
-		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document), when pActivate.</summary>
+		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document, or the end of the
+		/// transaction that inserted them), when pActivate.</summary>
 		public Document CreateNewDocument (string pFileName, bool pActivate)
 		{
 			var doc = new Document (this, pFileName) { IsNew = true, PendingOpen = pActivate };
@@ -130,10 +131,10 @@ namespace Mirilix.PDF
 			return doc;
 		}
 
-		/// <summary>Announces a new document to be activated once its pages exist.</summary>
+		/// <summary>Announces a new document to be activated once its pages exist and no transaction is open on it.</summary>
 		internal void AnnounceNewDocument (Document pDocument)
 		{
-			if (pDocument.PendingOpen == true && pDocument.Pages.Count > 0)
+			if (pDocument.PendingOpen == true && pDocument.Pages.Count > 0 && !pDocument.InTransaction)
 				Announce (pDocument);
 		}
 

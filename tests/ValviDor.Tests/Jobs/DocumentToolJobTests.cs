@@ -84,6 +84,8 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", (400, 300, 0), (400, 300, 0)));
 			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", (400, 300, 0), (400, 300, 0)));
+			// the Layers panel is there while the overlay is made (whatever tests ran before), and lists none yet
+			Assert.Empty(LayersListed());
 			string[] overlaid = null;
 			NSApplication.QueueModalAnswer(w =>
 			{
