@@ -95,11 +95,13 @@ namespace AppKit
 			MovedToWindow ();
 		}
 
-		/// <summary>As AppKit tells the view, and every view below it, that it moved to a window.</summary>
+		/// <summary>As AppKit tells the view, and every view below it, once, that it moved to a window (a view the
+		/// view adds as it is told, a table its rows, is told by AddSubview).</summary>
 		void MovedToWindow ()
 		{
+			var subviews = m_subviews.ToArray ();
 			ViewDidMoveToWindow ();
-			foreach (var v in m_subviews.ToArray ())
+			foreach (var v in subviews)
 				v.MovedToWindow ();
 		}
 
