@@ -30,22 +30,20 @@ namespace Mirilix.Api.Client
         public async Task<ApiResponse<T>> SendAsync<T>(string bearerToken, string method, string requestUri,
             object content = null)
         {
-            // The shared client's default headers are cleared and rebuilt on every call, so
-            // concurrent calls on one sender can see each other's token or language.
-            _client.DefaultRequestHeaders.Clear();
+            // The token and language go on this call's own message, not on the shared client's
+            // default headers, so concurrent calls on one sender do not meet there.
+            var message = new HttpRequestMessage(new HttpMethod(method), requestUri);
 
             if (!string.IsNullOrEmpty(bearerToken))
             {
                 // The token is sent as the whole header value, so the caller must include any
                 // scheme prefix such as "Bearer ".
-                _client.DefaultRequestHeaders.Add("Authorization", bearerToken);
+                message.Headers.Add("Authorization", bearerToken);
             }
 
             // Two-letter code only, e.g. "en" for en-GB; region is dropped.
-            _client.DefaultRequestHeaders.TryAddWithoutValidation("Accept-Language", 
+            message.Headers.TryAddWithoutValidation("Accept-Language", 
                 CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
-
-            var message = new HttpRequestMessage(new HttpMethod(method), requestUri);
 
             string requestContentAsString = null;
             if (content != null)
