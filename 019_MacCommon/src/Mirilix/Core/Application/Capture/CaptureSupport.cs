@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Resources = Mirilix.Apple.Resources.Resources;
@@ -46,8 +47,9 @@ namespace Mirilix.Core.Application
         /// <summary>
         /// Attaches the files, in order, on a worker task: pProgress gets the fraction done after
         /// each file and pFinished runs at the end, also when pCancelToken stops the work early
-        /// (the files attached until then stay). The files are attached as they are;
-        /// pImageResolution is the capture resolution preference the caller read.
+        /// (the files attached until then stay); both are posted to the main thread, as they drive
+        /// the progress dialog the caller runs modal once this returns. The files are attached as
+        /// they are; pImageResolution is the capture resolution preference the caller read.
         /// </summary>
         public static Task AttachMediaFromFilesToMarkup(AnnotationMarkup pMarkup, List<string> pFilePaths, Mirilix.PDF.APreferences.CameraToolResolutionEnu pImageResolution, IBatchAnnotationManager pBatchAnnotationManager,
                                                         CancellationToken pCancelToken, Action<float> pProgress, Action pFinished)
@@ -63,13 +65,14 @@ namespace Mirilix.Core.Application
                         string path = pFilePaths[i];
                         if (File.Exists(path))
                             pMarkup.Attachments.Add(new FileAttachment(Path.GetFileName(path), File.ReadAllBytes(path)));
-                        pProgress?.Invoke((float)(i + 1) / pFilePaths.Count);
+                        float done = (float)(i + 1) / pFilePaths.Count;
+                        MainThreadInvoker.ExecuteOnMainThread(() => pProgress?.Invoke(done));
                     }
                 }
                 finally
                 {
                     pBatchAnnotationManager.End(doc);
-                    pFinished?.Invoke();
+                    MainThreadInvoker.ExecuteOnMainThread(() => pFinished?.Invoke());
                 }
             });
         }
