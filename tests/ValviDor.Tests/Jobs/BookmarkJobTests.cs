@@ -31,11 +31,10 @@ namespace ValviDor.Tests.Jobs
 		static NSOutlineView Outline() => Find<NSOutlineView>(Tab.View, v => true);
 
 		/// <summary>Clicks (pCount 2: double-clicks) the row's title, the middle of its cell in the column.</summary>
-		static void ClickRow(int pRow, int pCount) => Launched.OnMain(() =>
+		internal static void ClickRow(NSOutlineView pOutline, int pRow, int pCount = 1) => Launched.OnMain(() =>
 		{
-			var outline = Outline();
-			var at = outline.ConvertPointToView(new CoreGraphics.CGPoint(outline.TableColumns()[0].Width / 2, outline.RectForRow(pRow).GetMidY()), null);
-			outline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, outline.Window.WindowNumber, null, 0, pCount, 1));
+			var at = pOutline.ConvertPointToView(new CoreGraphics.CGPoint(pOutline.TableColumns()[0].Width / 2, pOutline.RectForRow(pRow).GetMidY()), null);
+			pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, pCount, 1));
 		});
 
 		/// <summary>Clicks the panel's tool strip button with that tooltip.</summary>
@@ -77,7 +76,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, doc.DocCatalog.Outline.Children.Single().Flags);
 				Assert.Equal(new[] { "Plan" }, Rows());
 				// renamed in its properties, the bookmark is renamed again by a double-click on its row
-				ClickRow(0, 2);
+				ClickRow(Outline(), 0, 2);
 				Name("Plans");
 				Run("AddChildBookmark");
 				Name("Sheet A");
@@ -86,7 +85,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Sheet A", plans.Children.Single().Title);
 
 				// a double-click on the child's row opens its name for editing
-				ClickRow(1, 2);
+				ClickRow(Outline(), 1, 2);
 				Name("Sheet A1");
 				Assert.Equal("Sheet A1", plans.Children.Single().Title);
 				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
@@ -96,7 +95,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(new[] { "Plans" }, Rows());
 				Run("View.PageLast");
 				ClickButton(Mirilix.Apple.Resources.Resources.StrExpandAll);
-				ClickRow(1, 1);
+				ClickRow(Outline(), 1, 1);
 				Assert.Equal(0, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 
 				Run("DeleteBookmark");

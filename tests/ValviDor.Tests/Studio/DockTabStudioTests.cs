@@ -13,6 +13,7 @@ using StudioServer;
 using ValviDor.Tests.Launch;
 using ValviDor.ViewModel.Core.Studio;
 using Xunit;
+using static ValviDor.Tests.Jobs.BookmarkJobTests;
 using static ValviDor.Tests.Studio.StudioSignInTests;
 
 namespace ValviDor.Tests.Studio
@@ -78,7 +79,7 @@ namespace ValviDor.Tests.Studio
                 Launched.OnMain(() => outline.ExpandItem(outline.ItemAtRow(siteRow)));
                 Assert.Equal("Review", rows()[siteRow + 1]);
 
-                Click(outline, Array.IndexOf(rows(), "Tower"));
+                ClickRow(outline, Array.IndexOf(rows(), "Tower"));
                 var manager = Launched.OnMain(() => Launched.Core.ActiveViewManager);
                 Wait(() => (dashboard = Launched.OnMain(() => manager.ActiveTab as StudioDashboardTab)) != null);
                 Assert.Equal("Tower", dashboard.ViewModel.ProjectViewModel.ProjectTitle);
@@ -88,7 +89,7 @@ namespace ValviDor.Tests.Studio
                 Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions)
                     .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
                 Wait(() => rows().SequenceEqual(new[] { null, "Review" }));
-                Click(outline, 1);
+                ClickRow(outline, 1);
                 Wait(() => Launched.OnMain(() => studio.SessionViewModel.Session?.ID) == review);
                 // and the panel shows it
                 Assert.Single(Launched.OnMain(() => Views<SessionView>(panel.View).ToList()));
@@ -103,13 +104,5 @@ namespace ValviDor.Tests.Studio
                 Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
             }
         }
-
-        /// <summary>A click on the outline's row, where the user clicks it.</summary>
-        static void Click(NSOutlineView pOutline, int pRow) => Launched.OnMain(() =>
-        {
-            var row = pOutline.RectForRow(pRow);
-            var at = pOutline.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null);
-            pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, 1, 1));
-        });
     }
 }
