@@ -96,8 +96,8 @@ namespace Mirilix.PDF
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
 					if (annotation is AnnotationMarkup markup && states != null)
-						foreach (var state in states.Split ('\n'))
-							markup.AddState (state.Substring (0, state.IndexOf ('=')), state.Substring (state.IndexOf ('=') + 1));
+						foreach (var state in states.Split ('\n').Select (line => line.Split ('=', 2)))
+							markup.AddState (state [0], state [1]);
 				}
 				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
