@@ -759,8 +759,8 @@ namespace TelbeNix
 
                         UploadResponse pChunkResponse = ChunkUploader.UploadChunk(pStartUploadSessionRequest.Url, pStartUploadSessionRequest.ConnectionData, ref lnBytesUploaded, 0, pStartUploadSessionRequest.Method);
 
-                        // If the start response is an error or has no session info, neither
-                        // pComplete nor pError is called on this path.
+                        // A start response that is an error or has no session info is reported
+                        // with 409, as on the single-request path.
                         if (!pChunkResponse.IsError)
                         {
                             StartUploadSessionResponseDto pStartSessionInfo = JsonConvert.DeserializeObject<StartUploadSessionResponseDto>(pChunkResponse.Message);
@@ -770,6 +770,14 @@ namespace TelbeNix
                                 string pFilePath = Path.Combine(pParentDirectoy.FullPath, pFileName);
                                 ChunkUpload(lnBytesUploaded, pFilePath, pLocalFile, pStartSessionInfo, pStartUploadSessionRequest.ConnectionData, pComplete, pError, pToken);
                             }
+                            else
+                            {
+                                pError(409, "Unable to upload file");
+                            }
+                        }
+                        else
+                        {
+                            pError(409, new DropboxResponseTranslator().GetErrorMessageFromResponse(pChunkResponse.Message));
                         }
                     }
                 }
@@ -796,9 +804,8 @@ namespace TelbeNix
                 // Unlike the start path, cancellation here throws without calling pError.
                 pToken.ThrowIfCancellationRequested();
 
-                // The chunk index passed is 0 for the first append, the same index the start
-                // request used.
-                UploadResponse pChunkResponse = ChunkUploader.UploadChunk(pAppendUploadSessionRequest.Url, pAppendUploadSessionRequest.ConnectionData, ref bytesUploaded, iChunkNum - 1, pAppendUploadSessionRequest.Method);
+                // The start request sent chunk 0, so the appends pass 1, 2, ...
+                UploadResponse pChunkResponse = ChunkUploader.UploadChunk(pAppendUploadSessionRequest.Url, pAppendUploadSessionRequest.ConnectionData, ref bytesUploaded, iChunkNum, pAppendUploadSessionRequest.Method);
 
                 iChunkNum++;
             }

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using TelbeNix;
+using TelbeNix.OAuth;
 using Xunit;
 using static ValviDor.Tests.Cloud.CloudDrivesFixture;
 
@@ -72,14 +74,20 @@ namespace ValviDor.Tests.Cloud
 			{
 				string local = Path.Combine(m_oDrives.Root, "local", "up" + size + ".bin");
 				byte[] data = WriteFile(local, size);
-				int percent = 0;
+				var percents = new List<int>();
 
-				string reply = Complete<string>((ok, fail) => m_oClient.UploadFile(folder, "up" + size + ".bin", local, args => percent = args.PercentUploaded, ok, fail, CancellationToken.None));
+				string reply = Complete<string>((ok, fail) => m_oClient.UploadFile(folder, "up" + size + ".bin", local, args => percents.Add(args.PercentUploaded), ok, fail, CancellationToken.None));
 
 				Assert.Contains("\"size\":" + size, reply);
-				Assert.True(percent > 0);
+				Assert.Equal(percents.OrderBy(p => p), percents);
+				Assert.Equal(100, percents.Last());
 				Assert.Equal(data, File.ReadAllBytes(Path.Combine(m_sDrive, "Upload", "up" + size + ".bin")));
 			}
+
+			// A token the server did not give out (as an expired one) is refused at the session's start.
+			var refused = new CloudClient(new DropboxConnectorV2(new OAuthToken { Token = "expired" }, ConnectorExecutorFactory.Factory.CreateExecutor()));
+			string large = Path.Combine(m_oDrives.Root, "local", "up" + (9 * 1024 * 1024 + 17) + ".bin");
+			Failed<string>((ok, fail) => refused.UploadFile(folder, "refused.bin", large, null, ok, fail, CancellationToken.None));
 		}
 
 		[Fact]
