@@ -271,9 +271,10 @@ namespace AppKit
 		}
 
 		/// <summary>Finds a main-menu item by its titles, e.g. "File > Open…" ("..." matches "…", any case).</summary>
-		public NSMenuItem FindMenuItem(string path)
+		public NSMenuItem FindMenuItem(string path) => FindMenuItem(MainMenu, path);
+
+		internal static NSMenuItem FindMenuItem(NSMenu menu, string path)
 		{
-			var menu = MainMenu;
 			NSMenuItem found = null;
 			foreach (var part in path.Split('>').Select(p => Normalize(p)))
 			{
@@ -364,10 +365,11 @@ namespace AppKit
 		}
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
-		/// window and then the main menu; one that neither takes goes to the key window.</summary>
+		/// window and then the main menu; one that neither takes goes to the key window. A mouse event goes to the window
+		/// its window number names (else the key window).</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
-			var window = KeyWindow;
+			var window = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
 			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;

@@ -124,8 +124,26 @@ namespace AppKit
 
 		public void Update() { }
 
-		/// <summary>Pops the menu up at the location in the view; there is no one to choose from it here, so it
-		/// closes at once with nothing chosen.</summary>
-		public bool PopUpMenu(NSMenuItem positioningItem, CoreGraphics.CGPoint location, NSView view) => false;
+		/// <summary>Pops the menu up at the location in the view; true when an item was picked (Pick).</summary>
+		public bool PopUpMenu(NSMenuItem positioningItem, CoreGraphics.CGPoint location, NSView view) => Pick();
+
+		/// <summary>Shows the menu as the view's context menu for the event and runs the item picked (Pick).</summary>
+		public static void PopUpContextMenu(NSMenu menu, NSEvent theEvent, NSView view)
+		{
+			view.WillOpenMenu(menu, theEvent);
+			menu.Pick();
+			view.DidCloseMenu(menu, theEvent);
+		}
+
+		/// <summary>As the panels and alerts are answered: the item a queued answer names by its title (an item of a
+		/// submenu as "Title > Item"), else the next line of standard input; an enabled item picked sends its action, an
+		/// empty answer picks nothing. True when an item's action was sent.</summary>
+		bool Pick()
+		{
+			var app = NSApplication.SharedApplication;
+			string answer = app.ReadInputLine("Menu (" + string.Join(", ", m_items.Where(i => !i.IsSeparatorItem && !i.Hidden).Select(i => i.Title)) + "; an empty line picks nothing):");
+			var item = string.IsNullOrEmpty(answer) ? null : NSApplication.FindMenuItem(this, answer);
+			return item != null && app.Validate(item) && app.Perform(item);
+		}
 	}
 }

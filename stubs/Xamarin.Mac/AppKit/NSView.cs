@@ -428,6 +428,17 @@ namespace AppKit
 		public virtual CGRect RectForPage (nint pageNumber) { return Bounds; }
 
 		public virtual NSMenu MenuForEvent (NSEvent theEvent) { return Menu; }
+
+		/// <summary>As AppKit does: a right-click shows the view's menu for the event, if it has one, else goes up the chain.</summary>
+		public override void RightMouseDown (NSEvent theEvent)
+		{
+			var menu = MenuForEvent (theEvent);
+			if (menu != null)
+				NSMenu.PopUpContextMenu (menu, theEvent, this);
+			else
+				base.RightMouseDown (theEvent);
+		}
+
 		public virtual void WillOpenMenu (NSMenu menu, NSEvent theEvent) { }
 		public virtual void DidCloseMenu (NSMenu menu, NSEvent theEvent) { }
 		public virtual bool AcceptsFirstMouse (NSEvent theEvent) { return false; }

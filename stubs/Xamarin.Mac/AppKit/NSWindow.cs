@@ -109,6 +109,7 @@ namespace AppKit
 		NSScreen m_screen;
 		public virtual NSWindow ParentWindow { get; set; }
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
+		internal static NSWindow WithNumber (nint number) => number > 0 && number <= s_windows.Count ? s_windows[(int)number - 1] : null;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
 		public virtual NSButtonCell DefaultButtonCell { get; set; }
 		public virtual bool IsVisible { get; set; }
@@ -171,13 +172,15 @@ namespace AppKit
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
-		/// <summary>A key event goes to the first responder.</summary>
+		/// <summary>A key event goes to the first responder, a right-click to the view under it.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.KeyDown)
 				FirstResponder.KeyDown (theEvent);
 			else if (theEvent.Type == NSEventType.KeyUp)
 				FirstResponder.KeyUp (theEvent);
+			else if (theEvent.Type == NSEventType.RightMouseDown)
+				ContentView?.HitTest (theEvent.LocationInWindow)?.RightMouseDown (theEvent);
 		}
 
 		public virtual bool MakeFirstResponder (NSResponder aResponder)
@@ -335,8 +338,8 @@ namespace AppKit
 		public virtual void Update () { }
 		public virtual void ResetCursorRects () { }
 
-		/// <summary>No event loop here takes posted events, so they are dropped.</summary>
-		public virtual void PostEvent (NSEvent theEvent, bool atStart) { }
+		/// <summary>A posted event is sent to the window when the main loop comes round, in the order posted.</summary>
+		public virtual void PostEvent (NSEvent theEvent, bool atStart) => MainLoop.Post (() => SendEvent (theEvent));
 
 		// Dragging destination: the pasteboard types the window accepts.
 		readonly List<string> m_draggedTypes = new List<string> ();

@@ -24,6 +24,15 @@ namespace ValviDor.Tests.Jobs
 			Launched.Core.InputManager.MouseUp(s, pClicks);
 		}
 
+		/// <summary>A right-click, sent to the canvas's window as AppKit sends it (its context menu takes a queued pick).</summary>
+		public static void RightClick(float x, float y)
+		{
+			var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+			var s = Screen(x, y);
+			AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown,
+				view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
+		}
+
 		/// <summary>The mouse moved to the point, no button down.</summary>
 		public static void Move(float x, float y)
 		{

@@ -31,9 +31,10 @@ namespace ValviDor.Tests.Jobs
 			File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
 			try
 			{
-				var markup = (AnnotationMarkup)Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = Rectangle(doc.Pages[0], 100, 100));
-				NSApplication.QueueAnswers(png);
-				Launched.OnMain(() => Canvas.Run("Markup.CaptureFromFile"));
+				var markup = (AnnotationMarkup)Launched.OnMain(() => Rectangle(doc.Pages[0], 100, 100));
+				// a right-click on the markup, Capture... picked from its context menu
+				NSApplication.QueueAnswers("Capture...", png);
+				Launched.OnMain(() => Canvas.RightClick(120, 120));
 				for (int i = 0; i < 50 && markup.Attachments.Count == 0; i++)
 					System.Threading.Thread.Sleep(20);
 				Assert.Equal("site.png", markup.Attachments.Single().FileName);
