@@ -91,17 +91,21 @@ namespace Mirilix.PDF
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
-				foreach (var (type, data, layer, states) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
-					var annotation = page.Annotations.Add (type, data, false, false);
+				foreach (var (type, data, layer, states, modified, created) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
+					var annotation = Dated (page.Annotations.Add (type, data, false, false), modified, created);
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
 					if (annotation is AnnotationMarkup markup && states != null)
-						foreach (var state in states.Split ('\n').Select (line => line.Split ('=', 2)))
+						foreach (var fields in states.Split ('\n').Select (line => line.Split ('\t', 3))) {
+							var state = fields [0].Split ('=', 2);
 							markup.AddState (state [0], state [1]);
+							markup.StateLatest.ModDate = PdfFileReader.Date (fields [1]).Value;
+							markup.StateLatest.Title = fields [2].Length > 0 ? fields [2] : null;
+						}
 				}
 				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
-					.Select (a => PageAnnotations.FromData (a.Type, a.Data)).Where (a => a != null).ToList ();
+					.Select (a => Dated (PageAnnotations.FromData (a.Type, a.Data), a.Modified, a.Created)).Where (a => a != null).ToList ();
 			}
 			string columns = PdfFileReader.TextOf (PdfFileReader.Catalog (objects) ?? "", "BBColumns");
 			if (columns != null)
@@ -109,6 +113,16 @@ namespace Mirilix.PDF
 			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
 			if (outline.Count > 0)
 				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);
+		}
+
+		/// <summary>The annotation read with the dates its file gave it (modified; a markup's creation).</summary>
+		static Annotation Dated (Annotation pAnnotation, DateTime? pModified, DateTime? pCreated)
+		{
+			if (pAnnotation != null && pModified != null)
+				pAnnotation.ModDate = pModified.Value;
+			if (pAnnotation is AnnotationMarkup markup && pCreated != null)
+				markup.CreationDate = pCreated.Value;
+			return pAnnotation;
 		}
 
 		static void AddOutlineItems (Document pDocument, Mirilix.PDF.Outlines.Outline pParent, List<(string Title, int Page, int Flags, float[] Color, object Children)> pItems)

@@ -155,10 +155,11 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name, data,
-		/// the object number of its layer (/OC; null when none) and its review states (/BBStates; null when none).</summary>
-		public static List<(string Type, string Data, string Layer, string States)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
+		/// the object number of its layer (/OC; null when none), its review states (/BBStates; null when none) and its
+		/// modified and creation dates (/M, /CreationDate; null when none).</summary>
+		public static List<(string Type, string Data, string Layer, string States, DateTime? Modified, DateTime? Created)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
 		{
-			var list = new List<(string, string, string, string)> ();
+			var list = new List<(string, string, string, string, DateTime?, DateTime?)> ();
 			var annots = Regex.Match (pPageBody, "/" + pKey + @"\s*\[([^\]]*)\]");
 			if (!annots.Success)
 				return list;
@@ -169,7 +170,7 @@ namespace Mirilix.PDF
 				var data = TextOf (body, "BBData");
 				var layer = Regex.Match (body, @"/OC\s+(\d+)\s+\d+\s+R");
 				if (type.Success && data != null)
-					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null, TextOf (body, "BBStates")));
+					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null, TextOf (body, "BBStates"), Date (TextOf (body, "M")), Date (TextOf (body, "CreationDate"))));
 			}
 			return list;
 		}
@@ -263,5 +264,9 @@ namespace Mirilix.PDF
 		}
 
 		static float F (string s) => float.Parse (s, CultureInfo.InvariantCulture);
+
+		/// <summary>A date in the PDF form the writer gives (D:YYYYMMDDHHmmSS+HH'mm') as local time; null for none.</summary>
+		internal static DateTime? Date (string pDate)
+			=> pDate == null ? null : DateTimeOffset.ParseExact (pDate.TrimEnd ('\'').Replace ('\'', ':'), "'D:'yyyyMMddHHmmsszzz", CultureInfo.InvariantCulture).LocalDateTime;
 	}
 }

@@ -15,8 +15,9 @@ namespace Mirilix.PDF
 {
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
-	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, and a markup's review
-	/// states, "model=state" lines under /BBStates; markups flattened
+	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
+	/// a markup's /CreationDate and its review states, "model=state" lines (each with its date and author after tabs) under
+	/// /BBStates; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
@@ -117,9 +118,12 @@ namespace Mirilix.PDF
 				sb.Append (" /Subj ").Append (Text (a.Subject));
 			if (a.OptionalContentGroup != null && pLayers.TryGetValue (a.OptionalContentGroup, out int layer))
 				sb.Append (" /OC ").Append (layer).Append (" 0 R");
-			sb.Append (" /C ").Append (Rgb (a.Color)).Append (" /CA ").Append (N (a.Opacity));
-			if (a is AnnotationMarkup m && m.States.Count > 0)
-				sb.Append (" /BBStates ").Append (Text (string.Join ("\n", m.States.Select (st => st.StateModel + "=" + st.State))));
+			sb.Append (" /C ").Append (Rgb (a.Color)).Append (" /CA ").Append (N (a.Opacity)).Append (" /M (").Append (Date (a.ModDate)).Append (')');
+			if (a is AnnotationMarkup m) {
+				sb.Append (" /CreationDate (").Append (Date (m.CreationDate)).Append (')');
+				if (m.States.Count > 0)
+					sb.Append (" /BBStates ").Append (Text (string.Join ("\n", m.States.Select (st => st.StateModel + "=" + st.State + "\t" + Date (st.ModDate) + "\t" + st.Title))));
+			}
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
 
@@ -189,6 +193,9 @@ namespace Mirilix.PDF
 		static string Rgb (BBColor c) => "[" + N (c.R / 255f) + " " + N (c.G / 255f) + " " + N (c.B / 255f) + "]";
 
 		static string N (float f) => f.ToString ("0.######", s_oInv);
+
+		/// <summary>A date in the PDF form: D:YYYYMMDDHHmmSS and its offset from UT, +HH'mm'.</summary>
+		static string Date (DateTime d) => "D:" + new DateTimeOffset (d).ToString ("yyyyMMddHHmmsszzz", s_oInv).Replace (':', '\'') + "'";
 
 		/// <summary>A PDF text string: UTF-16BE with its byte order mark, written in hex.</summary>
 		internal static string Text (string s)

@@ -184,12 +184,17 @@ namespace ValviDor.Tests.Markups
 			Assert.True(string.IsNullOrEmpty(Launched.OnMain(() => list.UserDefinedColumns.Single(c => c != cost).GetStringValue(node))));
 			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
 			Launched.OnMain(() => first.Save());
+			// reopened in a later second than the markup's dates
+			System.Threading.Thread.Sleep(1000 - DateTime.Now.Millisecond);
 			var saved = new Documents(null).Open(first.FullFileName, true, out _);
 			Assert.Equal(2, saved.DocCatalog.BSIColumns.Count);
 			var savedSquare = saved.Pages[0].Annotations.OfType<AnnotationSquare>().Single();
 			Assert.Equal("12.5", savedSquare.BSIColumnData[0]);
 			Assert.Equal(BBColor.Red, savedSquare.FilterColor);
 			Assert.Equal("Accepted", savedSquare.StateLatest?.State);
+			// its modified and creation dates and its state's date, to the second the PDF date form keeps
+			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
+				new[] { savedSquare.ModDate, savedSquare.CreationDate, savedSquare.StateLatest.ModDate }.Select(d => d.ToString("s")));
 			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "list.csv"));
 			Assert.Contains("12.50", csv);

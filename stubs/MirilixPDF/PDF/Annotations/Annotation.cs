@@ -44,7 +44,6 @@ namespace Mirilix.PDF.Annotations
 		public bool Moving { get; set; }
 		public bool Checked { get; set; }
 		public bool IsActive { get; private set; }
-		public DateTime ModificationDate { get; set; } = DateTime.Now;
 
 		// Border
 		public BorderStyleEnu BorderStyle { get; set; }
