@@ -123,7 +123,7 @@ namespace Mirilix.PDF
 
 		/// <summary>A new document that is not yet on disk; it starts with no pages, and is announced (OnDocOpen,
 		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document, or the end of the
-		/// transaction that inserted them), when pActivate.</summary>
+		/// transaction that inserted them) on the main thread, when pActivate; one built off it, when activated.</summary>
 		public Document CreateNewDocument (string pFileName, bool pActivate)
 		{
 			var doc = new Document (this, pFileName) { IsNew = true, PendingOpen = pActivate };
@@ -131,10 +131,12 @@ namespace Mirilix.PDF
 			return doc;
 		}
 
-		/// <summary>Announces a new document to be activated once its pages exist and no transaction is open on it.</summary>
+		/// <summary>Announces a new document to be activated once its pages exist and no transaction is open on it, on the
+		/// main thread: one built on a worker (Overlay Pages' result) is told of when the program activates it
+		/// (ActivateNewDocument), on the thread the activation runs on.</summary>
 		internal void AnnounceNewDocument (Document pDocument)
 		{
-			if (pDocument.PendingOpen == true && pDocument.Pages.Count > 0 && !pDocument.InTransaction)
+			if (pDocument.PendingOpen == true && pDocument.Pages.Count > 0 && !pDocument.InTransaction && global::Foundation.NSThread.IsMain)
 				Announce (pDocument);
 		}
 

@@ -98,6 +98,10 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.QueueModalAnswer(p => { });
 				dialog.OkPressed();
 			});
+			// the program is told of the result (OnDocOpen) on the main thread, where the overlay activates it
+			bool? toldOnMain = null;
+			HandlerDocumentBool told = (d, f) => toldOnMain ??= Foundation.NSThread.IsMain;
+			Mirilix.Framework.Redline.Core.Documents.OnDocOpen += told;
 			Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
 			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == second; i++)
 				System.Threading.Thread.Sleep(20);
@@ -105,6 +109,7 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.NotSame(second, result);
+				Assert.True(toldOnMain);
 				Assert.Equal(new[] { "plan-a" }, overlaid);
 				Assert.Equal(overlaid, result.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
 				// the Layers panel lists the active document's layers, back and forth between documents
@@ -134,6 +139,7 @@ namespace ValviDor.Tests.Jobs
 			}
 			finally
 			{
+				Mirilix.Framework.Redline.Core.Documents.OnDocOpen -= told;
 				Canvas.Close(result, second, first);
 			}
 		}
