@@ -31,10 +31,9 @@ namespace Mac.Common.User
 				var pDocCtx = AApplicationMac.Core.ActiveDocumentContext;
 				if (pDocCtx != null && pDocCtx.ActiveAnnotations.Count > 0)
 				{
-					// MarkupSet is All, so every markup in the document is flattened, not just the
-					// selected ones. The selection only gates the action.
+					// Only the selected markups are flattened; the selected set finds their pages.
 					FlattenMarkupOptions options = new FlattenMarkupOptions(Mirilix.Framework.Redline.Core.Documents, true, true);
-					options.MarkupSet = FlattenMarkupOptions.MarkupSetEnum.All;
+					options.MarkupSet = FlattenMarkupOptions.MarkupSetEnum.SelectedMarkups;
 
 					AApplicationMac.Core.ApplyFlattenMarkups(pDocCtx.Document, null, -1, options, true, false);
 					Refresh(pDocCtx);

@@ -47,9 +47,9 @@ namespace Mac.Common.User
         {
             var feature = new DocumentFlattenFeature();
             feature.FeatureSelector();
-            // Always returns true, so the save goes on whatever happens inside the flatten
-            // selector.
-            return true;
+            // The flatten ran only when its dialog's OK gave it pages, so a cancelled dialog
+            // writes no copy.
+            return feature.ViewModel.PagesToExtract?.Count > 0;
         }
 
         public override bool Enabled

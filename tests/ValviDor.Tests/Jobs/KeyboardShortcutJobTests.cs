@@ -22,6 +22,8 @@ namespace ValviDor.Tests.Jobs
 		{
 			Launched.Start();
 			var doc = Canvas.Open(Launched.WritePdf("keys.pdf", 2));
+			// Unsplit's default shortcut, as the program's shortcuts load it, is shown by the keys pressed: shift, command and 2
+			Assert.Equal("⇧⌘2", Launched.OnMain(() => Launched.Core.ShortcutManager.ShortcutToFeatureMap.Single(s => s.Value == "Unsplit").Key.DisplayString));
 			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 220, 200); });
 			var square = Assert.Single(doc.Pages[0].Annotations);
 

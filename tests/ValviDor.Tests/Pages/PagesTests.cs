@@ -312,13 +312,38 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 	
+		/// <summary>Flatten of the markups selected (the markup menu's), Publish As Flattened cancelled in its Flatten
+		/// dialog, then Flatten of the document.</summary>
 		[Fact]
-		public void FlattenRecoverablySaveReopenAndUnflatten()
+		public void FlattenSelectedMarkupsPublishFlattenedCancelledFlattenRecoverablySaveReopenAndUnflatten()
 		{
 			Launched.Start();
 			string path = Launched.WritePdf("flatten2.pdf", 2);
 			var doc = Launched.Open(path);
 			Launched.OnMain(() => doc.Pages[1].Annotations.Add(Mirilix.PDF.Annotations.AnnotationTypeEnu.Rectangle).Subject = "box");
+			// three rectangles drawn on page 1, the first two selected with the Select tool's drag around them
+			Launched.OnMain(() =>
+			{
+				foreach (int x in new[] { 100, 200, 300 })
+				{
+					Jobs.Canvas.Run("Markup.Rectangle");
+					Jobs.Canvas.Drag(x, 100, x + 50, 150);
+				}
+				Jobs.Canvas.Run("Select");
+				Jobs.Canvas.Drag(80, 80, 270, 170);
+			});
+			var third = doc.Pages[0].Annotations[2];
+			Run("Markup.Flatten");
+			Assert.Same(third, Assert.Single(doc.Pages[0].Annotations));
+			Assert.Single(doc.Pages[1].Annotations);
+
+			// behind the registration call of Publish As Flattened, a target picked and the Flatten dialog cancelled
+			var publish = (Mirilix.PDF.HandlerDocumentStringRetBool)Delegate.CreateDelegate(typeof(Mirilix.PDF.HandlerDocumentStringRetBool), typeof(global::Mac.Common.User.PublishAsFlattenedFeature), "FeatureSelectRelay");
+			string copy = Path.Combine(Launched.Files, "flatten2-flat.pdf");
+			NSApplication.QueueAnswers(copy);
+			NSApplication.QueueModalAnswer(w => ((FlattenDialog)w).CancelPressed());
+			Assert.False(Launched.OnMain(() => Saver().PublishAs(doc, false, publish)));
+			Assert.False(File.Exists(copy));
 			NSApplication.QueueModalAnswer(w =>
 			{
 				((global::Mac.Common.User.DocumentFlattenFeature)Launched.Core.FeatureManager["Document.Flatten"]).ViewModel.AllowMarkupRecovery = true;

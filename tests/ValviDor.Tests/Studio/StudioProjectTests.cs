@@ -209,9 +209,10 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>With a project file active, View.OpenStudioProjectTab opens the project's dashboard in a tab of its own,
-		/// on the documents page with the project's folders; run again from the file, it brings that same tab back.</summary>
+		/// on the documents page with the project's folders; run again from the file, it brings that same tab back; the
+		/// file's Close Other Tabs closes it.</summary>
 		[Fact]
-		public void TheProjectDashboardOpensInATabFromAProjectFileAndIsReused()
+		public void TheProjectDashboardOpensInATabFromAProjectFileIsReusedAndClosedWithTheOtherTabs()
 		{
 			string before = Start();
 			Document document = null;
@@ -237,6 +238,13 @@ namespace ValviDor.Tests.Studio
 				Assert.Same(tab, Launched.OnMain(() => manager.DocumentTabs.OfType<StudioDashboardTab>().Single()));
 				Assert.Same(tab, Launched.OnMain(() => manager.ActiveTab));
 				Assert.Equal(1, project.TabCount);
+
+				// Close Other Tabs in the file's tab menu closes the dashboard's tab too
+				Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+				TabMenu(Mirilix.Apple.Resources.Resources.StrFeatureCloseOther);
+				Assert.Empty(Launched.OnMain(() => manager.DocumentTabs.OfType<StudioDashboardTab>().ToList()));
+				tab = null;
+				Assert.Same(document, Launched.OnMain(() => Launched.Core.ActiveDocument));
 			}
 			finally
 			{

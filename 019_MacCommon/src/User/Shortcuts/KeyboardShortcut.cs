@@ -130,8 +130,7 @@ namespace Mac.Common.User.Shortcuts
                 foreach (var modString in ModifierStrings)
                     voModifierString += modString;
 
-                // The shift flag is passed along, but GetDisplayString ignores it, so the shift
-                // display map is never used on this path.
+                // With shift held, a shifted symbol is shown as its base key.
                 voModifierString += GetDisplayString((ModifierKeys & (int)NSEventModifierMask.ShiftKeyMask) == (int)NSEventModifierMask.ShiftKeyMask);
                 return voModifierString;
             }
@@ -155,7 +154,7 @@ namespace Mac.Common.User.Shortcuts
             for (int i = 0; i < characters.Length; i++)
             {
                 char character = characters[i];
-                if (_keyToDisplayMap.TryGetValue(character, out var displayValue))
+                if (_keyToDisplayMap.TryGetValue(character, out var displayValue) || (pShift && _shortcutShiftDisplayMap.TryGetValue(character, out displayValue)))
                 {
                     voDisplay += displayValue;
                     break;

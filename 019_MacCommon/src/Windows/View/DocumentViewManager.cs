@@ -888,14 +888,16 @@ namespace Mac.Common.Windows.View
 			var activeTab = vmActive.ActiveTab;
 			var tabsToClose = new List<Mirilix.PDF.Document>();
 			var tabs = new List<ADocumentTab>();
-			// Collects documents of all tabs except the active one; non-PDF tabs are not closed
-			// here.
+			// Collects documents of all tabs except the active one, and the other tabs that are
+			// not PDF tabs.
 			foreach (var tab in vmActive.DocumentTabs)
 			{
 				if (tab != activeTab)
 				{
 					if (tab is PDFDocumentTab)
 						tabsToClose.Add((tab as PDFDocumentTab).Document);
+					else
+						tabs.Add(tab);
 				}
 			}
 			bool bClose = true;
@@ -914,7 +916,6 @@ namespace Mac.Common.Windows.View
 			}
 			if (bClose)
 			{
-				// The list iterated here is never filled, so this loop does not run.
 				foreach (var tab in tabs)
 				{
 					var pdfTab = tab as PDFDocumentTab;
