@@ -20,6 +20,7 @@ namespace ValviDor.Tests.Jobs
 			var doc = Launched.Open(path);
 			var feature = Launched.OnMain(() => (HeadersAndFootersFeature)Launched.Core.FeatureManager["Document.HeadersAndFootersAdd"]);
 			var pages = new System.Collections.Generic.List<int>();
+			string shown = null;
 			try
 			{
 				NSApplication.QueueModalAnswer(w =>
@@ -33,6 +34,11 @@ namespace ValviDor.Tests.Jobs
 							BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(w.ContentView, b => b.ToolTip == tip).MouseDown(new NSEvent());
 							pages.Add(vm.PreviewViewModel.CurrentPageIndex);
 						}
+						// a page past the last, typed into the page field and sent with Return, is refused: the field shows the shown page again
+						var field = BookmarkJobTests.Find<NSTextField>(w.ContentView, f => f.Action?.Name == "GoToPage");
+						field.StringValue = "99";
+						field.SendAction(field.Action, field.Target);
+						shown = field.StringValue;
 					}
 					finally
 					{
@@ -63,6 +69,7 @@ namespace ValviDor.Tests.Jobs
 				});
 				Launched.OnMain(() => feature.Execute(null, EventArgs.Empty));
 				Assert.Equal(new[] { 1, 0 }, pages);
+				Assert.Equal(string.Format(Mirilix.Apple.Resources.Resources.StrXOfY, 1, 4), shown);
 				Launched.OnMain(() => doc.Save());
 				// read back as a new process would
 				var records = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages.Select(p => p.HeaderFooterXML).ToList();

@@ -37,16 +37,16 @@ namespace PlatformCommon.HeaderFooter
 
         /// <summary>
         /// Index of the shown page among the document's pages. An index outside them (such as
-        /// the -1 of a page label that was not found) is ignored.
+        /// the -1 of a page label that was not found) is refused, and the change still told, so
+        /// the page field shows the shown page again.
         /// </summary>
         public int CurrentPageIndex
         {
             get { return _currentPageIndex; }
             set
             {
-                if (value < 0 || (_docItem != null && value >= PageCount))
-                    return;
-                _currentPageIndex = value;
+                if (value >= 0 && (_docItem == null || value < PageCount))
+                    _currentPageIndex = value;
                 NotifyPropertyChanged("CurrentPageIndex");
             }
         }
