@@ -59,13 +59,36 @@ namespace AppKit
 		/// <summary>Types the text at the selection, after asking the delegate; then DidChangeText runs.</summary>
 		public virtual void InsertText (NSObject insertString)
 		{
-			string text = (insertString as NSAttributedString)?.Value ?? insertString?.ToString () ?? string.Empty;
-			if (TextDelegate != null && !TextDelegate.ShouldChangeTextInRange (this, SelectedRange, text))
+			ChangeText (SelectedRange, (insertString as NSAttributedString)?.Value ?? insertString?.ToString () ?? string.Empty);
+		}
+
+		void ChangeText (NSRange range, string text)
+		{
+			if (TextDelegate != null && !TextDelegate.ShouldChangeTextInRange (this, range, text))
 				return;
-			if (ShouldChangeTextInRanges != null && !ShouldChangeTextInRanges (this, new [] { NSValue.FromRange (SelectedRange) }, new [] { text }))
+			if (ShouldChangeTextInRanges != null && !ShouldChangeTextInRanges (this, new [] { NSValue.FromRange (range) }, new [] { text }))
 				return;
-			Replace (SelectedRange, text);
+			Replace (range, text);
 			DidChangeText ();
+		}
+
+		/// <summary>As AppKit interprets a key: Backspace and forward Delete remove the selection, else one character
+		/// before or after the insertion point; other characters (Return and Tab too) are typed through InsertText;
+		/// Command keys, other control keys and the function keys (arrows, pages) go up the responder chain.</summary>
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string chars = theEvent.Characters ?? string.Empty;
+			var range = SelectedRange;
+			if (chars == "\u007f" || chars == "\uF728") {
+				if (range.Length == 0)
+					range = chars == "\u007f" ? new NSRange (range.Location - 1, 1) : new NSRange (range.Location, 1);
+				if (range.Location >= 0 && range.Location + range.Length <= Value.Length)
+					ChangeText (range, string.Empty);
+			} else if (chars.Length > 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
+				&& (chars [0] >= ' ' && (chars [0] < '\uF700' || chars [0] > '\uF8FF') || chars [0] == '\r' || chars [0] == '\t'))
+				InsertText (new NSString (chars));
+			else
+				base.KeyDown (theEvent);
 		}
 
 		public override void DidChangeText ()

@@ -10,7 +10,7 @@ namespace ValviDor.Tests.Jobs
 	[Collection("Launched")]
 	public class KeyboardShortcutJobTests
 	{
-		static void Press(string pKey, ushort pCode, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
+		internal static void Press(string pKey, ushort pCode, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
 		{
 			var app = NSApplication.SharedApplication;
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));

@@ -126,7 +126,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(100, box.Rect.X, 1.5);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
-			// placed with a click where the mouse moved to, its text typed: the cloud and the callout stay, grouped
+			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and
+			// the callout stay, grouped
 			Run("Markup.CloudPlus");
 			Launched.OnMain(() =>
 			{
@@ -134,9 +135,10 @@ namespace ValviDor.Tests.Markups
 					Jobs.Canvas.Click(x, y);
 				Jobs.Canvas.Move(250, 400);
 				Jobs.Canvas.Click(250, 400);
-				((AppKit.NSTextView)((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.FirstResponder).InsertText(new Foundation.NSString("Fix"));
-				Jobs.Canvas.Click(400, 100);
 			});
+			foreach (var (key, code) in new[] { ("F", 3), ("i", 34), ("z", 6), ("\u007f", 51), ("x", 7) })
+				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code);
+			Launched.OnMain(() => Jobs.Canvas.Click(400, 100));
 			var cloud = Assert.IsType<AnnotationPolygon>(doc.Pages[0].Annotations[1]);
 			var callout = Assert.IsType<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations, a => a != box && a != cloud));
 			Assert.Same(callout, cloud.GroupParent);
