@@ -24,9 +24,14 @@ namespace AppKit
 
 		public virtual NSObject[] ArrangedObjects () => m_objects.ToArray ();
 
+		/// <summary>The arranged objects as a binding reads them; a change is told to the observers of "arrangedObjects".</summary>
+		[Export ("arrangedObjects")]
+		NSArray ArrangedObjectsArray => NSArray.FromNSObjects (m_objects.ToArray ());
+
 		public virtual void AddObject (NSObject aObject)
 		{
 			m_objects.Add (aObject);
+			DidChangeValue ("arrangedObjects");
 			if (SelectsInsertedObjects)
 				SelectionIndexes = NSIndexSet.FromIndex (m_objects.Count - 1);
 			else if (AvoidsEmptySelection && m_selection.Count == 0)
@@ -41,6 +46,7 @@ namespace AppKit
 			if (i < 0)
 				return;
 			m_objects.RemoveAt (i);
+			DidChangeValue ("arrangedObjects");
 			// the selection keeps to the same objects
 			var kept = m_selection.Where (x => x != (nuint)i).Select (x => (int)(x > (nuint)i ? x - 1 : x)).ToArray ();
 			SelectionIndexes = NSIndexSet.FromArray (kept);

@@ -9,13 +9,15 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>A collection view keeps its data source, layout, registered item classes and selection, and asks the
-	/// data source for its items (made once per index path until reloaded).</summary>
+	/// data source for its items (made once per index path until reloaded); in a window it places their views, and a
+	/// click selects one.</summary>
 	public class NSCollectionView : NSView
 	{
 		readonly Dictionary<string, Type> m_itemClasses = new Dictionary<string, Type> ();
 		readonly Dictionary<NSIndexPath, NSCollectionViewItem> m_items = new Dictionary<NSIndexPath, NSCollectionViewItem> ();
 		NSSet m_selection = new NSSet ();
 		NSCollectionViewLayout m_layout;
+		NSArray m_content;
 
 		public NSCollectionView () : base () { }
 		public NSCollectionView (CGRect frameRect) : base (frameRect) { }
@@ -59,8 +61,15 @@ namespace AppKit
 			set { SelectionIndexPaths = new NSSet ((value ?? new NSIndexSet ()).Select (i => (NSObject)NSIndexPath.FromItemSection ((nint)i, 0)).ToArray ()); }
 		}
 
-		public virtual nint NumberOfSections => Source?.GetNumberOfSections (this) ?? 0;
-		public virtual nint GetNumberOfItems (nint section) => Source?.GetNumberofItems (this, section) ?? 0;
+		/// <summary>With no data source, the objects shown (as bound to "content"): one item each, made from the prototype.</summary>
+		[Export ("content")]
+		NSArray Content {
+			get { return m_content; }
+			set { m_content = value; m_items.Clear (); }
+		}
+
+		public virtual nint NumberOfSections => Source?.GetNumberOfSections (this) ?? (m_content == null ? 0 : 1);
+		public virtual nint GetNumberOfItems (nint section) => Source?.GetNumberofItems (this, section) ?? (nint)(m_content?.Count ?? 0);
 
 		public virtual void RegisterClassForItem (Type itemClass, string identifier) => m_itemClasses[identifier] = itemClass;
 
@@ -90,12 +99,23 @@ namespace AppKit
 				return item;
 			if (indexPath.Section >= NumberOfSections || indexPath.Item >= GetNumberOfItems (indexPath.Section))
 				return null;
-			item = Source?.GetItem (this, indexPath);
+			item = Source?.GetItem (this, indexPath) ?? NewItem (m_content?.GetItem<NSObject> ((nuint)indexPath.Item));
 			if (item != null) {
 				item.CollectionView = this;
 				item.Selected = m_selection.Contains (indexPath);
 				m_items[indexPath] = item;
 			}
+			return item;
+		}
+
+		/// <summary>As AppKit copies the prototype for an object: an item of its class, with its view, showing the object.</summary>
+		NSCollectionViewItem NewItem (NSObject representedObject)
+		{
+			if (ItemPrototype == null || representedObject == null)
+				return null;
+			var item = (NSCollectionViewItem)Activator.CreateInstance (ItemPrototype.GetType ());
+			_ = item.View;
+			item.RepresentedObject = representedObject;
 			return item;
 		}
 
@@ -136,5 +156,41 @@ namespace AppKit
 		}
 
 		public virtual void DeselectAll (NSObject sender) => SelectionIndexPaths = new NSSet ();
+
+		/// <summary>In a window, the items are made and their views placed in it: where the layout (prepared first) puts
+		/// them, else in rows of MaxNumberOfColumns items of MinItemSize.</summary>
+		public override void ViewDidMoveToWindow ()
+		{
+			base.ViewDidMoveToWindow ();
+			if (Window == null)
+				return;
+			m_layout?.PrepareLayout ();
+			nint columns = MaxNumberOfColumns > 0 ? MaxNumberOfColumns : 1;
+			for (nint s = 0; s < NumberOfSections; s++)
+				for (nint i = 0; i < GetNumberOfItems (s); i++) {
+					var path = NSIndexPath.FromItemSection (i, s);
+					var view = ItemAtIndexPath (path)?.View;
+					if (view == null)
+						continue;
+					view.Frame = m_layout?.GetLayoutAttributesForItem (path)?.Frame
+						?? new CGRect (i % columns * MinItemSize.Width, i / columns * MinItemSize.Height, MinItemSize.Width, MinItemSize.Height);
+					if (view.Superview != this)
+						AddSubview (view);
+				}
+		}
+
+		/// <summary>As AppKit: a click on an item of a selectable collection view selects it and tells the delegate
+		/// (collectionView:didSelectItemsAtIndexPaths:).</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var path = Selectable ? GetIndexPath (ConvertPointFromView (theEvent.LocationInWindow, null)) : null;
+			if (path == null) {
+				base.MouseDown (theEvent);
+				return;
+			}
+			var selected = new NSSet (path);
+			SelectionIndexPaths = selected;
+			Exports.Find (Delegate?.GetType (), "collectionView:didSelectItemsAtIndexPaths:")?.Invoke (Delegate, new object [] { this, selected });
+		}
 	}
 }

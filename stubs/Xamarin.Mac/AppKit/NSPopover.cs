@@ -6,7 +6,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A popover keeps its content controller and size and whether it is shown; showing and closing tell its delegate.</summary>
+	/// <summary>A popover keeps its content controller and size and whether it is shown; shown, its content view is in a
+	/// window of its own (and leaves it on close); showing and closing tell its delegate.</summary>
 	public class NSPopover : NSResponder
 	{
 		public static readonly NSString WillShowNotification = new NSString ("NSPopoverWillShowNotification");
@@ -31,6 +32,8 @@ namespace AppKit
 		public virtual bool Animates { get; set; } = true;
 		public virtual NSPopoverDelegate Delegate { get; set; }
 		public virtual bool Shown { get; private set; }
+		/// <summary>The window the content view is in while the popover is shown.</summary>
+		NSWindow m_window;
 
 		void Tell (NSString name, EventHandler handler, Action<NSNotification> toDelegate)
 		{
@@ -45,6 +48,7 @@ namespace AppKit
 			if (Shown)
 				return;
 			Tell (WillShowNotification, WillShow, n => Delegate?.WillShow (n));
+			m_window = new NSWindow { ContentView = ContentViewController?.View };
 			Shown = true;
 			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
 		}
@@ -54,6 +58,8 @@ namespace AppKit
 			if (!Shown)
 				return;
 			Tell (WillCloseNotification, WillClose, n => Delegate?.WillClose (n));
+			m_window.ContentView = null;
+			m_window = null;
 			Shown = false;
 			Tell (DidCloseNotification, DidClose, n => Delegate?.DidClose (n));
 		}

@@ -191,6 +191,8 @@ namespace AppKit
 				if (value != null)
 					SetProperty(obj, attr, value);
 			}
+			if ((string)element.Attribute("selectable") == "YES")
+				SetProperty(obj, "Selectable", true);
 			var rect = element.Elements("rect").FirstOrDefault(r => (string)r.Attribute("key") == "contentRect" || (string)r.Attribute("key") == "frame");
 			if (rect != null)
 			{

@@ -37,6 +37,17 @@ namespace ValviDor.Tests.Jobs
 			pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, pCount, 1));
 		});
 
+		/// <summary>Clicks the colour button, then, in the grid it shows, the swatch of the first colour that fits.</summary>
+		internal static void PickColour(ElriLio.UIControls.BBStyledColorPickerButton pButton, Func<NSColor, bool> pWhich)
+		{
+			pButton.PerformClick(null);
+			var grid = pButton.ColorPickerCollection;
+			var swatch = grid.VisibleItems.First(i => pWhich((NSColor)i.RepresentedObject)).View;
+			Assert.Same(grid, swatch.Superview);
+			var at = swatch.ConvertPointToView(new CoreGraphics.CGPoint(swatch.Frame.Width / 2, swatch.Frame.Height / 2), null);
+			grid.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, swatch.Window.WindowNumber, null, 0, 1, 1));
+		}
+
 		/// <summary>Clicks the panel's tool strip button with that tooltip.</summary>
 		static void ClickButton(string pTip) => Launched.OnMain(() => Find<global::Mac.Common.ToolStrip.ToolStripButton>(Tab.View, b => b.ToolTip == pTip).MouseDown(new NSEvent()));
 
@@ -59,14 +70,13 @@ namespace ValviDor.Tests.Jobs
 				Run("AddBookmark");
 				Name("Plans");
 				Run("View.PageFirst");
-				// the properties dialog: the title Plan, Bold, a red colour, then OK
+				// the properties dialog: the title Plan, Bold, a red colour (a click on its swatch), then OK
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var title = Find<ElriLio.UIControls.BBStyledTextField>(w.ContentView, f => f.StringValue == "Plans");
 					title.StringValue = "Plan";
 					title.DidChange(null);
-					var picker = Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, c => true);
-					picker.SelectedColor = picker.ItemsSource.First(c => c.RedComponent == 1 && c.GreenComponent == 0 && c.BlueComponent == 0);
+					PickColour(Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, c => true), c => c.RedComponent == 1 && c.GreenComponent == 0 && c.BlueComponent == 0);
 					var style = Find<NSSegmentedControl>(w.ContentView, c => true);
 					style.SetSelected(true, 0);
 					style.PerformClick(null);

@@ -135,6 +135,9 @@ namespace ValviDor.Tests.Markups
 					Jobs.Canvas.Click(x, y);
 				Jobs.Canvas.Move(250, 400);
 				Jobs.Canvas.Click(250, 400);
+				// the keys go to the key window: the document's, as a click in it makes it (after a relaunch in this
+				// process the document shows in a window other than the key one)
+				((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null);
 			});
 			foreach (var (key, code) in new[] { ("F", 3), ("i", 34), ("z", 6), ("\u007f", 51), ("x", 7) })
 				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code);
@@ -382,7 +385,7 @@ namespace ValviDor.Tests.Markups
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
 			var picker = Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().First());
 			var blue = Launched.OnMain(() => picker.ItemsSource.First(c => c.BlueComponent > 0.5 && c.RedComponent < 0.5));
-			Launched.OnMain(() => picker.SelectedColor = blue);
+			Launched.OnMain(() => Jobs.BookmarkJobTests.PickColour(picker, c => c == blue));
 			Assert.Equal(BBColor.FromArgb(255, (int)(blue.RedComponent * 255), (int)(blue.GreenComponent * 255), (int)(blue.BlueComponent * 255)), square.Color);
 
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
