@@ -126,7 +126,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(100, box.Rect.X, 1.5);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
-			// placed with a click where the mouse moved to, its text typed: the cloud and the callout stay, grouped
+			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and
+			// the callout stay, grouped
 			Run("Markup.CloudPlus");
 			Launched.OnMain(() =>
 			{
@@ -134,9 +135,13 @@ namespace ValviDor.Tests.Markups
 					Jobs.Canvas.Click(x, y);
 				Jobs.Canvas.Move(250, 400);
 				Jobs.Canvas.Click(250, 400);
-				((AppKit.NSTextView)((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.FirstResponder).InsertText(new Foundation.NSString("Fix"));
-				Jobs.Canvas.Click(400, 100);
+				// the keys go to the key window: the document's, as a click in it makes it (after a relaunch in this
+				// process the document shows in a window other than the key one)
+				((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null);
 			});
+			foreach (var (key, code) in new[] { ("F", 3), ("i", 34), ("z", 6), ("\u007f", 51), ("x", 7) })
+				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code);
+			Launched.OnMain(() => Jobs.Canvas.Click(400, 100));
 			var cloud = Assert.IsType<AnnotationPolygon>(doc.Pages[0].Annotations[1]);
 			var callout = Assert.IsType<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations, a => a != box && a != cloud));
 			Assert.Same(callout, cloud.GroupParent);
@@ -385,7 +390,7 @@ namespace ValviDor.Tests.Markups
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
 			var picker = Launched.OnMain(() => Descendants(toolbar).OfType<ElriLio.UIControls.BBStyledColorPickerButton>().First());
 			var blue = Launched.OnMain(() => picker.ItemsSource.First(c => c.BlueComponent > 0.5 && c.RedComponent < 0.5));
-			Launched.OnMain(() => picker.SelectedColor = blue);
+			Launched.OnMain(() => Jobs.BookmarkJobTests.PickColour(picker, c => c == blue));
 			Assert.Equal(BBColor.FromArgb(255, (int)(blue.RedComponent * 255), (int)(blue.GreenComponent * 255), (int)(blue.BlueComponent * 255)), square.Color);
 
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
