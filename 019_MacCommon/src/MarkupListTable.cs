@@ -715,10 +715,10 @@ namespace Mac.Common
         /// </param>
         private int AllVisibleChildrenCount(MacNode pNode) 
         {
-            // A leaf returns early. Otherwise descendants are counted only under expanded nodes.
-            // For example, an expanded node with 2 children, one of them expanded with 3 children,
-            // gives 2 + 3 = 5.
-            if (pNode.Children.Count == 0)
+            // A leaf or a collapsed node returns early, so descendants are counted only under
+            // expanded nodes. For example, an expanded node with 2 children, one of them expanded
+            // with 3 children, gives 2 + 3 = 5.
+            if (pNode.Children.Count == 0 || !this.IsItemExpanded(pNode))
             {
                 return 0;
             }
@@ -731,8 +731,6 @@ namespace Mac.Common
 
             foreach (var child in pNode.Children)
             {
-                // Children are searched even when this node is collapsed, so the descendants of a
-                // collapsed node that are marked as expanded are still counted.
                 count += this.AllVisibleChildrenCount(child as MacNode);
             }
 
@@ -803,9 +801,7 @@ namespace Mac.Common
                     var path = new IndexPath(pPath.Section, indexPath);
                     var child = this.MarkupList.MarkupNodes.GetChildNode(path) as MacNode;
                     pRow += this.AllVisibleChildrenCount(child) + 1;
-                    // Remove(j) removes the first matching value, not the last element. When j
-                    // equals an earlier index in the path, the wrong entry is removed.
-                    indexPath.Remove(j);
+                    indexPath.RemoveAt(indexPath.Count - 1);
                 }
 
                 indexPath.Add(indexInRow);

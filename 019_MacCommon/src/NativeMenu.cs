@@ -86,22 +86,23 @@ namespace Mac.Common
 			bool bIconnedPresent = false;
 			foreach(IMenuItem item in m_oMenuItems)
 			{
-				Mac.Common.Menu.NativeMenuItem nativeMenuItem = item as Mac.Common.Menu.NativeMenuItem;
-				// Every item is cast to NativeMenuItem without a check, so a separator or other
-				// IMenuItem in the list ends the loop with a null reference.
-				bIconnedPresent |= nativeMenuItem.Item.Image != null;
+				// Both item classes carry an NSMenuItem; a MenuSeparator has none.
+				NSMenuItem nativeMenuItem = (item as Mac.Common.Menu.NativeMenuItem)?.Item ?? (item as NativeMenuItem)?.Item;
+				bIconnedPresent |= nativeMenuItem?.Image != null;
 
 				item.SetEnabledFromFeature();
 			}
 
 			foreach(IMenuItem item in m_oMenuItems)
 			{
-				Mac.Common.Menu.NativeMenuItem nativeMenuItem = item as Mac.Common.Menu.NativeMenuItem;
+				NSMenuItem nativeMenuItem = (item as Mac.Common.Menu.NativeMenuItem)?.Item ?? (item as NativeMenuItem)?.Item;
+				if (nativeMenuItem == null)
+					continue;
 				if (bIconnedPresent)
-					nativeMenuItem.Item.IndentationLevel = nativeMenuItem.Item.Image != null ? 0 : Mac.Common.Menu.NativeMenuItem.MenuIndentationLevel;
+					nativeMenuItem.IndentationLevel = nativeMenuItem.Image != null ? 0 : Mac.Common.Menu.NativeMenuItem.MenuIndentationLevel;
 				else
 				{
-					nativeMenuItem.Item.IndentationLevel = 0;
+					nativeMenuItem.IndentationLevel = 0;
 				}
 			}
 

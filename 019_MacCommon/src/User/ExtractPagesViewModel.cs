@@ -240,10 +240,10 @@ namespace Mac.Common.User
 			HandlerDocumentStringRetBool allowSaveDelegate = delegate(Document document, string filePath) {
 				return !IsOpen(filePath);
 			};
-			// Completion runs even when the save did not succeed, so deleting source pages depends
-			// only on the option.
+			// Completion runs only when the save succeeded, as for separate files.
 			HandlerStringBool onCompleteDelegate = delegate(string filePath, bool successful) {
-				CompleteExtraction(pIndices, pDocuments);
+				if(successful)
+					CompleteExtraction(pIndices, pDocuments);
 				return;
 			};
 			_pdfSaver.SaveAs(doc, allowSaveDelegate, onCompleteDelegate, null);
@@ -256,7 +256,7 @@ namespace Mac.Common.User
 				return !IsOpen(filePath) && AllowSave(filePath);
 			};
 
-			// Unlike the single-file path, the source pages are kept unless the whole folder save
+			// As on the single-file path, the source pages are kept unless the whole folder save
 			// succeeded.
 			Action<List<String>, Boolean> completionAction = delegate(List<string> savedFilePaths, bool successful) 
 			{

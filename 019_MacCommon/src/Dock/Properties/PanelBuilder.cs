@@ -236,10 +236,10 @@ namespace Mac.Common.Dock.Properties {
         /// <returns><c>true</c> if the property was successfully handled.</returns>
         /// <param name="pInfo">Info.</param>
         private bool ProcessProperty(PropertyInfo pInfo) {
-            // The switch is on the runtime value and not the declared type, so a property that is
-            // null at build time matches nothing and gets no control.
+            // The switch is on the runtime value, except that a property declared as a string gets
+            // its control even when it is null at build time.
             var oValue = pInfo.GetValue(Model);
-            if (oValue is string) {
+            if (oValue is string || pInfo.PropertyType == typeof(string)) {
                 ProcessStringProperty(pInfo);
                 return true;
             } else if (oValue is IPropertiesTable<IPropertiesTableItems<IPropertiesTableItem>>) {
