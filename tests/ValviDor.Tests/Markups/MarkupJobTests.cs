@@ -170,6 +170,32 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
 			Assert.Single(square.Replies);
 
+			// replies to replies: Reply answers the markup selected; the list shows the new replies once it is built again,
+			// as Bring to Front on the square builds it; selecting the third reply to the square's second reply selects its
+			// row
+			var table = Launched.OnMain(() => ((global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]).Table);
+			Func<AnnotationMarkup, AnnotationMarkup> select = pMarkup => Launched.OnMain(() => (AnnotationMarkup)(Launched.Core.ActiveDocumentContext.ActiveAnnotation = pMarkup));
+			Action rebuild = () => { select(square); Run("Markup.BringToFront"); };
+			Func<object> selectedRow = () => Launched.OnMain(() => ((IAnnotationNode)table.ItemAtRow(table.SelectedRow)).Annotation);
+			Func<AnnotationMarkup, AnnotationMarkup> reply = pTo =>
+			{
+				select(pTo);
+				Run("Markup.Reply");
+				return pTo.Replies.Last();
+			};
+			var answer = reply(square);
+			rebuild();
+			reply(answer);
+			reply(answer);
+			var third = reply(answer);
+			rebuild();
+			Assert.Same(select(third), selectedRow());
+			// with those replies open, page 1's section collapsed: a markup drawn on page 2 gets its own row selected
+			Launched.OnMain(() => { table.CollapseItem(table.ItemAtRow(0)); Launched.Core.ActiveDocumentContext.ActivePageIndex = 1; });
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Assert.Same(Assert.Single(first.Pages[1].Annotations), selectedRow());
+
 			// a Number column and a Room column imported from a file as opening it does; the value typed in Cost's cell
 			// shows (Room, after it, left empty), the Colour column shows the markup's colour; they and the status read
 			// back from the saved file, whose CSV summary lists the markup
@@ -373,8 +399,15 @@ namespace ValviDor.Tests.Markups
 			var host = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost);
 			var appearance = Launched.OnMain(() => host.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
 			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
-			// and lists its rows, each section and its panel
+			// and lists its rows, each section and its panel; the Subject row, unset until now, takes what is typed
 			Assert.Equal(8, Launched.OnMain(() => Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
+			Launched.OnMain(() =>
+			{
+				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
+				subject.StringValue = "Wall";
+				subject.EndEditing(null);
+			});
+			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());

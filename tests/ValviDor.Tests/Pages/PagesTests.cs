@@ -148,6 +148,18 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { 0, 270 }, extracted.Pages.Select(p => p.Rotate).ToArray());
 			Assert.Equal(300f, extracted.Pages[0].MediaBox.Width);
 			Assert.Equal(5, doc.Pages.Count);
+
+			// to one file, with "Delete pages after extracting" ticked (behind the registration calls of the dialog's OK
+			// and of its saving): a cancelled save panel keeps the pages, a save deletes them
+			var pages = new System.Collections.Generic.List<int> { 1, 2 };
+			var ticked = new global::Mac.Common.User.ExtractPagesViewModel(Saver(), null) { DeletePagesAfterExtracting = true };
+			foreach (var (answer, left) in new[] { ("", 5), (target, 3) })
+			{
+				NSApplication.QueueAnswers(answer);
+				Launched.OnMain(() => ticked.GetType().GetMethod("SaveExtractedDocument", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(ticked, new object[] { pages, new System.Collections.Generic.List<Document> { ticked.ExtractPagesToNewDocument(pages, "pages") } }));
+				Assert.Equal(left, doc.Pages.Count);
+			}
 			CloseAll();
 		}
 	

@@ -93,6 +93,17 @@ namespace ValviDor.Tests.Studio
                 Wait(() => Launched.OnMain(() => studio.SessionViewModel.Session?.ID) == review);
                 // and the panel shows it
                 Assert.Single(Launched.OnMain(() => Views<SessionView>(panel.View).ToList()));
+
+                // the panel's drop-down, where Sign Out signs out; then the sign-in view's server button shows its menu
+                var signOut = Launched.OnMain(() =>
+                {
+                    var drop = Views<ToolStripButtonDropDown>(panel.View).Single(b => b.Title == panel.Text);
+                    drop.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1));
+                    return drop.SubItems.OfType<NativeMenuItem>().Single(i => i.Title == Mirilix.Core.Localization.Properties.Resources.StrSignOut).Item;
+                });
+                Launched.OnMain(() => NSApplication.SharedApplication.SendAction(signOut.Action, signOut.Target, signOut));
+                Wait(() => !Launched.OnMain(() => Launched.Core.StudioTabViewModel.IsLoggedIn));
+                Launched.OnMain(() => Views<IconHalfButton>(panel.View).Single().PerformClick(null));
             }
             finally
             {
