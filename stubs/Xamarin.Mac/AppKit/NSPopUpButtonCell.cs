@@ -103,7 +103,7 @@ namespace AppKit
 		public virtual void SynchronizeTitleAndSelectedItem () { }
 		public virtual void DrawBorderAndBackground (CGRect cellFrame, NSView controlView) { }
 
-		/// <summary>Pops up the menu: with no one to choose, nothing is chosen.</summary>
-		public virtual void PerformClick (CGRect frame, NSView controlView) { }
+		/// <summary>Pops up the menu, answered as a context menu is (NSMenu.PopUpMenu).</summary>
+		public virtual void PerformClick (CGRect frame, NSView controlView) => m_menu.PopUpMenu (null, frame.Location, controlView);
 	}
 }

@@ -94,15 +94,12 @@ namespace ValviDor.Tests.Studio
                 // and the panel shows it
                 Assert.Single(Launched.OnMain(() => Views<SessionView>(panel.View).ToList()));
 
-                // the panel's drop-down, where Sign Out signs out; then the sign-in view's server button shows its menu
-                var signOut = Launched.OnMain(() =>
-                {
-                    var drop = Views<ToolStripButtonDropDown>(panel.View).Single(b => b.Title == panel.Text);
-                    drop.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1));
-                    return drop.SubItems.OfType<NativeMenuItem>().Single(i => i.Title == Mirilix.Core.Localization.Properties.Resources.StrSignOut).Item;
-                });
-                Launched.OnMain(() => NSApplication.SharedApplication.SendAction(signOut.Action, signOut.Target, signOut));
+                // the panel's drop-down, where Sign Out is picked; then the sign-in view's server button shows its menu
+                NSApplication.QueueAnswers(Mirilix.Core.Localization.Properties.Resources.StrSignOut);
+                Launched.OnMain(() => Views<ToolStripButtonDropDown>(panel.View).Single(b => b.Title == panel.Text)
+                    .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
                 Wait(() => !Launched.OnMain(() => Launched.Core.StudioTabViewModel.IsLoggedIn));
+                NSApplication.QueueAnswers("");
                 Launched.OnMain(() => Views<IconHalfButton>(panel.View).Single().PerformClick(null));
             }
             finally
