@@ -84,7 +84,7 @@ namespace Mac.Common.ToolStrip
 		    // keyboard shortcut text.
 		    if (ButtonFeature != null)
 		    {
-		        IKeyboardShortCut keys = AApplicationMac.Core.FeatureManager.GetShortCut(ButtonFeature.Key);
+		        IKeyboardShortCut keys = AApplicationMac.Core.ShortcutManager.GetShortCut(ButtonFeature.Key);
 		        string shortcutString = string.Empty;
                 
 		        if (keys != null)

@@ -22,8 +22,15 @@ namespace ValviDor.Tests.Jobs
 		{
 			Launched.Start();
 			var doc = Canvas.Open(Launched.WritePdf("keys.pdf", 2));
-			// Unsplit's default shortcut, as the program's shortcuts load it, is shown by the keys pressed: shift, command and 2
-			Assert.Equal("⇧⌘2", Launched.OnMain(() => Launched.Core.ShortcutManager.ShortcutToFeatureMap.Single(s => s.Value == "Unsplit").Key.DisplayString));
+			// The Unsplit buttons of the navigation bar and of the command bar's Window tab show their default shortcut by the keys pressed: shift, command and 2
+			Assert.EndsWith(" (⇧⌘2)", Launched.OnMain(() => BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(NSApplication.SharedApplication.MainWindow.ContentView, b => b.ButtonFeature?.Key == "Unsplit").ToolTip));
+			Assert.EndsWith(" (⇧⌘2)", Launched.OnMain(() =>
+			{
+				var bar = (global::Mac.Common.GUI.Bar.ButtonBar)Launched.Core.BarManager.ButtonBar;
+				bar.Groups.Cast<global::Mac.Common.GUI.Bar.ButtonGroup>().Single(g => g.Key == "Window").MouseUp(new NSEvent());
+				var hover = Enumerable.Range(0, 1000).Select(x => new CGPoint(x, 20)).First(p => bar.GetButtonFromPoint((float)p.X, (float)p.Y)?.Key == "Unsplit");
+				return bar.BarView.StringForTooltip(bar.BarView, null, hover, System.IntPtr.Zero).ToString();
+			}));
 			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 220, 200); });
 			var square = Assert.Single(doc.Pages[0].Annotations);
 

@@ -87,7 +87,7 @@ namespace Mac.Common.GUI.Bar
 
         /// <summary>
         /// AppKit callback for the rectangles registered in UpdateTooltips. The tooltip text is the
-        /// button text followed by its shortcut string, if the feature manager has one. Items that
+        /// button text followed by its shortcut string, if the shortcut manager has one. Items that
         /// aren't ButtonNormal get an empty string.
         /// </summary>
         [Export("view:stringForToolTip:point:userData:")]
@@ -99,8 +99,7 @@ namespace Mac.Common.GUI.Bar
             if (button != null)
             {
                 string text = button.Text;
-                IFeatureManager featureManager = AApplicationMac.Core.FeatureManager;
-                IKeyboardShortCut shortCut = featureManager.GetShortCut(button.Key);
+                IKeyboardShortCut shortCut = AApplicationMac.Core.ShortcutManager.GetShortCut(button.Key);
                 if (shortCut != null)
                 {
                     text += shortCut.GetShortcutString();
