@@ -324,7 +324,7 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 	
-		/// <summary>Flatten of the markups selected (the markup menu's), Publish As Flattened cancelled in its Flatten
+		/// <summary>Flatten of the markups selected (from a markup's context menu), Publish As Flattened cancelled in its Flatten
 		/// dialog, then Flatten of the document.</summary>
 		[Fact]
 		public void FlattenSelectedMarkupsPublishFlattenedCancelledFlattenRecoverablySaveReopenAndUnflatten()
@@ -345,7 +345,9 @@ namespace ValviDor.Tests.Pages
 				Jobs.Canvas.Drag(80, 80, 270, 170);
 			});
 			var third = doc.Pages[0].Annotations[2];
-			Run("Markup.Flatten");
+			// a right-click on the first, Flatten picked from its context menu
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrFeatureFlatten);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(125, 125));
 			Assert.Same(third, Assert.Single(doc.Pages[0].Annotations));
 			Assert.Single(doc.Pages[1].Annotations);
 
