@@ -86,16 +86,14 @@ namespace Mac.Common
 			bool bIconnedPresent = false;
 			foreach(IMenuItem item in m_oMenuItems)
 			{
-				// Both item classes carry an NSMenuItem; a MenuSeparator has none.
-				NSMenuItem nativeMenuItem = (item as Mac.Common.Menu.NativeMenuItem)?.Item ?? (item as NativeMenuItem)?.Item;
-				bIconnedPresent |= nativeMenuItem?.Image != null;
+				bIconnedPresent |= NativeItemOf(item)?.Image != null;
 
 				item.SetEnabledFromFeature();
 			}
 
 			foreach(IMenuItem item in m_oMenuItems)
 			{
-				NSMenuItem nativeMenuItem = (item as Mac.Common.Menu.NativeMenuItem)?.Item ?? (item as NativeMenuItem)?.Item;
+				NSMenuItem nativeMenuItem = NativeItemOf(item);
 				if (nativeMenuItem == null)
 					continue;
 				if (bIconnedPresent)
@@ -114,6 +112,14 @@ namespace Mac.Common
 			NSView parentView = pView as NSView;
 			if (parentView != null)
 				buttonCell.PerformClick (new CoreGraphics.CGRect (pFrame.X, -10.0f, pFrame.Width, pFrame.Height), parentView);
+		}
+
+		/// <summary>
+		/// Both item classes carry an NSMenuItem; a MenuSeparator has none.
+		/// </summary>
+		static NSMenuItem NativeItemOf(IMenuItem pItem)
+		{
+			return (pItem as Mac.Common.Menu.NativeMenuItem)?.Item ?? (pItem as NativeMenuItem)?.Item;
 		}
 
 		public void Dismiss ()
