@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using AppKit;
 using Mac.Common;
+using Mac.Common.ToolStrip;
 using Mirilix.Core.Application.StudioRemote.Reporting;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Graphics;
@@ -19,6 +20,7 @@ using Mirilix.Studio.Client.Utilities;
 using StudioServer;
 using ValviDor.Tests.Launch;
 using Xunit;
+using static ValviDor.Tests.Studio.StudioSignInTests;
 
 namespace ValviDor.Tests.Studio
 {
@@ -41,8 +43,27 @@ namespace ValviDor.Tests.Studio
 			s_server ??= StudioServerHost.StartAsync(0, "ann@studio.test:secret:Ann", "bob@studio.test:secret:Bob", "cid@studio.test:secret:Cid").GetAwaiter().GetResult();
 			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
 			Launched.Start();
-			Launched.OnMain(() => Studio.SignIn(Server, "ann@studio.test", "secret")).GetAwaiter().GetResult();
+			// Ann signs in on the Studio panel.
+			var login = Modal<StudioLoginDialog>(() => Launched.Core.StudioTabViewModel.LoginCommand.Execute(null));
+			Launched.OnMain(() =>
+			{
+				Views<NSComboBox>(login.ContentView).Single().StringValue = Server;
+				login.EmailTextField.StringValue = "ann@studio.test";
+			});
+			SignIn(login, "secret");
 		}
+
+		/// <summary>Ann's Studio panel, showing its Sessions list (its Sessions button pressed): a session she starts shows there.</summary>
+		static NSView ShowSessions()
+		{
+			var panel = Launched.OnMain(() => ((StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]).View);
+			var sessions = Launched.OnMain(() => Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions));
+			Wait(() => Launched.OnMain(() => sessions.Enabled));
+			Launched.OnMain(() => Press(sessions));
+			return panel;
+		}
+
+		static void Press(ToolStripButton pButton) => pButton.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1));
 
 		static StudioSession Bob(string pSessionId = null, string pEmail = "bob@studio.test")
 		{
@@ -56,6 +77,7 @@ namespace ValviDor.Tests.Studio
 			Start();
 			string pdf = Launched.WritePdf("Plans.pdf", 2);
 			var document = Launched.Open(pdf);
+			var panel = ShowSessions();
 			// The New Session dialog's state and commands (the dialog itself opens behind the registration check).
 			var create = Launched.OnMain(() => Studio.CreateCreateSessionViewModel());
 			// Without a name the session is refused with the program's message.
@@ -160,7 +182,8 @@ namespace ValviDor.Tests.Studio
 			// Ann finishes the session, saving its documents with their markups into a folder; Bob is told.
 			int finished = 0;
 			bob.SessionUpdated += () => Interlocked.Increment(ref finished);
-			var finish = Modal<FinishSessionDialog>(() => Panel.FinishSessionCommand.Execute(null));
+			// by the Finish button of the session view her panel shows
+			var finish = Modal<FinishSessionDialog>(() => Press(Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrFinalizeSession)));
 			string folder = Path.Combine(Launched.Files, "Finished");
 			Launched.OnMain(() =>
 			{

@@ -118,6 +118,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     SelectedAttendee = null;
                     NotifyPropertyChanged("MyPermissions");
                 }
+                else if (_session.IsHost)
+                {
+                    // The host has full control: his rights are known before the session's views
+                    // are built (the Finish button reads them once).
+                    _myPermissions = new List<SessionPermissionType> { SessionPermissionType.FullControl };
+                }
                 SessionDocumentList = new ObservableCollection<StudioSessionDocument>(SortedDocuments());
                 ChatList = _session != null ? _session.History.Chats : new ObservableCollection<StudioSessionChat>();
                 NotifyPropertyChanged("Session");
