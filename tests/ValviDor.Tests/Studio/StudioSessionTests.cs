@@ -215,6 +215,7 @@ namespace ValviDor.Tests.Studio
 		public void JoinBobsSessionByItsIdAWrongIdIsRefused()
 		{
 			Start();
+			var panel = ShowSessions();
 			var bob = Bob();
 			var dialog = Modal<JoinByIDDialog>(() => Studio.RecentsViewModel.JoinByIDCommand.Execute(null));
 			Launched.OnMain(() => Type(dialog.InputTextField, "000-000-000"));
@@ -242,6 +243,16 @@ namespace ValviDor.Tests.Studio
 			Assert.Equal(3, Launched.OnMain(() => opened.Pages.Count));
 			Launched.OnMain(() => { opened.IsDirty = false; });
 			Launched.Menu("File > Close");
+			// Ann adds Extra.pdf by the document list's add button: pending while it uploads, gone once the session
+			// lists it; Bob's list holds it too, and it opens there whole.
+			string extra = Launched.WritePdf("Extra.pdf", 2);
+			var add = Launched.OnMain(() => Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrAddFiles));
+			Wait(() => Launched.OnMain(() => !add.Hidden));
+			NSApplication.QueueAnswers(extra);
+			Assert.Equal("Extra.pdf", Launched.OnMain(() => { Press(add); return Panel.PendingList.Single().DocumentName; }));
+			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Extra.pdf")));
+			bob.RefreshDocuments().GetAwaiter().GetResult();
+			Assert.Equal(File.ReadAllBytes(extra), bob.DownloadDocument(bob.Documents.Single(d => d.Id.name == "Extra.pdf")).GetAwaiter().GetResult());
 			// The Report button: its settings, then the file named.
 			string report = Path.Combine(Launched.Files, "Bobs.pdf");
 			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));

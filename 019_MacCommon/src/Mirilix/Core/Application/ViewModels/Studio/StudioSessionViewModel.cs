@@ -607,20 +607,28 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Each chosen file waits in the pending list, under its file name, until the session takes
-        /// it.
+        /// Each chosen file is uploaded to the session, as New Session does; it waits in the
+        /// pending list, under its file name, until the session lists it.
         /// </summary>
-        Task QueueUploads(IEnumerable<FileModel> pFiles)
+        async Task QueueUploads(IEnumerable<FileModel> pFiles)
         {
+            var session = _session;
             foreach (var file in pFiles)
             {
                 var name = System.IO.Path.GetFileName(file.FilePath);
-                _pendingList.Add(new DisplayablePendingItem(DisplayablePendingItem.ItemType.Document, null, Mirilix.Core.Localization.Properties.Resources.StrPendingUpload, name)
+                var pending = new DisplayablePendingItem(DisplayablePendingItem.ItemType.Document, null, Mirilix.Core.Localization.Properties.Resources.StrPendingUpload, name)
                 {
                     DocumentName = name
-                });
+                };
+                _pendingList.Add(pending);
+                await session.AddDocument(file.FilePath);
+                await session.RefreshDocuments();
+                if (session == _session)
+                {
+                    SessionDocumentList = new ObservableCollection<StudioSessionDocument>(SortedDocuments());
+                }
+                _pendingList.Remove(pending);
             }
-            return Task.CompletedTask;
         }
 
         /// <summary>
