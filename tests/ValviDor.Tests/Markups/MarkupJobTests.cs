@@ -124,6 +124,19 @@ namespace ValviDor.Tests.Markups
 			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
 			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(100, box.Rect.X, 1.5);
+			// typed into, then double-clicked to edit again: the editor opens on its text, typing goes on after it
+			Action<string> type = pText =>
+			{
+				Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null));
+				foreach (char c in pText)
+					Jobs.KeyboardShortcutJobTests.Press(c.ToString(), (ushort)"asdfhgzxcv_bqweryt123465=97-80]ou[ip_lj'k;\\,/nm._ ".IndexOf(char.ToLower(c)));
+				Launched.OnMain(() => Jobs.Canvas.Click(400, 100));
+			};
+			type("Hello wall");
+			Assert.Equal("Hello wall", box.Contents);
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			type(" now");
+			Assert.Equal("Hello wall now", box.Contents);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
 			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and

@@ -13,7 +13,9 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup () { }
 		public AnnotationMarkup (AnnotationTypeEnu pType) : base (pType) { }
 
-		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get; set; } = new Mirilix.PDF.Fonts.RichText.PDFRichText ();
+		Mirilix.PDF.Fonts.RichText.PDFRichText m_oRichText;
+		/// <summary>The markup's rich text, which knows its markup (its Host).</summary>
+		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get => m_oRichText ??= new Mirilix.PDF.Fonts.RichText.PDFRichText (this); set => m_oRichText = value; }
 		public string Author { get; set; }
 		public DateTime CreationDate { get; set; } = DateTime.Now;
 		public AnnotationMarkup InReplyTo { get; set; }
