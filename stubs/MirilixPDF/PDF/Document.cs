@@ -86,13 +86,17 @@ namespace Mirilix.PDF
 				DocCatalog.OCProperties.GetOCGroups ().Add (group);
 				DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Add (new Mirilix.PDF.OptionalContent.OCOrder { OCGroup = group });
 			}
+			var read = new Dictionary<string, Annotation> ();
+			var replies = new List<(Annotation Reply, string Irt)> ();
 			for (int i = 0; i < pages.Count; i++) {
 				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
-				foreach (var (type, data, layer, states, modified, created) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
-					var annotation = Dated (page.Annotations.Add (type, data, false, false), modified, created);
+				foreach (var (type, data, layer, states, modified, created, number, irt) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
+					var annotation = read [number] = Dated (page.Annotations.Add (type, data, false, false), modified, created);
+					if (irt != null)
+						replies.Add ((annotation, irt));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
 					if (annotation is AnnotationMarkup markup && states != null)
@@ -107,6 +111,10 @@ namespace Mirilix.PDF
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
 					.Select (a => Dated (PageAnnotations.FromData (a.Type, a.Data), a.Modified, a.Created)).Where (a => a != null).ToList ();
 			}
+			// each reply answers the markup its /IRT names
+			foreach (var (reply, irt) in replies)
+				if (reply is AnnotationMarkup markup && read.TryGetValue (irt, out var to) && to is AnnotationMarkup parent)
+					parent.AttachReply (markup);
 			string columns = PdfFileReader.TextOf (PdfFileReader.Catalog (objects) ?? "", "BBColumns");
 			if (columns != null)
 				DocCatalog.CreateBSIColumns ().LoadFromXml (System.Xml.Linq.XElement.Parse (columns));

@@ -156,10 +156,11 @@ namespace Mirilix.PDF
 
 		/// <summary>The engine's own annotations under the page's key (those written with /BBType and /BBData): type name, data,
 		/// the object number of its layer (/OC; null when none), its review states (/BBStates; null when none) and its
-		/// modified and creation dates (/M, /CreationDate; null when none).</summary>
-		public static List<(string Type, string Data, string Layer, string States, DateTime? Modified, DateTime? Created)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
+		/// modified and creation dates (/M, /CreationDate; null when none), its object number and that of the markup it
+		/// answers (/IRT; null when none).</summary>
+		public static List<(string Type, string Data, string Layer, string States, DateTime? Modified, DateTime? Created, string Number, string Irt)> ReadAnnotations (string pPageBody, Dictionary<string, string> pObjects, string pKey = "Annots")
 		{
-			var list = new List<(string, string, string, string, DateTime?, DateTime?)> ();
+			var list = new List<(string, string, string, string, DateTime?, DateTime?, string, string)> ();
 			var annots = Regex.Match (pPageBody, "/" + pKey + @"\s*\[([^\]]*)\]");
 			if (!annots.Success)
 				return list;
@@ -169,8 +170,10 @@ namespace Mirilix.PDF
 				var type = Regex.Match (body, @"/BBType\s*/(\w+)");
 				var data = TextOf (body, "BBData");
 				var layer = Regex.Match (body, @"/OC\s+(\d+)\s+\d+\s+R");
+				var irt = Regex.Match (body, @"/IRT\s+(\d+)\s+\d+\s+R");
 				if (type.Success && data != null)
-					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null, TextOf (body, "BBStates"), Date (TextOf (body, "M")), Date (TextOf (body, "CreationDate"))));
+					list.Add ((type.Groups [1].Value, data, layer.Success ? layer.Groups [1].Value : null, TextOf (body, "BBStates"), Date (TextOf (body, "M")), Date (TextOf (body, "CreationDate")),
+						r.Groups [1].Value, irt.Success ? irt.Groups [1].Value : null));
 			}
 			return list;
 		}

@@ -16,7 +16,7 @@ namespace Mirilix.PDF
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
-	/// a markup's /CreationDate and its review states, "model=state" lines (each with its date and author after tabs) under
+	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
@@ -45,10 +45,12 @@ namespace Mirilix.PDF
 			foreach (var g in pDocument.DocCatalog.OCProperties?.GetOCGroups () ?? new List<OCGroup> ())
 				if (!layers.ContainsKey (g))
 					layers [g] = Add ("<< /Type /OCG /Name " + Text (g.Name ?? "") + " >>");
+			// the annotations' numbers, known to the replies that answer them (/IRT)
+			var numbers = pages.SelectMany (p => p.Annotations).Distinct ().ToDictionary (a => a, a => Add (null));
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
-				var annots = p.Annotations.Select (a => Add (AnnotationBody (a, firstPage + i, layers))).ToList ();
-				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers))).ToList ();
+				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers); return numbers [a]; }).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers))).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
 					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add)
 					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
@@ -107,7 +109,7 @@ namespace Mirilix.PDF
 			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
 		}
 
-		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers)
+		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers)
 		{
 			var r = a.Rect;
 			var sb = new StringBuilder ("<< /Type /Annot /Subtype /").Append (Subtype (a)).Append (" /P ").Append (pPage).Append (" 0 R /Rect ")
@@ -121,6 +123,8 @@ namespace Mirilix.PDF
 			sb.Append (" /C ").Append (Rgb (a.Color)).Append (" /CA ").Append (N (a.Opacity)).Append (" /M (").Append (Date (a.ModDate)).Append (')');
 			if (a is AnnotationMarkup m) {
 				sb.Append (" /CreationDate (").Append (Date (m.CreationDate)).Append (')');
+				if (m.InReplyTo != null && pNumbers.TryGetValue (m.InReplyTo, out int irt))
+					sb.Append (" /IRT ").Append (irt).Append (" 0 R");
 				if (m.States.Count > 0)
 					sb.Append (" /BBStates ").Append (Text (string.Join ("\n", m.States.Select (st => st.StateModel + "=" + st.State + "\t" + Date (st.ModDate) + "\t" + st.Title))));
 			}

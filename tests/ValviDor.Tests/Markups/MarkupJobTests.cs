@@ -167,8 +167,10 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
+			// the Markups list panel shown (before the file opens, as its columns come at a document switch), as the dock shows it
+			Launched.Start();
+			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			var first = OpenNew("list-a", 2);
-			// the Markups list panel, as the dock shows it
 			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
@@ -184,17 +186,25 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
 			Assert.Equal("Accepted", square.StateLatest.State);
 
-			// Reply, with the markup's row selected
-			Launched.OnMain(() => Launched.Core.FeatureManager["Markup.Reply"].Execute(null, EventArgs.Empty));
-			Assert.Single(square.Replies);
-
-			// replies to replies: Reply answers the markup selected; the list shows the new replies once it is built again,
-			// as Bring to Front on the square builds it; selecting the third reply to the square's second reply selects its
-			// row
+			// Reply picked from the markup's right-click menu, then from the right-click menu of the new reply's row, selected:
+			// both replies have rows at once
 			var table = Launched.OnMain(() => ((global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]).Table);
+			Func<object> selectedRow = () => Launched.OnMain(() => ((IAnnotationNode)table.ItemAtRow(table.SelectedRow)).Annotation);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			var reply1 = Assert.Single(square.Replies);
+			Assert.Same(reply1, selectedRow());
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
+			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
+				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
+			var reply2 = Assert.Single(reply1.Replies);
+			Assert.Same(reply2, selectedRow());
+			Assert.Equal(2, Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation))));
+
+			// replies to replies: Reply answers the markup selected; once the list is built again, as Bring to Front on the
+			// square builds it, selecting the third reply to the square's second reply selects its row
 			Func<AnnotationMarkup, AnnotationMarkup> select = pMarkup => Launched.OnMain(() => (AnnotationMarkup)(Launched.Core.ActiveDocumentContext.ActiveAnnotation = pMarkup));
 			Action rebuild = () => { select(square); Run("Markup.BringToFront"); };
-			Func<object> selectedRow = () => Launched.OnMain(() => ((IAnnotationNode)table.ItemAtRow(table.SelectedRow)).Annotation);
 			Func<AnnotationMarkup, AnnotationMarkup> reply = pTo =>
 			{
 				select(pTo);
@@ -236,6 +246,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("12.5", savedSquare.BSIColumnData[0]);
 			Assert.Equal(BBColor.Red, savedSquare.FilterColor);
 			Assert.Equal("Accepted", savedSquare.StateLatest?.State);
+			// its replies and the replies to them read back as the replies they are
+			Assert.Equal(new[] { 1, 3 }, savedSquare.Replies.Select(r => r.Replies.Length));
 			// its modified and creation dates and its state's date, to the second the PDF date form keeps
 			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
 				new[] { savedSquare.ModDate, savedSquare.CreationDate, savedSquare.StateLatest.ModDate }.Select(d => d.ToString("s")));

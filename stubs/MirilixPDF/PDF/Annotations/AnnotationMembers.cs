@@ -200,11 +200,20 @@ namespace Mirilix.PDF.Annotations
 			States.Add (s);
 		}
 
+		/// <summary>A new reply to the markup: an annotation of its page, told of as any added one is.</summary>
 		public AnnotationMarkup AddReplyTo ()
 		{
-			var reply = new AnnotationText { InReplyTo = this, Page = Page };
-			m_vReplies.Add (reply);
+			var reply = new AnnotationText ();
+			AttachReply (reply);
+			Page?.Annotations.Add (reply);
 			return reply;
+		}
+
+		/// <summary>Makes the markup the one the reply answers (/IRT).</summary>
+		internal void AttachReply (AnnotationMarkup pReply)
+		{
+			pReply.InReplyTo = this;
+			m_vReplies.Add (pReply);
 		}
 
 		/// <summary>Embeds the file at the path as an attachment of the markup.</summary>
