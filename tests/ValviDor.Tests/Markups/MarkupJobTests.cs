@@ -171,6 +171,13 @@ namespace ValviDor.Tests.Markups
 			Launched.Start();
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			var first = OpenNew("list-a", 2);
+			// a user name typed in the General preferences' User field: the author of what the user adds from now on
+			Launched.OnMain(() =>
+			{
+				var user = Jobs.BookmarkJobTests.Find<ElriLio.UIControls.BBStyledTextField>(new global::Mac.Common.Preferences.GeneralPreferencesView(new global::Mac.Common.GeneralPreferencesViewModelMac()), f => true);
+				user.StringValue = "Dana";
+				user.DidChange(null);
+			});
 			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
@@ -246,8 +253,10 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("12.5", savedSquare.BSIColumnData[0]);
 			Assert.Equal(BBColor.Red, savedSquare.FilterColor);
 			Assert.Equal("Accepted", savedSquare.StateLatest?.State);
-			// its replies and the replies to them read back as the replies they are
+			// its replies and the replies to them read back as the replies they are; the markup, its state and its reply by the
+			// user named in the preferences
 			Assert.Equal(new[] { 1, 3 }, savedSquare.Replies.Select(r => r.Replies.Length));
+			Assert.Equal(new[] { "Dana", "Dana", "Dana" }, new[] { savedSquare.Author, savedSquare.StateLatest.Title, savedSquare.Replies[0].Author });
 			// its modified and creation dates and its state's date, to the second the PDF date form keeps
 			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
 				new[] { savedSquare.ModDate, savedSquare.CreationDate, savedSquare.StateLatest.ModDate }.Select(d => d.ToString("s")));

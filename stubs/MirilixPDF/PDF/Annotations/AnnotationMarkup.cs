@@ -16,7 +16,8 @@ namespace Mirilix.PDF.Annotations
 		Mirilix.PDF.Fonts.RichText.PDFRichText m_oRichText;
 		/// <summary>The markup's rich text, which knows its markup (its Host).</summary>
 		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get => m_oRichText ??= new Mirilix.PDF.Fonts.RichText.PDFRichText (this); set => m_oRichText = value; }
-		public string Author { get; set; }
+		/// <summary>The markup's author, its Title (PDF's /T).</summary>
+		public string Author { get => Title; set => Title = value; }
 		public DateTime CreationDate { get; set; } = DateTime.Now;
 		public AnnotationMarkup InReplyTo { get; set; }
 		readonly List<AnnotationMarkup> m_vReplies = new List<AnnotationMarkup> ();

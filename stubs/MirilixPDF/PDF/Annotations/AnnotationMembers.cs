@@ -196,17 +196,25 @@ namespace Mirilix.PDF.Annotations
 
 		public void AddState (string pModel, string pState)
 		{
-			var s = new AnnotationText { StateModel = pModel, State = pState, InReplyTo = this };
+			var s = new AnnotationText { StateModel = pModel, State = pState, InReplyTo = this, Title = UserName () };
 			States.Add (s);
 		}
 
 		/// <summary>A new reply to the markup: an annotation of its page, told of as any added one is.</summary>
 		public AnnotationMarkup AddReplyTo ()
 		{
-			var reply = new AnnotationText ();
+			var reply = new AnnotationText { Author = UserName () };
 			AttachReply (reply);
 			Page?.Annotations.Add (reply);
 			return reply;
+		}
+
+		/// <summary>The User name of the General preferences (APreferences.Keg.UserName, in the program, which holds the
+		/// preferences): the author of the markups, replies and review states the user adds.</summary>
+		internal static string UserName ()
+		{
+			var keg = AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetType ("Mirilix.PDF.APreferences")).FirstOrDefault (t => t != null)?.GetProperty ("Keg")?.GetValue (null);
+			return keg?.GetType ().GetProperty ("UserName")?.GetValue (keg) as string;
 		}
 
 		/// <summary>Makes the markup the one the reply answers (/IRT).</summary>

@@ -84,6 +84,8 @@ namespace Mirilix.PDF.Annotations
 		{
 			m_oPage?.Document?.Documents?.RaiseAnnotationBeforeAdd (m_oPage);
 			var a = Create (pType);
+			if (a is AnnotationMarkup markup)
+				markup.Author = AnnotationMarkup.UserName ();
 			Insert (a);
 			a.BeginAdd ();
 			return a;
