@@ -22,7 +22,7 @@ namespace Mirilix.PDF
 	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
-	/// (a report's text, with its fonts) is written.
+	/// (a report's or a stamp's text and graphics, with its fonts) is written.
 	/// </summary>
 	internal static class PdfFileWriter
 	{

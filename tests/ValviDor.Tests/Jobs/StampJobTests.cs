@@ -25,6 +25,7 @@ namespace ValviDor.Tests.Jobs
 			// Create Stamp: the dialog takes the template's size; a subject enables OK
 			string width = null;
 			bool okWithoutSubject = true;
+			NSColor picked = null;
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var fields = w.ContentView.Subviews.OfType<NSTextField>().ToList();
@@ -33,6 +34,10 @@ namespace ValviDor.Tests.Jobs
 				okWithoutSubject = ok.Enabled;
 				fields[1].StringValue = "Checked";
 				fields[1].DidChange(null);
+				// a blue text colour picked from the first colour button's swatches; the line colour left red
+				var text = BookmarkJobTests.Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, b => true);
+				BookmarkJobTests.PickColour(text, c => c.BlueComponent > 0.5 && c.RedComponent < 0.5);
+				picked = text.SelectedColor;
 				ok.PerformClick(null);
 			});
 			Launched.OnMain(() => Canvas.Run("CreateStamp"));
@@ -42,6 +47,11 @@ namespace ValviDor.Tests.Jobs
 			string stamp = Path.Combine(StampUtil.GetStampFolder(), "Checked.pdf");
 			Assert.True(File.Exists(stamp));
 			Assert.Equal(new[] { "Review.pdf", "Checked.pdf" }, StampMenu());
+			// its page's content draws the border in red and the text in the blue picked
+			string content = File.ReadAllText(stamp);
+			Assert.Matches(@"\n1 0 0 RG\n0 0 180 [\d.]+ re\nS\n", content);
+			Func<nfloat, string> part = c => ((int)(c * 255) / 255f).ToString("0.####", System.Globalization.CultureInfo.InvariantCulture);
+			Assert.Contains(part(picked.RedComponent) + " " + part(picked.GreenComponent) + " " + part(picked.BlueComponent) + " rg\nBT\n", content);
 
 			NSApplication.QueueAnswers(stamp);
 			Launched.OnMain(() => Canvas.Run("EditStamp"));

@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: ReportBuilder and its content builder, which add report pages to a document (their text is kept as the page's content; nothing else is drawn).
+// Stand-in for the PDF engine: ReportBuilder and its content builder, which add report pages to a document (their text, colours and paths are kept as the page's content).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -143,7 +143,7 @@ namespace Mirilix.PDF.Util.Report
 namespace Mirilix.PDF.PDFGraphics
 {
 	/// <summary>Builds a page's content: keeps the graphics state (colours, line width, dash) with its stack and the
-	/// text position; the text operators go into the page's content, nothing else is drawn.</summary>
+	/// text position; the text, graphics state and path operators go into the page's content as PDF writes them.</summary>
 	public partial class PDFContentBuilder
 	{
 		class State
@@ -167,12 +167,16 @@ namespace Mirilix.PDF.PDFGraphics
 		public string TextFont { get; private set; }
 		public float TextSize { get; private set; }
 
-		public void Push () => m_oStack.Push (m_oState.Clone ());
-		public void Pop () { if (m_oStack.Count > 0) m_oState = m_oStack.Pop (); }
-		public void SetFillRGB (BBColor pColor) => m_oState.Fill = pColor;
-		public void SetStrokeRGB (BBColor pColor) => m_oState.Stroke = pColor;
-		public void SetLineWidth (float pWidth) => m_oState.LineWidth = pWidth;
-		public void SetDashPattern (float [] pDash, float pPhase) => m_oState.Dash = pDash ?? new float [0];
+		public void Push () { m_oStack.Push (m_oState.Clone ()); Write ("q"); }
+		public void Pop () { if (m_oStack.Count > 0) { m_oState = m_oStack.Pop (); Write ("Q"); } }
+		public void SetFillRGB (BBColor pColor) { m_oState.Fill = pColor; Write (Rgb (pColor) + " rg"); }
+		public void SetStrokeRGB (BBColor pColor) { m_oState.Stroke = pColor; Write (Rgb (pColor) + " RG"); }
+		public void SetLineWidth (float pWidth) { m_oState.LineWidth = pWidth; Write (N (pWidth) + " w"); }
+		public void SetDashPattern (float [] pDash, float pPhase)
+		{
+			m_oState.Dash = pDash ?? new float [0];
+			Write ("[" + string.Join (" ", Array.ConvertAll (m_oState.Dash, N)) + "] " + N (pPhase) + " d");
+		}
 
 		public void BeginText () { TextPosition = BBPointF.Empty; Write ("BT"); }
 		public void EndText () => Write ("ET");
@@ -191,17 +195,21 @@ namespace Mirilix.PDF.PDFGraphics
 		public void TextShow (string pEncodedText) => Write (pEncodedText + " Tj");
 
 		void Write (string pOperator) => Page?.Content.Append (pOperator).Append ('\n');
+		static string N (float f) => f.ToString ("0.####", System.Globalization.CultureInfo.InvariantCulture);
+		/// <summary>A colour's RGB parts, each from 0 to 1.</summary>
+		static string Rgb (BBColor c) => N (c.R / 255f) + " " + N (c.G / 255f) + " " + N (c.B / 255f);
 
-		public void MoveTo (float pX, float pY) { }
-		public void MoveTo (BBPointF pPoint) { }
-		public void LineTo (float pX, float pY) { }
-		public void LineTo (BBPointF pPoint) { }
-		public void CurveTo (float pX1, float pY1, float pX2, float pY2, float pX3, float pY3) { }
-		public void Rectangle (BBRectangleF pRect) { }
-		public void Stroke () { }
-		public void Fill () { }
-		public void FillStroke () { }
-		public void CloseFillStroke () { }
+		public void MoveTo (float pX, float pY) => Write (N (pX) + " " + N (pY) + " m");
+		public void MoveTo (BBPointF pPoint) => MoveTo (pPoint.X, pPoint.Y);
+		public void LineTo (float pX, float pY) => Write (N (pX) + " " + N (pY) + " l");
+		public void LineTo (BBPointF pPoint) => LineTo (pPoint.X, pPoint.Y);
+		public void CurveTo (float pX1, float pY1, float pX2, float pY2, float pX3, float pY3)
+			=> Write (string.Join (" ", Array.ConvertAll (new [] { pX1, pY1, pX2, pY2, pX3, pY3 }, N)) + " c");
+		public void Rectangle (BBRectangleF pRect) => Write (N (pRect.X) + " " + N (pRect.Y) + " " + N (pRect.Width) + " " + N (pRect.Height) + " re");
+		public void Stroke () => Write ("S");
+		public void Fill () => Write ("f");
+		public void FillStroke () => Write ("B");
+		public void CloseFillStroke () => Write ("b");
 
 		/// <summary>Breaks the text into lines that fit pWidth at the font size, the first line pFirstLineUsed narrower;
 		/// each line of the text starts a paragraph. Widths by the font renderer's metric.</summary>
