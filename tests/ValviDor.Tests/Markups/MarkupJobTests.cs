@@ -124,7 +124,8 @@ namespace ValviDor.Tests.Markups
 			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
 			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(100, box.Rect.X, 1.5);
-			// typed into, then double-clicked to edit again: the editor opens on its text, typing goes on after it
+			// typed into (keys with their US key codes), then double-clicked to edit again: the editor opens on its text, typing
+			// goes on after it
 			Action<string> type = pText =>
 			{
 				Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null));
