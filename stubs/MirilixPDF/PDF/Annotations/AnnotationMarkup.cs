@@ -13,8 +13,11 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationMarkup () { }
 		public AnnotationMarkup (AnnotationTypeEnu pType) : base (pType) { }
 
-		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get; set; } = new Mirilix.PDF.Fonts.RichText.PDFRichText ();
-		public string Author { get; set; }
+		Mirilix.PDF.Fonts.RichText.PDFRichText m_oRichText;
+		/// <summary>The markup's rich text, which knows its markup (its Host).</summary>
+		public Mirilix.PDF.Fonts.RichText.PDFRichText RichText { get => m_oRichText ??= new Mirilix.PDF.Fonts.RichText.PDFRichText (this); set => m_oRichText = value; }
+		/// <summary>The markup's author, its Title (PDF's /T).</summary>
+		public string Author { get => Title; set => Title = value; }
 		public DateTime CreationDate { get; set; } = DateTime.Now;
 		public AnnotationMarkup InReplyTo { get; set; }
 		readonly List<AnnotationMarkup> m_vReplies = new List<AnnotationMarkup> ();
