@@ -220,8 +220,7 @@ namespace Mac.Common
 		{
             Bookmarks.SetCurrentOutlineItem(pOutline);
             m_oOutlineView.ReloadData();
-			BookmarksTab oTab = Mirilix.Framework.Redline.Core.DockTabs[BookmarksTab.DOCK_TAB_KEY] as BookmarksTab;
-			oTab.RefreshButtons();
+			RefreshButtons();
 		}
 
 		public void SelectItem(OutlineItem pOutline)

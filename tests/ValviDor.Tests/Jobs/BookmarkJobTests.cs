@@ -62,6 +62,21 @@ namespace ValviDor.Tests.Jobs
 		public void AddAddChildRenameAndDeleteBookmarks()
 		{
 			Launched.Start();
+			// a file with three bookmarks, opened before the Bookmarks tab is first shown: the tab shows them
+			string marked = Launched.WritePdf("marked.pdf", 3);
+			var source = new Documents(null).Open(marked, false, out _);
+			foreach (string title in new[] { "Cover", "Plans", "Details" })
+				source.DocCatalog.CreateOutline().AddChild(title, null);
+			source.Save();
+			Launched.Open(marked);
+			Assert.True(Launched.Menu("View > Tabs > Bookmarks"));
+			Assert.Equal(new[] { "Cover", "Plans", "Details" }, Rows());
+			// and its Add button adds a bookmark after them
+			Launched.OnMain(() => Find<global::Mac.Common.ToolStrip.ToolStripButton>(Tab.View, b => b.ButtonFeature?.Key == "AddBookmark").MouseDown(new NSEvent()));
+			Name("Index");
+			Assert.Equal(new[] { "Cover", "Plans", "Details", "Index" }, Rows());
+			Launched.OnMain(() => { Launched.Core.ActiveDocument.IsDirty = false; });
+			Launched.Menu("File > Close");
 			string path = Launched.WritePdf("bookmarks.pdf", 3);
 			Document doc = Launched.Open(path);
 			try

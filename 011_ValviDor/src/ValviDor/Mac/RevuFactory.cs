@@ -299,6 +299,7 @@ namespace ValviDor.Mac
                 {
                     var tab = new BookmarksTab();
                     tab.Initialize(key, null);
+                    tab.ReloadOutLine(AApplicationMac.Core.ActiveDocument?.DocCatalog.Outline);
                     return tab;
                 });
 
