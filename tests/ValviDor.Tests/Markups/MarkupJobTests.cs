@@ -155,12 +155,19 @@ namespace ValviDor.Tests.Markups
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			var first = OpenNew("list-a", 2);
-			// the Markups list panel, as the dock shows it
-			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
+			// the Markups list panel, shown with the file open
+			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
 			Assert.Equal(1, ListedMarkups());
+			// the rectangle's row reads its page in the Page column
+			Assert.Equal("Page 1", Launched.OnMain(() =>
+			{
+				var rows = ((global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]).Table;
+				var cell = (global::Mac.Common.ColumnView)rows.GetView(Array.FindIndex(rows.TableColumns(), c => c.HeaderCell.Title == "Page"), 1, false);
+				return cell.Annotation.Annotation == square ? cell.Column.GetStringValue(cell.Annotation) : null;
+			}));
 
 
 			// the status menu offers the format's state models; choosing one sets the selected markup's state

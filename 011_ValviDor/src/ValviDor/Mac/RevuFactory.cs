@@ -286,6 +286,7 @@ namespace ValviDor.Mac
                 {
                     var tab = new MarkupListTab();
                     tab.Initialize(key, null);
+                    tab.Table.MarkupList.RebuildColumnOrder();
                     return tab;
                 });
 
