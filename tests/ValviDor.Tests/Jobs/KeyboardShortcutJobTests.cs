@@ -17,6 +17,16 @@ namespace ValviDor.Tests.Jobs
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyUp, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
 		});
 
+		/// <summary>Clicks the command bar's Save button pX(button) points right of its left edge, as the bar lays it out.</summary>
+		static void ClickSave(System.Func<global::Mac.Common.GUI.Toolbars.ButtonSplit, float> pX) => Launched.OnMain(() =>
+		{
+			var bar = (global::Mac.Common.GUI.Bar.ButtonBar)Launched.Core.BarManager.ButtonBar;
+			var save = bar.ActiveGroup.OfType<global::Mac.Common.GUI.Toolbars.ButtonSplit>().Single(b => b.Key == "Document.Save");
+			var at = bar.BarView.ConvertPointToView(new CGPoint(bar.GetButtonBounds(save).X + pX(save), 20), null);
+			bar.BarView.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, bar.BarView.Window.WindowNumber, null, 0, 1, 1));
+			bar.BarView.MouseUp(NSEvent.MouseEvent(NSEventType.LeftMouseUp, at, 0, 0, bar.BarView.Window.WindowNumber, null, 0, 1, 1));
+		});
+
 		[Fact]
 		public void FixedShortcutsReachSaveDeleteUndoRedoAndTurnThePageAndAnUnboundKeyDoesNothing()
 		{
@@ -45,6 +55,11 @@ namespace ValviDor.Tests.Jobs
 			// Cmd-S runs Save of the document the delete changed, which first asks for the licence: its key files are not here, so nothing is saved
 			Assert.Contains("LicenseMac.Key", Assert.ThrowsAny<System.Exception>(() => Press("s", 1, NSEventModifierMask.CommandKeyMask)).ToString());
 			Assert.True(doc.IsDirty);
+			// the command bar's Save button: a click on the arrow it paints shows its menu, where Publish As > Flattened asks
+			// for the licence first; a click on its image runs Save, which asks for it as Cmd-S does
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrPublish + " > " + Mirilix.Apple.Resources.Resources.StrFeatureFlattenAs);
+			Assert.Matches(@"LicenseMac\.Key[\s\S]*PublishAsFlattenedFeature", Assert.ThrowsAny<System.Exception>(() => ClickSave(b => b.ImageSize.Width + 7)).ToString());
+			Assert.Matches(@"LicenseMac\.Key[\s\S]*SaveDocumentFeature", Assert.ThrowsAny<System.Exception>(() => ClickSave(b => b.ImageSize.Width / 2)).ToString());
 
 			// Page Down turns to the next page in the single page layout a file opens in, Page Up back, End to the last
 			Press("\uF72D", 121);

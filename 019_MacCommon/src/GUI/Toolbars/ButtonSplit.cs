@@ -84,7 +84,7 @@ namespace Mac.Common.GUI.Toolbars
             BBRectangleF imageRect;
             BBRectangleF ddRect;
             BBRectangleF textRect;
-            GetButtonLayout(bbr, out imageRect, out ddRect, out textRect);
+            GetButtonLayout(bbr, out ddRect, out imageRect, out textRect);
 
             return pLocation.X > imageRect.X + imageRect.Width - DropDownTriangleWidth;
         }
