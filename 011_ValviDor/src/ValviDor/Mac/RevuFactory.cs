@@ -286,6 +286,7 @@ namespace ValviDor.Mac
                 {
                     var tab = new MarkupListTab();
                     tab.Initialize(key, null);
+                    tab.Table.MarkupList.RebuildColumnOrder();
                     return tab;
                 });
 
@@ -299,6 +300,7 @@ namespace ValviDor.Mac
                 {
                     var tab = new BookmarksTab();
                     tab.Initialize(key, null);
+                    tab.ReloadOutLine(AApplicationMac.Core.ActiveDocument?.DocCatalog.Outline);
                     return tab;
                 });
 
