@@ -214,7 +214,18 @@ namespace ValviDor.Tests.Markups
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
 			var reply2 = Assert.Single(reply1.Replies);
 			Assert.Same(reply2, selectedRow());
-			Assert.Equal(2, Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation))));
+			Func<int> replyRows = () => Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation)));
+			Assert.Equal(2, replyRows());
+			// the first reply deleted takes its reply with it, leaving the square's replies; Undo puts both back
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = reply1);
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.Equal(new Annotation[] { square }, first.Pages[0].Annotations);
+			Assert.Empty(square.Replies);
+			Assert.Equal(0, replyRows());
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Same(reply2, Assert.Single(Assert.Single(square.Replies).Replies));
+			Assert.Equal(3, first.Pages[0].Annotations.Count);
+			Assert.Equal(2, replyRows());
 
 			// replies to replies: Reply answers the markup selected; once the list is built again, as Bring to Front on the
 			// square builds it, selecting the third reply to the square's second reply selects its row

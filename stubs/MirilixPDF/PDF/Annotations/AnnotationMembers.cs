@@ -224,6 +224,8 @@ namespace Mirilix.PDF.Annotations
 			m_vReplies.Add (pReply);
 		}
 
+		internal void DetachReply (AnnotationMarkup pReply) => m_vReplies.Remove (pReply);
+
 		/// <summary>Embeds the file at the path as an attachment of the markup.</summary>
 		public void AddAttachment (string pPath) => Attachments.Add (new FileAttachment (System.IO.Path.GetFileName (pPath), System.IO.File.ReadAllBytes (pPath)));
 

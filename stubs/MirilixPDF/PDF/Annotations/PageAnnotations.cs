@@ -102,6 +102,9 @@ namespace Mirilix.PDF.Annotations
 		void Insert (Annotation pAnnotation)
 		{
 			pAnnotation.Page = m_oPage;
+			// a reply put back (Undo) answers its markup again
+			if (pAnnotation is AnnotationMarkup { InReplyTo: { } to } reply && Array.IndexOf (to.Replies, reply) < 0)
+				to.AttachReply (reply);
 			// A new markup goes on the document's markup layer (Layer > Make Markup Layer), if it has one.
 			if (pAnnotation.OptionalContentGroup == null && m_oPage?.Document?.IsTemp == false)
 				pAnnotation.OptionalContentGroup = m_oPage.Document.ActiveOCGroup;
@@ -144,6 +147,12 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (!m_oItems.Remove (pAnnotation))
 				return false;
+			// a markup's replies go with it; a reply leaves the replies of the markup it answers
+			if (pAnnotation is AnnotationMarkup markup) {
+				foreach (var reply in markup.Replies)
+					Delete (reply);
+				markup.InReplyTo?.DetachReply (markup);
+			}
 			// one removed before its add was told of cancels the add
 			if (pAnnotation.CancelAdd ())
 				m_oPage?.Document?.Documents?.RaiseAnnotationAddCancel (pAnnotation);
