@@ -44,6 +44,7 @@ namespace AppKit
 				if (m_rows == null) {
 					m_rows = new List<(NSObject, NSObject, int)> ();
 					AddChildren (null, 0);
+					ForgetRowHeights ();
 				}
 				return m_rows;
 			}
@@ -66,6 +67,8 @@ namespace AppKit
 		internal override nint AskRowCount () => Rows.Count;
 
 		internal override NSView AskView (NSTableColumn column, nint row) => Delegate?.GetView (this, column, ItemAtRow (row));
+
+		internal override nfloat AskRowHeight (nint row) => Delegate?.GetRowHeight (this, ItemAtRow (row)) ?? RowHeight;
 
 		internal override NSTableRowView AskRowView (nint row) => Delegate?.RowViewForItem (this, ItemAtRow (row));
 

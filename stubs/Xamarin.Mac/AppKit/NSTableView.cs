@@ -92,6 +92,34 @@ namespace AppKit
 			return null;
 		}
 
+		internal virtual nfloat AskRowHeight (nint row)
+		{
+			if (WeakDelegate is NSTableViewSource s)
+				return s.GetRowHeight (this, row);
+			if (WeakDelegate is NSTableViewDelegate d)
+				return d.GetRowHeight (this, row);
+			return RowHeight;
+		}
+
+		List<nfloat> m_heights;
+
+		/// <summary>As AppKit does, each row's height is asked of the delegate (GetRowHeight) once the rows are
+		/// reloaded, and the rows are laid out by them.</summary>
+		List<nfloat> Heights {
+			get {
+				var count = RowCount;
+				if (m_heights == null || m_heights.Count != count) {
+					var heights = new List<nfloat> ();
+					for (nint row = 0; row < count; row++)
+						heights.Add (AskRowHeight (row));
+					m_heights = heights;
+				}
+				return m_heights;
+			}
+		}
+
+		internal void ForgetRowHeights () => m_heights = null;
+
 		internal virtual NSTableRowView AskRowView (nint row)
 		{
 			if (WeakDelegate is NSTableViewSource s)
@@ -170,6 +198,7 @@ namespace AppKit
 			foreach (var kv in m_rowViews)
 				kv.Value.RemoveFromSuperview ();
 			m_rowViews.Clear ();
+			m_heights = null;
 			var count = RowCount;
 			foreach (var i in m_selected.ToArray ())
 				if ((nint)i >= count)
@@ -246,7 +275,7 @@ namespace AppKit
 				m_views[(row, column)] = v;
 				var rowView = GetRowView (row, true);
 				nfloat x = m_columns.Take ((int)column).Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
-				v.Frame = new CGRect (x, 0, m_columns[(int)column].Width, RowHeight);
+				v.Frame = new CGRect (x, 0, m_columns[(int)column].Width, Heights[(int)row]);
 				rowView.AddSubview (v);
 			}
 			return v;
@@ -279,20 +308,24 @@ namespace AppKit
 			return -1;
 		}
 
-		// Row geometry: rows of RowHeight plus the vertical intercell spacing.
+		// Row geometry: rows of their heights plus the vertical intercell spacing.
+		nfloat Height (nint row) => (row < Heights.Count ? Heights[(int)row] : RowHeight) + IntercellSpacing.Height;
+
 		public virtual CGRect RectForRow (nint row)
 		{
-			nfloat h = RowHeight + IntercellSpacing.Height;
-			return new CGRect (0, row * h, Frame.Width, h);
+			nfloat y = 0;
+			for (nint i = 0; i < row; i++)
+				y += Height (i);
+			return new CGRect (0, y, Frame.Width, Height (row));
 		}
 
 		public virtual nint GetRow (CGPoint point)
 		{
-			nfloat h = RowHeight + IntercellSpacing.Height;
-			if (h <= 0 || point.Y < 0)
-				return -1;
-			var row = (nint)(double)(point.Y / h);
-			return row < RowCount ? row : -1;
+			nfloat y = 0;
+			for (nint row = 0; row < RowCount && point.Y >= 0; row++)
+				if (point.Y < (y += Height (row)))
+					return row;
+			return -1;
 		}
 
 		public virtual nint GetColumn (CGPoint point)
@@ -308,15 +341,25 @@ namespace AppKit
 
 		public virtual NSRange RowsInRect (CGRect rect)
 		{
-			nfloat h = RowHeight + IntercellSpacing.Height;
-			if (h <= 0)
-				return new NSRange (0, 0);
-			nint first = (nint)Math.Max (0, Math.Floor ((double)(rect.Y / h)));
-			nint last = (nint)Math.Min ((double)RowCount, Math.Ceiling ((double)((rect.Y + rect.Height) / h)));
+			nint first = 0, last = 0;
+			nfloat y = 0;
+			for (nint row = 0; row < RowCount; row++) {
+				nfloat h = Height (row);
+				if (y + h <= rect.Y)
+					first = row + 1;
+				if (y < rect.Y + rect.Height)
+					last = row + 1;
+				y += h;
+			}
 			return new NSRange (first, Math.Max (0, last - first));
 		}
 
-		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet) { }
+		public virtual void NoteHeightOfRowsWithIndexesChanged (NSIndexSet indexSet)
+		{
+			m_heights = null;
+			foreach (var kv in m_rowViews)
+				kv.Value.Frame = RectForRow (kv.Key);
+		}
 		public virtual void ScrollRowToVisible (nint row) { }
 
 		// Selection.

@@ -33,6 +33,7 @@ namespace ValviDor.Tests.Jobs
 			var page = doc.Pages[0];
 			try
 			{
+				Assert.True(Launched.Menu("View > Tabs > Tool Chest"));
 				Launched.OnMain(() =>
 				{
 					Launched.Core.InputManager.SetCurrentInteraction("AddRectangle");
@@ -40,9 +41,15 @@ namespace ValviDor.Tests.Jobs
 					var tool = AddToMyTools(page.Annotations.Single());
 					// a new tool is a properties tool: it starts the rectangle tool, and the tab offers the drawn mode
 					Assert.Equal(DisplayMode.Properties, tool.DisplayMode);
-					Chest.SelectItem(tool);
-					Assert.Equal("AddRectangle", Launched.Core.InputManager.CurrentInteraction.Key);
+					// picked with a click on it in the shown tab's My Tools
 					var tab = (ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"];
+					var view = tab.ToolChestModel.GetToolSetNSObject(tool.ToolSetOwner, tab.OutlineView).ToolSetView;
+					Assert.NotNull(view.Window);
+					int index = tool.ToolSetOwner.Items.IndexOf(tool), perRow = (int)view.Frame.Width / (int)view.ItemHeight;
+					var at = new CoreGraphics.CGPoint(index % perRow * view.ItemHeight + 5, view.HeaderHeight + index / perRow * view.ItemHeight + 5);
+					view.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, view.ConvertPointToView(at, null), 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
+					Assert.Same(tool, Chest.ActiveItem);
+					Assert.Equal("AddRectangle", Launched.Core.InputManager.CurrentInteraction.Key);
 					tab.Refresh();
 					Assert.True(tab.PropertiesButton.Hidden);
 					tool.DisplayMode = DisplayMode.Drawing;
