@@ -62,15 +62,36 @@ namespace AppKit
 			m_selected = new NSRange (loc + (aString ?? string.Empty).Length, 0);
 		}
 
-		/// <summary>Raised when the text stops being edited (it gives up first responder).</summary>
+		/// <summary>Raised when the text stops being edited (it gives up first responder), once an edit.</summary>
 		public event EventHandler TextDidEndEditing;
+		bool m_editing;
+
+		public override bool AcceptsFirstResponder () => Editable || Selectable;
+
+		public override bool BecomeFirstResponder ()
+		{
+			m_editing = base.BecomeFirstResponder ();
+			return m_editing;
+		}
 
 		public override bool ResignFirstResponder ()
 		{
 			if (!base.ResignFirstResponder ())
 				return false;
-			TextDidEndEditing?.Invoke (this, EventArgs.Empty);
+			if (m_editing) {
+				m_editing = false;
+				TextDidEndEditing?.Invoke (this, EventArgs.Empty);
+			}
 			return true;
+		}
+
+		/// <summary>As AppKit does, a click on text that can be edited or selected makes it first responder.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			if (AcceptsFirstResponder ())
+				Window?.MakeFirstResponder (this);
+			else
+				base.MouseDown (theEvent);
 		}
 
 		public virtual void DidChangeText () { }

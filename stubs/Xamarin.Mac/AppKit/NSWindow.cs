@@ -187,8 +187,13 @@ namespace AppKit
 		{
 			if (m_firstResponder == aResponder)
 				return true;
-			if (m_firstResponder != null && !m_firstResponder.ResignFirstResponder ())
+			// as AppKit does, the window is the first responder while the old one resigns
+			var old = m_firstResponder;
+			m_firstResponder = null;
+			if (old != null && !old.ResignFirstResponder ()) {
+				m_firstResponder = old;
 				return false;
+			}
 			if (aResponder != null && !aResponder.BecomeFirstResponder ())
 				return false;
 			m_firstResponder = aResponder;

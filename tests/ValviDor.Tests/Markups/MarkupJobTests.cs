@@ -419,6 +419,20 @@ namespace ValviDor.Tests.Markups
 				subject.EndEditing(null);
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
+			// the Comments box, clicked into, takes the keys typed; a click on the page (the markup's edge) ends its edit and keeps them
+			var comments = Launched.OnMain(() => Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.MultiLineText != null).MultiLineText);
+			Launched.OnMain(() => comments.MouseDown(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, comments.ConvertPointToView(new CoreGraphics.CGPoint(5, 5), null), 0, 0, comments.Window.WindowNumber, null, 0, 1, 1)));
+			foreach (var (key, code) in new[] { ("W", 13), ("e", 14), ("t", 17) })
+				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code);
+			Launched.OnMain(() =>
+			{
+				var canvas = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+				var s = Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(100, 150));
+				var click = AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, canvas.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, canvas.Window.WindowNumber, null, 0, 1, 1);
+				canvas.MouseDown(click);
+				canvas.MouseUp(click);
+			});
+			Assert.Equal("Wet", square.Contents);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
