@@ -6,7 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A text field keeps its text and look in its cell; its editing events fire only when an edit is reported to it.</summary>
+	/// <summary>A text field keeps its text and look in its cell; while it is first responder a field editor edits it.</summary>
 	public class NSTextField : NSControl
 	{
 		public NSTextField () : base () { }
@@ -60,6 +60,52 @@ namespace AppKit
 			OnEditingEnded ();
 		}
 
+		/// <summary>As AppKit's field editor edits the field: the field made first responder is given an editor (a text
+		/// view of its text, the caret at its end) in CurrentEditor, which takes the keys typed into the field; each change
+		/// of its text is the field's (the delegate and Changed are told). Return, Tab or the field giving up first
+		/// responder end the edit (EditingEnded); Return then sends the field's action, Tab leaves the window first responder.</summary>
+		public override bool BecomeFirstResponder ()
+		{
+			if (!base.BecomeFirstResponder ())
+				return false;
+			if (Editable)
+				CurrentEditor = MakeEditor ();
+			return true;
+		}
+
+		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange ((StringValue ?? string.Empty).Length, 0) };
+
+		public override bool ResignFirstResponder ()
+		{
+			if (!base.ResignFirstResponder ())
+				return false;
+			if (CurrentEditor != null)
+				EndEditing (CurrentEditor);
+			return true;
+		}
+
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string chars = theEvent.Characters ?? string.Empty;
+			if (!Editable || Window?.FirstResponder != this || (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0)
+				base.KeyDown (theEvent);
+			else if (chars == "\r" || chars == "\u0003") {
+				if (CurrentEditor != null)
+					EndEditing (CurrentEditor);
+				OnActivated ();
+			} else if (chars == "\t" || chars == "\u0019")
+				Window.MakeFirstResponder (null);
+			else {
+				var editor = CurrentEditor ?? (CurrentEditor = MakeEditor ());
+				string before = editor.Value;
+				editor.KeyDown (theEvent);
+				if (editor.Value != before) {
+					StringValue = editor.Value;
+					DidChange (null);
+				}
+			}
+		}
+
 		public override bool AcceptsFirstResponder () { return Editable || Selectable; }
 
 		/// <summary>A click on an enabled field that can be edited or selected is the field's: it begins editing (becomes
@@ -72,11 +118,19 @@ namespace AppKit
 				base.MouseDown (theEvent);
 		}
 
-		/// <summary>The field editor's report that text was typed into the field: the field tells of it (Changed).</summary>
+		/// <summary>The field editor's report that text was typed into the field: the field tells its delegate and Changed.</summary>
 		[Export ("textDidChange:")]
-		public virtual void DidChange (NSNotification notification) { Changed?.Invoke (this, EventArgs.Empty); }
+		public virtual void DidChange (NSNotification notification)
+		{
+			Delegate?.Changed (new NSNotification ("NSControlTextDidChangeNotification", this, null));
+			Changed?.Invoke (this, EventArgs.Empty);
+		}
 
-		internal void OnEditingEnded () { EditingEnded?.Invoke (this, EventArgs.Empty); }
+		internal void OnEditingEnded ()
+		{
+			Delegate?.EditingEnded (new NSNotification ("NSControlTextDidEndEditingNotification", this, null));
+			EditingEnded?.Invoke (this, EventArgs.Empty);
+		}
 
 		public static NSTextField CreateLabel (string stringValue)
 		{

@@ -73,8 +73,9 @@ namespace AppKit
 		}
 
 		/// <summary>As AppKit interprets a key: Backspace and forward Delete remove the selection, else one character
-		/// before or after the insertion point; other characters (Return and Tab too) are typed through InsertText;
-		/// Command keys, other control keys and the function keys (arrows, pages) go up the responder chain.</summary>
+		/// before or after the insertion point; the Left and Right arrows move the insertion point; other characters
+		/// (Return and Tab too) are typed through InsertText; Command keys, other control keys and the other function
+		/// keys (Up, Down, pages) go up the responder chain.</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
@@ -84,7 +85,10 @@ namespace AppKit
 					range = chars == "\u007f" ? new NSRange (range.Location - 1, 1) : new NSRange (range.Location, 1);
 				if (range.Location >= 0 && range.Location + range.Length <= Value.Length)
 					ChangeText (range, string.Empty);
-			} else if (chars.Length > 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
+			} else if (chars == "\uF702" || chars == "\uF703")
+				SelectedRange = new NSRange (chars == "\uF702" ? (range.Length > 0 ? range.Location : range.Location - 1)
+					: range.Location + (range.Length > 0 ? range.Length : 1), 0);
+			else if (chars.Length > 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
 				&& (chars [0] >= ' ' && (chars [0] < '\uF700' || chars [0] > '\uF8FF') || chars [0] == '\r' || chars [0] == '\t'))
 				InsertText (new NSString (chars));
 			else

@@ -17,6 +17,18 @@ namespace ValviDor.Tests.Jobs
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyUp, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
 		});
 
+		/// <summary>Types the text, key by key, into the key window (on the main thread); '\b' is Backspace.</summary>
+		internal static void Type(string pText)
+		{
+			foreach (char c in pText)
+				foreach (var type in new[] { NSEventType.KeyDown, NSEventType.KeyUp })
+					NSApplication.SharedApplication.SendEvent(NSEvent.KeyEvent(type, CGPoint.Empty, 0, 0, 0, null, c == '\b' ? "\u007f" : c.ToString(), c == '\b' ? "\u007f" : c.ToString(), false, (ushort)(c == '\b' ? 51 : c == '\r' ? 36 : 0)));
+		}
+
+		/// <summary>A click on the view (a point within it), as AppKit sends it.</summary>
+		internal static void Click(NSView pView) =>
+			pView.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, pView.ConvertPointToView(new CGPoint(5, 5), null), 0, 0, pView.Window.WindowNumber, null, 0, 1, 1));
+
 		[Fact]
 		public void FixedShortcutsReachSaveDeleteUndoRedoAndTurnThePageAndAnUnboundKeyDoesNothing()
 		{

@@ -67,13 +67,19 @@ namespace ValviDor.Tests.Jobs
 					var dialog = (ManageToolSetsDialog)w;
 					void Add(string pTitle)
 					{
-						NSApplication.QueueModalAnswer(a => { ((AddToolSetDialog)a).InputTextField.StringValue = pTitle; ((AddToolSetDialog)a).OkPressed(); });
+						NSApplication.QueueModalAnswer(a =>
+						{
+							// the title typed into the dialog's field, a slip mended with Backspace
+							KeyboardShortcutJobTests.Click(((AddToolSetDialog)a).InputTextField);
+							KeyboardShortcutJobTests.Type(pTitle);
+							((AddToolSetDialog)a).OkPressed();
+						});
 						dialog.Add();
 						seen.Add(Sets());
 					}
 					NSApplication.QueueAnswers("OK");
 					Add("");
-					Add("Pipes");
+					Add("Pipx\bes");
 					dialog.Table.TableView.SelectRow(Chest.ToolSets.FindIndex(t => t.Title == "Pipes"), false);
 					NSApplication.QueueAnswers(btx);
 					dialog.Export();

@@ -415,15 +415,14 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() =>
 			{
 				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
-				subject.StringValue = "Wall";
-				subject.EndEditing(null);
+				// clicked into and typed, a slip mended with Backspace, then Return
+				Jobs.KeyboardShortcutJobTests.Click(subject);
+				Jobs.KeyboardShortcutJobTests.Type("Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
 			// the Comments box, clicked into, takes the keys typed; a click on the page (the markup's edge) ends its edit and keeps them
 			var comments = Launched.OnMain(() => Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.MultiLineText != null).MultiLineText);
-			Launched.OnMain(() => comments.MouseDown(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, comments.ConvertPointToView(new CoreGraphics.CGPoint(5, 5), null), 0, 0, comments.Window.WindowNumber, null, 0, 1, 1)));
-			foreach (var (key, code) in new[] { ("W", 13), ("e", 14), ("t", 17) })
-				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code);
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(comments); Jobs.KeyboardShortcutJobTests.Type("Wet"); });
 			Launched.OnMain(() =>
 			{
 				var canvas = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
