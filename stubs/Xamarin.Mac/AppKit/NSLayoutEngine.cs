@@ -10,7 +10,8 @@ namespace AppKit
 	/// Lays out the views a view's constraints name: each edge, centre or size is known from the holder's bounds or
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
 	/// kept within the inequalities of no lower priority. What no equality decides is the least its inequalities allow
-	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask).
+	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask). A view's
+	/// natural height (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is.
 	/// </summary>
 	static class NSLayoutEngine
 	{
@@ -118,6 +119,13 @@ namespace AppKit
 				return d != null && d.Value.Span.Set (d.Value.Slot, within (d.Value.Span, d.Value.Slot, d.Value.Bound, c.Priority));
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
+			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().ToList ())
+				if (view != holder && !view.TranslatesAutoresizingMaskIntoConstraints && view.IntrinsicContentSize.Height >= 0)
+					{
+					var natural = NSLayoutConstraint.Create (view, NSLayoutAttribute.Height, NSLayoutRelation.Equal, 1, view.IntrinsicContentSize.Height);
+					natural.Priority = 750;
+					equal.Add (natural);
+				}
 			var required = equal.Where (c => c.Priority >= 1000).ToList ();
 			Action settle = () => {
 				while (required.Aggregate (false, (changed, c) => apply (c) | changed)) { }

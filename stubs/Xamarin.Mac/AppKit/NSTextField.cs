@@ -49,6 +49,15 @@ namespace AppKit
 		/// <summary>The handler asked when the formatter refuses the typed text; kept as set.</summary>
 		public virtual NSControlTextError DidFailToFormatString { get; set; }
 
+		/// <summary>As AppKit sizes a field: a line of its font high, with the bezel's or border's margin (its text is not
+		/// measured, so it has no width of its own).</summary>
+		public override CGSize IntrinsicContentSize {
+			get {
+				var line = Math.Ceiling ((double)(Font?.PointSize ?? NSFont.SystemFontSize) * 1.2);
+				return new CGSize (-1, line + (Bezeled || Bordered ? 6 : 0));
+			}
+		}
+
 		public virtual void SelectText (NSObject sender)
 		{
 			Window?.MakeFirstResponder (this);

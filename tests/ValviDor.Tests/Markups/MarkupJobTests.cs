@@ -420,9 +420,10 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type("Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
-			// the Comments box, clicked into, takes the keys typed; a click on the page (the markup's edge) ends its edit and keeps them
+			// the Comments box, clicked into, takes the keys typed (a slip taken out with Left and Delete); a click on the
+			// page (the markup's edge) ends its edit and keeps them
 			var comments = Launched.OnMain(() => Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.MultiLineText != null).MultiLineText);
-			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(comments); Jobs.KeyboardShortcutJobTests.Type("Wet"); });
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(comments); Jobs.KeyboardShortcutJobTests.Type("Wxet\uF702\uF702\uF702\uF728"); });
 			Launched.OnMain(() =>
 			{
 				var canvas = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
