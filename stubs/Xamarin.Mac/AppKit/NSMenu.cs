@@ -135,15 +135,24 @@ namespace AppKit
 			view.DidCloseMenu(menu, theEvent);
 		}
 
-		/// <summary>As the panels and alerts are answered: the item a queued answer names by its title (an item of a
-		/// submenu as "Title > Item"), else the next line of standard input; an enabled item picked sends its action, an
-		/// empty answer picks nothing. True when an item's action was sent.</summary>
+		/// <summary>Runs the item picked (PickItem). True when an item's action was sent.</summary>
 		bool Pick()
 		{
+			var item = PickItem();
+			return item != null && NSApplication.SharedApplication.Perform(item);
+		}
+
+		/// <summary>As the panels and alerts are answered: the item a queued answer names by its title (an item of a
+		/// submenu as "Title > Item"), else the next line of standard input. The items from the first one shown are
+		/// listed, a disabled one marked so; the enabled item picked among them is given back, an empty answer or
+		/// another item gives none.</summary>
+		internal NSMenuItem PickItem(int pFirstShown = 0)
+		{
 			var app = NSApplication.SharedApplication;
-			string answer = app.ReadInputLine("Menu (" + string.Join(", ", m_items.Where(i => !i.IsSeparatorItem && !i.Hidden).Select(i => i.Title)) + "; an empty line picks nothing):");
+			var shown = m_items.Skip(pFirstShown).Where(i => !i.IsSeparatorItem && !i.Hidden).ToList();
+			string answer = app.ReadInputLine("Menu (" + string.Join(", ", shown.Select(i => i.Title + (app.Validate(i) ? "" : " (disabled)"))) + "; an empty line picks nothing):");
 			var item = string.IsNullOrEmpty(answer) ? null : NSApplication.FindMenuItem(this, answer);
-			return item != null && app.Validate(item) && app.Perform(item);
+			return item != null && shown.Contains(NSApplication.FindMenuItem(this, answer.Split('>')[0])) && app.Validate(item) ? item : null;
 		}
 	}
 }

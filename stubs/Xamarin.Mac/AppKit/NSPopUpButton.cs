@@ -56,5 +56,12 @@ namespace AppKit
 		public virtual bool SelectItemWithTag (nint tag) => PopUpCell.SelectItemWithTag (tag);
 		public virtual void SynchronizeTitleAndSelectedItem () => PopUpCell.SynchronizeTitleAndSelectedItem ();
 
+		/// <summary>As AppKit does, a click on an enabled pop-up button shows its menu (its cell's PerformClick).</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			if (Enabled)
+				PopUpCell.PerformClick (Bounds, this);
+		}
+
 	}
 }

@@ -103,7 +103,19 @@ namespace AppKit
 		public virtual void SynchronizeTitleAndSelectedItem () { }
 		public virtual void DrawBorderAndBackground (CGRect cellFrame, NSView controlView) { }
 
-		/// <summary>Pops up the menu, answered as a context menu is (NSMenu.PopUpMenu).</summary>
-		public virtual void PerformClick (CGRect frame, NSView controlView) => m_menu.PopUpMenu (null, frame.Location, controlView);
+		/// <summary>As AppKit pops up the menu, answered as a context menu is (a pull-down's first item is its title and is
+		/// not listed): the item picked becomes the selected one, then its action is sent, else the pop-up button's.</summary>
+		public virtual void PerformClick (CGRect frame, NSView controlView)
+		{
+			var item = m_menu.PickItem (PullsDown ? 1 : 0);
+			if (item == null)
+				return;
+			if (m_menu.IndexOf (item) >= 0)
+				SelectItem (item);
+			if (item.HasActivated || item.Action != null)
+				NSApplication.SharedApplication.Perform (item);
+			else if (controlView is NSControl control && control.Cell == this)
+				control.OnActivated ();
+		}
 	}
 }

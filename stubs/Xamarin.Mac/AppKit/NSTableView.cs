@@ -233,6 +233,13 @@ namespace AppKit
 			set { base.Frame = value; Tile (); }
 		}
 
+		/// <summary>As AppKit shows a table unhidden (itself or a view above it): the views of the rows it shows are made.</summary>
+		public override void ViewDidUnhide ()
+		{
+			base.ViewDidUnhide ();
+			Tile ();
+		}
+
 		/// <summary>The views of those cells are given back and, where the rows are shown, asked of the delegate again.</summary>
 		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes)
 		{

@@ -119,7 +119,24 @@ namespace AppKit
 			set { base.NextResponder = value; }
 		}
 
-		public virtual bool Hidden { get; set; }
+		bool m_hidden;
+		/// <summary>As AppKit does, a view unhidden is told so (ViewDidUnhide) with the views below it that are not hidden.</summary>
+		public virtual bool Hidden {
+			get { return m_hidden; }
+			set {
+				bool unhidden = m_hidden && !value;
+				m_hidden = value;
+				if (unhidden)
+					Unhidden ();
+			}
+		}
+
+		void Unhidden ()
+		{
+			ViewDidUnhide ();
+			foreach (var v in m_subviews.Where (v => !v.Hidden).ToArray ())
+				v.Unhidden ();
+		}
 		public virtual nfloat AlphaValue { get; set; } = 1;
 		public virtual string ToolTip { get; set; }
 		public virtual string Identifier { get; set; }

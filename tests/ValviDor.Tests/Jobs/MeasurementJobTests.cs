@@ -23,6 +23,7 @@ namespace ValviDor.Tests.Jobs
 		public void LengthAreaPerimeterVolumeCountAndPolylineKeepTheirPoints()
 		{
 			Launched.Start();
+			Assert.True(Launched.Menu("View > Tabs > Measurements"));
 			var doc = Canvas.Open(Launched.WritePdf("measure.pdf", 2));
 			var page = doc.Pages[0];
 			try
@@ -48,12 +49,20 @@ namespace ValviDor.Tests.Jobs
 				double depth = Launched.OnMain(() => Launched.Core.MeasurementManager.CalculateDepthScaled(areas[1].Measure));
 				Assert.Equal(areas[1].GetAreaScaled() * depth, areas[1].GetVolumeScaled(), 3);
 				Assert.NotEqual(areas[1].GetAreaScaled(), areas[1].GetVolumeScaled(), 3);
-				// the Measurements tab clears its totals with nothing selected; Select All shows each one's, the volume's too
-				Assert.True(Launched.Menu("View > Tabs > Measurements"));
+				// the Measurements tab (shown before the document opened) clears its totals with nothing selected; Select All
+				// shows each one's, the volume's too
 				Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 				Assert.True(Launched.Menu("Edit > Select All"));
 				Assert.Equal(areas[1].GetVolumeScaled(), Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalVolume), 1);
 				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
+				// with the volume selected, ft picked from the tab's depth unit pop-up (clicked) is its depth unit
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Launched.Core.ActiveDocumentContext.ActiveAnnotation = areas[1]; });
+				Launched.OnMain(() =>
+				{
+					NSApplication.QueueAnswers("ft");
+					KeyboardShortcutJobTests.Click(BookmarkJobTests.Find<DepthControl>(((MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"]).View, d => true).UnitDropDown);
+				});
+				Assert.Equal("ft", areas[1].GetCulturallyInvariantDepthUnit());
 				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
 				Assert.Equal(3, marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Count);
 
