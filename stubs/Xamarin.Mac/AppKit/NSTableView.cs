@@ -465,10 +465,15 @@ namespace AppKit
 			ReloadData ();
 		}
 
+		public override bool AcceptsFirstResponder () => true;
+
 		/// <summary>A click on a row (the event's place in the window) makes it the clicked row and selects it, and sends
-		/// the action; a double-click sends the double action (and tells DoubleClick) instead.</summary>
+		/// the action; a double-click sends the double action (and tells DoubleClick) instead. As AppKit does, a table
+		/// that accepts first responder becomes it first.</summary>
 		public override void MouseDown (NSEvent theEvent)
 		{
+			if (AcceptsFirstResponder ())
+				Window?.MakeFirstResponder (this);
 			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
 			ClickedRow = GetRow (p);
 			ClickedColumn = ClickedRow < 0 ? -1 : GetColumn (p);

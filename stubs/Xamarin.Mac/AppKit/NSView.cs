@@ -114,8 +114,9 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>As AppKit chains responders: the superview, and above the content view its window.</summary>
 		public override NSResponder NextResponder {
-			get { return base.NextResponder ?? (NSResponder)Superview; }
+			get { return base.NextResponder ?? (NSResponder)Superview ?? m_window; }
 			set { base.NextResponder = value; }
 		}
 
@@ -227,6 +228,9 @@ namespace AppKit
 			var parent = Superview;
 			if (parent == null)
 				return;
+			// as AppKit does, a view that leaves its window stops being its first responder: the window becomes it
+			if (Window?.FirstResponder is NSView first && first.IsDescendantOf (this))
+				Window.ForgetFirstResponder ();
 			parent.WillRemoveSubview (this);
 			parent.m_subviews.Remove (this);
 			// constraints held by the old superview that name this view go with it

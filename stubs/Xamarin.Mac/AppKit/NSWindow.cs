@@ -183,6 +183,8 @@ namespace AppKit
 				ContentView?.HitTest (theEvent.LocationInWindow)?.RightMouseDown (theEvent);
 		}
 
+		internal void ForgetFirstResponder () => m_firstResponder = null;
+
 		public virtual bool MakeFirstResponder (NSResponder aResponder)
 		{
 			if (m_firstResponder == aResponder)

@@ -64,12 +64,21 @@ namespace ValviDor.Tests.Jobs
 			// a close with the Markups list shown, which then lists the other document's markup, and one with the
 			// File Access tab shown (that markup not saved)
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
+			// (each closed with Cmd-W: the first after a click on its document tab)
 			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 200); });
-			Launched.Open(two);
-			Assert.True(Launched.Menu("File > Close"));
+			Launched.OnMain(() =>
+			{
+				var tab = Launched.Core.ActiveViewManager.DocumentTabs.OfType<global::Mac.Common.Windows.View.PDFDocumentTab>().Single(t => t.Document.FileName.EndsWith("view-two.pdf"));
+				var click = NSEvent.MouseEvent(NSEventType.LeftMouseDown, tab.ConvertPointToView(new CoreGraphics.CGPoint(tab.Bounds.Width / 2, tab.Bounds.Height / 2), null), 0, 0, tab.Window.WindowNumber, null, 0, 1, 1);
+				tab.MouseDown(click);
+				tab.MouseUp(click);
+			});
+			Assert.Equal("view-two.pdf", Active);
+			KeyboardShortcutJobTests.Press("w", 13, NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(before + 1, Count);
 			Assert.True(Launched.Menu("View > Tabs > File Access"));
 			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).NoPressed());
-			Assert.True(Launched.Menu("File > Close"));
+			KeyboardShortcutJobTests.Press("w", 13, NSEventModifierMask.CommandKeyMask);
 			Assert.Equal(before, Count);
 			// nothing drawn on the way threw: the log keeps what the drawing code catches
 			using (var read = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))

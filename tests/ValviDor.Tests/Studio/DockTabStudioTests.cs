@@ -70,6 +70,9 @@ namespace ValviDor.Tests.Studio
                 SignIn(login, "secret");
 
                 var panel = Launched.OnMain(() => (StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]);
+                // the Projects button shows the projects (whatever the panel showed before)
+                Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects)
+                    .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
                 var outline = Launched.OnMain(() => Views<StudioTabOutlineView>(panel.View).Single());
                 Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)outline.RowCount).Select(i => ((OutlineNode)outline.ItemAtRow(i)).View)
                     .Select(v => (v as ProjectItemCell)?.ViewModel.Name ?? (v as SessionItemCell)?.ViewModel.Name).ToArray());

@@ -41,6 +41,8 @@ namespace ValviDor.Tests.Studio
 			s_server ??= StudioServerHost.StartAsync(0, "ann@studio.test:secret:Ann", "bob@studio.test:secret:Bob", "cid@studio.test:secret:Cid").GetAwaiter().GetResult();
 			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
 			Launched.Start();
+			// the Studio tab, shown before signing in
+			Assert.True(Launched.Menu("View > Tabs > Studio"));
 			Launched.OnMain(() => Studio.SignIn(Server, "ann@studio.test", "secret")).GetAwaiter().GetResult();
 		}
 
@@ -116,8 +118,12 @@ namespace ValviDor.Tests.Studio
 			Assert.Empty(Launched.OnMain(() => Panel.PendingList));
 
 
-			// Ann's markup on the session's copy of Plans.pdf reaches Bob; Bob's change of it comes into Ann's copy.
-			Launched.OnMain(() => Panel.OpenSessionDocumentCommand.Execute(Panel.SessionDocumentList[0]));
+			// Ann's markup on the session's copy of Plans.pdf (opened by a click on its row in the Studio tab's session, which
+			// its Sessions button shows) reaches Bob; Bob's change of it comes into Ann's copy.
+			var panel = Launched.OnMain(() => ((StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]).View);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(Jobs.BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(panel, b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions)));
+			var documents = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<NSOutlineView>(panel, o => o.GetType().Name == "SessionDocumentView"));
+			Jobs.BookmarkJobTests.ClickRow(documents, Launched.OnMain(() => (int)documents.RowForView(Jobs.BookmarkJobTests.Find<SessionDocumentCell>(documents, c => true))));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName?.Contains("SessionCache") == true));
 			var copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			var bobGot = new List<(int Document, int Markup, int Page, string Type)>();
