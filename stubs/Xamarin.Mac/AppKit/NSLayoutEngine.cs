@@ -120,8 +120,7 @@ namespace AppKit
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
 			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().ToList ())
-				if (view != holder && !view.TranslatesAutoresizingMaskIntoConstraints && view.IntrinsicContentSize.Height >= 0)
-					{
+				if (view != holder && !view.TranslatesAutoresizingMaskIntoConstraints && view.IntrinsicContentSize.Height >= 0) {
 					var natural = NSLayoutConstraint.Create (view, NSLayoutAttribute.Height, NSLayoutRelation.Equal, 1, view.IntrinsicContentSize.Height);
 					natural.Priority = 750;
 					equal.Add (natural);

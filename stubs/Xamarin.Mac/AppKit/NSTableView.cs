@@ -367,6 +367,7 @@ namespace AppKit
 			foreach (var kv in m_rowViews)
 				kv.Value.Frame = RectForRow (kv.Key);
 		}
+
 		public virtual void ScrollRowToVisible (nint row) { }
 
 		// Selection.

@@ -138,6 +138,7 @@ namespace AppKit
 			foreach (var v in m_subviews.Where (v => !v.Hidden).ToArray ())
 				v.Unhidden ();
 		}
+
 		public virtual nfloat AlphaValue { get; set; } = 1;
 		public virtual string ToolTip { get; set; }
 		public virtual string Identifier { get; set; }

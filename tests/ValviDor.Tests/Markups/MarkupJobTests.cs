@@ -411,7 +411,7 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
 			// and lists its rows, each section and its panel; the Subject row, unset until now, takes what is typed
 			Assert.Equal(8, Launched.OnMain(() => (int)host.RowCount));
-			Assert.Equal(host.RowsInRect(host.VisibleRect()).Length, Launched.OnMain(() => Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
+			Launched.OnMain(() => Assert.Equal((int)host.RowsInRect(host.VisibleRect()).Length, Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
 			Launched.OnMain(() =>
 			{
 				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
