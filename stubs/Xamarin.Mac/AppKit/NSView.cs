@@ -114,12 +114,31 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>As AppKit chains responders: the superview, and above the content view its window.</summary>
 		public override NSResponder NextResponder {
-			get { return base.NextResponder ?? (NSResponder)Superview; }
+			get { return base.NextResponder ?? (NSResponder)Superview ?? m_window; }
 			set { base.NextResponder = value; }
 		}
 
-		public virtual bool Hidden { get; set; }
+		bool m_hidden;
+		/// <summary>As AppKit does, a view unhidden is told so (ViewDidUnhide) with the views below it that are not hidden.</summary>
+		public virtual bool Hidden {
+			get { return m_hidden; }
+			set {
+				bool unhidden = m_hidden && !value;
+				m_hidden = value;
+				if (unhidden)
+					Unhidden ();
+			}
+		}
+
+		void Unhidden ()
+		{
+			ViewDidUnhide ();
+			foreach (var v in m_subviews.Where (v => !v.Hidden).ToArray ())
+				v.Unhidden ();
+		}
+
 		public virtual nfloat AlphaValue { get; set; } = 1;
 		public virtual string ToolTip { get; set; }
 		public virtual string Identifier { get; set; }
@@ -210,6 +229,9 @@ namespace AppKit
 			var parent = Superview;
 			if (parent == null)
 				return;
+			// as AppKit does, a view that leaves its window stops being its first responder: the window becomes it
+			if (Window?.FirstResponder is NSView first && first.IsDescendantOf (this))
+				Window.ForgetFirstResponder ();
 			parent.WillRemoveSubview (this);
 			parent.m_subviews.Remove (this);
 			// constraints held by the old superview that name this view go with it

@@ -463,14 +463,29 @@ namespace ValviDor.Tests.Markups
 			var appearance = Launched.OnMain(() => host.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
 			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
 			// and lists its rows, each section and its panel; the Subject row, unset until now, takes what is typed
-			Assert.Equal(8, Launched.OnMain(() => Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
+			Assert.Equal(8, Launched.OnMain(() => (int)host.RowCount));
+			Launched.OnMain(() => Assert.Equal((int)host.RowsInRect(host.VisibleRect()).Length, Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
 			Launched.OnMain(() =>
 			{
 				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
-				subject.StringValue = "Wall";
-				subject.EndEditing(null);
+				// clicked into and typed, a slip mended with Backspace, then Return
+				Jobs.KeyboardShortcutJobTests.Click(subject);
+				Jobs.KeyboardShortcutJobTests.Type("Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
+			// the Comments box, clicked into, takes the keys typed (a slip taken out with Left and Delete); a click on the
+			// page (the markup's edge) ends its edit and keeps them
+			var comments = Launched.OnMain(() => Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.MultiLineText != null).MultiLineText);
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(comments); Jobs.KeyboardShortcutJobTests.Type("Wxet\uF702\uF702\uF702\uF728"); });
+			Launched.OnMain(() =>
+			{
+				var canvas = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+				var s = Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(100, 150));
+				var click = AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, canvas.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, canvas.Window.WindowNumber, null, 0, 1, 1);
+				canvas.MouseDown(click);
+				canvas.MouseUp(click);
+			});
+			Assert.Equal("Wet", square.Contents);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 				.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());

@@ -43,6 +43,8 @@ namespace ValviDor.Tests.Studio
 			s_server ??= StudioServerHost.StartAsync(0, "ann@studio.test:secret:Ann", "bob@studio.test:secret:Bob", "cid@studio.test:secret:Cid").GetAwaiter().GetResult();
 			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, s_server.Address);
 			Launched.Start();
+			// the Studio tab, shown before signing in
+			Assert.True(Launched.Menu("View > Tabs > Studio"));
 			// Ann signs in on the Studio panel.
 			var login = Modal<StudioLoginDialog>(() => Launched.Core.StudioTabViewModel.LoginCommand.Execute(null));
 			Launched.OnMain(() =>
@@ -138,8 +140,10 @@ namespace ValviDor.Tests.Studio
 			Assert.Empty(Launched.OnMain(() => Panel.PendingList));
 
 
-			// Ann's markup on the session's copy of Plans.pdf reaches Bob; Bob's change of it comes into Ann's copy.
-			Launched.OnMain(() => Panel.OpenSessionDocumentCommand.Execute(Panel.SessionDocumentList[0]));
+			// Ann's markup on the session's copy of Plans.pdf (opened by a click on its row in the session her panel shows) reaches
+			// Bob; Bob's change of it comes into Ann's copy.
+			var documents = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<NSOutlineView>(panel, o => o.GetType().Name == "SessionDocumentView"));
+			Jobs.BookmarkJobTests.ClickRow(documents, Launched.OnMain(() => (int)documents.RowForView(Jobs.BookmarkJobTests.Find<SessionDocumentCell>(documents, c => true))));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName?.Contains("SessionCache") == true));
 			var copy = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			var bobGot = new List<(int Document, int Markup, int Page, string Type)>();
