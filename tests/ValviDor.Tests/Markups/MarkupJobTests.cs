@@ -172,18 +172,18 @@ namespace ValviDor.Tests.Markups
 			var first = OpenNew("list-a", 2);
 			// the Markups list panel, shown with the file open
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
-			// a user name typed in the General preferences' User field: the author of what the user adds from now on
+			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
+			Assert.Equal(1, ListedMarkups());
+			// a user name typed in the General preferences' User field (until then the login name): the author of what the user adds from now on
 			Launched.OnMain(() =>
 			{
 				var user = Jobs.BookmarkJobTests.Find<ElriLio.UIControls.BBStyledTextField>(new global::Mac.Common.Preferences.GeneralPreferencesView(new global::Mac.Common.GeneralPreferencesViewModelMac()), f => true);
 				user.StringValue = "Dana";
 				user.DidChange(null);
 			});
-			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
-			Run("Markup.Rectangle");
-			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
-			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
-			Assert.Equal(1, ListedMarkups());
 			// the rectangle's row reads its page in the Page column
 			Assert.Equal("Page 1", Launched.OnMain(() =>
 			{
@@ -275,7 +275,7 @@ namespace ValviDor.Tests.Markups
 			// its replies and the replies to them read back as the replies they are; the markup, its state and its reply by the
 			// user named in the preferences
 			Assert.Equal(new[] { 1, 3 }, savedSquare.Replies.Select(r => r.Replies.Length));
-			Assert.Equal(new[] { "Dana", "Dana", "Dana" }, new[] { savedSquare.Author, savedSquare.StateLatest.Title, savedSquare.Replies[0].Author });
+			Assert.Equal(new[] { Environment.UserName, "Dana", "Dana" }, new[] { savedSquare.Author, savedSquare.StateLatest.Title, savedSquare.Replies[0].Author });
 			// its modified and creation dates and its state's date, to the second the PDF date form keeps
 			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
 				new[] { savedSquare.ModDate, savedSquare.CreationDate, savedSquare.StateLatest.ModDate }.Select(d => d.ToString("s")));

@@ -215,7 +215,8 @@ namespace Mirilix.PDF
 		/// <summary>Until the user sets it 12, the first of the limits the tool chest offers (12, 18, 24, 30).</summary>
 		public int ToolSetRecentsMaxRecents { get => Get (nameof (ToolSetRecentsMaxRecents), 12); set => Set (nameof (ToolSetRecentsMaxRecents), value); }
 		public bool ToolSetRecentsProperiesMode { get => Get<bool> (nameof (ToolSetRecentsProperiesMode)); set => Set (nameof (ToolSetRecentsProperiesMode), value); }
-		public string UserName { get => Get<string> (nameof (UserName)); set => Set (nameof (UserName), value); }
+		/// <summary>Until the user sets it, the login name, the program's own user name (AApplicationMac.UserName).</summary>
+		public string UserName { get => Get (nameof (UserName), Environment.UserName); set => Set (nameof (UserName), value); }
 		public APreferences.CameraToolResolutionEnu VideoToolResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (VideoToolResolution)); set => Set (nameof (VideoToolResolution), value); }
 
 		public void SaveUserSettings (XmlWriter pWriter)
