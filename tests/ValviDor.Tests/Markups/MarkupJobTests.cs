@@ -124,15 +124,13 @@ namespace ValviDor.Tests.Markups
 			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
 			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(100, box.Rect.X, 1.5);
-			// typed into (keys with their US key codes), then double-clicked to edit again: the editor opens on its text, typing
-			// goes on after it
-			Action<string> type = pText =>
+			// typed into, then double-clicked to edit again: the editor opens on its text, typing goes on after it
+			Action<string> type = pText => Launched.OnMain(() =>
 			{
-				Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null));
-				foreach (char c in pText)
-					Jobs.KeyboardShortcutJobTests.Press(c.ToString(), (ushort)"asdfhgzxcv_bqweryt123465=97-80]ou[ip_lj'k;\\,/nm._ ".IndexOf(char.ToLower(c)));
-				Launched.OnMain(() => Jobs.Canvas.Click(400, 100));
-			};
+				((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null);
+				Jobs.KeyboardShortcutJobTests.Type(pText);
+				Jobs.Canvas.Click(400, 100);
+			});
 			type("Hello wall");
 			Assert.Equal("Hello wall", box.Contents);
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
