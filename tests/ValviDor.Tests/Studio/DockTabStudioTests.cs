@@ -72,8 +72,7 @@ namespace ValviDor.Tests.Studio
                 var panel = Launched.OnMain(() => (StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]);
                 var outline = Launched.OnMain(() => Views<StudioTabOutlineView>(panel.View).Single());
                 // the Projects button shows the project list (the panel shows what it last showed)
-                Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects)
-                    .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects)));
                 Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)outline.RowCount).Select(i => ((OutlineNode)outline.ItemAtRow(i)).View)
                     .Select(v => (v as ProjectItemCell)?.ViewModel.Name ?? (v as SessionItemCell)?.ViewModel.Name).ToArray());
                 Wait(() => rows().Skip(1).OrderBy(n => n).SequenceEqual(new[] { "Site", "Tower" }));
@@ -89,8 +88,7 @@ namespace ValviDor.Tests.Studio
                 Wait(() => dashboard.ViewModel.Documents.Explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans" }) == true);
 
                 // the Sessions button shows the session list, where a click on Review joins it
-                Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions)
-                    .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions)));
                 Wait(() => rows().SequenceEqual(new[] { null, "Review" }));
                 ClickRow(outline, 1);
                 Wait(() => Launched.OnMain(() => studio.SessionViewModel.Session?.ID) == review);

@@ -61,11 +61,9 @@ namespace ValviDor.Tests.Studio
 			var panel = Launched.OnMain(() => ((StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]).View);
 			var sessions = Launched.OnMain(() => Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions));
 			Wait(() => Launched.OnMain(() => sessions.Enabled));
-			Launched.OnMain(() => Press(sessions));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(sessions));
 			return panel;
 		}
-
-		static void Press(ToolStripButton pButton) => pButton.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1));
 
 		static StudioSession Bob(string pSessionId = null, string pEmail = "bob@studio.test")
 		{
@@ -187,7 +185,7 @@ namespace ValviDor.Tests.Studio
 			int finished = 0;
 			bob.SessionUpdated += () => Interlocked.Increment(ref finished);
 			// by the Finish button of the session view her panel shows
-			var finish = Modal<FinishSessionDialog>(() => Press(Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrFinalizeSession)));
+			var finish = Modal<FinishSessionDialog>(() => Jobs.KeyboardShortcutJobTests.Click(Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrFinalizeSession)));
 			string folder = Path.Combine(Launched.Files, "Finished");
 			Launched.OnMain(() =>
 			{
@@ -253,7 +251,7 @@ namespace ValviDor.Tests.Studio
 			var add = Launched.OnMain(() => Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrAddFiles));
 			Wait(() => Launched.OnMain(() => !add.Hidden));
 			NSApplication.QueueAnswers(extra);
-			Assert.Equal("Extra.pdf", Launched.OnMain(() => { Press(add); return Panel.PendingList.Single().DocumentName; }));
+			Assert.Equal("Extra.pdf", Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.Single().DocumentName; }));
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Extra.pdf")));
 			bob.RefreshDocuments().GetAwaiter().GetResult();
 			Assert.Equal(File.ReadAllBytes(extra), bob.DownloadDocument(bob.Documents.Single(d => d.Id.name == "Extra.pdf")).GetAwaiter().GetResult());
