@@ -142,15 +142,15 @@ namespace Mirilix.PDF
 		internal Mirilix.PDF.Security.StandardSecurity Security { get; private set; }
 
 		/// <summary>Sets the open (user) and permissions (owner) passwords, none where null or empty, and what the
-		/// permissions allow. Saving encrypts the file with them (see StandardSecurity).</summary>
-		public void SetSecurity (string pUserPassword, string pOwnerPassword, Mirilix.PDF.Security.DocSecurityFlags pFlags)
+		/// permissions allow. Saving encrypts the file with them at the level given (see StandardSecurity).</summary>
+		public void SetSecurity (string pUserPassword, string pOwnerPassword, Mirilix.PDF.Security.DocSecurityFlags pFlags, Mirilix.PDF.Security.EncryptionLevelEnum pLevel)
 		{
 			m_sUserPassword = pUserPassword;
 			m_sOwnerPassword = pOwnerPassword;
 			m_bOwnerPasswordUnknown = false;
 			m_oFileSecurity = null;
 			DocSecurityFlags = pFlags ?? new Mirilix.PDF.Security.DocSecurityFlags ();
-			Security = SecurityEnabled ? Mirilix.PDF.Security.StandardSecurity.Create (pUserPassword, pOwnerPassword, DocSecurityFlags) : null;
+			Security = SecurityEnabled ? Mirilix.PDF.Security.StandardSecurity.Create (pUserPassword, pOwnerPassword, DocSecurityFlags, pLevel) : null;
 		}
 
 		public void ResetStateModels () { StateModels.Clear (); StateModels.AddStandard (); }

@@ -85,7 +85,7 @@ namespace Mirilix.PDF
 			try {
 				doc = Document.FromFile (this, pPath);
 			} catch (NotSupportedException) {
-				// encrypted by a security handler or revision the stand-in does not read (AES-256)
+				// encrypted by a security handler or revision the stand-in does not read
 				pResult = DocumentOpenResultEnu.Invalid;
 				return null;
 			}

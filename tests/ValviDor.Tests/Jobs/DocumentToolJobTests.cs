@@ -151,17 +151,23 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			string path = Launched.WritePdf("secured.pdf", 2);
 			var doc = Launched.Open(path);
+			var square = Launched.OnMain(() => Rectangle(doc.Pages[1], 100, 100));
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var vm = ((ChangePermissionsDialog)w).ViewModel;
 				(vm.RequirePassword, vm.OpenPassword, vm.OpenPasswordConfirm) = (true, "open", "open");
 				(vm.EnablePermissions, vm.AllowPrinting, vm.MasterPassword, vm.MasterPasswordConfirm) = (true, false, "owner", "owner");
+				// 256-bit AES picked from the encryption pop-up
+				NSApplication.QueueAnswers("256-bit AES");
+				KeyboardShortcutJobTests.Click(((ChangePermissionsDialog)w).EncryptionPopUp);
 				((ChangePermissionsDialog)w).OkPressed();
 			});
 			Launched.OnMain(() => Canvas.Run("Document.ChangePermissions"));
 			Launched.OnMain(() => doc.Save());
 			Canvas.Close(doc);
-			Assert.Contains("/Encrypt", File.ReadAllText(path, System.Text.Encoding.Latin1));
+			string saved = File.ReadAllText(path, System.Text.Encoding.Latin1);
+			Assert.Matches(@"/Encrypt \d+ 0 R", saved);
+			Assert.Matches(@"/V 5 /R 6 .*/CFM /AESV3", saved);
 
 			// opened again as the Finder does: the password is asked for; a wrong one is refused, the open password opens it
 			bool refused = false;
@@ -179,9 +185,36 @@ namespace ValviDor.Tests.Jobs
 			{
 				Assert.True(refused);
 				Assert.Equal((path, 2), (reopened.FullFileName, reopened.Pages.Count));
+				Assert.Equal(square.Rect, reopened.Pages[1].Annotations.Single().Rect);
 				Assert.False(reopened.DocSecurityFlags.CanPrint);
 				Assert.True(reopened.DocSecurityFlags.CanCopy);
 				Assert.True(reopened.SecurityOwnerPasswordSet);
+			}
+			finally
+			{
+				Canvas.Close(reopened);
+			}
+
+			// the same file with its /Encrypt dictionary moved into the trailer itself (its object left null, at the same
+			// length): the password is asked for all the same
+			string inline = Path.Combine(Launched.Files, "secured-inline.pdf");
+			var encrypt = System.Text.RegularExpressions.Regex.Match(saved, @"/Encrypt (\d+) 0 R");
+			var dictionary = System.Text.RegularExpressions.Regex.Match(saved, @"\n" + encrypt.Groups[1].Value + @" 0 obj\n(<<.*?>>)\nendobj").Groups[1].Value;
+			File.WriteAllText(inline, saved.Replace(dictionary + "\nendobj", "null".PadRight(dictionary.Length) + "\nendobj").Replace(encrypt.Value, "/Encrypt " + dictionary),
+				System.Text.Encoding.Latin1);
+			bool asked = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				asked = true;
+				((DocumentPasswordDialog)w).InputTextField.StringValue = "open";
+				((DocumentPasswordDialog)w).OkPressed();
+			});
+			reopened = Launched.Open(inline);
+			try
+			{
+				Assert.True(asked);
+				Assert.Equal((inline, square.Rect), (reopened.FullFileName, reopened.Pages[1].Annotations.Single().Rect));
+				Assert.False(reopened.DocSecurityFlags.CanPrint);
 			}
 			finally
 			{

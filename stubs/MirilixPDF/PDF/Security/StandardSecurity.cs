@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: the PDF standard security handler (passwords, permissions and the RC4 and AES-128 ciphers of encrypted files).
+// Stand-in for the PDF engine: the PDF standard security handler (passwords, permissions and the RC4, AES-128 and AES-256 ciphers of encrypted files).
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -8,8 +8,9 @@ using System.Text.RegularExpressions;
 namespace Mirilix.PDF.Security
 {
 	/// <summary>
-	/// The standard security handler of the PDF format (ISO 32000-1, 7.6.3): a file written with passwords is
-	/// encrypted with 128-bit RC4 (revision 3); files of revisions 2 to 4 are read, RC4 or AESV2.
+	/// The standard security handler of the PDF format (ISO 32000-2, 7.6.4): a file written with passwords is
+	/// encrypted at the level picked, 128-bit RC4 (revision 3), 128-bit AES (revision 4, AESV2) or 256-bit AES
+	/// (revision 6, AESV3); files of revisions 2 to 4 and 6 are read.
 	/// </summary>
 	internal sealed class StandardSecurity
 	{
@@ -17,7 +18,7 @@ namespace Mirilix.PDF.Security
 			0x28, 0xBF, 0x4E, 0x5E, 0x4E, 0x75, 0x8A, 0x41, 0x64, 0x00, 0x4E, 0x56, 0xFF, 0xFA, 0x01, 0x08,
 			0x2E, 0x2E, 0x00, 0xB6, 0xD0, 0x68, 0x3E, 0x80, 0x2F, 0x0C, 0xA9, 0xFE, 0x64, 0x53, 0x69, 0x7A };
 
-		public byte[] O, U, ID;
+		public byte[] O, U, ID, OE, UE, Perms;
 		/// <summary>The number of the file's /Encrypt object (null for one to be written).</summary>
 		public string Number;
 		public int P, R = 3, Length = 16;
@@ -25,33 +26,55 @@ namespace Mirilix.PDF.Security
 		/// <summary>The file key, once a password has given it.</summary>
 		public byte[] Key;
 
-		/// <summary>The security of a file to be written with these passwords (the permissions password defaults to the
-		/// open password) and permissions.</summary>
-		public static StandardSecurity Create (string pUserPassword, string pOwnerPassword, DocSecurityFlags pFlags)
+		/// <summary>The security of a file to be written at the level with these passwords (the permissions password
+		/// defaults to the open password) and permissions.</summary>
+		public static StandardSecurity Create (string pUserPassword, string pOwnerPassword, DocSecurityFlags pFlags, EncryptionLevelEnum pLevel)
 		{
-			var s = new StandardSecurity { ID = RandomNumberGenerator.GetBytes (16), P = ToP (pFlags) };
-			s.O = s.ComputeO (string.IsNullOrEmpty (pOwnerPassword) ? pUserPassword : pOwnerPassword, pUserPassword);
+			var s = new StandardSecurity { ID = RandomNumberGenerator.GetBytes (16), P = ToP (pFlags), R = pLevel == EncryptionLevelEnum.RC4_128 ? 3 : pLevel == EncryptionLevelEnum.AES_128 ? 4 : 6,
+				Aes = pLevel != EncryptionLevelEnum.RC4_128 };
+			string owner = string.IsNullOrEmpty (pOwnerPassword) ? pUserPassword : pOwnerPassword;
+			if (s.R == 6) {
+				// Algorithms 8, 9 and 10: a random file key, wrapped under each password's hash; /Perms the permissions under the key
+				s.Key = RandomNumberGenerator.GetBytes (s.Length = 32);
+				byte[] user = Utf8 (pUserPassword), uSalts = RandomNumberGenerator.GetBytes (16), oSalts = RandomNumberGenerator.GetBytes (16);
+				s.U = Hash (user, uSalts [..8], new byte [0]).Concat (uSalts).ToArray ();
+				s.UE = Wrap (Hash (user, uSalts [8..], new byte [0]), s.Key, true);
+				s.O = Hash (Utf8 (owner), oSalts [..8], s.U).Concat (oSalts).ToArray ();
+				s.OE = Wrap (Hash (Utf8 (owner), oSalts [8..], s.U), s.Key, true);
+				using (var aes = System.Security.Cryptography.Aes.Create ()) {
+					aes.Key = s.Key;
+					s.Perms = aes.EncryptEcb (BitConverter.GetBytes (s.P).Concat (new byte [] { 255, 255, 255, 255, (byte) 'T', (byte) 'a', (byte) 'd', (byte) 'b' })
+						.Concat (RandomNumberGenerator.GetBytes (4)).ToArray (), PaddingMode.None);
+				}
+				return s;
+			}
+			s.O = s.ComputeO (owner, pUserPassword);
 			s.Key = s.ComputeKey (Padded (pUserPassword));
 			s.U = s.ComputeU (s.Key);
 			return s;
 		}
 
-		/// <summary>The security of a file's /Encrypt dictionary (null when the file has none); throws for a handler or
-		/// revision not known here.</summary>
+		/// <summary>The security of a file's /Encrypt dictionary, an object of its own or in the trailer itself (null when
+		/// the file has none); throws for a handler or revision not known here.</summary>
 		public static StandardSecurity Read (string pTrailerAndCatalog, Func<string, string> pObject)
 		{
-			var e = Regex.Match (pTrailerAndCatalog, @"/Encrypt\s+(\d+)\s+\d+\s+R");
+			var e = Regex.Match (pTrailerAndCatalog, @"/Encrypt\s*(?:(\d+)\s+\d+\s+R|<<)");
 			if (!e.Success)
 				return null;
-			string d = pObject (e.Groups [1].Value) ?? "";
+			string d = e.Groups [1].Success ? pObject (e.Groups [1].Value) ?? "" : DictionaryAt (pTrailerAndCatalog, e.Index + e.Length - 2);
 			int Int (string pKey, int pDefault) { var m = Regex.Match (d, "/" + pKey + @"\s+(-?\d+)"); return m.Success ? (int) long.Parse (m.Groups [1].Value) : pDefault; }
-			var s = new StandardSecurity { Number = e.Groups [1].Value, R = Int ("R", 2), Length = Int ("Length", 40) / 8, P = Int ("P", -1), Aes = Regex.IsMatch (d, @"/CFM\s*/AESV2") };
-			if (!Regex.IsMatch (d, @"/Filter\s*/Standard") || s.R < 2 || s.R > 4)
+			var s = new StandardSecurity { Number = e.Groups [1].Success ? e.Groups [1].Value : null, R = Int ("R", 2), Length = Int ("Length", 40) / 8, P = Int ("P", -1),
+				Aes = Regex.IsMatch (d, @"/CFM\s*/AESV[23]") };
+			if (!Regex.IsMatch (d, @"/Filter\s*/Standard") || s.R < 2 || s.R == 5 || s.R > 6)
 				throw new NotSupportedException ("security handler " + d);
-			if (s.R == 2)
-				s.Length = 5;
+			// the key's length: 40 bits for revision 2, 128 for AES-128 (whatever /Length a crypt filter gives first), 256 for AES-256
+			if (s.R != 3)
+				s.Length = s.R == 2 ? 5 : s.R == 4 ? 16 : 32;
 			s.O = Bytes (d, "O");
 			s.U = Bytes (d, "U");
+			s.OE = Bytes (d, "OE");
+			s.UE = Bytes (d, "UE");
+			s.Perms = Bytes (d, "Perms");
 			var id = Regex.Match (pTrailerAndCatalog, @"/ID\s*\[\s*<([0-9A-Fa-f]*)>");
 			s.ID = id.Success ? Convert.FromHexString (id.Groups [1].Value) : new byte [0];
 			return s;
@@ -61,11 +84,22 @@ namespace Mirilix.PDF.Security
 		/// null when it is neither.</summary>
 		public byte[] Check (string pPassword, out bool pOwner) => Check (pPassword, out pOwner, out _);
 
-		/// <summary>The same; pUserPassword gets the open password when the permissions password was given.</summary>
+		/// <summary>The same; pUserPassword gets the open password when the permissions password was given (for 256-bit
+		/// AES, which does not keep it, the password given where the open password is not empty).</summary>
 		public byte[] Check (string pPassword, out bool pOwner, out string pUserPassword)
 		{
 			pOwner = false;
 			pUserPassword = pPassword;
+			if (R == 6) {
+				// Algorithms 11 and 12: the password's hash with the validation salt, then the file key unwrapped with the key salt
+				byte[] password = Utf8 (pPassword), u = U.Take (48).ToArray ();
+				pOwner = Hash (password, O [32..40], u).SequenceEqual (O.Take (32));
+				if (pOwner && Hash (new byte [0], U [32..40], new byte [0]).SequenceEqual (U.Take (32)))
+					pUserPassword = "";
+				if (!pOwner && !Hash (password, U [32..40], new byte [0]).SequenceEqual (U.Take (32)))
+					return null;
+				return Wrap (pOwner ? Hash (password, O [40..48], u) : Hash (password, U [40..48], new byte [0]), pOwner ? OE : UE, false);
+			}
 			var key = ComputeKey (Padded (pPassword));
 			if (Opens (key))
 				return key;
@@ -84,14 +118,16 @@ namespace Mirilix.PDF.Security
 		bool Opens (byte[] pKey) => ComputeU (pKey).Take (R == 2 ? 32 : 16).SequenceEqual (U.Take (R == 2 ? 32 : 16));
 
 		/// <summary>Whether the file has a permissions password other than its open password.</summary>
-		public bool HasOwnPermissionsPassword (string pUserPassword) => !ComputeO (pUserPassword, pUserPassword).SequenceEqual (O);
+		public bool HasOwnPermissionsPassword (string pUserPassword)
+			=> R == 6 ? !Hash (Utf8 (pUserPassword), O [32..40], U.Take (48).ToArray ()).SequenceEqual (O.Take (32)) : !ComputeO (pUserPassword, pUserPassword).SequenceEqual (O);
 
-		/// <summary>A string or stream of object pNumber encrypted or decrypted with the file key.</summary>
+		/// <summary>A string or stream of object pNumber encrypted or decrypted with the file key (the object's own key
+		/// made from it, but for 256-bit AES).</summary>
 		public byte[] Crypt (int pNumber, byte[] pData, bool pEncrypt)
 		{
 			var seed = Key.Concat (new [] { (byte) pNumber, (byte) (pNumber >> 8), (byte) (pNumber >> 16), (byte) 0, (byte) 0 })
 				.Concat (Aes ? Encoding.ASCII.GetBytes ("sAlT") : new byte [0]).ToArray ();
-			var key = MD5.HashData (seed).Take (Math.Min (Key.Length + 5, 16)).ToArray ();
+			var key = R == 6 ? Key : MD5.HashData (seed).Take (Math.Min (Key.Length + 5, 16)).ToArray ();
 			if (!Aes)
 				return Rc4 (key, pData);
 			using (var aes = System.Security.Cryptography.Aes.Create ()) {
@@ -185,8 +221,9 @@ namespace Mirilix.PDF.Security
 
 		/// <summary>The /Encrypt dictionary to write.</summary>
 		public string Dictionary => "<< /Filter /Standard " + (R == 2 ? "/V 1 /R 2" : R == 3 ? "/V 2 /R 3 /Length " + Length * 8
-			: "/V 4 /R 4 /Length 128 /CF << /StdCF << /CFM /" + (Aes ? "AESV2" : "V2") + " /Length 16 >> >> /StmF /StdCF /StrF /StdCF")
-			+ " /O <" + Convert.ToHexString (O) + "> /U <" + Convert.ToHexString (U) + "> /P " + P + " >>";
+			: (R == 6 ? "/V 5 /R 6 /Length 256" : "/V 4 /R 4 /Length 128") + " /CF << /StdCF << /CFM /" + (R == 6 ? "AESV3" : Aes ? "AESV2" : "V2") + " /Length "
+				+ Length + " >> >> /StmF /StdCF /StrF /StdCF") + " /O <" + Convert.ToHexString (O) + "> /U <" + Convert.ToHexString (U) + "> /P " + P
+			+ (R == 6 ? " /OE <" + Convert.ToHexString (OE) + "> /UE <" + Convert.ToHexString (UE) + "> /Perms <" + Convert.ToHexString (Perms) + ">" : "") + " >>";
 
 		/// <summary>What the permissions (/P) allow someone who opens the file with the open password.</summary>
 		public DocSecurityFlags Flags => new DocSecurityFlags {
@@ -202,6 +239,50 @@ namespace Mirilix.PDF.Security
 		}
 
 		static byte[] Padded (string pPassword) => Encoding.Latin1.GetBytes (pPassword ?? "").Concat (s_oPad).Take (32).ToArray ();
+
+		/// <summary>A password as revision 6 takes it: UTF-8, at most 127 bytes.</summary>
+		static byte[] Utf8 (string pPassword) => Encoding.UTF8.GetBytes (pPassword ?? "").Take (127).ToArray ();
+
+		/// <summary>Algorithm 2.B: the hash of revision 6, SHA-256 then rounds of AES-128-CBC and SHA-256/384/512.</summary>
+		static byte[] Hash (byte[] pPassword, byte[] pSalt, byte[] pU)
+		{
+			var k = SHA256.HashData (pPassword.Concat (pSalt).Concat (pU).ToArray ());
+			byte[] e = null;
+			using (var aes = System.Security.Cryptography.Aes.Create ())
+				for (int i = 0; i < 64 || e [e.Length - 1] > i - 32; i++) {
+					aes.Key = k [..16];
+					e = aes.EncryptCbc (Enumerable.Repeat (pPassword.Concat (k).Concat (pU), 64).SelectMany (b => b).ToArray (), k [16..32], PaddingMode.None);
+					int mod = e.Take (16).Sum (b => b) % 3;
+					k = mod == 0 ? SHA256.HashData (e) : mod == 1 ? SHA384.HashData (e) : SHA512.HashData (e);
+				}
+			return k [..32];
+		}
+
+		/// <summary>The file key wrapped (or unwrapped) with AES-256-CBC under the key, with no padding and a zero IV.</summary>
+		static byte[] Wrap (byte[] pKey, byte[] pData, bool pEncrypt)
+		{
+			using (var aes = System.Security.Cryptography.Aes.Create ()) {
+				aes.Key = pKey;
+				return pEncrypt ? aes.EncryptCbc (pData, new byte [16], PaddingMode.None) : aes.DecryptCbc (pData, new byte [16], PaddingMode.None);
+			}
+		}
+
+		/// <summary>The dictionary whose "<<" is at pStart, up to its own ">>" (strings skipped).</summary>
+		static string DictionaryAt (string pText, int pStart)
+		{
+			int depth = 0, i = pStart;
+			for (; i < pText.Length - 1; i++)
+				if (pText [i] == '(')
+					LiteralAt (pText, i, out i);
+				else if (pText [i] == '<' && pText [i + 1] != '<')
+					HexAt (pText, i, out i);
+				else if (pText [i] == '<' || pText [i] == '>' && pText [i + 1] == '>') {
+					depth += pText [i++] == '<' ? 1 : -1;
+					if (depth == 0)
+						break;
+				}
+			return pText.Substring (pStart, Math.Min (i + 1, pText.Length) - pStart);
+		}
 
 		static byte[] Bytes (string pDict, string pKey)
 		{

@@ -271,7 +271,7 @@ namespace Mirilix.Core.Application
             {
                 return;
             }
-            _document.SetSecurity(RequirePassword ? OpenPassword : null, EnablePermissions ? MasterPassword : null, ToFlags());
+            _document.SetSecurity(RequirePassword ? OpenPassword : null, EnablePermissions ? MasterPassword : null, ToFlags(), EncryptionLevel);
             _document.IsDirty = true;
             _dialogService.PresentSetPolicyConfirmWithSuppression();
         }
