@@ -74,7 +74,7 @@ namespace Mirilix.PDF
 			return true;
 		}
 
-		/// <summary>Adds the pages (with their labels and annotations) and the outline of a PDF file's bytes.</summary>
+		/// <summary>Adds the pages (with their labels and annotations), the outline and the information entries of a PDF file's bytes.</summary>
 		internal void Read (byte[] pBytes, StandardSecurity pSecurity = null)
 		{
 			var pages = PdfFileReader.ReadPages (pBytes, out var objects, pSecurity);
@@ -118,6 +118,12 @@ namespace Mirilix.PDF
 			string columns = PdfFileReader.TextOf (PdfFileReader.Catalog (objects) ?? "", "BBColumns");
 			if (columns != null)
 				DocCatalog.CreateBSIColumns ().LoadFromXml (System.Xml.Linq.XElement.Parse (columns));
+			// the information dictionary: its standard entries, and the document's custom ones
+			foreach (var kv in PdfFileReader.ReadInfo (pBytes, objects))
+				if (Array.IndexOf (new [] { "Title", "Author", "Subject", "Keywords", "Creator", "Producer", "CreationDate", "ModDate", "Trapped" }, kv.Key) >= 0)
+					DocumentInfo.SetInfo (kv.Key, kv.Value);
+				else
+					DocumentInfo.SetCustomInfo (kv.Key, kv.Value);
 			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
 			if (outline.Count > 0)
 				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);

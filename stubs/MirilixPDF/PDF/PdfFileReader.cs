@@ -251,6 +251,17 @@ namespace Mirilix.PDF
 			return layers;
 		}
 
+		/// <summary>The entries of the trailer's information dictionary (/Info) that are text strings, by name.</summary>
+		public static Dictionary<string, string> ReadInfo (byte[] pBytes, Dictionary<string, string> pObjects)
+		{
+			var info = new Dictionary<string, string> ();
+			var r = Regex.Match (Encoding.Latin1.GetString (pBytes), @"/Info\s+(\d+)\s+\d+\s+R", RegexOptions.RightToLeft);
+			if (r.Success && pObjects.TryGetValue (r.Groups [1].Value, out var body))
+				foreach (Match m in Regex.Matches (body, @"/([^\s/<>\[\]()]+)\s*[<(]"))
+					info [Uri.UnescapeDataString (m.Groups [1].Value.Replace ('#', '%'))] = TextOf (body.Substring (m.Index), Regex.Escape (m.Groups [1].Value));
+			return info;
+		}
+
 		internal static string Catalog (Dictionary<string, string> pObjects) => pObjects.Values.FirstOrDefault (b => Regex.IsMatch (b, @"/Type\s*/Catalog\b"));
 
 		/// <summary>A text string under the key: hex (UTF-16BE with its mark, else Latin-1) or literal with its escapes.</summary>

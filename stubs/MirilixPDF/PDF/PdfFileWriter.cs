@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks; only the page content built onto it), encrypted when it has passwords.
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks, the information dictionary; only the page content built onto it), encrypted when it has passwords.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,7 +21,7 @@ namespace Mirilix.PDF
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
-	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
+	/// labels set on pages, the outline and the document's information (/Info). Page content is not read by the stand-in; only content built onto a page
 	/// (a report's or a stamp's text and graphics, with its fonts) is written.
 	/// </summary>
 	internal static class PdfFileWriter
@@ -80,6 +80,9 @@ namespace Mirilix.PDF
 			objects [0] = catalog.Append (" >>").ToString ();
 			objects [1] = "<< /Type /Pages /Kids [" + string.Join (" ", pages.Select ((p, i) => (firstPage + i) + " 0 R")) + "] /Count " + pages.Count + " >>";
 
+			// the information dictionary: the built-in entries set, then the custom ones
+			var entries = pDocument.DocumentInfo.GetBuiltAllInInfo ().Concat (pDocument.DocumentInfo.CustomInfo).Where (kv => kv.Value != null).ToList ();
+			int info = entries.Count == 0 ? 0 : Add ("<< " + string.Join (" ", entries.Select (kv => Name (kv.Key) + " " + Text (kv.Value))) + " >>");
 			int encrypt = pSecurity == null ? 0 : Add (pSecurity.Dictionary);
 			var pdf = new StringBuilder ("%PDF-1.7\n");
 			var offsets = new List<int> ();
@@ -92,6 +95,8 @@ namespace Mirilix.PDF
 			foreach (int offset in offsets)
 				pdf.Append (offset.ToString ("D10")).Append (" 00000 n \n");
 			pdf.Append ("trailer\n<< /Size ").Append (objects.Count + 1).Append (" /Root 1 0 R");
+			if (info > 0)
+				pdf.Append (" /Info ").Append (info).Append (" 0 R");
 			if (pSecurity != null)
 				pdf.Append (" /Encrypt ").Append (encrypt).Append (" 0 R /ID [<").Append (Convert.ToHexString (pSecurity.ID)).Append ("> <").Append (Convert.ToHexString (pSecurity.ID)).Append (">]");
 			pdf.Append (" >>\nstartxref\n").Append (xref).Append ("\n%%EOF\n");
@@ -202,6 +207,9 @@ namespace Mirilix.PDF
 
 		/// <summary>A date in the PDF form: D:YYYYMMDDHHmmSS and its offset from UT, +HH'mm'.</summary>
 		static string Date (DateTime d) => "D:" + new DateTimeOffset (d).ToString ("yyyyMMddHHmmsszzz", s_oInv).Replace (':', '\'') + "'";
+
+		/// <summary>A PDF name: its UTF-8 bytes, those other than regular characters written as #XX.</summary>
+		static string Name (string s) => "/" + string.Concat (Encoding.UTF8.GetBytes (s).Select (b => b > 32 && b < 127 && "()<>[]{}/%#".IndexOf ((char) b) < 0 ? ((char) b).ToString () : "#" + b.ToString ("X2")));
 
 		/// <summary>A PDF text string: UTF-16BE with its byte order mark, written in hex.</summary>
 		internal static string Text (string s)

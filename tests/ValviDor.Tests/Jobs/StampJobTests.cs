@@ -22,7 +22,7 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			Assert.Contains("Review.pdf", StampMenu());
 
-			// Create Stamp: the dialog takes the template's size; a subject enables OK
+			// Create Stamp: the dialog takes the template's size; a subject enables OK; an author typed
 			string width = null;
 			bool okWithoutSubject = true;
 			NSColor picked = null;
@@ -34,6 +34,8 @@ namespace ValviDor.Tests.Jobs
 				okWithoutSubject = ok.Enabled;
 				fields[1].StringValue = "Checked";
 				fields[1].DidChange(null);
+				fields[3].StringValue = "G4 Tester";
+				fields[3].DidChange(null);
 				// a blue text colour picked from the first colour button's swatches; the line colour left red
 				var text = BookmarkJobTests.Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, b => true);
 				BookmarkJobTests.PickColour(text, c => c.BlueComponent > 0.5 && c.RedComponent < 0.5);
@@ -59,6 +61,8 @@ namespace ValviDor.Tests.Jobs
 			var opened = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			Assert.Equal(stamp, opened.FullFileName);
 			Assert.Single(opened.Pages);
+			// the stamp file keeps its subject and author
+			Assert.Equal(("Checked", "G4 Tester"), (opened.DocumentInfo.Subject, opened.DocumentInfo.Author));
 			Canvas.Close(opened);
 		}
 
