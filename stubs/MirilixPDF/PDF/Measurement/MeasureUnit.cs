@@ -26,8 +26,8 @@ namespace Mirilix.PDF.Measurement
 		public NumberFormat this [int i] => m_oUnit [i];
 		public void AddLink (NumberFormat pFormat) => m_oUnit.AddLink (pFormat);
 		public string Format (double pValue, int pPrecision, bool pWithUnit) => m_oUnit.Format (pValue, pPrecision, pWithUnit);
-		/// <summary>The value alone, without the unit (callers show the unit beside it).</summary>
-		public string Format (double pValue, int pPrecision) => m_oUnit.Format (pValue, pPrecision, false);
+		/// <summary>The value with its unit, e.g. "10.0 ft": the calibrate dialog writes its field so and reads the unit back from it.</summary>
+		public string Format (double pValue, int pPrecision) => m_oUnit.Format (pValue, pPrecision, true);
 
 		public override bool Equals (object pOther) => pOther is MeasureUnit o ? ReferenceEquals (o.m_oUnit, m_oUnit) : ReferenceEquals (pOther, m_oUnit);
 		public override int GetHashCode () => m_oUnit.GetHashCode ();

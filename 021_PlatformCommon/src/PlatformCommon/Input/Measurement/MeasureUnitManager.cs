@@ -91,9 +91,10 @@ namespace PlatformCommon.Input.Measurement
         }
 
         /// <summary>
-        /// Reads a value typed with or without a unit of the target (or base) list, e.g. "12.5", "3 m",
-        /// "1 1/2 in" or "5' 6\"" (5.5 in feet and inches). pUnit is null when no unit was typed; an
-        /// unknown unit or a bad number is refused.
+        /// Reads a value typed with a unit of the target (or base) list, e.g. "3 m", "1 1/2 in" or
+        /// "5' 6\"" (5.5 in feet and inches). A number typed without a unit, e.g. "12.5", is refused
+        /// with its value read and pUnit null (callers give it the unit picked beside it); an unknown
+        /// unit or a bad number is refused with no value.
         /// </summary>
         public bool TryParseMeasureText(bool pTarget, string pText, out float pValue, out MeasureUnit pUnit)
         {
@@ -136,7 +137,7 @@ namespace PlatformCommon.Input.Measurement
                     return false;
                 }
             }
-            return Measure.TryParseNumber(sText.Substring(0, iUnitStart), out pValue, true);
+            return Measure.TryParseNumber(sText.Substring(0, iUnitStart), out pValue, true) && pUnit != null;
         }
 
         /// <summary>
@@ -226,7 +227,7 @@ namespace PlatformCommon.Input.Measurement
         {
             float fValue;
             MeasureUnit oUnit;
-            if (pMeasure == null || !TryParseMeasureText(true, pNewMeasurement, out fValue, out oUnit))
+            if (pMeasure == null || !TryParseMeasureText(true, pNewMeasurement, out fValue, out oUnit) && fValue == 0)
             {
                 return 0f;
             }
