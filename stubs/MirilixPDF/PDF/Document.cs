@@ -88,13 +88,23 @@ namespace Mirilix.PDF
 			}
 			var read = new Dictionary<string, Annotation> ();
 			var replies = new List<(Annotation Reply, string Irt)> ();
+			// a measurement's scale and depth unit, its measure shared with the view ports and markups that share it in the file
+			var measures = new Dictionary<string, Mirilix.PDF.Measurement.Measure> ();
+			Annotation Measured (Annotation pAnnotation, string pNumber)
+			{
+				if (pAnnotation is AnnotationMarkup markup && PdfFileReader.ReadMeasure (objects [pNumber], objects, measures) is Mirilix.PDF.Measurement.Measure measure) {
+					markup.Measure = measure;
+					markup.DepthUnit = PdfFileReader.ReadUnit (objects [pNumber], "BBDepthUnit");
+				}
+				return pAnnotation;
+			}
 			for (int i = 0; i < pages.Count; i++) {
 				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
 				foreach (var (type, data, layer, states, modified, created, number, irt) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
-					var annotation = read [number] = Dated (page.Annotations.Add (type, data, false, false), modified, created);
+					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
 						replies.Add ((annotation, irt));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
@@ -109,7 +119,14 @@ namespace Mirilix.PDF
 				}
 				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
-					.Select (a => Dated (PageAnnotations.FromData (a.Type, a.Data), a.Modified, a.Created)).Where (a => a != null).ToList ();
+					.Select (a => Measured (Dated (PageAnnotations.FromData (a.Type, a.Data), a.Modified, a.Created), a.Number)).Where (a => a != null).ToList ();
+				foreach (var (name, rect, measure, whole) in PdfFileReader.ReadViewPorts (pages [i].Body, objects, measures)) {
+					var port = new ViewPort { Name = name, Rect = rect, Measure = measure };
+					if (whole)
+						page.ViewPortWholePage = port;
+					else
+						page.ViewPorts.Add (port);
+				}
 			}
 			// each reply answers the markup its /IRT names
 			foreach (var (reply, irt) in replies)

@@ -243,13 +243,15 @@ namespace Mirilix.PDF
 
 		public ViewPort AddViewport ()
 		{
-			// A new view port measures 1 in on the page as 1 in until its measure is set.
-			var v = new ViewPort { Rect = CropBox, Measure = new Measure (1f, new Mirilix.Types.Core.Measurements.MeasureUnit ("in", 72f), 1f, new Mirilix.Types.Core.Measurements.MeasureUnit ("in", 72f), 2) };
+			var v = new ViewPort { Rect = CropBox, Measure = NewMeasure () };
 			ViewPorts.Add (v);
 			return v;
 		}
 
-		public ViewPort AddViewPortWholePage () => ViewPortWholePage = new ViewPort { Name = "Page", Rect = CropBox };
+		/// <summary>A new view port measures 1 in on the page as 1 in until its measure is set.</summary>
+		static Measure NewMeasure () => new Measure (1f, new Mirilix.Types.Core.Measurements.MeasureUnit ("in", 72f), 1f, new Mirilix.Types.Core.Measurements.MeasureUnit ("in", 72f), 2);
+
+		public ViewPort AddViewPortWholePage () => ViewPortWholePage = new ViewPort { Name = "Page", Rect = CropBox, Measure = NewMeasure () };
 		public void DeleteViewPortWholePage () => ViewPortWholePage = null;
 		public bool DeleteViewport (ViewPort pViewPort) => ViewPorts.Remove (pViewPort);
 

@@ -178,6 +178,64 @@ namespace Mirilix.PDF
 			return list;
 		}
 
+		/// <summary>The measure, PDF's rectilinear measure dictionary, that the object's /Measure names (null for none): its ratio
+		/// (/R, "1 in = 10 ft") gives the base and target, the X axis's number formats (/X) the target unit, its links and the
+		/// precision, and the first one's /C (the target unit in a point) the base unit's size; one measure per object read (pRead).</summary>
+		public static Mirilix.PDF.Measurement.Measure ReadMeasure (string pBody, Dictionary<string, string> pObjects, Dictionary<string, Mirilix.PDF.Measurement.Measure> pRead)
+		{
+			var r = Regex.Match (pBody, @"/Measure\s+(\d+)\s+\d+\s+R");
+			if (!r.Success || !pObjects.TryGetValue (r.Groups [1].Value, out var body))
+				return null;
+			if (pRead.TryGetValue (r.Groups [1].Value, out var read))
+				return read;
+			var ratio = Regex.Match (TextOf (body, "R") ?? "", @"^\s*(\S+)\s*(.*?)\s*=\s*(\S+)\s*(.*?)\s*$");
+			var x = Regex.Match (body, @"/X\s*\[(.*?)\]", RegexOptions.Singleline);
+			var formats = Regex.Matches (x.Groups [1].Value, "<<(.*?)>>", RegexOptions.Singleline).Select (m => m.Groups [1].Value).ToList ();
+			if (!ratio.Success || formats.Count == 0)
+				return null;
+			var target = Unit (formats [0]);
+			foreach (var link in formats.Skip (1))
+				target.AddLink (new Mirilix.Types.Core.Measurements.NumberFormat ((float) Number (link, "C"), TextOf (link, "U"), Regex.IsMatch (link, @"/F\s*/F\b")));
+			float b = F (ratio.Groups [1].Value), t = F (ratio.Groups [3].Value);
+			var baseUnit = new Mirilix.Types.Core.Measurements.MeasureUnit (ratio.Groups [2].Value, (float) (t / (b * Number (formats [0], "C"))), target.Precision);
+			return pRead [r.Groups [1].Value] = new Mirilix.PDF.Measurement.Measure (b, baseUnit, t, target, target.Precision) { DepthUnit = ReadUnit (body, "BBDepthUnit") };
+		}
+
+		/// <summary>The unit of the number format dictionary under the key (a depth unit, /BBDepthUnit); null for none.</summary>
+		public static Mirilix.Types.Core.Measurements.MeasureUnit ReadUnit (string pBody, string pKey)
+		{
+			var format = Regex.Match (pBody, "/" + pKey + @"\s*<<(.*?)>>", RegexOptions.Singleline);
+			return format.Success ? Unit (format.Groups [1].Value) : null;
+		}
+
+		/// <summary>The unit of a number format dictionary the writer gives: its /U, its size /BBPoints, its precision /D.</summary>
+		static Mirilix.Types.Core.Measurements.MeasureUnit Unit (string pFormat)
+			=> new Mirilix.Types.Core.Measurements.MeasureUnit (TextOf (pFormat, "U"), (float) Number (pFormat, "BBPoints"), (int) Math.Round (Math.Log10 (Math.Max (1, Number (pFormat, "D")))));
+
+		/// <summary>A page's view ports (/VP): name, box, measure, and whether it is the whole page's.</summary>
+		public static List<(string Name, BBRectangleF Rect, Mirilix.PDF.Measurement.Measure Measure, bool WholePage)> ReadViewPorts (string pPageBody, Dictionary<string, string> pObjects,
+			Dictionary<string, Mirilix.PDF.Measurement.Measure> pRead)
+		{
+			var ports = new List<(string, BBRectangleF, Mirilix.PDF.Measurement.Measure, bool)> ();
+			var vp = Regex.Match (pPageBody, @"/VP\s*\[([^\]]*)\]");
+			foreach (Match r in vp.Success ? s_oRef.Matches (vp.Groups [1].Value) : Enumerable.Empty<Match> ()) {
+				var box = Regex.Match (pObjects.TryGetValue (r.Groups [1].Value, out var body) ? body : "", @"/BBox\s*\[\s*([-\d.]+)\s+([-\d.]+)\s+([-\d.]+)\s+([-\d.]+)\s*\]");
+				if (!box.Success)
+					continue;
+				float l = F (box.Groups [1].Value), y = F (box.Groups [2].Value), rt = F (box.Groups [3].Value), y2 = F (box.Groups [4].Value);
+				ports.Add ((TextOf (body, "Name"), BBRectangleF.FromLTRB (Math.Min (l, rt), Math.Min (y, y2), Math.Max (l, rt), Math.Max (y, y2)), ReadMeasure (body, pObjects, pRead),
+					Regex.IsMatch (body, @"/BBWholePage\s+true")));
+			}
+			return ports;
+		}
+
+		/// <summary>The number under the key; 0 for none.</summary>
+		static double Number (string pBody, string pKey)
+		{
+			var m = Regex.Match (pBody, "/" + pKey + @"\s+([-\d.]+)");
+			return m.Success ? double.Parse (m.Groups [1].Value, CultureInfo.InvariantCulture) : 0;
+		}
+
 		/// <summary>The page labels of the catalog's /PageLabels (a flat /Nums array): a label per page index, null
 		/// where the page's label is its number.</summary>
 		public static string[] ReadPageLabels (Dictionary<string, string> pObjects, int pCount)

@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, header and footer records, page labels, bookmarks; only the page content built onto it), encrypted when it has passwords.
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, measures and view ports, header and footer records, page labels, bookmarks; only the page content built onto it), encrypted when it has passwords.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,6 +8,7 @@ using System.Text;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Measurement;
 using Mirilix.PDF.OptionalContent;
 using Mirilix.PDF.Outlines;
 
@@ -17,9 +18,9 @@ namespace Mirilix.PDF
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
-	/// /BBStates; markups flattened
+	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
-	/// under /BBHeaderFooter, each on its layer by /OC), the layers (the catalog's /OCProperties: each /OCG's name, which
+	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages and the outline. Page content is not read by the stand-in; only content built onto a page
 	/// (a report's or a stamp's text and graphics, with its fonts) is written.
@@ -47,12 +48,18 @@ namespace Mirilix.PDF
 					layers [g] = Add ("<< /Type /OCG /Name " + Text (g.Name ?? "") + " >>");
 			// the annotations' numbers, known to the replies that answer them (/IRT)
 			var numbers = pages.SelectMany (p => p.Annotations).Distinct ().ToDictionary (a => a, a => Add (null));
+			// each measure once, named by the view ports and markups that share it
+			var measures = new Dictionary<Measure, int> ();
+			int MeasureNumber (Measure m) => measures.TryGetValue (m, out int n) ? n : measures [m] = Add (MeasureBody (m));
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
-				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers); return numbers [a]; }).ToList ();
-				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers))).ToList ();
+				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber); return numbers [a]; }).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber))).ToList ();
+				var ports = (p.ViewPortWholePage == null ? p.ViewPorts : p.ViewPorts.Prepend (p.ViewPortWholePage)).Select (v => Add ("<< /Type /Viewport /BBox " + Box (v.Rect)
+					+ (v.Name != null ? " /Name " + Text (v.Name) : "") + (v.Measure != null ? " /Measure " + MeasureNumber (v.Measure) + " 0 R" : "")
+					+ (v == p.ViewPortWholePage ? " /BBWholePage true" : "") + " >>")).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Content (p, Add)
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add)
 					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
@@ -109,7 +116,7 @@ namespace Mirilix.PDF
 			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
 		}
 
-		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers)
+		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers, Func<Measure, int> pMeasure)
 		{
 			var r = a.Rect;
 			var sb = new StringBuilder ("<< /Type /Annot /Subtype /").Append (Subtype (a)).Append (" /P ").Append (pPage).Append (" 0 R /Rect ")
@@ -129,9 +136,37 @@ namespace Mirilix.PDF
 					sb.Append (" /IRT ").Append (irt).Append (" 0 R");
 				if (m.States.Count > 0)
 					sb.Append (" /BBStates ").Append (Text (string.Join ("\n", m.States.Select (st => st.StateModel + "=" + st.State + "\t" + Date (st.ModDate) + "\t" + st.Title))));
+				if (m.Measure != null)
+					sb.Append (" /Measure ").Append (pMeasure (m.Measure)).Append (" 0 R");
+				if (m.DepthUnit != null)
+					sb.Append (" /BBDepthUnit ").Append (Unit (m.DepthUnit, m.DepthUnit.FirstMeasureUnit.Conversion, m.DepthUnit.Precision));
 			}
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
+
+		/// <summary>PDF's rectilinear measure dictionary: the ratio shown (/R), the X axis's units (/X: the target unit, whose /C
+		/// turns points into it at the measure's scale, and its further links), distances (/D) and areas (/A) in the target
+		/// unit, each with the measure's precision; a unit's size in points is the engine's own /BBPoints, the depth unit /BBDepthUnit.</summary>
+		static string MeasureBody (Measure m)
+		{
+			var t = m.TargetUnit;
+			var sb = new StringBuilder ("<< /Type /Measure /Subtype /RL /R ").Append (Text (m.DisplayRatio)).Append (" /X [").Append (Unit (t, m.ScaleFactor, m.Precision));
+			for (int i = 1; i < t.Count; i++)
+				sb.Append (' ').Append (NumberFormat (t [i].Unit, t [i].Conversion, m.Precision, t [i].Fraction));
+			sb.Append ("] /D [").Append (NumberFormat (t.Name, 1, m.Precision, false)).Append ("] /A [").Append (NumberFormat ("sq " + t.Name, 1, m.Precision, false)).Append (']');
+			if (m.DepthUnit != null)
+				sb.Append (" /BBDepthUnit ").Append (Unit (m.DepthUnit, m.DepthUnit.FirstMeasureUnit.Conversion, m.Precision));
+			return sb.Append (" >>").ToString ();
+		}
+
+		/// <summary>A unit's first number format, pC of it in a point, with its size in points.</summary>
+		static string Unit (Mirilix.Types.Core.Measurements.MeasureUnit pUnit, double pC, int pPrecision) => NumberFormat (pUnit.Name, pC, pPrecision, false, pUnit.PointsPerUnit);
+
+		/// <summary>A number format dictionary: pC of the unit in one of the one before it (the first: in a point), shown in decimals
+		/// (/D 10 to the precision) or fractions; with the unit's size in points where given.</summary>
+		static string NumberFormat (string pUnit, double pC, int pPrecision, bool pFraction, float pPoints = 0)
+			=> "<< /Type /NumberFormat /U " + Text (pUnit ?? "") + " /C " + D (pC) + " /F /" + (pFraction ? "F" : "D") + " /D " + D (Math.Pow (10, Math.Max (0, pPrecision)))
+				+ (pPoints > 0 ? " /BBPoints " + D (pPoints) : "") + " >>";
 
 		/// <summary>The PDF subtype of the annotation's kind (its class is named after it).</summary>
 		static string Subtype (Annotation a)
@@ -199,6 +234,8 @@ namespace Mirilix.PDF
 		static string Rgb (BBColor c) => "[" + N (c.R / 255f) + " " + N (c.G / 255f) + " " + N (c.B / 255f) + "]";
 
 		static string N (float f) => f.ToString ("0.######", s_oInv);
+		/// <summary>A number to the full precision of a double, as PDF writes numbers (no exponent).</summary>
+		static string D (double d) => d.ToString ("0.###############", s_oInv);
 
 		/// <summary>A date in the PDF form: D:YYYYMMDDHHmmSS and its offset from UT, +HH'mm'.</summary>
 		static string Date (DateTime d) => "D:" + new DateTimeOffset (d).ToString ("yyyyMMddHHmmsszzz", s_oInv).Replace (':', '\'') + "'";

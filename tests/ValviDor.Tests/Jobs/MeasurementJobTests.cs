@@ -84,29 +84,65 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
-		public void CalibratingTenFeetScalesTheNextLength()
+		public void CalibratingTenFeetScalesThePageAndItsMeasurementsWhichKeepItWhenSaved()
 		{
 			Launched.Start();
-			var doc = Canvas.Open(Launched.WritePdf("calibrate.pdf", 1));
+			Assert.True(Launched.Menu("View > Tabs > Measurements"));
+			string path = Launched.WritePdf("calibrate.pdf", 1);
+			var doc = Canvas.Open(path);
 			var mm = Launched.Core.MeasurementManager;
 			var old = Launched.OnMain(() => (mm.CurrentBaseScale, mm.CurrentTargetScale, mm.CurrentTargetUnit));
 			try
 			{
-				NSApplication.QueueAnswers("OK");
-				NSApplication.QueueModalAnswer(w => { ((CalibrateEndDialog)w).InputTextField.StringValue = "10 ft"; ((CalibrateEndDialog)w).OkPressed(); });
-				var line = Launched.OnMain(() =>
+				// the page keeps its scale (the Measurements tab's Store scale in page, clicked); in the calibrate dialog ft
+				// is picked from its pop-up and then '10' typed into its field
+				Launched.OnMain(() => KeyboardShortcutJobTests.Click(((MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"]).ScaleView.StoreScaleInPage));
+				NSApplication.QueueModalAnswer(w =>
+				{
+					var field = ((CalibrateEndDialog)w).InputTextField;
+					NSApplication.QueueAnswers("ft");
+					KeyboardShortcutJobTests.Click(BookmarkJobTests.Find<NSPopUpButton>(w.ContentView, p => true));
+					KeyboardShortcutJobTests.Click(field);
+					KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + "10");
+					BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK").PerformClick(null);
+				});
+				(double Length, double Area, double Volume) Measured(Mirilix.PDF.Document pDoc)
+				{
+					var marks = pDoc.Pages[0].Annotations.ToList();
+					var areas = marks.OfType<AnnotationMeasureArea>().ToList();
+					return (marks.OfType<AnnotationLine>().Single().GetLengthScaled(), areas[0].GetAreaScaled(), areas[1].GetVolumeScaled());
+				}
+				var measured = Launched.OnMain(() =>
 				{
 					Tool("MeasureCalibrate"); Canvas.Click(100, 100); Canvas.Click(172, 100);
 					Tool("MeasureLength"); Canvas.Click(100, 200); Canvas.Click(172, 200);
-					return doc.Pages[0].Annotations.OfType<AnnotationLine>().Single();
+					Tool("MeasureArea"); Square(100, 300, 72);
+					Tool("MeasureVolume"); Square(300, 300, 72);
+					Launched.Core.InputManager.SetDefaultInteraction();
+					return Measured(doc);
 				});
-				Assert.Equal("ft", line.Measure.TargetUnit.Name);
-				Assert.Equal(10, line.GetLengthScaled(), 3);
+				Assert.Equal("ft", doc.Pages[0].Annotations.OfType<AnnotationLine>().Single().Measure.TargetUnit.Name);
+				Assert.Equal(10, measured.Length, 3);
+				Assert.InRange(measured.Area, 90, 110);
+				Assert.True(measured.Volume > measured.Area);
+				string Scale() => Launched.OnMain(() => { var s = mm.PageScale; return s.BaseScale + " " + s.BaseUnits + " = " + s.TargetScale + " " + s.TargetUnits; });
+				string scale = Scale();
+				Assert.EndsWith(" = 10 ft", scale);
+
+				// saved, closed and opened again: the same lengths, area, volume and page scale
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				var reopened = Launched.OnMain(() => Measured(doc));
+				Assert.Equal(measured.Length, reopened.Length, 3);
+				Assert.Equal(measured.Area, reopened.Area, 3);
+				Assert.Equal(measured.Volume, reopened.Volume, 3);
+				Assert.Equal(scale, Scale());
 			}
 			finally
 			{
-				Launched.OnMain(() => mm.UpdateScale(old.CurrentBaseScale, old.CurrentTargetScale, old.CurrentTargetUnit));
 				Canvas.Close(doc);
+				Launched.OnMain(() => mm.UpdateScale(old.CurrentBaseScale, old.CurrentTargetScale, old.CurrentTargetUnit));
 			}
 		}
 	}
