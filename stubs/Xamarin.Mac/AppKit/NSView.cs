@@ -100,6 +100,8 @@ namespace AppKit
 		void MovedToWindow ()
 		{
 			var subviews = m_subviews.ToArray ();
+			if (m_needsUpdateConstraints)
+				Window?.ViewNeedsDisplay ();
 			ViewDidMoveToWindow ();
 			foreach (var v in subviews)
 				v.MovedToWindow ();
@@ -156,7 +158,28 @@ namespace AppKit
 			}
 		}
 		public virtual bool NeedsLayout { get; set; }
-		public virtual bool NeedsUpdateConstraints { get; set; }
+		bool m_needsUpdateConstraints;
+		/// <summary>As AppKit does, a view that needs its constraints updated gets UpdateConstraints before the next
+		/// layout pass: its window's, when the main loop comes round, or LayoutSubtreeIfNeeded.</summary>
+		public virtual bool NeedsUpdateConstraints {
+			get { return m_needsUpdateConstraints; }
+			set {
+				m_needsUpdateConstraints = value;
+				if (value)
+					Window?.ViewNeedsDisplay ();
+			}
+		}
+
+		/// <summary>The views below first, then this one: each that needs it gets UpdateConstraints.</summary>
+		internal void UpdateConstraintsForSubtreeIfNeeded ()
+		{
+			foreach (var v in m_subviews.ToArray ())
+				v.UpdateConstraintsForSubtreeIfNeeded ();
+			if (m_needsUpdateConstraints) {
+				m_needsUpdateConstraints = false;
+				UpdateConstraints ();
+			}
+		}
 		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
 		public virtual NSShadow Shadow { get; set; }
 		public virtual NSAppearance Appearance { get; set; }
@@ -307,7 +330,7 @@ namespace AppKit
 		public NSLayoutDimension HeightAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Height);
 
 		public virtual void Layout () { }
-		public virtual void LayoutSubtreeIfNeeded () { NeedsLayout = false; }
+		public virtual void LayoutSubtreeIfNeeded () { UpdateConstraintsForSubtreeIfNeeded (); NeedsLayout = false; }
 		public virtual void UpdateConstraints () { }
 
 		// Tracking areas.

@@ -320,15 +320,18 @@ namespace AppKit
 
 		readonly NSView m_titleBar = new NSView ();
 
-		/// <summary>The content view and all its subviews draw.</summary>
+		/// <summary>The views that need their constraints updated get UpdateConstraints, then the content view and all its
+		/// subviews draw.</summary>
 		public virtual void Display ()
 		{
 			ViewsNeedDisplay = false;
+			ContentView?.UpdateConstraintsForSubtreeIfNeeded ();
 			ContentView?.Display ();
 		}
 
-		/// <summary>A view of the shown window asked for display: the window displays the views that need it once the
-		/// main loop comes round, as the run loop's display pass does.</summary>
+		/// <summary>A view of the shown window asked for display or for its constraints to be updated: once the main loop
+		/// comes round, as the run loop's display pass does, the window updates the constraints of the views that need
+		/// it, then displays the views that need it.</summary>
 		internal void ViewNeedsDisplay ()
 		{
 			if (m_displayPosted || !IsVisible)
@@ -336,8 +339,10 @@ namespace AppKit
 			m_displayPosted = true;
 			MainLoop.Post (() => {
 				m_displayPosted = false;
-				if (IsVisible)
+				if (IsVisible) {
+					ContentView?.UpdateConstraintsForSubtreeIfNeeded ();
 					ContentView?.DisplayIfNeeded ();
+				}
 			});
 		}
 

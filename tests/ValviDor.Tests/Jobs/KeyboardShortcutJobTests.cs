@@ -39,6 +39,15 @@ namespace ValviDor.Tests.Jobs
 		internal static void Click(NSView pView) =>
 			pView.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, pView.ConvertPointToView(new CGPoint(5, 5), null), 0, 0, pView.Window.WindowNumber, null, 0, 1, 1));
 
+		/// <summary>A click at the point of the window (on the main thread): the button goes down and up on the view that
+		/// AppKit's hit test finds there.</summary>
+		internal static void ClickAt(NSWindow pWindow, CGPoint pInWindow)
+		{
+			var view = pWindow.ContentView.HitTest(pInWindow);
+			view.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, pInWindow, 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
+			view.MouseUp(NSEvent.MouseEvent(NSEventType.LeftMouseUp, pInWindow, 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
+		}
+
 		[Fact]
 		public void FixedShortcutsReachSaveDeleteUndoRedoAndTurnThePageAndAnUnboundKeyDoesNothing()
 		{

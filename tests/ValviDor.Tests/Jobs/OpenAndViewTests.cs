@@ -64,17 +64,17 @@ namespace ValviDor.Tests.Jobs
 			// a close with the Markups list shown, which then lists the other document's markup, and one with the
 			// File Access tab shown (that markup not saved)
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
-			// (each closed with Cmd-W: the first after a click on its document tab)
+			// (each closed with Cmd-W: the first after a click where its document tab, the second of three, is drawn)
 			Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 200); });
+			var three = Launched.Open(Launched.WritePdf("view-three.pdf", 1));
 			Launched.OnMain(() =>
 			{
 				var tab = Launched.Core.ActiveViewManager.DocumentTabs.OfType<global::Mac.Common.Windows.View.PDFDocumentTab>().Single(t => t.Document.FileName.EndsWith("view-two.pdf"));
-				var click = NSEvent.MouseEvent(NSEventType.LeftMouseDown, tab.ConvertPointToView(new CoreGraphics.CGPoint(tab.Bounds.Width / 2, tab.Bounds.Height / 2), null), 0, 0, tab.Window.WindowNumber, null, 0, 1, 1);
-				tab.MouseDown(click);
-				tab.MouseUp(click);
+				KeyboardShortcutJobTests.ClickAt(tab.Window, tab.ConvertPointToView(new CoreGraphics.CGPoint(tab.Bounds.Width / 2, tab.Bounds.Height / 2), null));
 			});
 			Assert.Equal("view-two.pdf", Active);
 			KeyboardShortcutJobTests.Press("w", 13, NSEventModifierMask.CommandKeyMask);
+			Canvas.Close(three);
 			Assert.Equal(before + 1, Count);
 			Assert.True(Launched.Menu("View > Tabs > File Access"));
 			NSApplication.QueueModalAnswer(w => ((SaveChangesDialog)w).NoPressed());
