@@ -11,7 +11,7 @@ namespace AppKit
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
 	/// kept within the inequalities of no lower priority. What no equality decides is the least its inequalities allow
 	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask). A view's
-	/// natural height (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is.
+	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is.
 	/// </summary>
 	static class NSLayoutEngine
 	{
@@ -120,11 +120,12 @@ namespace AppKit
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
 			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().ToList ())
-				if (view != holder && !view.TranslatesAutoresizingMaskIntoConstraints && view.IntrinsicContentSize.Height >= 0) {
-					var natural = NSLayoutConstraint.Create (view, NSLayoutAttribute.Height, NSLayoutRelation.Equal, 1, view.IntrinsicContentSize.Height);
-					natural.Priority = 750;
-					equal.Add (natural);
-				}
+				foreach (var (attribute, size) in new[] { (NSLayoutAttribute.Width, view.IntrinsicContentSize.Width), (NSLayoutAttribute.Height, view.IntrinsicContentSize.Height) })
+					if (view != holder && !view.TranslatesAutoresizingMaskIntoConstraints && size >= 0) {
+						var natural = NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.Equal, 1, size);
+						natural.Priority = 750;
+						equal.Add (natural);
+					}
 			var required = equal.Where (c => c.Priority >= 1000).ToList ();
 			Action settle = () => {
 				while (required.Aggregate (false, (changed, c) => apply (c) | changed)) { }

@@ -58,7 +58,7 @@ namespace AppKit
 		public virtual bool AllowsEmptySelection { get; set; } = true;
 		public virtual bool AllowsMultipleSelection { get; set; }
 		public virtual bool UsesAlternatingRowBackgroundColors { get; set; }
-		public virtual NSTableViewColumnAutoresizingStyle ColumnAutoresizingStyle { get; set; }
+		public virtual NSTableViewColumnAutoresizingStyle ColumnAutoresizingStyle { get; set; } = NSTableViewColumnAutoresizingStyle.Uniform;
 		public virtual NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
 		public virtual NSTableViewDraggingDestinationFeedbackStyle DraggingDestinationFeedbackStyle { get; set; }
 		public virtual Selector DoubleAction { get; set; }
@@ -228,9 +228,28 @@ namespace AppKit
 			Tile ();
 		}
 
+		/// <summary>As AppKit resizes a table: unless its ColumnAutoresizingStyle is None, its columns share out the width
+		/// they do not fill (or lose what they overfill), the last taking what is left; the rows made so far, and their
+		/// views, follow the table's width and their columns'.</summary>
 		public override CGRect Frame {
 			get { return base.Frame; }
-			set { base.Frame = value; Tile (); }
+			set {
+				bool resized = base.Frame.Width != value.Width;
+				base.Frame = value;
+				if (resized && ColumnAutoresizingStyle != NSTableViewColumnAutoresizingStyle.None && m_columns.Count > 0) {
+					nfloat left = value.Width - m_columns.Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
+					nfloat share = (nfloat)Math.Floor (left / m_columns.Count);
+					foreach (var c in m_columns)
+						c.Width = (nfloat)Math.Max (c.MinWidth, c.Width + (c == m_columns.Last () ? left - share * (m_columns.Count - 1) : share));
+				}
+				if (resized) {
+					foreach (var kv in m_rowViews.ToArray ())
+						kv.Value.Frame = RectForRow (kv.Key);
+					foreach (var kv in m_views.Where (kv => kv.Key.Item2 < m_columns.Count).ToArray ())
+						kv.Value.Frame = CellFrame (kv.Key.Item2, kv.Key.Item1);
+				}
+				Tile ();
+			}
 		}
 
 		/// <summary>As AppKit shows a table unhidden (itself or a view above it): the views of the rows it shows are made.</summary>
@@ -281,11 +300,17 @@ namespace AppKit
 			if (v != null) {
 				m_views[(row, column)] = v;
 				var rowView = GetRowView (row, true);
-				nfloat x = m_columns.Take ((int)column).Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
-				v.Frame = new CGRect (x, 0, m_columns[(int)column].Width, Heights[(int)row]);
+				v.Frame = CellFrame (column, row);
 				rowView.AddSubview (v);
 			}
 			return v;
+		}
+
+		// A cell's view in its row: its column's place and width, the row's height.
+		CGRect CellFrame (nint column, nint row)
+		{
+			nfloat x = m_columns.Take ((int)column).Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
+			return new CGRect (x, 0, m_columns[(int)column].Width, Heights[(int)row]);
 		}
 
 		public virtual NSTableRowView GetRowView (nint row, bool makeIfNecessary)

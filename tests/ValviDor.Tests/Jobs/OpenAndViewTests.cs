@@ -87,6 +87,17 @@ namespace ValviDor.Tests.Jobs
 				Assert.DoesNotContain("NullReferenceException", read.ReadToEnd());
 			}
 
+			// the Search tab: a click where its Case Sensitive option is drawn changes it
+			Assert.True(Launched.Menu("View > Tabs > Search"));
+			var search = Launched.OnMain(() => (SearchTab)Mirilix.Framework.Redline.Core.DockTabs[SearchTab.DOCK_TAB_KEY]);
+			bool caseSensitive = Launched.OnMain(() => search.SearchManager.CaseSensitive);
+			Launched.OnMain(() =>
+			{
+				var option = BookmarkJobTests.Find<SearchOptionsView>(search.View, v => true).CaseSensitive;
+				KeyboardShortcutJobTests.ClickAt(option.Window, option.ConvertPointToView(new CoreGraphics.CGPoint(option.Bounds.Width / 2, option.Bounds.Height / 2), null));
+			});
+			Assert.NotEqual(caseSensitive, Launched.OnMain(() => search.SearchManager.CaseSensitive));
+
 			// the recent files (RevuDB.db) and File > Open Recent
 			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));
 			Assert.True(Launched.Menu("File > Open Recent > view-two.pdf"));
