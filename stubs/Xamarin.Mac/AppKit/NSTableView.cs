@@ -297,6 +297,10 @@ namespace AppKit
 			if (!makeIfNecessary || row < 0 || row >= RowCount || column < 0 || column >= m_columns.Count)
 				return null;
 			v = AskView (m_columns[(int)column], row);
+			// here a view lays out as soon as it is given constraints (AppKit lays it out later, once placed in its row): a
+			// table reloaded by that layout, as the delegate made the view, has made this cell's view again, which stays
+			if (m_views.TryGetValue ((row, column), out var again))
+				return again;
 			if (v != null) {
 				m_views[(row, column)] = v;
 				var rowView = GetRowView (row, true);

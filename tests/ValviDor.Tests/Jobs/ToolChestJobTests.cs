@@ -25,6 +25,16 @@ namespace ValviDor.Tests.Jobs
 			return Chest.ToolSets.First(t => Chest.IsMyTools(t)).Last();
 		}
 
+		/// <summary>Where the shown Tool Chest tab draws the tool: its set's view, and the point 5 points into the tool's
+		/// cell, in the window.</summary>
+		static (ToolSetView View, CoreGraphics.CGPoint At) Drawn(global::PlatformCommon.ToolChest.ToolChestItem pTool)
+		{
+			var tab = (ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"];
+			var view = tab.ToolChestModel.GetToolSetNSObject(pTool.ToolSetOwner, tab.OutlineView).ToolSetView;
+			int index = pTool.ToolSetOwner.Items.IndexOf(pTool), perRow = (int)view.Frame.Width / (int)view.ItemHeight;
+			return (view, view.ConvertPointToView(new CoreGraphics.CGPoint(index % perRow * view.ItemHeight + 5, view.HeaderHeight + index / perRow * view.ItemHeight + 5), null));
+		}
+
 		[Fact]
 		public void AToolPlacesItsMarkupDrawnOrAsItsToolAndToolSetsAreAddedExportedAndImported()
 		{
@@ -43,11 +53,9 @@ namespace ValviDor.Tests.Jobs
 					Assert.Equal(DisplayMode.Properties, tool.DisplayMode);
 					// picked with a click on it in the shown tab's My Tools
 					var tab = (ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"];
-					var view = tab.ToolChestModel.GetToolSetNSObject(tool.ToolSetOwner, tab.OutlineView).ToolSetView;
+					var (view, at) = Drawn(tool);
 					Assert.NotNull(view.Window);
-					int index = tool.ToolSetOwner.Items.IndexOf(tool), perRow = (int)view.Frame.Width / (int)view.ItemHeight;
-					var at = new CoreGraphics.CGPoint(index % perRow * view.ItemHeight + 5, view.HeaderHeight + index / perRow * view.ItemHeight + 5);
-					view.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, view.ConvertPointToView(at, null), 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
+					view.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
 					Assert.Same(tool, Chest.ActiveItem);
 					Assert.Equal("AddRectangle", Launched.Core.InputManager.CurrentInteraction.Key);
 					tab.Refresh();
@@ -151,6 +159,7 @@ namespace ValviDor.Tests.Jobs
 			var doc = Canvas.Open(Launched.WritePdf("sequence.pdf", 1));
 			try
 			{
+				Assert.True(Launched.Menu("View > Tabs > Tool Chest"));
 				var texts = Launched.OnMain(() =>
 				{
 					var text = (AnnotationMarkup)doc.Pages[0].Annotations.Add(AnnotationTypeEnu.FreeText);
@@ -164,9 +173,10 @@ namespace ValviDor.Tests.Jobs
 					Canvas.Click(300, 300);
 					Chest.SelectItem(tool);
 					Canvas.Click(300, 400);
-					// Reset Sequence (the tool's context menu) restarts the numbering
-					Chest.SelectItem(tool);
-					Canvas.Run("ResetSequence");
+					// Reset Sequence, in the menu of a right-click where the tab draws the tool, restarts the numbering
+					var (view, at) = Drawn(tool);
+					NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrResetSequence);
+					NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(NSEventType.RightMouseDown, at, 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
 					Chest.SelectItem(tool);
 					Canvas.Click(300, 500);
 					return doc.Pages[0].Annotations.Skip(1).Select(a => a.Contents).ToArray();
