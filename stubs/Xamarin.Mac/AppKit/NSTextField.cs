@@ -69,10 +69,15 @@ namespace AppKit
 			OnEditingEnded ();
 		}
 
+		// the editor whose edit has begun (told EditingBegan)
+		NSText m_begun;
+
 		/// <summary>As AppKit's field editor edits the field: the field made first responder is given an editor (a text
-		/// view of its text, the caret at its end) in CurrentEditor, which takes the keys typed into the field; each change
-		/// of its text is the field's (the delegate and Changed are told). Return, Tab or the field giving up first
-		/// responder end the edit (EditingEnded); Return then sends the field's action, Tab leaves the window first responder.</summary>
+		/// view of its text, all of it selected) in CurrentEditor, which takes the keys typed into the field; Up and Down
+		/// move the caret to the start and the end; each change of its text is the field's (the delegate and Changed are
+		/// told), the edit's first after EditingBegan (the delegate too). Return, Tab or the field giving up first responder
+		/// end the edit (EditingEnded); Return then sends the field's action and presses the window's default button, Tab
+		/// and Shift-Tab make the next and previous key view first responder.</summary>
 		public override bool BecomeFirstResponder ()
 		{
 			if (!base.BecomeFirstResponder ())
@@ -82,7 +87,7 @@ namespace AppKit
 			return true;
 		}
 
-		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange ((StringValue ?? string.Empty).Length, 0) };
+		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange (0, (StringValue ?? string.Empty).Length) };
 
 		public override bool ResignFirstResponder ()
 		{
@@ -102,13 +107,25 @@ namespace AppKit
 				if (CurrentEditor != null)
 					EndEditing (CurrentEditor);
 				OnActivated ();
-			} else if (chars == "\t" || chars == "\u0019")
-				Window.MakeFirstResponder (null);
-			else {
+				if (Window?.DefaultButtonCell is NSButtonCell button && button.Enabled)
+					button.PerformClick (this);
+			} else if (chars == "\t" || chars == "\u0019") {
+				if (CurrentEditor != null)
+					EndEditing (CurrentEditor);
+				Window.SelectKeyView (this, chars == "\t");
+			} else {
 				var editor = CurrentEditor ?? (CurrentEditor = MakeEditor ());
 				string before = editor.Value;
-				editor.KeyDown (theEvent);
+				if (chars == "\uF700" || chars == "\uF701")
+					editor.SelectedRange = new NSRange (chars == "\uF700" ? 0 : before.Length, 0);
+				else
+					editor.KeyDown (theEvent);
 				if (editor.Value != before) {
+					if (m_begun != editor) {
+						m_begun = editor;
+						Delegate?.EditingBegan (new NSNotification ("NSControlTextDidBeginEditingNotification", this, null));
+						EditingBegan?.Invoke (this, EventArgs.Empty);
+					}
 					StringValue = editor.Value;
 					DidChange (null);
 				}
@@ -118,12 +135,14 @@ namespace AppKit
 		public override bool AcceptsFirstResponder () { return Editable || Selectable; }
 
 		/// <summary>A click on an enabled field that can be edited or selected is the field's: it begins editing (becomes
-		/// its window's first responder). A label's or a disabled field's click goes on to the next responder.</summary>
+		/// its window's first responder), the caret at the end (the text is not measured to find the place clicked). A
+		/// label's or a disabled field's click goes on to the next responder.</summary>
 		public override void MouseDown (NSEvent theEvent)
 		{
-			if (Enabled && AcceptsFirstResponder ())
-				Window?.MakeFirstResponder (this);
-			else
+			if (Enabled && AcceptsFirstResponder ()) {
+				if (Window?.MakeFirstResponder (this) == true && CurrentEditor != null)
+					CurrentEditor.SelectedRange = new NSRange (CurrentEditor.Value.Length, 0);
+			} else
 				base.MouseDown (theEvent);
 		}
 

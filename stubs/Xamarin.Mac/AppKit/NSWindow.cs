@@ -1,6 +1,7 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSWindow.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -200,6 +201,31 @@ namespace AppKit
 				return false;
 			m_firstResponder = aResponder;
 			return true;
+		}
+
+		/// <summary>As AppKit's own key view loop goes where the window sets none: the editable text field after (else
+		/// before) the view, of the window's shown fields in reading order (top to bottom, then left to right), round from
+		/// the last to the first, becomes first responder.</summary>
+		internal void SelectKeyView (NSView aView, bool forward)
+		{
+			var fields = new List<NSView> ();
+			AddKeyViews (ContentView, fields);
+			fields = fields.OrderByDescending (f => f.ConvertRectToView (f.Bounds, null).GetMaxY ()).ThenBy (f => f.ConvertRectToView (f.Bounds, null).X).ToList ();
+			int i = fields.IndexOf (aView);
+			if (i < 0 && !forward)
+				i = fields.Count;
+			if (fields.Count > 0)
+				MakeFirstResponder (fields [(i + (forward ? 1 : -1) + fields.Count) % fields.Count]);
+		}
+
+		static void AddKeyViews (NSView view, List<NSView> fields)
+		{
+			if (view == null || view.Hidden)
+				return;
+			if (view is NSTextField field && field.Editable && field.Enabled)
+				fields.Add (field);
+			foreach (var v in view.Subviews)
+				AddKeyViews (v, fields);
 		}
 
 		/// <summary>As AppKit shows a window: it comes to the front and its views are displayed.</summary>

@@ -13,13 +13,16 @@ namespace ValviDor.Tests.Jobs
 	{
 		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
 
-		/// <summary>Types the name into the editor laid over the bookmark's row, as Return ends it.</summary>
+		/// <summary>Types the name, key by key, into the editor laid over the bookmark's row (its text selected as it
+		/// became first responder, so the name typed replaces it), then Return, which ends the edit.</summary>
 		static void Name(string pTitle) => Launched.OnMain(() =>
 		{
 			var field = (NSTextField)Launched.Core.MainViewController.Window.FirstResponder;
 			Assert.True(field.IsDescendantOf(Outline()));
-			field.StringValue = pTitle;
-			field.EndEditing(null);
+			// (after a relaunch in this process the dock's tabs are still in the first launch's window, which showing a tab
+			// makes key: the field is its first responder too, as in a new process's one main window)
+			field.Window.MakeFirstResponder(field);
+			KeyboardShortcutJobTests.Type(pTitle + "\r");
 		});
 
 		internal static T Find<T>(NSView pView, Func<T, bool> pWhich) where T : NSView =>
@@ -100,7 +103,7 @@ namespace ValviDor.Tests.Jobs
 				Run("EditBookmark");
 				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, doc.DocCatalog.Outline.Children.Single().Flags);
 				Assert.Equal(new[] { "Plan" }, Rows());
-				// renamed in its properties, the bookmark is renamed again by a double-click on its row
+				// renamed in its properties, the bookmark is renamed again by a double-click on its row, typed over its name
 				ClickRow(Outline(), 0, 2);
 				Name("Plans");
 				Run("AddChildBookmark");

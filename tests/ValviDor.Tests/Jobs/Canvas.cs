@@ -33,6 +33,16 @@ namespace ValviDor.Tests.Jobs
 				view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
 		}
 
+		/// <summary>A click sent to the canvas's view, as AppKit sends it (the view becomes its window's first responder).</summary>
+		public static void ClickView(float x, float y)
+		{
+			var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+			var s = Screen(x, y);
+			var click = AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, view.Window.WindowNumber, null, 0, 1, 1);
+			view.MouseDown(click);
+			view.MouseUp(click);
+		}
+
 		/// <summary>The mouse moved to the point, no button down.</summary>
 		public static void Move(float x, float y)
 		{

@@ -57,12 +57,19 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
 				// with the volume selected, ft picked from the tab's depth unit pop-up (clicked) is its depth unit
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Launched.Core.ActiveDocumentContext.ActiveAnnotation = areas[1]; });
+				var depthControl = Launched.OnMain(() => BookmarkJobTests.Find<DepthControl>(((MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"]).View, d => true));
 				Launched.OnMain(() =>
 				{
 					NSApplication.QueueAnswers("ft");
-					KeyboardShortcutJobTests.Click(BookmarkJobTests.Find<DepthControl>(((MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"]).View, d => true).UnitDropDown);
+					KeyboardShortcutJobTests.Click(depthControl.UnitDropDown);
 				});
 				Assert.Equal("ft", areas[1].GetCulturallyInvariantDepthUnit());
+				// 'abc' typed into the depth field, then Return: refused, and the depth it had is put back
+				string shownDepth = Launched.OnMain(() => depthControl.DepthLabel.StringValue);
+				Launched.OnMain(() => { KeyboardShortcutJobTests.Click(depthControl.DepthLabel.TextField); KeyboardShortcutJobTests.Type("abc\r"); });
+				Assert.Equal(shownDepth, Launched.OnMain(() => depthControl.DepthLabel.StringValue));
+				// a click on the page, off the markups, gives the keys back to the page
+				Launched.OnMain(() => Canvas.ClickView(500, 700));
 				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
 				Assert.Equal(3, marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Count);
 

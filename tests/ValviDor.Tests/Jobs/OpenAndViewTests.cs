@@ -45,10 +45,14 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal(4, Page);
 			Run("View.PagePrevious");
 			Assert.Equal(3, Page);
+			// Go To Page: 3 typed into its field, then Return, which presses OK, the default button (a dialog left open
+			// is cancelled, so the page stays)
 			NSApplication.QueueModalAnswer(w =>
 			{
-				((GoToPageDialog)w).InputTextField.StringValue = "3";
-				((GoToPageDialog)w).OkPressed();
+				KeyboardShortcutJobTests.Click(((GoToPageDialog)w).InputTextField);
+				KeyboardShortcutJobTests.Type("3\r");
+				if (w.IsVisible)
+					((GoToPageDialog)w).CancelPressed();
 			});
 			Run("View.GoToPage");
 			Assert.Equal(2, Page);

@@ -475,14 +475,7 @@ namespace ValviDor.Tests.Markups
 			// page (the markup's edge) ends its edit and keeps them
 			var comments = Launched.OnMain(() => Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.MultiLineText != null).MultiLineText);
 			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(comments); Jobs.KeyboardShortcutJobTests.Type("Wxet\uF702\uF702\uF702\uF728"); });
-			Launched.OnMain(() =>
-			{
-				var canvas = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
-				var s = Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(new BBPointF(100, 150));
-				var click = AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, canvas.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, canvas.Window.WindowNumber, null, 0, 1, 1);
-				canvas.MouseDown(click);
-				canvas.MouseUp(click);
-			});
+			Launched.OnMain(() => Jobs.Canvas.ClickView(100, 150));
 			Assert.Equal("Wet", square.Contents);
 			// the toolbar of the window the document shows in
 			var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)

@@ -1,10 +1,15 @@
+using System.Collections.Generic;
+using AppKit;
 using ElriLio.Registration;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities.GUI;
+using ValviDor.Tests.Jobs;
+using ValviDor.Tests.Launch;
 using Xunit;
 
 namespace ValviDor.Tests.Registration
 {
+    [Collection("Launched")]
     public class RegistrationCheckTests
     {
         [Fact]
@@ -23,6 +28,22 @@ namespace ValviDor.Tests.Registration
             Assert.Equal(BBDialogResult.Again, new AuthorizationDialog().ShowModal(new WindowMac(), true, license, model));
             Assert.Equal(DataLicenseScreens.eRegistration, license.CurrentScreen);
             Assert.False(model.ProcessIsRegistered(codes));
+
+            // The serial entry screen, the registration dialog: the serial typed into its first field (its first digit,
+            // missed, put in after Up, its last after Down), then Tab, which moves the typing to the second, the product
+            // key (its text replaced); then Cancel
+            Launched.Start();
+            string[] typed = null;
+            NSApplication.QueueModalAnswer(w =>
+            {
+                var dialog = (RegistrationDialogMac)w;
+                KeyboardShortcutJobTests.Click(dialog.SerialNumberField.TextField);
+                KeyboardShortcutJobTests.Type("23456\uF7001\uF7017\tABCDE-FGHIJKL");
+                typed = new[] { dialog.SerialNumberField.StringValue, dialog.ProductKeyField.StringValue };
+                BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCancel).PerformClick(null);
+            });
+            Assert.Equal(BBDialogResult.Cancel, Launched.OnMain(() => new RegistrationDialogMac().ShowModal(new WindowMac(), true, true, 0, new List<IDataLicense> { license }, model)));
+            Assert.Equal(new[] { "1234567", "ABCDE-FGHIJKL" }, typed);
         }
     }
 }
