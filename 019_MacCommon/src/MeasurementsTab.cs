@@ -112,7 +112,7 @@ namespace Mac.Common
             ScrollView.DocumentView = m_oOutlineView;
             View.AddSubview(ScrollView);
 
-            ScrollView.Hidden = true; // will reset on document context notification
+            ScrollView.Hidden = true; // shown by the tab's loader for the active document, and on document context notification
 
             m_oToolStrip = BuildToolStrip();
             m_oToolStrip.BackgroundColor = Constants.DARK_GREY;

@@ -19,11 +19,20 @@ namespace ValviDor.Tests.Jobs
 			Canvas.Click(x, y); Canvas.Click(x + pSide, y); Canvas.Click(x + pSide, y + pSide); Canvas.Click(x, y + pSide); Canvas.Click(x, y);
 		}
 
+		/// <summary>The rows the Measurements tab's list shows (none while it is hidden): the scale's base, then each total's type and value.</summary>
+		static string[] Rows() => Launched.OnMain(() =>
+		{
+			var tab = (MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"];
+			var shown = BookmarkJobTests.Find<MeasurementTotalsTableView>(tab.View, t => true);
+			var totals = shown == null ? null : BookmarkJobTests.Find<NSTableView>(shown, t => true);
+			Func<int, int, string> cell = (r, c) => (totals.GetView(c, r, false) as NSTextField)?.StringValue;
+			return totals == null ? new string[0] : new[] { tab.BaseScale }.Concat(Enumerable.Range(0, (int)totals.RowCount).Select(r => cell(r, 0) + " " + cell(r, 2))).ToArray();
+		});
+
 		[Fact]
 		public void LengthAreaPerimeterVolumeCountAndPolylineKeepTheirPoints()
 		{
 			Launched.Start();
-			Assert.True(Launched.Menu("View > Tabs > Measurements"));
 			var doc = Canvas.Open(Launched.WritePdf("measure.pdf", 2));
 			var page = doc.Pages[0];
 			try
@@ -49,11 +58,15 @@ namespace ValviDor.Tests.Jobs
 				double depth = Launched.OnMain(() => Launched.Core.MeasurementManager.CalculateDepthScaled(areas[1].Measure));
 				Assert.Equal(areas[1].GetAreaScaled() * depth, areas[1].GetVolumeScaled(), 3);
 				Assert.NotEqual(areas[1].GetAreaScaled(), areas[1].GetVolumeScaled(), 3);
-				// the Measurements tab (shown before the document opened) clears its totals with nothing selected; Select All
-				// shows each one's, the volume's too
+				// the Measurements tab, first shown with the document open, clears its totals with nothing selected; Select All
+				// shows each one's, the volume's too, in its list's rows under the current scale
+				Assert.True(Launched.Menu("View > Tabs > Measurements"));
 				Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = null);
 				Assert.True(Launched.Menu("Edit > Select All"));
 				Assert.Equal(areas[1].GetVolumeScaled(), Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalVolume), 1);
+				var rows = Rows();
+				Assert.Equal(Launched.OnMain(() => Launched.Core.MeasurementManager.CurrentBaseScale), rows.FirstOrDefault());
+				Assert.Contains($"Volume {areas[1].GetVolumeScaled():0.00} m³", rows);
 				Assert.Equal(3, marks.OfType<AnnotationMeasureCount>().Sum(c => c.Count));
 				// with the volume selected, ft picked from the tab's depth unit pop-up (clicked) is its depth unit
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Launched.Core.ActiveDocumentContext.ActiveAnnotation = areas[1]; });

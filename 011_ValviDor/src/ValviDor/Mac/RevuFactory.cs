@@ -338,6 +338,8 @@ namespace ValviDor.Mac
                 {
                     var tab = new MeasurementsTab();
                     tab.Initialize(key, null);
+                    tab.ScrollView.Hidden = AApplicationMac.Core.ActiveDocumentContext == null;
+                    tab.Presenter.HandleDocumentContextSwitch(new Mirilix.Core.Application.EventsCore.DocumentContextSwitchEventArgs(AApplicationMac.Core.ActiveDocumentContext));
                     return tab;
                 });
 
