@@ -136,6 +136,26 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			type(" now");
 			Assert.Equal("Hello wall now", box.Contents);
+			// the Search tab, its Search Markups option clicked, then its field clicked and typed into key by key: it searches
+			// as the field changes and lists the box once
+			Assert.True(Launched.Menu("View > Tabs > Search"));
+			var search = Launched.OnMain(() => (global::Mac.Common.SearchTab)Mirilix.Framework.Redline.Core.DockTabs["Search"]);
+			using (var done = new System.Threading.ManualResetEventSlim(false))
+			{
+				// the search that completes (is not cancelled by a later key) after the last key
+				global::PlatformCommon.Support.Search.SearchManager.SearchHandler completed = done.Set;
+				Launched.OnMain(() =>
+				{
+					Jobs.KeyboardShortcutJobTests.Click(Jobs.BookmarkJobTests.Find<global::Mac.Common.SearchOptionsView>(search.View, v => true).SearchMarkups);
+					Jobs.KeyboardShortcutJobTests.Click(search.SearchField);
+					Jobs.KeyboardShortcutJobTests.Type("wall");
+					search.SearchManager.OnSearchComplete += completed;
+				});
+				Assert.True(done.Wait(60000));
+				Launched.OnMain(() => search.SearchManager.OnSearchComplete -= completed);
+			}
+			Assert.Equal(new[] { "Hello wall now" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
+				.Select(r => (search.ResultsTableView.GetView(0, r, false) as AppKit.NSTextField)?.StringValue).ToArray()));
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
 			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and

@@ -633,6 +633,7 @@ namespace PlatformCommon.Support.Search
 			// The cancel flag must be cleared before starting the task, or the new search would
 			// stop on its first check.
 			m_bCancelSearch = false;
+			m_bSearching = true;
 			// SearchThread runs on a thread-pool task, so every event it raises arrives off the
 			// calling thread.
 			Task.Factory.StartNew(SearchThread);
@@ -645,12 +646,9 @@ namespace PlatformCommon.Support.Search
 		{
 			try
 			{
-				// The lock covers the whole search, but m_bSearching is set only inside it, so
-				// Search can still start a second task before this flag becomes true.
+				// The lock covers the whole search; Search set m_bSearching before starting this task.
 				lock (m_oSyncRoot)
 				{
-					m_bSearching = true;
-
 					List<String> files = null;
 
 					#region Setup Search
