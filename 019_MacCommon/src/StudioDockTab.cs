@@ -51,8 +51,8 @@ namespace Mac.Common
         /// <summary>
         /// Order matters here. The host view and its fill constraints must exist before
         /// BuildToolStrip and UpdateCurrentView, because both of those swap children into the host
-        /// view. Initialized is set last, so the two refresh calls in the constructor treat the tab
-        /// as not ready and leave the view buttons disabled.
+        /// view. Initialized is set before the tab is refreshed, which the view model's load does:
+        /// a tab built for a signed-in user gets its view buttons enabled and its lists fetched.
         /// </summary>
         public StudioDockTab(string pText) : base(pText)
         {
@@ -92,10 +92,8 @@ namespace Mac.Common
 
             BuildToolStrip();
 
-            UpdateCurrentView();
-            RefreshActiveViewButtons();
-
             Initialized = true;
+            _viewModel.ControlLoadedCommand.Execute(null);
         }
 
         public override DockSideEnu DefaultDockSide => DockSideEnu.Right;

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using AppKit;
 using Mac.Common;
+using Mac.Common.Dock;
 using Mac.Common.ToolStrip;
 using Mac.Common.Windows.View;
 using Mirilix.Core.Application.ViewModels.Studio;
@@ -41,9 +43,9 @@ namespace ValviDor.Tests.Studio
             Assert.NotEmpty(oTab.SessionSortByDateIcon);
         }
 
-        /// <summary>Ann owns Site, with her session Review in it, and has joined Bob's Tower. Signed in on the Studio
-        /// panel, she finds both projects listed (Review under Site) and Review in the session list; a click on Tower
-        /// shows its dashboard with its files, a click on Review joins it.</summary>
+        /// <summary>Ann owns Site, with her session Review in it, and has joined Bob's Tower. Signed in before the Studio
+        /// panel is first shown, she shows it and finds both projects listed (Review under Site) and Review in the session
+        /// list; a click on Tower shows its dashboard with its files, a click on Review joins it.</summary>
         [Fact]
         public void ThePanelListsTheUsersProjectsAndSessionsAndOpensThem()
         {
@@ -61,18 +63,20 @@ namespace ValviDor.Tests.Studio
             {
                 AuthenticatedConnection.SignIn(new StudioEndpoint(server), ann, "secret").GetAwaiter().GetResult()
                     .OpenProject(new StudioProjectId(new StudioEndpoint(server), tower)).GetAwaiter().GetResult();
-                var login = Modal<StudioLoginDialog>(() => Launched.Core.StudioTabViewModel.LoginCommand.Execute(null));
-                Launched.OnMain(() =>
-                {
-                    Views<NSComboBox>(login.ContentView).Single().StringValue = server;
-                    login.EmailTextField.StringValue = ann;
-                });
-                SignIn(login, "secret");
+                // she is signed in before the panel is first shown (the sign-in dialog would show it first), as in a new
+                // launch: the panel an earlier test built is forgotten (the launch fixture keeps the process's dock tabs);
+                // then View > Tabs > Studio shows it
+                Launched.OnMain(() => studio.SignIn(server, ann, "secret")).GetAwaiter().GetResult();
+                Launched.OnMain(() => typeof(ADockTabs.DockTabItem).GetField("m_oDockTab", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(Mirilix.Framework.Redline.Core.DockTabs.OfType<ADockTabs.DockTabItem>().Single(t => t.Key == StudioDockTab.DOCK_TAB_KEY), null));
+                Assert.True(Launched.Menu("View > Tabs > Studio"));
 
                 var panel = Launched.OnMain(() => (StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]);
                 var outline = Launched.OnMain(() => Views<StudioTabOutlineView>(panel.View).Single());
                 // the Projects button shows the project list (the panel shows what it last showed)
-                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects)));
+                var projects = Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects));
+                Assert.True(Launched.OnMain(() => projects.Enabled));
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(projects));
                 Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)outline.RowCount).Select(i => ((OutlineNode)outline.ItemAtRow(i)).View)
                     .Select(v => (v as ProjectItemCell)?.ViewModel.Name ?? (v as SessionItemCell)?.ViewModel.Name).ToArray());
                 Wait(() => rows().Skip(1).OrderBy(n => n).SequenceEqual(new[] { "Site", "Tower" }));
