@@ -18,6 +18,7 @@ using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Types.Core.Enums;
 using Mac.Common.Application;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using PlatformCommon;
 
 namespace Mac.Common
@@ -295,6 +296,13 @@ namespace Mac.Common
             var dialog = new SessionReportDialog ( pViewModel );
             dialog.RunModal ();
             return dialog.ExitedWithOkay;
+        }
+
+        public FailedUploadProcessEnum PresentSessionUploadIssueDialog ( PendingItem pPendingItem )
+        {
+            var dialog = new SessionUploadIssueDialog ( pPendingItem );
+            dialog.RunModal ();
+            return dialog.FailedUploadProcessOption;
         }
 
         public bool PresentFinishSessionDialog ( FinalizeSessionViewModel pViewModel )

@@ -51,6 +51,11 @@ namespace StudioServer
 		public ConcurrentQueue<string> LostPasswordRequests { get; } = new ConcurrentQueue<string>();
 
 		/// <summary>
+		/// While set, the server is down: every request is answered 503 Service Unavailable (a test sets it).
+		/// </summary>
+		public bool Stopped { get; set; }
+
+		/// <summary>
 		/// Starts the server on pPort (0: a free port) with the accounts given as "email:password[:name]".
 		/// </summary>
 		public static async Task<StudioServerHost> StartAsync(int pPort, params string[] pUsers)
@@ -89,6 +94,13 @@ namespace StudioServer
 
 		private void Map()
 		{
+			m_oApp.Use(async (context, next) =>
+			{
+				if (Stopped)
+					context.Response.StatusCode = StatusCodes.Status503ServiceUnavailable;
+				else
+					await next();
+			});
 			Operation("GetUserToken", request =>
 			{
 				if (!m_oAccounts.TryGetValue(Field(request, "UserEmail") ?? string.Empty, out Account account) || account.Password != Field(request, "UserPassword"))

@@ -20,6 +20,7 @@ using Mirilix.Studio.Client.Utilities;
 using StudioServer;
 using ValviDor.Tests.Launch;
 using Xunit;
+using Resources = Mirilix.Core.Localization.Properties.Resources;
 using static ValviDor.Tests.Studio.StudioSignInTests;
 
 namespace ValviDor.Tests.Studio
@@ -255,6 +256,18 @@ namespace ValviDor.Tests.Studio
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Extra.pdf")));
 			bob.RefreshDocuments().GetAwaiter().GetResult();
 			Assert.Equal(File.ReadAllBytes(extra), bob.DownloadDocument(bob.Documents.Single(d => d.Id.name == "Extra.pdf")).GetAwaiter().GetResult());
+			// With the server down, Annex.pdf fails to upload: the upload issue dialog says so (Retry or Work Offline);
+			// retried while the server is still down, it fails again and the dialog tells of the second failure (Delete too);
+			// retried once the server is back, the session lists it and its pending row is gone.
+			string annex = Launched.WritePdf("Annex.pdf", 1);
+			var told = new List<string>();
+			NSApplication.QueueModalAnswer(w => Retry((SessionUploadIssueDialog)w, told));
+			NSApplication.QueueModalAnswer(w => { s_server.Stopped = false; Retry((SessionUploadIssueDialog)w, told); });
+			s_server.Stopped = true;
+			NSApplication.QueueAnswers(annex);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(add));
+			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Annex.pdf")));
+			Assert.Equal(new[] { "Annex.pdf " + Resources.StrUploadFailedMessageFirstTry, "Annex.pdf " + Resources.StrUploadFailedMessageSecondTry + " " + Resources.StrDeleteAction }, told);
 			// The Report button: its settings, then the file named.
 			string report = Path.Combine(Launched.Files, "Bobs.pdf");
 			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
@@ -268,6 +281,16 @@ namespace ValviDor.Tests.Studio
 			Assert.True(Launched.OnMain(() => Studio.JoinSession(bob.ID)).GetAwaiter().GetResult());
 			bob.Finish().GetAwaiter().GetResult();
 			Wait(() => Launched.OnMain(() => Panel.Session == null));
+		}
+
+		/// <summary>Notes what the upload issue dialog tells (the action it names, its message, and Delete when offered), then
+		/// clicks its Retry.</summary>
+		static void Retry(SessionUploadIssueDialog pDialog, List<string> pTold)
+		{
+			var shown = Views<NSView>(pDialog.ContentView).Where(v => !v.Hidden).ToList();
+			var told = new[] { "Annex.pdf", Resources.StrUploadFailedMessageFirstTry, Resources.StrUploadFailedMessageSecondTry, Resources.StrDeleteAction };
+			pTold.Add(string.Join(" ", told.Where(t => shown.Any(v => (v as NSTextField)?.StringValue == t || (v as NSButton)?.Title == t))));
+			shown.OfType<NSButton>().Single(b => b.Title == Resources.StrRetry).PerformClick(null);
 		}
 
 		static RESTPermissionSetting Markup(SessionSettingsUserPermissionsViewModel pRights) =>

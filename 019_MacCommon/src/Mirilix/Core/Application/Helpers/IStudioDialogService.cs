@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Utilities.Authenticators;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 
 namespace Mirilix.Core.Application.Helpers
 {
@@ -31,6 +32,11 @@ namespace Mirilix.Core.Application.Helpers
         void PresentSessionSettingsDialog(SessionSettingsViewModel pViewModel);
 
         void PresentAttendeeAccessDialog(AttendeeAccessViewModel pViewModel);
+
+        /// <summary>
+        /// Reports a failed upload of the pending item; the answer is what the user chose to do with it.
+        /// </summary>
+        FailedUploadProcessEnum PresentSessionUploadIssueDialog(PendingItem pPendingItem);
 
         /// <summary>
         /// Lets the user pick files; the completion is given them only when the user confirms.

@@ -608,7 +608,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// Each chosen file is uploaded to the session, as New Session does; it waits in the
-        /// pending list, under its file name, until the session lists it.
+        /// pending list, under its file name, until the session lists it. A failed upload is
+        /// reported for its pending item: Retry uploads it again, Delete drops the pending row,
+        /// Work Offline leaves it pending.
         /// </summary>
         async Task QueueUploads(IEnumerable<FileModel> pFiles)
         {
@@ -621,7 +623,29 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     DocumentName = name
                 };
                 _pendingList.Add(pending);
-                await session.AddDocument(file.FilePath);
+                var failed = new PendingItem { Message = name };
+                var option = FailedUploadProcessEnum.Retry;
+                while (option == FailedUploadProcessEnum.Retry)
+                {
+                    try
+                    {
+                        await session.AddDocument(file.FilePath);
+                        break;
+                    }
+                    catch (Exception e)
+                    {
+                        failed.UploadError = e;
+                    }
+                    option = _dialogService.PresentSessionUploadIssueDialog(failed);
+                }
+                if (option != FailedUploadProcessEnum.Retry)
+                {
+                    if (option == FailedUploadProcessEnum.Delete)
+                    {
+                        _pendingList.Remove(pending);
+                    }
+                    continue;
+                }
                 await session.RefreshDocuments();
                 if (session == _session)
                 {
