@@ -233,11 +233,12 @@ namespace AppKit
 			set { base.Frame = value; Tile (); }
 		}
 
-		/// <summary>As AppKit shows a table unhidden (itself or a view above it): the views of the rows it shows are made.</summary>
+		/// <summary>As AppKit shows a table unhidden (itself or a view above it): the views of the rows it shows are made at
+		/// the next layout pass, once the main loop comes round (not while it is being unhidden).</summary>
 		public override void ViewDidUnhide ()
 		{
 			base.ViewDidUnhide ();
-			Tile ();
+			MainLoop.Post (Tile);
 		}
 
 		/// <summary>The views of those cells are given back and, where the rows are shown, asked of the delegate again.</summary>

@@ -100,6 +100,10 @@ namespace ValviDor.Tests.Pages
 			Launched.Start();
 			string five = Launched.WritePdf("combine5.pdf", 5), two = Launched.WritePdf("combine2.pdf", (200, 300, 90), (200, 300, 0));
 			string target = Path.Combine(Launched.Files, "combined.pdf");
+			// with the Thumbnails tab shown (of a document), then every document closed
+			Launched.Open(two);
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			CloseAll();
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (CombineDocumentsDialog)w;
@@ -202,8 +206,14 @@ namespace ValviDor.Tests.Pages
 			string path = Launched.WritePdf("labels.pdf", 3);
 			var doc = Launched.Open(path);
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
-			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex = 1);
+			// every document closed, then this one opened: Edit > Select All in its thumbnails (a page clicked) selects its pages
+			CloseAll();
+			doc = Launched.Open(path);
 			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(table));
+			Assert.True(Launched.Menu("Edit > Select All"));
+			Assert.Equal(new[] { true, true, true }, Launched.OnMain(() => table.ViewModel.ThumbnailItems.Select(t => t.IsSelected).ToArray()));
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex = 1);
 			Run("Document.PageLabelRename");
 			// the editor opens on the page's row with its label; ending the edit sets it
 			var editor = Launched.OnMain(() => table.GetView(0, 1, false).Subviews.OfType<NSTextField>().Single());
