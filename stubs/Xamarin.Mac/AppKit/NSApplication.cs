@@ -441,12 +441,15 @@ namespace AppKit
 
 		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
 
-		// Sheets: the sheet is attached to the window; nothing is shown.
+		// Sheets: as AppKit does, the sheet is attached to the window and shown, and it is the key window (its fields take
+		// the keys typed) until it ends, when the window is key again.
 
 		public void BeginSheet(NSWindow sheet, NSWindow docWindow)
 		{
 			docWindow.AttachedSheet = sheet;
 			sheet.SheetParent = docWindow;
+			sheet.OrderFront(this);
+			sheet.MakeKeyWindow();
 		}
 
 		public void BeginSheet(NSWindow sheet, NSWindow docWindow, NSObject modalDelegate, Selector didEndSelector, IntPtr contextInfo) => BeginSheet(sheet, docWindow);
@@ -455,10 +458,13 @@ namespace AppKit
 
 		public void EndSheet(NSWindow sheet, nint returnCode)
 		{
-			if (sheet?.SheetParent != null)
-				sheet.SheetParent.AttachedSheet = null;
+			var docWindow = sheet?.SheetParent;
+			if (docWindow != null)
+				docWindow.AttachedSheet = null;
 			if (sheet != null)
 				sheet.SheetParent = null;
+			if (docWindow != null && sheet.IsKeyWindow)
+				docWindow.MakeKeyWindow();
 		}
 
 		// Modal runs: the main thread's loop runs (and reads commands) until the modal run is stopped.

@@ -55,6 +55,13 @@ namespace AppKit
 			OnActivated ();
 		}
 
+		/// <summary>As AppKit tracks a click on the button until the mouse goes up: the button is performed as PerformClick
+		/// does it (a check box or a radio button changes its state first).</summary>
+		public override void MouseDown (NSEvent theEvent) => PerformClick (this);
+
+		/// <summary>The button's click took its mouse up.</summary>
+		public override void MouseUp (NSEvent theEvent) { }
+
 		public static NSButton CreateButton (string title, NSObject target, Selector action)
 		{
 			return new NSButton { Title = title, Target = target, Action = action };

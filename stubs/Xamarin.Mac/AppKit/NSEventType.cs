@@ -11,6 +11,7 @@ namespace AppKit
 		LeftMouseDown = 1,
 		LeftMouseUp = 2,
 		RightMouseDown = 3,
+		LeftMouseDragged = 6,
 		MouseMoved = 5,
 		KeyDown = 10,
 		KeyUp = 11,

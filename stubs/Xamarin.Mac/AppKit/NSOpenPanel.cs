@@ -30,8 +30,9 @@ namespace AppKit
 
 		internal override void Choose (string answer)
 		{
-			if (!string.IsNullOrWhiteSpace (answer))
-				Urls = Array.ConvertAll (answer.Split (new[] { ';' }, StringSplitOptions.RemoveEmptyEntries), p => NSUrl.FromFilename (p.Trim ()));
+			var paths = string.IsNullOrWhiteSpace (answer) ? new string[0] : Array.ConvertAll (answer.Split (new[] { ';' }, StringSplitOptions.RemoveEmptyEntries), p => p.Trim ());
+			if (paths.Length > 0 && Array.TrueForAll (paths, Offers))
+				Urls = Array.ConvertAll (paths, p => NSUrl.FromFilename (p));
 		}
 	}
 }

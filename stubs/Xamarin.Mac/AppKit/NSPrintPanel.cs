@@ -39,8 +39,11 @@ namespace AppKit
 				window.ContentView.AddSubview (c.View);
 			}
 			string answer;
+			// as AppKit shows the panel, it is the key window (its fields take the keys typed) until it closes
+			var below = NSApplication.SharedApplication.KeyWindow;
 			try {
 				window.OrderFront (this);
+				window.MakeKeyWindow ();
 				NSApplication.RunQueuedModalAnswer (window);
 				answer = NSApplication.SharedApplication.ReadInputLine ("Print pages " + pPages.Location + " to " + (pPages.Location + pPages.Length - 1)
 					+ (controllers.Count == 0 ? "" : " with " + string.Join (", ", controllers.Select (c => c.Title))) + " (all, a page or first-last; an empty line cancels):")?.Trim ();
@@ -50,6 +53,7 @@ namespace AppKit
 					c.View.RemoveFromSuperview ();
 				}
 				window.OrderOut (this);
+				below?.MakeKeyWindow ();
 			}
 			if (string.IsNullOrEmpty (answer))
 				return null;

@@ -7,7 +7,8 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>Running a panel with no URL set asks for the path: a queued answer (NSApplication.QueueAnswers), else the
-	/// next line of standard input in the command loop; an empty answer, or none, cancels.</summary>
+	/// next line of standard input in the command loop; an empty answer, or none, cancels, and so does a path of a type
+	/// the panel does not allow.</summary>
 	public class NSSavePanel : NSPanel
 	{
 		public NSSavePanel () : base () { }
@@ -39,9 +40,13 @@ namespace AppKit
 
 		internal virtual void Choose (string answer)
 		{
-			if (!string.IsNullOrWhiteSpace (answer))
+			if (!string.IsNullOrWhiteSpace (answer) && Offers (answer.Trim ()))
 				Url = NSUrl.FromFilename (answer.Trim ());
 		}
+
+		/// <summary>As AppKit does, a panel with allowed file types offers only files of those types (by extension, in any case).</summary>
+		internal bool Offers (string path) => AllowedFileTypes == null || AllowedFileTypes.Length == 0
+			|| Array.Exists (AllowedFileTypes, t => string.Equals (t, System.IO.Path.GetExtension (path).TrimStart ('.'), StringComparison.OrdinalIgnoreCase));
 
 		public virtual void BeginSheet (NSWindow window, Action<nint> onComplete) => onComplete?.Invoke (RunModal ());
 	}

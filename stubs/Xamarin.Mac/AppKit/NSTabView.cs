@@ -71,5 +71,18 @@ namespace AppKit
 				AddSubview (tabViewItem.View);
 			DidSelect?.Invoke (this, new NSTabViewItemEventArgs (tabViewItem));
 		}
+
+		/// <summary>The height of the row of tabs along the top of the view.</summary>
+		const int TabHeight = 24;
+
+		/// <summary>As AppKit does, a click on a tab selects it. The tabs are a row along the top of the view, TabHeight points
+		/// tall, sharing its width evenly (their labels are not measured here).</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			var b = Bounds;
+			if (m_items.Count > 0 && p.Y >= b.GetMaxY () - TabHeight && p.Y < b.GetMaxY () && p.X >= b.X && p.X < b.GetMaxX ())
+				Select (m_items[(int)((p.X - b.X) * m_items.Count / b.Width)]);
+		}
 	}
 }

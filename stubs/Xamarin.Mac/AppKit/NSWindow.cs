@@ -172,7 +172,8 @@ namespace AppKit
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
-		/// <summary>A key event goes to the first responder, a right-click to the view under it.</summary>
+		/// <summary>A key event goes to the first responder, a right-click to the view under it; as AppKit does, a left
+		/// mouse down goes to the view under it, and the drags and the mouse up that follow go to that same view.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.KeyDown)
@@ -181,7 +182,18 @@ namespace AppKit
 				FirstResponder.KeyUp (theEvent);
 			else if (theEvent.Type == NSEventType.RightMouseDown)
 				ContentView?.HitTest (theEvent.LocationInWindow)?.RightMouseDown (theEvent);
+			else if (theEvent.Type == NSEventType.LeftMouseDown)
+				(m_mouseView = ContentView?.HitTest (theEvent.LocationInWindow))?.MouseDown (theEvent);
+			else if (theEvent.Type == NSEventType.LeftMouseDragged)
+				m_mouseView?.MouseDragged (theEvent);
+			else if (theEvent.Type == NSEventType.LeftMouseUp) {
+				var view = m_mouseView;
+				m_mouseView = null;
+				view?.MouseUp (theEvent);
+			}
 		}
+
+		NSView m_mouseView;
 
 		internal void ForgetFirstResponder () => m_firstResponder = null;
 

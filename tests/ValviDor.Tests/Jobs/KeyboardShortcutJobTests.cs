@@ -35,6 +35,18 @@ namespace ValviDor.Tests.Jobs
 					NSApplication.SharedApplication.SendEvent(NSEvent.KeyEvent(type, CGPoint.Empty, 0, 0, 0, null, c == '\b' ? "\u007f" : c.ToString(), c == '\b' ? "\u007f" : c.ToString(), false, (ushort)(c == '\b' ? 51 : c == '\r' ? 36 : 0)));
 		}
 
+		/// <summary>A left click at the point of the window (in its coordinates): the mouse down and up, sent as AppKit
+		/// sends them (NSApplication.SendEvent), on the main thread.</summary>
+		internal static void ClickAt(NSWindow pWindow, CGPoint pInWindow)
+		{
+			foreach (var type in new[] { NSEventType.LeftMouseDown, NSEventType.LeftMouseUp })
+				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, pInWindow, 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
+		}
+
+		/// <summary>A left click in the middle of the view, in its window (ClickAt).</summary>
+		internal static void ClickIn(NSView pView) =>
+			ClickAt(pView.Window, pView.ConvertPointToView(new CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null));
+
 		/// <summary>A click on the view (a point within it), as AppKit sends it.</summary>
 		internal static void Click(NSView pView) =>
 			pView.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, pView.ConvertPointToView(new CGPoint(5, 5), null), 0, 0, pView.Window.WindowNumber, null, 0, 1, 1));

@@ -19,15 +19,20 @@ namespace ValviDor.Tests.Jobs
 			var standard = Console.Out;
 			Console.SetOut(output);
 			bool customScale = false;
+			string scale = null;
 			try
 			{
-				// the print panel shows the print settings accessory: a custom scale chosen there opens its field
+				// the print panel shows the print settings accessory: a custom scale chosen there (clicked) opens its field,
+				// which, clicked, takes the scale typed
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var field = BookmarkJobTests.Find<NSTextField>(w.ContentView, f => f.Frame.X == 176 && f.Frame.Y == 72); // the scale, beside Custom scale
 					bool before = field.Enabled;
-					BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCustomScale).PerformClick(null);
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCustomScale));
 					customScale = !before && field.Enabled;
+					KeyboardShortcutJobTests.ClickIn(field);
+					KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + "150");
+					scale = field.StringValue;
 				});
 				NSApplication.QueueAnswers("all", "2-3", "");
 				for (int i = 0; i < 3; i++)
@@ -39,6 +44,7 @@ namespace ValviDor.Tests.Jobs
 				Launched.Menu("File > Close");
 			}
 			Assert.True(customScale);
+			Assert.Equal("150", scale);
 			// all pages, then the range chosen in the panel; an empty answer cancels
 			var printed = output.ToString().Split('\n').Where(l => l.StartsWith("Printed")).ToList();
 			Assert.Equal(new[] { "Printed 3 page(s) on paper of 612 x 792 points.", "Printed 2 page(s) on paper of 612 x 792 points." }, printed.Select(l => l.Trim()));

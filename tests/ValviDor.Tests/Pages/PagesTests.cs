@@ -206,14 +206,8 @@ namespace ValviDor.Tests.Pages
 			string path = Launched.WritePdf("labels.pdf", 3);
 			var doc = Launched.Open(path);
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
-			// every document closed, then this one opened: Edit > Select All in its thumbnails (a page clicked) selects its pages
-			CloseAll();
-			doc = Launched.Open(path);
-			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
-			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(table));
-			Assert.True(Launched.Menu("Edit > Select All"));
-			Assert.Equal(new[] { true, true, true }, Launched.OnMain(() => table.ViewModel.ThumbnailItems.Select(t => t.IsSelected).ToArray()));
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex = 1);
+			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
 			Run("Document.PageLabelRename");
 			// the editor opens on the page's row with its label; ending the edit sets it
 			var editor = Launched.OnMain(() => table.GetView(0, 1, false).Subviews.OfType<NSTextField>().Single());
@@ -376,9 +370,16 @@ namespace ValviDor.Tests.Pages
 			Run("Document.Flatten");
 			Assert.Empty(doc.Pages[1].Annotations);
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
+			// with the Thumbnails tab shown, every document closed, then this one opened: Edit > Select All in its thumbnails
+			// (a page clicked) selects its pages
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			CloseAll();
 
 			doc = Launched.Open(path);
+			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(table));
+			Assert.True(Launched.Menu("Edit > Select All"));
+			Assert.Equal(new[] { true, true }, Launched.OnMain(() => table.ViewModel.ThumbnailItems.Select(t => t.IsSelected).ToArray()));
 			Assert.Empty(doc.Pages[1].Annotations);
 			Run("Document.Unflatten");
 			Assert.Equal("box", Assert.Single(doc.Pages[1].Annotations).Subject);

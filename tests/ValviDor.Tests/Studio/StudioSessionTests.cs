@@ -167,6 +167,14 @@ namespace ValviDor.Tests.Studio
 			var settings = Modal<SessionSettingsDialog>(() => Panel.LaunchSettingsCommand.Execute(null));
 			var rights = settings.ViewModel.PermissionViewModel;
 			Assert.NotNull(settings.AttendeeView);
+			// its Permissions tab, clicked (the tabs share the row along the tab view's top)
+			Assert.Same(settings.PermissionsView, Launched.OnMain(() =>
+			{
+				var tabs = Views<NSTabView>(settings.ContentView).Single();
+				int i = Array.FindIndex(tabs.Items, t => t.View == settings.PermissionsView);
+				Jobs.KeyboardShortcutJobTests.ClickAt(settings, tabs.ConvertPointToView(new CoreGraphics.CGPoint(tabs.Bounds.Width * (i + 0.5) / tabs.Items.Length, tabs.Bounds.Height - 12), null));
+				return tabs.Selected.View;
+			}));
 			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
 			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
 			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));
@@ -226,10 +234,11 @@ namespace ValviDor.Tests.Studio
 			Assert.Null(Launched.OnMain(() => Panel.Session));
 
 			dialog = Modal<JoinByIDDialog>(() => Studio.RecentsViewModel.JoinByIDCommand.Execute(null));
+			// the ID typed, its OK button clicked
 			Launched.OnMain(() =>
 			{
 				Type(dialog.InputTextField, bob.ID);
-				dialog.OkPressed();
+				Jobs.KeyboardShortcutJobTests.ClickIn(Views<NSButton>(dialog.ContentView).Single(b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
 			});
 			Wait(() => Launched.OnMain(() => Panel.Session != null && Panel.SessionAttendeesList.Count == 2));
 			Assert.Equal("Bob's", Launched.OnMain(() => Panel.SessionTitle));
@@ -250,10 +259,16 @@ namespace ValviDor.Tests.Studio
 			string extra = Launched.WritePdf("Extra.pdf", 2);
 			var add = Launched.OnMain(() => Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrAddFiles));
 			Wait(() => Launched.OnMain(() => !add.Hidden));
+			// its panel offers PDF files only: notes.txt given there is not taken, so nothing is uploaded
+			string notes = Path.Combine(Launched.Files, "notes.txt");
+			File.WriteAllText(notes, "notes");
+			NSApplication.QueueAnswers(notes);
+			Assert.Empty(Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.ToList(); }));
 			NSApplication.QueueAnswers(extra);
 			Assert.Equal("Extra.pdf", Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.Single().DocumentName; }));
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Extra.pdf")));
 			bob.RefreshDocuments().GetAwaiter().GetResult();
+			Assert.DoesNotContain(bob.Documents, d => d.Id.name == "notes.txt");
 			Assert.Equal(File.ReadAllBytes(extra), bob.DownloadDocument(bob.Documents.Single(d => d.Id.name == "Extra.pdf")).GetAwaiter().GetResult());
 			// The Report button: its settings, then the file named.
 			string report = Path.Combine(Launched.Files, "Bobs.pdf");

@@ -43,7 +43,8 @@ namespace ValviDor.Tests.Studio
 		public void AddAServerSignInWithItsPasswordOnTheStudioTabAndSignOut()
 		{
 			Start();
-			// Preferences > Studio > Manage Servers…, Add: the sheet takes the server's address and e-mail.
+			// Preferences > Studio > Manage Servers…, Add: the sheet's fields (clicked) take the server's address and e-mail
+			// as typed.
 			var manage = Modal<ManageServersDialog>(() => Studio.ShowManageServersViewCommand.Execute(null));
 			var servers = Launched.OnMain(() => Studio.ServerManager);
 			Launched.OnMain(() =>
@@ -51,10 +52,14 @@ namespace ValviDor.Tests.Studio
 				foreach (string url in new[] { Server, "spare.test" })
 				{
 					manage.Add();
-					var fields = Views<BBLabelWithTextField>(manage.AttachedSheet.ContentView).ToList();
-					fields[0].StringValue = url;
-					fields[1].StringValue = Email;
-					((BBPanel)manage.AttachedSheet).OkPressed();
+					var sheet = manage.AttachedSheet;
+					var fields = Views<BBLabelWithTextField>(sheet.ContentView).ToList();
+					foreach (var (field, text) in new[] { (fields[0], url), (fields[1], Email) })
+					{
+						Jobs.KeyboardShortcutJobTests.ClickIn(field.TextField);
+						Jobs.KeyboardShortcutJobTests.Type(text);
+					}
+					((BBPanel)sheet).OkPressed();
 				}
 				// Selecting a row enables Edit, and Remove for a server not in use; the spare one is removed.
 				Assert.False(manage.EditServerButton.Enabled);
