@@ -100,6 +100,10 @@ namespace ValviDor.Tests.Pages
 			Launched.Start();
 			string five = Launched.WritePdf("combine5.pdf", 5), two = Launched.WritePdf("combine2.pdf", (200, 300, 90), (200, 300, 0));
 			string target = Path.Combine(Launched.Files, "combined.pdf");
+			// with the Thumbnails tab shown (of a document), then every document closed
+			Launched.Open(two);
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			CloseAll();
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (CombineDocumentsDialog)w;
@@ -366,9 +370,16 @@ namespace ValviDor.Tests.Pages
 			Run("Document.Flatten");
 			Assert.Empty(doc.Pages[1].Annotations);
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
+			// with the Thumbnails tab shown, every document closed, then this one opened: Edit > Select All in its thumbnails
+			// (a page clicked) selects its pages
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			CloseAll();
 
 			doc = Launched.Open(path);
+			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(table));
+			Assert.True(Launched.Menu("Edit > Select All"));
+			Assert.Equal(new[] { true, true }, Launched.OnMain(() => table.ViewModel.ThumbnailItems.Select(t => t.IsSelected).ToArray()));
 			Assert.Empty(doc.Pages[1].Annotations);
 			Run("Document.Unflatten");
 			Assert.Equal("box", Assert.Single(doc.Pages[1].Annotations).Subject);
