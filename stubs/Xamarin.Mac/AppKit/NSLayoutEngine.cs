@@ -11,7 +11,8 @@ namespace AppKit
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
 	/// kept within the inequalities of no lower priority. What no equality decides is the least its inequalities allow
 	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask). A view's
-	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is.
+	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is; a view with
+	/// none has, at the same priority, the size its own constraints give it from what it holds (its fitting size).
 	/// </summary>
 	static class NSLayoutEngine
 	{
@@ -70,12 +71,24 @@ namespace AppKit
 
 		static int Depth (NSView view) => view.Superview == null ? 0 : 1 + Depth (view.Superview);
 
-		public static void Layout (NSView holder)
+		public static void Layout (NSView holder) => Solve (holder, true);
+
+		// the size the view's own constraints give it from what it holds (their natural sizes), -1 where they give none
+		static CGSize Fitting (NSView view)
+		{
+			var spans = Solve (view, false);
+			Func<bool, nfloat> size = vertical => spans != null && spans.TryGetValue ((view, vertical), out var s) ? s.Size ?? -1 : -1;
+			return new CGSize (size (false), size (true));
+		}
+
+		// solves the holder's constraints, from its bounds when it is sized (and places the views), else from its top-left
+		// corner alone, its size left to them
+		static Dictionary<(NSView, bool), Span> Solve (NSView holder, bool sized)
 		{
 			var constraints = holder.Constraints.Where (c => Slot (c.FirstAttribute) >= 0 && c.FirstItem is NSView a && a.IsDescendantOf (holder)
 				&& (c.SecondItem == null || c.SecondItem is NSView b && b.IsDescendantOf (holder) && Slot (c.SecondAttribute) >= 0)).ToList ();
 			if (constraints.Count == 0)
-				return;
+				return null;
 			var spans = new Dictionary<(NSView, bool), Span> ();
 			Func<NSView, bool, Span> span = (v, vertical) => {
 				if (!spans.TryGetValue ((v, vertical), out var s)) {
@@ -84,7 +97,8 @@ namespace AppKit
 					if (v == holder || v.TranslatesAutoresizingMaskIntoConstraints) {
 						var r = v == holder ? new CGRect (0, 0, v.Bounds.Width, v.Bounds.Height) : InHolder (v, holder);
 						s.Set (0, vertical ? r.Y : r.X);
-						s.Set (1, vertical ? r.Height : r.Width);
+						if (sized || v != holder)
+							s.Set (1, vertical ? r.Height : r.Width);
 					}
 				}
 				return s;
@@ -119,13 +133,17 @@ namespace AppKit
 				return d != null && d.Value.Span.Set (d.Value.Slot, within (d.Value.Span, d.Value.Slot, d.Value.Bound, c.Priority));
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
-			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().ToList ())
-				foreach (var (attribute, size) in new[] { (NSLayoutAttribute.Width, view.IntrinsicContentSize.Width), (NSLayoutAttribute.Height, view.IntrinsicContentSize.Height) })
-					if (view != holder && !view.TranslatesAutoresizingMaskIntoConstraints && size >= 0) {
+			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().Where (v => v != holder && !v.TranslatesAutoresizingMaskIntoConstraints).ToList ()) {
+				// a view with no natural width or height of its own has what its constraints give it from what it holds
+				var own = view.IntrinsicContentSize;
+				var fitting = own.Width < 0 || own.Height < 0 ? Fitting (view) : own;
+				foreach (var (attribute, size) in new[] { (NSLayoutAttribute.Width, own.Width < 0 ? fitting.Width : own.Width), (NSLayoutAttribute.Height, own.Height < 0 ? fitting.Height : own.Height) })
+					if (size >= 0) {
 						var natural = NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.Equal, 1, size);
 						natural.Priority = 750;
 						equal.Add (natural);
 					}
+			}
 			var required = equal.Where (c => c.Priority >= 1000).ToList ();
 			Action settle = () => {
 				while (required.Aggregate (false, (changed, c) => apply (c) | changed)) { }
@@ -149,6 +167,8 @@ namespace AppKit
 					settle ();
 			}
 
+			if (!sized)
+				return spans;
 			// the outer views first, as the inner ones are placed in them
 			foreach (var view in spans.Keys.Select (k => k.Item1).Distinct ().OrderBy (Depth).ToList ()) {
 				if (view == holder || view.TranslatesAutoresizingMaskIntoConstraints)
@@ -170,6 +190,7 @@ namespace AppKit
 				// on whole pixels, as Auto Layout places views (one pixel per point here)
 				view.Frame = new CGRect (Math.Round (x), Math.Round (y), Math.Round (x + width) - Math.Round (x), Math.Round (y + height) - Math.Round (y));
 			}
+			return spans;
 		}
 	}
 }

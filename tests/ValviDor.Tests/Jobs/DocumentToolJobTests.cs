@@ -155,7 +155,9 @@ namespace ValviDor.Tests.Jobs
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var vm = ((ChangePermissionsDialog)w).ViewModel;
-				(vm.RequirePassword, vm.OpenPassword, vm.OpenPasswordConfirm) = (true, "open", "open");
+				// "Require password to open" ticked by a click on its box
+				KeyboardShortcutJobTests.ClickIn(((ChangePermissionsDialog)w).SetPasswordView.RequireCheckBox);
+				(vm.OpenPassword, vm.OpenPasswordConfirm) = ("open", "open");
 				(vm.EnablePermissions, vm.AllowPrinting, vm.MasterPassword, vm.MasterPasswordConfirm) = (true, false, "owner", "owner");
 				// 256-bit AES picked from the encryption pop-up
 				NSApplication.QueueAnswers("256-bit AES");

@@ -99,13 +99,15 @@ namespace ValviDor.Tests.Studio
                 // and the panel shows it
                 Assert.Single(Launched.OnMain(() => Views<SessionView>(panel.View).ToList()));
 
-                // the panel's drop-down, where Sign Out is picked; then the sign-in view's server button shows its menu
+                // the panel's drop-down, where Sign Out is picked; then the sign-in view's server button, clicked, shows its
+                // menu, where Manage Servers… is picked
                 NSApplication.QueueAnswers(Mirilix.Core.Localization.Properties.Resources.StrSignOut);
                 Launched.OnMain(() => Views<ToolStripButtonDropDown>(panel.View).Single(b => b.Title == panel.Text)
                     .MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, default, 0, 0, 0, null, 0, 1, 1)));
                 Wait(() => !Launched.OnMain(() => Launched.Core.StudioTabViewModel.IsLoggedIn));
-                NSApplication.QueueAnswers("");
-                Launched.OnMain(() => Views<IconHalfButton>(panel.View).Single().PerformClick(null));
+                NSApplication.QueueAnswers(Mirilix.Core.Localization.Properties.Resources.StrManageServersDot3X);
+                var manage = Modal<ManageServersDialog>(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<IconHalfButton>(panel.View).Single()));
+                Launched.OnMain(() => manage.CancelPressed());
             }
             finally
             {
