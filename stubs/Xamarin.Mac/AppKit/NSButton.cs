@@ -6,7 +6,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A button keeps its title, image, type and state in its cell; PerformClick moves the state as a click would and fires Activated.</summary>
+	/// <summary>A button keeps its title, image, type and state in its cell; PerformClick moves the state as a click would (a radio button
+	/// turns off the others of its group) and fires Activated.</summary>
 	public class NSButton : NSControl
 	{
 		public NSButton () : base () { }
@@ -52,6 +53,11 @@ namespace AppKit
 			if (!Enabled)
 				return;
 			ButtonCell.Toggle ();
+			// as AppKit groups the radio buttons of one superview that send the same action: the others turn off
+			if (ButtonCell.ButtonType == NSButtonType.Radio && Superview != null)
+				foreach (var other in Superview.Subviews)
+					if (other != this && other is NSButton radio && radio.Cell?.ButtonType == NSButtonType.Radio && radio.Action == Action)
+						radio.State = NSCellStateValue.Off;
 			OnActivated ();
 		}
 

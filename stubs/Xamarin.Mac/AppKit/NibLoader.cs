@@ -16,7 +16,7 @@ namespace AppKit
 	/// Reads a .xib (Interface Builder XML) from the bundle: creates each object by the class registered under its
 	/// customClass (else the AppKit class its element names), hands the File's Owner placeholder the owner, sets
 	/// the keyed children (a menu item's submenu, a window's content view), the titles, tags, key equivalents and
-	/// frames written on the elements, then connects outlets (the property of that name) and actions (Target and
+	/// frames written on the elements (and a button's cell's type and state), then connects outlets (the property of that name) and actions (Target and
 	/// Action), and last calls AwakeFromNib on each object it created and on the owner.
 	/// </summary>
 	internal static class NibLoader
@@ -193,6 +193,16 @@ namespace AppKit
 			}
 			if ((string)element.Attribute("selectable") == "YES")
 				SetProperty(obj, "Selectable", true);
+			// A button's cell: a radio button's or a check box's type, and its state.
+			var buttonCell = element.Element("buttonCell");
+			if (obj is NSButton button && buttonCell != null)
+			{
+				string type = (string)buttonCell.Attribute("type");
+				if (type == "radio" || type == "check")
+					button.SetButtonType(type == "radio" ? NSButtonType.Radio : NSButtonType.Switch);
+				if ((string)buttonCell.Attribute("state") == "on")
+					button.State = NSCellStateValue.On;
+			}
 			var rect = element.Elements("rect").FirstOrDefault(r => (string)r.Attribute("key") == "contentRect" || (string)r.Attribute("key") == "frame");
 			if (rect != null)
 			{

@@ -22,14 +22,16 @@ namespace ValviDor.Tests.Jobs
 			string scale = null;
 			try
 			{
-				// the print panel shows the print settings accessory: a custom scale chosen there (clicked) opens its field,
-				// which, clicked, takes the scale typed
+				// the print panel shows the print settings accessory: a custom scale chosen there (clicked) is ticked in place
+				// of Fit to paper and opens its field, which, clicked, takes the scale typed
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var field = BookmarkJobTests.Find<NSTextField>(w.ContentView, f => f.Frame.X == 176 && f.Frame.Y == 72); // the scale, beside Custom scale
-					bool before = field.Enabled;
-					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCustomScale));
-					customScale = !before && field.Enabled;
+					Func<string, NSButton> radio = title => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == title);
+					var (fit, custom) = (radio(Mirilix.Apple.Resources.Resources.StrFitToPaper), radio(Mirilix.Apple.Resources.Resources.StrCustomScale));
+					bool before = field.Enabled || fit.State != NSCellStateValue.On;
+					KeyboardShortcutJobTests.ClickIn(custom);
+					customScale = !before && field.Enabled && (fit.State, custom.State) == (NSCellStateValue.Off, NSCellStateValue.On);
 					KeyboardShortcutJobTests.ClickIn(field);
 					KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + "150");
 					scale = field.StringValue;
