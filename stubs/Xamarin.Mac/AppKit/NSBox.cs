@@ -32,6 +32,10 @@ namespace AppKit
 		public virtual string Title { get; set; } = string.Empty;
 		public virtual NSTitlePosition TitlePosition { get; set; } = NSTitlePosition.AtTop;
 		public virtual NSBoxType BoxType { get; set; }
+
+		/// <summary>As AppKit sizes a separator: a line one point thick (across, unless its frame is taller than wide).</summary>
+		public override CGSize IntrinsicContentSize =>
+			BoxType != NSBoxType.NSBoxSeparator ? base.IntrinsicContentSize : Frame.Height > Frame.Width ? new CGSize (1, -1) : new CGSize (-1, 1);
 		public virtual NSBorderType BorderType { get; set; }
 		public virtual NSColor FillColor { get; set; }
 		public virtual NSColor BorderColor { get; set; }

@@ -48,6 +48,11 @@ namespace AppKit
 			set { State = value > 0 ? NSCellStateValue.On : value < 0 ? NSCellStateValue.Mixed : NSCellStateValue.Off; }
 		}
 
+		/// <summary>As AppKit sizes a check box's or a radio button's cell: its box with its margin (the title is not
+		/// measured, so it adds no width); other cells as NSCell.</summary>
+		public override CGSize CellSize =>
+			ButtonType == NSButtonType.Switch || ButtonType == NSButtonType.Radio ? new CGSize (18, 18) : base.CellSize;
+
 		public virtual void SetButtonType (NSButtonType aType)
 		{
 			ButtonType = aType;

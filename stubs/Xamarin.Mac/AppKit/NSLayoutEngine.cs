@@ -11,8 +11,9 @@ namespace AppKit
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
 	/// kept within the inequalities of no lower priority. What no equality decides is the least its inequalities allow
 	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask). A view's
-	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is; a view with
-	/// none has, at the same priority, the size its own constraints give it from what it holds (its fitting size).
+	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is; a view is at
+	/// least, and without one has, at the same priority, the size its own constraints give it from what it holds (its
+	/// fitting size).
 	/// </summary>
 	static class NSLayoutEngine
 	{
@@ -134,10 +135,10 @@ namespace AppKit
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
 			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().Where (v => v != holder && !v.TranslatesAutoresizingMaskIntoConstraints).ToList ()) {
-				// a view with no natural width or height of its own has what its constraints give it from what it holds
-				var own = view.IntrinsicContentSize;
-				var fitting = own.Width < 0 || own.Height < 0 ? Fitting (view) : own;
-				foreach (var (attribute, size) in new[] { (NSLayoutAttribute.Width, own.Width < 0 ? fitting.Width : own.Width), (NSLayoutAttribute.Height, own.Height < 0 ? fitting.Height : own.Height) })
+				// a view is at least what its constraints give it from what it holds (as AppKit weighs the hugging of its own
+				// natural size below their resistance to compression), and has that where it has no natural size of its own
+				var (own, fitting) = (view.IntrinsicContentSize, Fitting (view));
+				foreach (var (attribute, size) in new[] { (NSLayoutAttribute.Width, (nfloat)Math.Max (own.Width, fitting.Width)), (NSLayoutAttribute.Height, (nfloat)Math.Max (own.Height, fitting.Height)) })
 					if (size >= 0) {
 						var natural = NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.Equal, 1, size);
 						natural.Priority = 750;

@@ -24,6 +24,7 @@ namespace AppKit
 		{
 			Mode = aMode;
 			Prototype = aCell;
+			CellSize = aCell?.CellSize ?? CGSize.Empty;
 			m_rows = rowsHigh;
 			m_columns = colsWide;
 			m_cells = Enumerable.Range (0, (int)(rowsHigh * colsWide)).Select (i => NewCell ()).ToArray ();
@@ -46,6 +47,10 @@ namespace AppKit
 		public virtual CGSize CellSize { get; set; }
 		public virtual CGSize IntercellSpacing { get; set; }
 		public virtual bool AllowsEmptySelection { get; set; }
+
+		/// <summary>As AppKit sizes a matrix: its rows and columns of cells with the spacing between them.</summary>
+		public override CGSize IntrinsicContentSize => m_rows == 0 || m_columns == 0 ? base.IntrinsicContentSize
+			: new CGSize (m_columns * CellSize.Width + (m_columns - 1) * IntercellSpacing.Width, m_rows * CellSize.Height + (m_rows - 1) * IntercellSpacing.Height);
 		public virtual bool AutoRecalculatesCellSize { get; set; }
 		public virtual bool DrawsBackground { get; set; }
 		public virtual NSColor BackgroundColor { get; set; }

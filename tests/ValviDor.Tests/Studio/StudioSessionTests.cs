@@ -201,7 +201,9 @@ namespace ValviDor.Tests.Studio
 				finish.ViewModel.SaveOption = SaveOption.SaveInFolder;
 				finish.ViewModel.SpecifiedFolderPath = folder;
 				finish.ViewModel.ReportPath = folder;
-				finish.ViewModel.CloseFiles = true;
+				// Close files after finishing, ticked by a click on its box
+				var close = Views<CheckmarkLabelView>(finish.ContentView).Single(c => c.Label.StringValue == Mirilix.Apple.Resources.Resources.StrCloseFilesAfter);
+				Jobs.KeyboardShortcutJobTests.ClickIn(Views<NSButton>(close).Single());
 				finish.OkPressed();
 			});
 			Wait(() => Launched.OnMain(() => Panel.Session == null) && finished == 1);
