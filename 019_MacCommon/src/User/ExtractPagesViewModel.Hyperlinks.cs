@@ -26,7 +26,7 @@ namespace Mac.Common.User
 				foreach(var link in page.Annotations.OfType<AnnotationHyperlink>())
 				{
 					var goTo = link.ActionClick as ActionGoTo;
-					if(goTo == null || goTo is ActionGoToR || goTo is ActionGoToE || goTo.Page == null || goTo.Page.Document != source)
+					if(goTo == null || goTo.Page == null || goTo.Page.Document != source)
 					{
 						continue;
 					}

@@ -221,7 +221,7 @@ namespace Mirilix.PDF
 					var (first, last) = AddOutlineItems (item.Children, numbers [i], pObjects, pPages, pFirstPage);
 					sb.Append (" /First ").Append (first).Append (" 0 R /Last ").Append (last).Append (" 0 R /Count ").Append (item.IsOpen ? item.Children.Count : -item.Children.Count);
 				}
-				if (item.Action is ActionGoTo go && !(go is ActionGoToR) && go.Page != null && pPages.Contains (go.Page)) {
+				if (item.Action is ActionGoTo go && go.Page != null && pPages.Contains (go.Page)) {
 					sb.Append (" /Dest [").Append (pFirstPage + pPages.IndexOf (go.Page)).Append (" 0 R ");
 					sb.Append (go.Fit == DestinationFitEnu.XYZ ? "/XYZ " + N (go.Left) + " " + N (go.Top) + " " + N (go.Zoom) : "/Fit").Append (']');
 				}

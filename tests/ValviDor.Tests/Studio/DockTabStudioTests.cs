@@ -8,6 +8,9 @@ using Mac.Common.Dock;
 using Mac.Common.ToolStrip;
 using Mac.Common.Windows.View;
 using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Core.Graphics;
+using Mirilix.PDF.Actions;
+using Mirilix.PDF.Annotations;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.Utilities;
@@ -45,7 +48,8 @@ namespace ValviDor.Tests.Studio
 
         /// <summary>Ann owns Site, with her session Review in it, and has joined Bob's Tower. Signed in before the Studio
         /// panel is first shown, she shows it and finds both projects listed (Review under Site) and Review in the session
-        /// list; a click on Tower shows its dashboard with its files, a click on Review joins it.</summary>
+        /// list; a click on Tower shows its dashboard with its files, a click on Review joins it. Signed out, a click on a link in a
+        /// PDF to Tower's Plans/A101.pdf signs her in first, then opens the file and shows the panel.</summary>
         [Fact]
         public void ThePanelListsTheUsersProjectsAndSessionsAndOpensThem()
         {
@@ -59,6 +63,7 @@ namespace ValviDor.Tests.Studio
             Launched.Start();
             var studio = Launched.OnMain(() => Launched.Core.StudioViewModel);
             StudioDashboardTab dashboard = null;
+            Mirilix.PDF.Document linking = null, file = null;
             try
             {
                 AuthenticatedConnection.SignIn(new StudioEndpoint(server), ann, "secret").GetAwaiter().GetResult()
@@ -106,9 +111,34 @@ namespace ValviDor.Tests.Studio
                 Wait(() => !Launched.OnMain(() => Launched.Core.StudioTabViewModel.IsLoggedIn));
                 NSApplication.QueueAnswers("");
                 Launched.OnMain(() => Views<IconHalfButton>(panel.View).Single().PerformClick(null));
+
+                // signed out, a click on a link in a PDF to Tower's Plans/A101.pdf asks her to sign in; then the file opens
+                // and the panel is shown, its Projects button enabled
+                linking = Launched.Open(Launched.WritePdf("studio-link.pdf", 1));
+                Launched.OnMain(() =>
+                {
+                    var link = (AnnotationHyperlink)linking.DocCatalog.Pages[0].Annotations.Add(AnnotationTypeEnu.Hyperlink);
+                    link.RectangleF = new BBRectangleF(100, 100, 160, 60);
+                    var goToR = (ActionGoToR)AAction.CreateAction(linking, AAction.ActionTypeEnu.GoToR);
+                    goToR.FileName = "studio://" + server + "/" + tower + "/Plans/A101.pdf";
+                    link.ActionClick = goToR;
+                    link.Rebuild();
+                });
+                var login = Modal<StudioLoginDialog>(() => Jobs.Canvas.Click(180, 130));
+                Launched.OnMain(() => login.EmailTextField.StringValue = ann);
+                SignIn(login, "secret");
+                Wait(() => (file = Launched.OnMain(() => Launched.Core.ActiveDocument))?.DMSDocument is ProjectDocumentSource);
+                Assert.Equal("/Plans/A101.pdf", file.DMSDocument.RemoteFilePath);
+                Assert.True(Launched.OnMain(() => panel.IsActive));
+                Assert.True(Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects).Enabled));
             }
             finally
             {
+                foreach (var open in new[] { file, linking }.Where(d => d != null))
+                {
+                    Launched.OnMain(() => { open.IsDirty = false; Launched.Core.ActivateDocument(open); });
+                    Launched.Menu("File > Close");
+                }
                 if (dashboard != null)
                     Launched.OnMain(() => dashboard.ViewManager.RemoveDocumentTab(dashboard));
                 if (Launched.OnMain(() => studio.SessionViewModel.Session) != null)

@@ -38,7 +38,6 @@ namespace Mirilix.PDF.Actions
 	public partial class ActionGoTo : AAction
 	{
 		public ActionGoTo (Document pDocument) : base (pDocument, ActionTypeEnu.GoTo) { }
-		protected ActionGoTo (Document pDocument, ActionTypeEnu pType) : base (pDocument, pType) { }
 
 		public Page Page { get; protected set; }
 		public int PageIndex => Page?.Index ?? -1;
@@ -54,24 +53,32 @@ namespace Mirilix.PDF.Actions
 		public void EditFitR (Page pPage, BBRectangleF pRect, bool pRebuild = false) { Page = pPage; Fit = DestinationFitEnu.FitR; FitRect = pRect; }
 	}
 
-	/// <summary>Go to a view in a file embedded in the source document.</summary>
-	public partial class ActionGoToE : ActionGoTo
+	/// <summary>Go to a view in a file embedded in the source document; the view is held as a GoTo holds it.</summary>
+	public partial class ActionGoToE : AAction
 	{
-		public ActionGoToE (Document pDocument) : base (pDocument, ActionTypeEnu.GoToE) { }
+		readonly ActionGoTo m_oGoTo;
+		public ActionGoToE (Document pDocument) : base (pDocument, ActionTypeEnu.GoToE) { m_oGoTo = new ActionGoTo (pDocument); }
 
 		public Document EmbeddedDocument { get; private set; }
 
-		public void EditXYZ (Document pSource, Document pEmbedded, Page pPage, BBPointF pPoint, float pZoom, bool pRebuild) { EmbeddedDocument = pEmbedded; EditXYZ (pPage, pPoint, pZoom); }
-		public void EditFit (Document pSource, Document pEmbedded, Page pPage, bool pRebuild) { EmbeddedDocument = pEmbedded; EditFit (pPage); }
-		public void EditFitH (Document pSource, Document pEmbedded, Page pPage, float pTop, bool pRebuild) { EmbeddedDocument = pEmbedded; EditFitH (pPage, pTop); }
-		public void EditFitR (Document pSource, Document pEmbedded, Page pPage, BBRectangleF pRect, bool pRebuild) { EmbeddedDocument = pEmbedded; EditFitR (pPage, pRect); }
+		public void EditXYZ (Document pSource, Document pEmbedded, Page pPage, BBPointF pPoint, float pZoom, bool pRebuild) { EmbeddedDocument = pEmbedded; m_oGoTo.EditXYZ (pPage, pPoint, pZoom); }
+		public void EditFit (Document pSource, Document pEmbedded, Page pPage, bool pRebuild) { EmbeddedDocument = pEmbedded; m_oGoTo.EditFit (pPage); }
+		public void EditFitH (Document pSource, Document pEmbedded, Page pPage, float pTop, bool pRebuild) { EmbeddedDocument = pEmbedded; m_oGoTo.EditFitH (pPage, pTop); }
+		public void EditFitR (Document pSource, Document pEmbedded, Page pPage, BBRectangleF pRect, bool pRebuild) { EmbeddedDocument = pEmbedded; m_oGoTo.EditFitR (pPage, pRect); }
 	}
 
-	/// <summary>Go to a view in another file.</summary>
-	public partial class ActionGoToR : ActionGoTo
+	/// <summary>Go to a view in another file; the view is held as a GoTo holds it.</summary>
+	public partial class ActionGoToR : AAction
 	{
-		public ActionGoToR (Document pDocument) : base (pDocument, ActionTypeEnu.GoToR) { }
+		readonly ActionGoTo m_oGoTo;
+		public ActionGoToR (Document pDocument) : base (pDocument, ActionTypeEnu.GoToR) { m_oGoTo = new ActionGoTo (pDocument); }
 		public string FileName { get; set; }
+		public Destination Destination => m_oGoTo.Destination;
+
+		public void EditXYZ (Page pPage, BBPointF pPoint, float pZoom, bool pRebuild = false) => m_oGoTo.EditXYZ (pPage, pPoint, pZoom, pRebuild);
+		public void EditFit (Page pPage, bool pRebuild = false) => m_oGoTo.EditFit (pPage, pRebuild);
+		public void EditFitH (Page pPage, float pTop, bool pRebuild = false) => m_oGoTo.EditFitH (pPage, pTop, pRebuild);
+		public void EditFitR (Page pPage, BBRectangleF pRect, bool pRebuild = false) => m_oGoTo.EditFitR (pPage, pRect, pRebuild);
 	}
 
 	public partial class ActionURI : AAction
