@@ -74,7 +74,7 @@ namespace ValviDor.Tests.Jobs
 			Launched.OnMain(() =>
 			{
 				var tab = Launched.Core.ActiveViewManager.DocumentTabs.OfType<global::Mac.Common.Windows.View.PDFDocumentTab>().Single(t => t.Document.FileName.EndsWith("view-two.pdf"));
-				KeyboardShortcutJobTests.ClickAt(tab.Window, tab.ConvertPointToView(new CoreGraphics.CGPoint(tab.Bounds.Width / 2, tab.Bounds.Height / 2), null));
+				KeyboardShortcutJobTests.ClickIn(tab);
 			});
 			Assert.Equal("view-two.pdf", Active);
 			KeyboardShortcutJobTests.Press("w", 13, NSEventModifierMask.CommandKeyMask);
@@ -98,7 +98,7 @@ namespace ValviDor.Tests.Jobs
 			Launched.OnMain(() =>
 			{
 				var option = BookmarkJobTests.Find<SearchOptionsView>(search.View, v => true).CaseSensitive;
-				KeyboardShortcutJobTests.ClickAt(option.Window, option.ConvertPointToView(new CoreGraphics.CGPoint(option.Bounds.Width / 2, option.Bounds.Height / 2), null));
+				KeyboardShortcutJobTests.ClickIn(option);
 			});
 			Assert.NotEqual(caseSensitive, Launched.OnMain(() => search.SearchManager.CaseSensitive));
 

@@ -487,7 +487,7 @@ namespace ValviDor.Tests.Markups
 			{
 				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
 				// clicked into where it is drawn and typed, a slip mended with Backspace, then Return
-				Jobs.KeyboardShortcutJobTests.ClickAt(subject.Window, subject.ConvertPointToView(new CoreGraphics.CGPoint(subject.Bounds.Width / 2, subject.Bounds.Height / 2), null));
+				Jobs.KeyboardShortcutJobTests.ClickIn(subject);
 				Jobs.KeyboardShortcutJobTests.Type("Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
