@@ -221,14 +221,30 @@ namespace ValviDor.Tests.Launch
 		}
 
 		/// <summary>Writes a small PDF of our own: one page per size given (width, height, rotation).</summary>
-		public static string WritePdf(string pName, params (int Width, int Height, int Rotate)[] pPages)
+		public static string WritePdf(string pName, params (int Width, int Height, int Rotate)[] pPages) =>
+			WriteTextPdf(pName, pPages.Select(p => (p.Width, p.Height, p.Rotate, (string[])null)).ToArray());
+
+		/// <summary>A PDF of our own whose pages hold real content: each given line of text is shown in Helvetica 24
+		/// from the top left down (BT /F1 24 Tf x y Td (line) Tj ET, 30 points apart, from 72, height - 100), and a page
+		/// with text also strokes a box (36 36 144 72 re S) below it. A page with no lines has no content.</summary>
+		public static string WriteTextPdf(string pName, params (int Width, int Height, int Rotate, string[] Lines)[] pPages)
 		{
-			var objects = new List<string> { null, null };
+			var objects = new List<string> { null, null, "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>" };
 			var kids = new List<string>();
 			foreach (var page in pPages)
 			{
+				string content = "";
+				if (page.Lines != null)
+				{
+					var stream = new StringBuilder("1 w 36 36 144 72 re S\n");
+					for (int i = 0; i < page.Lines.Length; i++)
+						stream.Append("BT /F1 24 Tf 72 ").Append(page.Height - 100 - 30 * i).Append(" Td (")
+							.Append(page.Lines[i].Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") Tj ET\n");
+					objects.Add("<< /Length " + stream.Length + " >>\nstream\n" + stream + "endstream");
+					content = " /Contents " + objects.Count + " 0 R /Resources << /Font << /F1 3 0 R >> >>";
+				}
 				kids.Add((objects.Count + 1) + " 0 R");
-				objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + page.Width + " " + page.Height + "] /Rotate " + page.Rotate + " >>");
+				objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + page.Width + " " + page.Height + "] /Rotate " + page.Rotate + content + " >>");
 			}
 			objects[0] = "<< /Type /Catalog /Pages 2 0 R >>";
 			objects[1] = "<< /Type /Pages /Kids [" + string.Join(" ", kids) + "] /Count " + pPages.Length + " >>";
@@ -248,6 +264,12 @@ namespace ValviDor.Tests.Launch
 			File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
 			return path;
 		}
+
+		/// <summary>A letter-size plan of 3 pages and 7 lines of text, the second page turned 90: 'plan' is on pages 1 and 3.</summary>
+		public static string WritePlanPdf(string pName) => WriteTextPdf(pName,
+			(612, 792, 0, new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm" }),
+			(612, 792, 90, new[] { "Window schedule", "Roof slope 30 degrees" }),
+			(612, 792, 0, new[] { "Revised plan issued", "Sign off by the architect" }));
 
 		/// <summary>A PDF of pCount letter-size pages.</summary>
 		public static string WritePdf(string pName, int pCount) =>
