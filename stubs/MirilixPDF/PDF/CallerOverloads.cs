@@ -257,7 +257,7 @@ namespace Mirilix.PDF
 				if (n < 0 || n >= pSource.Pages.Count)
 					continue;
 				var src = pSource.Pages [n];
-				var copy = new Page (m_oDocument, src.MediaBox) { CropBox = src.CropBox, Rotate = src.Rotate };
+				var copy = new Page (m_oDocument, src.MediaBox) { CropBox = src.CropBox, Rotate = src.Rotate, ContentPdf = src.ContentPdf };
 				Insert (at++, copy);
 				foreach (var a in src.Annotations.ToList ())
 					copy.Annotations.Add (a.TYPE.ToString (), a.GetData (false), true, false);

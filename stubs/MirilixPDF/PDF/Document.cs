@@ -99,7 +99,7 @@ namespace Mirilix.PDF
 				return pAnnotation;
 			}
 			for (int i = 0; i < pages.Count; i++) {
-				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
+				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate, ContentPdf = (pBytes, i + 1) };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
@@ -107,6 +107,8 @@ namespace Mirilix.PDF
 					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
 						replies.Add ((annotation, irt));
+					if (annotation is AnnotationTextMarkup text)
+						text.QuadRects.AddRange (PdfFileReader.ReadQuadPoints (objects [number]));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
 					if (annotation is AnnotationMarkup markup && states != null)

@@ -268,21 +268,23 @@ namespace Mirilix.PDF.Fonts.TextData.TextCommand
 
 		public bool IsVisible (BBPointF pPoint) => Bounds.Contains (pPoint);
 
-		/// <summary>Distance from the point to the command's box (0 inside); pPhantom when the point is past its end.</summary>
+		/// <summary>Distance from the point to the command's box (0 inside); pPhantom when the point is past its end, where only the
+		/// distance above or below its line counts.</summary>
 		public float GetDistanceFromPoint (BBPointF pPoint, out bool pPhantom)
 		{
 			var b = Bounds;
-			float dx = Math.Max (0, Math.Max (b.Left - pPoint.X, pPoint.X - b.Right)), dy = Math.Max (0, Math.Max (b.Top - pPoint.Y, pPoint.Y - b.Bottom));
 			pPhantom = pPoint.X > b.Right;
+			float dx = pPhantom ? 0 : Math.Max (0, b.Left - pPoint.X), dy = Math.Max (0, Math.Max (b.Top - pPoint.Y, pPoint.Y - b.Bottom));
 			return (float)Math.Sqrt (dx * dx + dy * dy);
 		}
 
-		/// <summary>The character whose box holds the point (or the last one when the point is past the end).</summary>
+		/// <summary>The character whose box holds the point; else, with the point past the line's end (pPhantom: beside it, or anywhere
+		/// when the nearest is asked for) or asked for the nearest, the character nearest to it.</summary>
 		public PDFTextChar FindChar (BBPointF pPoint, bool pNearest, out bool pPhantom)
 		{
 			var c = Chars.FirstOrDefault (ch => ch.Rect.Contains (pPoint));
-			pPhantom = c == null && Chars.Count > 0 && pPoint.X > Bounds.Right;
-			return c ?? (pPhantom || pNearest ? Chars.LastOrDefault () : null);
+			pPhantom = c == null && Chars.Count > 0 && pPoint.X > Bounds.Right && (pNearest || pPoint.Y >= Bounds.Top && pPoint.Y <= Bounds.Bottom);
+			return c ?? (pPhantom || pNearest ? Chars.OrderBy (ch => Math.Abs (ch.Rect.Left + ch.Rect.Width / 2 - pPoint.X) + Math.Abs (ch.Rect.Top + ch.Rect.Height / 2 - pPoint.Y)).FirstOrDefault () : null);
 		}
 	}
 }

@@ -73,24 +73,29 @@ namespace Mirilix.PDF
 		public List<ViewPort> ViewPorts { get; } = new List<ViewPort> ();
 		public ViewPort ViewPortWholePage { get; set; }
 
-		/// <summary>The page's text cannot be read by the stand-in: it is never loaded.</summary>
-		public bool IsTextLoaded => false;
-		public Mirilix.PDF.Fonts.TextData.PDFTextData TextData => m_oTextData ??= new Mirilix.PDF.Fonts.TextData.PDFTextData (this);
+		/// <summary>The PDF whose page holds this page's content, and that page's number there (from one): the file the page was
+		/// read from (a page inserted from another document keeps its own); none for a page made here.</summary>
+		internal (byte[] Pdf, int Number) ContentPdf { get; set; }
+
+		/// <summary>The page's text, read from its content when first asked for (until it is unloaded).</summary>
+		public bool IsTextLoaded => m_oTextData != null;
+		public Mirilix.PDF.Fonts.TextData.PDFTextData TextData => m_oTextData ??= Mirilix.PDF.Fonts.TextData.PDFTextData.Read (this, ContentPdf.Pdf, ContentPdf.Number);
 		Mirilix.PDF.Fonts.TextData.PDFTextData m_oTextData;
 		public bool IsTextSelected => m_oTextData?.IsTextSelected ?? false;
-		public void UnloadText () { }
+		public void UnloadText () => m_oTextData = null;
 		public bool UnloadPage (bool pForce, bool pRaiseEvents) => true;
 
-		/// <summary>From page space (origin at the top left, rotated) to PDF space (origin at the bottom left of the crop box).</summary>
+		/// <summary>From page space (the page as shown, turned by its rotation, from its bottom left, y going up) to PDF space (as the
+		/// content's points, from the crop box's bottom left before it is turned).</summary>
 		public BBPointF ConvertToPDF (float x, float y)
 		{
 			float w = CropBox.Width, h = CropBox.Height;
 			float px, py;
 			switch (Rotate) {
-			case 90: px = y; py = x; break;
-			case 180: px = w - x; py = y; break;
-			case 270: px = w - y; py = h - x; break;
-			default: px = x; py = h - y; break;
+			case 90: px = w - y; py = x; break;
+			case 180: px = w - x; py = h - y; break;
+			case 270: px = y; py = h - x; break;
+			default: px = x; py = y; break;
 			}
 			return new BBPointF (px + CropBox.X, py + CropBox.Y);
 		}
@@ -100,10 +105,10 @@ namespace Mirilix.PDF
 			float w = CropBox.Width, h = CropBox.Height;
 			float px = x - CropBox.X, py = y - CropBox.Y;
 			switch (Rotate) {
-			case 90: return new BBPointF (py, px);
-			case 180: return new BBPointF (w - px, py);
-			case 270: return new BBPointF (h - py, w - px);
-			default: return new BBPointF (px, h - py);
+			case 90: return new BBPointF (py, w - px);
+			case 180: return new BBPointF (w - px, h - py);
+			case 270: return new BBPointF (h - py, px);
+			default: return new BBPointF (px, py);
 			}
 		}
 

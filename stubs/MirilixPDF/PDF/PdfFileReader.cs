@@ -337,6 +337,17 @@ namespace Mirilix.PDF
 
 		static float F (string s) => float.Parse (s, CultureInfo.InvariantCulture);
 
+		/// <summary>The boxes of an annotation's /QuadPoints, four corners (eight numbers) each.</summary>
+		public static IEnumerable<BBRectangleF> ReadQuadPoints (string pBody)
+		{
+			var n = Regex.Match (pBody, @"/QuadPoints\s*\[([^\]]*)\]").Groups [1].Value.Split ((char[]) null, StringSplitOptions.RemoveEmptyEntries).Select (F).ToList ();
+			for (int i = 0; i + 8 <= n.Count; i += 8) {
+				var x = new [] { n [i], n [i + 2], n [i + 4], n [i + 6] };
+				var y = new [] { n [i + 1], n [i + 3], n [i + 5], n [i + 7] };
+				yield return BBRectangleF.FromLTRB (x.Min (), y.Min (), x.Max (), y.Max ());
+			}
+		}
+
 		/// <summary>A date in the PDF form the writer gives (D:YYYYMMDDHHmmSS+HH'mm') as local time; null for none.</summary>
 		internal static DateTime? Date (string pDate)
 			=> pDate == null ? null : DateTimeOffset.ParseExact (pDate.TrimEnd ('\'').Replace ('\'', ':'), "'D:'yyyyMMddHHmmsszzz", CultureInfo.InvariantCulture).LocalDateTime;

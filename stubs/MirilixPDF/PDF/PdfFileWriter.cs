@@ -15,7 +15,7 @@ using Mirilix.PDF.Outlines;
 namespace Mirilix.PDF
 {
 	/// <summary>
-	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
+	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
@@ -146,6 +146,9 @@ namespace Mirilix.PDF
 				if (m.DepthUnit != null)
 					sb.Append (" /BBDepthUnit ").Append (Unit (m.DepthUnit, m.DepthUnit.FirstMeasureUnit.Conversion, m.DepthUnit.Precision));
 			}
+			// a text markup's quadrilaterals, each corner upper left, upper right, lower left, lower right
+			if (a is AnnotationTextMarkup t && t.QuadRects.Count > 0)
+				sb.Append (" /QuadPoints [").Append (string.Join (" ", t.QuadRects.Select (q => string.Join (" ", new [] { q.Left, q.Bottom, q.Right, q.Bottom, q.Left, q.Top, q.Right, q.Top }.Select (N))))).Append (']');
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
 
@@ -181,6 +184,7 @@ namespace Mirilix.PDF
 			case AnnotationMeasurePerimeter _: return "PolyLine";
 			case AnnotationHyperlink _: return "Link";
 			case AnnotationBRXStamp _: return "Stamp";
+			case AnnotationUnderline { Mode: AnnotationUnderline.UnderlineModeEnum.Squiggly }: return "Squiggly";
 			}
 			string name = a.GetType ().Name.Replace ("Annotation", "");
 			return new [] { "Line", "Ink", "FreeText", "Text", "Polygon", "Polyline", "Square", "Circle", "FileAttachment", "Caret", "Redact", "Highlight", "Underline", "StrikeOut", "Popup" }

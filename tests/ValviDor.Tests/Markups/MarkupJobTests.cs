@@ -309,6 +309,36 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
+		public void TextSelectedIsCopiedAndUnderlinedOrSquigglyMarkedAndSaved()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Launched.Open(path);
+			// Edit > Select > Select Text, a drag along the first line (from its start at 72 to past its end), Edit > Copy
+			Assert.True(Launched.Menu("Edit > Select > Select Text"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("Check the plan dimensions", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// Select All Text: the page's three lines
+			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
+			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
+			// Document > Review > Underline dragged along the second line, Squiggly along the third: each marks its line, saved
+			// with its /QuadPoints and read back
+			Assert.True(Launched.Menu("Document > Review > Underline"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 450, 670));
+			Assert.True(Launched.Menu("Document > Review > Squiggly"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 640, 450, 640));
+			Launched.OnMain(() => doc.Save());
+			Close(doc);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(path), @"/Subtype /(Underline|Squiggly) .*?/QuadPoints \[72 [\d.]+ [\d.]+ [\d.]+ 72 6[25]7\.032 ").Count);
+			doc = Launched.Open(path);
+			var read = doc.Pages[0].Annotations.OfType<AnnotationUnderline>().ToList();
+			Assert.Equal(new[] { AnnotationUnderline.UnderlineModeEnum.Underline, AnnotationUnderline.UnderlineModeEnum.Squiggly }, read.Select(a => a.Mode));
+			Assert.Equal(new[] { 657f, 627f }, read.Select(a => (float)Math.Round(a.QuadRects.Single().Y)));
+			Close(doc);
+		}
+	
+		[Fact]
 		public void CopyThenPasteInPlaceAndPasteIntoAnotherDocument()
 		{
 			var doc = OpenNew("paste", 2);

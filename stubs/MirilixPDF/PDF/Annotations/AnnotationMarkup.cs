@@ -51,8 +51,8 @@ namespace Mirilix.PDF.Annotations
 
 		public virtual void ReformatMeasure () => Rebuild ();
 
-		/// <summary>The box of a run of text from its baseline start and end and its ascent and descent.</summary>
+		/// <summary>The box of a run of text from its baseline start and end and its ascent and descent (PDF space: y goes up).</summary>
 		protected static BBRectangleF QuadRect (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
-			=> BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pAscent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pDescent);
+			=> BBRectangleF.FromLTRB (Math.Min (pStart.X, pEnd.X), Math.Min (pStart.Y, pEnd.Y) - pDescent, Math.Max (pStart.X, pEnd.X), Math.Max (pStart.Y, pEnd.Y) + pAscent);
 	}
 }

@@ -310,16 +310,19 @@ namespace Mirilix.PDF.Annotations
 	{
 		public BBColor DefaultTextColor { get; set; } = BBColor.Yellow;
 
-		/// <summary>Adds the quadrilateral of a run of text from its baseline start and end and its ascent and descent.</summary>
+		/// <summary>Adds the quadrilateral of a run of text from its baseline start and end and its ascent and descent; the markup's
+		/// box holds its quadrilaterals.</summary>
 		public void AddQuadPoint (BBPointF pStart, BBPointF pEnd, float pAscent, float pDescent)
 		{
 			QuadRects.Add (QuadRect (pStart, pEnd, pAscent, pDescent));
+			Rect = QuadRects.Aggregate (BBRectangleF.Union);
 		}
 	}
 
 	public partial class AnnotationUnderline
 	{
-		public enum UnderlineModeEnum { Underline, UnderLine, Squiggly, SquigglyLine }
+		/// <summary>A squiggly is an underline in Squiggly mode (the callers spell each mode two ways).</summary>
+		public enum UnderlineModeEnum { Underline, UnderLine = Underline, Squiggly, SquigglyLine = Squiggly }
 		public UnderlineModeEnum Mode { get; set; }
 	}
 

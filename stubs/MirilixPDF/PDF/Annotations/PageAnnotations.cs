@@ -69,6 +69,8 @@ namespace Mirilix.PDF.Annotations
 				return new AnnotationHighlight { Type = pType };
 			case AnnotationTypeEnu.Underline: case AnnotationTypeEnu.TextUnderLine: case AnnotationTypeEnu.AnnotationTypeUnderline:
 				return new AnnotationUnderline { Type = pType };
+			case AnnotationTypeEnu.Squiggly: case AnnotationTypeEnu.TextSquiggly: case AnnotationTypeEnu.AnnotationTypeSquiggly:
+				return new AnnotationUnderline { Type = pType, Mode = AnnotationUnderline.UnderlineModeEnum.Squiggly };
 			case AnnotationTypeEnu.StrikeOut: case AnnotationTypeEnu.StrikeThru: case AnnotationTypeEnu.TextStrikeOut: case AnnotationTypeEnu.AnnotationTypeStrikeout:
 				return new AnnotationStrikeOut { Type = pType };
 			case AnnotationTypeEnu.Popup:

@@ -290,7 +290,7 @@ namespace Mirilix.PDF.Fonts.TextData
 		public PDFTextChar First => Characters.FirstOrDefault ();
 		public APDFTextCommand FirstCommand => Characters.FirstOrDefault ()?.TextCommand;
 
-		public void ClearTextSelectedFlag () => ClearSelection ();
+		public void ClearTextSelectedFlag () => m_bTextSelected = false;
 
 		public CharacterOrderEnum CompareOrder (PDFTextChar pA, PDFTextChar pB)
 		{
@@ -313,7 +313,7 @@ namespace Mirilix.PDF.Fonts.TextData
 			return Characters.GetRange (s, e - s + 1);
 		}
 
-		/// <summary>A link under the point: the stand-in reads no page text, so none is found unless characters were given.</summary>
+		/// <summary>A link under the point: the word there when it is a web address.</summary>
 		public bool TryFindHyperlink (BBPointF pPoint, out string pURL)
 		{
 			var c = Characters.FirstOrDefault (ch => ch.Rect.Contains (pPoint));
