@@ -101,6 +101,26 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(option);
 			});
 			Assert.NotEqual(caseSensitive, Launched.OnMain(() => search.SearchManager.CaseSensitive));
+			// on the plan, its field emptied and 'plan' typed key by key: a row for each line it is on, on pages 1 and 3; a
+			// click on the second row goes to page 3
+			Launched.Open(Launched.WritePlanPdf("view-plan.pdf"));
+			using (var done = new System.Threading.ManualResetEventSlim(false))
+			{
+				global::PlatformCommon.Support.Search.SearchManager.SearchHandler completed = done.Set;
+				Launched.OnMain(() =>
+				{
+					KeyboardShortcutJobTests.Click(search.SearchField);
+					KeyboardShortcutJobTests.Type(new string('\b', search.SearchField.StringValue.Length) + "plan");
+					search.SearchManager.OnSearchComplete += completed;
+				});
+				Assert.True(done.Wait(60000));
+				Launched.OnMain(() => search.SearchManager.OnSearchComplete -= completed);
+			}
+			Assert.Equal(new[] { "Check the plan dimensions", "Revised plan issued" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
+				.Select(r => (search.ResultsTableView.GetView(0, r, true) as NSTextField)?.StringValue).ToArray()));
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(search.ResultsTableView.GetView(0, 1, true)));
+			Assert.Equal(2, Page);
+			Assert.True(Launched.Menu("File > Close"));
 
 			// the recent files (RevuDB.db) and File > Open Recent
 			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));

@@ -136,7 +136,7 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			type(" now");
 			Assert.Equal("Hello wall now", box.Contents);
-			// the Search tab, its Search Markups option clicked, then its field clicked and typed into key by key: it searches
+			// the Search tab, its Search Markups option clicked, then its field clicked, emptied and typed into key by key: it searches
 			// as the field changes and lists the box once
 			Assert.True(Launched.Menu("View > Tabs > Search"));
 			var search = Launched.OnMain(() => (global::Mac.Common.SearchTab)Mirilix.Framework.Redline.Core.DockTabs["Search"]);
@@ -148,7 +148,7 @@ namespace ValviDor.Tests.Markups
 				{
 					Jobs.KeyboardShortcutJobTests.Click(Jobs.BookmarkJobTests.Find<global::Mac.Common.SearchOptionsView>(search.View, v => true).SearchMarkups);
 					Jobs.KeyboardShortcutJobTests.Click(search.SearchField);
-					Jobs.KeyboardShortcutJobTests.Type("wall");
+					Jobs.KeyboardShortcutJobTests.Type(new string('\b', search.SearchField.StringValue.Length) + "wall");
 					search.SearchManager.OnSearchComplete += completed;
 				});
 				Assert.True(done.Wait(60000));

@@ -60,9 +60,9 @@ namespace Mirilix.PDF.Fonts.TextData.SearchResult
 		protected APDFSearchResult (Page pPage) { Page = pPage; }
 		public Page Page { get; }
 		public abstract string Text { get; }
-		public string ResultString => Text;
-		/// <summary>The stand-in's result string is the match alone, so the match starts at 0 and spans it all.</summary>
-		public int MatchStart => 0;
+		/// <summary>The text shown for the result, the match at MatchStart in it: here the match alone.</summary>
+		public virtual string ResultString => Text;
+		public virtual int MatchStart => 0;
 		public int MatchLength => Text?.Length ?? 0;
 		public virtual BBRectangleF GetBounds () => BBRectangleF.Empty;
 	}
@@ -75,6 +75,10 @@ namespace Mirilix.PDF.Fonts.TextData.SearchResult
 		public override string Text => new string (Chars.Select (c => c.Char).ToArray ());
 		/// <summary>The characters matched.</summary>
 		public List<PDFTextChar> Match => Chars;
+		/// <summary>The line the match is on (its text command's characters, but its line end), the match where it is in it.</summary>
+		List<PDFTextChar> Line => Chars.Count == 0 || Chars [0].TextCommand == null ? Chars : Chars [0].TextCommand.Chars.Where (c => c.SpecialType != PDFTextChar.SpecialTypeEnum.NewLine).ToList ();
+		public override string ResultString => new string (Line.Select (c => c.Char).ToArray ());
+		public override int MatchStart => Math.Max (0, Line.IndexOf (Chars.FirstOrDefault ()));
 		public BBRectangleF Bounds => Chars.Count == 0 ? BBRectangleF.Empty : Chars.Select (c => c.Rect).Aggregate (BBRectangleF.Union);
 		public override BBRectangleF GetBounds () => Bounds;
 	}
