@@ -309,7 +309,7 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
-		public void TextSelectedIsCopiedAndUnderlinedOrSquigglyMarkedAndSaved()
+		public void TextSelectedIsCopiedAndUnderlinedOrSquigglyMarkedReviewedAndSaved()
 		{
 			Launched.Start();
 			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
@@ -319,6 +319,12 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
 			Assert.True(Launched.Menu("Edit > Copy"));
 			Assert.Equal("Check the plan dimensions", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// the same on page 2, turned 90: its first line, shown along the right edge of the page turned on its side
+			Run("View.PageNext");
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("Window schedule", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			Run("View.PagePrevious");
 			// Select All Text: the page's three lines
 			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
 			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
@@ -328,6 +334,12 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 450, 670));
 			Assert.True(Launched.Menu("Document > Review > Squiggly"));
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 640, 450, 640));
+			// Review Text dragged along the first line: a caret after it, the line struck out under it
+			Assert.True(Launched.Menu("Document > Review > Review Text"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			var caret = Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationCaret>());
+			Assert.Equal(360, caret.Rect.X + caret.Rect.Width / 2, 0);
+			Assert.Same(caret, Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationStrikeOut>(), a => a.Rect.Y > 680 && a.Rect.Right > 359).GroupParent);
 			Launched.OnMain(() => doc.Save());
 			Close(doc);
 			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(path), @"/Subtype /(Underline|Squiggly) .*?/QuadPoints \[72 [\d.]+ [\d.]+ [\d.]+ 72 6[25]7\.032 ").Count);

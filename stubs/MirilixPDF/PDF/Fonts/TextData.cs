@@ -77,55 +77,63 @@ namespace Mirilix.PDF.Fonts.TextData
 		}
 
 		/// <summary>The text of page pNumber (from one) of the PDF, as PdfPig reads it: each letter with its box, one text command per
-		/// run of letters shown on one line; none where PdfPig cannot read the file.</summary>
+		/// run of letters shown on one line; none where PdfPig cannot read the file. PdfPig gives a turned page's letters as the
+		/// page is shown: they are turned back into PDF space.</summary>
 		internal static PDFTextData Read (Page pPage, byte[] pPdf, int pNumber)
 		{
 			var data = new PDFTextData (pPage);
 			if (pPdf == null)
 				return data;
-			List<UglyToad.PdfPig.Content.Letter> letters;
+			var letters = new List<(string Value, int Sequence, BBPointF Start, BBPointF End, BBRectangleF Box)> ();
 			try {
-				using (var pdf = UglyToad.PdfPig.PdfDocument.Open (pPdf))
-					letters = pdf.GetPage (pNumber).Letters.ToList ();
+				using (var pdf = UglyToad.PdfPig.PdfDocument.Open (pPdf)) {
+					var page = pdf.GetPage (pNumber);
+					var shown = new Page (null, new BBRectangleF (0, 0, (float) page.MediaBox.Bounds.Width, (float) page.MediaBox.Bounds.Height)) { Rotate = page.Rotation.Value };
+					BBPointF Turn (UglyToad.PdfPig.Core.PdfPoint p) => shown.ConvertToPDF ((float) p.X, (float) p.Y);
+					foreach (var l in page.Letters) {
+						var corners = new [] { l.GlyphRectangleLoose.BottomLeft, l.GlyphRectangleLoose.TopRight, l.GlyphRectangleLoose.TopLeft, l.GlyphRectangleLoose.BottomRight }.Select (Turn).ToList ();
+						letters.Add ((l.Value, l.TextSequence, Turn (l.StartBaseLine), Turn (l.EndBaseLine),
+							BBRectangleF.FromLTRB (corners.Min (c => c.X), corners.Min (c => c.Y), corners.Max (c => c.X), corners.Max (c => c.Y))));
+					}
+				}
 			} catch (Exception) {
 				return data;
 			}
 			APDFTextCommand command = null;
-			UglyToad.PdfPig.Content.Letter last = null;
+			(string Value, int Sequence, BBPointF Start, BBPointF End, BBRectangleF Box) last = default;
 			foreach (var letter in letters) {
 				// a new line: another text shown that does not go on along the last one's baseline
-				if (last == null || letter.TextSequence != last.TextSequence && (Math.Abs (letter.StartBaseLine.Y - last.EndBaseLine.Y) > 1 || letter.StartBaseLine.X < last.EndBaseLine.X - 1)) {
-					data.EndLine (command, last);
+				if (command == null || letter.Sequence != last.Sequence && (Math.Abs (letter.Start.Y - last.End.Y) > 1 || letter.Start.X < last.End.X - 1)) {
+					data.EndLine (command, last.End);
 					var next = new APDFTextCommand (data);
 					if (command != null)
 						command.Next = next;
 					command = next;
 				}
-				var box = letter.GlyphRectangleLoose;
-				var rect = letter.TextOrientation == UglyToad.PdfPig.Content.TextOrientation.Horizontal
-					? new BBRectangleF ((float) letter.StartBaseLine.X, (float) box.Bottom, (float) (letter.EndBaseLine.X - letter.StartBaseLine.X), (float) (box.Top - box.Bottom))
-					: new BBRectangleF ((float) box.Left, (float) box.Bottom, (float) box.Width, (float) box.Height);
+				// text along the baseline spans its advance, other text its glyph box
+				var rect = Math.Abs (letter.End.Y - letter.Start.Y) < 0.01 && letter.End.X > letter.Start.X
+					? new BBRectangleF (letter.Start.X, letter.Box.Y, letter.End.X - letter.Start.X, letter.Box.Height) : letter.Box;
 				// a letter of several characters (a ligature) shares its box among them
 				for (int i = 0; i < letter.Value.Length; i++)
-					data.Add (command, letter.Value [i], letter.StartBaseLine, letter.EndBaseLine,
+					data.Add (command, letter.Value [i], letter.Start, letter.End,
 						new BBRectangleF (rect.X + rect.Width * i / letter.Value.Length, rect.Y, rect.Width / letter.Value.Length, rect.Height), false);
 				last = letter;
 			}
-			data.EndLine (command, last);
+			data.EndLine (command, last.End);
 			return data;
 		}
 
 		/// <summary>Ends the command's line with a line end after its last letter (where a point past the line's end finds it).</summary>
-		void EndLine (APDFTextCommand pCommand, UglyToad.PdfPig.Content.Letter pLast)
+		void EndLine (APDFTextCommand pCommand, BBPointF pEnd)
 		{
 			if (pCommand != null)
-				Add (pCommand, '\n', pLast.EndBaseLine, pLast.EndBaseLine, new BBRectangleF ((float) pLast.EndBaseLine.X, Characters [Characters.Count - 1].Rect.Y, 0, Characters [Characters.Count - 1].Rect.Height), true);
+				Add (pCommand, '\n', pEnd, pEnd, new BBRectangleF (pEnd.X, Characters [Characters.Count - 1].Rect.Y, 0, Characters [Characters.Count - 1].Rect.Height), true);
 		}
 
-		void Add (APDFTextCommand pCommand, char pChar, UglyToad.PdfPig.Core.PdfPoint pStart, UglyToad.PdfPig.Core.PdfPoint pEnd, BBRectangleF pRect, bool pLineEnd)
+		void Add (APDFTextCommand pCommand, char pChar, BBPointF pStart, BBPointF pEnd, BBRectangleF pRect, bool pLineEnd)
 		{
-			var c = new PDFTextChar { Char = pChar, Rect = pRect, TextCommand = pCommand, m_oBaseStart = new BBPointF ((float) pStart.X, (float) pStart.Y), m_oBaseEnd = new BBPointF ((float) pEnd.X, (float) pEnd.Y),
-				m_fAscent = pRect.Bottom - (float) pStart.Y, m_fDescent = (float) pStart.Y - pRect.Top, SpecialType = pLineEnd ? PDFTextChar.SpecialTypeEnum.NewLine : PDFTextChar.SpecialTypeEnum.None };
+			var c = new PDFTextChar { Char = pChar, Rect = pRect, TextCommand = pCommand, m_oBaseStart = pStart, m_oBaseEnd = pEnd,
+				m_fAscent = pRect.Bottom - pStart.Y, m_fDescent = pStart.Y - pRect.Top, SpecialType = pLineEnd ? PDFTextChar.SpecialTypeEnum.NewLine : PDFTextChar.SpecialTypeEnum.None };
 			if (Characters.Count > 0) {
 				c.Previous = Characters [Characters.Count - 1];
 				c.Previous.Next = c;
