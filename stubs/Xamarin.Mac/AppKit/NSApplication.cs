@@ -441,6 +441,15 @@ namespace AppKit
 
 		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
 
+		/// <summary>AppKit's standard About panel: the application's name and its version (and build) from the bundle's
+		/// Info.plist, printed.</summary>
+		[Export("orderFrontStandardAboutPanel:")]
+		public void OrderFrontStandardAboutPanel(NSObject sender)
+		{
+			Func<string, string> info = key => NSBundle.MainBundle.ObjectForInfoDictionary(key)?.ToString();
+			Console.Out.WriteLine("About " + info("CFBundleName") + ": Version " + info("CFBundleShortVersionString") + " (" + info("CFBundleVersion") + ")");
+		}
+
 		// Sheets: as AppKit does, the sheet is attached to the window and shown, and it is the key window (its fields take
 		// the keys typed) until it ends, when the window is key again.
 

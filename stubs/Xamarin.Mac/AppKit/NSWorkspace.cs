@@ -8,7 +8,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>No other applications are had here: opening prints what is opened (and with which application) and answers whether the file exists.</summary>
+	/// <summary>No other applications are had here: opening prints what is opened (and with which application) and answers whether the file exists; showing files in the Finder prints them.</summary>
 	public class NSWorkspace : NSObject
 	{
 		public NSWorkspace () : base () { }
@@ -36,7 +36,13 @@ namespace AppKit
 			return fullPath != null && (File.Exists (fullPath) || Directory.Exists (fullPath));
 		}
 		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers) => false;
-		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
+
+		/// <summary>The Finder is not had here: prints each file it is asked to show selected.</summary>
+		public virtual void ActivateFileViewer (NSUrl[] fileUrls)
+		{
+			foreach (var url in fileUrls)
+				Console.Out.WriteLine ("Show in Finder " + (url.IsFileUrl ? url.Path : url.AbsoluteString));
+		}
 
 		readonly Dictionary<string, NSUrl> m_oDefaultApplications = new Dictionary<string, NSUrl> ();
 

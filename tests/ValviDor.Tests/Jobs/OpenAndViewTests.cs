@@ -77,6 +77,14 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(tab);
 			});
 			Assert.Equal("view-two.pdf", Active);
+			// Show in Finder, picked from the menu of a right-click on that tab, has its file shown
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrFeatureShowInFinder);
+			Assert.Contains("Show in Finder " + Path.GetFullPath(two), Launched.Printed(() => Launched.OnMain(() =>
+			{
+				var tab = (NSView)Launched.Core.ActiveViewManager.ActiveTab;
+				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(NSEventType.RightMouseDown, tab.ConvertPointToView(
+					new CoreGraphics.CGPoint(tab.Bounds.Width / 2, tab.Bounds.Height / 2), null), 0, 0, tab.Window.WindowNumber, null, 0, 1, 1));
+			})));
 			KeyboardShortcutJobTests.Press("w", 13, NSEventModifierMask.CommandKeyMask);
 			Canvas.Close(three);
 			Assert.Equal(before + 1, Count);

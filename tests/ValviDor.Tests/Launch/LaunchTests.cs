@@ -37,7 +37,7 @@ namespace ValviDor.Tests.Launch
 	
 
 		[Fact]
-		public void ShowLogOpensTheLogFileAndTheFeatureReachesTheCollector()
+		public void ShowLogHelpAndAboutOpenWhatTheyShowAndShowLogReachesTheCollector()
 		{
 			Launched.Start();
 			using (var collector = new Collector(0))
@@ -52,6 +52,10 @@ namespace ValviDor.Tests.Launch
 				Assert.Contains(collector.Journals, j => j.Value.Contains("ShowLog"));
 			}
 			Assert.True(File.Exists(Path.Combine(PDFUtil.Report.LogFolder, Launched.OnMain(() => Launched.Core.LogFileName))));
+			// the program's help opens its page, and the app menu's About shows the name and version Info.plist gives
+			string app = Launched.OnMain(() => AppKit.NSApplication.SharedApplication.MainMenu.ItemAt(0).Title);
+			Assert.Matches("Open .*/MacHelp.help/Default.htm", Launched.Printed(() => Assert.True(Launched.Menu("Help > " + Mirilix.Apple.Resources.Resources.StrRevuHelp))));
+			Assert.Contains("About ValviDor: Version 1.0 (1)", Launched.Printed(() => Assert.True(Launched.Menu(app + " > " + Mirilix.Apple.Resources.Resources.StrAboutRevu))));
 		}
 	
 

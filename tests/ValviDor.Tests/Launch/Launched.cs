@@ -194,6 +194,18 @@ namespace ValviDor.Tests.Launch
 		/// or nothing answers it.</summary>
 		public static bool Menu(string pPath) => OnMain(() => NSApplication.SharedApplication.RunCommand(pPath));
 
+		/// <summary>What the program prints on standard output (where the stand-ins tell what they are asked to open)
+		/// while pWork runs.</summary>
+		public static string Printed(Action pWork)
+		{
+			var printed = new StringWriter();
+			var standard = Console.Out;
+			Console.SetOut(printed);
+			try { pWork(); }
+			finally { Console.SetOut(standard); }
+			return printed.ToString();
+		}
+
 		/// <summary>Quits as File > Quit does; the next Start launches the program again, in the same home folder.</summary>
 		public static void Quit()
 		{
