@@ -1,5 +1,7 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSPopover.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -7,7 +9,8 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>A popover keeps its content controller and size and whether it is shown; shown, its content view is in a
-	/// window of its own (and leaves it on close); showing and closing tell its delegate.</summary>
+	/// window of its own (and leaves it on close); showing and closing tell its delegate. A transient or semi-transient one
+	/// closes, as its delegate allows, at a press in another window.</summary>
 	public class NSPopover : NSResponder
 	{
 		public static readonly NSString WillShowNotification = new NSString ("NSPopoverWillShowNotification");
@@ -34,6 +37,14 @@ namespace AppKit
 		public virtual bool Shown { get; private set; }
 		/// <summary>The window the content view is in while the popover is shown.</summary>
 		NSWindow m_window;
+		static readonly List<NSPopover> s_shown = new List<NSPopover> ();
+
+		/// <summary>As AppKit closes a transient popover when the user presses the mouse outside it (NSApplication.SendEvent).</summary>
+		internal static void PressedIn (NSWindow window)
+		{
+			foreach (var popover in s_shown.Where (p => p.Behavior != NSPopoverBehavior.ApplicationDefined && p.m_window != window).ToList ())
+				popover.PerformClose (null);
+		}
 
 		void Tell (NSString name, EventHandler handler, Action<NSNotification> toDelegate)
 		{
@@ -50,6 +61,7 @@ namespace AppKit
 			Tell (WillShowNotification, WillShow, n => Delegate?.WillShow (n));
 			m_window = new NSWindow { ContentView = ContentViewController?.View };
 			Shown = true;
+			s_shown.Add (this);
 			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
 		}
 
@@ -61,6 +73,7 @@ namespace AppKit
 			m_window.ContentView = null;
 			m_window = null;
 			Shown = false;
+			s_shown.Remove (this);
 			Tell (DidCloseNotification, DidClose, n => Delegate?.DidClose (n));
 		}
 

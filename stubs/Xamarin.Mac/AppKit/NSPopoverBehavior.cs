@@ -8,6 +8,7 @@ namespace AppKit
 {
 	public enum NSPopoverBehavior : long
 	{
+		ApplicationDefined = 0,
 		Transient = 1,
 		Semitransient = 2,
 	}

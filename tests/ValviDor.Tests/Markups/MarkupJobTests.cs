@@ -219,18 +219,20 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
 			Assert.Equal("Accepted", square.StateLatest.State);
 
-			// Reply picked from the markup's right-click menu, then from the right-click menu of the new reply's row, selected:
-			// both replies have rows at once
+			// Reply picked from the markup's right-click menu, its text typed, then Reply from the right-click menu of the new
+			// reply's row, selected (the press closes the first reply's box and keeps its text): both replies have rows at once
 			var table = Launched.OnMain(() => ((global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]).Table);
 			Func<object> selectedRow = () => Launched.OnMain(() => ((IAnnotationNode)table.ItemAtRow(table.SelectedRow)).Annotation);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
 			var reply1 = Assert.Single(square.Replies);
 			Assert.Same(reply1, selectedRow());
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Seen"));
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
 			var reply2 = Assert.Single(reply1.Replies);
+			Assert.Equal("Seen", reply1.Contents);
 			Assert.Same(reply2, selectedRow());
 			Func<int> replyRows = () => Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation)));
 			Assert.Equal(2, replyRows());
@@ -293,6 +295,7 @@ namespace ValviDor.Tests.Markups
 			// its replies and the replies to them read back as the replies they are; the markup, its state and its reply by the
 			// user named in the preferences
 			Assert.Equal(new[] { 1, 3 }, savedSquare.Replies.Select(r => r.Replies.Length));
+			Assert.Equal("Seen", savedSquare.Replies[0].Contents);
 			Assert.Equal(new[] { Environment.UserName, "Dana", "Dana" }, new[] { savedSquare.Author, savedSquare.StateLatest.Title, savedSquare.Replies[0].Author });
 			// its modified and creation dates and its state's date, to the second the PDF date form keeps
 			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
