@@ -366,13 +366,16 @@ namespace AppKit
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
 		/// window and then the main menu; one that neither takes goes to the key window. A mouse event goes to the window
-		/// its window number names (else the key window); a press closes the transient popovers outside it.</summary>
+		/// its window number names (else the key window), where the mouse then is (NSEvent.CurrentMouseLocation); a press
+		/// closes the transient popovers outside it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
 			var window = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
 			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;
+			if (theEvent.Type != NSEventType.KeyDown && theEvent.Type != NSEventType.KeyUp && window != null)
+				NSEvent.CurrentMouseLocation = window.ConvertBaseToScreen(theEvent.LocationInWindow);
 			if (theEvent.Type == NSEventType.LeftMouseDown || theEvent.Type == NSEventType.RightMouseDown)
 				NSPopover.PressedIn(window);
 			window?.SendEvent(theEvent);

@@ -35,8 +35,8 @@ namespace AppKit
 		public virtual nfloat Magnification { get; private set; }
 		public virtual float Rotation { get; private set; }
 
-		/// <summary>The pointer's place on the screen, as last reported by an event built here.</summary>
-		public static CGPoint CurrentMouseLocation { get; private set; }
+		/// <summary>The pointer's place on the screen: that of the last mouse event sent (NSApplication.SendEvent).</summary>
+		public static CGPoint CurrentMouseLocation { get; internal set; }
 
 		public static NSEvent MouseEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, nint eNum, nint cNum, float pressure)
 		{

@@ -179,6 +179,30 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(callout, cloud.GroupParent);
 			Assert.Equal("Fix", callout.Contents);
 			Close(doc);
+
+			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
+			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
+			// Leader, picked from a right-click at the first leader's tip, takes that one away
+			var plan = Launched.Open(Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Callout");
+			Launched.OnMain(() =>
+			{
+				Jobs.Canvas.Click(100, 500);
+				Jobs.Canvas.Move(300, 400);
+				Jobs.Canvas.Click(300, 400);
+				Jobs.KeyboardShortcutJobTests.Type("Door");
+				Jobs.Canvas.Click(500, 100);
+			});
+			var leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
+			BBPointF tip = Assert.Single(leader.CalloutStartPoints), middle = new BBPointF((tip.X + leader.CalloutKnee.X) / 2, (tip.Y + leader.CalloutKnee.Y) / 2);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
+			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));
+			Assert.True(Jobs.Canvas.Near(Assert.Single(leader.CalloutStartPoints), middle.X, middle.Y));
+			Close(plan);
 		}
 
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));

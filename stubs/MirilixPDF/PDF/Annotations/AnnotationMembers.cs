@@ -380,6 +380,17 @@ namespace Mirilix.PDF.Annotations
 			pKnee = new BBPointF ((pStart.X + pEnd.X) / 2f, pEnd.Y);
 		}
 
+		/// <summary>Whether the point is within pReach of a leader: a start to the knee, or the knee to the end.</summary>
+		public bool IsOnLeader (BBPointF pPoint, float pReach)
+			=> HasCallout && CalloutStartPoints.Append (CalloutEnd).Any (p => DistanceToSegment (pPoint, p, CalloutKnee) <= pReach);
+
+		static float DistanceToSegment (BBPointF pPoint, BBPointF pFrom, BBPointF pTo)
+		{
+			float dx = pTo.X - pFrom.X, dy = pTo.Y - pFrom.Y, length = dx * dx + dy * dy;
+			float t = length == 0 ? 0 : Math.Clamp (((pPoint.X - pFrom.X) * dx + (pPoint.Y - pFrom.Y) * dy) / length, 0f, 1f);
+			return BBPointF.Distance (pPoint, new BBPointF (pFrom.X + t * dx, pFrom.Y + t * dy));
+		}
+
 		/// <summary>The point on the rect's edge nearest the given point.</summary>
 		public BBPointF CalculateCloud9Start (BBPointF pPoint, bool pRebuild)
 		{
