@@ -156,6 +156,16 @@ namespace ValviDor.Tests.Markups
 			}
 			Assert.Equal(new[] { "Hello wall now" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
 				.Select(r => (search.ResultsTableView.GetView(0, r, false) as AppKit.NSTextField)?.StringValue).ToArray()));
+			// a longer text typed: Autosize Text Box, picked from the box's right-click menu, makes the box as wide as its
+			// text (a character about half the font's size wide), its top kept
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			type(" and the door frame beside it");
+			var drawn = box.Rect;
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAutoSizeTextBox);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(200, 320));
+			Assert.InRange(box.Rect.Width, box.Contents.Length * 12 * 0.5f, box.Contents.Length * 12 * 0.7f + 10);
+			Assert.InRange(box.Rect.Height, 12, drawn.Height);
+			Assert.Equal(drawn.Bottom, box.Rect.Bottom, 0.5);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
 			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and

@@ -1,6 +1,7 @@
 // Stand-in for the PDF engine: the other annotation kinds (text, shapes, stamps, links, form widgets, text markup).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mirilix.Core.Graphics;
 
 namespace Mirilix.PDF.Annotations
@@ -17,8 +18,18 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Whether the box grows with its text.</summary>
 		public bool Autosize { get; set; }
 
-		/// <summary>Sets the box to grow with its text.</summary>
-		public void AutosizeTextBox () { Autosize = true; Rebuild (); }
+		/// <summary>Sizes the box to its text, its top left corner kept: as wide as its longest line and as high as its lines,
+		/// a character 0.6 of the font's size wide and a line the font's size high (the stand-in's font metric), with the
+		/// margin and the border around them.</summary>
+		public void AutosizeTextBox ()
+		{
+			Autosize = true;
+			string[] lines = (Contents ?? string.Empty).Split (new [] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+			float size = RichText.DefaultFontSize, edge = 2 * (Margin + BorderWidth), top = Rect.Bottom;
+			float width = lines.Max (l => l.Length) * size * 0.6f + edge, height = lines.Length * size + edge;
+			Rect = new BBRectangleF (Rect.X, top - height, width, height);
+			Rebuild ();
+		}
 		public string DefaultStyle { get; set; }
 
 		// Callout: start (arrow tip), knee and end (on the box).
