@@ -376,15 +376,15 @@ namespace Mac.Common
             IMenuItem itemCheck = featureManager["Markup.Check"].BuildMenuItem();
 			IMenuItem itemUncheck = featureManager["Markup.Uncheck"].BuildMenuItem();
 
-            // Check is offered when all active markups are checked or mixed, and Uncheck when all
-            // are unchecked or mixed. A mixed selection shows both.
+            // Check is offered when all active markups are unchecked or mixed, and Uncheck when all
+            // are checked or mixed. A mixed selection shows both.
             CheckState checkable = AApplicationMac.Core.AnnotationPropertyManager.GetCheckState(((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).ActiveAnnotations);
-            if (checkable == CheckState.Checked || checkable == CheckState.Indeterminate)
+            if (checkable == CheckState.Unchecked || checkable == CheckState.Indeterminate)
 			{
                 items.Add(itemCheck);
 			}
 
-            if (checkable == CheckState.Indeterminate || checkable == CheckState.Unchecked)
+            if (checkable == CheckState.Indeterminate || checkable == CheckState.Checked)
 			{
                 items.Add(itemUncheck);
 			}

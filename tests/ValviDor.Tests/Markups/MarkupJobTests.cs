@@ -187,7 +187,8 @@ namespace ValviDor.Tests.Markups
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			Launched.Start();
-			var first = OpenNew("list-a", 2);
+			var page = (612, 792, 0, new[] { "Check the plan dimensions" });
+			var first = Launched.Open(Launched.WriteTextPdf("list-a.pdf", page, page));
 			// the Markups list panel, shown with the file open
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
@@ -218,6 +219,13 @@ namespace ValviDor.Tests.Markups
 			var accepted = models[0].Item.Submenu.Items.Single(i => i.Title == "Accepted");
 			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
 			Assert.Equal("Accepted", square.StateLatest.State);
+			// Check, then Uncheck, picked from the square's right-click menu
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupCheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.True(square.Checked);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrUncheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.False(square.Checked);
 
 			// Reply picked from the markup's right-click menu, then from the right-click menu of the new reply's row, selected:
 			// both replies have rows at once

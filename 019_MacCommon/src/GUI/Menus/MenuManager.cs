@@ -83,14 +83,14 @@ namespace Mac.Common.GUI.Menus
 			oMenu.BBMenu.AddMenuItem(GetSetStatusMenuItem());
 
 			CheckState eCheckState = oPropertyManager.GetCheckState(Application.AApplicationMac.Core.ActiveDocumentContext.ActiveAnnotations);
-			// Check is offered when the selection is all checked or mixed, and Uncheck when it is
-			// all unchecked or mixed. A mixed selection therefore shows both.
-			if (eCheckState == CheckState.Either || eCheckState == CheckState.Checked)
+			// Check is offered when the selection is all unchecked or mixed, and Uncheck when it is
+			// all checked or mixed. A mixed selection therefore shows both.
+			if (eCheckState == CheckState.Either || eCheckState == CheckState.Unchecked)
 			{
 				oMenu.BBMenu.AddMenuItem(oFeatures["Markup.Check"].BuildMenuItem());
 			}
 
-			if (eCheckState == CheckState.Either || eCheckState == CheckState.Unchecked)
+			if (eCheckState == CheckState.Either || eCheckState == CheckState.Checked)
 			{
 				oMenu.BBMenu.AddMenuItem(oFeatures["Markup.Uncheck"].BuildMenuItem());
 			}
