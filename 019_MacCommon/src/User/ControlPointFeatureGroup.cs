@@ -4,7 +4,8 @@ using Mirilix.PDF.Framework.User;
 namespace Mac.Common.User
 {
     /// <summary>
-    /// The Control Point submenu: add and subtract a vertex. Enabled while either of them is.
+    /// The Control Point submenu: add and subtract a vertex. Enabled, and shown in a markup's
+    /// context menu, while either of them is (on a poly markup's segment or vertex).
     /// </summary>
     public class ControlPointFeatureGroup : FeatureGroup
     {
@@ -14,5 +15,10 @@ namespace Mac.Common.User
                      string.Empty,
                      Features.AddControlPoint,
                      Features.SubControlPoint) { }
+
+        public override bool Visible
+        {
+            get { return Enabled; }
+        }
     }
 }

@@ -141,9 +141,9 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Maps the point and its handles through the function.</summary>
 		public void ProcessPoints (Func<BBPointF, BBPointF> pFunction)
 		{
-			Point = pFunction (Point);
 			if (HasControlPointNext) ControlPointNext = pFunction (ControlPointNext);
 			if (HasControlPointPrev) ControlPointPrev = pFunction (ControlPointPrev);
+			Point = pFunction (Point);
 		}
 
 		/// <summary>The same with the program's point delegate (GraphicUtil.PointFHandler: a point in, a point out).</summary>

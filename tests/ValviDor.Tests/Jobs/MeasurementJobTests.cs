@@ -33,7 +33,7 @@ namespace ValviDor.Tests.Jobs
 		public void LengthAreaPerimeterVolumeCountAndPolylineKeepTheirPoints()
 		{
 			Launched.Start();
-			var doc = Canvas.Open(Launched.WritePdf("measure.pdf", 2));
+			var doc = Canvas.Open(Launched.WritePlanPdf("measure.pdf"));
 			var page = doc.Pages[0];
 			try
 			{
@@ -44,7 +44,7 @@ namespace ValviDor.Tests.Jobs
 					Tool("MeasurePerimeter"); Canvas.Click(100, 100); Canvas.Click(200, 100); Canvas.Click(200, 200); Canvas.Click(200, 200, 2);
 					Tool("MeasureVolume"); Square();
 					Tool("MeasureCount"); Canvas.Click(100, 300); Canvas.Click(150, 300); Canvas.Click(200, 300);
-					Tool("AddPolyLine"); Canvas.Click(300, 100); Canvas.Click(400, 100); Canvas.Click(400, 200); Canvas.Click(400, 200, 2);
+					Tool("AddPolyLine"); Canvas.Click(300, 250); Canvas.Click(400, 150); Canvas.Click(450, 250); Canvas.Click(450, 250, 2);
 					Launched.Core.InputManager.SetDefaultInteraction();
 				});
 				var marks = page.Annotations.ToList();
@@ -84,7 +84,18 @@ namespace ValviDor.Tests.Jobs
 				// a click on the page, off the markups, gives the keys back to the page
 				Launched.OnMain(() => Canvas.ClickView(500, 700));
 				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
-				Assert.Equal(3, marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Count);
+				var polyline = marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure);
+				Assert.Equal(3, polyline.Points.Count);
+				// Control Point > Add, picked from a right-click on its first segment, puts a vertex there; Convert to Arc, picked
+				// at a vertex, bends a segment
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrControlPoint + " > " + Mirilix.Apple.Resources.Resources.StrFeatureAddControlPoint);
+				Launched.OnMain(() => Canvas.RightClick(350, 200));
+				Assert.Equal(4, polyline.Points.Count);
+				Assert.True(Launched.OnMain(() => Canvas.Near(polyline.Points[1].Point, 350, 200)));
+				var vertex = polyline.Points[2].Point;
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrConvertToArc);
+				Launched.OnMain(() => Canvas.RightClick(vertex.X, vertex.Y));
+				Assert.Contains(polyline.Points, p => p.HasControlPointNext || p.HasControlPointPrev);
 
 				// a 50 pt square cut out of the topmost area there (the volume's) takes its quarter away
 				Launched.OnMain(() =>

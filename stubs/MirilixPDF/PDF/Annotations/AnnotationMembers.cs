@@ -412,11 +412,20 @@ namespace Mirilix.PDF.Annotations
 		public void UpdateMouseText (BBPointF pPoint) => CaptionPosition = pPoint;
 		public void EndMove () => Moving = false;
 
-		/// <summary>A copy of the points and the index of the point a control point stands for.</summary>
+		/// <summary>The path a point's index falls in (the points, then each alternate path, numbered on) and its index
+		/// there; the markup's own list, as the editors change the markup through it. None for an index past them.</summary>
 		public void GetPath (int pControlPointIndex, out List<PolyPointItem> pPoints, out int pPointIndex)
 		{
-			pPoints = Points.Select (p => p.Clone ()).ToList ();
-			pPointIndex = Math.Clamp (pControlPointIndex, -1, Points.Count - 1);
+			pPoints = Points;
+			pPointIndex = pControlPointIndex;
+			for (int i = 0; i < AlternatePaths.Count && pPointIndex >= pPoints.Count; i++) {
+				pPointIndex -= pPoints.Count;
+				pPoints = AlternatePaths [i];
+			}
+			if (pPointIndex < 0 || pPointIndex >= pPoints.Count) {
+				pPoints = null;
+				pPointIndex = -1;
+			}
 		}
 
 		public void SetFirstControlPointAsAnchor () { }
