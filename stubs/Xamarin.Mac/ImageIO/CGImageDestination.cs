@@ -8,7 +8,8 @@ using SkiaSharp;
 namespace ImageIO
 {
 	/// <summary>Writes images to a file, or into data in memory, in the format named by its type identifier. PNG,
-	/// JPEG and WebP are encoded with SkiaSharp (the first image); a type it cannot encode makes Close fail.</summary>
+	/// JPEG and WebP are encoded with SkiaSharp, TIFF and GIF with SixLabors.ImageSharp 2.1.13 (the first image); a type
+	/// neither encodes makes Close fail.</summary>
 	public class CGImageDestination : IDisposable
 	{
 		readonly string m_path;
@@ -59,6 +60,8 @@ namespace ImageIO
 				case "public.png": format = SKEncodedImageFormat.Png; break;
 				case "public.jpeg": format = SKEncodedImageFormat.Jpeg; break;
 				case "org.webmproject.webp": format = SKEncodedImageFormat.Webp; break;
+				case "public.tiff": return Write(new SixLabors.ImageSharp.Formats.Tiff.TiffEncoder());
+				case "com.compuserve.gif": return Write(new SixLabors.ImageSharp.Formats.Gif.GifEncoder());
 				default: return false;
 			}
 			if (m_path == null && m_data == null)
@@ -114,6 +117,53 @@ namespace ImageIO
 			finally
 			{
 				handle.Free();
+			}
+		}
+
+		/// <summary>Encodes the first image with ImageSharp: an 8-bit RGBA (or RGBX) image from its pixel rows, or the
+		/// frame of an image source that ImageSharp decodes.</summary>
+		bool Write(SixLabors.ImageSharp.Formats.IImageEncoder encoder)
+		{
+			if (m_path == null && m_data == null)
+				return false;
+			SixLabors.ImageSharp.Image image;
+			if (m_cgImages.Count > 0)
+			{
+				var cg = m_cgImages[0];
+				if (cg.BitsPerComponent != 8 || cg.BitsPerPixel != 32)
+					return false;
+				int width = (int)cg.Width, height = (int)cg.Height, stride = (int)cg.BytesPerRow;
+				var bytes = cg.DataProvider.CopyData().ToArray();
+				var pixels = new byte[width * height * 4];
+				for (int y = 0; y < height; y++)
+					Buffer.BlockCopy(bytes, y * stride, pixels, y * width * 4, width * 4);
+				image = SixLabors.ImageSharp.Image.LoadPixelData<SixLabors.ImageSharp.PixelFormats.Rgba32>(pixels, width, height);
+			}
+			else if (m_images.Count > 0)
+			{
+				var (source, index) = m_images[0];
+				try
+				{
+					image = SixLabors.ImageSharp.Image.Load(source.Bytes);
+				}
+				catch (SixLabors.ImageSharp.ImageFormatException)
+				{
+					return false;
+				}
+				if (index > 0 && index < image.Frames.Count)
+				{
+					using (var all = image)
+						image = all.Frames.CloneFrame(index);
+				}
+			}
+			else
+				return false;
+			using (image)
+			using (var stream = new MemoryStream())
+			{
+				image.Save(stream, encoder);
+				Emit(stream.ToArray());
+				return true;
 			}
 		}
 

@@ -265,6 +265,16 @@ namespace ValviDor.Tests.Pages
 			var exporter = new Mirilix.Core.Application.FileExporterHandler(new MacPDFToImage(Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences()), Launched.Core.IsRegistered, null);
 			Assert.True(Launched.OnMain(() => exporter.Export(doc, Path.Combine(folder, "export.png"), new System.Collections.Generic.List<int> { 0, 1 }, false, progress)).Result);
 			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
+
+			// the plan's first page as TIFF and as GIF, each read back as an image of the page's size at the export's resolution
+			var plan = Launched.Open(Launched.WritePlanPdf("export-plan.pdf"));
+			float scale = Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences().Resolution / 72f;
+			foreach (string name in new[] { "plan.tif", "plan.gif" })
+			{
+				Assert.True(Launched.OnMain(() => exporter.Export(plan, Path.Combine(folder, name), new System.Collections.Generic.List<int> { 0 }, false, progress)).Result);
+				using (var image = SixLabors.ImageSharp.Image.Load(Path.Combine(folder, name)))
+					Assert.Equal(((int)(612 * scale + 0.5f), (int)(792 * scale + 0.5f)), (image.Width, image.Height));
+			}
 			CloseAll();
 		}
 	

@@ -16,7 +16,8 @@ namespace Mirilix.Core.Application
     /// Turns pages of a document into image files. Each page is drawn at the descriptor's
     /// resolution; the platform reads the drawing as an image and writes it in the format asked
     /// for. TIFF puts every page into one file as its frames; any other format writes one file per
-    /// page, named after the chosen file with the page number added when there are several.
+    /// page, named after the chosen file with the page number added when there are several. Only
+    /// the files written are given back.
     /// </summary>
     public abstract class APDFToImage
     {
@@ -31,7 +32,8 @@ namespace Mirilix.Core.Application
         /// Writes the pages (indices into the document's pages) as images of pImageType at
         /// pFilePath. pIsCancelled is asked before each page and pPageDone told after it; a
         /// cancelled conversion hands what it wrote to CancelPDFToImage and gives null. Otherwise
-        /// the files written are given, after being opened when pOpenOutputFiles is set.
+        /// the files written (none where the format could not be written) are given, after being
+        /// opened when pOpenOutputFiles is set.
         /// </summary>
         public List<string> Convert(Document pDocument, string pFilePath, List<int> pPageIndices, ImageType pImageType, bool pOpenOutputFiles, Func<bool> pIsCancelled, Action<int> pPageDone)
         {
@@ -66,8 +68,10 @@ namespace Mirilix.Core.Application
                 else
                 {
                     string filePath = pPageIndices.Count == 1 ? pFilePath : GetPageFilePath(pFilePath, pPageIndices[i]);
-                    SaveImageToFile(UtilitiesFactory.Worker.GetImageInfo(pageImage), filePath, pImageType);
-                    outputFiles.Add(filePath);
+                    if (SaveImage(UtilitiesFactory.Worker.GetImageInfo(pageImage), filePath, pImageType))
+                    {
+                        outputFiles.Add(filePath);
+                    }
                 }
 
                 if (pPageDone != null)
@@ -79,8 +83,10 @@ namespace Mirilix.Core.Application
             if (tiffImage != null)
             {
                 SaveTIFFBaseImage(tiffImage, pFilePath);
-                SaveImageToFile(tiffImage, pFilePath, pImageType);
-                outputFiles.Add(pFilePath);
+                if (SaveImage(tiffImage, pFilePath, pImageType))
+                {
+                    outputFiles.Add(pFilePath);
+                }
             }
 
             if (pOpenOutputFiles)
@@ -88,6 +94,17 @@ namespace Mirilix.Core.Application
                 OpenOutputImageFiles(outputFiles);
             }
             return outputFiles;
+        }
+
+        /// <summary>
+        /// Saves the image through SaveImageToFile, which does not tell whether it wrote the file:
+        /// true when the file is there and was written now (one it replaces had another time).
+        /// </summary>
+        private bool SaveImage(IBBImageInfo pImageInfo, string pFilePath, ImageType pImageType)
+        {
+            DateTime? before = File.Exists(pFilePath) ? File.GetLastWriteTimeUtc(pFilePath) : (DateTime?)null;
+            SaveImageToFile(pImageInfo, pFilePath, pImageType);
+            return File.Exists(pFilePath) && File.GetLastWriteTimeUtc(pFilePath) != before;
         }
 
         /// <summary>

@@ -55,7 +55,8 @@ namespace Mirilix.Core.Application
         /// <summary>
         /// Writes the pages in the background; the progress view model follows the pages and is
         /// told when the export has finished, and its cancel stops it. The task gives whether
-        /// every page was written. An error is handed to the error handler.
+        /// every page was written. An error, or pages of which no file was written (the file's
+        /// name), is handed to the error handler.
         /// </summary>
         public Task<bool> Export(Document pDocument, string pFileName, List<int> pPageIndices, bool pOpenOutputFiles, ProgressDialogViewModel pProgress)
         {
@@ -79,6 +80,11 @@ namespace Mirilix.Core.Application
                     var files = m_oRenderer.Convert(pDocument, pFileName, pPageIndices, type, pOpenOutputFiles,
                         () => pProgress != null && pProgress.UserCancelled,
                         i => { if (pProgress != null && count > 0) pProgress.Increment = (i + 1) / (float)count; });
+                    if (files != null && files.Count == 0 && count > 0)
+                    {
+                        m_oErrorHandler?.Invoke(Path.GetFileName(pFileName));
+                        return false;
+                    }
                     return files != null;
                 }
                 catch (Exception ex)
