@@ -201,7 +201,6 @@ namespace Mirilix.PDF
 		/// <summary>Ends the transaction under the text; the image (the change's thumbnail) only matters to the real undo list.</summary>
 		public void TransactionEnd (string pText, Mirilix.PDF.Dependencies.ADrawImage pImage) => TransactionEnd (pText, (object) null);
 
-		public bool SaveAsTempFile (string pPath, SaveTypeEnum pSaveType) => SaveAsTempFile (pPath);
 		public bool SaveAs (string pPath, SaveTypeEnum pSaveType, int pProgressID) => SaveAs (pPath);
 	}
 

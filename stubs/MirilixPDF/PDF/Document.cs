@@ -280,12 +280,13 @@ namespace Mirilix.PDF
 			return true;
 		}
 
-		/// <summary>Writes a copy of the document to the path; the document keeps its own file.</summary>
-		public bool SaveAsTempFile (string pPath)
+		/// <summary>Writes a copy of the document to the path; the document keeps its own file. Its streams are
+		/// Flate-compressed when the save type optimizes (Publish As Compressed), else plain.</summary>
+		public bool SaveAsTempFile (string pPath, SaveTypeEnum pSaveType = SaveTypeEnum.FULL)
 		{
 			if (string.IsNullOrEmpty (pPath))
 				return false;
-			PdfFileWriter.Write (this, pPath);
+			PdfFileWriter.Write (this, pPath, pSaveType == SaveTypeEnum.OptimizeObjectStreams);
 			return true;
 		}
 

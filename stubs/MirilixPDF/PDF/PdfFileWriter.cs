@@ -29,10 +29,11 @@ namespace Mirilix.PDF
 	{
 		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
 
-		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument, pDocument.Security));
+		public static void Write (Document pDocument, string pPath, bool pCompress = false) => File.WriteAllBytes (pPath, ToBytes (pDocument, pDocument.Security, pCompress));
 
-		/// <summary>The document as a PDF; encrypted by the security handler where one is given.</summary>
-		public static byte[] ToBytes (Document pDocument, Mirilix.PDF.Security.StandardSecurity pSecurity = null)
+		/// <summary>The document as a PDF, its streams Flate-compressed where asked, else plain; encrypted by the security handler
+		/// where one is given.</summary>
+		public static byte[] ToBytes (Document pDocument, Mirilix.PDF.Security.StandardSecurity pSecurity = null, bool pCompress = false)
 		{
 			var objects = new List<string> { null, null };
 			int Add (string body) { objects.Add (body); return objects.Count; }
@@ -95,7 +96,8 @@ namespace Mirilix.PDF
 			var offsets = new List<int> ();
 			for (int i = 0; i < objects.Count; i++) {
 				offsets.Add (pdf.Length);
-				pdf.Append (i + 1).Append (" 0 obj\n").Append (pSecurity == null || i + 1 == encrypt ? objects [i] : pSecurity.Transform (i + 1, objects [i], true)).Append ("\nendobj\n");
+				string body = Stream (objects [i], pCompress);
+				pdf.Append (i + 1).Append (" 0 obj\n").Append (pSecurity == null || i + 1 == encrypt ? body : pSecurity.Transform (i + 1, body, true)).Append ("\nendobj\n");
 			}
 			int xref = pdf.Length;
 			pdf.Append ("xref\n0 ").Append (objects.Count + 1).Append ("\n0000000000 65535 f \n");
@@ -228,6 +230,39 @@ namespace Mirilix.PDF
 				pObjects [numbers [i] - 1] = sb.Append (" >>").ToString ();
 			}
 			return (numbers [0], numbers [numbers.Count - 1]);
+		}
+
+		/// <summary>A stream object with its data Flate-compressed (a compressed save, Publish As Compressed) or plain (any other
+		/// save: Flate data is inflated); any other object, and a stream under another filter, as it is.</summary>
+		static string Stream (string pObject, bool pCompress)
+		{
+			var start = System.Text.RegularExpressions.Regex.Match (pObject ?? "", @"\A(<<.*?>>)\s*stream\r?\n", System.Text.RegularExpressions.RegexOptions.Singleline);
+			int stop = start.Success ? pObject.LastIndexOf ("endstream", StringComparison.Ordinal) : -1;
+			string head = start.Groups [1].Value;
+			var filter = System.Text.RegularExpressions.Regex.Match (head, @"/Filter\s*(/\w+|\[[^\]]*\])");
+			bool flate = filter.Success && filter.Groups [1].Value.Trim ('[', ']', ' ') == "/FlateDecode" && !head.Contains ("/DecodeParms");
+			if (stop < start.Length || (pCompress ? filter.Success : !flate))
+				return pObject;
+			// the data's length is the dictionary's /Length where given directly, else up to the end of line before endstream
+			int from = start.Length, count = stop - from;
+			var length = System.Text.RegularExpressions.Regex.Match (head, @"/Length\s+(\d+)(?!\s+\d+\s+R)");
+			count = length.Success && int.Parse (length.Groups [1].Value) <= count ? int.Parse (length.Groups [1].Value) : pObject.Substring (from, count).TrimEnd ('\r', '\n').Length;
+			var data = new MemoryStream ();
+			try {
+				var input = new MemoryStream (Encoding.Latin1.GetBytes (pObject.Substring (from, count)));
+				using (var z = pCompress ? new System.IO.Compression.ZLibStream (data, System.IO.Compression.CompressionLevel.Optimal, true)
+					: new System.IO.Compression.ZLibStream (input, System.IO.Compression.CompressionMode.Decompress)) {
+					if (pCompress)
+						input.CopyTo (z);
+					else
+						z.CopyTo (data);
+				}
+			} catch (InvalidDataException) {
+				return pObject;
+			}
+			head = pCompress ? "<< /Filter /FlateDecode" + head.Substring (2) : head.Remove (filter.Index, filter.Length);
+			head = System.Text.RegularExpressions.Regex.Replace (head, @"/Length\s+\d+(\s+\d+\s+R)?", "/Length " + data.Length);
+			return head + "\nstream\n" + Encoding.Latin1.GetString (data.ToArray ()) + "\nendstream" + pObject.Substring (stop + 9);
 		}
 
 		/// <summary>A key with an array of references; nothing for none.</summary>

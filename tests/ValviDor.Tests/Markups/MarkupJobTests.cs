@@ -405,7 +405,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void SummariesAndCommentsExportAndImport()
 		{
-			var doc = OpenNew("summary", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("summary-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			Launched.OnMain(() => doc.Pages[0].Annotations[0].Contents = "check the wall");
@@ -437,6 +438,17 @@ namespace ValviDor.Tests.Markups
 				System.Threading.Thread.Sleep(100);
 			var summary = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.FirstOrDefault(d => d.FullFileName == Path.GetFileNameWithoutExtension(doc.FullFileName) + "_Summary.pdf"));
 			Assert.NotEmpty(summary.Pages);
+			// the summary published (the Save button's arrow, behind its registration call) Compressed is smaller than
+			// Uncompressed; both open with its pages
+			var saver = new Mirilix.Core.Application.PDFSaver(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities(), Launched.Core.IsRegistered, APreferences.Keg.DocumentSaveMode);
+			string compressed = Path.Combine(Launched.Files, "summary-compressed.pdf"), plain = Path.Combine(Launched.Files, "summary-plain.pdf");
+			AppKit.NSApplication.QueueAnswers(compressed);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, true)));
+			AppKit.NSApplication.QueueAnswers(plain);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, false)));
+			Assert.True(new FileInfo(compressed).Length < new FileInfo(plain).Length);
+			foreach (string file in new[] { compressed, plain })
+				Assert.Equal(summary.Pages.Count, new Documents(null).Open(file, true, out _).Pages.Count);
 			Close(summary);
 
 			// comments out to FDF and into another document, as Import/Export Markups do past their registration
