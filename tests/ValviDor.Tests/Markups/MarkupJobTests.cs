@@ -221,7 +221,8 @@ namespace ValviDor.Tests.Markups
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			Launched.Start();
-			var first = OpenNew("list-a", 2);
+			var page = (612, 792, 0, new[] { "Check the plan dimensions" });
+			var first = Launched.Open(Launched.WriteTextPdf("list-a.pdf", page, page));
 			// the Markups list panel, shown with the file open
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
@@ -252,6 +253,13 @@ namespace ValviDor.Tests.Markups
 			var accepted = models[0].Item.Submenu.Items.Single(i => i.Title == "Accepted");
 			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
 			Assert.Equal("Accepted", square.StateLatest.State);
+			// Check, then Uncheck, picked from the square's right-click menu
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupCheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.True(square.Checked);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrUncheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.False(square.Checked);
 
 			// Reply picked from the markup's right-click menu, its text typed, then Reply from the right-click menu of the new
 			// reply's row, selected (the press closes the first reply's box and keeps its text): both replies have rows at once
@@ -436,7 +444,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void SummariesAndCommentsExportAndImport()
 		{
-			var doc = OpenNew("summary", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("summary-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			Launched.OnMain(() => doc.Pages[0].Annotations[0].Contents = "check the wall");
@@ -468,6 +477,17 @@ namespace ValviDor.Tests.Markups
 				System.Threading.Thread.Sleep(100);
 			var summary = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.FirstOrDefault(d => d.FullFileName == Path.GetFileNameWithoutExtension(doc.FullFileName) + "_Summary.pdf"));
 			Assert.NotEmpty(summary.Pages);
+			// the summary published (the Save button's arrow, behind its registration call) Compressed is smaller than
+			// Uncompressed; both open with its pages
+			var saver = new Mirilix.Core.Application.PDFSaver(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities(), Launched.Core.IsRegistered, APreferences.Keg.DocumentSaveMode);
+			string compressed = Path.Combine(Launched.Files, "summary-compressed.pdf"), plain = Path.Combine(Launched.Files, "summary-plain.pdf");
+			AppKit.NSApplication.QueueAnswers(compressed);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, true)));
+			AppKit.NSApplication.QueueAnswers(plain);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, false)));
+			Assert.True(new FileInfo(compressed).Length < new FileInfo(plain).Length);
+			foreach (string file in new[] { compressed, plain })
+				Assert.Equal(summary.Pages.Count, new Documents(null).Open(file, true, out _).Pages.Count);
 			Close(summary);
 
 			// comments out to FDF and into another document, as Import/Export Markups do past their registration
