@@ -246,7 +246,7 @@ namespace Mirilix.PDF
 		/// <summary>Inserts the listed pages of the document at the index.</summary>
 		public bool Insert (int pIndex, Document pSource, List<int> pPages) => Insert (pIndex, pSource, pPages, false, false, false, false, false, 0, false);
 
-		/// <summary>Inserts copies of the listed pages of the source (their size, rotation, label and annotations' data) at the index.</summary>
+		/// <summary>Inserts copies of the listed pages of the source (their size, rotation, content and annotations' data) at the index.</summary>
 		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3, bool pFlag4, bool pFlag5, int pID, bool pFlag6)
 		{
 			if (pSource == null || pPages == null || pIndex < -1)
@@ -257,7 +257,10 @@ namespace Mirilix.PDF
 				if (n < 0 || n >= pSource.Pages.Count)
 					continue;
 				var src = pSource.Pages [n];
-				var copy = new Page (m_oDocument, src.MediaBox) { CropBox = src.CropBox, Rotate = src.Rotate };
+				var copy = new Page (m_oDocument, src.MediaBox) { CropBox = src.CropBox, Rotate = src.Rotate, OwnContent = src.OwnContent };
+				copy.Content.Append (src.Content);
+				foreach (var f in src.ContentFonts)
+					copy.ContentFonts [f.Key] = f.Value;
 				Insert (at++, copy);
 				foreach (var a in src.Annotations.ToList ())
 					copy.Annotations.Add (a.TYPE.ToString (), a.GetData (false), true, false);

@@ -99,7 +99,7 @@ namespace Mirilix.PDF
 				return pAnnotation;
 			}
 			for (int i = 0; i < pages.Count; i++) {
-				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
+				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate, OwnContent = PdfFileReader.ReadContent (pages [i].Body, objects) };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);

@@ -8,7 +8,7 @@ using Mirilix.PDF.Outlines;
 
 namespace Mirilix.PDF
 {
-	/// <summary>The pages (in order, with size, rotation, label, annotations with their data and the markups flattened
+	/// <summary>The pages (in order, with size, rotation, label, own content, annotations with their data and the markups flattened
 	/// recoverably) and the bookmarks.
 	/// Restoring keeps the same page, annotation and bookmark objects, so what the program holds stays valid.</summary>
 	internal sealed class DocumentState
@@ -21,6 +21,7 @@ namespace Mirilix.PDF
 			public string Label;
 			public List<(Annotation Annotation, string Data)> Annotations;
 			public List<Annotation> Flattened;
+			public OwnContent Content;
 		}
 
 		sealed class ItemState
@@ -39,7 +40,8 @@ namespace Mirilix.PDF
 			return new DocumentState {
 				m_oPages = pDocument.Pages.Select (p => new PageState {
 					Page = p, MediaBox = p.MediaBox, CropBox = p.CropBox, Rotate = p.Rotate, Label = p.OwnLabel,
-					Annotations = p.Annotations.Select (a => (a, a.GetData ())).ToList (), Flattened = p.Flattened
+					Annotations = p.Annotations.Select (a => (a, a.GetData ())).ToList (), Flattened = p.Flattened,
+					Content = p.OwnContent
 				}).ToList (),
 				m_oOutline = TakeItems (pDocument.DocCatalog.Outline?.Children)
 			};
@@ -61,6 +63,7 @@ namespace Mirilix.PDF
 				foreach (var (a, data) in s.Annotations)
 					a.SetData (data, true, false);
 				s.Page.Flattened = s.Flattened;
+				s.Page.OwnContent = s.Content;
 			}
 			if (m_oOutline.Count > 0 || pDocument.DocCatalog.Outline != null)
 				RestoreItems (pDocument.DocCatalog.CreateOutline (), m_oOutline);

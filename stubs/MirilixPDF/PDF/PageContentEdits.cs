@@ -6,8 +6,27 @@ using Mirilix.PDF.Measurement.Vector;
 
 namespace Mirilix.PDF
 {
+	/// <summary>A page's own content as its file gave it: its content streams decoded and joined, its resources' dictionary
+	/// and the objects of its file (decrypted) that the resources name.</summary>
+	internal sealed class OwnContent
+	{
+		public OwnContent (string pStream, string pResources, Dictionary<string, string> pObjects)
+		{
+			Stream = pStream;
+			Resources = pResources;
+			Objects = pObjects;
+		}
+
+		public string Stream { get; }
+		public string Resources { get; }
+		public Dictionary<string, string> Objects { get; }
+	}
+
 	public partial class Page
 	{
+		/// <summary>The page's own content from its file; null for a page made blank or built by the stand-in.</summary>
+		internal OwnContent OwnContent { get; set; }
+
 		/// <summary>The stand-in reads no page content, so there is nothing to snap to: the point is given back unmoved.</summary>
 		public bool TrySnapContent (BBPointF pPoint, PDFVectorDataSnapAngle pSnapAngle, bool pSnapContent, bool pSnapToSourceOnly, int pDocRotation, float pScale, float pBaseScale, out BBPointF pSnapped, out bool pEndPoint)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the PDF engine: reads the page tree (/Count, /MediaBox) of a PDF file as plain text.
+// Stand-in for the PDF engine: reads the page tree (/Count, /MediaBox) of a PDF file as plain text, and each page's own content (its content streams and resources).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +12,7 @@ using Mirilix.Core.Graphics;
 namespace Mirilix.PDF
 {
 	/// <summary>
-	/// Finds the page objects of an uncompressed page tree. Pages the file keeps in compressed object
+	/// Finds the page objects of an uncompressed page tree, and each page's own content. Pages the file keeps in compressed object
 	/// streams cannot be read here and are not invented: such a file yields the root /Count pages with
 	/// no size.
 	/// </summary>
@@ -91,6 +91,80 @@ namespace Mirilix.PDF
 				return;
 			foreach (Match k in s_oRef.Matches (kids.Groups [1].Value))
 				AddKids (k.Groups [1].Value, pObjects, pPages, pSeen);
+		}
+
+		/// <summary>The page's own content: its content streams decoded and joined, and its resources (its own or its
+		/// parent's), which name the file's objects; null for a page with no content.</summary>
+		public static OwnContent ReadContent (string pPageBody, Dictionary<string, string> pObjects)
+		{
+			var contents = Regex.Match (pPageBody, @"/Contents\s*(\[[^\]]*\]|\d+\s+\d+\s+R)");
+			if (!contents.Success)
+				return null;
+			// an array of streams, in the page or in an object of its own
+			string list = contents.Groups [1].Value;
+			if (list [0] != '[' && pObjects.TryGetValue (s_oRef.Match (list).Groups [1].Value, out var array) && array.TrimStart ().StartsWith ("["))
+				list = array;
+			var data = new StringBuilder ();
+			foreach (Match r in s_oRef.Matches (list))
+				if (pObjects.TryGetValue (r.Groups [1].Value, out var body))
+					data.Append (StreamData (body)).Append ('\n');
+			string resources = null;
+			for (int depth = 0; pPageBody != null && resources == null && depth < 32; depth++) {
+				resources = Value (pPageBody, "Resources");
+				var p = s_oParent.Match (pPageBody);
+				pPageBody = p.Success && pObjects.TryGetValue (p.Groups [1].Value, out var parent) ? parent : null;
+			}
+			var own = resources == null ? null : s_oRef.Match (resources);
+			if (own != null && own.Success && own.Index == 0 && pObjects.TryGetValue (own.Groups [1].Value, out var dict))
+				resources = dict;
+			return new OwnContent (data.ToString (), resources ?? "<< >>", pObjects);
+		}
+
+		/// <summary>The value under the key in a dictionary's text: a reference, a dictionary, an array or a plain token; null for none.</summary>
+		internal static string Value (string pBody, string pKey)
+		{
+			var m = Regex.Match (pBody, "/" + pKey + @"(?![\w.#-])\s*");
+			if (!m.Success)
+				return null;
+			int start = m.Index + m.Length, i = start;
+			var r = s_oRef.Match (pBody, start);
+			if (r.Success && r.Index == start)
+				return r.Value;
+			if (i < pBody.Length && (pBody [i] == '<' || pBody [i] == '[')) {
+				int depth = 0;
+				do {
+					char c = pBody [i++];
+					depth += c == '<' || c == '[' ? 1 : c == '>' || c == ']' ? -1 : 0;
+				} while (depth > 0 && i < pBody.Length);
+			} else
+				while (i < pBody.Length && (i == start || !char.IsWhiteSpace (pBody [i]) && "/<>[]()".IndexOf (pBody [i]) < 0))
+					i++;
+			return pBody.Substring (start, i - start);
+		}
+
+		/// <summary>A stream object's data (up to its direct /Length, else to the end of line before endstream), inflated
+		/// where it is Flate-compressed; empty for data that cannot be read.</summary>
+		internal static string StreamData (string pBody)
+		{
+			var start = Regex.Match (pBody, @">>\s*stream\r?\n");
+			int end = pBody.LastIndexOf ("endstream", StringComparison.Ordinal);
+			if (!start.Success || end < start.Index + start.Length)
+				return string.Empty;
+			int from = start.Index + start.Length, count = end - from;
+			var length = Regex.Match (pBody.Substring (0, start.Index), @"/Length\s+(\d+)(?!\s+\d+\s+R)");
+			count = length.Success && int.Parse (length.Groups [1].Value) <= count ? int.Parse (length.Groups [1].Value) : pBody.Substring (from, count).TrimEnd ('\r', '\n').Length;
+			string data = pBody.Substring (from, count);
+			if (!Regex.IsMatch (pBody.Substring (0, start.Index), @"/Filter\s*\[?\s*/FlateDecode\b"))
+				return data;
+			try {
+				using (var z = new ZLibStream (new MemoryStream (Encoding.Latin1.GetBytes (data)), CompressionMode.Decompress))
+				using (var outStream = new MemoryStream ()) {
+					z.CopyTo (outStream);
+					return Encoding.Latin1.GetString (outStream.ToArray ());
+				}
+			} catch (InvalidDataException) {
+				return string.Empty;
+			}
 		}
 
 		static readonly Regex s_oStream = new Regex (@"stream\r?\n", RegexOptions.Singleline);

@@ -1,10 +1,11 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, measures and view ports, header and footer records, page labels, bookmarks, the information dictionary; only the page content built onto it), encrypted when it has passwords.
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, measures and view ports, header and footer records, page labels, bookmarks, the information dictionary; each page's own content and the content built onto it), encrypted when it has passwords.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
@@ -22,8 +23,8 @@ namespace Mirilix.PDF
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
-	/// labels set on pages, the outline and the document's information (/Info). Page content is not read by the stand-in; only content built onto a page
-	/// (a report's or a stamp's text and graphics, with its fonts) is written.
+	/// labels set on pages, the outline and the document's information (/Info). Each page's own content is written back with its resources and the objects they
+	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it.
 	/// </summary>
 	internal static class PdfFileWriter
 	{
@@ -50,6 +51,8 @@ namespace Mirilix.PDF
 			var numbers = pages.SelectMany (p => p.Annotations).Distinct ().ToDictionary (a => a, a => Add (null));
 			// each measure once, named by the view ports and markups that share it
 			var measures = new Dictionary<Measure, int> ();
+			// each object of a page's own content once, by the objects of its file and its number there
+			var copied = new Dictionary<(object, string), int> ();
 			int MeasureNumber (Measure m) => measures.TryGetValue (m, out int n) ? n : measures [m] = Add (MeasureBody (m));
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
@@ -59,7 +62,7 @@ namespace Mirilix.PDF
 					+ (v.Name != null ? " /Name " + Text (v.Name) : "") + (v.Measure != null ? " /Measure " + MeasureNumber (v.Measure) + " 0 R" : "")
 					+ (v == p.ViewPortWholePage ? " /BBWholePage true" : "") + " >>")).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add)
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add, objects, copied)
 					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
@@ -110,15 +113,56 @@ namespace Mirilix.PDF
 			return Encoding.Latin1.GetBytes (pdf.ToString ());
 		}
 
-		/// <summary>The page's content stream and font resources, when content was built onto it.</summary>
-		static string Content (Page pPage, Func<string, int> pAdd)
+		/// <summary>The page's content stream and resources: its own content, with the objects its resources name, then the
+		/// content built onto it, with its fonts added to the resources.</summary>
+		static string Content (Page pPage, Func<string, int> pAdd, List<string> pObjects, Dictionary<(object, string), int> pCopied)
 		{
-			if (pPage.Content.Length == 0)
+			var own = pPage.OwnContent;
+			if (pPage.Content.Length == 0 && own == null)
 				return "";
-			string content = pPage.Content.ToString ();
-			int stream = pAdd ("<< /Length " + Encoding.ASCII.GetByteCount (content) + " >>\nstream\n" + content + "endstream");
-			var fonts = pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R");
-			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
+			string built = pPage.Content.ToString ();
+			string content = own == null ? built : built.Length == 0 ? own.Stream : "q\n" + own.Stream + "\nQ\n" + built;
+			int stream = pAdd ("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
+			string resources = own?.Resources ?? "<< >>", font = PdfFileReader.Value (resources, "Font");
+			// the own fonts' dictionary in place of its reference, to take the built fonts
+			var r = Regex.Match (font ?? "", @"^(\d+)\s+\d+\s+R$");
+			if (pPage.ContentFonts.Count > 0 && r.Success && own.Objects.TryGetValue (r.Groups [1].Value, out var fonts))
+				resources = Replace (resources, "Font", font, fonts);
+			if (own != null)
+				resources = Copy (resources, own.Objects, pObjects, pCopied);
+			if (pPage.ContentFonts.Count > 0) {
+				string added = string.Join (" ", pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R"));
+				font = PdfFileReader.Value (resources, "Font");
+				resources = font == null ? resources.Insert (resources.IndexOf ("<<", StringComparison.Ordinal) + 2, " /Font << " + added + " >>")
+					: Replace (resources, "Font", font, font.Insert (font.LastIndexOf (">>", StringComparison.Ordinal), added + " "));
+			}
+			return " /Contents " + stream + " 0 R /Resources " + resources;
+		}
+
+		/// <summary>The dictionary's text with the value under the key replaced.</summary>
+		static string Replace (string pDictionary, string pKey, string pValue, string pNew)
+		{
+			int at = pDictionary.IndexOf (pValue, pDictionary.IndexOf ("/" + pKey, StringComparison.Ordinal), StringComparison.Ordinal);
+			return pDictionary.Substring (0, at) + pNew + pDictionary.Substring (at + pValue.Length);
+		}
+
+		/// <summary>The text with each object it names (outside stream data) copied once from its file's objects into this
+		/// file's, renumbered; a page or page tree it names becomes null.</summary>
+		static string Copy (string pText, Dictionary<string, string> pSource, List<string> pObjects, Dictionary<(object, string), int> pCopied)
+		{
+			var data = Regex.Match (pText, @">>\s*stream\r?\n");
+			int end = data.Success ? data.Index : pText.Length;
+			return Regex.Replace (pText.Substring (0, end), @"(?<![\d.])(\d+)\s+\d+\s+R\b", m => {
+				string number = m.Groups [1].Value;
+				if (!pSource.TryGetValue (number, out var body) || Regex.IsMatch (body, @"/Type\s*/Pages?\b"))
+					return "null";
+				if (!pCopied.TryGetValue ((pSource, number), out int n)) {
+					pObjects.Add (null);
+					n = pCopied [(pSource, number)] = pObjects.Count;
+					pObjects [n - 1] = Copy (body, pSource, pObjects, pCopied);
+				}
+				return n + " 0 R";
+			}) + pText.Substring (end);
 		}
 
 		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers, Func<Measure, int> pMeasure)

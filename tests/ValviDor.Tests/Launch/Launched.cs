@@ -271,6 +271,25 @@ namespace ValviDor.Tests.Launch
 			(612, 792, 90, new[] { "Window schedule", "Roof slope 30 degrees" }),
 			(612, 792, 0, new[] { "Revised plan issued", "Sign off by the architect" }));
 
+		/// <summary>The text strings a PDF file's content streams show (Tj, and each string of TJ), in file order; Flate-compressed
+		/// streams are inflated.</summary>
+		public static List<string> ShownText(string pPath)
+		{
+			var text = new List<string>();
+			foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(Encoding.Latin1.GetString(File.ReadAllBytes(pPath)),
+				@"\bobj\b(.*?)\bstream\r?\n(.*?)\r?\nendstream", System.Text.RegularExpressions.RegexOptions.Singleline))
+			{
+				string data = m.Groups[2].Value;
+				if (m.Groups[1].Value.Contains("/FlateDecode"))
+					using (var z = new System.IO.Compression.ZLibStream(new MemoryStream(Encoding.Latin1.GetBytes(data)), System.IO.Compression.CompressionMode.Decompress))
+					using (var read = new StreamReader(z, Encoding.Latin1))
+						data = read.ReadToEnd();
+				foreach (System.Text.RegularExpressions.Match t in System.Text.RegularExpressions.Regex.Matches(data, @"\(((?:\\.|[^\\)])*)\)\s*(?=Tj|[^\[]*\]\s*TJ)"))
+					text.Add(System.Text.RegularExpressions.Regex.Replace(t.Groups[1].Value, @"\\(.)", "$1"));
+			}
+			return text;
+		}
+
 		/// <summary>A PDF of pCount letter-size pages.</summary>
 		public static string WritePdf(string pName, int pCount) =>
 			WritePdf(pName, Enumerable.Repeat((612, 792, 0), pCount).ToArray());

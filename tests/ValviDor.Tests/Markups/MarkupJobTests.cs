@@ -44,7 +44,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
-			var doc = OpenNew("draw", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("draw-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
@@ -97,6 +98,11 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+			// saved, the pages keep their own text with the markups, and read back
+			Launched.OnMain(() => doc.Save());
+			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
+			Assert.Equal(lines, Launched.ShownText(doc.FullFileName));
+			Assert.Equal(2, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Count);
 			Close(doc);
 		}
 	

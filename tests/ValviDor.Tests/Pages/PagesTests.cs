@@ -50,7 +50,7 @@ namespace ValviDor.Tests.Pages
 		{
 			Launched.Start();
 			var doc = Launched.Open(Launched.WritePdf("insert5.pdf", 5));
-			string two = Launched.WritePdf("insert2.pdf", (200, 300, 0), (200, 300, 90));
+			string two = Launched.WriteTextPdf("insert2.pdf", (200, 300, 0, new[] { "Inserted A" }), (200, 300, 90, new[] { "Inserted B" }));
 
 			NSApplication.QueueModalAnswer(w => ((InsertBlankPageDialog)w).OkPressed());
 			Run("Document.InsertBlankPage");
@@ -91,6 +91,9 @@ namespace ValviDor.Tests.Pages
 			Run("Document.InsertPages");
 			Assert.Equal(10, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[8].Width, doc.Pages[9].Width });
+			// saved, the inserted pages show their own text
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(new[] { "Inserted A", "Inserted B", "Inserted A", "Inserted B" }, Launched.ShownText(doc.FullFileName));
 			CloseAll();
 		}
 	
@@ -128,7 +131,8 @@ namespace ValviDor.Tests.Pages
 		public void ExtractWritesTheRangeAsAPdfAndABadRangeIsRefused()
 		{
 			Launched.Start();
-			var doc = Launched.Open(Launched.WritePdf("extract5.pdf", (612, 792, 0), (300, 400, 0), (300, 400, 270), (612, 792, 0), (612, 792, 0)));
+			var doc = Launched.Open(Launched.WriteTextPdf("extract5.pdf", (612, 792, 0, new[] { "Page one" }), (300, 400, 0, new[] { "Page two" }),
+				(300, 400, 270, new[] { "Page three" }), (612, 792, 0, null), (612, 792, 0, null)));
 			string target = Path.Combine(Launched.Files, "extracted.pdf");
 			bool refused = false;
 			NSApplication.QueueModalAnswer(w =>
@@ -151,6 +155,7 @@ namespace ValviDor.Tests.Pages
 			var extracted = Reopen(target);
 			Assert.Equal(new[] { 0, 270 }, extracted.Pages.Select(p => p.Rotate).ToArray());
 			Assert.Equal(300f, extracted.Pages[0].MediaBox.Width);
+			Assert.Equal(new[] { "Page two", "Page three" }, Launched.ShownText(target));
 			Assert.Equal(5, doc.Pages.Count);
 
 			// to one file, with "Delete pages after extracting" ticked (behind the registration calls of the dialog's OK
