@@ -72,6 +72,35 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		[Fact]
+		public void EraseContentOverALineLeavesTheOthersInTheSavedFileAndUndoBringsItBack()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("erase.pdf");
+			var doc = Canvas.Open(path);
+			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
+			try
+			{
+				// a box dragged over the second line (24-point text on the baseline at 662): one undo step brings it back (as
+				// saved: saving ends the undo history), and erased again it is gone from the saved file, the other lines kept
+				foreach (var left in new[] { lines, lines.Where(l => l != lines[1]).ToArray() })
+				{
+					Assert.True(Launched.Menu("Edit > Erase Content"));
+					Launched.OnMain(() => Canvas.Drag(60, 655, 400, 685));
+					for (int i = 0; i < 100 && !Launched.OnMain(() => doc.IsDirty); i++)
+						System.Threading.Thread.Sleep(20);
+					if (left == lines)
+						Assert.True(Launched.Menu("Edit > Undo"));
+					Launched.OnMain(() => doc.Save());
+					Assert.Equal(left, Launched.ShownText(path));
+				}
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
 		/// <summary>The layers the Layers panel lists, row by row.</summary>
 		static string[] LayersListed() => Launched.OnMain(() =>
 		{
