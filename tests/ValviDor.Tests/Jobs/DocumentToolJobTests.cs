@@ -73,7 +73,7 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
-		public void EraseContentOverALineLeavesTheOthersInTheSavedFileAndUndoBringsItBack()
+		public void EraseAndCutContentTakeTheLineInTheRegionOutOfTheSavedPage()
 		{
 			Launched.Start();
 			string path = Launched.WritePlanPdf("erase.pdf");
@@ -94,6 +94,17 @@ namespace ValviDor.Tests.Jobs
 					Launched.OnMain(() => doc.Save());
 					Assert.Equal(left, Launched.ShownText(path));
 				}
+				// Cut Content over the third line takes it off the page and onto the pasteboard, where Paste takes it as a stamp
+				Assert.True(Launched.Menu("Edit > Cut Content"));
+				Launched.OnMain(() => Canvas.Drag(60, 625, 400, 655));
+				for (int i = 0; i < 100 && !Launched.OnMain(() => doc.IsDirty); i++)
+					System.Threading.Thread.Sleep(20);
+				Assert.True(Launched.Menu("Edit > Paste"));
+				Launched.OnMain(() => doc.Save());
+				Assert.Equal(lines.Where(l => l != lines[1] && l != lines[2]), Launched.ShownText(path));
+				string cut = Path.Combine(Launched.Files, "cut.pdf");
+				File.WriteAllBytes(cut, Convert.FromBase64String(doc.Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single().ContentPDF));
+				Assert.Equal(new[] { lines[2] }, Launched.ShownText(cut));
 			}
 			finally
 			{

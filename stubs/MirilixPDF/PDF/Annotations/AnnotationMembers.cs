@@ -577,7 +577,11 @@ namespace Mirilix.PDF.Annotations
 		}
 		public BBRectangleF BBox { get; set; }
 
-		/// <summary>Makes the stamp show an area of a page; the stand-in keeps the area as its box.</summary>
+		/// <summary>The page content a stamp made from an area of a page shows (SetPageAsStamp): a one-page PDF, in Base64.</summary>
+		public string ContentPDF { get; set; }
+
+		/// <summary>Makes the stamp show an area of a page: the area is its box, and clipped to the region (pPoints, PDF space)
+		/// the page's own content is its content (a one-page PDF of the page with what lies outside the region left out).</summary>
 		public bool SetPageAsStamp (Page pPage, BBRectangleF pBounds, List<BBPointF> pPoints, bool pClip, int pEraseID, bool pRebuild)
 			=> SetPageAsStamp (pPage, pBounds, pPoints?.ToArray (), pClip, pEraseID, pRebuild);
 
@@ -586,6 +590,12 @@ namespace Mirilix.PDF.Annotations
 			if (pPage == null)
 				return false;
 			BBox = pBounds;
+			var own = pPage.OwnContent;
+			if (own != null) {
+				string inside = pClip && pPoints != null ? ContentPlaces.Rewrite (own, place => !ContentPlaces.Inside (pPoints.ToList (), place)) : null;
+				var page = new Page (null, pPage.MediaBox) { CropBox = pPage.CropBox, Rotate = pPage.Rotate, OwnContent = new OwnContent (inside ?? own.Stream, own.Resources, own.Objects) };
+				ContentPDF = Convert.ToBase64String (PdfFileWriter.ToBytes (new Document (pPage.Document?.Documents, null, new [] { page })));
+			}
 			return true;
 		}
 	}
