@@ -72,6 +72,46 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		[Fact]
+		public void EraseAndCutContentTakeTheLineInTheRegionOutOfTheSavedPage()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("erase.pdf");
+			var doc = Canvas.Open(path);
+			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
+			try
+			{
+				// a box dragged over the second line (24-point text on the baseline at 662): one undo step brings it back (as
+				// saved: saving ends the undo history), and erased again it is gone from the saved file, the other lines kept
+				foreach (var left in new[] { lines, lines.Where(l => l != lines[1]).ToArray() })
+				{
+					Assert.True(Launched.Menu("Edit > Erase Content"));
+					Launched.OnMain(() => Canvas.Drag(60, 655, 400, 685));
+					for (int i = 0; i < 100 && !Launched.OnMain(() => doc.IsDirty); i++)
+						System.Threading.Thread.Sleep(20);
+					if (left == lines)
+						Assert.True(Launched.Menu("Edit > Undo"));
+					Launched.OnMain(() => doc.Save());
+					Assert.Equal(left, Launched.ShownText(path));
+				}
+				// Cut Content over the third line takes it off the page and onto the pasteboard, where Paste takes it as a stamp
+				Assert.True(Launched.Menu("Edit > Cut Content"));
+				Launched.OnMain(() => Canvas.Drag(60, 625, 400, 655));
+				for (int i = 0; i < 100 && !Launched.OnMain(() => doc.IsDirty); i++)
+					System.Threading.Thread.Sleep(20);
+				Assert.True(Launched.Menu("Edit > Paste"));
+				Launched.OnMain(() => doc.Save());
+				Assert.Equal(lines.Where(l => l != lines[1] && l != lines[2]), Launched.ShownText(path));
+				string cut = Path.Combine(Launched.Files, "cut.pdf");
+				File.WriteAllBytes(cut, Convert.FromBase64String(doc.Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single().ContentPDF));
+				Assert.Equal(new[] { lines[2] }, Launched.ShownText(cut));
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
 		/// <summary>The layers the Layers panel lists, row by row.</summary>
 		static string[] LayersListed() => Launched.OnMain(() =>
 		{
