@@ -73,14 +73,35 @@ namespace Mirilix.PDF
 		public List<ViewPort> ViewPorts { get; } = new List<ViewPort> ();
 		public ViewPort ViewPortWholePage { get; set; }
 
-		/// <summary>The PDF whose page holds this page's content, and that page's number there (from one): the file the page was
-		/// read from (a page inserted from another document keeps its own); none for a page made here.</summary>
-		internal (byte[] Pdf, int Number) ContentPdf { get; set; }
+		/// <summary>A PDF whose page holds this page's content, and that page's number there (from one): a one-page PDF of the page's
+		/// own content and the content built onto it, as the writer writes it; none for a page with no content.</summary>
+		internal (byte[] Pdf, int Number) ContentPdf {
+			get {
+				if (OwnContent == null && Content.Length == 0)
+					return (null, 0);
+				var page = new Page (null, MediaBox) { CropBox = CropBox, Rotate = Rotate, OwnContent = OwnContent };
+				page.Content.Append (Content);
+				foreach (var f in ContentFonts)
+					page.ContentFonts [f.Key] = f.Value;
+				return (PdfFileWriter.ToBytes (new Document (Document?.Documents, null, new [] { page })), 1);
+			}
+		}
 
-		/// <summary>The page's text, read from its content when first asked for (until it is unloaded).</summary>
-		public bool IsTextLoaded => m_oTextData != null;
-		public Mirilix.PDF.Fonts.TextData.PDFTextData TextData => m_oTextData ??= Mirilix.PDF.Fonts.TextData.PDFTextData.Read (this, ContentPdf.Pdf, ContentPdf.Number);
+		/// <summary>The page's text, read from its content when first asked for (until it is unloaded), and again once its own
+		/// content has changed (Erase Content, an undo).</summary>
+		public bool IsTextLoaded => m_oTextData != null && m_oTextOf == OwnContent;
+		public Mirilix.PDF.Fonts.TextData.PDFTextData TextData {
+			get {
+				if (!IsTextLoaded) {
+					m_oTextOf = OwnContent;
+					var (pdf, number) = ContentPdf;
+					m_oTextData = Mirilix.PDF.Fonts.TextData.PDFTextData.Read (this, pdf, number);
+				}
+				return m_oTextData;
+			}
+		}
 		Mirilix.PDF.Fonts.TextData.PDFTextData m_oTextData;
+		OwnContent m_oTextOf;
 		public bool IsTextSelected => m_oTextData?.IsTextSelected ?? false;
 		public void UnloadText () => m_oTextData = null;
 		public bool UnloadPage (bool pForce, bool pRaiseEvents) => true;

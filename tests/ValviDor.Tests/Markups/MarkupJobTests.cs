@@ -44,7 +44,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
-			var doc = OpenNew("draw", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("draw-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
@@ -97,6 +98,11 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+			// saved, the pages keep their own text with the markups, and read back
+			Launched.OnMain(() => doc.Save());
+			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
+			Assert.Equal(lines, Launched.ShownText(doc.FullFileName));
+			Assert.Equal(2, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Count);
 			Close(doc);
 		}
 	
@@ -156,6 +162,16 @@ namespace ValviDor.Tests.Markups
 			}
 			Assert.Equal(new[] { "Hello wall now" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
 				.Select(r => (search.ResultsTableView.GetView(0, r, false) as AppKit.NSTextField)?.StringValue).ToArray()));
+			// a longer text typed: Autosize Text Box, picked from the box's right-click menu, makes the box as wide as its
+			// text (a character about half the font's size wide), its top kept
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			type(" and the door frame beside it");
+			var drawn = box.Rect;
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAutoSizeTextBox);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(200, 320));
+			Assert.InRange(box.Rect.Width, box.Contents.Length * 12 * 0.5f, box.Contents.Length * 12 * 0.7f + 10);
+			Assert.InRange(box.Rect.Height, 12, drawn.Height);
+			Assert.Equal(drawn.Bottom, box.Rect.Bottom, 0.5);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
 			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and
@@ -179,6 +195,30 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(callout, cloud.GroupParent);
 			Assert.Equal("Fix", callout.Contents);
 			Close(doc);
+
+			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
+			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
+			// Leader, picked from a right-click at the first leader's tip, takes that one away
+			var plan = Launched.Open(Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Callout");
+			Launched.OnMain(() =>
+			{
+				Jobs.Canvas.Click(100, 500);
+				Jobs.Canvas.Move(300, 400);
+				Jobs.Canvas.Click(300, 400);
+				Jobs.KeyboardShortcutJobTests.Type("Door");
+				Jobs.Canvas.Click(500, 100);
+			});
+			var leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
+			BBPointF tip = Assert.Single(leader.CalloutStartPoints), middle = new BBPointF((tip.X + leader.CalloutKnee.X) / 2, (tip.Y + leader.CalloutKnee.Y) / 2);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
+			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));
+			Assert.True(Jobs.Canvas.Near(Assert.Single(leader.CalloutStartPoints), middle.X, middle.Y));
+			Close(plan);
 		}
 
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
@@ -187,7 +227,8 @@ namespace ValviDor.Tests.Markups
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			Launched.Start();
-			var first = OpenNew("list-a", 2);
+			var page = (612, 792, 0, new[] { "Check the plan dimensions" });
+			var first = Launched.Open(Launched.WriteTextPdf("list-a.pdf", page, page));
 			// the Markups list panel, shown with the file open
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
@@ -218,19 +259,30 @@ namespace ValviDor.Tests.Markups
 			var accepted = models[0].Item.Submenu.Items.Single(i => i.Title == "Accepted");
 			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
 			Assert.Equal("Accepted", square.StateLatest.State);
+			// Check, then Uncheck, picked from the square's right-click menu
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupCheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.True(square.Checked);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrUncheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.False(square.Checked);
 
-			// Reply picked from the markup's right-click menu, then from the right-click menu of the new reply's row, selected:
-			// both replies have rows at once
+			// Reply picked from the markup's right-click menu, its text typed, then Reply from the right-click menu of the new
+			// reply's row, selected (the press closes the first reply's box and keeps its text): both replies have rows at once
 			var table = Launched.OnMain(() => ((global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]).Table);
 			Func<object> selectedRow = () => Launched.OnMain(() => ((IAnnotationNode)table.ItemAtRow(table.SelectedRow)).Annotation);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
 			var reply1 = Assert.Single(square.Replies);
 			Assert.Same(reply1, selectedRow());
+			// (typed in the window the program's main view is in, which takes the text box as its first responder: after a
+			// relaunch in this process it is not the key one)
+			Launched.OnMain(() => { Launched.Core.MainViewController.Window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Seen"); });
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
 			var reply2 = Assert.Single(reply1.Replies);
+			Assert.Equal("Seen", reply1.Contents);
 			Assert.Same(reply2, selectedRow());
 			Func<int> replyRows = () => Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation)));
 			Assert.Equal(2, replyRows());
@@ -293,6 +345,7 @@ namespace ValviDor.Tests.Markups
 			// its replies and the replies to them read back as the replies they are; the markup, its state and its reply by the
 			// user named in the preferences
 			Assert.Equal(new[] { 1, 3 }, savedSquare.Replies.Select(r => r.Replies.Length));
+			Assert.Equal("Seen", savedSquare.Replies[0].Contents);
 			Assert.Equal(new[] { Environment.UserName, "Dana", "Dana" }, new[] { savedSquare.Author, savedSquare.StateLatest.Title, savedSquare.Replies[0].Author });
 			// its modified and creation dates and its state's date, to the second the PDF date form keeps
 			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
@@ -439,7 +492,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void SummariesAndCommentsExportAndImport()
 		{
-			var doc = OpenNew("summary", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("summary-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			Launched.OnMain(() => doc.Pages[0].Annotations[0].Contents = "check the wall");
@@ -471,6 +525,17 @@ namespace ValviDor.Tests.Markups
 				System.Threading.Thread.Sleep(100);
 			var summary = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.FirstOrDefault(d => d.FullFileName == Path.GetFileNameWithoutExtension(doc.FullFileName) + "_Summary.pdf"));
 			Assert.NotEmpty(summary.Pages);
+			// the summary published (the Save button's arrow, behind its registration call) Compressed is smaller than
+			// Uncompressed; both open with its pages
+			var saver = new Mirilix.Core.Application.PDFSaver(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities(), Launched.Core.IsRegistered, APreferences.Keg.DocumentSaveMode);
+			string compressed = Path.Combine(Launched.Files, "summary-compressed.pdf"), plain = Path.Combine(Launched.Files, "summary-plain.pdf");
+			AppKit.NSApplication.QueueAnswers(compressed);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, true)));
+			AppKit.NSApplication.QueueAnswers(plain);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, false)));
+			Assert.True(new FileInfo(compressed).Length < new FileInfo(plain).Length);
+			foreach (string file in new[] { compressed, plain })
+				Assert.Equal(summary.Pages.Count, new Documents(null).Open(file, true, out _).Pages.Count);
 			Close(summary);
 
 			// comments out to FDF and into another document, as Import/Export Markups do past their registration

@@ -383,6 +383,17 @@ namespace Mirilix.PDF.Annotations
 			pKnee = new BBPointF ((pStart.X + pEnd.X) / 2f, pEnd.Y);
 		}
 
+		/// <summary>Whether the point is within pReach of a leader: a start to the knee, or the knee to the end.</summary>
+		public bool IsOnLeader (BBPointF pPoint, float pReach)
+			=> HasCallout && CalloutStartPoints.Append (CalloutEnd).Any (p => DistanceToSegment (pPoint, p, CalloutKnee) <= pReach);
+
+		static float DistanceToSegment (BBPointF pPoint, BBPointF pFrom, BBPointF pTo)
+		{
+			float dx = pTo.X - pFrom.X, dy = pTo.Y - pFrom.Y, length = dx * dx + dy * dy;
+			float t = length == 0 ? 0 : Math.Clamp (((pPoint.X - pFrom.X) * dx + (pPoint.Y - pFrom.Y) * dy) / length, 0f, 1f);
+			return BBPointF.Distance (pPoint, new BBPointF (pFrom.X + t * dx, pFrom.Y + t * dy));
+		}
+
 		/// <summary>The point on the rect's edge nearest the given point.</summary>
 		public BBPointF CalculateCloud9Start (BBPointF pPoint, bool pRebuild)
 		{
@@ -415,11 +426,20 @@ namespace Mirilix.PDF.Annotations
 		public void UpdateMouseText (BBPointF pPoint) => CaptionPosition = pPoint;
 		public void EndMove () => Moving = false;
 
-		/// <summary>A copy of the points and the index of the point a control point stands for.</summary>
+		/// <summary>The path a point's index falls in (the points, then each alternate path, numbered on) and its index
+		/// there; the markup's own list, as the editors change the markup through it. None for an index past them.</summary>
 		public void GetPath (int pControlPointIndex, out List<PolyPointItem> pPoints, out int pPointIndex)
 		{
-			pPoints = Points.Select (p => p.Clone ()).ToList ();
-			pPointIndex = Math.Clamp (pControlPointIndex, -1, Points.Count - 1);
+			pPoints = Points;
+			pPointIndex = pControlPointIndex;
+			for (int i = 0; i < AlternatePaths.Count && pPointIndex >= pPoints.Count; i++) {
+				pPointIndex -= pPoints.Count;
+				pPoints = AlternatePaths [i];
+			}
+			if (pPointIndex < 0 || pPointIndex >= pPoints.Count) {
+				pPoints = null;
+				pPointIndex = -1;
+			}
 		}
 
 		public void SetFirstControlPointAsAnchor () { }
@@ -580,7 +600,11 @@ namespace Mirilix.PDF.Annotations
 		}
 		public BBRectangleF BBox { get; set; }
 
-		/// <summary>Makes the stamp show an area of a page; the stand-in keeps the area as its box.</summary>
+		/// <summary>The page content a stamp made from an area of a page shows (SetPageAsStamp): a one-page PDF, in Base64.</summary>
+		public string ContentPDF { get; set; }
+
+		/// <summary>Makes the stamp show an area of a page: the area is its box, and clipped to the region (pPoints, PDF space)
+		/// the page's own content is its content (a one-page PDF of the page with what lies outside the region left out).</summary>
 		public bool SetPageAsStamp (Page pPage, BBRectangleF pBounds, List<BBPointF> pPoints, bool pClip, int pEraseID, bool pRebuild)
 			=> SetPageAsStamp (pPage, pBounds, pPoints?.ToArray (), pClip, pEraseID, pRebuild);
 
@@ -589,6 +613,12 @@ namespace Mirilix.PDF.Annotations
 			if (pPage == null)
 				return false;
 			BBox = pBounds;
+			var own = pPage.OwnContent;
+			if (own != null) {
+				string inside = pClip && pPoints != null ? ContentPlaces.Rewrite (own, place => !ContentPlaces.Inside (pPoints.ToList (), place)) : null;
+				var page = new Page (null, pPage.MediaBox) { CropBox = pPage.CropBox, Rotate = pPage.Rotate, OwnContent = new OwnContent (inside ?? own.Stream, own.Resources, own.Objects) };
+				ContentPDF = Convert.ToBase64String (PdfFileWriter.ToBytes (new Document (pPage.Document?.Documents, null, new [] { page })));
+			}
 			return true;
 		}
 	}
