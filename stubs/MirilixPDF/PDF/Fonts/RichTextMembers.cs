@@ -290,8 +290,6 @@ namespace Mirilix.PDF.Fonts.TextData
 		public PDFTextChar First => Characters.FirstOrDefault ();
 		public APDFTextCommand FirstCommand => Characters.FirstOrDefault ()?.TextCommand;
 
-		public void ClearTextSelectedFlag () => m_bTextSelected = false;
-
 		public CharacterOrderEnum CompareOrder (PDFTextChar pA, PDFTextChar pB)
 		{
 			int a = Characters.IndexOf (pA), b = Characters.IndexOf (pB);

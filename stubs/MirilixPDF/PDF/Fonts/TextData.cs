@@ -12,20 +12,7 @@ namespace Mirilix.PDF.Fonts.TextData
 		public char Char { get; set; }
 		/// <summary>The character's box in PDF points: its advance along the baseline, from the font's descent to its ascent.</summary>
 		public BBRectangleF Rect { get; set; }
-		/// <summary>The first character selected after the text's selected flag was cleared begins a new selection.</summary>
-		public bool Selected {
-			get => m_bSelected;
-			set {
-				var data = TextCommand?.PDFTextData;
-				if (value && data != null && !data.m_bTextSelected) {
-					data.m_bTextSelected = true;
-					foreach (var c in data.Characters)
-						c.m_bSelected = false;
-				}
-				m_bSelected = value;
-			}
-		}
-		bool m_bSelected;
+		public bool Selected { get; set; }
 		/// <summary>The start and end of its baseline and the font's ascent and descent above and below it, in PDF points.</summary>
 		internal BBPointF m_oBaseStart, m_oBaseEnd;
 		internal float m_fAscent, m_fDescent;
@@ -50,18 +37,30 @@ namespace Mirilix.PDF.Fonts.TextData
 		public Page Page { get; }
 		/// <summary>The characters in the order shown, each text command's ending in a line end (SpecialType NewLine).</summary>
 		public List<PDFTextChar> Characters { get; } = new List<PDFTextChar> ();
-		/// <summary>Cleared by ClearTextSelectedFlag: the characters keep their selected flags (and the metrics read from them), yet
-		/// the page has no selected text until a character is selected again.</summary>
-		internal bool m_bTextSelected;
-		public bool IsTextSelected => m_bTextSelected && Characters.Exists (c => c.Selected);
+		public bool IsTextSelected => Characters.Exists (c => c.Selected);
+		/// <summary>The metrics of the selection ClearTextSelectedFlag cleared, for its callers that read them right after it.</summary>
+		List<PDFTextSelectionMetric> m_oKeptMetrics;
 
 		/// <summary>The selected characters, a line end as CR LF.</summary>
 		public string GetSelectedText () => string.Concat (Characters.Where (c => c.Selected).Select (c => c.SpecialType == PDFTextChar.SpecialTypeEnum.NewLine ? "\r\n" : c.Unicode));
 
+		/// <summary>Clears the selection; its metrics stay until this turn of the main loop ends (see GetSelectedTextMetrics).</summary>
+		public void ClearTextSelectedFlag ()
+		{
+			if (!IsTextSelected)
+				return;
+			m_oKeptMetrics = GetSelectedTextMetrics ();
+			System.Threading.SynchronizationContext.Current?.Post (_ => m_oKeptMetrics = null, null);
+			foreach (var c in Characters)
+				c.Selected = false;
+		}
+
 		/// <summary>The selected text's metrics, one per run of selected characters on one line: its baseline's start and end, the
-		/// font's ascent and descent, the characters' boxes.</summary>
+		/// font's ascent and descent, the characters' boxes; with none selected, those of the selection just cleared.</summary>
 		public List<PDFTextSelectionMetric> GetSelectedTextMetrics ()
 		{
+			if (!IsTextSelected && m_oKeptMetrics != null)
+				return m_oKeptMetrics;
 			var list = new List<PDFTextSelectionMetric> ();
 			PDFTextSelectionMetric m = null;
 			foreach (var c in Characters) {
