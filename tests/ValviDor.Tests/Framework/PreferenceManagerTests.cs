@@ -15,6 +15,8 @@ namespace ValviDor.Tests.Framework
         public void UserPreferencesAreReadChangedSavedAndReadAgain()
         {
             Launched.Start();
+            // (the spacing a new user has is put back after, for the tests that draw a grid)
+            float spacing = Launched.OnMain(() => APreferences.Keg.GridSpacing);
             Launched.OnMain(() =>
             {
                 APreferences.Keg.GridSpacing = 24f;
@@ -31,6 +33,7 @@ namespace ValviDor.Tests.Framework
                 Redline.Core.PreferenceManager.Load();
             });
             Assert.Equal(24f, Launched.OnMain(() => APreferences.Keg.GridSpacing));
+            Launched.OnMain(() => { APreferences.Keg.GridSpacing = spacing; Redline.Core.PreferenceManager.Save(); });
         }
     }
 }

@@ -101,6 +101,46 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
+		public void LinesSnapToTheGridShownOnAFirstLaunchAndToARectanglesCorner()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("snap-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			var status = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.StatusToolbar>(AppKit.NSApplication.SharedApplication.MainWindow.ContentView, v => true));
+			var snap = status.RightToolStrip;
+			// the status bar gives the page's size in inches
+			Assert.Equal("8.50 x 11.00 in", Launched.OnMain(() => status.LeftView.PageSizeLabel.StringValue));
+			try
+			{
+				// Grid snap on (its check box's action; the box is not yet laid out to be clicked): a line drawn ends on
+				// the grid's points, half an inch apart, within a screen point
+				Launched.OnMain(() => snap.GridCheck.PerformClick(null));
+				Run("Markup.Line");
+				Drag(new BBPointF(100, 100), new BBPointF(230, 170));
+				var line = Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last());
+				Assert.All(line.Points, p => Assert.True(Launched.OnMain(() => Jobs.Canvas.Near(p.Point, MathF.Round(p.Point.X / 36) * 36, MathF.Round(p.Point.Y / 36) * 36)), p.Point.ToString()));
+				Assert.NotEqual(line.Points[0].Point, line.Points[1].Point);
+				// the status bar's Show Grid, clicked: the page is drawn again with the grid, and the program goes on
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton));
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrHideGrid, Launched.OnMain(() => snap.ShowGridButton.Title));
+				Launched.OnMain(() => { snap.GridCheck.PerformClick(null); Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton); });
+
+				// Markup snap on: a line's end dropped a few points off a rectangle's corner ends on the corner
+				Run("Markup.Rectangle");
+				Drag(new BBPointF(300, 300), new BBPointF(400, 360));
+				var box = doc.Pages[0].Annotations.Last().Rect;
+				Launched.OnMain(() => snap.MarkupCheck.PerformClick(null));
+				Run("Markup.Line");
+				Drag(new BBPointF(200, 500), new BBPointF(box.Right + 4, box.Bottom + 3));
+				Assert.Equal(new BBPointF(box.Right, box.Bottom), Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last()).Points[1].Point);
+			}
+			finally
+			{
+				Launched.OnMain(() => { APreferences.Keg.SnapToGrid = APreferences.Keg.SnapToMarkup = APreferences.Keg.ShowGrid = false; });
+				Close(doc);
+			}
+		}
+	
+		[Fact]
 		public void ImageToolPlacesAnImageFromAFileAtItsOwnSize()
 		{
 			var doc = OpenNew("image", 1);

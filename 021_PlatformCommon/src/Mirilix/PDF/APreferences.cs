@@ -66,7 +66,7 @@ namespace Mirilix.PDF
 				OnUnitsChanged?.Invoke ((UnitsEnu)pValue);
 		}
 
-		public UnitsEnu ApplicationUnits { get => Get<UnitsEnu> (nameof (ApplicationUnits)); set => Set (nameof (ApplicationUnits), value); }
+		public UnitsEnu ApplicationUnits { get => Get (nameof (ApplicationUnits), UnitsEnu.Inch); set => Set (nameof (ApplicationUnits), value); }
 		public bool AutoSizeFreeText { get => Get<bool> (nameof (AutoSizeFreeText)); set => Set (nameof (AutoSizeFreeText), value); }
 		public int CameraMode { get => Get<int> (nameof (CameraMode)); set => Set (nameof (CameraMode), value); }
 		public APreferences.CameraToolResolutionEnu CameraToolResolution { get => Get<APreferences.CameraToolResolutionEnu> (nameof (CameraToolResolution)); set => Set (nameof (CameraToolResolution), value); }
@@ -103,7 +103,7 @@ namespace Mirilix.PDF
 		public bool ExtractPagesUsePageLabel { get => Get<bool> (nameof (ExtractPagesUsePageLabel)); set => Set (nameof (ExtractPagesUsePageLabel), value); }
 		public bool ExtractPagesUsePageLabel_Default { get => Get<bool> (nameof (ExtractPagesUsePageLabel_Default)); set => Set (nameof (ExtractPagesUsePageLabel_Default), value); }
 		public bool FindHyperlinksInPDF { get => Get<bool> (nameof (FindHyperlinksInPDF)); set => Set (nameof (FindHyperlinksInPDF), value); }
-		public float GridSpacing { get => Get<float> (nameof (GridSpacing)); set => Set (nameof (GridSpacing), value); }
+		public float GridSpacing { get => Get (nameof (GridSpacing), 0.5f); set => Set (nameof (GridSpacing), value); }
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
 		public object ImportImageColorspace { get => Get<object> (nameof (ImportImageColorspace)); set => Set (nameof (ImportImageColorspace), value); }
 		/// <summary>Callers only switch on or cast this value, so its type is not known here.</summary>
