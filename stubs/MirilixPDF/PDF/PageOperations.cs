@@ -236,16 +236,12 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class Annotation
 	{
-		/// <summary>The annotation's rect, turned by the rotation and scaled to screen, as a region to hit.</summary>
+		/// <summary>The annotation's rect as a region to hit, in PDF points as its callers test it (a lasso's PDF path, a
+		/// point taken to PDF), at any rotation and scale of the view.</summary>
 		public IHitTester GetHitTester (int pRotation, float pScale, float pBaseScale)
 		{
 			var r = Rect;
-			var m = new Mirilix.Core.Graphics.BBMatrix ();
-			m.Rotate (pRotation);
-			m.Scale (pScale, pScale);
-			var corners = new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft };
-			m.TransformPoints (corners);
-			return new Mirilix.Apple.PDF.AppleHitTester (corners);
+			return new Mirilix.Apple.PDF.AppleHitTester (new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft });
 		}
 	}
 }

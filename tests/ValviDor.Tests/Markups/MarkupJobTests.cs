@@ -97,6 +97,22 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+
+			// with a third drawn, a lasso drawn round the last two (at this zoom, Fit Page) selects those two
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(420, 560), new BBPointF(540, 680));
+			var marks = doc.Pages[0].Annotations.ToList();
+			Run("SelectLasso");
+			Launched.OnMain(() =>
+			{
+				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+				var lasso = new[] { (280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f) }.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
+				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
+				foreach (var p in lasso.Skip(1))
+					Launched.Core.InputManager.Drag(p, 1);
+				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
+			});
+			Assert.Equal(marks.Skip(1), Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList()));
 			Close(doc);
 		}
 	
