@@ -137,13 +137,15 @@ namespace ValviDor.Tests.Jobs
 					Tool("MeasureCalibrate"); Canvas.Click(100, 100); Canvas.Click(172, 100);
 					Tool("MeasureLength"); Canvas.Click(100, 200); Canvas.Click(172, 200);
 					Tool("MeasureArea"); Square(100, 300, 72);
+					// a quarter of it cut out
+					Tool("MeasureAreaCutout"); Canvas.Move(136, 336); Square(118, 318, 36);
 					Tool("MeasureVolume"); Square(300, 300, 72);
 					Launched.Core.InputManager.SetDefaultInteraction();
 					return Measured(doc);
 				});
 				Assert.Equal("ft", doc.Pages[0].Annotations.OfType<AnnotationLine>().Single().Measure.TargetUnit.Name);
 				Assert.Equal(10, measured.Length, 3);
-				Assert.InRange(measured.Area, 90, 110);
+				Assert.InRange(measured.Area, 65, 85);
 				Assert.True(measured.Volume > measured.Area);
 				string Scale() => Launched.OnMain(() => { var s = mm.PageScale; return s.BaseScale + " " + s.BaseUnits + " = " + s.TargetScale + " " + s.TargetUnits; });
 				string scale = Scale();

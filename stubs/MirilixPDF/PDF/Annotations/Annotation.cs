@@ -236,7 +236,8 @@ namespace Mirilix.PDF.Annotations
 			return BBRectangleF.FromLTRB (pts.Min (p => p.X), pts.Min (p => p.Y), pts.Max (p => p.X), pts.Max (p => p.Y));
 		}
 
-		/// <summary>The annotation's settable properties of simple type, geometry, points and lists of text, as "Name=Value" lines.</summary>
+		/// <summary>The annotation's settable properties of simple type, geometry, points and lists of text, as "Name=Value" lines;
+		/// a measured area's cut-outs too (their points, '|' between them).</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
 			var sb = new StringBuilder ();
@@ -245,6 +246,8 @@ namespace Mirilix.PDF.Annotations
 				if (v != null)
 					sb.Append (p.Name).Append ('=').Append (Format (v)).Append ('\n');
 			}
+			if (this is AnnotationMeasureArea area)
+				sb.Append (nameof (area.Cutouts)).Append ('=').Append (string.Join ("|", area.Cutouts.Select (Format))).Append ('\n');
 			return sb.ToString ();
 		}
 
@@ -263,6 +266,11 @@ namespace Mirilix.PDF.Annotations
 			var props = DataProperties (GetType ()).ToDictionary (p => p.Name);
 			foreach (var line in pData.Split ('\n')) {
 				var i = line.IndexOf ('=');
+				if (i > 0 && this is AnnotationMeasureArea area && line.Substring (0, i) == nameof (area.Cutouts)) {
+					area.Cutouts.Clear ();
+					foreach (var c in line.Substring (i + 1).Split ('|', StringSplitOptions.RemoveEmptyEntries))
+						area.Cutouts.Add ((List<PolyPointItem>)Parse (c, typeof (List<PolyPointItem>)));
+				}
 				if (i <= 0 || !props.TryGetValue (line.Substring (0, i), out var p))
 					continue;
 				p.SetValue (this, Parse (line.Substring (i + 1), p.PropertyType));
