@@ -6,7 +6,8 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A box holds its content view and keeps its title and look.</summary>
+	/// <summary>A box holds its content view, which takes the views added to the box and is sized with it (below its
+	/// title), and keeps its title and look.</summary>
 	public class NSBox : NSView
 	{
 		NSView m_contentView;
@@ -24,12 +25,40 @@ namespace AppKit
 			set {
 				m_contentView?.RemoveFromSuperview ();
 				m_contentView = value;
-				if (value != null)
-					AddSubview (value);
+				if (value != null) {
+					base.AddSubview (value);
+					SizeContentView ();
+				}
 			}
 		}
 
-		public virtual string Title { get; set; } = string.Empty;
+		/// <summary>As AppKit's box does, a view added to the box goes into its content view.</summary>
+		public override void AddSubview (NSView aView)
+		{
+			if (m_contentView == null || aView == m_contentView)
+				base.AddSubview (aView);
+			else
+				m_contentView.AddSubview (aView);
+		}
+
+		public override CGRect Frame {
+			get { return base.Frame; }
+			set { base.Frame = value; SizeContentView (); }
+		}
+
+		// the content view fills the box below its title (a line of the system font's small size), as AppKit places it
+		void SizeContentView ()
+		{
+			nfloat title = string.IsNullOrEmpty (m_title) || TitlePosition == NSTitlePosition.NoTitle ? 0 : NSFont.SystemFontOfSize (NSFont.SmallSystemFontSize).LineHeight;
+			if (m_contentView != null)
+				m_contentView.Frame = new CGRect (0, 0, Bounds.Width, (nfloat)Math.Max (0, Bounds.Height - title));
+		}
+
+		string m_title = string.Empty;
+		public virtual string Title {
+			get { return m_title; }
+			set { m_title = value ?? string.Empty; SizeContentView (); }
+		}
 		public virtual NSTitlePosition TitlePosition { get; set; } = NSTitlePosition.AtTop;
 		public virtual NSBoxType BoxType { get; set; }
 

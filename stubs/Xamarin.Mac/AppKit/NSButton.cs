@@ -43,6 +43,14 @@ namespace AppKit
 		public virtual NSImage AlternateImage { get; set; }
 		public virtual bool ImageHugsTitle { get; set; }
 
+		/// <summary>As AppKit sizes a button: its cell's size, from its title and image (none when it shows neither).</summary>
+		public override CGSize IntrinsicContentSize {
+			get {
+				var size = Cell?.CellSize ?? CGSize.Empty;
+				return size.Width > 0 ? size : base.IntrinsicContentSize;
+			}
+		}
+
 		public virtual void SetButtonType (NSButtonType aType)
 		{
 			ButtonCell.SetButtonType (aType);

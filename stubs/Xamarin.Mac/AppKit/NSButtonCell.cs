@@ -48,10 +48,25 @@ namespace AppKit
 			set { State = value > 0 ? NSCellStateValue.On : value < 0 ? NSCellStateValue.Mixed : NSCellStateValue.Off; }
 		}
 
-		/// <summary>As AppKit sizes a check box's or a radio button's cell: its box with its margin (the title is not
-		/// measured, so it adds no width); other cells as NSCell.</summary>
-		public override CGSize CellSize =>
-			ButtonType == NSButtonType.Switch || ButtonType == NSButtonType.Radio ? new CGSize (18, 18) : base.CellSize;
+		/// <summary>As AppKit makes a button's cell: bordered (its bezel drawn) until told otherwise.</summary>
+		public override bool Bordered { get; set; } = true;
+
+		/// <summary>As AppKit sizes a button's cell from what it shows: a check box's or a radio button's box with its
+		/// margin and its title beside it; another button's title in its font (estimated) beside its image, in a bezel 21
+		/// high with its margins when it is bordered; a button with neither as NSCell.</summary>
+		public override CGSize CellSize {
+			get {
+				var font = Font ?? NSFont.SystemFontOfSize (NSFont.SystemFontSize);
+				nfloat text = Title.Length == 0 || ImagePosition == NSCellImagePosition.ImageOnly ? 0 : font.WidthOf (Title);
+				if (ButtonType == NSButtonType.Switch || ButtonType == NSButtonType.Radio)
+					return new CGSize (18 + (text > 0 ? 4 + text : 0), 18);
+				var image = base.CellSize;
+				if (text == 0)
+					return image;
+				nfloat width = text + image.Width + (image.Width > 0 ? 4 : 0), height = (nfloat)Math.Max (font.LineHeight, image.Height);
+				return Bordered ? new CGSize (width + 24, Math.Max (21, height)) : new CGSize (width + 4, height);
+			}
+		}
 
 		public virtual void SetButtonType (NSButtonType aType)
 		{

@@ -6,7 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A font keeps its name, family, size and traits; no glyphs are had here.</summary>
+	/// <summary>A font keeps its name, family, size and traits; no glyphs are had here, their widths are estimated.</summary>
 	public class NSFont : NSObject
 	{
 		const string SystemName = ".SystemFont";
@@ -25,6 +25,20 @@ namespace AppKit
 		public virtual string DisplayName => FontName;
 		public virtual nfloat PointSize { get; private set; }
 		internal NSFontTraitMask Traits { get; private set; }
+
+		/// <summary>The width of the text in the font, estimated from the widths a sans-serif face gives its narrow, wide,
+		/// capital and other glyphs (a bold face's a tenth wider).</summary>
+		internal nfloat WidthOf (string text)
+		{
+			double em = 0;
+			foreach (char c in text ?? string.Empty)
+				em += "iljI.,:;'!| ".IndexOf (c) >= 0 ? 0.28 : "ftrJ()[]-/".IndexOf (c) >= 0 ? 0.34 : "mwMW@%".IndexOf (c) >= 0 ? 0.85
+					: char.IsUpper (c) ? 0.68 : 0.55;
+			return (nfloat)Math.Ceiling (em * PointSize * ((Traits & NSFontTraitMask.Bold) != 0 ? 1.1 : 1));
+		}
+
+		/// <summary>The height of a line of text in the font.</summary>
+		internal nfloat LineHeight => (nfloat)Math.Ceiling ((double)PointSize * 1.2);
 
 		public static nfloat SystemFontSize => 13;
 		public static nfloat SmallSystemFontSize => 11;

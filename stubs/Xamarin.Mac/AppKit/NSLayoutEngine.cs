@@ -75,16 +75,28 @@ namespace AppKit
 		public static void Layout (NSView holder) => Solve (holder, true);
 
 		// the size the view's own constraints give it from what it holds (their natural sizes), -1 where they give none
-		static CGSize Fitting (NSView view)
+		static CGSize Fitting (NSView view, NSView first = null)
 		{
-			var spans = Solve (view, false);
+			var spans = Solve (view, false, first);
 			Func<bool, nfloat> size = vertical => spans != null && spans.TryGetValue ((view, vertical), out var s) ? s.Size ?? -1 : -1;
 			return new CGSize (size (false), size (true));
 		}
 
+		/// <summary>The least size the view's constraints leave it with each view it holds at least its natural size: as each
+		/// natural size weighs the same, the largest of the sizes had with each one's taken first.</summary>
+		internal static CGSize LeastFitting (NSView view)
+		{
+			var least = Fitting (view);
+			foreach (var first in view.Constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Where (v => v != view && !v.TranslatesAutoresizingMaskIntoConstraints).Distinct ().ToList ()) {
+				var size = Fitting (view, first);
+				least = new CGSize (Math.Max (least.Width, size.Width), Math.Max (least.Height, size.Height));
+			}
+			return least;
+		}
+
 		// solves the holder's constraints, from its bounds when it is sized (and places the views), else from its top-left
-		// corner alone, its size left to them
-		static Dictionary<(NSView, bool), Span> Solve (NSView holder, bool sized)
+		// corner alone, its size left to them (the first view's natural size taken before the others of its priority)
+		static Dictionary<(NSView, bool), Span> Solve (NSView holder, bool sized, NSView first = null)
 		{
 			var constraints = holder.Constraints.Where (c => Slot (c.FirstAttribute) >= 0 && c.FirstItem is NSView a && a.IsDescendantOf (holder)
 				&& (c.SecondItem == null || c.SecondItem is NSView b && b.IsDescendantOf (holder) && Slot (c.SecondAttribute) >= 0)).ToList ();
@@ -150,9 +162,33 @@ namespace AppKit
 				while (required.Aggregate (false, (changed, c) => apply (c) | changed)) { }
 			};
 			settle ();
-			foreach (var c in equal.Where (c => c.Priority < 1000).OrderByDescending (c => c.Priority))
+			foreach (var c in equal.Where (c => c.Priority < 1000).OrderByDescending (c => c.Priority).ThenBy (c => c.FirstItem == first ? 0 : 1))
 				if (apply (c))
 					settle ();
+			// sizes made equal where neither is known ('|[A(==B)][B]|'), as AppKit's solver shares the room between them: the
+			// first is tried at 0 and at 1, and set where the equalities those trials leave unmet (linear in it) are met
+			foreach (var c in required.Where (c => Slot (c.FirstAttribute) == 1 && Slot (c.SecondAttribute) == 1).ToList ()) {
+				var (a, b) = (span ((NSView)c.FirstItem, Vertical (c.FirstAttribute)), span ((NSView)c.SecondItem, Vertical (c.SecondAttribute)));
+				if (a.Size != null || b.Size != null)
+					continue;
+				var known = spans;
+				Func<nfloat, nfloat[]> unmet = t => {
+					spans = known.ToDictionary (k => k.Key, k => new Span { Start = k.Value.Start, Size = k.Value.Size, End = k.Value.End, Center = k.Value.Center });
+					span ((NSView)c.FirstItem, Vertical (c.FirstAttribute)).Set (1, t);
+					settle ();
+					var misses = required.Select (e => {
+						var first = span ((NSView)e.FirstItem, Vertical (e.FirstAttribute)).Get (Slot (e.FirstAttribute));
+						var second = e.SecondItem == null ? (nfloat?)0 : span ((NSView)e.SecondItem, Vertical (e.SecondAttribute)).Get (Slot (e.SecondAttribute));
+						return first == null || second == null ? (nfloat)0 : first.Value - e.Multiplier * second.Value - e.Constant;
+					}).ToArray ();
+					spans = known;
+					return misses;
+				};
+				var (at0, at1) = (unmet (0), unmet (1));
+				int i = Enumerable.Range (0, at0.Length).FirstOrDefault (k => at0[k] != at1[k], -1);
+				if (i >= 0 && a.Set (1, at0[i] / (at0[i] - at1[i])))
+					settle ();
+			}
 			// what the equalities leave open: the least its inequalities allow, else the frame's value within them
 			foreach (var c in unequal.OrderByDescending (c => c.Priority)) {
 				var d = bound (c);

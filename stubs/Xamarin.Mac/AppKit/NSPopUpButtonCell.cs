@@ -52,6 +52,17 @@ namespace AppKit
 			set { base.Title = value; }
 		}
 
+		/// <summary>As AppKit sizes a pop-up: its widest item's title (or a pull-down's own) in its bezel, with room for its arrows.</summary>
+		public override CGSize CellSize {
+			get {
+				var font = Font ?? NSFont.SystemFontOfSize (NSFont.SystemFontSize);
+				nfloat widest = PullsDown ? font.WidthOf (base.Title) : 0;
+				foreach (var item in m_menu.Items)
+					widest = (nfloat)Math.Max (widest, font.WidthOf (item.Title));
+				return new CGSize (widest + 40, 21);
+			}
+		}
+
 		public virtual void AddItem (string title) => InsertItem (title, m_menu.Count);
 		public virtual void AddItems (string[] itemTitles) { foreach (var t in itemTitles) AddItem (t); }
 

@@ -7,7 +7,10 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A split view's panes are its subviews; it keeps its divider look; holding priorities are not kept, as nothing lays the panes out.</summary>
+	/// <summary>A split view's panes are its subviews, laid side by side (IsVertical) or top to bottom with a divider between
+	/// them, each as long as it is and as wide (or high) as the split view; its natural size is theirs together (across,
+	/// the largest that their constraints ask). It keeps its
+	/// divider look; holding priorities are not kept.</summary>
 	public class NSSplitView : NSView
 	{
 		public NSSplitView () : base () { }
@@ -23,6 +26,54 @@ namespace AppKit
 		public virtual NSView[] ArrangedSubviews => Subviews;
 
 		public virtual void AddArrangedSubview (NSView view) => AddSubview (view);
+
+		public override CGSize IntrinsicContentSize {
+			get {
+				var panes = Subviews;
+				if (panes.Length == 0)
+					return base.IntrinsicContentSize;
+				nfloat along = DividerThickness * (panes.Length - 1), across = 0;
+				// each pane as long as it is, and across as its own constraints and natural size ask
+				foreach (var pane in panes) {
+					var (fitting, own) = (NSLayoutEngine.LeastFitting (pane), pane.IntrinsicContentSize);
+					along += IsVertical ? pane.Frame.Width : pane.Frame.Height;
+					across = (nfloat)Math.Max (across, IsVertical ? Math.Max (fitting.Height, own.Height) : Math.Max (fitting.Width, own.Width));
+				}
+				return IsVertical ? new CGSize (along, across) : new CGSize (across, along);
+			}
+		}
+
+		public override CGRect Frame {
+			get { return base.Frame; }
+			set { base.Frame = value; AdjustSubviews (); }
+		}
+
+		public override void AddSubview (NSView aView)
+		{
+			base.AddSubview (aView);
+			AdjustSubviews ();
+		}
+
+		public override void AddConstraint (NSLayoutConstraint constraint)
+		{
+			base.AddConstraint (constraint);
+			AdjustSubviews ();
+		}
+
+		/// <summary>Lays the panes out as AppKit's split view tiles them: in order from the left (or the top), a divider
+		/// apart, across the whole split view.</summary>
+		public virtual void AdjustSubviews ()
+		{
+			nfloat at = IsVertical || IsFlipped ? 0 : Bounds.Height;
+			foreach (var pane in Subviews) {
+				var f = pane.Frame;
+				if (IsVertical)
+					pane.Frame = new CGRect (at, 0, f.Width, Bounds.Height);
+				else
+					pane.Frame = new CGRect (0, IsFlipped ? at : at - f.Height, Bounds.Width, f.Height);
+				at += (IsVertical || IsFlipped ? 1 : -1) * ((IsVertical ? f.Width : f.Height) + DividerThickness);
+			}
+		}
 		public virtual void SetHoldingPriority (float priority, nint subviewIndex) { }
 	}
 }

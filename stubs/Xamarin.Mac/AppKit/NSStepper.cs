@@ -22,6 +22,9 @@ namespace AppKit
 		public virtual double Increment { get; set; } = 1;
 		public virtual bool ValueWraps { get; set; } = true;
 
+		/// <summary>As AppKit sizes a stepper: its two arrows, of a fixed size.</summary>
+		public override CGSize IntrinsicContentSize => new CGSize (15, 22);
+
 		public override double DoubleValue {
 			get { return base.DoubleValue; }
 			set { base.DoubleValue = Math.Min (MaxValue, Math.Max (MinValue, value)); }

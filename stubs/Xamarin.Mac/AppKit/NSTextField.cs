@@ -49,12 +49,14 @@ namespace AppKit
 		/// <summary>The handler asked when the formatter refuses the typed text; kept as set.</summary>
 		public virtual NSControlTextError DidFailToFormatString { get; set; }
 
-		/// <summary>As AppKit sizes a field: a line of its font high, with the bezel's or border's margin (its text is not
-		/// measured, so it has no width of its own).</summary>
+		/// <summary>As AppKit sizes a field: a line of its font high, with the bezel's or border's margin; a label (a field
+		/// that cannot be edited) is as wide as its text in its font (estimated) with its margins, an editable field has no
+		/// width of its own.</summary>
 		public override CGSize IntrinsicContentSize {
 			get {
-				var line = Math.Ceiling ((double)(Font?.PointSize ?? NSFont.SystemFontSize) * 1.2);
-				return new CGSize (-1, line + (Bezeled || Bordered ? 6 : 0));
+				var font = Font ?? NSFont.SystemFontOfSize (NSFont.SystemFontSize);
+				nfloat margin = Bezeled || Bordered ? 6 : 0;
+				return new CGSize (Editable ? -1 : font.WidthOf (StringValue) + 4 + margin, font.LineHeight + margin);
 			}
 		}
 

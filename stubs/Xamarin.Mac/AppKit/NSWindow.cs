@@ -358,12 +358,19 @@ namespace AppKit
 
 		readonly NSView m_titleBar = new NSView ();
 
-		/// <summary>The views that need their constraints updated get UpdateConstraints, then the content view and all its
-		/// subviews draw.</summary>
+		/// <summary>The views that need their constraints updated get UpdateConstraints, the window grows to the size its
+		/// content's constraints need, as AppKit's window takes it (its top-left corner kept), then the content view and
+		/// all its subviews draw.</summary>
 		public virtual void Display ()
 		{
 			ViewsNeedDisplay = false;
 			ContentView?.UpdateConstraintsForSubtreeIfNeeded ();
+			if (ContentView != null) {
+				var need = NSLayoutEngine.LeastFitting (ContentView);
+				nfloat width = (nfloat)Math.Max (m_frame.Width, need.Width), height = (nfloat)Math.Max (m_frame.Height, need.Height);
+				if (width > m_frame.Width || height > m_frame.Height)
+					SetFrame (new CGRect (m_frame.X, m_frame.Y + m_frame.Height - height, width, height), true);
+			}
 			ContentView?.Display ();
 		}
 

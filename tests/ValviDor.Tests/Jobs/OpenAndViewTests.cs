@@ -64,6 +64,10 @@ namespace ValviDor.Tests.Jobs
 			float scale = Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale);
 			Run("Zoom.In");
 			Assert.Equal(scale * 1.333333f, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 3);
+			// the navigation bar's Zoom button, clicked at its place, takes up the zoom tool
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(Launched.Core.ActiveViewManager.View.Window.ContentView, b => b.ButtonFeature?.Key == "Zoom")));
+			Assert.Equal("ZoomRectangle", Launched.OnMain(() => Launched.Core.InputManager.CurrentInteractionKey));
+			Run("Select");
 
 			// a close with the Markups list shown, which then lists the other document's markup, and one with the
 			// File Access tab shown (that markup not saved)

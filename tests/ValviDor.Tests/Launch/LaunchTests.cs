@@ -28,11 +28,23 @@ namespace ValviDor.Tests.Launch
 			Assert.Equal(3, open["three.pdf"]);
 			Assert.Equal("three.pdf", Launched.OnMain(() => Path.GetFileName(Launched.Core.ActiveDocument.FullFileName)));
 
-			// the first launch's welcome is not shown again: quitting saved the preferences
+			// in Preferences, the Camera page's Photo Resolution pop-up, clicked at its place, where High is picked
+			var before = Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.CameraToolResolution);
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				AppKit.NSApplication.QueueAnswers("High");
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSPopUpButton>(w.ContentView, p => true));
+				w.Close();
+			});
+			Launched.OnMain(() => Jobs.Canvas.Run("Edit.Preferences"));
+
+			// the first launch's welcome is not shown again and the resolution picked is kept: quitting saved the preferences
 			Launched.OnMain(() => { foreach (var d in Mirilix.Framework.Redline.Core.Documents) d.IsDirty = false; });
 			Launched.Quit();
 			Launched.Start();
 			Assert.False(Launched.OnMain(() => Mirilix.Apple.PDF.ApplePreferences.Keg.StartupShowWelcomeDialog));
+			Assert.Equal(Mirilix.PDF.APreferences.CameraToolResolutionEnu.High, Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.CameraToolResolution));
+			Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.CameraToolResolution = before);
 		}
 	
 

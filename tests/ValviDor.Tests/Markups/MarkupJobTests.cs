@@ -97,6 +97,13 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+
+			// the status bar's Grid snap check box, clicked at its place, turns snapping to the grid on, and off again
+			var grid = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.BBCheckBoxFeature>(Launched.Core.ActiveViewManager.View.Window.ContentView, c => c.Feature.Key == "Toggle.GridSnap"));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(grid));
+			Assert.True(Launched.OnMain(() => grid.State == AppKit.NSCellStateValue.On && Mirilix.PDF.APreferences.Keg.SnapToGrid));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(grid));
+			Assert.False(Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.SnapToGrid));
 			Close(doc);
 		}
 	
