@@ -541,6 +541,8 @@ namespace Mac.Common
             _primaryToolstrip.Add(_sessionTitleDropDown);
             _secondaryToolstrip.Add(_buttonLeave);
             _secondaryToolstrip.Add(_buttonFinishSession);
+            _secondaryToolstrip.WidthAnchor.ConstraintEqualToConstant(_secondaryToolstrip.WidthForButtons()).Active = true;
+            _primaryToolstrip.RightAnchor.ConstraintEqualToAnchor(_secondaryToolstrip.LeftAnchor).Active = true;
         }
 
         #endregion

@@ -245,8 +245,8 @@ namespace Mac.Common.Dock
 				new object[] { new Foundation.NSString("ToolStrip"), new Foundation.NSString("SecondaryToolStrip"), new Foundation.NSString("Content") });
 			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("V:|[ToolStrip(==32)][Content]|", 0, null, oViews));
 			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("V:|[SecondaryToolStrip(==32)]", 0, null, oViews));
-			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("|[ToolStrip]", 0, null, oViews));
-			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("[SecondaryToolStrip]|", 0, null, oViews));
+			// the strip's buttons are added after the tab is built: it takes the row up to the right strip, one button wide
+			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("|[ToolStrip][SecondaryToolStrip(==32)]|", 0, null, oViews));
 			View.AddConstraints(NSLayoutConstraint.FromVisualFormat("|[Content]|", 0, null, oViews));
 
 			if (IsToolStripDropdown)

@@ -112,7 +112,15 @@ namespace AppKit
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		internal static NSWindow WithNumber (nint number) => number > 0 && number <= s_windows.Count ? s_windows[(int)number - 1] : null;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
-		public virtual NSButtonCell DefaultButtonCell { get; set; }
+		NSButtonCell m_defaultButtonCell;
+		/// <summary>The cell set, else, as AppKit takes it, that of the window's shown button whose key equivalent is Return.</summary>
+		public virtual NSButtonCell DefaultButtonCell {
+			get { return m_defaultButtonCell ?? ReturnButton (ContentView)?.Cell; }
+			set { m_defaultButtonCell = value; }
+		}
+
+		static NSButton ReturnButton (NSView view) => view == null || view.Hidden ? null
+			: view is NSButton button && button.KeyEquivalent == "\r" ? button : view.Subviews.Select (ReturnButton).FirstOrDefault (b => b != null);
 		public virtual bool IsVisible { get; set; }
 		public virtual bool IsMiniaturized { get; set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;

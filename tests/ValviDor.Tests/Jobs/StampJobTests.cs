@@ -22,7 +22,8 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			Assert.Contains("Review.pdf", StampMenu());
 
-			// Create Stamp: the dialog takes the template's size; a subject enables OK; an author typed
+			// Create Stamp: the dialog takes the template's size; a subject typed (its field clicked) enables OK; an author
+			// typed over the one it shows; Return presses OK
 			string width = null;
 			bool okWithoutSubject = true;
 			NSColor picked = null;
@@ -32,15 +33,14 @@ namespace ValviDor.Tests.Jobs
 				var ok = BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK");
 				width = fields[5].StringValue;
 				okWithoutSubject = ok.Enabled;
-				fields[1].StringValue = "Checked";
-				fields[1].DidChange(null);
-				fields[3].StringValue = "G4 Tester";
-				fields[3].DidChange(null);
+				KeyboardShortcutJobTests.ClickIn(fields[1]);
+				KeyboardShortcutJobTests.Type("Checked");
 				// a blue text colour picked from the first colour button's swatches; the line colour left red
 				var text = BookmarkJobTests.Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, b => true);
 				BookmarkJobTests.PickColour(text, c => c.BlueComponent > 0.5 && c.RedComponent < 0.5);
 				picked = text.SelectedColor;
-				ok.PerformClick(null);
+				KeyboardShortcutJobTests.ClickIn(fields[3]);
+				KeyboardShortcutJobTests.Type(new string('\b', fields[3].StringValue.Length) + "G4 Tester\r");
 			});
 			Launched.OnMain(() => Canvas.Run("CreateStamp"));
 			Launched.Settle();

@@ -78,12 +78,16 @@ namespace ValviDor.Tests.Studio
 
                 var panel = Launched.OnMain(() => (StudioDockTab)Mirilix.Framework.Redline.Core.DockTabs[StudioDockTab.DOCK_TAB_KEY]);
                 var outline = Launched.OnMain(() => Views<StudioTabOutlineView>(panel.View).Single());
-                // the Projects button shows the project list (the panel shows what it last showed)
+                // the Sessions and Projects buttons, clicked at their place in the panel's tool strip, show the session list
+                // and the project list
                 var projects = Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects));
+                var sessions = Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions));
                 Assert.True(Launched.OnMain(() => projects.Enabled));
-                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(projects));
                 Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)outline.RowCount).Select(i => ((OutlineNode)outline.ItemAtRow(i)).View)
                     .Select(v => (v as ProjectItemCell)?.ViewModel.Name ?? (v as SessionItemCell)?.ViewModel.Name).ToArray());
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(sessions));
+                Wait(() => rows().SequenceEqual(new[] { null, "Review" }));
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(projects));
                 Wait(() => rows().Skip(1).OrderBy(n => n).SequenceEqual(new[] { "Site", "Tower" }));
                 // the disclosure of Site shows its session
                 int siteRow = Array.IndexOf(rows(), "Site");
@@ -97,7 +101,7 @@ namespace ValviDor.Tests.Studio
                 Wait(() => dashboard.ViewModel.Documents.Explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans" }) == true);
 
                 // the Sessions button shows the session list, where a click on Review joins it
-                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrSessions)));
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(sessions));
                 Wait(() => rows().SequenceEqual(new[] { null, "Review" }));
                 ClickRow(outline, 1);
                 Wait(() => Launched.OnMain(() => studio.SessionViewModel.Session?.ID) == review);

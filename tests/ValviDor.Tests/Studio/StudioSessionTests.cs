@@ -193,8 +193,8 @@ namespace ValviDor.Tests.Studio
 			// Ann finishes the session, saving its documents with their markups into a folder; Bob is told.
 			int finished = 0;
 			bob.SessionUpdated += () => Interlocked.Increment(ref finished);
-			// by the Finish button of the session view her panel shows
-			var finish = Modal<FinishSessionDialog>(() => Jobs.KeyboardShortcutJobTests.Click(Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrFinalizeSession)));
+			// by the Finish button of the session view her panel shows, clicked at its place
+			var finish = Modal<FinishSessionDialog>(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<ToolStripButton>(panel).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrFinalizeSession)));
 			string folder = Path.Combine(Launched.Files, "Finished");
 			Launched.OnMain(() =>
 			{
