@@ -60,6 +60,17 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>A label's new text that changes its natural size lays out again the views that hold its constraints.</summary>
+		public override string StringValue {
+			get { return base.StringValue; }
+			set {
+				var before = IntrinsicContentSize;
+				base.StringValue = value;
+				if (!TranslatesAutoresizingMaskIntoConstraints && !before.Equals (IntrinsicContentSize))
+					InvalidateIntrinsicContentSize ();
+			}
+		}
+
 		public virtual void SelectText (NSObject sender)
 		{
 			Window?.MakeFirstResponder (this);

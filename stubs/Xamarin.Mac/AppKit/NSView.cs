@@ -217,6 +217,18 @@ namespace AppKit
 			get { return new CGSize (-1, -1); }
 		}
 
+		/// <summary>As AppKit does when a view's natural size changes: the views above it that hold constraints lay out
+		/// again, the outermost first.</summary>
+		public virtual void InvalidateIntrinsicContentSize ()
+		{
+			var holders = new List<NSView> ();
+			for (var v = Superview; v != null; v = v.Superview)
+				if (v.m_constraints.Count > 0)
+					holders.Insert (0, v);
+			foreach (var holder in holders)
+				NSLayoutEngine.Layout (holder);
+		}
+
 		public virtual CGSize FittingSize {
 			get { return new CGSize (Frame.Width, Frame.Height); }
 		}
