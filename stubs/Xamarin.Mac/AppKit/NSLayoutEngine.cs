@@ -9,7 +9,8 @@ namespace AppKit
 	/// <summary>
 	/// Lays out the views a view's constraints name: each edge, centre or size is known from the holder's bounds or
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
-	/// kept within the inequalities of no lower priority. What no equality decides is the least its inequalities allow
+	/// kept within the inequalities of no lower priority; two sizes made equal with neither known share the room the others
+	/// leave them. What no equality decides is the least its inequalities allow
 	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask). A view's
 	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is; a view is at
 	/// least, and without one has, at the same priority, the size its own constraints give it from what it holds (its
@@ -177,9 +178,9 @@ namespace AppKit
 					span ((NSView)c.FirstItem, Vertical (c.FirstAttribute)).Set (1, t);
 					settle ();
 					var misses = required.Select (e => {
-						var first = span ((NSView)e.FirstItem, Vertical (e.FirstAttribute)).Get (Slot (e.FirstAttribute));
-						var second = e.SecondItem == null ? (nfloat?)0 : span ((NSView)e.SecondItem, Vertical (e.SecondAttribute)).Get (Slot (e.SecondAttribute));
-						return first == null || second == null ? (nfloat)0 : first.Value - e.Multiplier * second.Value - e.Constant;
+						var one = span ((NSView)e.FirstItem, Vertical (e.FirstAttribute)).Get (Slot (e.FirstAttribute));
+						var other = e.SecondItem == null ? (nfloat?)0 : span ((NSView)e.SecondItem, Vertical (e.SecondAttribute)).Get (Slot (e.SecondAttribute));
+						return one == null || other == null ? (nfloat)0 : one.Value - e.Multiplier * other.Value - e.Constant;
 					}).ToArray ();
 					spans = known;
 					return misses;
