@@ -112,7 +112,15 @@ namespace AppKit
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		internal static NSWindow WithNumber (nint number) => number > 0 && number <= s_windows.Count ? s_windows[(int)number - 1] : null;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
-		public virtual NSButtonCell DefaultButtonCell { get; set; }
+		NSButtonCell m_defaultButtonCell;
+		/// <summary>The cell set, else, as AppKit takes it, that of the window's shown button whose key equivalent is Return.</summary>
+		public virtual NSButtonCell DefaultButtonCell {
+			get { return m_defaultButtonCell ?? ReturnButton (ContentView)?.Cell; }
+			set { m_defaultButtonCell = value; }
+		}
+
+		static NSButton ReturnButton (NSView view) => view == null || view.Hidden ? null
+			: view is NSButton button && button.KeyEquivalent == "\r" ? button : view.Subviews.Select (ReturnButton).FirstOrDefault (b => b != null);
 		public virtual bool IsVisible { get; set; }
 		public virtual bool IsMiniaturized { get; set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
@@ -358,12 +366,19 @@ namespace AppKit
 
 		readonly NSView m_titleBar = new NSView ();
 
-		/// <summary>The views that need their constraints updated get UpdateConstraints, then the content view and all its
-		/// subviews draw.</summary>
+		/// <summary>The views that need their constraints updated get UpdateConstraints, the window grows to the size its
+		/// content's constraints need, as AppKit's window takes it (its top-left corner kept), then the content view and
+		/// all its subviews draw.</summary>
 		public virtual void Display ()
 		{
 			ViewsNeedDisplay = false;
 			ContentView?.UpdateConstraintsForSubtreeIfNeeded ();
+			if (ContentView != null) {
+				var need = NSLayoutEngine.LeastFitting (ContentView);
+				nfloat width = (nfloat)Math.Max (m_frame.Width, need.Width), height = (nfloat)Math.Max (m_frame.Height, need.Height);
+				if (width > m_frame.Width || height > m_frame.Height)
+					SetFrame (new CGRect (m_frame.X, m_frame.Y + m_frame.Height - height, width, height), true);
+			}
 			ContentView?.Display ();
 		}
 

@@ -119,6 +119,13 @@ namespace ValviDor.Tests.Markups
 				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
 			});
 			Assert.Equal(marks.Skip(1), Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList()));
+
+			// the status bar's Grid snap check box, clicked at its place, turns snapping to the grid on, and off again
+			var grid = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.BBCheckBoxFeature>(Launched.Core.ActiveViewManager.View.Window.ContentView, c => c.Feature.Key == "Toggle.GridSnap"));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(grid));
+			Assert.True(Launched.OnMain(() => grid.State == AppKit.NSCellStateValue.On && Mirilix.PDF.APreferences.Keg.SnapToGrid));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(grid));
+			Assert.False(Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.SnapToGrid));
 			Close(doc);
 		}
 	
