@@ -7,7 +7,8 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>A popover keeps its content controller and size and whether it is shown; shown, its content view is in a
-	/// window of its own (and leaves it on close); showing and closing tell its delegate.</summary>
+	/// window of its own, ordered front beside the positioning rect, at its preferred edge (and leaves it on close);
+	/// showing and closing tell its delegate.</summary>
 	public class NSPopover : NSResponder
 	{
 		public static readonly NSString WillShowNotification = new NSString ("NSPopoverWillShowNotification");
@@ -48,7 +49,14 @@ namespace AppKit
 			if (Shown)
 				return;
 			Tell (WillShowNotification, WillShow, n => Delegate?.WillShow (n));
-			m_window = new NSWindow { ContentView = ContentViewController?.View };
+			var view = ContentViewController?.View;
+			var size = ContentSize.Width > 0 && ContentSize.Height > 0 ? ContentSize : view?.Frame.Size ?? CGSize.Empty;
+			var at = positioningView?.Window?.ConvertRectToScreen (positioningView.ConvertRectToView (relativePositioningRect.IsEmpty ? positioningView.Bounds : relativePositioningRect, null)) ?? CGRect.Empty;
+			nfloat x = preferredEdge == NSRectEdge.MaxXEdge ? at.GetMaxX () : at.GetMidX () - size.Width / 2;
+			nfloat y = preferredEdge == NSRectEdge.MaxYEdge ? at.GetMaxY () : preferredEdge == NSRectEdge.MinYEdge ? at.Y - size.Height : at.GetMidY () - size.Height / 2;
+			m_window = new NSWindow { ContentView = view };
+			m_window.SetFrame (new CGRect (x, y, size.Width, size.Height), true);
+			m_window.OrderFront (this);
 			Shown = true;
 			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
 		}
@@ -58,6 +66,7 @@ namespace AppKit
 			if (!Shown)
 				return;
 			Tell (WillCloseNotification, WillClose, n => Delegate?.WillClose (n));
+			m_window.OrderOut (this);
 			m_window.ContentView = null;
 			m_window = null;
 			Shown = false;

@@ -57,5 +57,21 @@ namespace AppKit
 		}
 
 		public virtual bool IsSelectedForSegment (nint segment) => segment >= 0 && segment < m_segments.Count && m_segments[(int)segment].selected;
+
+		/// <summary>As AppKit tracks a click: the enabled segment under it (the segments share the control's width evenly,
+		/// as their labels and images are not measured) is selected, or in a mode other than select-one turned on or off,
+		/// and the action is sent.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			int i = m_segments.Count == 0 || Bounds.Width <= 0 ? -1 : (int)Math.Floor ((p.X - Bounds.X) * m_segments.Count / Bounds.Width);
+			if (!Enabled || i < 0 || i >= m_segments.Count || !m_segments[i].enabled)
+				return;
+			SetSelected (TrackingMode == NSSegmentSwitchTracking.SelectOne || !m_segments[i].selected, i);
+			OnActivated ();
+		}
+
+		/// <summary>The click took its mouse up.</summary>
+		public override void MouseUp (NSEvent theEvent) { }
 	}
 }

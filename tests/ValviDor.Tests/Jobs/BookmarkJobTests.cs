@@ -40,15 +40,14 @@ namespace ValviDor.Tests.Jobs
 			pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, pCount, 1));
 		});
 
-		/// <summary>Clicks the colour button, then, in the grid it shows, the swatch of the first colour that fits.</summary>
+		/// <summary>Clicks the colour button, then, in the grid its popover shows, the swatch of the first colour that fits.</summary>
 		internal static void PickColour(ElriLio.UIControls.BBStyledColorPickerButton pButton, Func<NSColor, bool> pWhich)
 		{
 			pButton.PerformClick(null);
 			var grid = pButton.ColorPickerCollection;
 			var swatch = grid.VisibleItems.First(i => pWhich((NSColor)i.RepresentedObject)).View;
 			Assert.Same(grid, swatch.Superview);
-			var at = swatch.ConvertPointToView(new CoreGraphics.CGPoint(swatch.Frame.Width / 2, swatch.Frame.Height / 2), null);
-			grid.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, swatch.Window.WindowNumber, null, 0, 1, 1));
+			KeyboardShortcutJobTests.ClickIn(swatch);
 		}
 
 		/// <summary>Clicks the panel's tool strip button with that tooltip.</summary>
@@ -88,7 +87,8 @@ namespace ValviDor.Tests.Jobs
 				Run("AddBookmark");
 				Name("Plans");
 				Run("View.PageFirst");
-				// the properties dialog: the title Plan, Bold, a red colour (a click on its swatch), then OK
+				// the properties dialog: the title Plan, Bold (a click on its segment), a red colour (a click on its swatch in the
+				// popover), then OK
 				NSApplication.QueueModalAnswer(w =>
 				{
 					var title = Find<ElriLio.UIControls.BBStyledTextField>(w.ContentView, f => f.StringValue == "Plans");
@@ -96,8 +96,7 @@ namespace ValviDor.Tests.Jobs
 					title.DidChange(null);
 					PickColour(Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, c => true), c => c.RedComponent == 1 && c.GreenComponent == 0 && c.BlueComponent == 0);
 					var style = Find<NSSegmentedControl>(w.ContentView, c => true);
-					style.SetSelected(true, 0);
-					style.PerformClick(null);
+					KeyboardShortcutJobTests.ClickAt(w, style.ConvertPointToView(new CoreGraphics.CGPoint(style.Bounds.Width / 4, style.Bounds.Height / 2), null));
 					Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk).PerformClick(null);
 				});
 				Run("EditBookmark");
