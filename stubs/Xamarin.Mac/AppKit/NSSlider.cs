@@ -33,6 +33,21 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>As AppKit tracks a click on the bar: the value at its place (along the bar's length, its knob not
+		/// measured), then the action is sent.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			if (!Enabled || (IsVertical ? Bounds.Height : Bounds.Width) <= 0)
+				return;
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			double along = IsVertical ? (p.Y - Bounds.Y) / Bounds.Height : (p.X - Bounds.X) / Bounds.Width;
+			DoubleValue = MinValue + along * (MaxValue - MinValue);
+			OnActivated ();
+		}
+
+		/// <summary>The click took its mouse up.</summary>
+		public override void MouseUp (NSEvent theEvent) { }
+
 		public virtual double ClosestTickMarkValue (double value)
 		{
 			if (TickMarksCount < 2)

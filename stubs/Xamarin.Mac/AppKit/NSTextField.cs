@@ -136,10 +136,14 @@ namespace AppKit
 
 		/// <summary>A click on an enabled field that can be edited or selected is the field's: it begins editing (becomes
 		/// its window's first responder), the caret at the end (the text is not measured to find the place clicked). A
-		/// label's or a disabled field's click goes on to the next responder.</summary>
+		/// label's or a disabled field's click goes on to the next responder, and so does a click on a field in a table's
+		/// row that cannot be edited, as AppKit's table takes it to select the row.</summary>
 		public override void MouseDown (NSEvent theEvent)
 		{
-			if (Enabled && AcceptsFirstResponder ()) {
+			bool inTable = false;
+			for (var v = Superview; v != null && !inTable; v = v.Superview)
+				inTable = v is NSTableView;
+			if (Enabled && AcceptsFirstResponder () && (Editable || !inTable)) {
 				if (Window?.MakeFirstResponder (this) == true && CurrentEditor != null)
 					CurrentEditor.SelectedRange = new NSRange (CurrentEditor.Value.Length, 0);
 			} else

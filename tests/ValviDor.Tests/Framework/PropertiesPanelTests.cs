@@ -1,9 +1,13 @@
+using System.Linq;
+using AppKit;
 using Mirilix.PDF.User.Preferences;
 using PlatformCommon.Preferences;
+using ValviDor.Tests.Launch;
 using Xunit;
 
 namespace ValviDor.Tests.Framework
 {
+    [Collection("Launched")]
     public class PropertiesPanelTests
     {
         [Fact]
@@ -23,6 +27,28 @@ namespace ValviDor.Tests.Framework
             Assert.Null(viewModel.GetEntity("Camera"));
             Assert.Throws<System.ArgumentException>(() =>
                 viewModel.AddEntity(StartupPreferencesEntity.KEY, new StartupPreferencesEntity()));
+
+            // In the program, ValviDor > Preferences… lists the categories; a click on the name of the last one selects
+            // its row and shows its panel.
+            Launched.Start();
+            string[] before = null, after = null;
+            nint selected = -1;
+            NSApplication.QueueModalAnswer(w =>
+            {
+                var table = ((global::Mac.Common.PreferencesDialog)w).PreferenceTable.TableView;
+                before = Labels(w.ContentView);
+                Jobs.KeyboardShortcutJobTests.ClickIn(table.GetView(0, table.RowCount - 1, false));
+                selected = table.SelectedRow;
+                after = Labels(w.ContentView);
+                w.PerformClose(null);
+            });
+            Assert.True(Launched.Menu("ValviDor > Preferences…"));
+            Assert.Equal(Launched.OnMain(() => Mirilix.Framework.Redline.Factory.PreferencesFactory.PreferencesViewModel.GetPreferenceEntities().Count) - 1, selected);
+            Assert.NotEqual(before, after);
         }
+
+        /// <summary>The texts of the labels and fields in the view.</summary>
+        static string[] Labels(NSView pView) =>
+            (pView is NSTextField field ? new[] { field.StringValue } : new string[0]).Concat(pView.Subviews.SelectMany(Labels)).ToArray();
     }
 }
