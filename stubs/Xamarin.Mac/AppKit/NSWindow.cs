@@ -112,7 +112,20 @@ namespace AppKit
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		internal static NSWindow WithNumber (nint number) => number > 0 && number <= s_windows.Count ? s_windows[(int)number - 1] : null;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
-		public virtual NSButtonCell DefaultButtonCell { get; set; }
+		/// <summary>The cell set as the default button, else, as AppKit makes a button whose key equivalent is Return the
+		/// window's default button, the first shown one's.</summary>
+		public virtual NSButtonCell DefaultButtonCell { get { return m_defaultButtonCell ?? ReturnButton (ContentView)?.Cell; } set { m_defaultButtonCell = value; } }
+		NSButtonCell m_defaultButtonCell;
+
+		static NSButton ReturnButton (NSView view)
+		{
+			if (view == null || view.Hidden)
+				return null;
+			if (view is NSButton button && button.KeyEquivalent == "\r")
+				return button;
+			return view.Subviews.Select (ReturnButton).FirstOrDefault (b => b != null);
+		}
+
 		public virtual bool IsVisible { get; set; }
 		public virtual bool IsMiniaturized { get; set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
@@ -195,6 +208,21 @@ namespace AppKit
 		}
 
 		NSView m_mouseView;
+
+		/// <summary>As AppKit's window takes the keys its responders pass on: Return or Enter (without Command) presses the
+		/// enabled default button; Tab and Shift-Tab select the key view after and before the first responder (with none,
+		/// the first and the last).</summary>
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string chars = theEvent.Characters ?? string.Empty;
+			if ((chars == "\r" || chars == "\u0003") && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
+				&& DefaultButtonCell is NSButtonCell button && button.Enabled)
+				button.PerformClick (this);
+			else if (chars == "\t" || chars == "\u0019")
+				SelectKeyView (FirstResponder as NSView, chars == "\t");
+			else
+				base.KeyDown (theEvent);
+		}
 
 		internal void ForgetFirstResponder () => m_firstResponder = null;
 

@@ -244,6 +244,18 @@ namespace ValviDor.Tests.Pages
 			Run("Document.RotatePageClockwise");
 			NSApplication.QueueAnswers("");
 			Assert.False(Launched.OnMain(() => Saver().SaveAs(doc, null, null, null)));
+			// Return presses the prompt's default button, Yes, which saves: it first asks for the licence, whose key files
+			// are not here, so nothing is saved and the prompt stays (then cancelled)
+			string pressed = null;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				try { Jobs.KeyboardShortcutJobTests.Type("\r"); }
+				catch (Exception ex) { pressed = ex.ToString(); }
+				((SaveChangesDialog)w).CancelPressed();
+			});
+			Run("View.CloseTab");
+			Assert.Matches(@"LicenseMac\.Key[\s\S]*SaveChangesDialog\.OkPressed", pressed);
+			Assert.True(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
 			Assert.True(Launched.OnMain(() => Saver().SaveAll(new[] { doc })));
 			Run("View.CloseTab");
 			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));

@@ -29,16 +29,15 @@ namespace ValviDor.Tests.Registration
             Assert.Equal(DataLicenseScreens.eRegistration, license.CurrentScreen);
             Assert.False(model.ProcessIsRegistered(codes));
 
-            // The serial entry screen, the registration dialog: the serial typed into its first field (its first digit,
-            // missed, put in after Up, its last after Down), then Tab, which moves the typing to the second, the product
-            // key (its text replaced); then Cancel
+            // The serial entry screen, the registration dialog: Tab, with no field being edited, goes to its first field;
+            // the serial typed into it (its first digit, missed, put in after Up, its last after Down), then Tab, which
+            // moves the typing to the second, the product key (its text replaced); then Cancel
             Launched.Start();
             string[] typed = null;
             NSApplication.QueueModalAnswer(w =>
             {
                 var dialog = (RegistrationDialogMac)w;
-                KeyboardShortcutJobTests.Click(dialog.SerialNumberField.TextField);
-                KeyboardShortcutJobTests.Type("23456\uF7001\uF7017\tABCDE-FGHIJKL");
+                KeyboardShortcutJobTests.Type("\t23456\uF7001\uF7017\tABCDE-FGHIJKL");
                 typed = new[] { dialog.SerialNumberField.StringValue, dialog.ProductKeyField.StringValue };
                 BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCancel).PerformClick(null);
             });
