@@ -439,6 +439,14 @@ namespace AppKit
 		[Export("hideOtherApplications:")]
 		public void HideOtherApplications(NSObject sender) { }
 
+		/// <summary>Window > Bring All to Front: the shown windows come to the front, in the order they are in.</summary>
+		[Export("arrangeInFront:")]
+		public void ArrangeInFront(NSObject sender)
+		{
+			foreach (var window in NSWindow.Shown)
+				window.OrderFront(sender);
+		}
+
 		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
 
 		// Sheets: as AppKit does, the sheet is attached to the window and shown, and it is the key window (its fields take

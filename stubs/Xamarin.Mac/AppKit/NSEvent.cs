@@ -55,12 +55,22 @@ namespace AppKit
 		}
 
 		/// <summary>A key event made from a Quartz key event (CGEvent) has its key's characters as the US layout gives
-		/// them; any other handle gives an event that carries nothing.</summary>
+		/// them; a scroll wheel event its wheels' deltas (precise in pixels), in the frontmost shown window at its place
+		/// as the window server finds it; any other handle gives an event that carries nothing.</summary>
 		public static NSEvent EventWithCGEvent (IntPtr cgEventPtr)
 		{
 			var key = CGEvent.FromHandle (cgEventPtr);
 			if (key == null)
 				return new NSEvent ();
+			if (key.Wheel != null) {
+				var at = new CGPoint (key.Location.X, NSScreen.MainScreen.Frame.Height - key.Location.Y);
+				var window = NSWindow.At (at);
+				return new NSEvent {
+					Type = NSEventType.ScrollWheel, ModifierFlags = (NSEventModifierMask)(ulong)key.Flags, WindowNumber = window?.WindowNumber ?? 0,
+					LocationInWindow = window?.ConvertScreenToBase (at) ?? at, HasPreciseScrollingDeltas = key.ScrollUnits == CGScrollEventUnit.Pixel,
+					DeltaY = key.Wheel.Length > 0 ? key.Wheel [0] : 0, DeltaX = key.Wheel.Length > 1 ? key.Wheel [1] : 0,
+				};
+			}
 			string chars;
 			if (!s_functionKeys.TryGetValue (key.VirtualKey, out chars))
 				chars = key.VirtualKey < s_keys.Length && s_keys [key.VirtualKey] != '\0' ? s_keys [key.VirtualKey].ToString () : string.Empty;

@@ -15,5 +15,6 @@ namespace AppKit
 		MouseMoved = 5,
 		KeyDown = 10,
 		KeyUp = 11,
+		ScrollWheel = 22,
 	}
 }

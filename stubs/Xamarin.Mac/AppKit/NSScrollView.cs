@@ -82,6 +82,24 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>As AppKit scrolls by the wheel: the clip view's bounds move by the event's deltas (lines of 10 points,
+		/// AppKit's line scroll, or points where the deltas are precise), within the document view; the wheel turned
+		/// towards the user (a negative delta) shows more of the document below.</summary>
+		public override void ScrollWheel (NSEvent theEvent)
+		{
+			var doc = DocumentView;
+			if (m_contentView == null || doc == null) {
+				base.ScrollWheel (theEvent);
+				return;
+			}
+			nfloat line = theEvent.HasPreciseScrollingDeltas ? 1 : 10;
+			var b = m_contentView.Bounds;
+			var d = doc.Frame;
+			double x = Math.Max (d.X, Math.Min (d.Right - b.Width, b.X - theEvent.DeltaX * line));
+			double y = Math.Max (d.Y, Math.Min (d.Bottom - b.Height, b.Y + (doc.IsFlipped ? -1 : 1) * theEvent.DeltaY * line));
+			m_contentView.ScrollToPoint (new CGPoint (x, y));
+		}
+
 		/// <summary>The clip view fills the content size.</summary>
 		public virtual void Tile ()
 		{

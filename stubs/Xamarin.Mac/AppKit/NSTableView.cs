@@ -398,7 +398,21 @@ namespace AppKit
 				kv.Value.Frame = RectForRow (kv.Key);
 		}
 
-		public virtual void ScrollRowToVisible (nint row) { }
+		/// <summary>As AppKit does, the least scroll of the clip view the table is in that shows the whole row.</summary>
+		public virtual void ScrollRowToVisible (nint row)
+		{
+			if (!(Superview is NSClipView clip) || row < 0 || row >= RowCount)
+				return;
+			var r = ConvertRectToView (RectForRow (row), clip);
+			var b = clip.Bounds;
+			if (r.Y < b.Y)
+				clip.ScrollToPoint (new CGPoint (b.X, r.Y));
+			else if (r.Bottom > b.Bottom)
+				clip.ScrollToPoint (new CGPoint (b.X, r.Bottom - b.Height));
+		}
+
+		/// <summary>As in AppKit, the first row is at the top.</summary>
+		public override bool IsFlipped => true;
 
 		// Selection.
 		public virtual nint SelectedRow => m_selected.Count == 0 ? -1 : (nint)m_selected.FirstIndex;

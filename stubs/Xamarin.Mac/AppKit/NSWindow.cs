@@ -186,8 +186,9 @@ namespace AppKit
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
-		/// <summary>A key event goes to the first responder, a right-click to the view under it; as AppKit does, a left
-		/// mouse down goes to the view under it, and the drags and the mouse up that follow go to that same view.</summary>
+		/// <summary>A key event goes to the first responder, a right-click and a scroll wheel event to the view under it; as
+		/// AppKit does, a left mouse down goes to the view under it, and the drags and the mouse up that follow go to that
+		/// same view.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.KeyDown)
@@ -196,6 +197,8 @@ namespace AppKit
 				FirstResponder.KeyUp (theEvent);
 			else if (theEvent.Type == NSEventType.RightMouseDown)
 				ContentView?.HitTest (theEvent.LocationInWindow)?.RightMouseDown (theEvent);
+			else if (theEvent.Type == NSEventType.ScrollWheel)
+				ContentView?.HitTest (theEvent.LocationInWindow)?.ScrollWheel (theEvent);
 			else if (theEvent.Type == NSEventType.LeftMouseDown)
 				(m_mouseView = ContentView?.HitTest (theEvent.LocationInWindow))?.MouseDown (theEvent);
 			else if (theEvent.Type == NSEventType.LeftMouseDragged)
@@ -223,6 +226,9 @@ namespace AppKit
 			else
 				base.KeyDown (theEvent);
 		}
+
+		/// <summary>The frontmost shown window whose frame holds the point of the screen.</summary>
+		internal static NSWindow At (CGPoint screenPoint) => s_windows.FirstOrDefault (w => w.IsVisible && w.Frame.Contains (screenPoint));
 
 		internal void ForgetFirstResponder () => m_firstResponder = null;
 
@@ -357,7 +363,53 @@ namespace AppKit
 			ParentWindow?.RemoveChildWindow (this);
 		}
 
-		public virtual void Zoom (NSObject sender) { }
+		CGRect? m_unzoomedFrame;
+
+		/// <summary>As AppKit zooms a window: it fills its screen (which has no menu bar or Dock here), and zoomed, it
+		/// goes back to the frame it had.</summary>
+		public virtual void Zoom (NSObject sender)
+		{
+			if (m_unzoomedFrame != null && m_frame == Screen.Frame) {
+				SetFrame (m_unzoomedFrame.Value, true);
+				m_unzoomedFrame = null;
+			} else {
+				m_unzoomedFrame = m_frame;
+				SetFrame (Screen.Frame, true);
+			}
+		}
+
+		[Export ("performZoom:")]
+		public virtual void PerformZoom (NSObject sender) => Zoom (sender);
+
+		/// <summary>As AppKit puts a window in the Dock: it is no longer shown or key, and DidMiniaturize is told.</summary>
+		[Export ("performMiniaturize:")]
+		public virtual void PerformMiniaturize (NSObject sender) => Miniaturize (sender);
+
+		public virtual void Miniaturize (NSObject sender)
+		{
+			if (IsMiniaturized)
+				return;
+			IsMiniaturized = true;
+			IsVisible = false;
+			if (s_keyWindow == this) {
+				s_keyWindow = null;
+				ResignKeyWindow ();
+			}
+			DidMiniaturize?.Invoke (this, EventArgs.Empty);
+		}
+
+		/// <summary>Back from the Dock, the window is shown in front and key again, and DidDeminiaturize is told.</summary>
+		public virtual void Deminiaturize (NSObject sender)
+		{
+			if (!IsMiniaturized)
+				return;
+			IsMiniaturized = false;
+			MakeKeyAndOrderFront (sender);
+			DidDeminiaturize?.Invoke (this, EventArgs.Empty);
+		}
+
+		/// <summary>The shown windows, back to front, for Bring All to Front.</summary>
+		internal static NSWindow[] Shown => s_windows.Where (w => w.IsVisible).Reverse ().ToArray ();
 
 		public virtual void ToggleFullScreen (NSObject sender)
 		{

@@ -19,7 +19,7 @@ namespace CoreGraphics
 		public void Dispose() { }
 	}
 
-	/// <summary>A keyboard event made for posting; there is no event stream to post it to here.</summary>
+	/// <summary>A keyboard or scroll wheel event made for posting; there is no event stream to post it to here.</summary>
 	public class CGEvent : IDisposable
 	{
 		public CGEvent(CGEventSource source, ushort virtualKey, bool keyDown)
@@ -27,6 +27,14 @@ namespace CoreGraphics
 			Source = source;
 			VirtualKey = virtualKey;
 			KeyDown = keyDown;
+		}
+
+		/// <summary>A scroll wheel event: the wheels' deltas (vertical first) in lines or pixels.</summary>
+		public CGEvent(CGEventSource source, CGScrollEventUnit units, params int[] wheel)
+		{
+			Source = source;
+			ScrollUnits = units;
+			Wheel = wheel ?? new int[0];
 		}
 
 		static long s_next;
@@ -62,6 +70,11 @@ namespace CoreGraphics
 		public ushort VirtualKey { get; }
 		public bool KeyDown { get; }
 		public CGEventFlags Flags { get; set; }
+		/// <summary>The pointer's place in global display coordinates (the origin at the top left of the main display).</summary>
+		public CGPoint Location { get; set; }
+		internal CGScrollEventUnit ScrollUnits { get; }
+		/// <summary>A scroll wheel event's deltas; null for a key event.</summary>
+		internal int[] Wheel { get; }
 
 		public static void Post(CGEvent evt, CGEventTapLocation location) { }
 
@@ -77,6 +90,12 @@ namespace CoreGraphics
 		Control = 0x40000,
 		Alternate = 0x80000,
 		Command = 0x100000,
+	}
+
+	public enum CGScrollEventUnit
+	{
+		Pixel = 0,
+		Line = 1,
 	}
 
 	public enum CGEventTapLocation

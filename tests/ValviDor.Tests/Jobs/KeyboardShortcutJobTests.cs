@@ -43,6 +43,16 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, pInWindow, 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
 		}
 
+		/// <summary>The mouse wheel turned pLines lines (negative: towards the user) with the pointer at the point of the
+		/// window, as the window server sends it: a Quartz scroll wheel event at that place of the screen (its origin at the
+		/// top left), sent as AppKit sends it (NSApplication.SendEvent), on the main thread.</summary>
+		internal static void ScrollAt(NSWindow pWindow, CGPoint pInWindow, int pLines)
+		{
+			var at = pWindow.ConvertBaseToScreen(pInWindow);
+			using (var wheel = new CGEvent(null, CGScrollEventUnit.Line, pLines) { Location = new CGPoint(at.X, NSScreen.MainScreen.Frame.Height - at.Y) })
+				NSApplication.SharedApplication.SendEvent(NSEvent.EventWithCGEvent(wheel.Handle));
+		}
+
 		/// <summary>A left click in the middle of the view, in its window (ClickAt).</summary>
 		internal static void ClickIn(NSView pView) =>
 			ClickAt(pView.Window, pView.ConvertPointToView(new CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null));

@@ -122,6 +122,21 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal(2, views.ViewManagerCount);
 			var frames = Launched.OnMain(() => views.ViewManagers.Select(v => v.View.Frame).ToArray());
 			Assert.True(frames[0].Width > 300 && frames[0].Width == frames[1].Width && frames[0].Height == frames[1].Height);
+			// Window > Zoom: the window fills the screen, its panes growing with it; again, and it is as it was. Window >
+			// Minimize puts it in the Dock (back from there, it is key again); Bring All to Front is there to choose
+			var window = Launched.OnMain(() => NSApplication.SharedApplication.MainWindow);
+			var unzoomed = Launched.OnMain(() => window.Frame);
+			Assert.True(Launched.Menu("Window > Zoom"));
+			Assert.Equal(Launched.OnMain(() => NSScreen.MainScreen.Frame), Launched.OnMain(() => window.Frame));
+			Assert.True(Launched.OnMain(() => views.ViewManagers.First().View.Frame.Width) > frames[0].Width);
+			Assert.True(Launched.Menu("Window > Zoom"));
+			Assert.Equal(unzoomed, Launched.OnMain(() => window.Frame));
+			Assert.Equal(frames[0], Launched.OnMain(() => views.ViewManagers.First().View.Frame));
+			Assert.True(Launched.Menu("Window > Minimize"));
+			Assert.True(Launched.OnMain(() => window.IsMiniaturized && !window.IsVisible && !window.IsKeyWindow));
+			Launched.OnMain(() => window.Deminiaturize(null));
+			Assert.True(Launched.OnMain(() => window.IsKeyWindow));
+			Assert.True(Launched.Menu("Window > Bring All to Front"));
 			Assert.True(Launched.Menu("Window > Split Horizontal"));
 			Assert.Equal(3, views.ViewManagerCount);
 			Assert.True(Launched.OnMain(() => views.ActiveViewManager.View.Frame.Height) < 250);

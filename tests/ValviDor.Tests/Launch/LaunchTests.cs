@@ -61,9 +61,19 @@ namespace ValviDor.Tests.Launch
 			Launched.Start();
 			Assert.Contains("Getting Started.pdf", Launched.OpenedAtFirstLaunch);
 
-			Launched.Open(Launched.WritePdf("thumbs.pdf", 2));
+			Launched.Open(Launched.WriteTextPdf("thumbs.pdf", Enumerable.Range(1, 12).Select(i => (612, 792, 0, new[] { "Sheet " + i })).ToArray()));
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			Assert.True(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"].IsActive));
+			// the tenth page's thumbnail, below the visible part of the list, is scrolled to by the wheel over the list and
+			// clicked: the page shows
+			Launched.OnMain(() =>
+			{
+				var table = ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"]).TableView;
+				var list = table.EnclosingScrollView;
+				Jobs.KeyboardShortcutJobTests.ScrollAt(table.Window, list.ConvertPointToView(new CoreGraphics.CGPoint(list.Bounds.Width / 2, list.Bounds.Height / 2), null), -140);
+				Jobs.KeyboardShortcutJobTests.ClickIn(table.GetView(0, 9, false));
+			});
+			Assert.Equal(9, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 		}
 	}
 }
