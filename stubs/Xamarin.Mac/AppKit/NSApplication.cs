@@ -444,6 +444,14 @@ namespace AppKit
 		[Export("hideOtherApplications:")]
 		public void HideOtherApplications(NSObject sender) { }
 
+		/// <summary>Window > Bring All to Front: the shown windows come to the front, in the order they are in.</summary>
+		[Export("arrangeInFront:")]
+		public void ArrangeInFront(NSObject sender)
+		{
+			foreach (var window in NSWindow.Shown)
+				window.OrderFront(sender);
+		}
+
 		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
 
 		/// <summary>AppKit's standard About panel: the application's name and its version (and build) from the bundle's
