@@ -112,7 +112,15 @@ namespace AppKit
 		public virtual nint WindowNumber => s_windows.IndexOf (this) + 1;
 		internal static NSWindow WithNumber (nint number) => number > 0 && number <= s_windows.Count ? s_windows[(int)number - 1] : null;
 		public virtual CGPoint MouseLocationOutsideOfEventStream { get; set; }
-		public virtual NSButtonCell DefaultButtonCell { get; set; }
+		NSButtonCell m_defaultButtonCell;
+		/// <summary>The cell set, else, as AppKit takes it, that of the window's shown button whose key equivalent is Return.</summary>
+		public virtual NSButtonCell DefaultButtonCell {
+			get { return m_defaultButtonCell ?? ReturnButton (ContentView)?.Cell; }
+			set { m_defaultButtonCell = value; }
+		}
+
+		static NSButton ReturnButton (NSView view) => view == null || view.Hidden ? null
+			: view is NSButton button && button.KeyEquivalent == "\r" ? button : view.Subviews.Select (ReturnButton).FirstOrDefault (b => b != null);
 		public virtual bool IsVisible { get; set; }
 		public virtual bool IsMiniaturized { get; set; }
 		public virtual bool IsFullScreen => (StyleMask & NSWindowStyle.FullScreenWindow) != 0;
@@ -173,8 +181,9 @@ namespace AppKit
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
-		/// <summary>A key event goes to the first responder, a right-click to the view under it; as AppKit does, a left
-		/// mouse down goes to the view under it, and the drags and the mouse up that follow go to that same view.</summary>
+		/// <summary>A key event goes to the first responder, a right-click and a scroll wheel event to the view under it; as
+		/// AppKit does, a left mouse down goes to the view under it, and the drags and the mouse up that follow go to that
+		/// same view.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.KeyDown)
@@ -183,6 +192,8 @@ namespace AppKit
 				FirstResponder.KeyUp (theEvent);
 			else if (theEvent.Type == NSEventType.RightMouseDown)
 				ContentView?.HitTest (theEvent.LocationInWindow)?.RightMouseDown (theEvent);
+			else if (theEvent.Type == NSEventType.ScrollWheel)
+				ContentView?.HitTest (theEvent.LocationInWindow)?.ScrollWheel (theEvent);
 			else if (theEvent.Type == NSEventType.LeftMouseDown)
 				(m_mouseView = ContentView?.HitTest (theEvent.LocationInWindow))?.MouseDown (theEvent);
 			else if (theEvent.Type == NSEventType.LeftMouseDragged)
@@ -195,6 +206,24 @@ namespace AppKit
 		}
 
 		NSView m_mouseView;
+
+		/// <summary>As AppKit's window takes the keys its responders pass on: Return or Enter (without Command) presses the
+		/// enabled default button; Tab and Shift-Tab select the key view after and before the first responder (with none,
+		/// the first and the last).</summary>
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string chars = theEvent.Characters ?? string.Empty;
+			if ((chars == "\r" || chars == "\u0003") && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
+				&& DefaultButtonCell is NSButtonCell button && button.Enabled)
+				button.PerformClick (this);
+			else if (chars == "\t" || chars == "\u0019")
+				SelectKeyView (FirstResponder as NSView, chars == "\t");
+			else
+				base.KeyDown (theEvent);
+		}
+
+		/// <summary>The frontmost shown window whose frame holds the point of the screen.</summary>
+		internal static NSWindow At (CGPoint screenPoint) => s_windows.FirstOrDefault (w => w.IsVisible && w.Frame.Contains (screenPoint));
 
 		internal void ForgetFirstResponder () => m_firstResponder = null;
 
@@ -329,7 +358,53 @@ namespace AppKit
 			ParentWindow?.RemoveChildWindow (this);
 		}
 
-		public virtual void Zoom (NSObject sender) { }
+		CGRect? m_unzoomedFrame;
+
+		/// <summary>As AppKit zooms a window: it fills its screen (which has no menu bar or Dock here), and zoomed, it
+		/// goes back to the frame it had.</summary>
+		public virtual void Zoom (NSObject sender)
+		{
+			if (m_unzoomedFrame != null && m_frame == Screen.Frame) {
+				SetFrame (m_unzoomedFrame.Value, true);
+				m_unzoomedFrame = null;
+			} else {
+				m_unzoomedFrame = m_frame;
+				SetFrame (Screen.Frame, true);
+			}
+		}
+
+		[Export ("performZoom:")]
+		public virtual void PerformZoom (NSObject sender) => Zoom (sender);
+
+		/// <summary>As AppKit puts a window in the Dock: it is no longer shown or key, and DidMiniaturize is told.</summary>
+		[Export ("performMiniaturize:")]
+		public virtual void PerformMiniaturize (NSObject sender) => Miniaturize (sender);
+
+		public virtual void Miniaturize (NSObject sender)
+		{
+			if (IsMiniaturized)
+				return;
+			IsMiniaturized = true;
+			IsVisible = false;
+			if (s_keyWindow == this) {
+				s_keyWindow = null;
+				ResignKeyWindow ();
+			}
+			DidMiniaturize?.Invoke (this, EventArgs.Empty);
+		}
+
+		/// <summary>Back from the Dock, the window is shown in front and key again, and DidDeminiaturize is told.</summary>
+		public virtual void Deminiaturize (NSObject sender)
+		{
+			if (!IsMiniaturized)
+				return;
+			IsMiniaturized = false;
+			MakeKeyAndOrderFront (sender);
+			DidDeminiaturize?.Invoke (this, EventArgs.Empty);
+		}
+
+		/// <summary>The shown windows, back to front, for Bring All to Front.</summary>
+		internal static NSWindow[] Shown => s_windows.Where (w => w.IsVisible).Reverse ().ToArray ();
 
 		public virtual void ToggleFullScreen (NSObject sender)
 		{
@@ -358,12 +433,19 @@ namespace AppKit
 
 		readonly NSView m_titleBar = new NSView ();
 
-		/// <summary>The views that need their constraints updated get UpdateConstraints, then the content view and all its
-		/// subviews draw.</summary>
+		/// <summary>The views that need their constraints updated get UpdateConstraints, the window grows to the size its
+		/// content's constraints need, as AppKit's window takes it (its top-left corner kept), then the content view and
+		/// all its subviews draw.</summary>
 		public virtual void Display ()
 		{
 			ViewsNeedDisplay = false;
 			ContentView?.UpdateConstraintsForSubtreeIfNeeded ();
+			if (ContentView != null) {
+				var need = NSLayoutEngine.LeastFitting (ContentView);
+				nfloat width = (nfloat)Math.Max (m_frame.Width, need.Width), height = (nfloat)Math.Max (m_frame.Height, need.Height);
+				if (width > m_frame.Width || height > m_frame.Height)
+					SetFrame (new CGRect (m_frame.X, m_frame.Y + m_frame.Height - height, width, height), true);
+			}
 			ContentView?.Display ();
 		}
 

@@ -28,11 +28,26 @@ namespace ValviDor.Tests.Launch
 			Assert.Equal(3, open["three.pdf"]);
 			Assert.Equal("three.pdf", Launched.OnMain(() => Path.GetFileName(Launched.Core.ActiveDocument.FullFileName)));
 
-			// the first launch's welcome is not shown again: quitting saved the preferences
+			// in Preferences, the Camera page (the first category, clicked by its label) and its Photo Resolution pop-up,
+			// clicked at its place, where High is picked
+			var before = Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.CameraToolResolution);
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var table = ((global::Mac.Common.PreferencesDialog)w).PreferenceTable.TableView;
+				Jobs.KeyboardShortcutJobTests.ClickIn(table.GetView(0, 0, false));
+				AppKit.NSApplication.QueueAnswers("High");
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSPopUpButton>(w.ContentView, p => true));
+				w.Close();
+			});
+			Launched.OnMain(() => Jobs.Canvas.Run("Edit.Preferences"));
+
+			// the first launch's welcome is not shown again and the resolution picked is kept: quitting saved the preferences
 			Launched.OnMain(() => { foreach (var d in Mirilix.Framework.Redline.Core.Documents) d.IsDirty = false; });
 			Launched.Quit();
 			Launched.Start();
 			Assert.False(Launched.OnMain(() => Mirilix.Apple.PDF.ApplePreferences.Keg.StartupShowWelcomeDialog));
+			Assert.Equal(Mirilix.PDF.APreferences.CameraToolResolutionEnu.High, Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.CameraToolResolution));
+			Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.CameraToolResolution = before);
 		}
 	
 
@@ -65,9 +80,19 @@ namespace ValviDor.Tests.Launch
 			Launched.Start();
 			Assert.Contains("Getting Started.pdf", Launched.OpenedAtFirstLaunch);
 
-			Launched.Open(Launched.WritePdf("thumbs.pdf", 2));
+			Launched.Open(Launched.WriteTextPdf("thumbs.pdf", Enumerable.Range(1, 12).Select(i => (612, 792, 0, new[] { "Sheet " + i })).ToArray()));
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			Assert.True(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"].IsActive));
+			// the tenth page's thumbnail, below the visible part of the list, is scrolled to by the wheel over the list and
+			// clicked: the page shows
+			Launched.OnMain(() =>
+			{
+				var table = ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"]).TableView;
+				var list = table.EnclosingScrollView;
+				Jobs.KeyboardShortcutJobTests.ScrollAt(table.Window, list.ConvertPointToView(new CoreGraphics.CGPoint(list.Bounds.Width / 2, list.Bounds.Height / 2), null), -140);
+				Jobs.KeyboardShortcutJobTests.ClickIn(table.GetView(0, 9, false));
+			});
+			Assert.Equal(9, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 		}
 	}
 }
