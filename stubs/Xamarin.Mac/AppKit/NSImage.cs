@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -154,8 +155,19 @@ namespace AppKit
 
 		public virtual CGImage AsCGImage (ref CGRect proposedDestRect, NSGraphicsContext referenceContext, NSDictionary hints) => CGImage;
 
-		/// <summary>The image's data as it was read, else a TIFF of its Quartz image's size; an image made otherwise has none.</summary>
-		public virtual NSData AsTiff () => m_data != null ? NSData.FromArray (m_data) : m_cgImage != null ? NSData.FromArray (Tiff ((int)m_cgImage.Width, (int)m_cgImage.Height)) : null;
+		/// <summary>The image's data as it was read (with bitmaps of data added to it, a TIFF of that data and each bitmap's, a page
+		/// each), else a TIFF of its Quartz image's size; an image made otherwise has none.</summary>
+		public virtual NSData AsTiff ()
+		{
+			var added = m_reps.OfType<NSBitmapImageRep> ().Select (r => r.RepresentationUsingTypeProperties (NSBitmapImageFileType.Tiff)).Where (d => d != null).ToList ();
+			if (m_data == null || added.Count == 0)
+				return m_data != null ? NSData.FromArray (m_data) : m_cgImage != null ? NSData.FromArray (Tiff ((int)m_cgImage.Width, (int)m_cgImage.Height)) : null;
+			var tiff = new NSMutableData ();
+			var destination = ImageIO.CGImageDestination.Create (tiff, "public.tiff", 1 + added.Count, null);
+			foreach (var data in added.Prepend (NSData.FromArray (m_data)))
+				destination.AddImage (ImageIO.CGImageSource.FromData (data), 0, null);
+			return destination.Close () ? tiff : null;
+		}
 
 		/// <summary>A Quartz image as a baseline TIFF of its pixel size: grey, white (its pixels are not drawn here).</summary>
 		static byte[] Tiff (int w, int h)

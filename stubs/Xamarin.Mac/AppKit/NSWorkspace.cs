@@ -35,7 +35,15 @@ namespace AppKit
 			Console.Out.WriteLine ("Open " + fullPath + (string.IsNullOrEmpty (appName) ? "" : " with " + appName));
 			return fullPath != null && (File.Exists (fullPath) || Directory.Exists (fullPath));
 		}
-		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers) => false;
+
+		/// <summary>Opens each file (printed with the application's identifier); true when every one exists.</summary>
+		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers)
+		{
+			bool opened = urls != null;
+			foreach (var url in urls ?? new NSUrl[0])
+				opened &= url.IsFileUrl && OpenFile (url.Path, bundleIdentifier);
+			return opened;
+		}
 
 		/// <summary>The Finder is not had here: prints each file it is asked to show selected.</summary>
 		public virtual void ActivateFileViewer (NSUrl[] fileUrls)
@@ -46,9 +54,10 @@ namespace AppKit
 
 		readonly Dictionary<string, NSUrl> m_oDefaultApplications = new Dictionary<string, NSUrl> ();
 
-		/// <summary>The application set here for the URL's scheme; null when none is (files are not matched to kinds here).</summary>
+		/// <summary>The application set here for the URL's scheme, null when none is; a file's is this application, the only one
+		/// had here (files are not matched to kinds here).</summary>
 		public virtual NSUrl UrlForApplication (NSUrl url)
-			=> url != null && !url.IsFileUrl ? UrlForApplication (url.Scheme) : null;
+			=> url == null ? null : url.IsFileUrl ? NSUrl.FromFilename (NSBundle.MainBundle.BundlePath) : UrlForApplication (url.Scheme);
 
 		/// <summary>The application set here for the content type or URL scheme; null when none is.</summary>
 		public virtual NSUrl UrlForApplication (string contentType)

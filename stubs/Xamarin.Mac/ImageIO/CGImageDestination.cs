@@ -2,14 +2,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Foundation;
 using SkiaSharp;
 
 namespace ImageIO
 {
 	/// <summary>Writes images to a file, or into data in memory, in the format named by its type identifier. PNG,
-	/// JPEG and WebP are encoded with SkiaSharp, TIFF and GIF with SixLabors.ImageSharp 2.1.13 (the first image); a type
-	/// neither encodes makes Close fail.</summary>
+	/// JPEG and WebP are encoded with SkiaSharp, GIF with SixLabors.ImageSharp 2.1.13 (the first image), TIFF with
+	/// BitMiracle.LibTiff.NET 2.4.660 (every image, a page each); a type none encodes makes Close fail.</summary>
 	public class CGImageDestination : IDisposable
 	{
 		readonly string m_path;
@@ -60,7 +61,7 @@ namespace ImageIO
 				case "public.png": format = SKEncodedImageFormat.Png; break;
 				case "public.jpeg": format = SKEncodedImageFormat.Jpeg; break;
 				case "org.webmproject.webp": format = SKEncodedImageFormat.Webp; break;
-				case "public.tiff": return Write(new SixLabors.ImageSharp.Formats.Tiff.TiffEncoder());
+				case "public.tiff": return WriteTiff();
 				case "com.compuserve.gif": return Write(new SixLabors.ImageSharp.Formats.Gif.GifEncoder());
 				default: return false;
 			}
@@ -165,6 +166,43 @@ namespace ImageIO
 				Emit(stream.ToArray());
 				return true;
 			}
+		}
+
+		/// <summary>A TIFF of every image, a page each of its own size, from its 8-bit RGBA (or RGBX) pixel rows
+		/// (BitMiracle.LibTiff.NET 2.4.660).</summary>
+		bool WriteTiff()
+		{
+			var pages = m_cgImages.Concat(m_images.Select(i => i.Item1.CreateImage(i.Item2, null))).ToList();
+			if ((m_path == null && m_data == null) || pages.Count == 0 || pages.Any(p => p == null || p.BitsPerComponent != 8 || p.BitsPerPixel != 32))
+				return false;
+			var stream = new MemoryStream();
+			using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("image", "w", stream, new BitMiracle.LibTiff.Classic.TiffStream()))
+			{
+				for (int n = 0; n < pages.Count; n++)
+				{
+					int width = (int)pages[n].Width, height = (int)pages[n].Height, stride = (int)pages[n].BytesPerRow;
+					var bytes = pages[n].DataProvider.CopyData().ToArray();
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, width);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, height);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 8);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 4);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.EXTRASAMPLES, 1, new short[] { (short)BitMiracle.LibTiff.Classic.ExtraSample.UNASSALPHA });
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.RGB);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PLANARCONFIG, BitMiracle.LibTiff.Classic.PlanarConfig.CONTIG);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, height);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SUBFILETYPE, BitMiracle.LibTiff.Classic.FileType.PAGE);
+					tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PAGENUMBER, n, pages.Count);
+					var row = new byte[width * 4];
+					for (int y = 0; y < height; y++)
+					{
+						Buffer.BlockCopy(bytes, y * stride, row, 0, row.Length);
+						tiff.WriteScanline(row, y);
+					}
+					tiff.WriteDirectory();
+				}
+			}
+			Emit(stream.ToArray());
+			return true;
 		}
 
 		public void Dispose() { }

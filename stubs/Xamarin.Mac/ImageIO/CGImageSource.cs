@@ -6,7 +6,8 @@ using SkiaSharp;
 
 namespace ImageIO
 {
-	/// <summary>Reads an image file's type and frames, decoded with SkiaSharp into RGBA images.</summary>
+	/// <summary>Reads an image file's type and frames, decoded into RGBA images with SkiaSharp (a TIFF's pages with
+	/// LibTiff).</summary>
 	public class CGImageSource : IDisposable
 	{
 		readonly byte[] m_bytes;
@@ -51,12 +52,36 @@ namespace ImageIO
 
 		bool IsTiff => m_bytes != null && m_bytes.Length > 4 && ((m_bytes[0] == 'I' && m_bytes[1] == 'I' && m_bytes[2] == 42) || (m_bytes[0] == 'M' && m_bytes[1] == 'M' && m_bytes[3] == 42));
 
-		public nint ImageCount => m_codec == null ? 0 : Math.Max(1, m_codec.FrameCount);
+		/// <summary>The frames SkiaSharp decodes, or a TIFF's pages (BitMiracle.LibTiff.NET 2.4.660).</summary>
+		public nint ImageCount => m_codec != null ? Math.Max(1, m_codec.FrameCount) : IsTiff ? Tiff(t => t.NumberOfDirectories()) : 0;
+
+		T Tiff<T>(Func<BitMiracle.LibTiff.Classic.Tiff, T> read)
+		{
+			using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("image", "r", new System.IO.MemoryStream(m_bytes), new BitMiracle.LibTiff.Classic.TiffStream()))
+				return tiff == null ? default(T) : read(tiff);
+		}
+
+		/// <summary>A TIFF's page as RGBA rows, top row first (LibTiff).</summary>
+		static CGImage TiffPage(BitMiracle.LibTiff.Classic.Tiff tiff, int index)
+		{
+			if (!tiff.SetDirectory((short)index))
+				return null;
+			int width = tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH)[0].ToInt(), height = tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt();
+			var raster = new int[width * height];
+			if (!tiff.ReadRGBAImageOriented(width, height, raster, BitMiracle.LibTiff.Classic.Orientation.TOPLEFT))
+				return null;
+			var bytes = new byte[raster.Length * 4];
+			Buffer.BlockCopy(raster, 0, bytes, 0, bytes.Length);
+			return new CGImage(width, height, 8, 32, width * 4, CGColorSpace.CreateDeviceRGB(), CGBitmapFlags.PremultipliedLast,
+				new CGDataProvider(bytes), null, false, CGColorRenderingIntent.Default);
+		}
 
 		public CGImage CreateImage(int index, CGImageOptions options)
 		{
-			if (m_codec == null || index < 0 || index >= ImageCount)
+			if (index < 0 || index >= ImageCount)
 				return null;
+			if (m_codec == null)
+				return Tiff(t => TiffPage(t, index));
 			var info = new SKImageInfo(m_codec.Info.Width, m_codec.Info.Height, SKColorType.Rgba8888, SKAlphaType.Premul);
 			using (var bitmap = new SKBitmap(info))
 			{

@@ -266,15 +266,31 @@ namespace ValviDor.Tests.Pages
 			Assert.True(Launched.OnMain(() => exporter.Export(doc, Path.Combine(folder, "export.png"), new System.Collections.Generic.List<int> { 0, 1 }, false, progress)).Result);
 			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
 
-			// the plan's first page as TIFF and as GIF, each read back as an image of the page's size at the export's resolution
+			// the plan as File > Export > TIFF and GIF export it past their registration call (the licence, which the menu
+			// items ask for first, is not had here): every page, the files opened once written. The TIFF holds a page each
+			// (read with LibTiff), the GIFs are a file each (ImageSharp), each an image of its page's size (the second turned)
+			// at the export's resolution
 			var plan = Launched.Open(Launched.WritePlanPdf("export-plan.pdf"));
 			float scale = Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences().Resolution / 72f;
-			foreach (string name in new[] { "plan.tif", "plan.gif" })
+			var sizes = new[] { (612, 792), (792, 612), (612, 792) }.Select(p => ((int)(p.Item1 * scale + 0.5f), (int)(p.Item2 * scale + 0.5f))).ToArray();
+			string opened = Launched.Printed(() =>
 			{
-				Assert.True(Launched.OnMain(() => exporter.Export(plan, Path.Combine(folder, name), new System.Collections.Generic.List<int> { 0 }, false, progress)).Result);
-				using (var image = SixLabors.ImageSharp.Image.Load(Path.Combine(folder, name)))
-					Assert.Equal(((int)(612 * scale + 0.5f), (int)(792 * scale + 0.5f)), (image.Width, image.Height));
-			}
+				foreach (string name in new[] { "plan.tif", "plan.gif" })
+					Assert.True(Launched.OnMain(() => exporter.Export(plan, Path.Combine(folder, name), new System.Collections.Generic.List<int> { 0, 1, 2 }, true, progress)).Result);
+			});
+			Assert.Contains("Open " + Path.Combine(folder, "plan_3.gif"), opened);
+			using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(Path.Combine(folder, "plan.tif"), "r"))
+				Assert.Equal(sizes, Enumerable.Range(0, tiff.NumberOfDirectories()).Select(i =>
+				{
+					tiff.SetDirectory((short)i);
+					var size = (tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH)[0].ToInt(), tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt());
+					return tiff.ReadRGBAImage(size.Item1, size.Item2, new int[size.Item1 * size.Item2]) ? size : (0, 0);
+				}).ToArray());
+			Assert.Equal(sizes, Enumerable.Range(1, 3).Select(i =>
+			{
+				using (var image = SixLabors.ImageSharp.Image.Load(Path.Combine(folder, "plan_" + i + ".gif")))
+					return (image.Width, image.Height);
+			}).ToArray());
 			CloseAll();
 		}
 	
