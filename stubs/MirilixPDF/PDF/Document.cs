@@ -107,6 +107,8 @@ namespace Mirilix.PDF
 					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
 						replies.Add ((annotation, irt));
+					if (annotation is AnnotationTextMarkup text)
+						text.QuadRects.AddRange (PdfFileReader.ReadQuadPoints (objects [number]));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
 					if (annotation is AnnotationMarkup markup && states != null)

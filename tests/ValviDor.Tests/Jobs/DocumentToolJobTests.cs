@@ -81,6 +81,9 @@ namespace ValviDor.Tests.Jobs
 			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
 			try
 			{
+				// Select All Text selects the page's three lines (its text read)
+				Assert.True(Launched.Menu("Edit > Select > Select All Text"));
+				Assert.Equal(string.Concat(lines.Take(3).Select(l => l + "\r\n")), Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
 				// a box dragged over the second line (24-point text on the baseline at 662): one undo step brings it back (as
 				// saved: saving ends the undo history), and erased again it is gone from the saved file, the other lines kept
 				foreach (var left in new[] { lines, lines.Where(l => l != lines[1]).ToArray() })
@@ -105,6 +108,9 @@ namespace ValviDor.Tests.Jobs
 				string cut = Path.Combine(Launched.Files, "cut.pdf");
 				File.WriteAllBytes(cut, Convert.FromBase64String(doc.Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single().ContentPDF));
 				Assert.Equal(new[] { lines[2] }, Launched.ShownText(cut));
+				// the page's text is what is left on it: Select All Text now selects the first line alone
+				Assert.True(Launched.Menu("Edit > Select > Select All Text"));
+				Assert.Equal(lines[0] + "\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
 			}
 			finally
 			{

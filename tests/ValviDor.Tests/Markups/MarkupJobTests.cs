@@ -205,7 +205,7 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			type(" now");
 			Assert.Equal("Hello wall now", box.Contents);
-			// the Search tab, its Search Markups option clicked, then its field clicked and typed into key by key: it searches
+			// the Search tab, its Search Markups option clicked, then its field clicked, emptied and typed into key by key: it searches
 			// as the field changes and lists the box once
 			Assert.True(Launched.Menu("View > Tabs > Search"));
 			var search = Launched.OnMain(() => (global::Mac.Common.SearchTab)Mirilix.Framework.Redline.Core.DockTabs["Search"]);
@@ -217,7 +217,7 @@ namespace ValviDor.Tests.Markups
 				{
 					Jobs.KeyboardShortcutJobTests.Click(Jobs.BookmarkJobTests.Find<global::Mac.Common.SearchOptionsView>(search.View, v => true).SearchMarkups);
 					Jobs.KeyboardShortcutJobTests.Click(search.SearchField);
-					Jobs.KeyboardShortcutJobTests.Type("wall");
+					Jobs.KeyboardShortcutJobTests.Type(new string('\b', search.SearchField.StringValue.Length) + "wall");
 					search.SearchManager.OnSearchComplete += completed;
 				});
 				Assert.True(done.Wait(60000));
@@ -422,6 +422,49 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(0, ListedMarkups());
 			Close(second);
 			Close(first);
+		}
+	
+		[Fact]
+		public void TextSelectedIsCopiedAndUnderlinedOrSquigglyMarkedReviewedAndSaved()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Launched.Open(path);
+			// Edit > Select > Select Text, a drag along the first line (from its start at 72 to past its end), Edit > Copy
+			Assert.True(Launched.Menu("Edit > Select > Select Text"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("Check the plan dimensions", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// the same on page 2, turned 90: its first line, shown along the right edge of the page turned on its side
+			Run("View.PageNext");
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("Window schedule", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			Run("View.PagePrevious");
+			// Select All Text: the page's three lines
+			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
+			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
+			// Document > Review > Underline dragged along the second line, Squiggly along the third: each marks its line, saved
+			// with its /QuadPoints and read back
+			Assert.True(Launched.Menu("Document > Review > Underline"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 450, 670));
+			Assert.True(Launched.Menu("Document > Review > Squiggly"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 640, 450, 640));
+			// Review Text dragged along the first line: a caret after it, the line struck out under it
+			Assert.True(Launched.Menu("Document > Review > Review Text"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			var caret = Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationCaret>());
+			Assert.Equal(360, caret.Rect.X + caret.Rect.Width / 2, 0);
+			Assert.Same(caret, Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationStrikeOut>(), a => a.Rect.Y > 680 && a.Rect.Right > 359).GroupParent);
+			Launched.OnMain(() => Launched.Core.InputManager.SetDefaultInteraction());
+			Launched.OnMain(() => doc.Save());
+			Close(doc);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(path), @"/Subtype /(Underline|Squiggly) .*?/QuadPoints \[72 [\d.]+ [\d.]+ [\d.]+ 72 6[25]7\.032 ").Count);
+			doc = Launched.Open(path);
+			var read = doc.Pages[0].Annotations.OfType<AnnotationUnderline>().ToList();
+			Assert.Equal(new[] { AnnotationUnderline.UnderlineModeEnum.Underline, AnnotationUnderline.UnderlineModeEnum.Squiggly }, read.Select(a => a.Mode));
+			Assert.Equal(new[] { 657f, 627f }, read.Select(a => (float)Math.Round(a.QuadRects.Single().Y)));
+			Close(doc);
 		}
 	
 		[Fact]

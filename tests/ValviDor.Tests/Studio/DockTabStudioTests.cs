@@ -130,7 +130,9 @@ namespace ValviDor.Tests.Studio
                     link.ActionClick = goToR;
                     link.Rebuild();
                 });
-                var login = Modal<StudioLoginDialog>(() => Jobs.Canvas.Click(180, 130));
+                // (clicked just above the link's lower edge: beside the panel the page shows at a 55th of its size, so the
+                // whole screen point the mouse is at lies up to 55 points above the point aimed at)
+                var login = Modal<StudioLoginDialog>(() => Jobs.Canvas.Click(180, 102));
                 Launched.OnMain(() => login.EmailTextField.StringValue = ann);
                 SignIn(login, "secret");
                 Wait(() => (file = Launched.OnMain(() => Launched.Core.ActiveDocument))?.DMSDocument is ProjectDocumentSource);
