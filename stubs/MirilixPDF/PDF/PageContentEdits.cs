@@ -32,12 +32,26 @@ namespace Mirilix.PDF
 		/// <summary>The page's own content from its file; null for a page made blank or built by the stand-in.</summary>
 		internal OwnContent OwnContent { get; set; }
 
-		/// <summary>The stand-in reads no page content, so there is nothing to snap to: the point is given back unmoved.</summary>
+		/// <summary>With content snap on (pSnapContent), snaps the point to the nearest point of the page's own content (a glyph
+		/// box's corners, a path piece's points, as ContentPlaces reads them) within 8 screen points at the view's scale (pScale,
+		/// screen points to a PDF point); each is an end point. False, the point unmoved, when none is that near.</summary>
 		public bool TrySnapContent (BBPointF pPoint, PDFVectorDataSnapAngle pSnapAngle, bool pSnapContent, bool pSnapToSourceOnly, int pDocRotation, float pScale, float pBaseScale, out BBPointF pSnapped, out bool pEndPoint)
 		{
-			pSnapped = pPoint;
-			pEndPoint = false;
-			return false;
+			BBPointF snapped = pPoint;
+			bool found = false;
+			double nearest = 8 / pScale;
+			if (pSnapContent && OwnContent != null)
+				ContentPlaces.Rewrite (OwnContent, place => {
+					foreach (var q in place) {
+						double d = Math.Sqrt ((q.X - pPoint.X) * (q.X - pPoint.X) + (q.Y - pPoint.Y) * (q.Y - pPoint.Y));
+						if (d <= nearest)
+							(nearest, snapped, found) = (d, q, true);
+					}
+					return false;
+				});
+			pSnapped = snapped;
+			pEndPoint = found;
+			return found;
 		}
 
 		/// <summary>Snaps the point to the nearest point of a markup shown on the page (a line's ends and a polygon's or

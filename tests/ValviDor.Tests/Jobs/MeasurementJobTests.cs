@@ -107,9 +107,21 @@ namespace ValviDor.Tests.Jobs
 					Launched.Core.InputManager.SetDefaultInteraction();
 				});
 				Assert.Equal(0.75 * length * length, areas[1].GetAreaScaled(), 3);
+
+				// Content snap on (the status bar's check box clicked), a length whose end is dropped a few points off the page's
+				// box's corner (36, 108) ends on the corner
+				Launched.OnMain(() =>
+				{
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<StatusToolbar>(Launched.Core.ActiveViewManager.View.Window.ContentView, v => true).RightToolStrip.ContentCheck);
+					Tool("MeasureLength"); Canvas.Click(300, 300); Canvas.Click(40, 105);
+					Launched.Core.InputManager.SetDefaultInteraction();
+				});
+				var end = page.Annotations.OfType<AnnotationLine>().Last(a => a.IsMeasure).Points[1].Point;
+				Assert.True(Math.Abs(end.X - 36) < 0.01 && Math.Abs(end.Y - 108) < 0.01, end.ToString());
 			}
 			finally
 			{
+				Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.SnapToContent = false);
 				Canvas.Close(doc);
 			}
 		}
