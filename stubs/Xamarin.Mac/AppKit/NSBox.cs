@@ -46,12 +46,14 @@ namespace AppKit
 			set { base.Frame = value; SizeContentView (); }
 		}
 
-		// the content view fills the box below its title (a line of the system font's small size), as AppKit places it
+		// the content view fills the box below its title (a line of the system font's small size), as AppKit places it; the
+		// box's constraints are then solved again, as they may place views by its content view, sized only now
 		void SizeContentView ()
 		{
 			nfloat title = string.IsNullOrEmpty (m_title) || TitlePosition == NSTitlePosition.NoTitle ? 0 : NSFont.SystemFontOfSize (NSFont.SmallSystemFontSize).LineHeight;
 			if (m_contentView != null)
 				m_contentView.Frame = new CGRect (0, 0, Bounds.Width, (nfloat)Math.Max (0, Bounds.Height - title));
+			NSLayoutEngine.Layout (this);
 		}
 
 		string m_title = string.Empty;

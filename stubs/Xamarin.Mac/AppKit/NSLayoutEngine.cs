@@ -71,6 +71,17 @@ namespace AppKit
 			return new CGRect (x, y, view.Frame.Width, view.Frame.Height);
 		}
 
+		// whether one of the constraints places the view along the axis
+		static bool Names (IEnumerable<NSLayoutConstraint> constraints, NSView view, bool vertical) =>
+			constraints.Any (c => c.FirstItem == view && Slot (c.FirstAttribute) >= 0 && Vertical (c.FirstAttribute) == vertical
+				|| c.SecondItem == view && Slot (c.SecondAttribute) >= 0 && Vertical (c.SecondAttribute) == vertical);
+
+		static IEnumerable<NSView> Ancestors (NSView view)
+		{
+			for (var v = view.Superview; v != null; v = v.Superview)
+				yield return v;
+		}
+
 		static int Depth (NSView view) => view.Superview == null ? 0 : 1 + Depth (view.Superview);
 
 		public static void Layout (NSView holder) => Solve (holder, true);
@@ -151,8 +162,10 @@ namespace AppKit
 				// a view is at least what its constraints give it from what it holds (as AppKit weighs the hugging of its own
 				// natural size below their resistance to compression), and has that where it has no natural size of its own
 				var (own, fitting) = (view.IntrinsicContentSize, Fitting (view));
+				// on an axis that only another holder's constraints name the view along, that holder decides it (as AppKit solves
+				// a window's constraints together): here its frame is kept on it
 				foreach (var (attribute, size) in new[] { (NSLayoutAttribute.Width, (nfloat)Math.Max (own.Width, fitting.Width)), (NSLayoutAttribute.Height, (nfloat)Math.Max (own.Height, fitting.Height)) })
-					if (size >= 0) {
+					if (size >= 0 && (Names (constraints, view, attribute == NSLayoutAttribute.Height) || !Ancestors (view).Any (a => a != holder && Names (a.Constraints, view, attribute == NSLayoutAttribute.Height)))) {
 						var natural = NSLayoutConstraint.Create (view, attribute, NSLayoutRelation.Equal, 1, size);
 						natural.Priority = 750;
 						equal.Add (natural);

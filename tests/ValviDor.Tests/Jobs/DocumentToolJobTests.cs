@@ -332,6 +332,40 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void ReduceFileSizeTakesThePresetsClickedOnItsSlider()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePlanPdf("reduce.pdf"));
+			string detail = null;
+			var presets = new System.Collections.Generic.List<int>();
+			// the analysis runs first and closes itself; then the options, whose slider (five presets, the middle one set) is
+			// clicked three quarters along its bar, then near its end, at places seen as the dialog opened, and Cancel
+			NSApplication.QueueModalAnswer(w => { });
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var slider = BookmarkJobTests.Find<NSSlider>(w.ContentView, s => true);
+				foreach (var at in new[] { 0.75, 0.95 }.Select(a => slider.ConvertPointToView(new CoreGraphics.CGPoint(slider.Bounds.Width * a, slider.Bounds.Height / 2), null)).ToList())
+				{
+					KeyboardShortcutJobTests.ClickAt(w, at);
+					presets.Add(((ReduceFileSizeDialog)w).ViewModel.Data.ReduceFSOpt.Preset);
+				}
+				detail = BookmarkJobTests.Find<NSTextField>(w.ContentView, l => l.StringValue.StartsWith(Mirilix.Apple.Resources.Resources.StrReduceFileSizeDialog4))?.StringValue;
+				KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "Cancel"));
+			});
+			try
+			{
+				Assert.True(Launched.Menu("Document > Reduce File Size"));
+				// the fourth preset is taken, then the fifth, which the dialog tells of
+				Assert.Equal(new[] { 3, 4 }, presets);
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrReduceFileSizeDialog4 + "\n" + Mirilix.Apple.Resources.Resources.StrDifficultToRead, detail);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
 		public void DeletingALayerWithItsContentDeletesItsMarkups()
 		{
 			Launched.Start();
