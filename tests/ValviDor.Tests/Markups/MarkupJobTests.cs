@@ -211,20 +211,24 @@ namespace ValviDor.Tests.Markups
 			var search = Launched.OnMain(() => (global::Mac.Common.SearchTab)Mirilix.Framework.Redline.Core.DockTabs["Search"]);
 			using (var done = new System.Threading.ManualResetEventSlim(false))
 			{
-				// the search that completes (is not cancelled by a later key) after the last key
+				// a search that completes (is not cancelled by a later key; it completes on its own thread, so it is
+				// listened for before the keys), then the rows of the one after the last key
 				global::PlatformCommon.Support.Search.SearchManager.SearchHandler completed = done.Set;
 				Launched.OnMain(() =>
 				{
+					search.SearchManager.OnSearchComplete += completed;
 					Jobs.KeyboardShortcutJobTests.Click(Jobs.BookmarkJobTests.Find<global::Mac.Common.SearchOptionsView>(search.View, v => true).SearchMarkups);
 					Jobs.KeyboardShortcutJobTests.Click(search.SearchField);
 					Jobs.KeyboardShortcutJobTests.Type(new string('\b', search.SearchField.StringValue.Length) + "wall");
-					search.SearchManager.OnSearchComplete += completed;
 				});
 				Assert.True(done.Wait(60000));
 				Launched.OnMain(() => search.SearchManager.OnSearchComplete -= completed);
 			}
-			Assert.Equal(new[] { "Hello wall now" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
-				.Select(r => (search.ResultsTableView.GetView(0, r, false) as AppKit.NSTextField)?.StringValue).ToArray()));
+			Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
+				.Select(r => (search.ResultsTableView.GetView(0, r, false) as AppKit.NSTextField)?.StringValue).ToArray());
+			for (int i = 0; i < 50 && !rows().SequenceEqual(new[] { "Hello wall now" }); i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Equal(new[] { "Hello wall now" }, rows());
 			// a longer text typed: Autosize Text Box, picked from the box's right-click menu, makes the box as wide as its
 			// text (a character about half the font's size wide), its top kept
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
