@@ -360,7 +360,8 @@ namespace MacUIControls
 
         /// <summary>
         /// The right strip lays its buttons out RightToLeft and the left strip LeftToRight. Only
-        /// the left strip is also pinned CONTENT_PADDING from the left edge.
+        /// the right strip is as wide as the content; the left strip is as wide as its buttons
+        /// and pinned CONTENT_PADDING from the left edge, so it does not lie over OK and Cancel.
         /// </summary>
         private void CreateButtonStrips()
         {
@@ -368,6 +369,7 @@ namespace MacUIControls
             {
                 ButtonStrip = new ButtonStripView(ButtonLayoutTypeEnum.RightToLeft);
                 ContentView.AddSubview(ButtonStrip);
+                ConstraintUtilities.ApplyEqualWidthConstraint(ContentView, ButtonStrip, ContentView);
                 SetButtonStripConstraints(ButtonStrip);
             }
 
@@ -384,8 +386,6 @@ namespace MacUIControls
 
         private void SetButtonStripConstraints(NSView pButtonStrip)
         {
-            ConstraintUtilities.ApplyEqualWidthConstraint(ContentView, pButtonStrip, ContentView);
-
             // A multiplier of 0 turns this into a fixed height of 44 points; the strip's bottom
             // sits 10 points above the content bottom.
             var buttonHeight = NSLayoutConstraint.Create(pButtonStrip, NSLayoutAttribute.Height, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Height, 0, 44);

@@ -74,11 +74,12 @@ namespace AppKit
 			OnActivated ();
 		}
 
-		internal void OnActivated ()
+		/// <summary>Fires Activated, then sends the action; true when either reached a handler.</summary>
+		internal bool OnActivated ()
 		{
+			bool sent = Activated != null;
 			Activated?.Invoke (this, EventArgs.Empty);
-			if (Action != null)
-				SendAction (Action, Target);
+			return (Action != null && SendAction (Action, Target)) || sent;
 		}
 
 		public virtual bool SendAction (Selector theAction, NSObject theTarget)

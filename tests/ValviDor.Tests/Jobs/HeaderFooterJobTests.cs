@@ -16,7 +16,7 @@ namespace ValviDor.Tests.Jobs
 		public void AHeaderAndAFooterGoOnTheChosenPagesWithTheirFieldsFilledAndAreSaved()
 		{
 			Launched.Start();
-			string path = Launched.WritePdf("headers.pdf", 4);
+			string path = Launched.WritePlanPdf("headers.pdf");
 			var doc = Launched.Open(path);
 			var feature = Launched.OnMain(() => (HeadersAndFootersFeature)Launched.Core.FeatureManager["Document.HeadersAndFootersAdd"]);
 			var pages = new System.Collections.Generic.List<int>();
@@ -34,10 +34,13 @@ namespace ValviDor.Tests.Jobs
 							BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(w.ContentView, b => b.ToolTip == tip).MouseDown(new NSEvent());
 							pages.Add(vm.PreviewViewModel.CurrentPageIndex);
 						}
-						// a page past the last, typed into the page field and sent with Return, is refused: the field shows the shown page again
+						// a page typed into the page field (its text deleted) with Return is shown, the dialog still open; a page past
+						// the last is refused: the field shows the shown page again
 						var field = BookmarkJobTests.Find<NSTextField>(w.ContentView, f => f.Action?.Name == "GoToPage");
-						field.StringValue = "99";
-						field.SendAction(field.Action, field.Target);
+						KeyboardShortcutJobTests.Click(field);
+						KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + "3\r");
+						pages.Add(w.IsVisible ? vm.PreviewViewModel.CurrentPageIndex : -1);
+						KeyboardShortcutJobTests.Type("99\r");
 						shown = field.StringValue;
 					}
 					finally
@@ -64,21 +67,24 @@ namespace ValviDor.Tests.Jobs
 						});
 						edit.ActiveEditor = HeaderTextEditorPosition.LowerRight;
 						edit.BatesNumberButtonCommand.Execute(null);
-						vm.ApplyHeadersFootersCommand.Execute(null);
+						// OK clicked at its place: the dialog applies them on its worker and closes
+						KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
 					}
 				});
 				Launched.OnMain(() => feature.Execute(null, EventArgs.Empty));
-				Assert.Equal(new[] { 1, 0 }, pages);
-				Assert.Equal(string.Format(Mirilix.Apple.Resources.Resources.StrXOfY, 1, 4), shown);
+				Assert.Equal(new[] { 1, 0, 2 }, pages);
+				Assert.Equal(string.Format(Mirilix.Apple.Resources.Resources.StrXOfY, 3, 3), shown);
+				// the change enables File > Save; choosing it asks for the licence first (no key files here), so the file is
+				// written as Save writes it
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				// read back as a new process would
 				var records = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages.Select(p => p.HeaderFooterXML).ToList();
 				Assert.Null(records[0]);
-				Assert.Null(records[3]);
 				string date = DateTime.Now.ToString("MM/dd/yyyy");
 				Assert.Contains("<Template>Plans Page 1 of n</Template>", records[1]);
-				Assert.Contains("<Text>Plans Page 2 of 4</Text>", records[1]);
-				Assert.Contains("<Text>Plans Page 3 of 4</Text>", records[2]);
+				Assert.Contains("<Text>Plans Page 2 of 3</Text>", records[1]);
+				Assert.Contains("<Text>Plans Page 3 of 3</Text>", records[2]);
 				Assert.Contains("<Text>" + date + "</Text>", records[1]);
 				Assert.Contains("<Text>ABC000100</Text>", records[1]);
 				Assert.Contains("<Text>ABC000101</Text>", records[2]);
