@@ -159,6 +159,9 @@ namespace Mac.Common
             Document newDoc = Redline.Core.Documents.CreateNewDocument(Resources.StrCombineDocuments + ".pdf", true);
             var combiner = new DocumentCombiner(IncludeBookmarks, IncludeFileAttachments, MergeDocumentProperties, MergeLayers, UseFileNameInPageLabel);
             combiner.CombineDocuments(newDoc, DocumentList, PageRangeMap, Redline.Core.AnnotationManager);
+            // The new document is shown once its first document's pages are in; the pages the
+            // others add are told of here, as Insert Pages tells of the pages it adds.
+            AApplicationBase.Core.PagesChanged(AApplicationBase.Core.ActiveDocumentContext, 0, false);
         }
 
         private static bool CanAssemble(Document pDocument)

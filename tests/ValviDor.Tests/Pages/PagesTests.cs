@@ -98,7 +98,7 @@ namespace ValviDor.Tests.Pages
 		public void CombineTwoFilesAndSaveTheNewDocument()
 		{
 			Launched.Start();
-			string five = Launched.WritePdf("combine5.pdf", 5), two = Launched.WritePdf("combine2.pdf", (200, 300, 90), (200, 300, 0));
+			string three = Launched.WritePlanPdf("combine3.pdf"), two = Launched.WriteTextPdf("combine2.pdf", (200, 300, 90, new[] { "Detail A" }), (200, 300, 0, new[] { "Detail B" }));
 			string target = Path.Combine(Launched.Files, "combined.pdf");
 			// with the Thumbnails tab shown (of a document), then every document closed
 			Launched.Open(two);
@@ -107,20 +107,22 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (CombineDocumentsDialog)w;
-				NSApplication.QueueAnswers(five + ";" + two);
+				NSApplication.QueueAnswers(three + ";" + two);
 				dialog.AddButton.PerformClick(null);
 				dialog.OkPressed();
 			});
 			Run("CombinePDFs");
 			var combined = Launched.OnMain(() => Launched.Core.ActiveDocument);
-			Assert.Equal(7, combined.Pages.Count);
+			Assert.Equal(5, combined.Pages.Count);
 			Assert.True(combined.IsNew);
+			// the Thumbnails tab lists every page of it
+			Assert.Equal(5, Launched.OnMain(() => (int)((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView.RowCount));
 
 			NSApplication.QueueAnswers(target);
 			Assert.True(Launched.OnMain(() => Saver().Save(combined)));
 			var saved = Reopen(target);
-			Assert.Equal(7, saved.Pages.Count);
-			Assert.Equal(new[] { 0, 90, 0 }, saved.Pages.Skip(4).Select(p => p.Rotate).ToArray());
+			Assert.Equal(5, saved.Pages.Count);
+			Assert.Equal(new[] { 0, 90, 0 }, saved.Pages.Skip(2).Select(p => p.Rotate).ToArray());
 			CloseAll();
 		}
 
