@@ -99,7 +99,7 @@ namespace Mirilix.PDF
 				return pAnnotation;
 			}
 			for (int i = 0; i < pages.Count; i++) {
-				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate };
+				var page = new Page (this, pages [i].Box) { Rotate = pages [i].Rotate, OwnContent = PdfFileReader.ReadContent (pages [i].Body, objects) };
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
@@ -107,6 +107,8 @@ namespace Mirilix.PDF
 					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
 						replies.Add ((annotation, irt));
+					if (annotation is AnnotationTextMarkup text)
+						text.QuadRects.AddRange (PdfFileReader.ReadQuadPoints (objects [number]));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;
 					if (annotation is AnnotationMarkup markup && states != null)
@@ -280,12 +282,13 @@ namespace Mirilix.PDF
 			return true;
 		}
 
-		/// <summary>Writes a copy of the document to the path; the document keeps its own file.</summary>
-		public bool SaveAsTempFile (string pPath)
+		/// <summary>Writes a copy of the document to the path; the document keeps its own file. Its streams are
+		/// Flate-compressed when the save type optimizes (Publish As Compressed), else plain.</summary>
+		public bool SaveAsTempFile (string pPath, SaveTypeEnum pSaveType = SaveTypeEnum.FULL)
 		{
 			if (string.IsNullOrEmpty (pPath))
 				return false;
-			PdfFileWriter.Write (this, pPath);
+			PdfFileWriter.Write (this, pPath, pSaveType == SaveTypeEnum.OptimizeObjectStreams);
 			return true;
 		}
 

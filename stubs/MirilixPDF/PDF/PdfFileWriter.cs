@@ -1,10 +1,11 @@
-// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, measures and view ports, header and footer records, page labels, bookmarks, the information dictionary; only the page content built onto it), encrypted when it has passwords.
+// Stand-in for the PDF engine: writes a document as a PDF file (page tree, annotations, measures and view ports, header and footer records, page labels, bookmarks, the information dictionary; each page's own content and the content built onto it), encrypted when it has passwords.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
@@ -15,24 +16,25 @@ using Mirilix.PDF.Outlines;
 namespace Mirilix.PDF
 {
 	/// <summary>
-	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys plus /BBType and /BBData,
+	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
-	/// labels set on pages, the outline and the document's information (/Info). Page content is not read by the stand-in; only content built onto a page
-	/// (a report's or a stamp's text and graphics, with its fonts) is written.
+	/// labels set on pages, the outline and the document's information (/Info). Each page's own content is written back with its resources and the objects they
+	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it.
 	/// </summary>
 	internal static class PdfFileWriter
 	{
 		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
 
-		public static void Write (Document pDocument, string pPath) => File.WriteAllBytes (pPath, ToBytes (pDocument, pDocument.Security));
+		public static void Write (Document pDocument, string pPath, bool pCompress = false) => File.WriteAllBytes (pPath, ToBytes (pDocument, pDocument.Security, pCompress));
 
-		/// <summary>The document as a PDF; encrypted by the security handler where one is given.</summary>
-		public static byte[] ToBytes (Document pDocument, Mirilix.PDF.Security.StandardSecurity pSecurity = null)
+		/// <summary>The document as a PDF, its streams Flate-compressed where asked, else plain; encrypted by the security handler
+		/// where one is given.</summary>
+		public static byte[] ToBytes (Document pDocument, Mirilix.PDF.Security.StandardSecurity pSecurity = null, bool pCompress = false)
 		{
 			var objects = new List<string> { null, null };
 			int Add (string body) { objects.Add (body); return objects.Count; }
@@ -50,6 +52,8 @@ namespace Mirilix.PDF
 			var numbers = pages.SelectMany (p => p.Annotations).Distinct ().ToDictionary (a => a, a => Add (null));
 			// each measure once, named by the view ports and markups that share it
 			var measures = new Dictionary<Measure, int> ();
+			// each object of a page's own content once, by the objects of its file and its number there
+			var copied = new Dictionary<(object, string), int> ();
 			int MeasureNumber (Measure m) => measures.TryGetValue (m, out int n) ? n : measures [m] = Add (MeasureBody (m));
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
@@ -59,7 +63,7 @@ namespace Mirilix.PDF
 					+ (v.Name != null ? " /Name " + Text (v.Name) : "") + (v.Measure != null ? " /Measure " + MeasureNumber (v.Measure) + " 0 R" : "")
 					+ (v == p.ViewPortWholePage ? " /BBWholePage true" : "") + " >>")).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add)
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add, objects, copied)
 					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
@@ -95,7 +99,8 @@ namespace Mirilix.PDF
 			var offsets = new List<int> ();
 			for (int i = 0; i < objects.Count; i++) {
 				offsets.Add (pdf.Length);
-				pdf.Append (i + 1).Append (" 0 obj\n").Append (pSecurity == null || i + 1 == encrypt ? objects [i] : pSecurity.Transform (i + 1, objects [i], true)).Append ("\nendobj\n");
+				string body = Stream (objects [i], pCompress);
+				pdf.Append (i + 1).Append (" 0 obj\n").Append (pSecurity == null || i + 1 == encrypt ? body : pSecurity.Transform (i + 1, body, true)).Append ("\nendobj\n");
 			}
 			int xref = pdf.Length;
 			pdf.Append ("xref\n0 ").Append (objects.Count + 1).Append ("\n0000000000 65535 f \n");
@@ -110,15 +115,56 @@ namespace Mirilix.PDF
 			return Encoding.Latin1.GetBytes (pdf.ToString ());
 		}
 
-		/// <summary>The page's content stream and font resources, when content was built onto it.</summary>
-		static string Content (Page pPage, Func<string, int> pAdd)
+		/// <summary>The page's content stream and resources: its own content, with the objects its resources name, then the
+		/// content built onto it, with its fonts added to the resources.</summary>
+		static string Content (Page pPage, Func<string, int> pAdd, List<string> pObjects, Dictionary<(object, string), int> pCopied)
 		{
-			if (pPage.Content.Length == 0)
+			var own = pPage.OwnContent;
+			if (pPage.Content.Length == 0 && own == null)
 				return "";
-			string content = pPage.Content.ToString ();
-			int stream = pAdd ("<< /Length " + Encoding.ASCII.GetByteCount (content) + " >>\nstream\n" + content + "endstream");
-			var fonts = pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R");
-			return " /Contents " + stream + " 0 R /Resources << /Font << " + string.Join (" ", fonts) + " >> >>";
+			string built = pPage.Content.ToString ();
+			string content = own == null ? built : built.Length == 0 ? own.Stream : "q\n" + own.Stream + "\nQ\n" + built;
+			int stream = pAdd ("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
+			string resources = own?.Resources ?? "<< >>", font = PdfFileReader.Value (resources, "Font");
+			// the own fonts' dictionary in place of its reference, to take the built fonts
+			var r = Regex.Match (font ?? "", @"^(\d+)\s+\d+\s+R$");
+			if (pPage.ContentFonts.Count > 0 && r.Success && own.Objects.TryGetValue (r.Groups [1].Value, out var fonts))
+				resources = Replace (resources, "Font", font, fonts);
+			if (own != null)
+				resources = Copy (resources, own.Objects, pObjects, pCopied);
+			if (pPage.ContentFonts.Count > 0) {
+				string added = string.Join (" ", pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R"));
+				font = PdfFileReader.Value (resources, "Font");
+				resources = font == null ? resources.Insert (resources.IndexOf ("<<", StringComparison.Ordinal) + 2, " /Font << " + added + " >>")
+					: Replace (resources, "Font", font, font.Insert (font.LastIndexOf (">>", StringComparison.Ordinal), added + " "));
+			}
+			return " /Contents " + stream + " 0 R /Resources " + resources;
+		}
+
+		/// <summary>The dictionary's text with the value under the key replaced.</summary>
+		static string Replace (string pDictionary, string pKey, string pValue, string pNew)
+		{
+			int at = pDictionary.IndexOf (pValue, pDictionary.IndexOf ("/" + pKey, StringComparison.Ordinal), StringComparison.Ordinal);
+			return pDictionary.Substring (0, at) + pNew + pDictionary.Substring (at + pValue.Length);
+		}
+
+		/// <summary>The text with each object it names (outside stream data) copied once from its file's objects into this
+		/// file's, renumbered; a page or page tree it names becomes null.</summary>
+		static string Copy (string pText, Dictionary<string, string> pSource, List<string> pObjects, Dictionary<(object, string), int> pCopied)
+		{
+			var data = Regex.Match (pText, @">>\s*stream\r?\n");
+			int end = data.Success ? data.Index : pText.Length;
+			return Regex.Replace (pText.Substring (0, end), @"(?<![\d.])(\d+)\s+\d+\s+R\b", m => {
+				string number = m.Groups [1].Value;
+				if (!pSource.TryGetValue (number, out var body) || Regex.IsMatch (body, @"/Type\s*/Pages?\b"))
+					return "null";
+				if (!pCopied.TryGetValue ((pSource, number), out int n)) {
+					pObjects.Add (null);
+					n = pCopied [(pSource, number)] = pObjects.Count;
+					pObjects [n - 1] = Copy (body, pSource, pObjects, pCopied);
+				}
+				return n + " 0 R";
+			}) + pText.Substring (end);
 		}
 
 		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers, Func<Measure, int> pMeasure)
@@ -146,6 +192,9 @@ namespace Mirilix.PDF
 				if (m.DepthUnit != null)
 					sb.Append (" /BBDepthUnit ").Append (Unit (m.DepthUnit, m.DepthUnit.FirstMeasureUnit.Conversion, m.DepthUnit.Precision));
 			}
+			// a text markup's quadrilaterals, each corner upper left, upper right, lower left, lower right
+			if (a is AnnotationTextMarkup t && t.QuadRects.Count > 0)
+				sb.Append (" /QuadPoints [").Append (string.Join (" ", t.QuadRects.Select (q => string.Join (" ", new [] { q.Left, q.Bottom, q.Right, q.Bottom, q.Left, q.Top, q.Right, q.Top }.Select (N))))).Append (']');
 			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
 
@@ -181,6 +230,7 @@ namespace Mirilix.PDF
 			case AnnotationMeasurePerimeter _: return "PolyLine";
 			case AnnotationHyperlink _: return "Link";
 			case AnnotationBRXStamp _: return "Stamp";
+			case AnnotationUnderline { Mode: AnnotationUnderline.UnderlineModeEnum.Squiggly }: return "Squiggly";
 			}
 			string name = a.GetType ().Name.Replace ("Annotation", "");
 			return new [] { "Line", "Ink", "FreeText", "Text", "Polygon", "Polyline", "Square", "Circle", "FileAttachment", "Caret", "Redact", "Highlight", "Underline", "StrikeOut", "Popup" }
@@ -228,6 +278,39 @@ namespace Mirilix.PDF
 				pObjects [numbers [i] - 1] = sb.Append (" >>").ToString ();
 			}
 			return (numbers [0], numbers [numbers.Count - 1]);
+		}
+
+		/// <summary>A stream object with its data Flate-compressed (a compressed save, Publish As Compressed) or plain (any other
+		/// save: Flate data is inflated); any other object, and a stream under another filter, as it is.</summary>
+		static string Stream (string pObject, bool pCompress)
+		{
+			var start = System.Text.RegularExpressions.Regex.Match (pObject ?? "", @"\A(<<.*?>>)\s*stream\r?\n", System.Text.RegularExpressions.RegexOptions.Singleline);
+			int stop = start.Success ? pObject.LastIndexOf ("endstream", StringComparison.Ordinal) : -1;
+			string head = start.Groups [1].Value;
+			var filter = System.Text.RegularExpressions.Regex.Match (head, @"/Filter\s*(/\w+|\[[^\]]*\])");
+			bool flate = filter.Success && filter.Groups [1].Value.Trim ('[', ']', ' ') == "/FlateDecode" && !head.Contains ("/DecodeParms");
+			if (stop < start.Length || (pCompress ? filter.Success : !flate))
+				return pObject;
+			// the data's length is the dictionary's /Length where given directly, else up to the end of line before endstream
+			int from = start.Length, count = stop - from;
+			var length = System.Text.RegularExpressions.Regex.Match (head, @"/Length\s+(\d+)(?!\s+\d+\s+R)");
+			count = length.Success && int.Parse (length.Groups [1].Value) <= count ? int.Parse (length.Groups [1].Value) : pObject.Substring (from, count).TrimEnd ('\r', '\n').Length;
+			var data = new MemoryStream ();
+			try {
+				var input = new MemoryStream (Encoding.Latin1.GetBytes (pObject.Substring (from, count)));
+				using (var z = pCompress ? new System.IO.Compression.ZLibStream (data, System.IO.Compression.CompressionLevel.Optimal, true)
+					: new System.IO.Compression.ZLibStream (input, System.IO.Compression.CompressionMode.Decompress)) {
+					if (pCompress)
+						input.CopyTo (z);
+					else
+						z.CopyTo (data);
+				}
+			} catch (InvalidDataException) {
+				return pObject;
+			}
+			head = pCompress ? "<< /Filter /FlateDecode" + head.Substring (2) : head.Remove (filter.Index, filter.Length);
+			head = System.Text.RegularExpressions.Regex.Replace (head, @"/Length\s+\d+(\s+\d+\s+R)?", "/Length " + data.Length);
+			return head + "\nstream\n" + Encoding.Latin1.GetString (data.ToArray ()) + "\nendstream" + pObject.Substring (stop + 9);
 		}
 
 		/// <summary>A key with an array of references; nothing for none.</summary>

@@ -366,13 +366,18 @@ namespace AppKit
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
 		/// window and then the main menu; one that neither takes goes to the key window. A mouse event goes to the window
-		/// its window number names (else the key window).</summary>
+		/// its window number names (else the key window), where the mouse then is (NSEvent.CurrentMouseLocation); a press
+		/// closes the transient popovers outside it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
 			var window = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
 			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;
+			if (theEvent.Type != NSEventType.KeyDown && theEvent.Type != NSEventType.KeyUp && window != null)
+				NSEvent.CurrentMouseLocation = window.ConvertBaseToScreen(theEvent.LocationInWindow);
+			if (theEvent.Type == NSEventType.LeftMouseDown || theEvent.Type == NSEventType.RightMouseDown)
+				NSPopover.PressedIn(window);
 			window?.SendEvent(theEvent);
 		}
 
@@ -439,7 +444,24 @@ namespace AppKit
 		[Export("hideOtherApplications:")]
 		public void HideOtherApplications(NSObject sender) { }
 
+		/// <summary>Window > Bring All to Front: the shown windows come to the front, in the order they are in.</summary>
+		[Export("arrangeInFront:")]
+		public void ArrangeInFront(NSObject sender)
+		{
+			foreach (var window in NSWindow.Shown)
+				window.OrderFront(sender);
+		}
+
 		public nint RequestUserAttention(NSRequestUserAttentionType requestType) => 0;
+
+		/// <summary>AppKit's standard About panel: the application's name and its version (and build) from the bundle's
+		/// Info.plist, printed.</summary>
+		[Export("orderFrontStandardAboutPanel:")]
+		public void OrderFrontStandardAboutPanel(NSObject sender)
+		{
+			Func<string, string> info = key => NSBundle.MainBundle.ObjectForInfoDictionary(key)?.ToString();
+			Console.Out.WriteLine("About " + info("CFBundleName") + ": Version " + info("CFBundleShortVersionString") + " (" + info("CFBundleVersion") + ")");
+		}
 
 		// Sheets: as AppKit does, the sheet is attached to the window and shown, and it is the key window (its fields take
 		// the keys typed) until it ends, when the window is key again.

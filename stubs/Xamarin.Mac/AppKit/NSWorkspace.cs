@@ -8,7 +8,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>No other applications are had here: opening prints what is opened (and with which application) and answers whether the file exists.</summary>
+	/// <summary>No other applications are had here: opening prints what is opened (and with which application) and answers whether the file exists; showing files in the Finder prints them.</summary>
 	public class NSWorkspace : NSObject
 	{
 		public NSWorkspace () : base () { }
@@ -35,14 +35,29 @@ namespace AppKit
 			Console.Out.WriteLine ("Open " + fullPath + (string.IsNullOrEmpty (appName) ? "" : " with " + appName));
 			return fullPath != null && (File.Exists (fullPath) || Directory.Exists (fullPath));
 		}
-		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers) => false;
-		public virtual void ActivateFileViewer (NSUrl[] fileUrls) { }
+
+		/// <summary>Opens each file (printed with the application's identifier); true when every one exists.</summary>
+		public virtual bool OpenUrls (NSUrl[] urls, string bundleIdentifier, NSWorkspaceLaunchOptions options, NSAppleEventDescriptor descriptor, string[] identifiers)
+		{
+			bool opened = urls != null;
+			foreach (var url in urls ?? new NSUrl[0])
+				opened &= url.IsFileUrl && OpenFile (url.Path, bundleIdentifier);
+			return opened;
+		}
+
+		/// <summary>The Finder is not had here: prints each file it is asked to show selected.</summary>
+		public virtual void ActivateFileViewer (NSUrl[] fileUrls)
+		{
+			foreach (var url in fileUrls)
+				Console.Out.WriteLine ("Show in Finder " + (url.IsFileUrl ? url.Path : url.AbsoluteString));
+		}
 
 		readonly Dictionary<string, NSUrl> m_oDefaultApplications = new Dictionary<string, NSUrl> ();
 
-		/// <summary>The application set here for the URL's scheme; null when none is (files are not matched to kinds here).</summary>
+		/// <summary>The application set here for the URL's scheme, null when none is; a file's is this application, the only one
+		/// had here (files are not matched to kinds here).</summary>
 		public virtual NSUrl UrlForApplication (NSUrl url)
-			=> url != null && !url.IsFileUrl ? UrlForApplication (url.Scheme) : null;
+			=> url == null ? null : url.IsFileUrl ? NSUrl.FromFilename (NSBundle.MainBundle.BundlePath) : UrlForApplication (url.Scheme);
 
 		/// <summary>The application set here for the content type or URL scheme; null when none is.</summary>
 		public virtual NSUrl UrlForApplication (string contentType)

@@ -64,6 +64,10 @@ namespace ValviDor.Tests.Jobs
 			float scale = Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale);
 			Run("Zoom.In");
 			Assert.Equal(scale * 1.333333f, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale), 3);
+			// the navigation bar's Zoom button, clicked at its place, takes up the zoom tool
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(Launched.Core.ActiveViewManager.View.Window.ContentView, b => b.ButtonFeature?.Key == "Zoom")));
+			Assert.Equal("ZoomRectangle", Launched.OnMain(() => Launched.Core.InputManager.CurrentInteractionKey));
+			Run("Select");
 
 			// a close with the Markups list shown, which then lists the other document's markup, and one with the
 			// File Access tab shown (that markup not saved)
@@ -77,6 +81,14 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(tab);
 			});
 			Assert.Equal("view-two.pdf", Active);
+			// Show in Finder, picked from the menu of a right-click on that tab, has its file shown
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrFeatureShowInFinder);
+			Assert.Contains("Show in Finder " + Path.GetFullPath(two), Launched.Printed(() => Launched.OnMain(() =>
+			{
+				var tab = (NSView)Launched.Core.ActiveViewManager.ActiveTab;
+				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(NSEventType.RightMouseDown, tab.ConvertPointToView(
+					new CoreGraphics.CGPoint(tab.Bounds.Width / 2, tab.Bounds.Height / 2), null), 0, 0, tab.Window.WindowNumber, null, 0, 1, 1));
+			})));
 			KeyboardShortcutJobTests.Press("w", 13, NSEventModifierMask.CommandKeyMask);
 			Canvas.Close(three);
 			Assert.Equal(before + 1, Count);
@@ -101,6 +113,26 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(option);
 			});
 			Assert.NotEqual(caseSensitive, Launched.OnMain(() => search.SearchManager.CaseSensitive));
+			// on the plan, its field emptied and 'plan' typed key by key: a row for each line it is on, on pages 1 and 3; a
+			// click on the second row goes to page 3
+			Launched.Open(Launched.WritePlanPdf("view-plan.pdf"));
+			using (var done = new System.Threading.ManualResetEventSlim(false))
+			{
+				global::PlatformCommon.Support.Search.SearchManager.SearchHandler completed = done.Set;
+				Launched.OnMain(() =>
+				{
+					KeyboardShortcutJobTests.Click(search.SearchField);
+					KeyboardShortcutJobTests.Type(new string('\b', search.SearchField.StringValue.Length) + "plan");
+					search.SearchManager.OnSearchComplete += completed;
+				});
+				Assert.True(done.Wait(60000));
+				Launched.OnMain(() => search.SearchManager.OnSearchComplete -= completed);
+			}
+			Assert.Equal(new[] { "Check the plan dimensions", "Revised plan issued" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
+				.Select(r => (search.ResultsTableView.GetView(0, r, true) as NSTextField)?.StringValue).ToArray()));
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(search.ResultsTableView.GetView(0, 1, true)));
+			Assert.Equal(2, Page);
+			Assert.True(Launched.Menu("File > Close"));
 
 			// the recent files (RevuDB.db) and File > Open Recent
 			Assert.NotNull(Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecentItem(two)));
@@ -122,6 +154,21 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal(2, views.ViewManagerCount);
 			var frames = Launched.OnMain(() => views.ViewManagers.Select(v => v.View.Frame).ToArray());
 			Assert.True(frames[0].Width > 300 && frames[0].Width == frames[1].Width && frames[0].Height == frames[1].Height);
+			// Window > Zoom: the window fills the screen, its panes growing with it; again, and it is as it was. Window >
+			// Minimize puts it in the Dock (back from there, it is key again); Bring All to Front is there to choose
+			var window = Launched.OnMain(() => NSApplication.SharedApplication.MainWindow);
+			var unzoomed = Launched.OnMain(() => window.Frame);
+			Assert.True(Launched.Menu("Window > Zoom"));
+			Assert.Equal(Launched.OnMain(() => NSScreen.MainScreen.Frame), Launched.OnMain(() => window.Frame));
+			Assert.True(Launched.OnMain(() => views.ViewManagers.First().View.Frame.Width) > frames[0].Width);
+			Assert.True(Launched.Menu("Window > Zoom"));
+			Assert.Equal(unzoomed, Launched.OnMain(() => window.Frame));
+			Assert.Equal(frames[0], Launched.OnMain(() => views.ViewManagers.First().View.Frame));
+			Assert.True(Launched.Menu("Window > Minimize"));
+			Assert.True(Launched.OnMain(() => window.IsMiniaturized && !window.IsVisible && !window.IsKeyWindow));
+			Launched.OnMain(() => window.Deminiaturize(null));
+			Assert.True(Launched.OnMain(() => window.IsKeyWindow));
+			Assert.True(Launched.Menu("Window > Bring All to Front"));
 			Assert.True(Launched.Menu("Window > Split Horizontal"));
 			Assert.Equal(3, views.ViewManagerCount);
 			Assert.True(Launched.OnMain(() => views.ActiveViewManager.View.Frame.Height) < 250);

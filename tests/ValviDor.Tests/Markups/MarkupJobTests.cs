@@ -44,7 +44,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
-			var doc = OpenNew("draw", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("draw-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
@@ -97,7 +98,75 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+			// saved, the pages keep their own text with the markups, and read back
+			Launched.OnMain(() => doc.Save());
+			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
+			Assert.Equal(lines, Launched.ShownText(doc.FullFileName));
+			Assert.Equal(2, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Count);
+
+			// with a third drawn, a lasso drawn round the last two (at this zoom, Fit Page) selects those two
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(420, 560), new BBPointF(540, 680));
+			var marks = doc.Pages[0].Annotations.ToList();
+			Run("SelectLasso");
+			Launched.OnMain(() =>
+			{
+				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+				var lasso = new[] { (280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f) }.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
+				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
+				foreach (var p in lasso.Skip(1))
+					Launched.Core.InputManager.Drag(p, 1);
+				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
+			});
+			Assert.Equal(marks.Skip(1), Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList()));
+
+			// the status bar's Grid snap check box, clicked at its place, turns snapping to the grid on, and off again
+			var grid = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.BBCheckBoxFeature>(Launched.Core.ActiveViewManager.View.Window.ContentView, c => c.Feature.Key == "Toggle.GridSnap"));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(grid));
+			Assert.True(Launched.OnMain(() => grid.State == AppKit.NSCellStateValue.On && Mirilix.PDF.APreferences.Keg.SnapToGrid));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(grid));
+			Assert.False(Launched.OnMain(() => Mirilix.PDF.APreferences.Keg.SnapToGrid));
 			Close(doc);
+		}
+	
+		[Fact]
+		public void LinesSnapToTheGridShownOnAFirstLaunchAndToARectanglesCorner()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("snap-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			var status = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.StatusToolbar>(AppKit.NSApplication.SharedApplication.MainWindow.ContentView, v => true));
+			var snap = status.RightToolStrip;
+			// the status bar gives the page's size in inches
+			Assert.Equal("8.50 x 11.00 in", Launched.OnMain(() => status.LeftView.PageSizeLabel.StringValue));
+			try
+			{
+				// Grid snap on (its check box's action; the box is not yet laid out to be clicked): a line drawn ends on
+				// the grid's points, half an inch apart, within a screen point
+				Launched.OnMain(() => snap.GridCheck.PerformClick(null));
+				Run("Markup.Line");
+				Drag(new BBPointF(100, 100), new BBPointF(230, 170));
+				var line = Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last());
+				Assert.All(line.Points, p => Assert.True(Launched.OnMain(() => Jobs.Canvas.Near(p.Point, MathF.Round(p.Point.X / 36) * 36, MathF.Round(p.Point.Y / 36) * 36)), p.Point.ToString()));
+				Assert.NotEqual(line.Points[0].Point, line.Points[1].Point);
+				// the status bar's Show Grid, clicked: the page is drawn again with the grid, and the program goes on
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton));
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrHideGrid, Launched.OnMain(() => snap.ShowGridButton.Title));
+				Launched.OnMain(() => { snap.GridCheck.PerformClick(null); Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton); });
+
+				// Markup snap on: a line's end dropped a few points off a rectangle's corner ends on the corner
+				Run("Markup.Rectangle");
+				Drag(new BBPointF(300, 300), new BBPointF(400, 360));
+				var box = doc.Pages[0].Annotations.Last().Rect;
+				Launched.OnMain(() => snap.MarkupCheck.PerformClick(null));
+				Run("Markup.Line");
+				Drag(new BBPointF(200, 500), new BBPointF(box.Right + 4, box.Bottom + 3));
+				Assert.Equal(new BBPointF(box.Right, box.Bottom), Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last()).Points[1].Point);
+			}
+			finally
+			{
+				Launched.OnMain(() => { APreferences.Keg.SnapToGrid = APreferences.Keg.SnapToMarkup = APreferences.Keg.ShowGrid = false; });
+				Close(doc);
+			}
 		}
 	
 		[Fact]
@@ -136,7 +205,7 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			type(" now");
 			Assert.Equal("Hello wall now", box.Contents);
-			// the Search tab, its Search Markups option clicked, then its field clicked and typed into key by key: it searches
+			// the Search tab, its Search Markups option clicked, then its field clicked, emptied and typed into key by key: it searches
 			// as the field changes and lists the box once
 			Assert.True(Launched.Menu("View > Tabs > Search"));
 			var search = Launched.OnMain(() => (global::Mac.Common.SearchTab)Mirilix.Framework.Redline.Core.DockTabs["Search"]);
@@ -148,7 +217,7 @@ namespace ValviDor.Tests.Markups
 				{
 					Jobs.KeyboardShortcutJobTests.Click(Jobs.BookmarkJobTests.Find<global::Mac.Common.SearchOptionsView>(search.View, v => true).SearchMarkups);
 					Jobs.KeyboardShortcutJobTests.Click(search.SearchField);
-					Jobs.KeyboardShortcutJobTests.Type("wall");
+					Jobs.KeyboardShortcutJobTests.Type(new string('\b', search.SearchField.StringValue.Length) + "wall");
 					search.SearchManager.OnSearchComplete += completed;
 				});
 				Assert.True(done.Wait(60000));
@@ -156,6 +225,16 @@ namespace ValviDor.Tests.Markups
 			}
 			Assert.Equal(new[] { "Hello wall now" }, Launched.OnMain(() => Enumerable.Range(0, (int)search.ResultsTableView.RowCount)
 				.Select(r => (search.ResultsTableView.GetView(0, r, false) as AppKit.NSTextField)?.StringValue).ToArray()));
+			// a longer text typed: Autosize Text Box, picked from the box's right-click menu, makes the box as wide as its
+			// text (a character about half the font's size wide), its top kept
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			type(" and the door frame beside it");
+			var drawn = box.Rect;
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAutoSizeTextBox);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(200, 320));
+			Assert.InRange(box.Rect.Width, box.Contents.Length * 12 * 0.5f, box.Contents.Length * 12 * 0.7f + 10);
+			Assert.InRange(box.Rect.Height, 12, drawn.Height);
+			Assert.Equal(drawn.Bottom, box.Rect.Bottom, 0.5);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
 			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and
@@ -179,6 +258,30 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(callout, cloud.GroupParent);
 			Assert.Equal("Fix", callout.Contents);
 			Close(doc);
+
+			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
+			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
+			// Leader, picked from a right-click at the first leader's tip, takes that one away
+			var plan = Launched.Open(Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Callout");
+			Launched.OnMain(() =>
+			{
+				Jobs.Canvas.Click(100, 500);
+				Jobs.Canvas.Move(300, 400);
+				Jobs.Canvas.Click(300, 400);
+				Jobs.KeyboardShortcutJobTests.Type("Door");
+				Jobs.Canvas.Click(500, 100);
+			});
+			var leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
+			BBPointF tip = Assert.Single(leader.CalloutStartPoints), middle = new BBPointF((tip.X + leader.CalloutKnee.X) / 2, (tip.Y + leader.CalloutKnee.Y) / 2);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
+			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));
+			Assert.True(Jobs.Canvas.Near(Assert.Single(leader.CalloutStartPoints), middle.X, middle.Y));
+			Close(plan);
 		}
 
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
@@ -187,7 +290,8 @@ namespace ValviDor.Tests.Markups
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
 			Launched.Start();
-			var first = OpenNew("list-a", 2);
+			var page = (612, 792, 0, new[] { "Check the plan dimensions" });
+			var first = Launched.Open(Launched.WriteTextPdf("list-a.pdf", page, page));
 			// the Markups list panel, shown with the file open
 			Assert.True(Launched.Menu("View > Tabs > Markups"));
 			Assert.IsType<global::Mac.Common.MarkupListTab>(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]));
@@ -218,19 +322,30 @@ namespace ValviDor.Tests.Markups
 			var accepted = models[0].Item.Submenu.Items.Single(i => i.Title == "Accepted");
 			Launched.OnMain(() => ((global::Mac.Common.NativeMenuItem)accepted.Target).MenuAction());
 			Assert.Equal("Accepted", square.StateLatest.State);
+			// Check, then Uncheck, picked from the square's right-click menu
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupCheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.True(square.Checked);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrUncheckFeature);
+			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
+			Assert.False(square.Checked);
 
-			// Reply picked from the markup's right-click menu, then from the right-click menu of the new reply's row, selected:
-			// both replies have rows at once
+			// Reply picked from the markup's right-click menu, its text typed, then Reply from the right-click menu of the new
+			// reply's row, selected (the press closes the first reply's box and keeps its text): both replies have rows at once
 			var table = Launched.OnMain(() => ((global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]).Table);
 			Func<object> selectedRow = () => Launched.OnMain(() => ((IAnnotationNode)table.ItemAtRow(table.SelectedRow)).Annotation);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
 			var reply1 = Assert.Single(square.Replies);
 			Assert.Same(reply1, selectedRow());
+			// (typed in the window the program's main view is in, which takes the text box as its first responder: after a
+			// relaunch in this process it is not the key one)
+			Launched.OnMain(() => { Launched.Core.MainViewController.Window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Seen"); });
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
 			var reply2 = Assert.Single(reply1.Replies);
+			Assert.Equal("Seen", reply1.Contents);
 			Assert.Same(reply2, selectedRow());
 			Func<int> replyRows = () => Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation)));
 			Assert.Equal(2, replyRows());
@@ -293,6 +408,7 @@ namespace ValviDor.Tests.Markups
 			// its replies and the replies to them read back as the replies they are; the markup, its state and its reply by the
 			// user named in the preferences
 			Assert.Equal(new[] { 1, 3 }, savedSquare.Replies.Select(r => r.Replies.Length));
+			Assert.Equal("Seen", savedSquare.Replies[0].Contents);
 			Assert.Equal(new[] { Environment.UserName, "Dana", "Dana" }, new[] { savedSquare.Author, savedSquare.StateLatest.Title, savedSquare.Replies[0].Author });
 			// its modified and creation dates and its state's date, to the second the PDF date form keeps
 			Assert.Equal(new[] { square.ModDate, square.CreationDate, square.StateLatest.ModDate }.Select(d => d.ToString("s")),
@@ -306,6 +422,49 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(0, ListedMarkups());
 			Close(second);
 			Close(first);
+		}
+	
+		[Fact]
+		public void TextSelectedIsCopiedAndUnderlinedOrSquigglyMarkedReviewedAndSaved()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Launched.Open(path);
+			// Edit > Select > Select Text, a drag along the first line (from its start at 72 to past its end), Edit > Copy
+			Assert.True(Launched.Menu("Edit > Select > Select Text"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("Check the plan dimensions", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// the same on page 2, turned 90: its first line, shown along the right edge of the page turned on its side
+			Run("View.PageNext");
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("Window schedule", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			Run("View.PagePrevious");
+			// Select All Text: the page's three lines
+			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
+			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
+			// Document > Review > Underline dragged along the second line, Squiggly along the third: each marks its line, saved
+			// with its /QuadPoints and read back
+			Assert.True(Launched.Menu("Document > Review > Underline"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 450, 670));
+			Assert.True(Launched.Menu("Document > Review > Squiggly"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 640, 450, 640));
+			// Review Text dragged along the first line: a caret after it, the line struck out under it
+			Assert.True(Launched.Menu("Document > Review > Review Text"));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
+			var caret = Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationCaret>());
+			Assert.Equal(360, caret.Rect.X + caret.Rect.Width / 2, 0);
+			Assert.Same(caret, Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationStrikeOut>(), a => a.Rect.Y > 680 && a.Rect.Right > 359).GroupParent);
+			Launched.OnMain(() => Launched.Core.InputManager.SetDefaultInteraction());
+			Launched.OnMain(() => doc.Save());
+			Close(doc);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(path), @"/Subtype /(Underline|Squiggly) .*?/QuadPoints \[72 [\d.]+ [\d.]+ [\d.]+ 72 6[25]7\.032 ").Count);
+			doc = Launched.Open(path);
+			var read = doc.Pages[0].Annotations.OfType<AnnotationUnderline>().ToList();
+			Assert.Equal(new[] { AnnotationUnderline.UnderlineModeEnum.Underline, AnnotationUnderline.UnderlineModeEnum.Squiggly }, read.Select(a => a.Mode));
+			Assert.Equal(new[] { 657f, 627f }, read.Select(a => (float)Math.Round(a.QuadRects.Single().Y)));
+			Close(doc);
 		}
 	
 		[Fact]
@@ -397,7 +556,8 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void SummariesAndCommentsExportAndImport()
 		{
-			var doc = OpenNew("summary", 2);
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("summary-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			Launched.OnMain(() => doc.Pages[0].Annotations[0].Contents = "check the wall");
@@ -429,6 +589,17 @@ namespace ValviDor.Tests.Markups
 				System.Threading.Thread.Sleep(100);
 			var summary = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.FirstOrDefault(d => d.FullFileName == Path.GetFileNameWithoutExtension(doc.FullFileName) + "_Summary.pdf"));
 			Assert.NotEmpty(summary.Pages);
+			// the summary published (the Save button's arrow, behind its registration call) Compressed is smaller than
+			// Uncompressed; both open with its pages
+			var saver = new Mirilix.Core.Application.PDFSaver(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetSaveOpenUtilities(), Launched.Core.IsRegistered, APreferences.Keg.DocumentSaveMode);
+			string compressed = Path.Combine(Launched.Files, "summary-compressed.pdf"), plain = Path.Combine(Launched.Files, "summary-plain.pdf");
+			AppKit.NSApplication.QueueAnswers(compressed);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, true)));
+			AppKit.NSApplication.QueueAnswers(plain);
+			Assert.True(Launched.OnMain(() => saver.PublishAs(summary, false)));
+			Assert.True(new FileInfo(compressed).Length < new FileInfo(plain).Length);
+			foreach (string file in new[] { compressed, plain })
+				Assert.Equal(summary.Pages.Count, new Documents(null).Open(file, true, out _).Pages.Count);
 			Close(summary);
 
 			// comments out to FDF and into another document, as Import/Export Markups do past their registration

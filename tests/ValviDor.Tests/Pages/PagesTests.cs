@@ -50,7 +50,7 @@ namespace ValviDor.Tests.Pages
 		{
 			Launched.Start();
 			var doc = Launched.Open(Launched.WritePdf("insert5.pdf", 5));
-			string two = Launched.WritePdf("insert2.pdf", (200, 300, 0), (200, 300, 90));
+			string two = Launched.WriteTextPdf("insert2.pdf", (200, 300, 0, new[] { "Inserted A" }), (200, 300, 90, new[] { "Inserted B" }));
 
 			NSApplication.QueueModalAnswer(w => ((InsertBlankPageDialog)w).OkPressed());
 			Run("Document.InsertBlankPage");
@@ -91,6 +91,9 @@ namespace ValviDor.Tests.Pages
 			Run("Document.InsertPages");
 			Assert.Equal(10, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[8].Width, doc.Pages[9].Width });
+			// saved, the inserted pages show their own text
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(new[] { "Inserted A", "Inserted B", "Inserted A", "Inserted B" }, Launched.ShownText(doc.FullFileName));
 			CloseAll();
 		}
 	
@@ -130,7 +133,8 @@ namespace ValviDor.Tests.Pages
 		public void ExtractWritesTheRangeAsAPdfAndABadRangeIsRefused()
 		{
 			Launched.Start();
-			var doc = Launched.Open(Launched.WritePdf("extract5.pdf", (612, 792, 0), (300, 400, 0), (300, 400, 270), (612, 792, 0), (612, 792, 0)));
+			var doc = Launched.Open(Launched.WriteTextPdf("extract5.pdf", (612, 792, 0, new[] { "Page one" }), (300, 400, 0, new[] { "Page two" }),
+				(300, 400, 270, new[] { "Page three" }), (612, 792, 0, null), (612, 792, 0, null)));
 			string target = Path.Combine(Launched.Files, "extracted.pdf");
 			bool refused = false;
 			NSApplication.QueueModalAnswer(w =>
@@ -153,6 +157,7 @@ namespace ValviDor.Tests.Pages
 			var extracted = Reopen(target);
 			Assert.Equal(new[] { 0, 270 }, extracted.Pages.Select(p => p.Rotate).ToArray());
 			Assert.Equal(300f, extracted.Pages[0].MediaBox.Width);
+			Assert.Equal(new[] { "Page two", "Page three" }, Launched.ShownText(target));
 			Assert.Equal(5, doc.Pages.Count);
 
 			// to one file, with "Delete pages after extracting" ticked (behind the registration calls of the dialog's OK
@@ -246,6 +251,18 @@ namespace ValviDor.Tests.Pages
 			Run("Document.RotatePageClockwise");
 			NSApplication.QueueAnswers("");
 			Assert.False(Launched.OnMain(() => Saver().SaveAs(doc, null, null, null)));
+			// Return presses the prompt's default button, Yes, which saves: it first asks for the licence, whose key files
+			// are not here, so nothing is saved and the prompt stays (then cancelled)
+			string pressed = null;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				try { Jobs.KeyboardShortcutJobTests.Type("\r"); }
+				catch (Exception ex) { pressed = ex.ToString(); }
+				((SaveChangesDialog)w).CancelPressed();
+			});
+			Run("View.CloseTab");
+			Assert.Matches(@"LicenseMac\.Key[\s\S]*SaveChangesDialog\.OkPressed", pressed);
+			Assert.True(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
 			Assert.True(Launched.OnMain(() => Saver().SaveAll(new[] { doc })));
 			Run("View.CloseTab");
 			Assert.False(Launched.OnMain(() => Redline.Core.Documents.Contains(doc)));
@@ -267,6 +284,32 @@ namespace ValviDor.Tests.Pages
 			var exporter = new Mirilix.Core.Application.FileExporterHandler(new MacPDFToImage(Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences()), Launched.Core.IsRegistered, null);
 			Assert.True(Launched.OnMain(() => exporter.Export(doc, Path.Combine(folder, "export.png"), new System.Collections.Generic.List<int> { 0, 1 }, false, progress)).Result);
 			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
+
+			// the plan as File > Export > TIFF and GIF export it past their registration call (the licence, which the menu
+			// items ask for first, is not had here): every page, the files opened once written. The TIFF holds a page each
+			// (read with LibTiff), the GIFs are a file each (ImageSharp), each an image of its page's size (the second turned)
+			// at the export's resolution
+			var plan = Launched.Open(Launched.WritePlanPdf("export-plan.pdf"));
+			float scale = Mirilix.Core.Application.PDFToImageDescriptor.CreateFromPreferences().Resolution / 72f;
+			var sizes = new[] { (612, 792), (792, 612), (612, 792) }.Select(p => ((int)(p.Item1 * scale + 0.5f), (int)(p.Item2 * scale + 0.5f))).ToArray();
+			string opened = Launched.Printed(() =>
+			{
+				foreach (string name in new[] { "plan.tif", "plan.gif" })
+					Assert.True(Launched.OnMain(() => exporter.Export(plan, Path.Combine(folder, name), new System.Collections.Generic.List<int> { 0, 1, 2 }, true, progress)).Result);
+			});
+			Assert.Contains("Open " + Path.Combine(folder, "plan_3.gif"), opened);
+			using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(Path.Combine(folder, "plan.tif"), "r"))
+				Assert.Equal(sizes, Enumerable.Range(0, tiff.NumberOfDirectories()).Select(i =>
+				{
+					tiff.SetDirectory((short)i);
+					var size = (tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH)[0].ToInt(), tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt());
+					return tiff.ReadRGBAImage(size.Item1, size.Item2, new int[size.Item1 * size.Item2]) ? size : (0, 0);
+				}).ToArray());
+			Assert.Equal(sizes, Enumerable.Range(1, 3).Select(i =>
+			{
+				using (var image = SixLabors.ImageSharp.Image.Load(Path.Combine(folder, "plan_" + i + ".gif")))
+					return (image.Width, image.Height);
+			}).ToArray());
 			CloseAll();
 		}
 	
