@@ -147,6 +147,17 @@ namespace AppKit
 				return d != null && d.Value.Span.Set (d.Value.Slot, within (d.Value.Span, d.Value.Slot, d.Value.Bound, c.Priority));
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
+			// a split view's pane lies where the split view tiles it, the panes before it and their dividers from its top (or
+			// left) edge, so what places the pane places the split view too, as AppKit's split view ties its panes to it
+			// (below the holder's own constraints)
+			foreach (var pane in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().Where (v => v.Superview is NSSplitView s && (s == holder || s.IsDescendantOf (holder))).ToList ()) {
+				var split = (NSSplitView)pane.Superview;
+				var edge = split.IsVertical ? NSLayoutAttribute.Left : NSLayoutAttribute.Top;
+				var offset = split.Subviews.TakeWhile (p => p != pane).Sum (p => (double)(split.IsVertical ? p.Frame.Width : p.Frame.Height) + split.DividerThickness);
+				var tiled = NSLayoutConstraint.Create (pane, edge, NSLayoutRelation.Equal, split, edge, 1, (nfloat)offset);
+				tiled.Priority = 999;
+				equal.Add (tiled);
+			}
 			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().Where (v => v != holder && !v.TranslatesAutoresizingMaskIntoConstraints).ToList ()) {
 				// a view is at least what its constraints give it from what it holds (as AppKit weighs the hugging of its own
 				// natural size below their resistance to compression), and has that where it has no natural size of its own

@@ -9,7 +9,8 @@ namespace AppKit
 {
 	/// <summary>A split view's panes are its subviews, laid side by side (IsVertical) or top to bottom with a divider between
 	/// them, each as long as it is and as wide (or high) as the split view; its natural size is theirs together (across,
-	/// the largest that their constraints ask). It keeps its divider look; holding priorities are not kept.</summary>
+	/// the largest that their constraints ask); a constraint placing a pane places it (NSLayoutEngine). It keeps its divider
+	/// look; holding priorities are not kept.</summary>
 	public class NSSplitView : NSView
 	{
 		public NSSplitView () : base () { }

@@ -89,9 +89,9 @@ namespace AppKit
 		/// view of its text, all of it selected) in CurrentEditor, which takes the keys typed into the field; Up and Down
 		/// move the caret to the start and the end; each change of its text is the field's (the delegate and Changed are
 		/// told), the edit's first after EditingBegan (the delegate too). Return, Tab or the field giving up first responder
-		/// end the edit (EditingEnded); Return then sends the field's action or, when the field sends none, presses the
-		/// window's default button (a page field's Return goes to its page and leaves its dialog open), Tab and Shift-Tab
-		/// make the next and previous key view first responder.</summary>
+		/// end the edit (EditingEnded); Return then sends the field's action or, when the field sends none, goes on to the
+		/// window, which presses its default button (a page field's Return goes to its page and leaves its dialog open),
+		/// Tab and Shift-Tab make the next and previous key view first responder.</summary>
 		public override bool BecomeFirstResponder ()
 		{
 			if (!base.BecomeFirstResponder ())
@@ -120,8 +120,8 @@ namespace AppKit
 			else if (chars == "\r" || chars == "\u0003") {
 				if (CurrentEditor != null)
 					EndEditing (CurrentEditor);
-				if (!OnActivated () && Window?.DefaultButtonCell is NSButtonCell button && button.Enabled)
-					button.PerformClick (this);
+				if (!OnActivated ())
+					Window?.KeyDown (theEvent);
 			} else if (chars == "\t" || chars == "\u0019") {
 				if (CurrentEditor != null)
 					EndEditing (CurrentEditor);

@@ -37,7 +37,7 @@ namespace ValviDor.Tests.Jobs
 						// a page typed into the page field (its text deleted) with Return is shown, the dialog still open; a page past
 						// the last is refused: the field shows the shown page again
 						var field = BookmarkJobTests.Find<NSTextField>(w.ContentView, f => f.Action?.Name == "GoToPage");
-						KeyboardShortcutJobTests.Click(field);
+						KeyboardShortcutJobTests.ClickIn(field);
 						KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + "3\r");
 						pages.Add(w.IsVisible ? vm.PreviewViewModel.CurrentPageIndex : -1);
 						KeyboardShortcutJobTests.Type("99\r");
