@@ -235,15 +235,17 @@ namespace Mac.Common
 
 		/// <summary>
 		/// Runs on the main thread because cancellation is reported from the search manager; a
-		/// pending search starts only after the old one has been reset.
+		/// pending search starts only after the old one has been reset. A cancel told once a newer
+		/// search runs (one started while the old one was ending) leaves the pending search, and the
+		/// newer one's results, to that search's own end.
 		/// </summary>
 		void HandleOnSearchCancel ()
 		{
 			BeginInvokeOnMainThread (() => {
+				if (!m_bStartNewSearch || SearchManager.Searching)
+					return;
 				Reset();
-				if(m_bStartNewSearch) {
-					StartSearch();
-				}
+				StartSearch();
 				m_bStartNewSearch = false;
 			});
 		}
