@@ -140,9 +140,9 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("8.50 x 11.00 in", Launched.OnMain(() => status.LeftView.PageSizeLabel.StringValue));
 			try
 			{
-				// Grid snap on (its check box's action; the box is not yet laid out to be clicked): a line drawn ends on
+				// Grid snap on (its check box clicked at its place): a line drawn ends on
 				// the grid's points, half an inch apart, within a screen point
-				Launched.OnMain(() => snap.GridCheck.PerformClick(null));
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(snap.GridCheck));
 				Run("Markup.Line");
 				Drag(new BBPointF(100, 100), new BBPointF(230, 170));
 				var line = Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last());
@@ -151,13 +151,13 @@ namespace ValviDor.Tests.Markups
 				// the status bar's Show Grid, clicked: the page is drawn again with the grid, and the program goes on
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton));
 				Assert.Equal(Mirilix.Apple.Resources.Resources.StrHideGrid, Launched.OnMain(() => snap.ShowGridButton.Title));
-				Launched.OnMain(() => { snap.GridCheck.PerformClick(null); Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton); });
+				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(snap.GridCheck); Jobs.KeyboardShortcutJobTests.ClickIn(snap.ShowGridButton); });
 
 				// Markup snap on: a line's end dropped a few points off a rectangle's corner ends on the corner
 				Run("Markup.Rectangle");
 				Drag(new BBPointF(300, 300), new BBPointF(400, 360));
 				var box = doc.Pages[0].Annotations.Last().Rect;
-				Launched.OnMain(() => snap.MarkupCheck.PerformClick(null));
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(snap.MarkupCheck));
 				Run("Markup.Line");
 				Drag(new BBPointF(200, 500), new BBPointF(box.Right + 4, box.Bottom + 3));
 				Assert.Equal(new BBPointF(box.Right, box.Bottom), Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last()).Points[1].Point);
