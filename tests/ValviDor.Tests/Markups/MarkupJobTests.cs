@@ -286,6 +286,16 @@ namespace ValviDor.Tests.Markups
 
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
 
+		/// <summary>Asserts that the Markups list lists pCount markups, once the program has listed the file's markups again
+		/// (5 s at most): it does so when it has loaded them, on a thread of its own, after an open or an Undo (after a
+		/// relaunch in this process, the list no longer hears of a switch to the opened file: only then).</summary>
+		static void AssertListed(int pCount)
+		{
+			for (int i = 0; i < 50 && ListedMarkups() != pCount; i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Equal(pCount, ListedMarkups());
+		}
+
 		[Fact]
 		public void MarkupsListFollowsTheDocumentSetsStatusAndReplies()
 		{
@@ -298,7 +308,7 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var square = (AnnotationMarkup)Assert.Single(first.Pages[0].Annotations);
-			Assert.Equal(1, ListedMarkups());
+			AssertListed(1);
 			// a user name typed in the General preferences' User field (until then the login name): the author of what the user adds from now on
 			Launched.OnMain(() =>
 			{
@@ -358,6 +368,10 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Same(reply2, Assert.Single(Assert.Single(square.Replies).Replies));
 			Assert.Equal(3, first.Pages[0].Annotations.Count);
+			// (the Undo empties the list until the file's markups are loaded again, on a thread of its own, which then posts
+			// the rebuilt list to the main loop: the rows are waited for)
+			for (int i = 0; i < 50 && replyRows() != 2; i++)
+				System.Threading.Thread.Sleep(100);
 			Assert.Equal(2, replyRows());
 
 			// replies to replies: Reply answers the markup selected; once the list is built again, as Bring to Front on the
@@ -419,7 +433,7 @@ namespace ValviDor.Tests.Markups
 
 			// another document opened: the list shows its markups (none)
 			var second = OpenNew("list-b", 3);
-			Assert.Equal(0, ListedMarkups());
+			AssertListed(0);
 			Close(second);
 			Close(first);
 		}
@@ -569,7 +583,7 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("check the wall", imported.Contents);
 			Assert.Equal(doc.Pages[0].Annotations[0].Rect, imported.Rect);
 			Assert.Empty(other.Pages[1].Annotations);
-			Assert.Equal(1, ListedMarkups());
+			AssertListed(1);
 
 			string reported = null;
 			Mirilix.PDF.HandlerDocumentString onError = (d, s) => reported = s;
