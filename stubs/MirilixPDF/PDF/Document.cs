@@ -107,7 +107,7 @@ namespace Mirilix.PDF
 					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
 						replies.Add ((annotation, irt));
-					if (annotation is AnnotationTextMarkup text)
+					if (annotation is AnnotationTextMarkup text && text.QuadRects.Count == 0)
 						text.QuadRects.AddRange (PdfFileReader.ReadQuadPoints (objects [number]));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
 						annotation.OptionalContentGroup = group;

@@ -475,6 +475,19 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(360, caret.Rect.X + caret.Rect.Width / 2, 0);
 			Assert.Same(caret, Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationStrikeOut>(), a => a.Rect.Y > 680 && a.Rect.Right > 359).GroupParent);
 			Launched.OnMain(() => Launched.Core.InputManager.SetDefaultInteraction());
+			// the underline clicked, Edit > Delete, Edit > Undo: it is back with its quads; its page copied and pasted, the copy has them
+			Predicate<AnnotationUnderline> underline = a => a.Mode == AnnotationUnderline.UnderlineModeEnum.Underline;
+			var quads = Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationUnderline>(), underline).QuadRects.ToList();
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 660));
+			Assert.True(Launched.Menu("Edit > Delete"));
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(quads, Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationUnderline>(), underline).QuadRects);
+			Run("Document.CopyPages");
+			Run("Document.PastePages");
+			var copies = doc.Pages.SelectMany(p => p.Annotations.OfType<AnnotationUnderline>()).Where(a => underline(a)).ToList();
+			Assert.Equal(2, copies.Count);
+			Assert.All(copies, a => Assert.Equal(quads, a.QuadRects));
+			Assert.True(Launched.Menu("Edit > Undo"));
 			Launched.OnMain(() => doc.Save());
 			Close(doc);
 			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(path), @"/Subtype /(Underline|Squiggly) .*?/QuadPoints \[72 [\d.]+ [\d.]+ [\d.]+ 72 6[25]7\.032 ").Count);

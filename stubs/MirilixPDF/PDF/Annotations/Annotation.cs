@@ -237,7 +237,7 @@ namespace Mirilix.PDF.Annotations
 		}
 
 		/// <summary>The annotation's settable properties of simple type, geometry, points and lists of text, as "Name=Value" lines;
-		/// a measured area's cut-outs too (their points, '|' between them).</summary>
+		/// a measured area's cut-outs and a text markup's quads too ('|' between them).</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
 			var sb = new StringBuilder ();
@@ -248,6 +248,8 @@ namespace Mirilix.PDF.Annotations
 			}
 			if (this is AnnotationMeasureArea area)
 				sb.Append (nameof (area.Cutouts)).Append ('=').Append (string.Join ("|", area.Cutouts.Select (Format))).Append ('\n');
+			if (this is AnnotationTextMarkup markup)
+				sb.Append (nameof (markup.QuadRects)).Append ('=').Append (string.Join ("|", markup.QuadRects.Select (q => Format (q)))).Append ('\n');
 			return sb.ToString ();
 		}
 
@@ -270,6 +272,10 @@ namespace Mirilix.PDF.Annotations
 					area.Cutouts.Clear ();
 					foreach (var c in line.Substring (i + 1).Split ('|', StringSplitOptions.RemoveEmptyEntries))
 						area.Cutouts.Add ((List<PolyPointItem>)Parse (c, typeof (List<PolyPointItem>)));
+				}
+				if (i > 0 && this is AnnotationTextMarkup markup && line.Substring (0, i) == nameof (markup.QuadRects)) {
+					markup.QuadRects.Clear ();
+					markup.QuadRects.AddRange (line.Substring (i + 1).Split ('|', StringSplitOptions.RemoveEmptyEntries).Select (q => (BBRectangleF)Parse (q, typeof (BBRectangleF))));
 				}
 				if (i <= 0 || !props.TryGetValue (line.Substring (0, i), out var p))
 					continue;
