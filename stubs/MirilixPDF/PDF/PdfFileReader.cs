@@ -150,20 +150,33 @@ namespace Mirilix.PDF
 			int end = pBody.LastIndexOf ("endstream", StringComparison.Ordinal);
 			if (!start.Success || end < start.Index + start.Length)
 				return string.Empty;
-			int from = start.Index + start.Length, count = end - from;
-			var length = Regex.Match (pBody.Substring (0, start.Index), @"/Length\s+(\d+)(?!\s+\d+\s+R)");
-			count = length.Success && int.Parse (length.Groups [1].Value) <= count ? int.Parse (length.Groups [1].Value) : pBody.Substring (from, count).TrimEnd ('\r', '\n').Length;
-			string data = pBody.Substring (from, count);
-			if (!Regex.IsMatch (pBody.Substring (0, start.Index), @"/Filter\s*\[?\s*/FlateDecode\b"))
+			int from = start.Index + start.Length;
+			string head = pBody.Substring (0, start.Index), data = pBody.Substring (from, DataLength (head, pBody, from, end));
+			if (!Regex.IsMatch (head, @"/Filter\s*\[?\s*/FlateDecode\b"))
 				return data;
+			return Inflate (data) ?? string.Empty;
+		}
+
+		/// <summary>How long a stream's data from pFrom is: its dictionary's (pHead) direct /Length where that ends before
+		/// endstream (at pEnd), else up to the end of line before it.</summary>
+		internal static int DataLength (string pHead, string pObject, int pFrom, int pEnd)
+		{
+			var length = Regex.Match (pHead, @"/Length\s+(\d+)(?!\s+\d+\s+R)");
+			int count = pEnd - pFrom;
+			return length.Success && int.Parse (length.Groups [1].Value) <= count ? int.Parse (length.Groups [1].Value) : pObject.Substring (pFrom, count).TrimEnd ('\r', '\n').Length;
+		}
+
+		/// <summary>Flate-compressed data (as Latin-1 characters) inflated; null where it is not Flate data.</summary>
+		internal static string Inflate (string pData)
+		{
 			try {
-				using (var z = new ZLibStream (new MemoryStream (Encoding.Latin1.GetBytes (data)), CompressionMode.Decompress))
+				using (var z = new ZLibStream (new MemoryStream (Encoding.Latin1.GetBytes (pData)), CompressionMode.Decompress))
 				using (var outStream = new MemoryStream ()) {
 					z.CopyTo (outStream);
 					return Encoding.Latin1.GetString (outStream.ToArray ());
 				}
 			} catch (InvalidDataException) {
-				return string.Empty;
+				return null;
 			}
 		}
 
@@ -181,17 +194,9 @@ namespace Mirilix.PDF
 			var first = Regex.Match (pBody, @"/First\s+(\d+)");
 			if (!start.Success || end < 0 || !n.Success || !first.Success)
 				return;
-			var raw = Encoding.Latin1.GetBytes (pBody.Substring (start.Index + start.Length, end - start.Index - start.Length));
-			string data;
-			try {
-				using (var z = new ZLibStream (new MemoryStream (raw), CompressionMode.Decompress))
-				using (var outStream = new MemoryStream ()) {
-					z.CopyTo (outStream);
-					data = Encoding.Latin1.GetString (outStream.ToArray ());
-				}
-			} catch (InvalidDataException) {
+			string data = Inflate (pBody.Substring (start.Index + start.Length, end - start.Index - start.Length));
+			if (data == null)
 				return;
-			}
 			int count = int.Parse (n.Groups [1].Value), firstOffset = int.Parse (first.Groups [1].Value);
 			var header = data.Substring (0, Math.Min (firstOffset, data.Length)).Split ((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < count && 2 * i + 1 < header.Length; i++) {

@@ -284,33 +284,24 @@ namespace Mirilix.PDF
 		/// save: Flate data is inflated); any other object, and a stream under another filter, as it is.</summary>
 		static string Stream (string pObject, bool pCompress)
 		{
-			var start = System.Text.RegularExpressions.Regex.Match (pObject ?? "", @"\A(<<.*?>>)\s*stream\r?\n", System.Text.RegularExpressions.RegexOptions.Singleline);
+			var start = Regex.Match (pObject ?? "", @"\A(<<.*?>>)\s*stream\r?\n", RegexOptions.Singleline);
 			int stop = start.Success ? pObject.LastIndexOf ("endstream", StringComparison.Ordinal) : -1;
 			string head = start.Groups [1].Value;
-			var filter = System.Text.RegularExpressions.Regex.Match (head, @"/Filter\s*(/\w+|\[[^\]]*\])");
+			var filter = Regex.Match (head, @"/Filter\s*(/\w+|\[[^\]]*\])");
 			bool flate = filter.Success && filter.Groups [1].Value.Trim ('[', ']', ' ') == "/FlateDecode" && !head.Contains ("/DecodeParms");
 			if (stop < start.Length || (pCompress ? filter.Success : !flate))
 				return pObject;
-			// the data's length is the dictionary's /Length where given directly, else up to the end of line before endstream
-			int from = start.Length, count = stop - from;
-			var length = System.Text.RegularExpressions.Regex.Match (head, @"/Length\s+(\d+)(?!\s+\d+\s+R)");
-			count = length.Success && int.Parse (length.Groups [1].Value) <= count ? int.Parse (length.Groups [1].Value) : pObject.Substring (from, count).TrimEnd ('\r', '\n').Length;
-			var data = new MemoryStream ();
-			try {
-				var input = new MemoryStream (Encoding.Latin1.GetBytes (pObject.Substring (from, count)));
-				using (var z = pCompress ? new System.IO.Compression.ZLibStream (data, System.IO.Compression.CompressionLevel.Optimal, true)
-					: new System.IO.Compression.ZLibStream (input, System.IO.Compression.CompressionMode.Decompress)) {
-					if (pCompress)
-						input.CopyTo (z);
-					else
-						z.CopyTo (data);
-				}
-			} catch (InvalidDataException) {
+			string data = pObject.Substring (start.Length, PdfFileReader.DataLength (head, pObject, start.Length, stop));
+			if (pCompress) {
+				var compressed = new MemoryStream ();
+				using (var z = new System.IO.Compression.ZLibStream (compressed, System.IO.Compression.CompressionLevel.Optimal, true))
+					z.Write (Encoding.Latin1.GetBytes (data));
+				data = Encoding.Latin1.GetString (compressed.ToArray ());
+			} else if ((data = PdfFileReader.Inflate (data)) == null)
 				return pObject;
-			}
 			head = pCompress ? "<< /Filter /FlateDecode" + head.Substring (2) : head.Remove (filter.Index, filter.Length);
-			head = System.Text.RegularExpressions.Regex.Replace (head, @"/Length\s+\d+(\s+\d+\s+R)?", "/Length " + data.Length);
-			return head + "\nstream\n" + Encoding.Latin1.GetString (data.ToArray ()) + "\nendstream" + pObject.Substring (stop + 9);
+			head = Regex.Replace (head, @"/Length\s+\d+(\s+\d+\s+R)?", "/Length " + data.Length);
+			return head + "\nstream\n" + data + "\nendstream" + pObject.Substring (stop + 9);
 		}
 
 		/// <summary>A key with an array of references; nothing for none.</summary>
