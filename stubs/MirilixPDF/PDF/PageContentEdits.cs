@@ -37,20 +37,39 @@ namespace Mirilix.PDF
 		/// screen points to a PDF point); each is an end point. False, the point unmoved, when none is that near.</summary>
 		public bool TrySnapContent (BBPointF pPoint, PDFVectorDataSnapAngle pSnapAngle, bool pSnapContent, bool pSnapToSourceOnly, int pDocRotation, float pScale, float pBaseScale, out BBPointF pSnapped, out bool pEndPoint)
 		{
-			BBPointF snapped = pPoint;
-			bool found = false;
+			pSnapped = pPoint;
+			pEndPoint = pSnapContent && Nearest (ContentPoints, pPoint, pScale, out pSnapped);
+			return pEndPoint;
+		}
+
+		/// <summary>The points of the page's own content (each glyph box's corners, each path piece's points), read once for
+		/// each content the page has, as snapping asks for them at each move of the mouse.</summary>
+		List<BBPointF> ContentPoints {
+			get {
+				if (m_oContentPoints == null || m_oPointsOf != OwnContent) {
+					var points = new List<BBPointF> ();
+					if (OwnContent != null)
+						ContentPlaces.Rewrite (OwnContent, place => { points.AddRange (place); return false; });
+					(m_oContentPoints, m_oPointsOf) = (points, OwnContent);
+				}
+				return m_oContentPoints;
+			}
+		}
+		List<BBPointF> m_oContentPoints;
+		OwnContent m_oPointsOf;
+
+		/// <summary>The point nearest pPoint of those given within 8 screen points at the view's scale (pScale, screen points to
+		/// a PDF point); false, pPoint itself, when none is that near.</summary>
+		static bool Nearest (IEnumerable<BBPointF> pPoints, BBPointF pPoint, float pScale, out BBPointF pSnapped)
+		{
+			pSnapped = pPoint;
 			double nearest = 8 / pScale;
-			if (pSnapContent && OwnContent != null)
-				ContentPlaces.Rewrite (OwnContent, place => {
-					foreach (var q in place) {
-						double d = Math.Sqrt ((q.X - pPoint.X) * (q.X - pPoint.X) + (q.Y - pPoint.Y) * (q.Y - pPoint.Y));
-						if (d <= nearest)
-							(nearest, snapped, found) = (d, q, true);
-					}
-					return false;
-				});
-			pSnapped = snapped;
-			pEndPoint = found;
+			bool found = false;
+			foreach (var q in pPoints) {
+				double d = Math.Sqrt ((q.X - pPoint.X) * (q.X - pPoint.X) + (q.Y - pPoint.Y) * (q.Y - pPoint.Y));
+				if (d <= nearest)
+					(nearest, pSnapped, found) = (d, q, true);
+			}
 			return found;
 		}
 
@@ -59,23 +78,12 @@ namespace Mirilix.PDF
 		/// (pScale, screen points to a PDF point); false, the point unmoved, when none is that near. No assists are drawn.</summary>
 		public bool TrySnapAnnotation (SnapTypeEnum pSnapType, PDFVectorDataSnapAngle pSnapAngle, List<PolyPointItem> pAdditionalPoints, BBPointF pPoint, BBPointF pGridPoint, float pScale, out BBPointF pSnapped, out List<BBPointF> pAssists, out bool pAssistsClipped)
 		{
-			pSnapped = pPoint;
 			pAssists = new List<BBPointF> ();
 			pAssistsClipped = false;
 			var points = Annotations.OfType<AnnotationMarkup> ().Where (a => !a.Hidden)
 				.SelectMany (a => a is AnnotationPolyBase poly ? poly.GetPoints () : new [] { a.Rect.TopLeft, a.Rect.TopRight, a.Rect.BottomRight, a.Rect.BottomLeft })
 				.Concat ((pAdditionalPoints ?? new List<PolyPointItem> ()).Select (q => q.Point));
-			double nearest = 8 / pScale;
-			bool snapped = false;
-			foreach (var q in points) {
-				double d = Math.Sqrt ((q.X - pPoint.X) * (q.X - pPoint.X) + (q.Y - pPoint.Y) * (q.Y - pPoint.Y));
-				if (d <= nearest) {
-					nearest = d;
-					pSnapped = q;
-					snapped = true;
-				}
-			}
-			return snapped;
+			return Nearest (points, pPoint, pScale, out pSnapped);
 		}
 
 		/// <summary>Takes out of the page's own content what lies inside the region (PDF space): each glyph shown and each path
