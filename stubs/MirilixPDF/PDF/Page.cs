@@ -79,12 +79,21 @@ namespace Mirilix.PDF
 			get {
 				if (OwnContent == null && Content.Length == 0)
 					return (null, 0);
-				var page = new Page (null, MediaBox) { CropBox = CropBox, Rotate = Rotate, OwnContent = OwnContent };
+				return (OnePagePdf (OwnContent, true), 1);
+			}
+		}
+
+		/// <summary>A one-page PDF of this page (its boxes and rotation) holding the own content given and, where asked
+		/// (pBuilt), the content built onto the page.</summary>
+		internal byte[] OnePagePdf (OwnContent pOwn, bool pBuilt)
+		{
+			var page = new Page (null, MediaBox) { CropBox = CropBox, Rotate = Rotate, OwnContent = pOwn };
+			if (pBuilt) {
 				page.Content.Append (Content);
 				foreach (var f in ContentFonts)
 					page.ContentFonts [f.Key] = f.Value;
-				return (PdfFileWriter.ToBytes (new Document (Document?.Documents, null, new [] { page })), 1);
 			}
+			return PdfFileWriter.ToBytes (new Document (Document?.Documents, null, new [] { page }));
 		}
 
 		/// <summary>The page's text, read from its content when first asked for (until it is unloaded), and again once its own

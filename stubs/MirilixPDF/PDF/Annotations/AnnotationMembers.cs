@@ -616,8 +616,7 @@ namespace Mirilix.PDF.Annotations
 			var own = pPage.OwnContent;
 			if (own != null) {
 				string inside = pClip && pPoints != null ? ContentPlaces.Rewrite (own, place => !ContentPlaces.Inside (pPoints.ToList (), place)) : null;
-				var page = new Page (null, pPage.MediaBox) { CropBox = pPage.CropBox, Rotate = pPage.Rotate, OwnContent = new OwnContent (inside ?? own.Stream, own.Resources, own.Objects) };
-				ContentPDF = Convert.ToBase64String (PdfFileWriter.ToBytes (new Document (pPage.Document?.Documents, null, new [] { page })));
+				ContentPDF = Convert.ToBase64String (pPage.OnePagePdf (new OwnContent (inside ?? own.Stream, own.Resources, own.Objects), false));
 			}
 			return true;
 		}
