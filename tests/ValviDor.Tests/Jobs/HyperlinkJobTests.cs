@@ -61,19 +61,12 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(160, bounds.Width, 2.5); Assert.Equal(60, bounds.Height, 2.5);
 
 				// a click (press and release) on the link runs its action: the address is opened; the link is not selected
-				var output = new StringWriter();
-				var standard = Console.Out;
-				Console.SetOut(output);
-				try
+				string opened = Launched.Printed(() =>
 				{
 					Launched.OnMain(() => Canvas.Click(bounds.CenterPoint.X, bounds.CenterPoint.Y));
 					Assert.Null(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
-				}
-				finally
-				{
-					Console.SetOut(standard);
-				}
-				Assert.Contains("Open https://example.com/plans", output.ToString());
+				});
+				Assert.Contains("Open https://example.com/plans", opened);
 			}
 			finally
 			{
