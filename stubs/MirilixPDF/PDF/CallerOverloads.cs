@@ -256,10 +256,7 @@ namespace Mirilix.PDF
 				if (n < 0 || n >= pSource.Pages.Count)
 					continue;
 				var src = pSource.Pages [n];
-				var copy = new Page (m_oDocument, src.MediaBox) { CropBox = src.CropBox, Rotate = src.Rotate, OwnContent = src.OwnContent };
-				copy.Content.Append (src.Content);
-				foreach (var f in src.ContentFonts)
-					copy.ContentFonts [f.Key] = f.Value;
+				var copy = src.CopyTo (m_oDocument);
 				Insert (at++, copy);
 				foreach (var a in src.Annotations.ToList ())
 					copy.Annotations.Add (a.TYPE.ToString (), a.GetData (false), true, false);

@@ -79,22 +79,22 @@ namespace Mirilix.PDF
 			get {
 				if (OwnContent == null && Content.Length == 0)
 					return (null, 0);
-				return (OnePagePdf (OwnContent, true), 1);
+				return (OnePagePdf (CopyTo (null)), 1);
 			}
 		}
 
-		/// <summary>A one-page PDF of this page (its boxes and rotation) holding the own content given and, where asked
-		/// (pBuilt), the content built onto the page.</summary>
-		internal byte[] OnePagePdf (OwnContent pOwn, bool pBuilt)
+		/// <summary>A copy of the page for the document (or none): its boxes, rotation, own content and the content built onto it.</summary>
+		internal Page CopyTo (Document pDocument)
 		{
-			var page = new Page (null, MediaBox) { CropBox = CropBox, Rotate = Rotate, OwnContent = pOwn };
-			if (pBuilt) {
-				page.Content.Append (Content);
-				foreach (var f in ContentFonts)
-					page.ContentFonts [f.Key] = f.Value;
-			}
-			return PdfFileWriter.ToBytes (new Document (Document?.Documents, null, new [] { page }));
+			var copy = new Page (pDocument, MediaBox) { CropBox = CropBox, Rotate = Rotate, OwnContent = OwnContent };
+			copy.Content.Append (Content);
+			foreach (var f in ContentFonts)
+				copy.ContentFonts [f.Key] = f.Value;
+			return copy;
 		}
+
+		/// <summary>A one-page PDF of the page given (made from this one, in no document), as the writer writes it.</summary>
+		internal byte[] OnePagePdf (Page pPage) => PdfFileWriter.ToBytes (new Document (Document?.Documents, null, new [] { pPage }));
 
 		/// <summary>The page's text, read from its content when first asked for (until it is unloaded), and again once its own
 		/// content has changed (Erase Content, an undo).</summary>

@@ -616,7 +616,8 @@ namespace Mirilix.PDF.Annotations
 			var own = pPage.OwnContent;
 			if (own != null) {
 				string inside = pClip && pPoints != null ? ContentPlaces.Rewrite (own, place => !ContentPlaces.Inside (pPoints.ToList (), place)) : null;
-				ContentPDF = Convert.ToBase64String (pPage.OnePagePdf (new OwnContent (inside ?? own.Stream, own.Resources, own.Objects), false));
+				ContentPDF = Convert.ToBase64String (pPage.OnePagePdf (new Page (null, pPage.MediaBox) { CropBox = pPage.CropBox, Rotate = pPage.Rotate,
+					OwnContent = new OwnContent (inside ?? own.Stream, own.Resources, own.Objects) }));
 			}
 			return true;
 		}
