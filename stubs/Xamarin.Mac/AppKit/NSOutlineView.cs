@@ -76,6 +76,8 @@ namespace AppKit
 
 		internal override void TellSelectionDidChange (NSNotification n) => Delegate?.SelectionDidChange (n);
 
+		internal override void TellDidClickColumn (NSTableColumn column) => Delegate?.DidClickTableColumn (this, column);
+
 		public override void ReloadData ()
 		{
 			m_rows = null;

@@ -9,7 +9,7 @@ namespace AppKit
 	/// <summary>A scroll view holds its document view inside its clip view and keeps its scroller settings.</summary>
 	public class NSScrollView : NSView
 	{
-		NSClipView m_contentView;
+		NSClipView m_contentView, m_headerClipView;
 		NSScroller m_vertical, m_horizontal;
 
 		public NSScrollView () : base () { Init (); }
@@ -100,11 +100,37 @@ namespace AppKit
 			m_contentView.ScrollToPoint (new CGPoint (x, y));
 		}
 
-		/// <summary>The clip view fills the content size.</summary>
+		/// <summary>The clip view fills the content size; as AppKit tiles a scroll view of a table with a header view, the
+		/// header view is shown at the top in a clip view of its own, as high as it is (a header view of no height the 17
+		/// points of AppKit's header cells) and as wide as the table, and the clip view fills the rest.</summary>
 		public virtual void Tile ()
 		{
-			if (m_contentView != null)
-				m_contentView.Frame = new CGRect (0, 0, ContentSize.Width, ContentSize.Height);
+			if (m_contentView == null)
+				return;
+			var table = DocumentView as NSTableView;
+			var header = table?.HeaderView;
+			nfloat h = header == null ? 0 : header.Frame.Height > 0 ? header.Frame.Height : 17;
+			if (header != null) {
+				if (m_headerClipView == null)
+					m_headerClipView = new NSClipView ();
+				if (m_headerClipView.Superview != this)
+					AddSubview (m_headerClipView);
+				header.Frame = new CGRect (0, 0, table.Frame.Width, h);
+				m_headerClipView.Frame = new CGRect (0, IsFlipped ? 0 : ContentSize.Height - h, ContentSize.Width, h);
+				if (m_headerClipView.DocumentView != header)
+					m_headerClipView.DocumentView = header;
+			} else
+				m_headerClipView?.RemoveFromSuperview ();
+			m_contentView.Frame = new CGRect (0, IsFlipped ? h : 0, ContentSize.Width, ContentSize.Height - h);
+			if (header != null)
+				ReflectScrolledClipView (m_contentView);
+		}
+
+		/// <summary>As AppKit does when the clip view's bounds move: the header view scrolls sideways with it.</summary>
+		public virtual void ReflectScrolledClipView (NSClipView cView)
+		{
+			if (cView == m_contentView && m_headerClipView?.Superview == this)
+				m_headerClipView.ScrollToPoint (new CGPoint (cView.Bounds.X, 0));
 		}
 	}
 }

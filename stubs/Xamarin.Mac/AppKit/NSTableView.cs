@@ -68,7 +68,14 @@ namespace AppKit
 
 		public virtual NSTableHeaderView HeaderView {
 			get { return m_headerView; }
-			set { m_headerView = value; if (value != null) value.TableView = this; }
+			set {
+				if (m_headerView?.Superview is NSClipView)
+					m_headerView.RemoveFromSuperview ();
+				m_headerView = value;
+				if (value != null)
+					value.TableView = this;
+				EnclosingScrollView?.Tile ();
+			}
 		}
 
 		// The rows as the source gives them.
@@ -203,12 +210,37 @@ namespace AppKit
 			foreach (var i in m_selected.ToArray ())
 				if ((nint)i >= count)
 					m_selected.Remove (i);
+			SizeToClipView ();
 			Tile ();
+		}
+
+		/// <summary>As AppKit tiles a table in a clip view: its frame is as tall as its rows and, unless its columns
+		/// resize with it, as wide as its columns, and at least as large as the clip view (columns that resize with it
+		/// share the clip view's width); its header view, shown in the scroll view, is as wide.</summary>
+		internal void SizeToClipView ()
+		{
+			if (!(Superview is NSClipView clip))
+				return;
+			nint count = RowCount;
+			nfloat rows = count == 0 ? 0 : RectForRow (count - 1).Bottom;
+			nfloat columns = m_columns.Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
+			var size = clip.Bounds.Size;
+			nfloat width = ColumnAutoresizingStyle == NSTableViewColumnAutoresizingStyle.None ? (nfloat)Math.Max (size.Width, columns) : size.Width;
+			Frame = new CGRect (Frame.X, Frame.Y, width, (nfloat)Math.Max (size.Height, rows));
+			if (m_headerView?.Superview is NSClipView)
+				m_headerView.Frame = new CGRect (0, 0, Frame.Width, m_headerView.Frame.Height);
+		}
+
+		/// <summary>As AppKit tiles a table put into a clip view.</summary>
+		public override void ViewDidMoveToSuperview ()
+		{
+			base.ViewDidMoveToSuperview ();
+			SizeToClipView ();
 		}
 
 		/// <summary>As AppKit shows a table in a window: the views of the rows in its visible rect are made through the
 		/// delegate, placed in their rows, and displayed.</summary>
-		void Tile ()
+		internal void Tile ()
 		{
 			for (NSView v = this; v != null; v = v.Superview)
 				if (v.Hidden)
@@ -396,6 +428,7 @@ namespace AppKit
 			m_heights = null;
 			foreach (var kv in m_rowViews)
 				kv.Value.Frame = RectForRow (kv.Key);
+			SizeToClipView ();
 		}
 
 		/// <summary>As AppKit does, the least scroll of the clip view the table is in that shows the whole row.</summary>
@@ -530,6 +563,15 @@ namespace AppKit
 				DoubleClick?.Invoke (this, EventArgs.Empty);
 			} else if (Action != null)
 				SendAction (Action, Target);
+		}
+
+		/// <summary>As AppKit tells the delegate of a click on a column's header.</summary>
+		internal virtual void TellDidClickColumn (NSTableColumn column)
+		{
+			if (WeakDelegate is NSTableViewSource s)
+				s.DidClickTableColumn (this, column);
+			else if (WeakDelegate is NSTableViewDelegate d)
+				d.DidClickTableColumn (this, column);
 		}
 
 		// Dragging.

@@ -471,9 +471,14 @@ namespace AppKit
 			return this;
 		}
 
+		/// <summary>As AppKit's: the part of the bounds shown through the clip views the view is in.</summary>
 		public virtual CGRect VisibleRect ()
 		{
-			return Bounds;
+			var r = Bounds;
+			for (var v = Superview; v != null; v = v.Superview)
+				if (v is NSClipView)
+					r = CGRect.Intersect (r, ConvertRectFromView (v.Bounds, v));
+			return r;
 		}
 
 		public virtual bool ScrollRectToVisible (CGRect aRect) { return false; }
