@@ -42,13 +42,16 @@ namespace ValviDor.Tests.Jobs
 						pages.Add(w.IsVisible ? vm.PreviewViewModel.CurrentPageIndex : -1);
 						KeyboardShortcutJobTests.Type("99\r");
 						shown = field.StringValue;
+						// the header's center editor, clicked into at its place, takes the text typed
+						var upper = BookmarkJobTests.Find<global::Mac.Common.Dialogs.HeadersFooters.EditHeadersAndFootersPanel>(w.ContentView, p => true).UpperCenter.TextView;
+						KeyboardShortcutJobTests.ClickIn(upper);
+						KeyboardShortcutJobTests.Type("Plans ");
 					}
 					finally
 					{
 						var edit = vm.EditHeaderFooterViewModel;
 						vm.DocItemList[0].PageRangeType = PageRangeEnum.Custom;
 						vm.DocItemList[0].SelectedPagesText = "2-3";
-						edit.UpperCenterText = "Plans ";
 						// the fields go in through their dialogs, at the end of the upper center text
 						edit.ActiveEditor = HeaderTextEditorPosition.UpperCenter;
 						edit.Location = 6;

@@ -43,14 +43,32 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, pInWindow, 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
 		}
 
-		/// <summary>The mouse wheel turned pLines lines (negative: towards the user) with the pointer at the point of the
-		/// window, as the window server sends it: a Quartz scroll wheel event at that place of the screen (its origin at the
-		/// top left), sent as AppKit sends it (NSApplication.SendEvent), on the main thread.</summary>
-		internal static void ScrollAt(NSWindow pWindow, CGPoint pInWindow, int pLines)
+		/// <summary>The mouse wheel turned pLines lines (negative: towards the user) and pSideways lines (negative: to the
+		/// right) with the pointer at the point of the window, as the window server sends it: a Quartz scroll wheel event at
+		/// that place of the screen (its origin at the top left), sent as AppKit sends it (NSApplication.SendEvent), on the
+		/// main thread.</summary>
+		internal static void ScrollAt(NSWindow pWindow, CGPoint pInWindow, int pLines, int pSideways = 0)
 		{
 			var at = pWindow.ConvertBaseToScreen(pInWindow);
-			using (var wheel = new CGEvent(null, CGScrollEventUnit.Line, pLines) { Location = new CGPoint(at.X, NSScreen.MainScreen.Frame.Height - at.Y) })
+			using (var wheel = new CGEvent(null, CGScrollEventUnit.Line, pLines, pSideways) { Location = new CGPoint(at.X, NSScreen.MainScreen.Frame.Height - at.Y) })
 				NSApplication.SharedApplication.SendEvent(NSEvent.EventWithCGEvent(wheel.Handle));
+		}
+
+		/// <summary>The wheel turned (ScrollAt) in the middle of the clip view that the view is in, down and sideways, until
+		/// the rectangle (in the view's coordinates) is in the middle of it, as far as the document goes; its window is
+		/// brought to the front first (the wheel turns what is seen under the pointer, and after a relaunch in this process
+		/// the program's window may be behind the one before).</summary>
+		internal static void WheelTo(NSView pView, CGRect pRect)
+		{
+			var clip = pView.Superview;
+			while (!(clip is NSClipView))
+				clip = clip.Superview;
+			clip.Window.OrderFront(null);
+			var r = pView.ConvertRectToView(pRect, clip);
+			var b = clip.Bounds;
+			int down = (int)System.Math.Round((r.GetMidY() - b.GetMidY()) / 10);
+			ScrollAt(clip.Window, clip.ConvertPointToView(new CGPoint(b.GetMidX(), b.GetMidY()), null), ((NSClipView)clip).DocumentView.IsFlipped ? -down : down,
+				-(int)System.Math.Round((r.GetMidX() - b.GetMidX()) / 10));
 		}
 
 		/// <summary>A left click in the middle of the view, in its window (ClickAt).</summary>

@@ -410,7 +410,25 @@ namespace ValviDor.Tests.Markups
 			var list = (global::PlatformCommon.MarkupList)Launched.OnMain(() => Launched.Core.MarkupList);
 			var node = Launched.OnMain(() => list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<IAnnotationNode>().Single(n => n.Annotation == square));
 			var cost = Launched.OnMain(() => list.UserDefinedColumns.OfType<global::PlatformCommon.CustomColumnNumber>().Single());
-			Launched.OnMain(() => cost.EditColumnValue(node, "12.5"));
+			// Cost's cell in the square's row, brought into view by the wheel turned sideways over the list, double-clicked, and
+			// the number typed into the editor it shows, clicked into; then Cost's column header, clicked, sorts the list by it
+			Launched.OnMain(() =>
+			{
+				int column = Array.FindIndex(table.TableColumns(), c => c.HeaderCell.Title == "Cost");
+				var cell = table.GetView(column, table.RowForItem((Foundation.NSObject)node), false);
+				Jobs.KeyboardShortcutJobTests.WheelTo(cell, cell.Bounds);
+				var at = cell.ConvertPointToView(new CoreGraphics.CGPoint(cell.Bounds.Width / 2, cell.Bounds.Height / 2), null);
+				foreach (nint clicks in new nint[] { 1, 2 })
+					foreach (var type in new[] { AppKit.NSEventType.LeftMouseDown, AppKit.NSEventType.LeftMouseUp })
+						AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(type, at, 0, 0, table.Window.WindowNumber, null, 0, clicks, 1));
+				table.Window.MakeKeyAndOrderFront(null);
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSTextField>(cell, f => true));
+				Jobs.KeyboardShortcutJobTests.Type("12.5\r");
+				var header = table.HeaderView.GetHeaderRect(column);
+				Jobs.KeyboardShortcutJobTests.WheelTo(table.HeaderView, header);
+				Jobs.KeyboardShortcutJobTests.ClickAt(table.Window, table.HeaderView.ConvertPointToView(new CoreGraphics.CGPoint(header.X + 10, header.GetMidY()), null));
+			});
+			Assert.Same(cost, list.SelectedColumn);
 			Assert.Equal("12.50", Launched.OnMain(() => cost.GetStringValue(node)));
 			Assert.True(string.IsNullOrEmpty(Launched.OnMain(() => list.UserDefinedColumns.Single(c => c != cost).GetStringValue(node))));
 			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
@@ -693,6 +711,15 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type("Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
+			// the Line Width field, brought into view by the wheel over the panel, clicked and typed into
+			Launched.OnMain(() =>
+			{
+				var width = Descendants(Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelNumericUpDownControl>().Single(c => c.PropertyInfo.Name == "LineWidth").ControlView).OfType<AppKit.NSTextField>().Single();
+				Jobs.KeyboardShortcutJobTests.WheelTo(width, width.Bounds);
+				Jobs.KeyboardShortcutJobTests.ClickIn(width);
+				Jobs.KeyboardShortcutJobTests.Type("\b\b\b\b3\r");
+			});
+			Assert.Equal(3, square.BorderWidth);
 			// the Comments box, clicked into, takes the keys typed (a slip taken out with Left and Delete); a click on the
 			// page (the markup's edge) ends its edit and keeps them
 			var comments = Launched.OnMain(() => Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.MultiLineText != null).MultiLineText);

@@ -45,6 +45,17 @@ namespace ValviDor.Tests.Pages
 			pMatrix.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pMatrix.Window.WindowNumber, null, 0, 1, 1));
 		}
 
+		/// <summary>The mouse wheel turned over the Thumbnails table until the page's thumbnail is in the middle of it,
+		/// then a click (or right-click) in the middle of that thumbnail, at its place in the window.</summary>
+		static void ClickThumbnail(global::Mac.Common.Docks.Thumbnails.ThumbnailTableView pTable, int pPage, NSEventType pType = NSEventType.LeftMouseDown, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
+		{
+			Jobs.KeyboardShortcutJobTests.WheelTo(pTable, pTable.RectForRow(pPage - 1));
+			var cell = pTable.GetView(0, pPage - 1, false);
+			var at = cell.ConvertPointToView(new CoreGraphics.CGPoint(cell.Bounds.Width / 2, cell.Bounds.Height / 2), null);
+			foreach (var type in pType == NSEventType.LeftMouseDown ? new[] { pType, NSEventType.LeftMouseUp } : new[] { pType })
+				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, pFlags, 0, pTable.Window.WindowNumber, null, 0, 1, 1));
+		});
+
 		[Fact]
 		public void InsertBlankPageAndInsertPagesFromAFile()
 		{
@@ -203,6 +214,32 @@ namespace ValviDor.Tests.Pages
 			Assert.False(doc.IsDirty);
 			var saved = Reopen(path);
 			Assert.Equal(new[] { 90, 0, 0 }, saved.Pages.Select(p => p.Rotate).ToArray());
+
+			// every document closed, then a document of 15 pages (601 to 615 wide) opened, in Thumbnails: page 4 clicked, then
+			// page 6, further down, Shift-clicked, and Delete Pages from its right-click menu deletes pages 4 to 6
+			CloseAll();
+			var fifteen = Launched.Open(Launched.WritePdf("fifteen.pdf", Enumerable.Range(601, 15).Select(w => (w, 792, 0)).ToArray()));
+			// (Next Page first: after a relaunch in this process the Thumbnails tab built by the launch before hears of the
+			// document only at a page switch; its thumbnails, posted to the main loop, are waited for)
+			Assert.True(Launched.Menu("View > Navigate > Next Page"));
+			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
+			for (int i = 0; i < 50 && Launched.OnMain(() => table.RowCount) != 15; i++)
+				System.Threading.Thread.Sleep(100);
+			ClickThumbnail(table, 4);
+			ClickThumbnail(table, 6, pFlags: NSEventModifierMask.ShiftKeyMask);
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrFeatureDeletePages);
+			ClickThumbnail(table, 6, NSEventType.RightMouseDown);
+			Func<float[]> widths = () => Launched.OnMain(() => fifteen.Pages.Select(p => p.Width).ToArray());
+			Assert.Equal(new[] { 601f, 602, 603 }.Concat(Enumerable.Range(607, 9).Select(w => (float)w)), widths());
+			// after Last Page, First Page shows the first pages again, where page 2, right-clicked, is cut, and pasted after page 1
+			Assert.True(Launched.Menu("View > Navigate > Last Page"));
+			Assert.True(Launched.Menu("View > Navigate > First Page"));
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCutPages);
+			ClickThumbnail(table, 2, NSEventType.RightMouseDown);
+			Assert.Equal(new[] { 601f, 603, 607 }, widths().Take(3));
+			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrPastePages);
+			ClickThumbnail(table, 1, NSEventType.RightMouseDown);
+			Assert.Equal(new[] { 601f, 602, 603, 607 }, widths().Take(4));
 			CloseAll();
 		}
 	
