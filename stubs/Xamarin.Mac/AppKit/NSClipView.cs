@@ -33,7 +33,8 @@ namespace AppKit
 					m_documentFrameObserver = NSNotificationCenter.DefaultCenter.AddObserver (FrameChangedNotification, n => Constrain (), value);
 					Constrain ();
 				}
-				(Superview as NSScrollView)?.Tile ();
+				if (Superview is NSScrollView scrollView && scrollView.ContentView == this)
+					scrollView.Tile ();
 			}
 		}
 
