@@ -366,7 +366,8 @@ namespace AppKit
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
 		/// window and then the main menu; one that neither takes goes to the key window. A mouse event goes to the window
-		/// its window number names (else the key window), where the mouse then is (NSEvent.CurrentMouseLocation); a press
+		/// its window number names (else the key window), where the mouse then is (NSEvent.CurrentMouseLocation); a drag or
+		/// move carries its move from the last mouse event, as the window server gives it (DeltaY down the screen); a press
 		/// closes the transient popovers outside it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
@@ -375,7 +376,15 @@ namespace AppKit
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;
 			if (theEvent.Type != NSEventType.KeyDown && theEvent.Type != NSEventType.KeyUp && window != null)
-				NSEvent.CurrentMouseLocation = window.ConvertBaseToScreen(theEvent.LocationInWindow);
+			{
+				var at = window.ConvertBaseToScreen(theEvent.LocationInWindow);
+				if (theEvent.Type == NSEventType.LeftMouseDragged || theEvent.Type == NSEventType.MouseMoved)
+				{
+					theEvent.DeltaX = at.X - NSEvent.CurrentMouseLocation.X;
+					theEvent.DeltaY = NSEvent.CurrentMouseLocation.Y - at.Y;
+				}
+				NSEvent.CurrentMouseLocation = at;
+			}
 			if (theEvent.Type == NSEventType.LeftMouseDown || theEvent.Type == NSEventType.RightMouseDown)
 				NSPopover.PressedIn(window);
 			window?.SendEvent(theEvent);

@@ -29,8 +29,8 @@ namespace AppKit
 		public virtual string Characters { get; private set; }
 		public virtual string CharactersIgnoringModifiers { get; private set; }
 		public virtual ushort KeyCode { get; private set; }
-		public virtual nfloat DeltaX { get; private set; }
-		public virtual nfloat DeltaY { get; private set; }
+		public virtual nfloat DeltaX { get; internal set; }
+		public virtual nfloat DeltaY { get; internal set; }
 		public virtual bool HasPreciseScrollingDeltas { get; private set; }
 		public virtual nfloat Magnification { get; private set; }
 		public virtual float Rotation { get; private set; }

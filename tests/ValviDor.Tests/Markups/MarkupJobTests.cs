@@ -414,6 +414,30 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("12.50", Launched.OnMain(() => cost.GetStringValue(node)));
 			Assert.True(string.IsNullOrEmpty(Launched.OnMain(() => list.UserDefinedColumns.Single(c => c != cost).GetStringValue(node))));
 			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
+			// the list's panel, 254 wide, widened by its slider (just past its edge) dragged 420 points right: Manage Columns,
+			// clicked at its place, lists the two columns; its check button, Check picked, checks the square; dragged back
+			var tab = Launched.OnMain(() => (global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]);
+			Func<CoreGraphics.CGRect> panel = () => Launched.OnMain(() => tab.View.ConvertRectToView(tab.View.Bounds, null));
+			Action<float> slide = pBy => { var edge = panel(); Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.DragAt(tab.View.Window, new CoreGraphics.CGPoint(edge.Right + 4, edge.GetMidY()), pBy)); };
+			Func<string, global::Mac.Common.ToolStrip.ToolStripButton> button = pTip => Jobs.BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == pTip);
+			var wide = panel().Width + 420;
+			slide(420);
+			Assert.Equal(wide, panel().Width);
+			string[] listed = null;
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var t = ((global::Mac.Common.CustomColumnsDialog)w).Table.TableView;
+				listed = Enumerable.Range(0, (int)t.RowCount).Select(r => ((AppKit.NSTextField)t.GetView(0, r, true)).StringValue).ToArray();
+				((MacUIControls.BBPanel)w).CancelPressed();
+			});
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(button(Mirilix.Apple.Resources.Resources.StrManageColumns)));
+			Assert.Equal(new[] { "Cost", "Room" }, listed);
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupCheckFeature);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(button(Mirilix.Apple.Resources.Resources.StrCheckmark)));
+			Assert.True(square.Checked);
+			slide(-420);
+			Assert.Equal(wide - 420, panel().Width);
 			Launched.OnMain(() => first.Save());
 			// reopened in a later second than the markup's dates
 			System.Threading.Thread.Sleep(1000 - DateTime.Now.Millisecond);
