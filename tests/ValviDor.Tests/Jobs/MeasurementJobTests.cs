@@ -33,7 +33,8 @@ namespace ValviDor.Tests.Jobs
 		public void LengthAreaPerimeterVolumeCountAndPolylineKeepTheirPoints()
 		{
 			Launched.Start();
-			var doc = Canvas.Open(Launched.WritePlanPdf("measure.pdf"));
+			string path = Launched.WritePlanPdf("measure.pdf");
+			var doc = Canvas.Open(path);
 			var page = doc.Pages[0];
 			try
 			{
@@ -96,6 +97,11 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrConvertToArc);
 				Launched.OnMain(() => Canvas.RightClick(vertex.X, vertex.Y));
 				Assert.Contains(polyline.Points, p => p.HasControlPointNext || p.HasControlPointPrev);
+				// Control Point > Subtract, picked from a right-click on the vertex added, takes it away
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrControlPoint + " > " + Mirilix.Apple.Resources.Resources.StrFeatureSubControlPoint);
+				Launched.OnMain(() => Canvas.RightClick(350, 200));
+				Assert.Equal(3, polyline.Points.Count);
+				Assert.DoesNotContain(polyline.Points, p => Canvas.Near(p.Point, 350, 200));
 
 				// a 50 pt square cut out of the topmost area there (the volume's) takes its quarter away
 				Launched.OnMain(() =>
@@ -118,6 +124,13 @@ namespace ValviDor.Tests.Jobs
 				});
 				var end = page.Annotations.OfType<AnnotationLine>().Last(a => a.IsMeasure).Points[1].Point;
 				Assert.True(Math.Abs(end.X - 36) < 0.01 && Math.Abs(end.Y - 108) < 0.01, end.ToString());
+
+				// saved and opened again, the polyline keeps its vertices and its arc's handles
+				var handles = polyline.Points.Select(p => (p.Point, p.ControlPointPrev, p.ControlPointNext)).ToList();
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(handles, doc.Pages[0].Annotations.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Select(p => (p.Point, p.ControlPointPrev, p.ControlPointNext)));
 			}
 			finally
 			{
@@ -140,15 +153,16 @@ namespace ValviDor.Tests.Jobs
 				// the page keeps its scale (the Measurements tab's Store scale in page, clicked); in the calibrate dialog ft
 				// is picked from its pop-up and then '10' typed into its field
 				Launched.OnMain(() => KeyboardShortcutJobTests.Click(((MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"]).ScaleView.StoreScaleInPage));
-				NSApplication.QueueModalAnswer(w =>
+				void Calibrate(string pFeet) => NSApplication.QueueModalAnswer(w =>
 				{
 					var field = ((CalibrateEndDialog)w).InputTextField;
 					NSApplication.QueueAnswers("ft");
 					KeyboardShortcutJobTests.Click(BookmarkJobTests.Find<NSPopUpButton>(w.ContentView, p => true));
 					KeyboardShortcutJobTests.Click(field);
-					KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + "10");
+					KeyboardShortcutJobTests.Type(new string('\b', field.StringValue.Length) + pFeet);
 					BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK").PerformClick(null);
 				});
+				Calibrate("10");
 				(double Length, double Area, double Volume) Measured(Mirilix.PDF.Document pDoc)
 				{
 					var marks = pDoc.Pages[0].Annotations.ToList();
@@ -163,6 +177,7 @@ namespace ValviDor.Tests.Jobs
 					// a quarter of it cut out
 					Tool("MeasureAreaCutout"); Canvas.Move(136, 336); Square(118, 318, 36);
 					Tool("MeasureVolume"); Square(300, 300, 72);
+					Tool("MeasurePerimeter"); Canvas.Click(100, 500); Canvas.Click(172, 500); Canvas.Click(172, 572); Canvas.Click(172, 572, 2);
 					Launched.Core.InputManager.SetDefaultInteraction();
 					return Measured(doc);
 				});
@@ -183,6 +198,13 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(measured.Area, reopened.Area, 3);
 				Assert.Equal(measured.Volume, reopened.Volume, 3);
 				Assert.Equal(scale, Scale());
+
+				// calibrated again, 5 ft for the same length: the perimeter's measurement and contents both read half its 20 ft
+				Calibrate("5");
+				Launched.OnMain(() => { Tool("MeasureCalibrate"); Canvas.Click(100, 100); Canvas.Click(172, 100); Launched.Core.InputManager.SetDefaultInteraction(); });
+				var perimeter = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				Assert.Equal(10, perimeter.GetPerimeterScaled(), 3);
+				Assert.Equal(perimeter.MeasurementText, perimeter.Contents);
 			}
 			finally
 			{

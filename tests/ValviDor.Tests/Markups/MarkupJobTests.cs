@@ -265,8 +265,9 @@ namespace ValviDor.Tests.Markups
 
 			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
 			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
-			// Leader, picked from a right-click at the first leader's tip, takes that one away
-			var plan = Launched.Open(Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			// Leader, picked from a right-click at the first leader's tip once saved and opened again, takes that one away
+			string planPath = Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var plan = Launched.Open(planPath);
 			Run("Markup.Callout");
 			Launched.OnMain(() =>
 			{
@@ -281,6 +282,11 @@ namespace ValviDor.Tests.Markups
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
 			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			Launched.OnMain(() => plan.Save());
+			Close(plan);
+			plan = Launched.Open(planPath);
+			leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
 			Assert.Equal(2, leader.CalloutStartPoints.Count);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));

@@ -236,7 +236,8 @@ namespace Mirilix.PDF.Annotations
 			return BBRectangleF.FromLTRB (pts.Min (p => p.X), pts.Min (p => p.Y), pts.Max (p => p.X), pts.Max (p => p.Y));
 		}
 
-		/// <summary>The annotation's settable properties of simple type, geometry, points and lists of text, as "Name=Value" lines;
+		/// <summary>The annotation's settable properties of simple type, geometry, points (a vertex with its curve handles, if it has
+		/// any) and lists of points or text, as "Name=Value" lines;
 		/// a measured area's cut-outs and a text markup's quads too ('|' between them).</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
@@ -294,7 +295,9 @@ namespace Mirilix.PDF.Annotations
 			case BBColor c: return c.ToArgb ().ToString (s_oInv);
 			case BBPointF p: return p.X.ToString ("R", s_oInv) + "," + p.Y.ToString ("R", s_oInv);
 			case BBRectangleF r: return string.Join (",", new [] { r.X, r.Y, r.Width, r.Height }.Select (f => f.ToString ("R", s_oInv)));
-			case List<PolyPointItem> pts: return string.Join (";", pts.Select (q => Format (q.Point)));
+			case List<PolyPointItem> pts: return string.Join (";", pts.Select (q => Format (q.Point)
+				+ (q.HasControlPointPrev || q.HasControlPointNext ? "," + Format (q.ControlPointPrev) + "," + Format (q.ControlPointNext) : "")));
+			case List<BBPointF> pts: return string.Join (";", pts.Select (q => Format (q)));
 			case List<string> list: return string.Join ("\u001F", list.Select (x => x?.Replace ("\n", "\u001E")));
 			default: return Convert.ToString (v, s_oInv);
 			}
@@ -308,7 +311,10 @@ namespace Mirilix.PDF.Annotations
 			if (t == typeof (BBPointF)) { var f = F (s); return new BBPointF (f [0], f [1]); }
 			if (t == typeof (BBRectangleF)) { var f = F (s); return new BBRectangleF (f [0], f [1], f [2], f [3]); }
 			if (t == typeof (List<PolyPointItem>))
-				return s.Length == 0 ? new List<PolyPointItem> () : s.Split (';').Select (q => { var f = F (q); return new PolyPointItem (f [0], f [1]); }).ToList ();
+				return s.Length == 0 ? new List<PolyPointItem> () : s.Split (';').Select (q => { var f = F (q);
+					return f.Length < 6 ? new PolyPointItem (f [0], f [1]) : new PolyPointItem (new BBPointF (f [0], f [1]), new BBPointF (f [2], f [3]), new BBPointF (f [4], f [5])); }).ToList ();
+			if (t == typeof (List<BBPointF>))
+				return s.Length == 0 ? new List<BBPointF> () : s.Split (';').Select (q => (BBPointF)Parse (q, typeof (BBPointF))).ToList ();
 			if (t == typeof (List<string>))
 				return s.Length == 0 ? new List<string> () : s.Split ('\u001F').Select (x => x.Length == 0 ? null : x.Replace ('\u001E', '\n')).ToList ();
 			if (t.IsEnum) return Enum.Parse (t, s);
@@ -321,7 +327,7 @@ namespace Mirilix.PDF.Annotations
 				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID) && p.GetSetMethod () != null
 					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (decimal)
 						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF)
-						|| p.PropertyType == typeof (List<PolyPointItem>) || p.PropertyType == typeof (List<string>) && p.Name != nameof (GlobalResList)))
+						|| p.PropertyType == typeof (List<PolyPointItem>) || p.PropertyType == typeof (List<BBPointF>) || p.PropertyType == typeof (List<string>) && p.Name != nameof (GlobalResList)))
 				// (GlobalResList names the engine's shared resources the markup uses, not data of its own.)
 				// A property a class hides with one of its own ("new") is the class's: one per name.
 				.GroupBy (p => p.Name).Select (g => g.First (p => g.All (q => q.DeclaringType.IsAssignableFrom (p.DeclaringType))));

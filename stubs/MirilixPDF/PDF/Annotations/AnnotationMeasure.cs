@@ -49,6 +49,14 @@ namespace Mirilix.PDF.Annotations
 		public float LengthPoints => PathLength (GetPoints (), IsClosed);
 		public double GetPerimeterScaled () => Measure?.ScaleDistance (LengthPoints) ?? LengthPoints;
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetPerimeterScaled ()) ?? string.Empty;
+
+		/// <summary>The contents are the measurement, formatted again under the measure it now has.</summary>
+		public override void ReformatMeasure ()
+		{
+			if (Measure != null)
+				Contents = MeasurementText;
+			base.ReformatMeasure ();
+		}
 	}
 
 	public partial class AnnotationMeasurePolylength : AnnotationMeasurePerimeter

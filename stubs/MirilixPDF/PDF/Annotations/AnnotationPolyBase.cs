@@ -35,9 +35,11 @@ namespace Mirilix.PDF.Annotations
 			}
 		}
 
+		/// <summary>One handle a vertex: the same handles while the vertices stay as they are, so a handle picked is found in the list again.</summary>
 		public override List<ControlPoint> ControlPoints {
 			get {
-				m_oControlPoints = Points.Select ((p, i) => new ControlPoint (this, p.Point, ControlPoint.TypeEnum.Point, i)).ToList ();
+				if (m_oControlPoints.Count != Points.Count || m_oControlPoints.Where ((c, i) => c.Annotation != this || c.Index != i || c.PointF != Points [i].Point).Any ())
+					m_oControlPoints = Points.Select ((p, i) => new ControlPoint (this, p.Point, ControlPoint.TypeEnum.Point, i)).ToList ();
 				return m_oControlPoints;
 			}
 		}
