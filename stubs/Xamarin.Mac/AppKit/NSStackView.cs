@@ -23,13 +23,20 @@ namespace AppKit
 		protected NSStackView (NSObjectFlag t) : base (t) { }
 		protected internal NSStackView (IntPtr handle) : base (handle) { }
 
-		public virtual NSUserInterfaceLayoutOrientation Orientation { get; set; }
-		public virtual NSLayoutAttribute Alignment { get; set; } = NSLayoutAttribute.CenterY;
-		public virtual NSStackViewDistribution Distribution { get; set; } = NSStackViewDistribution.GravityAreas;
-		public virtual nfloat Spacing { get; set; } = 8;
+		NSUserInterfaceLayoutOrientation m_orientation;
+		NSLayoutAttribute m_alignment = NSLayoutAttribute.CenterY;
+		NSStackViewDistribution m_distribution = NSStackViewDistribution.GravityAreas;
+		nfloat m_spacing = 8;
+		NSEdgeInsets m_edgeInsets;
+		bool m_detachesHiddenViews = true;
+
+		public virtual NSUserInterfaceLayoutOrientation Orientation { get { return m_orientation; } set { m_orientation = value; Arrange (); } }
+		public virtual NSLayoutAttribute Alignment { get { return m_alignment; } set { m_alignment = value; Arrange (); } }
+		public virtual NSStackViewDistribution Distribution { get { return m_distribution; } set { m_distribution = value; Arrange (); } }
+		public virtual nfloat Spacing { get { return m_spacing; } set { m_spacing = value; Arrange (); } }
 		public virtual bool HasEqualSpacing { get; set; }
-		public virtual NSEdgeInsets EdgeInsets { get; set; }
-		public virtual bool DetachesHiddenViews { get; set; } = true;
+		public virtual NSEdgeInsets EdgeInsets { get { return m_edgeInsets; } set { m_edgeInsets = value; Arrange (); } }
+		public virtual bool DetachesHiddenViews { get { return m_detachesHiddenViews; } set { m_detachesHiddenViews = value; Arrange (); } }
 
 		public virtual NSView[] ArrangedSubviews => m_arranged.Select (a => a.view).ToArray ();
 
@@ -54,11 +61,13 @@ namespace AppKit
 			m_arranged.Insert (Math.Min (at, m_arranged.Count), (view, gravity));
 			if (view.Superview != this)
 				AddSubview (view);
+			Arrange ();
 		}
 
 		public virtual void RemoveArrangedSubview (NSView view)
 		{
 			m_arranged.RemoveAll (a => a.view == view);
+			Arrange ();
 		}
 
 		public virtual void RemoveView (NSView aView)
@@ -69,13 +78,105 @@ namespace AppKit
 
 		public override void WillRemoveSubview (NSView subview)
 		{
-			m_arranged.RemoveAll (a => a.view == subview);
+			if (m_arranged.RemoveAll (a => a.view == subview) > 0)
+				Arrange ();
 			base.WillRemoveSubview (subview);
 		}
 
-		public virtual void SetCustomSpacing (nfloat spacing, NSView afterView) => m_customSpacing[afterView] = spacing;
+		public virtual void SetCustomSpacing (nfloat spacing, NSView afterView) { m_customSpacing[afterView] = spacing; Arrange (); }
 
-		public virtual void SetVisibilityPriority (float priority, NSView forView) => m_visibility[forView] = priority;
+		public virtual void SetVisibilityPriority (float priority, NSView forView) { m_visibility[forView] = priority; Arrange (); }
+
+		// the constraints the stack holds to place its arranged views
+		readonly List<NSLayoutConstraint> m_placing = new List<NSLayoutConstraint> ();
+
+		// as AppKit detaches a view that is hidden (when the stack detaches hidden views) or whose visibility priority is 0
+		bool Detached (NSView view) => DetachesHiddenViews && view.Hidden || m_visibility.TryGetValue (view, out var p) && p <= 0;
+
+		nfloat SpacingAfter (NSView view) => m_customSpacing.TryGetValue (view, out var s) ? s : Spacing;
+
+		/// <summary>As AppKit's stack view does, the attached arranged views are placed by constraints the stack holds: along
+		/// its orientation one after the other, Spacing (or the custom spacing) apart, within EdgeInsets; with gravity areas
+		/// the leading area's from the leading edge, the trailing area's against the trailing edge and the center area's about
+		/// the middle (its middle view, or the gap between its two middle views, centred), else all from the leading edge, the
+		/// last against the trailing edge for the Fill distributions (the room they do not fill is left after the last view for
+		/// the others); across, by the alignment, within the insets. Each view is told not to turn its autoresizing mask into
+		/// constraints, and keeps its natural size where nothing else decides it.</summary>
+		internal void Arrange ()
+		{
+			RemoveConstraints (m_placing.ToArray ());
+			m_placing.Clear ();
+			bool vertical = Orientation == NSUserInterfaceLayoutOrientation.Vertical;
+			var (start, end, center) = vertical ? (NSLayoutAttribute.Top, NSLayoutAttribute.Bottom, NSLayoutAttribute.CenterY) : (NSLayoutAttribute.Left, NSLayoutAttribute.Right, NSLayoutAttribute.CenterX);
+			var (aStart, aEnd, aCenter) = vertical ? (NSLayoutAttribute.Left, NSLayoutAttribute.Right, NSLayoutAttribute.CenterX) : (NSLayoutAttribute.Top, NSLayoutAttribute.Bottom, NSLayoutAttribute.CenterY);
+			var e = EdgeInsets;
+			nfloat inStart = vertical ? e.Top : e.Left, inEnd = vertical ? e.Bottom : e.Right, acrossStart = vertical ? e.Left : e.Top, acrossEnd = vertical ? e.Right : e.Bottom;
+			Action<NSView, NSLayoutAttribute, NSLayoutRelation, NSView, NSLayoutAttribute, nfloat, float> add = (a, aAttr, relation, b, bAttr, constant, priority) => {
+				var c = NSLayoutConstraint.Create (a, aAttr, relation, b, bAttr, 1, constant);
+				c.Priority = priority;
+				m_placing.Add (c);
+			};
+			var shown = m_arranged.Where (a => !Detached (a.view)).ToList ();
+			bool areas = Distribution == NSStackViewDistribution.GravityAreas;
+			NSView last = null;
+			foreach (var area in shown.GroupBy (a => areas ? a.gravity : NSStackViewGravity.Leading).OrderBy (g => g.Key)) {
+				var views = area.Select (a => a.view).ToList ();
+				// the first after the area before (or the leading edge): there for the leading area, at least there for the others
+				var firstRelation = area.Key == NSStackViewGravity.Leading ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual;
+				if (last == null)
+					add (views[0], start, firstRelation, this, start, inStart, 1000);
+				else
+					add (views[0], start, firstRelation, last, end, SpacingAfter (last), 1000);
+				for (int i = 1; i < views.Count; i++)
+					add (views[i], start, NSLayoutRelation.Equal, views[i - 1], end, SpacingAfter (views[i - 1]), 1000);
+				if (area.Key == NSStackViewGravity.Center) {
+					int n = views.Count;
+					if (n % 2 == 1)
+						add (views[n / 2], center, NSLayoutRelation.Equal, this, center, (inStart - inEnd) / 2, 999);
+					else
+						add (views[n / 2 - 1], end, NSLayoutRelation.Equal, this, center, (inStart - inEnd) / 2 - SpacingAfter (views[n / 2 - 1]) / 2, 999);
+				}
+				last = views[views.Count - 1];
+			}
+			if (last != null) {
+				bool fill = Distribution == NSStackViewDistribution.Fill;
+				bool againstEnd = fill || areas && shown.Last ().gravity == NSStackViewGravity.Trailing;
+				add (this, end, againstEnd ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, last, end, inEnd, 1000);
+			}
+			var a0 = Alignment;
+			bool toStart = a0 == NSLayoutAttribute.Top || a0 == NSLayoutAttribute.Leading || a0 == NSLayoutAttribute.Left;
+			bool toEnd = a0 == NSLayoutAttribute.Bottom || a0 == NSLayoutAttribute.Trailing || a0 == NSLayoutAttribute.Right;
+			bool filled = a0 == NSLayoutAttribute.Width || a0 == NSLayoutAttribute.Height;
+			foreach (var (view, _) in shown) {
+				view.TranslatesAutoresizingMaskIntoConstraints = false;
+				add (view, aStart, toStart || filled ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, this, aStart, acrossStart, 1000);
+				add (this, aEnd, toEnd || filled ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, view, aEnd, acrossEnd, 1000);
+				if (!toStart && !toEnd && !filled)
+					add (view, aCenter, NSLayoutRelation.Equal, this, aCenter, (acrossStart - acrossEnd) / 2, 1000);
+			}
+			AddConstraints (m_placing.ToArray ());
+		}
+
+		/// <summary>The size the attached views take at their natural sizes (else their frames'), their spacing and the insets,
+		/// which the stack's constraints give it (AppKit's fitting size of a stack view).</summary>
+		public override CGSize IntrinsicContentSize {
+			get {
+				var shown = m_arranged.Where (a => !Detached (a.view)).Select (a => a.view).ToList ();
+				if (shown.Count == 0)
+					return base.IntrinsicContentSize;
+				bool vertical = Orientation == NSUserInterfaceLayoutOrientation.Vertical;
+				Func<NSView, CGSize> natural = v => {
+					var (own, fitting) = (v.IntrinsicContentSize, NSLayoutEngine.LeastFitting (v));
+					nfloat w = (nfloat)Math.Max (own.Width, fitting.Width), h = (nfloat)Math.Max (own.Height, fitting.Height);
+					return new CGSize (w >= 0 ? w : v.Frame.Width, h >= 0 ? h : v.Frame.Height);
+				};
+				var sizes = shown.Select (natural).ToList ();
+				nfloat along = (nfloat)(sizes.Sum (z => (double)(vertical ? z.Height : z.Width)) + shown.Take (shown.Count - 1).Sum (v => (double)SpacingAfter (v)));
+				nfloat across = (nfloat)sizes.Max (z => (double)(vertical ? z.Width : z.Height));
+				var e = EdgeInsets;
+				return vertical ? new CGSize (across + e.Left + e.Right, along + e.Top + e.Bottom) : new CGSize (along + e.Left + e.Right, across + e.Top + e.Bottom);
+			}
+		}
 
 	}
 }

@@ -9,7 +9,7 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>A tab view keeps its items and which is selected; selecting asks ShouldSelectTabViewItem first and
-	/// shows only the selected item's view.</summary>
+	/// shows only the selected item's view, in the tab view's content rect.</summary>
 	public class NSTabView : NSView
 	{
 		readonly List<NSTabViewItem> m_items = new List<NSTabViewItem> ();
@@ -67,13 +67,33 @@ namespace AppKit
 			WillSelect?.Invoke (this, new NSTabViewItemEventArgs (tabViewItem));
 			m_selected?.View?.RemoveFromSuperview ();
 			m_selected = tabViewItem;
-			if (tabViewItem.View != null)
+			if (tabViewItem.View != null) {
+				tabViewItem.View.Frame = ContentRect;
 				AddSubview (tabViewItem.View);
+			}
 			DidSelect?.Invoke (this, new NSTabViewItemEventArgs (tabViewItem));
 		}
 
 		/// <summary>The height of the row of tabs along the top of the view.</summary>
 		const int TabHeight = 24;
+
+		/// <summary>Where the selected tab's view lies: the bounds below the row of tabs.</summary>
+		public virtual CGRect ContentRect {
+			get {
+				var b = Bounds;
+				return new CGRect (b.X, b.Y, b.Width, (nfloat)Math.Max (0, (double)b.Height - TabHeight));
+			}
+		}
+
+		/// <summary>As AppKit does, the selected tab's view is given the content rect again when the tab view's frame changes.</summary>
+		public override CGRect Frame {
+			get { return base.Frame; }
+			set {
+				base.Frame = value;
+				if (m_selected?.View != null)
+					m_selected.View.Frame = ContentRect;
+			}
+		}
 
 		/// <summary>As AppKit does, a click on a tab selects it. The tabs are a row along the top of the view, TabHeight points
 		/// tall, sharing its width evenly (their labels are not measured here).</summary>

@@ -123,14 +123,17 @@ namespace AppKit
 		}
 
 		bool m_hidden;
-		/// <summary>As AppKit does, a view unhidden is told so (ViewDidUnhide) with the views below it that are not hidden.</summary>
+		/// <summary>As AppKit does, a view unhidden is told so (ViewDidUnhide) with the views below it that are not hidden; a
+		/// stack view that holds it places its views again (it detaches hidden ones).</summary>
 		public virtual bool Hidden {
 			get { return m_hidden; }
 			set {
-				bool unhidden = m_hidden && !value;
+				bool unhidden = m_hidden && !value, changed = m_hidden != value;
 				m_hidden = value;
 				if (unhidden)
 					Unhidden ();
+				if (changed)
+					(Superview as NSStackView)?.Arrange ();
 			}
 		}
 
