@@ -5,7 +5,8 @@ namespace MacUIControls
 {
 	/// <summary>
 	/// Text field that takes only whole numbers from a minimum to a maximum; its formatter does
-	/// the checking, so other fields can borrow it.
+	/// the checking, so other fields can borrow it. Its users place it by constraints, so it does
+	/// not turn its autoresizing mask into constraints.
 	/// </summary>
 	public class BBNumbersOnlyTextField : NSTextField
 	{
@@ -18,6 +19,7 @@ namespace MacUIControls
 
 		public BBNumbersOnlyTextField(int pMinimum, int pMaximum) : base()
 		{
+			TranslatesAutoresizingMaskIntoConstraints = false;
 			Formatter = new NSNumberFormatter
 			{
 				NumberStyle = NSNumberFormatterStyle.None,

@@ -40,10 +40,10 @@ namespace ValviDor.Tests.Jobs
 			pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, pCount, 1));
 		});
 
-		/// <summary>Clicks the colour button, then, in the grid its popover shows, the swatch of the first colour that fits.</summary>
+		/// <summary>Clicks the colour button at its place, then, in the grid its popover shows, the swatch of the first colour that fits.</summary>
 		internal static void PickColour(ElriLio.UIControls.BBStyledColorPickerButton pButton, Func<NSColor, bool> pWhich)
 		{
-			pButton.PerformClick(null);
+			KeyboardShortcutJobTests.ClickIn(pButton);
 			var grid = pButton.ColorPickerCollection;
 			var swatch = grid.VisibleItems.First(i => pWhich((NSColor)i.RepresentedObject)).View;
 			Assert.Same(grid, swatch.Superview);

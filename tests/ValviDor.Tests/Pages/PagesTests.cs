@@ -66,10 +66,13 @@ namespace ValviDor.Tests.Pages
 				Click(dialog.InsertRelativeTo, 2);
 				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
 				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
-				dialog.SpecifyPageInput.StringValue = "7";
+				// the page field, clicked at its place and typed into
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.SpecifyPageInput);
+				Jobs.KeyboardShortcutJobTests.Type("7");
 				dialog.OkPressed();
 				refused = w.IsVisible;
-				dialog.SpecifyPageInput.StringValue = "2";
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.SpecifyPageInput);
+				Jobs.KeyboardShortcutJobTests.Type("\b2");
 				dialog.OkPressed();
 			});
 			Run("Document.InsertPages");

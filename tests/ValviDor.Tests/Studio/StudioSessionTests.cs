@@ -176,10 +176,20 @@ namespace ValviDor.Tests.Studio
 				Jobs.KeyboardShortcutJobTests.ClickAt(settings, tabs.ConvertPointToView(new CoreGraphics.CGPoint(tabs.Bounds.Width * (i + 0.5) / tabs.Items.Length, tabs.Bounds.Height - 12), null));
 				return tabs.Selected.View;
 			}));
-			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
+			// Bob's row in its groups table, then its Markup pop-up, where Deny is picked, clicked at their places
+			Launched.OnMain(() =>
+			{
+				var table = settings.PermissionsView.Table;
+				var row = table.RectForRow(rights.GroupList.FindIndex(g => g.Name == "bob@studio.test"));
+				Jobs.KeyboardShortcutJobTests.ClickAt(settings, table.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null));
+			});
 			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
 			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));
-			Launched.OnMain(() => rights.SetPermissionCommand.Execute(new SetPermissionArg<RESTPermissionSetting>(RESTPermissionSetting.Deny, (int)SessionPermissionType.ControlAnnotations)));
+			Launched.OnMain(() =>
+			{
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeny);
+				Jobs.KeyboardShortcutJobTests.ClickIn(((PermissionView)settings.PermissionsView.PermissionView).PermissionButtons[rights.PermissionList.FindIndex(p => p.Type == (int)SessionPermissionType.ControlAnnotations)].PopupButton);
+			});
 			Wait(() => Launched.OnMain(() => Markup(rights)) == RESTPermissionSetting.Deny);
 			Assert.DoesNotContain(SessionPermissionType.Markup, bob.GetMyPermissions().GetAwaiter().GetResult());
 			Launched.OnMain(() => settings.OkPressed());
