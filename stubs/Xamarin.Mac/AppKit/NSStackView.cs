@@ -143,10 +143,11 @@ namespace AppKit
 				bool againstEnd = fill || areas && shown.Last ().gravity == NSStackViewGravity.Trailing;
 				add (this, end, againstEnd ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, last, end, inEnd, 1000);
 			}
+			// an alignment that does not apply to the orientation centres them, as the default does
 			var a0 = Alignment;
-			bool toStart = a0 == NSLayoutAttribute.Top || a0 == NSLayoutAttribute.Leading || a0 == NSLayoutAttribute.Left;
-			bool toEnd = a0 == NSLayoutAttribute.Bottom || a0 == NSLayoutAttribute.Trailing || a0 == NSLayoutAttribute.Right;
-			bool filled = a0 == NSLayoutAttribute.Width || a0 == NSLayoutAttribute.Height;
+			bool toStart = vertical ? a0 == NSLayoutAttribute.Leading || a0 == NSLayoutAttribute.Left : a0 == NSLayoutAttribute.Top;
+			bool toEnd = vertical ? a0 == NSLayoutAttribute.Trailing || a0 == NSLayoutAttribute.Right : a0 == NSLayoutAttribute.Bottom;
+			bool filled = a0 == (vertical ? NSLayoutAttribute.Width : NSLayoutAttribute.Height);
 			foreach (var (view, _) in shown) {
 				view.TranslatesAutoresizingMaskIntoConstraints = false;
 				add (view, aStart, toStart || filled ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, this, aStart, acrossStart, 1000);
