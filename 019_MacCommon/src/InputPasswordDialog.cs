@@ -71,29 +71,28 @@ namespace Mac.Common
             // leading label; the input field and the side labels are then stacked below it.
             NSLayoutConstraint toptbconstraint = NSLayoutConstraint.Create (InformationalLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, TitleField, NSLayoutAttribute.Bottom, 1.0f, 10);
             NSLayoutConstraint leadingtbconstraint = NSLayoutConstraint.Create (InformationalLabel, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, LeadingLabel, NSLayoutAttribute.Trailing, 1.0f, 10);
-            // With a multiplier of 0, this pins the label bottom to a constant 33, the label
-            // height, rather than to the content view's bottom.
-            NSLayoutConstraint bottomtbconstraint = NSLayoutConstraint.Create (InformationalLabel, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Bottom, 0f, InformationalLabelHeight);
+            // With a multiplier of 0, this gives the label a fixed height of 33.
+            NSLayoutConstraint bottomtbconstraint = NSLayoutConstraint.Create (InformationalLabel, NSLayoutAttribute.Height, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Height, 0f, InformationalLabelHeight);
 
             // The input field goes under the informational label instead of the title, so the
             // extra height added in Height is needed to keep it visible.
             NSLayoutConstraint toptfconstraint = NSLayoutConstraint.Create (InputTextField, NSLayoutAttribute.Top, NSLayoutRelation.Equal, InformationalLabel, NSLayoutAttribute.Bottom, 1.0f, 10);
             NSLayoutConstraint leadingtfconstraint = NSLayoutConstraint.Create (InputTextField, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, LeadingLabel, NSLayoutAttribute.Trailing, 1.0f, 10);
-            NSLayoutConstraint bottomtfconstraint = NSLayoutConstraint.Create (InputTextField, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Bottom, 0.0f, 20);
+            NSLayoutConstraint bottomtfconstraint = NSLayoutConstraint.Create (InputTextField, NSLayoutAttribute.Height, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Height, 0.0f, 20);
 
             NSLayoutConstraint topltconstraint = NSLayoutConstraint.Create (LeadingLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, InformationalLabel, NSLayoutAttribute.Bottom, 1.0f, 10);
             // A multiplier of 0 turns this into a fixed width equal to LeadingLabelWidth,
             // independent of the content view width.
             NSLayoutConstraint widthltconstraint = NSLayoutConstraint.Create (LeadingLabel, NSLayoutAttribute.Width, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Width, 0.0f, LeadingLabelWidth);
             NSLayoutConstraint leadingltconstraint = NSLayoutConstraint.Create (LeadingLabel, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Leading, 1.0f, 20);
-            NSLayoutConstraint toplconstraint = NSLayoutConstraint.Create (LeadingLabel, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Bottom, 0.0f, 20);
+            NSLayoutConstraint toplconstraint = NSLayoutConstraint.Create (LeadingLabel, NSLayoutAttribute.Height, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Height, 0.0f, 20);
 
             NSLayoutConstraint topttconstraint = NSLayoutConstraint.Create (TrailingLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, InformationalLabel, NSLayoutAttribute.Bottom, 1.0f, 10);
             NSLayoutConstraint trailingttconstraint = NSLayoutConstraint.Create (TrailingLabel, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Trailing, 1.0f, -20);
             // As with the leading label, a multiplier of 0 gives a fixed width of
             // TrailingLabelWidth.
             NSLayoutConstraint widthttconstraint = NSLayoutConstraint.Create (TrailingLabel, NSLayoutAttribute.Width, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Width, 0.0f, TrailingLabelWidth);
-            NSLayoutConstraint bottomttconstraint = NSLayoutConstraint.Create (TrailingLabel, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Bottom, 0.0f, 20);
+            NSLayoutConstraint bottomttconstraint = NSLayoutConstraint.Create (TrailingLabel, NSLayoutAttribute.Height, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Height, 0.0f, 20);
 
             ContentView.AddConstraints (toptbconstraint, leadingtbconstraint, bottomtbconstraint,
                 toptfconstraint, leadingtfconstraint, bottomtfconstraint, topltconstraint,

@@ -316,11 +316,11 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 	
-		/// <summary>Answers the permissions password prompt.</summary>
+		/// <summary>Answers the permissions password prompt: a click in its field, the password typed, then Return (OK).</summary>
 		static void QueuePassword(string pPassword) => NSApplication.QueueModalAnswer(w =>
 		{
-			((InputPasswordDialog)w).InputTextField.StringValue = pPassword;
-			((InputPasswordDialog)w).OkPressed();
+			Jobs.KeyboardShortcutJobTests.ClickIn(((InputPasswordDialog)w).InputTextField);
+			Jobs.KeyboardShortcutJobTests.Type(pPassword + "\r");
 		});
 
 		[Fact]
