@@ -268,13 +268,13 @@ namespace Mirilix.PDF.Fonts.TextData.TextCommand
 
 		public bool IsVisible (BBPointF pPoint) => Bounds.Contains (pPoint);
 
-		/// <summary>Distance from the point to the command's box (0 inside); pPhantom when the point is past its end, where only the
-		/// distance above or below its line counts.</summary>
+		/// <summary>Distance from the point to the command's box (0 inside), where a point past its end counts only by its distance
+		/// above or below its line; pPhantom when the point is past its end beside its line (at its height).</summary>
 		public float GetDistanceFromPoint (BBPointF pPoint, out bool pPhantom)
 		{
 			var b = Bounds;
-			pPhantom = pPoint.X > b.Right;
-			float dx = pPhantom ? 0 : Math.Max (0, b.Left - pPoint.X), dy = Math.Max (0, Math.Max (b.Top - pPoint.Y, pPoint.Y - b.Bottom));
+			pPhantom = pPoint.X > b.Right && pPoint.Y >= b.Top && pPoint.Y <= b.Bottom;
+			float dx = Math.Max (0, b.Left - pPoint.X), dy = Math.Max (0, Math.Max (b.Top - pPoint.Y, pPoint.Y - b.Bottom));
 			return (float)Math.Sqrt (dx * dx + dy * dy);
 		}
 

@@ -453,6 +453,11 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
 			Assert.True(Launched.Menu("Edit > Copy"));
 			Assert.Equal("Check the plan dimensions", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// a drag from 'plan' on the first line to 'Wall' on the second: the words from the one to the other (a drag across
+			// lines takes whole words, each with the space after it)
+			Launched.OnMain(() => Jobs.Canvas.Drag(193, 700, 101, 670));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("plan dimensions\r\nWall ", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			// the same on page 2, turned 90: its first line, shown along the right edge of the page turned on its side
 			Run("View.PageNext");
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
@@ -462,10 +467,10 @@ namespace ValviDor.Tests.Markups
 			// Select All Text: the page's three lines
 			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
 			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
-			// Document > Review > Underline dragged along the second line, Squiggly along the third: each marks its line, saved
-			// with its /QuadPoints and read back
+			// Document > Review > Underline dragged along the second line to its last letter, Squiggly along the third: each marks
+			// its line, saved with its /QuadPoints and read back
 			Assert.True(Launched.Menu("Document > Review > Underline"));
-			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 450, 670));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 316, 670));
 			Assert.True(Launched.Menu("Document > Review > Squiggly"));
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 640, 450, 640));
 			// Review Text dragged along the first line: a caret after it, the line struck out under it

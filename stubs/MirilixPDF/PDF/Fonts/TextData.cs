@@ -132,7 +132,7 @@ namespace Mirilix.PDF.Fonts.TextData
 		void Add (APDFTextCommand pCommand, char pChar, BBPointF pStart, BBPointF pEnd, BBRectangleF pRect, bool pLineEnd)
 		{
 			var c = new PDFTextChar { Char = pChar, Rect = pRect, TextCommand = pCommand, m_oBaseStart = pStart, m_oBaseEnd = pEnd,
-				m_fAscent = pRect.Bottom - pStart.Y, m_fDescent = pStart.Y - pRect.Top, SpecialType = pLineEnd ? PDFTextChar.SpecialTypeEnum.NewLine : PDFTextChar.SpecialTypeEnum.None };
+				m_fAscent = pRect.Bottom - pStart.Y, m_fDescent = pStart.Y - pRect.Top, SpecialType = pLineEnd ? PDFTextChar.SpecialTypeEnum.NewLine : pChar == ' ' ? PDFTextChar.SpecialTypeEnum.Space : PDFTextChar.SpecialTypeEnum.None };
 			if (Characters.Count > 0) {
 				c.Previous = Characters [Characters.Count - 1];
 				c.Previous.Next = c;
