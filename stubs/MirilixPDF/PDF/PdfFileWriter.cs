@@ -16,7 +16,7 @@ using Mirilix.PDF.Outlines;
 namespace Mirilix.PDF
 {
 	/// <summary>
-	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, plus /BBType and /BBData,
+	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, a stamp cut from a page its /AP, plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
@@ -55,10 +55,21 @@ namespace Mirilix.PDF
 			// each object of a page's own content once, by the objects of its file and its number there
 			var copied = new Dictionary<(object, string), int> ();
 			int MeasureNumber (Measure m) => measures.TryGetValue (m, out int n) ? n : measures [m] = Add (MeasureBody (m));
+			// a stamp made from an area of a page (SetPageAsStamp) shows it: its normal appearance is a form of that page's
+			// content, with its resources and the objects they name, over the area (its BBox)
+			string Appearance (Annotation a)
+			{
+				if (!(a is AnnotationBRXStamp s) || string.IsNullOrEmpty (s.ContentPDF))
+					return "";
+				var read = PdfFileReader.ReadPages (Convert.FromBase64String (s.ContentPDF), out var source);
+				var own = read.Count == 0 ? null : PdfFileReader.ReadContent (read [0].Body, source);
+				return own == null ? "" : " /AP << /N " + Add ("<< /Type /XObject /Subtype /Form /BBox " + Box (s.BBox) + " /Resources "
+					+ Copy (own.Resources, own.Objects, objects, copied) + " /Length " + own.Stream.Length + " >>\nstream\n" + own.Stream + "\nendstream") + " 0 R >>";
+			}
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
-				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber); return numbers [a]; }).ToList ();
-				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber))).ToList ();
+				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber, Appearance); return numbers [a]; }).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber, Appearance))).ToList ();
 				var ports = (p.ViewPortWholePage == null ? p.ViewPorts : p.ViewPorts.Prepend (p.ViewPortWholePage)).Select (v => Add ("<< /Type /Viewport /BBox " + Box (v.Rect)
 					+ (v.Name != null ? " /Name " + Text (v.Name) : "") + (v.Measure != null ? " /Measure " + MeasureNumber (v.Measure) + " 0 R" : "")
 					+ (v == p.ViewPortWholePage ? " /BBWholePage true" : "") + " >>")).ToList ();
@@ -167,7 +178,8 @@ namespace Mirilix.PDF
 			}) + pText.Substring (end);
 		}
 
-		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers, Func<Measure, int> pMeasure)
+		static string AnnotationBody (Annotation a, int pPage, Dictionary<OCGroup, int> pLayers, Dictionary<Annotation, int> pNumbers, Func<Measure, int> pMeasure,
+			Func<Annotation, string> pAppearance)
 		{
 			var r = a.Rect;
 			var sb = new StringBuilder ("<< /Type /Annot /Subtype /").Append (Subtype (a)).Append (" /P ").Append (pPage).Append (" 0 R /Rect ")
@@ -195,7 +207,7 @@ namespace Mirilix.PDF
 			// a text markup's quadrilaterals, each corner upper left, upper right, lower left, lower right
 			if (a is AnnotationTextMarkup t && t.QuadRects.Count > 0)
 				sb.Append (" /QuadPoints [").Append (string.Join (" ", t.QuadRects.Select (q => string.Join (" ", new [] { q.Left, q.Bottom, q.Right, q.Bottom, q.Left, q.Top, q.Right, q.Top }.Select (N))))).Append (']');
-			return sb.Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
+			return sb.Append (pAppearance (a)).Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
 
 		/// <summary>PDF's rectilinear measure dictionary: the ratio shown (/R), the X axis's units (/X: the target unit, whose /C

@@ -104,9 +104,16 @@ namespace ValviDor.Tests.Jobs
 					System.Threading.Thread.Sleep(20);
 				Assert.True(Launched.Menu("Edit > Paste"));
 				Launched.OnMain(() => doc.Save());
-				Assert.Equal(lines.Where(l => l != lines[1] && l != lines[2]), Launched.ShownText(path));
+				// saved, the stamp shows the cut line where it was pasted: its normal appearance is a form of it over the stamp's
+				// rect (the file's first text, before the page's own); read back, the stamp is as large as the region and holds it
+				Assert.Equal(lines.Skip(3).Prepend(lines[0]).Prepend(lines[2]), Launched.ShownText(path));
+				Assert.Matches(@"/Subtype /Stamp [^\n]*/Rect \[([^\]]*)\][^\n]*/AP << /N (\d+) 0 R >>(?s:.*)\n\2 0 obj\n<< /Type /XObject /Subtype /Form /BBox \[\1\]",
+					File.ReadAllText(path, System.Text.Encoding.Latin1));
+				var stamp = new Documents(null).Open(path, true, out _).Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single();
+				Assert.Equal(340, stamp.Rect.Width, 2.5);
+				Assert.Equal(30, stamp.Rect.Height, 2.5);
 				string cut = Path.Combine(Launched.Files, "cut.pdf");
-				File.WriteAllBytes(cut, Convert.FromBase64String(doc.Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single().ContentPDF));
+				File.WriteAllBytes(cut, Convert.FromBase64String(stamp.ContentPDF));
 				Assert.Equal(new[] { lines[2] }, Launched.ShownText(cut));
 				// the page's text is what is left on it: Select All Text now selects the first line alone
 				Assert.True(Launched.Menu("Edit > Select > Select All Text"));

@@ -603,8 +603,8 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>The page content a stamp made from an area of a page shows (SetPageAsStamp): a one-page PDF, in Base64.</summary>
 		public string ContentPDF { get; set; }
 
-		/// <summary>Makes the stamp show an area of a page: the area is its box, and clipped to the region (pPoints, PDF space)
-		/// the page's own content is its content (a one-page PDF of the page with what lies outside the region left out).</summary>
+		/// <summary>Makes the stamp show an area of a page: the area is its box and its rect, and clipped to the region (pPoints,
+		/// PDF space) the page's own content is its content (a one-page PDF of the page with what lies outside the region left out).</summary>
 		public bool SetPageAsStamp (Page pPage, BBRectangleF pBounds, List<BBPointF> pPoints, bool pClip, int pEraseID, bool pRebuild)
 			=> SetPageAsStamp (pPage, pBounds, pPoints?.ToArray (), pClip, pEraseID, pRebuild);
 
@@ -612,7 +612,7 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (pPage == null)
 				return false;
-			BBox = pBounds;
+			BBox = Rect = pBounds;
 			var own = pPage.OwnContent;
 			if (own != null) {
 				string inside = pClip && pPoints != null ? ContentPlaces.Rewrite (own, place => !ContentPlaces.Inside (pPoints.ToList (), place)) : null;
