@@ -65,6 +65,10 @@ namespace ValviDor.Tests.Jobs
 				// 144 by 72 points at 72 dpi (each click lands within a point of its corner)
 				Assert.Equal(144, Assert.IsAssignableFrom<Mirilix.Apple.PDF.IBBImage>(image).Size.Width, 2.5);
 				Assert.Equal(72, image.Size.Height, 2.5);
+				// Edit > Paste with the pointer on the corner that closed the area (shown at its bottom left): the snapshot lies where it was taken
+				Assert.True(Launched.Menu("Edit > Paste"));
+				var pasted = Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationBBImage>()).Rect;
+				Assert.All(new[] { (100, pasted.X), (100, pasted.Y), (144, pasted.Width), (72, pasted.Height) }, v => Assert.Equal(v.Item1, v.Item2, 2.5));
 			}
 			finally
 			{

@@ -506,7 +506,9 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void CopyThenPasteInPlaceAndPasteIntoAnotherDocument()
 		{
-			var doc = OpenNew("paste", 2);
+			// the first page turned 90 (Paste In Place measures from the corner shown at the bottom left)
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("paste-" + Guid.NewGuid().ToString("N") + ".pdf", (612, 792, 90), (612, 792, 0)));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var original = Assert.Single(doc.Pages[0].Annotations);

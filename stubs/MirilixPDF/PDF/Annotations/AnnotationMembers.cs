@@ -91,11 +91,13 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Index of the annotation in its page's list, or -1.</summary>
 		public int GetIndex () => Page?.Annotations.IndexOf (this) ?? -1;
 
-		/// <summary>Moves the annotation so its rect's top left is at the point (centring is the callers' own step);
-		/// the flag asks for a rebuild.</summary>
+		/// <summary>Moves the annotation so the corner of its rect shown at the bottom left of its page, as the page's rotation
+		/// turns it, is at the point (the corner the program's pastes measure from: BBCopyItem's offsets, a drag's paste
+		/// position; at rotation 0 its rect's origin); centring is the callers' own step. The flag asks for a rebuild.</summary>
 		public void PositionNormalized (BBPointF pPoint, bool pRebuild)
 		{
-			MoveTo (pPoint);
+			int turn = ((Page?.Rotate ?? 0) % 360 + 360) % 360;
+			MoveTo (new BBPointF (pPoint.X - (turn == 90 || turn == 180 ? Rect.Width : 0), pPoint.Y - (turn == 180 || turn == 270 ? Rect.Height : 0)));
 			if (pRebuild)
 				Rebuild ();
 		}
