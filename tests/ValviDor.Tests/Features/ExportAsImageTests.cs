@@ -42,7 +42,6 @@ namespace ValviDor.Tests.Features
                 Assert.Equal(new[] { "plan.xyz" }, errors);
 
                 Assert.True(exporter.Export(document, target, new List<int> { 0, 1 }, false, progress).Result, string.Join("|", errors));
-                Assert.True(progress.Finished);
                 Assert.True(File.Exists(Path.Combine(folder, "plan_1.png")));
                 Assert.True(File.Exists(Path.Combine(folder, "plan_2.png")));
             }

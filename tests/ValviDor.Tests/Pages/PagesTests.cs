@@ -286,7 +286,8 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { "export_1.png", "export_2.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n).ToArray());
 
 			// the plan as File > Export > TIFF and GIF export it past their registration call (the licence, which the menu
-			// items ask for first, is not had here): every page, the files opened once written. The TIFF holds a page each
+			// items ask for first, is not had here): every page, under the progress dialog while the export runs, which
+			// closes when it ends; the files opened once written. The TIFF holds a page each
 			// (read with LibTiff), the GIFs are a file each (ImageSharp), each an image of its page's size (the second turned)
 			// at the export's resolution
 			var plan = Launched.Open(Launched.WritePlanPdf("export-plan.pdf"));
@@ -295,7 +296,13 @@ namespace ValviDor.Tests.Pages
 			string opened = Launched.Printed(() =>
 			{
 				foreach (string name in new[] { "plan.tif", "plan.gif" })
-					Assert.True(Launched.OnMain(() => exporter.Export(plan, Path.Combine(folder, name), new System.Collections.Generic.List<int> { 0, 1, 2 }, true, progress)).Result);
+					Assert.True(Launched.OnMain(() =>
+					{
+						var task = exporter.Export(plan, Path.Combine(folder, name), new System.Collections.Generic.List<int> { 0, 1, 2 }, true, progress = new Mirilix.Core.Application.ProgressDialogViewModel());
+						if (!task.IsCompleted)
+							new ProgressDialog(progress, name).RunModal();
+						return task;
+					}).Result);
 			});
 			Assert.Contains("Open " + Path.Combine(folder, "plan_3.gif"), opened);
 			using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(Path.Combine(folder, "plan.tif"), "r"))

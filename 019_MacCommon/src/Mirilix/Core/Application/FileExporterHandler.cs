@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities;
+using Mirilix.Framework.Util;
 using Mirilix.PDF;
 
 namespace Mirilix.Core.Application
@@ -54,9 +55,9 @@ namespace Mirilix.Core.Application
 
         /// <summary>
         /// Writes the pages in the background; the progress view model follows the pages and is
-        /// told when the export has finished, and its cancel stops it. The task gives whether
-        /// every page was written. An error, or pages of which no file was written (the file's
-        /// name), is handed to the error handler.
+        /// told on the main thread when the export has finished, and its cancel stops it. The task
+        /// gives whether every page was written. An error, or pages of which no file was written
+        /// (the file's name), is handed to the error handler.
         /// </summary>
         public Task<bool> Export(Document pDocument, string pFileName, List<int> pPageIndices, bool pOpenOutputFiles, ProgressDialogViewModel pProgress)
         {
@@ -96,7 +97,9 @@ namespace Mirilix.Core.Application
                 {
                     if (pProgress != null)
                     {
-                        pProgress.Finished = true;
+                        // Told on the main thread, after this run: there the progress dialog is open by
+                        // then if the caller found the export still running.
+                        MainThreadInvoker.ExecuteOnMainThread(() => pProgress.Finished = true);
                     }
                 }
             });
