@@ -19,6 +19,7 @@ namespace MacUIControls
 		/// </summary>
 		public BBLabelWithTextField(string pLabel, IControlFactory pControlFactory, int pLabelWidth = 0, bool isSecureText = false, int fieldHeight = 8, bool pBoldLabel = false)
 		{
+			TranslatesAutoresizingMaskIntoConstraints = false;
 			m_oLabel = new BBLabel(pLabel);
 			m_oLabel.Alignment = NSTextAlignment.Right;
 			if (pBoldLabel)

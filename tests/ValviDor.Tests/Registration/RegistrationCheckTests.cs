@@ -31,18 +31,21 @@ namespace ValviDor.Tests.Registration
 
             // The serial entry screen, the registration dialog: Tab, with no field being edited, goes to its first field;
             // the serial typed into it (its first digit, missed, put in after Up, its last after Down), then Tab, which
-            // moves the typing to the second, the product key (its text replaced); then Cancel
+            // moves the typing to the second, the product key (its text replaced); the computer name, clicked at its place,
+            // typed on; then Cancel
             Launched.Start();
             string[] typed = null;
             NSApplication.QueueModalAnswer(w =>
             {
                 var dialog = (RegistrationDialogMac)w;
                 KeyboardShortcutJobTests.Type("\t23456\uF7001\uF7017\tABCDE-FGHIJKL");
-                typed = new[] { dialog.SerialNumberField.StringValue, dialog.ProductKeyField.StringValue };
+                KeyboardShortcutJobTests.ClickIn(dialog.ComputerNameField.TextField);
+                KeyboardShortcutJobTests.Type("-2");
+                typed = new[] { dialog.SerialNumberField.StringValue, dialog.ProductKeyField.StringValue, dialog.ComputerNameField.StringValue };
                 BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCancel).PerformClick(null);
             });
             Assert.Equal(BBDialogResult.Cancel, Launched.OnMain(() => new RegistrationDialogMac().ShowModal(new WindowMac(), true, true, 0, new List<IDataLicense> { license }, model)));
-            Assert.Equal(new[] { "1234567", "ABCDE-FGHIJKL" }, typed);
+            Assert.Equal(new[] { "1234567", "ABCDE-FGHIJKL", System.Environment.MachineName + "-2" }, typed);
         }
     }
 }
