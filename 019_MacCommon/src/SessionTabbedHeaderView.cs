@@ -169,7 +169,8 @@ namespace Mac.Common
             TitleLabel = new BBStyledTextLabel(pTitle) 
             { 
                 Font = Fonts.BBFontOfSize(headerFontSize),
-                Alignment = NSTextAlignment.Center
+                Alignment = NSTextAlignment.Center,
+                Selectable = false
             };
             AddSubview(TitleLabel);
             this.ApplyFillConstraint(TitleLabel, this);

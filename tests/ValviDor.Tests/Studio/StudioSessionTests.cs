@@ -268,7 +268,7 @@ namespace ValviDor.Tests.Studio
 			NSApplication.QueueAnswers(notes);
 			Assert.Empty(Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.ToList(); }));
 			NSApplication.QueueAnswers(extra);
-			Assert.Equal("Extra.pdf", Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.Single().DocumentName; }));
+			Assert.Equal(extra, Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.Single().DocumentName; }));
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Extra.pdf")));
 			bob.RefreshDocuments().GetAwaiter().GetResult();
 			Assert.DoesNotContain(bob.Documents, d => d.Id.name == "notes.txt");
@@ -285,6 +285,27 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(add));
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Annex.pdf")));
 			Assert.Equal(new[] { "Annex.pdf " + Resources.StrUploadFailedMessageFirstTry, "Annex.pdf " + Resources.StrUploadFailedMessageSecondTry + " " + Resources.StrDeleteAction }, told);
+			// Offline.pdf, failing to upload, is left pending by Work Offline: the Pending tab, shown by a click on its
+			// header, lists it, and a click on its row opens it.
+			string offline = Launched.WritePdf("Offline.pdf", 2);
+			bool offlined = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				s_server.Stopped = false;
+				Views<NSButton>(w.ContentView).Single(b => b.Title == Resources.StrWorkOffline).PerformClick(null);
+				offlined = true;
+			});
+			s_server.Stopped = true;
+			NSApplication.QueueAnswers(offline);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(add));
+			Wait(() => Launched.OnMain(() => offlined));
+			var pending = Launched.OnMain(() => Views<SessionTabHeaderView>(panel).Single(h => h.TitleLabel.StringValue == Resources.StrPending));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(pending));
+			Assert.False(Launched.OnMain(() => pending.TabView.Hidden));
+			Wait(() => Launched.OnMain(() => Views<SessionPendingCell>(pending.TabView).Any()));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<SessionPendingCell>(pending.TabView).Single()));
+			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName == offline));
+			Launched.Menu("File > Close");
 			// The Report button: its settings, then the file named.
 			string report = Path.Combine(Launched.Files, "Bobs.pdf");
 			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));

@@ -63,7 +63,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             AttendeeSelectedCommand = new RelayCommand(o => SelectedAttendee = o as StudioSessionAttendee, _requery);
             FollowAttendeeCommand = new RelayCommand(o => FollowAttendee(o as StudioSessionAttendee), CanFollow, _requery);
             PendingItemCommand = new RelayCommand(o => SelectedChat = o as StudioSessionChat, _requery);
-            PendingDocOpenCommand = new RelayCommand(o => { }, o => InSession, _requery);
+            PendingDocOpenCommand = new RelayCommand(o => global::Mac.Common.Application.AApplicationMac.Core.GetFactory().GetFileOpenHandler().Open(o as string), o => InSession, _requery);
             ChangeChatFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowChat = !f.ShowChat), o => InSession, _requery);
             ChangeMarkupFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowMarkup = !f.ShowMarkup), o => InSession, _requery);
             ChangeDocumentFilterCommand = new RelayCommand(o => ChangeFilter(f => f.ShowDocument = !f.ShowDocument), o => InSession, _requery);
@@ -422,6 +422,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         public ICommand PendingItemCommand { get; private set; }
 
+        /// <summary>
+        /// Opens a pending document: takes its file's path (the pending row's DocumentName).
+        /// </summary>
         public ICommand PendingDocOpenCommand { get; private set; }
 
         /// <summary>
@@ -620,7 +623,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 var name = System.IO.Path.GetFileName(file.FilePath);
                 var pending = new DisplayablePendingItem(DisplayablePendingItem.ItemType.Document, null, Mirilix.Core.Localization.Properties.Resources.StrPendingUpload, name)
                 {
-                    DocumentName = name
+                    DocumentName = file.FilePath
                 };
                 _pendingList.Add(pending);
                 var failed = new PendingItem { Message = name };

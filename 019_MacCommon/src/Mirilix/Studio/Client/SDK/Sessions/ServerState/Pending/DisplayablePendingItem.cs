@@ -42,7 +42,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
         public string Message { get; private set; }
 
         /// <summary>
-        /// For a document, the name of the file waiting to be sent or opened; otherwise null.
+        /// For a document, the path of the file waiting to be sent or opened; otherwise null.
         /// </summary>
         public string DocumentName { get; set; }
 
