@@ -176,10 +176,20 @@ namespace ValviDor.Tests.Studio
 				Jobs.KeyboardShortcutJobTests.ClickAt(settings, tabs.ConvertPointToView(new CoreGraphics.CGPoint(tabs.Bounds.Width * (i + 0.5) / tabs.Items.Length, tabs.Bounds.Height - 12), null));
 				return tabs.Selected.View;
 			}));
-			Launched.OnMain(() => rights.SelectedGroup = rights.GroupList.Single(g => g.Name == "bob@studio.test"));
+			// Bob's row in its groups table, then its Markup pop-up, where Deny is picked, clicked at their places
+			Launched.OnMain(() =>
+			{
+				var table = settings.PermissionsView.Table;
+				var row = table.RectForRow(rights.GroupList.FindIndex(g => g.Name == "bob@studio.test"));
+				Jobs.KeyboardShortcutJobTests.ClickAt(settings, table.ConvertPointToView(new CoreGraphics.CGPoint(row.GetMidX(), row.GetMidY()), null));
+			});
 			Wait(() => Launched.OnMain(() => rights.PermissionList.Count == 6));
 			Assert.Equal(RESTPermissionSetting.Allow, Markup(rights));
-			Launched.OnMain(() => rights.SetPermissionCommand.Execute(new SetPermissionArg<RESTPermissionSetting>(RESTPermissionSetting.Deny, (int)SessionPermissionType.ControlAnnotations)));
+			Launched.OnMain(() =>
+			{
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeny);
+				Jobs.KeyboardShortcutJobTests.ClickIn(((PermissionView)settings.PermissionsView.PermissionView).PermissionButtons[rights.PermissionList.FindIndex(p => p.Type == (int)SessionPermissionType.ControlAnnotations)].PopupButton);
+			});
 			Wait(() => Launched.OnMain(() => Markup(rights)) == RESTPermissionSetting.Deny);
 			Assert.DoesNotContain(SessionPermissionType.Markup, bob.GetMyPermissions().GetAwaiter().GetResult());
 			Launched.OnMain(() => settings.OkPressed());
@@ -268,7 +278,7 @@ namespace ValviDor.Tests.Studio
 			NSApplication.QueueAnswers(notes);
 			Assert.Empty(Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.ToList(); }));
 			NSApplication.QueueAnswers(extra);
-			Assert.Equal("Extra.pdf", Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.Single().DocumentName; }));
+			Assert.Equal(extra, Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Click(add); return Panel.PendingList.Single().DocumentName; }));
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Extra.pdf")));
 			bob.RefreshDocuments().GetAwaiter().GetResult();
 			Assert.DoesNotContain(bob.Documents, d => d.Id.name == "notes.txt");
@@ -285,6 +295,27 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(add));
 			Wait(() => Launched.OnMain(() => Panel.PendingList.Count == 0 && Panel.SessionDocumentList.Any(d => d.Id.name == "Annex.pdf")));
 			Assert.Equal(new[] { "Annex.pdf " + Resources.StrUploadFailedMessageFirstTry, "Annex.pdf " + Resources.StrUploadFailedMessageSecondTry + " " + Resources.StrDeleteAction }, told);
+			// Offline.pdf, failing to upload, is left pending by Work Offline: the Pending tab, shown by a click on its
+			// header, lists it, and a click on its row opens it.
+			string offline = Launched.WritePdf("Offline.pdf", 2);
+			bool offlined = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				s_server.Stopped = false;
+				Views<NSButton>(w.ContentView).Single(b => b.Title == Resources.StrWorkOffline).PerformClick(null);
+				offlined = true;
+			});
+			s_server.Stopped = true;
+			NSApplication.QueueAnswers(offline);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Click(add));
+			Wait(() => Launched.OnMain(() => offlined));
+			var pending = Launched.OnMain(() => Views<SessionTabHeaderView>(panel).Single(h => h.TitleLabel.StringValue == Resources.StrPending));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(pending));
+			Assert.False(Launched.OnMain(() => pending.TabView.Hidden));
+			Wait(() => Launched.OnMain(() => Views<SessionPendingCell>(pending.TabView).Any()));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<SessionPendingCell>(pending.TabView).Single()));
+			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName == offline));
+			Launched.Menu("File > Close");
 			// The Report button: its settings, then the file named.
 			string report = Path.Combine(Launched.Files, "Bobs.pdf");
 			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
