@@ -78,10 +78,14 @@ namespace ValviDor.Tests.Jobs
 					KeyboardShortcutJobTests.Click(depthControl.UnitDropDown);
 				});
 				Assert.Equal("ft", areas[1].GetCulturallyInvariantDepthUnit());
-				// 'abc' typed into the depth field, then Return: refused, and the depth it had is put back
+				// 'abc' typed into the depth field (clicked at its place), then Return: refused, and the depth it had is put back;
+				// 2 typed is the selected volume's depth
 				string shownDepth = Launched.OnMain(() => depthControl.DepthLabel.StringValue);
-				Launched.OnMain(() => { KeyboardShortcutJobTests.Click(depthControl.DepthLabel.TextField); KeyboardShortcutJobTests.Type("abc\r"); });
+				var depthField = depthControl.DepthLabel.TextField;
+				Launched.OnMain(() => { KeyboardShortcutJobTests.WheelTo(depthField, depthField.Bounds); KeyboardShortcutJobTests.ClickIn(depthField); KeyboardShortcutJobTests.Type("abc\r"); });
 				Assert.Equal(shownDepth, Launched.OnMain(() => depthControl.DepthLabel.StringValue));
+				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(depthField); KeyboardShortcutJobTests.Type(new string('\b', 12) + "2\r"); });
+				Assert.Equal(2, areas[1].Depth);
 				// a click on the page, off the markups, gives the keys back to the page
 				Launched.OnMain(() => Canvas.ClickView(500, 700));
 				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
