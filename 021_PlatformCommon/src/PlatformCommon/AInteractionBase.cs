@@ -1212,6 +1212,7 @@ namespace PlatformCommon
                   crnt.Selected = true;
                }
                DocumentCanvas.Refresh();
+               AApplicationBase.Core.RefreshDisplay();
             }
          }
       }

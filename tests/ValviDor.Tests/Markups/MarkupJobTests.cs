@@ -448,6 +448,16 @@ namespace ValviDor.Tests.Markups
 			Launched.Start();
 			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
 			var doc = Launched.Open(path);
+			// Edit > Select > Select All Text: the page's three lines, which Cmd-C copies (both in one pass of the main loop, so
+			// that no refresh the open left pending enables Copy in between)
+			Launched.OnMain(() =>
+			{
+				AppKit.NSPasteboard.GeneralPasteboard.ClearContents();
+				Assert.True(AppKit.NSApplication.SharedApplication.RunCommand("Edit > Select > Select All Text"));
+				foreach (var type in new[] { AppKit.NSEventType.KeyDown, AppKit.NSEventType.KeyUp })
+					AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.KeyEvent(type, CoreGraphics.CGPoint.Empty, AppKit.NSEventModifierMask.CommandKeyMask, 0, 0, null, "c", "c", false, 8));
+			});
+			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			// Edit > Select > Select Text, a drag along the first line (from its start at 72 to past its end), Edit > Copy
 			Assert.True(Launched.Menu("Edit > Select > Select Text"));
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
@@ -459,9 +469,6 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Copy"));
 			Assert.Equal("Window schedule", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			Run("View.PagePrevious");
-			// Select All Text: the page's three lines
-			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
-			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
 			// Document > Review > Underline dragged along the second line, Squiggly along the third: each marks its line, saved
 			// with its /QuadPoints and read back
 			Assert.True(Launched.Menu("Document > Review > Underline"));
