@@ -26,10 +26,14 @@ namespace Foundation
 
 		public NSDate LimitDateForMode(NSRunLoopMode mode) => LimitDateForMode(NSDefaultRunLoopMode);
 
+		/// <summary>Runs the loop until the date: the work posted so far, then what is posted before the date.</summary>
 		public void RunUntil(NSDate date)
 		{
 			if (MainLoop.IsMainThread)
+			{
 				MainLoop.RunPending();
+				MainLoop.Run(() => NSDate.Now.SecondsSinceReferenceDate >= date.SecondsSinceReferenceDate);
+			}
 		}
 
 		public bool RunUntil(NSRunLoopMode mode, NSDate limitDate)

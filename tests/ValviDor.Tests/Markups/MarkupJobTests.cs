@@ -98,6 +98,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+			// the Markups list lists both again, once the Undo's reload of the file's markups has posted it
+			AssertListed(2);
 			// saved, the pages keep their own text with the markups, and read back
 			Launched.OnMain(() => doc.Save());
 			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
