@@ -450,11 +450,12 @@ namespace ValviDor.Tests.Markups
 			Launched.Start();
 			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
 			var doc = Launched.Open(path);
-			// Edit > Select > Select All Text: the page's three lines, which Cmd-C copies (both in one pass of the main loop, so
-			// that no refresh the open left pending enables Copy in between)
+			// a click on the page, Edit > Select > Select All Text: the page's three lines, which Cmd-C copies (in one pass of the
+			// main loop, so that no refresh the open left pending enables Copy in between)
 			Launched.OnMain(() =>
 			{
 				AppKit.NSPasteboard.GeneralPasteboard.ClearContents();
+				Jobs.KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
 				Assert.True(AppKit.NSApplication.SharedApplication.RunCommand("Edit > Select > Select All Text"));
 				foreach (var type in new[] { AppKit.NSEventType.KeyDown, AppKit.NSEventType.KeyUp })
 					AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.KeyEvent(type, CoreGraphics.CGPoint.Empty, AppKit.NSEventModifierMask.CommandKeyMask, 0, 0, null, "c", "c", false, 8));
