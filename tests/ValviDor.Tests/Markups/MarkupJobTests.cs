@@ -98,6 +98,8 @@ namespace ValviDor.Tests.Markups
 			Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+			// the Markups list lists both again, once the Undo's reload of the file's markups has posted it
+			AssertListed(2);
 			// saved, the pages keep their own text with the markups, and read back
 			Launched.OnMain(() => doc.Save());
 			var lines = new[] { "Check the plan dimensions", "Wall thickness 200 mm", "Door opening 900 mm", "Window schedule", "Roof slope 30 degrees", "Revised plan issued", "Sign off by the architect" };
@@ -496,6 +498,17 @@ namespace ValviDor.Tests.Markups
 			Launched.Start();
 			string path = Launched.WritePlanPdf("text-" + Guid.NewGuid().ToString("N") + ".pdf");
 			var doc = Launched.Open(path);
+			// a click on the page, Edit > Select > Select All Text: the page's three lines, which Cmd-C copies (in one pass of the
+			// main loop, so that no refresh the open left pending enables Copy in between)
+			Launched.OnMain(() =>
+			{
+				AppKit.NSPasteboard.GeneralPasteboard.ClearContents();
+				Jobs.KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
+				Assert.True(AppKit.NSApplication.SharedApplication.RunCommand("Edit > Select > Select All Text"));
+				foreach (var type in new[] { AppKit.NSEventType.KeyDown, AppKit.NSEventType.KeyUp })
+					AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.KeyEvent(type, CoreGraphics.CGPoint.Empty, AppKit.NSEventModifierMask.CommandKeyMask, 0, 0, null, "c", "c", false, 8));
+			});
+			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			// Edit > Select > Select Text, a drag along the first line (from its start at 72 to past its end), Edit > Copy
 			Assert.True(Launched.Menu("Edit > Select > Select Text"));
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
@@ -512,9 +525,6 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Copy"));
 			Assert.Equal("Window schedule", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			Run("View.PagePrevious");
-			// Select All Text: the page's three lines
-			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
-			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
 			// Document > Review > Underline dragged along the second line to its last letter, Squiggly along the third: each marks
 			// its line, saved with its /QuadPoints and read back
 			Assert.True(Launched.Menu("Document > Review > Underline"));
