@@ -110,8 +110,23 @@ namespace AppKit
 		// corner alone, its size left to them (the first view's natural size taken before the others of its priority)
 		static Dictionary<(NSView, bool), Span> Solve (NSView holder, bool sized, NSView first = null)
 		{
-			var constraints = holder.Constraints.Where (c => Slot (c.FirstAttribute) >= 0 && c.FirstItem is NSView a && a.IsDescendantOf (holder)
-				&& (c.SecondItem == null || c.SecondItem is NSView b && b.IsDescendantOf (holder) && Slot (c.SecondAttribute) >= 0)).ToList ();
+			// as AppKit solves a window's constraints together: the holder's, and placing its views those of the views above
+			// it that name only views it holds, and those of the views between it and a view they name (up to one placed by
+			// its frame, which is only sized once they are placed)
+			var constraints = new List<NSLayoutConstraint> ();
+			var between = new HashSet<NSView> { holder };
+			var take = new Queue<NSLayoutConstraint> (holder.Constraints.Concat (sized ? Ancestors (holder).SelectMany (a => a.Constraints) : new NSLayoutConstraint[0]));
+			while (take.Count > 0) {
+				var c = take.Dequeue ();
+				if (constraints.Contains (c) || !(Slot (c.FirstAttribute) >= 0 && c.FirstItem is NSView a && a.IsDescendantOf (holder)
+					&& (c.SecondItem == null || c.SecondItem is NSView b && b.IsDescendantOf (holder) && Slot (c.SecondAttribute) >= 0)))
+					continue;
+				constraints.Add (c);
+				foreach (var v in new[] { c.FirstItem, c.SecondItem }.OfType<NSView> ())
+					for (var s = v.Superview; v != holder && between.Add (s) && !s.TranslatesAutoresizingMaskIntoConstraints; s = s.Superview)
+						foreach (var inner in s.Constraints)
+							take.Enqueue (inner);
+			}
 			if (constraints.Count == 0)
 				return null;
 			var spans = new Dictionary<(NSView, bool), Span> ();
