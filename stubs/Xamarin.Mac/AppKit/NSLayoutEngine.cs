@@ -7,7 +7,8 @@ using CoreGraphics;
 namespace AppKit
 {
 	/// <summary>
-	/// Lays out the views a view's constraints name: each edge, centre or size is known from the holder's bounds or
+	/// Lays out the views a view's constraints name, with the constraints of the views between (as AppKit solves a window's
+	/// constraints together): each edge, centre or size is known from the holder's bounds or
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
 	/// kept within the inequalities of no lower priority; two sizes made equal with neither known share the room the others
 	/// leave them. What no equality decides is the least its inequalities allow
