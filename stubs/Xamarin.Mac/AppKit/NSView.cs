@@ -229,8 +229,13 @@ namespace AppKit
 				NSLayoutEngine.Layout (holder);
 		}
 
+		/// <summary>As AppKit gives it: the least size the view's constraints allow it, with what it holds at least its
+		/// natural size, and at least its own natural size.</summary>
 		public virtual CGSize FittingSize {
-			get { return new CGSize (Frame.Width, Frame.Height); }
+			get {
+				var (fitting, own) = (NSLayoutEngine.LeastFitting (this), IntrinsicContentSize);
+				return new CGSize (Math.Max (0, Math.Max (fitting.Width, own.Width)), Math.Max (0, Math.Max (fitting.Height, own.Height)));
+			}
 		}
 
 		public virtual void AddSubview (NSView aView)

@@ -81,12 +81,19 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>As AppKit does, the window takes the controller's view as its content, at the least size the view's
+		/// constraints allow (its frame's where they decide none).</summary>
 		public virtual NSViewController ContentViewController {
 			get { return m_contentViewController; }
 			set {
 				m_contentViewController = value;
-				if (value != null)
-					ContentView = value.View;
+				if (value?.View is NSView view) {
+					var fitting = NSLayoutEngine.LeastFitting (view);
+					var size = new CGSize (fitting.Width >= 0 ? fitting.Width : view.Frame.Width, fitting.Height >= 0 ? fitting.Height : view.Frame.Height);
+					ContentView = view;
+					SetContentSize (size);
+				} else if (value != null)
+					ContentView = null;
 			}
 		}
 
