@@ -596,19 +596,25 @@ namespace ValviDor.Tests.Markups
 			string csv = Summarize(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.csv"));
 			Assert.Contains("check the wall", csv);
-			// a click in the custom range field chooses Custom; the summary runs on the range typed there (page 2, no markup)
-			csv = Summarize(() =>
+			// run as its feature runs it: a click on the Current radio chooses it, a click in the custom range field chooses
+			// Custom; the summary runs on the range typed there (page 2, no markup)
+			var chosen = new System.Collections.Generic.List<global::PlatformCommon.PageRangeViewModel.RangeTypeEnum>();
+			AppKit.NSApplication.QueueModalAnswer(w =>
 			{
-				var dialog = new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
-					{ CurrentPageCount = 2, CurrentPageIndex = 0 });
-				var field = dialog.PageRangeView.PageRangeField.TextField;
-				field.MouseDown(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.LeftMouseDown, field.ConvertPointToView(new CoreGraphics.CGPoint(5, 5), null), 0, 0, 0, null, 0, 1, 1));
-				Assert.Equal(global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom, dialog.PageRangeView.ViewModel.RangeType);
-				field.StringValue = "2";
-				field.DidChange(null);
-				return dialog;
-			}, Path.Combine(Launched.Files, "summary-page2.csv"));
-			Assert.DoesNotContain("check the wall", Assert.IsType<string>(csv));
+				var range = ((global::Mac.Common.CSVSummaryDialog)w).PageRangeView;
+				var radio = range.PageSelectionRadio;
+				Jobs.KeyboardShortcutJobTests.ClickAt(w, radio.ConvertPointToView(new CoreGraphics.CGPoint(radio.CellSize.Width / 2, radio.CellSize.Height * 1.5 + radio.IntercellSpacing.Height), null));
+				chosen.Add(range.ViewModel.RangeType);
+				Jobs.KeyboardShortcutJobTests.ClickIn(range.PageRangeField.TextField);
+				chosen.Add(range.ViewModel.RangeType);
+				Jobs.KeyboardShortcutJobTests.Type("2");
+				AppKit.NSApplication.QueueAnswers(Path.Combine(Launched.Files, "summary-page2.csv"));
+				((global::Mac.Common.CSVSummaryDialog)w).OkPressed();
+			});
+			Launched.OnMain(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }).RunModal());
+			Assert.Equal(new[] { global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Current, global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom }, chosen);
+			Assert.DoesNotContain("check the wall", File.ReadAllText(Path.Combine(Launched.Files, "summary-page2.csv")));
 			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);

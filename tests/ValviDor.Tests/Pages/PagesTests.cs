@@ -139,9 +139,9 @@ namespace ValviDor.Tests.Pages
 			bool refused = false;
 			NSApplication.QueueModalAnswer(w =>
 			{
-				var range = Find<PageRangeView>(((NSPanel)w).ContentView).ViewModel;
-				range.RangeType = global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom;
-				range.CustomRange = "4-9";
+				// a click in the custom range field chooses Custom, and takes the range typed
+				Jobs.KeyboardShortcutJobTests.ClickIn(Find<PageRangeView>(((NSPanel)w).ContentView).PageRangeField.TextField);
+				Jobs.KeyboardShortcutJobTests.Type("4-9");
 				NSApplication.QueueAnswers("OK");
 				((ExtractPagesDialog)w).OkPressed();
 				refused = w.IsVisible;

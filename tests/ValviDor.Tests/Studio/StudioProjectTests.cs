@@ -140,7 +140,9 @@ namespace ValviDor.Tests.Studio
 				Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.DMSShareLink"].Enabled));
 				var dialog = Modal<ShareLinkDialog>(() => Launched.Core.FeatureManager["Document.DMSShareLink"].Execute(null, EventArgs.Empty));
 				var share = Launched.OnMain(() => (ShareLinkViewModel)typeof(ShareLinkDialog).GetProperty("ViewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog));
-				Launched.OnMain(() => share.PasswordRequired = true);
+				// Password Required ticked, and the passwords typed in their fields, each clicked at its place.
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(dialog.RequirePassword));
+				Assert.True(share.PasswordRequired);
 				// two passwords that differ are refused, and the fields are emptied
 				Shown(() => Launched.OnMain(() => Passwords(dialog, "pw1", "pw2")), Mirilix.Apple.Resources.Resources.StrPasswordsDontMatchError);
 				Assert.Equal(string.Empty, Launched.OnMain(() => dialog.Password.StringValue));
@@ -475,8 +477,11 @@ namespace ValviDor.Tests.Studio
 
 		static void Passwords(ShareLinkDialog pDialog, string pPassword, string pConfirmation)
 		{
-			pDialog.Password.TextField.StringValue = pPassword;
-			pDialog.ConfirmPassword.TextField.StringValue = pConfirmation;
+			foreach (var (field, text) in new[] { (pDialog.Password.TextField, pPassword), (pDialog.ConfirmPassword.TextField, pConfirmation) })
+			{
+				Jobs.KeyboardShortcutJobTests.ClickIn(field);
+				Jobs.KeyboardShortcutJobTests.Type(text);
+			}
 			pDialog.OkPressed();
 		}
 
