@@ -265,8 +265,9 @@ namespace ValviDor.Tests.Markups
 
 			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
 			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
-			// Leader, picked from a right-click at the first leader's tip, takes that one away
-			var plan = Launched.Open(Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			// Leader, picked from a right-click at the first leader's tip once saved and opened again, takes that one away
+			string planPath = Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var plan = Launched.Open(planPath);
 			Run("Markup.Callout");
 			Launched.OnMain(() =>
 			{
@@ -281,6 +282,11 @@ namespace ValviDor.Tests.Markups
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
 			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			Launched.OnMain(() => plan.Save());
+			Close(plan);
+			plan = Launched.Open(planPath);
+			leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
 			Assert.Equal(2, leader.CalloutStartPoints.Count);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
 			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));
@@ -414,6 +420,30 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("12.50", Launched.OnMain(() => cost.GetStringValue(node)));
 			Assert.True(string.IsNullOrEmpty(Launched.OnMain(() => list.UserDefinedColumns.Single(c => c != cost).GetStringValue(node))));
 			Assert.Equal("#FF0000", Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.ColorColumn>().Single().GetStringValue(node)));
+			// the list's panel, 254 wide, widened by its slider (just past its edge) dragged 420 points right: Manage Columns,
+			// clicked at its place, lists the two columns; its check button, Check picked, checks the square; dragged back
+			var tab = Launched.OnMain(() => (global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]);
+			Func<CoreGraphics.CGRect> panel = () => Launched.OnMain(() => tab.View.ConvertRectToView(tab.View.Bounds, null));
+			Action<float> slide = pBy => { var edge = panel(); Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.DragAt(tab.View.Window, new CoreGraphics.CGPoint(edge.Right + 4, edge.GetMidY()), pBy)); };
+			Func<string, global::Mac.Common.ToolStrip.ToolStripButton> button = pTip => Jobs.BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == pTip);
+			var wide = panel().Width + 420;
+			slide(420);
+			Assert.Equal(wide, panel().Width);
+			string[] listed = null;
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var t = ((global::Mac.Common.CustomColumnsDialog)w).Table.TableView;
+				listed = Enumerable.Range(0, (int)t.RowCount).Select(r => ((AppKit.NSTextField)t.GetView(0, r, true)).StringValue).ToArray();
+				((MacUIControls.BBPanel)w).CancelPressed();
+			});
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(button(Mirilix.Apple.Resources.Resources.StrManageColumns)));
+			Assert.Equal(new[] { "Cost", "Room" }, listed);
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupCheckFeature);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(button(Mirilix.Apple.Resources.Resources.StrCheckmark)));
+			Assert.True(square.Checked);
+			slide(-420);
+			Assert.Equal(wide - 420, panel().Width);
 			Launched.OnMain(() => first.Save());
 			// reopened in a later second than the markup's dates
 			System.Threading.Thread.Sleep(1000 - DateTime.Now.Millisecond);
@@ -453,6 +483,11 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
 			Assert.True(Launched.Menu("Edit > Copy"));
 			Assert.Equal("Check the plan dimensions", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// a drag from 'plan' on the first line to 'Wall' on the second: the words from the one to the other (a drag across
+			// lines takes whole words, each with the space after it)
+			Launched.OnMain(() => Jobs.Canvas.Drag(193, 700, 101, 670));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("plan dimensions\r\nWall ", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			// the same on page 2, turned 90: its first line, shown along the right edge of the page turned on its side
 			Run("View.PageNext");
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
@@ -462,10 +497,10 @@ namespace ValviDor.Tests.Markups
 			// Select All Text: the page's three lines
 			Assert.True(Launched.Menu("Edit > Select > Select All Text"));
 			Assert.Equal("Check the plan dimensions\r\nWall thickness 200 mm\r\nDoor opening 900 mm\r\n", Launched.OnMain(() => Launched.Core.TextManager.SelectedText));
-			// Document > Review > Underline dragged along the second line, Squiggly along the third: each marks its line, saved
-			// with its /QuadPoints and read back
+			// Document > Review > Underline dragged along the second line to its last letter, Squiggly along the third: each marks
+			// its line, saved with its /QuadPoints and read back
 			Assert.True(Launched.Menu("Document > Review > Underline"));
-			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 450, 670));
+			Launched.OnMain(() => Jobs.Canvas.Drag(73, 670, 316, 670));
 			Assert.True(Launched.Menu("Document > Review > Squiggly"));
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 640, 450, 640));
 			// Review Text dragged along the first line: a caret after it, the line struck out under it
@@ -501,7 +536,9 @@ namespace ValviDor.Tests.Markups
 		[Fact]
 		public void CopyThenPasteInPlaceAndPasteIntoAnotherDocument()
 		{
-			var doc = OpenNew("paste", 2);
+			// the first page turned 90 (Paste In Place measures from the corner shown at the bottom left)
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePdf("paste-" + Guid.NewGuid().ToString("N") + ".pdf", (612, 792, 90), (612, 792, 0)));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var original = Assert.Single(doc.Pages[0].Annotations);

@@ -66,10 +66,13 @@ namespace ValviDor.Tests.Pages
 				Click(dialog.InsertRelativeTo, 2);
 				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
 				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
-				dialog.SpecifyPageInput.StringValue = "7";
+				// the page field, clicked at its place and typed into
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.SpecifyPageInput);
+				Jobs.KeyboardShortcutJobTests.Type("7");
 				dialog.OkPressed();
 				refused = w.IsVisible;
-				dialog.SpecifyPageInput.StringValue = "2";
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.SpecifyPageInput);
+				Jobs.KeyboardShortcutJobTests.Type("\b2");
 				dialog.OkPressed();
 			});
 			Run("Document.InsertPages");
@@ -313,11 +316,11 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 	
-		/// <summary>Answers the permissions password prompt.</summary>
+		/// <summary>Answers the permissions password prompt: a click in its field, the password typed, then Return (OK).</summary>
 		static void QueuePassword(string pPassword) => NSApplication.QueueModalAnswer(w =>
 		{
-			((InputPasswordDialog)w).InputTextField.StringValue = pPassword;
-			((InputPasswordDialog)w).OkPressed();
+			Jobs.KeyboardShortcutJobTests.ClickIn(((InputPasswordDialog)w).InputTextField);
+			Jobs.KeyboardShortcutJobTests.Type(pPassword + "\r");
 		});
 
 		[Fact]
