@@ -153,13 +153,14 @@ namespace ValviDor.Tests.Studio
 		{
 			Start();
 			Launched.OnMain(() => Studio.SignIn(Server, Email, "secret")).GetAwaiter().GetResult();
-			// Preferences > Studio > Offline Access…: "12x3" is no PIN, "1234" is set up and kept.
+			// Preferences > Studio > Offline Access…: "12x3" is no PIN, "1234" is set up and kept; its digits and Set Up
+			// are clicked at their places.
 			var window = Modal<NSWindow>(() => Studio.ShowOfflineAccessViewCommand.Execute(null));
 			var access = Launched.OnMain(() => (OfflineAccessViewController)window.ContentViewController);
 			TypePin(access, "12x3");
 			Assert.False(Launched.OnMain(() => access.SetupButton.Enabled));
 			TypePin(access, "1234");
-			Launched.OnMain(() => access.SetupButton.PerformClick(null));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(access.SetupButton));
 			Wait(() => Launched.OnMain(() => Studio.HasOfflinePin));
 
 			// Signed out, with the server out of reach: signing in offers the offline sign-in, where the PIN signs in.
@@ -191,8 +192,15 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => Studio.SignOut(true));
 		}
 
-		static void TypePin(OfflineAccessViewController pAccess, string pPin) =>
-			Type(new NSTextField[] { pAccess.PinDigit1, pAccess.PinDigit2, pAccess.PinDigit3, pAccess.PinDigit4 }, pPin);
+		/// <summary>Each digit clicked at its place, emptied and given its character by the keyboard.</summary>
+		static void TypePin(OfflineAccessViewController pAccess, string pPin) => Launched.OnMain(() =>
+		{
+			foreach (var (digit, c) in new[] { pAccess.PinDigit1, pAccess.PinDigit2, pAccess.PinDigit3, pAccess.PinDigit4 }.Zip(pPin))
+			{
+				Jobs.KeyboardShortcutJobTests.ClickIn(digit);
+				Jobs.KeyboardShortcutJobTests.Type(new string('\b', digit.StringValue.Length) + c);
+			}
+		});
 
 		/// <summary>Types into the fields as the user does: the text's head into the first, then one character into
 		/// each of the others.</summary>
