@@ -100,6 +100,23 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => tab.LogoutCommand.Execute(null));
 			Assert.False(Launched.OnMain(() => tab.IsLoggedIn));
 			Assert.Null(Launched.OnMain(() => tab.ProjectList));
+
+			// Sign In's Create New Account: the e-mail, the password twice and the name typed in their fields, each clicked at
+			// its place, make the account and sign in to it.
+			login = Modal<StudioLoginDialog>(() => tab.LoginCommand.Execute(null));
+			var create = Modal<CreateAccountDialog>(() => login.CreateAccount());
+			Launched.OnMain(() =>
+			{
+				foreach (var (field, text) in new[] { (create.UsernameField, "bo@example.test"), (create.PasswordField, "pw"), (create.ConfirmField, "pw"), (create.NameField, "Bo") })
+				{
+					Jobs.KeyboardShortcutJobTests.ClickIn(field.TextField);
+					Jobs.KeyboardShortcutJobTests.Type(text);
+				}
+				create.OkPressed();
+			});
+			Wait(() => Launched.OnMain(() => Studio.IsLoggedIn));
+			Assert.Equal(("bo@example.test", "Bo"), Launched.OnMain(() => (Studio.StudioUser.Email, Studio.StudioUser.Name)));
+			Launched.OnMain(() => tab.LogoutCommand.Execute(null));
 		}
 
 		[Fact]
