@@ -35,9 +35,9 @@ namespace AppKit
 				nfloat along = DividerThickness * (panes.Length - 1), across = 0;
 				// each pane as long as it is, and across as its own constraints and natural size ask
 				foreach (var pane in panes) {
-					var (fitting, own) = (NSLayoutEngine.LeastFitting (pane), pane.IntrinsicContentSize);
+					var least = pane.LeastSize;
 					along += IsVertical ? pane.Frame.Width : pane.Frame.Height;
-					across = (nfloat)Math.Max (across, IsVertical ? Math.Max (fitting.Height, own.Height) : Math.Max (fitting.Width, own.Width));
+					across = (nfloat)Math.Max (across, IsVertical ? least.Height : least.Width);
 				}
 				return IsVertical ? new CGSize (along, across) : new CGSize (across, along);
 			}

@@ -167,9 +167,8 @@ namespace AppKit
 					return base.IntrinsicContentSize;
 				bool vertical = Orientation == NSUserInterfaceLayoutOrientation.Vertical;
 				Func<NSView, CGSize> natural = v => {
-					var (own, fitting) = (v.IntrinsicContentSize, NSLayoutEngine.LeastFitting (v));
-					nfloat w = (nfloat)Math.Max (own.Width, fitting.Width), h = (nfloat)Math.Max (own.Height, fitting.Height);
-					return new CGSize (w >= 0 ? w : v.Frame.Width, h >= 0 ? h : v.Frame.Height);
+					var least = v.LeastSize;
+					return new CGSize (least.Width >= 0 ? least.Width : v.Frame.Width, least.Height >= 0 ? least.Height : v.Frame.Height);
 				};
 				var sizes = shown.Select (natural).ToList ();
 				nfloat along = (nfloat)(sizes.Sum (z => (double)(vertical ? z.Height : z.Width)) + shown.Take (shown.Count - 1).Sum (v => (double)SpacingAfter (v)));

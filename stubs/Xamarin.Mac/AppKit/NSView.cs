@@ -236,8 +236,17 @@ namespace AppKit
 		/// natural size, and at least its own natural size.</summary>
 		public virtual CGSize FittingSize {
 			get {
+				var least = LeastSize;
+				return new CGSize (Math.Max (0, least.Width), Math.Max (0, least.Height));
+			}
+		}
+
+		/// <summary>The least size the view's constraints allow it (with what it holds at least its natural size) and at least
+		/// its own natural size; -1 along an axis where neither decides one.</summary>
+		internal CGSize LeastSize {
+			get {
 				var (fitting, own) = (NSLayoutEngine.LeastFitting (this), IntrinsicContentSize);
-				return new CGSize (Math.Max (0, Math.Max (fitting.Width, own.Width)), Math.Max (0, Math.Max (fitting.Height, own.Height)));
+				return new CGSize (Math.Max (fitting.Width, own.Width), Math.Max (fitting.Height, own.Height));
 			}
 		}
 
