@@ -221,7 +221,7 @@ namespace ValviDor.Tests.Pages
 			// every document closed, then a document of 15 pages (601 to 615 wide) opened, in Thumbnails: page 4 clicked, then
 			// page 6, further down, Shift-clicked, and Delete Pages from its right-click menu deletes pages 4 to 6
 			CloseAll();
-			var fifteen = Launched.Open(Launched.WritePdf("fifteen.pdf", Enumerable.Range(601, 15).Select(w => (w, 792, 0)).ToArray()));
+			var fifteen = Launched.Open(Launched.WriteTextPdf("fifteen.pdf", Enumerable.Range(601, 15).Select(w => (w, 792, 0, new[] { "Page " + (w - 600) })).ToArray()));
 			// (Next Page first: after a relaunch in this process the Thumbnails tab built by the launch before hears of the
 			// document only at a page switch; its thumbnails, posted to the main loop, are waited for)
 			Assert.True(Launched.Menu("View > Navigate > Next Page"));
@@ -234,6 +234,13 @@ namespace ValviDor.Tests.Pages
 			ClickThumbnail(table, 6, NSEventType.RightMouseDown);
 			Func<float[]> widths = () => Launched.OnMain(() => fifteen.Pages.Select(p => p.Width).ToArray());
 			Assert.Equal(new[] { 601f, 602, 603 }.Concat(Enumerable.Range(607, 9).Select(w => (float)w)), widths());
+			// Edit > Undo brings the three pages back into Thumbnails, Redo takes them out again
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Launched.Settle();
+			Assert.Equal((15, 15), Launched.OnMain(() => (fifteen.Pages.Count, (int)table.RowCount)));
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Launched.Settle();
+			Assert.Equal((12, 12), Launched.OnMain(() => (fifteen.Pages.Count, (int)table.RowCount)));
 			// after Last Page, First Page shows the first pages again, where page 2, right-clicked, is cut, and pasted after page 1
 			Assert.True(Launched.Menu("View > Navigate > Last Page"));
 			Assert.True(Launched.Menu("View > Navigate > First Page"));
