@@ -457,6 +457,7 @@ namespace PlatformCommon
                     // so a miss leaves no cursor.
                     UpdateCursor(null, false);
                     m_oSelectionStartNode = null;
+                    m_bPhantomCursor = false;
                     m_bPhantomSelectionStart = false;
                     m_fCachedUpDownPosition = -1;
 

@@ -519,6 +519,11 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.Drag(193, 700, 101, 670));
 			Assert.True(Launched.Menu("Edit > Copy"));
 			Assert.Equal("plan dimensions\r\nWall ", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
+			// that drag ended snapped on the space after 'Wall'; the next one, from 'plan' to the 'W' of 'Wall', copies from the 'p' to
+			// the letter under the mouse
+			Launched.OnMain(() => Jobs.Canvas.Drag(193, 700, 90, 670));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.Equal("plan dimensions\r\n", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			// the same on page 2, turned 90: its first line, shown along the right edge of the page turned on its side
 			Run("View.PageNext");
 			Launched.OnMain(() => Jobs.Canvas.Drag(73, 700, 450, 700));
