@@ -106,12 +106,16 @@ namespace AppKit
 					m_cells[i].State = i == index ? NSCellStateValue.On : NSCellStateValue.Off;
 		}
 
+		/// <summary>As in AppKit, the matrix is flipped: row 0 is at the top.</summary>
+		public override bool IsFlipped => true;
+
 		/// <summary>A click on a cell (the event's place in the window; rows go down from the top, as the matrix is
-		/// flipped) selects it and sends the action, in an enabled matrix and cell.</summary>
+		/// flipped, while the point converted from the window is measured up from the bottom) selects it and sends
+		/// the action, in an enabled matrix and cell.</summary>
 		public override void MouseDown (NSEvent theEvent)
 		{
 			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
-			var cell = CellAtRowColumn ((nint)Math.Floor ((double)(p.Y / (CellSize.Height + IntercellSpacing.Height))),
+			var cell = CellAtRowColumn ((nint)Math.Floor ((double)((Bounds.Height - p.Y) / (CellSize.Height + IntercellSpacing.Height))),
 				(nint)Math.Floor ((double)(p.X / (CellSize.Width + IntercellSpacing.Width))));
 			if (!Enabled || cell == null || !cell.Enabled)
 				return;

@@ -668,7 +668,9 @@ namespace ValviDor.Tests.Markups
 			{
 				var range = ((global::Mac.Common.CSVSummaryDialog)w).PageRangeView;
 				var radio = range.PageSelectionRadio;
-				Jobs.KeyboardShortcutJobTests.ClickAt(w, radio.ConvertPointToView(new CoreGraphics.CGPoint(radio.CellSize.Width / 2, radio.CellSize.Height * 1.5 + radio.IntercellSpacing.Height), null));
+				// its second row from the top (AppKit's matrix is flipped), found from its frame in its superview
+				Jobs.KeyboardShortcutJobTests.ClickAt(w, radio.Superview.ConvertPointToView(new CoreGraphics.CGPoint(radio.Frame.X + radio.CellSize.Width / 2,
+					radio.Frame.GetMaxY() - radio.CellSize.Height * 1.5 - radio.IntercellSpacing.Height), null));
 				chosen.Add(range.ViewModel.RangeType);
 				Jobs.KeyboardShortcutJobTests.ClickIn(range.PageRangeField.TextField);
 				chosen.Add(range.ViewModel.RangeType);

@@ -38,11 +38,14 @@ namespace ValviDor.Tests.Pages
 		static T Find<T>(NSView pView) where T : NSView =>
 			pView as T ?? pView.Subviews.Select(Find<T>).FirstOrDefault(v => v != null);
 
-		/// <summary>A click in the middle of the matrix's cell in pRow, as the user clicks a radio button.</summary>
+		/// <summary>A click on the radio button of the matrix's cell in pRow, at its place in the window, as the user
+		/// clicks it: rows go down from the matrix's top (AppKit's matrix is flipped), here found from its frame in its
+		/// superview, which is not.</summary>
 		static void Click(NSMatrix pMatrix, int pRow)
 		{
-			var at = pMatrix.ConvertPointToView(new CoreGraphics.CGPoint(pMatrix.CellSize.Width / 2, pRow * (pMatrix.CellSize.Height + pMatrix.IntercellSpacing.Height) + pMatrix.CellSize.Height / 2), null);
-			pMatrix.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pMatrix.Window.WindowNumber, null, 0, 1, 1));
+			var f = pMatrix.Frame;
+			Jobs.KeyboardShortcutJobTests.ClickAt(pMatrix.Window, pMatrix.Superview.ConvertPointToView(new CoreGraphics.CGPoint(f.X + pMatrix.CellSize.Height / 2,
+				f.GetMaxY() - pRow * (pMatrix.CellSize.Height + pMatrix.IntercellSpacing.Height) - pMatrix.CellSize.Height / 2), null));
 		}
 
 		/// <summary>The mouse wheel turned over the Thumbnails table until the page's thumbnail is in the middle of it,
@@ -70,11 +73,16 @@ namespace ValviDor.Tests.Pages
 
 			// after page 2; a page past the last is refused
 			bool refused = false;
+			var picked = new System.Collections.Generic.List<nint>();
 			NSApplication.QueueAnswers(two);
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (InsertPagesDialog)w;
+				// each radio picks itself where it shows: 'First Page' on top, 'Page:' at the bottom, beside the page field
+				Click(dialog.InsertRelativeTo, 0);
+				picked.Add(dialog.InsertRelativeTo.SelectedTag);
 				Click(dialog.InsertRelativeTo, 2);
+				picked.Add(dialog.InsertRelativeTo.SelectedTag);
 				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
 				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
 				// the page field, clicked at its place and typed into
@@ -87,6 +95,7 @@ namespace ValviDor.Tests.Pages
 				dialog.OkPressed();
 			});
 			Run("Document.InsertPages");
+			Assert.Equal(new nint[] { (int)InsertPagesViewModel.RelativeToOptions.First, (int)InsertPagesViewModel.RelativeToOptions.Specific }, picked);
 			Assert.True(refused);
 			Assert.Equal(8, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[2].Width, doc.Pages[3].Width });
