@@ -410,5 +410,58 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Close(doc);
 			}
 		}
+
+		[Fact]
+		public void LayersAddedAndDeletedInThePanelAreSaved()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("layers-saved-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			Assert.True(Launched.Menu("View > Tabs > Layers"));
+			var tab = Launched.OnMain(() => (LayersTab)Mirilix.Framework.Redline.Core.DockTabs["Layers"]);
+			NSButton ok(NSWindow w) => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk);
+			// the panel's Add button clicked at its place, the name typed and OK clicked
+			void add(string pName)
+			{
+				NSApplication.QueueModalAnswer(w =>
+				{
+					KeyboardShortcutJobTests.ClickIn(((TextInputDialog)w).InputTextField);
+					KeyboardShortcutJobTests.Type(pName);
+					KeyboardShortcutJobTests.ClickIn(ok(w));
+				});
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrAddLayer)));
+			}
+			try
+			{
+				// a markup drawn on the layer "Walls", saved
+				add("Walls");
+				BookmarkJobTests.ClickRow(tab.Outline, 0);
+				Launched.OnMain(() => { Canvas.Run("Layer.MarkupLayer"); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				Assert.Same(doc.ActiveOCGroup, Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
+				Launched.OnMain(() => doc.Save());
+				// "Doors" added; "Walls" deleted with its markups
+				add("Doors");
+				BookmarkJobTests.ClickRow(tab.Outline, 0);
+				NSApplication.QueueModalAnswer(w =>
+				{
+					KeyboardShortcutJobTests.ClickIn(((DeleteLayerDialog)w).DeleteAnnotationsLabel);
+					KeyboardShortcutJobTests.ClickIn(ok(w));
+				});
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDeleteLayer)));
+				for (int i = 0; i < 100 && LayersListed().Length != 1; i++)
+					System.Threading.Thread.Sleep(20);
+				Assert.Equal(new[] { "Doors" }, LayersListed());
+				// File > Save enabled; saved (as Save writes it, the licence being asked for first) and read back
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				var read = new Documents(null).Open(path, true, out _);
+				Assert.Equal("Doors", Assert.Single(read.DocCatalog.OCProperties.GetOCGroups()).Name);
+				Assert.Empty(read.Pages[0].Annotations);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
 	}
 }

@@ -34,9 +34,13 @@ namespace Mirilix.Core.Application
         /// the document layers when it has none.
         /// </summary>
         public LayerModel(string pTitle, Document pDocument, LayerDescriptor pDescriptor)
-            : this(NewLayer(pDocument, pTitle), pDescriptor)
+            : this(new OCOrder(), pDescriptor)
         {
-            pDocument.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Add(Layer);
+            Change(pDocument, Resources.StrAddLayer, () =>
+            {
+                Layer = NewLayer(pDocument, pTitle);
+                pDocument.DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Add(Layer);
+            });
             RefreshDocument();
         }
         #endregion
@@ -89,18 +93,21 @@ namespace Mirilix.Core.Application
 
         public void AddNewChild(Document pDocument, string pTitle)
         {
-            Insert(0, NewLayer(pDocument, pTitle));
+            Change(pDocument, Resources.StrAddLayer, () => Insert(0, NewLayer(pDocument, pTitle)));
         }
 
         public void AddNewSiblings(ILayerModel pSibling, Document pDocument, bool pBefore, int pIndex, string pTitle)
         {
-            Insert(pIndex, NewLayer(pDocument, pTitle));
+            Change(pDocument, Resources.StrAddLayer, () => Insert(pIndex, NewLayer(pDocument, pTitle)));
         }
 
         public void ReorderChildren(ILayerModel pTarget, ILayerModel pDragged, Document pDocument)
         {
-            Detach(pDocument, pDragged.Layer);
-            pTarget.Layer.Children.Add(pDragged.Layer);
+            Change(pDocument, Resources.StrReorderLayers, () =>
+            {
+                Detach(pDocument, pDragged.Layer);
+                pTarget.Layer.Children.Add(pDragged.Layer);
+            });
             if (!pTarget.Children.Contains(pDragged))
                 pTarget.Children.Add(pDragged);
             RefreshDocument();
@@ -108,14 +115,17 @@ namespace Mirilix.Core.Application
 
         public void RearrangeSiblings(ILayerModel pSibling, ILayerModel pDragged, Document pDocument, bool pBefore, int pIndex)
         {
-            Detach(pDocument, pDragged.Layer);
-            Children.Remove(pDragged);
-            int index = Children.IndexOf(pSibling);
-            index = index < 0 ? Children.Count : (pBefore ? index : index + 1);
-            Children.Insert(index, pDragged);
-            int orderIndex = pSibling != null ? Layer.Children.IndexOf(pSibling.Layer) : -1;
-            orderIndex = orderIndex < 0 ? Layer.Children.Count : (pBefore ? orderIndex : orderIndex + 1);
-            Layer.Children.Insert(orderIndex, pDragged.Layer);
+            Change(pDocument, Resources.StrReorderLayers, () =>
+            {
+                Detach(pDocument, pDragged.Layer);
+                Children.Remove(pDragged);
+                int index = Children.IndexOf(pSibling);
+                index = index < 0 ? Children.Count : (pBefore ? index : index + 1);
+                Children.Insert(index, pDragged);
+                int orderIndex = pSibling != null ? Layer.Children.IndexOf(pSibling.Layer) : -1;
+                orderIndex = orderIndex < 0 ? Layer.Children.Count : (pBefore ? orderIndex : orderIndex + 1);
+                Layer.Children.Insert(orderIndex, pDragged.Layer);
+            });
             RefreshDocument();
         }
 
@@ -123,7 +133,7 @@ namespace Mirilix.Core.Application
         {
             if (Layer.OCGroup == null || string.IsNullOrWhiteSpace(pName))
                 return;
-            Layer.OCGroup.Name = pName.Trim();
+            Change(pDocument, Resources.StrEditLayer, () => Layer.OCGroup.Name = pName.Trim());
             NotifyPropertyChanged(nameof(Title));
         }
 
@@ -140,32 +150,35 @@ namespace Mirilix.Core.Application
             var groups = new List<OCGroup>();
             CollectGroups(pChild.Layer, groups);
             Document doc = FindDocument(pChild.Layer);
-            if (doc != null)
+            Change(doc, Resources.StrDeleteLayer, () =>
             {
-                int pageCount = doc.Pages.Count;
-                for (int i = 0; i < pageCount; i++)
+                if (doc != null)
                 {
-                    Page page = doc.Pages[i];
-                    foreach (Annotation annot in page.Annotations.ToList())
+                    int pageCount = doc.Pages.Count;
+                    for (int i = 0; i < pageCount; i++)
                     {
-                        if (annot.OptionalContentGroup == null || !groups.Contains(annot.OptionalContentGroup))
-                            continue;
-                        if (pDeleteAnnotations || pDeleteContent)
-                            page.Annotations.Delete(annot);
-                        else
-                            annot.OptionalContentGroup = null;
+                        Page page = doc.Pages[i];
+                        foreach (Annotation annot in page.Annotations.ToList())
+                        {
+                            if (annot.OptionalContentGroup == null || !groups.Contains(annot.OptionalContentGroup))
+                                continue;
+                            if (pDeleteAnnotations || pDeleteContent)
+                                page.Annotations.Delete(annot);
+                            else
+                                annot.OptionalContentGroup = null;
+                        }
+                        CurrentProgress = (float)(i + 1) / pageCount;
                     }
-                    CurrentProgress = (float)(i + 1) / pageCount;
+                    OCProperties properties = doc.DocCatalog.OCProperties;
+                    if (properties != null)
+                    {
+                        properties.GetOCGroups().RemoveAll(groups.Contains);
+                        if (groups.Contains(doc.ActiveOCGroup))
+                            doc.ActiveOCGroup = null;
+                    }
                 }
-                OCProperties properties = doc.DocCatalog.OCProperties;
-                if (properties != null)
-                {
-                    properties.GetOCGroups().RemoveAll(groups.Contains);
-                    if (groups.Contains(doc.ActiveOCGroup))
-                        doc.ActiveOCGroup = null;
-                }
-            }
-            Layer.Children.Remove(pChild.Layer);
+                Layer.Children.Remove(pChild.Layer);
+            });
             Children.Remove(pChild);
             CurrentProgress = 1;
             DeleteSuccess = true;
@@ -193,6 +206,25 @@ namespace Mirilix.Core.Application
         #endregion
 
         #region Implementation
+        /// <summary>
+        /// Makes pChange to pDocument as one change, as AddMarkupToLayer does (a layer of no open
+        /// document changes no document).
+        /// </summary>
+        private static void Change(Document pDocument, string pTransaction, System.Action pChange)
+        {
+            IBatchAnnotationManager manager = Mirilix.Framework.Redline.Core.BatchAnnotationManager;
+            manager.Begin(pDocument, pTransaction);
+            try
+            {
+                pChange();
+            }
+            finally
+            {
+                if (pDocument != null)
+                    manager.End(pDocument);
+            }
+        }
+
         private void Insert(int pIndex, OCOrder pLayer)
         {
             int index = System.Math.Max(0, System.Math.Min(pIndex, Children.Count));
