@@ -254,7 +254,7 @@ namespace AppKit
 				var now = InHolder (view, holder);
 				var h = span (view, false);
 				var v = span (view, true);
-				nfloat width = h.Size ?? now.Width, height = v.Size ?? now.Height;
+				nfloat width = (nfloat)Math.Max (0, h.Size ?? now.Width), height = (nfloat)Math.Max (0, v.Size ?? now.Height);
 				// back from the holder's coordinates to the superview's; a place nothing decides stays the frame's
 				var origin = InHolder (view.Superview, holder);
 				nfloat x = view.Frame.X, y = view.Frame.Y;

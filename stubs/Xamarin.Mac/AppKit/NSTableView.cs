@@ -431,10 +431,11 @@ namespace AppKit
 			SizeToClipView ();
 		}
 
-		/// <summary>As AppKit does, the least scroll of the clip view the table is in that shows the whole row.</summary>
+		/// <summary>As AppKit does, the least scroll of the clip view the table is in that shows the whole row; none while
+		/// nothing of the table is shown (the clip view not laid out yet).</summary>
 		public virtual void ScrollRowToVisible (nint row)
 		{
-			if (!(Superview is NSClipView clip) || row < 0 || row >= RowCount)
+			if (!(Superview is NSClipView clip) || row < 0 || row >= RowCount || VisibleRect ().Size.IsEmpty)
 				return;
 			var r = ConvertRectToView (RectForRow (row), clip);
 			var b = clip.Bounds;

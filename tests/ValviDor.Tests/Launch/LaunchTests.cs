@@ -83,11 +83,17 @@ namespace ValviDor.Tests.Launch
 			Launched.Open(Launched.WriteTextPdf("thumbs.pdf", Enumerable.Range(1, 12).Select(i => (612, 792, 0, new[] { "Sheet " + i })).ToArray()));
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			Assert.True(Launched.OnMain(() => Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"].IsActive));
+			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"]).TableView);
+			// the list opens at its top: the second page's thumbnail clicked at its place, then the first page's, shows each
+			foreach (int page in new[] { 1, 0 })
+			{
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickAt(table.Window, table.ConvertPointToView(new CoreGraphics.CGPoint(table.RectForRow(page).GetMidX(), table.RectForRow(page).GetMidY()), null)));
+				Assert.Equal(page, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+			}
 			// the tenth page's thumbnail, below the visible part of the list, is scrolled to by the wheel over the list and
 			// clicked: the page shows
 			Launched.OnMain(() =>
 			{
-				var table = ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"]).TableView;
 				var list = table.EnclosingScrollView;
 				Jobs.KeyboardShortcutJobTests.ScrollAt(table.Window, list.ConvertPointToView(new CoreGraphics.CGPoint(list.Bounds.Width / 2, list.Bounds.Height / 2), null), -140);
 				Jobs.KeyboardShortcutJobTests.ClickIn(table.GetView(0, 9, false));
