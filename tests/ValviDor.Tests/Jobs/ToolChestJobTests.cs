@@ -66,6 +66,7 @@ namespace ValviDor.Tests.Jobs
 				});
 				Assert.Equal(2, page.Annotations.Count(a => a is AnnotationSquare));
 				Assert.True(Canvas.Near(page.Annotations.Last().Rect.CenterPoint, 300, 300));
+				Markups.MarkupJobTests.AssertListed(2);
 
 				string btx = Path.Combine(Launched.Files, "Pipes.btx");
 				string Sets() => string.Join(",", Chest.ToolSets.Select(t => t.Title).Where(t => t != "My Tools"));
@@ -160,12 +161,15 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.True(Launched.Menu("View > Tabs > Tool Chest"));
-				var texts = Launched.OnMain(() =>
+				var tool = Launched.OnMain(() =>
 				{
 					var text = (AnnotationMarkup)doc.Pages[0].Annotations.Add(AnnotationTypeEnu.FreeText);
 					text.Rect = new BBRectangleF(100, 100, 60, 20);
 					text.Sequence = new SequenceBuilder { SequenceID = "tag", Prefix = "P-", Start = 5, Increment = 2, Current = 5 };
-					var tool = AddToMyTools(text);
+					return AddToMyTools(text);
+				});
+				var texts = Launched.OnMain(() =>
+				{
 					Assert.Equal("tag", tool.Sequence.ID);
 					// numbering is the drawn mode's
 					tool.DisplayMode = DisplayMode.Drawing;
@@ -182,6 +186,8 @@ namespace ValviDor.Tests.Jobs
 					return doc.Pages[0].Annotations.Skip(1).Select(a => a.Contents).ToArray();
 				});
 				Assert.Equal(new[] { "P-5", "P-7", "P-5" }, texts);
+				// each listed in the Markups list, with the text box the tool was made from
+				Markups.MarkupJobTests.AssertListed(4);
 				// a copy of a sequence tool pasted back into the chest is refused: the sequence is there already
 				NSApplication.QueueAnswers("OK");
 				Launched.OnMain(() => { Chest.SelectItem(Chest.ToolSets[0].Items.Last()); Chest.ClipBoardCopy(); Chest.ClipBoardPaste(Chest.ToolSets[0]); });

@@ -301,7 +301,7 @@ namespace ValviDor.Tests.Markups
 		/// <summary>Asserts that the Markups list lists pCount markups, once the program has listed the file's markups again
 		/// (5 s at most): it does so when it has loaded them, on a thread of its own, after an open or an Undo (after a
 		/// relaunch in this process, the list no longer hears of a switch to the opened file: only then).</summary>
-		static void AssertListed(int pCount)
+		internal static void AssertListed(int pCount)
 		{
 			for (int i = 0; i < 50 && ListedMarkups() != pCount; i++)
 				System.Threading.Thread.Sleep(100);
@@ -571,9 +571,12 @@ namespace ValviDor.Tests.Markups
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			var original = Assert.Single(doc.Pages[0].Annotations);
 			Assert.True(Launched.Menu("Edit > Copy"));
+			// pasted, it is listed in the Markups list beside the one drawn
+			Assert.True(Launched.Menu("Edit > Paste"));
+			AssertListed(2);
 
 			Run("Edit.PasteInPlace");
-			var inPlace = Assert.Single(doc.Pages[0].Annotations, a => a != original);
+			var inPlace = doc.Pages[0].Annotations.Last();
 			Assert.Equal(original.Rect.X, inPlace.Rect.X, 1.0);
 			Assert.Equal(original.Rect.Y, inPlace.Rect.Y, 1.0);
 

@@ -125,6 +125,8 @@ namespace Mirilix.PDF.Annotations
 					return null;
 				a = (Annotation)Activator.CreateInstance (t);
 			}
+			// one added within a transaction (a batch of edits) is told of all the same, before the transaction ends
+			pRaiseEvent |= m_oPage?.Document?.InTransaction == true;
 			if (pRaiseEvent)
 				m_oPage?.Document?.Documents?.RaiseAnnotationBeforeAdd (m_oPage);
 			a.SetData (pData, pRebuild, false);
