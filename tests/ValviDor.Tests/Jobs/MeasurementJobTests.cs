@@ -216,5 +216,35 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => mm.UpdateScale(old.CurrentBaseScale, old.CurrentTargetScale, old.CurrentTargetUnit));
 			}
 		}
+
+		[Fact]
+		public void PerimeterVertexDraggedGivesItsNewLengthInItsTextAndSavedContents()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("perimeter-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a perimeter of three points, then its last vertex (at its place on screen) dragged 20 screen points right
+				var perimeter = Launched.OnMain(() =>
+				{
+					Canvas.Run("Measure.MeasurePerimeter"); Canvas.Click(100, 100); Canvas.Click(200, 100); Canvas.Click(200, 200); Canvas.Click(200, 200, 2);
+					return doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				});
+				string before = perimeter.Contents;
+				var drop = Launched.OnMain(() => Canvas.DragAt(perimeter.Points[2].Point.X, perimeter.Points[2].Point.Y, 20));
+				Assert.True(Launched.OnMain(() => Canvas.Near(perimeter.Points[2].Point, drop.X, drop.Y)), perimeter.Points[2].Point + " " + drop);
+				// its text gives the new length, and so does its saved /Contents
+				Assert.NotEqual(before, perimeter.Contents);
+				Assert.Equal(perimeter.MeasurementText, perimeter.Contents);
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Assert.Contains("/Contents <FEFF" + Convert.ToHexString(System.Text.Encoding.BigEndianUnicode.GetBytes(perimeter.Contents)) + ">", System.IO.File.ReadAllText(path));
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
 	}
 }

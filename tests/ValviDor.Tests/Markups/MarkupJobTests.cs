@@ -172,6 +172,35 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
+		public void LineEndDraggedIsWhereItIsDroppedAndSaved()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("vertex-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			try
+			{
+				// a line drawn, then its end (at its place on screen) dragged 20 screen points right: the end is where it is
+				// dropped, the start kept
+				Run("Markup.Line");
+				Drag(new BBPointF(350, 300), new BBPointF(450, 380));
+				var line = Assert.IsType<AnnotationLine>(doc.Pages[0].Annotations.Last());
+				var start = line.Points[0].Point;
+				var drop = Launched.OnMain(() => Jobs.Canvas.DragAt(line.Points[1].Point.X, line.Points[1].Point.Y, 20));
+				Assert.Equal(start, line.Points[0].Point);
+				Assert.True(Launched.OnMain(() => Jobs.Canvas.Near(line.Points[1].Point, drop.X, drop.Y)), line.Points[1].Point + " " + drop);
+				// saved (File > Save enabled) and read back with its points
+				var points = line.Points.Select(p => p.Point).ToList();
+				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				var saved = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
+				Assert.Equal(points, saved.OfType<AnnotationLine>().Single().Points.Select(p => p.Point));
+			}
+			finally
+			{
+				Close(doc);
+			}
+		}
+
+		[Fact]
 		public void ImageToolPlacesAnImageFromAFileAtItsOwnSize()
 		{
 			var doc = OpenNew("image", 1);

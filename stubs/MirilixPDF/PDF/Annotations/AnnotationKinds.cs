@@ -58,6 +58,11 @@ namespace Mirilix.PDF.Annotations
 			get => Points.Count > 1 ? Points [Points.Count - 1].Point : default (BBPointF);
 			set { while (Points.Count < 2) Points.Add (new PolyPointItem ()); Points [Points.Count - 1].Point = value; }
 		}
+		/// <summary>The handles of its first and last points, the very ones ControlPoints hands out (its editor tells the end
+		/// dragged by them); a line has no box handles.</summary>
+		public override ControlPoint ControlPointLowerLeft => Points.Count < 2 ? base.ControlPointLowerLeft : ControlPoints [0];
+		public override ControlPoint ControlPointUpperRight => Points.Count < 2 ? base.ControlPointUpperRight : ControlPoints [Points.Count - 1];
+		protected override bool HasBoxControlPoints => false;
 		public LineEndEnum LineStart { get; set; }
 		public LineEndEnum LineEnd { get; set; }
 		public float LeaderLength { get; set; }

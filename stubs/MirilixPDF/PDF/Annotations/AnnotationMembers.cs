@@ -65,9 +65,9 @@ namespace Mirilix.PDF.Annotations
 
 		// The corners and edge midpoints of the rect (page space), as control points.
 		public ControlPoint ControlPointUpperLeft => new ControlPoint (this, Rect.TopLeft, ControlPoint.TypeEnum.Point, 0);
-		public ControlPoint ControlPointUpperRight => new ControlPoint (this, Rect.TopRight, ControlPoint.TypeEnum.Point, 1);
+		public virtual ControlPoint ControlPointUpperRight => new ControlPoint (this, Rect.TopRight, ControlPoint.TypeEnum.Point, 1);
 		public ControlPoint ControlPointLowerRight => new ControlPoint (this, Rect.BottomRight, ControlPoint.TypeEnum.Point, 2);
-		public ControlPoint ControlPointLowerLeft => new ControlPoint (this, Rect.BottomLeft, ControlPoint.TypeEnum.Point, 3);
+		public virtual ControlPoint ControlPointLowerLeft => new ControlPoint (this, Rect.BottomLeft, ControlPoint.TypeEnum.Point, 3);
 		public ControlPoint ControlPointStretchTop => new ControlPoint (this, new BBPointF (Rect.CenterPoint.X, Rect.Top), ControlPoint.TypeEnum.Point, 4);
 		public ControlPoint ControlPointStretchRight => new ControlPoint (this, new BBPointF (Rect.Right, Rect.CenterPoint.Y), ControlPoint.TypeEnum.Point, 5);
 		public ControlPoint ControlPointStretchBottom => new ControlPoint (this, new BBPointF (Rect.CenterPoint.X, Rect.Bottom), ControlPoint.TypeEnum.Point, 6);

@@ -35,19 +35,38 @@ namespace Mirilix.PDF.Annotations
 			}
 		}
 
-		/// <summary>One handle a vertex: the same handles while the vertices stay as they are, so a handle picked is found in the list again.</summary>
+		/// <summary>One handle a vertex, then, where the kind has them, the box's four corners (clockwise from the top left),
+		/// which scale the shape: the same handles while the vertices stay as they are, so a handle picked is found in the list again.</summary>
 		public override List<ControlPoint> ControlPoints {
 			get {
-				if (m_oControlPoints.Count != Points.Count || m_oControlPoints.Where ((c, i) => c.Annotation != this || c.Index != i || c.PointF != Points [i].Point).Any ())
-					m_oControlPoints = Points.Select ((p, i) => new ControlPoint (this, p.Point, ControlPoint.TypeEnum.Point, i)).ToList ();
+				var r = Rect;
+				var points = Points.Select (p => p.Point).Concat (HasBoxControlPoints ? new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft } : new BBPointF[0]).ToList ();
+				if (m_oControlPoints.Count != points.Count || m_oControlPoints.Where ((c, i) => c.Annotation != this || c.Index != i || c.PointF != points [i]).Any ())
+					m_oControlPoints = points.Select ((p, i) => i < Points.Count ? new ControlPoint (this, p, ControlPoint.TypeEnum.Point, i)
+						: new ControlPoint (this, p, ControlPoint.TypeEnum.BoundRect, i) { BallType = ControlPoint.TypeEnum.BoundRect }).ToList ();
 				return m_oControlPoints;
 			}
 		}
 
+		/// <summary>Whether the handles end with the box's corners: a polygon's and a polyline's do, but not one paired with a
+		/// callout (Cloud9Friend) nor a line's (its two ends).</summary>
+		protected virtual bool HasBoxControlPoints => false;
+
+		/// <summary>A box corner's opposite is the corner across the box.</summary>
+		public override ControlPoint GetOppositeControlPoint (ControlPoint pControlPoint)
+		{
+			int corner = ControlPoints.IndexOf (pControlPoint) - Points.Count;
+			return corner < 0 ? base.GetOppositeControlPoint (pControlPoint) : ControlPoints [Points.Count + (corner + 2) % 4];
+		}
+
+		/// <summary>Moves the vertex, or scales the shape to the box a corner spans with its opposite one; the contents are the
+		/// measurement formatted again (ReformatMeasure).</summary>
 		public override void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
 		{
 			if (pControlPoint != null && pControlPoint.Index >= 0 && pControlPoint.Index < Points.Count)
-				Edit (() => Points [pControlPoint.Index].Point = pPoint);
+				Edit (() => { Points [pControlPoint.Index].Point = pPoint; ReformatMeasure (); });
+			else if (pControlPoint != null && ControlPoints.Contains (pControlPoint))
+				Edit (() => { Rect = CalculateNewRectangle (pControlPoint, pPoint); ReformatMeasure (); });
 		}
 
 		public override void Offset (float dx, float dy)
@@ -89,6 +108,8 @@ namespace Mirilix.PDF.Annotations
 	{
 		public AnnotationPolygon () : base (AnnotationTypeEnu.Polygon) { IsClosed = true; }
 		public AnnotationPolygon (AnnotationTypeEnu pType) : base (pType) { IsClosed = true; }
+
+		protected override bool HasBoxControlPoints => Cloud9Friend == null;
 
 		/// <summary>Where a callout's leader leaves this shape: the point of its outline nearest the knee. The outline
 		/// (pArrows) and its transform (pMatrix, here the identity) are given back for CalculateLeaderStartCloud.</summary>
@@ -134,6 +155,8 @@ namespace Mirilix.PDF.Annotations
 	{
 		public AnnotationPolyline () : base (AnnotationTypeEnu.Polyline) { }
 		public AnnotationPolyline (AnnotationTypeEnu pType) : base (pType) { }
+
+		protected override bool HasBoxControlPoints => Cloud9Friend == null;
 	}
 
 	public partial class AnnotationInk : AnnotationPolyBase
