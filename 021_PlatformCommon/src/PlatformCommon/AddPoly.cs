@@ -188,7 +188,7 @@ namespace PlatformCommon
 				// Unknown types default to a polyline, matching the cursor chosen for them.
 				default:
 				case PolyTypeEnum.Line:
-					annotation = context.ActivePage.Annotations.Add(AnnotationTypeEnu.Line) as AnnotationPolyline;
+					annotation = context.ActivePage.Annotations.Add(AnnotationTypeEnu.Polyline) as AnnotationPolyline;
 					break;
 
 				case PolyTypeEnum.Polygon:
@@ -300,7 +300,7 @@ namespace PlatformCommon
 				case PolyTypeEnum.Line:
 					if (Redline.Core.TempAnnotation as AnnotationPolyline == null)
 					{
-						annotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Line) as AnnotationPolyline;
+						annotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Polyline) as AnnotationPolyline;
 						// New polyline templates start with a red interior color; existing ones
 						// keep theirs.
 						annotation.InteriorColor = BBColor.Red;

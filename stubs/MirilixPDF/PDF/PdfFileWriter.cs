@@ -245,7 +245,7 @@ namespace Mirilix.PDF
 			case AnnotationUnderline { Mode: AnnotationUnderline.UnderlineModeEnum.Squiggly }: return "Squiggly";
 			}
 			string name = a.GetType ().Name.Replace ("Annotation", "");
-			return new [] { "Line", "Ink", "FreeText", "Text", "Polygon", "Polyline", "Square", "Circle", "FileAttachment", "Caret", "Redact", "Highlight", "Underline", "StrikeOut", "Popup" }
+			return new [] { "Line", "Ink", "FreeText", "Text", "Polygon", "PolyLine", "Square", "Circle", "FileAttachment", "Caret", "Redact", "Highlight", "Underline", "StrikeOut", "Popup" }
 				.FirstOrDefault (s => s.Equals (name, StringComparison.OrdinalIgnoreCase)) ?? "Square";
 		}
 

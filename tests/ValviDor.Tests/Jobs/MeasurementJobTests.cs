@@ -88,8 +88,8 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(2, areas[1].Depth);
 				// a click on the page, off the markups, gives the keys back to the page
 				Launched.OnMain(() => Canvas.ClickView(500, 700));
-				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
-				var polyline = marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure);
+				// the polyline tool's markup keeps its three points
+				var polyline = marks.Single(l => l.GetType() == typeof(AnnotationPolyline)) as AnnotationPolyline;
 				Assert.Equal(3, polyline.Points.Count);
 				// Control Point > Add, picked from a right-click on its first segment, puts a vertex there; Convert to Arc, picked
 				// at a vertex, bends a segment
@@ -134,7 +134,7 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => doc.Save());
 				Canvas.Close(doc);
 				doc = Canvas.Open(path);
-				Assert.Equal(handles, doc.Pages[0].Annotations.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Select(p => (p.Point, p.ControlPointPrev, p.ControlPointNext)));
+				Assert.Equal(handles, ((AnnotationPolyline)doc.Pages[0].Annotations.Single(l => l.GetType() == typeof(AnnotationPolyline))).Points.Select(p => (p.Point, p.ControlPointPrev, p.ControlPointNext)));
 			}
 			finally
 			{

@@ -172,7 +172,7 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
-		public void LineEndDraggedIsWhereItIsDroppedAndSaved()
+		public void LineEndAndPolylineVertexDraggedAreWhereTheyAreDroppedAndSaved()
 		{
 			Launched.Start();
 			var doc = Launched.Open(Launched.WritePlanPdf("vertex-" + Guid.NewGuid().ToString("N") + ".pdf"));
@@ -187,12 +187,20 @@ namespace ValviDor.Tests.Markups
 				var drop = Launched.OnMain(() => Jobs.Canvas.DragAt(line.Points[1].Point.X, line.Points[1].Point.Y, 20));
 				Assert.Equal(start, line.Points[0].Point);
 				Assert.True(Launched.OnMain(() => Jobs.Canvas.Near(line.Points[1].Point, drop.X, drop.Y)), line.Points[1].Point + " " + drop);
-				// saved (File > Save enabled) and read back with its points
-				var points = line.Points.Select(p => p.Point).ToList();
+				// a polyline of three points drawn, then its middle vertex dragged: it is where it is dropped, the others kept
+				Run("Markup.Polyline");
+				Launched.OnMain(() => { Jobs.Canvas.Click(300, 500); Jobs.Canvas.Click(400, 450); Jobs.Canvas.Click(500, 500); Jobs.Canvas.Click(500, 500, 2); });
+				var polyline = Assert.IsType<AnnotationPolyline>(doc.Pages[0].Annotations.Last());
+				var ends = (polyline.Points[0].Point, polyline.Points[2].Point);
+				drop = Launched.OnMain(() => Jobs.Canvas.DragAt(polyline.Points[1].Point.X, polyline.Points[1].Point.Y, 20));
+				Assert.Equal(ends, (polyline.Points[0].Point, polyline.Points[2].Point));
+				Assert.True(Launched.OnMain(() => Jobs.Canvas.Near(polyline.Points[1].Point, drop.X, drop.Y)), polyline.Points[1].Point + " " + drop);
+				// saved (File > Save enabled) and read back with their points
+				var points = new[] { line, polyline }.Select(a => a.Points.Select(p => p.Point).ToList()).ToList();
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				var saved = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
-				Assert.Equal(points, saved.OfType<AnnotationLine>().Single().Points.Select(p => p.Point));
+				Assert.Equal(points, saved.Cast<AnnotationPolyline>().Select(a => a.Points.Select(p => p.Point).ToList()));
 			}
 			finally
 			{

@@ -42,7 +42,7 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationFreeText Cloud { get; set; }
 	}
 
-	/// <summary>A line is a polyline of two points (the line and polyline tools both ask for a Line).</summary>
+	/// <summary>A line is a polyline of two points.</summary>
 	public partial class AnnotationLine : AnnotationPolyline
 	{
 		public AnnotationLine () : base (AnnotationTypeEnu.Line) { }
