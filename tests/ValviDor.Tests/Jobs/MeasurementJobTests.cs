@@ -88,8 +88,8 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(2, areas[1].Depth);
 				// a click on the page, off the markups, gives the keys back to the page
 				Launched.OnMain(() => Canvas.ClickView(500, 700));
-				// the polyline tool's markup (a Line, as it asks the engine for) keeps its three points
-				var polyline = marks.OfType<AnnotationLine>().Single(l => !l.IsMeasure);
+				// the polyline tool's markup keeps its three points
+				var polyline = marks.Single(l => l.GetType() == typeof(AnnotationPolyline)) as AnnotationPolyline;
 				Assert.Equal(3, polyline.Points.Count);
 				// Control Point > Add, picked from a right-click on its first segment, puts a vertex there; Convert to Arc, picked
 				// at a vertex, bends a segment
@@ -134,7 +134,7 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => doc.Save());
 				Canvas.Close(doc);
 				doc = Canvas.Open(path);
-				Assert.Equal(handles, doc.Pages[0].Annotations.OfType<AnnotationLine>().Single(l => !l.IsMeasure).Points.Select(p => (p.Point, p.ControlPointPrev, p.ControlPointNext)));
+				Assert.Equal(handles, ((AnnotationPolyline)doc.Pages[0].Annotations.Single(l => l.GetType() == typeof(AnnotationPolyline))).Points.Select(p => (p.Point, p.ControlPointPrev, p.ControlPointNext)));
 			}
 			finally
 			{
@@ -214,6 +214,36 @@ namespace ValviDor.Tests.Jobs
 			{
 				Canvas.Close(doc);
 				Launched.OnMain(() => mm.UpdateScale(old.CurrentBaseScale, old.CurrentTargetScale, old.CurrentTargetUnit));
+			}
+		}
+
+		[Fact]
+		public void PerimeterVertexDraggedGivesItsNewLengthInItsTextAndSavedContents()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("perimeter-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a perimeter of three points, then its last vertex (at its place on screen) dragged 20 screen points right
+				var perimeter = Launched.OnMain(() =>
+				{
+					Canvas.Run("Measure.MeasurePerimeter"); Canvas.Click(100, 100); Canvas.Click(200, 100); Canvas.Click(200, 200); Canvas.Click(200, 200, 2);
+					return doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				});
+				string before = perimeter.Contents;
+				var drop = Launched.OnMain(() => Canvas.DragAt(perimeter.Points[2].Point.X, perimeter.Points[2].Point.Y, 20));
+				Assert.True(Launched.OnMain(() => Canvas.Near(perimeter.Points[2].Point, drop.X, drop.Y)), perimeter.Points[2].Point + " " + drop);
+				// its text gives the new length, and so does its saved /Contents
+				Assert.NotEqual(before, perimeter.Contents);
+				Assert.Equal(perimeter.MeasurementText, perimeter.Contents);
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Assert.Contains("/Contents <FEFF" + Convert.ToHexString(System.Text.Encoding.BigEndianUnicode.GetBytes(perimeter.Contents)) + ">", System.IO.File.ReadAllText(path));
+			}
+			finally
+			{
+				Canvas.Close(doc);
 			}
 		}
 	}
