@@ -38,8 +38,8 @@ namespace AppKit
 			}
 		}
 
-		/// <summary>As AppKit resizes a clip view: a table in it is tiled to its new size, and the bounds kept within
-		/// the document view.</summary>
+		/// <summary>As AppKit resizes a clip view: a table or a collection view in it is tiled to its new size, and the
+		/// bounds kept within the document view.</summary>
 		public override CGRect Frame {
 			get { return base.Frame; }
 			set {
@@ -47,6 +47,7 @@ namespace AppKit
 				base.Frame = value;
 				if (resized) {
 					(m_documentView as NSTableView)?.SizeToClipView ();
+					(m_documentView as NSCollectionView)?.Tile ();
 					Constrain ();
 				}
 			}

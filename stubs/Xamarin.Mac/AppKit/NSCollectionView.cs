@@ -18,6 +18,7 @@ namespace AppKit
 		NSSet m_selection = new NSSet ();
 		NSCollectionViewLayout m_layout;
 		NSArray m_content;
+		List<NSView> m_placed = new List<NSView> ();
 
 		public NSCollectionView () : base () { }
 		public NSCollectionView (CGRect frameRect) : base (frameRect) { }
@@ -143,11 +144,11 @@ namespace AppKit
 			}
 		}
 
-		public virtual void ReloadData () => m_items.Clear ();
-		public virtual void InsertItems (NSSet indexPaths) => m_items.Clear ();
-		public virtual void DeleteItems (NSSet indexPaths) => m_items.Clear ();
-		public virtual void ReloadItems (NSSet indexPaths) { foreach (var p in indexPaths.OfType<NSIndexPath> ()) m_items.Remove (p); }
-		public virtual void MoveItem (NSIndexPath indexPath, NSIndexPath newIndexPath) => m_items.Clear ();
+		public virtual void ReloadData () { m_items.Clear (); Tile (); }
+		public virtual void InsertItems (NSSet indexPaths) { m_items.Clear (); Tile (); }
+		public virtual void DeleteItems (NSSet indexPaths) { m_items.Clear (); Tile (); }
+		public virtual void ReloadItems (NSSet indexPaths) { foreach (var p in indexPaths.OfType<NSIndexPath> ()) m_items.Remove (p); Tile (); }
+		public virtual void MoveItem (NSIndexPath indexPath, NSIndexPath newIndexPath) { m_items.Clear (); Tile (); }
 
 		public virtual void PerformBatchUpdates (Action updates, Action<bool> completionHandler)
 		{
@@ -157,15 +158,27 @@ namespace AppKit
 
 		public virtual void DeselectAll (NSObject sender) => SelectionIndexPaths = new NSSet ();
 
-		/// <summary>In a window, the items are made and their views placed in it: where the layout (prepared first) puts
-		/// them, else in rows of MaxNumberOfColumns items of MinItemSize.</summary>
 		public override void ViewDidMoveToWindow ()
 		{
 			base.ViewDidMoveToWindow ();
+			Tile ();
+		}
+
+		/// <summary>As AppKit lays a collection view out in a window (when it comes into one, its items change or its clip
+		/// view is resized): in a clip view it is as wide as that and as high as the layout's content, at least as high as
+		/// the clip view; the items are made and their views placed in it where the layout (prepared first) puts them,
+		/// else in rows of MaxNumberOfColumns items of MinItemSize; the views of items no longer there are taken out.</summary>
+		internal void Tile ()
+		{
 			if (Window == null)
 				return;
+			if (Superview is NSClipView clip && m_layout != null) {
+				Frame = new CGRect (Frame.X, Frame.Y, clip.Bounds.Width, Frame.Height);
+				Frame = new CGRect (Frame.X, Frame.Y, Frame.Width, (nfloat)Math.Max (clip.Bounds.Height, m_layout.CollectionViewContentSize.Height));
+			}
 			m_layout?.PrepareLayout ();
 			nint columns = MaxNumberOfColumns > 0 ? MaxNumberOfColumns : 1;
+			var placed = new List<NSView> ();
 			for (nint s = 0; s < NumberOfSections; s++)
 				for (nint i = 0; i < GetNumberOfItems (s); i++) {
 					var path = NSIndexPath.FromItemSection (i, s);
@@ -176,7 +189,11 @@ namespace AppKit
 						?? new CGRect (i % columns * MinItemSize.Width, i / columns * MinItemSize.Height, MinItemSize.Width, MinItemSize.Height);
 					if (view.Superview != this)
 						AddSubview (view);
+					placed.Add (view);
 				}
+			foreach (var gone in m_placed.Except (placed).Where (v => v.Superview == this))
+				gone.RemoveFromSuperview ();
+			m_placed = placed;
 		}
 
 		/// <summary>As AppKit: a click on an item of a selectable collection view selects it and tells the delegate

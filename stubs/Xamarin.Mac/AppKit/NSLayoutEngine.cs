@@ -145,11 +145,11 @@ namespace AppKit
 				return s;
 			};
 			// the side of a constraint that is not known yet, and the value the known side gives it (for an inequality a
-			// bound: at least when lower)
+			// bound: at least when lower); a second side of multiplier 0 gives nothing, known or not
 			Func<NSLayoutConstraint, (Span Span, int Slot, nfloat Bound, bool Lower)?> bound = c => {
 				var a = span ((NSView)c.FirstItem, Vertical (c.FirstAttribute));
 				var b = c.SecondItem == null ? null : span ((NSView)c.SecondItem, Vertical (c.SecondAttribute));
-				nfloat? bValue = b == null ? (nfloat?)0 : b.Get (Slot (c.SecondAttribute));
+				nfloat? bValue = b == null || c.Multiplier == 0 ? (nfloat?)0 : b.Get (Slot (c.SecondAttribute));
 				nfloat? aValue = a.Get (Slot (c.FirstAttribute));
 				bool atLeast = c.Relation == NSLayoutRelation.GreaterThanOrEqual;
 				if (aValue == null && bValue != null)
@@ -175,8 +175,9 @@ namespace AppKit
 			};
 			var equal = constraints.Where (c => c.Relation == NSLayoutRelation.Equal).ToList ();
 			// a split view's pane lies where the split view tiles it, the panes before it and their dividers from its top (or
-			// left) edge, so what places the pane places the split view too, as AppKit's split view ties its panes to it
-			// (below the holder's own constraints)
+			// left) edge, and the last one ends at its far edge, so what places the pane places the split view too, as
+			// AppKit's split view ties its panes to it (below the holder's own constraints); a pane placed by constraints
+			// is as wide (or high) as the split view, and the split view as long as they are
 			foreach (var pane in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().Where (v => v.Superview is NSSplitView s && (s == holder || s.IsDescendantOf (holder))).ToList ()) {
 				var split = (NSSplitView)pane.Superview;
 				var edge = split.IsVertical ? NSLayoutAttribute.Left : NSLayoutAttribute.Top;
@@ -184,6 +185,16 @@ namespace AppKit
 				var tiled = NSLayoutConstraint.Create (pane, edge, NSLayoutRelation.Equal, split, edge, 1, (nfloat)offset);
 				tiled.Priority = 999;
 				equal.Add (tiled);
+				if (pane.TranslatesAutoresizingMaskIntoConstraints)
+					continue;
+				foreach (var side in split.IsVertical ? new[] { NSLayoutAttribute.Top, NSLayoutAttribute.Bottom } : new[] { NSLayoutAttribute.Left, NSLayoutAttribute.Right })
+					equal.Add (NSLayoutConstraint.Create (pane, side, NSLayoutRelation.Equal, split, side, 1, 0));
+				if (pane == split.Subviews.Last ()) {
+					var far = split.IsVertical ? NSLayoutAttribute.Right : NSLayoutAttribute.Bottom;
+					var ends = NSLayoutConstraint.Create (pane, far, NSLayoutRelation.Equal, split, far, 1, 0);
+					ends.Priority = 999;
+					equal.Add (ends);
+				}
 			}
 			foreach (var view in constraints.SelectMany (c => new[] { c.FirstItem, c.SecondItem }).OfType<NSView> ().Distinct ().Where (v => v != holder && !v.TranslatesAutoresizingMaskIntoConstraints).ToList ()) {
 				// a view is at least what its constraints give it from what it holds (as AppKit weighs the hugging of its own

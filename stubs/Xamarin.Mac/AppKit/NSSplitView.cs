@@ -1,6 +1,7 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSSplitView.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -8,9 +9,9 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>A split view's panes are its subviews, laid side by side (IsVertical) or top to bottom with a divider between
-	/// them, each as long as it is and as wide (or high) as the split view; its natural size is theirs together (across,
-	/// the largest that their constraints ask); a constraint placing a pane places it (NSLayoutEngine). It keeps its divider
-	/// look; holding priorities are not kept.</summary>
+	/// them, filling it, each as wide (or high) as the split view; it has no natural size of its own, as AppKit's has none:
+	/// a constraint placing a pane places it, and a last pane that constraints size ends where it ends (NSLayoutEngine).
+	/// It keeps its divider look and its panes' holding priorities.</summary>
 	public class NSSplitView : NSView
 	{
 		public NSSplitView () : base () { }
@@ -26,22 +27,6 @@ namespace AppKit
 		public virtual NSView[] ArrangedSubviews => Subviews;
 
 		public virtual void AddArrangedSubview (NSView view) => AddSubview (view);
-
-		public override CGSize IntrinsicContentSize {
-			get {
-				var panes = Subviews;
-				if (panes.Length == 0)
-					return base.IntrinsicContentSize;
-				nfloat along = DividerThickness * (panes.Length - 1), across = 0;
-				// each pane as long as it is, and across as its own constraints and natural size ask
-				foreach (var pane in panes) {
-					var least = pane.LeastSize;
-					along += IsVertical ? pane.Frame.Width : pane.Frame.Height;
-					across = (nfloat)Math.Max (across, IsVertical ? least.Height : least.Width);
-				}
-				return IsVertical ? new CGSize (along, across) : new CGSize (across, along);
-			}
-		}
 
 		public override CGRect Frame {
 			get { return base.Frame; }
@@ -61,19 +46,34 @@ namespace AppKit
 		}
 
 		/// <summary>Lays the panes out as AppKit's split view tiles them: in order from the left (or the top), a divider
-		/// apart, across the whole split view.</summary>
+		/// apart, across the whole split view, each at least as long as the split view's constraints ask, the room left (or
+		/// missing) to the last of those that hold their length least.</summary>
 		public virtual void AdjustSubviews ()
 		{
+			var panes = Subviews;
+			var lengths = panes.Select (p => (nfloat)Math.Max (IsVertical ? p.Frame.Width : p.Frame.Height, Least (p))).ToArray ();
+			int give = Array.LastIndexOf (panes.Select (Holding).ToArray (), panes.Select (Holding).DefaultIfEmpty ().Min ());
+			if (give >= 0)
+				lengths[give] = (nfloat)Math.Max (Least (panes[give]), (IsVertical ? Bounds.Width : Bounds.Height) - DividerThickness * (panes.Length - 1)
+					- lengths.Where ((l, i) => i != give).Sum (l => (double)l));
 			nfloat at = IsVertical || IsFlipped ? 0 : Bounds.Height;
-			foreach (var pane in Subviews) {
-				var f = pane.Frame;
+			for (int i = 0; i < panes.Length; i++) {
 				if (IsVertical)
-					pane.Frame = new CGRect (at, 0, f.Width, Bounds.Height);
+					panes[i].Frame = new CGRect (at, 0, lengths[i], Bounds.Height);
 				else
-					pane.Frame = new CGRect (0, IsFlipped ? at : at - f.Height, Bounds.Width, f.Height);
-				at += (IsVertical || IsFlipped ? 1 : -1) * ((IsVertical ? f.Width : f.Height) + DividerThickness);
+					panes[i].Frame = new CGRect (0, IsFlipped ? at : at - lengths[i], Bounds.Width, lengths[i]);
+				at += (IsVertical || IsFlipped ? 1 : -1) * (lengths[i] + DividerThickness);
 			}
 		}
-		public virtual void SetHoldingPriority (float priority, nint subviewIndex) { }
+
+		// the least length the split view's constraints give the pane (a fixed or least width or height)
+		nfloat Least (NSView pane) => (nfloat)Constraints.Where (c => c.FirstItem == pane && c.FirstAttribute == (IsVertical ? NSLayoutAttribute.Width : NSLayoutAttribute.Height)
+			&& c.Relation != NSLayoutRelation.LessThanOrEqual && (c.SecondItem == null || c.Multiplier == 0)).Select (c => (double)c.Constant).DefaultIfEmpty ().Max ();
+
+		float Holding (NSView pane) => m_holding.TryGetValue (pane, out var priority) ? priority : 250;
+
+		readonly Dictionary<NSView, float> m_holding = new Dictionary<NSView, float> ();
+
+		public virtual void SetHoldingPriority (float priority, nint subviewIndex) => m_holding[Subviews[subviewIndex]] = priority;
 	}
 }

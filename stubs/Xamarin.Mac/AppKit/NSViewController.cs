@@ -71,7 +71,19 @@ namespace AppKit
 				}
 				return m_view;
 			}
-			set { m_view = value; }
+			set
+			{
+				m_view = value;
+				if (value != null)
+					value.NextResponder = this;
+			}
+		}
+
+		/// <summary>As AppKit chains a view controller: after its view, before the view's superview (or its window).</summary>
+		public override NSResponder NextResponder
+		{
+			get { return base.NextResponder ?? (NSResponder)m_view?.Superview ?? m_view?.Window; }
+			set { base.NextResponder = value; }
 		}
 
 		/// <summary>Loads the nib named so (or, with no name, the nib named after the controller's class, when

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using AppKit;
 using Mac.Common;
+using Mac.Common.UI.View.Studio;
 using Mac.Common.Windows.View;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Framework;
@@ -15,6 +16,7 @@ using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.Utilities;
 using StudioServer;
 using ValviDor.Tests.Launch;
+using ValviDor.ViewModel.Core.Studio.Interfaces;
 using Xunit;
 
 namespace ValviDor.Tests.Studio
@@ -267,13 +269,14 @@ namespace ValviDor.Tests.Studio
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
 		/// and that copy deleted; a file checked out, opened, its server copy updated from the document's menu, and
 		/// closed answering the prompt with a check-in; a
-		/// check-out given back from the review; a copy downloaded and opened; a file dropped on the project's dashboard;
+		/// check-out given back from the review; a copy downloaded and opened; a file dropped on the project's dashboard
+		/// and opened by a double click on its tile there;
 		/// a file replaced and checked in; the project left.</summary>
 		[Fact]
 		public void FilesAndFoldersAreUploadedMadeRenamedMovedCopiedDeletedCheckedOutReviewedDownloadedAndReplaced()
 		{
 			string before = Start();
-			Document document = null, copy = null;
+			Document document = null, copy = null, opened = null;
 			StudioDashboardTab tab = null;
 			try
 			{
@@ -375,6 +378,11 @@ namespace ValviDor.Tests.Studio
 				string c = Launched.WritePdf("C.pdf", 1);
 				Launched.OnMain(() => explorer.DropFilesCommand.Execute(new[] { c }));
 				Wait(() => paths().Contains("/C.pdf") && Launched.OnMain(() => explorer.Items.Any(i => i.Name == "C.pdf")));
+				// C.pdf's tile there, double-clicked at its place, opens the file
+				var tile = Launched.OnMain(() => Views<ExplorerCollectionView>(tab.ViewManager.View).Single(v => v.DataContext == explorer).VisibleItems
+					.OfType<ExplorerItem>().Single(i => ((IStudioItemViewModel)i.DataContext).Name == "C.pdf").View);
+				DoubleClickIn(tile);
+				Wait(() => (opened = Launched.OnMain(() => Launched.Core.ActiveDocument))?.DMSDocument?.RemoteFilePath == "/C.pdf");
 
 				// Replace File on a checked-out file, then check it in: the server has the file chosen.
 				var s1 = (ProjectFileNode)Item(project, "Specs/S1.pdf");
@@ -394,7 +402,7 @@ namespace ValviDor.Tests.Studio
 			{
 				if (tab != null)
 					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
-				foreach (var open in new[] { document, copy }.Where(d => d != null))
+				foreach (var open in new[] { document, copy, opened }.Where(d => d != null))
 				{
 					Launched.OnMain(() => { open.IsDirty = false; Launched.Core.ActivateDocument(open); });
 					Launched.Menu("File > Close");
@@ -443,6 +451,16 @@ namespace ValviDor.Tests.Studio
 			NSApplication.SharedApplication.BeginInvokeOnMainThread(() =>
 				Foundation.NSAppleEventManager.SharedAppleEventManager.Dispatch(Foundation.AEEventClass.Internet, Foundation.AEEventID.GetUrl, getUrl, null));
 		}
+
+		/// <summary>A double click in the middle of the view, in its window: two clicks, the second of click count 2, sent
+		/// as AppKit sends them (NSApplication.SendEvent).</summary>
+		static void DoubleClickIn(NSView pView) => Launched.OnMain(() =>
+		{
+			var at = pView.ConvertPointToView(new CoreGraphics.CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null);
+			foreach (int count in new[] { 1, 2 })
+				foreach (var type in new[] { NSEventType.LeftMouseDown, NSEventType.LeftMouseUp })
+					NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, 0, 0, pView.Window.WindowNumber, null, 0, count, 1));
+		});
 
 		static IEnumerable<T> Views<T>(NSView pView) where T : NSView =>
 			pView.Subviews.SelectMany(v => (v is T found ? new[] { found } : new T[0]).Concat(Views<T>(v)));
