@@ -80,12 +80,17 @@ namespace Mirilix.PDF
 			var pages = PdfFileReader.ReadPages (pBytes, out var objects, pSecurity);
 			var labels = PdfFileReader.ReadPageLabels (objects, pages.Count);
 			var layers = new Dictionary<string, Mirilix.PDF.OptionalContent.OCGroup> ();
-			foreach (var (number, name, visible, locked) in PdfFileReader.ReadLayers (objects)) {
+			List<(string Number, string Parent)> order;
+			foreach (var (number, name, visible, locked) in PdfFileReader.ReadLayers (objects, out order)) {
 				var group = layers [number] = new Mirilix.PDF.OptionalContent.OCGroup (name) { Visible = visible, Locked = locked };
 				DocCatalog.OCProperties ??= new Mirilix.PDF.OptionalContent.OCProperties ();
 				DocCatalog.OCProperties.GetOCGroups ().Add (group);
-				DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Add (new Mirilix.PDF.OptionalContent.OCOrder { OCGroup = group });
 			}
+			// the layer order, each entry in the one it is nested under
+			var entries = new Dictionary<string, Mirilix.PDF.OptionalContent.OCOrder> ();
+			foreach (var (number, parent) in order)
+				if (layers.TryGetValue (number, out var group) && !entries.ContainsKey (number))
+					(parent != null && entries.TryGetValue (parent, out var above) ? above : DocCatalog.OCProperties.DefaultConfiguration.Order).Children.Add (entries [number] = new Mirilix.PDF.OptionalContent.OCOrder { OCGroup = group });
 			var read = new Dictionary<string, Annotation> ();
 			var replies = new List<(Annotation Reply, string Irt)> ();
 			// a measurement's scale and depth unit, its measure shared with the view ports and markups that share it in the file

@@ -4,12 +4,13 @@ using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.PDF.Actions;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.OptionalContent;
 using Mirilix.PDF.Outlines;
 
 namespace Mirilix.PDF
 {
 	/// <summary>The pages (in order, with size, rotation, label, own content, annotations with their data and the markups flattened
-	/// recoverably) and the bookmarks.
+	/// recoverably) and the bookmarks, and the layers (the optional content: its groups with their names, and the default configuration's order).
 	/// Restoring keeps the same page, annotation and bookmark objects, so what the program holds stays valid.</summary>
 	internal sealed class DocumentState
 	{
@@ -19,7 +20,7 @@ namespace Mirilix.PDF
 			public BBRectangleF MediaBox, CropBox;
 			public int Rotate;
 			public string Label;
-			public List<(Annotation Annotation, string Data)> Annotations;
+			public List<(Annotation Annotation, string Data, OCGroup Layer)> Annotations;
 			public List<Annotation> Flattened;
 			public OwnContent Content;
 		}
@@ -32,20 +33,35 @@ namespace Mirilix.PDF
 			public List<ItemState> Children;
 		}
 
+		sealed class OrderState
+		{
+			public OCOrder Order;
+			public List<OrderState> Children;
+		}
+
 		List<PageState> m_oPages;
 		List<ItemState> m_oOutline;
+		OCProperties m_oLayers;
+		List<(OCGroup Group, string Name)> m_oGroups;
+		OrderState m_oOrder;
 
 		public static DocumentState Take (Document pDocument)
 		{
 			return new DocumentState {
 				m_oPages = pDocument.Pages.Select (p => new PageState {
 					Page = p, MediaBox = p.MediaBox, CropBox = p.CropBox, Rotate = p.Rotate, Label = p.OwnLabel,
-					Annotations = p.Annotations.Select (a => (a, a.GetData ())).ToList (), Flattened = p.Flattened,
+					Annotations = p.Annotations.Select (a => (a, a.GetData (), a.OptionalContentGroup)).ToList (), Flattened = p.Flattened,
 					Content = p.OwnContent
 				}).ToList (),
-				m_oOutline = TakeItems (pDocument.DocCatalog.Outline?.Children)
+				m_oOutline = TakeItems (pDocument.DocCatalog.Outline?.Children),
+				m_oLayers = pDocument.DocCatalog.OCProperties,
+				m_oGroups = pDocument.DocCatalog.OCProperties?.GetOCGroups ().Select (g => (g, g.Name)).ToList (),
+				m_oOrder = TakeOrder (pDocument.DocCatalog.OCProperties?.DefaultConfiguration.Order)
 			};
 		}
+
+		static OrderState TakeOrder (OCOrder pOrder) =>
+			pOrder == null ? null : new OrderState { Order = pOrder, Children = pOrder.Children.Select (TakeOrder).ToList () };
 
 		static List<ItemState> TakeItems (List<OutlineItem> pItems) =>
 			pItems?.Select (i => new ItemState { Item = i, Title = i.Title, Action = i.Action, Children = TakeItems (i.Children) }).ToList () ?? new List<ItemState> ();
@@ -60,13 +76,30 @@ namespace Mirilix.PDF
 				if (s.Page.Rotate != s.Rotate)
 					s.Page.RotateBy (s.Rotate - s.Page.Rotate);
 				s.Page.Annotations.Reset (s.Annotations.Select (a => a.Annotation));
-				foreach (var (a, data) in s.Annotations)
+				foreach (var (a, data, layer) in s.Annotations) {
 					a.SetData (data, true, false);
+					a.OptionalContentGroup = layer;
+				}
 				s.Page.Flattened = s.Flattened;
 				s.Page.OwnContent = s.Content;
 			}
 			if (m_oOutline.Count > 0 || pDocument.DocCatalog.Outline != null)
 				RestoreItems (pDocument.DocCatalog.CreateOutline (), m_oOutline);
+			pDocument.DocCatalog.OCProperties = m_oLayers;
+			if (m_oLayers == null)
+				return;
+			m_oLayers.GetOCGroups ().Clear ();
+			m_oLayers.GetOCGroups ().AddRange (m_oGroups.Select (g => g.Group));
+			foreach (var (group, name) in m_oGroups)
+				group.Name = name;
+			RestoreOrder (m_oOrder);
+		}
+
+		static void RestoreOrder (OrderState pOrder)
+		{
+			pOrder.Order.Children.Clear ();
+			pOrder.Order.Children.AddRange (pOrder.Children.Select (c => c.Order));
+			pOrder.Children.ForEach (RestoreOrder);
 		}
 
 		static void RestoreItems (Outline pParent, List<ItemState> pItems)

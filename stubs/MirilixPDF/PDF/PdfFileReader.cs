@@ -364,9 +364,11 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The layers of the catalog's /OCProperties by object number: name, whether shown (not in the default
-		/// configuration's /OFF) and whether locked, in /OCGs order.</summary>
-		public static List<(string Number, string Name, bool Visible, bool Locked)> ReadLayers (Dictionary<string, string> pObjects)
+		/// configuration's /OFF) and whether locked, in /OCGs order; and their order (the default configuration's /Order,
+		/// else /OCGs order): each with the one it is nested under (null at the top), the one before the array it is in.</summary>
+		public static List<(string Number, string Name, bool Visible, bool Locked)> ReadLayers (Dictionary<string, string> pObjects, out List<(string Number, string Parent)> pOrder)
 		{
+			pOrder = new List<(string, string)> ();
 			var layers = new List<(string, string, bool, bool)> ();
 			// the properties in the catalog, or in an object of their own
 			string catalog = Catalog (pObjects) ?? "";
@@ -385,6 +387,26 @@ namespace Mirilix.PDF
 				string n = r.Groups [1].Value;
 				layers.Add ((n, pObjects.TryGetValue (n, out var group) ? TextOf (group, "Name") ?? "" : "", !off.Contains (n), locked.Contains (n)));
 			}
+			// the /Order array's tokens (its labels, text strings, skipped): an array after a group holds those nested under it
+			var parents = new Stack<string> ();
+			string last = null;
+			var order = Regex.Match (oc, @"/Order\s*\[");
+			foreach (Match t in order.Success ? Regex.Matches (oc.Substring (order.Index + order.Length - 1), @"\((?:\\.|[^\\)])*\)|<[^<>]*>|\[|\]|(\d+)\s+\d+\s+R") : Enumerable.Empty<Match> ()) {
+				if (t.Groups [1].Success) {
+					pOrder.Add ((last = t.Groups [1].Value, parents.Peek ()));
+					continue;
+				}
+				if (t.Value == "[")
+					parents.Push (last ?? (parents.Count > 0 ? parents.Peek () : null));
+				else if (t.Value == "]") {
+					parents.Pop ();
+					if (parents.Count == 0)
+						break;
+				}
+				last = null;
+			}
+			if (pOrder.Count == 0)
+				pOrder.AddRange (layers.Select (l => (l.Item1, (string) null)));
 			return layers;
 		}
 

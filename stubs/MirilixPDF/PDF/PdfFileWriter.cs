@@ -22,7 +22,7 @@ namespace Mirilix.PDF
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record
 	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
-	/// are hidden and locked), the custom markup columns (the catalog's /BBColumns), the page
+	/// are hidden and locked, and their order and nesting, /Order), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages, the outline and the document's information (/Info). Each page's own content is written back with its resources and the objects they
 	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it.
 	/// </summary>
@@ -89,7 +89,10 @@ namespace Mirilix.PDF
 			}
 			if (layers.Count > 0) {
 				string Groups (IEnumerable<OCGroup> g) => "[" + string.Join (" ", g.Select (x => layers [x] + " 0 R")) + "]";
-				catalog.Append (" /OCProperties << /OCGs ").Append (Groups (layers.Keys)).Append (" /D << /Order ").Append (Groups (layers.Keys))
+				// the layers in the document's order, those nested under one in an array after it
+				string Order (OCOrder o) => "[" + string.Join (" ", o.Children.Where (c => c.OCGroup != null && layers.ContainsKey (c.OCGroup))
+					.Select (c => layers [c.OCGroup] + " 0 R" + (c.Children.Count > 0 ? " " + Order (c) : ""))) + "]";
+				catalog.Append (" /OCProperties << /OCGs ").Append (Groups (layers.Keys)).Append (" /D << /Order ").Append (Order (pDocument.DocCatalog.OCProperties.DefaultConfiguration.Order))
 					.Append (" /OFF ").Append (Groups (layers.Keys.Where (g => !g.Visible))).Append (" /Locked ").Append (Groups (layers.Keys.Where (g => g.Locked))).Append (" >> >>");
 			}
 			var outline = pDocument.DocCatalog.Outline;

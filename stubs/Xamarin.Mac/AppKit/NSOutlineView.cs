@@ -179,6 +179,62 @@ namespace AppKit
 			NSNotificationCenter.DefaultCenter.PostNotification (n);
 		}
 
+		// The dragging session of rows under way.
+		NSDraggingSession m_drag;
+
+		/// <summary>As AppKit does, a drag from a clicked row whose items the data source writes to a pasteboard (the
+		/// selected rows, when the clicked row is one of them) begins a dragging session, their writers on its drag pasteboard.</summary>
+		public override void MouseDragged (NSEvent theEvent)
+		{
+			if (m_drag != null || ClickedRow < 0 || DataSource == null)
+				return;
+			var items = (SelectedRows.Contains ((nuint)ClickedRow) ? SelectedRows.Select (r => (nint)r) : new[] { ClickedRow }).Select (ItemAtRow).ToArray ();
+			var writers = items.Select (i => DataSource.PasteboardWriterForItem (this, i)).ToArray ();
+			if (writers.Any (w => w == null))
+				return;
+			m_drag = new NSDraggingSession { DraggingLocation = theEvent.LocationInWindow };
+			m_drag.DraggingPasteboard.ClearContents ();
+			m_drag.DraggingPasteboard.WriteObjects (writers);
+			DataSource.DraggingSessionWillBegin (this, m_drag, Window.ConvertBaseToScreen (theEvent.LocationInWindow), NSArray.FromNSObjects (items));
+		}
+
+		/// <summary>The mouse up that ends a drag drops it where it is: the data source validates the drop there and, when it
+		/// takes it, accepts it; the session then ends with the operation done (None when it was not taken).</summary>
+		public override void MouseUp (NSEvent theEvent)
+		{
+			var drag = m_drag;
+			m_drag = null;
+			if (drag == null) {
+				base.MouseUp (theEvent);
+				return;
+			}
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			var (item, index) = DropPlace (p);
+			var info = new NSDraggingInfo (theEvent.LocationInWindow, drag.DraggingPasteboard, this, NSDragOperation.Copy | NSDragOperation.Move);
+			var operation = Bounds.Contains (p) ? DataSource.ValidateDrop (this, info, item, index) : NSDragOperation.None;
+			if (operation != NSDragOperation.None && !DataSource.AcceptDrop (this, info, item, index))
+				operation = NSDragOperation.None;
+			DataSource.DraggingSessionEnded (this, drag, Window.ConvertBaseToScreen (theEvent.LocationInWindow), operation);
+		}
+
+		/// <summary>Where a drop at the point goes, as AppKit proposes it: the top quarter of a row drops before its item
+		/// (its parent and its index there), the bottom quarter after it (first in it when it is expanded), the rest on the
+		/// item itself (index -1); below the rows, on the outline's root (null, -1).</summary>
+		(NSObject item, nint index) DropPlace (CGPoint p)
+		{
+			nint row = GetRow (p);
+			if (row < 0)
+				return (null, -1);
+			var (item, parent, _) = Rows[(int)row];
+			var rect = RectForRow (row);
+			nint index = Rows.Take ((int)row).Count (r => Equals (r.parent, parent));
+			if (p.Y < rect.Y + rect.Height / 4)
+				return (parent, index);
+			if (p.Y <= rect.Bottom - rect.Height / 4)
+				return (item, -1);
+			return IsItemExpanded (item) ? (item, 0) : (parent, index + 1);
+		}
+
 		public virtual void InsertItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
 		public virtual void RemoveItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
 		public virtual void MoveItem (nint fromIndex, NSObject oldParent, nint toIndex, NSObject newParent) { m_rows = null; }

@@ -84,6 +84,14 @@ namespace AppKit
 			return true;
 		}
 
+		/// <summary>Adds the objects' items (those that are pasteboard items) to the pasteboard.</summary>
+		public virtual bool WriteObjects (INSPasteboardWriting[] objects)
+		{
+			m_items.AddRange (objects.OfType<NSPasteboardItem> ());
+			ChangeCount++;
+			return true;
+		}
+
 		public virtual bool SetDataForType (NSData data, string dataType) => Set (dataType, data);
 		public virtual bool SetStringForType (string str, string dataType) => Set (dataType, str == null ? null : new NSString (str));
 

@@ -431,6 +431,21 @@ namespace ValviDor.Tests.Jobs
 				});
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrAddLayer)));
 			}
+			// the layer in that row clicked, the panel's Delete button clicked, its markups ticked to go with it (the dialog
+			// keeps the last choice) and OK clicked
+			void delete(int pRow, bool pTick)
+			{
+				BookmarkJobTests.ClickRow(tab.Outline, pRow);
+				NSApplication.QueueModalAnswer(w =>
+				{
+					if (pTick)
+						KeyboardShortcutJobTests.ClickIn(((DeleteLayerDialog)w).DeleteAnnotationsLabel);
+					KeyboardShortcutJobTests.ClickIn(ok(w));
+				});
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDeleteLayer)));
+				for (int i = 0; i < 100 && LayersListed().Length != 1; i++)
+					System.Threading.Thread.Sleep(20);
+			}
 			try
 			{
 				// a markup drawn on the layer "Walls", saved
@@ -439,17 +454,24 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => { Canvas.Run("Layer.MarkupLayer"); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
 				Assert.Same(doc.ActiveOCGroup, Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
 				Launched.OnMain(() => doc.Save());
-				// "Doors" added; "Walls" deleted with its markups
+				// "Doors" added; "Walls" deleted with its markups, brought back by Edit > Undo with its markup on it
 				add("Doors");
-				BookmarkJobTests.ClickRow(tab.Outline, 0);
-				NSApplication.QueueModalAnswer(w =>
+				delete(0, true);
+				Assert.Equal(new[] { "Doors" }, LayersListed());
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(new[] { "Walls", "Doors" }, LayersListed());
+				Assert.Same(doc.DocCatalog.OCProperties.GetOCGroups()[0], Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
+				// "Walls" dragged below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
+				Launched.OnMain(() =>
 				{
-					KeyboardShortcutJobTests.ClickIn(((DeleteLayerDialog)w).DeleteAnnotationsLabel);
-					KeyboardShortcutJobTests.ClickIn(ok(w));
+					var (o, x) = (tab.Outline, tab.Outline.TableColumns()[0].Width / 2);
+					CoreGraphics.CGPoint from = o.ConvertPointToView(new CoreGraphics.CGPoint(x, o.RectForRow(0).GetMidY()), null), to = o.ConvertPointToView(new CoreGraphics.CGPoint(x, o.RectForRow(1).Bottom - 2), null);
+					KeyboardShortcutJobTests.DragAt(o.Window, from, 0, (float)(to.Y - from.Y));
 				});
-				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDeleteLayer)));
-				for (int i = 0; i < 100 && LayersListed().Length != 1; i++)
-					System.Threading.Thread.Sleep(20);
+				Launched.OnMain(() => doc.Save());
+				Assert.Equal(new[] { "Doors", "Walls" }, new Documents(null).Open(path, true, out _).DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+				// and deleted again with its markups
+				delete(1, false);
 				Assert.Equal(new[] { "Doors" }, LayersListed());
 				// File > Save enabled; saved (as Save writes it, the licence being asked for first) and read back
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));

@@ -208,12 +208,13 @@ namespace Mirilix.Core.Application
         #region Implementation
         /// <summary>
         /// Makes pChange to pDocument as one change, as AddMarkupToLayer does (a layer of no open
-        /// document changes no document).
+        /// document changes no document). The layers show in the document's content, so its undo
+        /// and redo rebuild the document, which reloads the layers panel.
         /// </summary>
         private static void Change(Document pDocument, string pTransaction, System.Action pChange)
         {
-            IBatchAnnotationManager manager = Mirilix.Framework.Redline.Core.BatchAnnotationManager;
-            manager.Begin(pDocument, pTransaction);
+            var manager = Mirilix.Framework.Redline.Core.BatchAnnotationManager;
+            manager.Begin(pDocument, pTransaction, false, Mirilix.Framework.Support.Annotations.BatchAnnotationManager.BatchRebuildType.DocumentRebuild);
             try
             {
                 pChange();
