@@ -110,6 +110,7 @@ namespace Mirilix.PDF
 
 		internal void RaiseDocTransEnd (Document d, DocumentTransaction t) => OnDocTransEnd?.Invoke (d, t);
 		internal void RaiseAnnotationBeforeAdd (Page p) => OnAnnotationBeforeAdd?.Invoke (p);
+		internal void RaiseAnnotationBeforeDelete (Annotation a) => OnAnnotationBeforeDelete?.Invoke (a);
 		internal void RaiseAnnotationAddCancel (Annotation a) => OnAnnotationAddCancel?.Invoke (a);
 	}
 

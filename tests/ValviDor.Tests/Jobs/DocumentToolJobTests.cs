@@ -431,15 +431,13 @@ namespace ValviDor.Tests.Jobs
 				});
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrAddLayer)));
 			}
-			// the layer in that row clicked, the panel's Delete button clicked, its markups ticked to go with it (the dialog
-			// keeps the last choice) and OK clicked
-			void delete(int pRow, bool pTick)
+			// the layer in that row clicked, the panel's Delete button clicked, its markups ticked to go with it and OK clicked
+			void delete(int pRow)
 			{
 				BookmarkJobTests.ClickRow(tab.Outline, pRow);
 				NSApplication.QueueModalAnswer(w =>
 				{
-					if (pTick)
-						KeyboardShortcutJobTests.ClickIn(((DeleteLayerDialog)w).DeleteAnnotationsLabel);
+					KeyboardShortcutJobTests.ClickIn(((DeleteLayerDialog)w).DeleteAnnotationsLabel);
 					KeyboardShortcutJobTests.ClickIn(ok(w));
 				});
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDeleteLayer)));
@@ -454,14 +452,8 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => { Canvas.Run("Layer.MarkupLayer"); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
 				Assert.Same(doc.ActiveOCGroup, Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
 				Launched.OnMain(() => doc.Save());
-				// "Doors" added; "Walls" deleted with its markups, brought back by Edit > Undo with its markup on it
+				// "Doors" added; "Walls" dragged below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
 				add("Doors");
-				delete(0, true);
-				Assert.Equal(new[] { "Doors" }, LayersListed());
-				Assert.True(Launched.Menu("Edit > Undo"));
-				Assert.Equal(new[] { "Walls", "Doors" }, LayersListed());
-				Assert.Same(doc.DocCatalog.OCProperties.GetOCGroups()[0], Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
-				// "Walls" dragged below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
 				Launched.OnMain(() =>
 				{
 					var (o, x) = (tab.Outline, tab.Outline.TableColumns()[0].Width / 2);
@@ -470,8 +462,13 @@ namespace ValviDor.Tests.Jobs
 				});
 				Launched.OnMain(() => doc.Save());
 				Assert.Equal(new[] { "Doors", "Walls" }, new Documents(null).Open(path, true, out _).DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
-				// and deleted again with its markups
-				delete(1, false);
+				// "Walls" deleted with its markups, brought back by Edit > Undo with its markup on it, and deleted with it again by Edit > Redo
+				delete(1);
+				Assert.Equal(new[] { "Doors" }, LayersListed());
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(new[] { "Doors", "Walls" }, LayersListed());
+				Assert.Same(doc.DocCatalog.OCProperties.GetOCGroups()[0], Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
+				Assert.True(Launched.Menu("Edit > Redo"));
 				Assert.Equal(new[] { "Doors" }, LayersListed());
 				// File > Save enabled; saved (as Save writes it, the licence being asked for first) and read back
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));

@@ -149,16 +149,21 @@ namespace Mirilix.PDF.Annotations
 
 		public bool Delete (Annotation pAnnotation)
 		{
-			if (!m_oItems.Remove (pAnnotation))
+			if (!m_oItems.Contains (pAnnotation))
 				return false;
+			// one removed before its add was told of cancels the add; one deleted within a transaction (a batch of edits) is told
+			// of before it goes too, as the engine does (undo and redo put their snapshot back outside one)
+			bool cancel = pAnnotation.CancelAdd ();
+			if (!cancel && m_oPage?.Document?.InTransaction == true)
+				m_oPage.Document.Documents?.RaiseAnnotationBeforeDelete (pAnnotation);
+			m_oItems.Remove (pAnnotation);
 			// a markup's replies go with it; a reply leaves the replies of the markup it answers
 			if (pAnnotation is AnnotationMarkup markup) {
 				foreach (var reply in markup.Replies)
 					Delete (reply);
 				markup.InReplyTo?.DetachReply (markup);
 			}
-			// one removed before its add was told of cancels the add
-			if (pAnnotation.CancelAdd ())
+			if (cancel)
 				m_oPage?.Document?.Documents?.RaiseAnnotationAddCancel (pAnnotation);
 			else
 				m_oPage?.Document?.Documents?.RaiseAnnotationDelete (pAnnotation);
