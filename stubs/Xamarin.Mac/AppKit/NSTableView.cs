@@ -325,6 +325,9 @@ namespace AppKit
 
 		public virtual NSView GetView (nint column, nint row, bool makeIfNecessary)
 		{
+			// column -1 (SelectedColumn while rows, not a column, are selected): the row's view in its first column, as AppKit gives it
+			if (column < 0)
+				column = 0;
 			if (m_views.TryGetValue ((row, column), out var v))
 				return v;
 			if (!makeIfNecessary || row < 0 || row >= RowCount || column < 0 || column >= m_columns.Count)

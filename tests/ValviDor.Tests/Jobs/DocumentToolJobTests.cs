@@ -452,8 +452,21 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => { Canvas.Run("Layer.MarkupLayer"); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
 				Assert.Same(doc.ActiveOCGroup, Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
 				Launched.OnMain(() => doc.Save());
-				// "Doors" added; "Walls" dragged below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
-				add("Doors");
+				// "Dors" added and renamed "Doors" (its row double-clicked at its place, the name typed, Return), undone and redone;
+				// "Walls" dragged below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
+				add("Dors");
+				BookmarkJobTests.ClickRow(tab.Outline, 1, 2);
+				Launched.OnMain(() =>
+				{
+					// (after a relaunch in this process the tab is in the first launch's window: its field is made first responder there, as BookmarkJobTests.Name does)
+					var field = (NSTextField)Launched.Core.MainViewController.Window.FirstResponder;
+					field.Window.MakeFirstResponder(field);
+					KeyboardShortcutJobTests.Type("Doors\r");
+				});
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(new[] { "Walls", "Dors" }, LayersListed());
+				Assert.True(Launched.Menu("Edit > Redo"));
+				Assert.Equal(new[] { "Walls", "Doors" }, LayersListed());
 				Launched.OnMain(() =>
 				{
 					var (o, x) = (tab.Outline, tab.Outline.TableColumns()[0].Width / 2);
