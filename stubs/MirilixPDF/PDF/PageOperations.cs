@@ -13,7 +13,9 @@ namespace Mirilix.PDF
 	/// <summary>Which markups flattening melts into the page, and whether they can be recovered.</summary>
 	public partial class FlattenMarkupOptions
 	{
-		public enum MarkupSetEnum { All, MS_AllMarkups, FlattenAll, ExcludeFiltered, filtered, OnlyFlattenSelected, SelectedMarkups, SELECTED }
+		/// <summary>Three sets, each under the names the callers give it (the Flatten dialog's, the defaults' and the
+		/// context menu's).</summary>
+		public enum MarkupSetEnum { All, MS_AllMarkups = All, FlattenAll = All, ExcludeFiltered, filtered = ExcludeFiltered, OnlyFlattenSelected, SelectedMarkups = OnlyFlattenSelected, SELECTED = OnlyFlattenSelected }
 
 		public FlattenMarkupOptions (Documents pDocuments, bool pMakeRecoverable) : this (pDocuments, pMakeRecoverable, true) { }
 
@@ -66,11 +68,8 @@ namespace Mirilix.PDF
 				return true;
 			switch (MarkupSet) {
 			case MarkupSetEnum.ExcludeFiltered:
-			case MarkupSetEnum.filtered:
 				return !markup.Filtered;
 			case MarkupSetEnum.OnlyFlattenSelected:
-			case MarkupSetEnum.SelectedMarkups:
-			case MarkupSetEnum.SELECTED:
 				return SelectedAnnots != null && SelectedAnnots.Contains (markup);
 			default:
 				return true;

@@ -111,7 +111,8 @@ namespace AppKit
 
 		/// <summary>A click on a cell (the event's place in the window; rows go down from the top, as the matrix is
 		/// flipped, while the point converted from the window is measured up from the bottom) selects it and sends
-		/// the action, in an enabled matrix and cell.</summary>
+		/// the action, in an enabled matrix and cell: as AppKit's sendAction, the cell's own action to its target
+		/// when it has one, else the matrix's.</summary>
 		public override void MouseDown (NSEvent theEvent)
 		{
 			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
@@ -120,7 +121,10 @@ namespace AppKit
 			if (!Enabled || cell == null || !cell.Enabled)
 				return;
 			SelectCell (cell);
-			OnActivated ();
+			if (cell.Action != null)
+				SendActionToTarget (cell.Action, cell.Target, this);
+			else
+				OnActivated ();
 		}
 
 		public virtual void DeselectAllCells ()

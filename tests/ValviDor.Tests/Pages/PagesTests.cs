@@ -462,6 +462,18 @@ namespace ValviDor.Tests.Pages
 			Launched.OnMain(() => Jobs.Canvas.RightClick(125, 125));
 			Assert.Same(third, Assert.Single(doc.Pages[0].Annotations));
 			Assert.Single(doc.Pages[1].Annotations);
+			// the third selected, then Document > Flatten with its selection's 'Only Flatten Selected Markups' clicked at its
+			// place: only the third goes
+			var selection = typeof(FlattenDialog).GetField("_markupSelectionRadio", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			Launched.OnMain(() => { Jobs.Canvas.Run("Select"); Jobs.Canvas.Drag(280, 80, 370, 170); });
+			NSApplication.QueueModalAnswer(w =>
+			{
+				Click((NSMatrix)selection.GetValue(w), 2);
+				((FlattenDialog)w).OkPressed();
+			});
+			Assert.True(Launched.Menu("Document > Flatten"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.Single(doc.Pages[1].Annotations);
 
 			// behind the registration call of Publish As Flattened, a target picked and the Flatten dialog cancelled
 			var publish = (Mirilix.PDF.HandlerDocumentStringRetBool)Delegate.CreateDelegate(typeof(Mirilix.PDF.HandlerDocumentStringRetBool), typeof(global::Mac.Common.User.PublishAsFlattenedFeature), "FeatureSelectRelay");
@@ -473,6 +485,7 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w =>
 			{
 				((global::Mac.Common.User.DocumentFlattenFeature)Launched.Core.FeatureManager["Document.Flatten"]).ViewModel.AllowMarkupRecovery = true;
+				Click((NSMatrix)selection.GetValue(w), 0);
 				((FlattenDialog)w).OkPressed();
 			});
 			Run("Document.Flatten");
