@@ -52,7 +52,8 @@ namespace AppKit
 		{
 			var panes = Subviews;
 			var lengths = panes.Select (p => (nfloat)Math.Max (IsVertical ? p.Frame.Width : p.Frame.Height, Least (p))).ToArray ();
-			int give = Array.LastIndexOf (panes.Select (Holding).ToArray (), panes.Select (Holding).DefaultIfEmpty ().Min ());
+			var holding = panes.Select (Holding).ToArray ();
+			int give = Array.LastIndexOf (holding, holding.DefaultIfEmpty ().Min ());
 			if (give >= 0)
 				lengths[give] = (nfloat)Math.Max (Least (panes[give]), (IsVertical ? Bounds.Width : Bounds.Height) - DividerThickness * (panes.Length - 1)
 					- lengths.Where ((l, i) => i != give).Sum (l => (double)l));
