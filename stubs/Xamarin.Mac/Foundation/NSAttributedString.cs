@@ -7,7 +7,7 @@ using CoreGraphics;
 
 namespace Foundation
 {
-	/// <summary>Text with attributes on ranges of it. No fonts are had here, so the text is not measured: its size is none.</summary>
+	/// <summary>Text with attributes on ranges of it.</summary>
 	public class NSAttributedString : NSObject
 	{
 		protected string m_value;
@@ -56,8 +56,20 @@ namespace Foundation
 
 		public virtual NSAttributedString Substring (nint start, nint len) => new NSAttributedString (m_value.Substring ((int)start, (int)len));
 
-		// Measuring and drawing: no fonts, so no size, and nothing is drawn.
-		public virtual CGSize Size => CGSize.Empty;
+		/// <summary>Its text measured run by run in the runs' fonts, as a plain string is (NSStringDrawing).</summary>
+		public virtual CGSize Size => NSStringDrawing.Measure (Runs (this).Select (r => (m_value.Substring ((int)r.range.Location, (int)r.range.Length), new NSStringAttributes (r.attributes))));
+
+		/// <summary>The string's ranges of like attributes, in order, with their attributes.</summary>
+		protected static IEnumerable<(NSRange range, NSDictionary attributes)> Runs (NSAttributedString s)
+		{
+			for (nint at = 0; at < s.Length;) {
+				var a = s.GetAttributes (at, out var r);
+				yield return (r, a);
+				at = r.Location + (nint)Math.Max ((long)r.Length, 1);
+			}
+		}
+
+		// Drawing: nothing is drawn.
 		public virtual CGRect BoundingRectWithSize (CGSize size, NSStringDrawingOptions options) => CGRect.Empty;
 		public virtual void DrawString (CGPoint point) { }
 		public virtual void DrawString (CGRect rect) { }

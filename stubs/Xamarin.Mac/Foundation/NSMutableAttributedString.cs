@@ -27,16 +27,6 @@ namespace Foundation
 			});
 		}
 
-		static System.Collections.Generic.IEnumerable<(NSRange range, NSDictionary attributes)> Runs (NSAttributedString s)
-		{
-			for (nint at = 0; at < s.Length;) {
-				var a = s.GetAttributes (at, out var r);
-				if (a.Count > 0)
-					yield return (r, a);
-				at = r.Location + (nint)Math.Max ((long)r.Length, 1);
-			}
-		}
-
 		public virtual void AddAttribute (NSString attributeName, NSObject value, NSRange range) => AddAttributes (new NSDictionary (attributeName, value), range);
 		public virtual void AddAttributes (NSDictionary attrs, NSRange range) => Edit (() => AddRun (range, attrs));
 		public virtual void AddAttributes (NSStringAttributes attrs, NSRange range) => AddAttributes (attrs?.Dictionary, range);

@@ -264,6 +264,38 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
+		/// <summary>On Tower's dashboard (shown as a click on the project in the Studio panel shows it), the folder Plans'
+		/// tile double-clicked at its place enters it: the explorer shows its file; then 'Tower' in the path bar, clicked at
+		/// its place, goes back up.</summary>
+		[Fact]
+		public void ADashboardFolderTileDoubleClickedShowsItsDocumentsAndTheProjectInThePathBarGoesBackUp()
+		{
+			string before = Start();
+			StudioDashboardTab tab = null;
+			try
+			{
+				var project = Join();
+				Launched.OnMain(() => ViewOpenStudioProjectTab.ShowDashboard(project, false));
+				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+				var explorer = tab.ViewModel.Documents.Explorer;
+				Func<string[], bool> shows = names => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(names));
+				Wait(() => shows(new[] { "Plans" }));
+				DoubleClickIn(Launched.OnMain(() => Views<ExplorerCollectionView>(tab.ViewManager.View).Single(v => v.DataContext == explorer).VisibleItems
+					.OfType<ExplorerItem>().Single(i => ((IStudioItemViewModel)i.DataContext).Name == "Plans").View));
+				Wait(() => shows(new[] { "A101.pdf" }));
+
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<BreadcrumbButton>(tab.ViewManager.View).Single(b => b.Title == "Tower")));
+				Wait(() => shows(new[] { "Plans" }));
+			}
+			finally
+			{
+				if (tab != null)
+					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
 		/// <summary>Ann's own project, from empty, as the project view's buttons and its tree's menu items run the
 		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
@@ -453,13 +485,13 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>A double click in the middle of the view, in its window: two clicks, the second of click count 2, sent
-		/// as AppKit sends them (NSApplication.SendEvent).</summary>
+		/// as AppKit sends them (NSApplication.SendEvent), to its window (which the view may leave at the second).</summary>
 		static void DoubleClickIn(NSView pView) => Launched.OnMain(() =>
 		{
-			var at = pView.ConvertPointToView(new CoreGraphics.CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null);
+			var (at, window) = (pView.ConvertPointToView(new CoreGraphics.CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null), pView.Window);
 			foreach (int count in new[] { 1, 2 })
 				foreach (var type in new[] { NSEventType.LeftMouseDown, NSEventType.LeftMouseUp })
-					NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, 0, 0, pView.Window.WindowNumber, null, 0, count, 1));
+					NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, 0, 0, window.WindowNumber, null, 0, count, 1));
 		});
 
 		static IEnumerable<T> Views<T>(NSView pView) where T : NSView =>

@@ -14,20 +14,23 @@ namespace ValviDor.ViewModel.Core.Studio
     /// <summary>
     /// A folder of the open project's file tree as a dashboard's documents tab shows it. A folder not listed yet is
     /// fetched from the server when its content is first asked for, as expanding it in the tree does; a file opens
-    /// in a document tab through the project's open command.
+    /// in a document tab through the project's open command, a folder is entered through the enter command given.
     /// </summary>
-    public class ProjectDirectoryViewModel : IRootDirectoryViewModel
+    public class ProjectDirectoryViewModel : IDirectoryViewModel
     {
         private readonly ProjectFolderNode _node;
+        private readonly ICommand _enterCommand;
         private AsyncResult<IEnumerable<IStudioItemViewModel>> _items;
         private AsyncResult<IEnumerable<IStudioItemViewModel>> _directories;
 
         public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
 
-        public ProjectDirectoryViewModel(string pName, ProjectFolderNode pNode)
+        public ProjectDirectoryViewModel(string pName, ProjectFolderNode pNode, ICommand pEnterCommand)
         {
             Name = pName;
             _node = pNode;
+            _enterCommand = pEnterCommand;
+            OpenCommand = new RelayCommand<object>(x => pEnterCommand.Execute(this));
         }
 
         public string Name { get; }
@@ -39,7 +42,10 @@ namespace ValviDor.ViewModel.Core.Studio
 
         public GenericIconResult Icon => null;
 
-        public ICommand OpenCommand => null;
+        /// <summary>
+        /// Enters the folder (its tile double-clicked).
+        /// </summary>
+        public ICommand OpenCommand { get; }
 
         public AsyncResult<IEnumerable<IStudioItemViewModel>> Items => _items ?? (_items = new AsyncResult<IEnumerable<IStudioItemViewModel>>(Load()));
 
@@ -64,7 +70,7 @@ namespace ValviDor.ViewModel.Core.Studio
                 await _node.UpdateContents();
             }
             var project = _node.ProjectViewModel;
-            return _node.ChildFolders.Select(f => (IStudioItemViewModel)new ProjectDirectoryViewModel(f.ProjectFolder.Info.Name, f))
+            return _node.ChildFolders.Select(f => (IStudioItemViewModel)new ProjectDirectoryViewModel(f.ProjectFolder.Info.Name, f, _enterCommand))
                 .Concat(_node.ChildFiles.Select(f => new ExplorerItemViewModel(f.ProjectFile.Name, null, new RelayCommand<object>(x => project.OpenProjectFileCommand.Execute(f)))))
                 .ToList();
         }

@@ -22,7 +22,10 @@ namespace Mirilix.Core.Application.Extension.Studio
         /// </summary>
         public static StudioDashboardTab AddStudioDashboardTab(this ViewManager pViewManager, StudioProjectViewModel pProject)
         {
-            var documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), new ProjectDirectoryViewModel(pProject.ProjectTitle, pProject.FileTree.RootNode), null);
+            // A folder entered (its tile double-clicked) is selected, as a click in the tree selects it.
+            DocumentTabViewModel documents = null;
+            var root = new ProjectRootDirectoryViewModel(pProject.ProjectTitle, pProject.FileTree.RootNode, new RelayCommand<IStudioItemViewModel>(folder => documents.Navigation.Select(folder)));
+            documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), root, null);
             // Files dropped on the explorer are uploaded into the folder it shows, which then shows them.
             documents.Explorer.DropFilesCommand = new RelayCommand<string[]>(async files =>
             {
