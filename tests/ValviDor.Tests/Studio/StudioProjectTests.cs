@@ -264,18 +264,20 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
-		/// <summary>On Tower's dashboard (shown as a click on the project in the Studio panel shows it), the folder Plans'
-		/// tile double-clicked at its place enters it: the explorer shows its file; then 'Tower' in the path bar, clicked at
-		/// its place, goes back up.</summary>
+		/// <summary>On Tower's dashboard (from a project file), the folder Plans' tile double-clicked at its place enters
+		/// it: the explorer shows its file; then 'Tower' in the path bar, clicked at its place, goes back up.</summary>
 		[Fact]
 		public void ADashboardFolderTileDoubleClickedShowsItsDocumentsAndTheProjectInThePathBarGoesBackUp()
 		{
 			string before = Start();
+			Document document = null;
 			StudioDashboardTab tab = null;
 			try
 			{
 				var project = Join();
-				Launched.OnMain(() => ViewOpenStudioProjectTab.ShowDashboard(project, false));
+				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Run("View.OpenStudioProjectTab");
 				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
 				var explorer = tab.ViewModel.Documents.Explorer;
 				Func<string[], bool> shows = names => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(names));
@@ -291,6 +293,11 @@ namespace ValviDor.Tests.Studio
 			{
 				if (tab != null)
 					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
+				if (document != null)
+				{
+					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+					Launched.Menu("File > Close");
+				}
 				Launched.OnMain(() => Studio.SignOut(true));
 				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
 			}
