@@ -228,10 +228,14 @@ namespace Mac.Common
 			{
 				// The dragged layer is detached from its old parent in both the model and the tree
 				// before its new position is found, so "count" reflects the target without the
-				// dragged node when it is dragged within the same parent.
+				// dragged node when it is dragged within the same parent; the drop index counts
+				// the dragged row still in place, so a drop below its old place is one less.
+				int oldIndex = pDraggedNode.Parent.Children.IndexOf(pDraggedNode);
 				pDraggedNode.Parent.Model.Children.Remove(pDraggedNode.Model);
 				pDraggedNode.Parent.Children.Remove(pDraggedNode);
 				int count = pTargetNode.Children.Count;
+				if (pDraggedNode.Parent == pTargetNode && pIndex > oldIndex)
+					pIndex--;
 
 				pDraggedNode.Parent = pTargetNode;
 				// An index of -1 means the drop landed on the item itself; a target with no

@@ -441,7 +441,7 @@ namespace ValviDor.Tests.Jobs
 					KeyboardShortcutJobTests.ClickIn(ok(w));
 				});
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDeleteLayer)));
-				for (int i = 0; i < 100 && LayersListed().Length != 1; i++)
+				for (int i = 0; i < 100 && LayersListed().Length != 2; i++)
 					System.Threading.Thread.Sleep(20);
 			}
 			try
@@ -453,7 +453,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.Same(doc.ActiveOCGroup, Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
 				Launched.OnMain(() => doc.Save());
 				// "Dors" added and renamed "Doors" (its row double-clicked at its place, the name typed, Return), undone and redone;
-				// "Walls" dragged below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
+				// "Extra" added; "Walls" dragged one place down, below "Doors" (from the middle of its row to the foot of the next): saved and read back in that order
 				add("Dors");
 				BookmarkJobTests.ClickRow(tab.Outline, 1, 2);
 				Launched.OnMain(() =>
@@ -467,6 +467,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(new[] { "Walls", "Dors" }, LayersListed());
 				Assert.True(Launched.Menu("Edit > Redo"));
 				Assert.Equal(new[] { "Walls", "Doors" }, LayersListed());
+				add("Extra");
 				Launched.OnMain(() =>
 				{
 					var (o, x) = (tab.Outline, tab.Outline.TableColumns()[0].Width / 2);
@@ -474,20 +475,20 @@ namespace ValviDor.Tests.Jobs
 					KeyboardShortcutJobTests.DragAt(o.Window, from, 0, (float)(to.Y - from.Y));
 				});
 				Launched.OnMain(() => doc.Save());
-				Assert.Equal(new[] { "Doors", "Walls" }, new Documents(null).Open(path, true, out _).DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
+				Assert.Equal(new[] { "Doors", "Walls", "Extra" }, new Documents(null).Open(path, true, out _).DocCatalog.OCProperties.DefaultConfiguration.Order.Children.Select(o => o.OCGroup.Name));
 				// "Walls" deleted with its markups, brought back by Edit > Undo with its markup on it, and deleted with it again by Edit > Redo
 				delete(1);
-				Assert.Equal(new[] { "Doors" }, LayersListed());
+				Assert.Equal(new[] { "Doors", "Extra" }, LayersListed());
 				Assert.True(Launched.Menu("Edit > Undo"));
-				Assert.Equal(new[] { "Doors", "Walls" }, LayersListed());
+				Assert.Equal(new[] { "Doors", "Walls", "Extra" }, LayersListed());
 				Assert.Same(doc.DocCatalog.OCProperties.GetOCGroups()[0], Assert.Single(doc.Pages[0].Annotations).OptionalContentGroup);
 				Assert.True(Launched.Menu("Edit > Redo"));
-				Assert.Equal(new[] { "Doors" }, LayersListed());
+				Assert.Equal(new[] { "Doors", "Extra" }, LayersListed());
 				// File > Save enabled; saved (as Save writes it, the licence being asked for first) and read back
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				var read = new Documents(null).Open(path, true, out _);
-				Assert.Equal("Doors", Assert.Single(read.DocCatalog.OCProperties.GetOCGroups()).Name);
+				Assert.Equal(new[] { "Doors", "Extra" }, read.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name));
 				Assert.Empty(read.Pages[0].Annotations);
 			}
 			finally
