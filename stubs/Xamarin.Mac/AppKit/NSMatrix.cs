@@ -110,9 +110,9 @@ namespace AppKit
 		public override bool IsFlipped => true;
 
 		/// <summary>A click on a cell (the event's place in the window; rows go down from the top, as the matrix is
-		/// flipped, while the point converted from the window is measured up from the bottom) selects it and sends
-		/// the action, in an enabled matrix and cell: as AppKit's sendAction, the cell's own action to its target
-		/// when it has one, else the matrix's.</summary>
+		/// flipped, while the point converted from the window is measured up from the bottom) moves a button cell to its
+		/// next state (a check box toggles), selects it and sends the action, in an enabled matrix and cell: as AppKit's
+		/// sendAction, the cell's own action to its target when it has one, else the matrix's.</summary>
 		public override void MouseDown (NSEvent theEvent)
 		{
 			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
@@ -120,6 +120,7 @@ namespace AppKit
 				(nint)Math.Floor ((double)(p.X / (CellSize.Width + IntercellSpacing.Width))));
 			if (!Enabled || cell == null || !cell.Enabled)
 				return;
+			(cell as NSButtonCell)?.Toggle ();
 			SelectCell (cell);
 			if (cell.Action != null)
 				SendActionToTarget (cell.Action, cell.Target, this);

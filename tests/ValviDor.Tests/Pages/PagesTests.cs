@@ -38,10 +38,10 @@ namespace ValviDor.Tests.Pages
 		static T Find<T>(NSView pView) where T : NSView =>
 			pView as T ?? pView.Subviews.Select(Find<T>).FirstOrDefault(v => v != null);
 
-		/// <summary>A click on the radio button of the matrix's cell in pRow, at its place in the window, as the user
+		/// <summary>A click on the button of the matrix's cell in pRow, at its place in the window, as the user
 		/// clicks it: rows go down from the matrix's top (AppKit's matrix is flipped), here found from its frame in its
 		/// superview, which is not.</summary>
-		static void Click(NSMatrix pMatrix, int pRow)
+		internal static void Click(NSMatrix pMatrix, int pRow)
 		{
 			var f = pMatrix.Frame;
 			Jobs.KeyboardShortcutJobTests.ClickAt(pMatrix.Window, pMatrix.Superview.ConvertPointToView(new CoreGraphics.CGPoint(f.X + pMatrix.CellSize.Height / 2,

@@ -316,19 +316,39 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<SessionPendingCell>(pending.TabView).Single()));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName == offline));
 			Launched.Menu("File > Close");
-			// The Report button: its settings, then the file named.
-			string report = Path.Combine(Launched.Files, "Bobs.pdf");
-			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
-			NSApplication.QueueAnswers(report);
-			Launched.OnMain(() => settings.OkPressed());
-			Wait(() => File.Exists(report));
-			Assert.Contains("(Bob's) Tj", File.ReadAllText(report));
+			// The Report button: its settings, 'Include attendees list' and the Date column ticked by clicks at their
+			// places, then the file named: the report lists the attendees. Made again with both clicked off, it does not.
+			string attendees = "(" + Mirilix.Apple.Resources.Resources.StrAttendees + ") Tj";
+			string report = Report("Bobs.pdf", true);
+			Assert.Contains("(Bob's) Tj", report);
+			Assert.Contains(attendees, report);
+			Assert.Contains("(Bob) Tj", report);
+			Assert.DoesNotContain(attendees, Report("Bobs2.pdf", false));
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			// Back in, Ann is out of the session once Bob finishes it.
 			Assert.True(Launched.OnMain(() => Studio.JoinSession(bob.ID)).GetAwaiter().GetResult());
 			bob.Finish().GetAwaiter().GetResult();
 			Wait(() => Launched.OnMain(() => Panel.Session == null));
+		}
+
+		/// <summary>Makes the session report by the Report button into pName, its 'Include attendees list' and Date column
+		/// clicked at their places, each seen turned to pOn; gives back the report's content.</summary>
+		static string Report(string pName, bool pOn)
+		{
+			string report = Path.Combine(Launched.Files, pName);
+			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
+			NSApplication.QueueAnswers(report);
+			var shown = Launched.OnMain(() =>
+			{
+				Pages.PagesTests.Click(settings.OptionsButtons, 0);
+				Pages.PagesTests.Click(settings.ColumnsButtons, 0);
+				settings.OkPressed();
+				return new[] { settings.OptionsButtons.Cells[0].State, settings.ColumnsButtons.Cells[0].State };
+			});
+			Assert.All(shown, s => Assert.Equal(pOn ? NSCellStateValue.On : NSCellStateValue.Off, s));
+			Wait(() => File.Exists(report));
+			return File.ReadAllText(report);
 		}
 
 		/// <summary>Notes what the upload issue dialog tells (the action it names, its message, and Delete when offered), then
