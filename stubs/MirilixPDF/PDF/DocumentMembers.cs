@@ -283,11 +283,14 @@ namespace Mirilix.PDF.Annotations
 	{
 		public List<AnnotationMarkup> Markups => this.OfType<AnnotationMarkup> ().ToList ();
 
-		/// <summary>The topmost annotation whose rect holds the point, or a callout with a leader within a handle's reach of
+		/// <summary>The topmost annotation drawn at the point, or a callout with a leader there: within a handle's reach of
 		/// it (screen points at the scale).</summary>
 		public Annotation OverAnnotation (BBPointF pPoint, int pRotation, float pScale, float pBaseScale)
-			=> this.Reverse ().FirstOrDefault (a => !a.Hidden && (a.Rect.Contains (pPoint)
-				|| a is AnnotationFreeText callout && callout.IsOnLeader (pPoint, ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScale > 0 ? pScale : 1f))));
+		{
+			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScale > 0 ? pScale : 1f);
+			return this.Reverse ().FirstOrDefault (a => !a.Hidden && (a.IsDrawnAt (pPoint, reach)
+				|| a is AnnotationFreeText callout && callout.IsOnLeader (pPoint, reach)));
+		}
 
 		// Z order: the list's order is the drawing order, first at the back.
 		public void BringToFront (IList<Annotation> pAnnotations, bool pInterGroup) => Reorder (pAnnotations, int.MaxValue);

@@ -217,6 +217,44 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		/// <summary>The markup drawn on a new plan, zoomed in, then the select tool's click off it and one at (x, y): the markup selected.</summary>
+		static Annotation SelectedByClickAt(float x, float y, Action pDraw)
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePlanPdf("hit-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			try
+			{
+				return Launched.OnMain(() =>
+				{
+					Canvas.Run("Zoom.In");
+					pDraw();
+					Launched.Core.InputManager.SetDefaultInteraction();
+					Canvas.Click(500, 700); Canvas.Click(x, y);
+					return Launched.Core.ActiveDocumentContext.ActiveAnnotation;
+				});
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void PerimeterClickedOnItsFirstSegmentIsSelected()
+		{
+			// its first segment is its top edge as shown
+			Assert.IsType<AnnotationMeasurePerimeter>(SelectedByClickAt(150, 200, () =>
+			{
+				Tool("MeasurePerimeter"); Canvas.Click(100, 200); Canvas.Click(200, 200); Canvas.Click(200, 100); Canvas.Click(200, 100, 2);
+			}));
+		}
+
+		[Fact]
+		public void CountClickedOnItsPointIsSelected()
+		{
+			Assert.IsType<AnnotationMeasureCount>(SelectedByClickAt(300, 300, () => { Tool("MeasureCount"); Canvas.Click(300, 300); }));
+		}
+
 		[Fact]
 		public void PerimeterVertexDraggedGivesItsNewLengthInItsTextAndSavedContents()
 		{

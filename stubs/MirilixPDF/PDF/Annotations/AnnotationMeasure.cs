@@ -70,6 +70,8 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>One count per point placed.</summary>
 		public int Count => Points.Count;
 		public override string MeasurementText => Count.ToString ();
+		/// <summary>Drawn at each of its points, not along a line between them.</summary>
+		public override bool IsDrawnAt (BBPointF pPoint, float pReach) => Points.Any (p => BBPointF.Distance (p.Point, pPoint) <= pReach);
 	}
 
 	public partial class AnnotationMeasureRadius : AnnotationPolyBase
@@ -81,6 +83,8 @@ namespace Mirilix.PDF.Annotations
 		public double GetRadiusScaled () => Measure?.ScaleDistance (RadiusPoints) ?? RadiusPoints;
 		public double GetAreaScaled () { var r = GetRadiusScaled (); return Math.PI * r * r; }
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetRadiusScaled ()) ?? string.Empty;
+		/// <summary>Drawn as a circle: inside its ring or within pReach of it.</summary>
+		public override bool IsDrawnAt (BBPointF pPoint, float pReach) => BBPointF.Distance (Center, pPoint) <= RadiusPoints + pReach;
 	}
 
 	public partial class AnnotationMeasureDiameter : AnnotationMeasureRadius

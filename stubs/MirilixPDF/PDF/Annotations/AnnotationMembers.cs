@@ -39,6 +39,16 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class Annotation
 	{
+		/// <summary>Whether the annotation is drawn at the point: a boxed one inside its rect or within pReach of its edge.</summary>
+		public virtual bool IsDrawnAt (BBPointF pPoint, float pReach) => BBRectangleF.Inflate (Rect, pReach, pReach).Contains (pPoint);
+
+		protected static float DistanceToSegment (BBPointF pPoint, BBPointF pFrom, BBPointF pTo)
+		{
+			float dx = pTo.X - pFrom.X, dy = pTo.Y - pFrom.Y, length = dx * dx + dy * dy;
+			float t = length == 0 ? 0 : Math.Clamp (((pPoint.X - pFrom.X) * dx + (pPoint.Y - pFrom.Y) * dy) / length, 0f, 1f);
+			return BBPointF.Distance (pPoint, new BBPointF (pFrom.X + t * dx, pFrom.Y + t * dy));
+		}
+
 		public string Title { get; set; }
 		public DateTime ModDate { get; set; } = DateTime.Now;
 		public bool Filtered { get; set; }
@@ -388,13 +398,6 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Whether the point is within pReach of a leader: a start to the knee, or the knee to the end.</summary>
 		public bool IsOnLeader (BBPointF pPoint, float pReach)
 			=> HasCallout && CalloutStartPoints.Append (CalloutEnd).Any (p => DistanceToSegment (pPoint, p, CalloutKnee) <= pReach);
-
-		static float DistanceToSegment (BBPointF pPoint, BBPointF pFrom, BBPointF pTo)
-		{
-			float dx = pTo.X - pFrom.X, dy = pTo.Y - pFrom.Y, length = dx * dx + dy * dy;
-			float t = length == 0 ? 0 : Math.Clamp (((pPoint.X - pFrom.X) * dx + (pPoint.Y - pFrom.Y) * dy) / length, 0f, 1f);
-			return BBPointF.Distance (pPoint, new BBPointF (pFrom.X + t * dx, pFrom.Y + t * dy));
-		}
 
 		/// <summary>The point on the rect's edge nearest the given point.</summary>
 		public BBPointF CalculateCloud9Start (BBPointF pPoint, bool pRebuild)
