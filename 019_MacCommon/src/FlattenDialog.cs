@@ -178,6 +178,8 @@ namespace Mac.Common
             _markupSelectionRadio.Cells[2].Title = Resources.OnlyFlattenSelectedMarkups;
             _markupSelectionRadio.Cells[2].Action = new ObjCRuntime.Selector("OnlyFlattenSelectedMarkups");
 			_markupSelectionRadio.Cells[2].Enabled = AApplicationMac.Core.ActiveDocumentContext.ActiveAnnotations.Count > 0;
+			if (!_markupSelectionRadio.Cells[2].Enabled && _flattenViewModel.MarkupSet == FlattenMarkupOptions.MarkupSetEnum.OnlyFlattenSelected)
+				_flattenViewModel.MarkupSet = FlattenMarkupOptions.MarkupSetEnum.FlattenAll;
 
             ApplyMarkupSetSelection();
 
@@ -304,13 +306,13 @@ namespace Mac.Common
 							_pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[0]);
                             break;
                         case PageRangeViewModel.RangeTypeEnum.Custom:
-							_pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[1]);
+							_pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[3]);
                             break;
                         case PageRangeViewModel.RangeTypeEnum.Current:
-                            _pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[2]);
+                            _pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[1]);
                             break;
                         case PageRangeViewModel.RangeTypeEnum.Selected:
-							_pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[3]);
+							_pageRangeView.PageSelectionRadio.SelectCell(_pageRangeView.PageSelectionRadio.Cells[2]);
                             break;
                     }
                     break;

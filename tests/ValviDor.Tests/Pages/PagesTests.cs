@@ -48,6 +48,10 @@ namespace ValviDor.Tests.Pages
 				f.GetMaxY() - pRow * (pMatrix.CellSize.Height + pMatrix.IntercellSpacing.Height) - pMatrix.CellSize.Height / 2), null));
 		}
 
+		/// <summary>The Flatten dialog's matrix of the markups to flatten: all, all but the filtered, only the selected.</summary>
+		static NSMatrix MarkupSelection(NSWindow pDialog) => (NSMatrix)typeof(FlattenDialog)
+			.GetField("_markupSelectionRadio", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pDialog);
+
 		/// <summary>The mouse wheel turned over the Thumbnails table until the page's thumbnail is in the middle of it,
 		/// then a click (or right-click) in the middle of that thumbnail, at its place in the window.</summary>
 		static void ClickThumbnail(global::Mac.Common.Docks.Thumbnails.ThumbnailTableView pTable, int pPage, NSEventType pType = NSEventType.LeftMouseDown, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
@@ -464,11 +468,10 @@ namespace ValviDor.Tests.Pages
 			Assert.Single(doc.Pages[1].Annotations);
 			// the third selected, then Document > Flatten with its selection's 'Only Flatten Selected Markups' clicked at its
 			// place: only the third goes
-			var selection = typeof(FlattenDialog).GetField("_markupSelectionRadio", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			Launched.OnMain(() => { Jobs.Canvas.Run("Select"); Jobs.Canvas.Drag(280, 80, 370, 170); });
 			NSApplication.QueueModalAnswer(w =>
 			{
-				Click((NSMatrix)selection.GetValue(w), 2);
+				Click(MarkupSelection(w), 2);
 				((FlattenDialog)w).OkPressed();
 			});
 			Assert.True(Launched.Menu("Document > Flatten"));
@@ -485,7 +488,7 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w =>
 			{
 				((global::Mac.Common.User.DocumentFlattenFeature)Launched.Core.FeatureManager["Document.Flatten"]).ViewModel.AllowMarkupRecovery = true;
-				Click((NSMatrix)selection.GetValue(w), 0);
+				Click(MarkupSelection(w), 0);
 				((FlattenDialog)w).OkPressed();
 			});
 			Run("Document.Flatten");
@@ -504,6 +507,57 @@ namespace ValviDor.Tests.Pages
 			Assert.Empty(doc.Pages[1].Annotations);
 			Run("Document.Unflatten");
 			Assert.Equal("box", Assert.Single(doc.Pages[1].Annotations).Subject);
+			CloseAll();
+		}
+	
+		/// <summary>A flatten of the one rectangle selected with 'Only Flatten Selected Markups'; then, nothing selected,
+		/// Document > Flatten answered with Return flattens the markups left.</summary>
+		[Fact]
+		public void FlattenWithNothingSelectedAfterAnOnlySelectedFlattenFlattensAllMarkups()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("flatten-only.pdf"));
+			Launched.OnMain(() =>
+			{
+				foreach (int x in new[] { 100, 300 })
+				{
+					Jobs.Canvas.Run("Markup.Rectangle");
+					Jobs.Canvas.Drag(x, 300, x + 50, 350);
+				}
+				Jobs.Canvas.Run("Select");
+				Jobs.Canvas.Drag(80, 280, 170, 370);
+			});
+			NSApplication.QueueModalAnswer(w =>
+			{
+				Click(MarkupSelection(w), 2);
+				Jobs.KeyboardShortcutJobTests.Type("\r");
+			});
+			Assert.True(Launched.Menu("Document > Flatten"));
+			Assert.Single(doc.Pages[0].Annotations);
+			NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("\r"));
+			Assert.True(Launched.Menu("Document > Flatten"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			CloseAll();
+		}
+
+		/// <summary>Flatten's page range: 'Current' and 'Custom Range' clicked at their places, each is the row shown chosen.</summary>
+		[Fact]
+		public void FlattenPageRangeCurrentAndCustomRangeClickedAreShownChosen()
+		{
+			Launched.Start();
+			Launched.Open(Launched.WritePlanPdf("flatten-range.pdf"));
+			var shown = new nint[2];
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var radio = Find<PageRangeView>(w.ContentView).PageSelectionRadio;
+				Click(radio, 1);
+				shown[0] = radio.SelectedRow;
+				Click(radio, 3);
+				shown[1] = radio.SelectedRow;
+				((FlattenDialog)w).CancelPressed();
+			});
+			Assert.True(Launched.Menu("Document > Flatten"));
+			Assert.Equal(new nint[] { 1, 3 }, shown);
 			CloseAll();
 		}
 	
