@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AppKit;
 using Mac.Common;
+using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using ValviDor.Tests.Launch;
 using Xunit;
@@ -214,6 +215,44 @@ namespace ValviDor.Tests.Jobs
 			{
 				Canvas.Close(doc);
 				Launched.OnMain(() => mm.UpdateScale(old.CurrentBaseScale, old.CurrentTargetScale, old.CurrentTargetUnit));
+			}
+		}
+
+		[Fact]
+		public void CountPointDraggedLandsWhereDroppedTheOthersKeptAndSaved()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("count-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a count of three points, all selected (Edit > Select All), then its middle point dragged 20 screen points right
+				BBPointF[] Points(Mirilix.PDF.Document pDoc) => pDoc.Pages[0].Annotations.OfType<AnnotationMeasureCount>().SelectMany(c => c.Points).Select(p => p.Point).ToArray();
+				Launched.OnMain(() => { Tool("MeasureCount"); Canvas.Click(100, 300); Canvas.Click(150, 300); Canvas.Click(200, 300); Launched.Core.InputManager.SetDefaultInteraction(); });
+				var placed = Points(doc);
+				Assert.True(Launched.Menu("Edit > Select All"));
+				// (the page point it is dropped at is taken before: a drag that takes no point pans the page with it)
+				var drop = Launched.OnMain(() =>
+				{
+					var canvas = Launched.Core.ActiveDocumentContext.DocumentCanvas;
+					var at = canvas.PDFToScreen(new BBPointF(150, 300));
+					var to = canvas.ScreenToPDF(new BBPointF(at.X + 20, at.Y));
+					Canvas.DragAt(150, 300, 20);
+					return to;
+				});
+				var points = Points(doc);
+				Assert.True(Launched.OnMain(() => Canvas.Near(points[1], drop.X, drop.Y)), points[1] + " " + drop);
+				Assert.Equal(new[] { placed[0], placed[2] }, new[] { points[0], points[2] });
+				// saved and opened again, the points are where they were left
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(points, Points(doc));
+			}
+			finally
+			{
+				Canvas.Close(doc);
 			}
 		}
 

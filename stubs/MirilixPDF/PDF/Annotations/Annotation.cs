@@ -43,7 +43,9 @@ namespace Mirilix.PDF.Annotations
 		public bool ShouldDraw => !Hidden;
 		public bool Moving { get; set; }
 		public bool Checked { get; set; }
-		public bool IsActive { get; private set; }
+		bool m_bActive;
+		/// <summary>Selected: activated, or a member of a group whose parent is (a group's members stay active through it).</summary>
+		public bool IsActive => m_bActive || GroupParent?.IsActive == true;
 
 		// Border
 		public BorderStyleEnu BorderStyle { get; set; }
@@ -215,8 +217,8 @@ namespace Mirilix.PDF.Annotations
 			documents?.RaiseAnnotationUpdate (this);
 		}
 
-		public virtual void Activate () { IsActive = true; }
-		public virtual void DeActivate () { IsActive = false; }
+		public virtual void Activate () { m_bActive = true; }
+		public virtual void DeActivate () { m_bActive = false; }
 
 		public static bool IsColorTransparent (BBColor pColor) => pColor.A == 0;
 
