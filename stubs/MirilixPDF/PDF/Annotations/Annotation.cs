@@ -43,9 +43,7 @@ namespace Mirilix.PDF.Annotations
 		public bool ShouldDraw => !Hidden;
 		public bool Moving { get; set; }
 		public bool Checked { get; set; }
-		bool m_bActive;
-		/// <summary>Selected: activated, or a member of a group whose parent is (a group's members stay active through it).</summary>
-		public bool IsActive => m_bActive || GroupParent?.IsActive == true;
+		public bool IsActive { get; private set; }
 
 		// Border
 		public BorderStyleEnu BorderStyle { get; set; }
@@ -217,8 +215,8 @@ namespace Mirilix.PDF.Annotations
 			documents?.RaiseAnnotationUpdate (this);
 		}
 
-		public virtual void Activate () { m_bActive = true; }
-		public virtual void DeActivate () { m_bActive = false; }
+		public virtual void Activate () { IsActive = true; }
+		public virtual void DeActivate () { IsActive = false; }
 
 		public static bool IsColorTransparent (BBColor pColor) => pColor.A == 0;
 
