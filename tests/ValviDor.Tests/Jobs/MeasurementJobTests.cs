@@ -246,5 +246,43 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Close(doc);
 			}
 		}
+
+		[Fact]
+		public void CenterRadiusCornerHandleDraggedGivesItsNewRadiusSavedAndReadBack()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("radius-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a Center Radius drawn with its tool: its centre clicked, then a point of its ring 50 pt to the right
+				var radius = Launched.OnMain(() =>
+				{
+					Canvas.Run("Measure.MeasureCenterRadius"); Canvas.Click(200, 300); Canvas.Click(250, 300);
+					return doc.Pages[0].Annotations.OfType<AnnotationMeasureRadius>().Single();
+				});
+				Assert.True(Launched.OnMain(() => Canvas.Near(radius.Center, 200, 300)));
+				float before = radius.Radius;
+				string measured = radius.Contents;
+				// the handle at a corner of its box (at its place on screen) dragged 20 screen points right: the circle
+				// grows from the opposite corner, and its text gives the new radius
+				var box = radius.Rect;
+				Launched.OnMain(() => Canvas.DragAt(box.Right, box.Bottom, 20));
+				Assert.True(radius.Radius > before, radius.Radius + " " + before);
+				Assert.NotEqual(measured, radius.Contents);
+				Assert.Equal(radius.MeasurementText, radius.Contents);
+				// saved, closed and opened again with its new radius
+				float dragged = radius.Radius;
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(dragged, doc.Pages[0].Annotations.OfType<AnnotationMeasureRadius>().Single().Radius, 3);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
 	}
 }

@@ -76,11 +76,30 @@ namespace Mirilix.PDF.Annotations
 	{
 		public AnnotationMeasureRadius () : base (AnnotationTypeEnu.RadiusMeasure) { }
 
-		public BBPointF Center => Rect.CenterPoint;
-		public float RadiusPoints => Math.Min (Rect.Width, Rect.Height) / 2f;
+		/// <summary>Made of three points, arc start, centre and arc end (SetRadius); its handles are theirs, then its box's corners.</summary>
+		bool HasArc => Points.Count == 3;
+		protected override bool HasBoxControlPoints => true;
+
+		public BBPointF Center => HasArc ? Points [1].Point : Rect.CenterPoint;
+		/// <summary>From the centre to the arc's start; without the points, half the box's shorter side.</summary>
+		public float RadiusPoints => HasArc ? BBPointF.Distance (Points [1].Point, Points [0].Point) : Math.Min (Rect.Width, Rect.Height) / 2f;
+
+		/// <summary>The box of the circle the arc lies on; set, it scales the points onto the new box.</summary>
+		public override BBRectangleF Rect {
+			get => HasArc ? new BBRectangleF (Center.X - RadiusPoints, Center.Y - RadiusPoints, 2 * RadiusPoints, 2 * RadiusPoints) : base.Rect;
+			set => base.Rect = value;
+		}
 		public double GetRadiusScaled () => Measure?.ScaleDistance (RadiusPoints) ?? RadiusPoints;
 		public double GetAreaScaled () { var r = GetRadiusScaled (); return Math.PI * r * r; }
 		public override string MeasurementText => Measure?.FormatDistanceScaled (GetRadiusScaled ()) ?? string.Empty;
+
+		/// <summary>The contents are the measurement, formatted again under the measure it now has.</summary>
+		public override void ReformatMeasure ()
+		{
+			if (Measure != null)
+				Contents = MeasurementText;
+			base.ReformatMeasure ();
+		}
 	}
 
 	public partial class AnnotationMeasureDiameter : AnnotationMeasureRadius

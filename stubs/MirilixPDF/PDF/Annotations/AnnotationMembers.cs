@@ -679,18 +679,25 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationMeasureRadius
 	{
-		public float Angle1 { get; set; }
-		public float Angle2 { get; set; }
+		/// <summary>The arc's start and end, in degrees counterclockwise about the centre from the +X direction.</summary>
+		public float Angle1 => HasArc ? AngleOf (Points [0].Point) : 0f;
+		public float Angle2 => HasArc ? AngleOf (Points [2].Point) : 0f;
 		public bool Caption { get; set; }
 		public float Radius => RadiusPoints;
-		public ControlPoint ControlPointStart => new ControlPoint (this, new BBPointF (Rect.Right, Rect.CenterPoint.Y), ControlPoint.TypeEnum.Point, 0);
-		public ControlPoint ControlPointEnd => new ControlPoint (this, Rect.CenterPoint, ControlPoint.TypeEnum.Center, 1);
+		/// <summary>The handles of the arc's start and end (the centre's is between them).</summary>
+		public ControlPoint ControlPointStart => HasArc ? ControlPoints [0] : null;
+		public ControlPoint ControlPointEnd => HasArc ? ControlPoints [2] : null;
 
-		/// <summary>The circle through the perimeter point about the centre.</summary>
+		/// <summary>The arc about the centre from the perimeter point round to the current point: its start, centre and end.</summary>
 		public void SetRadius (BBPointF pCenter, BBPointF pPerimeter, BBPointF pCurrent)
 		{
-			var r = BBPointF.Distance (pCenter, pPerimeter);
-			Rect = new BBRectangleF (pCenter.X - r, pCenter.Y - r, 2 * r, 2 * r);
+			Points = new List<PolyPointItem> { new PolyPointItem (pPerimeter), new PolyPointItem (pCenter), new PolyPointItem (pCurrent) };
+		}
+
+		float AngleOf (BBPointF pPoint)
+		{
+			var a = Math.Atan2 (pPoint.Y - Center.Y, pPoint.X - Center.X) * 180.0 / Math.PI;
+			return (float)(a < 0 ? a + 360 : a);
 		}
 	}
 
