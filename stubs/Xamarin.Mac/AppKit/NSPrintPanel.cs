@@ -33,7 +33,6 @@ namespace AppKit
 			};
 			nfloat y = window.ContentView.Frame.Height;
 			foreach (var c in controllers) {
-				c.ViewWillAppear ();
 				y -= c.View.Frame.Height;
 				c.View.SetFrameOrigin (new CGPoint (0, y));
 				window.ContentView.AddSubview (c.View);
@@ -49,7 +48,6 @@ namespace AppKit
 					+ (controllers.Count == 0 ? "" : " with " + string.Join (", ", controllers.Select (c => c.Title))) + " (all, a page or first-last; an empty line cancels):")?.Trim ();
 			} finally {
 				foreach (var c in controllers) {
-					c.ViewWillDisappear ();
 					c.View.RemoveFromSuperview ();
 				}
 				window.OrderOut (this);

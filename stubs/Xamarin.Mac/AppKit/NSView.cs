@@ -107,6 +107,18 @@ namespace AppKit
 				v.MovedToWindow ();
 		}
 
+		/// <summary>The view controller whose view this is.</summary>
+		internal NSViewController ViewController { get; set; }
+
+		/// <summary>As AppKit tells the view controllers of the view and the views below it that they enter (appear) or
+		/// leave a shown window: the view's own first, then those below it, those its controller adds as it is told included.</summary>
+		internal void TellAppearance (bool appear, bool did)
+		{
+			ViewController?.TellAppearance (appear, did);
+			foreach (var v in m_subviews.ToArray ())
+				v.TellAppearance (appear, did);
+		}
+
 		public virtual NSScrollView EnclosingScrollView {
 			get {
 				for (var v = Superview; v != null; v = v.Superview)
@@ -255,12 +267,17 @@ namespace AppKit
 			if (aView == null)
 				return;
 			aView.RemoveFromSuperview ();
+			bool shown = Window?.IsVisible == true;
+			if (shown)
+				aView.TellAppearance (true, false);
 			m_subviews.Add (aView);
 			aView.Superview = this;
 			DidAddSubview (aView);
 			aView.ViewDidMoveToSuperview ();
 			if (Window != null)
 				aView.MovedToWindow ();
+			if (shown)
+				aView.TellAppearance (true, true);
 		}
 
 		public virtual void AddSubview (NSView aView, NSWindowOrderingMode place, NSView otherView)
@@ -281,6 +298,9 @@ namespace AppKit
 			var parent = Superview;
 			if (parent == null)
 				return;
+			bool shown = Window?.IsVisible == true;
+			if (shown)
+				TellAppearance (false, false);
 			// as AppKit does, a view that leaves its window stops being its first responder: the window becomes it
 			if (Window?.FirstResponder is NSView first && first.IsDescendantOf (this))
 				Window.ForgetFirstResponder ();
@@ -289,6 +309,8 @@ namespace AppKit
 			// constraints held by the old superview that name this view go with it
 			parent.m_constraints.RemoveAll (c => c.FirstItem == this || c.SecondItem == this);
 			Superview = null;
+			if (shown)
+				TellAppearance (false, true);
 		}
 
 		public virtual void RemoveFromSuperviewWithoutNeedingDisplay ()

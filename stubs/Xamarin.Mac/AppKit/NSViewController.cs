@@ -73,9 +73,14 @@ namespace AppKit
 			}
 			set
 			{
+				if (m_view != null && m_view.ViewController == this)
+					m_view.ViewController = null;
 				m_view = value;
 				if (value != null)
+				{
 					value.NextResponder = this;
+					value.ViewController = this;
+				}
 			}
 		}
 
@@ -104,6 +109,36 @@ namespace AppKit
 
 		[Export("viewDidLayout")]
 		public virtual void ViewDidLayout() { }
+
+		// where the view stands as AppKit tells it: out of a shown window, told it will appear, shown, told it will disappear
+		enum ShownState { Out, Appearing, Shown, Disappearing }
+		ShownState m_appearance;
+
+		/// <summary>As AppKit tells a view controller whose view enters (appear) or leaves a shown window: once each, in
+		/// order, will before did; its state is set before it is told, so that views it adds as it is told are not told twice.</summary>
+		internal void TellAppearance(bool appear, bool did)
+		{
+			if (appear && (m_appearance == ShownState.Out || m_appearance == ShownState.Disappearing))
+			{
+				m_appearance = ShownState.Appearing;
+				ViewWillAppear();
+			}
+			if (appear && did && m_appearance == ShownState.Appearing)
+			{
+				m_appearance = ShownState.Shown;
+				ViewDidAppear();
+			}
+			if (!appear && (m_appearance == ShownState.Shown || m_appearance == ShownState.Appearing))
+			{
+				m_appearance = ShownState.Disappearing;
+				ViewWillDisappear();
+			}
+			if (!appear && did && m_appearance == ShownState.Disappearing)
+			{
+				m_appearance = ShownState.Out;
+				ViewDidDisappear();
+			}
+		}
 
 		[Export("viewWillAppear")]
 		public virtual void ViewWillAppear() { }

@@ -74,10 +74,21 @@ namespace AppKit
 		public virtual NSView ContentView {
 			get { return m_contentView; }
 			set {
-				m_contentView?.SetWindow (null);
+				// as AppKit does, in a shown window the views that leave and enter are told so
+				bool shown = IsVisible && value != m_contentView;
+				var old = m_contentView;
+				if (shown)
+					old?.TellAppearance (false, false);
+				old?.SetWindow (null);
+				if (shown)
+					old?.TellAppearance (false, true);
 				m_contentView = value;
 				value?.RemoveFromSuperview ();
+				if (shown)
+					value?.TellAppearance (true, false);
 				value?.SetWindow (this);
+				if (shown)
+					value?.TellAppearance (true, true);
 			}
 		}
 
@@ -276,21 +287,33 @@ namespace AppKit
 				AddKeyViews (v, fields);
 		}
 
-		/// <summary>As AppKit shows a window: it comes to the front and its views are displayed.</summary>
+		/// <summary>As AppKit shows a window: it comes to the front and its views are displayed; shown now, its views'
+		/// controllers are told that they will appear, and then that they did.</summary>
 		public virtual void OrderFront (NSObject sender)
 		{
+			bool showing = !IsVisible;
+			if (showing)
+				ContentView?.TellAppearance (true, false);
 			s_windows.Remove (this);
 			s_windows.Insert (0, this);
 			IsVisible = true;
 			Display ();
+			if (showing)
+				ContentView?.TellAppearance (true, true);
 		}
 
+		/// <summary>Hidden now, the window's views' controllers are told that they will disappear, and then that they did.</summary>
 		public virtual void OrderOut (NSObject sender)
 		{
+			bool hiding = IsVisible;
+			if (hiding)
+				ContentView?.TellAppearance (false, false);
 			s_windows.Remove (this);
 			IsVisible = false;
 			if (s_keyWindow == this)
 				s_keyWindow = null;
+			if (hiding)
+				ContentView?.TellAppearance (false, true);
 		}
 
 		public virtual void MakeKeyWindow ()
