@@ -264,6 +264,55 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
+		/// <summary>On the project's dashboard, the folder tree shows the project's row open (as it appears), so its
+		/// folder Plans is entered by a click on its row, and the document in it opened by a double click on its tile.</summary>
+		[Fact]
+		public void ADashboardFolderIsEnteredFromTheTreeAndItsDocumentOpenedFromItsTile()
+		{
+			string before = Start();
+			Document document = null;
+			StudioDashboardTab tab = null;
+			try
+			{
+				var project = Join();
+				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Run("View.OpenStudioProjectTab");
+				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+				// the file closed, the dashboard shows the top folder
+				Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+				Launched.Menu("File > Close");
+				document = null;
+				Assert.Same(tab, Launched.OnMain(() => tab.ViewManager.ActiveTab));
+				var explorer = tab.ViewModel.Documents.Explorer;
+				Wait(() => Launched.OnMain(() => explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans" }) == true));
+
+				// 'Plans', the tree's second row (below 'Tower'), clicked at its place
+				var tree = Launched.OnMain(() => Views<NSOutlineView>(tab.ViewManager.View).Single());
+				Assert.Equal(2, Launched.OnMain(() => (int)tree.RowCount));
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickAt(tree.Window, tree.ConvertPointToView(new CoreGraphics.CGPoint(tree.Bounds.Width / 2, tree.RectForRow(1).GetMidY()), null)));
+				Wait(() => Launched.OnMain(() => explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "A101.pdf" }) == true));
+
+				// A101.pdf's tile double-clicked at its place opens it
+				var tile = Launched.OnMain(() => Views<ExplorerCollectionView>(tab.ViewManager.View).Single(v => v.DataContext == explorer).VisibleItems
+					.OfType<ExplorerItem>().Single(i => ((IStudioItemViewModel)i.DataContext).Name == "A101.pdf").View);
+				DoubleClickIn(tile);
+				Wait(() => (document = Launched.OnMain(() => Launched.Core.ActiveDocument))?.DMSDocument?.RemoteFilePath == "/Plans/A101.pdf");
+			}
+			finally
+			{
+				if (tab != null)
+					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
+				if (document != null)
+				{
+					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+					Launched.Menu("File > Close");
+				}
+				Launched.OnMain(() => Studio.SignOut(true));
+				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+			}
+		}
+
 		/// <summary>Ann's own project, from empty, as the project view's buttons and its tree's menu items run the
 		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
