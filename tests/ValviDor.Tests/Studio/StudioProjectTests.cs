@@ -224,12 +224,8 @@ namespace ValviDor.Tests.Studio
 			try
 			{
 				var project = Join();
-				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
-				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
-				Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["View.OpenStudioProjectTab"].Enabled));
-				Run("View.OpenStudioProjectTab");
+				tab = Dashboard(project, out document);
 				var manager = Launched.OnMain(() => Launched.Core.ActiveViewManager);
-				tab = Launched.OnMain(() => manager.DocumentTabs.OfType<StudioDashboardTab>().Single());
 				Assert.Same(tab, Launched.OnMain(() => manager.ActiveTab));
 				Assert.Same(project, tab.ViewModel.ProjectViewModel);
 				Assert.Same(tab.ViewModel.Documents, tab.ViewModel.Navigation.SelectedItem);
@@ -252,15 +248,7 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
-				if (tab != null)
-					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
-				if (document != null)
-				{
-					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
-					Launched.Menu("File > Close");
-				}
-				Launched.OnMain(() => Studio.SignOut(true));
-				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+				Finish(before, tab, document);
 			}
 		}
 
@@ -274,15 +262,10 @@ namespace ValviDor.Tests.Studio
 			StudioDashboardTab tab = null;
 			try
 			{
-				var project = Join();
-				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
-				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
-				Run("View.OpenStudioProjectTab");
-				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+				tab = Dashboard(Join(), out var file);
 				// the file closed, the dashboard shows the top folder
-				Launched.OnMain(() => Launched.Core.ActivateDocument(document));
+				Launched.OnMain(() => Launched.Core.ActivateDocument(file));
 				Launched.Menu("File > Close");
-				document = null;
 				Assert.Same(tab, Launched.OnMain(() => tab.ViewManager.ActiveTab));
 				var explorer = tab.ViewModel.Documents.Explorer;
 				Wait(() => Launched.OnMain(() => explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans" }) == true));
@@ -301,15 +284,7 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
-				if (tab != null)
-					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
-				if (document != null)
-				{
-					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
-					Launched.Menu("File > Close");
-				}
-				Launched.OnMain(() => Studio.SignOut(true));
-				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+				Finish(before, tab, document);
 			}
 		}
 
@@ -459,6 +434,32 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Studio.SignOut(true));
 				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
 			}
+		}
+
+		/// <summary>Opens the project's file in a tab, and from it the project's dashboard (View.OpenStudioProjectTab):
+		/// gives back the dashboard's tab, and the file's document.</summary>
+		static StudioDashboardTab Dashboard(StudioProjectViewModel pProject, out Document pDocument)
+		{
+			pProject.OpenProjectFileCommand.ExecuteAsync(pProject.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
+			pDocument = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["View.OpenStudioProjectTab"].Enabled));
+			Run("View.OpenStudioProjectTab");
+			return Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+		}
+
+		/// <summary>Closes the dashboard's tab and the document (each when there is one), signs out and puts the
+		/// setting's value before (Start) back.</summary>
+		static void Finish(string pBefore, StudioDashboardTab pTab, Document pDocument)
+		{
+			if (pTab != null)
+				Launched.OnMain(() => pTab.ViewManager.RemoveDocumentTab(pTab));
+			if (pDocument != null)
+			{
+				Launched.OnMain(() => Launched.Core.ActivateDocument(pDocument));
+				Launched.Menu("File > Close");
+			}
+			Launched.OnMain(() => Studio.SignOut(true));
+			Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, pBefore);
 		}
 
 		/// <summary>Types the name into the dialog (as typing tells its view model) and presses OK.</summary>
