@@ -19,7 +19,7 @@ namespace StudioServer
 	/// documents and markups uploaded as the contract's query string plus body, and the real-time part through a
 	/// SignalR 2 hub at /signalr (negotiate, server-sent events, start, send, abort), which is what the client's
 	/// HubConnection speaks: LoginToSession, ExitSession and FinishSession are invoked on it, and the server's events (CCommands:
-	/// EC chat, EAU attendees, EDU documents, EMA markup, EAAC access, EMU session) are pushed to every attendee
+	/// EC record entry (a chat line, or a markup uploaded, with its document and page), EAU attendees, EDU documents, EMA markup, EAAC access, EMU session) are pushed to every attendee
 	/// connected to the session, each as a dictionary of the protocol's keys. Rights are the client's
 	/// SessionPermissionType numbers; the host has full control (1). A restricted session lets in only the users
 	/// allowed (by the host, or by an invitation): the others are refused, and one who is neither allowed nor denied
@@ -66,16 +66,10 @@ namespace StudioServer
 			Operation("GetSessionDocuments", request => InSession(request, "MeetingID", (account, session) =>
 				Xml("Documents", session.Documents.Select(d => $"<Document ID=\"{d.Id}\" Name=\"{Esc(d.Name)}\" UploaderID=\"{d.UploaderId}\" Source=\"{Esc(d.Source)}\"/>"))));
 			Operation("GetSessionChatHistory", request => InSession(request, "MeetingID", (account, session) =>
-				Xml("Chats", session.Chats.Select(c => $"<Chat ID=\"{c["CID"]}\" UserID=\"{c["UI"]}\" Name=\"{Esc(c["AN"])}\" Type=\"{Esc(c["CT"])}\" Message=\"{Esc(c["CM"])}\"/>"))));
+				Xml("Chats", session.Chats.Select(c => $"<Chat ID=\"{c["CID"]}\" UserID=\"{c["UI"]}\" Name=\"{Esc(c["AN"])}\" Type=\"{Esc(c["CT"])}\" Message=\"{Esc(c["CM"])}\" Time=\"{c["TS"]}\" DocumentID=\"{c.GetValueOrDefault("DID")}\" Page=\"{c.GetValueOrDefault("PN")}\"/>"))));
 			Operation("Chat", request => InSession(request, "PublicSessionID", (account, session) =>
 			{
-				var chat = new Dictionary<string, string> { ["CM"] = Field(request, "ChatMessage") ?? "", ["CT"] = Field(request, "ChatType") ?? "Chat", ["AN"] = account.Name, ["UI"] = UserId(account).ToString(), ["MID"] = session.Id };
-				lock (session)
-				{
-					chat["CID"] = (session.Chats.Count + 1).ToString();
-					session.Chats.Add(chat);
-				}
-				Push(session, "EC", chat);
+				Record(session, new Dictionary<string, string> { ["CM"] = Field(request, "ChatMessage") ?? "", ["CT"] = Field(request, "ChatType") ?? "Chat", ["AN"] = account.Name, ["UI"] = UserId(account).ToString(), ["MID"] = session.Id });
 				return Answer(null);
 			}));
 			Operation("GetSessionUserPrivileges", request => InSession(request, "PublicSessionID", (account, session) =>
@@ -171,6 +165,7 @@ namespace StudioServer
 				var markup = new Markup { Id = id > 0 ? id : System.Threading.Interlocked.Increment(ref m_iNextId), Page = page, Type = query["type"], UserId = UserId(account), Content = await Body(context) };
 				document.Markups[markup.Id] = markup;
 				Push(session, "EMA", new Dictionary<string, string> { ["DID"] = document.Id.ToString(), ["MKID"] = markup.Id.ToString(), ["MT"] = markup.Type ?? "", ["PN"] = page.ToString(), ["UI"] = markup.UserId.ToString(), ["MID"] = session.Id });
+				Record(session, new Dictionary<string, string> { ["CM"] = markup.Type ?? "", ["CT"] = "Markup", ["AN"] = account.Name, ["UI"] = markup.UserId.ToString(), ["MID"] = session.Id, ["DID"] = document.Id.ToString(), ["PN"] = page.ToString() });
 				return Answer(new Dictionary<string, object> { ["MarkupID"] = markup.Id });
 			});
 			MapHub();
@@ -288,6 +283,21 @@ namespace StudioServer
 				["errorCode"] = 0, ["SessionPublicID"] = session.Id, ["SessionName"] = session.Name, ["AttendeeName"] = pClient.Account.Name,
 				["AttendeeIsHost"] = session.Host == pClient.Account, ["SessionRestrictedAttendees"] = session.Restricted, ["UserID"] = userId, ["DefaultName"] = pClient.Account.Name
 			};
+		}
+
+		/// <summary>
+		/// Adds an entry to the session's record, numbered and stamped with the time taken (UTC ticks), and sends it to the
+		/// attendees (EC).
+		/// </summary>
+		void Record(Session pSession, Dictionary<string, string> pEntry)
+		{
+			lock (pSession)
+			{
+				pEntry["CID"] = (pSession.Chats.Count + 1).ToString();
+				pEntry["TS"] = DateTime.UtcNow.Ticks.ToString();
+				pSession.Chats.Add(pEntry);
+			}
+			Push(pSession, "EC", pEntry);
 		}
 
 		void Push(Session pSession, string pEvent, Dictionary<string, string> pData)

@@ -228,7 +228,7 @@ namespace ValviDor.Tests.Studio
 			// The session report, written into the report folder, shows its title and the record's chat lines.
 			string report = File.ReadAllText(Path.Combine(folder, "Review.pdf"));
 			Assert.Contains("(Review) Tj", report);
-			Assert.Contains("(2. Ann: Hi Bob) Tj", report);
+			Assert.Contains(Launched.ShownText(Path.Combine(folder, "Review.pdf")), l => l.StartsWith("2. ") && l.EndsWith("  Ann: Hi Bob"));
 			bob.Leave().GetAwaiter().GetResult();
 			Launched.OnMain(() => { document.IsDirty = false; });
 			Launched.Menu("File > Close");
@@ -316,14 +316,18 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<SessionPendingCell>(pending.TabView).Single()));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName == offline));
 			Launched.Menu("File > Close");
-			// The Report button: its settings, 'Include attendees list' and the Date column ticked by clicks at their
-			// places, then the file named: the report lists the attendees. Made again with both clicked off, it does not.
-			string attendees = "(" + Mirilix.Apple.Resources.Resources.StrAttendees + ") Tj";
-			string report = Report("Bobs.pdf", true);
-			Assert.Contains("(Bob's) Tj", report);
-			Assert.Contains(attendees, report);
-			Assert.Contains("(Bob) Tj", report);
-			Assert.DoesNotContain(attendees, Report("Bobs2.pdf", false));
+			// Bob marks up page 2 of Details.pdf: Ann's record takes it, stamped with its time, on its document and page.
+			string type = typeof(AnnotationSquare).ToString();
+			bob.UploadMarkup(bob.Documents.Single(d => d.Id.name == "Details.pdf"), 0, 1, type, Encoding.UTF8.GetBytes("Rect=10,10,60,40\n")).GetAwaiter().GetResult();
+			StudioSessionChat marked = null;
+			Wait(() => (marked = Launched.OnMain(() => Panel.ChatList.LastOrDefault(c => c.Message == type))) != null);
+			// The Report button: its settings, where 'Include attendees list' and the Date column, on by default, are
+			// clicked off at their places, then the file named: the report has no attendees and no dates, while the
+			// record's line for Bob's markup keeps its time, document and page.
+			var report = Report("Bobs.pdf");
+			Assert.Contains("Bob's", report);
+			Assert.DoesNotContain(Mirilix.Apple.Resources.Resources.StrAttendees, report);
+			Assert.Contains($"{marked.Index}. {marked.Time.ToLocalTime().ToShortTimeString()}  Details.pdf  2  Bob: {type}", report);
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			// Back in, Ann is out of the session once Bob finishes it.
@@ -333,8 +337,8 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>Makes the session report by the Report button into pName, its 'Include attendees list' and Date column
-		/// clicked at their places, each seen turned to pOn; gives back the report's content.</summary>
-		static string Report(string pName, bool pOn)
+		/// clicked at their places, each seen turned off; gives back the report's text.</summary>
+		static List<string> Report(string pName)
 		{
 			string report = Path.Combine(Launched.Files, pName);
 			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
@@ -346,9 +350,9 @@ namespace ValviDor.Tests.Studio
 				settings.OkPressed();
 				return new[] { settings.OptionsButtons.Cells[0].State, settings.ColumnsButtons.Cells[0].State };
 			});
-			Assert.All(shown, s => Assert.Equal(pOn ? NSCellStateValue.On : NSCellStateValue.Off, s));
+			Assert.All(shown, s => Assert.Equal(NSCellStateValue.Off, s));
 			Wait(() => File.Exists(report));
-			return File.ReadAllText(report);
+			return Launched.ShownText(report);
 		}
 
 		/// <summary>Notes what the upload issue dialog tells (the action it names, its message, and Delete when offered), then

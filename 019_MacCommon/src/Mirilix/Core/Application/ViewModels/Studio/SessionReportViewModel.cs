@@ -12,6 +12,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             SessionID = pSessionID;
             SessionName = pSessionName;
             Options = pOptions;
+            // A report lists the attendees, the documents and every column of the record unless
+            // the user turns them off; entries the record's filters hide are left out unless asked for.
+            IncludeAttendeesList = true;
+            IncludeDocumentsList = true;
+            IncludeDateColumn = true;
+            IncludeTimeColumn = true;
+            IncludeDocumentColumn = true;
+            IncludePageColumn = true;
         }
 
         public string SessionID { get; private set; }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Mirilix.Core.Application.StudioRemote.Reporting;
@@ -52,7 +54,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// Writes the report onto pages of the chosen size and orientation, a line at a time.
-        /// Record entries hidden by the record's filters are left out unless asked for.
+        /// Record entries hidden by the record's filters are left out unless asked for; each record
+        /// line gives the entry's number, the columns chosen, its author and its message.
         /// </summary>
         void WriteReport(SessionReportViewModel pReport, string pPath)
         {
@@ -106,11 +109,37 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             var filters = _session.History.Filters;
             foreach (var entry in _session.History.Chats.Where(c => pReport.IncludeFilteredRecordItems || Shown(filters, c.Type)))
             {
-                Line(10, string.Format("{0}. {1}: {2}", entry.Index, entry.Name, entry.Message));
+                Line(10, string.Format("{0}. {1}{2}: {3}", entry.Index, string.Concat(Columns(pReport, entry).Select(c => c + "  ")), entry.Name, entry.Message));
             }
             builder.PostProcess();
             document.SaveAs(pPath);
             documents.Close(document, false);
+        }
+
+        /// <summary>
+        /// The record entry's values for the columns chosen, in the dialog's order (date, time,
+        /// document, page); a value the entry does not have is left out.
+        /// </summary>
+        IEnumerable<string> Columns(SessionReportViewModel pReport, StudioSessionChat pEntry)
+        {
+            var time = pEntry.Time.ToLocalTime();
+            if (pReport.IncludeDateColumn && pEntry.Time != DateTime.MinValue)
+            {
+                yield return time.ToShortDateString();
+            }
+            if (pReport.IncludeTimeColumn && pEntry.Time != DateTime.MinValue)
+            {
+                yield return time.ToShortTimeString();
+            }
+            var document = SessionDocumentList.FirstOrDefault(d => d.Id != null && d.Id.id == pEntry.DocumentID);
+            if (pReport.IncludeDocumentColumn && document != null)
+            {
+                yield return document.Id.name;
+            }
+            if (pReport.IncludePageColumn && pEntry.Page.HasValue)
+            {
+                yield return (pEntry.Page.Value + 1).ToString();
+            }
         }
 
         static bool Shown(HistoryFilters pFilters, ChatType pType)

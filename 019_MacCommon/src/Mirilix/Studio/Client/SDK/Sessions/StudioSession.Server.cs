@@ -106,7 +106,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 new GetSessionChatHistoryRequest { UserToken = _connection.UserToken, MeetingID = ID });
             foreach (var chat in Parse(history.Xml))
             {
-                History.Chats.Add(ChatOf(chat.Attribute("ID").Value, chat.Attribute("Name").Value, chat.Attribute("Message").Value));
+                History.Chats.Add(ChatOf(chat.Attribute("ID").Value, chat.Attribute("Name").Value, chat.Attribute("Message").Value,
+                    (string)chat.Attribute("Type"), (string)chat.Attribute("Time"), (string)chat.Attribute("DocumentID"), (string)chat.Attribute("Page")));
             }
             await RefreshDocuments();
         }
@@ -382,12 +383,30 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         void OnChat(Dictionary<string, string> pData)
         {
             ChatReceived?.Invoke(ChatOf(CCommands.GetString(pData, CCommands.KEY_CHAT_ID, "0"),
-                CCommands.GetString(pData, CCommands.KEY_ATTENDEE_NAME, string.Empty), CCommands.GetString(pData, CCommands.KEY_CHAT_MESSAGE, string.Empty)));
+                CCommands.GetString(pData, CCommands.KEY_ATTENDEE_NAME, string.Empty), CCommands.GetString(pData, CCommands.KEY_CHAT_MESSAGE, string.Empty),
+                CCommands.GetString(pData, CCommands.KEY_CHAT_TYPE, null), CCommands.GetString(pData, CCommands.KEY_TIME_STAMP, null),
+                CCommands.GetString(pData, CCommands.KEY_DOCUMENT_ID, null), CCommands.GetString(pData, CCommands.KEY_PAGE_NUMBER, null)));
         }
 
-        static StudioSessionChat ChatOf(string pIndex, string pName, string pMessage)
+        /// <summary>
+        /// A record entry from the server's values: its kind by name (a chat when not given), the time it was taken
+        /// (UTC ticks), and the document (its id) and page (its index) it is about, when it is about one.
+        /// </summary>
+        static StudioSessionChat ChatOf(string pIndex, string pName, string pMessage, string pType, string pTime, string pDocument, string pPage)
         {
-            return new StudioSessionChat { Type = ChatType.Chat, Index = int.Parse(pIndex, CultureInfo.InvariantCulture), Name = pName, Message = pMessage };
+            ChatType type;
+            long ticks;
+            int document, page;
+            return new StudioSessionChat
+            {
+                Type = Enum.TryParse(pType, out type) ? type : ChatType.Chat,
+                Index = int.Parse(pIndex, CultureInfo.InvariantCulture),
+                Name = pName,
+                Message = pMessage,
+                Time = long.TryParse(pTime, NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks) ? new DateTime(ticks, DateTimeKind.Utc) : DateTime.MinValue,
+                DocumentID = int.TryParse(pDocument, NumberStyles.Integer, CultureInfo.InvariantCulture, out document) ? document : (int?)null,
+                Page = int.TryParse(pPage, NumberStyles.Integer, CultureInfo.InvariantCulture, out page) ? page : (int?)null
+            };
         }
 
         static IEnumerable<XElement> Parse(string pXml)

@@ -1,3 +1,5 @@
+using System;
+
 namespace Mirilix.Studio.Client.SDK.Sessions
 {
     /// <summary>
@@ -24,5 +26,20 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public string Name { get; set; }
 
         public string Message { get; set; }
+
+        /// <summary>
+        /// When the server took the entry (UTC); DateTime.MinValue when it did not say.
+        /// </summary>
+        public DateTime Time { get; set; }
+
+        /// <summary>
+        /// The session document (its id) the entry is about, as a markup entry is; null when none.
+        /// </summary>
+        public int? DocumentID { get; set; }
+
+        /// <summary>
+        /// The page (its index) of that document the entry is about; null when none.
+        /// </summary>
+        public int? Page { get; set; }
     }
 }
