@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AppKit;
 using Mac.Common;
+using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using ValviDor.Tests.Launch;
 using Xunit;
@@ -217,6 +218,82 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		/// <summary>The markup drawn on a new plan, zoomed in, then the select tool's click off it and one at (x, y): the markup selected.</summary>
+		static Annotation SelectedByClickAt(float x, float y, Action pDraw)
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePlanPdf("hit-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			try
+			{
+				return Launched.OnMain(() =>
+				{
+					Canvas.Run("Zoom.In");
+					pDraw();
+					Launched.Core.InputManager.SetDefaultInteraction();
+					Canvas.Click(500, 700); Canvas.Click(x, y);
+					return Launched.Core.ActiveDocumentContext.ActiveAnnotation;
+				});
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void PerimeterClickedOnItsFirstSegmentIsSelected()
+		{
+			// its first segment is its top edge as shown
+			Assert.IsType<AnnotationMeasurePerimeter>(SelectedByClickAt(150, 200, () =>
+			{
+				Tool("MeasurePerimeter"); Canvas.Click(100, 200); Canvas.Click(200, 200); Canvas.Click(200, 100); Canvas.Click(200, 100, 2);
+			}));
+		}
+
+		[Fact]
+		public void CountClickedOnItsPointIsSelected()
+		{
+			Assert.IsType<AnnotationMeasureCount>(SelectedByClickAt(300, 300, () => { Tool("MeasureCount"); Canvas.Click(300, 300); }));
+		}
+
+		[Fact]
+		public void CountPointDraggedLandsWhereDroppedTheOthersKeptAndSaved()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("count-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a count of three points, all selected (Edit > Select All), then its middle point dragged 20 screen points right
+				BBPointF[] Points(Mirilix.PDF.Document pDoc) => pDoc.Pages[0].Annotations.OfType<AnnotationMeasureCount>().SelectMany(c => c.Points).Select(p => p.Point).ToArray();
+				Launched.OnMain(() => { Tool("MeasureCount"); Canvas.Click(100, 300); Canvas.Click(150, 300); Canvas.Click(200, 300); Launched.Core.InputManager.SetDefaultInteraction(); });
+				var placed = Points(doc);
+				Assert.True(Launched.Menu("Edit > Select All"));
+				// (the page point it is dropped at is taken before: a drag that takes no point pans the page with it)
+				var drop = Launched.OnMain(() =>
+				{
+					var canvas = Launched.Core.ActiveDocumentContext.DocumentCanvas;
+					var at = canvas.PDFToScreen(new BBPointF(150, 300));
+					var to = canvas.ScreenToPDF(new BBPointF(at.X + 20, at.Y));
+					Canvas.DragAt(150, 300, 20);
+					return to;
+				});
+				var points = Points(doc);
+				Assert.True(Launched.OnMain(() => Canvas.Near(points[1], drop.X, drop.Y)), points[1] + " " + drop);
+				Assert.Equal(new[] { placed[0], placed[2] }, new[] { points[0], points[2] });
+				// saved and opened again, the points are where they were left
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(points, Points(doc));
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
 		[Fact]
 		public void PerimeterVertexDraggedGivesItsNewLengthInItsTextAndSavedContents()
 		{
@@ -240,6 +317,44 @@ namespace ValviDor.Tests.Jobs
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				Assert.Contains("/Contents <FEFF" + Convert.ToHexString(System.Text.Encoding.BigEndianUnicode.GetBytes(perimeter.Contents)) + ">", System.IO.File.ReadAllText(path));
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void CenterRadiusCornerHandleDraggedGivesItsNewRadiusSavedAndReadBack()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("radius-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a Center Radius drawn with its tool: its centre clicked, then a point of its ring 50 pt to the right
+				var radius = Launched.OnMain(() =>
+				{
+					Canvas.Run("Measure.MeasureCenterRadius"); Canvas.Click(200, 300); Canvas.Click(250, 300);
+					return doc.Pages[0].Annotations.OfType<AnnotationMeasureRadius>().Single();
+				});
+				Assert.True(Launched.OnMain(() => Canvas.Near(radius.Center, 200, 300)));
+				float before = radius.Radius;
+				string measured = radius.Contents;
+				// the handle at a corner of its box (at its place on screen) dragged 20 screen points right: the circle
+				// grows from the opposite corner, and its text gives the new radius
+				var box = radius.Rect;
+				Launched.OnMain(() => Canvas.DragAt(box.Right, box.Bottom, 20));
+				Assert.True(radius.Radius > before, radius.Radius + " " + before);
+				Assert.NotEqual(measured, radius.Contents);
+				Assert.Equal(radius.MeasurementText, radius.Contents);
+				// saved, closed and opened again with its new radius
+				float dragged = radius.Radius;
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(dragged, doc.Pages[0].Annotations.OfType<AnnotationMeasureRadius>().Single().Radius, 3);
 			}
 			finally
 			{

@@ -228,7 +228,7 @@ namespace ValviDor.Tests.Studio
 			// The session report, written into the report folder, shows its title and the record's chat lines.
 			string report = File.ReadAllText(Path.Combine(folder, "Review.pdf"));
 			Assert.Contains("(Review) Tj", report);
-			Assert.Contains("(2. Ann: Hi Bob) Tj", report);
+			Assert.Contains(Launched.ShownText(Path.Combine(folder, "Review.pdf")), l => l.StartsWith("2. ") && l.EndsWith("  Ann: Hi Bob"));
 			bob.Leave().GetAwaiter().GetResult();
 			Launched.OnMain(() => { document.IsDirty = false; });
 			Launched.Menu("File > Close");
@@ -316,19 +316,43 @@ namespace ValviDor.Tests.Studio
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<SessionPendingCell>(pending.TabView).Single()));
 			Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.LocalFileName == offline));
 			Launched.Menu("File > Close");
-			// The Report button: its settings, then the file named.
-			string report = Path.Combine(Launched.Files, "Bobs.pdf");
-			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
-			NSApplication.QueueAnswers(report);
-			Launched.OnMain(() => settings.OkPressed());
-			Wait(() => File.Exists(report));
-			Assert.Contains("(Bob's) Tj", File.ReadAllText(report));
+			// Bob marks up page 2 of Details.pdf: Ann's record takes it, stamped with its time, on its document and page.
+			string type = typeof(AnnotationSquare).ToString();
+			bob.UploadMarkup(bob.Documents.Single(d => d.Id.name == "Details.pdf"), 0, 1, type, Encoding.UTF8.GetBytes("Rect=10,10,60,40\n")).GetAwaiter().GetResult();
+			StudioSessionChat marked = null;
+			Wait(() => (marked = Launched.OnMain(() => Panel.ChatList.LastOrDefault(c => c.Message == type))) != null);
+			// The Report button: its settings, where 'Include attendees list' and the Date column, on by default, are
+			// clicked off at their places, then the file named: the report has no attendees and no dates, while the
+			// record's line for Bob's markup keeps its time, document and page.
+			var report = Report("Bobs.pdf");
+			Assert.Contains("Bob's", report);
+			Assert.DoesNotContain(Mirilix.Apple.Resources.Resources.StrAttendees, report);
+			Assert.Contains($"{marked.Index}. {marked.Time.ToLocalTime().ToShortTimeString()}  Details.pdf  2  Bob: {type}", report);
 			Launched.OnMain(() => Panel.LeaveSessionCommand.ExecuteAsync()).GetAwaiter().GetResult();
 			Wait(() => !bob.GetAttendees().GetAwaiter().GetResult().Single(a => a.Name == "Ann").Online);
 			// Back in, Ann is out of the session once Bob finishes it.
 			Assert.True(Launched.OnMain(() => Studio.JoinSession(bob.ID)).GetAwaiter().GetResult());
 			bob.Finish().GetAwaiter().GetResult();
 			Wait(() => Launched.OnMain(() => Panel.Session == null));
+		}
+
+		/// <summary>Makes the session report by the Report button into pName, its 'Include attendees list' and Date column
+		/// clicked at their places, each seen turned off; gives back the report's text.</summary>
+		static List<string> Report(string pName)
+		{
+			string report = Path.Combine(Launched.Files, pName);
+			var settings = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
+			NSApplication.QueueAnswers(report);
+			var shown = Launched.OnMain(() =>
+			{
+				Pages.PagesTests.Click(settings.OptionsButtons, 0);
+				Pages.PagesTests.Click(settings.ColumnsButtons, 0);
+				settings.OkPressed();
+				return new[] { settings.OptionsButtons.Cells[0].State, settings.ColumnsButtons.Cells[0].State };
+			});
+			Assert.All(shown, s => Assert.Equal(NSCellStateValue.Off, s));
+			Wait(() => File.Exists(report));
+			return Launched.ShownText(report);
 		}
 
 		/// <summary>Notes what the upload issue dialog tells (the action it names, its message, and Delete when offered), then
