@@ -298,11 +298,7 @@ namespace ValviDor.Tests.Studio
 			StudioDashboardTab tab = null;
 			try
 			{
-				var project = Join();
-				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
-				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
-				Run("View.OpenStudioProjectTab");
-				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+				tab = Dashboard(Join(), out document);
 				var explorer = tab.ViewModel.Documents.Explorer;
 				Func<string[], bool> shows = names => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(names));
 				Wait(() => shows(new[] { "Plans" }));
@@ -315,15 +311,7 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
-				if (tab != null)
-					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
-				if (document != null)
-				{
-					Launched.OnMain(() => Launched.Core.ActivateDocument(document));
-					Launched.Menu("File > Close");
-				}
-				Launched.OnMain(() => Studio.SignOut(true));
-				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
+				Finish(before, tab, document);
 			}
 		}
 
