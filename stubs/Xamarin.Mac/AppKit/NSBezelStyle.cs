@@ -11,5 +11,6 @@ namespace AppKit
 		RegularSquare = 0,
 		Rounded = 1,
 		SmallSquare = 2,
+		Disclosure = 5,
 	}
 }

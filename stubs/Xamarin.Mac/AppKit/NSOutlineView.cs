@@ -68,6 +68,34 @@ namespace AppKit
 
 		internal override NSView AskView (NSTableColumn column, nint row) => Delegate?.GetView (this, column, ItemAtRow (row));
 
+		public static readonly NSString DisclosureButtonKey = new NSString ("NSOutlineViewDisclosureButtonKey");
+
+		/// <summary>As AppKit shows a row's cell in the outline column, over it (in its row view) the row's disclosure
+		/// button when its item is expandable and the delegate shows its outline cell: at the row's indentation, on while
+		/// the item is expanded; a click on it expands or collapses the item.</summary>
+		public override NSView GetView (nint column, nint row, bool makeIfNecessary)
+		{
+			bool made = base.GetView (column, row, false) == null;
+			var view = base.GetView (column, row, makeIfNecessary);
+			var item = ItemAtRow (row);
+			if (!made || view == null || TableColumns ()[(int)Math.Max (column, 0)] != OutlineTableColumn || !DataSource.ItemExpandable (this, item)
+				|| !(Delegate?.ShouldShowOutlineCell (this, item) ?? true))
+				return view;
+			var button = new NSButton (new CGRect (view.Frame.X + Rows[(int)row].level * IndentationPerLevel, 0, IndentationPerLevel, view.Frame.Height)) {
+				Identifier = DisclosureButtonKey, BezelStyle = NSBezelStyle.Disclosure, Title = string.Empty,
+				State = IsItemExpanded (item) ? NSCellStateValue.On : NSCellStateValue.Off
+			};
+			button.SetButtonType (NSButtonType.Toggle);
+			button.Activated += (s, e) => {
+				if (IsItemExpanded (item))
+					CollapseItem (item);
+				else
+					ExpandItem (item);
+			};
+			GetRowView (row, false).AddSubview (button);
+			return view;
+		}
+
 		internal override nfloat AskRowHeight (nint row) => Delegate?.GetRowHeight (this, ItemAtRow (row)) ?? RowHeight;
 
 		internal override NSTableRowView AskRowView (nint row) => Delegate?.RowViewForItem (this, ItemAtRow (row));

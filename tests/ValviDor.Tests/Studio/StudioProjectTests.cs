@@ -315,6 +315,38 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
+		/// <summary>In Bob's project Yard, whose folder Plans holds A101.pdf and the folder Details, the dashboard's tree
+		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.</summary>
+		[Fact]
+		public void ADashboardSubfolderRowHasItsDisclosureAndItOpensTheFolder()
+		{
+			string before = Start();
+			Document document = null;
+			StudioDashboardTab tab = null;
+			try
+			{
+				string id = s_server.AddProject("bob@studio.test", "Yard");
+				s_server.AddProjectFile(id, "Plans/A101.pdf", s_original);
+				s_server.AddProjectFile(id, "Plans/Details/D1.pdf", s_original);
+				Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(new StudioProjectId(new StudioEndpoint(Server), id), Studio.StudioUser)).GetAwaiter().GetResult());
+				var project = Launched.OnMain(() => Studio.ProjectViewModel);
+				Item(project, "Plans/A101.pdf");
+				tab = Dashboard(project, out document);
+				var tree = Launched.OnMain(() => Views<NSOutlineView>(tab.ViewManager.View).Single());
+				Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)tree.RowCount)
+					.Select(r => ((Xamarin.Forms.Mac.IOutlineItem<IStudioItemViewModel>)tree.ItemAtRow(r)).Data.Name).ToArray());
+				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans" }));
+				NSButton disclosure = null;
+				Wait(() => (disclosure = Launched.OnMain(() => Views<NSButton>(tree.GetRowView(1, false)).SingleOrDefault(b => b.Identifier == NSOutlineView.DisclosureButtonKey))) != null);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(disclosure));
+				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans", "Details" }));
+			}
+			finally
+			{
+				Finish(before, tab, document);
+			}
+		}
+
 		/// <summary>Ann's own project, from empty, as the project view's buttons and its tree's menu items run the
 		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
