@@ -288,6 +288,65 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
+		/// <summary>On Tower's dashboard (from a project file), the folder Plans' tile double-clicked at its place enters
+		/// it: the explorer shows its file; then 'Tower' in the path bar, clicked at its place, goes back up.</summary>
+		[Fact]
+		public void ADashboardFolderTileDoubleClickedShowsItsDocumentsAndTheProjectInThePathBarGoesBackUp()
+		{
+			string before = Start();
+			Document document = null;
+			StudioDashboardTab tab = null;
+			try
+			{
+				tab = Dashboard(Join(), out document);
+				var explorer = tab.ViewModel.Documents.Explorer;
+				Func<string[], bool> shows = names => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(names));
+				Wait(() => shows(new[] { "Plans" }));
+				DoubleClickIn(Launched.OnMain(() => Views<ExplorerCollectionView>(tab.ViewManager.View).Single(v => v.DataContext == explorer).VisibleItems
+					.OfType<ExplorerItem>().Single(i => ((IStudioItemViewModel)i.DataContext).Name == "Plans").View));
+				Wait(() => shows(new[] { "A101.pdf" }));
+
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<BreadcrumbButton>(tab.ViewManager.View).Single(b => b.Title == "Tower")));
+				Wait(() => shows(new[] { "Plans" }));
+			}
+			finally
+			{
+				Finish(before, tab, document);
+			}
+		}
+
+		/// <summary>In Bob's project Yard, whose folder Plans holds A101.pdf and the folder Details, the dashboard's tree
+		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.</summary>
+		[Fact]
+		public void ADashboardSubfolderRowHasItsDisclosureAndItOpensTheFolder()
+		{
+			string before = Start();
+			Document document = null;
+			StudioDashboardTab tab = null;
+			try
+			{
+				string id = s_server.AddProject("bob@studio.test", "Yard");
+				s_server.AddProjectFile(id, "Plans/A101.pdf", s_original);
+				s_server.AddProjectFile(id, "Plans/Details/D1.pdf", s_original);
+				Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(new StudioProjectId(new StudioEndpoint(Server), id), Studio.StudioUser)).GetAwaiter().GetResult());
+				var project = Launched.OnMain(() => Studio.ProjectViewModel);
+				Item(project, "Plans/A101.pdf");
+				tab = Dashboard(project, out document);
+				var tree = Launched.OnMain(() => Views<NSOutlineView>(tab.ViewManager.View).Single());
+				Func<string[]> rows = () => Launched.OnMain(() => Enumerable.Range(0, (int)tree.RowCount)
+					.Select(r => ((Xamarin.Forms.Mac.IOutlineItem<IStudioItemViewModel>)tree.ItemAtRow(r)).Data.Name).ToArray());
+				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans" }));
+				NSButton disclosure = null;
+				Wait(() => (disclosure = Launched.OnMain(() => Views<NSButton>(tree.GetRowView(1, false)).SingleOrDefault(b => b.Identifier == NSOutlineView.DisclosureButtonKey))) != null);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(disclosure));
+				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans", "Details" }));
+			}
+			finally
+			{
+				Finish(before, tab, document);
+			}
+		}
+
 		/// <summary>Ann's own project, from empty, as the project view's buttons and its tree's menu items run the
 		/// commands: a folder made (an empty name and a name taken refused), two files uploaded into it and a folder
 		/// beside it, a file renamed (to a name taken, refused), cut and pasted into the other folder, one copied there
@@ -503,13 +562,13 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>A double click in the middle of the view, in its window: two clicks, the second of click count 2, sent
-		/// as AppKit sends them (NSApplication.SendEvent).</summary>
+		/// as AppKit sends them (NSApplication.SendEvent), to its window (which the view may leave at the second).</summary>
 		static void DoubleClickIn(NSView pView) => Launched.OnMain(() =>
 		{
-			var at = pView.ConvertPointToView(new CoreGraphics.CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null);
+			var (at, window) = (pView.ConvertPointToView(new CoreGraphics.CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null), pView.Window);
 			foreach (int count in new[] { 1, 2 })
 				foreach (var type in new[] { NSEventType.LeftMouseDown, NSEventType.LeftMouseUp })
-					NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, 0, 0, pView.Window.WindowNumber, null, 0, count, 1));
+					NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, 0, 0, window.WindowNumber, null, 0, count, 1));
 		});
 
 		static IEnumerable<T> Views<T>(NSView pView) where T : NSView =>
