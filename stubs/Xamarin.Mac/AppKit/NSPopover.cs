@@ -9,9 +9,9 @@ using ObjCRuntime;
 namespace AppKit
 {
 	/// <summary>A popover keeps its content controller and size and whether it is shown; shown, its content view is in a
-	/// window of its own, ordered front beside the positioning rect, at its preferred edge (and leaves it on close);
-	/// showing and closing tell its delegate. A transient or semi-transient one closes, as its delegate allows, at a
-	/// press in another window.</summary>
+	/// window of its own, ordered front beside the positioning rect, at its preferred edge, that becomes key (its fields
+	/// take the keys) and on close leaves it and gives key back to the window that had it; showing and closing tell its
+	/// delegate. A transient or semi-transient one closes, as its delegate allows, at a press in another window.</summary>
 	public class NSPopover : NSResponder
 	{
 		public static readonly NSString WillShowNotification = new NSString ("NSPopoverWillShowNotification");
@@ -38,6 +38,7 @@ namespace AppKit
 		public virtual bool Shown { get; private set; }
 		/// <summary>The window the content view is in while the popover is shown.</summary>
 		NSWindow m_window;
+		NSWindow m_keyBefore;
 		static readonly List<NSPopover> s_shown = new List<NSPopover> ();
 
 		/// <summary>As AppKit closes a transient popover when the user presses the mouse outside it (NSApplication.SendEvent).</summary>
@@ -68,6 +69,8 @@ namespace AppKit
 			m_window = new NSWindow { ContentView = view };
 			m_window.SetFrame (new CGRect (x, y, size.Width, size.Height), true);
 			m_window.OrderFront (this);
+			m_keyBefore = NSWindow.CurrentKeyWindow;
+			m_window.MakeKeyWindow ();
 			Shown = true;
 			s_shown.Add (this);
 			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
@@ -78,7 +81,11 @@ namespace AppKit
 			if (!Shown)
 				return;
 			Tell (WillCloseNotification, WillClose, n => Delegate?.WillClose (n));
+			bool wasKey = m_window.IsKeyWindow;
 			m_window.OrderOut (this);
+			if (wasKey && m_keyBefore != null && m_keyBefore.IsVisible)
+				m_keyBefore.MakeKeyWindow ();
+			m_keyBefore = null;
 			m_window.ContentView = null;
 			m_window = null;
 			Shown = false;

@@ -853,5 +853,48 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(colour, square.Color);
 			Close(doc);
 		}
+
+		[Fact]
+		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("subject-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			try
+			{
+				// a rectangle drawn and given a subject, then selected by a click on it
+				Run("Markup.Rectangle");
+				Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+				var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; square.Subject = "Wall"; Jobs.Canvas.Click(160, 150); });
+				Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				// the toolbar's subject and layer button clicked at its place: its popover shows the rectangle's subject
+				var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+					.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
+				var popover = Launched.OnMain(() =>
+				{
+					AppKit.NSPopover shown = null;
+					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
+					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().Single());
+					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+					return shown;
+				});
+				var field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
+				Assert.Equal("Wall", Launched.OnMain(() => field.StringValue));
+				// clicked into and a new subject typed (a slip mended with Backspace), then Return
+				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type("\b\b\b\bDoorx\b\r"); });
+				Assert.Equal("Door", square.Subject);
+				// a click on the page closes the popover
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView));
+				Assert.False(Launched.OnMain(() => popover.Shown));
+				// saved (File > Save enabled) and read back with it
+				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Assert.Equal("Door", Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations).Subject);
+			}
+			finally
+			{
+				Close(doc);
+			}
+		}
 	}
 }

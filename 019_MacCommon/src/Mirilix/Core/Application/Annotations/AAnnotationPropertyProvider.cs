@@ -12,6 +12,7 @@ using Mirilix.PDF.Fonts.RichText.Elements;
 using Mirilix.PDF.Fonts.Type1.Standard14;
 using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.Types.Core.Enums;
+using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 
 namespace Mirilix.Core.Application.Annotations
 {
@@ -601,6 +602,26 @@ namespace Mirilix.Core.Application.Annotations
 		{
 			get { return ActiveAnnotation?.Subject; }
 			set { UpdateAnnotation(true, AnnotationPropertyEnu.Subject, value); }
+		}
+
+		/// <summary>
+		/// The layer the active annotation is on (null: none). Set, the active annotations go onto
+		/// that layer as one change, as the Markup Layer menu puts them.
+		/// </summary>
+		public virtual ValviDor.Model.Core.Interfaces.DocumentModels.Layers.ILayerModel Layer
+		{
+			get
+			{
+				Annotation lAnnotation = ActiveAnnotation;
+				if (lAnnotation?.OptionalContentGroup == null || lAnnotation.Document == null)
+					return null;
+				return new DocumentLayer(lAnnotation.Document, lAnnotation.OptionalContentGroup);
+			}
+			set
+			{
+				LayerModel.AddMarkupToLayer(m_oBatchAnnotationManager, ActiveDocumentContext, (value as DocumentLayer)?.Group);
+				DoViewRefresh();
+			}
 		}
 
 		public virtual string Comments

@@ -2,12 +2,14 @@ using System.Collections.Generic;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.PDF.Annotations;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
+using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
     /// <summary>
-    /// The toolbar for the selected markups: their colour, read and written through the annotation
-    /// property provider. With no primary markup it has no controls.
+    /// The toolbar for the selected markups: their colour, and their subject and layer in a flyout,
+    /// read and written through the annotation property provider. With no primary markup it has no
+    /// controls.
     /// </summary>
     public class MarkupDynamicPropertiesToolbar : IDynamicPropertiesToolbar
     {
@@ -29,12 +31,52 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 CanEditSource = this,
                 CanEditPath = nameof(CanEdit)
             });
+            SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType imageType;
+            if (TryGetImageType(pPrimary, out imageType))
+            {
+                // read through this toolbar, which says whether the markups may be changed
+                PropertyProvider = pPropertyProvider;
+                _components.Add(new SubjectLayerFlyoutDynamicPropertiesToolbarComponent
+                {
+                    SourceObject = this,
+                    SubjectPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Subject),
+                    LayerPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Layer),
+                    LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
+                    ImageType = imageType,
+                    CanEditPath = nameof(CanEdit)
+                });
+            }
+        }
+
+        /// <summary>
+        /// The picture of the subject and layer flyout's button for the markup's kind; a kind
+        /// without one gets no flyout.
+        /// </summary>
+        private static bool TryGetImageType(Annotation pPrimary, out SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType pImageType)
+        {
+            switch (pPrimary)
+            {
+                case AnnotationSquare _:
+                    pImageType = SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.rectangle;
+                    return true;
+                case AnnotationCircle _:
+                    pImageType = SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.ellipse;
+                    return true;
+                default:
+                    pImageType = default(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType);
+                    return false;
+            }
         }
 
         /// <summary>
         /// Whether the selection may be changed (comments allowed, nothing locked).
         /// </summary>
         public bool CanEdit { get; private set; }
+
+        /// <summary>
+        /// The provider the subject and layer flyout reads and writes the markups' values through.
+        /// </summary>
+        public IAnnotationPropertyProvider PropertyProvider { get; private set; }
 
         public IEnumerable<BaseDynamicPropertiesToolbarComponent> Components
         {
