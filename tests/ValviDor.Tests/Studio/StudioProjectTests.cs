@@ -288,17 +288,25 @@ namespace ValviDor.Tests.Studio
 			}
 		}
 
-		/// <summary>On Tower's dashboard (from a project file), the folder Plans' tile double-clicked at its place enters
-		/// it: the explorer shows its file; then 'Tower' in the path bar, clicked at its place, goes back up.</summary>
+		/// <summary>With no document open (those open closed, and opened again after), Tower's dashboard shown as a click on
+		/// the project in the Studio panel shows it; the folder Plans' tile double-clicked at its place enters it: the
+		/// explorer shows its file; then 'Tower' in the path bar, clicked at its place, goes back up.</summary>
 		[Fact]
 		public void ADashboardFolderTileDoubleClickedShowsItsDocumentsAndTheProjectInThePathBarGoesBackUp()
 		{
 			string before = Start();
-			Document document = null;
 			StudioDashboardTab tab = null;
+			var open = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList());
 			try
 			{
-				tab = Dashboard(Join(), out document);
+				foreach (var document in open)
+				{
+					Launched.OnMain(() => { document.IsDirty = false; Launched.Core.ActivateDocument(document); });
+					Launched.Menu("File > Close");
+				}
+				var project = Join();
+				Launched.OnMain(() => ViewOpenStudioProjectTab.ShowDashboard(project, false));
+				tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
 				var explorer = tab.ViewModel.Documents.Explorer;
 				Func<string[], bool> shows = names => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(names));
 				Wait(() => shows(new[] { "Plans" }));
@@ -311,7 +319,8 @@ namespace ValviDor.Tests.Studio
 			}
 			finally
 			{
-				Finish(before, tab, document);
+				Finish(before, tab, null);
+				Launched.Open(open.Select(d => d.FullFileName).ToArray());
 			}
 		}
 

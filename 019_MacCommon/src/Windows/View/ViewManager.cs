@@ -175,6 +175,9 @@ namespace Mac.Common.Windows.View
 		/// tab is active, and activates it.
 		/// </summary>
 		internal void AddDocumentTab(ADocumentTab pTab, NSViewController pViewController) {
+			// The pane, hidden when its last document closed (DocumentViewManager.HideMainPanel), is
+			// shown again, as an opened document shows it.
+			View.Hidden = false;
 			m_oDashboards[pTab] = pViewController;
 			m_oDocumentView.View.AddSubview(pViewController.View);
 			pViewController.View.TranslatesAutoresizingMaskIntoConstraints = false;
