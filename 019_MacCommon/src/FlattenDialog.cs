@@ -68,7 +68,7 @@ namespace Mac.Common
 
         protected override bool HasCancelButton { get { return true; } }
         protected override bool HasDefaultsButton { get { return true; } }
-        protected override int Height { get { return 625; } }
+        protected override int Height { get { return 685; } }
         protected override int Width { get { return 425; } }
 
         private void SetupUI()

@@ -510,8 +510,8 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 	
-		/// <summary>A flatten of the one rectangle selected with 'Only Flatten Selected Markups'; then, nothing selected,
-		/// Document > Flatten answered with Return flattens the markups left.</summary>
+		/// <summary>A flatten of the one rectangle selected with 'Only Flatten Selected Markups', OK clicked at its place; then,
+		/// nothing selected, Document > Flatten answered with Return flattens the markups left.</summary>
 		[Fact]
 		public void FlattenWithNothingSelectedAfterAnOnlySelectedFlattenFlattensAllMarkups()
 		{
@@ -530,7 +530,7 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w =>
 			{
 				Click(MarkupSelection(w), 2);
-				Jobs.KeyboardShortcutJobTests.Type("\r");
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
 			});
 			Assert.True(Launched.Menu("Document > Flatten"));
 			Assert.Single(doc.Pages[0].Annotations);
