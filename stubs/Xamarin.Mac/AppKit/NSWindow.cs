@@ -200,10 +200,12 @@ namespace AppKit
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
 		/// <summary>A key event goes to the first responder, a right-click and a scroll wheel event to the view under it; as
-		/// AppKit does, a left mouse down goes to the view under it, and the drags and the mouse up that follow go to that
-		/// same view.</summary>
+		/// AppKit does, a left mouse down makes a shown window that can be key the key window and goes to the view under
+		/// it, and the drags and the mouse up that follow go to that same view.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
+			if (theEvent.Type == NSEventType.LeftMouseDown && IsVisible && CanBecomeKeyWindow)
+				MakeKeyWindow ();
 			if (theEvent.Type == NSEventType.KeyDown)
 				FirstResponder.KeyDown (theEvent);
 			else if (theEvent.Type == NSEventType.KeyUp)

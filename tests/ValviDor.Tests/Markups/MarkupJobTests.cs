@@ -800,15 +800,16 @@ namespace ValviDor.Tests.Markups
 			var host = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost);
 			var appearance = Launched.OnMain(() => host.TopLevelNodes.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AnnotationRectanglePanelNode>().Single());
 			Assert.Equal(navy, ((global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel)appearance.ViewModel).Color);
-			// and lists its rows, each section and its panel; the Subject row, unset until now, takes what is typed
+			// and lists its rows, each section and its panel; the Subject row shows the rectangle's and takes what is typed over it
 			Assert.Equal(8, Launched.OnMain(() => (int)host.RowCount));
 			Launched.OnMain(() => Assert.Equal((int)host.RowsInRect(host.VisibleRect()).Length, Enumerable.Range(0, (int)host.RowCount).Count(i => host.GetView(0, i, false) != null)));
 			Launched.OnMain(() =>
 			{
 				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
+				Assert.Equal("Rectangle", subject.StringValue);
 				// clicked into where it is drawn and typed, a slip mended with Backspace, then Return
 				Jobs.KeyboardShortcutJobTests.ClickIn(subject);
-				Jobs.KeyboardShortcutJobTests.Type("Wak\bll\r");
+				Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
 			// the Line Width field, brought into view by the wheel over the panel, clicked and typed into
@@ -861,35 +862,68 @@ namespace ValviDor.Tests.Markups
 			var doc = Launched.Open(Launched.WritePlanPdf("subject-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			try
 			{
-				// a rectangle drawn and given a subject, then selected by a click on it
+				// the layers "Walls" and "Doors" added in the Layers panel; two rectangles drawn, the first selected by a click on it
+				var tab = Launched.OnMain(() => (global::Mac.Common.LayersTab)Mirilix.Framework.Redline.Core.DockTabs["Layers"]);
+				var add = (global::Mac.Common.ToolStrip.ToolStripButton)typeof(global::Mac.Common.LayersTab).GetField("_addButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
+				foreach (string name in new[] { "Walls", "Doors" })
+				{
+					AppKit.NSApplication.QueueModalAnswer(w => { Jobs.KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.TextInputDialog)w).InputTextField); Jobs.KeyboardShortcutJobTests.Type(name + "\r"); });
+					Launched.OnMain(() => add.ClickHandler(add, EventArgs.Empty));
+				}
 				Run("Markup.Rectangle");
 				Drag(new BBPointF(100, 100), new BBPointF(220, 200));
-				var square = Assert.IsType<AnnotationSquare>(Assert.Single(doc.Pages[0].Annotations));
-				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; square.Subject = "Wall"; Jobs.Canvas.Click(160, 150); });
-				Assert.Same(square, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
-				// the toolbar's subject and layer button clicked at its place: its popover shows the rectangle's subject
-				var toolbar = Launched.OnMain(() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
-					.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single());
-				var popover = Launched.OnMain(() =>
+				Run("Markup.Rectangle");
+				Drag(new BBPointF(300, 300), new BBPointF(400, 380));
+				var squares = doc.Pages[0].Annotations.Cast<AnnotationSquare>().ToList();
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
+				Assert.Same(squares[0], Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				// the toolbar's subject and layer button clicked at its place: its popover shows the selected rectangle's subject
+				AppKit.NSPopover Flyout() => Launched.OnMain(() =>
 				{
+					var toolbar = Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+						.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
 					AppKit.NSPopover shown = null;
 					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
 					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().Single());
 					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
 					return shown;
 				});
+				var popover = Flyout();
 				var field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
-				Assert.Equal("Wall", Launched.OnMain(() => field.StringValue));
-				// clicked into and a new subject typed (a slip mended with Backspace), then Return
-				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type("\b\b\b\bDoorx\b\r"); });
-				Assert.Equal("Door", square.Subject);
-				// a click on the page closes the popover
-				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView));
+				Assert.Equal("Rectangle", Launched.OnMain(() => field.StringValue));
+				// clicked into and a new subject typed over it (a slip mended with Backspace), then Return
+				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Doorx\b\r"); });
+				Assert.Equal("Door", squares[0].Subject);
+				// "Doors" picked from the layer list clicked at its place puts the markup on that layer
+				AppKit.NSApplication.QueueAnswers("Doors");
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				Assert.Equal("Doors", squares[0].OptionalContentGroup?.Name);
+				// a click on the page closes the popover; the document's window takes the keys again
+				var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 				Assert.False(Launched.OnMain(() => popover.Shown));
-				// saved (File > Save enabled) and read back with it
+				Assert.True(Launched.OnMain(() => page.Window.IsKeyWindow));
+				// undone, the layer and then the subject are as they were; redone, as chosen
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Null(squares[0].OptionalContentGroup);
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal("Rectangle", squares[0].Subject);
+				Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+				Assert.Equal(("Door", "Doors"), (squares[0].Subject, squares[0].OptionalContentGroup?.Name));
+				// the second rectangle selected: the flyout shows its subject, and what is typed there is its own, one undo step
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(350, 340); });
+				popover = Flyout();
+				field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
+				Assert.Equal("Rectangle", Launched.OnMain(() => field.StringValue));
+				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Window\r"); });
+				Assert.Equal(steps + 1, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
+				// saved (File > Save enabled) and read back with them
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
-				Assert.Equal("Door", Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations).Subject);
+				var read = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
+				Assert.Equal(new[] { ("Door", "Doors"), ("Window", (string)null) }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
 			}
 			finally
 			{

@@ -80,14 +80,17 @@ namespace Mirilix.PDF.Annotations
 			}
 		}
 
-		/// <summary>Creates an annotation of the type on this page and adds it. The before-add event is raised now; the
-		/// added event once the caller has given the new annotation its shape (see Annotation.BeginAdd).</summary>
+		/// <summary>Creates an annotation of the type on this page and adds it; a markup is the user's, with its kind's
+		/// subject. The before-add event is raised now; the added event once the caller has given the new annotation its
+		/// shape (see Annotation.BeginAdd).</summary>
 		public Annotation Add (AnnotationTypeEnu pType)
 		{
 			m_oPage?.Document?.Documents?.RaiseAnnotationBeforeAdd (m_oPage);
 			var a = Create (pType);
-			if (a is AnnotationMarkup markup)
+			if (a is AnnotationMarkup markup) {
 				markup.Author = AnnotationMarkup.UserName ();
+				markup.SetSubject ();
+			}
 			Insert (a);
 			a.BeginAdd ();
 			return a;
