@@ -97,13 +97,13 @@ namespace PlatformCommon
 					angle = (int)((angle / 15f) + 0.5f) * 15;
 				}
 
-				// Putting a handle on the angle of either arc end is refused; an empty point is
-				// returned and nothing moves.
+				// Putting a handle on the angle of either arc end is refused; the handle's own
+				// place is returned, so it is dropped where it is and nothing moves.
 				if ((BBMath.Equals(angle, pRadiusArc.Angle1)) ||
 					(BBMath.Equals(angle, pRadiusArc.Angle2)))
 				{
 					//Invalid Control point position.
-					return BBPointF.Empty;
+					return oCanvas.PDFToScreen(m_oPoints[pIndex].Point);
 				}
 
 				double theta = angle * (Math.PI / 180.0);

@@ -33,14 +33,16 @@ namespace ValviDor.Tests.Jobs
 				view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, view.Window.WindowNumber, null, 0, 1, 1));
 		}
 
-		/// <summary>A press at the page point, dragged pBy screen points to the right and released, sent to the canvas's window as
-		/// AppKit sends it (KeyboardShortcutJobTests.DragAt); gives the page point it is released at.</summary>
-		public static BBPointF DragAt(float x, float y, float pBy)
+		/// <summary>A press at the page point, dragged pBy screen points to the right and pUp up and released, sent to the canvas's
+		/// window as AppKit sends it (KeyboardShortcutJobTests.DragAt); gives the page point it is released at.</summary>
+		public static BBPointF DragAt(float x, float y, float pBy, float pUp = 0)
 		{
 			var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
 			var s = Screen(x, y);
-			KeyboardShortcutJobTests.DragAt(view.Window, view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), pBy);
-			return Launched.Core.ActiveDocumentContext.DocumentCanvas.ScreenToPDF(new BBPointF(s.X + pBy, s.Y));
+			var from = view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null);
+			KeyboardShortcutJobTests.DragAt(view.Window, from, pBy, pUp);
+			var to = view.ConvertPointFromView(new CoreGraphics.CGPoint(from.X + pBy, from.Y + pUp), null);
+			return Launched.Core.ActiveDocumentContext.DocumentCanvas.ScreenToPDF(new BBPointF((float)to.X, (float)to.Y));
 		}
 
 		/// <summary>A click sent to the canvas's view, as AppKit sends it (the view becomes its window's first responder).</summary>

@@ -325,7 +325,7 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
-		public void CenterRadiusCornerHandleDraggedGivesItsNewRadiusSavedAndReadBack()
+		public void CenterRadiusHandlesDraggedTurnItsArcAndGiveItsNewRadiusSavedAndReadBack()
 		{
 			Launched.Start();
 			string path = Launched.WritePlanPdf("radius-" + Guid.NewGuid().ToString("N") + ".pdf");
@@ -341,10 +341,18 @@ namespace ValviDor.Tests.Jobs
 				Assert.True(Launched.OnMain(() => Canvas.Near(radius.Center, 200, 300)));
 				float before = radius.Radius;
 				string measured = radius.Contents;
-				// the handle at a corner of its box (at its place on screen) dragged 20 screen points right: the circle
-				// grows from the opposite corner, and its text gives the new radius
-				var box = radius.Rect;
-				Launched.OnMain(() => Canvas.DragAt(box.Right, box.Bottom, 20));
+				// the handle on its ring (at its place on screen) dragged 20 screen points straight out: an arc end is held on
+				// its circle and that angle is its own, so it stays; dragged down, it turns the arc, the radius kept
+				var ring = radius.Points[0].Point;
+				Launched.OnMain(() => Canvas.DragAt(ring.X, ring.Y, 20));
+				Assert.True(Launched.OnMain(() => Canvas.Near(radius.Points[0].Point, ring.X, ring.Y)), radius.Points[0].Point + " " + ring);
+				Assert.Equal(before, radius.Radius, 2);
+				Launched.OnMain(() => Canvas.DragAt(ring.X, ring.Y, 0, -20));
+				Assert.True(Math.Abs(radius.Angle1 - radius.Angle2) > 5, radius.Angle1 + " " + radius.Angle2);
+				Assert.Equal(before, radius.Radius, 2);
+				// its centre's handle dragged 20 screen points away from the ring: the circle through the arc's ends grows,
+				// and its text gives the new radius
+				Launched.OnMain(() => Canvas.DragAt(radius.Center.X, radius.Center.Y, -20));
 				Assert.True(radius.Radius > before, radius.Radius + " " + before);
 				Assert.NotEqual(measured, radius.Contents);
 				Assert.Equal(radius.MeasurementText, radius.Contents);
