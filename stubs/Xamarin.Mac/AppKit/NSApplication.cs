@@ -365,17 +365,18 @@ namespace AppKit
 		}
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
-		/// window and then the main menu; one that neither takes goes to the key window. A mouse event goes to the window
-		/// its window number names (else the key window), where the mouse then is (NSEvent.CurrentMouseLocation); a drag or
-		/// move carries its move from the last mouse event, as the window server gives it (DeltaY down the screen); a press
-		/// closes the transient popovers outside it.</summary>
+		/// window and then the main menu; one that neither takes goes to the key window, as does a change of the modifier
+		/// keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
+		/// (NSEvent.CurrentMouseLocation); a drag or move carries its move from the last mouse event, as the window server
+		/// gives it (DeltaY down the screen); a press closes the transient popovers outside it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
-			var window = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
+			bool keys = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp || theEvent.Type == NSEventType.FlagsChanged;
+			var window = keys ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
 			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;
-			if (theEvent.Type != NSEventType.KeyDown && theEvent.Type != NSEventType.KeyUp && window != null)
+			if (!keys && window != null)
 			{
 				var at = window.ConvertBaseToScreen(theEvent.LocationInWindow);
 				if (theEvent.Type == NSEventType.LeftMouseDragged || theEvent.Type == NSEventType.MouseMoved)

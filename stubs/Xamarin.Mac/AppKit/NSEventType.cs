@@ -15,6 +15,7 @@ namespace AppKit
 		MouseMoved = 5,
 		KeyDown = 10,
 		KeyUp = 11,
+		FlagsChanged = 12,
 		ScrollWheel = 22,
 	}
 }

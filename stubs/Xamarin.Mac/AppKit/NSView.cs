@@ -521,7 +521,16 @@ namespace AppKit
 		}
 
 		public virtual bool ScrollRectToVisible (CGRect aRect) { return false; }
-		public virtual void ScrollPoint (CGPoint aPoint) { }
+		/// <summary>As AppKit's scrollPoint: the closest clip view the view is in scrolls so the point (in the view's
+		/// coordinates) is at its bounds origin.</summary>
+		public virtual void ScrollPoint (CGPoint aPoint)
+		{
+			for (var v = Superview; v != null; v = v.Superview)
+				if (v is NSClipView clip) {
+					clip.ScrollToPoint (clip.ConvertPointFromView (aPoint, this));
+					return;
+				}
+		}
 		public virtual CGRect AdjustScroll (CGRect newVisible) { return newVisible; }
 
 		// Printing: no pages of its own.

@@ -199,13 +199,15 @@ namespace AppKit
 
 		public virtual NSResponder FirstResponder => m_firstResponder ?? this;
 
-		/// <summary>A key event goes to the first responder, a right-click and a scroll wheel event to the view under it; as
-		/// AppKit does, a left mouse down goes to the view under it, and the drags and the mouse up that follow go to that
-		/// same view.</summary>
+		/// <summary>A key event and a change of the modifier keys go to the first responder, a right-click and a scroll wheel
+		/// event to the view under it; as AppKit does, a left mouse down goes to the view under it, and the drags and the mouse
+		/// up that follow go to that same view.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.KeyDown)
 				FirstResponder.KeyDown (theEvent);
+			else if (theEvent.Type == NSEventType.FlagsChanged)
+				FirstResponder.FlagsChanged (theEvent);
 			else if (theEvent.Type == NSEventType.KeyUp)
 				FirstResponder.KeyUp (theEvent);
 			else if (theEvent.Type == NSEventType.RightMouseDown)

@@ -45,6 +45,14 @@ namespace ValviDor.Tests.Jobs
 			return Launched.Core.ActiveDocumentContext.DocumentCanvas.ScreenToPDF(new BBPointF((float)to.X, (float)to.Y));
 		}
 
+		/// <summary>A click at the page point, sent to the canvas's window as AppKit sends it (KeyboardShortcutJobTests.ClickAt).</summary>
+		public static void ClickAt(float x, float y)
+		{
+			var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+			var s = Screen(x, y);
+			KeyboardShortcutJobTests.ClickAt(view.Window, view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null));
+		}
+
 		/// <summary>A click sent to the canvas's view, as AppKit sends it (the view becomes its window's first responder).</summary>
 		public static void ClickView(float x, float y)
 		{

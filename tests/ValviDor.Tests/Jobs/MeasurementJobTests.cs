@@ -218,7 +218,9 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
-		/// <summary>The markup drawn on a new plan, zoomed in, then the select tool's click off it and one at (x, y): the markup selected.</summary>
+		/// <summary>The markup drawn on a new plan, zoomed in, the select tool's click off it, the page scrolled a line down and one
+		/// right (the wheel turned with Control held, which scrolls where the wheel zooms), then a click at (x, y): the markup
+		/// selected.</summary>
 		static Annotation SelectedByClickAt(float x, float y, Action pDraw)
 		{
 			Launched.Start();
@@ -230,7 +232,17 @@ namespace ValviDor.Tests.Jobs
 					Canvas.Run("Zoom.In");
 					pDraw();
 					Launched.Core.InputManager.SetDefaultInteraction();
-					Canvas.Click(500, 700); Canvas.Click(x, y);
+					Canvas.ClickAt(x + 40, y + 40);
+					var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+					var zoom = Launched.Core.ActiveDocumentContext.Scale;
+					foreach (var control in new NSEventModifierMask[] { NSEventModifierMask.ControlKeyMask, 0 })
+					{
+						NSApplication.SharedApplication.SendEvent(NSEvent.KeyEvent(NSEventType.FlagsChanged, CoreGraphics.CGPoint.Empty, control, 0, 0, null, "", "", false, 59));
+						if (control != 0)
+							KeyboardShortcutJobTests.ScrollAt(view.Window, view.ConvertPointToView(new CoreGraphics.CGPoint(view.Bounds.Width / 2, view.Bounds.Height / 2), null), -1, -1);
+					}
+					Assert.Equal(zoom, Launched.Core.ActiveDocumentContext.Scale);
+					Canvas.ClickAt(x, y);
 					return Launched.Core.ActiveDocumentContext.ActiveAnnotation;
 				});
 			}
