@@ -293,6 +293,11 @@ namespace ValviDor.Tests.Jobs
 				var points = Points(doc);
 				Assert.True(Launched.OnMain(() => Canvas.Near(points[1], drop.X, drop.Y)), points[1] + " " + drop);
 				Assert.Equal(new[] { placed[0], placed[2] }, new[] { points[0], points[2] });
+				// Edit > Undo puts it back, Edit > Redo drops it there again
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(placed, Points(doc));
+				Assert.True(Launched.Menu("Edit > Redo"));
+				Assert.Equal(points, Points(doc));
 				// saved and opened again, the points are where they were left
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());

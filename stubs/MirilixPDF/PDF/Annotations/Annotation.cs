@@ -154,19 +154,33 @@ namespace Mirilix.PDF.Annotations
 		}
 
 		/// <summary>Rebuilds the appearance (nothing is drawn). The first rebuild of a new annotation tells of its add;
-		/// a later one, within an edit the document records (a transaction), tells of the change.</summary>
+		/// one after Edit tells of the change made between them; another, within an edit the document records (a
+		/// transaction), tells of the change.</summary>
 		public virtual void Rebuild ()
 		{
 			if (m_bAddPending)
 				EndAdd ();
-			else if (!m_bUpdating && Document?.InTransaction == true && Page?.Annotations.Contains (this) == true)
+			else if (m_bEditing) {
+				m_bEditing = false;
+				Document?.Documents?.RaiseAnnotationUpdate (this);
+			} else if (!m_bUpdating && Document?.InTransaction == true && Page?.Annotations.Contains (this) == true)
 				RaiseUpdate (null);
 		}
 		public virtual void Rebuild (string pText) { Rebuild (); }
 
+		/// <summary>Begins a change made by the caller, which the Rebuild after it ends: the before-update event is raised
+		/// now (for an annotation on its page whose add was told of), the update event at that Rebuild.</summary>
+		public virtual void Edit ()
+		{
+			if (m_bAddPending || m_bUpdating || m_bEditing || Page?.Annotations.Contains (this) != true)
+				return;
+			Document?.Documents?.RaiseAnnotationBeforeUpdate (this);
+			m_bEditing = true;
+		}
+
 		// The add begun by PageAnnotations.Add(type) is told of once the caller has set the shape: at the first
 		// rebuild, else when the caller's turn of the main loop ends.
-		bool m_bAddPending, m_bUpdating;
+		bool m_bAddPending, m_bUpdating, m_bEditing;
 
 		internal void BeginAdd ()
 		{

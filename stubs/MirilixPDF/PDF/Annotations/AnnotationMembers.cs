@@ -112,8 +112,6 @@ namespace Mirilix.PDF.Annotations
 				Rebuild ();
 		}
 
-		public virtual void Edit () { Rebuild (); }
-
 		public void ProcessFocus (bool pFocus, bool pMouse, bool pKeyboard, bool pRaise) => CanFocus = pFocus || CanFocus;
 
 		/// <summary>True when the other annotation keeps the same data.</summary>
