@@ -218,7 +218,9 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
-		/// <summary>The markup drawn on a new plan, zoomed in, then the select tool's click off it and one at (x, y): the markup selected.</summary>
+		/// <summary>The markup drawn on a new plan, zoomed in, the select tool's click off it, the page scrolled a line down and one
+		/// right (the wheel turned with Control held, which scrolls where the wheel zooms), then a click at (x, y): the markup
+		/// selected.</summary>
 		static Annotation SelectedByClickAt(float x, float y, Action pDraw)
 		{
 			Launched.Start();
@@ -230,7 +232,17 @@ namespace ValviDor.Tests.Jobs
 					Canvas.Run("Zoom.In");
 					pDraw();
 					Launched.Core.InputManager.SetDefaultInteraction();
-					Canvas.Click(500, 700); Canvas.Click(x, y);
+					Canvas.ClickAt(x + 40, y + 40);
+					var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
+					var zoom = Launched.Core.ActiveDocumentContext.Scale;
+					foreach (var control in new NSEventModifierMask[] { NSEventModifierMask.ControlKeyMask, 0 })
+					{
+						NSApplication.SharedApplication.SendEvent(NSEvent.KeyEvent(NSEventType.FlagsChanged, CoreGraphics.CGPoint.Empty, control, 0, 0, null, "", "", false, 59));
+						if (control != 0)
+							KeyboardShortcutJobTests.ScrollAt(view.Window, view.ConvertPointToView(new CoreGraphics.CGPoint(view.Bounds.Width / 2, view.Bounds.Height / 2), null), -1, -1);
+					}
+					Assert.Equal(zoom, Launched.Core.ActiveDocumentContext.Scale);
+					Canvas.ClickAt(x, y);
 					return Launched.Core.ActiveDocumentContext.ActiveAnnotation;
 				});
 			}
@@ -281,6 +293,11 @@ namespace ValviDor.Tests.Jobs
 				var points = Points(doc);
 				Assert.True(Launched.OnMain(() => Canvas.Near(points[1], drop.X, drop.Y)), points[1] + " " + drop);
 				Assert.Equal(new[] { placed[0], placed[2] }, new[] { points[0], points[2] });
+				// Edit > Undo puts it back, Edit > Redo drops it there again
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(placed, Points(doc));
+				Assert.True(Launched.Menu("Edit > Redo"));
+				Assert.Equal(points, Points(doc));
 				// saved and opened again, the points are where they were left
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
@@ -325,7 +342,7 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
-		public void CenterRadiusCornerHandleDraggedGivesItsNewRadiusSavedAndReadBack()
+		public void CenterRadiusHandlesDraggedTurnItsArcAndGiveItsNewRadiusSavedAndReadBack()
 		{
 			Launched.Start();
 			string path = Launched.WritePlanPdf("radius-" + Guid.NewGuid().ToString("N") + ".pdf");
@@ -341,10 +358,18 @@ namespace ValviDor.Tests.Jobs
 				Assert.True(Launched.OnMain(() => Canvas.Near(radius.Center, 200, 300)));
 				float before = radius.Radius;
 				string measured = radius.Contents;
-				// the handle at a corner of its box (at its place on screen) dragged 20 screen points right: the circle
-				// grows from the opposite corner, and its text gives the new radius
-				var box = radius.Rect;
-				Launched.OnMain(() => Canvas.DragAt(box.Right, box.Bottom, 20));
+				// the handle on its ring (at its place on screen) dragged 20 screen points straight out: an arc end is held on
+				// its circle and that angle is its own, so it stays; dragged down, it turns the arc, the radius kept
+				var ring = radius.Points[0].Point;
+				Launched.OnMain(() => Canvas.DragAt(ring.X, ring.Y, 20));
+				Assert.True(Launched.OnMain(() => Canvas.Near(radius.Points[0].Point, ring.X, ring.Y)), radius.Points[0].Point + " " + ring);
+				Assert.Equal(before, radius.Radius, 2);
+				Launched.OnMain(() => Canvas.DragAt(ring.X, ring.Y, 0, -20));
+				Assert.True(Math.Abs(radius.Angle1 - radius.Angle2) > 5, radius.Angle1 + " " + radius.Angle2);
+				Assert.Equal(before, radius.Radius, 2);
+				// its centre's handle dragged 20 screen points away from the ring: the circle through the arc's ends grows,
+				// and its text gives the new radius
+				Launched.OnMain(() => Canvas.DragAt(radius.Center.X, radius.Center.Y, -20));
 				Assert.True(radius.Radius > before, radius.Radius + " " + before);
 				Assert.NotEqual(measured, radius.Contents);
 				Assert.Equal(radius.MeasurementText, radius.Contents);
