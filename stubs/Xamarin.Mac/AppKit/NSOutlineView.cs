@@ -70,9 +70,20 @@ namespace AppKit
 
 		public static readonly NSString DisclosureButtonKey = new NSString ("NSOutlineViewDisclosureButtonKey");
 
-		/// <summary>As AppKit shows a row's cell in the outline column, over it (in its row view) the row's disclosure
-		/// button when its item is expandable and the delegate shows its outline cell: at the row's indentation, on while
-		/// the item is expanded; a click on it expands or collapses the item.</summary>
+		/// <summary>As AppKit places a cell of the outline column: indented one step per level, and one more for the
+		/// disclosure button left of it.</summary>
+		internal override CGRect CellFrame (nint column, nint row)
+		{
+			var frame = base.CellFrame (column, row);
+			if (TableColumns ()[(int)column] != OutlineTableColumn || row >= Rows.Count)
+				return frame;
+			nfloat indent = (Rows[(int)row].level + 1) * IndentationPerLevel;
+			return new CGRect (frame.X + indent, frame.Y, (nfloat)Math.Max (0, frame.Width - indent), frame.Height);
+		}
+
+		/// <summary>As AppKit shows a row's cell in the outline column, beside it (in its row view, left of the cell) the
+		/// row's disclosure button when its item is expandable and the delegate shows its outline cell: at the row's
+		/// indentation, on while the item is expanded; a click on it expands or collapses the item.</summary>
 		public override NSView GetView (nint column, nint row, bool makeIfNecessary)
 		{
 			bool made = base.GetView (column, row, false) == null;
@@ -81,7 +92,7 @@ namespace AppKit
 			if (!made || view == null || TableColumns ()[(int)Math.Max (column, 0)] != OutlineTableColumn || !DataSource.ItemExpandable (this, item)
 				|| !(Delegate?.ShouldShowOutlineCell (this, item) ?? true))
 				return view;
-			var button = new NSButton (new CGRect (view.Frame.X + Rows[(int)row].level * IndentationPerLevel, 0, IndentationPerLevel, view.Frame.Height)) {
+			var button = new NSButton (new CGRect (view.Frame.X - IndentationPerLevel, 0, IndentationPerLevel, view.Frame.Height)) {
 				Identifier = DisclosureButtonKey, BezelStyle = NSBezelStyle.Disclosure, Title = string.Empty,
 				State = IsItemExpanded (item) ? NSCellStateValue.On : NSCellStateValue.Off
 			};

@@ -347,7 +347,7 @@ namespace AppKit
 		}
 
 		// A cell's view in its row: its column's place and width, the row's height.
-		CGRect CellFrame (nint column, nint row)
+		internal virtual CGRect CellFrame (nint column, nint row)
 		{
 			nfloat x = m_columns.Take ((int)column).Aggregate ((nfloat)0, (sum, c) => sum + c.Width + IntercellSpacing.Width);
 			return new CGRect (x, 0, m_columns[(int)column].Width, Heights[(int)row]);

@@ -133,13 +133,17 @@ namespace ValviDor.Tests.Jobs
 				Run("Edit.Undo");
 				Assert.Equal("Sheet A1", doc.DocCatalog.Outline.Children.Single().Children.Single().Title);
 				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
+				// a click on the parent's title (on its first letter, at its place) goes to the page it was made on, its child still shown
+				Launched.OnMain(() =>
+				{
+					var title = (NSTextField)Outline().GetView(0, 0, false);
+					KeyboardShortcutJobTests.ClickAt(title.Window, title.ConvertPointToView(new CoreGraphics.CGPoint(2 + new Foundation.NSString("P").StringSize(new NSStringAttributes { Font = title.Font }).Width / 2, title.Bounds.Height / 2), null));
+				});
+				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
 				Assert.Equal(new[] { "Plans" }, Rows());
-
-				// choosing the bookmark goes to the page it was made on
-				Launched.OnMain(() => Tab.SelectItem(plans));
-				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 
 				// saved, the style and colour read back from the file's outline
 				Launched.OnMain(() => doc.Save());
