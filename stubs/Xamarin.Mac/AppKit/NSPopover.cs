@@ -11,7 +11,8 @@ namespace AppKit
 	/// <summary>A popover keeps its content controller and size and whether it is shown; shown, its content view is in a
 	/// window of its own, ordered front beside the positioning rect, at its preferred edge, that becomes key (its fields
 	/// take the keys) and on close leaves it and gives key back to the window that had it; showing and closing tell its
-	/// delegate. A transient or semi-transient one closes, as its delegate allows, at a press in another window.</summary>
+	/// delegate. A transient or semi-transient one closes, as its delegate allows, at a press in another window and at
+	/// Escape that nothing in its window took.</summary>
 	public class NSPopover : NSResponder
 	{
 		public static readonly NSString WillShowNotification = new NSString ("NSPopoverWillShowNotification");
@@ -66,7 +67,7 @@ namespace AppKit
 			var at = positioningView?.Window?.ConvertRectToScreen (positioningView.ConvertRectToView (relativePositioningRect.IsEmpty ? positioningView.Bounds : relativePositioningRect, null)) ?? CGRect.Empty;
 			nfloat x = preferredEdge == NSRectEdge.MaxXEdge ? at.GetMaxX () : at.GetMidX () - size.Width / 2;
 			nfloat y = preferredEdge == NSRectEdge.MaxYEdge ? at.GetMaxY () : preferredEdge == NSRectEdge.MinYEdge ? at.Y - size.Height : at.GetMidY () - size.Height / 2;
-			m_window = new NSWindow { ContentView = view };
+			m_window = new NSWindow { ContentView = view, NextResponder = this };
 			m_window.SetFrame (new CGRect (x, y, size.Width, size.Height), true);
 			m_window.OrderFront (this);
 			m_keyBefore = NSWindow.CurrentKeyWindow;
@@ -91,6 +92,15 @@ namespace AppKit
 			Shown = false;
 			s_shown.Remove (this);
 			Tell (DidCloseNotification, DidClose, n => Delegate?.DidClose (n));
+		}
+
+		/// <summary>As AppKit's popover window takes Escape (cancelOperation:) passed up from its responders.</summary>
+		public override void KeyDown (NSEvent theEvent)
+		{
+			if (theEvent.Characters == "\u001b" && Behavior != NSPopoverBehavior.ApplicationDefined)
+				PerformClose (this);
+			else
+				base.KeyDown (theEvent);
 		}
 
 		public virtual void PerformClose (NSObject sender)

@@ -910,8 +910,12 @@ namespace ValviDor.Tests.Markups
 				Assert.Equal("Rectangle", squares[0].Subject);
 				Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
 				Assert.Equal(("Door", "Doors"), (squares[0].Subject, squares[0].OptionalContentGroup?.Name));
-				// the second rectangle selected: the flyout shows its subject, and what is typed there is its own, one undo step
+				// the second rectangle selected: the flyout shows its subject (closed with Escape, which gives the keys back, and
+				// opened again), and what is typed there is its own, one undo step
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(350, 340); });
+				popover = Flyout();
+				Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+				Assert.True(Launched.OnMain(() => !popover.Shown && page.Window.IsKeyWindow));
 				popover = Flyout();
 				field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
 				Assert.Equal("Rectangle", Launched.OnMain(() => field.StringValue));
