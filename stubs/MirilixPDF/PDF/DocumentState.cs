@@ -77,7 +77,7 @@ namespace Mirilix.PDF
 					s.Page.RotateBy (s.Rotate - s.Page.Rotate);
 				s.Page.Annotations.Reset (s.Annotations.Select (a => a.Annotation));
 				foreach (var (a, data, layer) in s.Annotations) {
-					a.SetData (data, true, false);
+					a.RestoreData (data);
 					a.OptionalContentGroup = layer;
 				}
 				s.Page.Flattened = s.Flattened;

@@ -241,6 +241,11 @@ namespace ValviDor.Tests.Markups
 			});
 			type("Hello wall");
 			Assert.Equal("Hello wall", box.Contents);
+			// the text typed is one undo step: undone, the box is empty; redone, it has the text again
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.True(string.IsNullOrEmpty(Assert.Single(doc.Pages[0].Annotations).Contents));
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.Equal("Hello wall", box.Contents);
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			type(" now");
 			Assert.Equal("Hello wall now", box.Contents);
@@ -795,6 +800,16 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = square);
 			Assert.Equal(navy, square.Color);
 			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			// nor does selecting it with another of another colour (Edit > Select All): each keeps its own
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(300, 400), new BBPointF(400, 500));
+			var other = doc.Pages[0].Annotations.Last();
+			var red = other.Color;
+			steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			Assert.True(Launched.Menu("Edit > Select All"));
+			Assert.Equal((navy, red), (square.Color, other.Color));
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Launched.Core.ActiveDocumentContext.ActiveAnnotation = square; });
 			// the Properties tab opened now shows the selected markup's appearance
 			Assert.True(Launched.Menu("View > Tabs > Properties"));
 			var host = Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost);

@@ -301,6 +301,16 @@ namespace Mirilix.PDF.Annotations
 			return true;
 		}
 
+		/// <summary>Puts back the lines GetData gave: a property they leave out was null then and is null again.</summary>
+		internal void RestoreData (string pData)
+		{
+			var given = pData.Split ('\n').Select (l => l.Split ('=') [0]).ToHashSet ();
+			foreach (var p in DataProperties (GetType ()))
+				if (!p.PropertyType.IsValueType && !given.Contains (p.Name))
+					p.SetValue (this, null);
+			SetData (pData, true, false);
+		}
+
 		static readonly CultureInfo s_oInv = CultureInfo.InvariantCulture;
 
 		static string Format (object v)

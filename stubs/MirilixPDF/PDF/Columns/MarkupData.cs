@@ -86,9 +86,10 @@ namespace Mirilix.PDF.Columns
 		static double Count (AnnotationMarkup m) => m is AnnotationMeasureCount c ? c.Count : double.NaN;
 		static double Volume (AnnotationMarkup m) { var a = Area (m); return double.IsNaN (a) || m.Depth <= 0 ? double.NaN : m is AnnotationMeasureArea area ? area.GetVolumeScaled () : a * m.Depth; }
 		static double WallArea (AnnotationMarkup m) => m.Measure == null || m.Depth <= 0 ? double.NaN : m.GetWallAreaScaled ();
-		static double Main (AnnotationMarkup m) { var v = Count (m); if (!double.IsNaN (v)) return v; v = Area (m); return double.IsNaN (v) ? Length (m) : v; }
+		// A markup's own measurement: its count, else its area, else its length; a radius's is its radius, as its contents give it.
+		static double Main (AnnotationMarkup m) { var v = Count (m); if (!double.IsNaN (v)) return v; v = m is AnnotationMeasureRadius ? double.NaN : Area (m); return double.IsNaN (v) ? Length (m) : v; }
 		static Figure Side (bool pWidth) => m => m.Measure == null ? double.NaN : m.Measure.ScaleDistance (pWidth ? m.Rect.Width : m.Rect.Height);
-		static string MainSuffix (Annotation a) => a is AnnotationMeasureArea || a is AnnotationMeasureRadius ? "²" : string.Empty;
+		static string MainSuffix (Annotation a) => a is AnnotationMeasureArea ? "²" : string.Empty;
 
 		/// <summary>The slope as shown; empty when the markup measures none.</summary>
 		public static string GetMeasureSlope (Annotation pAnnotation)

@@ -270,8 +270,9 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual BBColor? Color
 		{
 			get { return ActiveAnnotation?.Color; }
-			// the toolbar's picker sets back the colour it was given: the markups' own colour is not written again
-			set { if (value.HasValue && ActiveAnnotations?.Any(a => a?.Color != value) == true) UpdateAnnotation(true, AnnotationPropertyEnu.Color, value.Value); }
+			// the toolbar's picker sets back the colour it was given (the first selected markup's): it is not written again,
+			// to that markup or to the others selected with it
+			set { if (value.HasValue && value != Color) UpdateAnnotation(true, AnnotationPropertyEnu.Color, value.Value); }
 		}
 
 		public virtual BBColor? ColorFill
