@@ -280,7 +280,7 @@ namespace AppKit
 			{
 				if (menu == null)
 					return null;
-				found = menu.Items.FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.Title) == part);
+				found = menu.Items.FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.ShownTitle) == part);
 				if (found == null)
 					return null;
 				menu = found.Submenu;

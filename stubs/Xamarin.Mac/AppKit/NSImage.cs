@@ -34,7 +34,11 @@ namespace AppKit
 		{
 			if (File.Exists (fileName))
 				SetData (File.ReadAllBytes (fileName));
+			FileName = fileName;
 		}
+
+		/// <summary>The file the image was read from, if it was: what its picture is called where it has no title.</summary>
+		internal string FileName { get; }
 
 		public NSImage (NSData data) : base ()
 		{

@@ -142,7 +142,7 @@ namespace AppKit
 			return item != null && NSApplication.SharedApplication.Perform(item);
 		}
 
-		/// <summary>As the panels and alerts are answered: the item a queued answer names by its title (an item of a
+		/// <summary>As the panels and alerts are answered: the item a queued answer names by its title (ShownTitle; an item of a
 		/// submenu as "Title > Item"), else the next line of standard input. The items from the first one shown are
 		/// listed, a disabled one marked so; the enabled item picked among them is given back, an empty answer or
 		/// another item gives none.</summary>
@@ -150,7 +150,7 @@ namespace AppKit
 		{
 			var app = NSApplication.SharedApplication;
 			var shown = m_items.Skip(pFirstShown).Where(i => !i.IsSeparatorItem && !i.Hidden).ToList();
-			string answer = app.ReadInputLine("Menu (" + string.Join(", ", shown.Select(i => i.Title + (app.Validate(i) ? "" : " (disabled)"))) + "; an empty line picks nothing):");
+			string answer = app.ReadInputLine("Menu (" + string.Join(", ", shown.Select(i => i.ShownTitle + (app.Validate(i) ? "" : " (disabled)"))) + "; an empty line picks nothing):");
 			var item = string.IsNullOrEmpty(answer) ? null : NSApplication.FindMenuItem(this, answer);
 			return item != null && shown.Contains(NSApplication.FindMenuItem(this, answer.Split('>')[0])) && app.Validate(item) ? item : null;
 		}

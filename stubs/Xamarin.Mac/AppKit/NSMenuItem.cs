@@ -69,6 +69,9 @@ namespace AppKit
 
 		public NSImage Image { get; set; }
 
+		/// <summary>What a person sees the item by: its title, or for an item with only a picture, the picture's file name.</summary>
+		internal string ShownTitle => string.IsNullOrEmpty (Title) && Image?.FileName != null ? System.IO.Path.GetFileNameWithoutExtension (Image.FileName) : Title;
+
 		public NSCellStateValue State { get; set; }
 
 		public NSView View { get; set; }

@@ -390,5 +390,44 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Close(doc);
 			}
 		}
+
+		/// <summary>The control of the properties toolbar of the active document's window.</summary>
+		internal static T InToolbar<T>() where T : NSView => BookmarkJobTests.Find<T>(BookmarkJobTests.Find<DynamicPropertiesToolbarView>(
+			((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView, v => true), v => true);
+
+		[Fact]
+		public void CountStylePickedInThePropertiesToolbarIsTheCountsSavedAndUndone()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("count-style-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a count placed, then selected by a click on it
+				Launched.OnMain(() => { Tool("MeasureCount"); Canvas.Click(300, 300); Launched.Core.InputManager.SetDefaultInteraction(); Canvas.ClickAt(300, 300); });
+				var count = doc.Pages[0].Annotations.OfType<AnnotationMeasureCount>().Single();
+				Assert.Same(count, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				var style = count.CountStyle;
+				// the toolbar's symbol dropdown clicked at its place, its square picked (an item shown by its picture)
+				NSApplication.QueueAnswers(System.IO.Path.GetFileNameWithoutExtension(Launched.OnMain(() =>
+					global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Count.CountTypeDropdownDataSource.ConvertIconToImage(Mirilix.Types.Core.Enums.MeasureCountStyleEnum.Square).GetImagePath())));
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(InToolbar<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Count.CountTypeDropdownButton>()));
+				Assert.Equal(Mirilix.Types.Core.Enums.MeasureCountStyleEnum.Square, count.CountStyle);
+				// undone, the symbol is as it was; redone, the square
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(style, count.CountStyle);
+				Assert.True(Launched.Menu("Edit > Redo"));
+				// saved and opened again, the count is a square
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(Mirilix.Types.Core.Enums.MeasureCountStyleEnum.Square, doc.Pages[0].Annotations.OfType<AnnotationMeasureCount>().Single().CountStyle);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
 	}
 }

@@ -375,13 +375,28 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual string Icon
 		{
 			get { return ActiveAnnotation?.Icon; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Icon, value); }
+			// the toolbar's icon dropdown sets back the icon it was given: not written again
+			set { if (value != Icon) UpdateAnnotation(true, AnnotationPropertyEnu.Icon, value); }
+		}
+
+		/// <summary>
+		/// A note's icon as the toolbar's icon dropdown lists it: the icon name after "NIE_" (NIE_Unknown:
+		/// a name not listed, which is not written).
+		/// </summary>
+		public virtual ValviDor.Model.Core.Enums.Annotations.NoteIconEnum NoteIcon
+		{
+			get
+			{
+				ValviDor.Model.Core.Enums.Annotations.NoteIconEnum lIcon;
+				return Enum.TryParse("NIE_" + Icon, out lIcon) ? lIcon : ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Unknown;
+			}
+			set { if (value != ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Unknown) Icon = value.ToString().Substring("NIE_".Length); }
 		}
 
 		public virtual MeasureCountStyleEnum CountStyle
 		{
 			get { return (ActiveAnnotation as AnnotationMeasureCount)?.CountStyle ?? MeasureCountStyleEnum.Circle; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.CountStyle, value); }
+			set { if (value != CountStyle) UpdateAnnotation(true, AnnotationPropertyEnu.CountStyle, value); }
 		}
 
 		public virtual float CountScale
@@ -393,7 +408,7 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual bool ShowCaption
 		{
 			get { return (ActiveAnnotation as AnnotationMarkup)?.ShowCaption ?? false; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value); }
+			set { if (value != ShowCaption) UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value); }
 		}
 
 		public virtual bool ShowCaptionLeaderLine

@@ -45,6 +45,7 @@ namespace Mirilix.Core.Application.Annotations
 		AnnotationFreeText.FreeTextShapeEnu TextShape { get; set; }
 		AnnotationUnderline.UnderlineModeEnum UnderlineStyle { get; set; }
 		string Icon { get; set; }
+		ValviDor.Model.Core.Enums.Annotations.NoteIconEnum NoteIcon { get; set; }
 		MeasureCountStyleEnum CountStyle { get; set; }
 		float CountScale { get; set; }
 		bool ShowCaption { get; set; }

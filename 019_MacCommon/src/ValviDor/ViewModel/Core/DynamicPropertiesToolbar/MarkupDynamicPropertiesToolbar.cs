@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using Mac.Common.Dock.Properties;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.PDF.Annotations;
+using Platform.Common.Dock.Properties;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using ValviDor.ViewModel.Core.Measurements.Captions;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
@@ -43,6 +46,74 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     LayerPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Layer),
                     LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
                     ImageType = imageType,
+                    CanEditPath = nameof(CanEdit)
+                });
+            }
+            AddKindStyleComponents(pPropertyProvider, pPrimary);
+        }
+
+        /// <summary>
+        /// The controls of the kind's own style, where its Properties view model supports the property:
+        /// a count's symbol (Symbol), a note's icon (Icon), a measurement's caption (EditAndShowCaption,
+        /// a dimension's ShowCaption), each read and written through the provider.
+        /// </summary>
+        private void AddKindStyleComponents(IAnnotationPropertyProvider pPropertyProvider, Annotation pPrimary)
+        {
+            AppearancePropertiesViewModel viewModel;
+            switch (pPrimary)
+            {
+                case AnnotationMeasureArea area:
+                    viewModel = area.MeasureIntent == PolygonMeasureIntentEnum.Volume ? new AnnotationVolumeViewModelMac(pPropertyProvider) : new AnnotationAreaMeasureViewModelMac(pPropertyProvider);
+                    break;
+                case AnnotationMeasureCount _:
+                    viewModel = new AnnotationCountViewModelMac(pPropertyProvider);
+                    break;
+                case AnnotationMeasurePerimeter _:
+                    viewModel = new AnnotationPerimeterMeasureViewModelMac(pPropertyProvider);
+                    break;
+                // a diameter is a radius, and gets its view model as the Properties tab gives it
+                case AnnotationMeasureRadius _:
+                    viewModel = new AnnotationRadiusViewModelMac(pPropertyProvider);
+                    break;
+                case AnnotationMeasureAngle _:
+                    viewModel = new AnnotationAngleViewModelMac(pPropertyProvider);
+                    break;
+                case AnnotationLine line when line.LineType == AnnotationLine.LineTypeEnum.Line:
+                    viewModel = line.IsMeasure ? (AppearancePropertiesViewModel)new AnnotationLengthViewModelMac(pPropertyProvider) : new AnnotationDimensionViewModelMac(pPropertyProvider);
+                    break;
+                case AnnotationText _:
+                    viewModel = new AnnotationNoteViewModelMac(pPropertyProvider);
+                    break;
+                default:
+                    return;
+            }
+            PropertyProvider = pPropertyProvider;
+            if (viewModel.IsPropertySupported("Symbol"))
+            {
+                _components.Add(new CountStyleDynamicPropertiesToolbarComponent
+                {
+                    SourceObject = this,
+                    StylePath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.CountStyle),
+                    ColorPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Color),
+                    CanEditPath = nameof(CanEdit)
+                });
+            }
+            if (viewModel.IsPropertySupported("Icon"))
+            {
+                _components.Add(new NoteIconDynamicPropertiesToolbarComponent
+                {
+                    SourceObject = this,
+                    BindingPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.NoteIcon),
+                    CanEditPath = nameof(CanEdit)
+                });
+            }
+            if (viewModel.IsPropertySupported("EditAndShowCaption") || viewModel.IsPropertySupported("ShowCaption"))
+            {
+                _components.Add(new CaptionFlyoutDynamicPropertiesToolbarComponent
+                {
+                    SourceObject = this,
+                    ShowCaptionPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.ShowCaption),
+                    CaptionDataSource = new CaptionDataSource(new ICaptionOption[0]),
                     CanEditPath = nameof(CanEdit)
                 });
             }
