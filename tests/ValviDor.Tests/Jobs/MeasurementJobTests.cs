@@ -429,5 +429,52 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Close(doc);
 			}
 		}
+
+		[Fact]
+		public void CaptionShownFromThePropertiesToolbarsFlyoutIsThePerimetersSavedAndUndone()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("caption-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a perimeter placed, then selected by a click on its first segment
+				Launched.OnMain(() =>
+				{
+					Tool("MeasurePerimeter"); Canvas.Click(100, 200); Canvas.Click(200, 200); Canvas.Click(200, 100); Canvas.Click(200, 100, 2);
+					Launched.Core.InputManager.SetDefaultInteraction();
+					Canvas.ClickAt(150, 200);
+				});
+				var perimeter = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				Assert.Same(perimeter, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				Assert.False(perimeter.ShowCaption);
+				// the toolbar's caption button clicked at its place shows its flyout; its Show Caption box clicked
+				var popover = Launched.OnMain(() =>
+				{
+					NSPopover shown = null;
+					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<InvertibleIconButton>(InToolbar<DynamicPropertiesToolbarView>(),
+						b => b.Icon.LightThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconMeasureCaption_Light));
+					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+					return shown;
+				});
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View, b => true)));
+				Assert.True(perimeter.ShowCaption);
+				// undone, the caption is hidden again; redone, shown
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.False(perimeter.ShowCaption);
+				Assert.True(Launched.Menu("Edit > Redo"));
+				// saved and opened again, the perimeter shows its caption
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.True(doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single().ShowCaption);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
 	}
 }

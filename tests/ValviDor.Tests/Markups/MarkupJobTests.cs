@@ -871,6 +871,31 @@ namespace ValviDor.Tests.Markups
 		}
 
 		[Fact]
+		public void NoteIconPickedInThePropertiesToolbarIsTheNotesSavedAndUndone()
+		{
+			var doc = OpenNew("note-icon", 1);
+			// a note placed by a click, then selected by a click on it
+			Run("Markup.Note");
+			Launched.OnMain(() => { Jobs.Canvas.Click(200, 300); Launched.Core.InputManager.SetDefaultInteraction(); Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.ClickAt(205, 295); });
+			var note = Assert.IsType<AnnotationText>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Same(note, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			var icon = note.Icon;
+			// the toolbar's icon dropdown clicked at its place, its star picked (an item shown by its picture)
+			AppKit.NSApplication.QueueAnswers(Path.GetFileNameWithoutExtension(Launched.OnMain(() => global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Note.NoteIconDataSource
+				.ConvertIconToImage(ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Star).GetImagePath())));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.MeasurementJobTests.InToolbar<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Note.NoteIconDropdownButton>()));
+			Assert.Equal("Star", note.Icon);
+			// undone, the icon is as it was; redone, the star; saved and read back with it
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(icon, note.Icon);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal("Star", new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().Icon);
+			Close(doc);
+		}
+
+		[Fact]
 		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
 		{
 			Launched.Start();
