@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mac.Common.Dock.Properties;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.PDF.Annotations;
@@ -53,42 +55,26 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         }
 
         /// <summary>
-        /// The controls of the kind's own style, where its Properties view model supports the property:
-        /// a count's symbol (Symbol), a note's icon (Icon), a measurement's caption (EditAndShowCaption,
-        /// a dimension's ShowCaption), each read and written through the provider.
+        /// The controls of the kind's own style, where the Properties panels' view models of the
+        /// selected markups' kinds all support the property: a count's symbol (Symbol), a note's icon
+        /// (Icon), a measurement's caption (EditAndShowCaption, a dimension's ShowCaption), each read
+        /// and written through the provider.
         /// </summary>
         private void AddKindStyleComponents(IAnnotationPropertyProvider pPropertyProvider, Annotation pPrimary)
         {
-            AppearancePropertiesViewModel viewModel;
-            switch (pPrimary)
+            var panels = new AppearancePropertiesNode();
+            HashSet<string> supported = null;
+            foreach (Annotation annotation in (pPropertyProvider.ActiveAnnotations ?? new List<Annotation>()).Append(pPrimary).Where(a => a != null))
             {
-                case AnnotationMeasureArea area:
-                    viewModel = area.MeasureIntent == PolygonMeasureIntentEnum.Volume ? new AnnotationVolumeViewModelMac(pPropertyProvider) : new AnnotationAreaMeasureViewModelMac(pPropertyProvider);
-                    break;
-                case AnnotationMeasureCount _:
-                    viewModel = new AnnotationCountViewModelMac(pPropertyProvider);
-                    break;
-                case AnnotationMeasurePerimeter _:
-                    viewModel = new AnnotationPerimeterMeasureViewModelMac(pPropertyProvider);
-                    break;
-                // a diameter is a radius, and gets its view model as the Properties tab gives it
-                case AnnotationMeasureRadius _:
-                    viewModel = new AnnotationRadiusViewModelMac(pPropertyProvider);
-                    break;
-                case AnnotationMeasureAngle _:
-                    viewModel = new AnnotationAngleViewModelMac(pPropertyProvider);
-                    break;
-                case AnnotationLine line when line.LineType == AnnotationLine.LineTypeEnum.Line:
-                    viewModel = line.IsMeasure ? (AppearancePropertiesViewModel)new AnnotationLengthViewModelMac(pPropertyProvider) : new AnnotationDimensionViewModelMac(pPropertyProvider);
-                    break;
-                case AnnotationText _:
-                    viewModel = new AnnotationNoteViewModelMac(pPropertyProvider);
-                    break;
-                default:
-                    return;
+                var viewModel = panels.GetPanelNode(annotation).ViewModel as AppearancePropertiesViewModel;
+                var kind = new HashSet<string>(viewModel?.SupportedProperties ?? Enumerable.Empty<string>(), StringComparer.CurrentCultureIgnoreCase);
+                if (supported == null)
+                    supported = kind;
+                else
+                    supported.IntersectWith(kind);
             }
             PropertyProvider = pPropertyProvider;
-            if (viewModel.IsPropertySupported("Symbol"))
+            if (supported.Contains("Symbol"))
             {
                 _components.Add(new CountStyleDynamicPropertiesToolbarComponent
                 {
@@ -98,7 +84,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     CanEditPath = nameof(CanEdit)
                 });
             }
-            if (viewModel.IsPropertySupported("Icon"))
+            if (supported.Contains("Icon"))
             {
                 _components.Add(new NoteIconDynamicPropertiesToolbarComponent
                 {
@@ -107,7 +93,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     CanEditPath = nameof(CanEdit)
                 });
             }
-            if (viewModel.IsPropertySupported("EditAndShowCaption") || viewModel.IsPropertySupported("ShowCaption"))
+            if (supported.Contains("EditAndShowCaption") || supported.Contains("ShowCaption"))
             {
                 _components.Add(new CaptionFlyoutDynamicPropertiesToolbarComponent
                 {
