@@ -460,16 +460,24 @@ namespace ValviDor.Tests.Jobs
 				});
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View, b => true)));
 				Assert.True(perimeter.ShowCaption);
-				// undone, the caption is hidden again; redone, shown
+				// and its Label box, which the caption then lists
+				uint label = (uint)Mirilix.PDF.Measurement.MeasurementTypeBits.MEAS_TYPE_LABEL, types = perimeter.MeasurementTypes;
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View,
+					b => b.Title == Mirilix.Apple.Resources.Resources.StrLabel)));
+				Assert.Equal(types | label, perimeter.MeasurementTypes);
+				// undone, the caption lists what it did and is hidden again; redone, shown with its label
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(types, perimeter.MeasurementTypes);
 				Assert.True(Launched.Menu("Edit > Undo"));
 				Assert.False(perimeter.ShowCaption);
-				Assert.True(Launched.Menu("Edit > Redo"));
-				// saved and opened again, the perimeter shows its caption
+				Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+				// saved and opened again, the perimeter shows its caption with its label
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				Canvas.Close(doc);
 				doc = Canvas.Open(path);
-				Assert.True(doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single().ShowCaption);
+				var read = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				Assert.Equal((true, types | label), (read.ShowCaption, read.MeasurementTypes));
 			}
 			finally
 			{

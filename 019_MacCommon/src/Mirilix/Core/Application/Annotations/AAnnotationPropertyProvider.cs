@@ -411,6 +411,19 @@ namespace Mirilix.Core.Application.Annotations
 			set { if (value != ShowCaption) UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value); }
 		}
 
+		/// <summary>
+		/// The measurements a markup's caption lists, one bit each (Mirilix.PDF.Measurement.MeasurementTypeBits).
+		/// </summary>
+		public virtual uint MeasurementTypes
+		{
+			get { return (ActiveAnnotation as AnnotationMarkup)?.MeasurementTypes ?? 0; }
+			set
+			{
+				if (value != MeasurementTypes)
+					UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value, (a, p, v) => { if (a is AnnotationMarkup lMarkup) lMarkup.MeasurementTypes = (uint)v; });
+			}
+		}
+
 		public virtual bool ShowCaptionLeaderLine
 		{
 			get { return (ActiveAnnotation as AnnotationMarkup)?.ShowCaptionLeaderLine ?? false; }

@@ -49,6 +49,7 @@ namespace Mirilix.Core.Application.Annotations
 		MeasureCountStyleEnum CountStyle { get; set; }
 		float CountScale { get; set; }
 		bool ShowCaption { get; set; }
+		uint MeasurementTypes { get; set; }
 		bool ShowCaptionLeaderLine { get; set; }
 		bool ShowAllMeasurements { get; set; }
 		bool ShowCentroid { get; set; }

@@ -4,6 +4,7 @@ using System.Linq;
 using Mac.Common.Dock.Properties;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.PDF.Annotations;
+using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
@@ -95,11 +96,15 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             }
             if (supported.Contains("EditAndShowCaption") || supported.Contains("ShowCaption"))
             {
+                // the measurements the caption may list, as the Properties tab lists them (none for several markups)
+                IToggledMultiSelectList captions = supported.Contains("EditAndShowCaption")
+                    ? new MeasurementListFactory(pPropertyProvider.ActiveAnnotations ?? new List<Annotation>()).CreateMeasurementList()
+                    : new ToggledMultiSelectList { Items = new List<IMultiSelectListItem>() };
                 _components.Add(new CaptionFlyoutDynamicPropertiesToolbarComponent
                 {
                     SourceObject = this,
                     ShowCaptionPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.ShowCaption),
-                    CaptionDataSource = new CaptionDataSource(new ICaptionOption[0]),
+                    CaptionDataSource = new CaptionDataSource(captions.Items.Select(i => new MeasurementCaptionOption(i, captions, pPropertyProvider))),
                     CanEditPath = nameof(CanEdit)
                 });
             }
