@@ -448,7 +448,8 @@ namespace ValviDor.Tests.Jobs
 				var perimeter = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
 				Assert.Same(perimeter, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				Assert.False(perimeter.ShowCaption);
-				// the toolbar's caption button clicked at its place shows its flyout; its Show Caption box clicked
+				// the toolbar's caption button clicked at its place shows its flyout (which changes nothing); its Show Caption box clicked
+				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
 				var popover = Launched.OnMain(() =>
 				{
 					NSPopover shown = null;
@@ -458,6 +459,7 @@ namespace ValviDor.Tests.Jobs
 					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
 					return shown;
 				});
+				Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View, b => true)));
 				Assert.True(perimeter.ShowCaption);
 				// and its Label box, which the caption then lists
