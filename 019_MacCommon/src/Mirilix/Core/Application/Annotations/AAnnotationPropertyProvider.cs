@@ -12,6 +12,7 @@ using Mirilix.PDF.Fonts.RichText.Elements;
 using Mirilix.PDF.Fonts.Type1.Standard14;
 using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.Types.Core.Enums;
+using ValviDor.Model.Core.Enums.Annotations;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 
 namespace Mirilix.Core.Application.Annotations
@@ -383,14 +384,14 @@ namespace Mirilix.Core.Application.Annotations
 		/// A note's icon as the toolbar's icon dropdown lists it: the icon name after "NIE_" (NIE_Unknown:
 		/// a name not listed, which is not written).
 		/// </summary>
-		public virtual ValviDor.Model.Core.Enums.Annotations.NoteIconEnum NoteIcon
+		public virtual NoteIconEnum NoteIcon
 		{
 			get
 			{
-				ValviDor.Model.Core.Enums.Annotations.NoteIconEnum lIcon;
-				return Enum.TryParse("NIE_" + Icon, out lIcon) ? lIcon : ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Unknown;
+				NoteIconEnum lIcon;
+				return Enum.TryParse("NIE_" + Icon, out lIcon) ? lIcon : NoteIconEnum.NIE_Unknown;
 			}
-			set { if (value != ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Unknown) Icon = value.ToString().Substring("NIE_".Length); }
+			set { if (value != NoteIconEnum.NIE_Unknown) Icon = value.ToString().Substring("NIE_".Length); }
 		}
 
 		public virtual MeasureCountStyleEnum CountStyle
@@ -419,6 +420,7 @@ namespace Mirilix.Core.Application.Annotations
 			get { return (ActiveAnnotation as AnnotationMarkup)?.MeasurementTypes ?? 0; }
 			set
 			{
+				// one change to the caption: the updater writes the measurements
 				if (value != MeasurementTypes)
 					UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value, (a, p, v) => { if (a is AnnotationMarkup lMarkup) lMarkup.MeasurementTypes = (uint)v; });
 			}
