@@ -60,12 +60,15 @@ namespace AppKit
 			}
 		}
 
-		/// <summary>A label's new text that changes its natural size lays out again the views that hold its constraints.</summary>
+		/// <summary>A label's new text that changes its natural size lays out again the views that hold its constraints; as
+		/// AppKit's, a field being edited shows new text set on it in its editor, the caret at the end.</summary>
 		public override string StringValue {
 			get { return base.StringValue; }
 			set {
 				var before = IntrinsicContentSize;
 				base.StringValue = value;
+				if (CurrentEditor != null && CurrentEditor.Value != base.StringValue)
+					CurrentEditor.Replace (new NSRange (0, CurrentEditor.Value.Length), base.StringValue);
 				if (!TranslatesAutoresizingMaskIntoConstraints && !before.Equals (IntrinsicContentSize))
 					InvalidateIntrinsicContentSize ();
 			}
@@ -86,9 +89,10 @@ namespace AppKit
 		NSText m_begun;
 
 		/// <summary>As AppKit's field editor edits the field: the field made first responder is given an editor (a text
-		/// view of its text, all of it selected) in CurrentEditor, which takes the keys typed into the field; Up and Down
-		/// move the caret to the start and the end; each change of its text is the field's (the delegate and Changed are
-		/// told), the edit's first after EditingBegan (the delegate too). Return, Tab or the field giving up first responder
+		/// view of its text, all of it selected) in CurrentEditor, which takes the keys typed into the field (those it does
+		/// not take, as Escape, go on up the field's responder chain); Up and Down move the caret to the start and the end;
+		/// each change of its text is the field's (the delegate and Changed are told), the edit's first after EditingBegan
+		/// (the delegate too). Return, Tab or the field giving up first responder
 		/// end the edit (EditingEnded); Return then sends the field's action or, when the field sends none, goes on to the
 		/// window, which presses its default button (a page field's Return goes to its page and leaves its dialog open),
 		/// Tab and Shift-Tab make the next and previous key view first responder.</summary>
@@ -101,7 +105,7 @@ namespace AppKit
 			return true;
 		}
 
-		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange (0, (StringValue ?? string.Empty).Length) };
+		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange (0, (StringValue ?? string.Empty).Length), NextResponder = NextResponder };
 
 		public override bool ResignFirstResponder ()
 		{

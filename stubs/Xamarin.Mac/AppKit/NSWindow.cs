@@ -266,7 +266,7 @@ namespace AppKit
 			return true;
 		}
 
-		/// <summary>As AppKit's own key view loop goes where the window sets none: the editable text field after (else
+		/// <summary>As AppKit's own key view loop goes where the window sets none: the editable text field or text view after (else
 		/// before) the view, of the window's shown fields in reading order (top to bottom, then left to right), round from
 		/// the last to the first, becomes first responder.</summary>
 		internal void SelectKeyView (NSView aView, bool forward)
@@ -285,8 +285,8 @@ namespace AppKit
 		{
 			if (view == null || view.Hidden)
 				return;
-			if (view is NSTextField field && field.Editable && field.Enabled)
-				fields.Add (field);
+			if (view is NSTextField field && field.Editable && field.Enabled || view is NSText text && text.AcceptsFirstResponder ())
+				fields.Add (view);
 			foreach (var v in view.Subviews)
 				AddKeyViews (v, fields);
 		}
@@ -340,8 +340,12 @@ namespace AppKit
 			DidBecomeMain?.Invoke (this, EventArgs.Empty);
 		}
 
+		/// <summary>As AppKit does, a window that becomes key while it is its own first responder makes the first view of its
+		/// key view loop first responder (so a new window's or popover's first field takes the keys).</summary>
 		public virtual void BecomeKeyWindow ()
 		{
+			if (m_firstResponder == null)
+				SelectKeyView (null, true);
 			DidBecomeKey?.Invoke (this, EventArgs.Empty);
 			Delegate?.DidBecomeKey (new NSNotification ("NSWindowDidBecomeKeyNotification", this, null));
 		}

@@ -402,9 +402,8 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
 			var reply1 = Assert.Single(square.Replies);
 			Assert.Same(reply1, selectedRow());
-			// (typed in the window the program's main view is in, which takes the text box as its first responder: after a
-			// relaunch in this process it is not the key one)
-			Launched.OnMain(() => { Launched.Core.MainViewController.Window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Seen"); });
+			// (typed with no click in its box: the reply's popover, shown key, gives its text box the keys)
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Seen"));
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));

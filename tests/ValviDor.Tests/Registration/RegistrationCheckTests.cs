@@ -29,7 +29,7 @@ namespace ValviDor.Tests.Registration
             Assert.Equal(DataLicenseScreens.eRegistration, license.CurrentScreen);
             Assert.False(model.ProcessIsRegistered(codes));
 
-            // The serial entry screen, the registration dialog: Tab, with no field being edited, goes to its first field;
+            // The serial entry screen, the registration dialog: its first field takes the keys as it is shown;
             // the serial typed into it (its first digit, missed, put in after Up, its last after Down), then Tab, which
             // moves the typing to the second, the product key (its text replaced); the computer name, clicked at its place,
             // typed on; then Cancel
@@ -38,7 +38,7 @@ namespace ValviDor.Tests.Registration
             NSApplication.QueueModalAnswer(w =>
             {
                 var dialog = (RegistrationDialogMac)w;
-                KeyboardShortcutJobTests.Type("\t23456\uF7001\uF7017\tABCDE-FGHIJKL");
+                KeyboardShortcutJobTests.Type("23456\uF7001\uF7017\tABCDE-FGHIJKL");
                 KeyboardShortcutJobTests.ClickIn(dialog.ComputerNameField.TextField);
                 KeyboardShortcutJobTests.Type("-2");
                 typed = new[] { dialog.SerialNumberField.StringValue, dialog.ProductKeyField.StringValue, dialog.ComputerNameField.StringValue };
