@@ -27,6 +27,7 @@ namespace AppKit
 		public virtual bool AllowsMultipleSelection { get; set; }
 
 		internal override bool HasChoice => m_urls.Length > 0;
+		internal override NSUrl Unchosen => null;
 
 		internal override void Choose (string answer)
 		{

@@ -17,7 +17,18 @@ namespace AppKit
 
 		public static NSSavePanel SavePanel => new NSSavePanel ();
 
-		public virtual NSUrl Url { get; set; }
+		NSUrl m_url;
+
+		/// <summary>As AppKit's: the path chosen, else (the panel cancelled) its directory (the user's documents folder
+		/// when none is set) joined with its name field.</summary>
+		public virtual NSUrl Url {
+			get { return m_url ?? Unchosen; }
+			set { m_url = value; }
+		}
+
+		internal virtual NSUrl Unchosen => NSUrl.FromFilename (System.IO.Path.Combine (DirectoryUrl?.Path ?? Directory
+			?? Environment.GetFolderPath (Environment.SpecialFolder.MyDocuments), NameFieldStringValue ?? string.Empty));
+
 		public virtual string Prompt { get; set; }
 		public virtual string Message { get; set; }
 		public virtual string NameFieldStringValue { get; set; }
@@ -29,7 +40,7 @@ namespace AppKit
 		public virtual bool ExtensionHidden { get; set; }
 		public virtual NSOpenSavePanelDelegate Delegate { get; set; }
 
-		internal virtual bool HasChoice => Url != null;
+		internal virtual bool HasChoice => m_url != null;
 
 		public virtual nint RunModal ()
 		{

@@ -324,7 +324,18 @@ namespace ValviDor.Tests.Studio
 			// The Report button: its settings, where 'Include attendees list' and the Date column, on by default, are
 			// clicked off at their places, then the file named: the report has no attendees and no dates, while the
 			// record's line for Bob's markup keeps its time, document and page.
+			// Before, the Report's save panel cancelled: nothing fails and no file is written.
+			int pdfs = Directory.GetFiles(Launched.Home, "*.pdf", SearchOption.AllDirectories).Length;
+			var failed = new StringWriter();
+			var errors = Console.Error;
+			Console.SetError(TextWriter.Synchronized(failed));
+			var cancelled = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
+			NSApplication.QueueAnswers("");
+			Launched.OnMain(cancelled.OkPressed);
 			var report = Report("Bobs.pdf");
+			Console.SetError(errors);
+			Assert.Equal("", failed.ToString());
+			Assert.Equal(pdfs + 1, Directory.GetFiles(Launched.Home, "*.pdf", SearchOption.AllDirectories).Length);
 			Assert.Contains("Bob's", report);
 			Assert.DoesNotContain(Mirilix.Apple.Resources.Resources.StrAttendees, report);
 			Assert.Contains($"{marked.Index}. {marked.Time.ToLocalTime().ToShortTimeString()}  Details.pdf  2  Bob: {type}", report);
