@@ -115,14 +115,18 @@ namespace AppKit
 		public virtual void DrawBorderAndBackground (CGRect cellFrame, NSView controlView) { }
 
 		/// <summary>As AppKit pops up the menu, answered as a context menu is (a pull-down's first item is its title and is
-		/// not listed): the item picked becomes the selected one, then its action is sent, else the pop-up button's.</summary>
+		/// not listed): the item picked becomes the selected one, then its action is sent, else the pop-up button's. As
+		/// AppKit does, the button is told that its menu will open before it shows and that it closed once an item is
+		/// picked or none.</summary>
 		public virtual void PerformClick (CGRect frame, NSView controlView)
 		{
+			controlView?.WillOpenMenu (m_menu, null);
 			var item = m_menu.PickItem (PullsDown ? 1 : 0);
+			if (item != null && m_menu.IndexOf (item) >= 0)
+				SelectItem (item);
+			controlView?.DidCloseMenu (m_menu, null);
 			if (item == null)
 				return;
-			if (m_menu.IndexOf (item) >= 0)
-				SelectItem (item);
 			if (item.HasActivated || item.Action != null)
 				NSApplication.SharedApplication.Perform (item);
 			else if (controlView is NSControl control && control.Cell == this)

@@ -909,8 +909,12 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Doorx\b\r"); });
 				Assert.Equal("Door", squares[0].Subject);
 				// "Doors" picked from the layer list clicked at its place puts the markup on that layer
-				AppKit.NSApplication.QueueAnswers("Doors");
-				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				void PickLayer(string pItem)
+				{
+					AppKit.NSApplication.QueueAnswers(pItem);
+					Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				}
+				PickLayer("Doors");
 				Assert.Equal("Doors", squares[0].OptionalContentGroup?.Name);
 				// a click on the page closes the popover; the document's window takes the keys again
 				var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
@@ -936,12 +940,16 @@ namespace ValviDor.Tests.Markups
 				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
 				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Window\r"); });
 				Assert.Equal(steps + 1, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+				// its layer list's new-layer item, picked, makes the layer named in its dialog, "Glass", which holds the rectangle
+				AppKit.NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("Glass\r"));
+				PickLayer(Mirilix.Core.Localization.CoreLocBind.Strings.StrCreateNewLayer);
+				Assert.Equal("Glass", squares[1].OptionalContentGroup?.Name);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 				// saved (File > Save enabled) and read back with them
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				var read = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
-				Assert.Equal(new[] { ("Door", "Doors"), ("Window", (string)null) }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
+				Assert.Equal(new[] { ("Door", "Doors"), ("Window", "Glass") }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
 			}
 			finally
 			{

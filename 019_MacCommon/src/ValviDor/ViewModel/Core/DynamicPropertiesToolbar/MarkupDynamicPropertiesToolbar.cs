@@ -1,8 +1,13 @@
 using System.Collections.Generic;
+using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Utilities.GUI;
+using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using ValviDor.ViewModel.Core.Layers;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
@@ -43,9 +48,26 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     LayerPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Layer),
                     LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
                     ImageType = imageType,
-                    CanEditPath = nameof(CanEdit)
+                    CanEditPath = nameof(CanEdit),
+                    CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document))
                 });
             }
+        }
+
+        /// <summary>
+        /// The flyout's 'create new layer': the layer named in its dialog is added to the document
+        /// and the markups are put on it.
+        /// </summary>
+        private void CreateNewLayer(Document pDocument)
+        {
+            var dialog = new CreateNewLayerDialogViewModel(string.Empty);
+            dialog.DialogService.ShowModal(dialog, pClosed =>
+            {
+                if (pClosed.Result == BBDialogResult.OK && !string.IsNullOrWhiteSpace(dialog.LayerName))
+                {
+                    PropertyProvider.Layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
+                }
+            });
         }
 
         /// <summary>
