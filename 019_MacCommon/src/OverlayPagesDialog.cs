@@ -198,21 +198,24 @@ namespace Mac.Common
             NSLayoutConstraint layerBoxHor = NSLayoutConstraint.Create(_layersBox, 
                 NSLayoutAttribute.Left, NSLayoutRelation.Equal, ContentView, 
                 NSLayoutAttribute.Left, 1, 0);
-            // The 44-point bottom inset leaves room for the OK and Cancel buttons, which sit
-            // outside this auto layout.
+            NSLayoutConstraint layerBoxRight = NSLayoutConstraint.Create(_layersBox,
+                NSLayoutAttribute.Right, NSLayoutRelation.Equal, ContentView,
+                NSLayoutAttribute.Right, 1, 0);
+            // The 105-point bottom inset leaves room for the align button below the box and for
+            // the OK and Cancel buttons, which sit outside this auto layout.
             NSLayoutConstraint layerBoxBot = NSLayoutConstraint.Create(_layersBox,
                 NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, ContentView,
-                NSLayoutAttribute.Bottom, 1, -44);
+                NSLayoutAttribute.Bottom, 1, -105);
             NSLayoutConstraint layerBoxTop = NSLayoutConstraint.Create(_layersBox,
                 NSLayoutAttribute.Top, NSLayoutRelation.Equal, ContentView,
                 NSLayoutAttribute.Top, 1, 20);
-            // The 175-point height, together with the 20-point top and the 44-point bottom, has to
-            // fit inside the 300-point panel height given by Height.
+            // The 175-point height, together with the 20-point top and the 105-point bottom, fits
+            // the 300-point panel height given by Height.
             NSLayoutConstraint layerBoxHei = NSLayoutConstraint.Create(_layersBox,
                 NSLayoutAttribute.Height, NSLayoutRelation.Equal, null,
                 NSLayoutAttribute.NoAttribute, 1, 175);
 
-            ContentView.AddConstraints(new []{layerBoxHor, layerBoxBot, layerBoxTop, layerBoxHei});
+            ContentView.AddConstraints(new []{layerBoxHor, layerBoxRight, layerBoxBot, layerBoxTop, layerBoxHei});
 
             NSDictionary dictionary = NSDictionary.FromObjectsAndKeys(
                 new NSObject[]
@@ -236,7 +239,7 @@ namespace Mac.Common
                     dictionary));
 
             // Vertical alignment places the align button directly below the layers box, inside the
-            // 44-point gap left above the bottom edge.
+            // gap left above the OK and Cancel buttons.
             ContentView.AddConstraints(
                 NSLayoutConstraint.FromVisualFormat(
                     @"V:[layerBox]-[alignPoints]", 
@@ -269,11 +272,11 @@ namespace Mac.Common
                     d2));
             
             // The table takes the full width and all the height left over by the button strip,
-            // with 5 points between them.
+            // with 5 points between them; the strip is as wide as the table.
             _layersBox.AddConstraints(
                 NSLayoutConstraint.FromVisualFormat(
                     @"V:|[table]-5-[buttonStrip]|",
-                    0,
+                    NSLayoutFormatOptions.AlignAllLeading | NSLayoutFormatOptions.AlignAllTrailing,
                     null,
                     d2));
         }

@@ -95,7 +95,7 @@ namespace Mac.Common
             SetContentSize(new CGSize(dialogWidth, Height));
             ConstraintUtilities.SetComponentWidth(ContentView, PageRangeView, PageRangeView.RadioButtonWidth + 130 + 40);
             ConstraintUtilities.SetPositionFromLeft(ContentView, PageRangeView, leftSpacing);
-            ConstraintUtilities.SetComponentHeight(ContentView, PageRangeView, Height);
+            LayoutViewAboveButtons(PageRangeView);
         }
 
         #region Constraints

@@ -84,8 +84,11 @@ namespace MacUIControls
 			}
             
 			// Spacing is added after every button, so one is taken back for the trailing gap. Two
-			// 100 point buttons give 210. An empty list gives -10.
+			// 100 point buttons give 210, or 230 right to left, where the first button sits 20
+			// points in from the right edge. An empty list gives -10.
 			width -= (int)Spacing;
+			if (LayoutType == ButtonLayoutTypeEnum.RightToLeft)
+				width += 20;
 			this._intrinsicContentSize = new CGSize(width, HEIGHT);
 		}
     }

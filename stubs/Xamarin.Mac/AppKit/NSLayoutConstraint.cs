@@ -122,6 +122,7 @@ namespace AppKit
 			if ((formatOptions & NSLayoutFormatOptions.AlignAllBottom) != 0) align.Add (NSLayoutAttribute.Bottom);
 			if ((formatOptions & NSLayoutFormatOptions.AlignAllCenterY) != 0) align.Add (NSLayoutAttribute.CenterY);
 			if ((formatOptions & NSLayoutFormatOptions.AlignAllLeading) != 0) align.Add (NSLayoutAttribute.Leading);
+			if ((formatOptions & NSLayoutFormatOptions.AlignAllTrailing) != 0) align.Add (NSLayoutAttribute.Trailing);
 			for (int v = 1; v < placed.Count; v++)
 				foreach (var a in align)
 					result.Add (Create (placed[v], a, NSLayoutRelation.Equal, placed[0], a, 1, 0));

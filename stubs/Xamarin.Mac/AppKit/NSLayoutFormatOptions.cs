@@ -15,5 +15,6 @@ namespace AppKit
 		AlignAllLeading = 16,
 		AlignAllTop = 32,
 		DirectionLeadingToTrailing = 64,
+		AlignAllTrailing = 128,
 	}
 }

@@ -203,6 +203,57 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void OverlayPagesIsMadeByClicksAtTheDialogsControls()
+		{
+			Launched.Start();
+			var other = Canvas.Open(Launched.WritePdf("ov-other.pdf", (400, 300, 0)));
+			var first = Canvas.Open(Launched.WritePdf("ov-base.pdf", (400, 300, 0)));
+			string added = Launched.WritePdf("ov-added.pdf", (400, 300, 0));
+			Func<NSWindow, string, NSButton> button = (w, t) => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == t);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var table = BookmarkJobTests.Find<NSTableView>(w.ContentView, t => true);
+				Action<int> row = r => KeyboardShortcutJobTests.ClickAt(w, table.ConvertPointToView(new CoreGraphics.CGPoint(20, table.RectForRow(r).GetMidY()), null));
+				// Add: the file chosen in the open panel, then OK in the Add Layer dialog; Add Open Files adds the other
+				NSApplication.QueueAnswers(added);
+				NSApplication.QueueModalAnswer(a => KeyboardShortcutJobTests.ClickIn(button(a, Mirilix.Apple.Resources.Resources.StrOk)));
+				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.Add));
+				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrAddOpenFiles));
+				// the added layer's row, Modify: renamed in the Edit Layer dialog; the other open document's row, Delete
+				row(1);
+				NSApplication.QueueModalAnswer(e =>
+				{
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSTextField>(e.ContentView, f => f.StringValue == "ov-added"));
+					KeyboardShortcutJobTests.Type(new string('\b', 8) + "Added plan");
+					KeyboardShortcutJobTests.ClickIn(button(e, Mirilix.Apple.Resources.Resources.StrOk));
+				});
+				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrModify));
+				row(Enumerable.Range(0, (int)table.RowCount).Single(r => BookmarkJobTests.Find<NSTextField>(table.GetRowView(r, false), f => f.StringValue == "ov-other") != null));
+				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrDelete));
+				NSApplication.QueueModalAnswer(p => { });
+				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrOk));
+			});
+			Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
+			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == first; i++)
+				System.Threading.Thread.Sleep(20);
+			var result = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			string saved = Path.Combine(Launched.Files, "ov-made.pdf");
+			Launched.OnMain(() => result.SaveAs(saved));
+			Canvas.Close(result);
+			result = Canvas.Open(saved);
+			try
+			{
+				var layers = result.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name).ToList();
+				Assert.Contains("Added plan", layers);
+				Assert.DoesNotContain("ov-other", layers);
+			}
+			finally
+			{
+				Canvas.Close(result, first, other);
+			}
+		}
+
+		[Fact]
 		public void ChangePermissionsSavesAnEncryptedFileThatOpensWithItsPasswordWithoutPrinting()
 		{
 			Launched.Start();

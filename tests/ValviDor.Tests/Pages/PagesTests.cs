@@ -157,6 +157,50 @@ namespace ValviDor.Tests.Pages
 		}
 
 		[Fact]
+		public void CombineSelectPagesTakesARangeByOkAndCancelLeavesIt()
+		{
+			Launched.Start();
+			string three = Launched.WriteTextPdf("select3.pdf", (200, 300, 0, new[] { "Sheet one" }), (200, 300, 0, new[] { "Sheet two" }), (200, 300, 0, new[] { "Sheet three" }));
+			string one = Launched.WriteTextPdf("select1.pdf", (200, 300, 0, new[] { "Cover" }));
+			string target = Path.Combine(Launched.Files, "selected.pdf");
+			CloseAll();
+			bool closed = false;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (CombineDocumentsDialog)w;
+				var table = dialog.DocumentChooser.TableView;
+				Action<int> row = r => Jobs.KeyboardShortcutJobTests.ClickAt(w, table.ConvertPointToView(new CoreGraphics.CGPoint(20, table.RectForRow(r).GetMidY()), null));
+				Action<NSWindow, string> click = (x, t) => Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(x.ContentView, b => b.Title == t));
+				NSApplication.QueueAnswers(three + ";" + one);
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.AddButton);
+				// the first file's Select Pages: Custom range, 2-3 typed, OK
+				row(0);
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.ModifyButton);
+				var range = Find<PageRangeView>(w.AttachedSheet.ContentView);
+				Click(range.PageSelectionRadio, 1);
+				Jobs.KeyboardShortcutJobTests.ClickIn(range.PageRangeField.TextField);
+				Jobs.KeyboardShortcutJobTests.Type("2-3");
+				click(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrOk);
+				// shown again, 1 typed, Cancel
+				row(1);
+				row(0);
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.ModifyButton);
+				Jobs.KeyboardShortcutJobTests.ClickIn(Find<PageRangeView>(w.AttachedSheet.ContentView).PageRangeField.TextField);
+				Jobs.KeyboardShortcutJobTests.Type("\b\b\b1");
+				click(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrCancel);
+				closed = w.AttachedSheet == null;
+				click(w, Mirilix.Apple.Resources.Resources.StrOk);
+			});
+			Run("CombinePDFs");
+			Assert.True(closed);
+			var combined = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			NSApplication.QueueAnswers(target);
+			Assert.True(Launched.OnMain(() => Saver().Save(combined)));
+			Assert.Equal(new[] { "Sheet two", "Sheet three", "Cover" }, Launched.ShownText(target));
+			CloseAll();
+		}
+
+		[Fact]
 		public void ExtractWritesTheRangeAsAPdfAndABadRangeIsRefused()
 		{
 			Launched.Start();
