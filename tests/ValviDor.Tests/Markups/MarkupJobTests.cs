@@ -402,9 +402,8 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
 			var reply1 = Assert.Single(square.Replies);
 			Assert.Same(reply1, selectedRow());
-			// (typed in the window the program's main view is in, which takes the text box as its first responder: after a
-			// relaunch in this process it is not the key one)
-			Launched.OnMain(() => { Launched.Core.MainViewController.Window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Seen"); });
+			// (typed with no click in its box: the reply's popover, shown key, gives its text box the keys)
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Seen"));
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
@@ -935,8 +934,12 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Doorx\b\r"); });
 				Assert.Equal("Door", squares[0].Subject);
 				// "Doors" picked from the layer list clicked at its place puts the markup on that layer
-				AppKit.NSApplication.QueueAnswers("Doors");
-				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				void PickLayer(string pItem)
+				{
+					AppKit.NSApplication.QueueAnswers(pItem);
+					Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				}
+				PickLayer("Doors");
 				Assert.Equal("Doors", squares[0].OptionalContentGroup?.Name);
 				// a click on the page closes the popover; the document's window takes the keys again
 				var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
@@ -962,12 +965,16 @@ namespace ValviDor.Tests.Markups
 				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
 				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Window\r"); });
 				Assert.Equal(steps + 1, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+				// its layer list's new-layer item, picked, makes the layer named in its dialog, "Glass", which holds the rectangle
+				AppKit.NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("Glass\r"));
+				PickLayer(Mirilix.Core.Localization.CoreLocBind.Strings.StrCreateNewLayer);
+				Assert.Equal("Glass", squares[1].OptionalContentGroup?.Name);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 				// saved (File > Save enabled) and read back with them
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				var read = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
-				Assert.Equal(new[] { ("Door", "Doors"), ("Window", (string)null) }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
+				Assert.Equal(new[] { ("Door", "Doors"), ("Window", "Glass") }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
 			}
 			finally
 			{

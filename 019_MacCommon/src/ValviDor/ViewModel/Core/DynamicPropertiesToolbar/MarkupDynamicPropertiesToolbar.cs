@@ -2,13 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mac.Common.Dock.Properties;
+using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Utilities.GUI;
+using Mirilix.PDF;
 using Mirilix.PDF.Annotations;
 using Mirilix.Tabs.Properties;
 using Platform.Common.Dock.Properties;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using ValviDor.ViewModel.Core.Measurements.Captions;
+using ValviDor.ViewModel.Core.Layers;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
@@ -49,7 +54,8 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     LayerPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Layer),
                     LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
                     ImageType = imageType,
-                    CanEditPath = nameof(CanEdit)
+                    CanEditPath = nameof(CanEdit),
+                    CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document))
                 });
             }
             AddKindStyleComponents(pPropertyProvider, pPrimary);
@@ -108,6 +114,22 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     CanEditPath = nameof(CanEdit)
                 });
             }
+        }
+
+        /// <summary>
+        /// The flyout's 'create new layer': the layer named in its dialog is added to the document
+        /// and the markups are put on it.
+        /// </summary>
+        private void CreateNewLayer(Document pDocument)
+        {
+            var dialog = new CreateNewLayerDialogViewModel(string.Empty);
+            dialog.DialogService.ShowModal(dialog, pClosed =>
+            {
+                if (pClosed.Result == BBDialogResult.OK && !string.IsNullOrWhiteSpace(dialog.LayerName))
+                {
+                    PropertyProvider.Layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
+                }
+            });
         }
 
         /// <summary>
