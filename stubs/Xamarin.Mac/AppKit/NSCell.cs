@@ -21,14 +21,15 @@ namespace AppKit
 		protected NSCell (NSObjectFlag t) : base (t) { }
 		protected internal NSCell (IntPtr handle) : base (handle) { }
 
+		/// <summary>A number set is shown through the cell's formatter, when it has one.</summary>
 		public virtual string StringValue {
-			get { return m_string; }
+			get { return Formatter != null && m_object is NSNumber number ? Formatter.StringFor (number) ?? m_string : m_string; }
 			set { m_string = value ?? string.Empty; m_attributed = null; m_object = null; }
 		}
 
 		public virtual double DoubleValue {
 			get { return double.TryParse (m_string, NumberStyles.Float, CultureInfo.CurrentCulture, out var v) ? v : 0; }
-			set { StringValue = value.ToString (CultureInfo.CurrentCulture); }
+			set { StringValue = value.ToString (CultureInfo.CurrentCulture); m_object = NSNumber.FromDouble (value); }
 		}
 
 		public virtual float FloatValue { get { return (float)DoubleValue; } set { DoubleValue = value; } }

@@ -34,7 +34,7 @@ namespace AppKit
 			{ "customView", "NSView" }, { "button", "NSButton" }, { "textField", "NSTextField" },
 			{ "windowController", "NSWindowController" }, { "viewController", "NSViewController" },
 			{ "userDefaultsController", "NSUserDefaultsController" }, { "panel", "NSPanel" },
-			{ "tableView", "NSTableView" }, { "tableColumn", "NSTableColumn" },
+			{ "tableView", "NSTableView" }, { "tableColumn", "NSTableColumn" }, { "stackView", "NSStackView" },
 		};
 
 		public static string FindNib(NSBundle bundle, string nibName)
@@ -193,6 +193,8 @@ namespace AppKit
 			}
 			if ((string)element.Attribute("selectable") == "YES")
 				SetProperty(obj, "Selectable", true);
+			if (obj is NSStackView stack && (string)element.Attribute("orientation") == "vertical")
+				stack.Orientation = NSUserInterfaceLayoutOrientation.Vertical;
 			// A button's cell: a radio button's or a check box's type, and its state.
 			var buttonCell = element.Element("buttonCell");
 			if (obj is NSButton button && buttonCell != null)

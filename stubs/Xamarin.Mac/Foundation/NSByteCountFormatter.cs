@@ -17,6 +17,8 @@ namespace Foundation
 
 		public static string Format(long byteCount, NSByteCountFormatterCountStyle countStyle) => new NSByteCountFormatter { CountStyle = countStyle }.Format(byteCount);
 
+		public override string StringFor(NSObject value) => value is NSNumber number ? Format(number.Int64Value) : null;
+
 		public string Format(long byteCount)
 		{
 			double unit = CountStyle == NSByteCountFormatterCountStyle.Memory || CountStyle == NSByteCountFormatterCountStyle.Binary ? 1024 : 1000;

@@ -214,5 +214,40 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal(FileOpenResult.Error, Launched.OnMain(() => Launched.Core.GetFactory().GetFileOpenHandler().Open(path)));
 			Assert.Equal(before, Count);
 		}
+
+		/// <summary>The controls the main window's properties toolbar shows now, in order.</summary>
+		internal static NSView[] PropertiesToolbar() => Launched.OnMain(() => BookmarkJobTests.Find<NSStackView>(
+			BookmarkJobTests.Find<DynamicPropertiesToolbarView>(NSApplication.SharedApplication.MainWindow.ContentView, v => true), v => true).ArrangedSubviews);
+
+		/// <summary>Clicks the toolbar's control at its place; gives back the popover it shows.</summary>
+		internal static NSPopover Flyout(NSView pControl) => Launched.OnMain(() =>
+		{
+			NSPopover shown = null;
+			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
+			KeyboardShortcutJobTests.ClickIn(pControl);
+			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+			return shown;
+		});
+
+		// with no document open, the properties toolbar offers file access, each button clicked at its place: New Document
+		// (OK in its dialog) makes a document; closed, file access is back, and Open shows the open panel, the file picked opens
+		[Fact]
+		public void PropertiesToolbarOffersNewDocumentAndOpenWithNoDocumentOpen()
+		{
+			Launched.Start();
+			Canvas.Close(Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToArray()));
+			var access = (global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.FileAccess.FileAccessDynamicPropertiesToolbarView)PropertiesToolbar().Single();
+			NSApplication.QueueModalAnswer(w => ((CreateNewDocumentDialog)w).OkPressed());
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(access.NewDocumentButton));
+			var made = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			Assert.Equal((1, 1), (Count, made.Pages.Count));
+			Assert.DoesNotContain(access, PropertiesToolbar());
+			Canvas.Close(made);
+			access = (global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.FileAccess.FileAccessDynamicPropertiesToolbarView)PropertiesToolbar().Single();
+			NSApplication.QueueAnswers(Launched.WritePdf("view-toolbar.pdf", 2));
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(access.OpenDocumentButton));
+			Assert.Equal("view-toolbar.pdf", Active);
+			Assert.True(Launched.Menu("File > Close"));
+		}
 	}
 }

@@ -387,6 +387,36 @@ namespace ValviDor.Tests.Pages
 			Jobs.KeyboardShortcutJobTests.Type(pPassword + "\r");
 		});
 
+		// with no markup selected, the properties toolbar shows the document's own controls, each clicked at its place: its
+		// info flyout shows the file's type, size and last change; its security button shows only for an encrypted file (one
+		// given a permissions password, saved and opened again), and opens the document's security settings
+		[Fact]
+		public void PropertiesToolbarShowsTheDocumentsInfoAndWhetherItIsEncrypted()
+		{
+			Launched.Start();
+			string path = Launched.WritePdf("info.pdf", 2);
+			var doc = Launched.Open(path);
+			var controls = Jobs.OpenAndViewTests.PropertiesToolbar();
+			Assert.True(Launched.OnMain(() => controls[1].Hidden));
+			var info = Jobs.OpenAndViewTests.Flyout(controls[0]);
+			var shown = Launched.OnMain(() => info.ContentViewController.View.Subviews.OfType<NSTextField>().Select(f => f.StringValue).ToArray());
+			Assert.Contains("PDF", shown);
+			Assert.Contains(new FileInfo(path).Length + " bytes", shown);
+			Assert.Contains(File.GetLastWriteTime(path).ToString("g"), shown);
+
+			Launched.OnMain(() => doc.SetSecurity(null, "owner", null, Mirilix.PDF.Security.EncryptionLevelEnum.AES_128));
+			Launched.OnMain(() => doc.Save());
+			CloseAll();
+			doc = Launched.Open(path);
+			controls = Jobs.OpenAndViewTests.PropertiesToolbar();
+			Assert.False(Launched.OnMain(() => controls[1].Hidden));
+			DocPropertiesDialog properties = null;
+			NSApplication.QueueModalAnswer(w => { properties = (DocPropertiesDialog)w; properties.CancelPressed(); });
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(controls[1]));
+			Assert.Same(doc, properties.Document);
+			CloseAll();
+		}
+
 		[Fact]
 		public void SetChangeAndRemoveTheOpenAndPermissionsPasswords()
 		{

@@ -17,6 +17,9 @@ using ValviDor.Mac;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar;
 using Mirilix.PDF.Annotations;
 using Mac.Common.UI.DynamicPropertiesToolbar.Cache;
+using Mirilix.Framework.Views;
+using ValviDor.ViewModel.Core.Interfaces;
+using ValviDor.ViewModel.Core.Measurements;
 
 namespace ValviDor.Mac
 {
@@ -208,23 +211,42 @@ namespace ValviDor.Mac
         private DynamicPropertiesToolbarViewController m_oPropertiesToolbar;
 
         /// <summary>
-        /// The toolbar is rebuilt for each new primary markup, and emptied when none is selected.
+        /// The toolbar is rebuilt for each new primary markup and each document switch.
         /// </summary>
         private DynamicPropertiesToolbarViewController CreatePropertiesToolbar()
         {
-            // The controller builds the active toolbar when it is made: an empty one until a markup is selected.
-            var viewModel = new DynamicPropertiesToolbarViewModel { ActiveToolbar = new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, null, false) };
+            // The controller builds the active toolbar when it is made: file access, as no document is open yet.
+            var viewModel = new DynamicPropertiesToolbarViewModel { ActiveToolbar = CreateToolbar(null, null) };
             var factory = new DynamicPropertiesToolbarControlFactory(new DynamicPropertiesToolbarControlCache(), AApplicationMac.Core.FeatureManager,
                 Redline.Core.BatchAnnotationManager, () => AApplicationMac.Core.ActiveDocumentContext);
-            Action<Annotation> follow = pPrimary =>
-            {
-                var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
-                viewModel.ActiveToolbar = pPrimary == null ? null
-                    : new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, state.CanComment && !state.IsLocked && !state.IsReadOnly);
-            };
+            Action<Annotation> follow = pPrimary => viewModel.ActiveToolbar = CreateToolbar(AApplicationMac.Core.ActiveDocumentContext, pPrimary);
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationsSwitch += pSelection => follow(pSelection?.FirstOrDefault());
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationPrimarySwitch += follow;
+            Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextSwitch += pContext => follow(pContext?.ActiveAnnotation);
             return new DynamicPropertiesToolbarViewController(viewModel, factory);
+        }
+
+        private IMeasurementTotalsViewModel m_oMeasurementTotals;
+
+        /// <summary>
+        /// The one place the toolbar is chosen: the markups' toolbar when a markup is primary; else the
+        /// document's own, which with no document open offers file access.
+        /// </summary>
+        private IDynamicPropertiesToolbar CreateToolbar(IDocumentContext pContext, Annotation pPrimary)
+        {
+            if (pPrimary != null)
+            {
+                var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
+                return new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, state.CanComment && !state.IsLocked && !state.IsReadOnly);
+            }
+            if (pContext != null && m_oMeasurementTotals == null)
+            {
+                // the totals the measurement tools add to, as the Measurements tab shows them
+                var measurements = AApplicationMac.Core.MeasurementManager;
+                m_oMeasurementTotals = new MeasurementTotalsViewModel(measurements.MeasurementTotalsModel,
+                    measurements.CurrentSelectedMeasurementsContext, measurements.CurrentMeasurementContext);
+            }
+            return new DocumentDynamicPropertiesToolbar(pContext, AApplicationMac.Core.FeatureManager, m_oMeasurementTotals);
         }
 
         public void CloseFile()

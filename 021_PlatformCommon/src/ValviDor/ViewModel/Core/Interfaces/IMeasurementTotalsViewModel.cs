@@ -11,6 +11,11 @@ namespace ValviDor.ViewModel.Core.Interfaces
     {
         ObservableCollection<IMeasurementItem> MeasurementItemList { get; }
 
+        /// <summary>
+        /// The totals in short, for the button that shows them.
+        /// </summary>
+        string HeaderText { get; }
+
         ICommand ClearCurrentsCommand { get; }
 
         ICommand ResetTotalsCommand { get; }

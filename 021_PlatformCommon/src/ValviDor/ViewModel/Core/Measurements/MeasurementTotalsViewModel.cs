@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Input;
 using Mirilix.Core.Framework;
 using Mirilix.PDF.Measurement;
@@ -71,6 +72,11 @@ namespace ValviDor.ViewModel.Core.Measurements
 
         public ObservableCollection<IMeasurementItem> MeasurementItemList { get; private set; }
 
+        /// <summary>
+        /// The first total there is, after its kind (as "Length 20.0 ft"): the totals button's title; empty with none.
+        /// </summary>
+        public string HeaderText { get; private set; } = string.Empty;
+
         public ICommand ClearCurrentsCommand { get; private set; }
 
         public ICommand ResetTotalsCommand { get; private set; }
@@ -124,6 +130,9 @@ namespace ValviDor.ViewModel.Core.Measurements
                 oRow.Item.Current = Format(oRow.Kind, oRow.Current(m_oTotals));
                 oRow.Item.Total = Format(oRow.Kind, oRow.Total(m_oTotals));
             }
+            Row oFirst = m_oRows.FirstOrDefault(r => r.Item.Total != string.Empty);
+            HeaderText = oFirst == null ? string.Empty : oFirst.Item.Title + " " + oFirst.Item.Total;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HeaderText)));
         }
 
         /// <summary>
