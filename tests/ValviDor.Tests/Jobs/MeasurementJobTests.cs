@@ -30,6 +30,31 @@ namespace ValviDor.Tests.Jobs
 			return totals == null ? new string[0] : new[] { tab.BaseScale }.Concat(Enumerable.Range(0, (int)totals.RowCount).Select(r => cell(r, 0) + " " + cell(r, 2))).ToArray();
 		});
 
+		// with Reuse on, the length tool measures twice by clicks, nothing selected: the properties toolbar's totals button,
+		// clicked at its place, shows a flyout that lists the total length, theirs added to the total before
+		[Fact]
+		public void TotalsFlyoutInThePropertiesToolbarListsTheLengthsMeasured()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePlanPdf("totals.pdf"));
+			float before = Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalLength);
+			Launched.OnMain(() =>
+			{
+				Canvas.Run("Toggle.Reuse");
+				Tool("MeasureLength");
+				Canvas.Click(100, 100); Canvas.Move(200, 100); Canvas.Click(200, 100);
+				Canvas.Click(100, 200); Canvas.Move(100, 300); Canvas.Click(100, 300);
+			});
+			double total = before + doc.Pages[0].Annotations.OfType<AnnotationLine>().Sum(a => a.GetLengthScaled());
+			var flyout = OpenAndViewTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
+			var rows = Launched.OnMain(() => flyout.ContentViewController.View.Subviews[0].Subviews.Select(r => string.Join(" ", r.Subviews.OfType<NSTextField>().Select(f => f.StringValue))).ToArray());
+			KeyboardShortcutJobTests.Press("\u001b", 53);
+			Launched.OnMain(() => { Canvas.Run("Toggle.Reuse"); Launched.Core.InputManager.SetDefaultInteraction(); });
+			Assert.Equal(2, doc.Pages[0].Annotations.Count);
+			Assert.Equal($"Length {total:F2} m", rows[0]);
+			Canvas.Close(doc);
+		}
+
 		[Fact]
 		public void LengthAreaPerimeterVolumeCountAndPolylineKeepTheirPoints()
 		{

@@ -215,9 +215,9 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal(before, Count);
 		}
 
-		/// <summary>The controls the main window's properties toolbar shows now, in order.</summary>
+		/// <summary>The controls the properties toolbar of the documents' window shows now, in order.</summary>
 		internal static NSView[] PropertiesToolbar() => Launched.OnMain(() => BookmarkJobTests.Find<NSStackView>(
-			BookmarkJobTests.Find<DynamicPropertiesToolbarView>(NSApplication.SharedApplication.MainWindow.ContentView, v => true), v => true).ArrangedSubviews);
+			BookmarkJobTests.Find<DynamicPropertiesToolbarView>(Launched.Core.ActiveViewManager.View.Window.ContentView, v => true), v => true).ArrangedSubviews);
 
 		/// <summary>Clicks the toolbar's control at its place; gives back the popover it shows.</summary>
 		internal static NSPopover Flyout(NSView pControl) => Launched.OnMain(() =>

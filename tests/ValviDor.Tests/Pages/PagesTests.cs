@@ -403,6 +403,8 @@ namespace ValviDor.Tests.Pages
 			Assert.Contains("PDF", shown);
 			Assert.Contains(new FileInfo(path).Length + " bytes", shown);
 			Assert.Contains(File.GetLastWriteTime(path).ToString("g"), shown);
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Assert.False(Launched.OnMain(() => info.Shown));
 
 			Launched.OnMain(() => doc.SetSecurity(null, "owner", null, Mirilix.PDF.Security.EncryptionLevelEnum.AES_128));
 			Launched.OnMain(() => doc.Save());
