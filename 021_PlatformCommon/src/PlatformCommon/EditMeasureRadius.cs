@@ -97,13 +97,13 @@ namespace PlatformCommon
 					angle = (int)((angle / 15f) + 0.5f) * 15;
 				}
 
-				// Putting a handle on the angle of either arc end is refused; the handle's own
-				// place is returned, so it is dropped where it is and nothing moves.
+				// Putting a handle on the angle of either arc end is refused; the handle's place
+				// before the drag is returned, so it is dropped there and nothing moves.
 				if ((BBMath.Equals(angle, pRadiusArc.Angle1)) ||
 					(BBMath.Equals(angle, pRadiusArc.Angle2)))
 				{
 					//Invalid Control point position.
-					return oCanvas.PDFToScreen(m_oPoints[pIndex].Point);
+					return oCanvas.PDFToScreen(pRadiusArc.ThroughTheAAMatrix(pRadiusArc.Points[pIndex].Point));
 				}
 
 				double theta = angle * (Math.PI / 180.0);

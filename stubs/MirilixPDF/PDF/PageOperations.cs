@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.OptionalContent;
@@ -57,8 +58,8 @@ namespace Mirilix.PDF
 		/// <summary>Instance IDs of sequences whose markups are flattened with the chosen ones.</summary>
 		public HashSet<string> Sequences { get; set; }
 
-		/// <summary>True when the annotation is a markup of the chosen set: a selected set takes the selected markups,
-		/// a filtered set skips filtered-out ones; markups of the listed sequences always count.</summary>
+		/// <summary>True when the annotation is a markup of the chosen set whose type is ticked: a selected set takes the selected
+		/// markups, a filtered set skips filtered-out ones; markups of the listed sequences always count.</summary>
 		public bool CheckAnnotation (Annotation pAnnotation, object pContext = null)
 		{
 			var markup = pAnnotation as AnnotationMarkup;
@@ -66,6 +67,8 @@ namespace Mirilix.PDF
 				return false;
 			if (markup.Sequence != null && Sequences != null && Sequences.Contains (markup.Sequence.InstanceID))
 				return true;
+			if (!IsTypeTicked (markup))
+				return false;
 			switch (MarkupSet) {
 			case MarkupSetEnum.ExcludeFiltered:
 				return !markup.Filtered;
@@ -73,6 +76,30 @@ namespace Mirilix.PDF
 				return SelectedAnnots != null && SelectedAnnots.Contains (markup);
 			default:
 				return true;
+			}
+		}
+
+		/// <summary>The flag of the markup's type (a grouped markup's is Groups); a kind no flag names is always ticked.</summary>
+		bool IsTypeTicked (AnnotationMarkup pMarkup)
+		{
+			if (pMarkup.IsGrouped)
+				return FlattenGroups;
+			switch (pMarkup) {
+			case AnnotationBRXStamp stamp: return stamp.Snapshot ? FlattenSnapshot : FlattenTextStamp;
+			case AnnotationBBImage: return FlattenBBImage;
+			case AnnotationCircle: return FlattenCircle;
+			case AnnotationSquare: return FlattenSquare;
+			case AnnotationTextMarkup or AnnotationCaret: return FlattenTextMarkup;
+			case AnnotationFreeText text: return text.FreeTextType is AnnotationFreeText.FreeTextTypeEnu.Flag or AnnotationFreeText.FreeTextTypeEnu.BBFlag ? FlattenFlag
+				: text.Cloud9Friend != null ? FlattenCloud9 : FlattenFreeText;
+			case AnnotationInk: return FlattenInk;
+			case AnnotationFileAttachment: return FlattenFileAttachment;
+			case AnnotationText: return FlattenTextNote;
+			case AnnotationMeasureArea: return FlattenMeasureArea;
+			case AnnotationPolygon polygon: return polygon.Cloud9Friend != null ? FlattenCloud9 : FlattenPolygon;
+			case AnnotationLine: return FlattenLine;
+			case AnnotationPolyline: return FlattenPolyLine;
+			default: return true;
 			}
 		}
 	}
@@ -235,12 +262,36 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class Annotation
 	{
-		/// <summary>The annotation's rect as a region to hit, in PDF points as its callers test it (a lasso's PDF path, a
-		/// point taken to PDF), at any rotation and scale of the view.</summary>
+		/// <summary>Where the annotation is drawn as a region to hit, in PDF points as its callers test it (a lasso's PDF path, a
+		/// point taken to PDF), at any rotation and scale of the view: the cells, a handle's reach (at the scale) square, where a
+		/// click finds it (IsDrawnAt), a row's run of them one box, stretched down while the next row has the same run.</summary>
 		public IHitTester GetHitTester (int pRotation, float pScale, float pBaseScale)
 		{
-			var r = Rect;
-			return new Mirilix.Apple.PDF.AppleHitTester (new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft });
+			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScale > 0 ? pScale : 1f);
+			var box = BBRectangleF.Inflate (Rect, reach, reach);
+			var runs = new List<BBRectangleF> ();
+			var above = new Dictionary<(int, int), int> ();
+			for (float y = box.Top; y < box.Bottom; y += reach) {
+				var row = new Dictionary<(int, int), int> ();
+				bool Drawn (int pCell) => box.Left + pCell * reach < box.Right && IsDrawnAt (new BBPointF (box.Left + (pCell + 0.5f) * reach, y + reach / 2), reach);
+				for (int first = 0; box.Left + first * reach < box.Right; first++) {
+					if (!Drawn (first))
+						continue;
+					int last = first;
+					while (Drawn (last + 1))
+						last++;
+					if (above.TryGetValue ((first, last), out int i))
+						runs [i] = new BBRectangleF (runs [i].X, runs [i].Y, runs [i].Width, runs [i].Height + reach);
+					else {
+						i = runs.Count;
+						runs.Add (new BBRectangleF (box.Left + first * reach, y, (last - first + 1) * reach, reach));
+					}
+					row [(first, last)] = i;
+					first = last;
+				}
+				above = row;
+			}
+			return new Mirilix.Apple.PDF.AppleHitTester (runs.Select (r => new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft }).ToArray ());
 		}
 	}
 }
@@ -250,17 +301,20 @@ namespace Mirilix.Apple.PDF
 	/// <summary>A hit region held as a CoreGraphics path.</summary>
 	public partial class AppleHitTester : Mirilix.PDF.Annotations.IHitTester
 	{
-		public AppleHitTester (Mirilix.Core.Graphics.BBPointF[] pOutline)
+		/// <summary>The region inside the outlines, each a closed subpath (the outlines do not overlap).</summary>
+		public AppleHitTester (params Mirilix.Core.Graphics.BBPointF[][] pOutlines)
 		{
 			CGPath = new CoreGraphics.CGPath ();
-			for (int i = 0; i < pOutline.Length; i++) {
-				if (i == 0)
-					CGPath.MoveToPoint (pOutline [i].X, pOutline [i].Y);
-				else
-					CGPath.AddLineToPoint (pOutline [i].X, pOutline [i].Y);
+			foreach (var outline in pOutlines) {
+				for (int i = 0; i < outline.Length; i++) {
+					if (i == 0)
+						CGPath.MoveToPoint (outline [i].X, outline [i].Y);
+					else
+						CGPath.AddLineToPoint (outline [i].X, outline [i].Y);
+				}
+				if (outline.Length > 0)
+					CGPath.CloseSubpath ();
 			}
-			if (pOutline.Length > 0)
-				CGPath.CloseSubpath ();
 		}
 
 		public CoreGraphics.CGPath CGPath { get; }

@@ -60,12 +60,14 @@ namespace Mirilix.PDF.Annotations
 		}
 
 		/// <summary>Moves the vertex, or scales the shape to the box a corner spans with its opposite one; the contents are the
-		/// measurement formatted again (ReformatMeasure).</summary>
+		/// measurement formatted again (ReformatMeasure). A move onto the place the handle has (within a thousandth of a point,
+		/// what a trip to the screen and back can leave) is no edit.</summary>
 		public override void MoveControlPoint (ControlPoint pControlPoint, BBPointF pPoint)
 		{
-			if (pControlPoint != null && pControlPoint.Index >= 0 && pControlPoint.Index < Points.Count)
-				Edit (() => { Points [pControlPoint.Index].Point = pPoint; ReformatMeasure (); });
-			else if (pControlPoint != null && ControlPoints.Contains (pControlPoint))
+			if (pControlPoint != null && pControlPoint.Index >= 0 && pControlPoint.Index < Points.Count) {
+				if (BBPointF.Distance (Points [pControlPoint.Index].Point, pPoint) > 0.001f)
+					Edit (() => { Points [pControlPoint.Index].Point = pPoint; ReformatMeasure (); });
+			} else if (pControlPoint != null && ControlPoints.Contains (pControlPoint) && BBPointF.Distance (pControlPoint.PointF, pPoint) > 0.001f)
 				Edit (() => { Rect = CalculateNewRectangle (pControlPoint, pPoint); ReformatMeasure (); });
 		}
 

@@ -31,11 +31,11 @@ namespace Mirilix.PDF
 			m_oFlattenOptions = pOptions;
 		}
 
-		/// <summary>The last flatten choices set, for pDocuments; null while none were set, so the dialog keeps its own.</summary>
+		/// <summary>The last flatten choices set, for pDocuments; while none were set, the dialog's defaults.</summary>
 		public FlattenMarkupOptions GetFlattenOptions (Documents pDocuments)
 		{
 			if (m_oFlattenOptions == null)
-				return null;
+				return new PlatformCommon.FlattenViewModel ().GetFlattenDefaults (pDocuments);
 			var oOptions = new FlattenMarkupOptions (pDocuments, m_oFlattenOptions.MakeRecoverable, false);
 			foreach (var p in typeof (FlattenMarkupOptions).GetProperties ().Where (p => p.CanWrite))
 				p.SetValue (oOptions, p.GetValue (m_oFlattenOptions));
