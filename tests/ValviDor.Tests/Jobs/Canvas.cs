@@ -34,13 +34,13 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		/// <summary>A press at the page point, dragged pBy screen points to the right and pUp up and released, sent to the canvas's
-		/// window as AppKit sends it (KeyboardShortcutJobTests.DragAt); gives the page point it is released at.</summary>
-		public static BBPointF DragAt(float x, float y, float pBy, float pUp = 0)
+		/// window as AppKit sends it (KeyboardShortcutJobTests.DragAt, with the modifier keys pFlags held); gives the page point it is released at.</summary>
+		public static BBPointF DragAt(float x, float y, float pBy, float pUp = 0, AppKit.NSEventModifierMask pFlags = 0)
 		{
 			var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
 			var s = Screen(x, y);
 			var from = view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null);
-			KeyboardShortcutJobTests.DragAt(view.Window, from, pBy, pUp);
+			KeyboardShortcutJobTests.DragAt(view.Window, from, pBy, pUp, pFlags);
 			var to = view.ConvertPointFromView(new CoreGraphics.CGPoint(from.X + pBy, from.Y + pUp), null);
 			return Launched.Core.ActiveDocumentContext.DocumentCanvas.ScreenToPDF(new BBPointF((float)to.X, (float)to.Y));
 		}

@@ -45,14 +45,14 @@ namespace ValviDor.Tests.Jobs
 
 		/// <summary>A left drag from the point of the window (in its coordinates) pBy points to the right (negative: left)
 		/// and pUp points up (negative: down): the mouse down, four dragged events and up, sent as AppKit sends them
-		/// (NSApplication.SendEvent).</summary>
-		internal static void DragAt(NSWindow pWindow, CGPoint pFrom, float pBy, float pUp = 0)
+		/// (NSApplication.SendEvent), with the modifier keys pFlags held.</summary>
+		internal static void DragAt(NSWindow pWindow, CGPoint pFrom, float pBy, float pUp = 0, NSEventModifierMask pFlags = 0)
 		{
 			var app = NSApplication.SharedApplication;
-			app.SendEvent(NSEvent.MouseEvent(NSEventType.LeftMouseDown, pFrom, 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
+			app.SendEvent(NSEvent.MouseEvent(NSEventType.LeftMouseDown, pFrom, pFlags, 0, pWindow.WindowNumber, null, 0, 1, 1));
 			for (int i = 1; i <= 4; i++)
-				app.SendEvent(NSEvent.MouseEvent(NSEventType.LeftMouseDragged, new CGPoint(pFrom.X + pBy * i / 4, pFrom.Y + pUp * i / 4), 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
-			app.SendEvent(NSEvent.MouseEvent(NSEventType.LeftMouseUp, new CGPoint(pFrom.X + pBy, pFrom.Y + pUp), 0, 0, pWindow.WindowNumber, null, 0, 1, 1));
+				app.SendEvent(NSEvent.MouseEvent(NSEventType.LeftMouseDragged, new CGPoint(pFrom.X + pBy * i / 4, pFrom.Y + pUp * i / 4), pFlags, 0, pWindow.WindowNumber, null, 0, 1, 1));
+			app.SendEvent(NSEvent.MouseEvent(NSEventType.LeftMouseUp, new CGPoint(pFrom.X + pBy, pFrom.Y + pUp), pFlags, 0, pWindow.WindowNumber, null, 0, 1, 1));
 		}
 
 		/// <summary>The mouse wheel turned pLines lines (negative: towards the user) and pSideways lines (negative: to the

@@ -390,5 +390,40 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Close(doc);
 			}
 		}
+
+		[Fact]
+		public void CenterRadiusEndDroppedOnTheOtherEndIsRefusedAndLeavesTheArcAsItWasWithNoUndoStep()
+		{
+			Launched.Start();
+			var doc = Canvas.Open(Launched.WritePlanPdf("radius-refused-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			try
+			{
+				var radius = Launched.OnMain(() =>
+				{
+					Canvas.Run("Measure.MeasureCenterRadius"); Canvas.Click(200, 300); Canvas.Click(250, 300);
+					return doc.Pages[0].Annotations.OfType<AnnotationMeasureRadius>().Single();
+				});
+				// a handle at its place dragged, Shift held (its angle snaps to 15 degrees), onto the place given
+				void ShiftDrag(BBPointF pFrom, BBPointF pTo) => Launched.OnMain(() =>
+				{
+					var canvas = Launched.Core.ActiveDocumentContext.DocumentCanvas;
+					BBPointF from = canvas.PDFToScreen(pFrom), to = canvas.PDFToScreen(pTo);
+					Canvas.DragAt(pFrom.X, pFrom.Y, to.X - from.X, to.Y - from.Y, NSEventModifierMask.ShiftKeyMask);
+				});
+				// the arc's start turned to 45 degrees, then its end dragged through 15 and 30 onto the start: refused
+				ShiftDrag(radius.Points[0].Point, new BBPointF(235.36f, 335.36f));
+				Assert.Equal(45, radius.Angle1, 1);
+				var end = radius.Points[2].Point;
+				ShiftDrag(end, radius.Points[0].Point);
+				Assert.Equal(end, radius.Points[2].Point);
+				// Edit > Undo undoes the start's turn, the step before
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(0, radius.Angle1, 1);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
 	}
 }
