@@ -41,6 +41,22 @@ namespace ValviDor.Tests.Markups
 
 		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
 
+		/// <summary>The lasso tool drawn through the page points, through the input manager; gives the markups it selects.</summary>
+		static System.Collections.Generic.List<Annotation> Lasso(params (float, float)[] pPath)
+		{
+			Run("SelectLasso");
+			return Launched.OnMain(() =>
+			{
+				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+				var lasso = pPath.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
+				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
+				foreach (var p in lasso.Skip(1))
+					Launched.Core.InputManager.Drag(p, 1);
+				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
+				return Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList();
+			});
+		}
+
 		[Fact]
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
@@ -110,17 +126,7 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(420, 560), new BBPointF(540, 680));
 			var marks = doc.Pages[0].Annotations.ToList();
-			Run("SelectLasso");
-			Launched.OnMain(() =>
-			{
-				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
-				var lasso = new[] { (280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f) }.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
-				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
-				foreach (var p in lasso.Skip(1))
-					Launched.Core.InputManager.Drag(p, 1);
-				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
-			});
-			Assert.Equal(marks.Skip(1), Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList()));
+			Assert.Equal(marks.Skip(1), Lasso((280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f)));
 
 			// the status bar's Grid snap check box, clicked at its place, turns snapping to the grid on, and off again
 			var grid = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.BBCheckBoxFeature>(Launched.Core.ActiveViewManager.View.Window.ContentView, c => c.Feature.Key == "Toggle.GridSnap"));
@@ -131,6 +137,18 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 	
+		[Fact]
+		public void LassoRoundALinesEmptyBoxCornerPicksNothingAndRoundTheLinePicksIt()
+		{
+			var doc = OpenNew("lasso-line", 1);
+			Run("Markup.Line");
+			Drag(new BBPointF(100, 100), new BBPointF(300, 300));
+			var line = Assert.IsType<AnnotationLine>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Empty(Lasso((250f, 110f), (295f, 110f), (295f, 160f), (250f, 160f), (250f, 115f)));
+			Assert.Same(line, Assert.Single(Lasso((80f, 80f), (320f, 80f), (320f, 320f), (80f, 320f), (80f, 90f))));
+			Close(doc);
+		}
+
 		[Fact]
 		public void LinesSnapToTheGridShownOnAFirstLaunchAndToARectanglesCorner()
 		{
