@@ -8,6 +8,7 @@ using ValviDor.Tests.Launch;
 using Xunit;
 using Redline = Mirilix.Framework.Redline;
 using ReduceSizes = PlatformCommon.ReduceFileSizeOptionsViewModel;
+using Strings = Mirilix.Apple.Resources.Resources;
 
 namespace ValviDor.Tests.Pages
 {
@@ -537,6 +538,63 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("\r"));
 			Assert.True(Launched.Menu("Document > Flatten"));
 			Assert.Empty(doc.Pages[0].Annotations);
+			CloseAll();
+		}
+
+		/// <summary>A click at its place on the Flatten dialog's box titled pTitle, or else its button titled so.</summary>
+		static void ClickTitled(NSWindow pDialog, string pTitle) => Jobs.KeyboardShortcutJobTests.ClickIn(Find<NSButton>(
+			(NSView)Jobs.BookmarkJobTests.Find<CheckmarkLabelView>(pDialog.ContentView, c => c.Label.StringValue == pTitle) ?? Jobs.BookmarkJobTests.Find<NSButton>(pDialog.ContentView, b => b.Title == pTitle)));
+
+		/// <summary>Flatten with only Ellipse ticked (Select All clicked on and off, then Ellipse), OK clicked at its place: the
+		/// ellipse is flattened, the rectangles are kept, saved and read back.</summary>
+		[Fact]
+		public void FlattenWithOnlyEllipseTickedFlattensTheEllipseAndKeepsTheRectangles()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("flatten-ellipse.pdf"));
+			Launched.OnMain(() =>
+			{
+				foreach (var (tool, x) in new[] { ("Markup.Rectangle", 100), ("Markup.Ellipse", 200), ("Markup.Rectangle", 300) })
+				{
+					Jobs.Canvas.Run(tool);
+					Jobs.Canvas.Drag(x, 300, x + 50, 350);
+				}
+			});
+			NSApplication.QueueModalAnswer(w =>
+			{
+				foreach (var title in new[] { Strings.StrFeatureSelectAll, Strings.StrFeatureSelectAll, Strings.StrFeatureEllipse, Strings.StrOk })
+					ClickTitled(w, title);
+			});
+			Assert.True(Launched.Menu("Document > Flatten"));
+			Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			foreach (var page in new[] { doc.Pages[0], Reopen(doc.FullFileName).Pages[0] })
+				Assert.Equal(new[] { "AnnotationSquare", "AnnotationSquare" }, page.Annotations.Select(a => a.GetType().Name));
+			CloseAll();
+		}
+
+		/// <summary>The first Flatten dialog of a run shows the default ticks; Rectangle clicked off there and the dialog cancelled
+		/// at its Cancel button, the next showing shows them again.</summary>
+		[Fact]
+		public void FlattenFirstShowingShowsTheDefaultTicksAndACancelledChangeIsGone()
+		{
+			Launched.Start();
+			Launched.Open(Launched.WritePlanPdf("flatten-first.pdf"));
+			// a run in which no flatten has been made yet (the keg keeps the last flatten's choices for the run only)
+			typeof(PreferenceKeg).GetField("m_oFlattenOptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(APreferences.Keg, null);
+			var unticked = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 2; i++)
+			{
+				NSApplication.QueueModalAnswer(w =>
+				{
+					unticked.AddRange(Studio.StudioSignInTests.Views<CheckmarkLabelView>(w.ContentView).Where(c => !c.State).Select(c => c.Label.StringValue));
+					ClickTitled(w, Strings.StrFeatureRectangle);
+					ClickTitled(w, Strings.StrCancel);
+				});
+				Assert.True(Launched.Menu("Document > Flatten"));
+			}
+			var defaults = new[] { Strings.StrFeatureSelectAll, Strings.StrFeatureFileAttachment, Strings.StrFeatureFlag, Strings.StrFeatureNote, Strings.StrFeatureFormFields };
+			Assert.Equal(defaults.Concat(defaults), unticked);
 			CloseAll();
 		}
 
