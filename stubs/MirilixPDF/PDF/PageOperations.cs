@@ -263,28 +263,31 @@ namespace Mirilix.PDF.Annotations
 	public partial class Annotation
 	{
 		/// <summary>Where the annotation is drawn as a region to hit, in PDF points as its callers test it (a lasso's PDF path, a
-		/// point taken to PDF), at any rotation and scale of the view: the cells, a handle's reach (at the scale) square, where a
-		/// click finds it (IsDrawnAt), a row's run of them one box, stretched down while the next row has the same run.</summary>
+		/// point taken to PDF), at any rotation and scale of the view: the cells where a click finds it (IsDrawnAt at a handle's
+		/// reach at the scale), a row's run of them one box, stretched down while the next row has the same run. A cell is the
+		/// reach square (at most 500 a side, a cell's half diagonal then the reach), so no stroke passes between cells' middles.</summary>
 		public IHitTester GetHitTester (int pRotation, float pScale, float pBaseScale)
 		{
 			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScale > 0 ? pScale : 1f);
+			float cell = Math.Max (reach, Math.Max (Rect.Width, Rect.Height) / 500);
+			reach = Math.Max (reach, cell * 0.71f);
 			var box = BBRectangleF.Inflate (Rect, reach, reach);
 			var runs = new List<BBRectangleF> ();
 			var above = new Dictionary<(int, int), int> ();
-			for (float y = box.Top; y < box.Bottom; y += reach) {
+			for (float y = box.Top; y < box.Bottom; y += cell) {
 				var row = new Dictionary<(int, int), int> ();
-				bool Drawn (int pCell) => box.Left + pCell * reach < box.Right && IsDrawnAt (new BBPointF (box.Left + (pCell + 0.5f) * reach, y + reach / 2), reach);
-				for (int first = 0; box.Left + first * reach < box.Right; first++) {
+				bool Drawn (int pCell) => box.Left + pCell * cell < box.Right && IsDrawnAt (new BBPointF (box.Left + (pCell + 0.5f) * cell, y + cell / 2), reach);
+				for (int first = 0; box.Left + first * cell < box.Right; first++) {
 					if (!Drawn (first))
 						continue;
 					int last = first;
 					while (Drawn (last + 1))
 						last++;
 					if (above.TryGetValue ((first, last), out int i))
-						runs [i] = new BBRectangleF (runs [i].X, runs [i].Y, runs [i].Width, runs [i].Height + reach);
+						runs [i] = new BBRectangleF (runs [i].X, runs [i].Y, runs [i].Width, runs [i].Height + cell);
 					else {
 						i = runs.Count;
-						runs.Add (new BBRectangleF (box.Left + first * reach, y, (last - first + 1) * reach, reach));
+						runs.Add (new BBRectangleF (box.Left + first * cell, y, (last - first + 1) * cell, cell));
 					}
 					row [(first, last)] = i;
 					first = last;
