@@ -219,11 +219,13 @@ namespace ValviDor.Mac
             Action<Annotation> follow = pPrimary =>
             {
                 var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
-                viewModel.ActiveToolbar = pPrimary == null ? null
+                viewModel.ActiveToolbar = pPrimary == null ? StudioDynamicPropertiesToolbar.For(AApplicationMac.Core.StudioViewModel, AApplicationMac.Core.ActiveDocument,
+                        (AApplicationMac.Core.ActiveViewManager?.ActiveTab as global::Mac.Common.Windows.View.StudioDashboardTab)?.ViewModel)
                     : new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, state.CanComment && !state.IsLocked && !state.IsReadOnly);
             };
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationsSwitch += pSelection => follow(pSelection?.FirstOrDefault());
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationPrimarySwitch += follow;
+            Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextSwitch += pContext => follow(pContext?.ActiveAnnotation);
             return new DynamicPropertiesToolbarViewController(viewModel, factory);
         }
 
