@@ -18,6 +18,7 @@ namespace AppKit
 		readonly NSMutableIndexSet m_selected = new NSMutableIndexSet ();
 		readonly Dictionary<(nint, nint), NSView> m_views = new Dictionary<(nint, nint), NSView> ();
 		readonly Dictionary<nint, NSTableRowView> m_rowViews = new Dictionary<nint, NSTableRowView> ();
+		readonly HashSet<(nint, nint)> m_making = new HashSet<(nint, nint)> ();
 		readonly Dictionary<string, Stack<NSView>> m_reusable = new Dictionary<string, Stack<NSView>> ();
 		NSTableHeaderView m_headerView = new NSTableHeaderView ();
 
@@ -332,7 +333,15 @@ namespace AppKit
 				return v;
 			if (!makeIfNecessary || row < 0 || row >= RowCount || column < 0 || column >= m_columns.Count)
 				return null;
-			v = AskView (m_columns[(int)column], row);
+			// as AppKit makes a cell's view once: a layout the delegate sets off while it makes it (a row's height noted
+			// changed) does not ask for that cell again
+			if (!m_making.Add ((row, column)))
+				return null;
+			try {
+				v = AskView (m_columns[(int)column], row);
+			} finally {
+				m_making.Remove ((row, column));
+			}
 			// here a view lays out as soon as it is given constraints (AppKit lays it out later, once placed in its row): a
 			// table reloaded by that layout, as the delegate made the view, has made this cell's view again, which stays
 			if (m_views.TryGetValue ((row, column), out var again))

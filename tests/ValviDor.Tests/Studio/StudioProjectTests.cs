@@ -18,6 +18,7 @@ using StudioServer;
 using ValviDor.Tests.Launch;
 using ValviDor.ViewModel.Core.Studio.Interfaces;
 using Xunit;
+using Strings = Mirilix.Core.Localization.CoreLocBind.Strings;
 
 namespace ValviDor.Tests.Studio
 {
@@ -503,6 +504,59 @@ namespace ValviDor.Tests.Studio
 				Environment.SetEnvironmentVariable(StudioEndpoint.ServerSetting, before);
 			}
 		}
+
+		/// <summary>With no markup selected, the properties toolbar of a project file open in a tab: its status button,
+		/// clicked at its place, checks the file out and then in (with a comment) from its menu and shows each state; its
+		/// activity flyout lists the file's uploads, the check-in's with its comment first.</summary>
+		[Fact]
+		public void AProjectFilesToolbarSetsItsStatusFromItsMenuAndListsItsActivity()
+		{
+			string before = Start();
+			Document document = null;
+			try
+			{
+				var project = Join();
+				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				var status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrAvailable));
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckout);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
+				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrCheckedOut);
+				Assert.True(((ProjectDocumentSource)document.DMSDocument).CanEdit());
+				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "turned"; ((CheckinCommentDialog)window).OkPressed(); });
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckin);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
+				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrAvailable);
+
+				var popover = Flyout(Launched.OnMain(() => Views<ElriLio.UIControls.BBStyledButton>(Toolbar()).Single(b => b.Title == Strings.StrUploadStatus)));
+				string[] Listed() => Launched.OnMain(() =>
+				{
+					var table = Views<NSTableView>(popover.ContentViewController.View).Single();
+					return Enumerable.Range(0, (int)table.RowCount).Select(r => Views<NSTextField>(table.GetView(0, r, true)).First().StringValue).ToArray();
+				});
+				Wait(() => Listed().Length == 2);
+				Assert.StartsWith("A101.pdf 2 (Checkin, " + Email, Listed()[0]);
+				Assert.EndsWith(": turned", Listed()[0]);
+				Assert.StartsWith("A101.pdf 1 (Add, bob@studio.test", Listed()[1]);
+			}
+			finally
+			{
+				Finish(before, null, document);
+			}
+		}
+
+		/// <summary>The properties toolbar of the window shown.</summary>
+		static DynamicPropertiesToolbarView Toolbar() => Views<DynamicPropertiesToolbarView>(NSApplication.SharedApplication.MainWindow.ContentView).Single();
+
+		/// <summary>Clicks the button at its place, and gives back the popover it shows.</summary>
+		static NSPopover Flyout(NSButton pButton) => Launched.OnMain(() =>
+		{
+			NSPopover shown = null;
+			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
+			Jobs.KeyboardShortcutJobTests.ClickIn(pButton);
+			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+			return shown;
+		});
 
 		/// <summary>Opens the project's file in a tab, and from it the project's dashboard (View.OpenStudioProjectTab):
 		/// gives back the dashboard's tab, and the file's document.</summary>

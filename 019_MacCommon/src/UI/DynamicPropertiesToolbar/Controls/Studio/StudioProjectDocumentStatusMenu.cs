@@ -12,7 +12,11 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Studio
 	{
 		private readonly IFeatureManager _featureManager;
 
-		public StudioProjectDocumentStatusMenu(IFeatureManager pManager)
+		/// <summary>
+		/// Titled, so the menu keeps the placeholder that a pull-down shows as its title, and its
+		/// first item, Check Out, is listed.
+		/// </summary>
+		public StudioProjectDocumentStatusMenu(IFeatureManager pManager) : base(string.Empty)
 		{
 			_featureManager = pManager;
 		}
