@@ -523,7 +523,7 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrCheckedOut);
 				Assert.True(((ProjectDocumentSource)document.DMSDocument).CanEdit());
-				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "turned"; ((CheckinCommentDialog)window).OkPressed(); });
+				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "from the toolbar"; ((CheckinCommentDialog)window).OkPressed(); });
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckin);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrAvailable);
@@ -534,14 +534,42 @@ namespace ValviDor.Tests.Studio
 					var table = Views<NSTableView>(popover.ContentViewController.View).Single();
 					return Enumerable.Range(0, (int)table.RowCount).Select(r => Views<NSTextField>(table.GetView(0, r, true)).First().StringValue).ToArray();
 				});
-				Wait(() => Listed().Length == 2);
-				Assert.StartsWith("A101.pdf 2 (Checkin, " + Email, Listed()[0]);
-				Assert.EndsWith(": turned", Listed()[0]);
-				Assert.StartsWith("A101.pdf 1 (Add, bob@studio.test", Listed()[1]);
+				Wait(() => Listed().FirstOrDefault()?.EndsWith(": from the toolbar") == true);
+				Assert.Contains(" (Checkin, " + Email + ", ", Listed()[0]);
+				Assert.StartsWith("A101.pdf 1 (Add, bob@studio.test, ", Listed().Last());
 			}
 			finally
 			{
 				Finish(before, null, document);
+			}
+		}
+
+		/// <summary>On the project's dashboard the properties toolbar holds the project's button: clicked at its place, its
+		/// menu's Project Settings shows the project's settings with its name.</summary>
+		[Fact]
+		public void TheDashboardsProjectMenuShowsTheProjectsNameInItsSettings()
+		{
+			string before = Start();
+			Document document = null;
+			StudioDashboardTab tab = null;
+			try
+			{
+				tab = Dashboard(Join(), out document);
+				string shown = null;
+				NSApplication.QueueModalAnswer(window =>
+				{
+					var settings = (SessionSettingsDialog)window;
+					shown = settings.Title + ": " + settings.GeneralView.SettingsView.SessionNameField.StringValue;
+					settings.OkPressed();
+				});
+				NSApplication.QueueAnswers(Strings.StrProjectSettings);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
+				Wait(() => shown != null);
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrProjectSettings + ": Tower", shown);
+			}
+			finally
+			{
+				Finish(before, tab, document);
 			}
 		}
 

@@ -88,6 +88,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     await _project.Download((StudioProjectFile)node.ProjectFile);
                 }
             }), pStudio);
+            // the project's settings: its general page, with its name
+            _viewModel.LaunchSettingsCommand = new RelayCommand(o => OnMain(() =>
+            {
+                var model = new ProjectModel(_project.Id.ProjectId, _viewModel.ProjectTitle);
+                var settings = new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model), null, null, null);
+                settings.ApplyCommand = new RelayCommand(x => { }, x => false);
+                settings.OkCommand = new RelayCommand(x => _studio.Dialogs.DismissSessionSettingsDialog());
+                _studio.Dialogs.PresentSessionSettingsDialog(settings);
+            }), pStudio);
             _viewModel.LeaveProjectCommand = new RelayCommand(o => OnMain(() =>
             {
                 _studio.ActiveProjects.Remove(_project.Id.ProjectId);
