@@ -17,7 +17,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
     /// <summary>
     /// The toolbar of a Studio project with no markup selected: for a project file open in a tab,
-    /// its details, its check-out state with the check-in and check-out menu, and its activity
+    /// its details (who added it, when, its last upload and its size), its check-out state with the check-in and check-out menu, and its activity
     /// (the uploads of its revisions); for the project's dashboard, the project menu with sync and
     /// settings.
     /// </summary>
@@ -27,6 +27,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         private readonly StudioViewModel _studio;
         private readonly ProjectDocumentSource _source;
         private IList<IProjectActivityItemViewModel> _activities = new List<IProjectActivityItemViewModel>();
+        private List<RESTProjectItemRevision> _revisions = new List<RESTProjectItemRevision>();
 
         /// <summary>
         /// The toolbar of the project file shown last, kept while that file stays the one shown, so
@@ -46,6 +47,8 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             _components.Add(new StudioProjectDocumentInfoDynamicPropertiesToolbarComponent
             {
                 SourceObject = this,
+                AuthorPath = nameof(Author),
+                CreatedPath = nameof(Created),
                 LastModifiedPath = nameof(LastModified),
                 SizePath = nameof(Size),
                 CanEditPath = nameof(CanOpenInfo)
@@ -108,12 +111,31 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             get { return _source.IsAvailable(); }
         }
 
-        public DateTimeOffset? LastModified
+        /// <summary>
+        /// Who added the file to the project.
+        /// </summary>
+        public string Author
         {
-            get { return CanOpenInfo ? new DateTimeOffset(System.IO.File.GetLastWriteTime(_source.LocalFilePath)) : (DateTimeOffset?)null; }
+            get { return _revisions.LastOrDefault()?.UserEmail; }
         }
 
-        public long Size
+        public DateTimeOffset? Created
+        {
+            get { return _revisions.Count == 0 ? (DateTimeOffset?)null : new DateTimeOffset(_revisions.Last().Timestamp); }
+        }
+
+        /// <summary>
+        /// When its latest revision was uploaded.
+        /// </summary>
+        public DateTimeOffset? LastModified
+        {
+            get { return _revisions.Count == 0 ? (DateTimeOffset?)null : new DateTimeOffset(_revisions.First().Timestamp); }
+        }
+
+        /// <summary>
+        /// The size of its copy on this computer in bytes.
+        /// </summary>
+        public double Size
         {
             get { return CanOpenInfo ? new System.IO.FileInfo(_source.LocalFilePath).Length : 0; }
         }
@@ -166,7 +188,12 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             var revisions = await studioProject.GetHistory((StudioProjectFile)_source.ProjectFile);
             revisions.Reverse();
             MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
-                Activities = revisions.Select(r => (IProjectActivityItemViewModel)new RevisionUpload(_source.ProjectFile.Name, r)).ToList());
+            {
+                _revisions = revisions;
+                foreach (string name in new[] { nameof(Author), nameof(Created), nameof(LastModified), nameof(Size) })
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+                Activities = revisions.Select(r => (IProjectActivityItemViewModel)new RevisionUpload(_source.ProjectFile.Name, r)).ToList();
+            });
         }
 
         /// <summary>
