@@ -17,9 +17,9 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
     /// <summary>
     /// The toolbar of a Studio project with no markup selected: for a project file open in a tab,
-    /// its details (who added it, when, its last upload and its size), its check-out state with the check-in and check-out menu, and its activity
-    /// (the uploads of its revisions); for the project's dashboard, the project menu with sync and
-    /// settings.
+    /// its details (who added it, when, its last upload and its size), its check-out state with
+    /// the check-in and check-out menu, and its activity (the uploads of its revisions); for the
+    /// project's dashboard, the project menu with sync and settings.
     /// </summary>
     public class StudioDynamicPropertiesToolbar : IDynamicPropertiesToolbar, INotifyPropertyChanged
     {
@@ -185,7 +185,17 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             StudioProjectViewModel project;
             if (!_studio.ActiveProjects.TryGetValue(_source.ProjectId, out project) || !(project.Project is StudioProject studioProject))
                 return;
-            var revisions = await studioProject.GetHistory((StudioProjectFile)_source.ProjectFile);
+            List<RESTProjectItemRevision> revisions;
+            try
+            {
+                revisions = await studioProject.GetHistory((StudioProjectFile)_source.ProjectFile);
+            }
+            catch (Exception e)
+            {
+                // offline, or the server refused: the list stays as it was
+                Mirilix.PDF.Util.PDFUtil.Report.Err(e, "Listing the activity of " + _source.RemoteFilePath);
+                return;
+            }
             revisions.Reverse();
             MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
             {
