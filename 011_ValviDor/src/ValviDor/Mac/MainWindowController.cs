@@ -229,7 +229,8 @@ namespace ValviDor.Mac
         private IMeasurementTotalsViewModel m_oMeasurementTotals;
 
         /// <summary>
-        /// The one place the toolbar is chosen: the markups' toolbar when a markup is primary; else the
+        /// The one place the toolbar is chosen: the markups' toolbar when a markup is primary; else a Studio
+        /// project file's or dashboard's Studio controls; else the
         /// document's own, which with no document open offers file access.
         /// </summary>
         private IDynamicPropertiesToolbar CreateToolbar(IDocumentContext pContext, Annotation pPrimary)
@@ -238,6 +239,13 @@ namespace ValviDor.Mac
             {
                 var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
                 return new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, state.CanComment && !state.IsLocked && !state.IsReadOnly);
+            }
+            // a Studio project's file or dashboard gets its Studio controls (the dashboard has no document)
+            var studio = StudioDynamicPropertiesToolbar.For(AApplicationMac.Core.StudioViewModel, pContext?.Document,
+                (AApplicationMac.Core.ActiveViewManager?.ActiveTab as global::Mac.Common.Windows.View.StudioDashboardTab)?.ViewModel);
+            if (studio != null)
+            {
+                return studio;
             }
             if (pContext != null && m_oMeasurementTotals == null)
             {
