@@ -79,7 +79,7 @@ namespace Mac.Common
             // Clearing first means a reload replaces the list instead of adding duplicates.
             SavedModels.Clear ();
 
-            XElement item = pXmlNode.Element(KEY_SECURITY_POLICY_ITEM);
+            XElement item = pXmlNode;
             if (item != null)
             {
                 foreach (var i in item.Elements(KEY_SECURITY_POLICY_ITEM))

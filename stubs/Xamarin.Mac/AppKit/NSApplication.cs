@@ -273,19 +273,20 @@ namespace AppKit
 		/// <summary>Finds a main-menu item by its titles, e.g. "File > Open…" ("..." matches "…", any case).</summary>
 		public NSMenuItem FindMenuItem(string path) => FindMenuItem(MainMenu, path);
 
-		internal static NSMenuItem FindMenuItem(NSMenu menu, string path)
+		/// <summary>A whole title first, then the title up to each '>' in turn with the rest in its submenu (a title may
+		/// hold one, as "<New Custom>"); among the items given, else the menu's.</summary>
+		internal static NSMenuItem FindMenuItem(NSMenu menu, string path, IEnumerable<NSMenuItem> items = null)
 		{
-			NSMenuItem found = null;
-			foreach (var part in path.Split('>').Select(p => Normalize(p)))
+			if (menu == null)
+				return null;
+			foreach (int end in Enumerable.Range(0, path.Length + 1).Where(i => i == path.Length || path[i] == '>').Reverse())
 			{
-				if (menu == null)
-					return null;
-				found = menu.Items.FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.Title) == part);
-				if (found == null)
-					return null;
-				menu = found.Submenu;
+				var found = (items ?? menu.Items).FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.Title) == Normalize(path.Substring(0, end)));
+				var item = found == null || end == path.Length ? found : FindMenuItem(found.Submenu, path.Substring(end + 1));
+				if (item != null)
+					return item;
 			}
-			return found;
+			return null;
 		}
 
 		static string Normalize(string title) => (title ?? string.Empty).Trim().Replace("...", "…").ToLowerInvariant();

@@ -12,7 +12,8 @@ namespace AppKit
 	/// from another one known already through an equality (required ones first, then the optional ones by priority),
 	/// kept within the inequalities of no lower priority; two sizes made equal with neither known share the room the others
 	/// leave them. What no equality decides is the least its inequalities allow
-	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask). A view's
+	/// (a view gets at least what they ask), else the frame the view had, within them (at most what they ask); a place
+	/// still open is the frame's, and the views tied to it follow. A view's
 	/// natural size (IntrinsicContentSize) is an equality of priority 750, as its compression resistance is; a view is at
 	/// least, and without one has, at the same priority, the size its own constraints give it from what it holds (its
 	/// fitting size).
@@ -213,10 +214,13 @@ namespace AppKit
 			Action settle = () => {
 				while (required.Aggregate (false, (changed, c) => apply (c) | changed)) { }
 			};
-			settle ();
-			foreach (var c in equal.Where (c => c.Priority < 1000).OrderByDescending (c => c.Priority).ThenBy (c => c.FirstItem == first ? 0 : 1))
-				if (apply (c))
-					settle ();
+			Action settleAll = () => {
+				settle ();
+				foreach (var c in equal.Where (c => c.Priority < 1000).OrderByDescending (c => c.Priority).ThenBy (c => c.FirstItem == first ? 0 : 1))
+					if (apply (c))
+						settle ();
+			};
+			settleAll ();
 			// sizes made equal where neither is known ('|[A(==B)][B]|'), as AppKit's solver shares the room between them: the
 			// first is tried at 0 and at 1, and set where the equalities those trials leave unmet (linear in it) are met
 			foreach (var c in required.Where (c => Slot (c.FirstAttribute) == 1 && Slot (c.SecondAttribute) == 1).ToList ()) {
@@ -258,6 +262,17 @@ namespace AppKit
 
 			if (!sized)
 				return spans;
+			// a place they leave open stays the frame's (the views no equality places from another's first), and the views
+			// tied to it follow, as AppKit resolves an ambiguous layout
+			foreach (var k in spans.Keys.OrderBy (k => equal.Any (c => c.FirstItem == k.Item1 && Slot (c.FirstAttribute) != 1 && Vertical (c.FirstAttribute) == k.Item2) ? 1 : 0).ToList ()) {
+				var (s, now) = (spans[k], InHolder (k.Item1, holder));
+				if (s.Start != null || s.End != null || s.Center != null)
+					continue;
+				// the frame's origin: its bottom edge in a superview not flipped, under the height it is placed at
+				nfloat start = !k.Item2 ? now.X : k.Item1.Superview.IsFlipped ? now.Y : now.Bottom - (nfloat)Math.Max (0, s.Size ?? now.Height);
+				if (s.Set (0, within (s, 0, start, 0)))
+					settleAll ();
+			}
 			// the outer views first, as the inner ones are placed in them
 			foreach (var view in spans.Keys.Select (k => k.Item1).Distinct ().OrderBy (Depth).ToList ()) {
 				if (view == holder || view.TranslatesAutoresizingMaskIntoConstraints)

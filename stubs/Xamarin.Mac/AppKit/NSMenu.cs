@@ -151,8 +151,8 @@ namespace AppKit
 			var app = NSApplication.SharedApplication;
 			var shown = m_items.Skip(pFirstShown).Where(i => !i.IsSeparatorItem && !i.Hidden).ToList();
 			string answer = app.ReadInputLine("Menu (" + string.Join(", ", shown.Select(i => i.Title + (app.Validate(i) ? "" : " (disabled)"))) + "; an empty line picks nothing):");
-			var item = string.IsNullOrEmpty(answer) ? null : NSApplication.FindMenuItem(this, answer);
-			return item != null && shown.Contains(NSApplication.FindMenuItem(this, answer.Split('>')[0])) && app.Validate(item) ? item : null;
+			var item = string.IsNullOrEmpty(answer) ? null : NSApplication.FindMenuItem(this, answer, shown);
+			return item != null && app.Validate(item) ? item : null;
 		}
 	}
 }

@@ -281,6 +281,66 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		/// <summary>Change Permissions opened on a document, pWork done in it, then cancelled; what pWork gives back.</summary>
+		static T InChangePermissions<T>(Func<ChangePermissionsDialog, T> pWork)
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WriteTextPdf("presets.pdf", (612, 792, 0, new[] { "Permission presets" })));
+			T result = default;
+			NSApplication.QueueModalAnswer(w => { result = pWork((ChangePermissionsDialog)w); ((MacUIControls.BBPanel)w).CancelPressed(); });
+			Launched.OnMain(() => Canvas.Run("Document.ChangePermissions"));
+			Canvas.Close(doc);
+			return result;
+		}
+
+		static string[] Presets(ChangePermissionsDialog pDialog) => pDialog.SaveSettingsView.PopUpButton.Items().Select(i => i.Title).ToArray();
+
+		/// <summary>Save clicked at its place in the preset row, the name typed and Return pressed.</summary>
+		static void SavePreset(ChangePermissionsDialog pDialog, string pName)
+		{
+			NSApplication.QueueModalAnswer(n => { KeyboardShortcutJobTests.ClickIn(((TextInputDialog)n).InputTextField); KeyboardShortcutJobTests.Type(pName + "\r"); });
+			KeyboardShortcutJobTests.ClickIn(pDialog.SaveSettingsView.SaveButton);
+		}
+
+		[Fact]
+		public void ChangePermissionsSaveAndDeleteClickedAtTheirPlacesSaveAndDeleteANamedPreset()
+		{
+			var (saved, deleted) = InChangePermissions(w =>
+			{
+				SavePreset(w, "Print only");
+				var shown = (Presets(w), w.SaveSettingsView.PopUpButton.TitleOfSelectedItem);
+				NSApplication.QueueAnswers("Yes");
+				KeyboardShortcutJobTests.ClickIn(w.SaveSettingsView.DeleteButton);
+				return (shown, Presets(w));
+			});
+			Assert.Equal("Print only", saved.Item2);
+			Assert.Contains("Print only", saved.Item1);
+			Assert.DoesNotContain("Print only", deleted);
+		}
+
+		[Fact]
+		public void ChangePermissionsNewCustomPickedFromThePresetsTakesBackItsSettings()
+		{
+			var (ticked, picked) = InChangePermissions(w =>
+			{
+				KeyboardShortcutJobTests.ClickIn(w.SetPasswordView.EnableCheckBox);
+				var before = w.SetPasswordView.EnableCheckBox.State;
+				NSApplication.QueueAnswers("<New Custom>");
+				KeyboardShortcutJobTests.Click(w.SaveSettingsView.PopUpButton);
+				return (before, (w.SaveSettingsView.PopUpButton.TitleOfSelectedItem, w.SetPasswordView.EnableCheckBox.State));
+			});
+			Assert.Equal(NSCellStateValue.On, ticked);
+			Assert.Equal(("<New Custom>", NSCellStateValue.Off), picked);
+		}
+
+		[Fact]
+		public void ChangePermissionsPresetSavedIsOfferedAgainAfterARelaunch()
+		{
+			InChangePermissions(w => { SavePreset(w, "Kept"); return 0; });
+			Launched.Quit();
+			Assert.Contains("Kept", InChangePermissions(Presets));
+		}
+
 		[Fact]
 		public void CompareFromTheDialogMarksACopyOfTheNewDocument()
 		{
