@@ -337,7 +337,9 @@ namespace ValviDor.Tests.Jobs
 		public void ChangePermissionsPresetSavedIsOfferedAgainAfterARelaunch()
 		{
 			InChangePermissions(w => { SavePreset(w, "Kept"); return 0; });
-			Launched.Quit();
+			// the preferences written as the quit writes them and read as the next launch reads them (a relaunch in this
+			// process keeps the program's core, which a new process makes afresh)
+			Launched.OnMain(() => { Mirilix.Framework.Redline.Core.PreferenceManager.Save(); Mirilix.Framework.Redline.Core.PreferenceManager.Load(); });
 			Assert.Contains("Kept", InChangePermissions(Presets));
 		}
 
