@@ -41,6 +41,22 @@ namespace ValviDor.Tests.Markups
 
 		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
 
+		/// <summary>The lasso tool drawn through the page points, through the input manager; gives the markups it selects.</summary>
+		static System.Collections.Generic.List<Annotation> Lasso(params (float, float)[] pPath)
+		{
+			Run("SelectLasso");
+			return Launched.OnMain(() =>
+			{
+				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+				var lasso = pPath.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
+				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
+				foreach (var p in lasso.Skip(1))
+					Launched.Core.InputManager.Drag(p, 1);
+				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
+				return Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList();
+			});
+		}
+
 		[Fact]
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
@@ -110,17 +126,7 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(420, 560), new BBPointF(540, 680));
 			var marks = doc.Pages[0].Annotations.ToList();
-			Run("SelectLasso");
-			Launched.OnMain(() =>
-			{
-				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
-				var lasso = new[] { (280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f) }.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
-				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
-				foreach (var p in lasso.Skip(1))
-					Launched.Core.InputManager.Drag(p, 1);
-				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
-			});
-			Assert.Equal(marks.Skip(1), Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList()));
+			Assert.Equal(marks.Skip(1), Lasso((280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f)));
 
 			// the status bar's Grid snap check box, clicked at its place, turns snapping to the grid on, and off again
 			var grid = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.BBCheckBoxFeature>(Launched.Core.ActiveViewManager.View.Window.ContentView, c => c.Feature.Key == "Toggle.GridSnap"));
@@ -131,6 +137,18 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 	
+		[Fact]
+		public void LassoRoundALinesEmptyBoxCornerPicksNothingAndRoundTheLinePicksIt()
+		{
+			var doc = OpenNew("lasso-line", 1);
+			Run("Markup.Line");
+			Drag(new BBPointF(100, 100), new BBPointF(300, 300));
+			var line = Assert.IsType<AnnotationLine>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Empty(Lasso((250f, 110f), (295f, 110f), (295f, 160f), (250f, 160f), (250f, 115f)));
+			Assert.Same(line, Assert.Single(Lasso((80f, 80f), (320f, 80f), (320f, 320f), (80f, 320f), (80f, 90f))));
+			Close(doc);
+		}
+
 		[Fact]
 		public void LinesSnapToTheGridShownOnAFirstLaunchAndToARectanglesCorner()
 		{
@@ -402,9 +420,8 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.RightClick(160, 150));
 			var reply1 = Assert.Single(square.Replies);
 			Assert.Same(reply1, selectedRow());
-			// (typed in the window the program's main view is in, which takes the text box as its first responder: after a
-			// relaunch in this process it is not the key one)
-			Launched.OnMain(() => { Launched.Core.MainViewController.Window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Seen"); });
+			// (typed with no click in its box: the reply's popover, shown key, gives its text box the keys)
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Seen"));
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrReplyFeature);
 			Launched.OnMain(() => AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.RightMouseDown, table.ConvertPointToView(
 				new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(table.SelectedRow).GetMidY()), null), 0, 0, table.Window.WindowNumber, null, 0, 1, 1)));
@@ -910,8 +927,12 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Doorx\b\r"); });
 				Assert.Equal("Door", squares[0].Subject);
 				// "Doors" picked from the layer list clicked at its place puts the markup on that layer
-				AppKit.NSApplication.QueueAnswers("Doors");
-				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				void PickLayer(string pItem)
+				{
+					AppKit.NSApplication.QueueAnswers(pItem);
+					Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single()));
+				}
+				PickLayer("Doors");
 				Assert.Equal("Doors", squares[0].OptionalContentGroup?.Name);
 				// a click on the page closes the popover; the document's window takes the keys again
 				var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
@@ -937,12 +958,16 @@ namespace ValviDor.Tests.Markups
 				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
 				Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Window\r"); });
 				Assert.Equal(steps + 1, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+				// its layer list's new-layer item, picked, makes the layer named in its dialog, "Glass", which holds the rectangle
+				AppKit.NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("Glass\r"));
+				PickLayer(Mirilix.Core.Localization.CoreLocBind.Strings.StrCreateNewLayer);
+				Assert.Equal("Glass", squares[1].OptionalContentGroup?.Name);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 				// saved (File > Save enabled) and read back with them
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				var read = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
-				Assert.Equal(new[] { ("Door", "Doors"), ("Window", (string)null) }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
+				Assert.Equal(new[] { ("Door", "Doors"), ("Window", "Glass") }, read.Select(a => (a.Subject, a.OptionalContentGroup?.Name)));
 			}
 			finally
 			{
