@@ -74,22 +74,23 @@ namespace Mirilix.PDF
 		public ViewPort ViewPortWholePage { get; set; }
 
 		/// <summary>A PDF whose page holds this page's content, and that page's number there (from one): a one-page PDF of the page's
-		/// own content and the content built onto it, as the writer writes it; none for a page with no content.</summary>
+		/// own content and the content built or overlaid onto it, as the writer writes it; none for a page with no content.</summary>
 		internal (byte[] Pdf, int Number) ContentPdf {
 			get {
-				if (OwnContent == null && Content.Length == 0)
+				if (OwnContent == null && Content.Length == 0 && Overlaid.Count == 0)
 					return (null, 0);
 				return (OnePagePdf (CopyTo (null)), 1);
 			}
 		}
 
-		/// <summary>A copy of the page for the document (or none): its boxes, rotation, own content and the content built onto it.</summary>
+		/// <summary>A copy of the page for the document (or none): its boxes, rotation, own content and the content built or overlaid onto it.</summary>
 		internal Page CopyTo (Document pDocument)
 		{
 			var copy = new Page (pDocument, MediaBox) { CropBox = CropBox, Rotate = Rotate, OwnContent = OwnContent };
 			copy.Content.Append (Content);
 			foreach (var f in ContentFonts)
 				copy.ContentFonts [f.Key] = f.Value;
+			copy.Overlaid.AddRange (Overlaid);
 			return copy;
 		}
 

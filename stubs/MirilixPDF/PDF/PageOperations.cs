@@ -165,8 +165,11 @@ namespace Mirilix.PDF
 			return any;
 		}
 
-		/// <summary>Adds the source page of the insert data as a layer of this page: one optional content group per layer name, shared across calls through pOCGroups;
-		/// without a layer name (merging) the source's markups keep their own layers. Each group used becomes one of this document's layers.</summary>
+		/// <summary>The content of pages overlaid on this one (AddPageLayers): each over its box, on its layer (or none), behind this page's content or in front.</summary>
+		internal List<(OwnContent Content, BBRectangleF Box, OCGroup Layer, bool Behind)> Overlaid { get; } = new List<(OwnContent, BBRectangleF, OCGroup, bool)> ();
+
+		/// <summary>Adds the source page of the insert data as a layer of this page: its content and markups, on one optional content group per layer name, shared across calls through pOCGroups;
+		/// without a layer name (merging) the source's markups keep their own layers and its content is on none. Each group used becomes one of this document's layers.</summary>
 		public void AddPageLayers (ref List<OCGroup> pOCGroups, IInsertLayerData pBase, IInsertLayerData pData, int pIndex, bool pAddToActivePage, bool pUseFileNameAsLayerName, bool pToBackground, int pProgressID)
 		{
 			if (pData?.Document == null || pData.Pages == null || pData.Pages.Count == 0)
@@ -187,6 +190,12 @@ namespace Mirilix.PDF
 			var sourcePage = source < pData.Document.Pages.Count ? pData.Document.Pages [source] : null;
 			if (sourcePage == null || ReferenceEquals (sourcePage, this))
 				return;
+			// its content (its own and what is built or overlaid on it, as a one-page PDF gives it) is drawn on this page, on its layer
+			var pdf = sourcePage.ContentPdf.Pdf;
+			Dictionary<string, string> objects = null;
+			var read = pdf == null ? null : PdfFileReader.ReadPages (pdf, out objects);
+			if (read?.Count > 0)
+				Overlaid.Add ((PdfFileReader.ReadContent (read [0].Body, objects), sourcePage.MediaBox, group, pToBackground));
 			foreach (var annotation in sourcePage.Annotations.ToList ()) {
 				var copy = Annotations.Add (annotation.TYPE.ToString (), annotation.GetData (false), true, false);
 				if (copy == null)

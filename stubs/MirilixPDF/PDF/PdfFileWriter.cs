@@ -24,7 +24,7 @@ namespace Mirilix.PDF
 	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked, and their order and nesting, /Order), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages, the outline and the document's information (/Info). Each page's own content is written back with its resources and the objects they
-	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it.
+	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it, and pages overlaid on it are drawn as forms, each marked with its layer.
 	/// </summary>
 	internal static class PdfFileWriter
 	{
@@ -55,16 +55,18 @@ namespace Mirilix.PDF
 			// each object of a page's own content once, by the objects of its file and its number there
 			var copied = new Dictionary<(object, string), int> ();
 			int MeasureNumber (Measure m) => measures.TryGetValue (m, out int n) ? n : measures [m] = Add (MeasureBody (m));
+			// a form of a page's content, with its resources and the objects they name, over the box
+			int Form (OwnContent own, BBRectangleF box) => Add ("<< /Type /XObject /Subtype /Form /BBox " + Box (box) + " /Resources "
+				+ Copy (own.Resources, own.Objects, objects, copied) + " /Length " + own.Stream.Length + " >>\nstream\n" + own.Stream + "\nendstream");
 			// a stamp made from an area of a page (SetPageAsStamp) shows it: its normal appearance is a form of that page's
-			// content, with its resources and the objects they name, over the area (its BBox)
+			// content over the area (its BBox)
 			string Appearance (Annotation a)
 			{
 				if (!(a is AnnotationBRXStamp s) || string.IsNullOrEmpty (s.ContentPDF))
 					return "";
 				var read = PdfFileReader.ReadPages (Convert.FromBase64String (s.ContentPDF), out var source);
 				var own = read.Count == 0 ? null : PdfFileReader.ReadContent (read [0].Body, source);
-				return own == null ? "" : " /AP << /N " + Add ("<< /Type /XObject /Subtype /Form /BBox " + Box (s.BBox) + " /Resources "
-					+ Copy (own.Resources, own.Objects, objects, copied) + " /Length " + own.Stream.Length + " >>\nstream\n" + own.Stream + "\nendstream") + " 0 R >>";
+				return own == null ? "" : " /AP << /N " + Form (own, s.BBox) + " 0 R >>";
 			}
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
@@ -74,7 +76,7 @@ namespace Mirilix.PDF
 					+ (v.Name != null ? " /Name " + Text (v.Name) : "") + (v.Measure != null ? " /Measure " + MeasureNumber (v.Measure) + " 0 R" : "")
 					+ (v == p.ViewPortWholePage ? " /BBWholePage true" : "") + " >>")).ToList ();
 				objects [firstPage + i - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox " + Box (p.MediaBox) + " /CropBox " + Box (p.CropBox)
-					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add, objects, copied)
+					+ " /Rotate " + p.Rotate + Refs ("Annots", annots) + Refs ("BBFlattened", flattened) + Refs ("VP", ports) + Content (p, Add, objects, copied, Form, layers)
 					+ (p.HeaderFooterXML != null ? " /BBHeaderFooter " + Text (p.HeaderFooterXML) : "") + " >>";
 			}
 			var catalog = new StringBuilder ("<< /Type /Catalog /Pages 2 0 R");
@@ -130,27 +132,41 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The page's content stream and resources: its own content, with the objects its resources name, then the
-		/// content built onto it, with its fonts added to the resources.</summary>
-		static string Content (Page pPage, Func<string, int> pAdd, List<string> pObjects, Dictionary<(object, string), int> pCopied)
+		/// content built onto it, with its fonts added to the resources; the pages overlaid on it as forms (pForm) drawn behind or
+		/// in front, each marked with its layer (/OC).</summary>
+		static string Content (Page pPage, Func<string, int> pAdd, List<string> pObjects, Dictionary<(object, string), int> pCopied,
+			Func<OwnContent, BBRectangleF, int> pForm, Dictionary<OCGroup, int> pLayers)
 		{
 			var own = pPage.OwnContent;
-			if (pPage.Content.Length == 0 && own == null)
+			if (pPage.Content.Length == 0 && own == null && pPage.Overlaid.Count == 0)
 				return "";
 			string built = pPage.Content.ToString ();
 			string content = own == null ? built : built.Length == 0 ? own.Stream : "q\n" + own.Stream + "\nQ\n" + built;
+			var forms = pPage.Overlaid.Select ((o, i) => (Name: "BBOverlay" + i, Form: pForm (o.Content, o.Box), Layer: o.Layer != null && pLayers.TryGetValue (o.Layer, out int l) ? l : 0, o.Behind)).ToList ();
+			string Draw (bool pBehind) => string.Concat (forms.Where (f => f.Behind == pBehind)
+				.Select (f => (f.Layer > 0 ? "/OC /" + f.Name + " BDC " : "") + "/" + f.Name + " Do" + (f.Layer > 0 ? " EMC" : "") + "\n"));
+			if (forms.Count > 0)
+				content = Draw (true) + "q\n" + content + "\nQ\n" + Draw (false);
 			int stream = pAdd ("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
-			string resources = own?.Resources ?? "<< >>", font = PdfFileReader.Value (resources, "Font");
-			// the own fonts' dictionary in place of its reference, to take the built fonts
-			var r = Regex.Match (font ?? "", @"^(\d+)\s+\d+\s+R$");
-			if (pPage.ContentFonts.Count > 0 && r.Success && own.Objects.TryGetValue (r.Groups [1].Value, out var fonts))
-				resources = Replace (resources, "Font", font, fonts);
+			// the entries added to the resources' dictionaries: the built fonts, the overlaid forms and their layers
+			var added = new Dictionary<string, string> {
+				["Font"] = string.Join (" ", pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R")),
+				["XObject"] = string.Join (" ", forms.Select (f => "/" + f.Name + " " + f.Form + " 0 R")),
+				["Properties"] = string.Join (" ", forms.Where (f => f.Layer > 0).Select (f => "/" + f.Name + " " + f.Layer + " 0 R")) };
+			string resources = own?.Resources ?? "<< >>";
+			// an own dictionary in place of its reference, to take the entries added
+			foreach (var key in added.Keys.Where (k => added [k].Length > 0)) {
+				string value = PdfFileReader.Value (resources, key);
+				var r = Regex.Match (value ?? "", @"^(\d+)\s+\d+\s+R$");
+				if (r.Success && own.Objects.TryGetValue (r.Groups [1].Value, out var dictionary))
+					resources = Replace (resources, key, value, dictionary);
+			}
 			if (own != null)
 				resources = Copy (resources, own.Objects, pObjects, pCopied);
-			if (pPage.ContentFonts.Count > 0) {
-				string added = string.Join (" ", pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R"));
-				font = PdfFileReader.Value (resources, "Font");
-				resources = font == null ? resources.Insert (resources.IndexOf ("<<", StringComparison.Ordinal) + 2, " /Font << " + added + " >>")
-					: Replace (resources, "Font", font, font.Insert (font.LastIndexOf (">>", StringComparison.Ordinal), added + " "));
+			foreach (var key in added.Keys.Where (k => added [k].Length > 0)) {
+				string value = PdfFileReader.Value (resources, key);
+				resources = value == null ? resources.Insert (resources.IndexOf ("<<", StringComparison.Ordinal) + 2, " /" + key + " << " + added [key] + " >>")
+					: Replace (resources, key, value, value.Insert (value.LastIndexOf (">>", StringComparison.Ordinal), added [key] + " "));
 			}
 			return " /Contents " + stream + " 0 R /Resources " + resources;
 		}

@@ -206,9 +206,9 @@ namespace ValviDor.Tests.Jobs
 		public void OverlayPagesIsMadeByClicksAtTheDialogsControls()
 		{
 			Launched.Start();
-			var other = Canvas.Open(Launched.WritePdf("ov-other.pdf", (400, 300, 0)));
-			var first = Canvas.Open(Launched.WritePdf("ov-base.pdf", (400, 300, 0)));
-			string added = Launched.WritePdf("ov-added.pdf", (400, 300, 0));
+			var other = Canvas.Open(Launched.WriteTextPdf("ov-other.pdf", (400, 300, 0, new[] { "Other roof" })));
+			var first = Canvas.Open(Launched.WriteTextPdf("ov-base.pdf", (400, 300, 0, new[] { "Base walls" })));
+			string added = Launched.WriteTextPdf("ov-added.pdf", (400, 300, 0, new[] { "Added doors" }));
 			Func<NSWindow, string, NSButton> button = (w, t) => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == t);
 			NSApplication.QueueModalAnswer(w =>
 			{
@@ -246,6 +246,8 @@ namespace ValviDor.Tests.Jobs
 				var layers = result.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name).ToList();
 				Assert.Contains("Added plan", layers);
 				Assert.DoesNotContain("ov-other", layers);
+				// the overlay page shows the base page's text and the added page's, not the deleted one's
+				Assert.Equal(new[] { "Added doors", "Base walls" }, Launched.ShownText(saved).Order());
 			}
 			finally
 			{
