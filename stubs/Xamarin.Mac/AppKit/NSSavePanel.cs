@@ -20,14 +20,15 @@ namespace AppKit
 		NSUrl m_url;
 
 		/// <summary>As AppKit's: the path chosen, else (the panel cancelled) its directory (the user's documents folder
-		/// when none is set) joined with its name field.</summary>
+		/// when none is set) joined with its name field, given the first allowed type's extension when it has none allowed.</summary>
 		public virtual NSUrl Url {
 			get { return m_url ?? Unchosen; }
 			set { m_url = value; }
 		}
 
 		internal virtual NSUrl Unchosen => NSUrl.FromFilename (System.IO.Path.Combine (DirectoryUrl?.Path ?? Directory
-			?? Environment.GetFolderPath (Environment.SpecialFolder.MyDocuments), NameFieldStringValue ?? string.Empty));
+			?? System.IO.Path.Combine (NSFileManager.HomeDirectory, "Documents"), NameFieldStringValue ?? string.Empty)
+			+ (string.IsNullOrEmpty (NameFieldStringValue) || Offers (NameFieldStringValue) ? string.Empty : "." + AllowedFileTypes [0]));
 
 		public virtual string Prompt { get; set; }
 		public virtual string Message { get; set; }

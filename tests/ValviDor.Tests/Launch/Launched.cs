@@ -69,6 +69,8 @@ namespace ValviDor.Tests.Launch
 					Environment.SetEnvironmentVariable("HOME", Home);
 					// the folder where LocalApplicationData lives must exist, else .NET gives an empty path
 					Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
+					// as a Mac user's home has its Documents folder
+					Directory.CreateDirectory(Path.Combine(Home, "Documents"));
 					// as Program.cs does before NSApplication.Main
 					NSObject version;
 					NSBundle.MainBundle.InfoDictionary.TryGetValue(new NSString("CFBundleVersion"), out version);
