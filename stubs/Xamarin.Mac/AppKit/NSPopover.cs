@@ -40,6 +40,8 @@ namespace AppKit
 		/// <summary>The window the content view is in while the popover is shown.</summary>
 		NSWindow m_window;
 		NSWindow m_keyBefore;
+		/// <summary>The positioning view's window, whose child window the popover's is while it is shown.</summary>
+		NSWindow m_parent;
 		static readonly List<NSPopover> s_shown = new List<NSPopover> ();
 
 		/// <summary>As AppKit closes a transient popover when the user presses the mouse outside it (NSApplication.SendEvent).</summary>
@@ -71,22 +73,27 @@ namespace AppKit
 			m_window.SetFrame (new CGRect (x, y, size.Width, size.Height), true);
 			m_window.OrderFront (this);
 			m_keyBefore = NSWindow.CurrentKeyWindow;
+			m_parent = positioningView?.Window;
 			m_window.MakeKeyWindow ();
 			Shown = true;
 			s_shown.Add (this);
 			Tell (DidShowNotification, DidShow, n => Delegate?.DidShow (n));
 		}
 
+		/// <summary>As AppKit removes the popover's child window: the parent window's first responder, a view in the
+		/// popover, is given up (the parent window is its own first responder then).</summary>
 		public virtual void Close ()
 		{
 			if (!Shown)
 				return;
 			Tell (WillCloseNotification, WillClose, n => Delegate?.WillClose (n));
+			if (m_parent?.FirstResponder is NSView inside && inside.Window == m_window)
+				m_parent.MakeFirstResponder (null);
 			bool wasKey = m_window.IsKeyWindow;
 			m_window.OrderOut (this);
 			if (wasKey && m_keyBefore != null && m_keyBefore.IsVisible)
 				m_keyBefore.MakeKeyWindow ();
-			m_keyBefore = null;
+			m_keyBefore = m_parent = null;
 			m_window.ContentView = null;
 			m_window = null;
 			Shown = false;

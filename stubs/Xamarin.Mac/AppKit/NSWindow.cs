@@ -292,7 +292,9 @@ namespace AppKit
 		}
 
 		/// <summary>As AppKit shows a window: it comes to the front and its views are displayed; shown now, its views'
-		/// controllers are told that they will appear, and then that they did.</summary>
+		/// controllers are told that they will appear, and then that they did, and a window that is its own first responder
+		/// makes the first view of its key view loop first responder (so a new window's or popover's first field takes the
+		/// keys; a window shown before that becomes key again keeps its first responder, itself too).</summary>
 		public virtual void OrderFront (NSObject sender)
 		{
 			bool showing = !IsVisible;
@@ -304,6 +306,8 @@ namespace AppKit
 			Display ();
 			if (showing)
 				ContentView?.TellAppearance (true, true);
+			if (showing && m_firstResponder == null)
+				SelectKeyView (null, true);
 		}
 
 		/// <summary>Hidden now, the window's views' controllers are told that they will disappear, and then that they did.</summary>
@@ -340,12 +344,8 @@ namespace AppKit
 			DidBecomeMain?.Invoke (this, EventArgs.Empty);
 		}
 
-		/// <summary>As AppKit does, a window that becomes key while it is its own first responder makes the first view of its
-		/// key view loop first responder (so a new window's or popover's first field takes the keys).</summary>
 		public virtual void BecomeKeyWindow ()
 		{
-			if (m_firstResponder == null)
-				SelectKeyView (null, true);
 			DidBecomeKey?.Invoke (this, EventArgs.Empty);
 			Delegate?.DidBecomeKey (new NSNotification ("NSWindowDidBecomeKeyNotification", this, null));
 		}

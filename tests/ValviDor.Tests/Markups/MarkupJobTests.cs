@@ -430,9 +430,10 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(reply2, selectedRow());
 			Func<int> replyRows = () => Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation)));
 			Assert.Equal(2, replyRows());
-			// the first reply deleted takes its reply with it, leaving the square's replies; Undo puts both back
-			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = reply1);
-			Assert.True(Launched.Menu("Edit > Delete"));
+			// the second reply's box closed with Escape, which gives the keys back to the document: the first reply, selected and
+			// deleted with the Delete key, takes its reply with it, leaving the square's replies; Undo puts both back
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = reply1; Jobs.KeyboardShortcutJobTests.Type("\b"); });
 			Assert.Equal(new Annotation[] { square }, first.Pages[0].Annotations);
 			Assert.Empty(square.Replies);
 			Assert.Equal(0, replyRows());
