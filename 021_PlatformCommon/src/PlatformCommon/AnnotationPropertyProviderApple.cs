@@ -498,7 +498,8 @@ namespace PlatformCommon
                 }
                 set
                 {
-                    base.UpdateAnnotation(true, AnnotationPropertyEnu.LineStyle, value);
+                    if (value != LineStyle)
+                        base.UpdateAnnotation(true, AnnotationPropertyEnu.LineStyle, value);
                 }
             }
 
@@ -585,7 +586,8 @@ namespace PlatformCommon
                 {
                     // Goes through the text-editing path so typed but uncommitted text is
                     // committed before the font changes.
-                    this.UpdateTextEditingAnnotation(true, AnnotationPropertyEnu.RichText, value);
+                    if (value != FontItem)
+                        this.UpdateTextEditingAnnotation(true, AnnotationPropertyEnu.RichText, value);
                 }
             }
             #endregion

@@ -85,7 +85,7 @@ namespace Mac.Common.Dock.Properties
             return GetPanelNode(setAnnotation);
         }
 
-        IPropertiesPanelNode GetPanelNode (Annotation pAnnotation)
+        internal IPropertiesPanelNode GetPanelNode (Annotation pAnnotation)
         {
             // The type tests run top to bottom and the first match wins. A null annotation, or a
             // kind or subtype that matches no case, falls through to the generic panel at the end.

@@ -21,7 +21,8 @@ namespace Mirilix.Core.Application.Annotations
 	/// Each change is one batch per document: the annotation is flagged as edited, the property is
 	/// written by UpdateAnnotationData (or the updater given), and the annotation is rebuilt.
 	/// The platform provider says which annotations are active and how text selection and layout
-	/// are handled.
+	/// are handled. A value set back as it is (a toolbar control sets back the value it is given
+	/// when it is bound) is not written again and records no step.
 	/// </summary>
 	public abstract class AAnnotationPropertyProvider : IAnnotationPropertyProvider
 	{
@@ -278,13 +279,13 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual BBColor? ColorFill
 		{
 			get { return ActiveAnnotation?.InteriorColor; }
-			set { if (value.HasValue) UpdateAnnotation(true, AnnotationPropertyEnu.FillColor, value.Value); }
+			set { if (value.HasValue && value != ColorFill) UpdateAnnotation(true, AnnotationPropertyEnu.FillColor, value.Value); }
 		}
 
 		public virtual BBColor? LineEndFillColor
 		{
 			get { return ActiveAnnotation?.InteriorColor; }
-			set { if (value.HasValue) UpdateAnnotation(true, AnnotationPropertyEnu.LineEndFillColor, value.Value); }
+			set { if (value.HasValue && value != LineEndFillColor) UpdateAnnotation(true, AnnotationPropertyEnu.LineEndFillColor, value.Value); }
 		}
 
 		public virtual bool BlendMode
@@ -296,7 +297,7 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual float? Opacity
 		{
 			get { return ActiveAnnotation?.Opacity; }
-			set { if (value.HasValue) UpdateAnnotation(true, AnnotationPropertyEnu.Opacity, value.Value); }
+			set { if (value.HasValue && value != Opacity) UpdateAnnotation(true, AnnotationPropertyEnu.Opacity, value.Value); }
 		}
 
 		public virtual float? OpacityFill
@@ -308,7 +309,7 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual float? LineWidth
 		{
 			get { return ActiveAnnotation?.BorderWidth; }
-			set { if (value.HasValue) UpdateAnnotation(true, AnnotationPropertyEnu.LineWidth, value.Value); }
+			set { if (value.HasValue && value != LineWidth) UpdateAnnotation(true, AnnotationPropertyEnu.LineWidth, value.Value); }
 		}
 
 		public abstract ALineStyle LineStyle { get; set; }
@@ -329,7 +330,7 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual Annotation.LineEndEnum LineStart
 		{
 			get { return (ActiveAnnotation as AnnotationLine)?.LineStart ?? Annotation.LineEndEnum.None; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Line_Start, value); }
+			set { if (value != LineStart) UpdateAnnotation(true, AnnotationPropertyEnu.Line_Start, value); }
 		}
 
 		public virtual Annotation.LineEndEnum LineEnd
@@ -340,13 +341,13 @@ namespace Mirilix.Core.Application.Annotations
 				if (ActiveAnnotation is AnnotationFreeText lCallout) return lCallout.LineEnd;
 				return Annotation.LineEndEnum.None;
 			}
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Line_End, value); }
+			set { if (value != LineEnd) UpdateAnnotation(true, AnnotationPropertyEnu.Line_End, value); }
 		}
 
 		public virtual float LineStartScale
 		{
 			get { return (ActiveAnnotation as AnnotationLine)?.StartLineScale ?? 0f; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Line_Start_Scale, value); }
+			set { if (value != LineStartScale) UpdateAnnotation(true, AnnotationPropertyEnu.Line_Start_Scale, value); }
 		}
 
 		public virtual float LineEndScale
@@ -357,13 +358,13 @@ namespace Mirilix.Core.Application.Annotations
 				if (ActiveAnnotation is AnnotationFreeText lCallout) return lCallout.LineEndScale;
 				return 0f;
 			}
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Line_End_Scale, value); }
+			set { if (value != LineEndScale) UpdateAnnotation(true, AnnotationPropertyEnu.Line_End_Scale, value); }
 		}
 
 		public virtual AnnotationFreeText.FreeTextShapeEnu TextShape
 		{
 			get { return (ActiveAnnotation as AnnotationFreeText)?.Shape ?? AnnotationFreeText.FreeTextShapeEnu.None; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Shape, value); }
+			set { if (value != TextShape) UpdateAnnotation(true, AnnotationPropertyEnu.Shape, value); }
 		}
 
 		public virtual AnnotationUnderline.UnderlineModeEnum UnderlineStyle
@@ -435,7 +436,7 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual int FontSize
 		{
 			get { return (int)(FirstSelectedElement?.FontSize ?? 0f); }
-			set { UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.FontSize, (float)value); }
+			set { if (value != FontSize) UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.FontSize, (float)value); }
 		}
 
 		public virtual BBColor? ColorFont
@@ -447,19 +448,19 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual bool AutoSizeFont
 		{
 			get { return (ActiveAnnotation as AnnotationMarkup)?.RichText?.AutoFontSize ?? false; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.AutoSizeFont, value); }
+			set { if (value != AutoSizeFont) UpdateAnnotation(true, AnnotationPropertyEnu.AutoSizeFont, value); }
 		}
 
 		public virtual float LineSpace
 		{
 			get { return (ActiveAnnotation as AnnotationFreeText)?.LineSpace ?? 0f; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.LineSpace, value); }
+			set { if (value != LineSpace) UpdateAnnotation(true, AnnotationPropertyEnu.LineSpace, value); }
 		}
 
 		public virtual float Margin
 		{
 			get { return (ActiveAnnotation as AnnotationFreeText)?.Margin ?? 0f; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Margin, value); }
+			set { if (value != Margin) UpdateAnnotation(true, AnnotationPropertyEnu.Margin, value); }
 		}
 
 		public virtual Annotation.JustificationEnu FontAlignment
@@ -477,37 +478,37 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual bool Bold
 		{
 			get { return HasFontStyle(Standard14.FontStyleEnu.Bold); }
-			set { SetFontStyle(Standard14.FontStyleEnu.Bold, value); }
+			set { if (value != Bold) SetFontStyle(Standard14.FontStyleEnu.Bold, value); }
 		}
 
 		public virtual bool Italic
 		{
 			get { return HasFontStyle(Standard14.FontStyleEnu.Italic); }
-			set { SetFontStyle(Standard14.FontStyleEnu.Italic, value); }
+			set { if (value != Italic) SetFontStyle(Standard14.FontStyleEnu.Italic, value); }
 		}
 
 		public virtual bool FontUnderline
 		{
 			get { return FirstSelectedElement?.Underline ?? false; }
-			set { UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.Underline, value); }
+			set { if (value != FontUnderline) UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.Underline, value); }
 		}
 
 		public virtual bool FontStrikeThrough
 		{
 			get { return FirstSelectedElement?.LineThrough ?? false; }
-			set { UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.StrikeThrough, value); }
+			set { if (value != FontStrikeThrough) UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.StrikeThrough, value); }
 		}
 
 		public virtual bool FontSuperscript
 		{
 			get { return FirstSelectedElement?.Superscript ?? false; }
-			set { UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.Superscript, value); }
+			set { if (value != FontSuperscript) UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.Superscript, value); }
 		}
 
 		public virtual bool FontSubscript
 		{
 			get { return FirstSelectedElement?.Subscript ?? false; }
-			set { UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.Subscript, value); }
+			set { if (value != FontSubscript) UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.Subscript, value); }
 		}
 
 		private bool HasFontStyle(Standard14.FontStyleEnu pStyle)
@@ -602,7 +603,8 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual string Subject
 		{
 			get { return ActiveAnnotation?.Subject; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Subject, value); }
+			// the flyout's field sets back the subject it was given when it is shown: not written again
+			set { if (value != Subject) UpdateAnnotation(true, AnnotationPropertyEnu.Subject, value); }
 		}
 
 		/// <summary>
@@ -620,6 +622,9 @@ namespace Mirilix.Core.Application.Annotations
 			}
 			set
 			{
+				// the flyout's list sets back the layer it was given when it is shown: not put on it again
+				if ((value as DocumentLayer)?.Group == ActiveAnnotation?.OptionalContentGroup)
+					return;
 				LayerModel.AddMarkupToLayer(m_oBatchAnnotationManager, ActiveDocumentContext, (value as DocumentLayer)?.Group);
 				DoViewRefresh();
 			}

@@ -1,19 +1,34 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using Mac.Common.Dock.Properties;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.PDF.Annotations;
+using Platform.Common.Dock.Properties;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using CoreLocBind = Mirilix.Core.Localization.CoreLocBind;
+using FlyoutImage = ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
 {
     /// <summary>
-    /// The toolbar for the selected markups: their colour, and their subject and layer in a flyout,
-    /// read and written through the annotation property provider. With no primary markup it has no
-    /// controls.
+    /// The toolbar for the selected markups, read and written through the annotation property
+    /// provider. One markup: the subject and layer flyout where its kind has a picture, then a
+    /// control for each property that its kind's Properties panel supports. Several: the
+    /// multi-select flyout, then the controls for the properties all of their kinds support. With
+    /// no primary markup it has no controls.
     /// </summary>
     public class MarkupDynamicPropertiesToolbar : IDynamicPropertiesToolbar
     {
         private readonly List<BaseDynamicPropertiesToolbarComponent> _components = new List<BaseDynamicPropertiesToolbarComponent>();
+
+        /// <summary>
+        /// The Properties tab's choice of panel for a markup's kind; its view model names the
+        /// properties the kind has.
+        /// </summary>
+        private static AppearancePropertiesNode s_oPanels;
 
         public MarkupDynamicPropertiesToolbar(IAnnotationPropertyProvider pPropertyProvider, Annotation pPrimary, bool pCanEdit)
         {
@@ -22,49 +37,209 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             {
                 return;
             }
-            _components.Add(new ColorPickerDynamicPropertiesToolbarComponent
+            // the components read through this toolbar, which says whether the markups may be changed
+            PropertyProvider = pPropertyProvider;
+            List<Annotation> selected = pPropertyProvider.ActiveAnnotations?.Where(a => a != null).ToList() ?? new List<Annotation>();
+            HashSet<string> supported = SupportedProperties(pPrimary);
+            foreach (Annotation annotation in selected)
             {
-                SourceObject = pPropertyProvider,
-                BindingPath = nameof(IAnnotationPropertyProvider.Color),
-                // a text box's border may have no colour
-                AllowTransparent = true,
-                CanEditSource = this,
-                CanEditPath = nameof(CanEdit)
-            });
-            SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType imageType;
-            if (TryGetImageType(pPrimary, out imageType))
+                supported.IntersectWith(SupportedProperties(annotation));
+            }
+            Count = selected.Count;
+
+            FlyoutImage? imageType = ImageTypeOf(pPrimary);
+            if (Count > 1)
             {
-                // read through this toolbar, which says whether the markups may be changed
-                PropertyProvider = pPropertyProvider;
-                _components.Add(new SubjectLayerFlyoutDynamicPropertiesToolbarComponent
+                _components.Add(new MultiSelectInfoDynamicPropertiesToolbarComponent
                 {
                     SourceObject = this,
-                    SubjectPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Subject),
-                    LayerPath = nameof(PropertyProvider) + "." + nameof(IAnnotationPropertyProvider.Layer),
-                    LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
-                    ImageType = imageType,
+                    SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject)),
+                    LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer)),
+                    LayersDataSource = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
+                    HasLabelPath = nameof(HasLabel),
+                    TotalCountPath = nameof(Count),
                     CanEditPath = nameof(CanEdit)
                 });
             }
+            else if (imageType.HasValue)
+            {
+                _components.Add(new SubjectLayerFlyoutDynamicPropertiesToolbarComponent
+                {
+                    SourceObject = this,
+                    SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject)),
+                    LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer)),
+                    LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
+                    ImageType = imageType.Value,
+                    CanEditPath = nameof(CanEdit)
+                });
+            }
+            AddPropertyComponents(supported);
         }
 
         /// <summary>
-        /// The picture of the subject and layer flyout's button for the markup's kind; a kind
-        /// without one gets no flyout.
+        /// The properties the markup's kind has, as its Properties panel's view model lists them
+        /// (none for a kind whose panel lists none).
         /// </summary>
-        private static bool TryGetImageType(Annotation pPrimary, out SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType pImageType)
+        private static HashSet<string> SupportedProperties(Annotation pAnnotation)
         {
-            switch (pPrimary)
+            if (s_oPanels == null)
             {
-                case AnnotationSquare _:
-                    pImageType = SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.rectangle;
-                    return true;
-                case AnnotationCircle _:
-                    pImageType = SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.ellipse;
-                    return true;
-                default:
-                    pImageType = default(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType);
-                    return false;
+                s_oPanels = new AppearancePropertiesNode();
+            }
+            var viewModel = s_oPanels.GetPanelNode(pAnnotation).ViewModel as AppearancePropertiesViewModel;
+            return new HashSet<string>(viewModel?.SupportedProperties ?? Enumerable.Empty<string>(), StringComparer.CurrentCultureIgnoreCase);
+        }
+
+        /// <summary>
+        /// A path from this toolbar to the provider's property.
+        /// </summary>
+        private static string Path(string pProperty)
+        {
+            return nameof(PropertyProvider) + "." + pProperty;
+        }
+
+        /// <summary>
+        /// One entry a property name, in the order the controls stand: a control is added when the
+        /// selection's kinds support its property (a property name as the Properties view models
+        /// give it to SupportProperty).
+        /// </summary>
+        private void AddPropertyComponents(HashSet<string> pSupported)
+        {
+            var components = new List<KeyValuePair<string, Func<BaseDynamicPropertiesToolbarComponent>>>
+            {
+                Entry("Color", () => new ColorPickerDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.Color)),
+                    // a text box's border may have no colour
+                    AllowTransparent = true,
+                }),
+                Entry("FillColor", () => new ColorPickerDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.ColorFill)),
+                    AllowTransparent = true,
+                    ToolTipText = CoreLocBind.Strings.StrFillColor
+                }),
+                Entry("Opacity", () => new OpacityDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.Opacity)),
+                    MinimumValue = 0, MaximumValue = 1, Increment = 0.05,
+                    ToolTipText = CoreLocBind.Strings.StrOpacity
+                }),
+                Entry("Style", () => new LineStyleDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.LineStyle)),
+                    // the style is no ILineStyleOptions: the cloud options' button stays hidden
+                    LineStyleOptionsPath = Path(nameof(IAnnotationPropertyProvider.LineStyle)),
+                    ToolTipText = CoreLocBind.Strings.StrStyle
+                }),
+                Entry("LineWidth", () => new NumUpDownDynamicPropertiesToolbarComponent(this, Path(nameof(IAnnotationPropertyProvider.LineWidth)),
+                    CoreLocBind.Strings.StrLineWeight, nameof(CanEdit), 0, 12, 0.5, false, 2, null, "{0} pt", 1)),
+                Entry("LineEnd", () => new LineEndingsDynamicPropertiesToolbarComponent
+                {
+                    ShowStart = pSupported.Contains("LineStart"),
+                    StartStyleTypePath = Path(nameof(IAnnotationPropertyProvider.LineStart)),
+                    StartStyleScalePath = Path(nameof(IAnnotationPropertyProvider.LineStartScale)),
+                    EndStyleTypePath = Path(nameof(IAnnotationPropertyProvider.LineEnd)),
+                    EndStyleScalePath = Path(nameof(IAnnotationPropertyProvider.LineEndScale)),
+                    FillColorPath = Path(nameof(IAnnotationPropertyProvider.LineEndFillColor)),
+                    ItemsSource = AnnotationPropertyManager.LINE_START_END_SCALES.Select(LineEndingScale).ToList()
+                }),
+                Entry("Font", () => new FontPickerDynamicPropertisToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.FontItem)),
+                }),
+                Entry("FontSize", () => new FontSizeDynamicToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.FontSize)),
+                    ItemsSource = Platform.Common.Constants.SUPPORTED_FONT_SIZES.Select(double.Parse).ToList(),
+                }),
+                Entry("FontStyle", () => new SimpleFontStyleDynamicPropertiesToolbarComponent
+                {
+                    IsBoldPath = Path(nameof(IAnnotationPropertyProvider.Bold)),
+                    IsItalicPath = Path(nameof(IAnnotationPropertyProvider.Italic)),
+                    IsUnderlinedPath = Path(nameof(IAnnotationPropertyProvider.FontUnderline)),
+                    IsStrikeThroughPath = Path(nameof(IAnnotationPropertyProvider.FontStrikeThrough)),
+                    ToolTipText = CoreLocBind.Strings.StrStyle
+                }),
+                Entry("AutoFontSize", () => new AutoSizeTextDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.AutoSizeFont))
+                })
+            };
+            foreach (var entry in components.Where(e => pSupported.Contains(e.Key)))
+            {
+                BaseDynamicPropertiesToolbarComponent component = entry.Value();
+                component.SourceObject = this;
+                component.CanEditPath = nameof(CanEdit);
+                // the colour, font and font style controls read whether they may edit from CanEditSource
+                switch (component)
+                {
+                    case ColorPickerDynamicPropertiesToolbarComponent colour: colour.CanEditSource = this; break;
+                    case FontPickerDynamicPropertisToolbarComponent font: font.CanEditSource = this; break;
+                    case FontSizeDynamicToolbarComponent size: size.CanEditSource = this; break;
+                    case SimpleFontStyleDynamicPropertiesToolbarComponent style: style.CanEditSource = this; break;
+                }
+                _components.Add(component);
+            }
+        }
+
+        private static KeyValuePair<string, Func<BaseDynamicPropertiesToolbarComponent>> Entry(string pProperty, Func<BaseDynamicPropertiesToolbarComponent> pComponent)
+        {
+            return new KeyValuePair<string, Func<BaseDynamicPropertiesToolbarComponent>>(pProperty, pComponent);
+        }
+
+        /// <summary>
+        /// A line ending's scale as the Properties panel lists it ("Auto" is 0, "50%" is 0.5).
+        /// </summary>
+        private static double LineEndingScale(string pScale)
+        {
+            return pScale == "Auto" ? 0 : double.Parse(pScale.TrimEnd('%')) / 100;
+        }
+
+        /// <summary>
+        /// The picture of the subject and layer flyout's button for the markup's kind, the kinds
+        /// told apart as the Properties tab tells them apart for its panels; a kind without one
+        /// gets no flyout.
+        /// </summary>
+        private static FlyoutImage? ImageTypeOf(Annotation pAnnotation)
+        {
+            switch (pAnnotation)
+            {
+                case AnnotationMeasureArea area:
+                    return area.MeasureIntent == PolygonMeasureIntentEnum.Volume ? FlyoutImage.volume : FlyoutImage.area;
+                case AnnotationMeasureCount _: return FlyoutImage.count;
+                case AnnotationMeasurePerimeter _: return FlyoutImage.perimeter;
+                case AnnotationMeasureDiameter _: return FlyoutImage.diameter;
+                case AnnotationMeasureRadius _: return FlyoutImage.radius;
+                case AnnotationMeasureAngle _: return FlyoutImage.angle;
+                case AnnotationBBImage _: return FlyoutImage.image;
+                case AnnotationSquare _: return FlyoutImage.rectangle;
+                case AnnotationCircle _: return FlyoutImage.ellipse;
+                case AnnotationArc _: return FlyoutImage.arc;
+                case AnnotationPolygon polygon:
+                    return polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud ? FlyoutImage.cloud : FlyoutImage.polygon;
+                case AnnotationLine line:
+                    switch (line.LineType)
+                    {
+                        case AnnotationLine.LineTypeEnum.Arrow: return FlyoutImage.arrow;
+                        case AnnotationLine.LineTypeEnum.Freehand: return FlyoutImage.ink;
+                        default: return line.IsMeasure ? FlyoutImage.length : FlyoutImage.line;
+                    }
+                case AnnotationText _: return FlyoutImage.note;
+                case AnnotationFreeText text:
+                    switch (text.FreeTextType)
+                    {
+                        case AnnotationFreeText.FreeTextTypeEnu.TypeWriter: return FlyoutImage.typewriter;
+                        case AnnotationFreeText.FreeTextTypeEnu.CloudPlusCallout: return FlyoutImage.cloudPlus;
+                        case AnnotationFreeText.FreeTextTypeEnu.Call_out: return FlyoutImage.callout;
+                        default: return FlyoutImage.textBox;
+                    }
+                case AnnotationInk ink: return ink.Highlight ? FlyoutImage.highlight : FlyoutImage.ink;
+                case AnnotationPolyline _: return FlyoutImage.polyline;
+                case AnnotationHighlight _: return FlyoutImage.textHighlight;
+                case AnnotationHyperlink _: return FlyoutImage.hyperlink;
+                case AnnotationFileAttachment _: return FlyoutImage.pinnedAttachment;
+                default: return null;
             }
         }
 
@@ -74,7 +249,20 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         public bool CanEdit { get; private set; }
 
         /// <summary>
-        /// The provider the subject and layer flyout reads and writes the markups' values through.
+        /// How many markups are selected.
+        /// </summary>
+        public int Count { get; private set; }
+
+        /// <summary>
+        /// The markups have no label of their own to show in the multi-select flyout.
+        /// </summary>
+        public bool HasLabel
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The provider the components read and write the markups' values through.
         /// </summary>
         public IAnnotationPropertyProvider PropertyProvider { get; private set; }
 
