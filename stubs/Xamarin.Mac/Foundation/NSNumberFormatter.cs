@@ -26,7 +26,7 @@ namespace Foundation
 
 		public NSNumberFormatterPadPosition PaddingPosition { get; set; }
 
-		public string PositiveFormat { get; set; }
+		public string PositiveFormat { get; set; } = "#";
 
 		public string NegativeFormat { get; set; }
 

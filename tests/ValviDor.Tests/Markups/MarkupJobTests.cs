@@ -870,6 +870,61 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 
+		/// <summary>The properties toolbar of the window the document shows in.</summary>
+		static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+			.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
+
+		/// <summary>Clicks the toolbar's first flyout button (the subject and layer's, or the selection's) at its place and
+		/// gives back the popover it shows.</summary>
+		static AppKit.NSPopover Flyout() => Launched.OnMain(() =>
+		{
+			AppKit.NSPopover shown = null;
+			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
+			Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First());
+			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+			return shown;
+		});
+
+		[Fact]
+		public void ToolbarFlyoutOpenedAndClosedLeavesTheDocumentAsItWas()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("flyout-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => doc.Save());
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice: nothing changed
+			var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
+			for (int i = 0; i < 2; i++)
+			{
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
+				Assert.NotNull(Flyout());
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
+			}
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			Assert.False(Launched.OnMain(() => doc.IsDirty));
+			Close(doc);
+		}
+
+		[Fact]
+		public void TwoMarkupsSelectedShowTheMultiSelectFlyout()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("multi-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Run("Markup.Ellipse");
+			Drag(new BBPointF(300, 300), new BBPointF(400, 380));
+			Assert.True(Launched.Menu("Edit > Select All"));
+			// the toolbar's selection button clicked at its place: its flyout counts the two markups selected
+			var popover = Flyout();
+			var view = Launched.OnMain(() => popover.ContentViewController.View);
+			Assert.IsType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.MultiSelect.MultiSelectInfoView>(view);
+			Assert.Contains("2", Launched.OnMain(() => Descendants(view).OfType<ElriLio.UIControls.BBStyledTextLabel>().Select(l => l.StringValue).ToList()));
+			Close(doc);
+		}
+
 		[Fact]
 		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
 		{
@@ -899,7 +954,7 @@ namespace ValviDor.Tests.Markups
 						.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
 					AppKit.NSPopover shown = null;
 					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
-					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().Single());
+					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().First());
 					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
 					return shown;
 				});

@@ -138,12 +138,15 @@ namespace Mac.Common.Dock.Properties
                     AnnotationFreeText annotation = pAnnotation as AnnotationFreeText;
                     switch (annotation.FreeTextType) {
                         case AnnotationFreeText.FreeTextTypeEnu.TypeWriter:
+                        case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
                             return this.Get<AnnotationTypeWriterPanelNode>();
                         case AnnotationFreeText.FreeTextTypeEnu.CloudPlusCallout:
                             return this.Get<AnnotationCloudPlusCalloutPanelNode>();
                         case AnnotationFreeText.FreeTextTypeEnu.Call_out:
+                        case AnnotationFreeText.FreeTextTypeEnu.Callout:
                             return this.Get<AnnotationCalloutPanelNode>();
-                        // TextBox and Variable share one panel.
+                        // TextBox and Variable share one panel, with the plain FreeText the text box tool makes.
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeText:
                         case AnnotationFreeText.FreeTextTypeEnu.TextBox:
                         case AnnotationFreeText.FreeTextTypeEnu.Variable:
                             return this.Get<AnnotationTextBoxPanelNode>();

@@ -125,13 +125,6 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     MinimumValue = 0, MaximumValue = 1, Increment = 0.05,
                     ToolTipText = CoreLocBind.Strings.StrOpacity
                 }),
-                Entry("Style", () => new LineStyleDynamicPropertiesToolbarComponent
-                {
-                    BindingPath = Path(nameof(IAnnotationPropertyProvider.LineStyle)),
-                    // the style is no ILineStyleOptions: the cloud options' button stays hidden
-                    LineStyleOptionsPath = Path(nameof(IAnnotationPropertyProvider.LineStyle)),
-                    ToolTipText = CoreLocBind.Strings.StrStyle
-                }),
                 Entry("LineWidth", () => new NumUpDownDynamicPropertiesToolbarComponent(this, Path(nameof(IAnnotationPropertyProvider.LineWidth)),
                     CoreLocBind.Strings.StrLineWeight, nameof(CanEdit), 0, 12, 0.5, false, 2, null, "{0} pt", 1)),
                 Entry("LineEnd", () => new LineEndingsDynamicPropertiesToolbarComponent
@@ -229,9 +222,11 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 case AnnotationFreeText text:
                     switch (text.FreeTextType)
                     {
-                        case AnnotationFreeText.FreeTextTypeEnu.TypeWriter: return FlyoutImage.typewriter;
+                        case AnnotationFreeText.FreeTextTypeEnu.TypeWriter:
+                        case AnnotationFreeText.FreeTextTypeEnu.Typewriter: return FlyoutImage.typewriter;
                         case AnnotationFreeText.FreeTextTypeEnu.CloudPlusCallout: return FlyoutImage.cloudPlus;
-                        case AnnotationFreeText.FreeTextTypeEnu.Call_out: return FlyoutImage.callout;
+                        case AnnotationFreeText.FreeTextTypeEnu.Call_out:
+                        case AnnotationFreeText.FreeTextTypeEnu.Callout: return FlyoutImage.callout;
                         default: return FlyoutImage.textBox;
                     }
                 case AnnotationInk ink: return ink.Highlight ? FlyoutImage.highlight : FlyoutImage.ink;
