@@ -25,6 +25,24 @@ namespace AppKit
 		/// <summary>As AppKit sizes a stepper: its two arrows, of a fixed size.</summary>
 		public override CGSize IntrinsicContentSize => new CGSize (15, 22);
 
+		/// <summary>As AppKit tracks a click on the arrows: the upper one steps the value up by the increment, the lower one
+		/// down (past a bound it wraps to the other if it may), then the action is sent.</summary>
+		public override void MouseDown (NSEvent theEvent)
+		{
+			if (!Enabled)
+				return;
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			bool up = IsFlipped ? p.Y < Bounds.GetMidY () : p.Y >= Bounds.GetMidY ();
+			double value = DoubleValue + (up ? Increment : -Increment);
+			if (ValueWraps && (value > MaxValue || value < MinValue))
+				value = up ? MinValue : MaxValue;
+			DoubleValue = value;
+			OnActivated ();
+		}
+
+		/// <summary>The click took its mouse up.</summary>
+		public override void MouseUp (NSEvent theEvent) { }
+
 		public override double DoubleValue {
 			get { return base.DoubleValue; }
 			set { base.DoubleValue = Math.Min (MaxValue, Math.Max (MinValue, value)); }

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Foundation
 {
-	/// <summary>Turns numbers into text and back with .NET formatting: decimal style with the fraction digits set,
+	/// <summary>Turns numbers into text and back with .NET formatting: with the fraction digits set (none unless set),
 	/// percent style with the multiplier (100 unless set), the minimum and maximum kept for validation.</summary>
 	public class NSNumberFormatter : NSFormatter
 	{
@@ -45,7 +45,7 @@ namespace Foundation
 			if (number == null)
 				return null;
 			double value = number.DoubleValue * Factor;
-			int digits = NumberStyle == NSNumberFormatterStyle.None ? 0 : (int)Math.Max(MinimumFractionDigits, Math.Min(MaximumFractionDigits, FractionDigitsOf(value)));
+			int digits = (int)Math.Max(MinimumFractionDigits, Math.Min(MaximumFractionDigits, FractionDigitsOf(value)));
 			string format = (UsesGroupingSeparator || NumberStyle == NSNumberFormatterStyle.Decimal ? "#,0" : "0") + (digits > 0 ? "." + new string('0', (int)MinimumFractionDigits) + new string('#', digits - (int)MinimumFractionDigits) : "");
 			string text = Math.Round(value, digits).ToString(format, Culture);
 			return NumberStyle == NSNumberFormatterStyle.Percent ? text + Culture.NumberFormat.PercentSymbol : text;

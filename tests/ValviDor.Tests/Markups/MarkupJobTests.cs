@@ -926,6 +926,38 @@ namespace ValviDor.Tests.Markups
 		}
 
 		[Fact]
+		public void ArrowsLineEndAndWidthSetOnTheToolbar()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("arrow-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Arrow");
+			Drag(new BBPointF(100, 100), new BBPointF(300, 200));
+			var arrow = Assert.IsType<AnnotationLine>(Assert.Single(doc.Pages[0].Annotations));
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(200, 150); });
+			var was = (arrow.LineEnd, arrow.BorderWidth);
+			// Diamond picked from the line end list clicked at its place; the line width's upper arrow clicked at its place
+			AppKit.NSApplication.QueueAnswers("Diamond");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.LineStartEndStyle.LineEndingsView>().Single().LineEndStyleDropdown));
+			Assert.Equal(Annotation.LineEndEnum.Diamond, arrow.LineEnd);
+			Launched.OnMain(() =>
+			{
+				var up = Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown.NumericUpDownView>().Single(v => v.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrLineWeight).Stepper;
+				Jobs.KeyboardShortcutJobTests.ClickAt(up.Window, up.ConvertPointToView(new CoreGraphics.CGPoint(up.Bounds.Width / 2, up.Bounds.Height * 3 / 4), null));
+			});
+			Assert.Equal(was.BorderWidth + 0.5f, arrow.BorderWidth);
+			// undone, the width and then the line end are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo") && Launched.Menu("Edit > Undo"));
+			Assert.Equal(was, (arrow.LineEnd, arrow.BorderWidth));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// saved (File > Save enabled) and read back with them
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			var read = (AnnotationLine)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
+			Assert.Equal((Annotation.LineEndEnum.Diamond, was.BorderWidth + 0.5f), (read.LineEnd, read.BorderWidth));
+			Close(doc);
+		}
+
+		[Fact]
 		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
 		{
 			Launched.Start();

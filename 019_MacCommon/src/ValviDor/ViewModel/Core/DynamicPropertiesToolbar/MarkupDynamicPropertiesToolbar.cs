@@ -9,6 +9,7 @@ using Platform.Common.Dock.Properties;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using CoreLocBind = Mirilix.Core.Localization.CoreLocBind;
+using LineEndEnum = Mirilix.Types.Core.Enums.LineEndEnum;
 using FlyoutImage = ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
@@ -130,9 +131,9 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 Entry("LineEnd", () => new LineEndingsDynamicPropertiesToolbarComponent
                 {
                     ShowStart = pSupported.Contains("LineStart"),
-                    StartStyleTypePath = Path(nameof(IAnnotationPropertyProvider.LineStart)),
+                    StartStyleTypePath = nameof(LineStart),
                     StartStyleScalePath = Path(nameof(IAnnotationPropertyProvider.LineStartScale)),
-                    EndStyleTypePath = Path(nameof(IAnnotationPropertyProvider.LineEnd)),
+                    EndStyleTypePath = nameof(LineEnd),
                     EndStyleScalePath = Path(nameof(IAnnotationPropertyProvider.LineEndScale)),
                     FillColorPath = Path(nameof(IAnnotationPropertyProvider.LineEndFillColor)),
                     ItemsSource = AnnotationPropertyManager.LINE_START_END_SCALES.Select(LineEndingScale).ToList()
@@ -254,6 +255,25 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         public bool HasLabel
         {
             get { return false; }
+        }
+
+        /// <summary>
+        /// The markups' line start, as the line ending lists give it (they list the same endings
+        /// in the same order).
+        /// </summary>
+        public LineEndEnum LineStart
+        {
+            get { return (LineEndEnum)(int)PropertyProvider.LineStart; }
+            set { PropertyProvider.LineStart = (Annotation.LineEndEnum)(int)value; }
+        }
+
+        /// <summary>
+        /// The markups' line end, as the line ending lists give it.
+        /// </summary>
+        public LineEndEnum LineEnd
+        {
+            get { return (LineEndEnum)(int)PropertyProvider.LineEnd; }
+            set { PropertyProvider.LineEnd = (Annotation.LineEndEnum)(int)value; }
         }
 
         /// <summary>
