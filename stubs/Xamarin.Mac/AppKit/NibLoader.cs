@@ -193,13 +193,17 @@ namespace AppKit
 			}
 			if ((string)element.Attribute("selectable") == "YES")
 				SetProperty(obj, "Selectable", true);
-			// A button's cell: a radio button's or a check box's type, and its state.
+			// A button's cell: a radio button's or a check box's type, a button's that shows it is on (its behavior changes
+			// its look when on: a toggle), and its state.
 			var buttonCell = element.Element("buttonCell");
 			if (obj is NSButton button && buttonCell != null)
 			{
 				string type = (string)buttonCell.Attribute("type");
+				var behavior = buttonCell.Elements("behavior").FirstOrDefault(b => (string)b.Attribute("key") == "behavior");
 				if (type == "radio" || type == "check")
 					button.SetButtonType(type == "radio" ? NSButtonType.Radio : NSButtonType.Switch);
+				else if (behavior != null && new[] { "changeContents", "changeBackground", "changeGray" }.Any(a => (string)behavior.Attribute(a) == "YES"))
+					button.SetButtonType(NSButtonType.Toggle);
 				if ((string)buttonCell.Attribute("state") == "on")
 					button.State = NSCellStateValue.On;
 			}

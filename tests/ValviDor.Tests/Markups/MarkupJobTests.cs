@@ -874,13 +874,13 @@ namespace ValviDor.Tests.Markups
 		static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 			.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
 
-		/// <summary>Clicks the toolbar's first flyout button (the subject and layer's, or the selection's) at its place and
-		/// gives back the popover it shows.</summary>
-		static AppKit.NSPopover Flyout() => Launched.OnMain(() =>
+		/// <summary>Clicks the flyout button (the toolbar's first, the subject and layer's or the selection's, unless given) at
+		/// its place and gives back the popover it shows.</summary>
+		static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
 		{
 			AppKit.NSPopover shown = null;
 			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
-			Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First());
+			Jobs.KeyboardShortcutJobTests.ClickIn(pButton ?? Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First());
 			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
 			return shown;
 		});
@@ -922,6 +922,41 @@ namespace ValviDor.Tests.Markups
 			var view = Launched.OnMain(() => popover.ContentViewController.View);
 			Assert.IsType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.MultiSelect.MultiSelectInfoView>(view);
 			Assert.Contains("2", Launched.OnMain(() => Descendants(view).OfType<ElriLio.UIControls.BBStyledTextLabel>().Select(l => l.StringValue).ToList()));
+			Close(doc);
+		}
+
+		[Fact]
+		public void TextBoxFontSizeAndBoldSetOnTheToolbar()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("fontsize-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
+			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type("Wall"); Jobs.Canvas.Click(400, 100); Jobs.Canvas.Click(200, 320); });
+			Func<AnnotationFreeText, (float, bool)> font = pBox => Launched.OnMain(() =>
+			{
+				var text = Assert.Single(pBox.RichText.GetElementsInRange(0, pBox.Contents.Length));
+				return (text.FontSize, text.FontStyle.HasFlag(Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu.Bold));
+			});
+			Assert.Equal((12f, false), font(box));
+			// 18 picked from the toolbar's font size list clicked at its place; Bold clicked in its Style flyout
+			AppKit.NSApplication.QueueAnswers("18");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single()));
+			Assert.Equal((18f, false), font(box));
+			var style = Flyout(Launched.OnMain(() => Descendants(Toolbar()).OfType<ElriLio.UIControls.BBStyledButton>().Single(b => b.Title == Mirilix.Core.Localization.CoreLocBind.Strings.StrStyle)));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(style.ContentViewController.View).OfType<global::Mac.Common.InvertibleIconButton>().First()));
+			Assert.Equal((18f, true), font(box));
+			// undone, the bold and then the size are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((18f, false), font(box));
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((12f, false), font(box));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// saved (File > Save enabled) and read back with them
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal((18f, true), font((AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations)));
 			Close(doc);
 		}
 

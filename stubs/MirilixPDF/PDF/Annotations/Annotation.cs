@@ -265,6 +265,8 @@ namespace Mirilix.PDF.Annotations
 				sb.Append (nameof (area.Cutouts)).Append ('=').Append (string.Join ("|", area.Cutouts.Select (Format))).Append ('\n');
 			if (this is AnnotationTextMarkup markup)
 				sb.Append (nameof (markup.QuadRects)).Append ('=').Append (string.Join ("|", markup.QuadRects.Select (q => Format (q)))).Append ('\n');
+			if (this is AnnotationMarkup styled && styled.RichText.Styled)
+				sb.Append (nameof (styled.RichText)).Append ('=').Append (styled.RichText.SaveXML ().Replace ("\n", "\u001E")).Append ('\n');
 			return sb.ToString ();
 		}
 
@@ -292,6 +294,8 @@ namespace Mirilix.PDF.Annotations
 					markup.QuadRects.Clear ();
 					markup.QuadRects.AddRange (line.Substring (i + 1).Split ('|', StringSplitOptions.RemoveEmptyEntries).Select (q => (BBRectangleF)Parse (q, typeof (BBRectangleF))));
 				}
+				if (i > 0 && this is AnnotationMarkup styled && line.Substring (0, i) == nameof (styled.RichText))
+					styled.RichText.LoadXML (line.Substring (i + 1).Replace ("\u001E", "\n"));
 				if (i <= 0 || !props.TryGetValue (line.Substring (0, i), out var p))
 					continue;
 				p.SetValue (this, Parse (line.Substring (i + 1), p.PropertyType));
@@ -305,6 +309,9 @@ namespace Mirilix.PDF.Annotations
 		internal void RestoreData (string pData)
 		{
 			var given = pData.Split ('\n').Select (l => l.Split ('=') [0]).ToHashSet ();
+			// text with no styles then has none again
+			if (this is AnnotationMarkup styled && styled.RichText.Styled && !given.Contains (nameof (styled.RichText)))
+				styled.RichText.LoadXML ("<body>" + System.Security.SecurityElement.Escape (styled.RichText.GetFlatText ()) + "</body>");
 			foreach (var p in DataProperties (GetType ()))
 				if (!p.PropertyType.IsValueType && !given.Contains (p.Name))
 					p.SetValue (this, null);

@@ -134,6 +134,8 @@ namespace Mirilix.PDF.Fonts.RichText
 			int s = Math.Clamp (Math.Min (pStart, pEnd), 0, m_oChars.Count), e = Math.Clamp (Math.Max (pStart, pEnd), 0, m_oChars.Count);
 			for (int i = s; i < e; i++)
 				m_oChars [i].Styles [pStyle] = pValue;
+			if (e > s)
+				Regroup ();
 			var item = new RichTextStyleItem (pStyle, pValue, s, e);
 			StyleQueue.Add (item);
 			OnStyleAdded?.Invoke (item);

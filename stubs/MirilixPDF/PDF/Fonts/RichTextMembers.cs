@@ -130,23 +130,128 @@ namespace Mirilix.PDF.Fonts.RichText
 
 		public void DoTextChanged (int pStart, int pRemoved, int pAdded) => OnTextChanged?.Invoke (new TextChangeArgs (GetFlatText ()));
 
-		/// <summary>The text as XML: a body element with the text.</summary>
+		/// <summary>The text as XML: a body element with the text, a run of characters of one style set on them in a span
+		/// whose attributes are those styles.</summary>
 		public string SaveXML ()
 		{
 			var sb = new StringBuilder ();
 			using (var w = XmlWriter.Create (sb, new XmlWriterSettings { OmitXmlDeclaration = true })) {
 				w.WriteStartElement ("body");
-				w.WriteString (GetFlatText ());
+				foreach (var run in Runs ()) {
+					if (run.Styles.Count > 0) {
+						w.WriteStartElement ("span");
+						foreach (var kv in run.Styles)
+							w.WriteAttributeString (kv.Key.ToString (), kv.Value is BBColor c ? c.ToArgb ().ToString (System.Globalization.CultureInfo.InvariantCulture)
+								: kv.Value is AFontItem f ? f.FamilyName
+								: Convert.ToString (kv.Value, System.Globalization.CultureInfo.InvariantCulture));
+					}
+					w.WriteString (run.Text);
+					if (run.Styles.Count > 0)
+						w.WriteEndElement ();
+				}
 				w.WriteEndElement ();
 			}
 			return sb.ToString ();
 		}
 
+		/// <summary>Reads what SaveXML wrote: the text, each span's styles set on its characters.</summary>
 		public void LoadXML (string pXml)
 		{
 			var doc = new XmlDocument ();
 			doc.LoadXml (pXml);
 			LoadFlatText (doc.DocumentElement?.InnerText ?? string.Empty);
+			int at = 0;
+			foreach (XmlNode node in doc.DocumentElement.ChildNodes) {
+				int length = node.InnerText.Length;
+				foreach (XmlAttribute attr in node.Attributes?.Cast<XmlAttribute> () ?? Enumerable.Empty<XmlAttribute> ()) {
+					var style = (RichTextStyleSetEnu)Enum.Parse (typeof (RichTextStyleSetEnu), attr.Name);
+					object value = StyleValue (style, attr.Value);
+					for (int i = at; i < at + length && i < m_oChars.Count; i++)
+						m_oChars [i].Styles [style] = value;
+				}
+				at += length;
+			}
+			Regroup ();
+		}
+
+		/// <summary>A style's value read back, of the type its setters give it.</summary>
+		static object StyleValue (RichTextStyleSetEnu pStyle, string pText)
+		{
+			var inv = System.Globalization.CultureInfo.InvariantCulture;
+			switch (pStyle) {
+			case RichTextStyleSetEnu.FontSize: case RichTextStyleSetEnu.FONTSIZE: case RichTextStyleSetEnu.FontSizePts: case RichTextStyleSetEnu.LineHeight:
+				return float.Parse (pText, inv);
+			case RichTextStyleSetEnu.FontStyle:
+				return Enum.Parse (typeof (Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu), pText);
+			case RichTextStyleSetEnu.Justification:
+				return Enum.Parse (typeof (Annotation.JustificationEnu), pText);
+			case RichTextStyleSetEnu.VAlign:
+				return Enum.Parse (typeof (VJustificationEnu), pText);
+			case RichTextStyleSetEnu.TextColor: case RichTextStyleSetEnu.TEXTCOLOR: case RichTextStyleSetEnu.Color: case RichTextStyleSetEnu.FontColor:
+				return BBColor.FromArgb (int.Parse (pText, inv));
+			case RichTextStyleSetEnu.Font:
+				return new StandardFontItem (pText);
+			default:
+				bool b;
+				return bool.TryParse (pText, out b) ? (object)b : pText;
+			}
+		}
+
+		/// <summary>Whether any character has a style set.</summary>
+		public bool Styled => m_oChars.Any (c => c.Styles.Count > 0);
+
+		/// <summary>The runs of characters of the same styles, in order.</summary>
+		List<(string Text, Dictionary<RichTextStyleSetEnu, object> Styles)> Runs ()
+		{
+			var runs = new List<(string Text, Dictionary<RichTextStyleSetEnu, object> Styles)> ();
+			foreach (var c in m_oChars) {
+				if (runs.Count > 0 && SameStyles (runs [runs.Count - 1].Styles, c.Styles))
+					runs [runs.Count - 1] = (runs [runs.Count - 1].Text + c.Char, runs [runs.Count - 1].Styles);
+				else
+					runs.Add ((c.Char.ToString (), c.Styles));
+			}
+			return runs;
+		}
+
+		static bool SameStyles (Dictionary<RichTextStyleSetEnu, object> a, Dictionary<RichTextStyleSetEnu, object> b) =>
+			a.Count == b.Count && a.All (kv => b.TryGetValue (kv.Key, out var v) && Equals (v, kv.Value));
+
+		/// <summary>One text element a run of characters of the same styles, in one span, its properties those styles.</summary>
+		void Regroup ()
+		{
+			Body.Children.Clear ();
+			var span = new SpanElement { Parent = Body };
+			Body.Children.Add (span);
+			int at = 0;
+			foreach (var run in Runs ()) {
+				var text = new TextElement (run.Text) { Parent = span };
+				span.Children.Add (text);
+				foreach (var kv in run.Styles)
+					Apply (text, kv.Key, kv.Value);
+				for (int i = at; i < at + run.Text.Length; i++)
+					m_oChars [i].Parent = text;
+				at += run.Text.Length;
+			}
+		}
+
+		static void Apply (AElement pElement, RichTextStyleSetEnu pStyle, object pValue)
+		{
+			switch (pStyle) {
+			case RichTextStyleSetEnu.FontSize: case RichTextStyleSetEnu.FONTSIZE: case RichTextStyleSetEnu.FontSizePts:
+				pElement.FontSize = Convert.ToSingle (pValue); break;
+			case RichTextStyleSetEnu.FontStyle:
+				pElement.FontStyle = (Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu)pValue; break;
+			case RichTextStyleSetEnu.Underline: pElement.Underline = Convert.ToBoolean (pValue); break;
+			case RichTextStyleSetEnu.StrikeThrough: case RichTextStyleSetEnu.Strikeout: pElement.LineThrough = Convert.ToBoolean (pValue); break;
+			case RichTextStyleSetEnu.Superscript: pElement.Superscript = Convert.ToBoolean (pValue); break;
+			case RichTextStyleSetEnu.Subscript: pElement.Subscript = Convert.ToBoolean (pValue); break;
+			case RichTextStyleSetEnu.Justification: pElement.Justification = (Annotation.JustificationEnu)pValue; break;
+			case RichTextStyleSetEnu.TextColor: case RichTextStyleSetEnu.TEXTCOLOR: case RichTextStyleSetEnu.Color: case RichTextStyleSetEnu.FontColor:
+				pElement.Color = (BBColor)pValue; break;
+			case RichTextStyleSetEnu.Font:
+				if (pValue is AFontItem font) { pElement.FontItem = font; pElement.FontFamily = font.FamilyName; }
+				break;
+			}
 		}
 
 		// Rendering draws nothing.
