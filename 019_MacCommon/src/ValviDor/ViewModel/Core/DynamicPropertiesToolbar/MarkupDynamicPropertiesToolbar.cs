@@ -4,11 +4,15 @@ using System.Linq;
 using Mac.Common.Dock.Properties;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.IOS.Common.MarkupMode;
+using Mirilix.IOS.Common.SelectionItems;
+using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.PDF.Annotations;
 using Platform.Common.Dock.Properties;
+using ValviDor.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using CoreLocBind = Mirilix.Core.Localization.CoreLocBind;
+using LineStyleDropdownItem = Mac.Common.LineStyleDropdownItem;
 using LineEndEnum = Mirilix.Types.Core.Enums.LineEndEnum;
 using FlyoutImage = ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType;
 
@@ -125,6 +129,13 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     BindingPath = Path(nameof(IAnnotationPropertyProvider.Opacity)),
                     MinimumValue = 0, MaximumValue = 1, Increment = 0.05,
                     ToolTipText = CoreLocBind.Strings.StrOpacity
+                }),
+                Entry("Style", () => new LineStyleDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = nameof(LineStyle),
+                    // the style has no cloud options of its own (no ILineStyleOptions): their button stays hidden
+                    LineStyleOptionsPath = nameof(LineStyle),
+                    ToolTipText = CoreLocBind.Strings.StrStyle
                 }),
                 Entry("LineWidth", () => new NumUpDownDynamicPropertiesToolbarComponent(this, Path(nameof(IAnnotationPropertyProvider.LineWidth)),
                     CoreLocBind.Strings.StrLineWeight, nameof(CanEdit), 0, 12, 0.5, false, 2, null, "{0} pt", 1)),
@@ -255,6 +266,24 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         public bool HasLabel
         {
             get { return false; }
+        }
+
+        /// <summary>
+        /// The markups' line style, as the line style list gives it (by its title); one picked from the list is set
+        /// unless it is the one they have.
+        /// </summary>
+        public ILineStyleModel LineStyle
+        {
+            get
+            {
+                var style = PropertyProvider.LineStyle as LineStyleItem;
+                return style == null ? null : new LineStyleDropdownItem(style.Title, style.Title, null, style);
+            }
+            set
+            {
+                if (value != null && value.Name != LineStyle?.Name)
+                    PropertyProvider.LineStyle = value.Data as ALineStyle;
+            }
         }
 
         /// <summary>
