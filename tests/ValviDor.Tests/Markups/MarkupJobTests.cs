@@ -1015,16 +1015,6 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
 				Assert.Same(squares[0], Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				// the toolbar's subject and layer button clicked at its place: its popover shows the selected rectangle's subject
-				AppKit.NSPopover Flyout() => Launched.OnMain(() =>
-				{
-					var toolbar = Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
-						.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
-					AppKit.NSPopover shown = null;
-					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
-					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().First());
-					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
-					return shown;
-				});
 				var popover = Flyout();
 				var field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
 				Assert.Equal("Rectangle", Launched.OnMain(() => field.StringValue));
