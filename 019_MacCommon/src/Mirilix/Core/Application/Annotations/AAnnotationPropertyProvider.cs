@@ -291,7 +291,7 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual bool BlendMode
 		{
 			get { return ActiveAnnotation != null && ActiveAnnotation.BlendMode == BlendModeEnum.Multiply; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.BlendMode, value); }
+			set { if (value != BlendMode) UpdateAnnotation(true, AnnotationPropertyEnu.BlendMode, value); }
 		}
 
 		public virtual float? Opacity

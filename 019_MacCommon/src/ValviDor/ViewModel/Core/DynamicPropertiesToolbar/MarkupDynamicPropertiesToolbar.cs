@@ -124,6 +124,10 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     AllowTransparent = true,
                     ToolTipText = CoreLocBind.Strings.StrFillColor
                 }),
+                Entry("Highlight", () => new HighlightDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.BlendMode))
+                }),
                 Entry("Opacity", () => new OpacityDynamicPropertiesToolbarComponent
                 {
                     BindingPath = Path(nameof(IAnnotationPropertyProvider.Opacity)),
@@ -156,6 +160,9 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 Entry("FontSize", () => new FontSizeDynamicToolbarComponent
                 {
                     BindingPath = Path(nameof(IAnnotationPropertyProvider.FontSize)),
+                    // a text box that sizes its font to fit has no size to pick
+                    AutoSizeSource = pSupported.Contains("AutoFontSize") ? PropertyProvider : null,
+                    IsAutoSizePath = pSupported.Contains("AutoFontSize") ? nameof(IAnnotationPropertyProvider.AutoSizeFont) : null,
                     ItemsSource = Platform.Common.Constants.SUPPORTED_FONT_SIZES.Select(double.Parse).ToList(),
                 }),
                 Entry("FontStyle", () => new SimpleFontStyleDynamicPropertiesToolbarComponent
