@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Mac.Common.Dock.Properties;
 using Mirilix.Core.Application.Annotations;
@@ -7,13 +8,14 @@ using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.IOS.Common.SelectionItems;
 using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.PDF.Annotations;
+using Mirilix.PDF.Fonts.RichText;
+using Mirilix.Types.Core.Enums;
 using Platform.Common.Dock.Properties;
 using ValviDor.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using CoreLocBind = Mirilix.Core.Localization.CoreLocBind;
 using LineStyleDropdownItem = Mac.Common.LineStyleDropdownItem;
-using LineEndEnum = Mirilix.Types.Core.Enums.LineEndEnum;
 using FlyoutImage = ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType;
 
 namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
@@ -25,7 +27,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
     /// multi-select flyout, then the controls for the properties all of their kinds support. With
     /// no primary markup it has no controls.
     /// </summary>
-    public class MarkupDynamicPropertiesToolbar : IDynamicPropertiesToolbar
+    public class MarkupDynamicPropertiesToolbar : IDynamicPropertiesToolbar, ITextStyleExtendedModel
     {
         private readonly List<BaseDynamicPropertiesToolbarComponent> _components = new List<BaseDynamicPropertiesToolbarComponent>();
 
@@ -165,13 +167,26 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     IsAutoSizePath = pSupported.Contains("AutoFontSize") ? nameof(IAnnotationPropertyProvider.AutoSizeFont) : null,
                     ItemsSource = Platform.Common.Constants.SUPPORTED_FONT_SIZES.Select(double.Parse).ToList(),
                 }),
-                Entry("FontStyle", () => new SimpleFontStyleDynamicPropertiesToolbarComponent
+                Entry("FontStyle", () =>
                 {
-                    IsBoldPath = Path(nameof(IAnnotationPropertyProvider.Bold)),
-                    IsItalicPath = Path(nameof(IAnnotationPropertyProvider.Italic)),
-                    IsUnderlinedPath = Path(nameof(IAnnotationPropertyProvider.FontUnderline)),
-                    IsStrikeThroughPath = Path(nameof(IAnnotationPropertyProvider.FontStrikeThrough)),
-                    ToolTipText = CoreLocBind.Strings.StrStyle
+                    // a text box's style flyout also aligns its text and sets its script, line spacing and margins
+                    SimpleFontStyleDynamicPropertiesToolbarComponent style = !pSupported.Contains("HorizontalAlignment")
+                        ? new SimpleFontStyleDynamicPropertiesToolbarComponent()
+                        : new ComplexFontStyleDynamicPropertiesToolbarComponent
+                        {
+                            EnableVerticalAlignment = pSupported.Contains("VerticalAlignment"),
+                            EnableLineSpacingAndMargins = pSupported.Contains("LineSpace") && pSupported.Contains("Margin"),
+                            IsSuperScriptPath = Path(nameof(IAnnotationPropertyProvider.FontSuperscript)),
+                            IsSubScriptPath = Path(nameof(IAnnotationPropertyProvider.FontSubscript)),
+                            LineSpacingPath = Path(nameof(IAnnotationPropertyProvider.LineSpace)),
+                            MarginPath = Path(nameof(IAnnotationPropertyProvider.Margin))
+                        };
+                    style.IsBoldPath = Path(nameof(IAnnotationPropertyProvider.Bold));
+                    style.IsItalicPath = Path(nameof(IAnnotationPropertyProvider.Italic));
+                    style.IsUnderlinedPath = Path(nameof(IAnnotationPropertyProvider.FontUnderline));
+                    style.IsStrikeThroughPath = Path(nameof(IAnnotationPropertyProvider.FontStrikeThrough));
+                    style.ToolTipText = CoreLocBind.Strings.StrStyle;
+                    return style;
                 }),
                 Entry("AutoFontSize", () => new AutoSizeTextDynamicPropertiesToolbarComponent
                 {
@@ -310,6 +325,38 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         {
             get { return (LineEndEnum)(int)PropertyProvider.LineEnd; }
             set { PropertyProvider.LineEnd = (Annotation.LineEndEnum)(int)value; }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The text's alignment, as the style flyout's buttons give it (the same alignments in the same order).
+        /// </summary>
+        public HorizontalAlignmentEnum? Justification
+        {
+            get { return (HorizontalAlignmentEnum)(int)PropertyProvider.FontAlignment; }
+            set
+            {
+                if (!value.HasValue || value == Justification)
+                    return;
+                PropertyProvider.FontAlignment = (Annotation.JustificationEnu)(int)value.Value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Justification)));
+            }
+        }
+
+        /// <summary>
+        /// The text's vertical alignment, as the style flyout's buttons give it.
+        /// </summary>
+        public VerticalAlignmentEnum? VerticalAlignment
+        {
+            get { return (VerticalAlignmentEnum)(int)PropertyProvider.FontVAlignment; }
+            set
+            {
+                if (!value.HasValue || value == VerticalAlignment)
+                    return;
+                PropertyProvider.FontVAlignment = (PDFRichText.VJustificationEnu)(int)value.Value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(VerticalAlignment)));
+            }
         }
 
         /// <summary>
