@@ -46,7 +46,12 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationLine : AnnotationPolyline
 	{
 		public AnnotationLine () : base (AnnotationTypeEnu.Line) { }
-		public AnnotationLine (AnnotationTypeEnu pType) : base (pType) { }
+		/// <summary>A line of the type; an arrow's line type is Arrow.</summary>
+		public AnnotationLine (AnnotationTypeEnu pType) : base (pType)
+		{
+			if (pType == AnnotationTypeEnu.Arrow || pType == AnnotationTypeEnu.ArrowLine)
+				LineType = LineTypeEnum.Arrow;
+		}
 
 		/// <summary>The first point.</summary>
 		public BBPointF StartPoint {
