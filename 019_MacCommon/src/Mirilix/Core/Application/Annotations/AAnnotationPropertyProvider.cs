@@ -608,6 +608,15 @@ namespace Mirilix.Core.Application.Annotations
 		}
 
 		/// <summary>
+		/// A measurement's label, as the Markups list's Label column shows it; set, as one change.
+		/// </summary>
+		public virtual string Label
+		{
+			get { return ActiveAnnotation?.Label; }
+			set { if (value != Label) UpdateAnnotation(true, AnnotationPropertyEnu.Subject, value, (pAnnotation, pProperty, pValue) => pAnnotation.Label = (string)pValue); }
+		}
+
+		/// <summary>
 		/// The layer the active annotation is on (null: none). Set, the active annotations go onto
 		/// that layer as one change, as the Markup Layer menu puts them.
 		/// </summary>

@@ -86,6 +86,7 @@ namespace Mirilix.Core.Application.Annotations
 		#region General
 		string Author { get; set; }
 		string Subject { get; set; }
+		string Label { get; set; }
 		ValviDor.Model.Core.Interfaces.DocumentModels.Layers.ILayerModel Layer { get; set; }
 		string Comments { get; set; }
 		bool Lock { get; set; }

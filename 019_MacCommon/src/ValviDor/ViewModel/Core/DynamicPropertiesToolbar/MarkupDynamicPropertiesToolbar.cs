@@ -53,6 +53,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 supported.IntersectWith(SupportedProperties(annotation));
             }
             Count = selected.Count;
+            HasLabel = selected.All(a => (a as AnnotationMarkup)?.IsMeasure == true);
 
             FlyoutImage? imageType = ImageTypeOf(pPrimary);
             if (Count > 1)
@@ -64,21 +65,25 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer)),
                     LayersDataSource = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
                     HasLabelPath = nameof(HasLabel),
+                    LabelPath = Path(nameof(IAnnotationPropertyProvider.Label)),
                     TotalCountPath = nameof(Count),
                     CanEditPath = nameof(CanEdit)
                 });
             }
             else if (imageType.HasValue)
             {
-                _components.Add(new SubjectLayerFlyoutDynamicPropertiesToolbarComponent
+                // a measurement's flyout also has its label
+                _components.Add((pPrimary as AnnotationMarkup)?.IsMeasure != true ? new SubjectLayerFlyoutDynamicPropertiesToolbarComponent() : new SubjectLabelLayerFlyoutDynamicPropertiesToolbarComponent
                 {
-                    SourceObject = this,
-                    SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject)),
-                    LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer)),
-                    LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
-                    ImageType = imageType.Value,
-                    CanEditPath = nameof(CanEdit)
+                    LabelPath = Path(nameof(IAnnotationPropertyProvider.Label))
                 });
+                var flyout = (SubjectLayerFlyoutDynamicPropertiesToolbarComponent)_components.Last();
+                flyout.SourceObject = this;
+                flyout.SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject));
+                flyout.LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer));
+                flyout.LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document));
+                flyout.ImageType = imageType.Value;
+                flyout.CanEditPath = nameof(CanEdit);
             }
             AddPropertyComponents(supported);
         }
@@ -283,12 +288,9 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         public int Count { get; private set; }
 
         /// <summary>
-        /// The markups have no label of their own to show in the multi-select flyout.
+        /// Whether the markups are measurements, which have a label.
         /// </summary>
-        public bool HasLabel
-        {
-            get { return false; }
-        }
+        public bool HasLabel { get; private set; }
 
         /// <summary>
         /// The markups' line style, as the line style list gives it (by its title); one picked from the list is set
