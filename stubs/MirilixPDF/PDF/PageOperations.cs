@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Mirilix.Core.Graphics;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using Mirilix.PDF.OptionalContent;
@@ -57,8 +58,8 @@ namespace Mirilix.PDF
 		/// <summary>Instance IDs of sequences whose markups are flattened with the chosen ones.</summary>
 		public HashSet<string> Sequences { get; set; }
 
-		/// <summary>True when the annotation is a markup of the chosen set: a selected set takes the selected markups,
-		/// a filtered set skips filtered-out ones; markups of the listed sequences always count.</summary>
+		/// <summary>True when the annotation is a markup of the chosen set whose type is ticked: a selected set takes the selected
+		/// markups, a filtered set skips filtered-out ones; markups of the listed sequences always count.</summary>
 		public bool CheckAnnotation (Annotation pAnnotation, object pContext = null)
 		{
 			var markup = pAnnotation as AnnotationMarkup;
@@ -66,6 +67,8 @@ namespace Mirilix.PDF
 				return false;
 			if (markup.Sequence != null && Sequences != null && Sequences.Contains (markup.Sequence.InstanceID))
 				return true;
+			if (!IsTypeTicked (markup))
+				return false;
 			switch (MarkupSet) {
 			case MarkupSetEnum.ExcludeFiltered:
 				return !markup.Filtered;
@@ -73,6 +76,30 @@ namespace Mirilix.PDF
 				return SelectedAnnots != null && SelectedAnnots.Contains (markup);
 			default:
 				return true;
+			}
+		}
+
+		/// <summary>The flag of the markup's type (a grouped markup's is Groups); a kind no flag names is always ticked.</summary>
+		bool IsTypeTicked (AnnotationMarkup pMarkup)
+		{
+			if (pMarkup.IsGrouped)
+				return FlattenGroups;
+			switch (pMarkup) {
+			case AnnotationBRXStamp stamp: return stamp.Snapshot ? FlattenSnapshot : FlattenTextStamp;
+			case AnnotationBBImage: return FlattenBBImage;
+			case AnnotationCircle: return FlattenCircle;
+			case AnnotationSquare: return FlattenSquare;
+			case AnnotationTextMarkup or AnnotationCaret: return FlattenTextMarkup;
+			case AnnotationFreeText text: return text.FreeTextType is AnnotationFreeText.FreeTextTypeEnu.Flag or AnnotationFreeText.FreeTextTypeEnu.BBFlag ? FlattenFlag
+				: text.Cloud9Friend != null ? FlattenCloud9 : FlattenFreeText;
+			case AnnotationInk: return FlattenInk;
+			case AnnotationFileAttachment: return FlattenFileAttachment;
+			case AnnotationText: return FlattenTextNote;
+			case AnnotationMeasureArea: return FlattenMeasureArea;
+			case AnnotationPolygon polygon: return polygon.Cloud9Friend != null ? FlattenCloud9 : FlattenPolygon;
+			case AnnotationLine: return FlattenLine;
+			case AnnotationPolyline: return FlattenPolyLine;
+			default: return true;
 			}
 		}
 	}
@@ -138,8 +165,11 @@ namespace Mirilix.PDF
 			return any;
 		}
 
-		/// <summary>Adds the source page of the insert data as a layer of this page: one optional content group per layer name, shared across calls through pOCGroups;
-		/// without a layer name (merging) the source's markups keep their own layers. Each group used becomes one of this document's layers.</summary>
+		/// <summary>The content of pages overlaid on this one (AddPageLayers): each over its box, on its layer (or none), behind this page's content or in front.</summary>
+		internal List<(OwnContent Content, BBRectangleF Box, OCGroup Layer, bool Behind)> Overlaid { get; } = new List<(OwnContent, BBRectangleF, OCGroup, bool)> ();
+
+		/// <summary>Adds the source page of the insert data as a layer of this page: its content and markups, on one optional content group per layer name, shared across calls through pOCGroups;
+		/// without a layer name (merging) the source's markups keep their own layers and its content is on none. Each group used becomes one of this document's layers.</summary>
 		public void AddPageLayers (ref List<OCGroup> pOCGroups, IInsertLayerData pBase, IInsertLayerData pData, int pIndex, bool pAddToActivePage, bool pUseFileNameAsLayerName, bool pToBackground, int pProgressID)
 		{
 			if (pData?.Document == null || pData.Pages == null || pData.Pages.Count == 0)
@@ -160,6 +190,12 @@ namespace Mirilix.PDF
 			var sourcePage = source < pData.Document.Pages.Count ? pData.Document.Pages [source] : null;
 			if (sourcePage == null || ReferenceEquals (sourcePage, this))
 				return;
+			// its content (its own and what is built or overlaid on it, as a one-page PDF gives it) is drawn on this page, on its layer
+			var pdf = sourcePage.ContentPdf.Pdf;
+			Dictionary<string, string> objects = null;
+			var read = pdf == null ? null : PdfFileReader.ReadPages (pdf, out objects);
+			if (read?.Count > 0)
+				Overlaid.Add ((PdfFileReader.ReadContent (read [0].Body, objects), sourcePage.MediaBox, group, pToBackground));
 			foreach (var annotation in sourcePage.Annotations.ToList ()) {
 				var copy = Annotations.Add (annotation.TYPE.ToString (), annotation.GetData (false), true, false);
 				if (copy == null)
@@ -235,12 +271,39 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class Annotation
 	{
-		/// <summary>The annotation's rect as a region to hit, in PDF points as its callers test it (a lasso's PDF path, a
-		/// point taken to PDF), at any rotation and scale of the view.</summary>
+		/// <summary>Where the annotation is drawn as a region to hit, in PDF points as its callers test it (a lasso's PDF path, a
+		/// point taken to PDF), at any rotation and scale of the view: the cells where a click finds it (IsDrawnAt at a handle's
+		/// reach at the scale), a row's run of them one box, stretched down while the next row has the same run. A cell is the
+		/// reach square (at most 500 a side, a cell's half diagonal then the reach), so no stroke passes between cells' middles.</summary>
 		public IHitTester GetHitTester (int pRotation, float pScale, float pBaseScale)
 		{
-			var r = Rect;
-			return new Mirilix.Apple.PDF.AppleHitTester (new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft });
+			float reach = ControlPoint.CONTROL_POINT_SELECTION_RADIUS / (pScale > 0 ? pScale : 1f);
+			float cell = Math.Max (reach, Math.Max (Rect.Width, Rect.Height) / 500);
+			reach = Math.Max (reach, cell * 0.71f);
+			var box = BBRectangleF.Inflate (Rect, reach, reach);
+			var runs = new List<BBRectangleF> ();
+			var above = new Dictionary<(int, int), int> ();
+			for (float y = box.Top; y < box.Bottom; y += cell) {
+				var row = new Dictionary<(int, int), int> ();
+				bool Drawn (int pCell) => box.Left + pCell * cell < box.Right && IsDrawnAt (new BBPointF (box.Left + (pCell + 0.5f) * cell, y + cell / 2), reach);
+				for (int first = 0; box.Left + first * cell < box.Right; first++) {
+					if (!Drawn (first))
+						continue;
+					int last = first;
+					while (Drawn (last + 1))
+						last++;
+					if (above.TryGetValue ((first, last), out int i))
+						runs [i] = new BBRectangleF (runs [i].X, runs [i].Y, runs [i].Width, runs [i].Height + cell);
+					else {
+						i = runs.Count;
+						runs.Add (new BBRectangleF (box.Left + first * cell, y, (last - first + 1) * cell, cell));
+					}
+					row [(first, last)] = i;
+					first = last;
+				}
+				above = row;
+			}
+			return new Mirilix.Apple.PDF.AppleHitTester (runs.Select (r => new [] { r.TopLeft, r.TopRight, r.BottomRight, r.BottomLeft }).ToArray ());
 		}
 	}
 }
@@ -250,17 +313,20 @@ namespace Mirilix.Apple.PDF
 	/// <summary>A hit region held as a CoreGraphics path.</summary>
 	public partial class AppleHitTester : Mirilix.PDF.Annotations.IHitTester
 	{
-		public AppleHitTester (Mirilix.Core.Graphics.BBPointF[] pOutline)
+		/// <summary>The region inside the outlines, each a closed subpath (the outlines do not overlap).</summary>
+		public AppleHitTester (params Mirilix.Core.Graphics.BBPointF[][] pOutlines)
 		{
 			CGPath = new CoreGraphics.CGPath ();
-			for (int i = 0; i < pOutline.Length; i++) {
-				if (i == 0)
-					CGPath.MoveToPoint (pOutline [i].X, pOutline [i].Y);
-				else
-					CGPath.AddLineToPoint (pOutline [i].X, pOutline [i].Y);
+			foreach (var outline in pOutlines) {
+				for (int i = 0; i < outline.Length; i++) {
+					if (i == 0)
+						CGPath.MoveToPoint (outline [i].X, outline [i].Y);
+					else
+						CGPath.AddLineToPoint (outline [i].X, outline [i].Y);
+				}
+				if (outline.Length > 0)
+					CGPath.CloseSubpath ();
 			}
-			if (pOutline.Length > 0)
-				CGPath.CloseSubpath ();
 		}
 
 		public CoreGraphics.CGPath CGPath { get; }

@@ -3,9 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Mac.Common.Dock.Properties;
+using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Utilities.GUI;
 using Mirilix.IOS.Common.MarkupMode;
 using Mirilix.IOS.Common.SelectionItems;
+using Mirilix.PDF;
 using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts.RichText;
@@ -14,6 +18,7 @@ using Platform.Common.Dock.Properties;
 using ValviDor.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using ValviDor.ViewModel.Core.Layers;
 using CoreLocBind = Mirilix.Core.Localization.CoreLocBind;
 using LineStyleDropdownItem = Mac.Common.LineStyleDropdownItem;
 using FlyoutImage = ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType;
@@ -67,7 +72,8 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     HasLabelPath = nameof(HasLabel),
                     LabelPath = Path(nameof(IAnnotationPropertyProvider.Label)),
                     TotalCountPath = nameof(Count),
-                    CanEditPath = nameof(CanEdit)
+                    CanEditPath = nameof(CanEdit),
+                    CreateLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document))
                 });
             }
             else if (imageType.HasValue)
@@ -84,8 +90,25 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 flyout.LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document));
                 flyout.ImageType = imageType.Value;
                 flyout.CanEditPath = nameof(CanEdit);
+                flyout.CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document));
             }
             AddPropertyComponents(supported);
+        }
+
+        /// <summary>
+        /// The flyout's 'create new layer': the layer named in its dialog is added to the document
+        /// and the markups are put on it.
+        /// </summary>
+        private void CreateNewLayer(Document pDocument)
+        {
+            var dialog = new CreateNewLayerDialogViewModel(string.Empty);
+            dialog.DialogService.ShowModal(dialog, pClosed =>
+            {
+                if (pClosed.Result == BBDialogResult.OK && !string.IsNullOrWhiteSpace(dialog.LayerName))
+                {
+                    PropertyProvider.Layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
+                }
+            });
         }
 
         /// <summary>
