@@ -888,6 +888,128 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 
+		/// <summary>The properties toolbar of the window the document shows in.</summary>
+		static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+			.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
+
+		/// <summary>Clicks the flyout button (the toolbar's first, the subject and layer's or the selection's, unless given) at
+		/// its place and gives back the popover it shows.</summary>
+		static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
+		{
+			AppKit.NSPopover shown = null;
+			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
+			Jobs.KeyboardShortcutJobTests.ClickIn(pButton ?? Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First());
+			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+			return shown;
+		});
+
+		[Fact]
+		public void ToolbarFlyoutOpenedAndClosedLeavesTheDocumentAsItWas()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("flyout-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => doc.Save());
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice: nothing changed
+			var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
+			for (int i = 0; i < 2; i++)
+			{
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
+				Assert.NotNull(Flyout());
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
+			}
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			Assert.False(Launched.OnMain(() => doc.IsDirty));
+			Close(doc);
+		}
+
+		[Fact]
+		public void TwoMarkupsSelectedShowTheMultiSelectFlyout()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("multi-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Run("Markup.Ellipse");
+			Drag(new BBPointF(300, 300), new BBPointF(400, 380));
+			Assert.True(Launched.Menu("Edit > Select All"));
+			// the toolbar's selection button clicked at its place: its flyout counts the two markups selected
+			var popover = Flyout();
+			var view = Launched.OnMain(() => popover.ContentViewController.View);
+			Assert.IsType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.MultiSelect.MultiSelectInfoView>(view);
+			Assert.Contains("2", Launched.OnMain(() => Descendants(view).OfType<ElriLio.UIControls.BBStyledTextLabel>().Select(l => l.StringValue).ToList()));
+			Close(doc);
+		}
+
+		[Fact]
+		public void TextBoxFontSizeAndBoldSetOnTheToolbar()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("fontsize-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
+			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type("Wall"); Jobs.Canvas.Click(400, 100); Jobs.Canvas.Click(200, 320); });
+			Func<AnnotationFreeText, (float, bool)> font = pBox => Launched.OnMain(() =>
+			{
+				var text = Assert.Single(pBox.RichText.GetElementsInRange(0, pBox.Contents.Length));
+				return (text.FontSize, text.FontStyle.HasFlag(Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu.Bold));
+			});
+			Assert.Equal((12f, false), font(box));
+			// 18 picked from the toolbar's font size list clicked at its place; Bold clicked in its Style flyout
+			AppKit.NSApplication.QueueAnswers("18");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single()));
+			Assert.Equal((18f, false), font(box));
+			var style = Flyout(Launched.OnMain(() => Descendants(Toolbar()).OfType<ElriLio.UIControls.BBStyledButton>().Single(b => b.Title == Mirilix.Core.Localization.CoreLocBind.Strings.StrStyle)));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(style.ContentViewController.View).OfType<global::Mac.Common.InvertibleIconButton>().First()));
+			Assert.Equal((18f, true), font(box));
+			// undone, the bold and then the size are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((18f, false), font(box));
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((12f, false), font(box));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// saved (File > Save enabled) and read back with them
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal((18f, true), font((AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations)));
+			Close(doc);
+		}
+
+		[Fact]
+		public void ArrowsLineEndAndWidthSetOnTheToolbar()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("arrow-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Arrow");
+			Drag(new BBPointF(100, 100), new BBPointF(300, 200));
+			var arrow = Assert.IsType<AnnotationLine>(Assert.Single(doc.Pages[0].Annotations));
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(200, 150); });
+			var was = (arrow.LineEnd, arrow.BorderWidth);
+			// Diamond picked from the line end list clicked at its place; the line width's upper arrow clicked at its place
+			AppKit.NSApplication.QueueAnswers("Diamond");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.LineStartEndStyle.LineEndingsView>().Single().LineEndStyleDropdown));
+			Assert.Equal(Annotation.LineEndEnum.Diamond, arrow.LineEnd);
+			Launched.OnMain(() =>
+			{
+				var up = Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown.NumericUpDownView>().Single(v => v.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrLineWeight).Stepper;
+				Jobs.KeyboardShortcutJobTests.ClickAt(up.Window, up.ConvertPointToView(new CoreGraphics.CGPoint(up.Bounds.Width / 2, up.Bounds.Height * 3 / 4), null));
+			});
+			Assert.Equal(was.BorderWidth + 0.5f, arrow.BorderWidth);
+			// undone, the width and then the line end are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo") && Launched.Menu("Edit > Undo"));
+			Assert.Equal(was, (arrow.LineEnd, arrow.BorderWidth));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// saved (File > Save enabled) and read back with them
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			var read = (AnnotationLine)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
+			Assert.Equal((Annotation.LineEndEnum.Diamond, was.BorderWidth + 0.5f), (read.LineEnd, read.BorderWidth));
+			Close(doc);
+		}
+
 		[Fact]
 		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
 		{
@@ -911,16 +1033,6 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
 				Assert.Same(squares[0], Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				// the toolbar's subject and layer button clicked at its place: its popover shows the selected rectangle's subject
-				AppKit.NSPopover Flyout() => Launched.OnMain(() =>
-				{
-					var toolbar = Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
-						.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
-					AppKit.NSPopover shown = null;
-					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
-					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().Single());
-					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
-					return shown;
-				});
 				var popover = Flyout();
 				var field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
 				Assert.Equal("Rectangle", Launched.OnMain(() => field.StringValue));
