@@ -206,9 +206,9 @@ namespace ValviDor.Tests.Jobs
 		public void OverlayPagesIsMadeByClicksAtTheDialogsControls()
 		{
 			Launched.Start();
-			var other = Canvas.Open(Launched.WritePdf("ov-other.pdf", (400, 300, 0)));
-			var first = Canvas.Open(Launched.WritePdf("ov-base.pdf", (400, 300, 0)));
-			string added = Launched.WritePdf("ov-added.pdf", (400, 300, 0));
+			var other = Canvas.Open(Launched.WriteTextPdf("ov-other.pdf", (400, 300, 0, new[] { "Other roof" })));
+			var first = Canvas.Open(Launched.WriteTextPdf("ov-base.pdf", (400, 300, 0, new[] { "Base walls" })));
+			string added = Launched.WriteTextPdf("ov-added.pdf", (400, 300, 0, new[] { "Added doors" }));
 			Func<NSWindow, string, NSButton> button = (w, t) => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == t);
 			NSApplication.QueueModalAnswer(w =>
 			{
@@ -246,6 +246,8 @@ namespace ValviDor.Tests.Jobs
 				var layers = result.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name).ToList();
 				Assert.Contains("Added plan", layers);
 				Assert.DoesNotContain("ov-other", layers);
+				// the overlay page shows the base page's text and the added page's, not the deleted one's
+				Assert.Equal(new[] { "Added doors", "Base walls" }, Launched.ShownText(saved).Order());
 			}
 			finally
 			{
@@ -330,6 +332,68 @@ namespace ValviDor.Tests.Jobs
 			{
 				Canvas.Close(reopened);
 			}
+		}
+
+		/// <summary>Change Permissions opened on a document, pWork done in it, then cancelled; what pWork gives back.</summary>
+		static T InChangePermissions<T>(Func<ChangePermissionsDialog, T> pWork)
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WriteTextPdf("presets.pdf", (612, 792, 0, new[] { "Permission presets" })));
+			T result = default;
+			NSApplication.QueueModalAnswer(w => { result = pWork((ChangePermissionsDialog)w); ((MacUIControls.BBPanel)w).CancelPressed(); });
+			Launched.OnMain(() => Canvas.Run("Document.ChangePermissions"));
+			Canvas.Close(doc);
+			return result;
+		}
+
+		static string[] Presets(ChangePermissionsDialog pDialog) => pDialog.SaveSettingsView.PopUpButton.Items().Select(i => i.Title).ToArray();
+
+		/// <summary>Save clicked at its place in the preset row, the name typed and Return pressed.</summary>
+		static void SavePreset(ChangePermissionsDialog pDialog, string pName)
+		{
+			NSApplication.QueueModalAnswer(n => { KeyboardShortcutJobTests.ClickIn(((TextInputDialog)n).InputTextField); KeyboardShortcutJobTests.Type(pName + "\r"); });
+			KeyboardShortcutJobTests.ClickIn(pDialog.SaveSettingsView.SaveButton);
+		}
+
+		[Fact]
+		public void ChangePermissionsSaveAndDeleteClickedAtTheirPlacesSaveAndDeleteANamedPreset()
+		{
+			var (saved, deleted) = InChangePermissions(w =>
+			{
+				SavePreset(w, "Print only");
+				var shown = (Presets(w), w.SaveSettingsView.PopUpButton.TitleOfSelectedItem);
+				NSApplication.QueueAnswers("Yes");
+				KeyboardShortcutJobTests.ClickIn(w.SaveSettingsView.DeleteButton);
+				return (shown, Presets(w));
+			});
+			Assert.Equal("Print only", saved.Item2);
+			Assert.Contains("Print only", saved.Item1);
+			Assert.DoesNotContain("Print only", deleted);
+		}
+
+		[Fact]
+		public void ChangePermissionsNewCustomPickedFromThePresetsTakesBackItsSettings()
+		{
+			var (ticked, picked) = InChangePermissions(w =>
+			{
+				KeyboardShortcutJobTests.ClickIn(w.SetPasswordView.EnableCheckBox);
+				var before = w.SetPasswordView.EnableCheckBox.State;
+				NSApplication.QueueAnswers("<New Custom>");
+				KeyboardShortcutJobTests.Click(w.SaveSettingsView.PopUpButton);
+				return (before, (w.SaveSettingsView.PopUpButton.TitleOfSelectedItem, w.SetPasswordView.EnableCheckBox.State));
+			});
+			Assert.Equal(NSCellStateValue.On, ticked);
+			Assert.Equal(("<New Custom>", NSCellStateValue.Off), picked);
+		}
+
+		[Fact]
+		public void ChangePermissionsPresetSavedIsOfferedAgainAfterARelaunch()
+		{
+			InChangePermissions(w => { SavePreset(w, "Kept"); return 0; });
+			// the preferences written as the quit writes them and read as the next launch reads them (a relaunch in this
+			// process keeps the program's core, which a new process makes afresh)
+			Launched.OnMain(() => { Mirilix.Framework.Redline.Core.PreferenceManager.Save(); Mirilix.Framework.Redline.Core.PreferenceManager.Load(); });
+			Assert.Contains("Kept", InChangePermissions(Presets));
 		}
 
 		[Fact]

@@ -41,6 +41,22 @@ namespace ValviDor.Tests.Markups
 
 		static void Run(string pFeature) => Launched.OnMain(() => Launched.Core.FeatureManager[pFeature].Execute(null, EventArgs.Empty));
 
+		/// <summary>The lasso tool drawn through the page points, through the input manager; gives the markups it selects.</summary>
+		static System.Collections.Generic.List<Annotation> Lasso(params (float, float)[] pPath)
+		{
+			Run("SelectLasso");
+			return Launched.OnMain(() =>
+			{
+				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
+				var lasso = pPath.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
+				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
+				foreach (var p in lasso.Skip(1))
+					Launched.Core.InputManager.Drag(p, 1);
+				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
+				return Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList();
+			});
+		}
+
 		[Fact]
 		public void RectangleToolDrawsThenMoveDeleteAndUndo()
 		{
@@ -110,17 +126,7 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(420, 560), new BBPointF(540, 680));
 			var marks = doc.Pages[0].Annotations.ToList();
-			Run("SelectLasso");
-			Launched.OnMain(() =>
-			{
-				var canvas = (IDocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas;
-				var lasso = new[] { (280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f) }.Select(p => canvas.PDFToScreen(new BBPointF(p.Item1, p.Item2))).ToList();
-				Launched.Core.InputManager.MouseDown(new BBMouseEventArgs(BBMouseButtons.Left, 1, (int)lasso[0].X, (int)lasso[0].Y, 0));
-				foreach (var p in lasso.Skip(1))
-					Launched.Core.InputManager.Drag(p, 1);
-				Launched.Core.InputManager.MouseUp(lasso.Last(), 1);
-			});
-			Assert.Equal(marks.Skip(1), Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotations.ToList()));
+			Assert.Equal(marks.Skip(1), Lasso((280f, 380f), (560f, 380f), (560f, 700f), (280f, 700f), (280f, 390f)));
 
 			// the status bar's Grid snap check box, clicked at its place, turns snapping to the grid on, and off again
 			var grid = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<global::Mac.Common.BBCheckBoxFeature>(Launched.Core.ActiveViewManager.View.Window.ContentView, c => c.Feature.Key == "Toggle.GridSnap"));
@@ -131,6 +137,18 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 	
+		[Fact]
+		public void LassoRoundALinesEmptyBoxCornerPicksNothingAndRoundTheLinePicksIt()
+		{
+			var doc = OpenNew("lasso-line", 1);
+			Run("Markup.Line");
+			Drag(new BBPointF(100, 100), new BBPointF(300, 300));
+			var line = Assert.IsType<AnnotationLine>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Empty(Lasso((250f, 110f), (295f, 110f), (295f, 160f), (250f, 160f), (250f, 115f)));
+			Assert.Same(line, Assert.Single(Lasso((80f, 80f), (320f, 80f), (320f, 320f), (80f, 320f), (80f, 90f))));
+			Close(doc);
+		}
+
 		[Fact]
 		public void LinesSnapToTheGridShownOnAFirstLaunchAndToARectanglesCorner()
 		{
@@ -412,9 +430,10 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(reply2, selectedRow());
 			Func<int> replyRows = () => Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Count(i => new object[] { reply1, reply2 }.Contains((table.ItemAtRow(i) as IAnnotationNode)?.Annotation)));
 			Assert.Equal(2, replyRows());
-			// the first reply deleted takes its reply with it, leaving the square's replies; Undo puts both back
-			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation = reply1);
-			Assert.True(Launched.Menu("Edit > Delete"));
+			// the second reply's box closed with Escape, which gives the keys back to the document: the first reply, selected and
+			// deleted with the Delete key, takes its reply with it, leaving the square's replies; Undo puts both back
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = reply1; Jobs.KeyboardShortcutJobTests.Type("\b"); });
 			Assert.Equal(new Annotation[] { square }, first.Pages[0].Annotations);
 			Assert.Empty(square.Replies);
 			Assert.Equal(0, replyRows());
@@ -869,6 +888,128 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 
+		/// <summary>The properties toolbar of the window the document shows in.</summary>
+		static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+			.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
+
+		/// <summary>Clicks the flyout button (the toolbar's first, the subject and layer's or the selection's, unless given) at
+		/// its place and gives back the popover it shows.</summary>
+		static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
+		{
+			AppKit.NSPopover shown = null;
+			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
+			Jobs.KeyboardShortcutJobTests.ClickIn(pButton ?? Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First());
+			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+			return shown;
+		});
+
+		[Fact]
+		public void ToolbarFlyoutOpenedAndClosedLeavesTheDocumentAsItWas()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("flyout-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => doc.Save());
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice: nothing changed
+			var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
+			for (int i = 0; i < 2; i++)
+			{
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
+				Assert.NotNull(Flyout());
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
+			}
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+			Assert.False(Launched.OnMain(() => doc.IsDirty));
+			Close(doc);
+		}
+
+		[Fact]
+		public void TwoMarkupsSelectedShowTheMultiSelectFlyout()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("multi-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Rectangle");
+			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Run("Markup.Ellipse");
+			Drag(new BBPointF(300, 300), new BBPointF(400, 380));
+			Assert.True(Launched.Menu("Edit > Select All"));
+			// the toolbar's selection button clicked at its place: its flyout counts the two markups selected
+			var popover = Flyout();
+			var view = Launched.OnMain(() => popover.ContentViewController.View);
+			Assert.IsType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.MultiSelect.MultiSelectInfoView>(view);
+			Assert.Contains("2", Launched.OnMain(() => Descendants(view).OfType<ElriLio.UIControls.BBStyledTextLabel>().Select(l => l.StringValue).ToList()));
+			Close(doc);
+		}
+
+		[Fact]
+		public void TextBoxFontSizeAndBoldSetOnTheToolbar()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("fontsize-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 300), new BBPointF(300, 340));
+			var box = Assert.IsAssignableFrom<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations));
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type("Wall"); Jobs.Canvas.Click(400, 100); Jobs.Canvas.Click(200, 320); });
+			Func<AnnotationFreeText, (float, bool)> font = pBox => Launched.OnMain(() =>
+			{
+				var text = Assert.Single(pBox.RichText.GetElementsInRange(0, pBox.Contents.Length));
+				return (text.FontSize, text.FontStyle.HasFlag(Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu.Bold));
+			});
+			Assert.Equal((12f, false), font(box));
+			// 18 picked from the toolbar's font size list clicked at its place; Bold clicked in its Style flyout
+			AppKit.NSApplication.QueueAnswers("18");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single()));
+			Assert.Equal((18f, false), font(box));
+			var style = Flyout(Launched.OnMain(() => Descendants(Toolbar()).OfType<ElriLio.UIControls.BBStyledButton>().Single(b => b.Title == Mirilix.Core.Localization.CoreLocBind.Strings.StrStyle)));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(style.ContentViewController.View).OfType<global::Mac.Common.InvertibleIconButton>().First()));
+			Assert.Equal((18f, true), font(box));
+			// undone, the bold and then the size are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((18f, false), font(box));
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((12f, false), font(box));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// saved (File > Save enabled) and read back with them
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal((18f, true), font((AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations)));
+			Close(doc);
+		}
+
+		[Fact]
+		public void ArrowsLineEndAndWidthSetOnTheToolbar()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("arrow-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			Run("Markup.Arrow");
+			Drag(new BBPointF(100, 100), new BBPointF(300, 200));
+			var arrow = Assert.IsType<AnnotationLine>(Assert.Single(doc.Pages[0].Annotations));
+			Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(200, 150); });
+			var was = (arrow.LineEnd, arrow.BorderWidth);
+			// Diamond picked from the line end list clicked at its place; the line width's upper arrow clicked at its place
+			AppKit.NSApplication.QueueAnswers("Diamond");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.LineStartEndStyle.LineEndingsView>().Single().LineEndStyleDropdown));
+			Assert.Equal(Annotation.LineEndEnum.Diamond, arrow.LineEnd);
+			Launched.OnMain(() =>
+			{
+				var up = Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown.NumericUpDownView>().Single(v => v.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrLineWeight).Stepper;
+				Jobs.KeyboardShortcutJobTests.ClickAt(up.Window, up.ConvertPointToView(new CoreGraphics.CGPoint(up.Bounds.Width / 2, up.Bounds.Height * 3 / 4), null));
+			});
+			Assert.Equal(was.BorderWidth + 0.5f, arrow.BorderWidth);
+			// undone, the width and then the line end are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo") && Launched.Menu("Edit > Undo"));
+			Assert.Equal(was, (arrow.LineEnd, arrow.BorderWidth));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// saved (File > Save enabled) and read back with them
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			var read = (AnnotationLine)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
+			Assert.Equal((Annotation.LineEndEnum.Diamond, was.BorderWidth + 0.5f), (read.LineEnd, read.BorderWidth));
+			Close(doc);
+		}
+
 		[Fact]
 		public void NoteIconPickedInThePropertiesToolbarIsTheNotesSavedAndUndone()
 		{
@@ -917,16 +1058,6 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
 				Assert.Same(squares[0], Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				// the toolbar's subject and layer button clicked at its place: its popover shows the selected rectangle's subject
-				AppKit.NSPopover Flyout() => Launched.OnMain(() =>
-				{
-					var toolbar = Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
-						.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
-					AppKit.NSPopover shown = null;
-					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
-					Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(toolbar).OfType<global::Mac.Common.InvertibleIconButton>().Single());
-					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
-					return shown;
-				});
 				var popover = Flyout();
 				var field = Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<ElriLio.UIControls.BBStyledTextField>().Single());
 				Assert.Equal("Rectangle", Launched.OnMain(() => field.StringValue));
