@@ -456,7 +456,7 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
-		public void CaptionShownFromThePropertiesToolbarsFlyoutIsThePerimetersSavedAndUndone()
+		public void CaptionShownFromThePropertiesToolbarsFlyoutAndAnAreasFillPickedThereAreSavedAndUndone()
 		{
 			Launched.Start();
 			string path = Launched.WritePlanPdf("caption-" + Guid.NewGuid().ToString("N") + ".pdf");
@@ -498,13 +498,29 @@ namespace ValviDor.Tests.Jobs
 				Assert.True(Launched.Menu("Edit > Undo"));
 				Assert.False(perimeter.ShowCaption);
 				Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
-				// saved and opened again, the perimeter shows its caption with its label
+				// an area placed, then selected by a click on its edge; blue picked from the toolbar's fill colour button clicked at its place
+				Launched.OnMain(() => { Tool("MeasureArea"); Square(300, 300); Launched.Core.InputManager.SetDefaultInteraction(); Canvas.ClickAt(350, 300); });
+				var area = doc.Pages[0].Annotations.OfType<AnnotationMeasureArea>().Single();
+				Assert.Same(area, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				var fill = area.InteriorColor;
+				var picker = Launched.OnMain(() => BookmarkJobTests.Find<ElriLio.UIControls.BBStyledColorPickerButton>(InToolbar<DynamicPropertiesToolbarView>(),
+					b => b.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrFillColor));
+				var blue = Launched.OnMain(() => picker.ItemsSource.First(c => c.BlueComponent > 0.5 && c.RedComponent < 0.5));
+				Launched.OnMain(() => BookmarkJobTests.PickColour(picker, c => c == blue));
+				var picked = BBColor.FromArgb(255, (int)(blue.RedComponent * 255), (int)(blue.GreenComponent * 255), (int)(blue.BlueComponent * 255));
+				Assert.Equal(picked, area.InteriorColor);
+				// undone, the fill is as it was; redone, blue
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(fill, area.InteriorColor);
+				Assert.True(Launched.Menu("Edit > Redo"));
+				// saved and opened again, the perimeter shows its caption with its label, the area is filled blue
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
 				Canvas.Close(doc);
 				doc = Canvas.Open(path);
 				var read = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
 				Assert.Equal((true, types | label), (read.ShowCaption, read.MeasurementTypes));
+				Assert.Equal(picked, doc.Pages[0].Annotations.OfType<AnnotationMeasureArea>().Single().InteriorColor);
 			}
 			finally
 			{
