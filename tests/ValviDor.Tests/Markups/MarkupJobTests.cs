@@ -1100,6 +1100,8 @@ namespace ValviDor.Tests.Markups
 				AppKit.NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("Glass\r"));
 				PickLayer(Mirilix.Core.Localization.CoreLocBind.Strings.StrCreateNewLayer);
 				Assert.Equal("Glass", squares[1].OptionalContentGroup?.Name);
+				// the list, still shown, has it picked
+				Assert.Equal("Glass", Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single().TitleOfSelectedItem));
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 				// saved (File > Save enabled) and read back with them
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));

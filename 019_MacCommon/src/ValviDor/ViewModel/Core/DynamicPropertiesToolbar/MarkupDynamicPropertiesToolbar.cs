@@ -63,6 +63,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             HasLabel = selected.All(a => (a as AnnotationMarkup)?.IsMeasure == true);
 
             FlyoutImage? imageType = ImageTypeOf(pPrimary);
+            var layers = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document));
             if (Count > 1)
             {
                 _components.Add(new MultiSelectInfoDynamicPropertiesToolbarComponent
@@ -70,12 +71,12 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     SourceObject = this,
                     SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject)),
                     LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer)),
-                    LayersDataSource = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
+                    LayersDataSource = layers,
                     HasLabelPath = nameof(HasLabel),
                     LabelPath = Path(nameof(IAnnotationPropertyProvider.Label)),
                     TotalCountPath = nameof(Count),
                     CanEditPath = nameof(CanEdit),
-                    CreateLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document))
+                    CreateLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document, layers))
                 });
             }
             else if (imageType.HasValue)
@@ -89,10 +90,10 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 flyout.SourceObject = this;
                 flyout.SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject));
                 flyout.LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer));
-                flyout.LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document));
+                flyout.LayersDataSourceObject = layers;
                 flyout.ImageType = imageType.Value;
                 flyout.CanEditPath = nameof(CanEdit);
-                flyout.CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document));
+                flyout.CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document, layers));
             }
             AddPropertyComponents(supported);
         }
@@ -101,7 +102,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         /// The flyout's 'create new layer': the layer named in its dialog is added to the document
         /// and the markups are put on it.
         /// </summary>
-        private void CreateNewLayer(Document pDocument)
+        private void CreateNewLayer(Document pDocument, LayersDataSource pLayers)
         {
             var dialog = new CreateNewLayerDialogViewModel(string.Empty);
             dialog.DialogService.ShowModal(dialog, pClosed =>
@@ -109,6 +110,9 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 if (pClosed.Result == BBDialogResult.OK && !string.IsNullOrWhiteSpace(dialog.LayerName))
                 {
                     PropertyProvider.Layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
+                    // the flyout's list, still shown, lists the new layer and shows it picked
+                    pLayers.Reload(DocumentLayer.ListLayers(pDocument));
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PropertyProvider)));
                 }
             });
         }
