@@ -456,7 +456,7 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
-		public void CaptionShownFromThePropertiesToolbarsFlyoutAndAnAreasFillPickedThereAreSavedAndUndone()
+		public void PerimetersLabelAndCaptionAndAnAreasFillSetFromThePropertiesToolbarAreSavedAndUndone()
 		{
 			Launched.Start();
 			string path = Launched.WritePlanPdf("caption-" + Guid.NewGuid().ToString("N") + ".pdf");
@@ -473,17 +473,15 @@ namespace ValviDor.Tests.Jobs
 				var perimeter = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
 				Assert.Same(perimeter, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				Assert.False(perimeter.ShowCaption);
+				// its subject, label and layer flyout: "North" typed into the label field (clicked at its place), then Return; closed with Escape
+				var popover = Markups.MarkupJobTests.Flyout();
+				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.SubjectLabelLayerViewController)popover.ContentViewController).LabelField); KeyboardShortcutJobTests.Type("North\r"); });
+				Assert.Equal("North", perimeter.Label);
+				KeyboardShortcutJobTests.Press("\u001b", 53);
 				// the toolbar's caption button clicked at its place shows its flyout (which changes nothing); its Show Caption box clicked
 				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
-				var popover = Launched.OnMain(() =>
-				{
-					NSPopover shown = null;
-					var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
-					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<InvertibleIconButton>(InToolbar<DynamicPropertiesToolbarView>(),
-						b => b.Icon.LightThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconMeasureCaption_Light));
-					Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
-					return shown;
-				});
+				popover = Markups.MarkupJobTests.Flyout(Launched.OnMain(() => BookmarkJobTests.Find<InvertibleIconButton>(InToolbar<DynamicPropertiesToolbarView>(),
+					b => b.Icon.LightThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconMeasureCaption_Light)));
 				Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View, b => true)));
 				Assert.True(perimeter.ShowCaption);
@@ -519,7 +517,7 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Close(doc);
 				doc = Canvas.Open(path);
 				var read = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
-				Assert.Equal((true, types | label), (read.ShowCaption, read.MeasurementTypes));
+				Assert.Equal((true, types | label, "North"), (read.ShowCaption, read.MeasurementTypes, read.Label));
 				Assert.Equal(picked, doc.Pages[0].Annotations.OfType<AnnotationMeasureArea>().Single().InteriorColor);
 			}
 			finally

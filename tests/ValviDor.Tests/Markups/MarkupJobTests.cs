@@ -894,7 +894,7 @@ namespace ValviDor.Tests.Markups
 
 		/// <summary>Clicks the flyout button (the toolbar's first, the subject and layer's or the selection's, unless given) at
 		/// its place and gives back the popover it shows.</summary>
-		static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
+		internal static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
 		{
 			AppKit.NSPopover shown = null;
 			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);

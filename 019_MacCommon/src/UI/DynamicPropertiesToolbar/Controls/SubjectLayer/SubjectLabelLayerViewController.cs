@@ -85,10 +85,10 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
 			_labelField.StringValue = string.Empty;
 
 			_subjectLabel.StringValue = CoreLocBind.Strings.StrSubjectColon;
-			_bindings.Add(_subjectField.SetTwoWayBinding(nameof(NSTextField.StringValue), pComponent.SubjectPath, pComponent.SourceObject));
+			_bindings.Add(_subjectField.SetTwoWayBinding(nameof(NSTextField.StringValue), pComponent.SubjectPath, pComponent.SourceObject, "Activated"));
 
 			_labelLabel.StringValue = CoreLocBind.Strings.StrLabelColon;
-			_bindings.Add(_labelField.SetTwoWayBinding(nameof(NSTextField.StringValue), pComponent.LabelPath, pComponent.SourceObject));
+			_bindings.Add(_labelField.SetTwoWayBinding(nameof(NSTextField.StringValue), pComponent.LabelPath, pComponent.SourceObject, "Activated"));
 
 			_layerLabel.StringValue = CoreLocBind.Strings.StrLayerColon;
 			var layersDataSource = pComponent.LayersDataSourceObject;
