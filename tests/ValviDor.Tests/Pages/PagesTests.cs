@@ -446,6 +446,7 @@ namespace ValviDor.Tests.Pages
 			var info = Jobs.OpenAndViewTests.Flyout(controls[0]);
 			var shown = Launched.OnMain(() => info.ContentViewController.View.Subviews.OfType<NSTextField>().Select(f => f.StringValue).ToArray());
 			Assert.Contains("PDF", shown);
+			Assert.Contains(Mirilix.Core.Localization.CoreLocBind.Strings.StrSizeColon, shown);
 			Assert.Contains(new FileInfo(path).Length + " bytes", shown);
 			Assert.Contains(File.GetLastWriteTime(path).ToString("g"), shown);
 			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);

@@ -81,12 +81,12 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls
 		
 		private void BindToComponent(LocalOrNetworkPDFDocumentInfoComponent pDocInfoComponent)
 		{
-			// Captions bind to localized strings so they update when the language changes.
-			_bindings.Add(FileTypeLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrFileTypeColon), new CoreLocBind.Strings()));
-			_bindings.Add(CreatedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrCreatedColon), new CoreLocBind.Strings()));
-			_bindings.Add(ModifiedLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrModifiedColon), new CoreLocBind.Strings()));
-			_bindings.Add(AuthorLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrAuthorColon), new CoreLocBind.Strings()));
-			_bindings.Add(SizeLabel.SetOneWayBinding("StringValue", nameof(CoreLocBind.Strings.StrSizeColon), new CoreLocBind.Strings()));
+			// Captions are the localized strings (static, so a binding would find no property to read).
+			FileTypeLabel.StringValue = CoreLocBind.Strings.StrFileTypeColon;
+			CreatedLabel.StringValue = CoreLocBind.Strings.StrCreatedColon;
+			ModifiedLabel.StringValue = CoreLocBind.Strings.StrModifiedColon;
+			AuthorLabel.StringValue = CoreLocBind.Strings.StrAuthorColon;
+			SizeLabel.StringValue = CoreLocBind.Strings.StrSizeColon;
 
 			// Fixed text; this panel is shown only for PDF documents.
 			FileTypeValue.StringValue = "PDF";
