@@ -555,6 +555,10 @@ namespace ValviDor.Tests.Studio
 			try
 			{
 				tab = Dashboard(Join(), out document);
+				// the file's tab clicked, then the dashboard's: the toolbar follows each
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(tab.ViewManager.DocumentTabs.OfType<PDFDocumentTab>().Single(t => t.Document == document)));
+				Assert.Equal(3, Views<NSButton>(Toolbar()).Count());
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(tab));
 				string shown = null;
 				NSApplication.QueueModalAnswer(window =>
 				{

@@ -65,6 +65,14 @@ namespace Mac.Common.Windows.View
 			set { _viewModel = value; }
 		}
 
+		public override void MouseUp(NSEvent theEvent)
+		{
+			// A click on the tab makes it its window's active tab, as a document's tab does.
+			Mac.Common.Application.AApplicationMac.Core.DocumentViewManager.DoActivate(ViewManager);
+			base.MouseUp(theEvent);
+			Mac.Common.Application.AApplicationMac.Core.ActiveViewManager.PostProcessMouseDown(this);
+		}
+
 		public override void Cleanup()
 		{
 			base.Cleanup();
