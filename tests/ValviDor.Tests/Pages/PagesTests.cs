@@ -454,6 +454,8 @@ namespace ValviDor.Tests.Pages
 
 			Launched.OnMain(() => doc.SetSecurity(null, "owner", null, Mirilix.PDF.Security.EncryptionLevelEnum.AES_128));
 			Launched.OnMain(() => doc.Save());
+			controls = Jobs.OpenAndViewTests.PropertiesToolbar();
+			Assert.False(Launched.OnMain(() => controls[1].Hidden));
 			CloseAll();
 			doc = Launched.Open(path);
 			controls = Jobs.OpenAndViewTests.PropertiesToolbar();

@@ -223,6 +223,8 @@ namespace ValviDor.Mac
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationsSwitch += pSelection => follow(pSelection?.FirstOrDefault());
             Mirilix.Core.Application.EventsCore.Dispatcher.OnAnnotationPrimarySwitch += follow;
             Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextSwitch += pContext => follow(pContext?.ActiveAnnotation);
+            // saved, the file is encrypted as the document's security now says: the security button follows
+            Redline.Core.Documents.OnDocSaved += pDocument => follow(AApplicationMac.Core.ActiveDocumentContext?.ActiveAnnotation);
             return new DynamicPropertiesToolbarViewController(viewModel, factory);
         }
 
