@@ -266,6 +266,11 @@ namespace AppKit
 		{
 			if (aView == null)
 				return;
+			// a view already held is only brought to the front: it keeps the constraints that name it, as AppKit does
+			if (aView.Superview == this && m_subviews.Remove (aView)) {
+				m_subviews.Add (aView);
+				return;
+			}
 			aView.RemoveFromSuperview ();
 			bool shown = Window?.IsVisible == true;
 			if (shown)
