@@ -359,6 +359,9 @@ namespace ValviDor.Tests.Jobs
 			var (saved, deleted) = InChangePermissions(w =>
 			{
 				SavePreset(w, "Print only");
+				// saved again under that name, the overwrite confirmed: still one preset of that name
+				NSApplication.QueueAnswers("OK");
+				SavePreset(w, "Print only");
 				var shown = (Presets(w), w.SaveSettingsView.PopUpButton.TitleOfSelectedItem);
 				NSApplication.QueueAnswers("Yes");
 				KeyboardShortcutJobTests.ClickIn(w.SaveSettingsView.DeleteButton);
@@ -377,7 +380,7 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(w.SetPasswordView.EnableCheckBox);
 				var before = w.SetPasswordView.EnableCheckBox.State;
 				NSApplication.QueueAnswers("<New Custom>");
-				KeyboardShortcutJobTests.Click(w.SaveSettingsView.PopUpButton);
+				KeyboardShortcutJobTests.ClickIn(w.SaveSettingsView.PopUpButton);
 				return (before, (w.SaveSettingsView.PopUpButton.TitleOfSelectedItem, w.SetPasswordView.EnableCheckBox.State));
 			});
 			Assert.Equal(NSCellStateValue.On, ticked);

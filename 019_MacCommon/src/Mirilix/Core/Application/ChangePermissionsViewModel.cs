@@ -311,6 +311,7 @@ namespace Mirilix.Core.Application
             _dialogService.PresentSavePresetName(pName =>
             {
                 var models = _manager.SavedModels;
+                models.RemoveAll(m => m.Name == pName);
                 models.Add(ToModel(pName));
                 _manager.SavedModels = models;
                 _currentSettingIndex = models.Count - 1;
