@@ -281,7 +281,7 @@ namespace AppKit
 				return null;
 			foreach (int end in Enumerable.Range(0, path.Length + 1).Where(i => i == path.Length || path[i] == '>').Reverse())
 			{
-				var found = (items ?? menu.Items).FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.Title) == Normalize(path.Substring(0, end)));
+				var found = (items ?? menu.Items).FirstOrDefault(i => !i.IsSeparatorItem && Normalize(i.ShownTitle) == Normalize(path.Substring(0, end)));
 				var item = found == null || end == path.Length ? found : FindMenuItem(found.Submenu, path.Substring(end + 1));
 				if (item != null)
 					return item;

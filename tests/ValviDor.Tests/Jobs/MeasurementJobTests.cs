@@ -416,6 +416,116 @@ namespace ValviDor.Tests.Jobs
 			}
 		}
 
+		/// <summary>The control of the properties toolbar of the active document's window.</summary>
+		internal static T InToolbar<T>() where T : NSView => BookmarkJobTests.Find<T>(BookmarkJobTests.Find<DynamicPropertiesToolbarView>(
+			((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView, v => true), v => true);
+
+		[Fact]
+		public void CountStylePickedInThePropertiesToolbarIsTheCountsSavedAndUndone()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("count-style-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a count placed, then selected by a click on it
+				Launched.OnMain(() => { Tool("MeasureCount"); Canvas.Click(300, 300); Launched.Core.InputManager.SetDefaultInteraction(); Canvas.ClickAt(300, 300); });
+				var count = doc.Pages[0].Annotations.OfType<AnnotationMeasureCount>().Single();
+				Assert.Same(count, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				var style = count.CountStyle;
+				// the toolbar's symbol dropdown clicked at its place, its square picked (an item shown by its picture)
+				NSApplication.QueueAnswers(System.IO.Path.GetFileNameWithoutExtension(Launched.OnMain(() =>
+					global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Count.CountTypeDropdownDataSource.ConvertIconToImage(Mirilix.Types.Core.Enums.MeasureCountStyleEnum.Square).GetImagePath())));
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(InToolbar<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Count.CountTypeDropdownButton>()));
+				Assert.Equal(Mirilix.Types.Core.Enums.MeasureCountStyleEnum.Square, count.CountStyle);
+				// undone, the symbol is as it was; redone, the square
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(style, count.CountStyle);
+				Assert.True(Launched.Menu("Edit > Redo"));
+				// saved and opened again, the count is a square
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				Assert.Equal(Mirilix.Types.Core.Enums.MeasureCountStyleEnum.Square, doc.Pages[0].Annotations.OfType<AnnotationMeasureCount>().Single().CountStyle);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
+		[Fact]
+		public void PerimetersLabelAndCaptionAndAnAreasFillSetFromThePropertiesToolbarAreSavedAndUndone()
+		{
+			Launched.Start();
+			string path = Launched.WritePlanPdf("caption-" + Guid.NewGuid().ToString("N") + ".pdf");
+			var doc = Canvas.Open(path);
+			try
+			{
+				// a perimeter placed, then selected by a click on its first segment
+				Launched.OnMain(() =>
+				{
+					Tool("MeasurePerimeter"); Canvas.Click(100, 200); Canvas.Click(200, 200); Canvas.Click(200, 100); Canvas.Click(200, 100, 2);
+					Launched.Core.InputManager.SetDefaultInteraction();
+					Canvas.ClickAt(150, 200);
+				});
+				var perimeter = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				Assert.Same(perimeter, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				Assert.False(perimeter.ShowCaption);
+				// its subject, label and layer flyout: "North" typed into the label field (clicked at its place), then Return; closed with Escape
+				var popover = Markups.MarkupJobTests.Flyout();
+				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(((global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.SubjectLabelLayerViewController)popover.ContentViewController).LabelField); KeyboardShortcutJobTests.Type("North\r"); });
+				Assert.Equal("North", perimeter.Label);
+				KeyboardShortcutJobTests.Press("\u001b", 53);
+				// the toolbar's caption button clicked at its place shows its flyout (which changes nothing); its Show Caption box clicked
+				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+				popover = Markups.MarkupJobTests.Flyout(Launched.OnMain(() => BookmarkJobTests.Find<InvertibleIconButton>(InToolbar<DynamicPropertiesToolbarView>(),
+					b => b.Icon.LightThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconMeasureCaption_Light)));
+				Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View, b => true)));
+				Assert.True(perimeter.ShowCaption);
+				// and its Label box, which the caption then lists
+				uint label = (uint)Mirilix.PDF.Measurement.MeasurementTypeBits.MEAS_TYPE_LABEL, types = perimeter.MeasurementTypes;
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<ElriLio.UIControls.BBStyledCheckbox>(popover.ContentViewController.View,
+					b => b.Title == Mirilix.Apple.Resources.Resources.StrLabel)));
+				Assert.Equal(types | label, perimeter.MeasurementTypes);
+				// undone, the caption lists what it did and is hidden again; redone, shown with its label
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(types, perimeter.MeasurementTypes);
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.False(perimeter.ShowCaption);
+				Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+				// an area placed, then selected by a click on its edge; blue picked from the toolbar's fill colour button clicked at its place
+				Launched.OnMain(() => { Tool("MeasureArea"); Square(300, 300); Launched.Core.InputManager.SetDefaultInteraction(); Canvas.ClickAt(350, 300); });
+				var area = doc.Pages[0].Annotations.OfType<AnnotationMeasureArea>().Single();
+				Assert.Same(area, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+				var fill = area.InteriorColor;
+				var picker = Launched.OnMain(() => BookmarkJobTests.Find<ElriLio.UIControls.BBStyledColorPickerButton>(InToolbar<DynamicPropertiesToolbarView>(),
+					b => b.ToolTip == Mirilix.Core.Localization.CoreLocBind.Strings.StrFillColor));
+				var blue = Launched.OnMain(() => picker.ItemsSource.First(c => c.BlueComponent > 0.5 && c.RedComponent < 0.5));
+				Launched.OnMain(() => BookmarkJobTests.PickColour(picker, c => c == blue));
+				var picked = BBColor.FromArgb(255, (int)(blue.RedComponent * 255), (int)(blue.GreenComponent * 255), (int)(blue.BlueComponent * 255));
+				Assert.Equal(picked, area.InteriorColor);
+				// undone, the fill is as it was; redone, blue
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(fill, area.InteriorColor);
+				Assert.True(Launched.Menu("Edit > Redo"));
+				// saved and opened again, the perimeter shows its caption with its label, the area is filled blue
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				var read = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
+				Assert.Equal((true, types | label, "North"), (read.ShowCaption, read.MeasurementTypes, read.Label));
+				Assert.Equal(picked, doc.Pages[0].Annotations.OfType<AnnotationMeasureArea>().Single().InteriorColor);
+			}
+			finally
+			{
+				Canvas.Close(doc);
+			}
+		}
+
 		[Fact]
 		public void CenterRadiusEndDroppedOnTheOtherEndIsRefusedAndLeavesTheArcAsItWasWithNoUndoStep()
 		{

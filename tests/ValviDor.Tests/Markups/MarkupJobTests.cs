@@ -894,7 +894,7 @@ namespace ValviDor.Tests.Markups
 
 		/// <summary>Clicks the flyout button (the toolbar's first, the subject and layer's or the selection's, unless given) at
 		/// its place and gives back the popover it shows.</summary>
-		static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
+		internal static AppKit.NSPopover Flyout(AppKit.NSView pButton = null) => Launched.OnMain(() =>
 		{
 			AppKit.NSPopover shown = null;
 			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(AppKit.NSPopover.DidShowNotification, n => shown = (AppKit.NSPopover)n.Object);
@@ -1011,6 +1011,31 @@ namespace ValviDor.Tests.Markups
 		}
 
 		[Fact]
+		public void NoteIconPickedInThePropertiesToolbarIsTheNotesSavedAndUndone()
+		{
+			var doc = OpenNew("note-icon", 1);
+			// a note placed by a click, then selected by a click on it
+			Run("Markup.Note");
+			Launched.OnMain(() => { Jobs.Canvas.Click(200, 300); Launched.Core.InputManager.SetDefaultInteraction(); Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.ClickAt(205, 295); });
+			var note = Assert.IsType<AnnotationText>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Same(note, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			var icon = note.Icon;
+			// the toolbar's icon dropdown clicked at its place, its star picked (an item shown by its picture)
+			AppKit.NSApplication.QueueAnswers(Path.GetFileNameWithoutExtension(Launched.OnMain(() => global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Note.NoteIconDataSource
+				.ConvertIconToImage(ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Star).GetImagePath())));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.MeasurementJobTests.InToolbar<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Note.NoteIconDropdownButton>()));
+			Assert.Equal("Star", note.Icon);
+			// undone, the icon is as it was; redone, the star; saved and read back with it
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(icon, note.Icon);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal("Star", new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().Icon);
+			Close(doc);
+		}
+
+		[Fact]
 		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
 		{
 			Launched.Start();
@@ -1075,6 +1100,8 @@ namespace ValviDor.Tests.Markups
 				AppKit.NSApplication.QueueModalAnswer(w => Jobs.KeyboardShortcutJobTests.Type("Glass\r"));
 				PickLayer(Mirilix.Core.Localization.CoreLocBind.Strings.StrCreateNewLayer);
 				Assert.Equal("Glass", squares[1].OptionalContentGroup?.Name);
+				// the list, still shown, has it picked
+				Assert.Equal("Glass", Launched.OnMain(() => Descendants(popover.ContentViewController.View).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.LayersDropdownButton>().Single().TitleOfSelectedItem));
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 				// saved (File > Save enabled) and read back with them
 				Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));

@@ -12,6 +12,7 @@ using Mirilix.PDF.Fonts.RichText.Elements;
 using Mirilix.PDF.Fonts.Type1.Standard14;
 using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.Types.Core.Enums;
+using ValviDor.Model.Core.Enums.Annotations;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 
 namespace Mirilix.Core.Application.Annotations
@@ -376,13 +377,28 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual string Icon
 		{
 			get { return ActiveAnnotation?.Icon; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.Icon, value); }
+			// the toolbar's icon dropdown sets back the icon it was given: not written again
+			set { if (value != Icon) UpdateAnnotation(true, AnnotationPropertyEnu.Icon, value); }
+		}
+
+		/// <summary>
+		/// A note's icon as the toolbar's icon dropdown lists it: the icon name after "NIE_" (NIE_Unknown:
+		/// a name not listed, which is not written).
+		/// </summary>
+		public virtual NoteIconEnum NoteIcon
+		{
+			get
+			{
+				NoteIconEnum lIcon;
+				return Enum.TryParse("NIE_" + Icon, out lIcon) ? lIcon : NoteIconEnum.NIE_Unknown;
+			}
+			set { if (value != NoteIconEnum.NIE_Unknown) Icon = value.ToString().Substring("NIE_".Length); }
 		}
 
 		public virtual MeasureCountStyleEnum CountStyle
 		{
 			get { return (ActiveAnnotation as AnnotationMeasureCount)?.CountStyle ?? MeasureCountStyleEnum.Circle; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.CountStyle, value); }
+			set { if (value != CountStyle) UpdateAnnotation(true, AnnotationPropertyEnu.CountStyle, value); }
 		}
 
 		public virtual float CountScale
@@ -394,7 +410,21 @@ namespace Mirilix.Core.Application.Annotations
 		public virtual bool ShowCaption
 		{
 			get { return (ActiveAnnotation as AnnotationMarkup)?.ShowCaption ?? false; }
-			set { UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value); }
+			set { if (value != ShowCaption) UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value); }
+		}
+
+		/// <summary>
+		/// The measurements a markup's caption lists, one bit each (Mirilix.PDF.Measurement.MeasurementTypeBits).
+		/// </summary>
+		public virtual uint MeasurementTypes
+		{
+			get { return (ActiveAnnotation as AnnotationMarkup)?.MeasurementTypes ?? 0; }
+			set
+			{
+				// one change to the caption: the updater writes the measurements
+				if (value != MeasurementTypes)
+					UpdateAnnotation(true, AnnotationPropertyEnu.ShowCaption, value, (a, p, v) => { if (a is AnnotationMarkup lMarkup) lMarkup.MeasurementTypes = (uint)v; });
+			}
 		}
 
 		public virtual bool ShowCaptionLeaderLine

@@ -45,9 +45,11 @@ namespace Mirilix.Core.Application.Annotations
 		AnnotationFreeText.FreeTextShapeEnu TextShape { get; set; }
 		AnnotationUnderline.UnderlineModeEnum UnderlineStyle { get; set; }
 		string Icon { get; set; }
+		ValviDor.Model.Core.Enums.Annotations.NoteIconEnum NoteIcon { get; set; }
 		MeasureCountStyleEnum CountStyle { get; set; }
 		float CountScale { get; set; }
 		bool ShowCaption { get; set; }
+		uint MeasurementTypes { get; set; }
 		bool ShowCaptionLeaderLine { get; set; }
 		bool ShowAllMeasurements { get; set; }
 		bool ShowCentroid { get; set; }

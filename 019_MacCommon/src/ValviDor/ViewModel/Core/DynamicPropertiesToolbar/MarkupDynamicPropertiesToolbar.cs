@@ -13,11 +13,13 @@ using Mirilix.PDF;
 using Mirilix.PDF.PDFGraphics.Line;
 using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Fonts.RichText;
+using Mirilix.Tabs.Properties;
 using Mirilix.Types.Core.Enums;
 using Platform.Common.Dock.Properties;
 using ValviDor.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using ValviDor.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using ValviDor.ViewModel.Core.Measurements.Captions;
 using ValviDor.ViewModel.Core.Layers;
 using CoreLocBind = Mirilix.Core.Localization.CoreLocBind;
 using LineStyleDropdownItem = Mac.Common.LineStyleDropdownItem;
@@ -61,6 +63,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             HasLabel = selected.All(a => (a as AnnotationMarkup)?.IsMeasure == true);
 
             FlyoutImage? imageType = ImageTypeOf(pPrimary);
+            var layers = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document));
             if (Count > 1)
             {
                 _components.Add(new MultiSelectInfoDynamicPropertiesToolbarComponent
@@ -68,12 +71,12 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     SourceObject = this,
                     SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject)),
                     LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer)),
-                    LayersDataSource = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document)),
+                    LayersDataSource = layers,
                     HasLabelPath = nameof(HasLabel),
                     LabelPath = Path(nameof(IAnnotationPropertyProvider.Label)),
                     TotalCountPath = nameof(Count),
                     CanEditPath = nameof(CanEdit),
-                    CreateLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document))
+                    CreateLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document, layers))
                 });
             }
             else if (imageType.HasValue)
@@ -87,10 +90,10 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 flyout.SourceObject = this;
                 flyout.SubjectPath = Path(nameof(IAnnotationPropertyProvider.Subject));
                 flyout.LayerPath = Path(nameof(IAnnotationPropertyProvider.Layer));
-                flyout.LayersDataSourceObject = new LayersDataSource(DocumentLayer.ListLayers(pPrimary.Document));
+                flyout.LayersDataSourceObject = layers;
                 flyout.ImageType = imageType.Value;
                 flyout.CanEditPath = nameof(CanEdit);
-                flyout.CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document));
+                flyout.CreateNewLayerCommand = new RelayCommand(pArgs => CreateNewLayer(pPrimary.Document, layers));
             }
             AddPropertyComponents(supported);
         }
@@ -99,7 +102,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         /// The flyout's 'create new layer': the layer named in its dialog is added to the document
         /// and the markups are put on it.
         /// </summary>
-        private void CreateNewLayer(Document pDocument)
+        private void CreateNewLayer(Document pDocument, LayersDataSource pLayers)
         {
             var dialog = new CreateNewLayerDialogViewModel(string.Empty);
             dialog.DialogService.ShowModal(dialog, pClosed =>
@@ -107,6 +110,9 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 if (pClosed.Result == BBDialogResult.OK && !string.IsNullOrWhiteSpace(dialog.LayerName))
                 {
                     PropertyProvider.Layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
+                    // the flyout's list, still shown, lists the new layer and shows it picked
+                    pLayers.Reload(DocumentLayer.ListLayers(pDocument));
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PropertyProvider)));
                 }
             });
         }
@@ -219,6 +225,28 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 Entry("AutoFontSize", () => new AutoSizeTextDynamicPropertiesToolbarComponent
                 {
                     BindingPath = Path(nameof(IAnnotationPropertyProvider.AutoSizeFont))
+                }),
+                Entry("Symbol", () => new CountStyleDynamicPropertiesToolbarComponent
+                {
+                    StylePath = Path(nameof(IAnnotationPropertyProvider.CountStyle)),
+                    ColorPath = Path(nameof(IAnnotationPropertyProvider.Color))
+                }),
+                Entry("Icon", () => new NoteIconDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = Path(nameof(IAnnotationPropertyProvider.NoteIcon))
+                }),
+                // a measurement's caption (a dimension's is ShowCaption, with no measurements to list)
+                Entry(pSupported.Contains("EditAndShowCaption") ? "EditAndShowCaption" : "ShowCaption", () =>
+                {
+                    // the measurements the caption may list, as the Properties tab lists them (none for several markups)
+                    IToggledMultiSelectList captions = pSupported.Contains("EditAndShowCaption")
+                        ? new MeasurementListFactory(PropertyProvider.ActiveAnnotations ?? new List<Annotation>()).CreateMeasurementList()
+                        : new ToggledMultiSelectList { Items = new List<IMultiSelectListItem>() };
+                    return new CaptionFlyoutDynamicPropertiesToolbarComponent
+                    {
+                        ShowCaptionPath = Path(nameof(IAnnotationPropertyProvider.ShowCaption)),
+                        CaptionDataSource = new CaptionDataSource(captions.Items.Select(i => new MeasurementCaptionOption(i, captions, PropertyProvider)))
+                    };
                 })
             };
             foreach (var entry in components.Where(e => pSupported.Contains(e.Key)))
