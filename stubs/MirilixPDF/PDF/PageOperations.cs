@@ -274,9 +274,21 @@ namespace Mirilix.PDF.Annotations
 			var box = BBRectangleF.Inflate (Rect, reach, reach);
 			var runs = new List<BBRectangleF> ();
 			var above = new Dictionary<(int, int), int> ();
-			for (float y = box.Top; y < box.Bottom; y += cell) {
+			var near = new Dictionary<(int, int, int), bool> ();
+			int line = 0;
+			for (float y = box.Top; y < box.Bottom; y += cell, line++) {
 				var row = new Dictionary<(int, int), int> ();
-				bool Drawn (int pCell) => box.Left + pCell * cell < box.Right && IsDrawnAt (new BBPointF (box.Left + (pCell + 0.5f) * cell, y + cell / 2), reach);
+				// a cell is tested inside blocks (64, 16 and 4 cells a side) whose middles are within the reach and their half
+				// diagonal of the drawing only
+				bool Near (int pCell, int pSize)
+				{
+					var key = (pCell / pSize, line / pSize, pSize);
+					if (!near.TryGetValue (key, out bool n))
+						near [key] = n = (pSize == 64 || Near (pCell, pSize * 4)) && IsDrawnAt (new BBPointF (box.Left + (key.Item1 + 0.5f) * pSize * cell,
+							box.Top + (key.Item2 + 0.5f) * pSize * cell), reach + 0.71f * pSize * cell);
+					return n;
+				}
+				bool Drawn (int pCell) => box.Left + pCell * cell < box.Right && Near (pCell, 4) && IsDrawnAt (new BBPointF (box.Left + (pCell + 0.5f) * cell, y + cell / 2), reach);
 				for (int first = 0; box.Left + first * cell < box.Right; first++) {
 					if (!Drawn (first))
 						continue;
