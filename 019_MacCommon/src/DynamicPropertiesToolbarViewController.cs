@@ -178,6 +178,13 @@ namespace Mac.Common
 			// Redraws the layer during live resize so the themed background keeps up with the new
 			// size.
 			View.LayerContentsRedrawPolicy = NSViewLayerContentsRedrawPolicy.DuringViewResize;
+			// The controls take the toolbar's width between its two arrows, the right arrow at its right edge.
+			RightScroller.TranslatesAutoresizingMaskIntoConstraints = false;
+			var views = NSDictionary.FromObjectsAndKeys(new NSObject[] { ScrollView, StackView, RightScroller }, new NSObject[] { new NSString("scroll"), new NSString("stack"), new NSString("right") });
+			foreach (string format in new[] { "H:|-28-[scroll][right(28)]|", "V:|[scroll]|" })
+				View.AddConstraints(NSLayoutConstraint.FromVisualFormat(format, 0, new NSDictionary(), views));
+			foreach (string format in new[] { "H:|[stack]|", "V:|[stack]|" })
+				ScrollView.AddConstraints(NSLayoutConstraint.FromVisualFormat(format, 0, new NSDictionary(), views));
 
 			ConfigureScrollers();
 		}

@@ -910,14 +910,16 @@ namespace ValviDor.Tests.Markups
 			var doc = Launched.Open(Launched.WritePlanPdf("flyout-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => { Launched.Core.InputManager.SetCurrentInteraction("MeasureLength"); Jobs.Canvas.Click(300, 100); Jobs.Canvas.Click(450, 100); Launched.Core.InputManager.SetDefaultInteraction(); });
 			Launched.OnMain(() => doc.Save());
 			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
-			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice: nothing changed
+			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice; the length
+			// clicked, its label flyout and its caption flyout (the toolbar's last button, at its far end) the same: nothing changed
 			var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
-			for (int i = 0; i < 2; i++)
+			foreach (var (x, y, last) in new[] { (160f, 150f, false), (160f, 150f, false), (375f, 100f, false), (375f, 100f, true) })
 			{
-				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
-				Assert.NotNull(Flyout());
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
+				Assert.NotNull(Flyout(last ? Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().Last()) : null));
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 			}
 			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
