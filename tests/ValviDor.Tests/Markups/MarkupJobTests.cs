@@ -960,9 +960,11 @@ namespace ValviDor.Tests.Markups
 				return (text.FontSize, text.FontStyle.HasFlag(Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu.Bold));
 			});
 			Assert.Equal((12f, false), font(box));
-			// 18 picked from the toolbar's font size list clicked at its place; Bold clicked in its Style flyout
+			// the toolbar's font size list shows 12; 18 picked from it, clicked at its place; Bold clicked in its Style flyout
+			var size = Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single());
+			Assert.Equal("12", Launched.OnMain(() => size.Title));
 			AppKit.NSApplication.QueueAnswers("18");
-			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single()));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(size));
 			Assert.Equal((18f, false), font(box));
 			var style = Flyout(Launched.OnMain(() => Descendants(Toolbar()).OfType<ElriLio.UIControls.BBStyledButton>().Single(b => b.Title == Mirilix.Core.Localization.CoreLocBind.Strings.StrStyle)));
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(style.ContentViewController.View).OfType<global::Mac.Common.InvertibleIconButton>().First()));

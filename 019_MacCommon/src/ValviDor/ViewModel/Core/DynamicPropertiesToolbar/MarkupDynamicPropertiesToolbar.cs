@@ -195,7 +195,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 }),
                 Entry("FontSize", () => new FontSizeDynamicToolbarComponent
                 {
-                    BindingPath = Path(nameof(IAnnotationPropertyProvider.FontSize)),
+                    BindingPath = nameof(FontSize),
                     // a text box that sizes its font to fit has no size to pick
                     AutoSizeSource = pSupported.Contains("AutoFontSize") ? PropertyProvider : null,
                     IsAutoSizePath = pSupported.Contains("AutoFontSize") ? nameof(IAnnotationPropertyProvider.AutoSizeFont) : null,
@@ -359,6 +359,15 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 if (value != null && value.Name != LineStyle?.Name)
                     PropertyProvider.LineStyle = value.Data as ALineStyle;
             }
+        }
+
+        /// <summary>
+        /// The markups' font size, as the size list shows and gives it (a number that may have a fraction).
+        /// </summary>
+        public float? FontSize
+        {
+            get { return PropertyProvider.FontSize; }
+            set { if (value.HasValue) PropertyProvider.FontSize = (int)value.Value; }
         }
 
         /// <summary>
