@@ -910,14 +910,16 @@ namespace ValviDor.Tests.Markups
 			var doc = Launched.Open(Launched.WritePlanPdf("flyout-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
+			Launched.OnMain(() => { Launched.Core.InputManager.SetCurrentInteraction("MeasureLength"); Jobs.Canvas.Click(300, 100); Jobs.Canvas.Click(450, 100); Launched.Core.InputManager.SetDefaultInteraction(); });
 			Launched.OnMain(() => doc.Save());
 			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
-			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice: nothing changed
+			// the rectangle clicked, its subject and layer flyout opened and closed by a click on the page, twice; the length
+			// clicked, its label flyout and its caption flyout (the toolbar's last button, at its far end) the same: nothing changed
 			var page = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView);
-			for (int i = 0; i < 2; i++)
+			foreach (var (x, y, last) in new[] { (160f, 150f, false), (160f, 150f, false), (375f, 100f, false), (375f, 100f, true) })
 			{
-				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(160, 150); });
-				Assert.NotNull(Flyout());
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
+				Assert.NotNull(Flyout(last ? Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().Last()) : null));
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(page));
 			}
 			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
@@ -958,9 +960,11 @@ namespace ValviDor.Tests.Markups
 				return (text.FontSize, text.FontStyle.HasFlag(Mirilix.PDF.Fonts.Type1.Standard14.Standard14.FontStyleEnu.Bold));
 			});
 			Assert.Equal((12f, false), font(box));
-			// 18 picked from the toolbar's font size list clicked at its place; Bold clicked in its Style flyout
+			// the toolbar's font size list shows 12; 18 picked from it, clicked at its place; Bold clicked in its Style flyout
+			var size = Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single());
+			Assert.Equal("12", Launched.OnMain(() => size.Title));
 			AppKit.NSApplication.QueueAnswers("18");
-			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single()));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(size));
 			Assert.Equal((18f, false), font(box));
 			var style = Flyout(Launched.OnMain(() => Descendants(Toolbar()).OfType<ElriLio.UIControls.BBStyledButton>().Single(b => b.Title == Mirilix.Core.Localization.CoreLocBind.Strings.StrStyle)));
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(style.ContentViewController.View).OfType<global::Mac.Common.InvertibleIconButton>().First()));
