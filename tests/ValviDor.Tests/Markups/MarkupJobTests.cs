@@ -969,16 +969,26 @@ namespace ValviDor.Tests.Markups
 			var style = Flyout(Launched.OnMain(() => Descendants(Toolbar()).OfType<ElriLio.UIControls.BBStyledButton>().Single(b => b.Title == Mirilix.Core.Localization.CoreLocBind.Strings.StrStyle)));
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(style.ContentViewController.View).OfType<global::Mac.Common.InvertibleIconButton>().First()));
 			Assert.Equal((18f, true), font(box));
-			// undone, the bold and then the size are as they were; redone, as set
+			// the cloud (its icon the count circle) picked from the shape list clicked at its place, and shown in the Properties tab
+			AppKit.NSApplication.QueueAnswers("count-circle-light");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Shape.FreeTextShapeDropdownButton>().Single()));
+			Assert.Equal(AnnotationFreeText.FreeTextShapeEnu.Cloud, box.Shape);
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			Assert.Equal(2, Launched.OnMain(() => ((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost.TopLevelNodes
+				.Select(n => n.Child).OfType<global::Mac.Common.Dock.Properties.AppearancePropertiesPanelNode>().Select(n => n.ViewModel).OfType<global::Platform.Common.Dock.Properties.AppearancePropertiesViewModel>().Single().ThisModel.Shape.SelectedIndex));
+			// undone, the shape, the bold and then the size are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(AnnotationFreeText.FreeTextShapeEnu.None, box.Shape);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal((18f, false), font(box));
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal((12f, false), font(box));
-			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
 			// saved (File > Save enabled) and read back with them
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
-			Assert.Equal((18f, true), font((AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations)));
+			var read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
+			Assert.Equal(((18f, true), AnnotationFreeText.FreeTextShapeEnu.Cloud), (font(read), read.Shape));
 			Close(doc);
 		}
 

@@ -222,6 +222,11 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     style.ToolTipText = CoreLocBind.Strings.StrStyle;
                     return style;
                 }),
+                Entry("Shape", () => new ShapeDynamicPropertiesToolbarComponent
+                {
+                    BindingPath = nameof(TextShape),
+                    Items = Enum.GetValues(typeof(FreeTextShapeEnu)).Cast<FreeTextShapeEnu>().ToList()
+                }),
                 Entry("AutoFontSize", () => new AutoSizeTextDynamicPropertiesToolbarComponent
                 {
                     BindingPath = Path(nameof(IAnnotationPropertyProvider.AutoSizeFont))
@@ -368,6 +373,25 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         {
             get { return PropertyProvider.FontSize; }
             set { if (value.HasValue) PropertyProvider.FontSize = (int)value.Value; }
+        }
+
+        /// <summary>
+        /// The text box's shape, as the shape list gives it: FTS_X is the provider's shape X of that name; a
+        /// shape the list lacks shows as the rectangle, as the Properties tab names it. One picked is set
+        /// unless it is the one shown.
+        /// </summary>
+        public FreeTextShapeEnu TextShape
+        {
+            get
+            {
+                FreeTextShapeEnu shape;
+                return Enum.TryParse("FTS_" + PropertyProvider.TextShape, true, out shape) ? shape : FreeTextShapeEnu.FTS_RECTANGLE;
+            }
+            set
+            {
+                if (value != TextShape)
+                    PropertyProvider.TextShape = (AnnotationFreeText.FreeTextShapeEnu)Enum.Parse(typeof(AnnotationFreeText.FreeTextShapeEnu), value.ToString().Substring("FTS_".Length), true);
+            }
         }
 
         /// <summary>
