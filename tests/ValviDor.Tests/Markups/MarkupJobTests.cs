@@ -8,6 +8,7 @@ using Mirilix.PDF.Annotations;
 using Mirilix.PDF.Dependencies;
 using ValviDor.Tests.Launch;
 using Xunit;
+using Kind = ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components.SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType;
 
 namespace ValviDor.Tests.Markups
 {
@@ -979,6 +980,38 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal((18f, true), font((AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations)));
+			Close(doc);
+		}
+
+		[Fact]
+		public void CalloutCloudAndDimensionPlacedByTheirToolsShowTheirOwnFlyoutIconAndAreSavedSo()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("kinds-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			// a callout (its arrow's tip, then its box, its text typed at the default 12 pt), a cloud clicked corner by
+			// corner and closed on its first, a dimension drawn
+			Run("Markup.Callout");
+			Launched.OnMain(() => { Jobs.Canvas.Click(100, 500); Jobs.Canvas.Move(300, 400); Jobs.Canvas.Click(300, 400); Jobs.KeyboardShortcutJobTests.Type("Door"); Jobs.Canvas.Click(500, 100); });
+			Run("Markup.Cloud");
+			Launched.OnMain(() => { foreach (var (x, y) in new[] { (100, 100), (200, 100), (200, 200), (100, 200), (100, 100) }) Jobs.Canvas.Click(x, y); });
+			Run("Markup.Dimension");
+			Drag(new BBPointF(300, 200), new BBPointF(450, 200));
+			Launched.OnMain(() => Jobs.Canvas.Click(500, 100));
+			// each clicked: the toolbar's subject and layer button shows the picture of its kind
+			var kinds = new[] { (300f, 400f, Kind.callout), (100f, 150f, Kind.cloud), (375f, 200f, Kind.dimension) };
+			foreach (var (x, y, kind) in kinds)
+			{
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
+				Assert.Same(Launched.OnMain(() => global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.SubjectLayerFlyoutIconManager.GetFlyoutImage(kind)),
+					Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First().Icon));
+			}
+			// saved and read back: each of its kind, the callout's text at 12 pt
+			Launched.OnMain(() => doc.Save());
+			var read = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
+			var callout = (AnnotationFreeText)read[0];
+			Assert.Equal((AnnotationFreeText.FreeTextTypeEnu.Callout, AnnotationPolygon.PolygonTypeEnum.Cloud, AnnotationLine.LineTypeEnum.Line),
+				(callout.FreeTextType, ((AnnotationPolygon)read[1]).PolygonType, ((AnnotationLine)read[2]).LineType));
+			Assert.Equal(12f, Assert.Single(callout.RichText.GetElementsInRange(0, callout.Contents.Length)).FontSize);
 			Close(doc);
 		}
 

@@ -11,7 +11,14 @@ namespace Mirilix.PDF.Annotations
 		public enum FreeTextTypeEnu { FreeText, TypeWriter, Typewriter, TextBox, Callout, Call_out, CloudPlusCallout, CloudCallout, SpeechBubbleCallout, Variable, BBFlag, Flag, Note, Cloud9, CloudPlus, BasicText, BoxOnAnchor }
 
 		public AnnotationFreeText () : base (AnnotationTypeEnu.FreeText) { }
-		public AnnotationFreeText (AnnotationTypeEnu pType) : base (pType) { }
+		/// <summary>A free text of the type; a callout's text type is Callout, a typewriter's (plain text) Typewriter.</summary>
+		public AnnotationFreeText (AnnotationTypeEnu pType) : base (pType)
+		{
+			if (pType == AnnotationTypeEnu.Callout)
+				FreeTextType = FreeTextTypeEnu.Callout;
+			else if (pType == AnnotationTypeEnu.PlainText || pType == AnnotationTypeEnu.Typewriter)
+				FreeTextType = FreeTextTypeEnu.Typewriter;
+		}
 
 		public FreeTextTypeEnu FreeTextType { get; set; }
 		public JustificationEnu Justification { get; set; }
@@ -46,11 +53,14 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationLine : AnnotationPolyline
 	{
 		public AnnotationLine () : base (AnnotationTypeEnu.Line) { }
-		/// <summary>A line of the type; an arrow's line type is Arrow.</summary>
+		/// <summary>A line of the type; an arrow's line type is Arrow, a plain line's Freehand, and a dimension's (leader
+		/// line) and a length's Line, as the Properties tab tells them apart.</summary>
 		public AnnotationLine (AnnotationTypeEnu pType) : base (pType)
 		{
 			if (pType == AnnotationTypeEnu.Arrow || pType == AnnotationTypeEnu.ArrowLine)
 				LineType = LineTypeEnum.Arrow;
+			else if (pType == AnnotationTypeEnu.Line || pType == AnnotationTypeEnu.ANNOT_LINE)
+				LineType = LineTypeEnum.Freehand;
 		}
 
 		/// <summary>The first point.</summary>

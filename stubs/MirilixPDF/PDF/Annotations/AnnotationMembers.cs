@@ -347,7 +347,8 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationInk
 	{
-		public bool Highlight { get; set; }
+		/// <summary>A highlighter's ink: one blended by multiplying (the highlighter tool's, the Properties tab's Highlight).</summary>
+		public bool Highlight => BlendMode == Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply;
 
 		/// <summary>The ink's paths scaled from the opposite corner to the moved one.</summary>
 		public List<BBPointF[]> CalculateNewInk (ControlPoint pControlPoint, BBPointF pPoint)

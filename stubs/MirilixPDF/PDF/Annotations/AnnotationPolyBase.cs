@@ -126,7 +126,12 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationPolygon : AnnotationPolyBase
 	{
 		public AnnotationPolygon () : base (AnnotationTypeEnu.Polygon) { IsClosed = true; }
-		public AnnotationPolygon (AnnotationTypeEnu pType) : base (pType) { IsClosed = true; }
+		/// <summary>A polygon of the type; a cloud's polygon type is Cloud, a Cloud+'s CloudPlus.</summary>
+		public AnnotationPolygon (AnnotationTypeEnu pType) : base (pType)
+		{
+			IsClosed = true;
+			PolygonType = pType == AnnotationTypeEnu.Cloud ? PolygonTypeEnum.Cloud : pType == AnnotationTypeEnu.CloudPlus ? PolygonTypeEnum.CloudPlus : PolygonTypeEnum.Polygon;
+		}
 
 		protected override bool HasBoxControlPoints => Cloud9Friend == null;
 

@@ -24,8 +24,10 @@ namespace Mirilix.PDF.Annotations
 			case AnnotationTypeEnu.Line: case AnnotationTypeEnu.LeaderLine: case AnnotationTypeEnu.Arrow: case AnnotationTypeEnu.ArrowLine:
 			case AnnotationTypeEnu.LengthMeasure: case AnnotationTypeEnu.AnnotationLine: case AnnotationTypeEnu.ANNOT_LINE:
 				return new AnnotationLine (pType);
-			case AnnotationTypeEnu.Ink: case AnnotationTypeEnu.AnnotationInk: case AnnotationTypeEnu.Pen: case AnnotationTypeEnu.Highlighter:
+			case AnnotationTypeEnu.Ink: case AnnotationTypeEnu.AnnotationInk: case AnnotationTypeEnu.Pen:
 				return new AnnotationInk { Type = pType };
+			case AnnotationTypeEnu.Highlighter:
+				return new AnnotationInk { Type = pType, BlendMode = Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply };
 			case AnnotationTypeEnu.FreeText: case AnnotationTypeEnu.PlainText: case AnnotationTypeEnu.Cloud9: case AnnotationTypeEnu.Textbox: case AnnotationTypeEnu.TextBox:
 			case AnnotationTypeEnu.Typewriter: case AnnotationTypeEnu.Callout: case AnnotationTypeEnu.Note: case AnnotationTypeEnu.Flag:
 				return new AnnotationFreeText (pType);

@@ -305,8 +305,8 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     switch (line.LineType)
                     {
                         case AnnotationLine.LineTypeEnum.Arrow: return FlyoutImage.arrow;
-                        case AnnotationLine.LineTypeEnum.Freehand: return FlyoutImage.ink;
-                        default: return line.IsMeasure ? FlyoutImage.length : FlyoutImage.line;
+                        case AnnotationLine.LineTypeEnum.Freehand: return FlyoutImage.line;
+                        default: return line.IsMeasure ? FlyoutImage.length : FlyoutImage.dimension;
                     }
                 case AnnotationText _: return FlyoutImage.note;
                 case AnnotationFreeText text:
