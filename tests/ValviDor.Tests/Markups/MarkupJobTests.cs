@@ -984,21 +984,39 @@ namespace ValviDor.Tests.Markups
 		}
 
 		[Fact]
-		public void CalloutCloudAndDimensionPlacedByTheirToolsShowTheirOwnFlyoutIconAndAreSavedSo()
+		public void MarkupsPlacedByTheirToolsShowTheirKindsFlyoutIconAndAreSavedSo()
 		{
 			Launched.Start();
 			var doc = Launched.Open(Launched.WritePlanPdf("kinds-" + Guid.NewGuid().ToString("N") + ".pdf"));
 			// a callout (its arrow's tip, then its box, its text typed at the default 12 pt), a cloud clicked corner by
 			// corner and closed on its first, a dimension drawn
 			Run("Markup.Callout");
-			Launched.OnMain(() => { Jobs.Canvas.Click(100, 500); Jobs.Canvas.Move(300, 400); Jobs.Canvas.Click(300, 400); Jobs.KeyboardShortcutJobTests.Type("Door"); Jobs.Canvas.Click(500, 100); });
+			Launched.OnMain(() =>
+			{
+				Jobs.Canvas.Click(100, 500);
+				Jobs.Canvas.Move(300, 400);
+				Jobs.Canvas.Click(300, 400);
+				// the keys go to the key window: the document's (after a relaunch in this process it may not be the key one)
+				((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null);
+				Jobs.KeyboardShortcutJobTests.Type("Door");
+				Jobs.Canvas.Click(500, 100);
+			});
 			Run("Markup.Cloud");
 			Launched.OnMain(() => { foreach (var (x, y) in new[] { (100, 100), (200, 100), (200, 200), (100, 200), (100, 100) }) Jobs.Canvas.Click(x, y); });
 			Run("Markup.Dimension");
 			Drag(new BBPointF(300, 200), new BBPointF(450, 200));
 			Launched.OnMain(() => Jobs.Canvas.Click(500, 100));
+			// a line drawn, a highlighter's stroke, a typewriter's text typed where clicked
+			Run("Markup.Line");
+			Drag(new BBPointF(350, 300), new BBPointF(450, 380));
+			Run("Markup.Highlight");
+			Drag(new BBPointF(100, 300), new BBPointF(250, 300));
+			Run("Markup.Typewriter");
+			Launched.OnMain(() => { Jobs.Canvas.Click(450, 560); Jobs.KeyboardShortcutJobTests.Type("Wall"); Jobs.Canvas.Click(500, 100); });
+			var typed = Assert.IsType<AnnotationFreeText>(doc.Pages[0].Annotations.Last()).Rect.CenterPoint;
 			// each clicked: the toolbar's subject and layer button shows the picture of its kind
-			var kinds = new[] { (300f, 400f, Kind.callout), (100f, 150f, Kind.cloud), (375f, 200f, Kind.dimension) };
+			var kinds = new[] { (300f, 400f, Kind.callout), (100f, 150f, Kind.cloud), (375f, 200f, Kind.dimension), (400f, 340f, Kind.line), (175f, 300f, Kind.highlight),
+				(typed.X, typed.Y, Kind.typewriter) };
 			foreach (var (x, y, kind) in kinds)
 			{
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
