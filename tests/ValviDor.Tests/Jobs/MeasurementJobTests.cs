@@ -46,7 +46,7 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Click(100, 200); Canvas.Move(100, 300); Canvas.Click(100, 300);
 			});
 			double total = before + doc.Pages[0].Annotations.OfType<AnnotationLine>().Sum(a => a.GetLengthScaled());
-			var flyout = OpenAndViewTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
+			var flyout = Markups.MarkupJobTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
 			var rows = Launched.OnMain(() => flyout.ContentViewController.View.Subviews[0].Subviews.Select(r => string.Join(" ", r.Subviews.OfType<NSTextField>().Select(f => f.StringValue))).ToArray());
 			KeyboardShortcutJobTests.Press("\u001b", 53);
 			Launched.OnMain(() => { Canvas.Run("Toggle.Reuse"); Launched.Core.InputManager.SetDefaultInteraction(); });

@@ -219,16 +219,6 @@ namespace ValviDor.Tests.Jobs
 		internal static NSView[] PropertiesToolbar() => Launched.OnMain(() => BookmarkJobTests.Find<NSStackView>(
 			BookmarkJobTests.Find<DynamicPropertiesToolbarView>(Launched.Core.ActiveViewManager.View.Window.ContentView, v => true), v => true).ArrangedSubviews);
 
-		/// <summary>Clicks the toolbar's control at its place; gives back the popover it shows.</summary>
-		internal static NSPopover Flyout(NSView pControl) => Launched.OnMain(() =>
-		{
-			NSPopover shown = null;
-			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
-			KeyboardShortcutJobTests.ClickIn(pControl);
-			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
-			return shown;
-		});
-
 		// with no document open, the properties toolbar offers file access, each button clicked at its place: New Document
 		// (OK in its dialog) makes a document; closed, file access is back, and Open shows the open panel, the file picked opens
 		[Fact]

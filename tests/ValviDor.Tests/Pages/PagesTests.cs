@@ -443,7 +443,7 @@ namespace ValviDor.Tests.Pages
 			var doc = Launched.Open(path);
 			var controls = Jobs.OpenAndViewTests.PropertiesToolbar();
 			Assert.True(Launched.OnMain(() => controls[1].Hidden));
-			var info = Jobs.OpenAndViewTests.Flyout(controls[0]);
+			var info = Markups.MarkupJobTests.Flyout(controls[0]);
 			var shown = Launched.OnMain(() => info.ContentViewController.View.Subviews.OfType<NSTextField>().Select(f => f.StringValue).ToArray());
 			Assert.Contains("PDF", shown);
 			Assert.Contains(Mirilix.Core.Localization.CoreLocBind.Strings.StrSizeColon, shown);
