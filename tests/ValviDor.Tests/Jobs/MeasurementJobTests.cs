@@ -417,8 +417,7 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		/// <summary>The control of the properties toolbar of the active document's window.</summary>
-		internal static T InToolbar<T>() where T : NSView => BookmarkJobTests.Find<T>(BookmarkJobTests.Find<DynamicPropertiesToolbarView>(
-			((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView, v => true), v => true);
+		internal static T InToolbar<T>() where T : NSView => BookmarkJobTests.Find<T>(Markups.MarkupJobTests.Toolbar(), v => true);
 
 		[Fact]
 		public void CountStylePickedInThePropertiesToolbarIsTheCountsSavedAndUndone()

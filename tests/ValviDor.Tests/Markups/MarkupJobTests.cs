@@ -890,7 +890,7 @@ namespace ValviDor.Tests.Markups
 		}
 
 		/// <summary>The properties toolbar of the window the document shows in.</summary>
-		static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
+		internal static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 			.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
 
 		/// <summary>Clicks the flyout button (the toolbar's first, the subject and layer's or the selection's, unless given) at
