@@ -171,7 +171,6 @@ namespace ValviDor.Tests.Pages
 				var dialog = (CombineDocumentsDialog)w;
 				var table = dialog.DocumentChooser.TableView;
 				Action<int> row = r => Jobs.KeyboardShortcutJobTests.ClickAt(w, table.ConvertPointToView(new CoreGraphics.CGPoint(20, table.RectForRow(r).GetMidY()), null));
-				Action<NSWindow, string> click = (x, t) => Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(x.ContentView, b => b.Title == t));
 				NSApplication.QueueAnswers(three + ";" + one);
 				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.AddButton);
 				// the first file's Select Pages: Custom range, 2-3 typed, OK
@@ -181,16 +180,16 @@ namespace ValviDor.Tests.Pages
 				Click(range.PageSelectionRadio, 1);
 				Jobs.KeyboardShortcutJobTests.ClickIn(range.PageRangeField.TextField);
 				Jobs.KeyboardShortcutJobTests.Type("2-3");
-				click(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrOk);
+				ClickTitled(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrOk);
 				// shown again, 1 typed, Cancel
 				row(1);
 				row(0);
 				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.ModifyButton);
 				Jobs.KeyboardShortcutJobTests.ClickIn(Find<PageRangeView>(w.AttachedSheet.ContentView).PageRangeField.TextField);
 				Jobs.KeyboardShortcutJobTests.Type("\b\b\b1");
-				click(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrCancel);
+				ClickTitled(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrCancel);
 				closed = w.AttachedSheet == null;
-				click(w, Mirilix.Apple.Resources.Resources.StrOk);
+				ClickTitled(w, Mirilix.Apple.Resources.Resources.StrOk);
 			});
 			Run("CombinePDFs");
 			Assert.True(closed);
@@ -610,7 +609,7 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueModalAnswer(w =>
 			{
 				Click(MarkupSelection(w), 2);
-				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
+				ClickTitled(w, Mirilix.Apple.Resources.Resources.StrOk);
 			});
 			Assert.True(Launched.Menu("Document > Flatten"));
 			Assert.Single(doc.Pages[0].Annotations);
@@ -620,7 +619,7 @@ namespace ValviDor.Tests.Pages
 			CloseAll();
 		}
 
-		/// <summary>A click at its place on the Flatten dialog's box titled pTitle, or else its button titled so.</summary>
+		/// <summary>A click at its place on the dialog's box titled pTitle (as Flatten's), or else its button titled so.</summary>
 		static void ClickTitled(NSWindow pDialog, string pTitle) => Jobs.KeyboardShortcutJobTests.ClickIn(Find<NSButton>(
 			(NSView)Jobs.BookmarkJobTests.Find<CheckmarkLabelView>(pDialog.ContentView, c => c.Label.StringValue == pTitle) ?? Jobs.BookmarkJobTests.Find<NSButton>(pDialog.ContentView, b => b.Title == pTitle)));
 
