@@ -528,7 +528,7 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrAvailable);
 
-				var popover = Flyout(Launched.OnMain(() => Views<ElriLio.UIControls.BBStyledButton>(Toolbar()).Single(b => b.Title == Strings.StrUploadStatus)));
+				var popover = Markups.MarkupJobTests.Flyout(Launched.OnMain(() => Views<ElriLio.UIControls.BBStyledButton>(Toolbar()).Single(b => b.Title == Strings.StrUploadStatus)));
 				string[] Listed() => Launched.OnMain(() =>
 				{
 					var table = Views<NSTableView>(popover.ContentViewController.View).Single();
@@ -579,16 +579,6 @@ namespace ValviDor.Tests.Studio
 
 		/// <summary>The properties toolbar of the window shown.</summary>
 		static DynamicPropertiesToolbarView Toolbar() => Views<DynamicPropertiesToolbarView>(NSApplication.SharedApplication.MainWindow.ContentView).Single();
-
-		/// <summary>Clicks the button at its place, and gives back the popover it shows.</summary>
-		static NSPopover Flyout(NSButton pButton) => Launched.OnMain(() =>
-		{
-			NSPopover shown = null;
-			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
-			Jobs.KeyboardShortcutJobTests.ClickIn(pButton);
-			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
-			return shown;
-		});
 
 		/// <summary>Opens the project's file in a tab, and from it the project's dashboard (View.OpenStudioProjectTab):
 		/// gives back the dashboard's tab, and the file's document.</summary>
