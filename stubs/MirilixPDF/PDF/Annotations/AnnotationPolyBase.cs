@@ -86,15 +86,15 @@ namespace Mirilix.PDF.Annotations
 		/// <summary>Drawn at the point: within pReach of its line, or inside it when it is closed.</summary>
 		public override bool IsDrawnAt (BBPointF pPoint, float pReach)
 			=> Points.Count == 0 ? base.IsDrawnAt (pPoint, pReach)
-				: IsOnPath (GetPoints (), IsClosed, pPoint, pReach) || IsClosed && new Mirilix.Apple.PDF.AppleHitTester (GetPoints ()).HitTest (pPoint);
+				: IsOnPath (Points, IsClosed, pPoint, pReach) || IsClosed && new Mirilix.Apple.PDF.AppleHitTester (GetPoints ()).HitTest (pPoint);
 
 		/// <summary>Whether the point is within pReach of a segment of the path (of its point, a path of one), the closing one too
 		/// when it is closed.</summary>
-		protected static bool IsOnPath (IList<BBPointF> pPoints, bool pClosed, BBPointF pPoint, float pReach)
+		protected static bool IsOnPath (IList<PolyPointItem> pPoints, bool pClosed, BBPointF pPoint, float pReach)
 		{
 			for (int i = 0; i < pPoints.Count; i++) {
 				int next = i + 1 < pPoints.Count ? i + 1 : pClosed ? 0 : i;
-				if (DistanceToSegment (pPoint, pPoints [i], pPoints [next]) <= pReach)
+				if (DistanceToSegment (pPoint, pPoints [i].Point, pPoints [next].Point) <= pReach)
 					return true;
 			}
 			return false;
@@ -193,7 +193,7 @@ namespace Mirilix.PDF.Annotations
 
 		/// <summary>Drawn at the point: within pReach of one of its strokes.</summary>
 		public override bool IsDrawnAt (BBPointF pPoint, float pReach)
-			=> Paths.Count == 0 ? base.IsDrawnAt (pPoint, pReach) : Paths.Any (p => IsOnPath (p.Select (q => q.Point).ToList (), false, pPoint, pReach));
+			=> Paths.Count == 0 ? base.IsDrawnAt (pPoint, pReach) : Paths.Any (p => IsOnPath (p, false, pPoint, pReach));
 
 		public void BeginAddPath () { m_oCurrentPath = new List<PolyPointItem> (); }
 		public void AddPath (BBPointF pPoint)
