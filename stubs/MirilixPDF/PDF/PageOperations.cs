@@ -311,7 +311,7 @@ namespace Mirilix.PDF.Annotations
 						runs.Add (new BBRectangleF (box.Left + first * cell, y, (last - first + 1) * cell, cell));
 					}
 					row [(first, last)] = i;
-					first = last;
+					first = last + 1; // the cell after the run was tested: not drawn
 				}
 				above = row;
 			}
