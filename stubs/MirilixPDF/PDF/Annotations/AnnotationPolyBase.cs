@@ -83,10 +83,10 @@ namespace Mirilix.PDF.Annotations
 
 		public BBPointF[] GetPoints () => Points.Select (p => p.Point).ToArray ();
 
-		/// <summary>Drawn at the point: within pReach of its line, or inside it when it is closed.</summary>
+		/// <summary>Drawn at the point: inside it when it is closed, or within pReach of its line.</summary>
 		public override bool IsDrawnAt (BBPointF pPoint, float pReach)
 			=> Points.Count == 0 ? base.IsDrawnAt (pPoint, pReach)
-				: IsOnPath (Points, IsClosed, pPoint, pReach) || IsClosed && new Mirilix.Apple.PDF.AppleHitTester (GetPoints ()).HitTest (pPoint);
+				: IsClosed && new Mirilix.Apple.PDF.AppleHitTester (GetPoints ()).HitTest (pPoint) || IsOnPath (Points, IsClosed, pPoint, pReach);
 
 		/// <summary>Whether the point is within pReach of a segment of the path (of its point, a path of one), the closing one too
 		/// when it is closed.</summary>
