@@ -285,6 +285,8 @@ namespace ValviDor.Tests.Pages
 			var table = Launched.OnMain(() => ((global::Mac.Common.Docks.Thumbnails.ThumbnailTab)Redline.Core.DockTabs["Thumbnails"]).TableView);
 			for (int i = 0; i < 50 && Launched.OnMain(() => table.RowCount) != 15; i++)
 				System.Threading.Thread.Sleep(100);
+			// the thumbnails posted after the rows are laid out before a row is clicked
+			Launched.Settle();
 			ClickThumbnail(table, 4);
 			ClickThumbnail(table, 6, pFlags: NSEventModifierMask.ShiftKeyMask);
 			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrFeatureDeletePages);
