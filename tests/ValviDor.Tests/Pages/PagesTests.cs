@@ -434,8 +434,9 @@ namespace ValviDor.Tests.Pages
 		});
 
 		// with no markup selected, the properties toolbar shows the document's own controls, each clicked at its place: its
-		// info flyout shows the file's type, size and last change; its security button shows only for an encrypted file (one
-		// given a permissions password, saved and opened again), and opens the document's security settings
+		// info flyout shows the file's name, type, page count, size and last change, and the count after a blank page is
+		// inserted from the toolbar; its security button shows only for an encrypted file (one given a permissions password,
+		// saved and opened again), and opens the document's security settings
 		[Fact]
 		public void PropertiesToolbarShowsTheDocumentsInfoAndWhetherItIsEncrypted()
 		{
@@ -445,13 +446,21 @@ namespace ValviDor.Tests.Pages
 			var controls = Jobs.OpenAndViewTests.PropertiesToolbar();
 			Assert.True(Launched.OnMain(() => controls[1].Hidden));
 			var info = Markups.MarkupJobTests.Flyout(controls[0]);
-			var shown = Launched.OnMain(() => info.ContentViewController.View.Subviews.OfType<NSTextField>().Select(f => f.StringValue).ToArray());
+			string[] Shown() => Launched.OnMain(() => info.ContentViewController.View.Subviews.OfType<NSTextField>().Select(f => f.StringValue).ToArray());
+			var shown = Shown();
+			Assert.Equal(new[] { Mirilix.Apple.Resources.Resources.StrFileNameColon, "info.pdf" }, shown.Take(2));
+			Assert.Equal(new[] { Mirilix.Apple.Resources.Resources.StrPageCountColon, "2" }, shown.Skip(4).Take(2));
 			Assert.Contains("PDF", shown);
 			Assert.Contains(Mirilix.Core.Localization.CoreLocBind.Strings.StrSizeColon, shown);
 			Assert.Contains(new FileInfo(path).Length + " bytes", shown);
 			Assert.Contains(File.GetLastWriteTime(path).ToString("g"), shown);
 			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 			Assert.False(Launched.OnMain(() => info.Shown));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(controls.Last()));
+			Assert.Equal(3, doc.Pages.Count);
+			info = Markups.MarkupJobTests.Flyout(Jobs.OpenAndViewTests.PropertiesToolbar()[0]);
+			Assert.Equal("3", Shown()[5]);
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 
 			Launched.OnMain(() => doc.SetSecurity(null, "owner", null, Mirilix.PDF.Security.EncryptionLevelEnum.AES_128));
 			Launched.OnMain(() => doc.Save());

@@ -82,6 +82,8 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls
 		private void BindToComponent(LocalOrNetworkPDFDocumentInfoComponent pDocInfoComponent)
 		{
 			// Captions are the localized strings (static, so a binding would find no property to read).
+			FileNameLabel.StringValue = Mirilix.Apple.Resources.Resources.StrFileNameColon;
+			PageCountLabel.StringValue = Mirilix.Apple.Resources.Resources.StrPageCountColon;
 			FileTypeLabel.StringValue = CoreLocBind.Strings.StrFileTypeColon;
 			CreatedLabel.StringValue = CoreLocBind.Strings.StrCreatedColon;
 			ModifiedLabel.StringValue = CoreLocBind.Strings.StrModifiedColon;
@@ -90,6 +92,8 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls
 
 			// Fixed text; this panel is shown only for PDF documents.
 			FileTypeValue.StringValue = "PDF";
+			_bindings.Add(FileNameValue.SetOneWayBinding("StringValue", pDocInfoComponent.FileNamePath, pDocInfoComponent.SourceObject));
+			_bindings.Add(PageCountValue.SetOneWayBinding("IntValue", pDocInfoComponent.PageCountPath, pDocInfoComponent.SourceObject));
 			// "g" is the general short date and short time of the current culture, for example
 			// 3/5/2024 2:07 PM in en-US; an empty converter argument gives an empty string for a
 			// missing value.
@@ -144,6 +148,18 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls
 		private BBStyledTextLabel CreatedValue { get; set; }
 
 		[Outlet]
+		private BBStyledTextLabel FileNameLabel { get; set; }
+
+		[Outlet]
+		private BBStyledTextLabel FileNameValue { get; set; }
+
+		[Outlet]
+		private BBStyledTextLabel PageCountLabel { get; set; }
+
+		[Outlet]
+		private BBStyledTextLabel PageCountValue { get; set; }
+
+		[Outlet]
 		private BBStyledTextLabel FileTypeLabel { get; set; }
 
 		[Outlet]
@@ -185,6 +201,30 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls
 			{
 				CreatedValue.Dispose();
 				CreatedValue = null;
+			}
+
+			if (FileNameLabel != null)
+			{
+				FileNameLabel.Dispose();
+				FileNameLabel = null;
+			}
+
+			if (FileNameValue != null)
+			{
+				FileNameValue.Dispose();
+				FileNameValue = null;
+			}
+
+			if (PageCountLabel != null)
+			{
+				PageCountLabel.Dispose();
+				PageCountLabel = null;
+			}
+
+			if (PageCountValue != null)
+			{
+				PageCountValue.Dispose();
+				PageCountValue = null;
 			}
 
 			if (FileTypeLabel != null)

@@ -32,6 +32,8 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             _components.Add(new LocalOrNetworkPDFDocumentInfoComponent
             {
                 SourceObject = this,
+                FileNamePath = nameof(FileName),
+                PageCountPath = nameof(PageCount),
                 AuthorPath = nameof(Author),
                 CreatedPath = nameof(Created),
                 LastModifiedPath = nameof(LastModified),
@@ -47,6 +49,16 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             _components.Add(new DocumentAttachmentsDynamicPropertiesToolbarComponent { SourceObject = this, CanEditPath = nameof(CanEdit) });
             _components.Add(new MeasurementTotalsFlyoutDynamicPropertiesToolbarComponent { MeasurementTotals = pMeasurementTotals });
             _components.Add(new InsertBlankPageComponent { SourceObject = this, CanEditPath = nameof(CanEdit) });
+        }
+
+        public string FileName
+        {
+            get { return Path.GetFileName(_document.FullFileName); }
+        }
+
+        public int PageCount
+        {
+            get { return _document.Pages.Count; }
         }
 
         public string Author

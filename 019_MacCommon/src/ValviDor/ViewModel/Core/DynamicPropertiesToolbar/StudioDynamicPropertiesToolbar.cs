@@ -26,6 +26,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         private readonly List<BaseDynamicPropertiesToolbarComponent> _components = new List<BaseDynamicPropertiesToolbarComponent>();
         private readonly StudioViewModel _studio;
         private readonly ProjectDocumentSource _source;
+        private readonly Mirilix.PDF.Document _document;
         private IList<IProjectActivityItemViewModel> _activities = new List<IProjectActivityItemViewModel>();
         private List<RESTProjectItemRevision> _revisions = new List<RESTProjectItemRevision>();
 
@@ -40,13 +41,16 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         /// <summary>
         /// The toolbar of a project file open in a tab: it follows the file's check-out state.
         /// </summary>
-        public StudioDynamicPropertiesToolbar(StudioViewModel pStudio, ProjectDocumentSource pSource)
+        public StudioDynamicPropertiesToolbar(StudioViewModel pStudio, ProjectDocumentSource pSource, Mirilix.PDF.Document pDocument)
         {
             _studio = pStudio;
             _source = pSource;
+            _document = pDocument;
             _components.Add(new StudioProjectDocumentInfoDynamicPropertiesToolbarComponent
             {
                 SourceObject = this,
+                FileNamePath = nameof(FileName),
+                PageCountPath = nameof(PageCount),
                 AuthorPath = nameof(Author),
                 CreatedPath = nameof(Created),
                 LastModifiedPath = nameof(LastModified),
@@ -93,7 +97,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             {
                 if (s_documentToolbar != null)
                     s_documentToolbar._source.OnReadOnlyChanged -= s_documentToolbar.HandleReadOnlyChanged;
-                s_documentToolbar = new StudioDynamicPropertiesToolbar(pStudio, source);
+                s_documentToolbar = new StudioDynamicPropertiesToolbar(pStudio, source, pDocument);
             }
             return s_documentToolbar;
         }
@@ -109,6 +113,19 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         public bool CanOpenInfo
         {
             get { return _source.IsAvailable(); }
+        }
+
+        /// <summary>
+        /// The file's name in the project.
+        /// </summary>
+        public string FileName
+        {
+            get { return System.IO.Path.GetFileName(_source.RemoteFilePath); }
+        }
+
+        public int PageCount
+        {
+            get { return _document.Pages.Count; }
         }
 
         /// <summary>
