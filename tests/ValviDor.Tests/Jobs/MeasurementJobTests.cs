@@ -31,13 +31,12 @@ namespace ValviDor.Tests.Jobs
 		});
 
 		// with Reuse on, the length tool measures twice by clicks, nothing selected: the properties toolbar's totals button,
-		// clicked at its place, shows a flyout that lists the total length, theirs added to the total before
+		// clicked at its place, shows a flyout that lists the document's total length; after Undo, the one length left
 		[Fact]
 		public void TotalsFlyoutInThePropertiesToolbarListsTheLengthsMeasured()
 		{
 			Launched.Start();
 			var doc = Canvas.Open(Launched.WritePlanPdf("totals.pdf"));
-			float before = Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalLength);
 			Launched.OnMain(() =>
 			{
 				Canvas.Run("Toggle.Reuse");
@@ -45,13 +44,19 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Click(100, 100); Canvas.Move(200, 100); Canvas.Click(200, 100);
 				Canvas.Click(100, 200); Canvas.Move(100, 300); Canvas.Click(100, 300);
 			});
-			double total = before + doc.Pages[0].Annotations.OfType<AnnotationLine>().Sum(a => a.GetLengthScaled());
-			var flyout = Markups.MarkupJobTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
-			var rows = Launched.OnMain(() => flyout.ContentViewController.View.Subviews[0].Subviews.Select(r => string.Join(" ", r.Subviews.OfType<NSTextField>().Select(f => f.StringValue))).ToArray());
-			KeyboardShortcutJobTests.Press("\u001b", 53);
+			Func<double> total = () => doc.Pages[0].Annotations.OfType<AnnotationLine>().Sum(a => a.GetLengthScaled());
+			Func<string> listed = () =>
+			{
+				var flyout = Markups.MarkupJobTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
+				var rows = Launched.OnMain(() => flyout.ContentViewController.View.Subviews[0].Subviews.Select(r => string.Join(" ", r.Subviews.OfType<NSTextField>().Select(f => f.StringValue))).ToArray());
+				KeyboardShortcutJobTests.Press("\u001b", 53);
+				return rows[0];
+			};
+			Assert.Equal($"Length {total():F2} m", listed());
 			Launched.OnMain(() => { Canvas.Run("Toggle.Reuse"); Launched.Core.InputManager.SetDefaultInteraction(); });
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
-			Assert.Equal($"Length {total:F2} m", rows[0]);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((1, $"Length {total():F2} m"), (doc.Pages[0].Annotations.Count, listed()));
 			Canvas.Close(doc);
 		}
 

@@ -229,6 +229,18 @@ namespace ValviDor.Mac
         }
 
         private IMeasurementTotalsViewModel m_oMeasurementTotals;
+        private readonly ValviDor.Model.Core.MeasurementTotalsModel m_oDocumentTotals = new ValviDor.Model.Core.MeasurementTotalsModel();
+
+        /// <summary>
+        /// The active document's measurements added up into the totals its toolbar shows.
+        /// </summary>
+        private void AddUpMeasurements()
+        {
+            var document = AApplicationMac.Core.ActiveDocumentContext?.Document;
+            var measures = document == null ? new System.Collections.Generic.List<AnnotationMarkup>()
+                : document.Pages.SelectMany(p => p.Annotations).OfType<AnnotationMarkup>().Where(a => a.IsMeasure).ToList();
+            new PlatformCommon.Input.Measurement.PDFMeasurementMarkupTotalsCalculator(measures).CommitToTotalsModelAndSelectedMeasurementsContext(m_oDocumentTotals, null);
+        }
 
         /// <summary>
         /// The one place the toolbar is chosen: the markups' toolbar when a markup is primary; else a Studio
@@ -251,11 +263,20 @@ namespace ValviDor.Mac
             }
             if (pContext != null && m_oMeasurementTotals == null)
             {
-                // the totals the measurement tools add to, as the Measurements tab shows them
+                // the totals of the document's measurements, added up as the Measurements tab adds up those selected; again
+                // after each markup added (its tool sets its points after the add is told), changed or deleted, each page
+                // change and each Undo or Redo
                 var measurements = AApplicationMac.Core.MeasurementManager;
-                m_oMeasurementTotals = new MeasurementTotalsViewModel(measurements.MeasurementTotalsModel,
+                m_oMeasurementTotals = new MeasurementTotalsViewModel(m_oDocumentTotals,
                     measurements.CurrentSelectedMeasurementsContext, measurements.CurrentMeasurementContext);
+                HandlerAnnotation addUp = pAnnotation => BeginInvokeOnMainThread(AddUpMeasurements);
+                Redline.Core.Documents.OnAnnotationAdd += addUp;
+                Redline.Core.Documents.OnAnnotationUpdate += addUp;
+                Redline.Core.Documents.OnAnnotationDelete += addUp;
+                AApplicationMac.Core.OnPagesChange += (pDocumentContext, pPageIndex, pChangeActivePage) => BeginInvokeOnMainThread(AddUpMeasurements);
+                PlatformCommon.PlatformRedlineBase.Platform.OnAnnotationsRebuild += (pDocument, pText) => BeginInvokeOnMainThread(AddUpMeasurements);
             }
+            AddUpMeasurements();
             return new DocumentDynamicPropertiesToolbar(pContext, AApplicationMac.Core.FeatureManager, m_oMeasurementTotals);
         }
 
