@@ -507,7 +507,7 @@ namespace ValviDor.Tests.Studio
 
 		/// <summary>With no markup selected, the properties toolbar of a project file open in a tab: its status button,
 		/// clicked at its place, checks the file out and then in (with a comment) from its menu and shows each state; its
-		/// activity flyout lists the file's uploads, the check-in's with its comment first.</summary>
+		/// info flyout shows its name and page count; its activity flyout lists the file's uploads, the check-in's with its comment first.</summary>
 		[Fact]
 		public void AProjectFilesToolbarSetsItsStatusFromItsMenuAndListsItsActivity()
 		{
@@ -527,6 +527,10 @@ namespace ValviDor.Tests.Studio
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckin);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrAvailable);
+				var info = Markups.MarkupJobTests.Flyout(Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).First()));
+				Assert.Equal(new[] { Mirilix.Apple.Resources.Resources.StrFileNameColon, "A101.pdf", Strings.StrFileTypeColon, "PDF", Mirilix.Apple.Resources.Resources.StrPageCountColon, "2" },
+					Launched.OnMain(() => Views<NSTextField>(info.ContentViewController.View).Select(f => f.StringValue).Take(6)));
+				Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 
 				var popover = Markups.MarkupJobTests.Flyout(Launched.OnMain(() => Views<ElriLio.UIControls.BBStyledButton>(Toolbar()).Single(b => b.Title == Strings.StrUploadStatus)));
 				string[] Listed() => Launched.OnMain(() =>
