@@ -242,6 +242,20 @@ namespace ValviDor.Mac
             new PlatformCommon.Input.Measurement.PDFMeasurementMarkupTotalsCalculator(measures).CommitToTotalsModelAndSelectedMeasurementsContext(m_oDocumentTotals, null);
         }
 
+        private bool m_bAddUpPosted;
+
+        /// <summary>
+        /// Adds the measurements up on the main loop's next turn, once for all the changes told before it (a change
+        /// to many markups at once tells each).
+        /// </summary>
+        private void AddUpMeasurementsLater()
+        {
+            if (m_bAddUpPosted)
+                return;
+            m_bAddUpPosted = true;
+            BeginInvokeOnMainThread(() => { m_bAddUpPosted = false; AddUpMeasurements(); });
+        }
+
         /// <summary>
         /// The one place the toolbar is chosen: the markups' toolbar when a markup is primary; else a Studio
         /// project file's or dashboard's Studio controls; else the
@@ -269,12 +283,12 @@ namespace ValviDor.Mac
                 var measurements = AApplicationMac.Core.MeasurementManager;
                 m_oMeasurementTotals = new MeasurementTotalsViewModel(m_oDocumentTotals,
                     measurements.CurrentSelectedMeasurementsContext, measurements.CurrentMeasurementContext);
-                HandlerAnnotation addUp = pAnnotation => BeginInvokeOnMainThread(AddUpMeasurements);
+                HandlerAnnotation addUp = pAnnotation => AddUpMeasurementsLater();
                 Redline.Core.Documents.OnAnnotationAdd += addUp;
                 Redline.Core.Documents.OnAnnotationUpdate += addUp;
                 Redline.Core.Documents.OnAnnotationDelete += addUp;
-                AApplicationMac.Core.OnPagesChange += (pDocumentContext, pPageIndex, pChangeActivePage) => BeginInvokeOnMainThread(AddUpMeasurements);
-                PlatformCommon.PlatformRedlineBase.Platform.OnAnnotationsRebuild += (pDocument, pText) => BeginInvokeOnMainThread(AddUpMeasurements);
+                AApplicationMac.Core.OnPagesChange += (pDocumentContext, pPageIndex, pChangeActivePage) => AddUpMeasurementsLater();
+                PlatformCommon.PlatformRedlineBase.Platform.OnAnnotationsRebuild += (pDocument, pText) => AddUpMeasurementsLater();
             }
             AddUpMeasurements();
             return new DocumentDynamicPropertiesToolbar(pContext, AApplicationMac.Core.FeatureManager, m_oMeasurementTotals);
