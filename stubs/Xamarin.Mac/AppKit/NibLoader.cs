@@ -191,6 +191,11 @@ namespace AppKit
 				if (value != null)
 					SetProperty(obj, attr, value);
 			}
+			// A menu item's key equivalent modifiers, where the nib names them (else Command, as the item has them).
+			var mask = element.Elements("modifierMask").FirstOrDefault(m => (string)m.Attribute("key") == "keyEquivalentModifierMask");
+			if (obj is NSMenuItem menuItem && mask != null)
+				menuItem.KeyEquivalentModifierMask = new[] { ("shift", NSEventModifierMask.ShiftKeyMask), ("control", NSEventModifierMask.ControlKeyMask), ("option", NSEventModifierMask.AlternateKeyMask), ("command", NSEventModifierMask.CommandKeyMask) }
+					.Where(m => (string)mask.Attribute(m.Item1) == "YES").Aggregate((NSEventModifierMask)0, (all, m) => all | m.Item2);
 			if ((string)element.Attribute("selectable") == "YES")
 				SetProperty(obj, "Selectable", true);
 			if (obj is NSStackView stack && (string)element.Attribute("orientation") == "vertical")

@@ -10,12 +10,15 @@ namespace ValviDor.Tests.Jobs
 	[Collection("Launched")]
 	public class KeyboardShortcutJobTests
 	{
-		internal static void Press(string pKey, ushort pCode, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
+		internal static void Press(string pKey, ushort pCode, NSEventModifierMask pFlags = 0) => Launched.OnMain(() => Send(pKey, pCode, pFlags));
+
+		/// <summary>The key pressed and released, sent as AppKit sends them, on the main thread.</summary>
+		static void Send(string pKey, ushort pCode, NSEventModifierMask pFlags)
 		{
 			var app = NSApplication.SharedApplication;
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyUp, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
-		});
+		}
 
 		/// <summary>Clicks the command bar's Save button pX(button) points right of its left edge, as the bar lays it out.</summary>
 		static void ClickSave(System.Func<global::Mac.Common.GUI.Toolbars.ButtonSplit, float> pX) => Launched.OnMain(() =>
@@ -137,7 +140,24 @@ namespace ValviDor.Tests.Jobs
 			Press("k", 40);
 			Assert.Empty(doc.Pages[0].Annotations);
 			Assert.Equal(1, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
-			Canvas.Close(doc);
+
+			// the app menu's keys: Cmd-H hides the program, Cmd-, opens Preferences
+			Press("h", 4, NSEventModifierMask.CommandKeyMask);
+			Assert.True(NSApplication.SharedApplication.IsHidden);
+			Launched.OnMain(() => NSApplication.SharedApplication.Unhide(null));
+			NSWindow prefs = null;
+			NSApplication.QueueModalAnswer(w => { prefs = w; w.Close(); });
+			Press(",", 43, NSEventModifierMask.CommandKeyMask);
+			Assert.IsType<global::Mac.Common.PreferencesDialog>(prefs);
+			// Cmd-Q asks to save the changed document: Cancel keeps it open, Don't Save quits
+			bool asked = false, quit = false;
+			NSApplication.QueueModalAnswer(w => { asked = true; ((global::Mac.Common.SaveChangesDialog)w).CancelPressed(); });
+			Press("q", 12, NSEventModifierMask.CommandKeyMask);
+			Assert.True(asked && Launched.OnMain(() => doc.IsDirty && Mirilix.Framework.Redline.Core.Documents.Contains(doc)));
+			Launched.OnMain(() => Mirilix.Framework.Redline.Core.OnApplicationTerminate += () => quit = true);
+			NSApplication.QueueModalAnswer(w => ((global::Mac.Common.SaveChangesDialog)w).NoPressed());
+			Launched.Quit(() => Send("q", 12, NSEventModifierMask.CommandKeyMask));
+			Assert.True(quit);
 		}
 	}
 }

@@ -208,8 +208,9 @@ namespace ValviDor.Tests.Launch
 			return printed.ToString();
 		}
 
-		/// <summary>Quits as File > Quit does; the next Start launches the program again, in the same home folder.</summary>
-		public static void Quit()
+		/// <summary>Quits as File > Quit does (or as pQuit, run on the main thread, does); the next Start launches the
+		/// program again, in the same home folder.</summary>
+		public static void Quit(Action pQuit = null)
 		{
 			lock (s_lock)
 			{
@@ -221,7 +222,7 @@ namespace ValviDor.Tests.Launch
 					{
 						try
 						{
-							NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication);
+							(pQuit ?? (() => NSApplication.SharedApplication.Terminate(NSApplication.SharedApplication)))();
 							// the terminate shut the recovery files; a relaunch in this process starts them
 							// afresh as a new process would (its launch keeps a recovery manager it finds)
 							Core.Undo.ResetRecoveryManager();
