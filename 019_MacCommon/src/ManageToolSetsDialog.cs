@@ -157,9 +157,7 @@ namespace Mac.Common
                 var lSavePanel = MacUIControls.BBSavePanel.SavePanel;
                 lSavePanel.AllowedFileTypes = new[] { "btx" };
                 lSavePanel.NameFieldStringValue = lToolset.Title;
-                lSavePanel.RunModal();
-
-                if (lSavePanel.Url != null)
+                if (lSavePanel.RunModal() == 1)
                 {
                     lToolset.Export(lSavePanel.Url.Path);
                 }

@@ -178,10 +178,8 @@ namespace Mac.Common
             IBBSavePanel pSavePanel = MacUIControls.BBSavePanel.SavePanel;
             pSavePanel.AllowedFileTypes = new[] { "btx" };
             pSavePanel.NameFieldStringValue = m_oToolSet.Title;
-            pSavePanel.RunModal();
-
-            // A null Url is taken as the panel being cancelled, and nothing is exported.
-            if (pSavePanel.Url != null)
+            // Only the panel's OK (1) exports: a cancelled panel still has a Url.
+            if (pSavePanel.RunModal() == 1)
             {
                 m_oToolSet.Export(pSavePanel.Url.Path);
             }

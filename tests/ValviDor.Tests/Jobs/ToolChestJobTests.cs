@@ -90,6 +90,10 @@ namespace ValviDor.Tests.Jobs
 					Add("");
 					Add("Pipx\bes");
 					dialog.Table.TableView.SelectRow(Chest.ToolSets.FindIndex(t => t.Title == "Pipes"), false);
+					// an export cancelled in its panel (its Export button clicked at its place) writes nothing
+					NSApplication.QueueAnswers("");
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrFeatureExport));
+					seen.Add(string.Join(",", Directory.GetFiles(Path.Combine(Launched.Home, "Documents"), "*.btx")));
 					NSApplication.QueueAnswers(btx);
 					dialog.Export();
 					dialog.Delete();
@@ -100,8 +104,8 @@ namespace ValviDor.Tests.Jobs
 					dialog.OkPressed();
 				});
 				Launched.OnMain(() => ((ToolChestTab)Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"]).LaunchManageToolSetsDialog(null, EventArgs.Empty));
-				// an empty title is refused; the set is exported, deleted and imported back
-				Assert.Equal(new[] { "", "Pipes", "", "Pipes" }, seen);
+				// an empty title is refused; a cancelled export writes no file; the set is exported, deleted and imported back
+				Assert.Equal(new[] { "", "Pipes", "", "", "Pipes" }, seen);
 				Assert.True(File.Exists(btx));
 			}
 			finally
