@@ -1044,7 +1044,7 @@ namespace ValviDor.Tests.Markups
 		}
 
 		[Fact]
-		public void ArrowsLineEndAndWidthSetOnTheToolbar()
+		public void ArrowsLineEndWidthAndDashedStyleSetOnTheToolbar()
 		{
 			Launched.Start();
 			var doc = Launched.Open(Launched.WritePlanPdf("arrow-" + Guid.NewGuid().ToString("N") + ".pdf"));
@@ -1063,15 +1063,22 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.ClickAt(up.Window, up.ConvertPointToView(new CoreGraphics.CGPoint(up.Bounds.Width / 2, up.Bounds.Height * 3 / 4), null));
 			});
 			Assert.Equal(was.BorderWidth + 0.5f, arrow.BorderWidth);
-			// undone, the width and then the line end are as they were; redone, as set
+			// Dashed 2 picked from the line style list clicked at its place
+			AppKit.NSApplication.QueueAnswers("Dashed 2");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.LineStyle.LineStyleView>().Single().LineStyleDropdown));
+			Assert.Equal((Annotation.BorderStyleEnu.Dashed, "3 3"), (arrow.BorderStyle, string.Join(" ", arrow.BorderPattern ?? new float[0])));
+			// undone, the style, the width and then the line end are as they were; redone, as set
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal((Annotation.BorderStyleEnu.Solid, true), (arrow.BorderStyle, arrow.BorderPattern == null));
 			Assert.True(Launched.Menu("Edit > Undo") && Launched.Menu("Edit > Undo"));
 			Assert.Equal(was, (arrow.LineEnd, arrow.BorderWidth));
-			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
 			// saved (File > Save enabled) and read back with them
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			var read = (AnnotationLine)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
-			Assert.Equal((Annotation.LineEndEnum.Diamond, was.BorderWidth + 0.5f), (read.LineEnd, read.BorderWidth));
+			Assert.Equal((Annotation.LineEndEnum.Diamond, was.BorderWidth + 0.5f, Annotation.BorderStyleEnu.Dashed, "3 3"),
+				(read.LineEnd, read.BorderWidth, read.BorderStyle, string.Join(" ", read.BorderPattern ?? new float[0])));
 			Close(doc);
 		}
 

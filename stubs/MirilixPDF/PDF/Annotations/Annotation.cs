@@ -251,7 +251,7 @@ namespace Mirilix.PDF.Annotations
 		}
 
 		/// <summary>The annotation's settable properties of simple type, geometry, points (a vertex with its curve handles, if it has
-		/// any) and lists of points or text, as "Name=Value" lines;
+		/// any), lists of points or text and a dash pattern, as "Name=Value" lines;
 		/// a measured area's cut-outs and a text markup's quads too ('|' between them).</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
@@ -330,6 +330,7 @@ namespace Mirilix.PDF.Annotations
 				+ (q.HasControlPointPrev || q.HasControlPointNext ? "," + Format (q.ControlPointPrev) + "," + Format (q.ControlPointNext) : "")));
 			case List<BBPointF> pts: return string.Join (";", pts.Select (q => Format (q)));
 			case List<string> list: return string.Join ("\u001F", list.Select (x => x?.Replace ("\n", "\u001E")));
+			case float[] f: return string.Join (",", f.Select (x => x.ToString ("R", s_oInv)));
 			default: return Convert.ToString (v, s_oInv);
 			}
 		}
@@ -346,6 +347,7 @@ namespace Mirilix.PDF.Annotations
 					return f.Length < 6 ? new PolyPointItem (f [0], f [1]) : new PolyPointItem (new BBPointF (f [0], f [1]), new BBPointF (f [2], f [3]), new BBPointF (f [4], f [5])); }).ToList ();
 			if (t == typeof (List<BBPointF>))
 				return s.Length == 0 ? new List<BBPointF> () : s.Split (';').Select (q => (BBPointF)Parse (q, typeof (BBPointF))).ToList ();
+			if (t == typeof (float[])) return s.Length == 0 ? new float[0] : F (s);
 			if (t == typeof (List<string>))
 				return s.Length == 0 ? new List<string> () : s.Split ('\u001F').Select (x => x.Length == 0 ? null : x.Replace ('\u001E', '\n')).ToList ();
 			if (t.IsEnum) return Enum.Parse (t, s);
@@ -357,7 +359,7 @@ namespace Mirilix.PDF.Annotations
 			return t.GetProperties (BindingFlags.Public | BindingFlags.Instance)
 				.Where (p => p.CanRead && p.CanWrite && p.GetIndexParameters ().Length == 0 && p.Name != nameof (NameID) && p.GetSetMethod () != null
 					&& (p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || p.PropertyType == typeof (string) || p.PropertyType == typeof (decimal)
-						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF)
+						|| p.PropertyType == typeof (BBColor) || p.PropertyType == typeof (BBPointF) || p.PropertyType == typeof (BBRectangleF) || p.PropertyType == typeof (float[])
 						|| p.PropertyType == typeof (List<PolyPointItem>) || p.PropertyType == typeof (List<BBPointF>) || p.PropertyType == typeof (List<string>) && p.Name != nameof (GlobalResList)))
 				// (GlobalResList names the engine's shared resources the markup uses, not data of its own.)
 				// A property a class hides with one of its own ("new") is the class's: one per name.
