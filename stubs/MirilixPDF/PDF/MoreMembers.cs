@@ -51,8 +51,14 @@ namespace Mirilix.PDF
 		internal DocumentState Before { get; set; }
 		internal DocumentState After { get; set; }
 
-		/// <summary>Puts back the state from before the change; what must be rebuilt for it (nothing when there was nothing to undo).</summary>
-		public DocTransRebuildEnum Undo () => Restore (Before);
+		/// <summary>Puts back the state from before the change; what must be rebuilt for it (nothing when there was nothing to undo).
+		/// Redo then puts back what the undo took away, as it was (with what a tool set on its new markup after the add was told of).</summary>
+		public DocTransRebuildEnum Undo ()
+		{
+			if (Before != null && Document != null)
+				After = DocumentState.Take (Document);
+			return Restore (Before);
+		}
 
 		/// <summary>Puts back the state from after the change; a transaction rebuilt from the recovery journal applies its items in order.</summary>
 		public DocTransRebuildEnum Redo ()

@@ -31,12 +31,14 @@ namespace ValviDor.Tests.Jobs
 		});
 
 		// with Reuse on, the length tool measures twice by clicks, nothing selected: the properties toolbar's totals button,
-		// clicked at its place, shows a flyout that lists the document's total length; after Undo, the one length left
+		// clicked at its place, shows a flyout that lists the document's total length; after Undo, the one length left; after
+		// Redo, both again, saved and read back so
 		[Fact]
 		public void TotalsFlyoutInThePropertiesToolbarListsTheLengthsMeasured()
 		{
 			Launched.Start();
-			var doc = Canvas.Open(Launched.WritePlanPdf("totals.pdf"));
+			string path = Launched.WritePlanPdf("totals.pdf");
+			var doc = Canvas.Open(path);
 			Launched.OnMain(() =>
 			{
 				Canvas.Run("Toggle.Reuse");
@@ -52,11 +54,19 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.Press("\u001b", 53);
 				return rows[0];
 			};
-			Assert.Equal($"Length {total():F2} m", listed());
+			double both = total();
+			Assert.Equal($"Length {both:F2} m", listed());
 			Launched.OnMain(() => { Canvas.Run("Toggle.Reuse"); Launched.Core.InputManager.SetDefaultInteraction(); });
 			Assert.Equal(2, doc.Pages[0].Annotations.Count);
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal((1, $"Length {total():F2} m"), (doc.Pages[0].Annotations.Count, listed()));
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.Equal((2, $"Length {both:F2} m"), (doc.Pages[0].Annotations.Count, listed()));
+			Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Canvas.Close(doc);
+			doc = Canvas.Open(path);
+			Assert.Equal(both, total(), 3);
 			Canvas.Close(doc);
 		}
 
