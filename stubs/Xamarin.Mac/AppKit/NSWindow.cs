@@ -201,7 +201,8 @@ namespace AppKit
 
 		/// <summary>A key event and a change of the modifier keys go to the first responder, a right-click and a scroll wheel
 		/// event to the view under it; as AppKit does, a left mouse down makes a shown window that can be key the key window
-		/// and goes to the view under it, and the drags and the mouse up that follow go to that same view.</summary>
+		/// and goes to the view under it, and the drags and the mouse up that follow go to that same view; a mouse move goes
+		/// to the tracking areas it crosses or moves in.</summary>
 		public virtual void SendEvent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.LeftMouseDown && IsVisible && CanBecomeKeyWindow)
@@ -224,10 +225,50 @@ namespace AppKit
 				var view = m_mouseView;
 				m_mouseView = null;
 				view?.MouseUp (theEvent);
-			}
+			} else if (theEvent.Type == NSEventType.MouseMoved)
+				TrackMouse (theEvent);
 		}
 
 		NSView m_mouseView;
+		readonly List<NSTrackingArea> m_mouseInside = new List<NSTrackingArea> ();
+
+		/// <summary>As AppKit tracks a mouse move over the window's shown views: the owner of each active tracking area that
+		/// asks for them is told that the mouse left it (mouseExited:) or came into it (mouseEntered:), and that it moved
+		/// inside it (mouseMoved:); an area taken away from its view is forgotten, as AppKit tells its owner nothing.</summary>
+		void TrackMouse (NSEvent theEvent)
+		{
+			var areas = new List<(NSTrackingArea Area, bool Inside)> ();
+			AddTrackingAreas (ContentView, theEvent.LocationInWindow, areas);
+			m_mouseInside.RemoveAll (a => !areas.Any (x => x.Area == a));
+			foreach (var (area, inside) in areas) {
+				var owner = area.Owner as NSResponder;
+				if ((area.Options & NSTrackingAreaOptions.MouseEnteredAndExited) != 0 && inside != m_mouseInside.Contains (area)) {
+					if (inside) {
+						m_mouseInside.Add (area);
+						owner?.MouseEntered (theEvent);
+					} else {
+						m_mouseInside.Remove (area);
+						owner?.MouseExited (theEvent);
+					}
+				}
+				if (inside && (area.Options & NSTrackingAreaOptions.MouseMoved) != 0)
+					owner?.MouseMoved (theEvent);
+			}
+		}
+
+		/// <summary>The active tracking areas of the shown view and the views below it (those active in the key window only
+		/// while this is key), each with whether the point in the window is in its rectangle (the view's visible one where it asks so).</summary>
+		void AddTrackingAreas (NSView view, CGPoint point, List<(NSTrackingArea, bool)> areas)
+		{
+			if (view == null || view.Hidden)
+				return;
+			var local = view.ConvertPointFromView (point, null);
+			foreach (var area in view.TrackingAreas ())
+				if ((area.Options & (NSTrackingAreaOptions.ActiveAlways | NSTrackingAreaOptions.ActiveInActiveApp)) != 0 || IsKeyWindow)
+					areas.Add ((area, ((area.Options & NSTrackingAreaOptions.InVisibleRect) != 0 ? view.VisibleRect () : area.Rect).Contains (local)));
+			foreach (var v in view.Subviews)
+				AddTrackingAreas (v, point, areas);
+		}
 
 		/// <summary>As AppKit's window takes the keys its responders pass on: Return or Enter (without Command) presses the
 		/// enabled default button; Tab and Shift-Tab select the key view after and before the first responder (with none,

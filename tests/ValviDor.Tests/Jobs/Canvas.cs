@@ -63,11 +63,13 @@ namespace ValviDor.Tests.Jobs
 			view.MouseUp(click);
 		}
 
-		/// <summary>The mouse moved to the point, no button down.</summary>
+		/// <summary>The mouse moved to the point, no button down, sent to the canvas's window as AppKit sends it.</summary>
 		public static void Move(float x, float y)
 		{
+			var view = ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).DocumentCanvasView;
 			var s = Screen(x, y);
-			Launched.Core.InputManager.MouseMoved(new BBMouseEventArgs(BBMouseButtons.None, 1, (int)s.X, (int)s.Y, 0));
+			AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(AppKit.NSEventType.MouseMoved,
+				view.ConvertPointToView(new CoreGraphics.CGPoint(s.X, s.Y), null), 0, 0, view.Window.WindowNumber, null, 0, 0, 0));
 		}
 
 		/// <summary>The mouse is at whole screen points and the canvas places the page where it centres it: a click

@@ -327,8 +327,9 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 
 			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
-			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
-			// Leader, picked from a right-click at the first leader's tip once saved and opened again, takes that one away
+			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; again, the
+			// mouse moved to a place and clicked there, one that ends there; Delete Leader, picked from a right-click there
+			// once saved and opened again, takes that one away
 			string planPath = Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf");
 			var plan = Launched.Open(planPath);
 			Run("Markup.Callout");
@@ -346,14 +347,18 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
 			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
 			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
+			Launched.OnMain(() => { Jobs.Canvas.RightClick(middle.X, middle.Y); Jobs.Canvas.Move(300, 650); Jobs.Canvas.ClickAt(300, 650); });
+			Assert.True(Jobs.Canvas.Near(leader.CalloutStartPoints[2], 300, 650));
 			Launched.OnMain(() => plan.Save());
 			Close(plan);
 			plan = Launched.Open(planPath);
 			leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
-			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			Assert.Equal(3, leader.CalloutStartPoints.Count);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
-			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));
-			Assert.True(Jobs.Canvas.Near(Assert.Single(leader.CalloutStartPoints), middle.X, middle.Y));
+			Launched.OnMain(() => Jobs.Canvas.RightClick(300, 650));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			Assert.True(Jobs.Canvas.Near(leader.CalloutStartPoints[0], tip.X, tip.Y) && Jobs.Canvas.Near(leader.CalloutStartPoints[1], middle.X, middle.Y));
 			Close(plan);
 		}
 
