@@ -1106,6 +1106,31 @@ namespace ValviDor.Tests.Markups
 		}
 
 		[Fact]
+		public void PensInkMadeAHighlightersByTheToolbarsHighlightButtonIsSavedAndUndone()
+		{
+			var doc = OpenNew("pen-highlight", 1);
+			// a pen's stroke drawn (kept when the tool is left), then selected by a click on it
+			Run("Markup.Pen");
+			Drag(new BBPointF(100, 300), new BBPointF(250, 300));
+			Launched.OnMain(() => { Launched.Core.InputManager.SetDefaultInteraction(); Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.ClickAt(175, 300); });
+			var ink = Assert.IsType<AnnotationInk>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Same(ink, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
+			// the toolbar's highlight button clicked at its place makes it blend as a highlighter's
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>()
+				.Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark)));
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, ink.BlendMode);
+			// undone, as it was; redone, saved and read back as a highlighter's
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().BlendMode);
+			Close(doc);
+		}
+
+		[Fact]
 		public void SubjectTypedInTheToolbarsFlyoutIsTheMarkupsAndSaved()
 		{
 			Launched.Start();
