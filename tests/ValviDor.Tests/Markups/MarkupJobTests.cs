@@ -327,8 +327,9 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 
 			// on a plan, a callout drawn (its arrow's tip, then its box): Add Leader, picked from a right-click on the middle
-			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; Delete
-			// Leader, picked from a right-click at the first leader's tip once saved and opened again, takes that one away
+			// of its leader, the mouse not moved since, adds a leader that a click ends where the right-click was; again, the
+			// mouse moved to a place and clicked there, one that ends there; Delete Leader, picked from a right-click there
+			// once saved and opened again, takes that one away
 			string planPath = Launched.WritePlanPdf("leaders-" + Guid.NewGuid().ToString("N") + ".pdf");
 			var plan = Launched.Open(planPath);
 			Run("Markup.Callout");
@@ -346,14 +347,18 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => Jobs.Canvas.RightClick(middle.X, middle.Y));
 			Launched.OnMain(() => Jobs.Canvas.Click(middle.X, middle.Y));
 			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddLeader);
+			Launched.OnMain(() => { Jobs.Canvas.RightClick(middle.X, middle.Y); Jobs.Canvas.Move(300, 650); Jobs.Canvas.ClickAt(300, 650); });
+			Assert.True(Jobs.Canvas.Near(leader.CalloutStartPoints[2], 300, 650));
 			Launched.OnMain(() => plan.Save());
 			Close(plan);
 			plan = Launched.Open(planPath);
 			leader = Assert.IsType<AnnotationFreeText>(Assert.Single(plan.Pages[0].Annotations));
-			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			Assert.Equal(3, leader.CalloutStartPoints.Count);
 			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrDeleteLeader);
-			Launched.OnMain(() => Jobs.Canvas.RightClick(tip.X, tip.Y));
-			Assert.True(Jobs.Canvas.Near(Assert.Single(leader.CalloutStartPoints), middle.X, middle.Y));
+			Launched.OnMain(() => Jobs.Canvas.RightClick(300, 650));
+			Assert.Equal(2, leader.CalloutStartPoints.Count);
+			Assert.True(Jobs.Canvas.Near(leader.CalloutStartPoints[0], tip.X, tip.Y) && Jobs.Canvas.Near(leader.CalloutStartPoints[1], middle.X, middle.Y));
 			Close(plan);
 		}
 
@@ -1104,6 +1109,31 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal("Star", new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().Icon);
+			Close(doc);
+		}
+
+		[Fact]
+		public void PensInkMadeAHighlightersByTheToolbarsHighlightButtonIsSavedAndUndone()
+		{
+			var doc = OpenNew("pen-highlight", 1);
+			// a pen's stroke drawn (kept when the tool is left), then selected by a click on it
+			Run("Markup.Pen");
+			Drag(new BBPointF(100, 300), new BBPointF(250, 300));
+			Launched.OnMain(() => { Launched.Core.InputManager.SetDefaultInteraction(); Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.ClickAt(175, 300); });
+			var ink = Assert.IsType<AnnotationInk>(Assert.Single(doc.Pages[0].Annotations));
+			Assert.Same(ink, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
+			// the toolbar's highlight button clicked at its place makes it blend as a highlighter's
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>()
+				.Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark)));
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, ink.BlendMode);
+			// undone, as it was; redone, saved and read back as a highlighter's
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().BlendMode);
 			Close(doc);
 		}
 
