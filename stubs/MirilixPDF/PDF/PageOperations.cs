@@ -87,7 +87,7 @@ namespace Mirilix.PDF
 			switch (pMarkup) {
 			case AnnotationBRXStamp stamp: return stamp.Snapshot ? FlattenSnapshot : FlattenTextStamp;
 			case AnnotationBBImage: return FlattenBBImage;
-			case AnnotationCircle: return FlattenCircle;
+			case AnnotationCircle or AnnotationArc or AnnotationMeasureRadius: return FlattenCircle; // a circle's arc, a circle measured
 			case AnnotationSquare: return FlattenSquare;
 			case AnnotationTextMarkup or AnnotationCaret: return FlattenTextMarkup;
 			case AnnotationFreeText text: return text.FreeTextType is AnnotationFreeText.FreeTextTypeEnu.Flag or AnnotationFreeText.FreeTextTypeEnu.BBFlag ? FlattenFlag

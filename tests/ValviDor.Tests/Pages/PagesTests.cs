@@ -634,31 +634,32 @@ namespace ValviDor.Tests.Pages
 		static void ClickTitled(NSWindow pDialog, string pTitle) => Jobs.KeyboardShortcutJobTests.ClickIn(Find<NSButton>(
 			(NSView)Jobs.BookmarkJobTests.Find<CheckmarkLabelView>(pDialog.ContentView, c => c.Label.StringValue == pTitle) ?? Jobs.BookmarkJobTests.Find<NSButton>(pDialog.ContentView, b => b.Title == pTitle)));
 
-		/// <summary>Flatten with only Ellipse ticked (Select All clicked on and off, then Ellipse), OK clicked at its place: the
-		/// ellipse is flattened, the rectangles are kept, saved and read back.</summary>
+		/// <summary>Flatten with only Rectangle ticked (Select All clicked on and off, then Rectangle), OK clicked at its place:
+		/// the rectangles are flattened; the ellipse, a Center Radius and an arc are kept, saved and read back.</summary>
 		[Fact]
-		public void FlattenWithOnlyEllipseTickedFlattensTheEllipseAndKeepsTheRectangles()
+		public void FlattenWithOnlyRectangleTickedFlattensTheRectanglesAndKeepsTheOthers()
 		{
 			Launched.Start();
-			var doc = Launched.Open(Launched.WritePlanPdf("flatten-ellipse.pdf"));
+			var doc = Launched.Open(Launched.WritePlanPdf("flatten-rectangle.pdf"));
 			Launched.OnMain(() =>
 			{
-				foreach (var (tool, x) in new[] { ("Markup.Rectangle", 100), ("Markup.Ellipse", 200), ("Markup.Rectangle", 300) })
+				foreach (var (tool, x) in new[] { ("Markup.Rectangle", 100), ("Markup.Ellipse", 200), ("Markup.Rectangle", 300), ("Markup.Arc", 400) })
 				{
 					Jobs.Canvas.Run(tool);
 					Jobs.Canvas.Drag(x, 300, x + 50, 350);
 				}
+				Jobs.Canvas.Run("Measure.MeasureCenterRadius"); Jobs.Canvas.Click(200, 500); Jobs.Canvas.Click(250, 500);
 			});
 			NSApplication.QueueModalAnswer(w =>
 			{
-				foreach (var title in new[] { Strings.StrFeatureSelectAll, Strings.StrFeatureSelectAll, Strings.StrFeatureEllipse, Strings.StrOk })
+				foreach (var title in new[] { Strings.StrFeatureSelectAll, Strings.StrFeatureSelectAll, Strings.StrFeatureRectangle, Strings.StrOk })
 					ClickTitled(w, title);
 			});
 			Assert.True(Launched.Menu("Document > Flatten"));
 			Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			foreach (var page in new[] { doc.Pages[0], Reopen(doc.FullFileName).Pages[0] })
-				Assert.Equal(new[] { "AnnotationSquare", "AnnotationSquare" }, page.Annotations.Select(a => a.GetType().Name));
+				Assert.Equal(new[] { "AnnotationCircle", "AnnotationArc", "AnnotationMeasureRadius" }, page.Annotations.Select(a => a.GetType().Name));
 			CloseAll();
 		}
 
