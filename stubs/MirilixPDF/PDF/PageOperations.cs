@@ -110,6 +110,8 @@ namespace Mirilix.PDF
 		Document Document { get; }
 		List<int> Pages { get; }
 		string GetLayerName (bool pUseFileNameAsLayerName, int pPageIndex);
+		/// <summary>Where the source page goes on the base page (the base's page given): the matrix from its space to the base page's.</summary>
+		BBMatrix BuildTransform (IInsertLayerData pBase, int pBasePageIndex, int pPageIndex, bool pAddToActivePage);
 	}
 
 	/// <summary>What a page needs to be drawn once its content is loaded.</summary>
@@ -165,8 +167,8 @@ namespace Mirilix.PDF
 			return any;
 		}
 
-		/// <summary>The content of pages overlaid on this one (AddPageLayers): each over its box, on its layer (or none), behind this page's content or in front.</summary>
-		internal List<(OwnContent Content, BBRectangleF Box, OCGroup Layer, bool Behind)> Overlaid { get; } = new List<(OwnContent, BBRectangleF, OCGroup, bool)> ();
+		/// <summary>The content of pages overlaid on this one (AddPageLayers): each over its box, placed by its matrix, on its layer (or none), behind this page's content or in front.</summary>
+		internal List<(OwnContent Content, BBRectangleF Box, BBMatrix Place, OCGroup Layer, bool Behind)> Overlaid { get; } = new List<(OwnContent, BBRectangleF, BBMatrix, OCGroup, bool)> ();
 
 		/// <summary>Adds the source page of the insert data as a layer of this page: its content and markups, on one optional content group per layer name, shared across calls through pOCGroups;
 		/// without a layer name (merging) the source's markups keep their own layers and its content is on none. Each group used becomes one of this document's layers.</summary>
@@ -190,12 +192,14 @@ namespace Mirilix.PDF
 			var sourcePage = source < pData.Document.Pages.Count ? pData.Document.Pages [source] : null;
 			if (sourcePage == null || ReferenceEquals (sourcePage, this))
 				return;
-			// its content (its own and what is built or overlaid on it, as a one-page PDF gives it) is drawn on this page, on its layer
+			// its content (its own and what is built or overlaid on it, as a one-page PDF gives it) is drawn on this page, on its layer,
+			// where the insert data places it on the base's page (the one at pIndex)
 			var pdf = sourcePage.ContentPdf.Pdf;
 			Dictionary<string, string> objects = null;
 			var read = pdf == null ? null : PdfFileReader.ReadPages (pdf, out objects);
 			if (read?.Count > 0)
-				Overlaid.Add ((PdfFileReader.ReadContent (read [0].Body, objects), sourcePage.MediaBox, group, pToBackground));
+				Overlaid.Add ((PdfFileReader.ReadContent (read [0].Body, objects), sourcePage.MediaBox,
+					pData.BuildTransform (pBase, pBase?.Pages?.Count > 0 ? pBase.Pages [pIndex < 0 || pIndex >= pBase.Pages.Count ? 0 : pIndex] : 0, source, pAddToActivePage), group, pToBackground));
 			foreach (var annotation in sourcePage.Annotations.ToList ()) {
 				var copy = Annotations.Add (annotation.TYPE.ToString (), annotation.GetData (false), true, false);
 				if (copy == null)

@@ -24,7 +24,7 @@ namespace Mirilix.PDF
 	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked, and their order and nesting, /Order), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages, the outline and the document's information (/Info). Each page's own content is written back with its resources and the objects they
-	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it, and pages overlaid on it are drawn as forms, each marked with its layer.
+	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it, and pages overlaid on it are drawn as forms, each placed by its matrix and marked with its layer.
 	/// </summary>
 	internal static class PdfFileWriter
 	{
@@ -133,7 +133,7 @@ namespace Mirilix.PDF
 
 		/// <summary>The page's content stream and resources: its own content, with the objects its resources name, then the
 		/// content built onto it, with its fonts added to the resources; the pages overlaid on it as forms (pForm) drawn behind or
-		/// in front, each marked with its layer (/OC).</summary>
+		/// in front, each placed by its matrix (cm) and marked with its layer (/OC).</summary>
 		static string Content (Page pPage, Func<string, int> pAdd, List<string> pObjects, Dictionary<(object, string), int> pCopied,
 			Func<OwnContent, BBRectangleF, int> pForm, Dictionary<OCGroup, int> pLayers)
 		{
@@ -142,9 +142,9 @@ namespace Mirilix.PDF
 				return "";
 			string built = pPage.Content.ToString ();
 			string content = own == null ? built : built.Length == 0 ? own.Stream : "q\n" + own.Stream + "\nQ\n" + built;
-			var forms = pPage.Overlaid.Select ((o, i) => (Name: "BBOverlay" + i, Form: pForm (o.Content, o.Box), Layer: o.Layer != null && pLayers.TryGetValue (o.Layer, out int l) ? l : 0, o.Behind)).ToList ();
-			string Draw (bool pBehind) => string.Concat (forms.Where (f => f.Behind == pBehind)
-				.Select (f => (f.Layer > 0 ? "/OC /" + f.Name + " BDC " : "") + "/" + f.Name + " Do" + (f.Layer > 0 ? " EMC" : "") + "\n"));
+			var forms = pPage.Overlaid.Select ((o, i) => (Name: "BBOverlay" + i, Form: pForm (o.Content, o.Box), o.Place, Layer: o.Layer != null && pLayers.TryGetValue (o.Layer, out int l) ? l : 0, o.Behind)).ToList ();
+			string Draw (bool pBehind) => string.Concat (forms.Where (f => f.Behind == pBehind).Select (f => (f.Layer > 0 ? "/OC /" + f.Name + " BDC " : "")
+				+ "q " + string.Join (" ", f.Place.Elements.Select (N)) + " cm /" + f.Name + " Do Q" + (f.Layer > 0 ? " EMC" : "") + "\n"));
 			if (forms.Count > 0)
 				content = Draw (true) + "q\n" + content + "\nQ\n" + Draw (false);
 			int stream = pAdd ("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");

@@ -140,8 +140,8 @@ namespace ValviDor.Tests.Jobs
 		public void OverlayPagesGivesANewDocumentWithALayerPerOverlaidDocument()
 		{
 			Launched.Start();
-			var first = Canvas.Open(Launched.WritePdf("plan-a.pdf", (400, 300, 0), (400, 300, 0)));
-			var second = Canvas.Open(Launched.WritePdf("plan-b.pdf", (400, 300, 0), (400, 300, 0)));
+			var first = Canvas.Open(Launched.WriteTextPdf("plan-a.pdf", (400, 300, 0, new[] { "Added doors" }), (400, 300, 0, null)));
+			var second = Canvas.Open(Launched.WriteTextPdf("plan-b.pdf", (400, 300, 0, new[] { "Base walls" }), (400, 300, 0, null)));
 			// the Layers panel is there while the overlay is made (whatever tests ran before), and lists none yet
 			Assert.Empty(LayersListed());
 			string[] overlaid = null;
@@ -153,19 +153,31 @@ namespace ValviDor.Tests.Jobs
 				// the other documents open are taken out of the list; the first left is the base
 				layers.RemoveAll(l => l.Document != first && l.Document != second);
 				overlaid = layers.Skip(1).Select(l => Path.GetFileNameWithoutExtension(l.Document.FileName)).ToArray();
-				NSApplication.QueueModalAnswer(p => { });
-				dialog.OkPressed();
+				KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrAlignPoints));
 			});
 			// the program is told of the result (OnDocOpen) on the main thread, where the overlay activates it
 			bool? toldOnMain = null;
 			HandlerDocumentBool told = (d, f) => toldOnMain ??= Foundation.NSThread.IsMain;
 			Mirilix.Framework.Redline.Core.Documents.OnDocOpen += told;
 			Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
-			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == second; i++)
+			// Align Points: three points clicked on the base page, then three 50 pt to their left on the overlaid one; the dialog
+			// is back showing Clear Alignment, where OK makes the overlay
+			string shown = null;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				shown = BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrClearAlignment)?.Title;
+				NSApplication.QueueModalAnswer(p => { });
+				((OverlayPagesDialog)w).OkPressed();
+			});
+			foreach (int by in new[] { 0, -50 })
+				Launched.OnMain(() => { Canvas.Click(250 + by, 150); Canvas.Click(350 + by, 150); Canvas.Click(350 + by, 250); });
+			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == first; i++)
 				System.Threading.Thread.Sleep(20);
 			var result = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			try
 			{
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrClearAlignment, shown);
+				Assert.NotSame(first, result);
 				Assert.NotSame(second, result);
 				Assert.True(toldOnMain);
 				Assert.Equal(new[] { "plan-a" }, overlaid);
@@ -194,6 +206,9 @@ namespace ValviDor.Tests.Jobs
 				var layer = Assert.Single(reopened.DocCatalog.OCProperties.GetOCGroups());
 				Assert.Equal("plan-a", layer.Name);
 				Assert.Same(layer, Assert.Single(reopened.Pages[0].Annotations).OptionalContentGroup);
+				// read back, the overlaid page's text lies 50 pt right of the base page's, as the points placed it
+				var letters = reopened.Pages[0].TextData.Characters;
+				Assert.Equal(letters.First(c => c.Char == 'B').Rect.X + 50, letters.First(c => c.Char == 'A').Rect.X, 2.5);
 			}
 			finally
 			{
