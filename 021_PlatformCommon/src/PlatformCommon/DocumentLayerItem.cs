@@ -111,7 +111,8 @@ namespace PlatformCommon
         public void ResetLayerItem(Page pBasePage, bool pResetAppearance)
         {
             // Each type resets from its own source. Target uses fixed values, AddLayer uses the
-            // LayerAddPages preferences, and both overlay types use the OverlayPages preferences.
+            // LayerAddPages preferences, and the overlay types and the layers the Overlay Pages dialog adds
+            // (Close, Ref, Project) use the OverlayPages preferences.
             switch (m_eDLIType)
             {
                 case DLIType.Target:
@@ -236,6 +237,9 @@ namespace PlatformCommon
                     break;
                 case DLIType.OverlayBase:
                 case DLIType.OverlayNormal:
+                case DLIType.Close:
+                case DLIType.Ref:
+                case DLIType.Project:
                     switch (APreferences.Keg.OverlayPagesLayerNameType)
                     {
                         case 0:

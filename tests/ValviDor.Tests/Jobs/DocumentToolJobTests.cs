@@ -261,8 +261,9 @@ namespace ValviDor.Tests.Jobs
 				var layers = result.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name).ToList();
 				Assert.Contains("Added plan", layers);
 				Assert.DoesNotContain("ov-other", layers);
-				// the overlay page shows the base page's text and the added page's, not the deleted one's
+				// the overlay page shows the base page's text and the added page's, not the deleted one's, each where its page has it
 				Assert.Equal(new[] { "Added doors", "Base walls" }, Launched.ShownText(saved).Order());
+				Assert.Equal(new[] { 72f, 72f }, "AB".Select(l => (float)Math.Round(result.Pages[0].TextData.Characters.First(c => c.Char == l).Rect.X)));
 			}
 			finally
 			{
