@@ -1032,6 +1032,9 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
 				Assert.Same(Launched.OnMain(() => global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.SubjectLayerFlyoutIconManager.GetFlyoutImage(kind)),
 					Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First().Icon));
+				// the callout's font list shows its own font, Helvetica
+				if (kind == Kind.callout)
+					Assert.Equal("Helvetica", Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.BBRenderedFontDropdown>().Single().TitleOfSelectedItem));
 			}
 			// saved and read back: each of its kind, the callout's text at 12 pt
 			Launched.OnMain(() => doc.Save());

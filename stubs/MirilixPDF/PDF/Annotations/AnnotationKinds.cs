@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Graphics;
+using Sets = Mirilix.PDF.Annotations.AnnotationSupportedProperties;
 
 namespace Mirilix.PDF.Annotations
 {
@@ -19,6 +20,12 @@ namespace Mirilix.PDF.Annotations
 			else if (pType == AnnotationTypeEnu.PlainText || pType == AnnotationTypeEnu.Typewriter)
 				FreeTextType = FreeTextTypeEnu.Typewriter;
 		}
+		/// <summary>A typewriter's text and opacity; a callout's box, text and leader (its start and fill); a text box's.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => FreeTextType switch {
+			FreeTextTypeEnu.TypeWriter or FreeTextTypeEnu.Typewriter => AnnotationPropertyEnu.Opacity | Sets.Text,
+			FreeTextTypeEnu.Callout or FreeTextTypeEnu.Call_out => Sets.TextBox | AnnotationPropertyEnu.LineStart | AnnotationPropertyEnu.Line_Start | AnnotationPropertyEnu.Line_Start_Scale | AnnotationPropertyEnu.LineEndFillColor,
+			_ => Sets.TextBox,
+		};
 
 		public FreeTextTypeEnu FreeTextType { get; set; }
 		public JustificationEnu Justification { get; set; }
@@ -62,6 +69,8 @@ namespace Mirilix.PDF.Annotations
 			else if (pType == AnnotationTypeEnu.Line || pType == AnnotationTypeEnu.ANNOT_LINE)
 				LineType = LineTypeEnum.Freehand;
 		}
+		/// <summary>A line's; a dimension's or a length's (line type Line) with its caption and text.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => LineType == LineTypeEnum.Line ? Sets.Line | Sets.Caption : Sets.Line;
 
 		/// <summary>The first point.</summary>
 		public BBPointF StartPoint {
@@ -93,6 +102,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationText : AnnotationMarkup
 	{
 		public AnnotationText () : base (AnnotationTypeEnu.Text) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour | AnnotationPropertyEnu.Icon;
 		public bool Open { get; set; }
 	}
 
@@ -100,6 +110,7 @@ namespace Mirilix.PDF.Annotations
 	public abstract partial class AnnotationShapeBase : AnnotationMarkup
 	{
 		protected AnnotationShapeBase (AnnotationTypeEnu pType) : base (pType) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape;
 	}
 
 	public partial class AnnotationSquare : AnnotationShapeBase
@@ -115,6 +126,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationArc : AnnotationMarkup
 	{
 		public AnnotationArc () : base (AnnotationTypeEnu.Arc) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape;
 		public float StartAngle { get; set; }
 		public float SweepAngle { get; set; }
 		public bool HasHatchPattern { get; set; }
@@ -123,11 +135,13 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationBRXStamp : AnnotationMarkup
 	{
 		public AnnotationBRXStamp () : base (AnnotationTypeEnu.Stamp) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Stroke | AnnotationPropertyEnu.FillColor;
 	}
 
 	public partial class AnnotationFileAttachment : AnnotationMarkup
 	{
 		public AnnotationFileAttachment () : base (AnnotationTypeEnu.FileAttachment) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour;
 		public string FileName { get; set; }
 		public byte[] FileData { get; set; }
 	}
@@ -135,18 +149,23 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationBBImage : AnnotationMarkup
 	{
 		public AnnotationBBImage () : base (AnnotationTypeEnu.Image) { }
+		/// <summary>A shape's but the blend mode and the fill's opacity.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape & ~(AnnotationPropertyEnu.BlendMode | AnnotationPropertyEnu.FillOpacity);
 		public string ImagePath { get; set; }
 	}
 
 	public partial class AnnotationHyperlink : AnnotationMarkup
 	{
 		public AnnotationHyperlink () : base (AnnotationTypeEnu.Hyperlink) { }
+		/// <summary>Color, LineWidth, its style (set as the line style) and whether it is seen.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => AnnotationPropertyEnu.Color | AnnotationPropertyEnu.LineWidth | AnnotationPropertyEnu.LineStyle | AnnotationPropertyEnu.Visible;
 		public string Uri { get; set; }
 	}
 
 	public partial class AnnotationCaret : AnnotationMarkup
 	{
 		public AnnotationCaret () : base (AnnotationTypeEnu.Caret) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour;
 	}
 
 	public partial class AnnotationRedact : AnnotationMarkup
@@ -159,6 +178,7 @@ namespace Mirilix.PDF.Annotations
 		public AnnotationTextMarkup () { }
 		public AnnotationTextMarkup (AnnotationTypeEnu pType) : base (pType) { }
 		public override bool IsTextMarkup => true;
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour;
 		public List<BBRectangleF> QuadRects { get; } = new List<BBRectangleF> ();
 	}
 
@@ -170,6 +190,7 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationUnderline : AnnotationTextMarkup
 	{
 		public AnnotationUnderline () : base (AnnotationTypeEnu.Underline) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour | AnnotationPropertyEnu.UnderlineStyle;
 	}
 
 	public partial class AnnotationStrikeOut : AnnotationTextMarkup

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Graphics;
+using Sets = Mirilix.PDF.Annotations.AnnotationSupportedProperties;
 using Mirilix.PDF.Measurement;
 
 namespace Mirilix.PDF.Annotations
@@ -10,6 +11,8 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationMeasureArea : AnnotationPolygon
 	{
 		public AnnotationMeasureArea () : base (AnnotationTypeEnu.AreaMeasure) { }
+		/// <summary>A shape's with its caption, its text and its centroid shown.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape | Sets.Caption | AnnotationPropertyEnu.ShowCentroid;
 
 		/// <summary>Holes cut out of the area.</summary>
 		public CutoutList Cutouts { get; } = new CutoutList ();
@@ -45,6 +48,8 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationMeasurePerimeter : AnnotationPolyline
 	{
 		public AnnotationMeasurePerimeter () : base (AnnotationTypeEnu.PerimeterMeasure) { }
+		/// <summary>A shape's (a perimeter may be a cloud) with its caption and text.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape | Sets.Caption;
 
 		public float LengthPoints => PathLength (GetPoints (), IsClosed);
 		public double GetPerimeterScaled () => Measure?.ScaleDistance (LengthPoints) ?? LengthPoints;
@@ -66,6 +71,8 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationMeasureCount : AnnotationPolyBase
 	{
 		public AnnotationMeasureCount () : base (AnnotationTypeEnu.MeasureCount) { }
+		/// <summary>Color, Opacity, its symbol and its scale.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour | AnnotationPropertyEnu.CountStyle | AnnotationPropertyEnu.CountScale;
 
 		/// <summary>One count per point placed.</summary>
 		public int Count => Points.Count;
@@ -77,6 +84,8 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationMeasureRadius : AnnotationPolyBase
 	{
 		public AnnotationMeasureRadius () : base (AnnotationTypeEnu.RadiusMeasure) { }
+		/// <summary>A shape's with its caption and text, a diameter's too.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape | Sets.Caption;
 
 		/// <summary>Made of three points, arc start, centre and arc end (SetRadius); its handles are theirs, then its box's corners.</summary>
 		bool HasArc => Points.Count == 3;
@@ -115,6 +124,8 @@ namespace Mirilix.PDF.Annotations
 	public partial class AnnotationMeasureAngle : AnnotationPolyline
 	{
 		public AnnotationMeasureAngle () : base (AnnotationTypeEnu.AngleMeasure) { }
+		/// <summary>A line's with the fill's opacity, its caption and text.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Line | AnnotationPropertyEnu.FillOpacity | Sets.Caption;
 
 		/// <summary>The angle at the middle point of three, in degrees.</summary>
 		public float Angle {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Graphics;
+using Sets = Mirilix.PDF.Annotations.AnnotationSupportedProperties;
 
 namespace Mirilix.PDF.Annotations
 {
@@ -132,6 +133,7 @@ namespace Mirilix.PDF.Annotations
 			IsClosed = true;
 			PolygonType = pType == AnnotationTypeEnu.Cloud ? PolygonTypeEnum.Cloud : pType == AnnotationTypeEnu.CloudPlus ? PolygonTypeEnum.CloudPlus : PolygonTypeEnum.Polygon;
 		}
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Shape;
 
 		protected override bool HasBoxControlPoints => Cloud9Friend == null;
 
@@ -179,6 +181,7 @@ namespace Mirilix.PDF.Annotations
 	{
 		public AnnotationPolyline () : base (AnnotationTypeEnu.Polyline) { }
 		public AnnotationPolyline (AnnotationTypeEnu pType) : base (pType) { }
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Line;
 
 		protected override bool HasBoxControlPoints => Cloud9Friend == null;
 	}
@@ -188,6 +191,8 @@ namespace Mirilix.PDF.Annotations
 		List<PolyPointItem> m_oCurrentPath;
 
 		public AnnotationInk () : base (AnnotationTypeEnu.Ink) { }
+		/// <summary>A pen's or a highlighter's: Color, Highlight, Opacity, LineWidth.</summary>
+		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour | AnnotationPropertyEnu.BlendMode | AnnotationPropertyEnu.LineWidth;
 
 		public List<List<PolyPointItem>> Paths { get; } = new List<List<PolyPointItem>> ();
 
