@@ -518,6 +518,9 @@ namespace ValviDor.Tests.Studio
 				var project = Join();
 				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
 				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				// the project opened again through the file's studio:// link, the file still open
+				Link("studio://" + Server + "/" + s_project + "/Plans/A101.pdf", null);
+				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel != project && Launched.Core.FeatureManager["Document.DMSCheckOut"].Enabled));
 				var status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrAvailable));
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckout);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));

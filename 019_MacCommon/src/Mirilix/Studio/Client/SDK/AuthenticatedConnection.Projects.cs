@@ -35,7 +35,8 @@ namespace Mirilix.Studio.Client.SDK
         /// <summary>
         /// Joins the signed-in user to the project and opens it, with its root folder's contents;
         /// a project of another server cannot be opened over this connection (false). An id the
-        /// server does not know is refused with the server's error.
+        /// server does not know is refused with the server's error. The project opened last, opened
+        /// again, stays the same project, so the documents open from its files keep them.
         /// </summary>
         public async Task<bool> OpenProject(StudioProjectId pProjectId)
         {
@@ -46,7 +47,7 @@ namespace Mirilix.Studio.Client.SDK
             await Send<JoinProjectResponse>(m_oSender, "JoinProject", new JoinProjectRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }).ConfigureAwait(false);
             var info = await SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
             string cacheRoot = ProjectCacheRootPathProvider != null ? ProjectCacheRootPathProvider.GetBasePath() : Path.Combine(Path.GetTempPath(), "ProjectCache");
-            var project = new StudioProject(this, pProjectId, (string)info.Attribute("Name"), Path.Combine(cacheRoot, pProjectId.ProjectId));
+            var project = Project != null && Project.Id.ProjectId == pProjectId.ProjectId ? Project : new StudioProject(this, pProjectId, (string)info.Attribute("Name"), Path.Combine(cacheRoot, pProjectId.ProjectId));
             await project.Root.GetContents(false).ConfigureAwait(false);
             Project = project;
             return true;
