@@ -16,7 +16,8 @@ namespace StudioServer
 	/// <summary>
 	/// The project operations of the HTTP service contract. Answers that describe project items carry them in
 	/// MirilixCollaborationResponseXml: &lt;Items&gt; of &lt;Item ID ParentID Name Type Path LockOwner Revision/&gt;,
-	/// &lt;Project ID Name Owner/&gt;, or &lt;Revisions&gt; of &lt;Revision Number Timestamp Operation User Comment/&gt;.
+	/// &lt;Project ID Name Owner Created Users Files Folders Size/&gt; (its members, files and folders counted, the
+	/// bytes of every revision of its files added up), or &lt;Revisions&gt; of &lt;Revision Number Timestamp Operation User Comment/&gt;.
 	/// The root folder's id is 0. A file's content travels as the request's or the answer's body.
 	/// </summary>
 	public partial class StudioServerHost
@@ -87,7 +88,9 @@ namespace StudioServer
 				return Answer(null);
 			}, false));
 			Operation("GetProjectInfo", request => WithProject(request, (account, project) =>
-				Xml(new XElement("Project", new XAttribute("ID", project.Id), new XAttribute("Name", project.Name), new XAttribute("Owner", project.Owner)))));
+				Xml(new XElement("Project", new XAttribute("ID", project.Id), new XAttribute("Name", project.Name), new XAttribute("Owner", project.Owner),
+					new XAttribute("Created", project.Created), new XAttribute("Users", project.Members.Count), new XAttribute("Files", project.Items.Count(it => !it.IsFolder)),
+					new XAttribute("Folders", project.Items.Count(it => it.IsFolder)), new XAttribute("Size", project.Items.Sum(it => it.Revisions.Sum(r => (long)r.Content.Length)))))));
 			Operation("ListProjectFolderContents", request => WithProject(request, (account, project) =>
 			{
 				int folder = Number(request, "FolderItemID");

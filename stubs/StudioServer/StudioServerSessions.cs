@@ -64,7 +64,7 @@ namespace StudioServer
 			Operation("GetSessionAttendees", request => InSession(request, "MeetingID", (account, session) =>
 				Xml("Attendees", session.Attendees.Select(a => $"<Attendee UserID=\"{a.UserId}\" Name=\"{Esc(a.Account.Name)}\" Email=\"{Esc(a.Account.Email)}\" Online=\"{a.Online}\"/>"))));
 			Operation("GetSessionDocuments", request => InSession(request, "MeetingID", (account, session) =>
-				Xml("Documents", session.Documents.Select(d => $"<Document ID=\"{d.Id}\" Name=\"{Esc(d.Name)}\" UploaderID=\"{d.UploaderId}\" Source=\"{Esc(d.Source)}\"/>"))));
+				Xml("Documents", session.Documents.Select(d => $"<Document ID=\"{d.Id}\" Name=\"{Esc(d.Name)}\" UploaderID=\"{d.UploaderId}\" Source=\"{Esc(d.Source)}\" Size=\"{d.Content.Length}\"/>"))));
 			Operation("GetSessionChatHistory", request => InSession(request, "MeetingID", (account, session) =>
 				Xml("Chats", session.Chats.Select(c => $"<Chat ID=\"{c["CID"]}\" UserID=\"{c["UI"]}\" Name=\"{Esc(c["AN"])}\" Type=\"{Esc(c["CT"])}\" Message=\"{Esc(c["CM"])}\" Time=\"{c["TS"]}\" DocumentID=\"{c.GetValueOrDefault("DID")}\" Page=\"{c.GetValueOrDefault("PN")}\"/>"))));
 			Operation("Chat", request => InSession(request, "PublicSessionID", (account, session) =>
@@ -280,7 +280,7 @@ namespace StudioServer
 				return new Dictionary<string, object> { ["errorCode"] = 0 };
 			return new Dictionary<string, object>
 			{
-				["errorCode"] = 0, ["SessionPublicID"] = session.Id, ["SessionName"] = session.Name, ["AttendeeName"] = pClient.Account.Name,
+				["errorCode"] = 0, ["SessionPublicID"] = session.Id, ["SessionName"] = session.Name, ["SessionCreated"] = session.Created, ["AttendeeName"] = pClient.Account.Name,
 				["AttendeeIsHost"] = session.Host == pClient.Account, ["SessionRestrictedAttendees"] = session.Restricted, ["UserID"] = userId, ["DefaultName"] = pClient.Account.Name
 			};
 		}
@@ -383,6 +383,7 @@ namespace StudioServer
 			public string Name;
 			public Account Host;
 			public string ProjectId;
+			public readonly DateTime Created = DateTime.UtcNow;
 			public volatile bool Finished;
 			public volatile bool Restricted;
 			public readonly ConcurrentDictionary<string, string> Access = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);

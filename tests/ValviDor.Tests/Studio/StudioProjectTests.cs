@@ -552,7 +552,7 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>On the project's dashboard the properties toolbar holds the project's button: clicked at its place, its
-		/// menu's Project Settings shows the project's settings with its name.</summary>
+		/// menu's Project Settings shows the project's settings with its name and its file and folder counts.</summary>
 		[Fact]
 		public void TheDashboardsProjectMenuShowsTheProjectsNameInItsSettings()
 		{
@@ -570,13 +570,14 @@ namespace ValviDor.Tests.Studio
 				NSApplication.QueueModalAnswer(window =>
 				{
 					var settings = (SessionSettingsDialog)window;
-					shown = settings.Title + ": " + settings.GeneralView.SettingsView.SessionNameField.StringValue;
+					var general = settings.GeneralView.SettingsView;
+					shown = settings.Title + ": " + general.SessionNameField.StringValue + ", " + general.TotalFiles.StringValue + " file, " + general.TotalFolders.StringValue + " folder";
 					settings.OkPressed();
 				});
 				NSApplication.QueueAnswers(Strings.StrProjectSettings);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
 				Wait(() => shown != null);
-				Assert.Equal(Mirilix.Apple.Resources.Resources.StrProjectSettings + ": Tower", shown);
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrProjectSettings + ": Tower, 1 file, 1 folder", shown);
 			}
 			finally
 			{

@@ -168,6 +168,8 @@ namespace ValviDor.Tests.Studio
 			var settings = Modal<SessionSettingsDialog>(() => Panel.LaunchSettingsCommand.Execute(null));
 			var rights = settings.ViewModel.PermissionViewModel;
 			Assert.NotNull(settings.AttendeeView);
+			// its General page counts the session's two attendees and its one document
+			Assert.Equal(("2", "1"), Launched.OnMain(() => (settings.GeneralView.SettingsView.TotalUsers.StringValue, settings.GeneralView.SettingsView.TotalFiles.StringValue)));
 			// its Permissions tab, clicked (the tabs share the row along the tab view's top)
 			Assert.Same(settings.PermissionsView, Launched.OnMain(() =>
 			{

@@ -9,6 +9,7 @@ using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.Utilities;
+using Mirilix.Studio.HttpServices;
 using Resources = Mirilix.Apple.Resources.Resources;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -88,15 +89,24 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     await _project.Download((StudioProjectFile)node.ProjectFile);
                 }
             }), pStudio);
-            // the project's settings: its general page, with its name
-            _viewModel.LaunchSettingsCommand = new RelayCommand(o => OnMain(() =>
+            // the project's settings: its general page, with its name and the totals the server gives for it
+            _viewModel.LaunchSettingsCommand = new AsyncCommand(async o =>
             {
-                var model = new ProjectModel(_project.Id.ProjectId, _viewModel.ProjectTitle);
-                var settings = new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model), null, null, null);
-                settings.ApplyCommand = new RelayCommand(x => { }, x => false);
-                settings.OkCommand = new RelayCommand(x => _studio.Dialogs.DismissSessionSettingsDialog());
-                _studio.Dialogs.PresentSessionSettingsDialog(settings);
-            }), pStudio);
+                var info = await _project.Connection.SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = _project.Connection.UserToken, PublicProjectID = _project.Id.ProjectId }, r => r.MirilixCollaborationResponseXml);
+                OnMain(() =>
+                {
+                    var model = new ProjectModel(_project.Id.ProjectId, _viewModel.ProjectTitle);
+                    var settings = new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model)
+                    {
+                        TotalUsers = (int)info.Attribute("Users"), TotalFiles = (int)info.Attribute("Files"), TotalFolders = (int)info.Attribute("Folders"),
+                        TotalSpace = SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize((long)info.Attribute("Size")),
+                        CreatedDate = ((System.DateTime)info.Attribute("Created")).ToLocalTime().ToString("d", System.Globalization.CultureInfo.CurrentCulture)
+                    }, null, null, null);
+                    settings.ApplyCommand = new RelayCommand(x => { }, x => false);
+                    settings.OkCommand = new RelayCommand(x => _studio.Dialogs.DismissSessionSettingsDialog());
+                    _studio.Dialogs.PresentSessionSettingsDialog(settings);
+                });
+            }, pStudio);
             _viewModel.LeaveProjectCommand = new RelayCommand(o => OnMain(() =>
             {
                 _studio.ActiveProjects.Remove(_project.Id.ProjectId);

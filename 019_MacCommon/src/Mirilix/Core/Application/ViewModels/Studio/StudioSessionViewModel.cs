@@ -668,14 +668,21 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// A session's settings have the general, attendee access and permissions pages; folder
-        /// permissions belong to projects.
+        /// permissions belong to projects. The general page counts the session's attendees and
+        /// documents as the panel lists them.
         /// </summary>
         void LaunchSettings()
         {
             if (_dialogService != null && InSession)
             {
                 var model = CreateSessionModel();
-                _dialogService.PresentSessionSettingsDialog(CreateSettingsViewModel(new SessionSettingsViewModel(model, new SessionSettingsGeneralViewModel(model),
+                var general = new SessionSettingsGeneralViewModel(model)
+                {
+                    TotalUsers = SessionAttendeesList.Count, TotalFiles = SessionDocumentList.Count,
+                    TotalSpace = SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(SessionDocumentList.Sum(d => d.Info.data.Size)),
+                    CreatedDate = _session.Created.ToLocalTime().ToString("d", System.Globalization.CultureInfo.CurrentCulture)
+                };
+                _dialogService.PresentSessionSettingsDialog(CreateSettingsViewModel(new SessionSettingsViewModel(model, general,
                     CreateAttendeeAccessViewModel(), CreatePermissionsViewModel(), null)));
             }
         }

@@ -76,6 +76,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public bool IsHost { get; private set; }
 
         /// <summary>
+        /// When the session was created (UTC).
+        /// </summary>
+        public DateTime Created { get; private set; }
+
+        /// <summary>
         /// Only the attendees allowed in may join (the others wait as pending, or are denied).
         /// </summary>
         public bool RestrictAttendees { get; private set; }
@@ -102,6 +107,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             Name = pLogin.SessionName;
             IsHost = pLogin.AttendeeIsHost;
             RestrictAttendees = pLogin.SessionRestrictedAttendees;
+            Created = pLogin.SessionCreated;
             var history = await _connection.Request<GetSessionChatHistoryResponse>("GetSessionChatHistory",
                 new GetSessionChatHistoryRequest { UserToken = _connection.UserToken, MeetingID = ID });
             foreach (var chat in Parse(history.Xml))
@@ -173,7 +179,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                         document.Info.data = new SessionDocumentData
                         {
                             UploaderID = int.Parse(element.Attribute("UploaderID").Value, CultureInfo.InvariantCulture),
-                            Source = element.Attribute("Source")?.Value
+                            Source = element.Attribute("Source")?.Value,
+                            Size = (long)element.Attribute("Size")
                         };
                         Documents.Add(document);
                     }
