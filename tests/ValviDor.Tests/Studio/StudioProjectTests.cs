@@ -518,6 +518,9 @@ namespace ValviDor.Tests.Studio
 				var project = Join();
 				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
 				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				// the project opened again through the file's studio:// link, the file still open
+				Link("studio://" + Server + "/" + s_project + "/Plans/A101.pdf", null);
+				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel != project && Launched.Core.FeatureManager["Document.DMSCheckOut"].Enabled));
 				var status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrAvailable));
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckout);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
@@ -549,7 +552,7 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>On the project's dashboard the properties toolbar holds the project's button: clicked at its place, its
-		/// menu's Project Settings shows the project's settings with its name.</summary>
+		/// menu's Project Settings shows the project's settings with its name and its file and folder counts.</summary>
 		[Fact]
 		public void TheDashboardsProjectMenuShowsTheProjectsNameInItsSettings()
 		{
@@ -567,13 +570,14 @@ namespace ValviDor.Tests.Studio
 				NSApplication.QueueModalAnswer(window =>
 				{
 					var settings = (SessionSettingsDialog)window;
-					shown = settings.Title + ": " + settings.GeneralView.SettingsView.SessionNameField.StringValue;
+					var general = settings.GeneralView.SettingsView;
+					shown = settings.Title + ": " + general.SessionNameField.StringValue + ", " + general.TotalFiles.StringValue + " file, " + general.TotalFolders.StringValue + " folder";
 					settings.OkPressed();
 				});
 				NSApplication.QueueAnswers(Strings.StrProjectSettings);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
 				Wait(() => shown != null);
-				Assert.Equal(Mirilix.Apple.Resources.Resources.StrProjectSettings + ": Tower", shown);
+				Assert.Equal(Mirilix.Apple.Resources.Resources.StrProjectSettings + ": Tower, 1 file, 1 folder", shown);
 			}
 			finally
 			{
