@@ -25,6 +25,8 @@ namespace Mac.Common
 			changePermissions.Enabled = ViewModel.ChangePermissionsButtonCommand.CanExecute(null);
 			changePermissions.Activated += (sender, e) => ViewModel.ChangePermissionsButtonCommand.Execute(null);
 			ContentView.AddSubview(changePermissions);
+			ContentView.AddConstraint(NSLayoutConstraint.Create(changePermissions, NSLayoutAttribute.Left, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Left, 1, CONTENT_PADDING));
+			LayoutViewBelowTitle(changePermissions);
 		}
 
 		public Document Document { get; private set; }

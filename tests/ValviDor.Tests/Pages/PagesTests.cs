@@ -436,7 +436,8 @@ namespace ValviDor.Tests.Pages
 		// with no markup selected, the properties toolbar shows the document's own controls, each clicked at its place: its
 		// info flyout shows the file's name, type, page count, size and last change, and the count after a blank page is
 		// inserted from the toolbar; its security button shows only for an encrypted file (one given a permissions password,
-		// saved and opened again), and opens the document's security settings
+		// saved and opened again), and opens the document's security settings, whose Change Permissions opens its dialog; Insert
+		// Blank Page follows the permissions of the document shown
 		[Fact]
 		public void PropertiesToolbarShowsTheDocumentsInfoAndWhetherItIsEncrypted()
 		{
@@ -462,18 +463,36 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal("3", Shown()[5]);
 			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 
-			Launched.OnMain(() => doc.SetSecurity(null, "owner", null, Mirilix.PDF.Security.EncryptionLevelEnum.AES_128));
+			Launched.OnMain(() => doc.SetSecurity(null, "owner", new Mirilix.PDF.Security.DocSecurityFlags { CanAssembleDocument = false, CanEdit = false },
+				Mirilix.PDF.Security.EncryptionLevelEnum.AES_128));
 			Launched.OnMain(() => doc.Save());
 			controls = Jobs.OpenAndViewTests.PropertiesToolbar();
 			Assert.False(Launched.OnMain(() => controls[1].Hidden));
 			CloseAll();
 			doc = Launched.Open(path);
 			controls = Jobs.OpenAndViewTests.PropertiesToolbar();
-			Assert.False(Launched.OnMain(() => controls[1].Hidden));
+			Assert.False(Launched.OnMain(() => controls[1].Hidden || ((NSControl)controls.Last()).Enabled));
+			// the properties dialog's Change Permissions asks for the permissions password, then opens its dialog
 			DocPropertiesDialog properties = null;
-			NSApplication.QueueModalAnswer(w => { properties = (DocPropertiesDialog)w; properties.CancelPressed(); });
+			ChangePermissionsDialog permissions = null;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				properties = (DocPropertiesDialog)w;
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Strings.StrChangePermissions));
+				properties.CancelPressed();
+			});
+			QueuePassword("owner");
+			NSApplication.QueueModalAnswer(w => { permissions = (ChangePermissionsDialog)w; permissions.CancelPressed(); });
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(controls[1]));
 			Assert.Same(doc, properties.Document);
+			Assert.NotNull(permissions);
+
+			// a document shown while the program holds the permissions of none or of another (as the first document of a
+			// run, shown before any are read): its toolbar's Insert Blank Page follows its own
+			var next = Launched.Open(Launched.WritePdf("info-next.pdf", 2));
+			controls = Jobs.OpenAndViewTests.PropertiesToolbar();
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(controls.Last()));
+			Assert.Equal(3, next.Pages.Count);
 			CloseAll();
 		}
 

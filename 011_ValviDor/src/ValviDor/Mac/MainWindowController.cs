@@ -225,6 +225,9 @@ namespace ValviDor.Mac
             Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextSwitch += pContext => follow(pContext?.ActiveAnnotation);
             // saved, the file is encrypted as the document's security now says: the security button follows
             Redline.Core.Documents.OnDocSaved += pDocument => follow(AApplicationMac.Core.ActiveDocumentContext?.ActiveAnnotation);
+            // the document's security is read after its toolbar is built (not at all yet for the first document of a run): the
+            // buttons it allows follow it
+            AApplicationMac.Core.ActiveAnnotationsStateProvider.OnStateRefresh += () => (viewModel.ActiveToolbar as DocumentDynamicPropertiesToolbar)?.RefreshCanEdit();
             return new DynamicPropertiesToolbarViewController(viewModel, factory);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using Mirilix.Foundation.Core.Features;
 using Mirilix.Framework.Views;
@@ -14,11 +15,13 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
     /// buttons (New Document, Open, New Project); for a local document, its info (read from its
     /// file), its security, its attachments, the measurement totals and insert blank page.
     /// </summary>
-    public class DocumentDynamicPropertiesToolbar : IDynamicPropertiesToolbar
+    public class DocumentDynamicPropertiesToolbar : IDynamicPropertiesToolbar, INotifyPropertyChanged
     {
         private readonly List<BaseDynamicPropertiesToolbarComponent> _components = new List<BaseDynamicPropertiesToolbarComponent>();
         private readonly Document _document;
         private readonly IFeatureManager _featureManager;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public DocumentDynamicPropertiesToolbar(IDocumentContext pDocumentContext, IFeatureManager pFeatureManager, IMeasurementTotalsViewModel pMeasurementTotals)
         {
@@ -106,6 +109,14 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         public bool CanEdit
         {
             get { return _featureManager["Document.InsertBlankPageNoDialog"].Enabled; }
+        }
+
+        /// <summary>
+        /// The document's security read again: CanEdit follows it.
+        /// </summary>
+        public void RefreshCanEdit()
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CanEdit)));
         }
 
         public IEnumerable<BaseDynamicPropertiesToolbarComponent> Components
