@@ -397,6 +397,9 @@ namespace AppKit
 		[Export("terminate:")]
 		public void Terminate(NSObject sender)
 		{
+			// as AppKit does, a window running modal keeps the application from terminating, the delegate not asked
+			if (m_modal.Any(s => !s.Stopped))
+				return;
 			var reply = NSApplicationTerminateReply.Now;
 			if (Delegate != null)
 			{

@@ -145,13 +145,16 @@ namespace ValviDor.Tests.Jobs
 			Press("h", 4, NSEventModifierMask.CommandKeyMask);
 			Assert.True(NSApplication.SharedApplication.IsHidden);
 			Launched.OnMain(() => NSApplication.SharedApplication.Unhide(null));
+			// Cmd-Q while Preferences runs modal does nothing: no save prompt (the answer queued for the next one's), and the
+			// program runs on
 			NSWindow prefs = null;
-			NSApplication.QueueModalAnswer(w => { prefs = w; w.Close(); });
+			bool asked = false, quit = false;
+			NSApplication.QueueModalAnswer(w => { prefs = w; Send("q", 12, NSEventModifierMask.CommandKeyMask); w.Close(); });
+			NSApplication.QueueModalAnswer(w => { asked = true; ((global::Mac.Common.SaveChangesDialog)w).CancelPressed(); });
 			Press(",", 43, NSEventModifierMask.CommandKeyMask);
 			Assert.IsType<global::Mac.Common.PreferencesDialog>(prefs);
+			Assert.False(asked);
 			// Cmd-Q asks to save the changed document: Cancel keeps it open, Don't Save quits
-			bool asked = false, quit = false;
-			NSApplication.QueueModalAnswer(w => { asked = true; ((global::Mac.Common.SaveChangesDialog)w).CancelPressed(); });
 			Press("q", 12, NSEventModifierMask.CommandKeyMask);
 			Assert.True(asked && Launched.OnMain(() => doc.IsDirty && Mirilix.Framework.Redline.Core.Documents.Contains(doc)));
 			Launched.OnMain(() => Mirilix.Framework.Redline.Core.OnApplicationTerminate += () => quit = true);
