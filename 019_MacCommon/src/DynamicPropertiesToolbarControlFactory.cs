@@ -712,7 +712,6 @@ namespace Mac.Common
             if (!_controlCache.TryGetViewForComponent(pHighlightComponent, out highlightButton))
             {
                 highlightButton = new InvertibleIconButton(new ThemedIcon(ResourcesMac.IconHighlighter_Dark, ResourcesMac.IconHighlighter_Light));
-                highlightButton.SetButtonType(NSButtonType.Toggle);
                 highlightButton.ShowsSelection = true;
                 highlightButton.ShowsLayerBorder = true;
                 highlightButton.ToolTip = pHighlightComponent.ToolTipText;

@@ -78,15 +78,15 @@ namespace AppKit
 			Font = font;
 		}
 
-		/// <summary>A click on a switch, radio or toggle cell moves its state on (a radio cell only turns on).</summary>
+		/// <summary>As AppKit's, a click moves a cell's state on whatever its button type (a radio cell only turns on); the
+		/// type tells only whether the button shows its state.</summary>
 		internal void Toggle ()
 		{
 			switch (ButtonType) {
 			case NSButtonType.Radio:
 				State = NSCellStateValue.On;
 				break;
-			case NSButtonType.Switch:
-			case NSButtonType.Toggle:
+			default:
 				if (State == NSCellStateValue.Off)
 					State = NSCellStateValue.On;
 				else if (State == NSCellStateValue.On && AllowsMixedState)

@@ -1127,8 +1127,9 @@ namespace ValviDor.Tests.Markups
 			Assert.Same(ink, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
 			// the toolbar's highlight button clicked at its place makes it blend as a highlighter's
-			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>()
-				.Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark)));
+			void ClickButton(string pIcon) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar())
+				.OfType<global::Mac.Common.InvertibleIconButton>().Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == pIcon)));
+			ClickButton(Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark);
 			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, ink.BlendMode);
 			// undone, as it was; redone, saved and read back as a highlighter's
 			Assert.True(Launched.Menu("Edit > Undo"));
@@ -1137,6 +1138,14 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().BlendMode);
+			// a text box typed into and selected: its Auto Size button, made as the highlight button is, clicked at its place
+			// sizes its text to the box
+			Run("Markup.TextBox");
+			Drag(new BBPointF(300, 500), new BBPointF(450, 540));
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type("Door"); Jobs.Canvas.Click(500, 100); Launched.Core.InputManager.SetDefaultInteraction(); Jobs.Canvas.ClickAt(375, 520); });
+			var box = Assert.IsType<AnnotationFreeText>(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			ClickButton(Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark);
+			Assert.True(box.RichText.AutoFontSize);
 			Close(doc);
 		}
 
