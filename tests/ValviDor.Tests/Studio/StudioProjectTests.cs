@@ -506,7 +506,8 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>With no markup selected, the properties toolbar of a project file open in a tab: its status button,
-		/// clicked at its place, checks the file out and then in (with a comment) from its menu and shows each state; its
+		/// clicked at its place, checks the file out and then in (with a comment) from its menu and shows each state, the project
+		/// opened again through its links between (the change made checked out is what is checked in); its
 		/// info flyout shows its name and page count; its activity flyout lists the file's uploads, the check-in's with its comment first.</summary>
 		[Fact]
 		public void AProjectFilesToolbarSetsItsStatusFromItsMenuAndListsItsActivity()
@@ -526,10 +527,23 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrCheckedOut);
 				Assert.True(((ProjectDocumentSource)document.DMSDocument).CanEdit());
+				// a page turned and written, then the project opened again through the file's link and its own: the
+				// change stays in the open file, which Check In sends
+				Run("Document.RotatePageClockwise");
+				Launched.OnMain(() => document.Save());
+				byte[] changed = File.ReadAllBytes(document.FullFileName);
+				foreach (string path in new[] { "/Plans/A101.pdf", "" })
+				{
+					var was = Launched.OnMain(() => Studio.ProjectViewModel);
+					Link("studio://" + Server + "/" + s_project + path, null);
+					Wait(() => Launched.OnMain(() => Studio.ProjectViewModel != was && Launched.Core.FeatureManager["Document.DMSCheckIn"].Enabled));
+				}
+				status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrCheckedOut));
 				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "from the toolbar"; ((CheckinCommentDialog)window).OkPressed(); });
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckin);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrAvailable);
+				Assert.Equal(changed, s_server.ProjectFileContent(s_project, "Plans/A101.pdf"));
 				var info = Markups.MarkupJobTests.Flyout(Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).First()));
 				Assert.Equal(new[] { Mirilix.Apple.Resources.Resources.StrFileNameColon, "A101.pdf", Strings.StrFileTypeColon, "PDF", Mirilix.Apple.Resources.Resources.StrPageCountColon, "2" },
 					Launched.OnMain(() => Views<NSTextField>(info.ContentViewController.View).Select(f => f.StringValue).Take(6)));

@@ -85,13 +85,29 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             else if (pArgument is string path)
             {
-                nodes = AllNodes(_viewModel.FileTree.RootNode).Concat(_otherNodes).Where(n => n.ProjectFile.Info.Path == path).Take(1);
+                // a file open here from the project before it was opened again may lie in a folder not listed yet
+                nodes = AllNodes(_viewModel.FileTree.RootNode).Concat(_otherNodes).Where(n => n.ProjectFile.Info.Path == path)
+                    .Concat(_studio.Descriptor.Documents.Select(d => d.DMSDocument as ProjectDocumentSource)
+                        .Where(s => s != null && s.RemoteFilePath == path && _project.GetById(s.ProjectFile.Info.Id) == s.ProjectFile).Select(s => NodeOf((StudioProjectFile)s.ProjectFile)))
+                    .Take(1);
             }
             else
             {
                 nodes = new[] { pArgument as ProjectFileNode };
             }
-            return nodes.Where(n => n != null && n.ProjectFile is StudioProjectFile);
+            return nodes.Where(n => n != null && n.ProjectFile is StudioProjectFile).Select(Current);
+        }
+
+        /// <summary>
+        /// The node with its file's state as it is now, whichever tree made it: open here, and
+        /// checked out by the user.
+        /// </summary>
+        ProjectFileNode Current(ProjectFileNode pNode)
+        {
+            var file = (StudioProjectFile)pNode.ProjectFile;
+            pNode.IsOpen = SourceOf(file) != null;
+            pNode.IsCheckedOutByMe = file.Info.LockOwner == _studio.StudioUser?.Email;
+            return pNode;
         }
 
         static IEnumerable<ProjectFileNode> AllNodes(ProjectFolderNode pFolder)
@@ -110,7 +126,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 node = new ProjectFileNode(null, pFile, _viewModel);
                 _otherNodes.Add(node);
             }
-            return node;
+            return Current(node);
         }
 
         async Task OpenFiles(object pArgument)
