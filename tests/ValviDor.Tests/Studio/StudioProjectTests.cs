@@ -506,8 +506,8 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>With no markup selected, the properties toolbar of a project file open in a tab: its status button,
-		/// clicked at its place, checks the file out and then in (with a comment) from its menu and shows each state, the project
-		/// opened again through its links between (the change made checked out is what is checked in); its
+		/// clicked at its place, checks the file out and then in (with a comment) from its menu and shows each state, signed out
+		/// and in and the project opened again through its links between (the change made checked out is what is checked in); its
 		/// info flyout shows its name and page count; its activity flyout lists the file's uploads, the check-in's with its comment first.</summary>
 		[Fact]
 		public void AProjectFilesToolbarSetsItsStatusFromItsMenuAndListsItsActivity()
@@ -527,11 +527,13 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
 				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrCheckedOut);
 				Assert.True(((ProjectDocumentSource)document.DMSDocument).CanEdit());
-				// a page turned and written, then the project opened again through the file's link and its own: the
-				// change stays in the open file, which Check In sends
+				// a page turned and written; signed out and in again, the project opened again through the file's link
+				// and its own: the change stays in the open file, which Check In sends
 				Run("Document.RotatePageClockwise");
 				Launched.OnMain(() => document.Save());
 				byte[] changed = File.ReadAllBytes(document.FullFileName);
+				Launched.OnMain(() => Studio.SignOut(true));
+				Launched.OnMain(() => Studio.SignIn(Server, Email, "secret")).GetAwaiter().GetResult();
 				foreach (string path in new[] { "/Plans/A101.pdf", "" })
 				{
 					var was = Launched.OnMain(() => Studio.ProjectViewModel);

@@ -28,6 +28,11 @@ namespace Mirilix.Studio.Client.SDK
         public StudioProject Project { get; private set; }
 
         /// <summary>
+        /// The projects opened in this run, by server and id.
+        /// </summary>
+        private static readonly Dictionary<string, StudioProject> s_oProjects = new Dictionary<string, StudioProject>();
+
+        /// <summary>
         /// Where the local copies of the projects' files are kept.
         /// </summary>
         public ICacheRootPathProvider ProjectCacheRootPathProvider { get; set; }
@@ -35,8 +40,9 @@ namespace Mirilix.Studio.Client.SDK
         /// <summary>
         /// Joins the signed-in user to the project and opens it, with its root folder's contents;
         /// a project of another server cannot be opened over this connection (false). An id the
-        /// server does not know is refused with the server's error. The project opened last, opened
-        /// again, stays the same project, so the documents open from its files keep them.
+        /// server does not know is refused with the server's error. A project opened again, over this
+        /// connection or one signed in later, stays the same project, so the documents open from its
+        /// files keep them.
         /// </summary>
         public async Task<bool> OpenProject(StudioProjectId pProjectId)
         {
@@ -47,7 +53,16 @@ namespace Mirilix.Studio.Client.SDK
             await Send<JoinProjectResponse>(m_oSender, "JoinProject", new JoinProjectRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }).ConfigureAwait(false);
             var info = await SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
             string cacheRoot = ProjectCacheRootPathProvider != null ? ProjectCacheRootPathProvider.GetBasePath() : Path.Combine(Path.GetTempPath(), "ProjectCache");
-            var project = Project != null && Project.Id.ProjectId == pProjectId.ProjectId ? Project : new StudioProject(this, pProjectId, (string)info.Attribute("Name"), Path.Combine(cacheRoot, pProjectId.ProjectId));
+            StudioProject project;
+            string key = Endpoint.Server + "/" + pProjectId.ProjectId;
+            lock (s_oProjects)
+            {
+                if (!s_oProjects.TryGetValue(key, out project))
+                {
+                    project = s_oProjects[key] = new StudioProject(this, pProjectId, (string)info.Attribute("Name"), Path.Combine(cacheRoot, pProjectId.ProjectId));
+                }
+            }
+            project.Connection = this;
             await project.Root.GetContents(false).ConfigureAwait(false);
             Project = project;
             return true;

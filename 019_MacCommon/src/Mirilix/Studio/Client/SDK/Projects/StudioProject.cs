@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
             Root = new StudioProjectFolder(this, new ProjectFolderInfo { Id = 0, Name = pName, Path = "/" });
         }
 
-        public AuthenticatedConnection Connection { get; private set; }
+        public AuthenticatedConnection Connection { get; internal set; }
 
         public StudioProjectId Id { get; private set; }
 
