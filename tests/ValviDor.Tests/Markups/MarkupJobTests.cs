@@ -1037,17 +1037,24 @@ namespace ValviDor.Tests.Markups
 				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
 				Assert.Same(Launched.OnMain(() => global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer.SubjectLayerFlyoutIconManager.GetFlyoutImage(kind)),
 					Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().First().Icon));
-				// the callout's font list shows its own font, Helvetica
-				if (kind == Kind.callout)
-					Assert.Equal("Helvetica", Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.BBRenderedFontDropdown>().Single().TitleOfSelectedItem));
+				// the callout's font list shows its own font, Helvetica; Times picked from it (clicked at its place), Times when clicked again
+				Func<string> font = () => Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.BBRenderedFontDropdown>().Single().TitleOfSelectedItem);
+				if (kind != Kind.callout)
+					continue;
+				Assert.Equal("Helvetica", font());
+				AppKit.NSApplication.QueueAnswers("Times");
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.BBRenderedFontDropdown>().Single()));
+				Launched.OnMain(() => { Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Jobs.Canvas.Click(x, y); });
+				Assert.Equal("Times", font());
 			}
-			// saved and read back: each of its kind, the callout's text at 12 pt
+			// saved and read back: each of its kind, the callout's text in Times at 12 pt
 			Launched.OnMain(() => doc.Save());
 			var read = new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations;
 			var callout = (AnnotationFreeText)read[0];
 			Assert.Equal((AnnotationFreeText.FreeTextTypeEnu.Callout, AnnotationPolygon.PolygonTypeEnum.Cloud, AnnotationLine.LineTypeEnum.Line),
 				(callout.FreeTextType, ((AnnotationPolygon)read[1]).PolygonType, ((AnnotationLine)read[2]).LineType));
-			Assert.Equal(12f, Assert.Single(callout.RichText.GetElementsInRange(0, callout.Contents.Length)).FontSize);
+			var text = Assert.Single(callout.RichText.GetElementsInRange(0, callout.Contents.Length));
+			Assert.Equal((12f, "Times"), (text.FontSize, text.FontFamily));
 			Close(doc);
 		}
 
