@@ -1016,6 +1016,11 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type("Door");
 				Jobs.Canvas.Click(500, 100);
 			});
+			// two steps: undone, its text, then the callout (no other step between); redone, both
+			Assert.True(Launched.Menu("Edit > Undo") && Launched.Menu("Edit > Undo"));
+			Assert.Empty(doc.Pages[0].Annotations);
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			Assert.Equal("Door", Assert.Single(doc.Pages[0].Annotations).Contents);
 			Run("Markup.Cloud");
 			Launched.OnMain(() => { foreach (var (x, y) in new[] { (100, 100), (200, 100), (200, 200), (100, 200), (100, 100) }) Jobs.Canvas.Click(x, y); });
 			Run("Markup.Dimension");

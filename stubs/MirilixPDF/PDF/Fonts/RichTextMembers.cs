@@ -82,8 +82,10 @@ namespace Mirilix.PDF.Fonts.RichText
 		public bool DefaultMarginSet { get; set; }
 		AFontItem m_oDefaultFontItem;
 
-		/// <summary>Every rich text has a default font: its text's, the font its first character has (Helvetica until one is set); both callers' forms give it.</summary>
-		public AFontItem GetDefaultFontItem (bool pCreate) => (Count > 0 ? this [0].Parent?.FontItem : null) ?? (m_oDefaultFontItem ??= new StandardFontItem ("Helvetica"));
+		/// <summary>Every rich text has a default font: its text's, the font its first character has (until one is set, the font
+		/// cache's Helvetica, the item the font lists hold); both callers' forms give it.</summary>
+		public AFontItem GetDefaultFontItem (bool pCreate) => (Count > 0 ? this [0].Parent?.FontItem : null) ?? (m_oDefaultFontItem ??=
+			Mirilix.PDF.Dependencies.PDFFactory.Worker?.GetFontCache ().FindStandard (Mirilix.PDF.Fonts.Type1.Standard14.Standard14.Standard14Enu.Helvetica) ?? new StandardFontItem ("Helvetica"));
 
 		/// <summary>A new span at the end of the body with one empty text element.</summary>
 		public AElement AddSpan ()
