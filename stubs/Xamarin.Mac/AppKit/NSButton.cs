@@ -70,7 +70,7 @@ namespace AppKit
 		}
 
 		/// <summary>As AppKit tracks a click on the button until the mouse goes up: the button is performed as PerformClick
-		/// does it (a check box or a radio button changes its state first).</summary>
+		/// does it (its state moved first, whatever its type).</summary>
 		public override void MouseDown (NSEvent theEvent) => PerformClick (this);
 
 		/// <summary>The button's click took its mouse up.</summary>

@@ -6,7 +6,7 @@ using ObjCRuntime;
 
 namespace AppKit
 {
-	/// <summary>A button's cell: title, state, button type and bezel; a click moves a switch, radio or toggle cell to its next state.</summary>
+	/// <summary>A button's cell: title, state, button type and bezel; a click moves the cell to its next state, whatever its type (a radio cell only turns on).</summary>
 	public class NSButtonCell : NSActionCell
 	{
 		string m_title = string.Empty;
