@@ -51,7 +51,7 @@ namespace Mirilix.Studio.Client.SDK
                 return false;
             }
             await Send<JoinProjectResponse>(m_oSender, "JoinProject", new JoinProjectRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }).ConfigureAwait(false);
-            var info = await SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }, r => r.MirilixCollaborationResponseXml).ConfigureAwait(false);
+            var info = await GetProjectInfo(pProjectId).ConfigureAwait(false);
             string cacheRoot = ProjectCacheRootPathProvider != null ? ProjectCacheRootPathProvider.GetBasePath() : Path.Combine(Path.GetTempPath(), "ProjectCache");
             StudioProject project;
             string key = Endpoint.Server + "/" + pProjectId.ProjectId;
@@ -66,6 +66,14 @@ namespace Mirilix.Studio.Client.SDK
             await project.Root.GetContents(false).ConfigureAwait(false);
             Project = project;
             return true;
+        }
+
+        /// <summary>
+        /// The server's record of the project: its name, owner, creation time and totals.
+        /// </summary>
+        internal Task<XElement> GetProjectInfo(StudioProjectId pProjectId)
+        {
+            return SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = UserToken, PublicProjectID = pProjectId.ProjectId }, r => r.MirilixCollaborationResponseXml);
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using Mirilix.Framework.Util;
 using Mirilix.PDF;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.Utilities;
-using Mirilix.Studio.HttpServices;
 using Resources = Mirilix.Apple.Resources.Resources;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -92,7 +91,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // the project's settings: its general page, with its name and the totals the server gives for it
             _viewModel.LaunchSettingsCommand = new AsyncCommand(async o =>
             {
-                var info = await _project.Connection.SendXml<GetProjectInfoResponse>("GetProjectInfo", new GetProjectInfoRequest { UserToken = _project.Connection.UserToken, PublicProjectID = _project.Id.ProjectId }, r => r.MirilixCollaborationResponseXml);
+                var info = await _project.Connection.GetProjectInfo(_project.Id);
                 OnMain(() =>
                 {
                     var model = new ProjectModel(_project.Id.ProjectId, _viewModel.ProjectTitle);
