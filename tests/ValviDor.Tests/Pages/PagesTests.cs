@@ -309,6 +309,24 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrPastePages);
 			ClickThumbnail(table, 1, NSEventType.RightMouseDown);
 			Assert.Equal(new[] { 601f, 602, 603, 607 }, widths().Take(4));
+			// page 2 clicked, Cmd-C and Cmd-V copy and paste it (the Edit menu's keys reach the Thumbnails list); Cmd-Z
+			// undoes the paste, one step; Cmd-M minimizes the window
+			ClickThumbnail(table, 2);
+			Jobs.KeyboardShortcutJobTests.Press("c", 8, NSEventModifierMask.CommandKeyMask);
+			Jobs.KeyboardShortcutJobTests.Press("v", 9, NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(new[] { 601f, 602, 602, 603, 607 }, widths().Take(5));
+			Jobs.KeyboardShortcutJobTests.Press("z", 6, NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(new[] { 601f, 602, 603, 607 }, widths().Take(4));
+			var window = Launched.OnMain(() => table.Window);
+			Jobs.KeyboardShortcutJobTests.Press("m", 46, NSEventModifierMask.CommandKeyMask);
+			Assert.True(Launched.OnMain(() => window.IsMiniaturized));
+			Launched.OnMain(() => window.Deminiaturize(null));
+			// a rectangle drawn, then clicked on its edge (the page takes the keys from the list): Cmd-C and Cmd-V copy it
+			var page = Launched.OnMain(() => { Jobs.Canvas.Run("Markup.Rectangle"); Jobs.Canvas.Drag(100, 100, 220, 200); return fifteen.Pages[Launched.Core.ActiveDocumentContext.ActivePageIndex]; });
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(100, 150));
+			Jobs.KeyboardShortcutJobTests.Press("c", 8, NSEventModifierMask.CommandKeyMask);
+			Jobs.KeyboardShortcutJobTests.Press("v", 9, NSEventModifierMask.CommandKeyMask);
+			Assert.Equal((2, 12), Launched.OnMain(() => (page.Annotations.Count, fifteen.Pages.Count)));
 			CloseAll();
 		}
 	
