@@ -1158,6 +1158,19 @@ namespace ValviDor.Tests.Markups
 			var box = Assert.IsType<AnnotationFreeText>(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			ClickButton(Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark);
 			Assert.True(box.RichText.AutoFontSize);
+			// undone, off; redone, on; saved, reopened and the box clicked: its Auto Size button shows On
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.False(box.RichText.AutoFontSize);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Assert.True(box.RichText.AutoFontSize);
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Close(doc);
+			doc = Launched.Open(doc.FullFileName);
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(375, 520));
+			Assert.True(Assert.IsType<AnnotationFreeText>(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation)).RichText.AutoFontSize);
+			Assert.Equal(AppKit.NSCellStateValue.On, Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>()
+				.Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark).State));
 			Close(doc);
 		}
 

@@ -132,13 +132,15 @@ namespace Mirilix.PDF.Fonts.RichText
 
 		public void DoTextChanged (int pStart, int pRemoved, int pAdded) => OnTextChanged?.Invoke (new TextChangeArgs (GetFlatText ()));
 
-		/// <summary>The text as XML: a body element with the text, a run of characters of one style set on them in a span
-		/// whose attributes are those styles.</summary>
+		/// <summary>The text as XML: a body element with the text (Auto Size on it when set), a run of characters of one style set
+		/// on them in a span whose attributes are those styles.</summary>
 		public string SaveXML ()
 		{
 			var sb = new StringBuilder ();
 			using (var w = XmlWriter.Create (sb, new XmlWriterSettings { OmitXmlDeclaration = true })) {
 				w.WriteStartElement ("body");
+				if (AutoFontSize)
+					w.WriteAttributeString (nameof (AutoFontSize), "True");
 				foreach (var run in Runs ()) {
 					if (run.Styles.Count > 0) {
 						w.WriteStartElement ("span");
@@ -156,12 +158,13 @@ namespace Mirilix.PDF.Fonts.RichText
 			return sb.ToString ();
 		}
 
-		/// <summary>Reads what SaveXML wrote: the text, each span's styles set on its characters.</summary>
+		/// <summary>Reads what SaveXML wrote: the text, Auto Size, each span's styles set on its characters.</summary>
 		public void LoadXML (string pXml)
 		{
 			var doc = new XmlDocument ();
 			doc.LoadXml (pXml);
 			LoadFlatText (doc.DocumentElement?.InnerText ?? string.Empty);
+			AutoFontSize = doc.DocumentElement.GetAttribute (nameof (AutoFontSize)) == "True";
 			int at = 0;
 			foreach (XmlNode node in doc.DocumentElement.ChildNodes) {
 				int length = node.InnerText.Length;
