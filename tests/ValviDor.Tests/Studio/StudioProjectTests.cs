@@ -90,6 +90,20 @@ namespace ValviDor.Tests.Studio
 				Wait(() => file.IsCheckedOutByMe && source.CanEdit());
 				Assert.Equal(Email, file.ProjectFile.Info.LockOwner);
 
+				// A page turned and written, then Undo Check Out from the tab's menu: the open document shows the server's revision again.
+				int turn = Launched.OnMain(() => document.Pages[0].Rotate);
+				Run("Document.RotatePageClockwise");
+				Launched.OnMain(() => document.Save());
+				TabMenu(Mirilix.Apple.Resources.Resources.StrUndoCheckOut);
+				Wait(() => !file.IsCheckedOut() && Launched.OnMain(() => Launched.Core.ActiveDocument?.DMSDocument) is ProjectDocumentSource s && s != source);
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				source = (ProjectDocumentSource)document.DMSDocument;
+				Assert.Equal(turn, Launched.OnMain(() => document.Pages[0].Rotate));
+				Assert.Equal(s_server.ProjectFileContent(s_project, "Plans/A101.pdf"), File.ReadAllBytes(source.LocalFilePath));
+				Assert.False(source.CanEdit());
+				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckout);
+				Wait(() => file.IsCheckedOutByMe && source.CanEdit());
+
 				// Change it (a page turned, and the document written) and check it in from the tab's menu with a comment: a new revision.
 				Run("Document.RotatePageClockwise");
 				Launched.OnMain(() => document.Save());
@@ -99,6 +113,7 @@ namespace ValviDor.Tests.Studio
 				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckin);
 				Wait(() => !file.IsCheckedOut() && !source.CanEdit());
 				Assert.Equal(changed, s_server.ProjectFileContent(s_project, "Plans/A101.pdf"));
+				Assert.Equal((turn + 90) % 360, Launched.OnMain(() => document.Pages[0].Rotate));
 
 				// Its revisions, newest first; the older one opens read-only in a tab of its own.
 				var history = Modal<FileRevisionHistoryDialog>(() => project.PresentFileRevisionHistoryDialogCommand.Execute("/Plans/A101.pdf"));

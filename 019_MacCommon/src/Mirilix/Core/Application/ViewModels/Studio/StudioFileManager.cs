@@ -242,12 +242,25 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             args?.Completed?.Invoke();
         }
 
+        /// <summary>
+        /// Gives the files back: each gets the server's latest revision as its working copy, and its
+        /// open document, its changes dropped, is opened again from it.
+        /// </summary>
         async Task UndoCheckout(object pArgument)
         {
             foreach (var node in Nodes(pArgument).ToList())
             {
-                await _project.UndoCheckout((StudioProjectFile)node.ProjectFile);
+                var file = (StudioProjectFile)node.ProjectFile;
+                await _project.UndoCheckout(file);
                 EndCheckout(node);
+                var documents = _studio.Descriptor.Documents;
+                var document = documents.FirstOrDefault(d => d.DMSDocument != null && d.DMSDocument == SourceOf(file));
+                MainThreadInvoker.ExecuteInvokeOnMainThread(() => { if (document != null) { document.IsDirty = false; documents.Close(document, false); } });
+                await _project.Download(file);
+                if (document != null)
+                {
+                    await Open(node);
+                }
             }
         }
 
