@@ -1138,6 +1138,19 @@ namespace ValviDor.Tests.Markups
 			var ink = Assert.IsType<AnnotationInk>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Same(ink, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
+			// Highlight ticked in the Properties tab, clicked at its place, shows On on the toolbar's highlight button, and Lock ticked
+			// there disables it, as after a click on the ink; both unticked, it is Off and enabled again
+			var button = () => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark);
+			void Tick(string pName) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+				.OfType<global::Mac.Common.Dock.Properties.PanelCheckBoxControl>().Single(c => c.PropertyInfo.Name == pName)).OfType<AppKit.NSButton>().Single()));
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			Tick("Highlight");
+			Assert.Equal((Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, AppKit.NSCellStateValue.On, true), Launched.OnMain(() => (ink.BlendMode, button().State, button().Enabled)));
+			Tick("Lock");
+			Assert.Equal((true, false), Launched.OnMain(() => (ink.Locked, button().Enabled)));
+			Tick("Lock");
+			Tick("Highlight");
+			Assert.Equal((Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, AppKit.NSCellStateValue.Off, true), Launched.OnMain(() => (ink.BlendMode, button().State, button().Enabled)));
 			// the toolbar's highlight button clicked at its place makes it blend as a highlighter's
 			void ClickButton(string pIcon) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar())
 				.OfType<global::Mac.Common.InvertibleIconButton>().Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == pIcon)));

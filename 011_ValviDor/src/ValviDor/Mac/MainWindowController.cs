@@ -228,6 +228,9 @@ namespace ValviDor.Mac
             // the document's security is read after its toolbar is built (not at all yet for the first document of a run): the
             // buttons it allows follow it
             AApplicationMac.Core.ActiveAnnotationsStateProvider.OnStateRefresh += () => (viewModel.ActiveToolbar as DocumentDynamicPropertiesToolbar)?.RefreshCanEdit();
+            // the selected markups changed anywhere (the Properties tab, Undo) or locked: their toolbar follows
+            var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
+            state.OnStateRefresh += () => (viewModel.ActiveToolbar as MarkupDynamicPropertiesToolbar)?.Refresh(state.CanComment && !state.IsLocked && !state.IsReadOnly);
             return new DynamicPropertiesToolbarViewController(viewModel, factory);
         }
 

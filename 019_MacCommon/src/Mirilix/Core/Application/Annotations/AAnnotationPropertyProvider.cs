@@ -687,8 +687,13 @@ namespace Mirilix.Core.Application.Annotations
 				List<Annotation> lList = ActiveAnnotations;
 				if (lList == null)
 					return;
+				// each told of as an edit, as any other change is (undone, and shown where the markup shows)
 				foreach (Annotation lAnnotation in lList.Where(a => a != null))
+				{
+					lAnnotation.Edit();
 					lAnnotation.Locked = value;
+					lAnnotation.Rebuild();
+				}
 				DoViewRefresh();
 			}
 		}

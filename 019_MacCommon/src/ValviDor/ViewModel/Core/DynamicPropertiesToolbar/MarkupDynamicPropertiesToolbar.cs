@@ -44,6 +44,8 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
         /// </summary>
         private static AppearancePropertiesNode s_oPanels;
 
+        private readonly Annotation _primary;
+
         public MarkupDynamicPropertiesToolbar(IAnnotationPropertyProvider pPropertyProvider, Annotation pPrimary, bool pCanEdit)
         {
             CanEdit = pCanEdit;
@@ -53,6 +55,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             }
             // the components read through this toolbar, which says whether the markups may be changed
             PropertyProvider = pPropertyProvider;
+            _primary = pPrimary;
             List<Annotation> selected = pPropertyProvider.ActiveAnnotations?.Where(a => a != null).ToList() ?? new List<Annotation>();
             HashSet<string> supported = SupportedProperties(pPrimary);
             foreach (Annotation annotation in selected)
@@ -109,12 +112,26 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
             {
                 if (pClosed.Result == BBDialogResult.OK && !string.IsNullOrWhiteSpace(dialog.LayerName))
                 {
-                    PropertyProvider.Layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
-                    // the flyout's list, still shown, lists the new layer and shows it picked
+                    var layer = new DocumentLayer(pDocument, new LayerModel(dialog.LayerName, pDocument, null).Layer.OCGroup);
+                    // the flyout's list, still shown, lists the new layer before the markups are put on it, and shows it picked
                     pLayers.Reload(DocumentLayer.ListLayers(pDocument));
+                    PropertyProvider.Layer = layer;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PropertyProvider)));
                 }
             });
+        }
+
+        /// <summary>
+        /// The selected markups changed anywhere (the Properties tab, Undo) or were locked: the controls show their values
+        /// and whether they may be changed, as after a click on them.
+        /// </summary>
+        public void Refresh(bool pCanEdit)
+        {
+            // another selection gets a toolbar of its own
+            if (PropertyProvider?.ActiveAnnotation != _primary)
+                return;
+            CanEdit = pCanEdit;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
         }
 
         /// <summary>
