@@ -315,7 +315,8 @@ namespace AppKit
 		}
 
 		/// <summary>As AppKit does before an item is shown or chosen: in a menu that auto-enables its items, an item
-		/// with an action is enabled when something answers the action (its target, or the first in the chain), and then
+		/// with an action is enabled when something answers the action (its target, or the first in the chain), during a
+		/// modal run only the modal window or one in its chain or one that answers worksWhenModal with YES, and then
 		/// as that receiver's validateMenuItem: or validateUserInterfaceItem: says; other items keep the flag set on them.</summary>
 		public bool Validate(NSMenuItem item)
 		{
@@ -326,6 +327,7 @@ namespace AppKit
 			try
 			{
 				item.Enabled = receiver != null && Exports.Find(receiver.GetType(), item.Action.Name) != null
+					&& (ModalWindow == null || WindowChain(ModalWindow).Contains(receiver) || Exports.TryInvoke(receiver, "worksWhenModal", null, out answer) && answer is bool works && works)
 					&& (!Exports.TryInvoke(receiver, "validateMenuItem:", item, out answer) && !Exports.TryInvoke(receiver, "validateUserInterfaceItem:", item, out answer) || answer is bool b && b);
 			}
 			catch (Exception ex)
@@ -351,18 +353,20 @@ namespace AppKit
 		/// controller; then the application and its delegate.</summary>
 		IEnumerable<NSObject> ResponderChain()
 		{
-			foreach (var window in new[] { KeyWindow, MainWindow }.Distinct())
-			{
-				if (window == null)
-					continue;
-				for (var responder = window.FirstResponder; responder != null && responder != window; responder = responder.NextResponder)
-					yield return responder;
-				yield return window;
-				yield return window.Delegate;
-				yield return window.WindowController;
-			}
+			foreach (var responder in new[] { KeyWindow, MainWindow }.Distinct().Where(w => w != null).SelectMany(WindowChain))
+				yield return responder;
 			yield return this;
 			yield return Delegate;
+		}
+
+		/// <summary>The window's first responder and that one's next responders, the window, its delegate and its controller.</summary>
+		static IEnumerable<NSObject> WindowChain(NSWindow window)
+		{
+			for (var responder = window.FirstResponder; responder != null && responder != window; responder = responder.NextResponder)
+				yield return responder;
+			yield return window;
+			yield return window.Delegate;
+			yield return window.WindowController;
 		}
 
 		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key

@@ -145,11 +145,15 @@ namespace ValviDor.Tests.Jobs
 			Press("h", 4, NSEventModifierMask.CommandKeyMask);
 			Assert.True(NSApplication.SharedApplication.IsHidden);
 			Launched.OnMain(() => NSApplication.SharedApplication.Unhide(null));
-			// Cmd-Q while Preferences runs modal does nothing: no save prompt (the answer queued for the next one's), and the
+			// Cmd-, while the Flatten dialog of Document > Flatten runs modal does nothing (no Preferences over it), nor while
+			// Preferences runs; Cmd-Q there does nothing either: no save prompt (the answer queued for the next one's), and the
 			// program runs on
-			NSWindow prefs = null;
+			NSWindow prefs = null, flatten = null;
 			bool asked = false, quit = false;
-			NSApplication.QueueModalAnswer(w => { prefs = w; Send("q", 12, NSEventModifierMask.CommandKeyMask); w.Close(); });
+			NSApplication.QueueModalAnswer(w => { flatten = w; Send(",", 43, NSEventModifierMask.CommandKeyMask); ((global::Mac.Common.FlattenDialog)w).CancelPressed(); });
+			Assert.True(Launched.Menu("Document > Flatten"));
+			Assert.IsType<global::Mac.Common.FlattenDialog>(flatten);
+			NSApplication.QueueModalAnswer(w => { prefs = w; Send(",", 43, NSEventModifierMask.CommandKeyMask); Send("q", 12, NSEventModifierMask.CommandKeyMask); w.Close(); });
 			NSApplication.QueueModalAnswer(w => { asked = true; ((global::Mac.Common.SaveChangesDialog)w).CancelPressed(); });
 			Press(",", 43, NSEventModifierMask.CommandKeyMask);
 			Assert.IsType<global::Mac.Common.PreferencesDialog>(prefs);
