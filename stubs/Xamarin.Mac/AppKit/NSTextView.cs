@@ -74,8 +74,8 @@ namespace AppKit
 
 		/// <summary>As AppKit interprets a key: Backspace and forward Delete remove the selection, else one character
 		/// before or after the insertion point; the Left and Right arrows move the insertion point; other characters
-		/// (Return and Tab too) are typed through InsertText; Command keys, other control keys and the other function
-		/// keys (Up, Down, pages) go up the responder chain.</summary>
+		/// (Return and Tab too) are typed through InsertText; Escape is cancelOperation:, sent to the text view when it
+		/// answers it; Command keys, other control keys and the other function keys (Up, Down, pages) go up the responder chain.</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
@@ -91,6 +91,8 @@ namespace AppKit
 			else if (chars.Length > 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
 				&& (chars [0] >= ' ' && (chars [0] < '\uF700' || chars [0] > '\uF8FF') || chars [0] == '\r' || chars [0] == '\t'))
 				InsertText (new NSString (chars));
+			else if (chars == "\u001b" && RespondsToSelector (new Selector ("cancelOperation:")))
+				PerformSelector (new Selector ("cancelOperation:"), this);
 			else
 				base.KeyDown (theEvent);
 		}

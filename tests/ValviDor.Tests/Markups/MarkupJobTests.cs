@@ -302,10 +302,18 @@ namespace ValviDor.Tests.Markups
 			Assert.InRange(box.Rect.Width, box.Contents.Length * 12 * 0.5f, box.Contents.Length * 12 * 0.7f + 10);
 			Assert.InRange(box.Rect.Height, 12, drawn.Height);
 			Assert.Equal(drawn.Bottom, box.Rect.Bottom, 0.5);
+			// typed into again, then Escape: the text is kept, the edit has ended (the text view no longer takes the keys)
+			// and the default tool is back
+			var window = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window);
+			Launched.OnMain(() => { Jobs.Canvas.Click(200, 320, 2); window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("!"); });
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Assert.Equal("Hello wall now and the door frame beside it!", box.Contents);
+			Assert.False(Launched.OnMain(() => window.FirstResponder is AppKit.NSTextView));
+			Assert.True(Launched.OnMain(() => Launched.Core.InputManager.IsDefaultInteractionMode));
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
-			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace): the cloud and
-			// the callout stay, grouped
+			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace) and ended with
+			// Escape: the cloud and the callout stay, grouped
 			Run("Markup.CloudPlus");
 			Launched.OnMain(() =>
 			{
@@ -317,9 +325,8 @@ namespace ValviDor.Tests.Markups
 				// process the document shows in a window other than the key one)
 				((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.MakeKeyAndOrderFront(null);
 			});
-			foreach (var (key, code) in new[] { ("F", 3), ("i", 34), ("z", 6), ("\u007f", 51), ("x", 7) })
+			foreach (var (key, code) in new[] { ("F", 3), ("i", 34), ("z", 6), ("\u007f", 51), ("x", 7), ("\u001b", 53) })
 				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code);
-			Launched.OnMain(() => Jobs.Canvas.Click(400, 100));
 			var cloud = Assert.IsType<AnnotationPolygon>(doc.Pages[0].Annotations[1]);
 			var callout = Assert.IsType<AnnotationFreeText>(Assert.Single(doc.Pages[0].Annotations, a => a != box && a != cloud));
 			Assert.Same(callout, cloud.GroupParent);
