@@ -62,11 +62,30 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal((1, $"Length {total():F2} m"), (doc.Pages[0].Annotations.Count, listed()));
 			Assert.True(Launched.Menu("Edit > Redo"));
 			Assert.Equal((2, $"Length {both:F2} m"), (doc.Pages[0].Annotations.Count, listed()));
+			// the first length clicked on: its toolbar's font and size lists show Helvetica and 12; Times, then 18 picked (clicked at
+			// their places), shown when it is clicked on again; one step each, undone (Helvetica 12 back) and redone; saved and read back so
+			Func<(string, string)> font = () => Launched.OnMain(() =>
+			{
+				Launched.Core.ActiveDocumentContext.ActiveAnnotation = null; Canvas.ClickAt(150, 100);
+				return (InToolbar<BBRenderedFontDropdown>().TitleOfSelectedItem, InToolbar<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Title);
+			});
+			Assert.Equal(("Helvetica", "12"), font());
+			NSApplication.QueueAnswers("Times");
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(InToolbar<BBRenderedFontDropdown>()));
+			NSApplication.QueueAnswers("18");
+			Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(InToolbar<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>()));
+			Assert.Equal(("Times", "18"), font());
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(("Times", "12"), font());
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.Equal(("Helvetica", "12"), font());
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
 			Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			Canvas.Close(doc);
 			doc = Canvas.Open(path);
 			Assert.Equal(both, total(), 3);
+			Assert.Equal(("Times", "18"), font());
 			Canvas.Close(doc);
 		}
 

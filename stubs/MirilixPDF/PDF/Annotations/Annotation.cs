@@ -265,7 +265,7 @@ namespace Mirilix.PDF.Annotations
 				sb.Append (nameof (area.Cutouts)).Append ('=').Append (string.Join ("|", area.Cutouts.Select (Format))).Append ('\n');
 			if (this is AnnotationTextMarkup markup)
 				sb.Append (nameof (markup.QuadRects)).Append ('=').Append (string.Join ("|", markup.QuadRects.Select (q => Format (q)))).Append ('\n');
-			if (this is AnnotationMarkup styled && styled.RichText.Count > 0)
+			if (this is AnnotationMarkup styled && (styled.RichText.Count > 0 || styled.RichText.Styled))
 				sb.Append (nameof (styled.RichText)).Append ('=').Append (styled.RichText.SaveXML ().Replace ("\n", "\u001E")).Append ('\n');
 			return sb.ToString ();
 		}

@@ -21,7 +21,8 @@ namespace Mirilix.PDF.Dependencies
 	public abstract partial class AFactoryComponents
 	{
 		readonly Events m_oEvents = new Events ();
-		readonly Lazy<FontCache> m_oFontCache = new Lazy<FontCache> (() => new FontCache ());
+		// one font cache for the process, whichever factory asks (the font lists keep the items of the first one asked)
+		static readonly Lazy<FontCache> m_oFontCache = new Lazy<FontCache> (() => new FontCache ());
 		IPDFGraphicsFactory m_oActiveGraphicsFactory;
 
 		public abstract bool RegistrationCheck ();

@@ -73,7 +73,8 @@ namespace Mirilix.PDF.Fonts.RichText
 		public Mirilix.PDF.Annotations.Annotation Host { get; set; }
 		public List<RichTextStyleItem> StyleQueue { get; } = new List<RichTextStyleItem> ();
 		public Dictionary<RichTextStyleSetEnu, object> DefaultStyles { get; } = new Dictionary<RichTextStyleSetEnu, object> ();
-		public float DefaultFontSize { get; set; } = 12f;
+		/// <summary>The default style's font size (12 until one is set).</summary>
+		public float DefaultFontSize { get => DefaultStyles.TryGetValue (RichTextStyleSetEnu.FontSize, out var s) ? Convert.ToSingle (s) : 12f; set => DefaultStyles [RichTextStyleSetEnu.FontSize] = value; }
 		public BBColor DefaultColor { get; set; } = BBColor.Black;
 		public bool AutoFontSize { get; set; }
 		public bool Multiline { get; set; } = true;
@@ -124,12 +125,13 @@ namespace Mirilix.PDF.Fonts.RichText
 		/// <summary>Sets a style on all the text and as a default for new text.</summary>
 		public void SetStyle (RichTextStyleSetEnu pStyle, object pValue) => SetStyle (pStyle, pValue, 0, m_oChars.Count, true);
 
-		/// <summary>Sets a style on the characters from pStart up to pEnd; true when the range held any.</summary>
+		/// <summary>Sets a style on the characters from pStart up to pEnd; true when the range held any. On a text with no
+		/// characters, the style becomes the default for new text.</summary>
 		public bool SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd) => SetStyle (pStyle, pValue, pStart, pEnd, false);
 
 		bool SetStyle (RichTextStyleSetEnu pStyle, object pValue, int pStart, int pEnd, bool pDefault)
 		{
-			if (pDefault)
+			if (pDefault || m_oChars.Count == 0)
 				DefaultStyles [pStyle] = pValue;
 			int s = Math.Clamp (Math.Min (pStart, pEnd), 0, m_oChars.Count), e = Math.Clamp (Math.Max (pStart, pEnd), 0, m_oChars.Count);
 			for (int i = s; i < e; i++)

@@ -82,9 +82,9 @@ namespace Mirilix.PDF.Fonts.RichText
 		public bool DefaultMarginSet { get; set; }
 		AFontItem m_oDefaultFontItem;
 
-		/// <summary>Every rich text has a default font: its text's, the font its first character has (until one is set, the font
-		/// cache's Helvetica, the item the font lists hold); both callers' forms give it.</summary>
-		public AFontItem GetDefaultFontItem (bool pCreate) => (Count > 0 ? this [0].Parent?.FontItem : null) ?? (m_oDefaultFontItem ??=
+		/// <summary>Every rich text has a default font: its text's, the font its first character has, else its default style's (until
+		/// one is set, the font cache's Helvetica, the item the font lists hold); both callers' forms give it.</summary>
+		public AFontItem GetDefaultFontItem (bool pCreate) => (Count > 0 ? this [0].Parent?.FontItem : null) ?? (DefaultStyles.TryGetValue (RichTextStyleSetEnu.Font, out var f) ? f as AFontItem : null) ?? (m_oDefaultFontItem ??=
 			Mirilix.PDF.Dependencies.PDFFactory.Worker?.GetFontCache ().FindStandard (Mirilix.PDF.Fonts.Type1.Standard14.Standard14.Standard14Enu.Helvetica) ?? new StandardFontItem ("Helvetica"));
 
 		/// <summary>A new span at the end of the body with one empty text element.</summary>
@@ -132,20 +132,24 @@ namespace Mirilix.PDF.Fonts.RichText
 
 		public void DoTextChanged (int pStart, int pRemoved, int pAdded) => OnTextChanged?.Invoke (new TextChangeArgs (GetFlatText ()));
 
-		/// <summary>The text as XML: a body element with the text, a run of characters of one style set on them in a span
-		/// whose attributes are those styles.</summary>
+		/// <summary>The text as XML: a body element with the text, its attributes the default styles, a run of characters of one
+		/// style set on them in a span whose attributes are those styles.</summary>
 		public string SaveXML ()
 		{
 			var sb = new StringBuilder ();
 			using (var w = XmlWriter.Create (sb, new XmlWriterSettings { OmitXmlDeclaration = true })) {
+				Action<Dictionary<RichTextStyleSetEnu, object>> styles = pStyles => {
+					foreach (var kv in pStyles)
+						w.WriteAttributeString (kv.Key.ToString (), kv.Value is BBColor c ? c.ToArgb ().ToString (System.Globalization.CultureInfo.InvariantCulture)
+							: kv.Value is AFontItem f ? f.FamilyName
+							: Convert.ToString (kv.Value, System.Globalization.CultureInfo.InvariantCulture));
+				};
 				w.WriteStartElement ("body");
+				styles (DefaultStyles);
 				foreach (var run in Runs ()) {
 					if (run.Styles.Count > 0) {
 						w.WriteStartElement ("span");
-						foreach (var kv in run.Styles)
-							w.WriteAttributeString (kv.Key.ToString (), kv.Value is BBColor c ? c.ToArgb ().ToString (System.Globalization.CultureInfo.InvariantCulture)
-								: kv.Value is AFontItem f ? f.FamilyName
-								: Convert.ToString (kv.Value, System.Globalization.CultureInfo.InvariantCulture));
+						styles (run.Styles);
 					}
 					w.WriteString (run.Text);
 					if (run.Styles.Count > 0)
@@ -156,11 +160,12 @@ namespace Mirilix.PDF.Fonts.RichText
 			return sb.ToString ();
 		}
 
-		/// <summary>Reads what SaveXML wrote: the text, each span's styles set on its characters.</summary>
+		/// <summary>Reads what SaveXML wrote: the text, each span's styles set on its characters, the body's the default styles.</summary>
 		public void LoadXML (string pXml)
 		{
 			var doc = new XmlDocument ();
 			doc.LoadXml (pXml);
+			DefaultStyles.Clear ();
 			LoadFlatText (doc.DocumentElement?.InnerText ?? string.Empty);
 			int at = 0;
 			foreach (XmlNode node in doc.DocumentElement.ChildNodes) {
@@ -173,10 +178,13 @@ namespace Mirilix.PDF.Fonts.RichText
 				}
 				at += length;
 			}
+			foreach (XmlAttribute attr in doc.DocumentElement.Attributes)
+				if (Enum.TryParse (attr.Name, out RichTextStyleSetEnu style))
+					DefaultStyles [style] = StyleValue (style, attr.Value);
 			Regroup ();
 		}
 
-		/// <summary>A style's value read back, of the type its setters give it.</summary>
+		/// <summary>A style's value read back, of the type its setters give it (a font the font cache's of that family).</summary>
 		static object StyleValue (RichTextStyleSetEnu pStyle, string pText)
 		{
 			var inv = System.Globalization.CultureInfo.InvariantCulture;
@@ -192,15 +200,15 @@ namespace Mirilix.PDF.Fonts.RichText
 			case RichTextStyleSetEnu.TextColor: case RichTextStyleSetEnu.TEXTCOLOR: case RichTextStyleSetEnu.Color: case RichTextStyleSetEnu.FontColor:
 				return BBColor.FromArgb (int.Parse (pText, inv));
 			case RichTextStyleSetEnu.Font:
-				return new StandardFontItem (pText);
+				return Mirilix.PDF.Dependencies.PDFFactory.Worker?.GetFontCache ().MatchFont (false, false, pText) ?? new StandardFontItem (pText);
 			default:
 				bool b;
 				return bool.TryParse (pText, out b) ? (object)b : pText;
 			}
 		}
 
-		/// <summary>Whether any character has a style set.</summary>
-		public bool Styled => m_oChars.Any (c => c.Styles.Count > 0);
+		/// <summary>Whether any character, or the default style, has a style set.</summary>
+		public bool Styled => DefaultStyles.Count > 0 || m_oChars.Any (c => c.Styles.Count > 0);
 
 		/// <summary>The runs of characters of the same styles, in order.</summary>
 		List<(string Text, Dictionary<RichTextStyleSetEnu, object> Styles)> Runs ()

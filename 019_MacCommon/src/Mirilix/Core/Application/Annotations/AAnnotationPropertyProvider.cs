@@ -465,7 +465,7 @@ namespace Mirilix.Core.Application.Annotations
 
 		public virtual int FontSize
 		{
-			get { return (int)(FirstSelectedElement?.FontSize ?? 0f); }
+			get { return (int)(FirstSelectedElement?.FontSize ?? (ActiveAnnotation as AnnotationMarkup)?.RichText?.DefaultFontSize ?? 0f); }
 			set { if (value != FontSize) UpdateAnnotationRichText(true, PDFRichText.RichTextStyleSetEnu.FontSize, (float)value); }
 		}
 
