@@ -481,10 +481,18 @@ namespace ValviDor.Tests.Pages
 				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Strings.StrChangePermissions));
 				properties.CancelPressed();
 			});
-			QueuePassword("owner");
+			// its prompt names the file once, as the open prompt does
+			string prompt = null;
+			NSApplication.QueueModalAnswer(w =>
+			{
+				prompt = ((InputPasswordDialog)w).InformationalLabel.StringValue;
+				Jobs.KeyboardShortcutJobTests.ClickIn(((InputPasswordDialog)w).InputTextField);
+				Jobs.KeyboardShortcutJobTests.Type("owner\r");
+			});
 			NSApplication.QueueModalAnswer(w => { permissions = (ChangePermissionsDialog)w; permissions.CancelPressed(); });
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(controls[1]));
 			Assert.Same(doc, properties.Document);
+			Assert.Equal(string.Format(Mirilix.Apple.Resources.Resources.PasswordMessage, "info.pdf"), prompt);
 			Assert.NotNull(permissions);
 
 			// a document shown while the program holds the permissions of none or of another (as the first document of a

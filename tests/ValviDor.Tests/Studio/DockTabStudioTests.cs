@@ -133,12 +133,20 @@ namespace ValviDor.Tests.Studio
                 // (clicked just above the link's lower edge: beside the panel the page shows at a 55th of its size, so the
                 // whole screen point the mouse is at lies up to 55 points above the point aimed at)
                 var login = Modal<StudioLoginDialog>(() => Jobs.Canvas.Click(180, 102));
-                Launched.OnMain(() => login.EmailTextField.StringValue = ann);
+                Launched.OnMain(() => { Views<NSComboBox>(login.ContentView).Single().StringValue = server; login.EmailTextField.StringValue = ann; });
                 SignIn(login, "secret");
                 Wait(() => (file = Launched.OnMain(() => Launched.Core.ActiveDocument))?.DMSDocument is ProjectDocumentSource);
                 Assert.Equal("/Plans/A101.pdf", file.DMSDocument.RemoteFilePath);
                 Assert.True(Launched.OnMain(() => panel.IsActive));
                 Assert.True(Launched.OnMain(() => Views<ToolStripButton>(panel.View).Single(b => b.ToolTip == Mirilix.Core.Localization.Properties.Resources.StrProjects).Enabled));
+                // signed in again, a click on Tower's row shows its open dashboard's tab again, no second one
+                int tabs = Launched.OnMain(() => manager.DocumentTabs.Count());
+                Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(projects));
+                Wait(() => rows().Contains("Tower"));
+                ClickRow(outline, Array.IndexOf(rows(), "Tower"));
+                Wait(() => Launched.OnMain(() => manager.ActiveTab) is StudioDashboardTab);
+                Assert.Same(dashboard, Launched.OnMain(() => manager.ActiveTab));
+                Assert.Equal(tabs, Launched.OnMain(() => manager.DocumentTabs.Count()));
             }
             finally
             {

@@ -519,9 +519,10 @@ namespace ValviDor.Tests.Studio
 				var project = Join();
 				project.OpenProjectFileCommand.ExecuteAsync(project.FileTree.RootNode.ChildFolders.Single().ChildFiles.Single()).GetAwaiter().GetResult();
 				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
-				// the project opened again through the file's studio:// link, the file still open
+				// the project opened again through the file's studio:// link, the file still open: the same project
+				Launched.OnMain(() => Studio.ProjectViewModel = null);
 				Link("studio://" + Server + "/" + s_project + "/Plans/A101.pdf", null);
-				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel != project && Launched.Core.FeatureManager["Document.DMSCheckOut"].Enabled));
+				Wait(() => Launched.OnMain(() => Studio.ProjectViewModel == project && Launched.Core.FeatureManager["Document.DMSCheckOut"].Enabled));
 				var status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrAvailable));
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckout);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
@@ -536,9 +537,9 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Studio.SignIn(Server, Email, "secret")).GetAwaiter().GetResult();
 				foreach (string path in new[] { "/Plans/A101.pdf", "" })
 				{
-					var was = Launched.OnMain(() => Studio.ProjectViewModel);
+					Launched.OnMain(() => Studio.ProjectViewModel = null);
 					Link("studio://" + Server + "/" + s_project + path, null);
-					Wait(() => Launched.OnMain(() => Studio.ProjectViewModel != was && Launched.Core.FeatureManager["Document.DMSCheckIn"].Enabled));
+					Wait(() => Launched.OnMain(() => Studio.ProjectViewModel == project && Launched.Core.FeatureManager["Document.DMSCheckIn"].Enabled));
 				}
 				status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrCheckedOut));
 				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "from the toolbar"; ((CheckinCommentDialog)window).OkPressed(); });

@@ -29,7 +29,7 @@ namespace Mirilix.Core.Application
         {
             if (_document.SecurityOwnerPasswordSet)
             {
-                var password = _dialogService.PresentInputPasswordBox(string.Format(Resources.PasswordMessage, _document.FileName));
+                var password = _dialogService.PresentInputPasswordBox(System.IO.Path.GetFileName(_document.FileName));
                 if (string.IsNullOrEmpty(password))
                 {
                     return;

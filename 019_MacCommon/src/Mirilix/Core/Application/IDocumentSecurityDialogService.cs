@@ -13,7 +13,7 @@ namespace Mirilix.Core.Application
         void PresentWarning(string pMessage);
 
         /// <summary>
-        /// Asks for a password; an empty string when the user gave none.
+        /// Asks for the password of the file pMessage names (the prompt says that file is password protected); an empty string when the user gave none.
         /// </summary>
         string PresentInputPasswordBox(string pMessage);
 

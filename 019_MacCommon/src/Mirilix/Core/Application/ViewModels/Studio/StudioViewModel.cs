@@ -51,6 +51,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public Dictionary<string, StudioProjectViewModel> ActiveProjects { get; } = new Dictionary<string, StudioProjectViewModel>();
 
         /// <summary>
+        /// The view model of each project opened in this run: a project joined again (signed in again, say) keeps its view
+        /// model, and so its dashboard tab.
+        /// </summary>
+        readonly Dictionary<StudioProject, StudioProjectViewModel> _projects = new Dictionary<StudioProject, StudioProjectViewModel>();
+
+        /// <summary>
         /// The signed-in user; null while signed out.
         /// </summary>
         public StudioUser StudioUser { get; set; }
@@ -101,8 +107,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             OnMain(() =>
             {
-                var project = new StudioProjectViewModel(this, connection.Project);
-                new StudioFileManager(this, project, connection.Project);
+                StudioProjectViewModel project;
+                if (!_projects.TryGetValue(connection.Project, out project))
+                {
+                    project = _projects[connection.Project] = new StudioProjectViewModel(this, connection.Project);
+                    new StudioFileManager(this, project, connection.Project);
+                }
+                else
+                {
+                    // its root as the server lists it now, as a first join shows it
+                    project.FileTree.RootNode.UpdateContents();
+                }
                 ProjectViewModel = project;
                 ActiveProjects[connection.Project.Id.ProjectId] = project;
                 CurrentViewModel = project;
