@@ -997,11 +997,20 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal((12f, false), font(box));
 			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			// typed on after its text (double-clicked): the text typed keeps its font
+			Launched.OnMain(() => { Jobs.Canvas.Click(200, 320, 2); Jobs.KeyboardShortcutJobTests.Type(" now"); Jobs.Canvas.Click(400, 100); });
 			// saved (File > Save enabled) and read back with them
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			var read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
-			Assert.Equal(((18f, true), AnnotationFreeText.FreeTextShapeEnu.Cloud), (font(read), read.Shape));
+			Assert.Equal(("Wall now", (18f, true), AnnotationFreeText.FreeTextShapeEnu.Cloud), (read.Contents, font(read), read.Shape));
+			// an empty box drawn and clicked: 24 picked from its size list is the text's then typed into it, shown when it is clicked
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 500), new BBPointF(300, 540));
+			AppKit.NSApplication.QueueAnswers("24");
+			Launched.OnMain(() => { Jobs.Canvas.Click(400, 100); Jobs.Canvas.Click(200, 520); Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single()); });
+			Launched.OnMain(() => { Jobs.Canvas.Click(200, 520, 2); Jobs.KeyboardShortcutJobTests.Type("Door"); Jobs.Canvas.Click(400, 100); Jobs.Canvas.Click(200, 520); });
+			Assert.Equal(("Door", "24"), Launched.OnMain(() => (doc.Pages[0].Annotations[1].Contents, Descendants(Toolbar()).OfType<global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts.FontSizeDropdownButton>().Single().Title)));
 			Close(doc);
 		}
 
@@ -1191,6 +1200,17 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Assert.IsType<AnnotationFreeText>(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation)).RichText.AutoFontSize);
 			Assert.Equal(AppKit.NSCellStateValue.On, Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>()
 				.Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark).State));
+			// so on an empty text box drawn and clicked: undone, off; redone, saved and read back on
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 500), new BBPointF(250, 540));
+			Launched.OnMain(() => { Jobs.Canvas.Click(500, 100); Launched.Core.InputManager.SetDefaultInteraction(); Jobs.Canvas.ClickAt(175, 520); });
+			var empty = Assert.IsType<AnnotationFreeText>(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			ClickButton(Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark);
+			Assert.True(Launched.Menu("Edit > Undo"));
+			Assert.False(empty.RichText.AutoFontSize);
+			Assert.True(Launched.Menu("Edit > Redo"));
+			Launched.OnMain(() => doc.Save());
+			Assert.True(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.OfType<AnnotationFreeText>().Single(a => string.IsNullOrEmpty(a.Contents)).RichText.AutoFontSize);
 			Close(doc);
 		}
 

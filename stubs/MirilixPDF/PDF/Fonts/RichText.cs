@@ -99,16 +99,19 @@ namespace Mirilix.PDF.Fonts.RichText
 		public void Insert (int pPosition, string pText, bool pRaiseEvent)
 		{
 			pPosition = Math.Clamp (pPosition, 0, m_oChars.Count);
-			// new characters join the element of the character before them (else after them), or the body's last span
-			var parent = (pPosition > 0 ? m_oChars [pPosition - 1] : m_oChars.FirstOrDefault ())?.Parent
+			// new characters join the element of the character before them (else after them), with its styles, or the body's
+			// last span with the default styles
+			var near = pPosition > 0 ? m_oChars [pPosition - 1] : m_oChars.FirstOrDefault ();
+			var parent = near?.Parent
 				?? Body.Children.LastOrDefault ()?.Children.OfType<Elements.TextElement> ().LastOrDefault () ?? (Elements.TextElement)AddSpan ().Children [0];
 			var chars = (pText ?? string.Empty).Select (ch => {
 				var c = new RTChar (ch) { Parent = parent };
-				foreach (var kv in DefaultStyles)
+				foreach (var kv in near?.Styles ?? DefaultStyles)
 					c.Styles [kv.Key] = kv.Value;
 				return c;
 			});
 			m_oChars.InsertRange (pPosition, chars);
+			Regroup ();
 			if (pRaiseEvent)
 				OnTextChange?.Invoke (new TextChangeArgs (GetFlatText ()));
 		}

@@ -210,8 +210,8 @@ namespace Mirilix.PDF.Fonts.RichText
 			}
 		}
 
-		/// <summary>Whether any character, or the default style, has a style set.</summary>
-		public bool Styled => DefaultStyles.Count > 0 || m_oChars.Any (c => c.Styles.Count > 0);
+		/// <summary>Whether any character, or the default style, has a style set, or Auto Size is on.</summary>
+		public bool Styled => AutoFontSize || DefaultStyles.Count > 0 || m_oChars.Any (c => c.Styles.Count > 0);
 
 		/// <summary>The runs of characters of the same styles, in order.</summary>
 		List<(string Text, Dictionary<RichTextStyleSetEnu, object> Styles)> Runs ()
