@@ -130,24 +130,41 @@ namespace AppKit
 				if (CurrentEditor != null)
 					EndEditing (CurrentEditor);
 				Window.SelectKeyView (this, chars == "\t");
-			} else {
-				var editor = CurrentEditor ?? (CurrentEditor = MakeEditor ());
-				string before = editor.Value;
-				if (chars == "\uF700" || chars == "\uF701")
-					editor.SelectedRange = new NSRange (chars == "\uF700" ? 0 : before.Length, 0);
-				else
-					editor.KeyDown (theEvent);
-				if (editor.Value != before) {
-					if (m_begun != editor) {
-						m_begun = editor;
-						Delegate?.EditingBegan (new NSNotification ("NSControlTextDidBeginEditingNotification", this, null));
-						EditingBegan?.Invoke (this, EventArgs.Empty);
-					}
-					StringValue = editor.Value;
-					DidChange (null);
+			} else
+				Edit (editor => {
+					if (chars == "\uF700" || chars == "\uF701")
+						editor.SelectedRange = new NSRange (chars == "\uF700" ? 0 : editor.Value.Length, 0);
+					else
+						editor.KeyDown (theEvent);
+				});
+		}
+
+		void Edit (Action<NSTextView> pEdit)
+		{
+			var editor = CurrentEditor ?? (CurrentEditor = MakeEditor ());
+			string before = editor.Value;
+			pEdit ((NSTextView)editor);
+			if (editor.Value != before) {
+				if (m_begun != editor) {
+					m_begun = editor;
+					Delegate?.EditingBegan (new NSNotification ("NSControlTextDidBeginEditingNotification", this, null));
+					EditingBegan?.Invoke (this, EventArgs.Empty);
 				}
+				StringValue = editor.Value;
+				DidChange (null);
 			}
 		}
+
+		// the Edit menu's copy:, cut:, paste: and select all reach the editor of the field being edited, as they reach AppKit's
+		// field editor, first responder there (a secure field's text is not copied); a change is the field's, as typing is
+		[Export ("copy:")]
+		public virtual void Copy (NSObject sender) { if (Editable && !(this is NSSecureTextField)) Edit (e => e.Copy (sender)); }
+		[Export ("cut:")]
+		public virtual void Cut (NSObject sender) { if (Editable && !(this is NSSecureTextField)) Edit (e => e.Cut (sender)); }
+		[Export ("paste:")]
+		public virtual void Paste (NSObject sender) { if (Editable) Edit (e => e.Paste (sender)); }
+		[Export ("selectAll:")]
+		public virtual void SelectAll (NSObject sender) { if (Editable) Edit (e => e.SelectAll (sender)); }
 
 		public override bool AcceptsFirstResponder () { return Editable || Selectable; }
 

@@ -72,6 +72,33 @@ namespace AppKit
 			DidChangeText ();
 		}
 
+		/// <summary>As AppKit's text answers the Edit menu: copy: puts the selected text on the general pasteboard, cut: then
+		/// removes it, paste: types the pasteboard's text over the selection (each change asked for as typing is).</summary>
+		[Export ("copy:")]
+		public virtual void Copy (NSObject sender)
+		{
+			if (SelectedRange.Length == 0)
+				return;
+			NSPasteboard.GeneralPasteboard.ClearContents ();
+			NSPasteboard.GeneralPasteboard.SetStringForType (Value.Substring ((int)SelectedRange.Location, (int)SelectedRange.Length), NSPasteboard.NSStringType);
+		}
+
+		[Export ("cut:")]
+		public virtual void Cut (NSObject sender)
+		{
+			Copy (sender);
+			if (Editable && SelectedRange.Length > 0)
+				ChangeText (SelectedRange, string.Empty);
+		}
+
+		[Export ("paste:")]
+		public virtual void Paste (NSObject sender)
+		{
+			string text = NSPasteboard.GeneralPasteboard.GetStringForType (NSPasteboard.NSStringType);
+			if (Editable && text != null)
+				ChangeText (SelectedRange, text);
+		}
+
 		/// <summary>As AppKit interprets a key: Backspace and forward Delete remove the selection, else one character
 		/// before or after the insertion point; the Left and Right arrows move the insertion point; other characters
 		/// (Return and Tab too) are typed through InsertText; Escape is cancelOperation:, sent to the text view when it

@@ -292,6 +292,10 @@ namespace ValviDor.Tests.Markups
 			for (int i = 0; i < 50 && !rows().SequenceEqual(new[] { "Hello wall now" }); i++)
 				System.Threading.Thread.Sleep(100);
 			Assert.Equal(new[] { "Hello wall now" }, rows());
+			// in the search field, Cmd-A and Cmd-C copy its text (the field's editor answers the Edit menu, as AppKit's does)
+			Jobs.KeyboardShortcutJobTests.Press("a", 0, AppKit.NSEventModifierMask.CommandKeyMask);
+			Jobs.KeyboardShortcutJobTests.Press("c", 8, AppKit.NSEventModifierMask.CommandKeyMask);
+			Assert.Equal("wall", Launched.OnMain(() => AppKit.NSPasteboard.GeneralPasteboard.GetStringForType(AppKit.NSPasteboard.NSStringType)));
 			// a longer text typed: Autosize Text Box, picked from the box's right-click menu, makes the box as wide as its
 			// text (a character about half the font's size wide), its top kept
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
@@ -310,6 +314,13 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal("Hello wall now and the door frame beside it!", box.Contents);
 			Assert.False(Launched.OnMain(() => window.FirstResponder is AppKit.NSTextView));
 			Assert.True(Launched.OnMain(() => Launched.Core.InputManager.IsDefaultInteractionMode));
+			// edited again, Cmd-A, Cmd-C and Cmd-V twice: its text is copied and pasted twice (the text view answers the Edit menu,
+			// as AppKit's does; no markup is copied or pasted)
+			Launched.OnMain(() => { Jobs.Canvas.Click(200, 320, 2); window.MakeKeyAndOrderFront(null); });
+			foreach (var (key, code) in new[] { ("a", 0), ("c", 8), ("v", 9), ("v", 9) })
+				Jobs.KeyboardShortcutJobTests.Press(key, (ushort)code, AppKit.NSEventModifierMask.CommandKeyMask);
+			Launched.OnMain(() => Jobs.Canvas.Click(400, 100));
+			Assert.Equal(string.Concat(Enumerable.Repeat("Hello wall now and the door frame beside it!", 2)), Assert.Single(doc.Pages[0].Annotations).Contents);
 
 			// Cloud+ from the Markup menu: the cloud clicked corner by corner and closed on its first, the callout's box
 			// placed with a click where the mouse moved to, its text typed (a slip mended with Backspace) and ended with
