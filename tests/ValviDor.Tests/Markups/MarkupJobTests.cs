@@ -1167,7 +1167,9 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, ink.BlendMode);
 			// Highlight ticked in the Properties tab, clicked at its place, shows On on the toolbar's highlight button, and Lock ticked
 			// there disables it, as after a click on the ink; both unticked, it is Off and enabled again
-			var button = () => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>().Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark);
+			global::Mac.Common.InvertibleIconButton Button(string pIcon) => Descendants(Toolbar())
+				.OfType<global::Mac.Common.InvertibleIconButton>().Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == pIcon);
+			var button = () => Button(Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark);
 			void Tick(string pName) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
 				.OfType<global::Mac.Common.Dock.Properties.PanelCheckBoxControl>().Single(c => c.PropertyInfo.Name == pName)).OfType<AppKit.NSButton>().Single()));
 			Assert.True(Launched.Menu("View > Tabs > Properties"));
@@ -1179,8 +1181,7 @@ namespace ValviDor.Tests.Markups
 			Tick("Highlight");
 			Assert.Equal((Mirilix.Core.Utilities.Graphics.BlendModeEnum.Normal, AppKit.NSCellStateValue.Off, true), Launched.OnMain(() => (ink.BlendMode, button().State, button().Enabled)));
 			// the toolbar's highlight button clicked at its place makes it blend as a highlighter's
-			void ClickButton(string pIcon) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Toolbar())
-				.OfType<global::Mac.Common.InvertibleIconButton>().Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == pIcon)));
+			void ClickButton(string pIcon) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Button(pIcon)));
 			ClickButton(Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark);
 			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, ink.BlendMode);
 			// undone, as it was; redone, saved and read back as a highlighter's
@@ -1209,8 +1210,7 @@ namespace ValviDor.Tests.Markups
 			doc = Launched.Open(doc.FullFileName);
 			Launched.OnMain(() => Jobs.Canvas.ClickAt(375, 520));
 			Assert.True(Assert.IsType<AnnotationFreeText>(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation)).RichText.AutoFontSize);
-			Assert.Equal(AppKit.NSCellStateValue.On, Launched.OnMain(() => Descendants(Toolbar()).OfType<global::Mac.Common.InvertibleIconButton>()
-				.Last(b => ((global::Mac.Common.ThemedIcon)b.Icon).DarkThemeIconPath == Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark).State));
+			Assert.Equal(AppKit.NSCellStateValue.On, Launched.OnMain(() => Button(Mirilix.MacCommon.Properties.ResourcesMac.IconAutoSizeText_Dark).State));
 			// so on an empty text box drawn and clicked: undone, off; redone, saved and read back on
 			Run("Markup.TextBox");
 			Drag(new BBPointF(100, 500), new BBPointF(250, 540));
