@@ -225,12 +225,14 @@ namespace ValviDor.Mac
             Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextSwitch += pContext => follow(pContext?.ActiveAnnotation);
             // saved, the file is encrypted as the document's security now says: the security button follows
             Redline.Core.Documents.OnDocSaved += pDocument => follow(AApplicationMac.Core.ActiveDocumentContext?.ActiveAnnotation);
-            // the document's security is read after its toolbar is built (not at all yet for the first document of a run): the
-            // buttons it allows follow it
-            AApplicationMac.Core.ActiveAnnotationsStateProvider.OnStateRefresh += () => (viewModel.ActiveToolbar as DocumentDynamicPropertiesToolbar)?.RefreshCanEdit();
-            // the selected markups changed anywhere (the Properties tab, Undo) or locked: their toolbar follows
-            var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
-            state.OnStateRefresh += () => (viewModel.ActiveToolbar as MarkupDynamicPropertiesToolbar)?.Refresh(state.CanComment && !state.IsLocked && !state.IsReadOnly);
+            AApplicationMac.Core.ActiveAnnotationsStateProvider.OnStateRefresh += () =>
+            {
+                // the document's security is read after its toolbar is built (not at all yet for the first document of a run):
+                // the buttons it allows follow it
+                (viewModel.ActiveToolbar as DocumentDynamicPropertiesToolbar)?.RefreshCanEdit();
+                // the selected markups changed anywhere (the Properties tab, Undo) or locked: their toolbar follows
+                (viewModel.ActiveToolbar as MarkupDynamicPropertiesToolbar)?.Refresh(MarkupsEditable);
+            };
             return new DynamicPropertiesToolbarViewController(viewModel, factory);
         }
 
@@ -263,6 +265,18 @@ namespace ValviDor.Mac
         }
 
         /// <summary>
+        /// Whether the selected markups may be changed: the document takes comments, and none is locked or read-only.
+        /// </summary>
+        private static bool MarkupsEditable
+        {
+            get
+            {
+                var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
+                return state.CanComment && !state.IsLocked && !state.IsReadOnly;
+            }
+        }
+
+        /// <summary>
         /// The one place the toolbar is chosen: the markups' toolbar when a markup is primary; else a Studio
         /// project file's or dashboard's Studio controls; else the
         /// document's own, which with no document open offers file access.
@@ -271,8 +285,7 @@ namespace ValviDor.Mac
         {
             if (pPrimary != null)
             {
-                var state = AApplicationMac.Core.ActiveAnnotationsStateProvider;
-                return new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, state.CanComment && !state.IsLocked && !state.IsReadOnly);
+                return new MarkupDynamicPropertiesToolbar(AApplicationMac.Core.AnnotationPropertyProvider, pPrimary, MarkupsEditable);
             }
             // a Studio project's file or dashboard gets its Studio controls (the dashboard has no document)
             var studio = StudioDynamicPropertiesToolbar.For(AApplicationMac.Core.StudioViewModel, pContext?.Document,

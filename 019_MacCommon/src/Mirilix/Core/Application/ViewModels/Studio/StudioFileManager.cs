@@ -254,8 +254,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 await _project.UndoCheckout(file);
                 EndCheckout(node);
                 var documents = _studio.Descriptor.Documents;
-                var document = documents.FirstOrDefault(d => d.DMSDocument != null && d.DMSDocument == SourceOf(file));
-                MainThreadInvoker.ExecuteInvokeOnMainThread(() => { if (document != null) { document.IsDirty = false; documents.Close(document, false); } });
+                var source = SourceOf(file);
+                var document = source == null ? null : documents.FirstOrDefault(d => d.DMSDocument == source);
+                if (document != null)
+                {
+                    MainThreadInvoker.ExecuteInvokeOnMainThread(() => { document.IsDirty = false; documents.Close(document, false); });
+                }
                 await _project.Download(file);
                 if (document != null)
                 {
