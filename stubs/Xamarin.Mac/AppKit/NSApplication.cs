@@ -316,8 +316,9 @@ namespace AppKit
 
 		/// <summary>As AppKit does before an item is shown or chosen: in a menu that auto-enables its items, an item
 		/// with an action is enabled when something answers the action (its target, or the first in the chain), during a
-		/// modal run only the modal window or one in its chain or one that answers worksWhenModal with YES, and then
-		/// as that receiver's validateMenuItem: or validateUserInterfaceItem: says; other items keep the flag set on them.</summary>
+		/// modal run only the modal window or its sheet or one in their chains or one that answers worksWhenModal with
+		/// YES, and then as that receiver's validateMenuItem: or validateUserInterfaceItem: says; other items keep the flag
+		/// set on them.</summary>
 		public bool Validate(NSMenuItem item)
 		{
 			if (item.Action == null || item.Menu == null || !item.Menu.AutoEnablesItems || item.HasActivated)
@@ -327,7 +328,7 @@ namespace AppKit
 			try
 			{
 				item.Enabled = receiver != null && Exports.Find(receiver.GetType(), item.Action.Name) != null
-					&& (ModalWindow == null || WindowChain(ModalWindow).Contains(receiver) || Exports.TryInvoke(receiver, "worksWhenModal", null, out answer) && answer is bool works && works)
+					&& (ModalWindow == null || new[] { ModalWindow, ModalWindow.AttachedSheet }.Where(w => w != null).SelectMany(WindowChain).Contains(receiver) || Exports.TryInvoke(receiver, "worksWhenModal", null, out answer) && answer is bool works && works)
 					&& (!Exports.TryInvoke(receiver, "validateMenuItem:", item, out answer) && !Exports.TryInvoke(receiver, "validateUserInterfaceItem:", item, out answer) || answer is bool b && b);
 			}
 			catch (Exception ex)

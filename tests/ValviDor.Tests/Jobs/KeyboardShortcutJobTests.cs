@@ -13,7 +13,7 @@ namespace ValviDor.Tests.Jobs
 		internal static void Press(string pKey, ushort pCode, NSEventModifierMask pFlags = 0) => Launched.OnMain(() => Send(pKey, pCode, pFlags));
 
 		/// <summary>The key pressed and released, sent as AppKit sends them, on the main thread.</summary>
-		static void Send(string pKey, ushort pCode, NSEventModifierMask pFlags)
+		internal static void Send(string pKey, ushort pCode, NSEventModifierMask pFlags)
 		{
 			var app = NSApplication.SharedApplication;
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));

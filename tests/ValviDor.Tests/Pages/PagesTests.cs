@@ -165,7 +165,9 @@ namespace ValviDor.Tests.Pages
 			string one = Launched.WriteTextPdf("select1.pdf", (200, 300, 0, new[] { "Cover" }));
 			string target = Path.Combine(Launched.Files, "selected.pdf");
 			CloseAll();
+			var behind = Launched.Open(one);
 			bool closed = false;
+			string copied = null;
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (CombineDocumentsDialog)w;
@@ -180,6 +182,10 @@ namespace ValviDor.Tests.Pages
 				Click(range.PageSelectionRadio, 1);
 				Jobs.KeyboardShortcutJobTests.ClickIn(range.PageRangeField.TextField);
 				Jobs.KeyboardShortcutJobTests.Type("2-3");
+				// the Edit keys in the sheet's field: Cmd-A, Cmd-C, a slip typed over it, Cmd-A, Cmd-V bring the range back
+				Action<string, ushort> cmd = (k, c) => Jobs.KeyboardShortcutJobTests.Send(k, c, NSEventModifierMask.CommandKeyMask);
+				cmd("a", 0); cmd("c", 8); Jobs.KeyboardShortcutJobTests.Type("9"); cmd("a", 0); cmd("v", 9);
+				copied = range.PageRangeField.TextField.StringValue;
 				ClickTitled(w.AttachedSheet, Mirilix.Apple.Resources.Resources.StrOk);
 				// shown again, 1 typed, Cancel
 				row(1);
@@ -193,6 +199,8 @@ namespace ValviDor.Tests.Pages
 			});
 			Run("CombinePDFs");
 			Assert.True(closed);
+			Assert.Equal("2-3", copied);
+			Assert.Equal((1, 0), Launched.OnMain(() => (behind.Pages.Count, behind.Pages[0].Annotations.Count)));
 			var combined = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			NSApplication.QueueAnswers(target);
 			Assert.True(Launched.OnMain(() => Saver().Save(combined)));
