@@ -99,14 +99,28 @@ namespace AppKit
 				ChangeText (SelectedRange, text);
 		}
 
-		/// <summary>As AppKit interprets a key: Backspace and forward Delete remove the selection, else one character
+		/// <summary>As AppKit interprets Tab, Shift-Tab, Return or Enter and Escape (without Command) as insertTab:,
+		/// insertBacktab:, insertNewline: and cancelOperation: and offers the command first to the text's delegate
+		/// (pAsk): true when it answered it.</summary>
+		internal static bool Offer (NSEvent theEvent, Func<Selector, bool> pAsk)
+		{
+			int key = Array.IndexOf (new [] { "\t", "\u0019", "\r", "\u0003", "\u001b" }, theEvent.Characters ?? string.Empty);
+			return key >= 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
+				&& pAsk (new Selector (new [] { "insertTab:", "insertBacktab:", "insertNewline:", "insertNewline:", "cancelOperation:" } [key]));
+		}
+
+		/// <summary>As AppKit interprets a key: Tab, Shift-Tab, Return and Escape are offered first to DoCommandBySelector
+		/// and the delegate's textView:doCommandBySelector: and do nothing more when answered; Backspace and forward Delete
+		/// remove the selection, else one character
 		/// before or after the insertion point; the Left and Right arrows move the insertion point; other characters
-		/// (Return and Tab too) are typed through InsertText; Escape is cancelOperation:, sent to the text view when it
+		/// (Return and Tab unanswered too) are typed through InsertText; Escape is cancelOperation:, sent to the text view when it
 		/// answers it; Command keys, other control keys and the other function keys (Up, Down, pages) go up the responder chain.</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
 			var range = SelectedRange;
+			if (Offer (theEvent, command => DoCommandBySelector?.Invoke (this, command) == true || TextDelegate?.DoCommandBySelector (this, command) == true))
+				return;
 			if (chars == "\u007f" || chars == "\uF728") {
 				if (range.Length == 0)
 					range = chars == "\u007f" ? new NSRange (range.Location - 1, 1) : new NSRange (range.Location, 1);

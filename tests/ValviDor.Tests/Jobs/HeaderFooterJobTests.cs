@@ -21,6 +21,7 @@ namespace ValviDor.Tests.Jobs
 			var feature = Launched.OnMain(() => (HeadersAndFootersFeature)Launched.Core.FeatureManager["Document.HeadersAndFootersAdd"]);
 			var pages = new System.Collections.Generic.List<int>();
 			string shown = null;
+			string[] boxes = null;
 			try
 			{
 				NSApplication.QueueModalAnswer(w =>
@@ -42,10 +43,13 @@ namespace ValviDor.Tests.Jobs
 						pages.Add(w.IsVisible ? vm.PreviewViewModel.CurrentPageIndex : -1);
 						KeyboardShortcutJobTests.Type("99\r");
 						shown = field.StringValue;
-						// the header's center editor, clicked into at its place, takes the text typed
-						var upper = BookmarkJobTests.Find<global::Mac.Common.Dialogs.HeadersFooters.EditHeadersAndFootersPanel>(w.ContentView, p => true).UpperCenter.TextView;
+						// the header's center editor, clicked into at its place, takes the text typed; Tab goes on to the next
+						// box (no tab typed), Shift-Tab back
+						var panel = BookmarkJobTests.Find<global::Mac.Common.Dialogs.HeadersFooters.EditHeadersAndFootersPanel>(w.ContentView, p => true);
+						var upper = panel.UpperCenter.TextView;
 						KeyboardShortcutJobTests.ClickIn(upper);
-						KeyboardShortcutJobTests.Type("Plans ");
+						KeyboardShortcutJobTests.Type("Plans \tR\u0019");
+						boxes = new[] { panel.UpperCenter.GetText(), panel.UpperRight.GetText(), (w.FirstResponder == upper).ToString() };
 					}
 					finally
 					{
@@ -77,6 +81,7 @@ namespace ValviDor.Tests.Jobs
 				Launched.OnMain(() => feature.Execute(null, EventArgs.Empty));
 				Assert.Equal(new[] { 1, 0, 2 }, pages);
 				Assert.Equal(string.Format(Mirilix.Apple.Resources.Resources.StrXOfY, 3, 3), shown);
+				Assert.Equal(new[] { "Plans ", "R", "True" }, boxes);
 				// the change enables File > Save; choosing it asks for the licence first (no key files here), so the file is
 				// written as Save writes it
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
