@@ -50,7 +50,7 @@ namespace Mirilix.PDF
 			return new DocumentState {
 				m_oPages = pDocument.Pages.Select (p => new PageState {
 					Page = p, MediaBox = p.MediaBox, CropBox = p.CropBox, Rotate = p.Rotate, Label = p.OwnLabel,
-					Annotations = p.Annotations.Select (a => (a, a.GetData (), a.OptionalContentGroup)).ToList (), Flattened = p.Flattened,
+					Annotations = p.Annotations.Select (a => (a, a.StepData (), a.OptionalContentGroup)).ToList (), Flattened = p.Flattened,
 					Content = p.OwnContent
 				}).ToList (),
 				m_oOutline = TakeItems (pDocument.DocCatalog.Outline?.Children),

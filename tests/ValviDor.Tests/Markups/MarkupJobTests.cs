@@ -258,13 +258,27 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type(pText);
 				Jobs.Canvas.Click(400, 100);
 			});
-			type("Hello wall");
-			Assert.Equal("Hello wall", box.Contents);
+			// typed into (a slip mended with Backspace), Escape, then Cmd-Z: the box shows no text and opens empty; Shift-Cmd-Z
+			// brings the text back (saved and read back with it, below)
+			var keys = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window);
+			Launched.OnMain(() => { keys.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Hello wx\ball"); });
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Jobs.KeyboardShortcutJobTests.Press("z", 6, AppKit.NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(("", ""), (box.Contents ?? "", box.RichText.GetFlatText()));
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			Assert.Equal("", Launched.OnMain(() => ((AppKit.NSTextView)keys.FirstResponder).Value));
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Jobs.KeyboardShortcutJobTests.Press("Z", 6, AppKit.NSEventModifierMask.ShiftKeyMask | AppKit.NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(("Hello wall", "Hello wall"), (box.Contents, box.RichText.GetFlatText()));
 			// the text typed is one undo step: undone, the box is empty; redone, it has the text again
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.True(string.IsNullOrEmpty(Assert.Single(doc.Pages[0].Annotations).Contents));
 			Assert.True(Launched.Menu("Edit > Redo"));
 			Assert.Equal("Hello wall", box.Contents);
+			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			var saved = (AnnotationMarkup)new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single();
+			Assert.Equal(("Hello wall", "Hello wall"), (saved.Contents, saved.RichText.GetFlatText()));
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			type(" now");
 			Assert.Equal("Hello wall now", box.Contents);

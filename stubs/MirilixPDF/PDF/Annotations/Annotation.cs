@@ -163,6 +163,7 @@ namespace Mirilix.PDF.Annotations
 			else if (m_bEditing) {
 				m_bEditing = false;
 				Document?.Documents?.RaiseAnnotationUpdate (this);
+				Typing = Typing;	// while typing goes on, the next step starts from the text this one left
 			} else if (!m_bUpdating && Document?.InTransaction == true && Page?.Annotations.Contains (this) == true)
 				RaiseUpdate (null);
 		}
@@ -174,9 +175,18 @@ namespace Mirilix.PDF.Annotations
 		{
 			if (m_bAddPending || m_bUpdating || m_bEditing || Page?.Annotations.Contains (this) != true)
 				return;
-			Document?.Documents?.RaiseAnnotationBeforeUpdate (this);
 			m_bEditing = true;
+			Document?.Documents?.RaiseAnnotationBeforeUpdate (this);
 		}
+
+		// While an editor types into the text (Editing): the text (Contents, rich text) as it was when the typing began or its
+		// last step ended, which the step an Edit begins starts from, as the editor changes the text before it calls Edit.
+		string m_sTypedFrom;
+		protected bool Typing { get => m_sTypedFrom != null; set => m_sTypedFrom = value ? Lines (GetData (), true) : null; }
+		static string Lines (string pData, bool pText) => string.Concat (pData.Split ('\n')
+			.Where (l => l.Length > 0 && (l.StartsWith (nameof (Contents) + "=") || l.StartsWith (nameof (AnnotationMarkup.RichText) + "=")) == pText).Select (l => l + "\n"));
+		/// <summary>GetData, for a document's state: in an edit begun while typing, with the text as it was before.</summary>
+		internal string StepData () => m_bEditing && Typing ? Lines (GetData (), false) + m_sTypedFrom : GetData ();
 
 		// The add begun by PageAnnotations.Add(type) is told of once the caller has set the shape: at the first
 		// rebuild, else when the caller's turn of the main loop ends.
@@ -309,9 +319,9 @@ namespace Mirilix.PDF.Annotations
 		internal void RestoreData (string pData)
 		{
 			var given = pData.Split ('\n').Select (l => l.Split ('=') [0]).ToHashSet ();
-			// text with no styles then has none again
-			if (this is AnnotationMarkup styled && styled.RichText.Styled && !given.Contains (nameof (styled.RichText)))
-				styled.RichText.LoadXML ("<body>" + System.Security.SecurityElement.Escape (styled.RichText.GetFlatText ()) + "</body>");
+			// no rich text line: the text was empty, with no styles
+			if (this is AnnotationMarkup styled && (styled.RichText.Count > 0 || styled.RichText.Styled) && !given.Contains (nameof (styled.RichText)))
+				styled.RichText.LoadXML ("<body></body>");
 			foreach (var p in DataProperties (GetType ()))
 				if (!p.PropertyType.IsValueType && !given.Contains (p.Name))
 					p.SetValue (this, null);

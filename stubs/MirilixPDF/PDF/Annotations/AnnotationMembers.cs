@@ -369,7 +369,7 @@ namespace Mirilix.PDF.Annotations
 		public BBColor LineEndColor { get; set; } = BBColor.Red;
 		public LineEndEnum LineEnd { get; set; }
 		public float LineEndScale { get; set; }
-		public bool Editing { get; set; }
+		public bool Editing { get => Typing; set => Typing = value; }
 				public AnnotationPolygon Cloud9Friend { get; set; }
 		public bool IsValidCloud9 () => Cloud9Friend != null && Cloud9Friend.Page == Page;
 
@@ -523,7 +523,7 @@ namespace Mirilix.PDF.Annotations
 
 		public LineTypeEnum LineType { get; set; }
 		public TextRegion TextRegion { get; set; }
-		public bool Editing { get; set; }
+		public bool Editing { get => Typing; set => Typing = value; }
 		public float LeaderExtention { get => LeaderExtension; set => LeaderExtension = value; }
 		public LineEndEnum EndLine { get => LineEnd; set => LineEnd = value; }
 		public float EndLineScale { get; set; }
