@@ -209,6 +209,8 @@ namespace Mirilix.PDF
 				sb.Append (" /Subj ").Append (Text (a.Subject));
 			if (a.Title != null)
 				sb.Append (" /T ").Append (Text (a.Title));
+			if (a.Icon != null)
+				sb.Append (" /Name /").Append (a.Icon);
 			if (a.OptionalContentGroup != null && pLayers.TryGetValue (a.OptionalContentGroup, out int layer))
 				sb.Append (" /OC ").Append (layer).Append (" 0 R");
 			sb.Append (" /C ").Append (Rgb (a.Color)).Append (" /CA ").Append (N (a.Opacity)).Append (" /M (").Append (Date (a.ModDate)).Append (')');

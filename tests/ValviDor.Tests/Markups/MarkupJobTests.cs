@@ -1139,6 +1139,11 @@ namespace ValviDor.Tests.Markups
 			var note = Assert.IsType<AnnotationText>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Same(note, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			var icon = note.Icon;
+			// the Properties tab shows its icon, Note
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			var iconList = Launched.OnMain(() => Descendants(Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+				.OfType<global::Mac.Common.Dock.Properties.PanelComboBoxControl>().Single(c => c.PropertyInfo.Name == "Icon")).OfType<AppKit.NSPopUpButton>().Single());
+			Assert.Equal(("Note", "Note"), Launched.OnMain(() => (icon, iconList.TitleOfSelectedItem)));
 			// the toolbar's icon dropdown clicked at its place, its star picked (an item shown by its picture)
 			AppKit.NSApplication.QueueAnswers(Path.GetFileNameWithoutExtension(Launched.OnMain(() => global::Mac.Common.UI.DynamicPropertiesToolbar.Controls.Note.NoteIconDataSource
 				.ConvertIconToImage(ValviDor.Model.Core.Enums.Annotations.NoteIconEnum.NIE_Star).GetImagePath())));
@@ -1148,9 +1153,14 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Undo"));
 			Assert.Equal(icon, note.Icon);
 			Assert.True(Launched.Menu("Edit > Redo"));
+			// Key picked from the Properties tab's icon list clicked at its place; saved as /Name and read back with it
+			AppKit.NSApplication.QueueAnswers("Key");
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(iconList));
+			Assert.Equal("Key", note.Icon);
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
-			Assert.Equal("Star", new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().Icon);
+			Assert.Contains("/Name /Key", File.ReadAllText(doc.FullFileName));
+			Assert.Equal("Key", new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().Icon);
 			Close(doc);
 		}
 

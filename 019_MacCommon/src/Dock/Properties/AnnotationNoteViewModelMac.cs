@@ -11,6 +11,7 @@ namespace Mac.Common.Dock.Properties
         public AnnotationNoteViewModelMac(IAnnotationPropertyProvider pPropertyProvider)
             : base(pPropertyProvider)
         {
+            Model = new AnnotationNoteModelMac();
             SupportProperty("Color");
             SupportProperty("Opacity");
             SupportProperty("Icon");

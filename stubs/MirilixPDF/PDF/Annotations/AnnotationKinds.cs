@@ -101,7 +101,8 @@ namespace Mirilix.PDF.Annotations
 
 	public partial class AnnotationText : AnnotationMarkup
 	{
-		public AnnotationText () : base (AnnotationTypeEnu.Text) { }
+		// a note's icon is PDF's default for a text annotation until one is set (or read)
+		public AnnotationText () : base (AnnotationTypeEnu.Text) { Icon = "Note"; }
 		public override AnnotationPropertyEnu SupportedProperties => Sets.Colour | AnnotationPropertyEnu.Icon;
 		public bool Open { get; set; }
 	}
