@@ -341,7 +341,8 @@ namespace ValviDor.Tests.Studio
 		}
 
 		/// <summary>In Bob's project Yard, whose folder Plans holds A101.pdf and the folder Details, the dashboard's tree
-		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.</summary>
+		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.
+		/// A folder Bob adds is listed on the dashboard's tree and page once Sync is picked in its project menu.</summary>
 		[Fact]
 		public void ADashboardSubfolderRowHasItsDisclosureAndItOpensTheFolder()
 		{
@@ -365,6 +366,13 @@ namespace ValviDor.Tests.Studio
 				Wait(() => (disclosure = Launched.OnMain(() => Views<NSButton>(tree.GetRowView(1, false)).SingleOrDefault(b => b.Identifier == NSOutlineView.DisclosureButtonKey))) != null);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(disclosure));
 				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans", "Details" }));
+
+				// Bob adds the folder Sheets; Sync clicked in the dashboard's project menu: its tree and its page list it
+				s_server.AddProjectFile(id, "Sheets/S1.pdf", s_original);
+				NSApplication.QueueAnswers(Strings.StrSync);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
+				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans", "Sheets" }));
+				Wait(() => Launched.OnMain(() => tab.ViewModel.Documents.Explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Plans", "Sheets" })));
 			}
 			finally
 			{

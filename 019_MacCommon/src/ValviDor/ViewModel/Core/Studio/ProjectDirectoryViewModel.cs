@@ -23,7 +23,7 @@ namespace ValviDor.ViewModel.Core.Studio
         private AsyncResult<IEnumerable<IStudioItemViewModel>> _items;
         private AsyncResult<IEnumerable<IStudioItemViewModel>> _directories;
 
-        public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public ProjectDirectoryViewModel(string pName, ProjectFolderNode pNode, ICommand pEnterCommand)
         {
@@ -58,8 +58,18 @@ namespace ValviDor.ViewModel.Core.Studio
         {
             await _node.ProjectFolder.GetContents(false);
             await _node.UpdateContents();
+            Relisted();
+        }
+
+        /// <summary>
+        /// Forgets the folder's content, its row of the file tree listed again: it is asked for afresh, the
+        /// dashboard's tree told.
+        /// </summary>
+        public void Relisted()
+        {
             _items = null;
             _directories = null;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Directories)));
         }
 
         private async Task<IEnumerable<IStudioItemViewModel>> Load()

@@ -5,6 +5,7 @@ using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Framework.Util;
 using ValviDor.ViewModel.Core.Studio;
 using ValviDor.ViewModel.Core.Studio.Interfaces;
 using Strings = Mirilix.Core.Localization.Properties.Resources;
@@ -37,6 +38,19 @@ namespace Mirilix.Core.Application.Extension.Studio
             var drawings = new DrawingTabViewModel(Strings.StrDrawings, new ScreenImageLoader("Resources/Studio/studio_drawings<theme>.svg"), new DisciplinesViewModel(Strings.StrDiscipline, Strings.StrAll));
             var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
             var tab = new StudioDashboardTab { ViewModel = viewModel };
+            // The project's tree listed again (Sync, a change) is shown while the tab is: its tree from the top folder, the
+            // folder shown listed again.
+            pProject.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(StudioProjectViewModel.FileTree) && tab.ViewManager?.DocumentTabs.Contains(tab) == true)
+                    MainThreadInvoker.ExecuteOnMainThread(async () =>
+                    {
+                        root.Relisted();
+                        if (documents.Navigation.SelectedItem is ProjectDirectoryViewModel folder && folder != root)
+                            await folder.Reload();
+                        documents.Refresh();
+                    });
+            };
             pProject.IncrementTabCount();
             var dialogService = (MacDialogService)global::ValviDor.ViewModel.Core.ViewModel.DefaultDialogService;
             pViewManager.AddDocumentTab(tab, dialogService.CreateViewController(viewModel));

@@ -217,7 +217,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Does the work on the server, showing its refusal, then lists the tree again.
+        /// Does the work on the server, showing its refusal, then lists the tree again and tells the
+        /// project's views (its dashboards, the Studio panel).
         /// </summary>
         async Task Change(System.Func<Task> pWork)
         {
@@ -230,6 +231,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 await _studio.Dialogs.PresentMessage(ex.Message);
             }
             await Relist(_viewModel.FileTree.RootNode);
+            _viewModel.NotifyPropertyChanged(nameof(StudioProjectViewModel.FileTree));
         }
 
         /// <summary>
