@@ -79,6 +79,13 @@ namespace ValviDor.Tests.Studio
 				plans.UpdateContents().GetAwaiter().GetResult();
 				var file = plans.ChildFiles.Single();
 				Assert.Equal("A101.pdf", file.ProjectFile.Name);
+				// Check Out from the tab's menu: the open document is opened again from the server's latest revision, editable.
+				ProjectDocumentSource CheckOut()
+				{
+					TabMenu(Mirilix.Apple.Resources.Resources.StrCheckout);
+					Wait(() => file.IsCheckedOutByMe && Launched.OnMain(() => Launched.Core.ActiveDocument?.DMSDocument) is ProjectDocumentSource s && s.CanEdit());
+					return (ProjectDocumentSource)(document = Launched.OnMain(() => Launched.Core.ActiveDocument)).DMSDocument;
+				}
 
 				// Open it in a tab, read-only until it is checked out (Check Out in the tab's menu).
 				project.OpenProjectFileCommand.ExecuteAsync(file).GetAwaiter().GetResult();
@@ -86,8 +93,7 @@ namespace ValviDor.Tests.Studio
 				var source = Assert.IsType<ProjectDocumentSource>(document.DMSDocument);
 				Assert.Equal("/Plans/A101.pdf", source.RemoteFilePath);
 				Assert.False(source.CanEdit());
-				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckout);
-				Wait(() => file.IsCheckedOutByMe && source.CanEdit());
+				source = CheckOut();
 				Assert.Equal(Email, file.ProjectFile.Info.LockOwner);
 
 				// A page turned and written, then Undo Check Out from the tab's menu: the open document shows the server's revision again.
@@ -101,8 +107,7 @@ namespace ValviDor.Tests.Studio
 				Assert.Equal(turn, Launched.OnMain(() => document.Pages[0].Rotate));
 				Assert.Equal(s_server.ProjectFileContent(s_project, "Plans/A101.pdf"), File.ReadAllBytes(source.LocalFilePath));
 				Assert.False(source.CanEdit());
-				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckout);
-				Wait(() => file.IsCheckedOutByMe && source.CanEdit());
+				source = CheckOut();
 
 				// Change it (a page turned, and the document written) and check it in from the tab's menu with a comment: a new revision.
 				Run("Document.RotatePageClockwise");
@@ -131,6 +136,30 @@ namespace ValviDor.Tests.Studio
 				Assert.Equal(s_original, File.ReadAllBytes(older.FullFileName));
 				Launched.OnMain(() => history.CancelPressed());
 				Launched.Menu("File > Close");
+
+				// Bob checks the file out, adds a rectangle and checks it in; Ann's Check Out of the open file shows it.
+				var bob = new StudioProject(AuthenticatedConnection.SignIn(new StudioEndpoint(Server), "bob@studio.test", "secret").GetAwaiter().GetResult(),
+					new StudioProjectId(new StudioEndpoint(Server), s_project), "Tower", Path.Combine(Launched.Home, "bob"));
+				var bobs = bob.GetFileByPath("/Plans/A101.pdf").GetAwaiter().GetResult();
+				bob.Checkout(bobs).GetAwaiter().GetResult();
+				bob.Download(bobs).GetAwaiter().GetResult();
+				var copy = new Documents(null).Open(bobs.WorkingCopyPath, false, out _);
+				copy.Pages[0].Annotations.Add(new Mirilix.PDF.Annotations.AnnotationSquare { Rect = new Mirilix.Core.Graphics.BBRectangleF(100, 100, 120, 100) });
+				copy.Save();
+				bob.Checkin(bobs, "boxed").GetAwaiter().GetResult();
+				Assert.Same(document, Launched.OnMain(() => Launched.Core.ActiveDocument));
+				source = CheckOut();
+				Assert.IsType<Mirilix.PDF.Annotations.AnnotationSquare>(Launched.OnMain(() => Assert.Single(document.Pages[0].Annotations)));
+				// Ann adds an ellipse and checks in: the new revision holds both.
+				Run("Markup.Ellipse");
+				Launched.OnMain(() => Jobs.Canvas.DragAt(300, 400, 60, 40));
+				Launched.OnMain(() => document.Save());
+				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "ringed"; ((CheckinCommentDialog)window).OkPressed(); });
+				TabMenu(Mirilix.Apple.Resources.Resources.StrCheckin);
+				Wait(() => !file.IsCheckedOut() && !source.CanEdit());
+				Assert.Equal(File.ReadAllBytes(source.LocalFilePath), s_server.ProjectFileContent(s_project, "Plans/A101.pdf"));
+				Assert.Equal(new[] { typeof(Mirilix.PDF.Annotations.AnnotationSquare), typeof(Mirilix.PDF.Annotations.AnnotationCircle) },
+					new Documents(null).Open(source.LocalFilePath, true, out _).Pages[0].Annotations.Select(a => a.GetType()));
 			}
 			finally
 			{
@@ -541,8 +570,10 @@ namespace ValviDor.Tests.Studio
 				var status = Launched.OnMain(() => Views<InvertibleIconButton>(Toolbar()).Single(b => b.ToolTip == Strings.StrAvailable));
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrCheckout);
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(status));
-				Wait(() => Launched.OnMain(() => status.ToolTip) == Strings.StrCheckedOut);
-				Assert.True(((ProjectDocumentSource)document.DMSDocument).CanEdit());
+				// the file is opened again from the server's latest revision, editable
+				Wait(() => Launched.OnMain(() => Launched.Core.ActiveDocument?.DMSDocument is ProjectDocumentSource s && s.CanEdit()
+					&& Views<InvertibleIconButton>(Toolbar()).Any(b => b.ToolTip == Strings.StrCheckedOut)));
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				// a page turned and written; signed out and in again, the project opened again through the file's link
 				// and its own: the change stays in the open file, which Check In sends
 				Run("Document.RotatePageClockwise");

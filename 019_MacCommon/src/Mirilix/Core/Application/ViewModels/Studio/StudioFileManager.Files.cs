@@ -397,17 +397,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Closing the document of a file the user has checked out asks what becomes of it: checked
-        /// in with the comment, the server's copy updated and the file kept checked out, or the
-        /// check-out undone, once the document is closed. Only the manager of the project as it is
-        /// open now asks.
+        /// Closing the editable document of a file the user has checked out asks what becomes of it:
+        /// checked in with the comment, the server's copy updated and the file kept checked out, or
+        /// the check-out undone, once the document is closed. Only the manager of the project as it
+        /// is open now asks.
         /// </summary>
         void PromptCheckedOutFileClose(Document pDocument, bool pSaved)
         {
             var source = pDocument.DMSDocument as ProjectDocumentSource;
             var file = source?.ProjectFile as StudioProjectFile;
             StudioProjectViewModel open;
-            if (source == null || source.IsRevisionDocument || source.IsProjectCopy || file == null || _project.GetById(file.Info.Id) != file
+            if (source == null || source.IsReadOnly || source.IsRevisionDocument || source.IsProjectCopy || file == null || _project.GetById(file.Info.Id) != file
                 || !_studio.ActiveProjects.TryGetValue(_project.Id.ProjectId, out open) || open != _viewModel || file.Info.LockOwner != _studio.StudioUser?.Email)
             {
                 return;

@@ -187,8 +187,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Checks the files out to the user, whose open documents of them become editable; a file
-        /// that is not open gets the latest revision as its working copy.
+        /// Checks the files out to the user: each gets the latest revision as its working copy, and
+        /// its open document is opened again from it, editable; an open document that may hold the
+        /// user's own changes (editable, or changed) just becomes editable.
         /// </summary>
         async Task Checkout(object pArgument)
         {
@@ -199,9 +200,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 await _project.Checkout(file);
                 node.IsCheckedOutByMe = file.Info.LockOwner == _studio.StudioUser.Email;
                 var source = SourceOf(file);
-                if (source == null)
+                if (source == null || source.IsReadOnly && !_studio.Descriptor.Documents.First(d => d.DMSDocument == source).IsDirty)
                 {
-                    await _project.Download(file);
+                    await Reload(node);
                 }
                 else
                 {
@@ -253,18 +254,28 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 var file = (StudioProjectFile)node.ProjectFile;
                 await _project.UndoCheckout(file);
                 EndCheckout(node);
-                var documents = _studio.Descriptor.Documents;
-                var source = SourceOf(file);
-                var document = source == null ? null : documents.FirstOrDefault(d => d.DMSDocument == source);
-                if (document != null)
-                {
-                    MainThreadInvoker.ExecuteInvokeOnMainThread(() => { document.IsDirty = false; documents.Close(document, false); });
-                }
-                await _project.Download(file);
-                if (document != null)
-                {
-                    await Open(node);
-                }
+                await Reload(node);
+            }
+        }
+
+        /// <summary>
+        /// Downloads the server's latest revision of the file as its working copy; its open
+        /// document, its changes dropped, is opened again from it.
+        /// </summary>
+        async Task Reload(ProjectFileNode pNode)
+        {
+            var file = (StudioProjectFile)pNode.ProjectFile;
+            var documents = _studio.Descriptor.Documents;
+            var source = SourceOf(file);
+            var document = source == null ? null : documents.FirstOrDefault(d => d.DMSDocument == source);
+            if (document != null)
+            {
+                MainThreadInvoker.ExecuteInvokeOnMainThread(() => { document.IsDirty = false; documents.Close(document, false); });
+            }
+            await _project.Download(file);
+            if (document != null)
+            {
+                await Open(pNode);
             }
         }
 
