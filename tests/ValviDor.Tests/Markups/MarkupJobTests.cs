@@ -1196,7 +1196,15 @@ namespace ValviDor.Tests.Markups
 			var button = () => Button(Mirilix.MacCommon.Properties.ResourcesMac.IconHighlighter_Dark);
 			void Tick(string pName) => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Descendants(Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
 				.OfType<global::Mac.Common.Dock.Properties.PanelCheckBoxControl>().Single(c => c.PropertyInfo.Name == pName)).OfType<AppKit.NSButton>().Single()));
+			// first a typewriter's text typed and clicked, the Properties tab showing its panel (of the plain appearance model): then the
+			// ink clicked shows the pen's own panel, with Highlight
+			Run("Markup.Typewriter");
+			Launched.OnMain(() => { Jobs.Canvas.Click(450, 560); Jobs.KeyboardShortcutJobTests.Type("Wall"); Jobs.Canvas.Click(500, 100); Launched.Core.InputManager.SetDefaultInteraction(); });
+			var typed = doc.Pages[0].Annotations.Last().Rect.CenterPoint;
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(typed.X, typed.Y));
 			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(175, 300));
+			Assert.Same(ink, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Tick("Highlight");
 			Assert.Equal((Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, AppKit.NSCellStateValue.On, true), Launched.OnMain(() => (ink.BlendMode, button().State, button().Enabled)));
 			Tick("Lock");
@@ -1214,7 +1222,7 @@ namespace ValviDor.Tests.Markups
 			Assert.True(Launched.Menu("Edit > Redo"));
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
-			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().BlendMode);
+			Assert.Equal(Mirilix.Core.Utilities.Graphics.BlendModeEnum.Multiply, new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.OfType<AnnotationInk>().Single().BlendMode);
 			// a text box typed into and selected: its Auto Size button, made as the highlight button is, clicked at its place
 			// sizes its text to the box
 			Run("Markup.TextBox");

@@ -12,6 +12,7 @@ namespace Mac.Common.Dock.Properties
         public AnnotationPenViewModelMac(IAnnotationPropertyProvider pPropertyProvider)
             : base(pPropertyProvider)
         {
+            Model = new AnnotationPenModelMac();
             SupportProperty("Color");
             SupportProperty("Highlight");
             SupportProperty("Opacity");
