@@ -371,7 +371,8 @@ namespace ValviDor.Tests.Studio
 
 		/// <summary>In Bob's project Yard, whose folder Plans holds A101.pdf and the folder Details, the dashboard's tree
 		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.
-		/// A folder Bob adds is listed on the dashboard's tree and page once Sync is picked in its project menu.</summary>
+		/// A folder Bob adds is listed on the dashboard's tree and page once Sync is picked in its project menu; so is a file he
+		/// adds to the folder shown, which stays shown, under its path.</summary>
 		[Fact]
 		public void ADashboardSubfolderRowHasItsDisclosureAndItOpensTheFolder()
 		{
@@ -402,6 +403,13 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
 				Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans", "Sheets" }));
 				Wait(() => Launched.OnMain(() => tab.ViewModel.Documents.Explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Plans", "Sheets" })));
+				// Plans shown (its row clicked), Bob adds Plans/B.pdf; Sync: the page still shows Plans, listed afresh, under its path
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickAt(tree.Window, tree.ConvertPointToView(new CoreGraphics.CGPoint(tree.Bounds.Width / 2, tree.RectForRow(1).GetMidY()), null)));
+				s_server.AddProjectFile(id, "Plans/B.pdf", s_original);
+				NSApplication.QueueAnswers(Strings.StrSync);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
+				Wait(() => Launched.OnMain(() => tab.ViewModel.Documents.Explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Details", "A101.pdf", "B.pdf" })
+					&& Views<BreadcrumbButton>(tab.ViewManager.View).Select(b => b.Title).SequenceEqual(new[] { "Yard", "Plans" })));
 			}
 			finally
 			{

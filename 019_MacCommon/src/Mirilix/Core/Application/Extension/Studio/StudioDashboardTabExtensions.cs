@@ -39,15 +39,19 @@ namespace Mirilix.Core.Application.Extension.Studio
             var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
             var tab = new StudioDashboardTab { ViewModel = viewModel };
             // The project's tree listed again (Sync, a change) is shown while the tab is: its tree from the top folder, the
-            // folder shown listed again.
+            // folder shown (or the nearest one above it still there) found again in it and shown, with its path.
             pProject.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(StudioProjectViewModel.FileTree) && tab.ViewManager?.DocumentTabs.Contains(tab) == true)
                     MainThreadInvoker.ExecuteOnMainThread(async () =>
                     {
+                        var path = DocumentTabViewModel.FindPath(root, documents.Navigation.SelectedItem as ProjectDirectoryViewModel).OfType<ProjectDirectoryViewModel>().Skip(1).ToList();
                         root.Relisted();
-                        if (documents.Navigation.SelectedItem is ProjectDirectoryViewModel folder && folder != root)
-                            await folder.Reload();
+                        ProjectDirectoryViewModel shown = root;
+                        foreach (var step in path)
+                            shown = (await shown.Directories.Task).OfType<ProjectDirectoryViewModel>().FirstOrDefault(d => d.Node.ProjectFolder.Info.Id == step.Node.ProjectFolder.Info.Id) ?? shown;
+                        if (documents.Navigation.SelectedItem is ProjectDirectoryViewModel)
+                            documents.Navigation.Select(shown);
                         documents.Refresh();
                     });
             };
