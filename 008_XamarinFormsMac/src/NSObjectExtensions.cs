@@ -71,10 +71,11 @@ namespace Xamarin.Forms.Mac {
 			// An explicit event name wins over the one carried by the binding.
 			updateSourceEventName = updateSourceEventName ?? binding?.UpdateSourceEventName;
 			// With an event name the target is watched through that event for updates back to the
-			// source.
+			// source; the view is read whatever the event's sender is (a text field's Changed is sent by
+			// its change notification).
 			if (!string.IsNullOrEmpty(updateSourceEventName)) {
 
-				NativeBindingHelpers.SetBinding(view, propertyName, bindingBase, updateSourceEventName);
+				NativeBindingHelpers.SetBinding(view, propertyName, bindingBase, new NativeViewEventListener(view, propertyName, updateSourceEventName));
 				return;
 			}
 

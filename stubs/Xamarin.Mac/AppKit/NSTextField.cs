@@ -184,12 +184,14 @@ namespace AppKit
 				base.MouseDown (theEvent);
 		}
 
-		/// <summary>The field editor's report that text was typed into the field: the field tells its delegate and Changed.</summary>
+		/// <summary>The field editor's report that text was typed into the field: the field tells its delegate and Changed,
+		/// whose sender, as Xamarin.Mac's, is the change notification, its Object the field.</summary>
 		[Export ("textDidChange:")]
 		public virtual void DidChange (NSNotification notification)
 		{
-			Delegate?.Changed (new NSNotification ("NSControlTextDidChangeNotification", this, null));
-			Changed?.Invoke (this, EventArgs.Empty);
+			var changed = new NSNotification ("NSControlTextDidChangeNotification", this, null);
+			Delegate?.Changed (changed);
+			Changed?.Invoke (changed, EventArgs.Empty);
 		}
 
 		internal void OnEditingEnded ()

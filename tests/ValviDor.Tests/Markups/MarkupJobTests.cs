@@ -569,6 +569,20 @@ namespace ValviDor.Tests.Markups
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "list.csv"));
 			Assert.Contains("12.50", csv);
 
+			// a text box with 'Wall' typed in it; 'wall' typed (a slip, Backspace) into the list's search field, clicked at its left
+			// (the part within the panel): only the box's row is left; the field emptied with Backspace: all the rows again
+			int all = ListedMarkups() + 1;
+			Run("Markup.TextBox");
+			Drag(new BBPointF(100, 400), new BBPointF(300, 440));
+			Launched.OnMain(() => { table.Window.MakeKeyAndOrderFront(null); Jobs.KeyboardShortcutJobTests.Type("Wall"); Jobs.Canvas.Click(400, 100); });
+			var wall = first.Pages.SelectMany(p => p.Annotations).OfType<AnnotationFreeText>().Single();
+			var field = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<AppKit.NSSearchField>(tab.View, f => true));
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickAt(field.Window, field.ConvertPointToView(new CoreGraphics.CGPoint(10, 11), null)); Jobs.KeyboardShortcutJobTests.Type("wak\bll"); });
+			AssertListed(1);
+			Assert.Same(wall, Launched.OnMain(() => list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<IAnnotationNode>().Single().Annotation));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("\b\b\b\b"));
+			AssertListed(all);
+
 			// another document opened: the list shows its markups (none)
 			var second = OpenNew("list-b", 3);
 			AssertListed(0);
