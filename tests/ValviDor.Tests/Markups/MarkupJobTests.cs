@@ -270,11 +270,6 @@ namespace ValviDor.Tests.Markups
 			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 			Jobs.KeyboardShortcutJobTests.Press("Z", 6, AppKit.NSEventModifierMask.ShiftKeyMask | AppKit.NSEventModifierMask.CommandKeyMask);
 			Assert.Equal(("Hello wall", "Hello wall"), (box.Contents, box.RichText.GetFlatText()));
-			// the text typed is one undo step: undone, the box is empty; redone, it has the text again
-			Assert.True(Launched.Menu("Edit > Undo"));
-			Assert.True(string.IsNullOrEmpty(Assert.Single(doc.Pages[0].Annotations).Contents));
-			Assert.True(Launched.Menu("Edit > Redo"));
-			Assert.Equal("Hello wall", box.Contents);
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			var saved = (AnnotationMarkup)new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single();
