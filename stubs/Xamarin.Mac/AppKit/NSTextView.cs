@@ -111,10 +111,10 @@ namespace AppKit
 
 		/// <summary>As AppKit interprets a key: Tab, Shift-Tab, Return and Escape are offered first to DoCommandBySelector
 		/// and the delegate's textView:doCommandBySelector: and do nothing more when answered; Backspace and forward Delete
-		/// remove the selection, else one character
-		/// before or after the insertion point; the Left and Right arrows move the insertion point; other characters
-		/// (Return and Tab unanswered too) are typed through InsertText; Escape is cancelOperation:, sent to the text view when it
-		/// answers it; Command keys, other control keys and the other function keys (Up, Down, pages) go up the responder chain.</summary>
+		/// remove the selection, else one character before or after the insertion point; the Left and Right arrows move the
+		/// insertion point; other characters (Return and Tab unanswered too) are typed through InsertText; Escape is
+		/// cancelOperation:, sent to the text view when it answers it; Command keys, other control keys and the other function
+		/// keys (Up, Down, pages) go up the responder chain.</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
