@@ -52,16 +52,6 @@ namespace ValviDor.ViewModel.Core.Studio
         public AsyncResult<IEnumerable<IStudioItemViewModel>> Directories => _directories ?? (_directories = new AsyncResult<IEnumerable<IStudioItemViewModel>>(LoadDirectories()));
 
         /// <summary>
-        /// Lists the folder on the server again; its content is then asked for afresh.
-        /// </summary>
-        public async Task Reload()
-        {
-            await _node.ProjectFolder.GetContents(false);
-            await _node.UpdateContents();
-            Relisted();
-        }
-
-        /// <summary>
         /// Forgets the folder's content, its row of the file tree listed again: it is asked for afresh, the
         /// dashboard's tree told.
         /// </summary>

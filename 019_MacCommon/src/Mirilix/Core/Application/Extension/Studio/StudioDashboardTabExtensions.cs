@@ -27,13 +27,12 @@ namespace Mirilix.Core.Application.Extension.Studio
             DocumentTabViewModel documents = null;
             var root = new ProjectRootDirectoryViewModel(pProject.ProjectTitle, pProject.FileTree.RootNode, new RelayCommand<IStudioItemViewModel>(folder => documents.Navigation.Select(folder)));
             documents = new DocumentTabViewModel(Strings.StrDocuments, new ScreenImageLoader("Resources/Studio/studio_file_pdf<theme>.svg"), root, null);
-            // Files dropped on the explorer are uploaded into the folder it shows, which then shows them.
+            // Files dropped on the explorer are uploaded into the folder it shows, which then shows them (the project's tree
+            // listed again, below).
             documents.Explorer.DropFilesCommand = new RelayCommand<string[]>(async files =>
             {
                 var folder = (ProjectDirectoryViewModel)documents.Navigation.SelectedItem;
                 await ((IAsyncCommand)pProject.UploadFileCommand).ExecuteAsync(new AddProjectFilesArgs(folder.Node, files.ToList()));
-                await folder.Reload();
-                documents.Refresh();
             }, files => files != null && documents.Navigation.SelectedItem is ProjectDirectoryViewModel);
             var drawings = new DrawingTabViewModel(Strings.StrDrawings, new ScreenImageLoader("Resources/Studio/studio_drawings<theme>.svg"), new DisciplinesViewModel(Strings.StrDiscipline, Strings.StrAll));
             var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
