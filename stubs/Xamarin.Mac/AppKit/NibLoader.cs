@@ -198,6 +198,10 @@ namespace AppKit
 					.Where(m => (string)mask.Attribute(m.Item1) == "YES").Aggregate((NSEventModifierMask)0, (all, m) => all | m.Item2);
 			if ((string)element.Attribute("selectable") == "YES")
 				SetProperty(obj, "Selectable", true);
+			// As AppKit decodes a nib's text field: a label (neither editable nor selectable, so out of the key view loop)
+			// unless the nib says editable="YES". A subclass's constructor, run after the decoding, sets its own.
+			if (obj.GetType() == typeof(NSTextField) && (string)element.Attribute("editable") != "YES")
+				((NSTextField)obj).Editable = ((NSTextField)obj).Selectable = (string)element.Attribute("selectable") == "YES";
 			if (obj is NSStackView stack && (string)element.Attribute("orientation") == "vertical")
 				stack.Orientation = NSUserInterfaceLayoutOrientation.Vertical;
 			// A button's cell: a radio button's or a check box's type, a button's that shows it is on (its behavior changes

@@ -27,6 +27,8 @@ namespace ValviDor.Tests.Jobs
 			string width = null;
 			bool okWithoutSubject = true;
 			NSColor picked = null;
+			string labels = null;
+			bool tabbed = false;
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var fields = w.ContentView.Subviews.OfType<NSTextField>().ToList();
@@ -39,13 +41,22 @@ namespace ValviDor.Tests.Jobs
 				var text = BookmarkJobTests.Find<ElriLio.UIControls.BBStyledColorPickerButton>(w.ContentView, b => true);
 				BookmarkJobTests.PickColour(text, c => c.BlueComponent > 0.5 && c.RedComponent < 0.5);
 				picked = text.SelectedColor;
-				KeyboardShortcutJobTests.ClickIn(fields[3]);
-				KeyboardShortcutJobTests.Type(new string('\b', fields[3].StringValue.Length) + "G4 Tester\r");
+				// Tab from Subject goes to Author, past the label between; a label clicked keeps neither the keyboard nor typing
+				labels = fields[2].StringValue + fields[4].StringValue;
+				KeyboardShortcutJobTests.ClickIn(fields[1]);
+				KeyboardShortcutJobTests.Type("\t");
+				tabbed = w.FirstResponder == fields[3];
+				KeyboardShortcutJobTests.ClickIn(fields[4]);
+				KeyboardShortcutJobTests.Type(new string('\b', fields[3].StringValue.Length) + "G4 Tester");
+				labels += fields[2].StringValue + fields[4].StringValue;
+				KeyboardShortcutJobTests.Type("\r");
 			});
 			Launched.OnMain(() => Canvas.Run("CreateStamp"));
 			Launched.Settle();
 			Assert.Equal("2.5", width);
 			Assert.False(okWithoutSubject);
+			Assert.True(tabbed);
+			Assert.Equal("Subject:Author:Subject:Author:", labels);
 			string stamp = Path.Combine(StampUtil.GetStampFolder(), "Checked.pdf");
 			Assert.True(File.Exists(stamp));
 			Assert.Equal(new[] { "Review.pdf", "Checked.pdf" }, StampMenu());
