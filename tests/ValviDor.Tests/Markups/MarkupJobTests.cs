@@ -992,6 +992,16 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 
+		/// <summary>In the Properties tab, the Comments row clicked at its place, Cmd-A and the keys typed, then the Subject row clicked.</summary>
+		static void TypeComments(string pKeys)
+		{
+			var rows = Launched.OnMain(() => Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+				.OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().ToList());
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(rows.Single(c => c.MultiLineText != null).MultiLineText));
+			Jobs.KeyboardShortcutJobTests.Press("a", 0, AppKit.NSEventModifierMask.CommandKeyMask);
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type(pKeys); Jobs.KeyboardShortcutJobTests.ClickIn(rows.Single(c => c.PropertyInfo.Name == "Subject").Field); });
+		}
+
 		[Fact]
 		public void TextBoxFontSizeAndBoldSetOnTheToolbar()
 		{
@@ -1038,6 +1048,16 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => doc.Save());
 			var read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
 			Assert.Equal(("Wall now", (18f, true), AnnotationFreeText.FreeTextShapeEnu.Cloud), (read.Contents, font(read), read.Shape));
+			// clicked, its comment typed in the Properties tab (a slip mended with Backspace) is its text: shown, opened in its
+			// editor, saved and read back
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(200, 320));
+			TypeComments("Doox\br");
+			Assert.Equal(("Door", "Door"), (box.Contents, box.RichText.GetFlatText()));
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			Assert.Equal("Door", Launched.OnMain(() => ((AppKit.NSTextView)((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.FirstResponder).Value));
+			Launched.OnMain(() => { Jobs.Canvas.Click(400, 100); doc.Save(); });
+			read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
+			Assert.Equal(("Door", "Door"), (read.Contents, read.RichText.GetFlatText()));
 			// an empty box drawn and clicked: 24 picked from its size list is the text's then typed into it, shown when it is clicked
 			Run("Markup.TextBox");
 			Drag(new BBPointF(100, 500), new BBPointF(300, 540));
@@ -1180,10 +1200,14 @@ namespace ValviDor.Tests.Markups
 			AppKit.NSApplication.QueueAnswers("Key");
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(iconList));
 			Assert.Equal("Key", note.Icon);
+			// its comment typed in the Properties tab is kept when its popup is opened (a double-click) and closed (a click outside it)
+			TypeComments("Doox\br");
+			Launched.OnMain(() => { Jobs.Canvas.Click(205, 295, 2); Jobs.Canvas.ClickAt(400, 100); });
+			Assert.Equal(("Door", "Door"), (note.Contents, note.RichText.GetFlatText()));
 			Assert.True(Launched.OnMain(() => AppKit.NSApplication.SharedApplication.Validate(AppKit.NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 			Launched.OnMain(() => doc.Save());
 			Assert.Contains("/Name /Key", File.ReadAllText(doc.FullFileName));
-			Assert.Equal("Key", new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single().Icon);
+			Assert.Equal(("Key", "Door"), new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Select(a => (a.Icon, a.Contents)).Single());
 			Close(doc);
 		}
 

@@ -250,7 +250,7 @@ namespace Mirilix.Core.Application.Annotations
 					pAnnotation.Subject = (string)pValue;
 					break;
 				case AnnotationPropertyEnu.Comments:
-					pAnnotation.Contents = (string)pValue;
+					PlatformCommon.PlatformCommonUtilities.SetAnnotationComments(pAnnotation, (string)pValue);
 					break;
 				case AnnotationPropertyEnu.Lock:
 					pAnnotation.Locked = Convert.ToBoolean(pValue);
