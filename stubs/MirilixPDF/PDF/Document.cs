@@ -93,6 +93,7 @@ namespace Mirilix.PDF
 					(parent != null && entries.TryGetValue (parent, out var above) ? above : DocCatalog.OCProperties.DefaultConfiguration.Order).Children.Add (entries [number] = new Mirilix.PDF.OptionalContent.OCOrder { OCGroup = group });
 			var read = new Dictionary<string, Annotation> ();
 			var replies = new List<(Annotation Reply, string Irt)> ();
+			var links = new List<(AnnotationHyperlink Link, string Number)> ();
 			// a measurement's scale and depth unit, its measure shared with the view ports and markups that share it in the file
 			var measures = new Dictionary<string, Mirilix.PDF.Measurement.Measure> ();
 			Annotation Measured (Annotation pAnnotation, string pNumber)
@@ -112,6 +113,8 @@ namespace Mirilix.PDF
 					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
 						replies.Add ((annotation, irt));
+					if (annotation is AnnotationHyperlink link)
+						links.Add ((link, number));
 					if (annotation is AnnotationTextMarkup text && text.QuadRects.Count == 0)
 						text.QuadRects.AddRange (PdfFileReader.ReadQuadPoints (objects [number]));
 					if (annotation != null && layer != null && layers.TryGetValue (layer, out var group))
@@ -135,6 +138,9 @@ namespace Mirilix.PDF
 						page.ViewPorts.Add (port);
 				}
 			}
+			// each link's action (/A), once the pages it may go to are read
+			foreach (var (link, number) in links)
+				link.ActionClick = PdfFileReader.ReadAction (objects [number], this, pages.Select (p => p.Number).ToList ());
 			// each reply answers the markup its /IRT names
 			foreach (var (reply, irt) in replies)
 				if (reply is AnnotationMarkup markup && read.TryGetValue (irt, out var to) && to is AnnotationMarkup parent)

@@ -257,6 +257,47 @@ namespace Mirilix.PDF
 			return list;
 		}
 
+		/// <summary>A link's action (/A) of each kind the writer gives: a URI, a page of the document (its /D names the page,
+		/// one of pPageNumbers), a page of another file (/F; its /D gives the page's index), a file to launch (/F); null for none.</summary>
+		public static Mirilix.PDF.Actions.AAction ReadAction (string pBody, Document pDocument, List<string> pPageNumbers)
+		{
+			string a = Regex.Match (pBody, @"/A\s*<<(.*?)>>", RegexOptions.Singleline).Groups [1].Value;
+			// a string's UTF-8 bytes
+			string Utf8 (string pKey) => TextOf (a, pKey) is string t ? Encoding.UTF8.GetString (Encoding.Latin1.GetBytes (t)) : null;
+			var d = Regex.Match (a, @"/D\s*\[\s*(\d+)(\s+\d+\s+R)?\s*/(\w+)([^\]]*)\]");
+			var n = d.Groups [4].Value.Split ((char[]) null, StringSplitOptions.RemoveEmptyEntries).Select (v => float.TryParse (v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0)
+				.Concat (new float [4]).ToArray ();
+			// the view, as the action's Edit methods take it
+			void View (Action<BBPointF, float> pXYZ, Action pFit, Action<float> pFitH, Action<BBRectangleF> pFitR)
+			{
+				switch (d.Groups [3].Value) {
+				case "XYZ": pXYZ (new BBPointF (n [0], n [1]), n [2]); break;
+				case "FitH": pFitH (n [0]); break;
+				case "FitR": pFitR (BBRectangleF.FromLTRB (n [0], n [1], n [2], n [3])); break;
+				default: pFit (); break;
+				}
+			}
+			switch (Regex.Match (a, @"/S\s*/(\w+)").Groups [1].Value) {
+			case "URI": return new Mirilix.PDF.Actions.ActionURI (pDocument) { URI = Utf8 ("URI") };
+			case "Launch": return new Mirilix.PDF.Actions.ActionLaunch (pDocument) { FileName = Utf8 ("F") };
+			case "GoTo":
+				int index = d.Groups [2].Success ? pPageNumbers.IndexOf (d.Groups [1].Value) : -1;
+				if (index < 0)
+					return null;
+				var go = new Mirilix.PDF.Actions.ActionGoTo (pDocument);
+				var page = pDocument.Pages [index];
+				View ((p, z) => go.EditXYZ (page, p, z), () => go.EditFit (page), t => go.EditFitH (page, t), r => go.EditFitR (page, r));
+				return go;
+			case "GoToR":
+				if (!d.Success || d.Groups [2].Success)
+					return null;
+				var remote = new Mirilix.PDF.Actions.ActionGoToR (pDocument) { FileName = Utf8 ("F"), RemotePageIndex = int.Parse (d.Groups [1].Value) };
+				View ((p, z) => remote.EditXYZ (null, p, z), () => remote.EditFit (null), t => remote.EditFitH (null, t), r => remote.EditFitR (null, r));
+				return remote;
+			}
+			return null;
+		}
+
 		/// <summary>The measure, PDF's rectilinear measure dictionary, that the object's /Measure names (null for none): its ratio
 		/// (/R, "1 in = 10 ft") gives the base and target, the X axis's number formats (/X) the target unit, its links and the
 		/// precision, and the first one's /C (the target unit in a point) the base unit's size; one measure per object read (pRead).</summary>

@@ -16,7 +16,7 @@ using Mirilix.PDF.Outlines;
 namespace Mirilix.PDF
 {
 	/// <summary>
-	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, a stamp cut from a page its /AP, plus /BBType and /BBData,
+	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, a link's action /A, a stamp cut from a page its /AP, plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
@@ -68,10 +68,12 @@ namespace Mirilix.PDF
 				var own = read.Count == 0 ? null : PdfFileReader.ReadContent (read [0].Body, source);
 				return own == null ? "" : " /AP << /N " + Form (own, s.BBox) + " 0 R >>";
 			}
+			// a link's action, after its appearance
+			string Linked (Annotation a) => Appearance (a) + (a is AnnotationHyperlink link ? Action (link.ActionClick, pages, firstPage) : "");
 			for (int i = 0; i < pages.Count; i++) {
 				var p = pages [i];
-				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber, Appearance); return numbers [a]; }).ToList ();
-				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber, Appearance))).ToList ();
+				var annots = p.Annotations.Select (a => { objects [numbers [a] - 1] = AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber, Linked); return numbers [a]; }).ToList ();
+				var flattened = p.Flattened.Select (a => Add (AnnotationBody (a, firstPage + i, layers, numbers, MeasureNumber, Linked))).ToList ();
 				var ports = (p.ViewPortWholePage == null ? p.ViewPorts : p.ViewPorts.Prepend (p.ViewPortWholePage)).Select (v => Add ("<< /Type /Viewport /BBox " + Box (v.Rect)
 					+ (v.Name != null ? " /Name " + Text (v.Name) : "") + (v.Measure != null ? " /Measure " + MeasureNumber (v.Measure) + " 0 R" : "")
 					+ (v == p.ViewPortWholePage ? " /BBWholePage true" : "") + " >>")).ToList ();
@@ -230,6 +232,30 @@ namespace Mirilix.PDF
 				sb.Append (" /QuadPoints [").Append (string.Join (" ", t.QuadRects.Select (q => string.Join (" ", new [] { q.Left, q.Bottom, q.Right, q.Bottom, q.Left, q.Top, q.Right, q.Top }.Select (N))))).Append (']');
 			return sb.Append (pAppearance (a)).Append (" /BBType /").Append (a.Type).Append (" /BBData ").Append (Text (a.GetData ())).Append (" >>").ToString ();
 		}
+
+		/// <summary>A link's action dictionary (/A) of each kind the link dialog makes, as PDF 32000 12.6.4 gives it: a URI, a
+		/// page of this document (/D: the page's reference and its view), a page of another file (/F; the page by its index) or
+		/// a file to launch; nothing for another.</summary>
+		static string Action (AAction pAction, List<Page> pPages, int pFirstPage)
+		{
+			switch (pAction) {
+			case ActionURI u: return " /A << /S /URI /URI " + Literal (u.URI ?? "") + " >>";
+			case ActionLaunch l: return " /A << /S /Launch /F " + Literal (l.FileName ?? "") + " >>";
+			case ActionGoTo g when g.Page != null && pPages.Contains (g.Page):
+				return " /A << /S /GoTo /D " + Dest (g.Destination, (pFirstPage + pPages.IndexOf (g.Page)) + " 0 R") + " >>";
+			case ActionGoToR r when r.Destination.Page != null || r.RemotePageIndex >= 0:
+				return " /A << /S /GoToR /F " + Literal (r.FileName ?? r.Destination.Page?.Document?.FileName ?? "") + " /D " + Dest (r.Destination, (r.Destination.Page?.Index ?? r.RemotePageIndex).ToString ()) + " >>";
+			}
+			return "";
+		}
+
+		/// <summary>A destination array: the page (a reference, or an index in another file) and its view with its numbers.</summary>
+		static string Dest (Destination d, string pPage)
+			=> "[" + pPage + (d.DesintationType == Destination.DestinationTypeEnu.XYZ ? " /XYZ" : d.DesintationType == Destination.DestinationTypeEnu.FitR ? " /FitR"
+				: " /" + d.DesintationType) + string.Concat (d.Params.Select (p => " " + N (p))) + "]";
+
+		/// <summary>A PDF literal string of the text's UTF-8 bytes; its backslashes, parentheses and '>' escaped.</summary>
+		static string Literal (string s) => "(" + Regex.Replace (Encoding.Latin1.GetString (Encoding.UTF8.GetBytes (s)), @"[\\()>]", @"\$0") + ")";
 
 		/// <summary>PDF's rectilinear measure dictionary: the ratio shown (/R), the X axis's units (/X: the target unit, whose /C
 		/// turns points into it at the measure's scale, and its further links), distances (/D) and areas (/A) in the target

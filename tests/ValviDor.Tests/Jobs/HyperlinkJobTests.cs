@@ -25,7 +25,8 @@ namespace ValviDor.Tests.Jobs
 		public void LinkDialogRefusesAnEmptyUrlAndAClickOpensTheLink()
 		{
 			Launched.Start();
-			var doc = Launched.Open(Launched.WritePdf("links.pdf", 2));
+			string path = Launched.WriteTextPdf("links.pdf", Enumerable.Range(1, 4).Select(i => (612, 792, 0, new[] { "Sheet " + i })).ToArray());
+			var doc = Launched.Open(path);
 			try
 			{
 				bool refused = false;
@@ -67,6 +68,33 @@ namespace ValviDor.Tests.Jobs
 					Assert.Null(Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 				});
 				Assert.Contains("Open https://example.com/plans", opened);
+
+				// a second link, dragged below it, made in the dialog to jump to page 4: its row clicked, this file picked, the page typed, OK
+				NSApplication.QueueModalAnswer(w =>
+				{
+					var view = ((HyperlinkEditActionDialog)w).ActionView;
+					Pages.PagesTests.Click(view.RadioButtons, 0);
+					NSApplication.QueueAnswers("links.pdf");
+					KeyboardShortcutJobTests.ClickIn(view.JumpToPageControl.DocumentDropdown);
+					KeyboardShortcutJobTests.ClickIn(view.JumpToPageControl.PageUpDown.TextField);
+					KeyboardShortcutJobTests.Type("\b4");
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
+				});
+				Run("Markup.Hyperlink");
+				Launched.OnMain(() => { Canvas.DragAt(100, 300, 80, 30); Input.SetDefaultInteraction(); });
+				var jump = Launched.OnMain(() => doc.DocCatalog.Pages[0].Annotations.OfType<AnnotationHyperlink>().Last().RectangleF);
+				// saved, closed and opened again: the file holds each link's action, and a click on each still runs it
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				string file = System.Text.Encoding.Latin1.GetString(File.ReadAllBytes(path));
+				Assert.Matches(@"/A << /S /URI /URI \(https://example.com/plans\)", file);
+				Assert.Matches(@"/A << /S /GoTo /D \[\d+ 0 R /", file);
+				doc = Launched.Open(path);
+				opened = Launched.Printed(() => Launched.OnMain(() => Canvas.ClickAt(bounds.CenterPoint.X, bounds.CenterPoint.Y)));
+				Assert.Contains("Open https://example.com/plans", opened);
+				Launched.OnMain(() => Canvas.ClickAt(jump.CenterPoint.X, jump.CenterPoint.Y));
+				Assert.Equal(3, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 			}
 			finally
 			{

@@ -34,7 +34,11 @@ namespace Mirilix.PDF.Actions
 	{
 		public string RemoteFileName { get => FileName; set => FileName = value; }
 		public Document RemoteDocument { get; set; }
-		public Destination RemoteDestination => RemoteDocument != null ? Destination : null;
+		/// <summary>The index of the page in the other file, where the action was read from a file (its page is not open).</summary>
+		public int RemotePageIndex { get; set; } = -1;
+		/// <summary>The view in the other document, once it is open: on the page given, else on its page at RemotePageIndex.</summary>
+		public Destination RemoteDestination => RemoteDocument == null ? null : Destination.Page != null || RemotePageIndex < 0 || RemotePageIndex >= RemoteDocument.Pages.Count
+			? Destination : new Destination (RemoteDocument.Pages [RemotePageIndex], Destination.DesintationType, Destination.Params);
 
 		/// <summary>The document the action goes to, when it is open; otherwise pDocument is left as it is.</summary>
 		public bool TryLoadRemoteDocument (ref Document pDocument)
