@@ -372,7 +372,7 @@ namespace ValviDor.Tests.Studio
 		/// <summary>In Bob's project Yard, whose folder Plans holds A101.pdf and the folder Details, the dashboard's tree
 		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.
 		/// A folder Bob adds is listed on the dashboard's tree and page once Sync is picked in its project menu; so is a file he
-		/// adds to the folder shown, which stays shown, under its path.</summary>
+		/// adds to the folder shown, which stays shown, under its path (also a folder two levels down).</summary>
 		[Fact]
 		public void ADashboardSubfolderRowHasItsDisclosureAndItOpensTheFolder()
 		{
@@ -410,6 +410,20 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
 				Wait(() => Launched.OnMain(() => tab.ViewModel.Documents.Explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Details", "A101.pdf", "B.pdf" })
 					&& Views<BreadcrumbButton>(tab.ViewManager.View).Select(b => b.Title).SequenceEqual(new[] { "Yard", "Plans" })));
+				// Details shown (its tile double-clicked) and Yard joined again by its ID (its top folder listed afresh, Plans then
+				// fetched again by the Sync's listing); Bob adds Details/Sections and Details/D2.pdf; Sync: the path stays whole
+				var explorer = tab.ViewModel.Documents.Explorer;
+				DoubleClickIn(Launched.OnMain(() => Views<ExplorerCollectionView>(tab.ViewManager.View).Single(v => v.DataContext == explorer).VisibleItems
+					.OfType<ExplorerItem>().Single(i => ((IStudioItemViewModel)i.DataContext).Name == "Details").View));
+				Wait(() => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "D1.pdf" })));
+				JoinById(id);
+				Wait(() => Launched.OnMain(() => project.FileTree.RootNode.ChildFolders.All(f => f.HasDummyChild)));
+				s_server.AddProjectFile(id, "Plans/Details/Sections/S2.pdf", s_original);
+				s_server.AddProjectFile(id, "Plans/Details/D2.pdf", s_original);
+				NSApplication.QueueAnswers(Strings.StrSync);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
+				Wait(() => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Sections", "D1.pdf", "D2.pdf" })
+					&& Views<BreadcrumbButton>(tab.ViewManager.View).Select(b => b.Title).SequenceEqual(new[] { "Yard", "Plans", "Details" })));
 			}
 			finally
 			{

@@ -126,7 +126,8 @@ namespace ValviDor.ViewModel.Core.Studio
             if (pCurrent == pTarget)
                 return true;
 
-            var children = pCurrent.Directories?.Result;
+            // the load's own result: Result is taken a moment after the load ends (a Sync may select a folder in between)
+            var children = pCurrent.Directories is { Task.IsCompletedSuccessfully: true } directories ? directories.Task.Result : null;
             if (children != null)
             {
                 foreach (var child in children.OfType<IDirectoryViewModel>())
