@@ -106,7 +106,8 @@ namespace AppKit
 			return true;
 		}
 
-		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange (0, (StringValue ?? string.Empty).Length), NextResponder = NextResponder };
+		// as AppKit's field editor, its next responder is the field it edits
+		NSText MakeEditor () => new NSTextView { Value = StringValue, SelectedRange = new NSRange (0, (StringValue ?? string.Empty).Length), NextResponder = this };
 
 		public override bool ResignFirstResponder ()
 		{
@@ -131,9 +132,11 @@ namespace AppKit
 				if (!OnActivated ())
 					Window?.KeyDown (theEvent);
 			} else if (chars == "\t" || chars == "\u0019") {
+				// the window the field was in: ending the edit may take the field out of it
+				var window = Window;
 				if (CurrentEditor != null)
 					EndEditing (CurrentEditor);
-				Window.SelectKeyView (this, chars == "\t");
+				window.SelectKeyView (this, chars == "\t");
 			} else
 				Edit (editor => {
 					if (chars == "\uF700" || chars == "\uF701")

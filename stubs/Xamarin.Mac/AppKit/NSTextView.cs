@@ -1,5 +1,6 @@
 // Stand-in for Apple's AppKit (Xamarin.Mac): NSTextView.
 using System;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -113,12 +114,15 @@ namespace AppKit
 		/// and the delegate's textView:doCommandBySelector: and do nothing more when answered; Backspace and forward Delete
 		/// remove the selection, else one character before or after the insertion point; the Left and Right arrows move the
 		/// insertion point; other characters (Return and Tab unanswered too) are typed through InsertText; Escape is
-		/// cancelOperation:, sent to the text view when it answers it; Command keys, other control keys and the other function
-		/// keys (Up, Down, pages) go up the responder chain.</summary>
+		/// cancelOperation:, sent to the text view when it answers it, else to the field it edits when that answers it; Command
+		/// keys, other control keys and the other function keys (Up, Down, pages) go up the responder chain (a field editor's
+		/// past its field, which gave them to it).</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
 			var range = SelectedRange;
+			// the field this edits as its field editor, which gave it the key
+			var field = NextResponder is NSTextField edited && edited.CurrentEditor == this ? edited : null;
 			if (Offer (theEvent, command => DoCommandBySelector?.Invoke (this, command) == true || TextDelegate?.DoCommandBySelector (this, command) == true))
 				return;
 			if (chars == "\u007f" || chars == "\uF728") {
@@ -132,10 +136,10 @@ namespace AppKit
 			else if (chars.Length > 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
 				&& (chars [0] >= ' ' && (chars [0] < '\uF700' || chars [0] > '\uF8FF') || chars [0] == '\r' || chars [0] == '\t'))
 				InsertText (new NSString (chars));
-			else if (chars == "\u001b" && RespondsToSelector (new Selector ("cancelOperation:")))
-				PerformSelector (new Selector ("cancelOperation:"), this);
+			else if (chars == "\u001b" && new NSResponder [] { this, field }.FirstOrDefault (r => r?.RespondsToSelector (new Selector ("cancelOperation:")) == true) is NSResponder answering)
+				answering.PerformSelector (new Selector ("cancelOperation:"), this);
 			else
-				base.KeyDown (theEvent);
+				(field != null ? field.NextResponder : NextResponder)?.KeyDown (theEvent);
 		}
 
 		public override void DidChangeText ()

@@ -14,15 +14,15 @@ namespace ValviDor.Tests.Jobs
 		static void Run(string pKey) => Launched.OnMain(() => Launched.Core.FeatureManager[pKey].Execute(null, EventArgs.Empty));
 
 		/// <summary>Types the name, key by key, into the editor laid over the bookmark's row (its text selected as it
-		/// became first responder, so the name typed replaces it), then Return, which ends the edit.</summary>
-		static void Name(string pTitle) => Launched.OnMain(() =>
+		/// became first responder, so the name typed replaces it), then Return (or pEnd, Tab), which ends the edit.</summary>
+		static void Name(string pTitle, string pEnd = "\r") => Launched.OnMain(() =>
 		{
 			var field = (NSTextField)Launched.Core.MainViewController.Window.FirstResponder;
 			Assert.True(field.IsDescendantOf(Outline()));
 			// (after a relaunch in this process the dock's tabs are still in the first launch's window, which showing a tab
 			// makes key: the field is its first responder too, as in a new process's one main window)
 			field.Window.MakeFirstResponder(field);
-			KeyboardShortcutJobTests.Type(pTitle + "\r");
+			KeyboardShortcutJobTests.Type(pTitle + pEnd);
 		});
 
 		internal static T Find<T>(NSView pView, Func<T, bool> pWhich) where T : NSView =>
@@ -102,9 +102,10 @@ namespace ValviDor.Tests.Jobs
 				Run("EditBookmark");
 				Assert.Equal(Mirilix.Types.Core.Enums.OutlineItemFlagEnu.BoldFlag, doc.DocCatalog.Outline.Children.Single().Flags);
 				Assert.Equal(new[] { "Plan" }, Rows());
-				// renamed in its properties, the bookmark is renamed again by a double-click on its row, typed over its name
+				// renamed in its properties, the bookmark is renamed again by a double-click on its row, typed over its name,
+				// then Tab (the field, gone from its row as the edit ends, moves on in its window)
 				ClickRow(Outline(), 0, 2);
-				Name("Plans");
+				Name("Plans", "\t");
 				Run("AddChildBookmark");
 				Name("Sheet A");
 				var plans = doc.DocCatalog.Outline.Children.Single();

@@ -353,6 +353,21 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal("2", editor.StringValue);
 			Launched.OnMain(() => { editor.StringValue = "A-2"; editor.EndEditing(null); });
 			Assert.Equal(new[] { "1", "A-2", "3" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
+			// on page 3, clicked (the caret at the end), typed over, then Escape: the editor goes and the label stays
+			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex = 2);
+			Run("Document.PageLabelRename");
+			var row3 = Launched.OnMain(() => table.GetView(0, 2, false));
+			Assert.Equal("B-3", Launched.OnMain(() =>
+			{
+				var field = row3.Subviews.OfType<NSTextField>().Single();
+				Jobs.KeyboardShortcutJobTests.WheelTo(field, field.Bounds);
+				Jobs.KeyboardShortcutJobTests.ClickIn(field);
+				Jobs.KeyboardShortcutJobTests.Type("\bB-3");
+				return field.StringValue;
+			}));
+			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
+			Assert.Empty(Launched.OnMain(() => row3.Subviews.OfType<NSTextField>().ToArray()));
+			Assert.Equal("3", doc.Pages[2].PageLabel(false));
 
 			// the rename enables Save; saving, behind the registration call Save makes
 			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.Save"].Enabled));
