@@ -274,9 +274,9 @@ namespace AppKit
 			return IsItemExpanded (item) ? (item, 0) : (parent, index + 1);
 		}
 
-		public virtual void InsertItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
-		public virtual void RemoveItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) { m_rows = null; }
-		public virtual void MoveItem (nint fromIndex, NSObject oldParent, nint toIndex, NSObject newParent) { m_rows = null; }
+		public virtual void InsertItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) => RowsChange (() => { });
+		public virtual void RemoveItems (NSIndexSet indexes, NSObject parent, NSTableViewAnimation animationOptions) => RowsChange (() => { });
+		public virtual void MoveItem (nint fromIndex, NSObject oldParent, nint toIndex, NSObject newParent) => RowsChange (() => { });
 
 	}
 }

@@ -501,6 +501,25 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Rectangle");
 			Drag(new BBPointF(100, 100), new BBPointF(220, 200));
 			Assert.Same(Assert.Single(first.Pages[1].Annotations), selectedRow());
+			// then an ellipse drawn there: its Subject cell, brought into view and double-clicked, opens its field; clicked into,
+			// its subject erased with Backspace, 'Door' typed and Return set its subject
+			Run("Markup.Ellipse");
+			Drag(new BBPointF(300, 100), new BBPointF(400, 200));
+			var ellipse = (AnnotationMarkup)first.Pages[1].Annotations.Last();
+			Launched.OnMain(() =>
+			{
+				var header = table.HeaderView.GetHeaderRect(Array.FindIndex(table.TableColumns(), c => c.HeaderCell.Title == "Subject"));
+				var row = table.RectForRow(Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == ellipse));
+				var cell = new CoreGraphics.CGRect(header.X, row.Y, header.Width, row.Height);
+				Jobs.KeyboardShortcutJobTests.WheelTo(table, cell);
+				var at = table.ConvertPointToView(new CoreGraphics.CGPoint(cell.GetMidX(), cell.GetMidY()), null);
+				foreach (nint clicks in new nint[] { 1, 2 })
+					foreach (var type in new[] { AppKit.NSEventType.LeftMouseDown, AppKit.NSEventType.LeftMouseUp })
+						AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(type, at, 0, 0, table.Window.WindowNumber, null, 0, clicks, 1));
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSTextField>(table, f => f.GetType().Name == "MarkupListTextField"));
+				Jobs.KeyboardShortcutJobTests.Type(new string('\b', ellipse.Subject.Length) + "Door\r");
+			});
+			Assert.Equal("Door", ellipse.Subject);
 
 			// a Number column and a Room column imported from a file as opening it does; the value typed in Cost's cell
 			// shows (Room, after it, left empty), the Colour column shows the markup's colour; they and the status read
