@@ -151,8 +151,9 @@ namespace AppKit
 			if (editor.Value != before) {
 				if (m_begun != editor) {
 					m_begun = editor;
-					Delegate?.EditingBegan (new NSNotification ("NSControlTextDidBeginEditingNotification", this, null));
-					EditingBegan?.Invoke (this, EventArgs.Empty);
+					var began = new NSNotification ("NSControlTextDidBeginEditingNotification", this, null);
+					Delegate?.EditingBegan (began);
+					EditingBegan?.Invoke (began, EventArgs.Empty);
 				}
 				StringValue = editor.Value;
 				DidChange (null);
@@ -200,8 +201,9 @@ namespace AppKit
 
 		internal void OnEditingEnded ()
 		{
-			Delegate?.EditingEnded (new NSNotification ("NSControlTextDidEndEditingNotification", this, null));
-			EditingEnded?.Invoke (this, EventArgs.Empty);
+			var ended = new NSNotification ("NSControlTextDidEndEditingNotification", this, null);
+			Delegate?.EditingEnded (ended);
+			EditingEnded?.Invoke (ended, EventArgs.Empty);
 		}
 
 		public static NSTextField CreateLabel (string stringValue)

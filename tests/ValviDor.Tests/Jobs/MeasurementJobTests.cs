@@ -269,6 +269,28 @@ namespace ValviDor.Tests.Jobs
 				var perimeter = doc.Pages[0].Annotations.OfType<AnnotationMeasurePerimeter>().Single();
 				Assert.Equal(10, perimeter.GetPerimeterScaled(), 3);
 				Assert.Equal(perimeter.MeasurementText, perimeter.Contents);
+
+				// the tab's scale boxes (scrolled to): '2' typed in the first (with a slip), Tab, '20' in the second, Return; a click
+				// on the page gives it the keys back; a 2 in length then reads 50.8 ft (its clicks land on whole screen points, so its
+				// reading is taken per 2 in) and is saved with that scale
+				var boxes = Launched.OnMain(() => ((MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"]).ScaleView.ScaleControl);
+				Launched.OnMain(() =>
+				{
+					KeyboardShortcutJobTests.WheelTo(boxes.BaseScale, boxes.BaseScale.Bounds);
+					KeyboardShortcutJobTests.ClickIn(boxes.BaseScale);
+					KeyboardShortcutJobTests.Type(new string('\b', boxes.BaseScale.StringValue.Length) + "3\b2\t20\r");
+				});
+				Assert.Equal(("2", "20"), Launched.OnMain(() => (boxes.BaseScale.StringValue, boxes.TargetScale.StringValue)));
+				Assert.Equal("2 cm = 20 ft", Scale());
+				var length = Launched.OnMain(() =>
+				{
+					Canvas.ClickView(300, 700);
+					Tool("MeasureLength"); Canvas.Click(100, 650); Canvas.Click(244, 650); Launched.Core.InputManager.SetDefaultInteraction();
+					return doc.Pages[0].Annotations.OfType<AnnotationLine>().Last();
+				});
+				Assert.Equal(50.8, length.GetLengthScaled() * 144 / length.LengthPoints, 3);
+				Launched.OnMain(() => doc.Save());
+				Assert.Contains("/R <FEFF" + Convert.ToHexString(System.Text.Encoding.BigEndianUnicode.GetBytes("2 cm = 20 ft")) + ">", System.IO.File.ReadAllText(path));
 			}
 			finally
 			{
