@@ -43,7 +43,9 @@ namespace ValviDor.Tests.Jobs
 					NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrOk);
 					dialog.OkPressed();
 					refused &= w.IsVisible;
-					dialog.ActionView.HyperlinkField.StringValue = "https://example.com/plans";
+					// the address typed into its field, key by key, with a slip put right
+					KeyboardShortcutJobTests.ClickIn(dialog.ActionView.HyperlinkField);
+					KeyboardShortcutJobTests.Type("https://example.con\bm/plans");
 					dialog.OkPressed();
 				});
 				// the Hyperlink tool: a drag over the page opens the link dialog
