@@ -27,6 +27,7 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			string path = Launched.WriteTextPdf("links.pdf", Enumerable.Range(1, 4).Select(i => (612, 792, 0, new[] { "Sheet " + i })).ToArray());
 			var doc = Launched.Open(path);
+			Mirilix.PDF.Document other = null;
 			try
 			{
 				bool refused = false;
@@ -71,20 +72,36 @@ namespace ValviDor.Tests.Jobs
 				});
 				Assert.Contains("Open https://example.com/plans", opened);
 
-				// a second link, dragged below it, made in the dialog to jump to page 4: its row clicked, this file picked, the page typed, OK
-				NSApplication.QueueModalAnswer(w =>
+				// a link dragged below it (at pY), made in the dialog to jump to a page of an open file: its row clicked, the file picked, the page typed, OK
+				BBRectangleF Jump(string pFile, string pPage, float pY)
 				{
-					var view = ((HyperlinkEditActionDialog)w).ActionView;
-					Pages.PagesTests.Click(view.RadioButtons, 0);
-					NSApplication.QueueAnswers("links.pdf");
-					KeyboardShortcutJobTests.ClickIn(view.JumpToPageControl.DocumentDropdown);
-					KeyboardShortcutJobTests.ClickIn(view.JumpToPageControl.PageUpDown.TextField);
-					KeyboardShortcutJobTests.Type("\b4");
-					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
-				});
-				Run("Markup.Hyperlink");
-				Launched.OnMain(() => { Canvas.DragAt(100, 300, 80, 30); Input.SetDefaultInteraction(); });
-				var jump = Launched.OnMain(() => doc.DocCatalog.Pages[0].Annotations.OfType<AnnotationHyperlink>().Last().RectangleF);
+					NSApplication.QueueModalAnswer(w =>
+					{
+						var view = ((HyperlinkEditActionDialog)w).ActionView;
+						Pages.PagesTests.Click(view.RadioButtons, 0);
+						NSApplication.QueueAnswers(pFile);
+						KeyboardShortcutJobTests.ClickIn(view.JumpToPageControl.DocumentDropdown);
+						KeyboardShortcutJobTests.ClickIn(view.JumpToPageControl.PageUpDown.TextField);
+						KeyboardShortcutJobTests.Type("\b" + pPage);
+						KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
+					});
+					Run("Markup.Hyperlink");
+					Launched.OnMain(() => { Canvas.DragAt(100, pY, 80, 30); Input.SetDefaultInteraction(); });
+					return Launched.OnMain(() => doc.DocCatalog.Pages[0].Annotations.OfType<AnnotationHyperlink>().Last().RectangleF);
+				}
+				var jump = Jump("links.pdf", "4", 300);
+				// and to page 2 of another open file: a click shows that file's tab at that page (also once saved and opened again)
+				string otherPath = Launched.WriteTextPdf("other.pdf", (612, 792, 0, new[] { "Other 1" }), (612, 792, 0, new[] { "Other 2" }));
+				other = Launched.Open(otherPath);
+				Launched.OnMain(() => Launched.Core.ActivateDocument(doc));
+				var remote = Jump("other.pdf", "2", 400);
+				void ClickRemote()
+				{
+					Launched.OnMain(() => Canvas.ClickAt(remote.CenterPoint.X, remote.CenterPoint.Y));
+					Assert.Equal((other, 1), Launched.OnMain(() => (Launched.Core.ActiveDocument, Launched.Core.ActiveDocumentContext.ActivePageIndex)));
+					Canvas.Close(other);
+				}
+				ClickRemote();
 				// saved, closed and opened again: the file holds each link's action, and a click on each still runs it
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => doc.Save());
@@ -92,7 +109,11 @@ namespace ValviDor.Tests.Jobs
 				string file = System.Text.Encoding.Latin1.GetString(File.ReadAllBytes(path));
 				Assert.Matches(@"/A << /S /URI /URI \(https://example.com/plans\)", file);
 				Assert.Matches(@"/A << /S /GoTo /D \[\d+ 0 R /", file);
+				Assert.Matches(@"/A << /S /GoToR /F \([^)]*/other\.pdf\) /D \[1 /", file);
+				other = Launched.Open(otherPath);
 				doc = Launched.Open(path);
+				ClickRemote();
+				Launched.OnMain(() => Launched.Core.ActivateDocument(doc));
 				opened = Launched.Printed(() => Launched.OnMain(() => Canvas.ClickAt(bounds.CenterPoint.X, bounds.CenterPoint.Y)));
 				Assert.Contains("Open https://example.com/plans", opened);
 				Launched.OnMain(() => Canvas.ClickAt(jump.CenterPoint.X, jump.CenterPoint.Y));
@@ -100,8 +121,7 @@ namespace ValviDor.Tests.Jobs
 			}
 			finally
 			{
-				Launched.OnMain(() => { doc.IsDirty = false; });
-				Launched.Menu("File > Close");
+				Canvas.Close(new[] { other, doc }.Where(d => Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.Contains(d))).ToArray());
 			}
 		}
 	}

@@ -67,7 +67,7 @@ namespace Mirilix.PDF.Actions
 		public void EditFitR (Document pSource, Document pEmbedded, Page pPage, BBRectangleF pRect, bool pRebuild) { EmbeddedDocument = pEmbedded; m_oGoTo.EditFitR (pPage, pRect); }
 	}
 
-	/// <summary>Go to a view in another file; the view is held as a GoTo holds it.</summary>
+	/// <summary>Go to a view in another file; the view is held as a GoTo holds it, and a page given names the file.</summary>
 	public partial class ActionGoToR : AAction
 	{
 		readonly ActionGoTo m_oGoTo;
@@ -75,10 +75,10 @@ namespace Mirilix.PDF.Actions
 		public string FileName { get; set; }
 		public Destination Destination => m_oGoTo.Destination;
 
-		public void EditXYZ (Page pPage, BBPointF pPoint, float pZoom, bool pRebuild = false) => m_oGoTo.EditXYZ (pPage, pPoint, pZoom, pRebuild);
-		public void EditFit (Page pPage, bool pRebuild = false) => m_oGoTo.EditFit (pPage, pRebuild);
-		public void EditFitH (Page pPage, float pTop, bool pRebuild = false) => m_oGoTo.EditFitH (pPage, pTop, pRebuild);
-		public void EditFitR (Page pPage, BBRectangleF pRect, bool pRebuild = false) => m_oGoTo.EditFitR (pPage, pRect, pRebuild);
+		public void EditXYZ (Page pPage, BBPointF pPoint, float pZoom, bool pRebuild = false) { FileName = pPage?.Document?.FileName ?? FileName; m_oGoTo.EditXYZ (pPage, pPoint, pZoom, pRebuild); }
+		public void EditFit (Page pPage, bool pRebuild = false) { FileName = pPage?.Document?.FileName ?? FileName; m_oGoTo.EditFit (pPage, pRebuild); }
+		public void EditFitH (Page pPage, float pTop, bool pRebuild = false) { FileName = pPage?.Document?.FileName ?? FileName; m_oGoTo.EditFitH (pPage, pTop, pRebuild); }
+		public void EditFitR (Page pPage, BBRectangleF pRect, bool pRebuild = false) { FileName = pPage?.Document?.FileName ?? FileName; m_oGoTo.EditFitR (pPage, pRect, pRebuild); }
 	}
 
 	public partial class ActionURI : AAction
