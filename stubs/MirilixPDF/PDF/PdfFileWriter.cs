@@ -241,18 +241,17 @@ namespace Mirilix.PDF
 			switch (pAction) {
 			case ActionURI u: return " /A << /S /URI /URI " + Literal (u.URI ?? "") + " >>";
 			case ActionLaunch l: return " /A << /S /Launch /F " + Literal (l.FileName ?? "") + " >>";
-			case ActionGoTo g when g.Page != null && pPages.Contains (g.Page):
+			case ActionGoTo g when pPages.Contains (g.Page):
 				return " /A << /S /GoTo /D " + Dest (g.Destination, (pFirstPage + pPages.IndexOf (g.Page)) + " 0 R") + " >>";
 			case ActionGoToR r when r.Destination.Page != null || r.RemotePageIndex >= 0:
-				return " /A << /S /GoToR /F " + Literal (r.FileName ?? r.Destination.Page?.Document?.FileName ?? "") + " /D " + Dest (r.Destination, (r.Destination.Page?.Index ?? r.RemotePageIndex).ToString ()) + " >>";
+				return " /A << /S /GoToR /F " + Literal (r.FileName ?? "") + " /D " + Dest (r.Destination, (r.Destination.Page?.Index ?? r.RemotePageIndex).ToString ()) + " >>";
 			}
 			return "";
 		}
 
 		/// <summary>A destination array: the page (a reference, or an index in another file) and its view with its numbers.</summary>
 		static string Dest (Destination d, string pPage)
-			=> "[" + pPage + (d.DesintationType == Destination.DestinationTypeEnu.XYZ ? " /XYZ" : d.DesintationType == Destination.DestinationTypeEnu.FitR ? " /FitR"
-				: " /" + d.DesintationType) + string.Concat (d.Params.Select (p => " " + N (p))) + "]";
+			=> "[" + pPage + " /" + new [] { "XYZ", "Fit", "FitH", "FitBH", "FitR" } [(int) d.DesintationType] + string.Concat (d.Params.Select (p => " " + N (p))) + "]";
 
 		/// <summary>A PDF literal string of the text's UTF-8 bytes; its backslashes, parentheses and '>' escaped.</summary>
 		static string Literal (string s) => "(" + Regex.Replace (Encoding.Latin1.GetString (Encoding.UTF8.GetBytes (s)), @"[\\()>]", @"\$0") + ")";

@@ -506,17 +506,17 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Ellipse");
 			Drag(new BBPointF(300, 100), new BBPointF(400, 200));
 			var ellipse = (AnnotationMarkup)first.Pages[1].Annotations.Last();
+			var subject = Launched.OnMain(() =>
+			{
+				var cell = table.GetView(Array.FindIndex(table.TableColumns(), c => c.HeaderCell.Title == "Subject"),
+					Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == ellipse), false);
+				Jobs.KeyboardShortcutJobTests.WheelTo(cell, cell.Bounds);
+				return cell;
+			});
+			Studio.StudioProjectTests.DoubleClickIn(subject);
 			Launched.OnMain(() =>
 			{
-				var header = table.HeaderView.GetHeaderRect(Array.FindIndex(table.TableColumns(), c => c.HeaderCell.Title == "Subject"));
-				var row = table.RectForRow(Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == ellipse));
-				var cell = new CoreGraphics.CGRect(header.X, row.Y, header.Width, row.Height);
-				Jobs.KeyboardShortcutJobTests.WheelTo(table, cell);
-				var at = table.ConvertPointToView(new CoreGraphics.CGPoint(cell.GetMidX(), cell.GetMidY()), null);
-				foreach (nint clicks in new nint[] { 1, 2 })
-					foreach (var type in new[] { AppKit.NSEventType.LeftMouseDown, AppKit.NSEventType.LeftMouseUp })
-						AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(type, at, 0, 0, table.Window.WindowNumber, null, 0, clicks, 1));
-				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSTextField>(table, f => f.GetType().Name == "MarkupListTextField"));
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSTextField>(subject, f => f.GetType().Name == "MarkupListTextField"));
 				Jobs.KeyboardShortcutJobTests.Type(new string('\b', ellipse.Subject.Length) + "Door\r");
 			});
 			Assert.Equal("Door", ellipse.Subject);

@@ -749,7 +749,7 @@ namespace ValviDor.Tests.Studio
 
 		/// <summary>A double click in the middle of the view, in its window: two clicks, the second of click count 2, sent
 		/// as AppKit sends them (NSApplication.SendEvent), to its window (which the view may leave at the second).</summary>
-		static void DoubleClickIn(NSView pView) => Launched.OnMain(() =>
+		internal static void DoubleClickIn(NSView pView) => Launched.OnMain(() =>
 		{
 			var (at, window) = (pView.ConvertPointToView(new CoreGraphics.CGPoint(pView.Bounds.Width / 2, pView.Bounds.Height / 2), null), pView.Window);
 			foreach (int count in new[] { 1, 2 })
