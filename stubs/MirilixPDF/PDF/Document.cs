@@ -138,9 +138,10 @@ namespace Mirilix.PDF
 						page.ViewPorts.Add (port);
 				}
 			}
-			// each link's action (/A), once the pages it may go to are read
+			// each link's action (/A), once the pages it may go to are read; the pages' object numbers, which the outline's items name too
+			var pageNumbers = pages.Select (p => p.Number).ToList ();
 			foreach (var (link, number) in links)
-				link.ActionClick = PdfFileReader.ReadAction (objects [number], this, pages.Select (p => p.Number).ToList ());
+				link.ActionClick = PdfFileReader.ReadAction (objects [number], this, pageNumbers);
 			// each reply answers the markup its /IRT names
 			foreach (var (reply, irt) in replies)
 				if (reply is AnnotationMarkup markup && read.TryGetValue (irt, out var to) && to is AnnotationMarkup parent)
@@ -154,7 +155,7 @@ namespace Mirilix.PDF
 					DocumentInfo.SetInfo (kv.Key, kv.Value);
 				else
 					DocumentInfo.SetCustomInfo (kv.Key, kv.Value);
-			var outline = PdfFileReader.ReadOutline (objects, pages.Select (p => p.Number).ToList ());
+			var outline = PdfFileReader.ReadOutline (objects, pageNumbers);
 			if (outline.Count > 0)
 				AddOutlineItems (this, DocCatalog.CreateOutline (), outline);
 		}
