@@ -96,13 +96,17 @@ namespace AppKit
 		/// control:textView:doCommandBySelector:, and do nothing more when answered. Return, Tab or the field giving up first
 		/// responder end the edit (EditingEnded); Return then sends the field's action or, when the field sends none, goes on to the
 		/// window, which presses its default button (a page field's Return goes to its page and leaves its dialog open),
-		/// Tab and Shift-Tab make the next and previous key view first responder.</summary>
+		/// Tab and Shift-Tab make the next and previous key view first responder. Told to become first responder by its
+		/// caller, as by its window, the field begins editing with its editor the window's first responder (the field stands
+		/// for it there), so the keys typed next reach it.</summary>
 		public override bool BecomeFirstResponder ()
 		{
 			if (!base.BecomeFirstResponder ())
 				return false;
-			if (Editable)
+			if (Editable) {
 				CurrentEditor = MakeEditor ();
+				Window?.TakeFirstResponder (this);
+			}
 			return true;
 		}
 

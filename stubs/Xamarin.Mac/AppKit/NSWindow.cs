@@ -307,6 +307,15 @@ namespace AppKit
 			return true;
 		}
 
+		/// <summary>As AppKit's field beginning an edit makes its field editor first responder, with no second
+		/// becomeFirstResponder: the one before resigns (a refusal keeps it), and the responder given takes the keys.</summary>
+		internal void TakeFirstResponder (NSResponder aResponder)
+		{
+			var old = m_firstResponder;
+			m_firstResponder = null;
+			m_firstResponder = old == null || old == aResponder || old.ResignFirstResponder () ? aResponder : old;
+		}
+
 		/// <summary>As AppKit's own key view loop goes where the window sets none: the editable text field or text view after (else
 		/// before) the view, of the window's shown fields in reading order (top to bottom, then left to right), round from
 		/// the last to the first, becomes first responder.</summary>

@@ -368,11 +368,17 @@ namespace ValviDor.Tests.Pages
 			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 			Assert.Empty(Launched.OnMain(() => row3.Subviews.OfType<NSTextField>().ToArray()));
 			Assert.Equal("3", doc.Pages[2].PageLabel(false));
+			// page 1 right-clicked, Re-Label from its menu: the label typed at once, with a slip, and Return, no click in the field first
+			NSApplication.QueueAnswers(Strings.StrReLabel);
+			ClickThumbnail(table, 1, NSEventType.RightMouseDown);
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Coz\bver\r"));
+			Assert.Empty(Launched.OnMain(() => table.GetView(0, 0, false).Subviews.OfType<NSTextField>().ToArray()));
+			Assert.Equal(new[] { "Cover", "A-2", "3" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
 
 			// the rename enables Save; saving, behind the registration call Save makes
 			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.Save"].Enabled));
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
-			Assert.Equal("A-2", Reopen(path).Pages[1].PageLabel(false));
+			Assert.Equal(new[] { "Cover", "A-2", "3" }, Reopen(path).Pages.Select(p => p.PageLabel(false)).ToArray());
 			CloseAll();
 		}
 
