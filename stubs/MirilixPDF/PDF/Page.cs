@@ -90,6 +90,8 @@ namespace Mirilix.PDF
 			copy.Content.Append (Content);
 			foreach (var f in ContentFonts)
 				copy.ContentFonts [f.Key] = f.Value;
+			foreach (var g in ContentGStates)
+				copy.ContentGStates [g.Key] = g.Value;
 			copy.Overlaid.AddRange (Overlaid);
 			return copy;
 		}

@@ -16,7 +16,7 @@ using Mirilix.PDF.Outlines;
 namespace Mirilix.PDF
 {
 	/// <summary>
-	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, a link's action /A, a stamp cut from a page its /AP, plus /BBType and /BBData,
+	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, a link's action /A, a stamp its /AP (cut from a page, or placed from a stamp file), plus /BBType and /BBData,
 	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
@@ -24,7 +24,7 @@ namespace Mirilix.PDF
 	/// under /BBHeaderFooter, each on its layer by /OC; its view ports, /VP, the whole page's marked /BBWholePage), the layers (the catalog's /OCProperties: each /OCG's name, which
 	/// are hidden and locked, and their order and nesting, /Order), the custom markup columns (the catalog's /BBColumns), the page
 	/// labels set on pages, the outline and the document's information (/Info). Each page's own content is written back with its resources and the objects they
-	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts) is added to it, and pages overlaid on it are drawn as forms, each placed by its matrix and marked with its layer.
+	/// name, copied from the file the page came from; content built onto a page (a report's text and graphics, with its fonts and opacities) is added to it, and pages overlaid on it are drawn as forms, each placed by its matrix and marked with its layer.
 	/// </summary>
 	internal static class PdfFileWriter
 	{
@@ -58,13 +58,13 @@ namespace Mirilix.PDF
 			// a form of a page's content, with its resources and the objects they name, over the box
 			int Form (OwnContent own, BBRectangleF box) => Add ("<< /Type /XObject /Subtype /Form /BBox " + Box (box) + " /Resources "
 				+ Copy (own.Resources, own.Objects, objects, copied) + " /Length " + own.Stream.Length + " >>\nstream\n" + own.Stream + "\nendstream");
-			// a stamp made from an area of a page (SetPageAsStamp) shows it: its normal appearance is a form of that page's
-			// content over the area (its BBox)
+			// a stamp made from an area of a page (SetPageAsStamp) shows it, a stamp placed from a stamp file that file's first
+			// page: its normal appearance is a form of that page's content over the area or the page (its BBox)
 			string Appearance (Annotation a)
 			{
-				if (!(a is AnnotationBRXStamp s) || string.IsNullOrEmpty (s.ContentPDF))
+				if (!(a is AnnotationBRXStamp s) || string.IsNullOrEmpty (s.ContentPDF) && !PdfFileReader.IsPdf (s.BRXFileName))
 					return "";
-				var read = PdfFileReader.ReadPages (Convert.FromBase64String (s.ContentPDF), out var source);
+				var read = PdfFileReader.ReadPages (string.IsNullOrEmpty (s.ContentPDF) ? File.ReadAllBytes (s.BRXFileName) : Convert.FromBase64String (s.ContentPDF), out var source);
 				var own = read.Count == 0 ? null : PdfFileReader.ReadContent (read [0].Body, source);
 				return own == null ? "" : " /AP << /N " + Form (own, s.BBox) + " 0 R >>";
 			}
@@ -134,7 +134,7 @@ namespace Mirilix.PDF
 		}
 
 		/// <summary>The page's content stream and resources: its own content, with the objects its resources name, then the
-		/// content built onto it, with its fonts added to the resources; the pages overlaid on it as forms (pForm) drawn behind or
+		/// content built onto it, with its fonts and graphics states (opacities) added to the resources; the pages overlaid on it as forms (pForm) drawn behind or
 		/// in front, each placed by its matrix (cm) and marked with its layer (/OC).</summary>
 		static string Content (Page pPage, Func<string, int> pAdd, List<string> pObjects, Dictionary<(object, string), int> pCopied,
 			Func<OwnContent, BBRectangleF, int> pForm, Dictionary<OCGroup, int> pLayers)
@@ -150,9 +150,10 @@ namespace Mirilix.PDF
 			if (forms.Count > 0)
 				content = Draw (true) + "q\n" + content + "\nQ\n" + Draw (false);
 			int stream = pAdd ("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
-			// the entries added to the resources' dictionaries: the built fonts, the overlaid forms and their layers
+			// the entries added to the resources' dictionaries: the built fonts and graphics states, the overlaid forms and their layers
 			var added = new Dictionary<string, string> {
 				["Font"] = string.Join (" ", pPage.ContentFonts.Select (f => "/" + f.Key + " " + pAdd ("<< /Type /Font /Subtype /Type1 /BaseFont /" + f.Value.Replace (" ", "") + " >>") + " 0 R")),
+				["ExtGState"] = string.Join (" ", pPage.ContentGStates.Select (g => "/" + g.Key + " " + pAdd ("<< /Type /ExtGState /CA " + N (g.Value) + " /ca " + N (g.Value) + " >>") + " 0 R")),
 				["XObject"] = string.Join (" ", forms.Select (f => "/" + f.Name + " " + f.Form + " 0 R")),
 				["Properties"] = string.Join (" ", forms.Where (f => f.Layer > 0).Select (f => "/" + f.Name + " " + f.Layer + " 0 R")) };
 			string resources = own?.Resources ?? "<< >>";

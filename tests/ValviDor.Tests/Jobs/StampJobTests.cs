@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using AppKit;
 using Mac.Common;
 using Mirilix.PDF.Annotations;
@@ -49,6 +50,9 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(fields[4]);
 				KeyboardShortcutJobTests.Type(new string('\b', fields[3].StringValue.Length) + "G4 Tester");
 				labels += fields[2].StringValue + fields[4].StringValue;
+				// opacity 50 typed over the 100 it shows
+				KeyboardShortcutJobTests.ClickIn(fields[9]);
+				KeyboardShortcutJobTests.Type(new string('\b', fields[9].StringValue.Length) + "50");
 				KeyboardShortcutJobTests.Type("\r");
 			});
 			Launched.OnMain(() => Canvas.Run("CreateStamp"));
@@ -65,6 +69,33 @@ namespace ValviDor.Tests.Jobs
 			Assert.Matches(@"\n1 0 0 RG\n0 0 180 [\d.]+ re\nS\n", content);
 			Func<nfloat, string> part = c => ((int)(c * 255) / 255f).ToString("0.####", System.Globalization.CultureInfo.InvariantCulture);
 			Assert.Contains(part(picked.RedComponent) + " " + part(picked.GreenComponent) + " " + part(picked.BlueComponent) + " rg\nBT\n", content);
+
+			// placed on a page and saved, the stamp's appearance draws its content at the opacity typed: a graphics state with
+			// /CA and /ca 0.5 in the form's resources, set with gs before the border; read back, the stamp shows that file
+			string path = Launched.WriteTextPdf("opacity.pdf", (612, 792, 0, new[] { "Opacity check" }));
+			var doc = Launched.Open(path);
+			try
+			{
+				Assert.True(Launched.Menu("Markup > Stamp > Checked.pdf"));
+				Launched.OnMain(() => Canvas.Click(300, 400));
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				string saved = File.ReadAllText(path);
+				string Obj(string n) => Regex.Match(saved, @"(?<=\n)" + n + @" 0 obj\n(.*?)\nendobj", RegexOptions.Singleline).Groups[1].Value.Trim();
+				string form = Obj(Regex.Match(saved, @"/Subtype /Stamp\b[^\n]*?/AP << /N (\d+) 0 R").Groups[1].Value);
+				var gs = Regex.Match(form, @"/ExtGState << /(\w+) (\d+) 0 R");
+				Assert.Matches(@"^<< /Type /ExtGState /CA 0\.5 /ca 0\.5 >>$", Obj(gs.Groups[2].Value));
+				Assert.Matches(@"\n/" + gs.Groups[1].Value + @" gs\n1 0 0 RG\n", form);
+			}
+			finally
+			{
+				Launched.OnMain(() => Launched.Core.InputManager.SetDefaultInteraction());
+				Canvas.Close(doc);
+			}
+			var back = Launched.Open(path);
+			var placed = back.Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single();
+			Assert.Equal(stamp, placed.BRXFileName);
+			Canvas.Close(back);
 
 			NSApplication.QueueAnswers(stamp);
 			Launched.OnMain(() => Canvas.Run("EditStamp"));

@@ -143,7 +143,8 @@ namespace Mirilix.PDF.Util.Report
 namespace Mirilix.PDF.PDFGraphics
 {
 	/// <summary>Builds a page's content: keeps the graphics state (colours, line width, dash) with its stack and the
-	/// text position; the text, graphics state and path operators go into the page's content as PDF writes them.</summary>
+	/// text position; the text, graphics state and path operators go into the page's content as PDF writes them, an
+	/// opacity as a graphics state resource (ExtGState) set with gs.</summary>
 	public partial class PDFContentBuilder
 	{
 		class State
@@ -172,6 +173,13 @@ namespace Mirilix.PDF.PDFGraphics
 		public void SetFillRGB (BBColor pColor) { m_oState.Fill = pColor; Write (Rgb (pColor) + " rg"); }
 		public void SetStrokeRGB (BBColor pColor) { m_oState.Stroke = pColor; Write (Rgb (pColor) + " RG"); }
 		public void SetLineWidth (float pWidth) { m_oState.LineWidth = pWidth; Write (N (pWidth) + " w"); }
+		/// <summary>Strokes and fills what follows at the opacity, from 0 to 1: a graphics state of the page's (/CA and /ca) set with gs.</summary>
+		public void SetOpacity (float pOpacity)
+		{
+			string name = "GS" + (Page.ContentGStates.Count + 1);
+			Page.ContentGStates [name] = pOpacity;
+			Write ("/" + name + " gs");
+		}
 		public void SetDashPattern (float [] pDash, float pPhase)
 		{
 			m_oState.Dash = pDash ?? new float [0];
@@ -263,9 +271,11 @@ namespace Mirilix.PDF
 {
 	public partial class Page
 	{
-		/// <summary>The content built onto the page (PDF operators) and its fonts by resource name; empty for a page read from a file.</summary>
+		/// <summary>The content built onto the page (PDF operators), its fonts and its graphics states' opacities by resource name;
+		/// empty for a page read from a file.</summary>
 		internal StringBuilder Content { get; } = new StringBuilder ();
 		internal Dictionary<string, string> ContentFonts { get; } = new Dictionary<string, string> ();
+		internal Dictionary<string, float> ContentGStates { get; } = new Dictionary<string, float> ();
 
 		/// <summary>Takes the page out of its document (the flag asks for no undo step; the stand-in keeps none).</summary>
 		public bool Delete (bool pUndo) => Document?.DocCatalog?.Pages.Delete (this) ?? false;

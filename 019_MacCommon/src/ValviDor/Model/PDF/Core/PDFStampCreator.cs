@@ -56,16 +56,16 @@ namespace ValviDor.Model.PDF.Core
 			string path = GetFreePath(pSubject);
 
 			Document stamp = _documents.CreateTempDocument(path);
-			int alpha = (int)Math.Round(Math.Max(0f, Math.Min(1f, pOpacity)) * 255);
 
 			var builder = new ReportBuilder(stamp);
 			builder.NewPage(pWidth, pHeight);
 			// the temp document's blank first page goes: the stamp file holds the stamp's page alone
 			stamp.DocCatalog.Pages.Delete(new List<int> { 0 }, false, false, true);
-			builder.PCB.SetStrokeRGB(BBColor.FromArgb(alpha, pLineColor));
+			builder.PCB.SetOpacity(Math.Max(0f, Math.Min(1f, pOpacity)));
+			builder.PCB.SetStrokeRGB(pLineColor);
 			builder.PCB.Rectangle(new BBRectangleF(0, 0, pWidth, pHeight));
 			builder.PCB.Stroke();
-			builder.PCB.SetFillRGB(BBColor.FromArgb(alpha, pTextColor));
+			builder.PCB.SetFillRGB(pTextColor);
 			builder.PCB.BeginText();
 			builder.TextShow(STAMP_FONT, string.Empty, "Bold", pHeight / 2, pSubject);
 			builder.PCB.EndText();
