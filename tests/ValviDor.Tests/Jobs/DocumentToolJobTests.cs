@@ -415,29 +415,58 @@ namespace ValviDor.Tests.Jobs
 			Assert.Contains("Kept", InChangePermissions(Presets));
 		}
 
+		/// <summary>Compare Documents run on the active document: the old and the new document picked in their lists, each
+		/// with Custom pages picked and the pages typed, then OK, all clicked at their places in the dialog.</summary>
+		static void CompareCustom(string pOld, string pNew, string pPages)
+		{
+			NSApplication.QueueModalAnswer(w =>
+			{
+				foreach (var (name, right) in new[] { (pOld, false), (pNew, true) })
+				{
+					Func<NSView, bool> side = v => v.Frame.X > 280 == right;
+					NSApplication.QueueAnswers(name, Mirilix.Core.Localization.Properties.Resources.StrCustom);
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<Xamarin.Forms.Mac.BindableDropdownButtonDefault>(w.ContentView, d => side(d) && d.Frame.Y > 340));
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<CompareDocumentsPopUpButton>(w.ContentView, side));
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSTextField>(w.ContentView, f => side(f) && !f.Hidden && f.Editable));
+					KeyboardShortcutJobTests.Type(pPages);
+				}
+				KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK"));
+			});
+			Launched.OnMain(() => Canvas.Run("Document.CompareDocuments"));
+		}
+
 		[Fact]
 		public void CompareFromTheDialogMarksACopyOfTheNewDocument()
 		{
 			Launched.Start();
-			var newer = Canvas.Open(Launched.WritePdf("rev-b.pdf", 2));
-			var older = Canvas.Open(Launched.WritePdf("rev-a.pdf", 2));
-			NSApplication.QueueModalAnswer(w =>
-			{
-				var newDocument = w.ContentView.Subviews.OfType<Xamarin.Forms.Mac.BindableDropdownButtonDefault>().ElementAt(1);
-				newDocument.SelectItem(newDocument.Items().ToList().FindIndex(i => i.Title == newer.FileName));
-				BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == "OK").PerformClick(null);
-			});
-			Launched.OnMain(() => Canvas.Run("Document.CompareDocuments"));
-			Launched.Settle();
-			var result = Launched.OnMain(() => Launched.Core.ActiveDocument);
+			var newer = Canvas.Open(Launched.WriteTextPdf("rev-b.pdf", (612, 792, 0, new[] { "Ground floor" }), (612, 792, 0, new[] { "Door 900 mm" }), (612, 792, 0, new[] { "Roof 35 degrees" })));
+			var older = Canvas.Open(Launched.WriteTextPdf("rev-a.pdf", (612, 792, 0, new[] { "Ground floor" }), (612, 792, 0, new[] { "Door 800 mm" }), (612, 792, 0, new[] { "Roof 30 degrees" })));
+			string path = Path.Combine(Launched.Files, "rev-b_compare.pdf");
+			Document first = null, result = null;
 			try
 			{
-				Assert.Equal(Path.Combine(Launched.Files, "rev-b_compare.pdf"), result.FullFileName);
-				Assert.True(File.Exists(result.FullFileName));
+				CompareCustom(older.FileName, newer.FileName, "2,3");
+				first = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.Equal(path, first.FullFileName);
+				Assert.True(File.Exists(path));
+				// back on the new document: a rectangle drawn on its first page, saved; then the same compare on that page
+				Launched.OnMain(() => { Launched.Core.ActivateDocument(newer); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => newer.Save());
+				CompareCustom(older.FileName, newer.FileName, "1");
+				// the second result is in front and is the new document as it is now, as is its file read back
+				result = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.Equal(path, result.FullFileName);
+				Assert.Equal(3, result.Pages.Count);
+				Assert.Equal(AnnotationTypeEnu.Rectangle, Assert.Single(result.Pages[0].Annotations).Type);
+				Canvas.Close(result);
+				result = Canvas.Open(path);
+				Assert.Equal(AnnotationTypeEnu.Rectangle, Assert.Single(result.Pages[0].Annotations).Type);
 			}
 			finally
 			{
-				Canvas.Close(result, older, newer);
+				var open = Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList());
+				Canvas.Close(new[] { result, first, older, newer }.Where(open.Contains).Distinct().ToArray());
 			}
 		}
 

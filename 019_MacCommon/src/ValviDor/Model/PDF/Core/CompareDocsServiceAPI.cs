@@ -81,10 +81,12 @@ namespace ValviDor.Model.PDF.Core
 		}
 
 		/// <summary>
-		/// Writes a copy of the document to the path; false when it could not.
+		/// Writes a copy of the document to the path; false when it could not. A document open
+		/// from that path (an earlier result) is closed first, unsaved, as its file is replaced.
 		/// </summary>
 		public bool CopyDocument(Document pDocument, string pPath)
 		{
+			_documents.Close(_documents.FirstOrDefault(d => d.FullFileName == pPath), false);
 			if (pDocument.RemoteDocument != null && _remoteDocumentType != null && _remoteDocumentType.IsInstanceOfType(pDocument.RemoteDocument))
 			{
 				return _saveRemoteDocumentAs(pDocument, pPath);
