@@ -1067,16 +1067,23 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => doc.Save());
 			var read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
 			Assert.Equal(("Wall now", (18f, true), AnnotationFreeText.FreeTextShapeEnu.Cloud), (read.Contents, font(read), read.Shape));
-			// clicked, its comment typed in the Properties tab (a slip mended with Backspace) is its text: shown, opened in its
-			// editor, saved and read back
+			// clicked, its comment typed in the Properties tab (a slip mended with Backspace) is its text, in its font: shown, opened
+			// in its editor, saved and read back
 			Launched.OnMain(() => Jobs.Canvas.ClickAt(200, 320));
 			TypeComments("Doox\br");
-			Assert.Equal(("Door", "Door"), (box.Contents, box.RichText.GetFlatText()));
+			Assert.Equal(("Door", "Door", (18f, true)), (box.Contents, box.RichText.GetFlatText(), font(box)));
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			Assert.Equal("Door", Launched.OnMain(() => ((AppKit.NSTextView)((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.FirstResponder).Value));
 			Launched.OnMain(() => { Jobs.Canvas.Click(400, 100); doc.Save(); });
 			read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
-			Assert.Equal(("Door", "Door"), (read.Contents, read.RichText.GetFlatText()));
+			Assert.Equal(("Door", "Door", (18f, true)), (read.Contents, read.RichText.GetFlatText(), font(read)));
+			// in its editor (double-clicked), Cmd-A and 'Gate' typed: the text typed keeps its font, saved and read back
+			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
+			Jobs.KeyboardShortcutJobTests.Press("a", 0, AppKit.NSEventModifierMask.CommandKeyMask);
+			Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type("Gate"); Jobs.Canvas.Click(400, 100); doc.Save(); });
+			read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
+			Assert.Equal(("Gate", (18f, true)), (box.RichText.GetFlatText(), font(box)));
+			Assert.Equal(("Gate", "Gate", (18f, true)), (read.Contents, read.RichText.GetFlatText(), font(read)));
 			// an empty box drawn and clicked: 24 picked from its size list is the text's then typed into it, shown when it is clicked
 			Run("Markup.TextBox");
 			Drag(new BBPointF(100, 500), new BBPointF(300, 540));

@@ -85,10 +85,10 @@ namespace Mirilix.PDF.Fonts.RichText
 
 		public string GetFlatText () => new string (m_oChars.Select (c => c.Char).ToArray ());
 
-		/// <summary>Replaces the text; the characters take the default styles.</summary>
+		/// <summary>Replaces the text; the new characters keep the styles of the first character replaced (else the default styles).</summary>
 		public void LoadFlatText (string pText)
 		{
-			m_oChars.Clear ();
+			Delete (0, m_oChars.Count, false);
 			Insert (0, pText ?? string.Empty);
 		}
 
@@ -120,6 +120,10 @@ namespace Mirilix.PDF.Fonts.RichText
 		{
 			pStart = Math.Clamp (pStart, 0, m_oChars.Count);
 			pLength = Math.Clamp (pLength, 0, m_oChars.Count - pStart);
+			// a text emptied keeps the styles of its first character as the default for the text typed next
+			if (pLength > 0 && pLength == m_oChars.Count)
+				foreach (var kv in m_oChars [0].Styles)
+					DefaultStyles [kv.Key] = kv.Value;
 			m_oChars.RemoveRange (pStart, pLength);
 			if (pRaiseEvent)
 				OnTextChange?.Invoke (new TextChangeArgs (GetFlatText ()));

@@ -167,6 +167,8 @@ namespace Mirilix.PDF.Fonts.RichText
 		{
 			var doc = new XmlDocument ();
 			doc.LoadXml (pXml);
+			// the text read takes none of the styles of the text it replaces
+			m_oChars.Clear ();
 			DefaultStyles.Clear ();
 			LoadFlatText (doc.DocumentElement?.InnerText ?? string.Empty);
 			AutoFontSize = doc.DocumentElement.GetAttribute (nameof (AutoFontSize)) == "True";
