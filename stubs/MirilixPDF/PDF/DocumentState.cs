@@ -66,13 +66,19 @@ namespace Mirilix.PDF
 		static List<ItemState> TakeItems (List<OutlineItem> pItems) =>
 			pItems?.Select (i => new ItemState { Item = i, Title = i.Title, Action = i.Action, Children = TakeItems (i.Children) }).ToList () ?? new List<ItemState> ();
 
-		public void Restore (Document pDocument)
+		/// <summary>The pages whose label differs in pOther (null, for all, when there is none): the labels a step between the two changed.</summary>
+		public HashSet<Page> Relabelled (DocumentState pOther) => pOther == null ? null
+			: m_oPages.Where (s => pOther.m_oPages.FirstOrDefault (o => o.Page == s.Page)?.Label != s.Label).Select (s => s.Page).ToHashSet ();
+
+		/// <summary>Puts the state back; of the labels, only those of pLabelled when given (a label set outside a step is no step's).</summary>
+		public void Restore (Document pDocument, HashSet<Page> pLabelled = null)
 		{
 			pDocument.Pages.Reset (m_oPages.Select (s => s.Page));
 			foreach (var s in m_oPages) {
 				s.Page.MediaBox = s.MediaBox;
 				s.Page.CropBox = s.CropBox;
-				s.Page.SetPageLabel (s.Label);
+				if (pLabelled == null || pLabelled.Contains (s.Page))
+					s.Page.SetPageLabel (s.Label);
 				if (s.Page.Rotate != s.Rotate)
 					s.Page.RotateBy (s.Rotate - s.Page.Rotate);
 				s.Page.Annotations.Reset (s.Annotations.Select (a => a.Annotation));

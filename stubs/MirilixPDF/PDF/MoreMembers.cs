@@ -50,13 +50,17 @@ namespace Mirilix.PDF
 		/// <summary>The document's state when the transaction started and when it ended.</summary>
 		internal DocumentState Before { get; set; }
 		internal DocumentState After { get; set; }
+		// the pages whose label the change set, found at the first undo: undo and redo put back only those labels
+		HashSet<Page> m_oRelabelled;
 
 		/// <summary>Puts back the state from before the change; what must be rebuilt for it (nothing when there was nothing to undo).
 		/// Redo then puts back what the undo took away, as it was (with what a tool set on its new markup after the add was told of).</summary>
 		public DocTransRebuildEnum Undo ()
 		{
-			if (Before != null && Document != null)
+			if (Before != null && Document != null) {
+				m_oRelabelled ??= Before.Relabelled (After);
 				After = DocumentState.Take (Document);
+			}
 			return Restore (Before);
 		}
 
@@ -76,7 +80,7 @@ namespace Mirilix.PDF
 		{
 			if (pState == null || Document == null)
 				return DocTransRebuildEnum.NoRebuild;
-			pState.Restore (Document);
+			pState.Restore (Document, m_oRelabelled);
 			return Rebuild;
 		}
 

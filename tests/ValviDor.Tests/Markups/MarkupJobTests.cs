@@ -1012,7 +1012,7 @@ namespace ValviDor.Tests.Markups
 		}
 
 		/// <summary>In the Properties tab, the Comments row clicked at its place, Cmd-A and the keys typed, then the Subject row clicked.</summary>
-		static void TypeComments(string pKeys)
+		internal static void TypeComments(string pKeys)
 		{
 			var rows = Launched.OnMain(() => Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
 				.OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().ToList());

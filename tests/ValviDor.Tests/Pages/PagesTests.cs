@@ -342,7 +342,7 @@ namespace ValviDor.Tests.Pages
 		public void RenameAPageLabelInTheThumbnailsTabAndSaveIt()
 		{
 			Launched.Start();
-			string path = Launched.WritePdf("labels.pdf", 3);
+			string path = Launched.WriteTextPdf("labels.pdf", Enumerable.Range(1, 3).Select(i => (612, 792, 0, new[] { "Sheet " + i })).ToArray());
 			var doc = Launched.Open(path);
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex = 1);
@@ -373,6 +373,40 @@ namespace ValviDor.Tests.Pages
 			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.Save"].Enabled));
 			Assert.True(Launched.OnMain(() => Saver().Save(doc)));
 			Assert.Equal("A-2", Reopen(path).Pages[1].PageLabel(false));
+
+			// a rectangle drawn and its comment typed in the Properties tab (an undo step); then pages 1 and 3, right-clicked,
+			// Re-Label, typed over to 'Cover' and '' with Return; Cmd-Z undoes the comment, and the labels set since stay
+			var box = Launched.OnMain(() => { Jobs.Canvas.Run("Markup.Rectangle"); Jobs.Canvas.Drag(100, 100, 220, 200); return doc.Pages[2].Annotations.Single(); });
+			Assert.True(Launched.Menu("View > Tabs > Properties"));
+			string comment = box.Contents;
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(100, 150));
+			Markups.MarkupJobTests.TypeComments("Door");
+			Assert.Equal("Door", box.Contents);
+			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
+			foreach (var (page, keys) in new[] { (1, "\bCover"), (3, "\b") })
+			{
+				NSApplication.QueueAnswers(Strings.StrReLabel);
+				ClickThumbnail(table, page, NSEventType.RightMouseDown);
+				Launched.OnMain(() =>
+				{
+					var field = table.GetView(0, page - 1, false).Subviews.OfType<NSTextField>().Single();
+					Jobs.KeyboardShortcutJobTests.WheelTo(field, field.Bounds);
+					Jobs.KeyboardShortcutJobTests.ClickIn(field);
+					Jobs.KeyboardShortcutJobTests.Type(keys);
+				});
+				Jobs.KeyboardShortcutJobTests.Press("\r", 36);
+			}
+			Assert.Equal(new[] { "Cover", "A-2", "" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
+			Jobs.KeyboardShortcutJobTests.Press("z", 6, NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(comment, box.Contents);
+			Assert.Equal(new[] { "Cover", "A-2", "" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
+			// saved (File > Save enabled) with the labels as /PageLabels, and read back with them
+			Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Contains("/PageLabels", File.ReadAllText(path));
+			var read = Reopen(path);
+			Assert.Equal(new[] { "Cover", "A-2", "" }, read.Pages.Select(p => p.PageLabel(false)).ToArray());
+			Assert.Equal(comment, read.Pages[2].Annotations.Single().Contents);
 			CloseAll();
 		}
 
