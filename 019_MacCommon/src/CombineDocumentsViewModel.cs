@@ -17,6 +17,8 @@ namespace Mac.Common
     {
         #region Members
         private readonly List<Document> m_oOpenedDocuments = new List<Document>();
+        // The documents this view model opens are read in a collection of its own, which the program does not show.
+        private readonly Documents m_oBackground = new Documents(Redline.Core.Documents.GlobalPDFRes);
         #endregion
 
         public CombineDocumentsViewModel()
@@ -49,12 +51,12 @@ namespace Mac.Common
         /// </summary>
         public bool AddDocument(string pPath)
         {
-            Document doc = Redline.Core.Documents[pPath];
+            Document doc = Redline.Core.Documents[pPath] ?? m_oBackground[pPath];
             bool opened = false;
             if (doc == null)
             {
                 Documents.DocumentOpenResultEnu result;
-                doc = Redline.Core.Documents.Open(pPath, true, out result, false);
+                doc = m_oBackground.Open(pPath, true, out result, false);
                 if (doc == null || result != Documents.DocumentOpenResultEnu.docOpenOK)
                     return false;
                 opened = true;
@@ -62,7 +64,7 @@ namespace Mac.Common
             if (!CanAssemble(doc))
             {
                 if (opened)
-                    Redline.Core.Documents.Close(doc, false);
+                    m_oBackground.Close(doc, false);
                 return false;
             }
             if (opened)
@@ -123,7 +125,7 @@ namespace Mac.Common
         public void Cleanup()
         {
             foreach (Document doc in m_oOpenedDocuments)
-                Redline.Core.Documents.Close(doc, false);
+                m_oBackground.Close(doc, false);
             m_oOpenedDocuments.Clear();
         }
         #endregion

@@ -39,8 +39,10 @@ namespace Mac.Common.User
             if (context == null || path == null)
                 return;
 
+            // The file is read in a collection of its own, which the program does not show.
+            var background = new Documents(Core.Documents.GlobalPDFRes);
             Documents.DocumentOpenResultEnu result;
-            Document source = Core.Documents.Open(path, true, out result, false);
+            Document source = background.Open(path, true, out result, false);
             if (source == null || result != Documents.DocumentOpenResultEnu.docOpenOK)
                 return;
 
@@ -74,7 +76,7 @@ namespace Mac.Common.User
             }
             finally
             {
-                Core.Documents.Close(source, false);
+                background.Close(source, false);
             }
         }
 

@@ -63,8 +63,8 @@ namespace Mirilix.PDF
 		public IEnumerator<Document> GetEnumerator () => m_oDocuments.GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
 
-		/// <summary>Opens a PDF file: the document's pages come from the file's page tree.</summary>
-		public Document Open (string pPath, bool pReadOnly, out DocumentOpenResultEnu pResult, bool pActivate = true, object pCloudDocument = null)
+		/// <summary>Opens a PDF file: the document's pages come from the file's page tree; a source given is its DMSDocument.</summary>
+		public Document Open (string pPath, bool pReadOnly, out DocumentOpenResultEnu pResult, bool pActivate = true, object pCloudDocument = null, Mirilix.PDF.Dependencies.IDocumentSource pSource = null)
 		{
 			var existing = m_oDocuments.FirstOrDefault (d => string.Equals (d.FullFileName, pPath, StringComparison.Ordinal));
 			if (existing != null) {
@@ -99,9 +99,9 @@ namespace Mirilix.PDF
 				}
 			}
 			doc.ReadOnly = pReadOnly;
+			doc.DMSDocument = pSource;
 			m_oDocuments.Add (doc);
-			if (pActivate)
-				Announce (doc);
+			Announce (doc);
 			pResult = DocumentOpenResultEnu.Open;
 			return doc;
 		}
@@ -119,7 +119,11 @@ namespace Mirilix.PDF
 		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, object pSource) => Open (pPath, pReadOnly, ref pResult, true);
 
 		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate, object pSource, object pCloudDocument)
-			=> Open (pPath, pReadOnly, ref pResult, pActivate);
+		{
+			var d = Open (pPath, pReadOnly, out var r, pActivate, pCloudDocument, pSource as Mirilix.PDF.Dependencies.IDocumentSource);
+			pResult = r;
+			return d;
+		}
 
 		/// <summary>A new document that is not yet on disk; it starts with no pages, and is announced (OnDocOpen,
 		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document, or the end of the
@@ -140,8 +144,8 @@ namespace Mirilix.PDF
 				Announce (pDocument);
 		}
 
-		/// <summary>Tells of a document the program is to show (OnDocOpen, OnDocOpened), once: one opened or made
-		/// without activation is told of when it is activated.</summary>
+		/// <summary>Tells of a document the program is to show (OnDocOpen, OnDocOpened), once: one opened is shown,
+		/// activated or not; one made without activation is told of when it is activated.</summary>
 		void Announce (Document pDocument)
 		{
 			if (pDocument.Announced)

@@ -114,6 +114,14 @@ namespace ValviDor.Tests.Jobs
 				doc = Launched.Open(path);
 				ClickRemote();
 				Launched.OnMain(() => Launched.Core.ActivateDocument(doc));
+				// with that file not open, a click opens it in a tab of its own at that page; this file stays on its page
+				Launched.OnMain(() => Canvas.ClickAt(remote.CenterPoint.X, remote.CenterPoint.Y));
+				other = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.Equal((otherPath, 1), Launched.OnMain(() => (other.FullFileName, Launched.Core.ActiveDocumentContext.ActivePageIndex)));
+				Assert.NotNull(Launched.OnMain(() => Launched.Core.DocumentViewManager.ActiveViewManager.GetTab(other)));
+				Assert.Equal(0, Launched.OnMain(() => Launched.Core.FindDocumentContext(doc).ActivePageIndex));
+				Canvas.Close(other);
+				Launched.OnMain(() => Launched.Core.ActivateDocument(doc));
 				opened = Launched.Printed(() => Launched.OnMain(() => Canvas.ClickAt(bounds.CenterPoint.X, bounds.CenterPoint.Y)));
 				Assert.Contains("Open https://example.com/plans", opened);
 				Launched.OnMain(() => Canvas.ClickAt(jump.CenterPoint.X, jump.CenterPoint.Y));

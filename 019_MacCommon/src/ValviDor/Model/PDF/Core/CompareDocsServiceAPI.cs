@@ -18,6 +18,7 @@ namespace ValviDor.Model.PDF.Core
 	public class CompareDocsServiceAPI
 	{
 		private readonly Documents _documents;
+		private readonly Documents _background;
 		private readonly HandlerPromptPassword _promptPassword;
 		private readonly Func<Document, string, bool> _saveRemoteDocumentAs;
 		private readonly Type _remoteDocumentType;
@@ -27,6 +28,7 @@ namespace ValviDor.Model.PDF.Core
 			Func<Document, string, bool> pSaveRemoteDocumentAs, Type pRemoteDocumentType)
 		{
 			_documents = pDocuments;
+			_background = new Documents(pDocuments.GlobalPDFRes);
 			FileSourceFactory = pFileSourceFactory;
 			GraphicsFactory = pGraphicsFactory;
 			MainThreadInvoker = pMainThreadInvoker;
@@ -47,8 +49,8 @@ namespace ValviDor.Model.PDF.Core
 		}
 
 		/// <summary>
-		/// The open document of that name or path; otherwise the file at that path, opened without
-		/// becoming the active document. Null when there is neither.
+		/// The open document of that name or path; otherwise the file at that path, opened in the
+		/// background (in a collection of its own, which the program does not show). Null when there is neither.
 		/// </summary>
 		public Document GetDocument(string pNameOrPath)
 		{
@@ -62,15 +64,15 @@ namespace ValviDor.Model.PDF.Core
 				return open;
 			}
 			Documents.DocumentOpenResultEnu result;
-			_documents.OnPromptPassword += _promptPassword;
+			_background.OnPromptPassword += _promptPassword;
 			try
 			{
-				Document document = _documents.Open(pNameOrPath, true, out result, false);
+				Document document = _background.Open(pNameOrPath, true, out result, false);
 				return result == Documents.DocumentOpenResultEnu.Open ? document : null;
 			}
 			finally
 			{
-				_documents.OnPromptPassword -= _promptPassword;
+				_background.OnPromptPassword -= _promptPassword;
 			}
 		}
 

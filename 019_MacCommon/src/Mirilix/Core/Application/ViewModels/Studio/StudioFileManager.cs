@@ -164,18 +164,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
             {
                 var documents = _studio.Descriptor.Documents;
-                Documents.DocumentOpenResultEnu result;
+                var result = Documents.DocumentOpenResultEnu.None;
                 var document = documents.FirstOrDefault(d => d.FullFileName == pPath);
                 if (document == null)
                 {
-                    document = documents.Open(pPath, false, out result, false);
+                    // shown with its source, which its tab reads
+                    document = documents.Open(pPath, false, ref result, true, pSource, null);
                     if (document == null)
                     {
                         throw new IOException(result.ToString());
                     }
-                    document.DMSDocument = pSource;
                 }
-                documents.Open(pPath, false, out result);
                 _studio.Descriptor.ActivateDocument?.Invoke(document);
             });
         }

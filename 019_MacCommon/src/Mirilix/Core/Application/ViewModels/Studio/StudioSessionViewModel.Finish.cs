@@ -115,7 +115,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             var data = await Task.WhenAll(markups.Select(m => pSession.DownloadMarkup(pDocument.Id.id, m.Item1)));
             OnMain(() =>
             {
-                var copy = documents.Open(path, true, out Mirilix.PDF.Documents.DocumentOpenResultEnu result, false);
+                // read in a collection of its own, which the program does not show
+                var background = new Mirilix.PDF.Documents(documents.GlobalPDFRes);
+                var copy = background.Open(path, true, out Mirilix.PDF.Documents.DocumentOpenResultEnu result, false);
                 if (copy == null)
                 {
                     return;
@@ -128,7 +130,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     }
                 }
                 copy.SaveAsTempFile(pTarget);
-                documents.Close(copy, false);
+                background.Close(copy, false);
             });
         }
 
