@@ -501,12 +501,14 @@ namespace ValviDor.Tests.Studio
 				((IAsyncCommand)project.CheckoutFileCommand).ExecuteAsync(new CheckoutFileArgs(file, null, true)).GetAwaiter().GetResult();
 				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				Assert.Equal(Email, s_server.ProjectFileLockOwner(id, "Plans/A.pdf"));
-				// Update Server Copy from the document's menu: a new revision with its comment, the file still checked out.
+				// Update Server Copy from the document's menu: a new revision with its comment, the file still checked out,
+				// its document opened again from it, editable.
 				var sdk = Launched.OnMain(() => Studio.StudioUser.authenticatedConnection.Project);
 				NSApplication.QueueModalAnswer(window => { ((CheckinCommentDialog)window).TextView.Value = "halfway"; ((CheckinCommentDialog)window).OkPressed(); });
 				Run("Document.DMSUpdateServerCopy");
 				Wait(() => sdk.GetHistory((StudioProjectFile)file.ProjectFile).Result.Count == 2 && s_server.ProjectFileLockOwner(id, "Plans/A.pdf") == Email
-					&& file.ProjectFile.Info.LockOwner == Email);
+					&& file.ProjectFile.Info.LockOwner == Email && Launched.OnMain(() => Launched.Core.ActiveDocument?.DMSDocument) is ProjectDocumentSource s && s.CanEdit());
+				document = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				NSApplication.QueueModalAnswer(window =>
 				{
 					var close = (CloseCheckedOutFileDialog)window;
