@@ -372,7 +372,8 @@ namespace ValviDor.Tests.Studio
 		/// <summary>In Bob's project Yard, whose folder Plans holds A101.pdf and the folder Details, the dashboard's tree
 		/// shows Plans' row with its disclosure; the disclosure clicked at its place opens Plans: Details is listed under it.
 		/// A folder Bob adds is listed on the dashboard's tree and page once Sync is picked in its project menu; so is a file he
-		/// adds to the folder shown, which stays shown, under its path (also a folder two levels down).</summary>
+		/// adds to the folder shown, which stays shown, under its path (also a folder two levels down). A folder made with New
+		/// Folder while Sync lists the tree again: no exception, listed on Ann's dashboard and on Bob's.</summary>
 		[Fact]
 		public void ADashboardSubfolderRowHasItsDisclosureAndItOpensTheFolder()
 		{
@@ -424,6 +425,41 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
 				Wait(() => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Sections", "D1.pdf", "D2.pdf" })
 					&& Views<BreadcrumbButton>(tab.ViewManager.View).Select(b => b.Title).SequenceEqual(new[] { "Yard", "Plans", "Details" })));
+
+				// Details still shown, New Folder: OK with no name refused; 'Notes' typed (with a slip mended), Return, and Sync
+				// picked at once: both listings of the tree end with no exception, and the dashboard's tree lists Notes; Bob,
+				// signed in instead, opens Yard's dashboard: its page lists Notes too
+				var errors = new StringWriter();
+				var error = Console.Error;
+				Console.SetError(TextWriter.Synchronized(errors));
+				try
+				{
+					var add = Modal<AddProjectFolderDialog>(() => project.PresentAddFolderDialogCommand.Execute(project.FileTree.RootNode));
+					Shown(() => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<NSButton>(add.ContentView).Single(b => b.Title == Mirilix.Apple.Resources.Resources.StrOk))),
+						Mirilix.Apple.Resources.Resources.StrPleaseEnterAValidName);
+					NSApplication.QueueAnswers(Strings.StrSync);
+					Launched.OnMain(() =>
+					{
+						Jobs.KeyboardShortcutJobTests.ClickIn(add.InputTextField);
+						Jobs.KeyboardShortcutJobTests.Type("Notws\b\bes\r");
+						Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single());
+					});
+					Wait(() => rows().SequenceEqual(new[] { "Yard", "Plans", "Sheets", "Notes" }));
+					Assert.Equal(new[] { "/Notes/" }, s_server.ProjectPaths(id).Where(p => p.StartsWith("/Notes")));
+
+					Launched.OnMain(() => tab.ViewManager.RemoveDocumentTab(tab));
+					Launched.OnMain(() => Studio.SignOut(true));
+					Launched.OnMain(() => Studio.SignIn(Server, "bob@studio.test", "secret")).GetAwaiter().GetResult();
+					Assert.True(Launched.OnMain(() => Studio.JoinStudioProject(new StudioProjectId(new StudioEndpoint(Server), id), Studio.StudioUser)).GetAwaiter().GetResult());
+					Launched.OnMain(() => ViewOpenStudioProjectTab.ShowDashboard(Studio.ProjectViewModel, false));
+					tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
+					Wait(() => Launched.OnMain(() => tab.ViewModel.Documents.Explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans", "Sheets", "Notes" }) == true));
+				}
+				finally
+				{
+					Console.SetError(error);
+				}
+				Assert.DoesNotContain("Exception", errors.ToString());
 			}
 			finally
 			{

@@ -258,7 +258,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 node.IsOpen = SourceOf(file) != null;
                 node.WorkingCopyPath = node.IsOpen ? file.WorkingCopyPath : null;
             }
-            foreach (var folder in pFolder.ChildFolders)
+            // a copy: another listing (Sync, say) may rewrite the list while a subfolder is awaited
+            foreach (var folder in pFolder.ChildFolders.ToList())
             {
                 ProjectFolderNode was;
                 if (folders.TryGetValue(folder.ProjectFolder.Info.Id, out was))
