@@ -94,7 +94,8 @@ namespace Mirilix.PDF
 			var read = new Dictionary<string, Annotation> ();
 			var replies = new List<(Annotation Reply, string Irt)> ();
 			var links = new List<(AnnotationHyperlink Link, string Number)> ();
-			// a measurement's scale and depth unit, its measure shared with the view ports and markups that share it in the file
+			// a measurement's scale and depth unit, its measure shared with the page's view port that shares it in the file (read
+			// first), else a copy of its own
 			var measures = new Dictionary<string, Mirilix.PDF.Measurement.Measure> ();
 			Annotation Measured (Annotation pAnnotation, string pNumber)
 			{
@@ -109,6 +110,13 @@ namespace Mirilix.PDF
 				DocCatalog.Pages.Add (page);
 				if (labels [i] != null)
 					page.SetPageLabel (labels [i]);
+				foreach (var (name, rect, measure, whole) in PdfFileReader.ReadViewPorts (pages [i].Body, objects, measures)) {
+					var port = new ViewPort { Name = name, Rect = rect, Measure = measure };
+					if (whole)
+						page.ViewPortWholePage = port;
+					else
+						page.ViewPorts.Add (port);
+				}
 				foreach (var (type, data, layer, states, modified, created, number, irt) in PdfFileReader.ReadAnnotations (pages [i].Body, objects)) {
 					var annotation = read [number] = Measured (Dated (page.Annotations.Add (type, data, false, false), modified, created), number);
 					if (irt != null)
@@ -130,13 +138,6 @@ namespace Mirilix.PDF
 				page.HeaderFooterXML = PdfFileReader.TextOf (pages [i].Body, "BBHeaderFooter");
 				page.Flattened = PdfFileReader.ReadAnnotations (pages [i].Body, objects, "BBFlattened")
 					.Select (a => Measured (Dated (PageAnnotations.FromData (a.Type, a.Data), a.Modified, a.Created), a.Number)).Where (a => a != null).ToList ();
-				foreach (var (name, rect, measure, whole) in PdfFileReader.ReadViewPorts (pages [i].Body, objects, measures)) {
-					var port = new ViewPort { Name = name, Rect = rect, Measure = measure };
-					if (whole)
-						page.ViewPortWholePage = port;
-					else
-						page.ViewPorts.Add (port);
-				}
 			}
 			// each link's action (/A), once the pages it may go to are read; the pages' object numbers, which the outline's items name too
 			var pageNumbers = pages.Select (p => p.Number).ToList ();

@@ -289,8 +289,41 @@ namespace ValviDor.Tests.Jobs
 					return doc.Pages[0].Annotations.OfType<AnnotationLine>().Last();
 				});
 				Assert.Equal(50.8, length.GetLengthScaled() * 144 / length.LengthPoints, 3);
+				// the page's measurements took the new scale at once: the perimeter's reading, per 2 in, is 50.8 ft too
+				Assert.Equal((50.8, perimeter.MeasurementText), (Math.Round(perimeter.GetPerimeterScaled() * 144 / perimeter.LengthPoints, 3), perimeter.Contents));
 				Launched.OnMain(() => doc.Save());
-				Assert.Contains("/R <FEFF" + Convert.ToHexString(System.Text.Encoding.BigEndianUnicode.GetBytes("2 cm = 20 ft")) + ">", System.IO.File.ReadAllText(path));
+				string R(string pScale) => "/R <FEFF" + Convert.ToHexString(System.Text.Encoding.BigEndianUnicode.GetBytes(pScale)) + ">";
+				Assert.Contains(R("2 cm = 20 ft"), System.IO.File.ReadAllText(path));
+
+				// Store scale in page clicked off, so the page has no scale; m picked from the tab's target unit pop-up and '2', Tab,
+				// '20', Return typed into the boxes; a 2 in length drawn; then '30' typed into the second box, and a second 2 in
+				// length: the first keeps its 50.8 m, the second reads 76.2 m, each saved with its own scale and read back so
+				var tab = (MeasurementsTab)Mirilix.Framework.Redline.Core.DockTabs["Measurements"];
+				Launched.OnMain(() => KeyboardShortcutJobTests.Click(tab.ScaleView.StoreScaleInPage));
+				Assert.Null(Launched.OnMain(() => mm.PageScale));
+				AnnotationLine Drawn(NSTextField pBox, string pTyped, float y) => Launched.OnMain(() =>
+				{
+					KeyboardShortcutJobTests.ClickIn(pBox);
+					KeyboardShortcutJobTests.Type(new string('\b', pBox.StringValue.Length) + pTyped);
+					Canvas.ClickView(300, 700);
+					Tool("MeasureLength"); Canvas.Click(100, y); Canvas.Click(244, y); Launched.Core.InputManager.SetDefaultInteraction();
+					return doc.Pages[0].Annotations.OfType<AnnotationLine>().Last();
+				});
+				NSApplication.QueueAnswers("m");
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(boxes.TargetUnits));
+				var first = Drawn(boxes.BaseScale, "2\t20\r", 720);
+				var second = Drawn(boxes.TargetScale, "30\r", 760);
+				Assert.Equal("2 cm = 30 m", Launched.OnMain(() => mm.CurrentBaseScale + " " + mm.CurrentBaseUnit + " = " + mm.CurrentTargetScale + " " + mm.CurrentTargetUnit));
+				(double, double) Read(AnnotationLine a, AnnotationLine b) => (Math.Round(a.GetLengthScaled() * 144 / a.LengthPoints, 3), Math.Round(b.GetLengthScaled() * 144 / b.LengthPoints, 3));
+				Assert.Equal((50.8, 76.2), Read(first, second));
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Assert.Contains(R("2 cm = 20 m"), System.IO.File.ReadAllText(path));
+				Assert.Contains(R("2 cm = 30 m"), System.IO.File.ReadAllText(path));
+				Canvas.Close(doc);
+				doc = Canvas.Open(path);
+				var lines = doc.Pages[0].Annotations.OfType<AnnotationLine>().ToList();
+				Assert.Equal((50.8, 76.2), Read(lines[lines.Count - 2], lines[lines.Count - 1]));
 			}
 			finally
 			{

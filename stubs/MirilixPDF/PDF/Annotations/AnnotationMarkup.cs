@@ -40,7 +40,14 @@ namespace Mirilix.PDF.Annotations
 		public bool IsGrouped => !string.IsNullOrEmpty (GroupID) || IsGroupedChild || IsGroupedParent;
 
 		// Measurement
-		public Measure Measure { get; set; }
+		Measure m_oMeasure;
+		/// <summary>The markup's measure, its /Measure: a view port's measure of its own page is shared, as the file refers to that one
+		/// object; any other measure given (the scratch page's, filled anew for each new measurement) is copied, so the markup keeps
+		/// the scale it was given.</summary>
+		public Measure Measure {
+			get => m_oMeasure;
+			set => m_oMeasure = value == null || Page != null && (value == Page.ViewPortWholePage?.Measure || Page.ViewPorts.Exists (v => v.Measure == value)) ? value : value.Copy ();
+		}
 		public virtual bool IsMeasure => Measure != null;
 		public virtual bool SupportsDepth => false;
 		public float Depth { get; set; }

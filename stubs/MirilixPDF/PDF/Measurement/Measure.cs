@@ -53,6 +53,8 @@ namespace Mirilix.PDF.Measurement
 			=> new TypesMeasureUnit (pUnit, pConversion == 0 ? TargetUnit?.PointsPerUnit ?? 1f : 1f / pConversion, (int)Math.Round (Math.Log10 (Math.Max (1, pPrecision))));
 
 		public bool ComparePointer (Measure pOther) => ReferenceEquals (this, pOther);
+		/// <summary>A measure of its own with this one's scale, units, precision and type, which later changes to this one leave alone.</summary>
+		public Measure Copy () => (Measure)MemberwiseClone ();
 		public void ClearYFormat () { }
 
 		public float Base { get; set; }
