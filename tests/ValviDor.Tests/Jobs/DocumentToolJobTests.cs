@@ -449,8 +449,10 @@ namespace ValviDor.Tests.Jobs
 				first = Launched.OnMain(() => Launched.Core.ActiveDocument);
 				Assert.Equal(path, first.FullFileName);
 				Assert.True(File.Exists(path));
-				// back on the new document: a rectangle drawn on its first page, saved; then the same compare on that page
-				Launched.OnMain(() => { Launched.Core.ActivateDocument(newer); Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
+				// back on the new document by a click on its tab: a rectangle drawn on its first page, saved; then the same compare on that page
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(Launched.Core.ActiveViewManager.DocumentTabs.OfType<global::Mac.Common.Windows.View.PDFDocumentTab>().Single(t => t.Document == newer)));
+				Assert.Same(newer, Launched.OnMain(() => Launched.Core.ActiveDocument));
+				Launched.OnMain(() => { Canvas.Run("Markup.Rectangle"); Canvas.Drag(100, 100, 200, 150); });
 				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
 				Launched.OnMain(() => newer.Save());
 				CompareCustom(older.FileName, newer.FileName, "1");
