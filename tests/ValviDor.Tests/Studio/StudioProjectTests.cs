@@ -425,8 +425,35 @@ namespace ValviDor.Tests.Studio
 				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
 				Wait(() => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Sections", "D1.pdf", "D2.pdf" })
 					&& Views<BreadcrumbButton>(tab.ViewManager.View).Select(b => b.Title).SequenceEqual(new[] { "Yard", "Plans", "Details" })));
+				// Sections shown, Yard joined again (its folders not listed); New Folder 'Memo' in Sections, and Sync picked twice at
+				// once: each Sync lists the top folder only, the first ends, and while the page fetches Plans and Details to find
+				// Sections again the second ends too; the page shows Sections with Memo under its whole path, and so after the
+				// next Sync (Bob's S3.pdf listed); 'Details' in the path bar goes back
+				Func<string[], bool> showsSections = items => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(items)
+					&& Views<BreadcrumbButton>(tab.ViewManager.View).Select(b => b.Title).SequenceEqual(new[] { "Yard", "Plans", "Details", "Sections" }));
+				DoubleClickIn(Launched.OnMain(() => Views<ExplorerCollectionView>(tab.ViewManager.View).Single(v => v.DataContext == explorer).VisibleItems
+					.OfType<ExplorerItem>().Single(i => ((IStudioItemViewModel)i.DataContext).Name == "Sections").View));
+				Wait(() => showsSections(new[] { "S2.pdf" }));
+				JoinById(id);
+				Wait(() => Launched.OnMain(() => project.FileTree.RootNode.ChildFolders.All(f => f.HasDummyChild)));
+				var memo = Modal<AddProjectFolderDialog>(() => project.PresentAddFolderDialogCommand.Execute(((ValviDor.ViewModel.Core.Studio.ProjectDirectoryViewModel)tab.ViewModel.Documents.Navigation.SelectedItem).Node));
+				NSApplication.QueueAnswers(Strings.StrSync, Strings.StrSync);
+				Launched.OnMain(() =>
+				{
+					Jobs.KeyboardShortcutJobTests.ClickIn(memo.InputTextField);
+					Jobs.KeyboardShortcutJobTests.Type("Memo\r");
+					Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single());
+					Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single());
+				});
+				Wait(() => showsSections(new[] { "Memo", "S2.pdf" }));
+				s_server.AddProjectFile(id, "Plans/Details/Sections/S3.pdf", s_original);
+				NSApplication.QueueAnswers(Strings.StrSync);
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<InvertibleIconButton>(Toolbar()).Single()));
+				Wait(() => showsSections(new[] { "Memo", "S2.pdf", "S3.pdf" }));
+				Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<BreadcrumbButton>(tab.ViewManager.View).Single(b => b.Title == "Details")));
+				Wait(() => Launched.OnMain(() => explorer.Items.Select(i => i.Name).SequenceEqual(new[] { "Sections", "D1.pdf", "D2.pdf" })));
 
-				// Details still shown, New Folder: OK with no name refused; 'Notes' typed (with a slip mended), Return, and Sync
+				// Details shown, New Folder: OK with no name refused; 'Notes' typed (with a slip mended), Return, and Sync
 				// picked at once: both listings of the tree end with no exception, and the dashboard's tree lists Notes; Bob,
 				// signed in instead, opens Yard's dashboard: its page lists Notes too
 				var errors = new StringWriter();

@@ -38,20 +38,33 @@ namespace Mirilix.Core.Application.Extension.Studio
             var viewModel = new ProjectDashboardViewModel(pProject, pProject.ProjectTitle, documents, drawings, pProject.LaunchSettingsCommand);
             var tab = new StudioDashboardTab { ViewModel = viewModel };
             // The project's tree listed again (Sync, a change) is shown while the tab is: its tree from the top folder, the
-            // folder shown (or the nearest one above it still there) found again in it and shown, with its path.
+            // folder shown (or the nearest one above it still there) found again in it and shown, with its path. One listing
+            // at a time: one told while the one before is still finding the folder (New Folder's and Sync's at once) waits for
+            // it, else it finds no path (the top folder forgotten) and shows the top folder, or leaves the path bar short.
+            System.Threading.Tasks.Task shownAgain = System.Threading.Tasks.Task.CompletedTask;
             pProject.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(StudioProjectViewModel.FileTree) && tab.ViewManager?.DocumentTabs.Contains(tab) == true)
                     MainThreadInvoker.ExecuteOnMainThread(async () =>
                     {
-                        var path = DocumentTabViewModel.FindPath(root, documents.Navigation.SelectedItem as ProjectDirectoryViewModel).OfType<ProjectDirectoryViewModel>().Skip(1).ToList();
-                        root.Relisted();
-                        ProjectDirectoryViewModel shown = root;
-                        foreach (var step in path)
-                            shown = (await shown.Directories.Task).OfType<ProjectDirectoryViewModel>().FirstOrDefault(d => d.Node.ProjectFolder.Info.Id == step.Node.ProjectFolder.Info.Id) ?? shown;
-                        if (documents.Navigation.SelectedItem is ProjectDirectoryViewModel)
-                            documents.Navigation.Select(shown);
-                        documents.Refresh();
+                        var (before, done) = (shownAgain, new System.Threading.Tasks.TaskCompletionSource<bool>());
+                        shownAgain = done.Task;
+                        await before;
+                        try
+                        {
+                            var path = DocumentTabViewModel.FindPath(root, documents.Navigation.SelectedItem as ProjectDirectoryViewModel).OfType<ProjectDirectoryViewModel>().Skip(1).ToList();
+                            root.Relisted();
+                            ProjectDirectoryViewModel shown = root;
+                            foreach (var step in path)
+                                shown = (await shown.Directories.Task).OfType<ProjectDirectoryViewModel>().FirstOrDefault(d => d.Node.ProjectFolder.Info.Id == step.Node.ProjectFolder.Info.Id) ?? shown;
+                            if (documents.Navigation.SelectedItem is ProjectDirectoryViewModel)
+                                documents.Navigation.Select(shown);
+                            documents.Refresh();
+                        }
+                        finally
+                        {
+                            done.SetResult(true);
+                        }
                     });
             };
             pProject.IncrementTabCount();
