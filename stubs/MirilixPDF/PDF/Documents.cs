@@ -119,11 +119,7 @@ namespace Mirilix.PDF
 		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, object pSource) => Open (pPath, pReadOnly, ref pResult, true);
 
 		public Document Open (string pPath, bool pReadOnly, ref DocumentOpenResultEnu pResult, bool pActivate, object pSource, object pCloudDocument)
-		{
-			var d = Open (pPath, pReadOnly, out var r, pActivate, pCloudDocument, pSource as Mirilix.PDF.Dependencies.IDocumentSource);
-			pResult = r;
-			return d;
-		}
+			=> Open (pPath, pReadOnly, out pResult, pActivate, pCloudDocument, pSource as Mirilix.PDF.Dependencies.IDocumentSource);
 
 		/// <summary>A new document that is not yet on disk; it starts with no pages, and is announced (OnDocOpen,
 		/// OnDocOpened) once the caller has given it pages (the first Pages.Insert of a document, or the end of the
