@@ -208,6 +208,18 @@ namespace ValviDor.Tests.Launch
 			return printed.ToString();
 		}
 
+		/// <summary>What the program prints on standard error (where the main loop tells of an exception it caught, from any
+		/// thread) while pWork runs.</summary>
+		public static string PrintedOnError(Action pWork)
+		{
+			var printed = new StringWriter();
+			var standard = Console.Error;
+			Console.SetError(TextWriter.Synchronized(printed));
+			try { pWork(); }
+			finally { Console.SetError(standard); }
+			return printed.ToString();
+		}
+
 		/// <summary>Quits as File > Quit does (or as pQuit, run on the main thread, does); the next Start launches the
 		/// program again, in the same home folder.</summary>
 		public static void Quit(Action pQuit = null)

@@ -456,10 +456,7 @@ namespace ValviDor.Tests.Studio
 				// Details shown, New Folder: OK with no name refused; 'Notes' typed (with a slip mended), Return, and Sync
 				// picked at once: both listings of the tree end with no exception, and the dashboard's tree lists Notes; Bob,
 				// signed in instead, opens Yard's dashboard: its page lists Notes too
-				var errors = new StringWriter();
-				var error = Console.Error;
-				Console.SetError(TextWriter.Synchronized(errors));
-				try
+				string errors = Launched.PrintedOnError(() =>
 				{
 					var add = Modal<AddProjectFolderDialog>(() => project.PresentAddFolderDialogCommand.Execute(project.FileTree.RootNode));
 					Shown(() => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(Views<NSButton>(add.ContentView).Single(b => b.Title == Mirilix.Apple.Resources.Resources.StrOk))),
@@ -481,12 +478,8 @@ namespace ValviDor.Tests.Studio
 					Launched.OnMain(() => ViewOpenStudioProjectTab.ShowDashboard(Studio.ProjectViewModel, false));
 					tab = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs.OfType<StudioDashboardTab>().Single());
 					Wait(() => Launched.OnMain(() => tab.ViewModel.Documents.Explorer.Items?.Select(i => i.Name).SequenceEqual(new[] { "Plans", "Sheets", "Notes" }) == true));
-				}
-				finally
-				{
-					Console.SetError(error);
-				}
-				Assert.DoesNotContain("Exception", errors.ToString());
+				});
+				Assert.DoesNotContain("Exception", errors);
 			}
 			finally
 			{

@@ -328,15 +328,14 @@ namespace ValviDor.Tests.Studio
 			// record's line for Bob's markup keeps its time, document and page.
 			// Before, the Report's save panel cancelled: nothing fails and no file is written.
 			int pdfs = Directory.GetFiles(Launched.Home, "*.pdf", SearchOption.AllDirectories).Length;
-			var failed = new StringWriter();
-			var errors = Console.Error;
-			Console.SetError(TextWriter.Synchronized(failed));
-			var cancelled = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
-			NSApplication.QueueAnswers("");
-			Launched.OnMain(cancelled.OkPressed);
-			var report = Report("Bobs.pdf");
-			Console.SetError(errors);
-			Assert.Equal("", failed.ToString());
+			List<string> report = null;
+			Assert.Equal("", Launched.PrintedOnError(() =>
+			{
+				var cancelled = Modal<SessionReportDialog>(() => Panel.SessionReportCommand.Execute(null));
+				NSApplication.QueueAnswers("");
+				Launched.OnMain(cancelled.OkPressed);
+				report = Report("Bobs.pdf");
+			}));
 			Assert.Equal(pdfs + 1, Directory.GetFiles(Launched.Home, "*.pdf", SearchOption.AllDirectories).Length);
 			Assert.Contains("Bob's", report);
 			Assert.DoesNotContain(Mirilix.Apple.Resources.Resources.StrAttendees, report);
