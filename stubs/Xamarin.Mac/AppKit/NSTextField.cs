@@ -74,9 +74,12 @@ namespace AppKit
 			}
 		}
 
+		/// <summary>As AppKit's selectText:, the field becomes first responder (beginning an edit when it has none) and all of
+		/// its editor's text is selected, so the next key replaces it.</summary>
 		public virtual void SelectText (NSObject sender)
 		{
-			Window?.MakeFirstResponder (this);
+			if (Window?.MakeFirstResponder (this) == true && Editable)
+				(CurrentEditor ?? (CurrentEditor = MakeEditor ())).SelectedRange = new NSRange (0, CurrentEditor.Value.Length);
 		}
 
 		public virtual void EndEditing (NSText textObj)

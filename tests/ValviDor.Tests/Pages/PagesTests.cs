@@ -78,6 +78,7 @@ namespace ValviDor.Tests.Pages
 
 			// after page 2; a page past the last is refused
 			bool refused = false;
+			string typed = null;
 			var picked = new System.Collections.Generic.List<nint>();
 			NSApplication.QueueAnswers(two);
 			NSApplication.QueueModalAnswer(w =>
@@ -92,16 +93,18 @@ namespace ValviDor.Tests.Pages
 				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
 				// the page field, clicked at its place and typed into
 				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.SpecifyPageInput);
-				Jobs.KeyboardShortcutJobTests.Type("7");
+				Jobs.KeyboardShortcutJobTests.Type("9");
 				dialog.OkPressed();
 				refused = w.IsVisible;
-				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.SpecifyPageInput);
-				Jobs.KeyboardShortcutJobTests.Type("\b2");
+				// the refused text is selected: the next key replaces it
+				Jobs.KeyboardShortcutJobTests.Type("2");
+				typed = dialog.SpecifyPageInput.StringValue;
 				dialog.OkPressed();
 			});
 			Run("Document.InsertPages");
 			Assert.Equal(new nint[] { (int)InsertPagesViewModel.RelativeToOptions.First, (int)InsertPagesViewModel.RelativeToOptions.Specific }, picked);
 			Assert.True(refused);
+			Assert.Equal("2", typed);
 			Assert.Equal(8, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[2].Width, doc.Pages[3].Width });
 			Assert.Equal(90, doc.Pages[3].Rotate);
@@ -122,6 +125,7 @@ namespace ValviDor.Tests.Pages
 			// saved, the inserted pages show their own text
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal(new[] { "Inserted A", "Inserted B", "Inserted A", "Inserted B" }, Launched.ShownText(doc.FullFileName));
+			Assert.Equal(new[] { 200f, 300f }, Reopen(doc.FullFileName).Pages.Skip(2).Take(2).Select(p => p.Width).ToArray());
 			CloseAll();
 		}
 	
