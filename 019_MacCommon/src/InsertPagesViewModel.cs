@@ -178,8 +178,8 @@ namespace Mac.Common
         }
 
         /// <summary>
-        /// Moves the zero-based relative page by one per placement: After on page 2 gives 3, Before
-        /// on page 2 gives 1, Before on page 0 stays 0.
+        /// Moves the zero-based relative page on by one for After: After on page 2 gives 3, Before
+        /// on page 2 stays 2.
         /// </summary>
         private int GetStartPage()
         {
@@ -189,10 +189,6 @@ namespace Mac.Common
                 case InsertPageLocationOptions.After:
                     if (startPage < NumberOfPagesInDocument)
                         startPage++;
-                    break;
-                case InsertPageLocationOptions.Before:
-                    if (startPage > 0)
-                        startPage--;
                     break;
             }
             return startPage;

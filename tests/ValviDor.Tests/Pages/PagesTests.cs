@@ -123,6 +123,23 @@ namespace ValviDor.Tests.Pages
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal(new[] { "Inserted A", "Inserted B", "Inserted A", "Inserted B" }, Launched.ShownText(doc.FullFileName));
 			CloseAll();
+
+			// before page 2 of a 5-page document: the new pages are pages 2-3, after the old page 1
+			doc = Launched.Open(Launched.WritePdf("before5.pdf", 5));
+			NSApplication.QueueAnswers(two);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (InsertPagesDialog)w;
+				dialog.InsertPagePlacement.PopupButton.SelectItem(0);
+				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
+				Click(dialog.InsertRelativeTo, 2);
+				Jobs.KeyboardShortcutJobTests.Type("2");
+				dialog.OkPressed();
+			});
+			Run("Document.InsertPages");
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(new[] { 612f, 200f, 300f, 612f, 612f, 612f, 612f }, Reopen(doc.FullFileName).Pages.Select(p => p.Width));
+			CloseAll();
 		}
 	
 		[Fact]
