@@ -23,6 +23,7 @@ namespace Mac.Common
 
         public CombineDocumentsViewModel()
         {
+            m_oBackground.OnPromptPassword += Application.AApplicationMac.Core.HandleOnPromptPassword;
             DocumentList = new List<Document>();
             PageRangeMap = new Dictionary<Document, List<int>>();
         }

@@ -41,6 +41,7 @@ namespace Mac.Common.User
 
             // The file is read in a collection of its own, which the program does not show.
             var background = new Documents(Core.Documents.GlobalPDFRes);
+            background.OnPromptPassword += AApplicationMac.Core.HandleOnPromptPassword;
             Documents.DocumentOpenResultEnu result;
             Document source = background.Open(path, true, out result, false);
             if (source == null || result != Documents.DocumentOpenResultEnu.docOpenOK)

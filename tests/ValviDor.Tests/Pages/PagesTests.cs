@@ -64,6 +64,33 @@ namespace ValviDor.Tests.Pages
 				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, pFlags, 0, pTable.Window.WindowNumber, null, 0, 1, 1));
 		});
 
+		/// <summary>The file given the open password pOpen and the permissions password "owner", saved encrypted at pLevel;
+		/// with pAssemble false its permissions allow no changes.</summary>
+		static string Protect(string pPath, string pOpen, Mirilix.PDF.Security.EncryptionLevelEnum pLevel, bool pAssemble = true) => Launched.OnMain(() =>
+		{
+			var doc = new Documents(null).Open(pPath, false, out _);
+			doc.SetSecurity(pOpen, "owner", new Mirilix.PDF.Security.DocSecurityFlags { CanAssembleDocument = pAssemble, CanEdit = pAssemble }, pLevel);
+			doc.Save();
+			return pPath;
+		});
+
+		/// <summary>Answers the next open password prompt by typing in its field: pWrong (unless null) and Return, then pRight
+		/// and Return; what it asked, whether it stayed after the wrong one and whether the right one closed it.</summary>
+		static System.Collections.Generic.List<(string Asked, bool Refused, bool Closed)> QueueOpenPassword(string pWrong, string pRight)
+		{
+			var asked = new System.Collections.Generic.List<(string, bool, bool)>();
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (DocumentPasswordDialog)w;
+				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.InputTextField);
+				Jobs.KeyboardShortcutJobTests.Type(pWrong == null ? "" : pWrong + "\r");
+				bool refused = w.IsVisible;
+				Jobs.KeyboardShortcutJobTests.Type(new string('\b', pWrong?.Length ?? 0) + pRight + "\r");
+				asked.Add((dialog.InformationalLabel.StringValue, refused, !w.IsVisible));
+			});
+			return asked;
+		}
+
 		[Fact]
 		public void InsertBlankPageAndInsertPagesFromAFile()
 		{
@@ -106,8 +133,10 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[2].Width, doc.Pages[3].Width });
 			Assert.Equal(90, doc.Pages[3].Rotate);
 
-			// after the last page: at the end
-			NSApplication.QueueAnswers(two);
+			// after the last page: at the end, from a copy with an open password, asked for
+			NSApplication.QueueAnswers(Protect(Launched.WriteTextPdf("insert2-locked.pdf", (200, 300, 0, new[] { "Inserted A" }), (200, 300, 90, new[] { "Inserted B" })),
+				"u2", Mirilix.PDF.Security.EncryptionLevelEnum.RC4_128));
+			var asked = QueueOpenPassword("u6", "u2");
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (InsertPagesDialog)w;
@@ -117,6 +146,7 @@ namespace ValviDor.Tests.Pages
 				dialog.OkPressed();
 			});
 			Run("Document.InsertPages");
+			Assert.Equal((string.Format(Strings.PasswordMessage, "insert2-locked.pdf"), true, true), asked.Single());
 			Assert.Equal(10, doc.Pages.Count);
 			Assert.Equal(new[] { 200f, 300f }, new[] { doc.Pages[8].Width, doc.Pages[9].Width });
 			// saved, the inserted pages show their own text
@@ -135,6 +165,8 @@ namespace ValviDor.Tests.Pages
 			Launched.Open(two);
 			Assert.True(Launched.Menu("View > Tabs > Thumbnails"));
 			CloseAll();
+			// the second file given an open password, asked for as it is added
+			Protect(two, "u2", Mirilix.PDF.Security.EncryptionLevelEnum.AES_128);
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var dialog = (CombineDocumentsDialog)w;
@@ -142,7 +174,9 @@ namespace ValviDor.Tests.Pages
 				dialog.AddButton.PerformClick(null);
 				dialog.OkPressed();
 			});
+			var asked = QueueOpenPassword("u6", "u2");
 			Run("CombinePDFs");
+			Assert.Equal((string.Format(Strings.PasswordMessage, "combine2.pdf"), true, true), asked.Single());
 			var combined = Launched.OnMain(() => Launched.Core.ActiveDocument);
 			Assert.Equal(5, combined.Pages.Count);
 			Assert.True(combined.IsNew);
@@ -154,6 +188,30 @@ namespace ValviDor.Tests.Pages
 			var saved = Reopen(target);
 			Assert.Equal(5, saved.Pages.Count);
 			Assert.Equal(new[] { 0, 90, 0 }, saved.Pages.Skip(2).Select(p => p.Rotate).ToArray());
+			Assert.Equal(new[] { "Detail A", "Detail B" }, Launched.ShownText(target).TakeLast(2));
+			CloseAll();
+		}
+
+		// Replace Pages from a file with an open password: asked for, a wrong one refused, the right one replaces the pages
+		// from the active page on; a file whose permissions allow no changes is refused after its right password
+		[Fact]
+		public void ReplacePagesFromAPasswordProtectedFile()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WriteTextPdf("replace3.pdf", (612, 792, 0, new[] { "Old 1" }), (612, 792, 0, new[] { "Old 2" }), (612, 792, 0, new[] { "Old 3" })));
+			NSApplication.QueueAnswers(Protect(Launched.WriteTextPdf("e2.pdf", (200, 300, 0, new[] { "New 1" }), (200, 300, 0, new[] { "New 2" })),
+				"u2", Mirilix.PDF.Security.EncryptionLevelEnum.RC4_128));
+			var asked = QueueOpenPassword("u6", "u2");
+			Run("Document.ReplacePages");
+			Assert.Equal((string.Format(Strings.PasswordMessage, "e2.pdf"), true, true), asked.Single());
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(new[] { "New 1", "New 2", "Old 3" }, Launched.ShownText(doc.FullFileName));
+
+			string aes = Protect(Launched.WriteTextPdf("aes256.pdf", (400, 400, 0, new[] { "Locked" })), "u6", Mirilix.PDF.Security.EncryptionLevelEnum.AES_256, false);
+			NSApplication.QueueAnswers(aes, "OK");
+			QueueOpenPassword(null, "u6");
+			Assert.Contains(string.Format(Strings.StrTheFileXIsProtectedCannotBeUsedByReplacePages, aes), Launched.Printed(() => Run("Document.ReplacePages")));
+			Assert.Equal(200f, doc.Pages[0].Width);
 			CloseAll();
 		}
 
