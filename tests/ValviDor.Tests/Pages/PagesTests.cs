@@ -75,18 +75,26 @@ namespace ValviDor.Tests.Pages
 		});
 
 		/// <summary>Answers the next open password prompt by typing in its field: pWrong (unless null) and Return, then pRight
-		/// and Return; what it asked, whether it stayed after the wrong one and whether the right one closed it.</summary>
+		/// and Return; what it asked, whether it stayed after the wrong one and whether the right one closed it. A window
+		/// left open (no prompt came, or the right password was refused) is closed, so the test fails rather than hangs.</summary>
 		static System.Collections.Generic.List<(string Asked, bool Refused, bool Closed)> QueueOpenPassword(string pWrong, string pRight)
 		{
 			var asked = new System.Collections.Generic.List<(string, bool, bool)>();
 			NSApplication.QueueModalAnswer(w =>
 			{
-				var dialog = (DocumentPasswordDialog)w;
+				var dialog = w as DocumentPasswordDialog;
+				if (dialog == null)
+				{
+					w.Close();
+					return;
+				}
 				Jobs.KeyboardShortcutJobTests.ClickIn(dialog.InputTextField);
 				Jobs.KeyboardShortcutJobTests.Type(pWrong == null ? "" : pWrong + "\r");
 				bool refused = w.IsVisible;
 				Jobs.KeyboardShortcutJobTests.Type(new string('\b', pWrong?.Length ?? 0) + pRight + "\r");
 				asked.Add((dialog.InformationalLabel.StringValue, refused, !w.IsVisible));
+				if (w.IsVisible)
+					dialog.CancelPressed();
 			});
 			return asked;
 		}
