@@ -921,11 +921,14 @@ namespace ValviDor.Tests.Studio
 			return window;
 		}
 
+		/// <summary>Waits until pDone holds, up to 10 s; its verdict is the sample that ended the wait, not a later one (a
+		/// further listing of the tree may show the page loading again a moment after).</summary>
 		static void Wait(Func<bool> pDone)
 		{
-			for (int i = 0; i < 200 && !pDone(); i++)
+			bool done;
+			for (int i = 0; !(done = pDone()) && i < 200; i++)
 				Thread.Sleep(50);
-			Assert.True(pDone(), "timed out");
+			Assert.True(done, "timed out");
 		}
 	}
 }
