@@ -78,8 +78,8 @@ namespace AppKit
 		/// its editor's text is selected, so the next key replaces it.</summary>
 		public virtual void SelectText (NSObject sender)
 		{
-			if (Window?.MakeFirstResponder (this) == true && Editable)
-				(CurrentEditor ?? (CurrentEditor = MakeEditor ())).SelectedRange = new NSRange (0, CurrentEditor.Value.Length);
+			if (Window?.MakeFirstResponder (this) == true)
+				SelectAll (sender);
 		}
 
 		public virtual void EndEditing (NSText textObj)
