@@ -94,7 +94,7 @@ namespace AppKit
 		/// <summary>As AppKit's field editor edits the field: the field made first responder is given an editor (a text
 		/// view of its text, all of it selected) in CurrentEditor, which takes the keys typed into the field (those it does
 		/// not take, as Escape, go on up the field's responder chain); Up and Down move the caret to the start and the end;
-		/// each change of its text is the field's (the delegate and Changed are told), the edit's first after EditingBegan
+		/// each edit of its text is the field's (the delegate and Changed are told), the edit's first after EditingBegan
 		/// (the delegate too). Tab, Shift-Tab, Return and Escape are offered first to DoCommandBySelector and the delegate's
 		/// control:textView:doCommandBySelector:, and do nothing more when answered. Return, Tab or the field giving up first
 		/// responder end the edit (EditingEnded); Return then sends the field's action or, when the field sends none, goes on to the
@@ -155,10 +155,14 @@ namespace AppKit
 
 		void Edit (Action<NSTextView> pEdit)
 		{
-			var editor = CurrentEditor ?? (CurrentEditor = MakeEditor ());
-			string before = editor.Value;
-			pEdit ((NSTextView)editor);
-			if (editor.Value != before) {
+			var editor = (NSTextView)(CurrentEditor ?? (CurrentEditor = MakeEditor ()));
+			// as AppKit's, every edit of the text is told, even one that leaves it reading the same (1 typed over 1)
+			bool edited = false;
+			EventHandler onEdit = (s, e) => edited = true;
+			editor.TextStorage.TextStorageDidProcessEditing += onEdit;
+			pEdit (editor);
+			editor.TextStorage.TextStorageDidProcessEditing -= onEdit;
+			if (edited) {
 				if (m_begun != editor) {
 					m_begun = editor;
 					var began = new NSNotification ("NSControlTextDidBeginEditingNotification", this, null);

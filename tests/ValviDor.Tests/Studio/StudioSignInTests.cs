@@ -171,12 +171,18 @@ namespace ValviDor.Tests.Studio
 			Start();
 			Launched.OnMain(() => Studio.SignIn(Server, Email, "secret")).GetAwaiter().GetResult();
 			// Preferences > Studio > Offline Access…: "12x3" is no PIN, "1234" is set up and kept; its digits and Set Up
-			// are clicked at their places.
+			// are clicked at their places. From the first digit, '1243' typed, Shift-Tab back to the first (its text
+			// selected), '1234': each digit moves the keys on, even one typed over the same.
 			var window = Modal<NSWindow>(() => Studio.ShowOfflineAccessViewCommand.Execute(null));
 			var access = Launched.OnMain(() => (OfflineAccessViewController)window.ContentViewController);
 			TypePin(access, "12x3");
 			Assert.False(Launched.OnMain(() => access.SetupButton.Enabled));
-			TypePin(access, "1234");
+			Launched.OnMain(() =>
+			{
+				Jobs.KeyboardShortcutJobTests.ClickIn(access.PinDigit1);
+				Jobs.KeyboardShortcutJobTests.Type("1243\u0019\u0019\u00191234");
+			});
+			Assert.Equal("1234", Launched.OnMain(() => string.Concat(new[] { access.PinDigit1, access.PinDigit2, access.PinDigit3, access.PinDigit4 }.Select(d => d.StringValue))));
 			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(access.SetupButton));
 			Wait(() => Launched.OnMain(() => Studio.HasOfflinePin));
 
