@@ -41,8 +41,15 @@ namespace Mac.Common
             LayoutInsertPageOptionsSection();
 
             // Preferences are read after the controls exist, because the property change
-            // notifications they raise update those controls.
+            // notifications they raise update those controls; a remembered page other than the
+            // first shows as 'Page:' with its number, which Validate checks against this document.
             ViewModel.ReadPreferences();
+            var page = (ViewModel as InsertPagesViewModel).InsertRelativeToPage + 1;
+            if (page > 1 && InsertRelativeTo.SelectCellWithTag((int)InsertPagesViewModel.RelativeToOptions.Specific))
+            {
+                SpecifyPageInput.StringValue = page.ToString();
+                ToggleSpecifyPageInput();
+            }
         }
 
         public NSView InsertPageOptionsSection { get; private set; }

@@ -124,7 +124,7 @@ namespace Mac.Common
         {
             base.ReadPreferences();
 
-            // The saved relative page goes back through the setter, which subtracts one again.
+            // Saved one-based, the page goes back through the setter, which makes it zero-based.
             InsertPagePlacement = (InsertPageLocationOptions)APreferences.Keg.DocInsertPagesPlacement;
             InsertRelativeToPage = APreferences.Keg.DocInsertPagesInsertRelativeTo;
         }
@@ -134,9 +134,7 @@ namespace Mac.Common
             base.WritePreferences();
 
             APreferences.Keg.DocInsertPagesPlacement = (int)InsertPagePlacement;
-            // This writes the zero-based value, while ReadPreferences passes the value through the
-            // setter that expects one-based input.
-            APreferences.Keg.DocInsertPagesInsertRelativeTo = InsertRelativeToPage;
+            APreferences.Keg.DocInsertPagesInsertRelativeTo = InsertRelativeToPage + 1;
         }
 
         public override void CombineDocuments()

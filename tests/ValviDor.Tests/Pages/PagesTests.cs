@@ -182,6 +182,45 @@ namespace ValviDor.Tests.Pages
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal(new[] { 612f, 200f, 300f, 612f, 612f, 612f, 612f }, Reopen(doc.FullFileName).Pages.Select(p => p.Width));
 			CloseAll();
+
+			// 'Page:' 3, After, Return; opened again it shows page 3 and After, and Return left as shown inserts after page 3;
+			// into a 2-page document the remembered page 3 is shown and refused with the dialog's message, nothing inserted
+			doc = Launched.Open(Launched.WriteTextPdf("after3.pdf", Enumerable.Range(1, 5).Select(i => (612, 792, 0, new[] { "Page " + i })).ToArray()));
+			NSApplication.QueueAnswers(two);
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var dialog = (InsertPagesDialog)w;
+				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
+				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
+				Click(dialog.InsertRelativeTo, 2);
+				Jobs.KeyboardShortcutJobTests.Type("3\r");
+			});
+			Run("Document.InsertPages");
+			var shown = new System.Collections.Generic.List<(nint, string, string, bool)>();
+			Action<NSWindow> returnAsShown = w =>
+			{
+				var dialog = (InsertPagesDialog)w;
+				var seen = (dialog.InsertRelativeTo.SelectedTag, dialog.SpecifyPageInput.StringValue, dialog.InsertPagePlacement.PopupButton.TitleOfSelectedItem);
+				Jobs.KeyboardShortcutJobTests.Type("\r");
+				shown.Add((seen.SelectedTag, seen.StringValue, seen.TitleOfSelectedItem, w.IsVisible));
+				if (w.IsVisible)
+					dialog.CancelPressed();
+			};
+			NSApplication.QueueAnswers(two);
+			NSApplication.QueueModalAnswer(returnAsShown);
+			Run("Document.InsertPages");
+			Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(new[] { "Page 1", "Page 2", "Page 3", "Inserted A", "Inserted B", "Inserted A", "Inserted B", "Page 4", "Page 5" }, Launched.ShownText(doc.FullFileName));
+			CloseAll();
+			doc = Launched.Open(Launched.WriteTextPdf("into2.pdf", (612, 792, 0, new[] { "Two 1" }), (612, 792, 0, new[] { "Two 2" })));
+			NSApplication.QueueAnswers(two, Strings.StrOk);
+			NSApplication.QueueModalAnswer(returnAsShown);
+			Assert.Contains(Strings.StrEnterPageRange, Launched.Printed(() => Run("Document.InsertPages")));
+			var specific = (nint)(int)InsertPagesViewModel.RelativeToOptions.Specific;
+			Assert.Equal(new[] { (specific, "3", Strings.StrAfter, false), (specific, "3", Strings.StrAfter, true) }, shown);
+			Assert.Equal((2, false), (doc.Pages.Count, doc.IsDirty));
+			CloseAll();
 		}
 	
 		[Fact]
