@@ -17,7 +17,7 @@ namespace Mirilix.PDF
 {
 	/// <summary>
 	/// Writes the page tree (sizes, rotation), each page's annotations (the standard keys, a text markup's /QuadPoints, a link's action /A, a stamp its /AP (cut from a page, or placed from a stamp file), plus /BBType and /BBData,
-	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them, its modified date /M,
+	/// the engine's own keys that carry the annotation's properties as Annotation.GetData gives them (a markup's captures, names and bytes, among them), its modified date /M,
 	/// a markup's /CreationDate, the markup a reply answers (/IRT) and its review states, "model=state" lines (each with its date and author after tabs) under
 	/// /BBStates; a measurement's scale as its /Measure and its depth unit under /BBDepthUnit; markups flattened
 	/// recoverably are kept the same way under the page's /BBFlattened, the headers and footers applied to it as their record

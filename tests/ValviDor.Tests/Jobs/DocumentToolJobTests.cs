@@ -22,6 +22,18 @@ namespace ValviDor.Tests.Jobs
 			return rect;
 		}
 
+		/// <summary>Clicks the markup's photo button (beside its top right corner on the page, 16 points a side) and gives back the capture viewer (popover) it shows.</summary>
+		static CapturePopover CaptureViewer(AnnotationMarkup pMarkup) => Launched.OnMain(() =>
+		{
+			NSPopover shown = null;
+			var observer = Foundation.NSNotificationCenter.DefaultCenter.AddObserver(NSPopover.DidShowNotification, n => shown = (NSPopover)n.Object);
+			var corner = Launched.Core.ActiveDocumentContext.DocumentCanvas.PDFToScreen(pMarkup.Rect);
+			var at = Launched.Core.ActiveDocumentContext.DocumentCanvas.ScreenToPDF(new BBPointF(Math.Max(corner.Left, corner.Right) + 8, Math.Min(corner.Top, corner.Bottom) + 8));
+			Canvas.ClickAt(at.X, at.Y);
+			Foundation.NSNotificationCenter.DefaultCenter.RemoveObserver(observer);
+			return Assert.IsType<CapturePopover>(shown);
+		});
+
 		[Fact]
 		public void CaptureFromFileAttachesTheFileToTheSelectedMarkup()
 		{
@@ -29,15 +41,43 @@ namespace ValviDor.Tests.Jobs
 			var doc = Canvas.Open(Launched.WritePdf("capture.pdf", 1));
 			string png = Path.Combine(Launched.Files, "site.png");
 			File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
+			string wall = Path.Combine(Launched.Files, "wall.png");
+			File.WriteAllBytes(wall, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D });
 			try
 			{
 				var markup = (AnnotationMarkup)Launched.OnMain(() => Rectangle(doc.Pages[0], 100, 100));
-				// a right-click on the markup, Capture... picked from its context menu
-				NSApplication.QueueAnswers("Capture...", png);
+				// a right-click on the markup, Capture... picked from its context menu, two files chosen
+				NSApplication.QueueAnswers("Capture...", png + ";" + wall);
 				Launched.OnMain(() => Canvas.RightClick(120, 120));
-				for (int i = 0; i < 50 && markup.Attachments.Count == 0; i++)
+				for (int i = 0; i < 50 && markup.Attachments.Count < 2; i++)
 					System.Threading.Thread.Sleep(20);
-				Assert.Equal("site.png", markup.Attachments.Single().FileName);
+				Assert.Equal(new[] { "site.png", "wall.png" }, markup.Attachments.Select(a => a.FileName));
+				// the viewer opened by the markup's photo button, the first capture's name ('site') typed over and Return: Edit > Undo
+				// puts the captures back as they were, Redo renames again; saved, closed and opened again, the markup's viewer
+				// shows both captures, and the markup holds their bytes
+				var viewer = CaptureViewer(markup).CaptureViewerView;
+				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(viewer._nameLabel); KeyboardShortcutJobTests.Type("\b\b\b\bSite photo\r"); });
+				Func<string[]> captures = () => Launched.OnMain(() => markup.Attachments.Select(a => a.FileName + ":" + Convert.ToBase64String(a.Data)).ToArray());
+				var renamed = new[] { "Site photo.png:iVBORw==", "wall.png:iVBORw0=" };
+				Assert.Equal(renamed, captures());
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal(new[] { "site.png:iVBORw==", "wall.png:iVBORw0=" }, captures());
+				Assert.True(Launched.Menu("Edit > Redo"));
+				Assert.Equal(renamed, captures());
+				Launched.OnMain(() => Canvas.ClickAt(300, 300));
+				Assert.True(Launched.OnMain(() => NSApplication.SharedApplication.Validate(NSApplication.SharedApplication.FindMenuItem("File > Save"))));
+				Launched.OnMain(() => doc.Save());
+				Canvas.Close(doc);
+				doc = Canvas.Open(doc.FullFileName);
+				markup = Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationMarkup>());
+				viewer = CaptureViewer(markup).CaptureViewerView;
+				var next = Launched.OnMain(() => BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(viewer.BottomBarViewController.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrNext));
+				Func<string> shown = () => Launched.OnMain(() => viewer._nameLabel.StringValue + " " + viewer._pageCountLabel.StringValue);
+				Assert.Equal("Site photo " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 2), shown());
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(next));
+				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				Assert.Equal(renamed, captures());
+				Launched.OnMain(() => Canvas.ClickAt(300, 300));
 			}
 			finally
 			{

@@ -262,7 +262,7 @@ namespace Mirilix.PDF.Annotations
 
 		/// <summary>The annotation's settable properties of simple type, geometry, points (a vertex with its curve handles, if it has
 		/// any), lists of points or text and a dash pattern, as "Name=Value" lines;
-		/// a measured area's cut-outs and a text markup's quads too ('|' between them).</summary>
+		/// a measured area's cut-outs and a text markup's quads too ('|' between them), and a markup's attachments (captures: each its bytes in Base64, ':' and its name).</summary>
 		public virtual string GetData (bool pIncludeRemote = false)
 		{
 			var sb = new StringBuilder ();
@@ -277,6 +277,8 @@ namespace Mirilix.PDF.Annotations
 				sb.Append (nameof (markup.QuadRects)).Append ('=').Append (string.Join ("|", markup.QuadRects.Select (q => Format (q)))).Append ('\n');
 			if (this is AnnotationMarkup styled && (styled.RichText.Count > 0 || styled.RichText.Styled))
 				sb.Append (nameof (styled.RichText)).Append ('=').Append (styled.RichText.SaveXML ().Replace ("\n", "\u001E")).Append ('\n');
+			if (this is AnnotationMarkup captured && captured.Attachments.Count > 0)
+				sb.Append (nameof (captured.Attachments)).Append ('=').Append (string.Join ("\u001F", captured.Attachments.Select (f => Convert.ToBase64String (f.Data) + ":" + f.Name))).Append ('\n');
 			return sb.ToString ();
 		}
 
@@ -306,6 +308,10 @@ namespace Mirilix.PDF.Annotations
 				}
 				if (i > 0 && this is AnnotationMarkup styled && line.Substring (0, i) == nameof (styled.RichText))
 					styled.RichText.LoadXML (line.Substring (i + 1).Replace ("\u001E", "\n"));
+				if (i > 0 && this is AnnotationMarkup captured && line.Substring (0, i) == nameof (captured.Attachments)) {
+					captured.Attachments.Clear ();
+					captured.Attachments.AddRange (line.Substring (i + 1).Split ('\u001F').Select (f => new FileAttachment (f.Substring (f.IndexOf (':') + 1), Convert.FromBase64String (f.Remove (f.IndexOf (':'))))));
+				}
 				if (i <= 0 || !props.TryGetValue (line.Substring (0, i), out var p))
 					continue;
 				p.SetValue (this, Parse (line.Substring (i + 1), p.PropertyType));
@@ -322,6 +328,9 @@ namespace Mirilix.PDF.Annotations
 			// no rich text line: the text was empty, with no styles
 			if (this is AnnotationMarkup styled && (styled.RichText.Count > 0 || styled.RichText.Styled) && !given.Contains (nameof (styled.RichText)))
 				styled.RichText.LoadXML ("<body></body>");
+			// no attachments line: the markup had none
+			if (this is AnnotationMarkup captured && !given.Contains (nameof (captured.Attachments)))
+				captured.Attachments.Clear ();
 			foreach (var p in DataProperties (GetType ()))
 				if (!p.PropertyType.IsValueType && !given.Contains (p.Name))
 					p.SetValue (this, null);
