@@ -370,15 +370,17 @@ namespace AppKit
 			yield return window.WindowController;
 		}
 
-		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
-		/// window and then the main menu; one that neither takes goes to the key window, as does a change of the modifier
-		/// keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
+		/// <summary>An event as AppKit dispatches it, once the local monitors have had it (one returning null stops it). A key
+		/// press with the Command key is first a key equivalent, for the key window and then the main menu; one that
+		/// neither takes goes to the key window, as does a change of the modifier keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
 		/// (NSEvent.CurrentMouseLocation); a drag or move carries its move from the last mouse event, as the window server
 		/// gives it (DeltaY down the screen); a press closes the transient popovers outside it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
 			bool keys = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp || theEvent.Type == NSEventType.FlagsChanged;
 			var window = keys ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
+			if ((theEvent = NSEvent.Monitored(theEvent)) == null)
+				return;
 			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;

@@ -97,6 +97,16 @@ namespace AppKit
 			return m;
 		}
 
+		/// <summary>As AppKit hands an event, before it is dispatched, to each local monitor whose mask matches its type:
+		/// each gets what the one before returned, and null stops it.</summary>
+		internal static NSEvent Monitored (NSEvent theEvent)
+		{
+			foreach (var m in s_monitors.ToArray ())
+				if (theEvent != null && ((ulong)m.Mask & (1UL << (int)theEvent.Type)) != 0)
+					theEvent = m.Handler (theEvent);
+			return theEvent;
+		}
+
 		public static void RemoveMonitor (NSObject eventMonitor)
 		{
 			s_monitors.Remove (eventMonitor as Monitor);

@@ -9,6 +9,6 @@ namespace AppKit
 	[Flags]
 	public enum NSEventMask : ulong
 	{
-		KeyDown = 2,
+		KeyDown = 1 << 10,
 	}
 }

@@ -554,6 +554,9 @@ namespace AppKit
 				base.RightMouseDown (theEvent);
 		}
 
+		/// <summary>As AppKit does: a key equivalent goes to the subviews in turn (each asks its own); the first that takes it ends it.</summary>
+		public override bool PerformKeyEquivalent (NSEvent theEvent) => Subviews.Any (v => v.PerformKeyEquivalent (theEvent));
+
 		public virtual void WillOpenMenu (NSMenu menu, NSEvent theEvent) { }
 		public virtual void DidCloseMenu (NSMenu menu, NSEvent theEvent) { }
 		public virtual bool AcceptsFirstMouse (NSEvent theEvent) { return false; }

@@ -285,6 +285,9 @@ namespace AppKit
 				base.KeyDown (theEvent);
 		}
 
+		/// <summary>As AppKit does: a key equivalent goes down the content view's tree (NSView.PerformKeyEquivalent).</summary>
+		public override bool PerformKeyEquivalent (NSEvent theEvent) => ContentView?.PerformKeyEquivalent (theEvent) == true;
+
 		/// <summary>The frontmost shown window whose frame holds the point of the screen.</summary>
 		internal static NSWindow At (CGPoint screenPoint) => s_windows.FirstOrDefault (w => w.IsVisible && w.Frame.Contains (screenPoint));
 
