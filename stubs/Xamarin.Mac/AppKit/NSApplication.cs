@@ -370,11 +370,12 @@ namespace AppKit
 			yield return window.WindowController;
 		}
 
-		/// <summary>An event as AppKit dispatches it, once the local monitors have had it (one returning null stops it). A key
-		/// press with the Command key is first a key equivalent, for the key window and then the main menu; one that
-		/// neither takes goes to the key window, as does a change of the modifier keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
+		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
+		/// window and then the main menu; one that neither takes goes to the key window, as does a change of the modifier
+		/// keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
 		/// (NSEvent.CurrentMouseLocation); a drag or move carries its move from the last mouse event, as the window server
-		/// gives it (DeltaY down the screen); a press closes the transient popovers outside it.</summary>
+		/// gives it (DeltaY down the screen); a press closes the transient popovers outside it. Each
+		/// event goes first to the local monitors (NSEvent.Monitored), and one returning null stops it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
 			bool keys = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp || theEvent.Type == NSEventType.FlagsChanged;
