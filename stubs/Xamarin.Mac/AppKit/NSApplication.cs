@@ -374,11 +374,14 @@ namespace AppKit
 		/// window and then the main menu; one that neither takes goes to the key window, as does a change of the modifier
 		/// keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
 		/// (NSEvent.CurrentMouseLocation); a drag or move carries its move from the last mouse event, as the window server
-		/// gives it (DeltaY down the screen); a press closes the transient popovers outside it.</summary>
+		/// gives it (DeltaY down the screen); a press closes the transient popovers outside it. Each
+		/// event goes first to the local monitors (NSEvent.Monitored), and one returning null stops it.</summary>
 		public void SendEvent(NSEvent theEvent)
 		{
 			bool keys = theEvent.Type == NSEventType.KeyDown || theEvent.Type == NSEventType.KeyUp || theEvent.Type == NSEventType.FlagsChanged;
 			var window = keys ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
+			if ((theEvent = NSEvent.Monitored(theEvent)) == null)
+				return;
 			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;
