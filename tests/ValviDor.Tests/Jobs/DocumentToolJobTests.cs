@@ -38,7 +38,7 @@ namespace ValviDor.Tests.Jobs
 		public void CaptureFromFileAttachesTheFileToTheSelectedMarkup()
 		{
 			Launched.Start();
-			var doc = Canvas.Open(Launched.WritePdf("capture.pdf", 1));
+			var doc = Canvas.Open(Launched.WriteTextPdf("capture.pdf", (612, 792, 0, new[] { "Porch and yard" })));
 			string png = Path.Combine(Launched.Files, "site.png");
 			File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
 			string wall = Path.Combine(Launched.Files, "wall.png");
@@ -60,6 +60,11 @@ namespace ValviDor.Tests.Jobs
 				Func<string[]> captures = () => Launched.OnMain(() => markup.Attachments.Select(a => a.FileName + ":" + Convert.ToBase64String(a.Data)).ToArray());
 				var renamed = new[] { "Site photo.png:iVBORw==", "wall.png:iVBORw0=" };
 				Assert.Equal(renamed, captures());
+				// Cmd-Z with the viewer up is the viewer's: the document's last step stays
+				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
+				KeyboardShortcutJobTests.Press("z", 6, NSEventModifierMask.CommandKeyMask);
+				Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count));
+				Assert.Equal(renamed, captures());
 				Assert.True(Launched.Menu("Edit > Undo"));
 				Assert.Equal(new[] { "site.png:iVBORw==", "wall.png:iVBORw0=" }, captures());
 				Assert.True(Launched.Menu("Edit > Redo"));
@@ -76,8 +81,11 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Site photo " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 2), shown());
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(next));
 				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				// a click in the name field, 'Porch' typed, Escape: the viewer closes and the name is as it was
+				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(viewer._nameLabel); KeyboardShortcutJobTests.Type("Porch"); });
+				KeyboardShortcutJobTests.Press("\u001b", 53);
+				Assert.False(Launched.OnMain(() => viewer._nameLabel.Window?.IsVisible == true));
 				Assert.Equal(renamed, captures());
-				Launched.OnMain(() => Canvas.ClickAt(300, 300));
 			}
 			finally
 			{
@@ -695,46 +703,6 @@ namespace ValviDor.Tests.Jobs
 				var read = new Documents(null).Open(path, true, out _);
 				Assert.Equal(new[] { "Doors", "Extra" }, read.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name));
 				Assert.Empty(read.Pages[0].Annotations);
-			}
-			finally
-			{
-				Canvas.Close(doc);
-			}
-		}
-
-		[Fact]
-		public void TheCaptureViewerKeepsCmdZAndEscapeFromTheDocument()
-		{
-			Launched.Start();
-			var doc = Canvas.Open(Launched.WriteTextPdf("viewer.pdf", (612, 792, 0, new[] { "Porch and yard" })));
-			var files = new[] { "front.png", "back.png" }.Select(n => Path.Combine(Launched.Files, n)).ToArray();
-			foreach (var file in files)
-				File.WriteAllBytes(file, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
-			try
-			{
-				// a markup with two captures (its right-click menu's Capture...), its viewer opened by its photo button
-				// clicked (16 screen points square, right of its top right corner)
-				var markup = (AnnotationMarkup)Launched.OnMain(() => Rectangle(doc.Pages[0], 100, 100));
-				NSApplication.QueueAnswers("Capture...", string.Join(";", files));
-				Launched.OnMain(() => Canvas.RightClick(120, 120));
-				Assert.Equal(2, markup.Attachments.Count);
-				Launched.OnMain(() =>
-				{
-					var canvas = Launched.Core.ActiveDocumentContext.DocumentCanvas;
-					var button = canvas.ScreenToPDF(new BBPointF(canvas.PDFToScreen(markup.Rect).Right + 8, canvas.PDFToScreen(markup.Rect).Top + 8));
-					Canvas.ClickAt(button.X, button.Y);
-				});
-				var name = Launched.OnMain(() => BookmarkJobTests.Find<NSTextField>(NSApplication.SharedApplication.KeyWindow.ContentView, f => f.Editable));
-				// the first capture renamed (clicked into, its name typed over, Return); Cmd-Z with the viewer up leaves the step
-				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(name); KeyboardShortcutJobTests.Type(new string('\b', 5) + "Gate\r"); });
-				Assert.Equal("Gate.png", markup.Attachments[0].FileName);
-				int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(doc).Count);
-				KeyboardShortcutJobTests.Press("z", 6, NSEventModifierMask.CommandKeyMask);
-				Assert.Equal((steps, "Gate.png"), Launched.OnMain(() => (Launched.Core.Undo.GetUndoItems(doc).Count, markup.Attachments[0].FileName)));
-				// a click in the name field, 'Porch' typed, Escape: the viewer closes and the name is as it was
-				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(name); KeyboardShortcutJobTests.Type("Porch"); });
-				KeyboardShortcutJobTests.Press("\u001b", 53);
-				Assert.Equal((null, "Gate.png"), Launched.OnMain(() => (name.Window?.IsVisible == true ? name.Window : null, markup.Attachments[0].FileName)));
 			}
 			finally
 			{
