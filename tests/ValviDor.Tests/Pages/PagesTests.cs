@@ -49,6 +49,17 @@ namespace ValviDor.Tests.Pages
 				f.GetMaxY() - pRow * (pMatrix.CellSize.Height + pMatrix.IntercellSpacing.Height) - pMatrix.CellSize.Height / 2), null));
 		}
 
+		/// <summary>The Insert Pages dialog's answer: the placement picked from its menu (0 Before, 1 After), the radio of pRow
+		/// clicked ('First Page', 'Last Page', 'Page:'), then the keys typed (Return presses OK).</summary>
+		static Action<NSWindow> InsertAt(int pPlacement, int pRow, string pKeys) => w =>
+		{
+			var dialog = (InsertPagesDialog)w;
+			dialog.InsertPagePlacement.PopupButton.SelectItem(pPlacement);
+			dialog.InsertPagePlacement.PopupButton.PerformClick(null);
+			Click(dialog.InsertRelativeTo, pRow);
+			Jobs.KeyboardShortcutJobTests.Type(pKeys);
+		};
+
 		/// <summary>The Flatten dialog's matrix of the markups to flatten: all, all but the filtered, only the selected.</summary>
 		static NSMatrix MarkupSelection(NSWindow pDialog) => (NSMatrix)typeof(FlattenDialog)
 			.GetField("_markupSelectionRadio", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pDialog);
@@ -148,14 +159,7 @@ namespace ValviDor.Tests.Pages
 			NSApplication.QueueAnswers(Protect(Launched.WriteTextPdf("insert2-locked.pdf", (200, 300, 0, new[] { "Inserted A" }), (200, 300, 90, new[] { "Inserted B" })),
 				"u2", Mirilix.PDF.Security.EncryptionLevelEnum.RC4_128));
 			var asked = QueueOpenPassword("u6", "u2");
-			NSApplication.QueueModalAnswer(w =>
-			{
-				var dialog = (InsertPagesDialog)w;
-				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
-				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
-				Click(dialog.InsertRelativeTo, 1);
-				dialog.OkPressed();
-			});
+			NSApplication.QueueModalAnswer(InsertAt(1, 1, "\r"));
 			Run("Document.InsertPages");
 			Assert.Equal((string.Format(Strings.PasswordMessage, "insert2-locked.pdf"), true, true), asked.Single());
 			Assert.Equal(10, doc.Pages.Count);
@@ -169,15 +173,7 @@ namespace ValviDor.Tests.Pages
 			// before page 2 of a 5-page document: the new pages are pages 2-3, after the old page 1
 			doc = Launched.Open(Launched.WritePdf("before5.pdf", 5));
 			NSApplication.QueueAnswers(two);
-			NSApplication.QueueModalAnswer(w =>
-			{
-				var dialog = (InsertPagesDialog)w;
-				dialog.InsertPagePlacement.PopupButton.SelectItem(0);
-				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
-				Click(dialog.InsertRelativeTo, 2);
-				Jobs.KeyboardShortcutJobTests.Type("2");
-				dialog.OkPressed();
-			});
+			NSApplication.QueueModalAnswer(InsertAt(0, 2, "2\r"));
 			Run("Document.InsertPages");
 			Launched.OnMain(() => doc.Save());
 			Assert.Equal(new[] { 612f, 200f, 300f, 612f, 612f, 612f, 612f }, Reopen(doc.FullFileName).Pages.Select(p => p.Width));
@@ -187,14 +183,7 @@ namespace ValviDor.Tests.Pages
 			// into a 2-page document the remembered page 3 is shown and refused with the dialog's message, nothing inserted
 			doc = Launched.Open(Launched.WriteTextPdf("after3.pdf", Enumerable.Range(1, 5).Select(i => (612, 792, 0, new[] { "Page " + i })).ToArray()));
 			NSApplication.QueueAnswers(two);
-			NSApplication.QueueModalAnswer(w =>
-			{
-				var dialog = (InsertPagesDialog)w;
-				dialog.InsertPagePlacement.PopupButton.SelectItem(1);
-				dialog.InsertPagePlacement.PopupButton.PerformClick(null);
-				Click(dialog.InsertRelativeTo, 2);
-				Jobs.KeyboardShortcutJobTests.Type("3\r");
-			});
+			NSApplication.QueueModalAnswer(InsertAt(1, 2, "3\r"));
 			Run("Document.InsertPages");
 			var shown = new System.Collections.Generic.List<(nint, string, string, bool)>();
 			Action<NSWindow> returnAsShown = w =>
