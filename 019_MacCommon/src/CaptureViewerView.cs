@@ -542,12 +542,14 @@ namespace Mac.Common
             // The name field refuses focus while it is being built, so it does not start editing
             // when the popover opens. Focus is allowed once the view has appeared.
             _nameLabel.RefusesFirstResponder = false;
+            _viewModel.FollowUndoRedo(true);
         }
 
         public override void ViewWillDisappear()
         {
             // Leaving the view throws away an unfinished edit instead of committing it.
             _nameLabel.AbortEditing();
+            _viewModel.FollowUndoRedo(false);
         }
         #endregion event and delegates
 

@@ -81,6 +81,24 @@ namespace ValviDor.Tests.Jobs
 				Assert.Equal("Site photo " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 2), shown());
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(next));
 				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				// with the viewer up, Edit > Undo picked from the menu bar after an add from a file (Next shows the added one), then
+				// after a Delete: the viewer shows the captures as the step left them, and Delete and Export Current take the one shown
+				Action<Func<global::Mac.Common.ToolStrip.ToolStripButton, bool>> click = which => Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(
+					BookmarkJobTests.Find(viewer.BottomBarViewController.View, which)));
+				NSApplication.QueueAnswers(png);
+				click(b => b.ImagePath == Mirilix.MacCommon.Properties.ResourcesMac.CaptureFromFileIcon);
+				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(next));
+				Assert.Equal("site " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 3, 3), shown());
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDelete);
+				Assert.Equal(new[] { "Site photo.png:iVBORw==" }, captures());
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal("Site photo " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 2), shown());
+				string exported = Path.Combine(Launched.Files, "exported.png");
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrExportCurrent, exported);
+				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrExportCaptureMedia);
+				Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, File.ReadAllBytes(exported));
 				// a click in the name field, 'Porch' typed, Escape: the viewer closes and the name is as it was
 				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(viewer._nameLabel); KeyboardShortcutJobTests.Type("Porch"); });
 				KeyboardShortcutJobTests.Press("\u001b", 53);

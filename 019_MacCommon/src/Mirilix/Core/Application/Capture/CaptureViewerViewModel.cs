@@ -97,6 +97,31 @@ namespace Mirilix.Core.Application
         }
         #endregion
 
+        #region Undo and redo
+        /// <summary>
+        /// Follows (or stops following) the undo and redo steps, which the annotations rebuilt
+        /// after them tell of, as the other views do; the viewer follows them while it is shown.
+        /// </summary>
+        public void FollowUndoRedo(bool pFollow)
+        {
+            PlatformCommon.PlatformRedlineBase.Platform.OnAnnotationsRebuild -= HandleAnnotationsRebuild;
+            if (pFollow)
+                PlatformCommon.PlatformRedlineBase.Platform.OnAnnotationsRebuild += HandleAnnotationsRebuild;
+        }
+
+        /// <summary>
+        /// A step may have changed the markup's captures in place: the current index is kept
+        /// where it still is, else the nearest, and the change is told.
+        /// </summary>
+        private void HandleAnnotationsRebuild(Document pDocument, string pText)
+        {
+            if (pDocument != m_oMarkup.Document)
+                return;
+            CurrentAttachmentIndex = m_iCurrentAttachmentIndex;
+            NotifyPropertyChanged(nameof(CaptureAttachmentList));
+        }
+        #endregion
+
         #region Rename
         public bool CanRenameCapture()
         {
