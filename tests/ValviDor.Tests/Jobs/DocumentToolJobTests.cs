@@ -99,6 +99,11 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrExportCurrent, exported);
 				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrExportCaptureMedia);
 				Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, File.ReadAllBytes(exported));
+				// the first one deleted (the viewer shows 'wall'), Edit > Undo: 'wall' stays shown where it is, the first put back before it
+				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDelete);
+				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 1), shown());
+				Assert.True(Launched.Menu("Edit > Undo"));
+				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
 				// a click in the name field, 'Porch' typed, Escape: the viewer closes and the name is as it was
 				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(viewer._nameLabel); KeyboardShortcutJobTests.Type("Porch"); });
 				KeyboardShortcutJobTests.Press("\u001b", 53);

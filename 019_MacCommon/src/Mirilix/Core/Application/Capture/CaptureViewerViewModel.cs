@@ -34,6 +34,7 @@ namespace Mirilix.Core.Application
         private readonly Func<string, SaveDialogResult> m_fGetSaveFolderLocation;
         private readonly IBatchAnnotationManager m_oBatchAnnotationManager;
         private int m_iCurrentAttachmentIndex;
+        private string m_sCurrentName;
         #endregion
 
         #region Constructors
@@ -56,6 +57,10 @@ namespace Mirilix.Core.Application
             AddCaptureFromCameraCommand = new RelayCommand(obj => m_oCaptureViewModel.PresentCaptureFromCameraViewCommand.Execute(null),
                                                            obj => m_oCaptureViewModel.PresentCaptureFromCameraViewCommand.CanExecute(null), this);
             AddCaptureFromFileCommand = new AsyncCommand(AddCaptureFromFile, this);
+            // the current capture's name, as each change told leaves it, for an undo or redo step to keep it current
+            Action remember = () => m_sCurrentName = HasCurrent ? CaptureAttachmentList[m_iCurrentAttachmentIndex].Name : null;
+            PropertyChanged += (s, e) => remember();
+            remember();
         }
         #endregion
 
@@ -110,14 +115,15 @@ namespace Mirilix.Core.Application
         }
 
         /// <summary>
-        /// A step may have changed the markup's captures in place: the current index is kept
-        /// where it still is, else the nearest, and the change is told.
+        /// A step may have changed the markup's captures in place: the current capture is kept
+        /// where it still is (found by its name), else the nearest, and the change is told.
         /// </summary>
         private void HandleAnnotationsRebuild(Document pDocument, string pText)
         {
             if (pDocument != m_oMarkup.Document)
                 return;
-            CurrentAttachmentIndex = m_iCurrentAttachmentIndex;
+            int kept = CaptureAttachmentList.FindIndex(a => a.Name == m_sCurrentName);
+            m_iCurrentAttachmentIndex = Math.Max(0, Math.Min(kept >= 0 ? kept : m_iCurrentAttachmentIndex, CaptureAttachmentList.Count - 1));
             NotifyPropertyChanged(nameof(CaptureAttachmentList));
         }
         #endregion
