@@ -370,7 +370,7 @@ namespace AppKit
 			yield return window.WindowController;
 		}
 
-		/// <summary>A key press as AppKit dispatches it: with the Command key it is first a key equivalent, for the key
+		/// <summary>A key press as AppKit dispatches it: with Command or a function key it is first a key equivalent, for the key
 		/// window and then the main menu; one that neither takes goes to the key window, as does a change of the modifier
 		/// keys. A mouse event goes to the window its window number names (else the key window), where the mouse then is
 		/// (NSEvent.CurrentMouseLocation); a drag or move carries its move from the last mouse event, as the window server
@@ -382,7 +382,7 @@ namespace AppKit
 			var window = keys ? KeyWindow : NSWindow.WithNumber(theEvent.WindowNumber) ?? KeyWindow;
 			if ((theEvent = NSEvent.Monitored(theEvent)) == null)
 				return;
-			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0
+			if (theEvent.Type == NSEventType.KeyDown && (theEvent.ModifierFlags & (NSEventModifierMask.CommandKeyMask | NSEventModifierMask.FunctionKeyMask)) != 0
 				&& (window?.PerformKeyEquivalent(theEvent) == true || MainMenu?.PerformKeyEquivalent(theEvent) == true))
 				return;
 			if (!keys && window != null)

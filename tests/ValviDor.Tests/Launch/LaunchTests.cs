@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -99,6 +100,48 @@ namespace ValviDor.Tests.Launch
 				Jobs.KeyboardShortcutJobTests.ClickIn(table.GetView(0, 9, false));
 			});
 			Assert.Equal(9, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+
+			// a 6-page document, page 2's thumbnail clicked (the list holds the keys): the plain arrows, each pressed in turn
+			// (Left, Right, Down, Up: key codes 123 to 126), move the active page, Down and Up by a row, Left and Right by
+			// one: Down 3, Right 4, Left 3, Up 2 (indices from 0); with the thumbnails made small enough for two columns
+			// (Reduce Thumbnail Size three times, then back) Down goes to 4 (issue 127)
+			var six = Launched.Open(Launched.WriteTextPdf("six.pdf", Enumerable.Range(1, 6).Select(i => (612, 792, 0, new[] { "Page " + i })).ToArray()));
+			Func<string, int[]> arrows = pKeys => pKeys.Select(k => { Jobs.KeyboardShortcutJobTests.Press(k.ToString(), (ushort)(123 + "\uF702\uF703\uF701\uF700".IndexOf(k)));
+				return Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex); }).ToArray();
+			Pages.PagesTests.ClickThumbnail(table, 2);
+			Assert.Equal(new[] { 2, 3, 2, 1 }, arrows("\uF701\uF703\uF702\uF700"));
+			Action<string> thrice = pTip => Launched.OnMain(() => { for (int i = 0; i < 3; i++) Jobs.KeyboardShortcutJobTests.ClickIn(
+				Jobs.BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(table.Window.ContentView, b => b.ToolTip == pTip)); });
+			thrice(Mirilix.Apple.Resources.Resources.StrReduceThumbnailSize);
+			Assert.Equal(new[] { 3 }, arrows("\uF701"));
+			thrice(Mirilix.Apple.Resources.Resources.StrIncreaseThumbnailSize);
+			// one column again: on page 1 Left leaves it and Right goes to 2; on the last page Right leaves it
+			Pages.PagesTests.ClickThumbnail(table, 1);
+			Assert.Equal(new[] { 0, 1 }, arrows("\uF702\uF703"));
+			Pages.PagesTests.ClickThumbnail(table, 6);
+			Assert.Equal(new[] { 5 }, arrows("\uF703"));
+			// the page clicked instead (it holds the keys): Down scrolls it and leaves the active page
+			var top = Launched.OnMain(() =>
+			{
+				Jobs.Canvas.ClickAt(300, 400);
+				// (after a relaunch in this process the page is in the first launch's window and the program's main window is
+				// another, where the thumbnail's click made the list first responder: the list gives that up there too, as in a
+				// new process's one main window)
+				Launched.Core.MainViewController.Window.MakeFirstResponder(null);
+				return Launched.Core.ActiveDocumentContext.ScreenOffset.Y;
+			});
+			Assert.Equal(new[] { 5 }, arrows("\uF701"));
+			Assert.Equal(top - 10, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ScreenOffset.Y));
+			// in the nav bar's page field, clicked (the insertion point at the end), Left and Right move the insertion point
+			var field = Launched.OnMain(() => Jobs.BookmarkJobTests.Find<AppKit.NSTextField>(table.Window.ContentView, f => f.Action?.Name == "GoToPage"));
+			Func<string, nint> caret = pKey => Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.Type(pKey); return ((AppKit.NSTextView)field.CurrentEditor).SelectedRange.Location; });
+			int end = Launched.OnMain(() => { Jobs.KeyboardShortcutJobTests.ClickIn(field); return field.StringValue.Length; });
+			Assert.Equal(new nint[] { end - 1, end - 2, end - 1 }, new[] { caret("\uF702"), caret("\uF702"), caret("\uF703") });
+			Assert.Equal(5, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+			// a click on the page ends the edit, and the document is closed
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(300, 400));
+			Assert.True(Launched.Menu("File > Close"));
+			Assert.DoesNotContain(six, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
 		}
 	}
 }

@@ -66,7 +66,7 @@ namespace ValviDor.Tests.Pages
 
 		/// <summary>The mouse wheel turned over the Thumbnails table until the page's thumbnail is in the middle of it,
 		/// then a click (or right-click) in the middle of that thumbnail, at its place in the window.</summary>
-		static void ClickThumbnail(global::Mac.Common.Docks.Thumbnails.ThumbnailTableView pTable, int pPage, NSEventType pType = NSEventType.LeftMouseDown, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
+		internal static void ClickThumbnail(global::Mac.Common.Docks.Thumbnails.ThumbnailTableView pTable, int pPage, NSEventType pType = NSEventType.LeftMouseDown, NSEventModifierMask pFlags = 0) => Launched.OnMain(() =>
 		{
 			Jobs.KeyboardShortcutJobTests.WheelTo(pTable, pTable.RectForRow(pPage - 1));
 			var cell = pTable.GetView(0, pPage - 1, false);

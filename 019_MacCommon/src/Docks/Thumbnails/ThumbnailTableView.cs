@@ -530,9 +530,8 @@ namespace Mac.Common.Docks.Thumbnails
 			IDocumentContext aContext = AApplicationMac.Core.ActiveDocumentContext;
 			int nPageIndex = aContext.ActivePageIndex;
 
-			// The check compares against the last thumbnail of the first row, the item at index
-			// ColumnCount minus 1, not against the last page.
-			if (ViewModel.ThumbnailItems [ViewModel.ColumnCount-1].PageIndex != nPageIndex) {
+			// Right is ignored on the last thumbnail, so the page index never goes past it.
+			if (ViewModel.ThumbnailItems.Last ().PageIndex != nPageIndex) {
 				aContext.SetPage (nPageIndex + 1, false);
 				(aContext.DocumentCanvas as IDocumentCanvas).Refresh ();
 			}
