@@ -116,13 +116,14 @@ namespace Mirilix.Core.Application
 
         /// <summary>
         /// A step may have changed the markup's captures in place: the current capture is kept
-        /// where it still is (found by its name), else the nearest, and the change is told.
+        /// where it still is (by its name, at its own place first), else the nearest, and the change is told.
         /// </summary>
         private void HandleAnnotationsRebuild(Document pDocument, string pText)
         {
             if (pDocument != m_oMarkup.Document)
                 return;
-            int kept = CaptureAttachmentList.FindIndex(a => a.Name == m_sCurrentName);
+            int kept = m_iCurrentAttachmentIndex < CaptureAttachmentList.Count && CaptureAttachmentList[m_iCurrentAttachmentIndex].Name == m_sCurrentName
+                ? m_iCurrentAttachmentIndex : CaptureAttachmentList.FindIndex(a => a.Name == m_sCurrentName);
             m_iCurrentAttachmentIndex = Math.Max(0, Math.Min(kept >= 0 ? kept : m_iCurrentAttachmentIndex, CaptureAttachmentList.Count - 1));
             NotifyPropertyChanged(nameof(CaptureAttachmentList));
         }
