@@ -14,7 +14,6 @@ namespace AppKit
 		ControlKeyMask = 1 << 18,
 		AlternateKeyMask = 1 << 19,
 		CommandKeyMask = 1 << 20,
-		NumericPadKeyMask = 1 << 21,
 		FunctionKeyMask = 1 << 23,
 	}
 }

@@ -31,10 +31,9 @@ namespace ValviDor.Tests.Jobs
 			bar.BarView.MouseUp(NSEvent.MouseEvent(NSEventType.LeftMouseUp, at, 0, 0, bar.BarView.Window.WindowNumber, null, 0, 1, 1));
 		});
 
-		/// <summary>The flags a Mac keyboard puts on a key: the function-key flag on a function key (its character from
-		/// U+F700 on: the arrows, Home, End, Page Up and Down, forward Delete, F1…), the numeric-pad flag too on an arrow.</summary>
-		static NSEventModifierMask MacKeyboard(string pKey) => pKey.Length == 1 && pKey[0] >= '\uF700'
-			? NSEventModifierMask.FunctionKeyMask | (pKey[0] <= '\uF703' ? NSEventModifierMask.NumericPadKeyMask : 0) : 0;
+		/// <summary>The flag a Mac keyboard puts on a function key (its character from U+F700 on: the arrows, Home, End,
+		/// Page Up and Down, forward Delete, F1…).</summary>
+		static NSEventModifierMask MacKeyboard(string pKey) => pKey.Length == 1 && pKey[0] >= '\uF700' ? NSEventModifierMask.FunctionKeyMask : 0;
 
 		/// <summary>Types the text, key by key, into the key window (on the main thread); '\b' is Backspace.</summary>
 		internal static void Type(string pText)

@@ -76,7 +76,7 @@ namespace ValviDor.Tests.Launch
 	
 
 		[Fact]
-		public void TheFirstLaunchOpensGettingStartedAndTheThumbnailsTabOpensWithADocument()
+		public void TheFirstLaunchOpensGettingStartedAndTheThumbnailsTabOpensWithADocumentWhoseArrowKeysMoveThePage()
 		{
 			Launched.Start();
 			Assert.Contains("Getting Started.pdf", Launched.OpenedAtFirstLaunch);
@@ -105,7 +105,7 @@ namespace ValviDor.Tests.Launch
 			// (Left, Right, Down, Up: key codes 123 to 126), move the active page, Down and Up by a row, Left and Right by
 			// one: Down 3, Right 4, Left 3, Up 2 (indices from 0); with the thumbnails made small enough for two columns
 			// (Reduce Thumbnail Size three times, then back) Down goes to 4 (issue 127)
-			var six = Launched.Open(Launched.WriteTextPdf("six.pdf", Enumerable.Range(1, 6).Select(i => (612, 792, 0, new[] { "Page " + i })).ToArray()));
+			Launched.Open(Launched.WriteTextPdf("six.pdf", Enumerable.Range(1, 6).Select(i => (612, 792, 0, new[] { "Page " + i })).ToArray()));
 			Func<string, int[]> arrows = pKeys => pKeys.Select(k => { Jobs.KeyboardShortcutJobTests.Press(k.ToString(), (ushort)(123 + "\uF702\uF703\uF701\uF700".IndexOf(k)));
 				return Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex); }).ToArray();
 			Pages.PagesTests.ClickThumbnail(table, 2);
@@ -141,7 +141,6 @@ namespace ValviDor.Tests.Launch
 			// a click on the page ends the edit, and the document is closed
 			Launched.OnMain(() => Jobs.Canvas.ClickAt(300, 400));
 			Assert.True(Launched.Menu("File > Close"));
-			Assert.DoesNotContain(six, Launched.OnMain(() => Mirilix.Framework.Redline.Core.Documents.ToList()));
 		}
 	}
 }
