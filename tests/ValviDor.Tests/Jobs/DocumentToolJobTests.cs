@@ -78,9 +78,10 @@ namespace ValviDor.Tests.Jobs
 				viewer = CaptureViewer(markup).CaptureViewerView;
 				var next = Launched.OnMain(() => BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(viewer.BottomBarViewController.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrNext));
 				Func<string> shown = () => Launched.OnMain(() => viewer._nameLabel.StringValue + " " + viewer._pageCountLabel.StringValue);
-				Assert.Equal("Site photo " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 2), shown());
+				Func<string, int, int, string> of = (pName, pAt, pCount) => pName + " " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, pAt, pCount);
+				Assert.Equal(of("Site photo", 1, 2), shown());
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(next));
-				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				Assert.Equal(of("wall", 2, 2), shown());
 				// with the viewer up, Edit > Undo picked from the menu bar after an add from a file (Next shows the added one), then
 				// after a Delete: the viewer shows the captures as the step left them, and Delete and Export Current take the one shown
 				Action<Func<global::Mac.Common.ToolStrip.ToolStripButton, bool>> click = which => Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(
@@ -88,22 +89,22 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.QueueAnswers(png);
 				click(b => b.ImagePath == Mirilix.MacCommon.Properties.ResourcesMac.CaptureFromFileIcon);
 				Launched.OnMain(() => KeyboardShortcutJobTests.ClickIn(next));
-				Assert.Equal("site " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 3, 3), shown());
+				Assert.Equal(of("site", 3, 3), shown());
 				Assert.True(Launched.Menu("Edit > Undo"));
-				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				Assert.Equal(of("wall", 2, 2), shown());
 				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDelete);
 				Assert.Equal(new[] { "Site photo.png:iVBORw==" }, captures());
 				Assert.True(Launched.Menu("Edit > Undo"));
-				Assert.Equal("Site photo " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 2), shown());
+				Assert.Equal(of("Site photo", 1, 2), shown());
 				string exported = Path.Combine(Launched.Files, "exported.png");
 				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrExportCurrent, exported);
 				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrExportCaptureMedia);
 				Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, File.ReadAllBytes(exported));
 				// the first one deleted (the viewer shows 'wall'), Edit > Undo: 'wall' stays shown where it is, the first put back before it
 				click(b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrDelete);
-				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 1, 1), shown());
+				Assert.Equal(of("wall", 1, 1), shown());
 				Assert.True(Launched.Menu("Edit > Undo"));
-				Assert.Equal("wall " + string.Format(Mirilix.Apple.Resources.Resources.StrXOfYInParentheses, 2, 2), shown());
+				Assert.Equal(of("wall", 2, 2), shown());
 				// a click in the name field, 'Porch' typed, Escape: the viewer closes and the name is as it was
 				Launched.OnMain(() => { KeyboardShortcutJobTests.ClickIn(viewer._nameLabel); KeyboardShortcutJobTests.Type("Porch"); });
 				KeyboardShortcutJobTests.Press("\u001b", 53);

@@ -16,7 +16,9 @@ namespace ValviDor.Tests.Jobs
 		internal static void Send(string pKey, ushort pCode, NSEventModifierMask pFlags)
 		{
 			var app = NSApplication.SharedApplication;
-			pFlags |= MacKeyboard(pKey);
+			// the flag a Mac keyboard puts on a function key (its character from U+F700 on: the arrows, Home, End, Page Up and Down, forward Delete, F1…)
+			if (pKey.Length == 1 && pKey[0] >= '\uF700')
+				pFlags |= NSEventModifierMask.FunctionKeyMask;
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
 			app.SendEvent(NSEvent.KeyEvent(NSEventType.KeyUp, CGPoint.Empty, pFlags, 0, 0, null, pKey, pKey, false, pCode));
 		}
@@ -31,16 +33,11 @@ namespace ValviDor.Tests.Jobs
 			bar.BarView.MouseUp(NSEvent.MouseEvent(NSEventType.LeftMouseUp, at, 0, 0, bar.BarView.Window.WindowNumber, null, 0, 1, 1));
 		});
 
-		/// <summary>The flag a Mac keyboard puts on a function key (its character from U+F700 on: the arrows, Home, End,
-		/// Page Up and Down, forward Delete, F1…).</summary>
-		static NSEventModifierMask MacKeyboard(string pKey) => pKey.Length == 1 && pKey[0] >= '\uF700' ? NSEventModifierMask.FunctionKeyMask : 0;
-
 		/// <summary>Types the text, key by key, into the key window (on the main thread); '\b' is Backspace.</summary>
 		internal static void Type(string pText)
 		{
 			foreach (char c in pText)
-				foreach (var type in new[] { NSEventType.KeyDown, NSEventType.KeyUp })
-					NSApplication.SharedApplication.SendEvent(NSEvent.KeyEvent(type, CGPoint.Empty, MacKeyboard(c.ToString()), 0, 0, null, c == '\b' ? "\u007f" : c.ToString(), c == '\b' ? "\u007f" : c.ToString(), false, (ushort)(c == '\b' ? 51 : c == '\r' ? 36 : 0)));
+				Send(c == '\b' ? "\u007f" : c.ToString(), (ushort)(c == '\b' ? 51 : c == '\r' ? 36 : 0), 0);
 		}
 
 		/// <summary>A left click at the point of the window (in its coordinates): the mouse down and up, sent as AppKit
