@@ -95,8 +95,9 @@ namespace AppKit
 		/// view of its text, all of it selected) in CurrentEditor, which takes the keys typed into the field (those it does
 		/// not take, as Escape, go on up the field's responder chain); Up and Down move the caret to the start and the end;
 		/// each edit of its text is the field's (the delegate and Changed are told), the edit's first after EditingBegan
-		/// (the delegate too). Tab, Shift-Tab, Return and Escape are offered first to DoCommandBySelector and the delegate's
-		/// control:textView:doCommandBySelector:, and do nothing more when answered. Return, Tab or the field giving up first
+		/// (the delegate too). Tab, Shift-Tab, Return, Escape, Up, Down, Home, End, Page Up and Page Down are offered first to
+		/// DoCommandBySelector and the delegate's control:textView:doCommandBySelector:, and do nothing more when answered
+		/// (Home, End and the page keys unanswered leave the caret, as the editor does). Return, Tab or the field giving up first
 		/// responder end the edit (EditingEnded); Return then sends the field's action or, when the field sends none, goes on to the
 		/// window, which presses its default button (a page field's Return goes to its page and leaves its dialog open),
 		/// Tab and Shift-Tab make the next and previous key view first responder. Told to become first responder by its

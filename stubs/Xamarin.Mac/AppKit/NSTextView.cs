@@ -100,30 +100,37 @@ namespace AppKit
 				ChangeText (SelectedRange, text);
 		}
 
-		/// <summary>As AppKit interprets Tab, Shift-Tab, Return or Enter and Escape (without Command) as insertTab:,
-		/// insertBacktab:, insertNewline: and cancelOperation: and offers the command first to the text's delegate
-		/// (pAsk): true when it answered it.</summary>
+		/// <summary>As AppKit interprets Tab, Shift-Tab, Return or Enter, Escape, Up, Down, Home, End, Page Up and Page Down
+		/// (without Command) as insertTab:, insertBacktab:, insertNewline:, cancelOperation:, moveUp:, moveDown:,
+		/// scrollToBeginningOfDocument:, scrollToEndOfDocument:, scrollPageUp: and scrollPageDown: and offers the command first
+		/// to the text's delegate (pAsk): true when it answered it.</summary>
 		internal static bool Offer (NSEvent theEvent, Func<Selector, bool> pAsk)
 		{
-			int key = Array.IndexOf (new [] { "\t", "\u0019", "\r", "\u0003", "\u001b" }, theEvent.Characters ?? string.Empty);
+			int key = Array.IndexOf (new [] { "\t", "\u0019", "\r", "\u0003", "\u001b", "\uF700", "\uF701", "\uF729", "\uF72B", "\uF72C", "\uF72D" }, theEvent.Characters ?? string.Empty);
 			return key >= 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
-				&& pAsk (new Selector (new [] { "insertTab:", "insertBacktab:", "insertNewline:", "insertNewline:", "cancelOperation:" } [key]));
+				&& pAsk (new Selector (new [] { "insertTab:", "insertBacktab:", "insertNewline:", "insertNewline:", "cancelOperation:", "moveUp:", "moveDown:",
+					"scrollToBeginningOfDocument:", "scrollToEndOfDocument:", "scrollPageUp:", "scrollPageDown:" } [key]));
 		}
 
-		/// <summary>As AppKit interprets a key: Tab, Shift-Tab, Return and Escape are offered first to DoCommandBySelector
-		/// and the delegate's textView:doCommandBySelector: and do nothing more when answered; Backspace and forward Delete
-		/// remove the selection, else one character before or after the insertion point; the Left and Right arrows move the
-		/// insertion point; other characters (Return and Tab unanswered too) are typed through InsertText; Escape is
-		/// cancelOperation:, sent to the text view when it answers it, else to the field it edits when that answers it; Command
-		/// keys, other control keys and the other function keys (Up, Down, pages) go up the responder chain (a field editor's
-		/// past its field, which gave them to it).</summary>
+		/// <summary>As AppKit interprets a key: Tab, Shift-Tab, Return, Escape, Up, Down, Home, End, Page Up and Page Down are
+		/// offered first to DoCommandBySelector and the delegate's textView:doCommandBySelector: and do nothing more when
+		/// answered; Backspace and forward Delete remove the selection, else one character before or after the insertion
+		/// point; the Left and Right arrows move the insertion point; Up and Down move it a line up or down (to the start from
+		/// the first line, to the end from the last); Home, End and the page keys scroll the text and leave the insertion
+		/// point; other characters (Return and Tab unanswered too) are typed through InsertText; Escape is cancelOperation:,
+		/// sent to the text view when it answers it, else to the field it edits when that answers it; Command keys, other
+		/// control keys and the other function keys go up the responder chain (a field editor's past its field, which gave
+		/// them to it).</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
 			var range = SelectedRange;
+			bool command = (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) != 0;
 			// the field this edits as its field editor, which gave it the key
 			var field = NextResponder is NSTextField edited && edited.CurrentEditor == this ? edited : null;
-			if (Offer (theEvent, command => DoCommandBySelector?.Invoke (this, command) == true || TextDelegate?.DoCommandBySelector (this, command) == true))
+			// Home, End and the page keys unanswered: the text is not laid out (all of it is taken as shown), so none scrolls it
+			if (Offer (theEvent, selector => DoCommandBySelector?.Invoke (this, selector) == true || TextDelegate?.DoCommandBySelector (this, selector) == true)
+				|| !command && Array.IndexOf (new [] { "\uF729", "\uF72B", "\uF72C", "\uF72D" }, chars) >= 0)
 				return;
 			if (chars == "\u007f" || chars == "\uF728") {
 				if (range.Length == 0)
@@ -133,7 +140,16 @@ namespace AppKit
 			} else if (chars == "\uF702" || chars == "\uF703")
 				SelectedRange = new NSRange (chars == "\uF702" ? (range.Length > 0 ? range.Location : range.Location - 1)
 					: range.Location + (range.Length > 0 ? range.Length : 1), 0);
-			else if (chars.Length > 0 && (theEvent.ModifierFlags & NSEventModifierMask.CommandKeyMask) == 0
+			else if (!command && (chars == "\uF700" || chars == "\uF701")) {
+				// the text is not laid out, so its lines are its paragraphs; the insertion point keeps its place along the line
+				// (the line's end when it is shorter)
+				string text = Value;
+				var starts = Enumerable.Range (0, text.Length + 1).Where (i => i == 0 || text [i - 1] == '\n' || text [i - 1] == '\r').ToList ();
+				int at = (int)(chars == "\uF700" ? range.Location : range.Location + range.Length), line = starts.FindLastIndex (s => s <= at);
+				int to = line + (chars == "\uF700" ? -1 : 1);
+				SelectedRange = new NSRange (to < 0 ? 0 : to == starts.Count ? text.Length
+					: Math.Min (starts [to] + at - starts [line], to + 1 < starts.Count ? starts [to + 1] - 1 : text.Length), 0);
+			} else if (chars.Length > 0 && !command
 				&& (chars [0] >= ' ' && (chars [0] < '\uF700' || chars [0] > '\uF8FF') || chars [0] == '\r' || chars [0] == '\t'))
 				InsertText (new NSString (chars));
 			else if (chars == "\u001b" && new NSResponder [] { this, field }.FirstOrDefault (r => r?.RespondsToSelector (new Selector ("cancelOperation:")) == true) is NSResponder answering)

@@ -275,8 +275,9 @@ namespace ValviDor.Tests.Markups
 			var saved = (AnnotationMarkup)new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations.Single();
 			Assert.Equal(("Hello wall", "Hello wall"), (saved.Contents, saved.RichText.GetFlatText()));
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
-			type(" now");
-			Assert.Equal("Hello wall now", box.Contents);
+			// typed on, End (the caret left at the end) and forward Delete (nothing after it): the box stays on the page with its text
+			type(" now\uF72B\uF728");
+			Assert.Equal(("Hello wall now", true), (box.Contents, doc.Pages[0].Annotations.Contains(box)));
 			// the Search tab, its Search Markups option clicked, then its field clicked, emptied and typed into key by key: it searches
 			// as the field changes and lists the box once
 			Assert.True(Launched.Menu("View > Tabs > Search"));
@@ -1067,10 +1068,10 @@ namespace ValviDor.Tests.Markups
 			Launched.OnMain(() => doc.Save());
 			var read = (AnnotationFreeText)Assert.Single(new Documents(null).Open(doc.FullFileName, true, out _).Pages[0].Annotations);
 			Assert.Equal(("Wall now", (18f, true), AnnotationFreeText.FreeTextShapeEnu.Cloud), (read.Contents, font(read), read.Shape));
-			// clicked, its comment typed in the Properties tab (a slip mended with Backspace) is its text, in its font: shown, opened
-			// in its editor, saved and read back
+			// clicked, its comment typed in the Properties tab ('Dor', Left, 'o', End: the page stays) is its text, in its font: shown,
+			// opened in its editor, saved and read back
 			Launched.OnMain(() => Jobs.Canvas.ClickAt(200, 320));
-			TypeComments("Doox\br");
+			TypeComments("Dor\uF702o\uF72B");
 			Assert.Equal(("Door", "Door", (18f, true)), (box.Contents, box.RichText.GetFlatText(), font(box)));
 			Launched.OnMain(() => Jobs.Canvas.Click(200, 320, 2));
 			Assert.Equal("Door", Launched.OnMain(() => ((AppKit.NSTextView)((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.FirstResponder).Value));

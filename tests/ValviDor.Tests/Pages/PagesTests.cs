@@ -483,12 +483,15 @@ namespace ValviDor.Tests.Pages
 			Jobs.KeyboardShortcutJobTests.Press("\u001b", 53);
 			Assert.Empty(Launched.OnMain(() => row3.Subviews.OfType<NSTextField>().ToArray()));
 			Assert.Equal("3", doc.Pages[2].PageLabel(false));
-			// page 1 right-clicked, Re-Label from its menu: the label typed at once, with a slip, and Return, no click in the field first
+			// page 1 clicked, then right-clicked, Re-Label from its menu: the label typed at once, with a slip, End, Backspace, 'r'
+			// and Return, no click in the field first: the last character replaced (End left the caret), page 1 still shown
+			ClickThumbnail(table, 1);
 			NSApplication.QueueAnswers(Strings.StrReLabel);
 			ClickThumbnail(table, 1, NSEventType.RightMouseDown);
-			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Coz\bver\r"));
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("Coz\bvex\uF72B\br\r"));
 			Assert.Empty(Launched.OnMain(() => table.GetView(0, 0, false).Subviews.OfType<NSTextField>().ToArray()));
 			Assert.Equal(new[] { "Cover", "A-2", "3" }, doc.Pages.Select(p => p.PageLabel(false)).ToArray());
+			Assert.Equal(0, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 
 			// the rename enables Save; saving, behind the registration call Save makes
 			Assert.True(Launched.OnMain(() => Launched.Core.FeatureManager["Document.Save"].Enabled));
