@@ -209,6 +209,22 @@ namespace AppKit
 			base.ReloadData ();
 		}
 
+		/// <summary>As AppKit's outline holding the keys: Right expands the selected items and Left collapses them; other
+		/// keys go as a table's do.</summary>
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string chars = Plain (theEvent) ? theEvent.Characters : null;
+			if (chars != "\uF702" && chars != "\uF703") {
+				base.KeyDown (theEvent);
+				return;
+			}
+			foreach (var item in SelectedRows.Select (i => ItemAtRow ((nint)i)).ToList ())
+				if (chars == "\uF703")
+					ExpandItem (item);
+				else
+					CollapseItem (item);
+		}
+
 		void Post (NSString name, NSObject item, Action<NSNotification> toDelegate)
 		{
 			var userInfo = new NSMutableDictionary ();

@@ -578,6 +578,30 @@ namespace AppKit
 				SendAction (Action, Target);
 		}
 
+		/// <summary>As AppKit's table holding the keys takes Up and Down (moveUp:, moveDown:): the row above the first selected
+		/// row or below the last (with none, the last or the first row), past those the delegate would not have selected, is
+		/// selected as a click selects it and scrolled into view; at the first or last row the selection stays. Other keys,
+		/// and these with a modifier key, go on up the responder chain.</summary>
+		public override void KeyDown (NSEvent theEvent)
+		{
+			string chars = Plain (theEvent) ? theEvent.Characters : null;
+			if (chars != "\uF700" && chars != "\uF701") {
+				base.KeyDown (theEvent);
+				return;
+			}
+			int step = chars == "\uF700" ? -1 : 1;
+			nint row = m_selected.Count == 0 ? (step < 0 ? RowCount : -1) : (nint)(step < 0 ? m_selected.FirstIndex : m_selected.LastIndex);
+			while ((row += step) >= 0 && row < RowCount && !AskShouldSelect (row)) { }
+			if (row >= 0 && row < RowCount) {
+				SelectRow (row, false);
+				ScrollRowToVisible (row);
+			}
+		}
+
+		/// <summary>Whether the key was pressed without Shift, Control, Option or Command.</summary>
+		internal static bool Plain (NSEvent theEvent) => (theEvent.ModifierFlags & (NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.ControlKeyMask
+			| NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.CommandKeyMask)) == 0;
+
 		/// <summary>As AppKit tells the delegate of a click on a column's header.</summary>
 		internal virtual void TellDidClickColumn (NSTableColumn column)
 		{

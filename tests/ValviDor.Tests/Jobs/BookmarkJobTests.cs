@@ -142,6 +142,12 @@ namespace ValviDor.Tests.Jobs
 				});
 				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
+				// Down (the outline holding the keys) selects the child and shows its page, the first; Up, then Left collapses the parent
+				KeyboardShortcutJobTests.Press("\uF701", 125);
+				Assert.Equal((1, 0), Launched.OnMain(() => ((int)Outline().SelectedRow, Launched.Core.ActiveDocumentContext.ActivePageIndex)));
+				KeyboardShortcutJobTests.Press("\uF700", 126);
+				KeyboardShortcutJobTests.Press("\uF702", 123);
+				Assert.Equal(new[] { "Plans" }, Rows());
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
 				Assert.Equal(new[] { "Plans" }, Rows());

@@ -520,6 +520,18 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type(new string('\b', ellipse.Subject.Length) + "Door\r");
 			});
 			Assert.Equal("Door", ellipse.Subject);
+			// the rectangle's row clicked, then Down (the list holding the keys): the next row, the ellipse's, is selected and
+			// the ellipse on the page; no markup moved, no undo step made
+			var places = first.Pages[1].Annotations.Select(a => a.Rect).ToList();
+			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(first).Count);
+			int rectangleRow = Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == first.Pages[1].Annotations[0]));
+			Jobs.BookmarkJobTests.ClickRow(table, rectangleRow);
+			Jobs.KeyboardShortcutJobTests.Press("\uF701", 125);
+			Assert.Equal(rectangleRow + 1, Launched.OnMain(() => (int)table.SelectedRow));
+			Assert.Same(ellipse, selectedRow());
+			Assert.Same(ellipse, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
+			Assert.Equal(places, first.Pages[1].Annotations.Select(a => a.Rect));
+			Assert.Equal(steps, Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(first).Count));
 
 			// a Number column and a Room column imported from a file as opening it does; the value typed in Cost's cell
 			// shows (Room, after it, left empty), the Colour column shows the markup's colour; they and the status read
