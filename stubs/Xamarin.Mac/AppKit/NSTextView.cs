@@ -116,11 +116,11 @@ namespace AppKit
 		/// offered first to DoCommandBySelector and the delegate's textView:doCommandBySelector: and do nothing more when
 		/// answered; Backspace and forward Delete remove the selection, else one character before or after the insertion
 		/// point; the Left and Right arrows move the insertion point; Up and Down move it a line up or down (to the start from
-		/// the first line, to the end from the last); Home, End and the page keys scroll the text and leave the insertion
-		/// point; other characters (Return and Tab unanswered too) are typed through InsertText; Escape is cancelOperation:,
-		/// sent to the text view when it answers it, else to the field it edits when that answers it; Command keys, other
-		/// control keys and the other function keys go up the responder chain (a field editor's past its field, which gave
-		/// them to it).</summary>
+		/// the first line, to the end from the last); Home, End and the page keys leave the insertion point (nothing is
+		/// scrolled: the text is not laid out); other characters (Return and Tab unanswered too) are typed through
+		/// InsertText; Escape is cancelOperation:, sent to the text view when it answers it, else to the field it edits when
+		/// that answers it; Command keys, other control keys and the other function keys go up the responder chain (a field
+		/// editor's past its field, which gave them to it).</summary>
 		public override void KeyDown (NSEvent theEvent)
 		{
 			string chars = theEvent.Characters ?? string.Empty;
