@@ -37,7 +37,8 @@ namespace ValviDor.Tests.Jobs
 		internal static void ClickRow(NSOutlineView pOutline, int pRow, int pCount = 1) => Launched.OnMain(() =>
 		{
 			var at = pOutline.ConvertPointToView(new CoreGraphics.CGPoint(pOutline.TableColumns()[0].Width / 2, pOutline.RectForRow(pRow).GetMidY()), null);
-			pOutline.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, at, 0, 0, pOutline.Window.WindowNumber, null, 0, pCount, 1));
+			foreach (var type in new[] { NSEventType.LeftMouseDown, NSEventType.LeftMouseUp })
+				NSApplication.SharedApplication.SendEvent(NSEvent.MouseEvent(type, at, 0, 0, pOutline.Window.WindowNumber, null, 0, pCount, 1));
 		});
 
 		/// <summary>Clicks the colour button at its place, then, in the grid its popover shows, the swatch of the first colour that fits.</summary>
@@ -142,12 +143,15 @@ namespace ValviDor.Tests.Jobs
 				});
 				Assert.Equal(2, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
 				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
-				// Down (the outline holding the keys) selects the child and shows its page, the first; Up, then Left collapses the parent
+				// Down (the outline holding the keys) selects the child and shows its page, the first; Up, then Left collapses the
+				// parent and Right expands it
 				KeyboardShortcutJobTests.Press("\uF701", 125);
 				Assert.Equal((1, 0), Launched.OnMain(() => ((int)Outline().SelectedRow, Launched.Core.ActiveDocumentContext.ActivePageIndex)));
 				KeyboardShortcutJobTests.Press("\uF700", 126);
 				KeyboardShortcutJobTests.Press("\uF702", 123);
 				Assert.Equal(new[] { "Plans" }, Rows());
+				KeyboardShortcutJobTests.Press("\uF703", 124);
+				Assert.Equal(new[] { "Plans", "Sheet A1" }, Rows());
 				Run("Edit.Redo");
 				Assert.Empty(doc.DocCatalog.Outline.Children.Single().Children);
 				Assert.Equal(new[] { "Plans" }, Rows());

@@ -507,10 +507,10 @@ namespace ValviDor.Tests.Markups
 			Run("Markup.Ellipse");
 			Drag(new BBPointF(300, 100), new BBPointF(400, 200));
 			var ellipse = (AnnotationMarkup)first.Pages[1].Annotations.Last();
+			int rowOf(Annotation pMarkup) => Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == pMarkup);
 			var subject = Launched.OnMain(() =>
 			{
-				var cell = table.GetView(Array.FindIndex(table.TableColumns(), c => c.HeaderCell.Title == "Subject"),
-					Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == ellipse), false);
+				var cell = table.GetView(Array.FindIndex(table.TableColumns(), c => c.HeaderCell.Title == "Subject"), rowOf(ellipse), false);
 				Jobs.KeyboardShortcutJobTests.WheelTo(cell, cell.Bounds);
 				return cell;
 			});
@@ -525,10 +525,8 @@ namespace ValviDor.Tests.Markups
 			// the ellipse on the page; no markup moved, no undo step made
 			var places = first.Pages[1].Annotations.Select(a => a.Rect).ToList();
 			int steps = Launched.OnMain(() => Launched.Core.Undo.GetUndoItems(first).Count);
-			int rectangleRow = Launched.OnMain(() => Enumerable.Range(0, (int)table.RowCount).Single(i => (table.ItemAtRow(i) as IAnnotationNode)?.Annotation == first.Pages[1].Annotations[0]));
-			Jobs.BookmarkJobTests.ClickRow(table, rectangleRow);
+			Jobs.BookmarkJobTests.ClickRow(table, Launched.OnMain(() => rowOf(first.Pages[1].Annotations[0])));
 			Jobs.KeyboardShortcutJobTests.Press("\uF701", 125);
-			Assert.Equal(rectangleRow + 1, Launched.OnMain(() => (int)table.SelectedRow));
 			Assert.Same(ellipse, selectedRow());
 			Assert.Same(ellipse, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActiveAnnotation));
 			Assert.Equal(places, first.Pages[1].Annotations.Select(a => a.Rect));
