@@ -96,7 +96,7 @@ namespace AppKit
 
 		public INSMenuDelegate Delegate { get; set; }
 
-		const NSEventModifierMask KeyModifiers = NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.ControlKeyMask | NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.CommandKeyMask;
+		internal const NSEventModifierMask KeyModifiers = NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.ControlKeyMask | NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.CommandKeyMask;
 
 		/// <summary>As AppKit does: the item (here or in a submenu) whose key equivalent and modifiers are the key
 		/// event's (an upper-case key equivalent wants Shift) sends its action when it is enabled; true when it did.</summary>

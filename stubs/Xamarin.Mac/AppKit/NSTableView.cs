@@ -599,8 +599,7 @@ namespace AppKit
 		}
 
 		/// <summary>Whether the key was pressed without Shift, Control, Option or Command.</summary>
-		internal static bool Plain (NSEvent theEvent) => (theEvent.ModifierFlags & (NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.ControlKeyMask
-			| NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.CommandKeyMask)) == 0;
+		internal static bool Plain (NSEvent theEvent) => (theEvent.ModifierFlags & NSMenu.KeyModifiers) == 0;
 
 		/// <summary>As AppKit tells the delegate of a click on a column's header.</summary>
 		internal virtual void TellDidClickColumn (NSTableColumn column)
