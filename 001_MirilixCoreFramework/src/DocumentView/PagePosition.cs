@@ -119,6 +119,7 @@ namespace Mirilix.Core.Framework.DocumentView
             // A position saved at a different base scale is rescaled to this one; e.g. saved scale
             // 2 at base 1.5 with current base 1 becomes 3.
             m_fPagescale *= m_fBaseScale / AFramework.BaseScaleX;
+            m_fBaseScale = AFramework.BaseScaleX;
           }
         }
       }
