@@ -55,7 +55,7 @@ namespace TelbeNix
                     // read may return fewer bytes than asked, so more passes may follow.
                     while ((bytes_read != 0) && (total_uploaded != upload_block_size))
                     {
-                        bytes_read = input_stream.Read(data, 0, upload_block_size);
+                        bytes_read = input_stream.Read(data, 0, upload_block_size - total_uploaded);
 
                         // accounting
                         pBytesUploaded += bytes_read;
