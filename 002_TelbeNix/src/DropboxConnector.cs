@@ -45,7 +45,7 @@ namespace TelbeNix
 
 		    // The parent path is taken from the raw input before cleaning, so the returned entry
 		    // keeps the caller's leading slash.
-		    var path = Path.GetDirectoryName(pEntity);
+		    var path = GetDirectoryPath(pEntity);
             
             m_oExecutor.Execute( url,
                 (conn, response) =>
@@ -391,9 +391,11 @@ namespace TelbeNix
             var errorResult = JsonConvert.DeserializeObject<DropboxError>(pResponse.Response);
             if (!string.IsNullOrEmpty(errorResult.Error))
             {
-                // Do not log an error here, because we are deciding based on the easiest means to get this back
-                // and then checking to see if it is a folder - this is logged as an error, so we really
-                // don't want to log here
+                // The server's error is passed back through pError so the caller learns the lookup ended.
+                if (pError != null)
+                {
+                    WebUtilities.ExecuteFailedCallback(pResponse.StatusCode, errorResult.Error, pError);
+                }
             }
             else
             {
@@ -402,7 +404,7 @@ namespace TelbeNix
                 {
                     if (result.IsDirectory)
                     {
-
+                        WebUtilities.FileNotFoundError(pError);
                     }
                     else if (result.IsDeleted)
                     {
@@ -516,11 +518,14 @@ namespace TelbeNix
 					}
 
 					var filePath = Path.Combine(pParentDirectoy.FullPath, pFileName);
-					// If the first chunk fails, nothing is committed and neither pComplete nor
-					// pError is called.
+					// If the first chunk fails, nothing is committed and pError is called.
 					if (chunckModel != null)
 					{
 						ChunkUpload(filePath, pLocalFile, chunckModel, connData, pComplete, pError);
+					}
+					else if (pError != null)
+					{
+						pError(-1, response.Message);
 					}
 				}
 			});
