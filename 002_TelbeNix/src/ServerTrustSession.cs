@@ -51,7 +51,6 @@ namespace TelbeNix
         {
             var c = NSUrlCredential.FromTrust(challenge.ProtectionSpace.ServerSecTrust);
             pCompletionHandler(NSUrlSessionAuthChallengeDisposition.UseCredential, c);
-            TrustedDomains.Add(challenge.ProtectionSpace.Host);
         }
 
         private static bool CanTrustServer(NSUrlProtectionSpace pProtectionSpace)
