@@ -107,7 +107,10 @@ namespace TelbeNix
 			},
 				(IConnection conn, int errorCode, string errorString) =>
 			{
-
+				if (pFailed != null)
+				{
+					pFailed(errorCode, errorString);
+				}
 			}, connection_data, WebRequestMethods.Http.Get);
 
 		}
@@ -143,13 +146,17 @@ namespace TelbeNix
 
 
 		/// <summary>
-		/// Only 404 is passed on to pFailed; every other error code calls nothing.
+		/// 404 is passed on as a file-not-found error; every other error code is passed to pFailed as is.
 		/// </summary>
 		private void DetermineActionForError(int pErrorCode, Action<int, string> pFailed)
 		{
 			if (pErrorCode == 404)
 			{
 				WebUtilities.FileNotFoundError(pFailed);
+			}
+			else if (pFailed != null)
+			{
+				pFailed(pErrorCode, "Http error");
 			}
 		}
 
@@ -313,7 +320,7 @@ namespace TelbeNix
 			{
 				var url = m_sBaseUrl + string.Format("Items({0})", pFile.ID);
 				var connection_data = GetConnectionData(pToken);
-				// Errors are dropped here too. An entry that is not a ShareFileFile triggers no
+				// An entry that is not a ShareFileFile triggers no
 				// request and no callback.
 				Executor.Execute(url, 
 					(IConnection conn, ConnectionResponse response) =>
@@ -322,7 +329,10 @@ namespace TelbeNix
 					},
 					(IConnection conn, int errorCode, string errorString) =>
 					{
-
+						if (pFailed != null)
+						{
+							pFailed(errorCode, errorString);
+						}
 					}, connection_data, WebRequestMethods.Http.Get);
 			}
 		}
