@@ -41,7 +41,7 @@ namespace VeldaTix.Cocoa
 
             // Enabled is only updated when CanExecuteChanged fires, so the control keeps its
             // current state until the first event.
-            IDisposable lCanExecuteSubscription = Observable.FromEventPattern(x => pCommand.CanExecuteChanged += x, x => pCommand.CanExecuteChanged -= x)
+            IDisposable lCanExecuteSubscription = pCommand == null ? Disposable.Empty : Observable.FromEventPattern(x => pCommand.CanExecuteChanged += x, x => pCommand.CanExecuteChanged -= x)
             .Select(_ => pCommand.CanExecute(pTarget))
             .Subscribe(x =>
             {
