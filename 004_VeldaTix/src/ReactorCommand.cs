@@ -35,12 +35,16 @@ namespace VeldaTix
         }
 
         /// <summary>
-        /// pExecutor is not stored, so executions only reach observers added through Subscribe.
+        /// pExecutor, when given, is subscribed as an observer of executions.
         /// </summary>
         public ReactorCommand(Action<object> pExecutor, Func<object, bool> pCanExecute, Action<Exception> pOnError)
             : this(pCanExecute)
         {
             m_oOnError = pOnError;
+            if (pExecutor != null)
+            {
+                this.Subscribe(pExecutor);
+            }
         }
 
         /// <summary>
