@@ -55,9 +55,12 @@ namespace SelleTro.IO
             {
                 Visit(oDirectory);
 
-                foreach (DirectoryInfo oSubDirectory in oDirectory.GetDirectories())
+                if (m_bRecurse)
                 {
-                    Iterate(oSubDirectory.FullName);
+                    foreach (DirectoryInfo oSubDirectory in oDirectory.GetDirectories())
+                    {
+                        Iterate(oSubDirectory.FullName);
+                    }
                 }
 
                 foreach (FileInfo oInfo in oDirectory.GetFiles()) 
