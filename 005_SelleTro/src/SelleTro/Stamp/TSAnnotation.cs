@@ -111,9 +111,8 @@ namespace SelleTro.Stamp
                         // flattened and entries with the same name overwrite each other.
                         string sFilePath = sTempPath + Path.GetFileName(theEntry.Name);
 
-                        // A folder entry yields just the temp path, which File.Create rejects; the
-                        // exception ends the load through the catch below.
-                        if (sFilePath != string.Empty)
+                        // A folder entry yields no file name and is skipped.
+                        if (Path.GetFileName(theEntry.Name) != string.Empty)
                         {
                             FileStream streamWriter = File.Create(sFilePath);
 
