@@ -84,9 +84,9 @@ namespace Xamarin.InsightsCore
             var results = new List<Tuple<byte[], int>>();
             try
             {
-                // Length is checked on the outer stream; a decompressing wrapper that cannot
-                // report Length throws and lands in the empty catch.
-                if (readStream.Length >= 1)
+                // Length is checked only when the stream can seek; a decompressing wrapper that
+                // cannot report Length is read until it ends.
+                if (!readStream.CanSeek || readStream.Length >= 1)
                 {
                     var bytesRead = 0;
                     while (true)
