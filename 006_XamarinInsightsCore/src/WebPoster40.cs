@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Threading.Tasks;
@@ -65,7 +66,15 @@ namespace Xamarin.InsightsCore
 
 		public void WebPostString(string endpoint, string json, CompressionType compressionType = CompressionType.GZip)
 		{
-			WebPostBytes (endpoint, System.Text.Encoding.UTF8.GetBytes (json), compressionType);
+			var data = System.Text.Encoding.UTF8.GetBytes (json);
+			// WebPostBytes only labels its body, so a string to be sent gzipped is compressed here.
+			if (compressionType == CompressionType.GZip && Device.PlatformServices.IsCompressedStreamSupported ()) {
+				using (var compressed = new MemoryStream ()) {
+					IOWriter.WriteByteArrayToStream (compressed, data, CompressionType.GZip);
+					data = compressed.ToArray ();
+				}
+			}
+			WebPostBytes (endpoint, data, compressionType);
 		}
 
 		public void WebPostBytes(string endpoint, byte[] data, CompressionType compressionType = CompressionType.GZip)
@@ -75,8 +84,8 @@ namespace Xamarin.InsightsCore
 			// through the task.
 			var responseTask = Submit(encodedRequest, data);
 			responseTask.Wait ();
-			var response = responseTask.Result;
-			Device.PlatformServices.LogDebug ("response headers: " + response.Headers);
+			using (var response = responseTask.Result)
+				Device.PlatformServices.LogDebug ("response headers: " + response.Headers);
 		}
 		#endregion
 
@@ -95,17 +104,22 @@ namespace Xamarin.InsightsCore
 
 				var responseTask = Submit(request, new byte[0]);
 				responseTask.Wait ();
-				var response = responseTask.Result;
-				var dict = new Dictionary<string, string>();
-				var headers = response.Headers;
-				// Copies every response header into the result; a later duplicate key overwrites
-				// an earlier one.
-				foreach (string key in headers.AllKeys) {
-					dict[key] = headers[key];
+				using (var response = responseTask.Result) {
+					var dict = new Dictionary<string, string>();
+					var headers = response.Headers;
+					// Copies every response header into the result; a later duplicate key overwrites
+					// an earlier one.
+					foreach (string key in headers.AllKeys) {
+						dict[key] = headers[key];
+					}
+					return dict;
 				}
-				return dict;
 			} catch (WebException) {
 				return new Dictionary<string, string>();
+			} catch (AggregateException e) {
+				if (e.Flatten ().InnerException is WebException)
+					return new Dictionary<string, string>();
+				throw;
 			}
 		}
 
