@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using Xamarin.InsightsCore.States;
 using System.Net.Http.Headers;
 using System.Net;
+using System.IO;
+using System.IO.Compression;
 
 namespace Xamarin.InsightsCore
 {
@@ -29,7 +31,8 @@ namespace Xamarin.InsightsCore
 
 		public void WebPostString(string endpoint, string json, CompressionType compressionType = CompressionType.GZip)
 		{
-			WebPostBytes (endpoint, System.Text.Encoding.UTF8.GetBytes (json), compressionType);
+			var data = System.Text.Encoding.UTF8.GetBytes (json);
+			WebPostBytes (endpoint, compressionType == CompressionType.GZip ? Compress (data) : data, compressionType);
 		}
 
 		public System.Collections.Generic.IDictionary<string, string> TestPing (string host)
@@ -100,6 +103,15 @@ namespace Xamarin.InsightsCore
 				throw new Exception("Unknown compressionType: " + compressionType);
 			}
 			return content;
+		}
+
+		private static byte[] Compress(byte[] data)
+		{
+			using (var output = new MemoryStream ()) {
+				using (var gzip = new GZipStream (output, System.IO.Compression.CompressionMode.Compress))
+					gzip.Write (data, 0, data.Length);
+				return output.ToArray ();
+			}
 		}
 	}
 }
