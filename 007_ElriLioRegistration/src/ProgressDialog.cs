@@ -101,16 +101,15 @@ namespace ElriLio.Registration
         {
             get
             {
-                // Always OK, whatever happened in the dialog.
-                return BBDialogResult.OK;
+                // Cancel when the user pressed Cancel, otherwise OK.
+                return _cancelTokenSource.IsCancellationRequested ? BBDialogResult.Cancel : BBDialogResult.OK;
             }
         }
 
         public BBDialogResult ShowModal(IWindow pOwner)
         {
             RunModal();
-            // Returns OK even after Cancel.
-            return BBDialogResult.OK;
+            return Result;
         }
 
         protected override bool HasOkButton
