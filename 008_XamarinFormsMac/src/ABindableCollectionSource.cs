@@ -100,6 +100,10 @@ namespace Xamarin.Forms.Mac
                 _selectionObserver = null;
             }
 
+            var boundSelectableCaller = _itemsSource as INotifyCollectionChanged;
+            if (boundSelectableCaller != null)
+                boundSelectableCaller.CollectionChanged -= OnBoundCollectionChanged;
+
             _collectionView = null;
 
             base.Dispose(disposing);
@@ -124,8 +128,7 @@ namespace Xamarin.Forms.Mac
             get
             {
                 var result = new List<int>();
-                // With SelectedObjects null the first check is false, and the foreach below would
-                // throw. An empty list or a null ItemsSource returns an empty list.
+                // An empty selection or a null ItemsSource returns an empty list.
                 if (SelectedObjects?.Count == 0 || ItemsSource == null)
                     return result;
                 
@@ -146,7 +149,11 @@ namespace Xamarin.Forms.Mac
                 
                 var items = new List<T>();
                 foreach (var index in value)
-                    items.Add(ItemsSource.ElementAtOrDefault(index));
+                {
+                    var el = ItemsSource?.ElementAtOrDefault(index);
+                    if (el != null)
+                        items.Add(el);
+                }
 
                 SelectedObjects = items;
             }
@@ -180,6 +187,8 @@ namespace Xamarin.Forms.Mac
             {
                 // Comparison is element-wise, so a new list with the same items in the same order
                 // raises no notifications.
+                if (value == null)
+                    value = new List<T>();
                 if (_selectedObjects.SequenceEqual(value))
                     return;
 
