@@ -31,6 +31,11 @@ namespace Xamarin.Forms.Mac
 
         protected override void Dispose(bool disposing)
         {
+            if (_subscription != null)
+            {
+                _subscription.CollectionChanged -= CollectionChangedOnCollectionChanged;
+                _subscription = null;
+            }
             _comboBox = null;
             base.Dispose(disposing);
         }
@@ -86,9 +91,9 @@ namespace Xamarin.Forms.Mac
                     if (PropertyChanged != null)
                         PropertyChanged(this, new PropertyChangedEventArgs("SelectedObject"));
 
-                    // ItemsSource must not be null here. A value that is not in the list gives -1,
+                    // A null ItemsSource, or a value that is not in the list, gives -1,
                     // which is passed to SelectItem.
-                    var index = ItemsSource.ToList().IndexOf(_selectedObject);
+                    var index = ItemsSource == null ? -1 : ItemsSource.ToList().IndexOf(_selectedObject);
                     if (index != _comboBox.SelectedIndex)
                     {
                         _comboBox.SelectItem(index);
