@@ -170,14 +170,15 @@ namespace Xamarin.Forms.Mac
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    // Every new item goes to the same NewStartingIndex, so a batch of A,B lands in
-                    // the menu as B,A. The list order matches only when one item is added.
+                    // Each new item goes after the previous one, starting at NewStartingIndex, so
+                    // the menu keeps the list order.
                     for (var i = 0; i < e.NewItems.Count; i++)
-                        Menu.InsertItem(CreateMenuItem((T)e.NewItems[i]), e.NewStartingIndex);
+                        Menu.InsertItem(CreateMenuItem((T)e.NewItems[i]), e.NewStartingIndex + i);
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    // Only one menu item is removed, whatever the size of OldItems.
-                    Menu.RemoveItemAt(e.OldStartingIndex);
+                    // One menu item is removed for each entry in OldItems.
+                    for (var i = 0; i < e.OldItems.Count; i++)
+                        Menu.RemoveItemAt(e.OldStartingIndex);
                     break;
                 case NotifyCollectionChangedAction.Replace:
                     Menu.RemoveItemAt(e.OldStartingIndex);
@@ -215,10 +216,10 @@ namespace Xamarin.Forms.Mac
             // The index is read before the null check, but it is used only after RemoveAllItems,
             // which would otherwise reset it.
             var selected = IndexOfSelectedItem;
+            RemoveAllItems();
             if (_itemsSource == null)
                 return;
 
-            RemoveAllItems();
             foreach (var item in _itemsSource)
                 Menu.AddItem(CreateMenuItem(item));
 
