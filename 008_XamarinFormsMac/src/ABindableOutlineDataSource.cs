@@ -121,6 +121,10 @@ namespace Xamarin.Forms.Mac
 
             if (item == null)
             {
+                if (_rootWrapper == null)
+                {
+                    return 0;
+                }
                 return _rootWrapper.ChildrenCount;
             }
 
