@@ -35,9 +35,9 @@ namespace Xamarin.Forms.Mac
                 throw new ArgumentException("source");
             }
 
-            // A list short-circuits to IList.IndexOf, which uses the list's own equality and
-            // ignores comparer.
-            if (source is IList<TItem> list)
+            // A list short-circuits to IList.IndexOf, which uses the list's own equality, when
+            // comparer is null or the default comparer.
+            if (source is IList<TItem> list && (comparer == null || comparer == EqualityComparer<TItem>.Default))
             {
                 return list.IndexOf(item);
             }
