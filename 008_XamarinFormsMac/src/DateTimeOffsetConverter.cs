@@ -76,10 +76,10 @@ namespace Xamarin.Forms.Mac
 		{
 			DateTimeOffset dateTime;
 
-			// The parse result is ignored: unparseable text or the null representation yields
-			// default(DateTimeOffset) rather than an error or null; a non-string value throws on
-			// the cast.
-			DateTimeOffset.TryParse((string)value, DateTimeFormat, DateTimeStyles.None, out dateTime);
+			// The null representation yields null; other unparseable text leaves the source as it
+			// is; a non-string value throws on the cast.
+			if (!DateTimeOffset.TryParse((string)value, DateTimeFormat, DateTimeStyles.None, out dateTime))
+				return (string)value == NullDateTimeRepresentation ? null : Binding.DoNothing;
 			return dateTime;
 		}
 	}
