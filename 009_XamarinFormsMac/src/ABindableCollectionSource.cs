@@ -51,6 +51,11 @@ namespace Xamarin.Forms.Mac
 				_selectionObserver.Dispose();
 				_selectionObserver = null;
 			}
+			if (_modelNotifyPropertyChangedSubscription != null)
+			{
+				_modelNotifyPropertyChangedSubscription.CollectionChanged -= OnBoundCollectionChanged;
+				_modelNotifyPropertyChangedSubscription = null;
+			}
 			base.Dispose(disposing);
 		}
 
@@ -71,9 +76,14 @@ namespace Xamarin.Forms.Mac
 
 					PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedObject)));
 
-					// A missing object gives -1, which the cast to nuint turns into a very large
-					// index.
-					var position = (nuint) ItemsSource.ToList().IndexOf(_selectedObject);
+					// A missing object or source gives -1, which clears the selection.
+					var index = ItemsSource?.ToList().IndexOf(_selectedObject) ?? -1;
+					if (index < 0)
+					{
+						_collectionView.SelectionIndexes = new NSIndexSet();
+						return;
+					}
+					var position = (nuint) index;
 					var currentIndex = _collectionView.SelectionIndexes.FirstIndex;
 
 					if (position != currentIndex)
