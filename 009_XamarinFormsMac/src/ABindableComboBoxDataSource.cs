@@ -79,7 +79,7 @@ namespace Xamarin.Forms.Mac
 				    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedObject)));
 
 					// An object not in the list gives -1, passed straight to SelectItem.
-					var index = ItemsSource.ToList().IndexOf(_selectedObject);
+					var index = ItemsSource?.ToList().IndexOf(_selectedObject) ?? -1;
 					if (index != _comboBox.SelectedIndex)
 					{
 						_comboBox.SelectItem(index);
