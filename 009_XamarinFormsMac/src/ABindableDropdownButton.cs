@@ -111,14 +111,17 @@ namespace Xamarin.Forms.Mac
 				case NotifyCollectionChangedAction.Add:
 					for (var i = 0; i < e.NewItems.Count; i++)
 					{
-						// Every new item is inserted at the same start index, so a multi-item add
-						// lands in reverse order.
-						Menu.InsertItem(CreateMenuItem((T) e.NewItems[i]), e.NewStartingIndex);
+						// Each new item is inserted after the previous one, so a multi-item add
+						// keeps its order.
+						Menu.InsertItem(CreateMenuItem((T) e.NewItems[i]), e.NewStartingIndex + i);
 					}
 					break;
 				case NotifyCollectionChangedAction.Remove:
-					// Only one menu item is removed, even when OldItems holds several.
-					Menu.RemoveItemAt(e.OldStartingIndex);
+					// One menu item is removed for each entry in OldItems.
+					for (var i = 0; i < e.OldItems.Count; i++)
+					{
+						Menu.RemoveItemAt(e.OldStartingIndex);
+					}
 					break;
 				case NotifyCollectionChangedAction.Replace:
 					Menu.RemoveItemAt(e.OldStartingIndex);
