@@ -54,8 +54,8 @@ namespace Xamarin.Forms.Mac
                         PropertyChanged (this, new PropertyChangedEventArgs ("SelectedObject"));
 
                     // IndexOf gives -1 when the value is not in ItemsSource (null included), and
-                    // SelectRow is then called with -1. A null ItemsSource throws here.
-                    var index = ItemsSource.ToList ().IndexOf (_selectedObject);
+                    // SelectRow is then called with -1. A null ItemsSource also gives -1.
+                    var index = ItemsSource == null ? -1 : ItemsSource.ToList ().IndexOf (_selectedObject);
                     // Skipping the select when the row already matches stops SelectionDidChange
                     // from firing again and looping back into this setter.
                     if (index != _tableView.SelectedRow) {
