@@ -24,9 +24,9 @@ namespace Xamarin.Forms.Mac
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
 			DateTimeOffset dateTimeValue;
-            // When parsing fails, the result is ignored and default(DateTimeOffset) is returned,
-            // not an error.
-            DateTimeOffset.TryParse((string)value, DateTimeFormat, DateTimeStyles.None, out dateTimeValue);
+            // When parsing fails, Binding.DoNothing is returned so the source keeps its value.
+            if (!DateTimeOffset.TryParse((string)value, DateTimeFormat, DateTimeStyles.None, out dateTimeValue))
+                return Binding.DoNothing;
             return dateTimeValue;
         }
     }
