@@ -75,7 +75,7 @@ namespace ElriLio.PDF.Adapter
 			// Bundle image lookup comes first; the path lookup and then the raw path are the
 			// fallbacks.
 			if (nativeImage == null) {
-				var path = NSBundle.MainBundle.PathForResource (fileName [0], fileName [1]);
+				var path = fileName.Length > 1 ? NSBundle.MainBundle.PathForResource (fileName [0], fileName [1]) : null;
 				if (path == null) {
                     path = pFile; //	try full path covers the save use case
 				}
