@@ -11,8 +11,8 @@ namespace ValviDor.Mac
   public class FactoryInitializer
   {
     /// <summary>
-    /// Factory setup is run on the main thread, and any exception it throws is swallowed, leaving
-    /// the factories partly set up.
+    /// Factory setup is run on the main thread, and any exception it throws is passed on to
+    /// the caller.
     /// </summary>
     public FactoryInitializer()
     {
@@ -29,7 +29,7 @@ namespace ValviDor.Mac
       }
       catch (Exception)
       {
-        //do nothing
+        throw;
       }
     }
   }
