@@ -83,7 +83,7 @@ namespace ValviDor.Mac
             m_oTitleView.TranslatesAutoresizingMaskIntoConstraints = false;
 
             //Add title view & apply constraints
-            closeButton.AddSubview (m_oTitleView, NSWindowOrderingMode.Out, firstChild);
+            closeButton.AddSubview (m_oTitleView, NSWindowOrderingMode.Below, firstChild);
 
             var dictionary = NSDictionary.FromObjectAndKey (m_oTitleView, new NSString ("TitleView"));
             // Pins the title view to the top and bottom of the button container; width comes from
