@@ -57,11 +57,15 @@ namespace Mirilix.Api.Client
             var sb = new StringBuilder();
             var filterString = _filter.ToString();
 
-            // Returns an empty string when nothing is set; otherwise skip and top are both always
-            // emitted, e.g. "?$skip=0&$top=0" when only a filter is given.
+            // Returns an empty string when nothing is set; otherwise skip is always emitted and top
+            // only when positive, e.g. "?$skip=0" when only a filter is given.
             if (_top > 0 || _skip > 0 || !string.IsNullOrEmpty(_orderBy) || !string.IsNullOrEmpty(filterString))
             {
-                sb.Append(string.Format("?$skip={0}&$top={1}", _skip, _top));
+                sb.Append(string.Format("?$skip={0}", _skip));
+                if (_top > 0)
+                {
+                    sb.Append(string.Format("&$top={0}", _top));
+                }
 
                 if (!string.IsNullOrEmpty(_orderBy))
                 {
