@@ -43,7 +43,7 @@ namespace Mirilix.Apple.PDF
             // cancelled before RenderOnQueue sees it.
             request.Token.Register(() =>
             {
-                if (!operation.IsCancelled || !operation.IsFinished)
+                if (!operation.IsCancelled && !operation.IsFinished)
                 {
                     operation.Cancel();
                 }
@@ -59,7 +59,7 @@ namespace Mirilix.Apple.PDF
 
             request.Token.Register(() =>
             {
-                if (!operation.IsCancelled || !operation.IsFinished)
+                if (!operation.IsCancelled && !operation.IsFinished)
                 {
                     operation.Cancel();
                 }
