@@ -54,6 +54,7 @@ namespace Mirilix.Apple.PDF
         /// </summary>
         protected (DrawResult, PageResponse) TryDrawPage(PageRequest pageRequest)
         {
+            bool lockTaken = false;
             try
             {
                 System.Console.WriteLine(string.Format("DrawOperation: Main starting for page # {0}", pageRequest.Page.Index));
@@ -75,6 +76,8 @@ namespace Mirilix.Apple.PDF
                     System.Console.WriteLine(string.Format("DrawOperation: Failed to lock for page # {0}", pageRequest.Page.Index));
                     return (DrawResult.Fail, null);
                 }
+
+                lockTaken = true;
 
                 // Checked again after the lock wait, since cancellation may arrive while waiting.
                 if (IsCancelled)
@@ -128,10 +131,12 @@ namespace Mirilix.Apple.PDF
             }
             finally
             {
-                // Releases the lock with the same priority even on early returns, including the
-                // ones before the lock was entered, reached through DocCatalog.Pages instead of
-                // Document.Pages.
-                pageRequest?.Page?.Document?.DocCatalog?.Pages?.PriorityLockExit(2f);
+                // Once the lock was entered, it is released with the same priority on every return,
+                // reached through DocCatalog.Pages instead of Document.Pages.
+                if (lockTaken)
+                {
+                    pageRequest?.Page?.Document?.DocCatalog?.Pages?.PriorityLockExit(2f);
+                }
             }
         }
 
