@@ -38,7 +38,7 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
         {
             _stream = pStream;
             _invertData = pInvertData;
-            _sizeInBytes = pWidth * pBitsPerComponent * pComponentCount * pHeight / 8;
+            _sizeInBytes = (long)pWidth * pBitsPerComponent * pComponentCount * pHeight / 8;
         }
 
         /// <summary>
