@@ -13,7 +13,7 @@ namespace ClientServers
 	/// <summary>
 	/// A plain sign-in service for one user, given when it starts: the discovery document, an
 	/// authorize page whose title carries the code ("Success state=…&amp;code=…", read as a query string), a token endpoint
-	/// (authorization-code grant with PKCE, each code answered twice; refresh grant), user info and
+	/// (authorization-code grant with PKCE, each code answered once, as OAuth 2.0 asks; refresh grant), user info and
 	/// a logout page. Tokens are JWTs signed with a key made at start.
 	/// </summary>
 	public sealed class OpenIdProvider : LocalServer
@@ -113,7 +113,7 @@ namespace ClientServers
 				if (form["grant_type"] == "authorization_code" && codes.TryGetValue(form["code"] ?? "", out grant))
 				{
 					var challenge = Base64Url(SHA256.HashData(Encoding.ASCII.GetBytes(form["code_verifier"] ?? "")));
-					if (grant.ClientId != form["client_id"] || grant.Challenge != challenge || ++grant.Uses > 2)
+					if (grant.ClientId != form["client_id"] || grant.Challenge != challenge || ++grant.Uses > 1)
 						grant = null;
 				}
 				else if (form["grant_type"] == "refresh_token" && refreshTokens.TryGetValue(form["refresh_token"] ?? "", out var clientId) && clientId == form["client_id"])

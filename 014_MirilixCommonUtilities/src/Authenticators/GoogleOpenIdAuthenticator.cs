@@ -213,8 +213,7 @@ namespace Mirilix.Common.Utilities.Authenticators
 							AuthenticatorHelper.ExtractSubjectFromJwtToken(tokenResult.IdToken),
 							expiresOn, code);
 
-						RefreshToken = (await GetTokenAsync(Config.TokenEndpoint, code, Setting.ClientId, ResponseUrl,
-							verifier, Setting.Secret)).RefreshToken;
+						RefreshToken = tokenResult.RefreshToken;
 
 						RefreshTokenProc = RefreshTokenFactoryMethod(Config.TokenEndpoint, TokenResult.Code,
 							Setting.ClientId,
