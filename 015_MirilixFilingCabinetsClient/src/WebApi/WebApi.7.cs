@@ -3,6 +3,7 @@ using Mirilix.FilingCabinets.Client.Responses;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -27,7 +28,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
 
             // Query values are interpolated without URL encoding, so they must not hold characters
             // such as '&' or '#'.
-            var httpResponseMsg = await _client.GetAsync($"api/FilingCabinets/{projectGuid}/packageSizes/{checkPoint}?fileSystemBlockByteSize={fileSystemBlockByteSize}");
+            var httpResponseMsg = await _client.GetAsync($"api/FilingCabinets/{projectGuid}/packageSizes/{checkPoint.ToString(CultureInfo.InvariantCulture)}?fileSystemBlockByteSize={fileSystemBlockByteSize}");
             var content = await httpResponseMsg.Content.ReadAsStringAsync();
             return ProviderResponseMessage<CabinetPackageSizes>(httpResponseMsg, content);
         }
@@ -43,9 +44,9 @@ namespace Mirilix.FilingCabinets.Client.WebApi
                 throw new ArgumentException($"Invalid Project Id: {projectId}");
             }
 
-            // fileName and the other values are placed in the query as given, so a name holding
+            // fileName is escaped; the other values are placed in the query as given, so a value holding
             // '&', '?' or '#' would split or cut the query.
-            var httpResponseMsg = await _client.GetAsync($"api/FilingCabinets/{projectGuid}/UploadUrl?uploadGuid={uploadGuid}&name={fileName}&batchId={batchId}&uploadUserIdentifier={uploadUserIdentifier}&currentTime={currentTime}");
+            var httpResponseMsg = await _client.GetAsync($"api/FilingCabinets/{projectGuid}/UploadUrl?uploadGuid={uploadGuid}&name={Uri.EscapeDataString(fileName ?? string.Empty)}&batchId={batchId}&uploadUserIdentifier={uploadUserIdentifier}&currentTime={currentTime}");
             var content = await httpResponseMsg.Content.ReadAsStringAsync();
             return ProviderStringResponseMessage(httpResponseMsg, content);
         }
