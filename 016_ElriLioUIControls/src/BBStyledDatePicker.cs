@@ -142,12 +142,12 @@ namespace ElriLio.UIControls
         }
 
         /// <summary>
-        /// Records whether focus is accepted and restyles, so the text colour and hover rules
+        /// Records whether focus is taken and restyles, so the text colour and hover rules
         /// follow focus.
         /// </summary>
-        public override bool AcceptsFirstResponder()
+        public override bool BecomeFirstResponder()
         {
-            _isFirstResponder = base.AcceptsFirstResponder();
+            _isFirstResponder = base.BecomeFirstResponder();
             Style.ApplyState(UIStateEnum.Normal, this);
             return _isFirstResponder;
         }
