@@ -46,7 +46,10 @@ namespace ElriLio.UIControls
 		public override NSAttributedString AttributedTitle {
 			get {
 				NSRange range;
-				var originalAttributes = new NSMutableDictionary (base.AttributedTitle.GetAttributes (0, out range));
+				var baseTitle = base.AttributedTitle;
+				if (baseTitle.Length == 0 || this.TitleOfSelectedItem == null)
+					return baseTitle;
+				var originalAttributes = new NSMutableDictionary (baseTitle.GetAttributes (0, out range));
 				originalAttributes.SetValueForKey (this.UIState.TextColor (), NSStringAttributeKey.ForegroundColor);
 				var newAttributedString = new NSAttributedString (this.TitleOfSelectedItem, originalAttributes);
 
