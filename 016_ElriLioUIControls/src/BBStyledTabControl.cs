@@ -109,6 +109,11 @@ namespace ElriLio.UIControls
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Add:
+					if (e.NewStartingIndex != -1 && e.NewStartingIndex + e.NewItems.Count != _itemsSource.Count())
+					{
+						RebuildHeaders();
+						break;
+					}
 					foreach (object _newItem in e.NewItems)
 					{
 						AddHeader(_newItem);
@@ -120,9 +125,11 @@ namespace ElriLio.UIControls
 					{
 						RemoveHeader(_oldItem);
 					}
+					SelectedItem = _itemsSource.Contains(_selectedItem) ? _selectedItem : _itemsSource.FirstOrDefault();
 					break;
 
 				case NotifyCollectionChangedAction.Replace:
+					RebuildHeaders();
 					if (e.NewItems.Count != 1 && e.OldItems.Count != 1)
 					{
 						return;
@@ -132,7 +139,18 @@ namespace ElriLio.UIControls
 						break;
 					}
 				case NotifyCollectionChangedAction.Reset:
+					RebuildHeaders();
 					break;
+			}
+		}
+
+		private void RebuildHeaders()
+		{
+			var _selected = _selectedItem;
+			AddItemsFromSource(_itemsSource);
+			if (_itemsSource.Contains(_selected))
+			{
+				SelectedItem = _selected;
 			}
 		}
 
@@ -212,6 +230,7 @@ namespace ElriLio.UIControls
 		private void AddItemsFromSource(IEnumerable<object> pItemsSource)
 		{
 			_headers.RemoveAll();
+			_currentHeaderLookup.Clear();
 			
 			foreach (var _key in pItemsSource)
 			{
