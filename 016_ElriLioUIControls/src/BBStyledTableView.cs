@@ -135,6 +135,10 @@ namespace ElriLio.UIControls
 		{
 			base.AddColumn(tableColumn);
 			SetStyledTableHeaderCell(tableColumn);
+			if (Style != null)
+			{
+				Style.ApplyState(UIStateEnum.Normal, this);
+			}
 		}
     }
 }
