@@ -61,6 +61,16 @@ namespace ElriLio.UIControls
             if(pContentView != null)
             {
                 // A supplied content view replaces the outlet's content view from the nib.
+                if (_contentView == null || _contentView == Window.ContentView)
+                {
+                    Window.ContentView = pContentView;
+                }
+                else
+                {
+                    pContentView.Frame = _contentView.Frame;
+                    pContentView.AutoresizingMask = _contentView.AutoresizingMask;
+                    _contentView.Superview.ReplaceSubviewWith(_contentView, pContentView);
+                }
                 _contentView = pContentView;
             }
 

@@ -318,6 +318,18 @@ namespace AppKit
 				TellAppearance (false, true);
 		}
 
+		/// <summary>Puts newView where oldView stands among the subviews, and takes oldView out.</summary>
+		public virtual void ReplaceSubviewWith (NSView oldView, NSView newView)
+		{
+			int i = m_subviews.IndexOf (oldView);
+			if (i < 0)
+				return;
+			AddSubview (newView);
+			m_subviews.Remove (newView);
+			m_subviews.Insert (i, newView);
+			oldView.RemoveFromSuperview ();
+		}
+
 		public virtual void RemoveFromSuperviewWithoutNeedingDisplay ()
 		{
 			RemoveFromSuperview ();
