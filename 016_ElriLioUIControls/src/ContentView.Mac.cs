@@ -58,6 +58,7 @@ namespace ElriLio.UIControls
     {
         private ViewControllerMapper _mapping;
         private object _content;
+        private NSViewController _controller;
 
         public ContentView() : base()
         {
@@ -149,6 +150,7 @@ namespace ElriLio.UIControls
         {
             // Old screens are removed first so only one child fills the host at a time.
             RemoveContent();
+            _controller = pController;
 
             // Must be off before the edge constraints are added, or the autoresizing constraints
             // would conflict with them.
