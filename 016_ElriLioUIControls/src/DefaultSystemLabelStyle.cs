@@ -30,13 +30,13 @@ namespace ElriLio.UIControls
 		#region ILabelStyle implementation
 
 		/// <summary>
-		/// The system label style always reports a bezel, unlike the custom label style.
+		/// The system label style reports no bezel, as a plain system label has none.
 		/// </summary>
 		public bool Bezeled
 		{
 			get
 			{
-				return true;
+				return false;
 			}
 		}
 
