@@ -61,8 +61,11 @@ namespace ElriLio.Utilities
 
         public void Dispose()
         {
-            _fileStream.Close();
-            _fileStream.Dispose();
+            if (_fileStream != null)
+            {
+                _fileStream.Close();
+                _fileStream.Dispose();
+            }
         }
 
         public float Width
