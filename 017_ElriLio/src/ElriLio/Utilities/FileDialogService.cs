@@ -78,7 +78,7 @@ namespace ElriLio.Utilities
             var dialogResult = new SaveDialogResult
             {
                 OK = (runModalResult == 1),
-                FileName = savePanel.Url.Path
+                FileName = savePanel.Url?.Path
             };
 
             return Task.FromResult(dialogResult);
