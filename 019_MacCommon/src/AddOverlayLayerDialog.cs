@@ -54,10 +54,10 @@ namespace Mac.Common
 	        // is reported as the same page-range error.
 	        if (_pageRangeViewModel.ComputePageRange())
 	        {
-				// A custom range is rejected when its highest index falls below the last page
-				// index. For example, with 10 pages any custom range whose largest index is under
+				// A custom range is rejected when its highest index falls beyond the last page
+				// index. For example, with 10 pages any custom range whose largest index is over
 				// 9 fails. Max throws if PageIndexList is empty.
-				if (_pageRangeViewModel.PageIndexList.Max() < _viewModel.PageCount - 1 &&
+				if (_pageRangeViewModel.PageIndexList.Max() > _viewModel.PageCount - 1 &&
 				    _pageRangeViewModel.RangeType == PageRangeViewModel.RangeTypeEnum.Custom)
 				{
 					AApplicationMac.Core.ShowErrorAlert(Resources.StrError, Resources.StrEnterPageRange);
