@@ -480,9 +480,12 @@ namespace Mac.Common.Application
 			}
 			finally
 			{
-				// The open runs in the finally block, so it is attempted even after both
-				// conversions fail, with url possibly null.
-				NSWorkspace.SharedWorkspace.OpenUrl(url);
+				// The open runs in the finally block, but only when one of the conversions
+				// produced a url.
+				if (url != null)
+				{
+					NSWorkspace.SharedWorkspace.OpenUrl(url);
+				}
 			}
 		}
 
@@ -1102,46 +1105,46 @@ namespace Mac.Common.Application
 			aColorList.RemoveFile(); // get rid of any old version in case we've changed colors
 
 			var aColors = new NSColor[]{
-				NSColor.FromDeviceRgba(0,0,0,1.0f),
-				NSColor.FromDeviceRgba(153,51,0,1.0f),
-				NSColor.FromDeviceRgba(51,51,0,1.0f),
-				NSColor.FromDeviceRgba(0,51,0,1.0f),
-				NSColor.FromDeviceRgba(0,51,102,1.0f),
-				NSColor.FromDeviceRgba(0,0,128,1.0f),
-				NSColor.FromDeviceRgba(51,51,153,1.0f),
-				NSColor.FromDeviceRgba(51,51,51,1.0f),
-				NSColor.FromDeviceRgba(128,0,0,1.0f),
-				NSColor.FromDeviceRgba(255,102,0,1.0f),
-				NSColor.FromDeviceRgba(128,128,0,1.0f),
-				NSColor.FromDeviceRgba(0,128,0,1.0f),
-				NSColor.FromDeviceRgba(0,128,128,1.0f),
-				NSColor.FromDeviceRgba(0,0,255,1.0f),
-				NSColor.FromDeviceRgba(102,102,153,1.0f),
-				NSColor.FromDeviceRgba(128,128,128,1.0f),
-				NSColor.FromDeviceRgba(255,0,0,1.0f),
-				NSColor.FromDeviceRgba(255,153,0,1.0f),
-				NSColor.FromDeviceRgba(153,204,0,1.0f),
-				NSColor.FromDeviceRgba(51,153,102,1.0f),
-				NSColor.FromDeviceRgba(51,204,204,1.0f),
-				NSColor.FromDeviceRgba(51,102,255,1.0f),
-				NSColor.FromDeviceRgba(128,0,128,1.0f),
-				NSColor.FromDeviceRgba(153,153,153,1.0f),
-				NSColor.FromDeviceRgba(255,0,255,1.0f),
-				NSColor.FromDeviceRgba(255,204,0,1.0f),
-				NSColor.FromDeviceRgba(255,255,0,1.0f),
-				NSColor.FromDeviceRgba(0,255,0,1.0f),
-				NSColor.FromDeviceRgba(0,255,255,1.0f),
-				NSColor.FromDeviceRgba(0,204,255,1.0f),
-				NSColor.FromDeviceRgba(153,51,102,1.0f),
-				NSColor.FromDeviceRgba(192,192,192,1.0f),
-				NSColor.FromDeviceRgba(255,153,204,1.0f),
-				NSColor.FromDeviceRgba(255,204,153,1.0f),
-				NSColor.FromDeviceRgba(255,255,153,1.0f),
-				NSColor.FromDeviceRgba(204,255,204,1.0f),
-				NSColor.FromDeviceRgba(204,255,255,1.0f),
-				NSColor.FromDeviceRgba(153,204,255,1.0f),
-				NSColor.FromDeviceRgba(204,153,255,1.0f),
-				NSColor.FromDeviceRgba(255,255,255,1.0f),
+				NSColor.FromDeviceRgba(0/255f,0/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(153/255f,51/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(51/255f,51/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,51/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,51/255f,102/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,0/255f,128/255f,1.0f),
+				NSColor.FromDeviceRgba(51/255f,51/255f,153/255f,1.0f),
+				NSColor.FromDeviceRgba(51/255f,51/255f,51/255f,1.0f),
+				NSColor.FromDeviceRgba(128/255f,0/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,102/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(128/255f,128/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,128/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,128/255f,128/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,0/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(102/255f,102/255f,153/255f,1.0f),
+				NSColor.FromDeviceRgba(128/255f,128/255f,128/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,0/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,153/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(153/255f,204/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(51/255f,153/255f,102/255f,1.0f),
+				NSColor.FromDeviceRgba(51/255f,204/255f,204/255f,1.0f),
+				NSColor.FromDeviceRgba(51/255f,102/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(128/255f,0/255f,128/255f,1.0f),
+				NSColor.FromDeviceRgba(153/255f,153/255f,153/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,0/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,204/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,255/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,255/255f,0/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,255/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(0/255f,204/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(153/255f,51/255f,102/255f,1.0f),
+				NSColor.FromDeviceRgba(192/255f,192/255f,192/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,153/255f,204/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,204/255f,153/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,255/255f,153/255f,1.0f),
+				NSColor.FromDeviceRgba(204/255f,255/255f,204/255f,1.0f),
+				NSColor.FromDeviceRgba(204/255f,255/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(153/255f,204/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(204/255f,153/255f,255/255f,1.0f),
+				NSColor.FromDeviceRgba(255/255f,255/255f,255/255f,1.0f),
 
 			};
 
