@@ -110,7 +110,7 @@ namespace Mac.Common
 				if (await _attemptLoginFunc?.Invoke(url))
 				{
 					_isLoggedIn = true;
-					base.Close();
+					BeginInvokeOnMainThread(() => base.Close());
 				}
 			});
 		}
