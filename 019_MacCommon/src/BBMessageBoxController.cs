@@ -109,12 +109,14 @@ namespace Mac.Common
 
         public override void ViewWillAppear()
         {
-            // Reads the view model with no null check, so this needs one of type
-            // MessageBoxViewModel.
-            DontShowAgainCheck.Title = _viewModel.DoNotShowAgainText;
-            // Binding is made on every appearance and disposed on disappearance, so repeated
-            // showings do not pile up bindings.
-            _bindings.Add(DontShowAgainCheck.SetTwoWayBinding("State", "IsDoNotShowAgainChecked", _viewModel, "Activated", new CheckBoxConverter()));
+            // Without a MessageBoxViewModel there is nothing to show or bind.
+            if (_viewModel != null)
+            {
+                DontShowAgainCheck.Title = _viewModel.DoNotShowAgainText;
+                // Binding is made on every appearance and disposed on disappearance, so repeated
+                // showings do not pile up bindings.
+                _bindings.Add(DontShowAgainCheck.SetTwoWayBinding("State", "IsDoNotShowAgainChecked", _viewModel, "Activated", new CheckBoxConverter()));
+            }
             base.ViewWillAppear();
         }
 
