@@ -60,7 +60,7 @@ namespace Mac.Common
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			IFontItem pValue = value as IFontItem;
-			if (pValue == null) return null;
+			if (pValue == null || ItemsSource == null) return null;
 			return ItemsSource.FirstOrDefault(fontListItem => fontListItem.FontItem.FamilyName.Equals(pValue.FamilyName));
 		}
 
