@@ -15,6 +15,10 @@ namespace Mac.Common
         public BBStepper() : base()
         {
         }
+
+        public BBStepper(System.IntPtr handle) : base(handle)
+        {
+        }
     }
 
 	public class BBStepperCell : NSCell
