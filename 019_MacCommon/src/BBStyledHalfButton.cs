@@ -73,19 +73,19 @@ namespace Mac.Common
 		public override void DrawRect(CGRect dirtyRect)
 		{
 			var context = NSGraphicsContext.CurrentContext.CGContext;
-			// The path is built from the dirty rect, so a partial redraw shapes the outline to
-			// that rect and not to the whole bounds.
-			var path = CreatePath(dirtyRect);
+			// The path is built from the whole bounds, so a partial redraw keeps the outline's
+			// shape.
+			var path = CreatePath(Bounds);
 			context.AddPath(path);
 			context.SetFillColor(BackgroundColor.CGColor);
 			context.SetStrokeColor(ForegroundColor.CGColor);
 			context.SetLineWidth(LineWidth);
 			context.DrawPath(CGPathDrawingMode.FillStroke);
 			var textSize = Text.Size;
-			var x = (int)(dirtyRect.GetMinX() + PaddingHorizontal);
+			var x = (int)(Bounds.GetMinX() + PaddingHorizontal);
 			// Text is centred vertically with a further 2 points taken off the height before
 			// halving.
-			var y = (int)((dirtyRect.Height - textSize.Height - 2 * 1) / 2);
+			var y = (int)((Bounds.Height - textSize.Height - 2 * 1) / 2);
 			var textRect = new CGRect(new CGPoint(x, y), textSize);
 			Text.DrawInRect(textRect);
 		}
