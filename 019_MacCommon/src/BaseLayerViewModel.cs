@@ -111,7 +111,8 @@ namespace Mac.Common
             {
                 ValidLayerName = false;
             }
-            else if (ViewModel.Layers.Select(l => l.LayerName).Equals(pLayerName))
+            // An edited layer may keep its own name; only the other layers' names are taken.
+            else if (ViewModel.Layers.Where((l, i) => !(this is EditLayerViewModel) || i != ViewModel.SelectedLayerIndex).Select(l => l.LayerName).Contains(pLayerName))
             {
                 ValidLayerName = false;
             }
