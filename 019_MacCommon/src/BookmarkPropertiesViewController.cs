@@ -81,6 +81,9 @@ namespace Mac.Common
             // The converter maps between the view model's colour type and NSColor in both
             // directions.
             _colorField.SetTwoWayBinding("SelectedColor", "Color", _vm, "ColorSelected", converter);
+            // Controllers created from a nib or handle have no view model to bind to.
+            if (_vm == null)
+                return;
             _defaultButton.BindToCommand(_vm, nameof(_vm.SetAsDefaultCommand));
             // The default button is hidden rather than disabled when the view model does not allow
             // saving a default.
