@@ -228,9 +228,11 @@ namespace Mac.Common
 			PlatformCommon.Bookmark oBookmark = Bookmarks.Find(pOutline);
 			if (oBookmark != null)
 			{
-				// The parent is expanded first because RowForItem returns -1 for an item whose row
-				// is hidden inside a collapsed parent.
-				if (oBookmark.Parent != null) { m_oOutlineView.ExpandItem(oBookmark.Parent, false); }
+				// The ancestors are expanded first, from the top down, because RowForItem returns -1
+				// for an item whose row is hidden inside a collapsed ancestor.
+				List<PlatformCommon.Bookmark> oAncestors = new List<PlatformCommon.Bookmark>();
+				for (PlatformCommon.Bookmark oParent = oBookmark.Parent; oParent != null; oParent = oParent.Parent) { oAncestors.Insert(0, oParent); }
+				foreach (PlatformCommon.Bookmark oParent in oAncestors) { m_oOutlineView.ExpandItem(oParent, false); }
 				nint lRowIndex = m_oOutlineView.RowForItem(oBookmark);
 				m_oOutlineView.SelectRow(lRowIndex, byExtendingSelection: false);
 				m_oOutlineView.ScrollRowToVisible(lRowIndex);
@@ -367,7 +369,8 @@ namespace Mac.Common
 				// A bookmark with no colour, or with black, is drawn in white so it stays readable
 				// on the dark grey background.
 				NSColor oColor = !oBookmark.Color.HasValue ? NSColor.White : NSColor.FromCGColor(oBookmark.Color.Value.ToCGColor());
-				if (oColor == NSColor.Black)
+				NSColor oRgbColor = oColor.UsingColorSpace(NSColorSpace.GenericRGBColorSpace);
+				if (oRgbColor != null && oRgbColor.RedComponent == 0 && oRgbColor.GreenComponent == 0 && oRgbColor.BlueComponent == 0)
 				{
 					oColor = NSColor.White;
 				}
