@@ -680,6 +680,8 @@ namespace Mac.Common
             // abort this work through PriorityLockAbort.
             m_oDocumentContext.GetTarget().Document.Pages.PriorityLockEnter(DRAW_ID);
             bool bFitsInBuffer = false;
+            try
+            {
             Stopwatch oStopwatch = new Stopwatch();
             oStopwatch.Start();
             foreach (PageView pageView in pPageViews)
@@ -716,7 +718,11 @@ namespace Mac.Common
             {
                 SetRealTimeDrawWithBuffer(oStopwatch.ElapsedMilliseconds);
             }
-            m_oDocumentContext.GetTarget().Document.Pages.PriorityLockExit(DRAW_ID);
+            }
+            finally
+            {
+                m_oDocumentContext.GetTarget().Document.Pages.PriorityLockExit(DRAW_ID);
+            }
             return bFitsInBuffer;
         }
 
