@@ -303,7 +303,7 @@ namespace Mac.Common
 		{
 			// The document is activated first so the input manager builds its menu for this
 			// document.
-			Application.AApplicationMac.Core.DocumentViewManager.DoActivate((Application.AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as Common.Windows.View.DocumentCanvas).ViewManager);
+			Application.AApplicationMac.Core.DocumentViewManager.DoActivate((_documentContext.GetTarget().DocumentCanvas as Common.Windows.View.DocumentCanvas).ViewManager);
 			return Application.AApplicationMac.Core.InputManager.MenuForEvent(theEvent);
 		}
 		#endregion Mouse Events
