@@ -163,7 +163,8 @@ namespace Mac.Common
             //vertical constraints in the bottom bar (they override the top level ones above)
             _capturePreviewBottomBar.ApplyVerticalFillConstraint(_timerLabel);
             _capturePreviewBottomBar.ApplyVerticalFillConstraint(_recordingIcon);
-            _capturePreviewBottomBar.AddConstraints(soundConstraints);
+            _capturePreviewBottomBar.ApplyVerticalFillConstraint(_soundButton);
+            _capturePreviewBottomBar.ApplyVerticalFillConstraint(_soundLevelIndicator);
         }
 
         /// <summary>
@@ -265,12 +266,12 @@ namespace Mac.Common
         }
 
         /// <summary>
-        /// The "00:00" custom format pads a plain number of seconds, so 75 seconds shows as
-        /// "00:75", not as minutes and seconds.
+        /// The elapsed seconds are shown as minutes and seconds in the "00:00" layout, so 75
+        /// seconds shows as "01:15".
         /// </summary>
         void HandleRecordingTimeChanged(int elapsedTimeInSeconds)
         {
-            _timerLabel.StringValue = elapsedTimeInSeconds.ToString(TIMER_FORMAT);
+            _timerLabel.StringValue = string.Format("{0:00}:{1:00}", elapsedTimeInSeconds / 60, elapsedTimeInSeconds % 60);
         }
 
 #endregion NSViewController Overrides
