@@ -48,6 +48,8 @@ namespace Mac.Common
 
 		public event Action ClosedByUser;
 
+		private bool _closedInCode;
+
 		public ICaptureView SelectedView { get; private set; }
 
 		public CaptureViewerView CaptureViewerView {
@@ -120,9 +122,11 @@ namespace Mac.Common
 			public override void ViewWillDisappear ()
 			{
 				base.ViewWillDisappear ();
-				// Runs on every disappearance; Close clears the handlers beforehand, so this only
+				// Runs on every disappearance; Close marks itself beforehand, so this only
 				// reaches listeners when the popover closed without Close being called.
-				_popover.ClosedByUser?.Invoke();
+				if (!_popover._closedInCode) {
+					_popover.ClosedByUser?.Invoke();
+				}
 
 				// The monitor is removed on each disappearance and added on each appearance, so
 				// showing the popover again never stacks a second monitor.
@@ -135,6 +139,7 @@ namespace Mac.Common
 			public override void ViewDidAppear ()
 			{
 				base.ViewDidAppear ();
+				_popover._closedInCode = false;
 
 				if (_eventMonitor == null) {
 					_eventMonitor = NSEvent.AddLocalMonitorForEventsMatchingMask (NSEventMask.KeyDown, PopoverKeyDown);
@@ -256,10 +261,10 @@ namespace Mac.Common
 
 		public override void Close ()
 		{
-			// Handlers are dropped before closing, so ViewWillDisappear finds none. ClosedByUser
+			// Marked before closing, so ViewWillDisappear skips the handlers. ClosedByUser
 			// is therefore raised only when the popover closes some other way, such as a click
 			// outside, and not when Close is called, including by Escape.
-			ClosedByUser = null;
+			_closedInCode = true;
 			base.Close ();
 		}
 
