@@ -121,9 +121,9 @@ namespace Mac.Common
             set
             {
                 _muted = value;
-                // Throws if set before a video configuration has created _audioConnection, for
-                // example in photo mode.
-                _audioConnection.Enabled = ! _muted;
+                // Without an audio connection (photo mode or no microphone) only the state is stored.
+                if (_audioConnection != null)
+                    _audioConnection.Enabled = ! _muted;
                 if (MutedChanged != null)
                     MutedChanged(this, null);
             }
@@ -135,7 +135,7 @@ namespace Mac.Common
 
         void ReportAudioLevels()
         {
-            if (!_audioConnection.Enabled)
+            if (_audioConnection == null || !_audioConnection.Enabled)
                 return;
 
             // Each channel fires its own event, so with stereo input the listener gets two values
@@ -163,7 +163,7 @@ namespace Mac.Common
         {
             // A muted audio connection is removed from the session instead of just staying
             // disabled, so it cannot be unmuted for this session.
-            if (!_audioConnection.Enabled)
+            if (_audioConnection != null && !_audioConnection.Enabled)
             {
                 _captureSession.BeginConfiguration();
                 _captureSession.RemoveConnection(_audioConnection);
@@ -214,11 +214,12 @@ namespace Mac.Common
             Recording = false;
 
             var output = _output as AVCaptureMovieFileOutput;
+            string path = output.OutputFileURL.Path;
             output.StopRecording();
 
             // On timeout the path is returned even if the file is not fully written yet.
             _recordingToggledEventSlim.Wait(TimeSpan.FromSeconds(1));
-            return output.OutputFileURL.Path;
+            return path;
         }
 
         public async Task<string> TakePhoto()
@@ -370,10 +371,11 @@ namespace Mac.Common
                     break;
             }
 
-            // An unsupported preset is only logged; the assignment below is still attempted.
+            // An unsupported preset is only logged and is not applied.
             if (!_captureSession.CanSetSessionPreset(value))
             {
                 PDFUtil.Report.Err(String.Format("Error setting preset for capture session : {0}", value));
+                return;
             }
 
             _captureSession.BeginConfiguration();
