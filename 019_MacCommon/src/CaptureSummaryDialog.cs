@@ -419,10 +419,17 @@ namespace Mac.Common
             // being created.
             vizBox.BeginSheet(ContentView.Window);
 
-			await _viewModel.CreateSummaryCommand.ExecuteAsync();
+            try
+            {
+                await _viewModel.CreateSummaryCommand.ExecuteAsync();
+            }
+            catch (Exception ex)
+            {
+                Mirilix.PDF.Util.PDFUtil.Report.Err(ex);
+                vizBox.Close();
+            }
 
-            // The dialog closes only after creation finishes. An exception from the command would
-            // skip this close, because this method is async void.
+            // The dialog closes only after creation finishes, whether or not the command succeeded.
             base.OkPressed();
         }
 
