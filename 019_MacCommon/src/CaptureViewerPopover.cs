@@ -35,6 +35,7 @@ namespace Mac.Common
         const float CONTAINER_WIDTH_ADJUSTMENT = 60f;
 
         Dictionary<FileAttachment, NSView> _attachmentToImageMap;
+        AVPlayer _pausedPlayer;
         CaptureViewerViewModel _viewModel;
         readonly CGRect _containerViewRect;
         readonly CGRect TOOLSTRIP_BUTTON_RECT = new CGRect(0, 0, 48, 48);
@@ -69,6 +70,27 @@ namespace Mac.Common
             // Subscribed only after SetupUI, so a property change cannot reach
             // UpdateCurrentSelection before the labels and toolstrips exist.
             _viewModel.PropertyChanged += HandleViewmodelPropertyChanged;
+
+            // Playback stops when the popover closes, so no capture keeps playing unseen, and
+            // starts again when it is shown again.
+            DidClose += (sender, e) =>
+            {
+                foreach (var view in _captureViewContainer.Subviews)
+                {
+                    var player = (view as AVPlayerView)?.Player;
+                    if (player != null && player.Rate != 0)
+                    {
+                        player.Pause();
+                        _pausedPlayer = player;
+                    }
+                }
+            };
+            DidShow += (sender, e) =>
+            {
+                if (_pausedPlayer != null && _captureViewContainer.Subviews.Any(v => (v as AVPlayerView)?.Player == _pausedPlayer))
+                    _pausedPlayer.Play();
+                _pausedPlayer = null;
+            };
         }
 
         #region UI
@@ -89,10 +111,9 @@ namespace Mac.Common
             _captureViewContainer = new NSView();
             _captureViewContainer.TranslatesAutoresizingMaskIntoConstraints = false;
             // Shows the first built view so the container has a subview for LayoutCaptureViewUI to
-            // constrain. This needs at least one attachment to have been extracted, or indexing
-            // [0] throws. UpdateCurrentSelection in SetupUI then swaps in the view for the current
-            // index.
-            _captureViewContainer.AddSubview(_attachmentToImageMap.Values.ToList()[0]);
+            // constrain. When no attachment was extracted, an empty view stands in.
+            // UpdateCurrentSelection in SetupUI then swaps in the view for the current index.
+            _captureViewContainer.AddSubview(_attachmentToImageMap.Values.FirstOrDefault() ?? new NSView());
 
             _bottomBarView = new BBViewLayerBacked();
             _bottomBarView.TranslatesAutoresizingMaskIntoConstraints = false;
@@ -358,13 +379,17 @@ namespace Mac.Common
             var i = _viewModel.CurrentAttachmentIndex;
             // Clears every subview so only the current attachment's view stays in the container.
             foreach (var view in _captureViewContainer.Subviews)
+            {
+                (view as AVPlayerView)?.Player?.Pause();
                 view.RemoveFromSuperview();
+            }
             
-            // The view is picked by its position among the dictionary values, so this relies on
-            // them being enumerated in the order the attachments were added. Positions match the
-            // view model's list only when every attachment was extracted, because failed ones get
-            // no entry.
-            _captureViewContainer.AddSubview(_attachmentToImageMap.Values.ToList()[i]);
+            // The view is looked up by the current attachment in the view model's list. An
+            // attachment that failed to extract has no entry, so an empty view stands in.
+            NSView captureView;
+            if (!_attachmentToImageMap.TryGetValue(_viewModel.CaptureAttachmentList[i], out captureView))
+                captureView = new NSView();
+            _captureViewContainer.AddSubview(captureView);
             LayoutCaptureViewUI();
         }
 
