@@ -321,8 +321,8 @@ namespace Mac.Common
         /// </summary>
         private void RebuildCaptureList()
         {
-            // Cleared first so a rebuild after the attachment list changes starts over, and the
-            // positions of the values keep following the order of CaptureAttachmentList.
+            // Cleared first so a rebuild after the attachment list changes starts over, with no
+            // view left for an attachment that is gone.
             _attachmentToImageMap.Clear();
 
             try
@@ -450,11 +450,13 @@ namespace Mac.Common
                 subview.RemoveFromSuperview();
             }
 
-            // Picks the view by position in the dictionary's value list, so it only matches
-            // CurrentAttachmentIndex while the map holds one entry per attachment in list order.
-            // An attachment that failed to extract is left out of the map, which shifts every
-            // later view down by one and can push the index past the end.
-            _captureView.AddSubview(_attachmentToImageMap.Values.ToList()[currentIndex]);
+            // Picks the view by the attachment at CurrentAttachmentIndex. An attachment that
+            // failed to extract is left out of the map, so nothing is shown for it.
+            NSView currentView;
+            if (_attachmentToImageMap.TryGetValue(_viewModel.CaptureAttachmentList[currentIndex], out currentView))
+            {
+                _captureView.AddSubview(currentView);
+            }
             LayoutCaptureViewUI();
         }
 
