@@ -150,13 +150,12 @@ namespace Mac.Common
 				ContentView,
 				NSLayoutAttribute.Trailing, 1, -20);
 
-			// With a multiplier of 0 this pins CenterY to the constant 20 from the content view's
-			// top rather than to its centre.
+			// Keeps the row's bottom at least 20 points above the content view's bottom.
 			var lServerConstraintBottom = NSLayoutConstraint.Create (ServerLabelField,
-				NSLayoutAttribute.CenterY,
-				NSLayoutRelation.Equal,
+				NSLayoutAttribute.Bottom,
+				NSLayoutRelation.LessThanOrEqual,
 				ContentView,
-				NSLayoutAttribute.CenterY, 0, 20);
+				NSLayoutAttribute.Bottom, 1, -20);
 
 			// Constraints for EmailLabelField
 			var lEmailConstraintTop = NSLayoutConstraint.Create (EmailLabelField,
@@ -178,10 +177,10 @@ namespace Mac.Common
 				NSLayoutAttribute.Trailing, 1, -20);
 
 			var lEmailConstraintBottom = NSLayoutConstraint.Create (EmailLabelField,
-				NSLayoutAttribute.CenterY,
-				NSLayoutRelation.Equal,
+				NSLayoutAttribute.Bottom,
+				NSLayoutRelation.LessThanOrEqual,
 				ContentView,
-				NSLayoutAttribute.CenterY, 0, 20);
+				NSLayoutAttribute.Bottom, 1, -20);
 
 			// Constraints for Current
 			var lCurrentConstraintTop = NSLayoutConstraint.Create (CurrentLabelField,
@@ -203,10 +202,10 @@ namespace Mac.Common
 				NSLayoutAttribute.Trailing, 1, -20);
 
 			var lCurrentConstraintBottom = NSLayoutConstraint.Create (CurrentLabelField,
-				NSLayoutAttribute.CenterY,
-				NSLayoutRelation.Equal,
+				NSLayoutAttribute.Bottom,
+				NSLayoutRelation.LessThanOrEqual,
 				ContentView,
-				NSLayoutAttribute.CenterY, 0, 20);
+				NSLayoutAttribute.Bottom, 1, -20);
 
 			// Constraints for New
 			var lNewConstraintTop = NSLayoutConstraint.Create (NewLabelField,
@@ -228,10 +227,10 @@ namespace Mac.Common
 				NSLayoutAttribute.Trailing, 1, -20);
 
 			var lNewConstraintBottom = NSLayoutConstraint.Create (NewLabelField,
-				NSLayoutAttribute.CenterY,
-				NSLayoutRelation.Equal,
+				NSLayoutAttribute.Bottom,
+				NSLayoutRelation.LessThanOrEqual,
 				ContentView,
-				NSLayoutAttribute.CenterY, 0, 20);
+				NSLayoutAttribute.Bottom, 1, -20);
 
 			// Constraints for Verify
 			var lVerifyConstraintTop = NSLayoutConstraint.Create (VerifyLabelField,
@@ -253,10 +252,10 @@ namespace Mac.Common
 				NSLayoutAttribute.Trailing, 1, -20);
 
 			var lVerifyConstraintBottom = NSLayoutConstraint.Create (VerifyLabelField,
-				NSLayoutAttribute.CenterY,
-				NSLayoutRelation.Equal,
+				NSLayoutAttribute.Bottom,
+				NSLayoutRelation.LessThanOrEqual,
 				ContentView,
-				NSLayoutAttribute.CenterY, 0, 20);
+				NSLayoutAttribute.Bottom, 1, -20);
 
 			// Each row hangs off the bottom of the one above it, starting from TitleField, so
 			// reordering rows means changing the Top constraints, not just this array.
