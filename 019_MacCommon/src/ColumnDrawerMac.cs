@@ -77,8 +77,8 @@ namespace Mac.Common
 
         /// <summary>
         /// Must use the same font and line-break mode as DrawText, or rows are sized for text that
-        /// draws differently. Height is capped near 1000 points and truncated to an int, so 14.6
-        /// becomes 14.
+        /// draws differently. Height is capped near 1000 points and rounded up to an int, so 14.6
+        /// becomes 15.
         /// </summary>
         int GetHeight(string pText, int pWidth, bool pWordWrap)
         {
@@ -94,7 +94,7 @@ namespace Mac.Common
             NSDictionary attributes = NSDictionary.FromObjectsAndKeys(values, keys);
 
             NSString theString = new NSString(pText);
-            return (int)(theString.BoundingRectWithSize(new CoreGraphics.CGSize(pWidth, 1000), NSStringDrawingOptions.UsesLineFragmentOrigin, attributes).Height);
+            return (int)System.Math.Ceiling((double)theString.BoundingRectWithSize(new CoreGraphics.CGSize(pWidth, 1000), NSStringDrawingOptions.UsesLineFragmentOrigin, attributes).Height);
         }
 
         public int ImageWidth { get { return 16; } }
