@@ -176,9 +176,8 @@ namespace Mac.Common.CompareDocuments
                 item.MarkupOpacity = xDoc != null ? Int32.Parse(xDoc.Value) : 40;
 
                 xDoc = pXmlNode.Element("MarkupWidth");
-                // Width is parsed as an integer, so a saved "1.5" fails and the entry is
-                // discarded.
-                item.MarkupWidth = xDoc != null ? Int32.Parse(xDoc.Value) : 1f;
+                // Width is parsed as a float, so a saved "1.5" is read back as is.
+                item.MarkupWidth = xDoc != null ? float.Parse(xDoc.Value) : 1f;
 
                 xDoc = pXmlNode.Element("MarkupCloud");
                 item.MarkupCloud = xDoc != null ? StringToBool(xDoc.Value) : true;
