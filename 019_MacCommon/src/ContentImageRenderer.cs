@@ -76,7 +76,8 @@ namespace Mac.Common
 
 		private void AddRefreshHandler(Handler pHandler)
 		{
-			m_oRefreshHandlers.Add(pHandler);
+			if (!m_oRefreshHandlers.Contains(pHandler))
+				m_oRefreshHandlers.Add(pHandler);
 		}
 
 		#endregion
@@ -96,8 +97,7 @@ namespace Mac.Common
 			// Only a miss reaches here: a cached image that covers the dirty rectangle is returned
 			// before any state changes.
 			m_fContentRect = pVisibleRectangle;
-			// Handlers are never removed, so each miss adds another entry and every later render
-			// calls all of them.
+			// Each distinct handler is kept once, and every later render calls all of them.
 			AddRefreshHandler(pRefreshHandler);
 			m_oDocumentContext = pContext;
 			// Re-enabling the one-shot timer restarts its 20 ms wait, so repeated misses coalesce
