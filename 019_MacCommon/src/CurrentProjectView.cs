@@ -364,7 +364,7 @@ namespace Mac.Common
 
 		private void HandlePropertyChanged( object sender, System.ComponentModel.PropertyChangedEventArgs e )
 		{
-			MainThreadInvoker.ExecuteOnMainThread (() => {
+			MainThreadInvoker.ExecuteOnMainThread (async () => {
 				switch ( e.PropertyName )
 				{
 					case "ProjectTitle":
@@ -387,7 +387,7 @@ namespace Mac.Common
 							// now generate the cells
 							UpdateView ();
 							_viewModel.FileTree.RootNode.Expand();
-                            UpdateFileTree(_viewModel.FileTree.RootNode, ProjectFilesNode);
+                            await UpdateFileTree(_viewModel.FileTree.RootNode, ProjectFilesNode);
                             SetExpandedState(ProjectFilesNode);
                             PlatformCommon.AApplicationBase.Core.RefreshDisplay();
 						}
@@ -517,10 +517,10 @@ namespace Mac.Common
             _viewModel.LaunchSettingsCommand.Execute(null);
         }
 
-        public async void UpdateFileTree( ProjectFolderNode pFolderNode, OutlineNode pParent)
+        public async Task UpdateFileTree( ProjectFolderNode pFolderNode, OutlineNode pParent)
         {
             if (NeedToRebuildCells(pFolderNode, pParent))
-                AddChildren(pFolderNode, pParent);
+                await AddChildren(pFolderNode, pParent);
 
             int currentFolderIndex = 0;
             int currentFileIndex = 0;
@@ -536,7 +536,7 @@ namespace Mac.Common
                     {
                         child.View = new ProjectFolderCell(_viewModel, string.Empty, pFolderNode.ChildFolders[currentFolderIndex]);
                     }
-                    UpdateFileTree(pFolderNode.ChildFolders[currentFolderIndex], child);
+                    await UpdateFileTree(pFolderNode.ChildFolders[currentFolderIndex], child);
                     currentFolderIndex++;
                 }
                 else if (child.View is ProjectFileCell)
@@ -577,14 +577,14 @@ namespace Mac.Common
             return ((folderCells != pFolderNode.ChildFolders.Count) || (fileCells != pFolderNode.ChildFiles.Count));
         }
 
-        private async void AddChildren(ProjectFolderNode pFolder, OutlineNode pNode)
+        private async Task AddChildren(ProjectFolderNode pFolder, OutlineNode pNode)
         {
             pNode.Children.Clear();
             foreach (var childFolder in pFolder.ChildFolders)
             {
                 ProjectFolderCell folderCell = new ProjectFolderCell(_viewModel, string.Empty, childFolder);
                 var childNode = new OutlineNode(folderCell);
-                AddChildren(childFolder, childNode);
+                await AddChildren(childFolder, childNode);
                 pNode.Children.Add(childNode);
             }
 
