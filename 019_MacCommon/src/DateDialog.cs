@@ -42,7 +42,8 @@ namespace Mac.Common
 		{
 			// The popup shows the raw format strings in list order, so the selected index matches
 			// _formats.
-			string newSelection = _formats[(int)PopUpButton.IndexOfSelectedItem];
+			int selectedIndex = (int)PopUpButton.IndexOfSelectedItem;
+			string newSelection = selectedIndex >= 0 ? _formats[selectedIndex] : Provider.DateFormat;
 			Provider.DateFormat = newSelection;
 
 			_completion(newSelection);
