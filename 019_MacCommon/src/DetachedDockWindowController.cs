@@ -82,19 +82,19 @@ namespace Mac.Common
         }
 
         /// <summary>
-        /// Expects the element written by SaveUserSettings. int.Parse throws if a child is missing
-        /// or holds a fractional value, and a missing element gives a null reference.
+        /// Expects the element written by SaveUserSettings. double.Parse throws if a child holds
+        /// text that is not a number, and a missing element gives a null reference.
         /// </summary>
         public void LoadUserSettings(XElement pXmlNode)
         {
             XElement tempNode = pXmlNode.Element("X");
-            int x = int.Parse(tempNode.Value);
+            double x = double.Parse(tempNode.Value);
             tempNode = pXmlNode.Element("Y");
-            int y = int.Parse(tempNode.Value);
+            double y = double.Parse(tempNode.Value);
             tempNode = pXmlNode.Element("Width");
-            int width = int.Parse(tempNode.Value);
+            double width = double.Parse(tempNode.Value);
             tempNode = pXmlNode.Element("Height");
-            int height = int.Parse(tempNode.Value);
+            double height = double.Parse(tempNode.Value);
             Window.SetFrame(new CGRect(x, y, width, height), true);
 
             // The dock root is expected to have written its settings under a DockRoot child.
