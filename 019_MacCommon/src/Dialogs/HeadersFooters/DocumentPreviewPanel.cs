@@ -108,9 +108,10 @@ namespace Mac.Common.Dialogs.HeadersFooters
                 case "CurrentPageIndex":
                 case "FitContentInMargins":
                     {
-                        // These changes alter the page image itself. This assumes a draw has
-                        // already run; before that _drawer is null.
-                        _drawer.NeedToRedrawPageImage = true;
+                        // These changes alter the page image itself. Before the first draw
+                        // _drawer is null and the image is rendered then anyway.
+                        if (_drawer != null)
+                            _drawer.NeedToRedrawPageImage = true;
                         this.NeedsDisplay = true;
                         break;
                     }
