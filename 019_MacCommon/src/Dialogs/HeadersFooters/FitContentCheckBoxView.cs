@@ -31,7 +31,7 @@ namespace Mac.Common.Dialogs.HeadersFooters
 
             // Writing the checkbox state back to the view model raises PropertyChanged, which
             // calls SetState with the same value, so each click makes one round trip.
-            _fitContent = new CheckmarkLabelView(Resources.StrFitContentInMargins, false, (a, b) => _viewModel.FitContentInMargins = _fitContent.State, new NativeControlFactory());
+            _fitContent = new CheckmarkLabelView(Resources.StrFitContentInMargins, _viewModel.FitContentInMargins, (a, b) => _viewModel.FitContentInMargins = _fitContent.State, new NativeControlFactory());
             _fitContent.TranslatesAutoresizingMaskIntoConstraints = false;
             AddSubview(_fitContent);
             // The checkbox fills this view in both height and width, so the view's size is set by
