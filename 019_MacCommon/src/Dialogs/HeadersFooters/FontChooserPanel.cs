@@ -33,6 +33,7 @@ namespace Mac.Common.Dialogs.HeadersFooters
         public const int BUTTON_HEIGHT = 20;
 
         private FontChooserViewModel _viewModel;
+        private NSObject _colorChangedObserver;
 
         /// <summary>
         /// Components must exist before constraints are set and before the view model is read into
@@ -81,7 +82,7 @@ namespace Mac.Common.Dialogs.HeadersFooters
             NSColorPanel.SharedColorPanel.SetFrameTopLeftPoint (new CGPoint (0, 0));
             // Listens to the shared colour panel, so colour changes made there for any purpose
             // update this view model.
-            NSNotificationCenter.DefaultCenter.AddObserver (NSColorPanel.ColorChangedNotification, ColorChanged, NSColorPanel.SharedColorPanel);
+            _colorChangedObserver = NSNotificationCenter.DefaultCenter.AddObserver (NSColorPanel.ColorChangedNotification, ColorChanged, NSColorPanel.SharedColorPanel);
 
             // Run last so buttons for styles the initial font lacks start disabled and their flags
             // are cleared.
@@ -100,6 +101,26 @@ namespace Mac.Common.Dialogs.HeadersFooters
             if (nativeColor != null && nativeColor.NumberOfComponents >= 3)
             {
                 _viewModel.Color = BBColor.FromArgb( (int)(nativeColor.Components [0] * 255), (int)(nativeColor.Components [1] * 255), (int)(nativeColor.Components [2] * 255));
+            }
+        }
+
+        /// <summary>
+        /// The dialog holding the panel is made anew each time it opens, so the observer is removed
+        /// once its window closes.
+        /// </summary>
+        public override void ViewDidMoveToWindow ()
+        {
+            base.ViewDidMoveToWindow ();
+            if (Window != null)
+                Window.WillClose += (sender, e) => RemoveColorChangedObserver ();
+        }
+
+        private void RemoveColorChangedObserver ()
+        {
+            if (_colorChangedObserver != null)
+            {
+                NSNotificationCenter.DefaultCenter.RemoveObserver (_colorChangedObserver);
+                _colorChangedObserver = null;
             }
         }
 
