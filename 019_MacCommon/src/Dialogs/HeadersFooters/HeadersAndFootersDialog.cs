@@ -197,10 +197,7 @@ namespace Mac.Common.Dialogs.HeadersFooters
                                                 return;
                                             }
 
-                                            System.Threading.Tasks.Task.Run(() => 
-                                            {
-                                                DeleteHeadersAndFooters();
-                                            });
+                                            DeleteHeadersAndFooters();
                                         });
 		}
 
