@@ -35,7 +35,7 @@ namespace Mac.Common.Dock.Controls
 			// The box's content view is the parent the fill constraint is applied in; the built
 			// panel is pinned to it.
 			var oTemp = m_oBox.ContentView as NSView;
-			m_oBox.AddSubview (m_oContentView);
+			oTemp.AddSubview (m_oContentView);
 
 			// Connect the constraints
 			ConstraintUtilities.ApplyFillConstraint (oTemp, m_oContentView, oTemp);
