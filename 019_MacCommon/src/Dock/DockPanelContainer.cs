@@ -493,14 +493,14 @@ namespace Mac.Common.Dock
                 var W = ViewConstraints.GetLeftPanelWidthConstraint(null);
                 var newW = W.Constant + pArgs.Translated.X;
                 // The width changes only while the result stays above 7 (5 + 2). Position and
-                // Collapsed are still updated, so a drag always marks the panel expanded.
+                // Collapsed are updated only then, so a refused drag leaves the panel state as is.
                 if (newW > LEFT_COLLAPSED_POSITION + 2)
                 {
                     W.Constant += pArgs.Translated.X;
-                }
 
-                m_oLeftSlider.Position = W.Constant;
-                m_oLeftSlider.Collapsed = false;
+                    m_oLeftSlider.Position = W.Constant;
+                    m_oLeftSlider.Collapsed = false;
+                }
             }
 
             // The right panel grows leftwards, so a negative X translation widens it: width 254
@@ -518,9 +518,9 @@ namespace Mac.Common.Dock
                 if (newW > RIGHT_COLLAPSED_POSITION + 2)
                 {
                     W.Constant -= pArgs.Translated.X;
+                    m_oRightSlider.Position = W.Constant;
+                    m_oRightSlider.Collapsed = false;
                 }
-                m_oRightSlider.Position = W.Constant;
-                m_oRightSlider.Collapsed = false;
             }
             else if (pArgs.Slider == m_oBottomSlider)
             {
@@ -538,10 +538,10 @@ namespace Mac.Common.Dock
                 if (newH > 7)
                 {
                     H.Constant -= pArgs.Translated.Y;
-                }
 
-                m_oBottomSlider.Position = H.Constant;
-                m_oBottomSlider.Collapsed = false;
+                    m_oBottomSlider.Position = H.Constant;
+                    m_oBottomSlider.Collapsed = false;
+                }
             }
         }
 
@@ -714,8 +714,8 @@ namespace Mac.Common.Dock
             {
                 if (s_oLeftPanelDockContstraints == null)
                 {
-                    // Pins the left panel to the leading edge with a minimum width of 8.
-                    s_oLeftPanelDockContstraints = NSLayoutConstraint.FromVisualFormat("|[LeftDock(>=8)]", 0, new NSDictionary(), pViews);
+                    // Pins the left panel to the leading edge with a minimum width of 5.
+                    s_oLeftPanelDockContstraints = NSLayoutConstraint.FromVisualFormat("|[LeftDock(>=5)]", 0, new NSDictionary(), pViews);
                 }
                 return s_oLeftPanelDockContstraints;
             }
@@ -894,8 +894,8 @@ namespace Mac.Common.Dock
 			{
                 if (s_oBottomPanelDockConstraints == null)
 				{
-					// Pins the bottom panel to the bottom edge with a minimum height of 4.
-					s_oBottomPanelDockConstraints = NSLayoutConstraint.FromVisualFormat("V:[BottomDock(>=4)]|", 0, new NSDictionary(), pViews);
+					// Pins the bottom panel to the bottom edge with a minimum height of 1.
+					s_oBottomPanelDockConstraints = NSLayoutConstraint.FromVisualFormat("V:[BottomDock(>=1)]|", 0, new NSDictionary(), pViews);
 				}
 				return s_oBottomPanelDockConstraints;
 			}
