@@ -36,9 +36,13 @@ namespace Mac.Common.Dock
 		{
 			base.ResetCursorRects();
 
-			CGRect rect = m_oPanelDelegate.GetTarget().GetCursorArea();
+			IDockPanelViewDelegate oDelegate;
+			if (m_oPanelDelegate == null || !m_oPanelDelegate.TryGetTarget(out oDelegate) || oDelegate == null)
+				return;
 
-			NSCursor oCursor = m_oPanelDelegate.GetTarget().GetCursor();
+			CGRect rect = oDelegate.GetCursorArea();
+
+			NSCursor oCursor = oDelegate.GetCursor();
 			oCursor.SetOnMouseEntered(true);
 			oCursor.SetOnMouseExited(true);
 
