@@ -350,7 +350,9 @@ namespace Mac.Common.Dock
 				// then repainted to show the active state.
 				View.Hidden = !value;
 				m_bActive = value;
-				(m_oHeader as DockTabHeader).NeedsDisplay = true;
+				var oHeader = m_oHeader as DockTabHeader;
+				if (oHeader != null)
+					oHeader.NeedsDisplay = true;
 			}
 		}
 
