@@ -118,8 +118,8 @@ namespace Mac.Common.Dock.Properties {
             /// without that attribute it keeps its slot even while hidden.
             /// </summary>
             public override bool GetHidden(PanelControl pView) {
-                // This assumes PropertyInfo is set, but the tool strip control has none.
-                var oAttribute = pView.PropertyInfo.GetCustomAttribute<SkipIfHiddenAttribute>();
+                // The tool strip control has no PropertyInfo, so it never has the attribute.
+                var oAttribute = pView.PropertyInfo?.GetCustomAttribute<SkipIfHiddenAttribute>();
 
                 return pView.Hidden && oAttribute != null;
             }
