@@ -52,7 +52,7 @@ namespace Mac.Common.Dock.Properties
         {
             m_oInput = ControlFactory.CreateTextField();
             m_oInput.TranslatesAutoresizingMaskIntoConstraints = false;
-            m_oInput.EditingEnded += (sender, e) => this.UpdateValue();
+            m_oInput.EditingEnded += (sender, e) => { if (Model != null) this.UpdateValue(); };
             m_oInput.StringValue = this.GetValue();
             this.ControlView.AddSubview(m_oInput);
         }
