@@ -227,12 +227,12 @@ namespace Mac.Common.Dock.Properties
         {
             m_oField = ControlFactory.CreateTextField();
             m_oField.TranslatesAutoresizingMaskIntoConstraints = false;
-            // Read once here. EditingEnded compares the text against this value from creation
-            // time, not against the current model value.
+            // Read once here for the initial text. EditingEnded compares the text against the
+            // current model value.
             var modelValue = PropertyInfo.GetValue(Model) as string;
             m_oField.EditingEnded += (sender, e) =>
             {
-                if (modelValue != m_oField.StringValue)
+                if ((PropertyInfo.GetValue(Model) as string) != m_oField.StringValue)
                 {
                     FocusControl();
                     PropertyInfo.SetValue(Model, m_oField.StringValue);
@@ -345,7 +345,7 @@ namespace Mac.Common.Dock.Properties
             // The label is rebuilt from the attribute or property name instead of appending to the
             // current text, so repeated refreshes do not stack unit suffixes. It also picks up a
             // changed application unit.
-            if (TextDescriptor.Descriptor is TextUnitsBoxAttribute)
+            if (TextDescriptor.Descriptor is TextUnitsBoxAttribute && m_oLabel != null)
             {
                 var labelAttribute = PropertyInfo.GetCustomAttribute<PropertyLabelAttribute>();
                 var label = labelAttribute != null ? labelAttribute.Label : PropertyInfo.Name;
