@@ -92,6 +92,7 @@ namespace Mac.Common
         public void UnhookEvents()
         {
             Document.Info.PropertyChanged -= HandlePropertyChanged;
+            Viewmodel.DeleteDocumentCommand.CanExecuteChanged -= Viewmodel_DeleteDocumentCommand_CanExecuteChanged;
         }
 
         public override string IDWidthConstraint { get { return String.Empty; } }
