@@ -1,3 +1,4 @@
+using System;
 using CoreAnimation;
 using Mirilix.Core.Graphics;
 
@@ -16,6 +17,24 @@ namespace Mac.Common
 
         public DocumentLayer() : base()
         {
+        }
+
+        public DocumentLayer(IntPtr handle) : base(handle)
+        {
+        }
+
+        public override void Clone(CALayer other)
+        {
+            base.Clone(other);
+            var layer = other as DocumentLayer;
+            if (layer != null)
+            {
+                ScreenOffset = layer.ScreenOffset;
+                ActivePageOffset = layer.ActivePageOffset;
+                Scale = layer.Scale;
+                ActivePageIndex = layer.ActivePageIndex;
+                InitialFrame = layer.InitialFrame;
+            }
         }
     }
 }

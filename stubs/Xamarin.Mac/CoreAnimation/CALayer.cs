@@ -28,6 +28,9 @@ namespace CoreAnimation
 
 		public static CALayer Create() => new CALayer();
 
+		/// <summary>Core Animation's copy of a layer (a presentation layer) calls this to copy a subclass's state; nothing here animates, so nothing calls it.</summary>
+		public virtual void Clone(CALayer other) { }
+
 		public virtual CGRect Frame
 		{
 			get { return m_frame; }
