@@ -572,8 +572,11 @@ namespace Mac.Common
             //We can't drag the tab, cursor will change
             else
             {
-                // dragSource may be null here when a drag of another kind enters, since only the
-                // null-checked branch above guards it.
+                // A drag of another kind has no tab source, so it is simply refused.
+                if (dragSource == null)
+                {
+                    return NSDragOperation.None;
+                }
                 sender.EnumerateDraggingItems(
                     NSDraggingItemEnumerationOptions.ClearNonenumeratedImages,
                     dragSource.Tab,
@@ -659,6 +662,10 @@ namespace Mac.Common
             classArray.Add(NSObject.FromObject(new NSPasteboardItem().Class));
             
             DocumentTabDragSource dragSource = sender.DraggingSource as DocumentTabDragSource;
+            if (dragSource == null)
+            {
+                return;
+            }
 
             //This is only for the cursor image that has to be switched back to the default drag image.
             sender.EnumerateDraggingItems(
