@@ -237,8 +237,8 @@ namespace Mac.Common
 		{
 			lock (m_oBuildupSyncRoot) {
 				DrawScreenImage(pGraphics, m_oBuildUpImage);
+				DrawScreenImage(pGraphics, m_oScreenImage);
 			}
-			DrawScreenImage(pGraphics, m_oScreenImage);
 			TryDrawAnnotations(pGraphics, pPageViews, pDirtyRect);
 		}
 
@@ -252,7 +252,9 @@ namespace Mac.Common
 		bool DrawImageFromThread(APDFGraphics pGraphics, BBRectangleF pRect)
 		{
 			var result = true;
-			DrawScreenImage(pGraphics, m_oScreenImage);
+			lock (m_oBuildupSyncRoot) {
+				DrawScreenImage(pGraphics, m_oScreenImage);
+			}
 			result = !ScreenImageNeedsRedraw(pRect);
 			return result;
 		}
@@ -454,10 +456,12 @@ namespace Mac.Common
 			if (fullRealTime) {
 				var raw = (g.RawGraphics as CGBitmapContext);
 				CGImage img = raw.ToImage();
-				if (m_oScreenImage != null){
-					m_oScreenImage.Dispose();
+				lock (m_oBuildupSyncRoot) {
+					if (m_oScreenImage != null){
+						m_oScreenImage.Dispose();
+					}
+					m_oScreenImage = new ScreenImage (offset, img, scale,activePageIndex);
 				}
-				m_oScreenImage = new ScreenImage (offset, img, scale,activePageIndex);
 				DisposeBuildUpImage ();
 				// Timing of the full off-screen render decides whether later paints draw pages
 				// directly: under 33 ms switches to direct drawing.
@@ -480,6 +484,7 @@ namespace Mac.Common
 			// first so a paint takes over from a background render.
 			m_oDocumentContext.GetTarget().Document.Pages.PriorityLockEnter(DRAW_ID,false);
 			bool result = false;
+			try{
 			var sw = new Stopwatch();
 			sw.Start();
 			foreach (PageView pageView in pPageViews) {
@@ -498,7 +503,9 @@ namespace Mac.Common
 			if (result){
 				SetRealTimeDrawWithBuffer (sw.ElapsedMilliseconds);
 			}
-			m_oDocumentContext.GetTarget().Document.Pages.PriorityLockExit(DRAW_ID);
+			}finally{
+				m_oDocumentContext.GetTarget().Document.Pages.PriorityLockExit(DRAW_ID);
+			}
 			return result;
 		}
 
