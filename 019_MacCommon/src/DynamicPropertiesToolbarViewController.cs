@@ -38,7 +38,10 @@ namespace Mac.Common
 			// run first.
 			Initialize();
 			BindToViewModel();
-			RefreshToolbar(_toolbarViewModel.ActiveToolbar);
+			if (_toolbarViewModel.ActiveToolbar != null)
+			{
+				RefreshToolbar(_toolbarViewModel.ActiveToolbar);
+			}
 		}
 
 		#region Cocoa Constructors
