@@ -61,7 +61,10 @@ namespace Mac.Common
         {
             // Observers are removed before the base dispose so no observation is left registered
             // on a disposed object.
-            RemoveAllViews();
+            if (disposing)
+            {
+                RemoveAllViews();
+            }
 
             base.Dispose(disposing);
         }
