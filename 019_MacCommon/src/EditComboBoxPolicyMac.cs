@@ -61,9 +61,9 @@ namespace Mac.Common
 
         public override void Reset()
 		{
-			m_oPopover.Close();
-
 			SetValuesInteractively();
+
+			m_oPopover.Close();
         }
 
         public override void SetValuesInteractively()
@@ -74,9 +74,9 @@ namespace Mac.Common
 	        {
 	            if (ComboBox == null)
 	                return;
-	            // This assumes row 0 has a live row view. GetRowView with makeIfNecessary false
+	            // Row 0 may have no live row view. GetRowView with makeIfNecessary false
 	            // gives no view for a row that is not displayed.
-	            ComboBoxTextField oTextField = TableView.GetRowView(0, false).ViewAtColumn(0) as ComboBoxTextField;
+	            ComboBoxTextField oTextField = TableView.GetRowView(0, false)?.ViewAtColumn(0) as ComboBoxTextField;
 	            if (oTextField == null)
 	                ComboBox.SetCustomText(CommitKeyEnu.CommitKeyEnter, string.Empty);
 	            else
