@@ -239,6 +239,10 @@ namespace Mac.Common
 			{
 				// Command-key combinations come here instead of through KeyDown, and returning
 				// true stops the menu bar from running them.
+				if (Window?.FirstResponder != this && CurrentEditor == null)
+				{
+					return base.PerformKeyEquivalent(theEvent);
+				}
 				_ignoreNextKeyUp = true;
 				UpdateKeyMapping(theEvent);
 				return true;
