@@ -49,6 +49,8 @@ namespace ElriLio.Profiles
         UILookEnum m_eCachedWelcomeUILook = UILookEnum.Dark;
 
         private bool m_bFullScreen;
+
+        private bool m_bRestoringBackup;
         #endregion
 
         /// <summary>
@@ -269,15 +271,23 @@ namespace ElriLio.Profiles
                 try
                 {
                     // On any load error, the .bak copy replaces the profile and loading is
-                    // retried. The recursion stops once no backup exists or the copy fails.
+                    // retried once. The retry is skipped when no backup exists or the copy fails.
                     string backup = Path.ChangeExtension(fileToOpen, ".bak");
 
-                    if (File.Exists(backup))
+                    if (File.Exists(backup) && !m_bRestoringBackup)
                     {
                         File.Delete(fileToOpen);
                         File.Copy(backup, fileToOpen);
 
-                        Load();
+                        m_bRestoringBackup = true;
+                        try
+                        {
+                            Load();
+                        }
+                        finally
+                        {
+                            m_bRestoringBackup = false;
+                        }
                     }
                 }
                 catch
