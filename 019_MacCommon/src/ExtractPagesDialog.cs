@@ -232,7 +232,7 @@ namespace Mac.Common
     	/// </summary>
     	public override void DefaultsPressed()
     	{
-            _deleteAfterExtract.SetState(_viewModel.DeletePagesAfterExtractingDefault);
+            _deleteAfterExtract.SetState(_viewModel.DeletePagesAfterExtractingDefault && _deleteAfterExtract.Enabled);
             _extractSeparateFiles.SetState(_viewModel.ExtractPagesAsSeparateFilesDefault);
             _namesFromPageLabels.SetState(_viewModel.UsePageLabelToNameFilesDefault);
             _overwriteExisting.SetState(_viewModel.OverwriteExistingFilesDefault);
@@ -255,6 +255,8 @@ namespace Mac.Common
                 case "RangeType":
                     _viewModel.RangeType = _pageViewModel.RangeType;
                     _deleteAfterExtract.Enabled = _viewModel.DeleteAfterExtractControl();
+                    if(!_deleteAfterExtract.Enabled)
+                        _deleteAfterExtract.SetState(false);
                     break;
                 default:
                     break;
