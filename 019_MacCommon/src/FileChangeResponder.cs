@@ -119,7 +119,7 @@ namespace Mac.Common
 
 			// Studio remote and project documents are skipped, since their files are managed by
 			// the server sync.
-			if(attributes != null && attributes.ModificationDate != _lastEditedTime 
+			if(attributes != null && !object.Equals(attributes.ModificationDate, _lastEditedTime) 
 				&& !isCurrentRemoteDocument && !isCurrentProjectDocument)
 			{
 				// Recorded before dispatching so a repeated notification with the same date does
