@@ -401,11 +401,13 @@ namespace Mac.Common
                 var user = TableViewModel.AttendeeList[(int)row];
                 if (tableColumn.Identifier.Equals("Name"))
                 {
-                    // Every attendee starts out included, because each row is created checked. The
-                    // ID is added again each time the row view is rebuilt, so UserIds can hold
-                    // duplicates.
-                    TableViewModel.UserIds.Add(user.SessionAttendee.UserID.ToString());
-                    var checkmarkView = new CheckmarkTableCellView(user.SessionAttendee.Name, true, (sender, e) =>
+                    // Each row is created from its Checked state. The ID is added only for a
+                    // checked row that is not already listed, so rebuilding a row adds no duplicates.
+                    if (user.Checked && !TableViewModel.UserIds.Contains(user.SessionAttendee.UserID.ToString()))
+                    {
+                        TableViewModel.UserIds.Add(user.SessionAttendee.UserID.ToString());
+                    }
+                    var checkmarkView = new CheckmarkTableCellView(user.SessionAttendee.Name, user.Checked, (sender, e) =>
                     {
                         UpdateUserIDs(user);
                     });
