@@ -208,7 +208,7 @@ namespace Mac.Common.GUI.Bar
             {
                 BBSizeF size = button.Size;
                 // This also returns the first button for any x left of BAR_BORDER_PADDING.
-                if (pX < x + size.Width + spacing)
+                if (pX < x + size.Width + spacing * 2)
                 {
                     return button;
                 }
