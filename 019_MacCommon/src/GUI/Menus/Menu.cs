@@ -82,8 +82,7 @@ namespace Mac.Common.GUI.Menus
 		}
 
         /// <summary>
-        /// The pAction handler is never attached to the item, so clicking it raises no event from
-        /// this overload.
+        /// The pAction handler is attached to the item's OnClick, so clicking the item runs it.
         /// </summary>
         public IMenuItem AddNormalMenuItem(String pTitle, String pImagePath, int pKey, EventHandler pAction)
 		{
@@ -92,6 +91,7 @@ namespace Mac.Common.GUI.Menus
             NormalMenuItem item = new NormalMenuItem(pTitle, image, (NSKey)pKey, string.Empty);
 
 			m_oSubItems.Add(item);
+			item.OnClick += pAction;
 
 			return item;
 		}
