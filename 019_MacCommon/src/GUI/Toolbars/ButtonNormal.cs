@@ -183,12 +183,12 @@ namespace Mac.Common.GUI.Toolbars
 			BBRectangleF nTextRect;
 			GetButtonLayout(pDirtyRect, out nButtonRect, out nImageRect, out nTextRect);
 
-			// The image is assumed non-null here; buttons built without an image path have none.
-			if(Enabled)
+			// Buttons built without an image path have no image, so nothing is drawn for them.
+			if(Enabled && m_oImage != null)
 			{
                 m_oImage.Draw(nImageRect.ToRect(), CGRect.Empty, NSCompositingOperation.SourceOver, 1);
 			}
-			else
+			else if(m_oImage != null)
 			{
 				// Disabled buttons are drawn from a greyed copy made again on every paint.
 				CGImage nImage = PlatformCommon.PlatformCommonUtilities.GetDisabledImage(m_oImage.CGImage);
