@@ -33,9 +33,13 @@ namespace Mac.Common
             ViewModel.AddUserToGroupCommand.CanExecuteChanged += HandleAddUserCanExecuteChanged;
             ViewModel.RemoveUserFromGroupCommand.CanExecuteChanged += HandleRemoveUserCanExecuteChanged;
 
-            // Buttons start disabled and only turn on when a command raises CanExecuteChanged, so
-            // nothing is enabled until the view model reports a state change.
+            // Buttons start disabled; their initial state is read from the commands once SetupUI
+            // has created them, and later changes arrive through CanExecuteChanged.
             SetupUI();
+            HandleAddGroupCanExecuteChanged( this, EventArgs.Empty );
+            HandleDeleteGroupCanExecuteChanged( this, EventArgs.Empty );
+            HandleAddUserCanExecuteChanged( this, EventArgs.Empty );
+            HandleRemoveUserCanExecuteChanged( this, EventArgs.Empty );
 		}
 
         #region Properties
