@@ -108,7 +108,7 @@ namespace Mac.Common
 			base.HandleColorChanged(sender, e);
 			DataSource.LoadHatchPatterns((dataSource) =>
 			{
-				ItemsSource = dataSource.HatchPatterns;
+				InvokeOnMainThread(() => ItemsSource = dataSource.HatchPatterns);
 			});
 		}
 
