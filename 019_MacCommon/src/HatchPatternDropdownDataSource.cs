@@ -74,10 +74,9 @@ namespace Mac.Common
                 try
                 {
                     _hatchPatternRenderingSemaphoreSlim.Wait();
-                    HatchPatterns?.Clear();
-                    // A new list is assigned instead of refilling the old one, so a reader holding
-                    // the previous reference is not changed under it mid-render.
-                    HatchPatterns = new List<HatchPatternItem>();
+                    // A new list is built and assigned once filled instead of refilling the old one,
+                    // so a reader holding the previous reference is not changed under it mid-render.
+                    var hatchPatterns = new List<HatchPatternItem>();
 
                     var hatchPatternDic = _manager.HatchPatterns;
 
@@ -90,16 +89,18 @@ namespace Mac.Common
                         var key = $"{pattern.Name}{_currentColor.ToArgb()}{WIDTH}{HEIGHT}";
                         if (AApplicationMac.Core.HatchSetManager.PreviewCache.ContainsKey(key))
                         {
-                            HatchPatterns.Add(new HatchPatternItem(pattern.Name, pattern.ToString(), AApplicationMac.Core.HatchSetManager.PreviewCache[key], pattern, _currentColor));
+                            hatchPatterns.Add(new HatchPatternItem(pattern.Name, pattern.ToString(), AApplicationMac.Core.HatchSetManager.PreviewCache[key], pattern, _currentColor));
                         }
                         else
                         {
                             HatchPatternRenderer renderer = new HatchPatternRenderer(ApplePDFGraphicsFactory.Instance, pattern);
                             IBBImage image = renderer.GenerateImage(_currentColor, WIDTH, HEIGHT);
-                            HatchPatterns.Add(new HatchPatternItem(pattern.Name, pattern.ToString(), image, pattern, _currentColor));
+                            hatchPatterns.Add(new HatchPatternItem(pattern.Name, pattern.ToString(), image, pattern, _currentColor));
                             AApplicationMac.Core.HatchSetManager.PreviewCache[key] = image;
                         }
                     }
+
+                    HatchPatterns = hatchPatterns;
 
                     // Invoked on the worker thread, inside the semaphore, after every pattern has
                     // an image.
@@ -123,7 +124,8 @@ namespace Mac.Common
 
             // Matches by name only, so renamed collisions such as "Brick - 1" resolve to their own
             // item; returns null when no name matches.
-            return HatchPatterns.FirstOrDefault(item => item.Name.Equals(hatchModel.Name));
+            var patterns = HatchPatterns;
+            return patterns?.FirstOrDefault(item => item.Name.Equals(hatchModel.Name));
         }
 
         object IValueConverter.ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
