@@ -132,6 +132,11 @@ namespace Mac.Common
 
 		private static void TryReplaceFile(List<string> successes, List<string> failures, string from, string to)
 		{
+			if (String.Equals(Path.GetFullPath(from), Path.GetFullPath(to)))
+			{
+				successes.Add(Path.GetFileName(to));
+				return;
+			}
 			if (NSFileManager.DefaultManager.FileExists(to))
 			{
 				NSError error;
