@@ -67,8 +67,8 @@ namespace Mac.Common
 
                 var document = activeDocContext.Document;
                 // Edit permission comes from the document's security flags alone; a null document
-                // here would throw.
-                if (document.DocSecurityFlags.CanEdit)
+                // counts as not editable.
+                if (document != null && document.DocSecurityFlags.CanEdit)
                 {
                     return true;
                 }
