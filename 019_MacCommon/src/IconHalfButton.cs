@@ -55,7 +55,7 @@ namespace Mac.Common
         public override void DrawRect(CGRect dirtyRect)
         {
             CGContext g = NSGraphicsContext.CurrentContext.CGContext;
-            var path = CreatePath(dirtyRect);
+            var path = CreatePath(Bounds);
             g.AddPath(path);
             g.SetFillColor(BackgroundColor.CGColor);
             g.SetStrokeColor(ForegroundColor.CGColor);
@@ -63,13 +63,13 @@ namespace Mac.Common
             g.DrawPath(CGPathDrawingMode.FillStroke);
 
             int x = 10;
-            // Centers the server icon vertically in the dirty rect.
-            int y = _activeServerIcon == null ? 0 : (int) ((dirtyRect.Height - _activeServerIcon.Size.Height) / 2);
+            // Centers the server icon vertically in the view bounds.
+            int y = _activeServerIcon == null ? 0 : (int) ((Bounds.Height - _activeServerIcon.Size.Height) / 2);
             _activeServerIcon?.Draw(new CGRect(x, y, _activeServerIcon.Size.Width, _activeServerIcon.Size.Height));
             
             // Chevron sits at x 38, to the right of the 10-point icon slot.
             x = 38;
-            y = (int) ((dirtyRect.Height - _chevron.Size.Height) / 2);
+            y = (int) ((Bounds.Height - _chevron.Size.Height) / 2);
             _chevron?.Draw(new CGRect(x, y, _chevron.Size.Width, _chevron.Size.Height));
         }
     }
