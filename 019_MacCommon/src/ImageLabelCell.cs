@@ -23,6 +23,7 @@ namespace Mac.Common
 
         private NSLayoutConstraint[] _widthConstraints;
         private NSLayoutConstraint _heightConstraint;
+        private NSObject _frameObserver;
 
         #endregion
 
@@ -57,7 +58,7 @@ namespace Mac.Common
 
             SetConstraints();
 
-            NSNotificationCenter.DefaultCenter.AddObserver(FrameChangedNotification, FrameChanged, this);
+            _frameObserver = NSNotificationCenter.DefaultCenter.AddObserver(FrameChangedNotification, FrameChanged, this);
         }
 
         #endregion
@@ -174,6 +175,35 @@ namespace Mac.Common
             if (frameCrossedThreshold)
             {
                 SetConstraints();
+            }
+        }
+
+        public override void ViewWillMoveToWindow(NSWindow newWindow)
+        {
+            base.ViewWillMoveToWindow(newWindow);
+            if (newWindow == null)
+            {
+                RemoveFrameObserver();
+            }
+            else if (_frameObserver == null)
+            {
+                _frameObserver = NSNotificationCenter.DefaultCenter.AddObserver(FrameChangedNotification, FrameChanged, this);
+                FrameChanged(null);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            RemoveFrameObserver();
+            base.Dispose(disposing);
+        }
+
+        private void RemoveFrameObserver()
+        {
+            if (_frameObserver != null)
+            {
+                NSNotificationCenter.DefaultCenter.RemoveObserver(_frameObserver);
+                _frameObserver = null;
             }
         }
 

@@ -91,6 +91,7 @@ namespace AppKit
 
 		internal void SetWindow (NSWindow window)
 		{
+			WillMoveToWindow (window);
 			m_window = window;
 			MovedToWindow ();
 		}
@@ -105,6 +106,14 @@ namespace AppKit
 			ViewDidMoveToWindow ();
 			foreach (var v in subviews)
 				v.MovedToWindow ();
+		}
+
+		/// <summary>As AppKit tells the view, and every view below it, the window it is about to move to (null: it leaves its window).</summary>
+		void WillMoveToWindow (NSWindow window)
+		{
+			ViewWillMoveToWindow (window);
+			foreach (var v in m_subviews.ToArray ())
+				v.WillMoveToWindow (window);
 		}
 
 		/// <summary>The view controller whose view this is.</summary>
@@ -275,6 +284,8 @@ namespace AppKit
 			bool shown = Window?.IsVisible == true;
 			if (shown)
 				aView.TellAppearance (true, false);
+			if (Window != null)
+				aView.WillMoveToWindow (Window);
 			m_subviews.Add (aView);
 			aView.Superview = this;
 			DidAddSubview (aView);
@@ -309,6 +320,8 @@ namespace AppKit
 			// as AppKit does, a view that leaves its window stops being its first responder: the window becomes it
 			if (Window?.FirstResponder is NSView first && first.IsDescendantOf (this))
 				Window.ForgetFirstResponder ();
+			if (Window != null)
+				WillMoveToWindow (null);
 			parent.WillRemoveSubview (this);
 			parent.m_subviews.Remove (this);
 			// constraints held by the old superview that name this view go with it
@@ -346,6 +359,7 @@ namespace AppKit
 		public virtual void DidAddSubview (NSView subview) { }
 		public virtual void WillRemoveSubview (NSView subview) { }
 		public virtual void ViewDidMoveToSuperview () { }
+		public virtual void ViewWillMoveToWindow (NSWindow newWindow) { }
 		public virtual void ViewDidMoveToWindow () { }
 		public virtual void ViewDidUnhide () { }
 		public virtual void PrepareForReuse () { }
