@@ -118,6 +118,8 @@ namespace Mac.Common
         {
             // Get the NSImage.
             NSImage nImage = GetImage(pPath);
+            if (nImage == null)
+                return null;
 
             // Get the CGImage
             CGImage nNewImage = PlatformCommon.PlatformCommonUtilities.GetDisabledImage(nImage.CGImage);
