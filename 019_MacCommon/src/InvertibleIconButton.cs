@@ -90,7 +90,7 @@ namespace Mac.Common
 		/// </summary>
 		private void SetImageBasedOnTheme()
 		{
-			var image = (_icon.GetBBImage() as BBImageMac)?.ToNSImage();
+			var image = (_icon?.GetBBImage() as BBImageMac)?.ToNSImage();
 			if (image != null) Image = image;
 		}
 	}
