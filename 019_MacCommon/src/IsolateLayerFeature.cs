@@ -30,14 +30,14 @@ namespace Mac.Common
         }
 
         /// <summary>
-        /// Shows pIsolated and hides every other layer in the tree, descending into all branches,
-        /// including pIsolated's own children, which get hidden.
+        /// Shows pIsolated and the groups that contain it, and hides every other layer in the tree,
+        /// descending into all branches, including pIsolated's own children, which get hidden.
         /// </summary>
         void IsolateRecursive(ILayerModel pModel, ILayerModel pIsolated)
         {
             foreach (var child in pModel.Children)
             {
-                if (child == pIsolated)
+                if (ContainsLayer(child, pIsolated))
                 {
                     child.Visible = true;
                 }
@@ -48,6 +48,18 @@ namespace Mac.Common
                 }
                 IsolateRecursive(child, pIsolated);
             }
+        }
+
+        private static bool ContainsLayer(ILayerModel pModel, ILayerModel pTarget)
+        {
+            if (pModel == pTarget)
+                return true;
+            foreach (var child in pModel.Children)
+            {
+                if (ContainsLayer(child, pTarget))
+                    return true;
+            }
+            return false;
         }
 
         public override bool Enabled
