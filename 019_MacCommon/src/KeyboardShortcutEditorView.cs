@@ -33,6 +33,10 @@ namespace Mac.Common
 		/// </summary>
 		public override bool PerformKeyEquivalent(NSEvent theEvent)
 		{
+			NSResponder responder = Window?.FirstResponder;
+			if (responder == null || (responder != this && (CurrentEditor == null || responder != CurrentEditor)))
+				return base.PerformKeyEquivalent(theEvent);
+
 			UpdateKeyMapping(theEvent);
 
 			return true;
