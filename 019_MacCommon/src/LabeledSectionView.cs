@@ -94,9 +94,9 @@ namespace Mac.Common
             // The vertical offset is added to the label's top, not to its bottom.
             ConstraintUtilities.SetPositionFromTop(this, _sectionView, _labelTop + _viewTopOffset);
 
-            // Pins the view to both horizontal edges of this container at a fixed width. With the
-            // left position above, this also forces the container's width, so the numbers must
-            // agree or the constraints conflict.
+            // Pins the view to the trailing edge of this container at a fixed width. With the
+            // left position above, this sets the container's width to that position plus the
+            // width.
             LayoutComponent(_viewWidth, _viewName, _sectionView);
         }
 
@@ -105,8 +105,8 @@ namespace Mac.Common
             // pName is the key used in the visual format, so it must be a valid format identifier
             // that is unique within this call.
             NSDictionary viewsDictionary = NSMutableDictionary.FromObjectsAndKeys(new NSView[] { pView }, new NSString[] { new NSString(pName) });
-            // Example: name "list" and length 200 produce "|[list(==200)]|".
-            NSLayoutConstraint[] layoutArray = NSLayoutConstraint.FromVisualFormat("|[" + pName + "(==" + pLength + ")]|", NSLayoutFormatOptions.None, null, viewsDictionary);
+            // Example: name "list" and length 200 produce "[list(==200)]|".
+            NSLayoutConstraint[] layoutArray = NSLayoutConstraint.FromVisualFormat("[" + pName + "(==" + pLength + ")]|", NSLayoutFormatOptions.None, null, viewsDictionary);
             this.AddConstraints(layoutArray);
         }
     }
