@@ -69,8 +69,8 @@ namespace Mac.Common
 			{
 			case "Visible":
 				// CheckmarkLabelView is only created when the layer has an OCGroup, so a "Visible"
-				// change on a label-only row reaches a null view here.
-				CheckmarkLabelView.SetState(Model.Visible);
+				// change on a label-only row has no checkmark to update.
+				CheckmarkLabelView?.SetState(Model.Visible);
 				break;
 			}
 		}
