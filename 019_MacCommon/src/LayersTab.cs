@@ -581,7 +581,7 @@ namespace Mac.Common
 		{
 			if (pOutlineView.SelectedRow != -1)
 			{
-				var cell = pOutlineView.GetView(pOutlineView.SelectedColumn, pOutlineView.SelectedRow, false);
+				var cell = pOutlineView.GetView(0, pOutlineView.SelectedRow, false);
 				EditTextBox(cell);
 			}
 		}
@@ -632,6 +632,8 @@ namespace Mac.Common
 
 			var addLayerDialog = new AddBlankLayerDialog(AddLayerDialogCompletion);
 			addLayerDialog.RunModal();
+			_addBefore = false;
+			_addChild = false;
 		}
 
 		private void DeleteLayerHandler(object sender, EventArgs e)
@@ -726,8 +728,8 @@ namespace Mac.Common
 				_outline.ReloadData();
 			}
 
-			// The mode flags are reset after every completion, including an empty title, so the
-			// next plain Add inserts after the selection.
+			// The mode flags are reset after every completion, and by AddLayerHandler once the
+			// dialog closes, cancelled or not, so the next plain Add inserts after the selection.
 			_addBefore = false;
 			_addChild = false;
 		}
