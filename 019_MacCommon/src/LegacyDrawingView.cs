@@ -289,7 +289,8 @@ namespace Mac.Common
             lock (m_oBuildupSyncRoot)
                 DrawScreenImage(pGraphics, m_oBuildUpImage);
 
-            DrawScreenImage(pGraphics, m_oScreenImage);
+            lock (m_oBuildupSyncRoot)
+                DrawScreenImage(pGraphics, m_oScreenImage);
             TryDrawAnnotations(pGraphics, pPageViews, pDirtyRect);
         }
 
@@ -304,7 +305,8 @@ namespace Mac.Common
 
         private bool DrawImageFromThread(APDFGraphics pGraphics, BBRectangleF pRect)
         {
-            DrawScreenImage(pGraphics, m_oScreenImage);
+            lock (m_oBuildupSyncRoot)
+                DrawScreenImage(pGraphics, m_oScreenImage);
             // The cached image is always drawn first, even when stale, so the user sees the old
             // content while the timer schedules a fresh render.
             return !ScreenImageNeedsRedraw(pRect);
@@ -550,10 +552,13 @@ namespace Mac.Common
 
                 // The old image is disposed before replacement; the new one records the offset,
                 // scale and page it was rendered for, which the staleness check compares later.
-                if (m_oScreenImage != null)
-                    m_oScreenImage.Dispose();
+                lock (m_oBuildupSyncRoot)
+                {
+                    if (m_oScreenImage != null)
+                        m_oScreenImage.Dispose();
 
-                m_oScreenImage = new ScreenImage(oScreenOffset, oImage, nScale, nIndex);
+                    m_oScreenImage = new ScreenImage(oScreenOffset, oImage, nScale, nIndex);
+                }
                 
                 DisposeBuildUpImage();
                 // Switches future frames to real-time drawing only if this whole background render
@@ -586,6 +591,8 @@ namespace Mac.Common
             m_oDocumentContext.GetTarget().Document.Pages.PriorityLockAbort(DRAW_ID, false);
             m_oDocumentContext.GetTarget().Document.Pages.PriorityLockEnter(DRAW_ID, false);
             bool bResult = false;
+            try
+            {
 
             Stopwatch oStopwatch = new Stopwatch();
             oStopwatch.Start();
@@ -621,8 +628,12 @@ namespace Mac.Common
             if (bResult)
                 SetRealTimeDrawWithBuffer(oStopwatch.ElapsedMilliseconds);
 
-            // Exit runs on every path after Enter, including after a failed page draw.
-            m_oDocumentContext.GetTarget().Document.Pages.PriorityLockExit(DRAW_ID);
+            }
+            finally
+            {
+                // Exit runs on every path after Enter, including after a failed page draw.
+                m_oDocumentContext.GetTarget().Document.Pages.PriorityLockExit(DRAW_ID);
+            }
 
             return bResult;
         }
