@@ -117,7 +117,7 @@ namespace Mac.Common
             // held elsewhere is left alone.
             if (Window != null && Window.FirstResponder == m_oTextView)
             {
-                Window.ResignFirstResponder();
+                Window.MakeFirstResponder(null);
             }
         }
 
