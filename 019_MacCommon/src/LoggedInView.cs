@@ -283,22 +283,28 @@ namespace Mac.Common
         /// </summary>
         private void UpdateProjectCells()
         {
-            MyProjectsNode.Children.Clear();
-            AttendedProjectsNode.Children.Clear();
-            AddProjectOutlineNodes(_viewModel.MyProjectList, MyProjectsNode);
-            AddProjectOutlineNodes(_viewModel.AttendedProjectList, AttendedProjectsNode);
-            Reload();
+            InvokeOnMainThread(() =>
+            {
+                MyProjectsNode.Children.Clear();
+                AttendedProjectsNode.Children.Clear();
+                AddProjectOutlineNodes(_viewModel.MyProjectList, MyProjectsNode);
+                AddProjectOutlineNodes(_viewModel.AttendedProjectList, AttendedProjectsNode);
+                Reload();
+            });
         }
 
         private void UpdateSessionCells()
         {
-            MySessionsNode.Children.Clear();
-            AttendedSessionsNode.Children.Clear();
-            InactiveSessionsNode.Children.Clear();
-            AddOutlineNodes(_viewModel.MySessionList, MySessionsNode);
-            AddOutlineNodes(_viewModel.AttendedSessionList, AttendedSessionsNode);
-            AddOutlineNodes(_viewModel.InactiveSessionList, InactiveSessionsNode);
-            Reload();
+            InvokeOnMainThread(() =>
+            {
+                MySessionsNode.Children.Clear();
+                AttendedSessionsNode.Children.Clear();
+                InactiveSessionsNode.Children.Clear();
+                AddOutlineNodes(_viewModel.MySessionList, MySessionsNode);
+                AddOutlineNodes(_viewModel.AttendedSessionList, AttendedSessionsNode);
+                AddOutlineNodes(_viewModel.InactiveSessionList, InactiveSessionsNode);
+                Reload();
+            });
         }
 
         /// <summary>
