@@ -71,14 +71,24 @@ namespace Mac.Common
                 {
                     Bind(windowController.Window, windowVM);
                 }
+                else
+                {
+                    windowController.Window.WillClose += (s, e) =>
+                    {
+                        if (NSApplication.SharedApplication.ModalWindow == windowController.Window)
+                        {
+                            NSApplication.SharedApplication.StopModalWithCode((nint)(int)BBDialogResult.Cancel);
+                        }
+                    };
+                }
 
                 var owner = GetParentWindow();
                 // Attaching the dialog as a child keeps it above its owner; GetParentWindow throws
                 // when there is neither a key nor a main window.
                 owner.AddChildWindow(windowController.Window, NSWindowOrderingMode.Above);
                 // Blocks until StopModalWithCode is called from the WillClose handler in Bind. A
-                // view model that is not an IWindowViewModel is never bound, so nothing here stops
-                // that session.
+                // view model that is not an IWindowViewModel is never bound, so its session is
+                // stopped with Cancel by the WillClose handler above.
                 var result = NSApplication.SharedApplication.RunModalForWindow(windowController.Window);
                 windowController.Dispose();
 
