@@ -131,10 +131,11 @@ namespace Mac.Common
                         }
                         break;
                     case ".m4a":
-                        // The audio data is copied into memory, but the position is left at the
-                        // end. A fixed audio icon is used as the thumbnail.
+                        // The audio data is copied into memory, and the position is reset to the
+                        // start. A fixed audio icon is used as the thumbnail.
                         var ms = new MemoryStream();
                         attachmentStream.CopyTo(ms);
+                        ms.Position = 0L;
                         attachmentStream.Close();
                         pAttachmentStream = ms;
                         thumbnail = PlatformAdapter.GraphicsAdapter.FromFile(ResourcesMac.CaptureSummaryAudioPreview).ToADrawImage(_pdfGraphicsFactory);
