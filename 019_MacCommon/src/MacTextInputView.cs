@@ -152,7 +152,7 @@ namespace Mac.Common
 		{
 			m_oTextView.EditingEnded();
 			if (Window != null && Window.FirstResponder == m_oTextView)
-				Window.ResignFirstResponder();
+				Window.MakeFirstResponder(null);
 		}
 
 		/// <summary>
