@@ -107,8 +107,8 @@ namespace Mac.Common
                 // A selected row normally maps to a tool set, but GetSelectedToolset returns null
                 // when the row is out of range.
                 var lToolSet = GetSelectedToolset();
-                lRecents = lToolSet.FilePath.Equals("Recent Tools");
-                lMyTools = AApplicationMac.Core.ToolChest.IsMyTools(lToolSet);
+                lRecents = lToolSet?.FilePath.Equals("Recent Tools") == true;
+                lMyTools = lToolSet != null && AApplicationMac.Core.ToolChest.IsMyTools(lToolSet);
             }
 
             m_oExportButton.Enabled = lItemSelected && !lRecents;
