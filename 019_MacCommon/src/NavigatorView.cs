@@ -108,11 +108,11 @@ namespace Mac.Common
             switch (e.PropertyName)
             {
                 case nameof(DockTabStudioViewModel.ProjectList):
-                    UpdateProjectList();
+                    BeginInvokeOnMainThread(UpdateProjectList);
                     break;
 
                 case nameof(DockTabStudioViewModel.SessionList):
-                    UpdateSessionList();
+                    BeginInvokeOnMainThread(UpdateSessionList);
                     break;
             }
         }
