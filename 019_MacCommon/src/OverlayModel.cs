@@ -104,8 +104,8 @@ namespace Mac.Common
 					if( !CheckProgress( pProgressCallback, 0.3f / this.Layers.Count ) )
 						return;
 
-					if( basePageCount < baseDLI.Pages.Count )
-						basePageCount = baseDLI.Pages.Count;
+					if( basePageCount < oDoc.DocCatalog.Pages.Count )
+						basePageCount = oDoc.DocCatalog.Pages.Count;
 
 					// Color markups on current Layer
 					int clr = itemLayer.LayerColor.ToArgb();
@@ -161,11 +161,12 @@ namespace Mac.Common
 				if( !CheckProgress( pProgressCallback, 0.3f ) )
 					return;
 
-				ApplyLayeredPage( docFinish, pages, ifdBase, ifdList, _documentLayer != null, true, _toBackground, out _ocGroups, OVERLAY_ID );
+				_success = ApplyLayeredPage( docFinish, pages, ifdBase, ifdList, _documentLayer != null, true, _toBackground, out _ocGroups, OVERLAY_ID );
 
 				if( !_success )
 				{
-					Core.Documents.Close( docFinish, false );
+					if( _documentLayer == null )
+						Core.Documents.Close( docFinish, false );
 					return;
 				}
 
@@ -543,9 +544,10 @@ namespace Mac.Common
 				// cancel transaction before writing exception (needed to clean PDFGlobalResources.)
 				pDoc.TransactionCancel( true );
 				PDFUtil.Report.Err( ex );
+				return false;
 			}
 
-			// Returns true even after a caught exception; only the sanity checks return false.
+			// Returns false after a caught exception or a failed sanity check.
 			return true;
 		}
 

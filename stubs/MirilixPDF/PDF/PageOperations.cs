@@ -170,17 +170,18 @@ namespace Mirilix.PDF
 		/// <summary>The content of pages overlaid on this one (AddPageLayers): each over its box, placed by its matrix, on its layer (or none), behind this page's content or in front.</summary>
 		internal List<(OwnContent Content, BBRectangleF Box, BBMatrix Place, OCGroup Layer, bool Behind)> Overlaid { get; } = new List<(OwnContent, BBRectangleF, BBMatrix, OCGroup, bool)> ();
 
-		/// <summary>Adds the source page of the insert data as a layer of this page: its content and markups, on one optional content group per layer name, shared across calls through pOCGroups;
+		/// <summary>Adds the source page of the insert data as a layer of this page: its content and markups, on one optional content group per layer name, shared across calls through pOCGroups (a list, empty if none);
 		/// without a layer name (merging) the source's markups keep their own layers and its content is on none. Each group used becomes one of this document's layers.</summary>
 		public void AddPageLayers (ref List<OCGroup> pOCGroups, IInsertLayerData pBase, IInsertLayerData pData, int pIndex, bool pAddToActivePage, bool pUseFileNameAsLayerName, bool pToBackground, int pProgressID)
 		{
-			if (pData?.Document == null || pData.Pages == null || pData.Pages.Count == 0)
+			pOCGroups ??= new List<OCGroup> ();
+			// a source without a page at pIndex (a shorter layer) adds nothing there
+			if (pData?.Document == null || pData.Pages == null || pData.Pages.Count == 0 || pIndex >= pData.Pages.Count)
 				return;
-			int source = pData.Pages [pIndex < 0 || pIndex >= pData.Pages.Count ? 0 : pIndex];
+			int source = pData.Pages [pIndex < 0 ? 0 : pIndex];
 			string name = pData.GetLayerName (pUseFileNameAsLayerName, source);
 			OCGroup group = null;
 			if (name != null) {
-				pOCGroups ??= new List<OCGroup> ();
 				group = pOCGroups.FirstOrDefault (g => g.Name == name);
 				if (group == null) {
 					group = new OCGroup (name);
