@@ -468,9 +468,10 @@ namespace Mac.Common
                 bool bHasFlat = false;
                 int iDecNum = 0;
 
-                // Keeps the first run of digits with at most one '.' and drops what comes before
-                // it: "abc12.5%x" gives "12.5". A comma separator ends the number, so "12,5" reads
-                // as 12.
+                // Keeps the first run of digits with at most one '.' or culture decimal separator
+                // and drops what comes before it: "abc12.5%x" gives "12.5". The separator is kept
+                // as '.'.
+                string sDecSep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
                 foreach (char c in m_oZoomComboBox.StringValue)
                 {
                     if (char.IsDigit(c) && !bHasFlat)
@@ -486,9 +487,9 @@ namespace Mac.Common
                         {
                             sBuilder.Append(c);
                         }
-                        else if (c == '.' && iDecNum == 0)
+                        else if ((c == '.' || c.ToString() == sDecSep) && iDecNum == 0)
                         {
-                            sBuilder.Append(c);
+                            sBuilder.Append('.');
                             iDecNum = 1;
                         }
                         else
@@ -498,9 +499,9 @@ namespace Mac.Common
                     }
                 }
 
-                // Parses with the current culture although only '.' is kept. No digits gives an
+                // Parses with the invariant culture, since only '.' is kept. No digits gives an
                 // empty string, which throws and lands in the catch.
-                float fScale = float.Parse(sBuilder.ToString());
+                float fScale = float.Parse(sBuilder.ToString(), CultureInfo.InvariantCulture);
 
                 // Clamped to 1–12000 percent before dividing by 100, so the scale stays between
                 // 0.01 and 120.
