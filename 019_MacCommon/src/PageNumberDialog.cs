@@ -97,10 +97,10 @@ namespace Mac.Common
 
 			PopUpButton = new NSPopUpButton();
 			PopUpButton.AddItems(_displayStrings.ToArray());
-			// IndexOf returns -1 when the saved format is not in the list; that value is passed
-			// straight to SelectItem.
+			// IndexOf returns -1 when the saved format is not in the list; the first format is
+			// selected in that case.
 			var indexToSelect = _formats.IndexOf(Provider.PageNumFormat);
-			PopUpButton.SelectItem(indexToSelect);
+			PopUpButton.SelectItem(Math.Max(indexToSelect, 0));
 			PopUpButton.TranslatesAutoresizingMaskIntoConstraints = false;
 			ContentView.AddSubview(PopUpButton);
 
