@@ -38,8 +38,9 @@ namespace Mac.Common
             // below.
             SetupControls(ViewModel.MaxPages);
 
-            // The field starts disabled; the CustomRangeEnabled change notification turns it on.
-            PageRangeField.TextField.Enabled = false;
+            // The field starts in the model's CustomRangeEnabled state; the change notification
+            // keeps it in step.
+            PageRangeField.TextField.Enabled = ViewModel.CustomRangeEnabled;
 
             ViewModel.PropertyChanged += ViewModelPropertyChanged;
             SelectRangeType();
