@@ -309,7 +309,10 @@ namespace Mac.Common
 
         public void ClearCache()
         {
-            m_oPageTiles.Clear();
+            lock (m_oPageTiles)
+            {
+                m_oPageTiles.Clear();
+            }
             ClearCompletionHandlers();
         }
     }
