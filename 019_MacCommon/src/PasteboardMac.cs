@@ -28,7 +28,7 @@ namespace Mac.Common
 
         public byte[] DataForType(string pType)
         {
-            return Pasteboard.GetDataForType(pType).ToArray();
+            return Pasteboard.GetDataForType(pType)?.ToArray();
         }
 
         public void SetData(byte[] pData, string pType)
