@@ -182,6 +182,10 @@ namespace Mac.Common
 				menuWindow.BBMenu.AddMenuItem(menuItem);
 
 				var node=fileCell.ItemNode as ProjectFileNode;
+				if (node == null)
+				{
+					return (menuWindow.BBMenu as NativeMenu).Menu;
+				}
 
 				// Open Copy and Save As only apply to files with local edits: checked out by me,
 				// edited without checkout, or in conflict.
