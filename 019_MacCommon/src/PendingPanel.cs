@@ -101,6 +101,7 @@ namespace Mac.Common
                     {
                         ViewModel.PendingList.CollectionChanged += ViewModel_PendingList_CollectionChanged;
                     }
+                    NoActivityLabel.Hidden = (ViewModel.PendingList != null && ViewModel.PendingList.Count != 0);
 
                     Table.ReloadData ();                    
                     break;
@@ -156,6 +157,7 @@ namespace Mac.Common
             NoActivityLabel = new BBLabel(Resources.StrNoPendingActivity);
             NoActivityLabel.TranslatesAutoresizingMaskIntoConstraints = false;
             NoActivityLabel.TextColor = NSColor.White;
+            NoActivityLabel.Hidden = (ViewModel.PendingList != null && ViewModel.PendingList.Count != 0);
             AddSubview(NoActivityLabel);
 
             // The placeholder is centred over the scroll view and added after it, so it draws on
