@@ -379,7 +379,7 @@ namespace Mac.Common
         /// <summary>
         /// This is async void, so the awaiting continues after SetupUI returns. When
         /// SetPermissionOptions runs straight after SetupUI, _folderCells may still be empty on
-        /// this first pass.
+        /// this first pass, so UpdatePermissionList sets the options again once the cells exist.
         /// </summary>
         async void PopulatePermissionsTable()
         {
@@ -519,6 +519,7 @@ namespace Mac.Common
         private void UpdatePermissionList(OutlineNode root)
         {
             MainThreadInvoker.ExecuteOnMainThread(() => {
+                SetPermissionOptions();
                 _permissionsTable.ReloadData();
                 _permissionsTable.ExpandItem(root, true);
             }, false);
