@@ -72,8 +72,8 @@ namespace Mac.Common
 			Table.AllowsColumnResizing = false;
 			Table.AllowsColumnReordering = false;
 			Table.AllowsMultipleSelection = false;
-			// Disallowing an empty selection keeps SelectedRow from being -1 in
-			// SelectionDidChange, where it is used directly as a list index.
+			// Disallowing an empty selection keeps the user from clearing the selection; an
+			// empty list can still leave SelectedRow at -1 in SelectionDidChange.
 			Table.AllowsEmptySelection = false;
 
 			var scrollView = new NSScrollView ();
@@ -227,6 +227,8 @@ namespace Mac.Common
 			public override void SelectionDidChange (NSNotification notification)
 			{
 				NSTableView tableView = notification.Object as NSTableView;
+				if (tableView.SelectedRow < 0)
+					return;
 				ViewModel.SelectedGroup = ViewModel.GroupList [(int)tableView.SelectedRow];
 			}
 		}
