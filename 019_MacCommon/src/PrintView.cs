@@ -62,12 +62,13 @@ namespace Mac.Common
 
             // Every page is laid out in one tall view, each band one printable page high, so the
             // page index comes from the band's Y offset.
-            var pageHeight = (int) Math.Round(GetPrintHeight());
+            var exactPageHeight = GetPrintHeight();
+            var pageHeight = (int) Math.Round(exactPageHeight);
             var pageWidth = (int) Math.Round(GetPrintWidth());
 
             // Example: with a 720 point printable height, a dirty rect at Y 1440 draws page 2.
             // Rounding assumes dirtyRect starts on a band boundary as given by RectForPage.
-            var pageNumber = (int) Math.Round(dirtyRect.Y / pageHeight);
+            var pageNumber = (int) Math.Round(dirtyRect.Y / exactPageHeight);
             // When a single page is selected, RectForPage places its band at that page's index, so
             // the same division finds it here.
             var page = doc.DocCatalog.Pages[pageNumber];
@@ -129,7 +130,7 @@ namespace Mac.Common
 
             // Applied after the selection shift, and also moves drawing down into this page's band
             // of the tall view.
-            graphics.TranslateTransform(metrics.XTranslation, metrics.YTranslation + (pageHeight * pageNumber));
+            graphics.TranslateTransform(metrics.XTranslation, metrics.YTranslation + (exactPageHeight * pageNumber));
 
             page.Draw(graphics, _selectedWindow, -1, metrics.Rotation, metrics.Scale, 1, true, false);
         }
