@@ -107,6 +107,8 @@ namespace Mac.Common
                 case "Message":
                     // Each new message cancels the previous animation and starts a new one with
                     // its own token source, so only one loop updates the label.
+                    if (_messageLabel == null)
+                        SetupTypeLabel();
                     _messageLabel.StringValue = _viewModel.Message;
                     if (_animationTask != null && _cancelTokenSource != null)
                     {
