@@ -145,6 +145,10 @@ namespace Mac.Common
         protected override void DialogClosed()
 		{
 			_viewModel.PropertyChanged -= ProgressPropertyChanged;
+			if (_viewModel.StudioViewModel.StudioUser.authenticatedConnection != null)
+			{
+				_viewModel.StudioViewModel.StudioUser.authenticatedConnection.LostProjectsConnection -= HandleConnectionLost;
+			}
 			base.DialogClosed();
 		}
 
