@@ -276,7 +276,7 @@ namespace Mac.Common
 
 		/// <summary>
 		/// A click toggles sync only when the pointer is on the sync icon. When Project is null
-		/// those checks are skipped, and the following Online() call then runs on a null Project.
+		/// those checks are skipped, and the click is then ignored.
 		/// </summary>
 		public void Click()
 		{
@@ -287,7 +287,7 @@ namespace Mac.Common
 					return;
 			}
 			
-			if (!ViewModel.Project.Online())
+			if (ViewModel.Project == null || !ViewModel.Project.Online())
 				return;
 			
 			if (ItemNode == null)
