@@ -399,6 +399,10 @@ namespace Mac.Common
                 // not seen here.
                 viewModel.RefreshProjectCommand.ExecuteAsync(null);
             }
+            else
+            {
+                base.KeyDown(e);
+            }
 
         }
 
