@@ -86,7 +86,7 @@ namespace Mac.Common
                 list.Add(str2);
                 str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrStrikethrough, ResourcesMac.Strikethrough, AnnotationTypeEnu.AnnotationTypeStrikeout);
                 list.Add(str2);
-                Document document = m_oSearchTab.TargetDocumentContext.Document;
+                Document document = m_oSearchTab.TargetDocumentContext?.Document;
                 // When the result is not a text result, the document is missing, or commenting is
                 // not allowed, every item is still shown but disabled.
                 if (!(searchResult is PDFTextResult) || document == null || !document.DocSecurityFlags.CanComment)
