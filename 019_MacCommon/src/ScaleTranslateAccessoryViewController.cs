@@ -68,6 +68,8 @@ namespace Mac.Common
 			// Offsets start at zero each time the panel is built, whatever the view model held.
 			this.X.FloatValue = 0;
 			this.Y.FloatValue = 0;
+			this._vm.X.Text = this.X.StringValue;
+			this._vm.Y.Text = this.Y.StringValue;
 
 			// Initial enabled state must match the current modes. The radio action handlers only
 			// run after the user clicks.
