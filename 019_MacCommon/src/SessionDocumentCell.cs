@@ -38,6 +38,7 @@ namespace Mac.Common
 			// Both subscriptions are removed in UnhookEvents; leaving them would keep this cell
 			// alive from the document and view model.
 			_viewModel.DeleteDocumentCommand.CanExecuteChanged += OnDeleteDocumentCanExecuteChanged;
+			ButtonCanBeShown = _viewModel.DeleteDocumentCommand.CanExecute(null);
 		}
 		#endregion
 
@@ -108,8 +109,7 @@ namespace Mac.Common
 
 		void OnDeleteDocumentCanExecuteChanged (object sender, EventArgs e)
 		{
-			// Only updates on a change event, so the button stays hidden until the first one
-			// fires.
+			// Updates on each change event; the constructor sets the initial state.
 			ButtonCanBeShown = _viewModel.DeleteDocumentCommand.CanExecute(null);
 		}
 	}
