@@ -67,9 +67,9 @@ namespace Mac.Common
             {
                 TranslatesAutoresizingMaskIntoConstraints = false
             };
-            // The label starts visible and is only updated on a collection change, so an initially
-            // non-empty list still shows it until the first change.
+            // The label is shown only while the list is empty, and is updated on each change.
             AddSubview(_noActivityLabel);
+            _noActivityLabel.Hidden = (_viewModel.PendingList?.Count ?? 0) != 0;
 
             var centerXConstraint = NSLayoutConstraint.Create(_noActivityLabel, NSLayoutAttribute.CenterX,
                 NSLayoutRelation.Equal, this, NSLayoutAttribute.CenterX, 1, 0);
@@ -106,13 +106,13 @@ namespace Mac.Common
         {
             switch (e.PropertyName)
             {
-                // A replaced list is subscribed to, but the previous list is not unsubscribed and
-                // the empty label is not updated here.
+                // A replaced list is subscribed to, but the previous list is not unsubscribed.
                 case "PendingList":
                     if (_viewModel.PendingList != null)
                     {
                         _viewModel.PendingList.CollectionChanged += ViewModel_PendingList_CollectionChanged;
                     }
+                    _noActivityLabel.Hidden = (_viewModel.PendingList?.Count ?? 0) != 0;
                     _tableView.ReloadData();
                     break;
             }
