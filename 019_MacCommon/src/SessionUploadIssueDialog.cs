@@ -184,7 +184,7 @@ namespace Mac.Common
 			ConstraintUtilities.SetPositionToRightOfReference(this.ContentView, this._textLabelProblem, this._textLabelProblemMessage, -10);
 			ConstraintUtilities.SetComponentWidth(this.ContentView, this._textLabelProblemMessage, this.Width - this.LeftMargin - this.RightMargin - rowHeight);
 
-			ConstraintUtilities.SetPositionBelowReference(this.ContentView, this._textLabelProblem, this._textLabelMessage, 30);
+			ConstraintUtilities.SetPositionBelowReference(this.ContentView, this._textLabelProblemMessage, this._textLabelMessage, 30);
 			ConstraintUtilities.SetPositionFromLeft(this.ContentView, this._textLabelMessage, this.LeftMargin);
 			ConstraintUtilities.SetComponentWidth(this.ContentView, this._textLabelMessage, this.Width - this.LeftMargin - this.RightMargin);
 
