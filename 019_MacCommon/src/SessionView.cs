@@ -410,11 +410,11 @@ namespace Mac.Common
         {
             _defaultAttendeeHeight = NSLayoutConstraint.Create(_attendeeScrollView, NSLayoutAttribute.Height, NSLayoutRelation.Equal, this, NSLayoutAttribute.Height, .25f, 0);
             _defaultAttendeeHeight.Priority = 2;
-            AddConstraint(_preferedAttendeeHeight);
+            AddConstraint(_defaultAttendeeHeight);
 
             _defaultDocHeight = NSLayoutConstraint.Create(_documentScrollView, NSLayoutAttribute.Height, NSLayoutRelation.Equal, this, NSLayoutAttribute.Height, .25f, 0);
             _defaultDocHeight.Priority = 2;
-            AddConstraint(_preferedDocHeight);
+            AddConstraint(_defaultDocHeight);
         }
         private void RemoveResizerConstraints(NSOutlineView pOutlineView)
         {
