@@ -26,7 +26,7 @@ namespace Mac.Common
         private BBStyledHalfButton _button;
         private BBStyledHalfButton _popup;
 
-        private bool _firstUnHide;
+        private bool _firstUnHide = true;
         /// <summary>
         /// The &lt;theme&gt; placeholder is filled per theme by VectorThemedIcon.
         /// </summary>
@@ -89,8 +89,7 @@ namespace Mac.Common
         {
             base.ViewDidUnhide();
 
-            // _firstUnHide is never set true in the code here, so this block does not run as
-            // written.
+            // _firstUnHide starts true, so this block runs on the first unhide only.
             if (_firstUnHide)
             {
                 _studioViewModel.ControlLoadedCommand.Execute(null);
