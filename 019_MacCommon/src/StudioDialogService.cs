@@ -287,7 +287,7 @@ namespace Mac.Common
             return new SaveFileDialogResult
             {
                 OK = result == 1,
-                FileName = savePanel.Url.Path
+                FileName = savePanel.Url?.Path
             };
         }
         public bool PresentSessionReportDialog ( SessionReportViewModel pViewModel )
@@ -407,7 +407,7 @@ namespace Mac.Common
             return new SaveFileDialogResult
             {
                 OK = result == 1,
-                FileName = savePanel.Url.Path
+                FileName = savePanel.Url?.Path
             };
         }
         public async Task<SaveFileDialogResult> PresentSaveFolderDialog ( string pTitle = null )
@@ -427,7 +427,7 @@ namespace Mac.Common
             return new SaveFileDialogResult
             {
                 OK = result == 1,
-                FileName = savePanel.Url.Path
+                FileName = savePanel.Url?.Path
             };
         }
 
