@@ -741,16 +741,16 @@ namespace Mac.Common
         /// <summary>
         /// Sends cut: to the focused control first, so text fields and other native views keep
         /// their own behaviour. Only when the focused control has no such action does the app's
-        /// Edit.Cut feature run. This needs a key window; with none, reading FirstResponder fails.
+        /// Edit.Cut feature run. With no key window or first responder, the feature runs as well.
         /// </summary>
         [Export(CutSelector)]
         void Cut()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow.FirstResponder;
+            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
             var cutSelector = new Selector("cut:");
 
             // Check the first responder here because NSMenuItem might get a slightly more up to date KeyWindow without losing the first responder when opening the Edit Menu directly
-            if (firstResponder.RespondsToSelector(cutSelector))
+            if (firstResponder != null && firstResponder.RespondsToSelector(cutSelector))
             {
                 firstResponder.PerformSelector(cutSelector, this, 0);
             }
@@ -767,10 +767,10 @@ namespace Mac.Common
         [Export(CopySelector)]
         void EditCopy()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow.FirstResponder;
+            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
             var copySelector = new Selector("copy:");
 
-            if (firstResponder.RespondsToSelector(copySelector))
+            if (firstResponder != null && firstResponder.RespondsToSelector(copySelector))
             {
                 firstResponder.PerformSelector(copySelector, this, 0);
             }
@@ -781,7 +781,7 @@ namespace Mac.Common
         }
 
         /// <summary>
-        /// Unlike the Cut, Copy, Paste and Select All handlers, this check tolerates both a missing
+        /// Like the Cut, Copy, Paste and Select All handlers, this check tolerates both a missing
         /// key window and a missing first responder and returns false in either case. Validation
         /// can run when no window has key status.
         /// </summary>
@@ -801,9 +801,9 @@ namespace Mac.Common
         [Export(PasteSelector)]
         void Paste()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow.FirstResponder;
+            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
             var pasteSelector = new Selector("paste:");
-            if (firstResponder.RespondsToSelector(pasteSelector))
+            if (firstResponder != null && firstResponder.RespondsToSelector(pasteSelector))
             {
                 firstResponder.PerformSelector(pasteSelector, this, 0);
             }
@@ -830,9 +830,9 @@ namespace Mac.Common
         [Export(SelectAllSelector)]
         void SelectAll()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow.FirstResponder;
+            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
             var selectAllSelector = new Selector("selectAll:");
-            if (firstResponder.RespondsToSelector(selectAllSelector))
+            if (firstResponder != null && firstResponder.RespondsToSelector(selectAllSelector))
             {
                 firstResponder.PerformSelector(selectAllSelector, this, 0);
             }
