@@ -66,25 +66,30 @@ namespace Mac.Common
 			var exists = true;
 			foreach (var point in neededCoordinates)
 			{
-				Tile tile;
-				if (Tiles.TryGetValue(point, out tile))
+				lock (m_oTilesBeingDrawn)
 				{
-	  				pTiles.Add(tile);
-				}
-				else if (!m_oTilesBeingDrawn.Contains(point))
-				{
-					// The Contains check above is outside the lock, so two callers can race; the
-					// list is shared with the drawing tasks.
-					lock (m_oTilesBeingDrawn)
+					Tile tile;
+					bool cached;
+					lock (Tiles)
 					{
-						m_oTilesBeingDrawn.Add(point);
+						cached = Tiles.TryGetValue(point, out tile);
 					}
-					needsToBeDrawn.Add(point);
-					exists = false;
-				}
-				else
-				{
-					exists = false;
+					if (cached)
+					{
+						pTiles.Add(tile);
+					}
+					else if (!m_oTilesBeingDrawn.Contains(point))
+					{
+						// The check and the add happen under the lock; the list is shared with
+						// the drawing tasks.
+						m_oTilesBeingDrawn.Add(point);
+						needsToBeDrawn.Add(point);
+						exists = false;
+					}
+					else
+					{
+						exists = false;
+					}
 				}
 
 				// The handler is added for every needed point, including cached ones, so it fires
@@ -104,12 +109,11 @@ namespace Mac.Common
 
 		private void DrawTilesInThread(List<BBPoint> pPoints, DocumentContext pContext, float pWidth, BBPointF pOffset)
 		{
+			// The token is taken when the task is created, so a ClearCache before the task runs
+			// cancels its drawing; the body still runs and frees its points.
+			var cancellationToken = m_oCancellationTokenSource.Token;
 			Task task = new Task(() =>
 			{
-				// The token is read when the task runs, after ClearCache may have swapped the
-				// source, so it follows the current source rather than the one the task was
-				// created with.
-				var cancellationToken = m_oCancellationTokenSource.Token;
 				foreach (var point in pPoints)
 				{
 					if (!cancellationToken.IsCancellationRequested)
@@ -130,7 +134,7 @@ namespace Mac.Common
 					CallCompletionHandlers(pPoints);
 				}
 
-			}, m_oCancellationTokenSource.Token);
+			});
 
 			task.Start();
         }
@@ -180,7 +184,7 @@ namespace Mac.Common
 			{
 				// Each 2048x2048 tile at 4 bytes per pixel costs 16 MB; when the total passes
 				// CACHE_SIZE_LIMIT the tile furthest from the newest one is evicted, one per add.
-				if ((4 * 1024 * 1024) * Tiles.Count > CACHE_SIZE_LIMIT)
+				if ((16 * 1024 * 1024) * Tiles.Count > CACHE_SIZE_LIMIT)
 				{
 					var furthestPoint = FindFurthestTile(pLatestAddedPoint);
 					Tile tileToRemove;
@@ -224,9 +228,20 @@ namespace Mac.Common
 			CGImage image;
 			// Page images are keyed by index and kept until ClearCache, regardless of scale
 			// changes.
-			if (m_oPages.TryGetValue(pPage.Index, out image))
+			bool cached;
+			lock (m_oPages)
+			{
+				cached = m_oPages.TryGetValue(pPage.Index, out image);
+			}
+			if (cached)
 			{
 				return image;
+			}
+
+			//Add this handler to the completion list 
+			lock (m_oCompletionHandlers)
+			{
+				m_oCompletionHandlers.Add(pCompletion);
 			}
 
 			if (!m_oPagesDrawing.Contains(pPage.Index))
@@ -251,12 +266,6 @@ namespace Mac.Common
 				task.Start();
 			}
 
-			//Add this handler to the completion list 
-			lock (m_oCompletionHandlers)
-			{
-				m_oCompletionHandlers.Add(pCompletion);
-			}
-
 			// Null means the page is being rendered; the caller is notified through pCompletion.
 			return null;
         }
@@ -270,7 +279,10 @@ namespace Mac.Common
 			pPage.Draw(context, BBRectangleF.Empty, -1, pContext.Rotation, pContext.Scale, BaseScaleX, false, false);
 
 			CGImage image = ((CGBitmapContext)context.RawGraphics).ToImage();
-			m_oPages.Add(pPage.Index, image);
+			lock (m_oPages)
+			{
+				m_oPages[pPage.Index] = image;
+			}
 			context.Dispose();
 		}
 
@@ -281,11 +293,14 @@ namespace Mac.Common
 			m_oCancellationTokenSource.Cancel ();
 			m_oCancellationTokenSource = new CancellationTokenSource ();
 
-            foreach (var image in m_oPages.Values)
+			lock (m_oPages)
 			{
-				image.Dispose();
+				foreach (var image in m_oPages.Values)
+				{
+					image.Dispose();
+				}
+				m_oPages.Clear();
 			}
-			m_oPages.Clear();
 			m_oPagesDrawing.Clear();
 
 			lock (Tiles)
@@ -331,11 +346,12 @@ namespace Mac.Common
 		{
 			// Locking the image orders drawing against Dispose on another thread; a disposed tile
 			// draws nothing but still counts.
-			if (Image != null && !m_bDisposed)
+			if (Image != null)
 			{
 				lock (Image)
 				{
-					pContext.DrawImage(Rect.ToRect(), Image);
+					if (!m_bDisposed)
+						pContext.DrawImage(Rect.ToRect(), Image);
 				}
 			}
 
