@@ -36,6 +36,7 @@ namespace Mac.Common
         private WeakReference<NSOutlineView> m_oParentOutlineView;
         private NSTrackingArea m_oTrackingArea;
         private IMenuWindow m_oContextMenu;
+        private NSObject m_oFrameObserver;
         private readonly Mirilix.PDF.Dependencies.IPDFGraphicsFactory m_oPDFGraphicsFactory;
 
         public ToolSetView(ToolSet pToolSet, NSOutlineView pParent)
@@ -47,7 +48,7 @@ namespace Mac.Common
 
             // Only frame changes of this view are observed, so tooltips and layout follow resizes
             // made by the outline view.
-            NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification, FrameChanged, this);
+            m_oFrameObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification, FrameChanged, this);
             ToolSet.OnActiveItemChanged += ToolSetOnActiveItemChanged;
             ToolSet.OnItemRefreshed += ToolSetOnItemRefreshed;
 
@@ -201,7 +202,7 @@ namespace Mac.Common
             // is gone.
             if (!BBMath.Equals((double)Height, (double)Frame.Height))
             {
-                Parent.ReloadData();
+                Parent?.ReloadData();
             }
         }
 
@@ -323,6 +324,12 @@ namespace Mac.Common
         public void DetachEvents()
         {
             ToolSet.OnActiveItemChanged -= ToolSetOnActiveItemChanged;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            NSNotificationCenter.DefaultCenter.RemoveObserver(m_oFrameObserver);
+            base.Dispose(disposing);
         }
 
         public override NSMenu MenuForEvent(NSEvent theEvent)
