@@ -119,6 +119,11 @@ namespace Mac.Common.ToolStrip
 		/// <param name="theEvent">event</param>
 		public override void MouseDown(NSEvent theEvent)
 		{
+            if (!Enabled)
+            {
+                return;
+            }
+
             // Mouse down opens the menu directly, whether or not a click handler was given.
             ProcessDropDown();
 		}
