@@ -86,6 +86,10 @@ namespace Mac.Common.ToolStrip
                     AApplicationMac.Core.Undo.GetUndoItems(((IDocumentContextCore) AApplicationMac.Core.ActiveDocumentContext).Document),
                     this.m_oUndo);
             }
+            else
+            {
+                BeforeUndoRedoDropDown(new List<UndoItem>(), this.m_oUndo);
+            }
         }
 
         private void HandleOnBeforeRedoDropDown(object sender, System.EventArgs e)
@@ -95,6 +99,10 @@ namespace Mac.Common.ToolStrip
                 BeforeUndoRedoDropDown(
                     AApplicationMac.Core.Undo.GetRedoItems(((IDocumentContextCore) AApplicationMac.Core.ActiveDocumentContext).Document),
                     this.m_oRedo);
+            }
+            else
+            {
+                BeforeUndoRedoDropDown(new List<UndoItem>(), this.m_oRedo);
             }
         }
 
