@@ -365,6 +365,23 @@ namespace ValviDor.Tests.Pages
 					.Invoke(ticked, new object[] { pages, new System.Collections.Generic.List<Document> { ticked.ExtractPagesToNewDocument(pages, "pages") } }));
 				Assert.Equal(left, doc.Pages.Count);
 			}
+
+			// Current picked and "Delete pages after extracting" ticked, then All picked: the box is disabled and unticked, so
+			// OK (which reads it) deletes no page
+			var states = new System.Collections.Generic.List<bool>();
+			NSApplication.QueueModalAnswer(w =>
+			{
+				var radio = Find<PageRangeView>(((NSPanel)w).ContentView).PageSelectionRadio;
+				var box = Jobs.BookmarkJobTests.Find<CheckmarkLabelView>(w.ContentView, c => c.Label.StringValue == Strings.StrDeletePagesAfterExtraction);
+				Click(radio, 1);
+				ClickTitled(w, Strings.StrDeletePagesAfterExtraction);
+				states.Add(box.State);
+				Click(radio, 0);
+				states.Add(box.State);
+				w.Close();
+			});
+			Run("Document.ExtractPages");
+			Assert.Equal(new[] { true, false }, states);
 			CloseAll();
 		}
 	
