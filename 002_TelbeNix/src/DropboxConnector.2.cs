@@ -646,14 +646,14 @@ namespace TelbeNix
 
         /// <summary>
         /// Only Name, set to the full display path, and Size are filled in, since the download
-        /// needs only the size. An error body or a folder tag returns null without calling pError.
+        /// needs only the size. An error body or a folder tag returns null and calls pError.
         /// </summary>
         private static DropboxFile GetDropboxFileFromResponse(ConnectionResponse pResponse, Action<int, string> pError)
         {
             DropboxError oDropboxError = JsonConvert.DeserializeObject<DropboxError>(pResponse.Response);
             if (!string.IsNullOrEmpty(oDropboxError.Error))
             {
-                //Error
+                WebUtilities.ExecuteFailedCallback(pResponse.StatusCode, oDropboxError.Error, pError);
             }
             else
             {
@@ -662,7 +662,7 @@ namespace TelbeNix
                 {
                     if (IsFolder(pEntry))
                     {
-                        //Error
+                        WebUtilities.FileNotFoundError(pError);
                     }
                     else if (IsDeleted(pEntry))
                     {
