@@ -1771,6 +1771,7 @@ namespace PlatformCommon
                                 // base scale 2 and read where the base scale is 1 becomes 1.5 * 2
                                 // / 1 = 3, so the page keeps the same size on screen.
                                 m_fPagescale *= m_fBaseScale / AFramework.BaseScaleX;
+                                m_fBaseScale = AFramework.BaseScaleX;
                             }
                         }
                     }
