@@ -434,13 +434,13 @@ namespace Mac.Common.ToolStrip
 					else
 					{
 						CGImage disabledIcon = ImageUtilities.GetDisabledIcon(ImagePath);
-						img = PlatformAdapter.GraphicsAdapter.FromCGImage(disabledIcon);
+						img = disabledIcon == null ? null : PlatformAdapter.GraphicsAdapter.FromCGImage(disabledIcon);
 					}
                     
 					// The icon is clamped to 4 points less than the frame height, e.g. a 24-high
 					// frame with a 32 icon size gives a 20x20 icon.
 					var y = Frame.Height - 4 < ImageSize ? Frame.Height - 4 : ImageSize;
-					img.Draw(ImageUtilities.GetCenterRectangle(ImageFrame.ToBBRectF(), new BBSizeF((float)y, (float)y)));
+					img?.Draw(ImageUtilities.GetCenterRectangle(ImageFrame.ToBBRectF(), new BBSizeF((float)y, (float)y)));
                 }
                 else if (Icon != null && Icon.HasImage)
                 {
