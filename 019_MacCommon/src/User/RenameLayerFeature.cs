@@ -27,7 +27,7 @@ namespace Mac.Common.User
             var tab = Core.DockTabs["Layers"] as LayersTab;
             if (tab.Outline.SelectedRow != -1)
             {
-                var cell = tab.Outline.GetView(tab.Outline.SelectedColumn, tab.Outline.SelectedRow, false);
+                var cell = tab.Outline.GetView(0, tab.Outline.SelectedRow, false);
                 tab.EditTextBox(cell);
             }
         }
