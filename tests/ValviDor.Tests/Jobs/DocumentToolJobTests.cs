@@ -727,6 +727,18 @@ namespace ValviDor.Tests.Jobs
 				var read = new Documents(null).Open(path, true, out _);
 				Assert.Equal(new[] { "Doors", "Extra" }, read.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name));
 				Assert.Empty(read.Pages[0].Annotations);
+				// "Doors" clicked, Add Before picked from the Add button's menu (its arrow clicked) and its dialog cancelled:
+				// the next plain Add puts "Roof" after "Doors"
+				BookmarkJobTests.ClickRow(tab.Outline, 0);
+				NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrAddBefore);
+				NSApplication.QueueModalAnswer(w => KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrCancel)));
+				Launched.OnMain(() =>
+				{
+					var button = BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == Mirilix.Apple.Resources.Resources.StrAddLayer);
+					KeyboardShortcutJobTests.ClickAt(button.Window, button.ConvertPointToView(new CoreGraphics.CGPoint(button.Bounds.Width - 2, button.Bounds.Height / 2), null));
+				});
+				add("Roof");
+				Assert.Equal(new[] { "Doors", "Roof", "Extra" }, LayersListed());
 			}
 			finally
 			{
