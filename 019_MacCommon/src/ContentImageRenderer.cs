@@ -133,7 +133,8 @@ namespace Mac.Common
 			int width = (int)pVisibleRect.Width;
 			int height = (int)pVisibleRect.Height;
 			m_oDocumentContext.Document.Pages.PriorityLockEnter(1f, false);
-
+			try
+			{
 			renderSurface.CreateBackgroundGraphics(width, height, 8, width * 4, CGColorSpace.CreateDeviceRGB());
 
 			float scale = pContext.Scale;
@@ -164,8 +165,12 @@ namespace Mac.Common
 			}
 
 			renderSurface.Dispose();
-			m_oDocumentContext.Document.Pages.PriorityLockExit(1f);
 			return success;
+			}
+			finally
+			{
+				m_oDocumentContext.Document.Pages.PriorityLockExit(1f);
+			}
 		}
 
 		public Tile GetPlaceHolderImage(BBRectangleF pDirtyRect, float pScale)
