@@ -1061,7 +1061,7 @@ namespace Mac.Common
         {
             //activate the view and the mouse down that activated will not passed here.
             AApplicationMac.Core.DocumentViewManager.DoActivate(
-                (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as Windows.View.DocumentCanvas).ViewManager);
+                (m_oDocumentContext.GetTarget().DocumentCanvas as Windows.View.DocumentCanvas).ViewManager);
             return AApplicationMac.Core.InputManager.MenuForEvent(theEvent);
         }
 
