@@ -38,6 +38,7 @@ namespace Mac.Common
         private NSView _bottomBarView;
 
         private Dictionary<Mirilix.PDF.FileAttachment, NSView> _attachmentToImageMap;
+        private AVPlayer _pausedPlayer;
 
         private ToolStripView _toolStripViewLeft;
         private ToolStripView _toolStripViewRight;
@@ -447,6 +448,7 @@ namespace Mac.Common
             // Every current subview is removed, so only one capture view is ever shown at a time.
             foreach (NSView subview in _captureView.Subviews)
             {
+                (subview as AVPlayerView)?.Player?.Pause();
                 subview.RemoveFromSuperview();
             }
 
@@ -545,6 +547,10 @@ namespace Mac.Common
             // when the popover opens. Focus is allowed once the view has appeared.
             _nameLabel.RefusesFirstResponder = false;
             _viewModel.FollowUndoRedo(true);
+            // A capture paused when the viewer went away plays on, if it is still the one shown.
+            if (_pausedPlayer != null && _captureView.Subviews.Any(v => (v as AVPlayerView)?.Player == _pausedPlayer))
+                _pausedPlayer.Play();
+            _pausedPlayer = null;
         }
 
         public override void ViewWillDisappear()
@@ -552,6 +558,17 @@ namespace Mac.Common
             // Leaving the view throws away an unfinished edit instead of committing it.
             _nameLabel.AbortEditing();
             _viewModel.FollowUndoRedo(false);
+            // Playback stops while the viewer is away, so no capture keeps playing unseen, and
+            // starts again when it reappears.
+            foreach (NSView subview in _captureView.Subviews)
+            {
+                AVPlayer player = (subview as AVPlayerView)?.Player;
+                if (player != null && player.Rate != 0)
+                {
+                    player.Pause();
+                    _pausedPlayer = player;
+                }
+            }
         }
         #endregion event and delegates
 
