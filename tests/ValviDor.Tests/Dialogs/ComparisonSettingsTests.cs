@@ -35,7 +35,7 @@ namespace ValviDor.Tests.Dialogs
 
             manager.LoadUserSettings(XElement.Parse(
                 "<ComparisonSettings><ComparisonSettingsActive>Mine</ComparisonSettingsActive>" +
-                "<ComparisonSettingsItem><Name>Mine</Name><RenderDPI>150</RenderDPI><CustomSavePath> </CustomSavePath></ComparisonSettingsItem>" +
+                "<ComparisonSettingsItem><Name>Mine</Name><RenderDPI>150</RenderDPI><MarkupWidth>1.5</MarkupWidth><CustomSavePath> </CustomSavePath></ComparisonSettingsItem>" +
                 "<ComparisonSettingsItem><Name>Broken</Name><CompareGrid>abc</CompareGrid></ComparisonSettingsItem>" +
                 "</ComparisonSettings>"));
 
@@ -57,6 +57,8 @@ namespace ValviDor.Tests.Dialogs
             again.LoadUserSettings(XElement.Parse(text.ToString()));
             Assert.Equal("Mine", again.Active.Name);
             Assert.Equal(150, again.Active.Dpi);
+            // a fractional markup width comes back as it was saved
+            Assert.Equal(1.5f, again.Active.MarkupWidth);
             Assert.Equal("/out", again.Active.CustomSavePath);
             Assert.Equal(manager.Presets.Select(p => p.Name), again.Presets.Select(p => p.Name));
         }
