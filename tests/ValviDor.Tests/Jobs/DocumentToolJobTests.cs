@@ -295,7 +295,8 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			var other = Canvas.Open(Launched.WriteTextPdf("ov-other.pdf", (400, 300, 0, new[] { "Other roof" })));
 			var first = Canvas.Open(Launched.WriteTextPdf("ov-base.pdf", (400, 300, 0, new[] { "Base walls" })));
-			string added = Launched.WriteTextPdf("ov-added.pdf", (400, 300, 0, new[] { "Added doors" }));
+			// the added file has a second page, which the base has not
+			string added = Launched.WriteTextPdf("ov-added.pdf", (400, 300, 0, new[] { "Added doors" }), (400, 300, 0, null));
 			Func<NSWindow, string, NSButton> button = (w, t) => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == t);
 			NSApplication.QueueModalAnswer(w =>
 			{
@@ -330,6 +331,8 @@ namespace ValviDor.Tests.Jobs
 			result = Canvas.Open(saved);
 			try
 			{
+				// a page for each page of the longest layer
+				Assert.Equal(2, result.Pages.Count);
 				var layers = result.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name).ToList();
 				Assert.Contains("Added plan", layers);
 				Assert.DoesNotContain("ov-other", layers);
