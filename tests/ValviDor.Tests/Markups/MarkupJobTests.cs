@@ -922,6 +922,14 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
+			// typed back to what it showed at first, it is the rectangle's again
+			Launched.OnMain(() =>
+			{
+				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
+				Jobs.KeyboardShortcutJobTests.ClickIn(subject);
+				Jobs.KeyboardShortcutJobTests.Type(new string('\b', 4) + "Rectangle\r");
+			});
+			Assert.Equal("Rectangle", ((AnnotationMarkup)square).Subject);
 			// the Line Width field, brought into view by the wheel over the panel, clicked and typed into
 			Launched.OnMain(() =>
 			{
