@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -28,11 +29,11 @@ namespace Mirilix.FilingCabinets.Client.WebApi
       // Send Request
 
       HttpResponseMessage response;
-      // Despite the Post name, this sends a GET with everything in the query string. fileName,
-      // batchId and uploadUserIdentifier are interpolated without escaping, so a '?', '&', '#' or
-      // '/' in any of them changes the path or adds query parameters. An empty fileName leaves a
-      // double slash in the path.
-      var url = $"{"api"}/filingcabinets/{projectId}/files/{fileName}/?batchId={batchId}&uploadUserIdentifier={uploadUserIdentifier}";
+      // Despite the Post name, this sends a GET with everything in the query string. fileName is
+      // escaped; batchId and uploadUserIdentifier are interpolated without escaping, so a '?', '&',
+      // '#' or '/' in either of them changes the path or adds query parameters. An empty fileName
+      // leaves a double slash in the path.
+      var url = $"{"api"}/filingcabinets/{projectId}/files/{Uri.EscapeDataString(fileName ?? string.Empty)}/?batchId={batchId}&uploadUserIdentifier={uploadUserIdentifier}";
       // Unlike the other calls in this region, no overload here takes a bearer token, so the
       // request goes out with whatever headers an earlier SetHeaders call left on the shared
       // client.
@@ -201,7 +202,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
       HttpResponseMessage response;
       // This is another GET despite the Post name. partsCount is sent as its decimal string with
       // no range check, so zero or a negative count reaches the service unchanged.
-      var url = $"{"api"}/filingcabinets/{projectId}/files/initmpu/{fileName}/?batchId={batchId}&partsCount={partsCount}&uploadUserIdentifier={uploadUserIdentifier}";
+      var url = $"{"api"}/filingcabinets/{projectId}/files/initmpu/{Uri.EscapeDataString(fileName ?? string.Empty)}/?batchId={batchId}&partsCount={partsCount}&uploadUserIdentifier={uploadUserIdentifier}";
       // The MultipartUploadFile returned here carries the upload identifiers that the abort and
       // complete calls below expect back.
       response = await _client.GetAsync(url);
@@ -483,7 +484,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
     public async Task<FilingCabinetResponseMessage<CabinetPackage>> GetPackageAsync(string projectId, string queryOptions, double checkPoint, PackageOption option, int? fileSystemBlockByteSize)
     {
       // Send Request
-      var response = await _client.GetAsync($"{"api"}/{"filingcabinets"}/{projectId}/package?{queryOptions}&checkPoint={checkPoint}&extendedPackage={option}&fileSystemBlockByteSize={fileSystemBlockByteSize}");
+      var response = await _client.GetAsync($"{"api"}/{"filingcabinets"}/{projectId}/package?{queryOptions}&checkPoint={checkPoint.ToString(CultureInfo.InvariantCulture)}&extendedPackage={option}&fileSystemBlockByteSize={fileSystemBlockByteSize}");
 
       var responseString = await response.Content.ReadAsStringAsync();
 
@@ -505,7 +506,7 @@ namespace Mirilix.FilingCabinets.Client.WebApi
     public async Task<FilingCabinetResponseMessage<GetCabinetSheetVersionCount>> GetCabinetSheetVersionCountAsync(string projectId, double checkPoint, PackageOption option)
     {
       // Send Request
-      var response = await _client.GetAsync($"{"api"}/{"filingcabinets"}/{projectId}/package/sv?checkPoint={checkPoint}&extendedPackage={option}");
+      var response = await _client.GetAsync($"{"api"}/{"filingcabinets"}/{projectId}/package/sv?checkPoint={checkPoint.ToString(CultureInfo.InvariantCulture)}&extendedPackage={option}");
 
       var responseString = await response.Content.ReadAsStringAsync();
 
