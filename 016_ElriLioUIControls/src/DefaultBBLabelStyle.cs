@@ -29,7 +29,7 @@ namespace ElriLio.UIControls
 		#region ILabelStyle implementation
 
 		/// <summary>
-		/// The custom label style never draws a bezel, unlike the system label style.
+		/// The custom label style never draws a bezel, like the system label style.
 		/// </summary>
 		public bool Bezeled
 		{
