@@ -295,17 +295,31 @@ namespace ValviDor.Tests.Jobs
 			Launched.Start();
 			var other = Canvas.Open(Launched.WriteTextPdf("ov-other.pdf", (400, 300, 0, new[] { "Other roof" })));
 			var first = Canvas.Open(Launched.WriteTextPdf("ov-base.pdf", (400, 300, 0, new[] { "Base walls" })));
-			// the added file has a second page, which the base has not
-			string added = Launched.WriteTextPdf("ov-added.pdf", (400, 300, 0, new[] { "Added doors" }), (400, 300, 0, null));
+			// the added file has a second and third page, which the base has not
+			string added = Launched.WriteTextPdf("ov-added.pdf", (400, 300, 0, new[] { "Added doors" }), (400, 300, 0, null), (400, 300, 0, null));
 			Func<NSWindow, string, NSButton> button = (w, t) => BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == t);
+			bool refused = false;
 			NSApplication.QueueModalAnswer(w =>
 			{
 				var table = BookmarkJobTests.Find<NSTableView>(w.ContentView, t => true);
 				Action<int> row = r => KeyboardShortcutJobTests.ClickAt(w, table.ConvertPointToView(new CoreGraphics.CGPoint(20, table.RectForRow(r).GetMidY()), null));
-				// Add: the file chosen in the open panel, then OK in the Add Layer dialog; Add Open Files adds the other
+				// Add: the file chosen in the open panel, then in the Add Layer dialog its first two pages (a custom range
+				// short of its last page) and OK; Add Open Files adds the other
 				NSApplication.QueueAnswers(added);
-				NSApplication.QueueModalAnswer(a => KeyboardShortcutJobTests.ClickIn(button(a, Mirilix.Apple.Resources.Resources.StrOk)));
+				NSApplication.QueueModalAnswer(a =>
+				{
+					KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<PageRangeView>(a.ContentView, v => true).PageRangeField.TextField);
+					KeyboardShortcutJobTests.Type("1-2");
+					KeyboardShortcutJobTests.ClickIn(button(a, Mirilix.Apple.Resources.Resources.StrOk));
+					if (refused = a.IsVisible)
+						KeyboardShortcutJobTests.ClickIn(button(a, Mirilix.Apple.Resources.Resources.StrCancel));
+				});
 				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.Add));
+				if (refused)
+				{
+					KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrCancel));
+					return;
+				}
 				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrAddOpenFiles));
 				// the added layer's row, Modify: renamed in the Edit Layer dialog; the other open document's row, Delete
 				row(1);
@@ -322,6 +336,8 @@ namespace ValviDor.Tests.Jobs
 				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrOk));
 			});
 			Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
+			// the first two pages are a valid range: the Add Layer dialog took it and closed
+			Assert.False(refused);
 			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == first; i++)
 				System.Threading.Thread.Sleep(20);
 			var result = Launched.OnMain(() => Launched.Core.ActiveDocument);
@@ -331,7 +347,7 @@ namespace ValviDor.Tests.Jobs
 			result = Canvas.Open(saved);
 			try
 			{
-				// a page for each page of the longest layer
+				// a page for each page of the longest layer, the added file's two taken pages
 				Assert.Equal(2, result.Pages.Count);
 				var layers = result.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name).ToList();
 				Assert.Contains("Added plan", layers);
