@@ -778,7 +778,7 @@ namespace Mac.Common
 		public override NSMenu MenuForEvent(NSEvent theEvent)
 		{
 			// The view manager is activated before building the menu so it reflects this document.
-			AApplicationMac.Core.DocumentViewManager.DoActivate((AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as DocumentCanvas).ViewManager);
+			AApplicationMac.Core.DocumentViewManager.DoActivate((m_oDocumentContext.GetTarget().DocumentCanvas as DocumentCanvas).ViewManager);
 			return AApplicationMac.Core.InputManager.MenuForEvent(theEvent);
 		}
 	}

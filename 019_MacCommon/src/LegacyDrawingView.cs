@@ -951,7 +951,7 @@ namespace Mac.Common
         // the XIB to which you attach your NSView.
         public override NSMenu MenuForEvent(NSEvent theEvent)
         {
-           AApplicationMac.Core.DocumentViewManager.DoActivate((AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as DocumentCanvas)!.ViewManager);
+           AApplicationMac.Core.DocumentViewManager.DoActivate((m_oDocumentContext.GetTarget().DocumentCanvas as DocumentCanvas)!.ViewManager);
             return AApplicationMac.Core.InputManager.MenuForEvent(theEvent);
         }
     }
