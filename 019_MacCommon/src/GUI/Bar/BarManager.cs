@@ -704,6 +704,10 @@ namespace Mac.Common.GUI.Bar
             {
                 BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetUndoItems(AApplicationMac.Core.ActiveDocumentContext.Document), pSender);
             }
+            else
+            {
+                BeforeUndoRedoDropDown(new List<UndoItem>(), pSender);
+            }
 		}
 		
 		void HandleOnBeforeRedoDropDown(ButtonDropDown pSender)
@@ -711,6 +715,10 @@ namespace Mac.Common.GUI.Bar
             if (AApplicationMac.Core.ActiveDocumentContext != null)
             {
                 BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetRedoItems(AApplicationMac.Core.ActiveDocumentContext.Document), pSender);
+            }
+            else
+            {
+                BeforeUndoRedoDropDown(new List<UndoItem>(), pSender);
             }
 		}
 		
