@@ -728,6 +728,14 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(original.Rect.Width, pasted.Rect.Width, 1.0);
 			Assert.True(new BBRectangleF(0, 0, 612, 792).Contains(pasted.Rect), pasted.Rect.ToString());
 			Close(other);
+			// with no window key (Window > Minimize), Edit > Copy and Edit > Paste still copy and paste the markup selected
+			var window = Launched.OnMain(() => AppKit.NSApplication.SharedApplication.MainWindow);
+			int count = doc.Pages.Sum(p => p.Annotations.Count);
+			Assert.True(Launched.Menu("Window > Minimize"));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.True(Launched.Menu("Edit > Paste"));
+			Launched.OnMain(() => window.Deminiaturize(null));
+			Assert.Equal(count + 1, doc.Pages.Sum(p => p.Annotations.Count));
 			Close(doc);
 		}
 	
