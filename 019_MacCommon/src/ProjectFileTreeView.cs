@@ -247,7 +247,7 @@ namespace Mac.Common
                         {
                             // The tree must be rebuilt with the new children before the expanded
                             // state is applied to the item.
-                            projectView.UpdateFileTree(node, item);
+                            await projectView.UpdateFileTree(node, item);
                             projectView.SetExpandedState(item);
                         }
                     }
