@@ -27,6 +27,7 @@ namespace Mac.Common
 	        // UnhookEvents only after base.Dispose.
 	        Document.Info.PropertyChanged += HandlePropertyChanged;
             Viewmodel.DeleteDocumentCommand.CanExecuteChanged += Viewmodel_DeleteDocumentCommand_CanExecuteChanged;
+            ButtonCanBeShown = Viewmodel.DeleteDocumentCommand.CanExecute( null );
 		}
 
 		public StudioSessionViewModel Viewmodel { get; private set; }
