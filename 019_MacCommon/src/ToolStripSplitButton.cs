@@ -53,6 +53,8 @@ namespace Mac.Common
 
 		public override void MouseDown (NSEvent theEvent)
 		{
+			if (!Enabled)
+				return;
 			// The point is converted from window to view coordinates before it is compared with
 			// SplitOffset.
 			if (PointOverDropdown (ConvertPointFromView (theEvent.LocationInWindow, null)))
