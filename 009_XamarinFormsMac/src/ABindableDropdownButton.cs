@@ -61,11 +61,14 @@ namespace Xamarin.Forms.Mac
 						((INotifyCollectionChanged)_itemsSource).CollectionChanged -= DropDownCollectionChanged;
 					}
 					_itemsSource = value;
-					// Setting null leaves the old menu items in place; only a non-null source
-					// rebuilds the menu.
+					// Setting null empties the menu; a non-null source rebuilds it.
 					if (_itemsSource != null)
 					{
 						LoadItems();
+					}
+					else
+					{
+						RemoveAllItems();
 					}
 					if (_itemsSource is INotifyCollectionChanged)
 					{
