@@ -66,7 +66,7 @@ namespace ValviDor.Mac
             m_oTitleView.TranslatesAutoresizingMaskIntoConstraints = false;
             // Placed below the first existing subview, so the standard window buttons stay drawn
             // above it.
-            oCloseButtonParent.AddSubview ( m_oTitleView, NSWindowOrderingMode.Out, oFirstView );
+            oCloseButtonParent.AddSubview ( m_oTitleView, NSWindowOrderingMode.Below, oFirstView );
             
             NSDictionary dict = NSDictionary.FromObjectAndKey(m_oTitleView, new NSString("TitleView"));
             // Pins the title view to the top and bottom of the title bar.
