@@ -17,8 +17,8 @@ namespace ValviDor.Mac
         {
             try
             {
-                // All factories are created on the main thread, and any exception is swallowed,
-                // leaving later factories unset if an earlier one fails.
+                // All factories are created on the main thread, and any exception is passed on to
+                // the caller.
                 MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
                 {
                     PDFFactory.Create(new MacXUnitFactory());
@@ -30,7 +30,7 @@ namespace ValviDor.Mac
                     MacFrameworkFactory.Create(); 
                 });
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
     }
 }
