@@ -284,19 +284,22 @@ namespace PlatformCommon.Input.Snapshot
                 oPDFGraphics.ClearRectangle(BBColor.White, oPage.CropBox);
 
                 bool bDrawn = false;
+                bool bLocked = false;
 
 				try
 				{
 					// The page collection is locked before rendering; the exit in finally runs
-					// even when the lock was not entered or DrawPage throws.
-					if (oPage.Document.Pages.PriorityLockEnter(1.0f, oPage, true))
+					// once the lock was entered, even when DrawPage throws.
+					bLocked = oPage.Document.Pages.PriorityLockEnter(1.0f, oPage, true);
+					if (bLocked)
 					{
 						bDrawn = AApplicationBase.Core.PageRenderer.DrawPage(oPDFGraphics, oPage, BBRectangleF.Empty, 0, 0, fScale, Mirilix.Framework.Redline.BaseScaleX, APreferences.Keg.SnapshotIncludeMarkups, false, true);
 					}
 				}
 				finally
 				{
-					oPage.Document.Pages.PriorityLockExit(1.0f);
+					if (bLocked)
+						oPage.Document.Pages.PriorityLockExit(1.0f);
 				}
 
 
