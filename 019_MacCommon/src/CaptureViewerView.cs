@@ -38,6 +38,7 @@ namespace Mac.Common
         private NSView _bottomBarView;
 
         private Dictionary<Mirilix.PDF.FileAttachment, NSView> _attachmentToImageMap;
+        private AVPlayer _pausedPlayer;
 
         private ToolStripView _toolStripViewLeft;
         private ToolStripView _toolStripViewRight;
@@ -321,8 +322,8 @@ namespace Mac.Common
         /// </summary>
         private void RebuildCaptureList()
         {
-            // Cleared first so a rebuild after the attachment list changes starts over, and the
-            // positions of the values keep following the order of CaptureAttachmentList.
+            // Cleared first so a rebuild after the attachment list changes starts over, with no
+            // view left for an attachment that is gone.
             _attachmentToImageMap.Clear();
 
             try
@@ -447,14 +448,17 @@ namespace Mac.Common
             // Every current subview is removed, so only one capture view is ever shown at a time.
             foreach (NSView subview in _captureView.Subviews)
             {
+                (subview as AVPlayerView)?.Player?.Pause();
                 subview.RemoveFromSuperview();
             }
 
-            // Picks the view by position in the dictionary's value list, so it only matches
-            // CurrentAttachmentIndex while the map holds one entry per attachment in list order.
-            // An attachment that failed to extract is left out of the map, which shifts every
-            // later view down by one and can push the index past the end.
-            _captureView.AddSubview(_attachmentToImageMap.Values.ToList()[currentIndex]);
+            // Picks the view by the attachment at CurrentAttachmentIndex. An attachment that
+            // failed to extract is left out of the map, so nothing is shown for it.
+            NSView currentView;
+            if (_attachmentToImageMap.TryGetValue(_viewModel.CaptureAttachmentList[currentIndex], out currentView))
+            {
+                _captureView.AddSubview(currentView);
+            }
             LayoutCaptureViewUI();
         }
 
@@ -543,6 +547,10 @@ namespace Mac.Common
             // when the popover opens. Focus is allowed once the view has appeared.
             _nameLabel.RefusesFirstResponder = false;
             _viewModel.FollowUndoRedo(true);
+            // A capture paused when the viewer went away plays on, if it is still the one shown.
+            if (_pausedPlayer != null && _captureView.Subviews.Any(v => (v as AVPlayerView)?.Player == _pausedPlayer))
+                _pausedPlayer.Play();
+            _pausedPlayer = null;
         }
 
         public override void ViewWillDisappear()
@@ -550,6 +558,17 @@ namespace Mac.Common
             // Leaving the view throws away an unfinished edit instead of committing it.
             _nameLabel.AbortEditing();
             _viewModel.FollowUndoRedo(false);
+            // Playback stops while the viewer is away, so no capture keeps playing unseen, and
+            // starts again when it reappears.
+            foreach (NSView subview in _captureView.Subviews)
+            {
+                AVPlayer player = (subview as AVPlayerView)?.Player;
+                if (player != null && player.Rate != 0)
+                {
+                    player.Pause();
+                    _pausedPlayer = player;
+                }
+            }
         }
         #endregion event and delegates
 

@@ -76,7 +76,8 @@ namespace Mac.Common
 
 		private void AddRefreshHandler(Handler pHandler)
 		{
-			m_oRefreshHandlers.Add(pHandler);
+			if (!m_oRefreshHandlers.Contains(pHandler))
+				m_oRefreshHandlers.Add(pHandler);
 		}
 
 		#endregion
@@ -96,8 +97,7 @@ namespace Mac.Common
 			// Only a miss reaches here: a cached image that covers the dirty rectangle is returned
 			// before any state changes.
 			m_fContentRect = pVisibleRectangle;
-			// Handlers are never removed, so each miss adds another entry and every later render
-			// calls all of them.
+			// Each distinct handler is kept once, and every later render calls all of them.
 			AddRefreshHandler(pRefreshHandler);
 			m_oDocumentContext = pContext;
 			// Re-enabling the one-shot timer restarts its 20 ms wait, so repeated misses coalesce
@@ -133,7 +133,8 @@ namespace Mac.Common
 			int width = (int)pVisibleRect.Width;
 			int height = (int)pVisibleRect.Height;
 			m_oDocumentContext.Document.Pages.PriorityLockEnter(1f, false);
-
+			try
+			{
 			renderSurface.CreateBackgroundGraphics(width, height, 8, width * 4, CGColorSpace.CreateDeviceRGB());
 
 			float scale = pContext.Scale;
@@ -164,8 +165,12 @@ namespace Mac.Common
 			}
 
 			renderSurface.Dispose();
-			m_oDocumentContext.Document.Pages.PriorityLockExit(1f);
 			return success;
+			}
+			finally
+			{
+				m_oDocumentContext.Document.Pages.PriorityLockExit(1f);
+			}
 		}
 
 		public Tile GetPlaceHolderImage(BBRectangleF pDirtyRect, float pScale)

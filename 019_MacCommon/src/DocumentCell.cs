@@ -27,6 +27,7 @@ namespace Mac.Common
 	        // UnhookEvents only after base.Dispose.
 	        Document.Info.PropertyChanged += HandlePropertyChanged;
             Viewmodel.DeleteDocumentCommand.CanExecuteChanged += Viewmodel_DeleteDocumentCommand_CanExecuteChanged;
+            ButtonCanBeShown = Viewmodel.DeleteDocumentCommand.CanExecute( null );
 		}
 
 		public StudioSessionViewModel Viewmodel { get; private set; }
@@ -92,6 +93,7 @@ namespace Mac.Common
         public void UnhookEvents()
         {
             Document.Info.PropertyChanged -= HandlePropertyChanged;
+            Viewmodel.DeleteDocumentCommand.CanExecuteChanged -= Viewmodel_DeleteDocumentCommand_CanExecuteChanged;
         }
 
         public override string IDWidthConstraint { get { return String.Empty; } }

@@ -728,6 +728,14 @@ namespace ValviDor.Tests.Markups
 			Assert.Equal(original.Rect.Width, pasted.Rect.Width, 1.0);
 			Assert.True(new BBRectangleF(0, 0, 612, 792).Contains(pasted.Rect), pasted.Rect.ToString());
 			Close(other);
+			// with no window key (Window > Minimize), Edit > Copy and Edit > Paste still copy and paste the markup selected
+			var window = Launched.OnMain(() => AppKit.NSApplication.SharedApplication.MainWindow);
+			int count = doc.Pages.Sum(p => p.Annotations.Count);
+			Assert.True(Launched.Menu("Window > Minimize"));
+			Assert.True(Launched.Menu("Edit > Copy"));
+			Assert.True(Launched.Menu("Edit > Paste"));
+			Launched.OnMain(() => window.Deminiaturize(null));
+			Assert.Equal(count + 1, doc.Pages.Sum(p => p.Annotations.Count));
 			Close(doc);
 		}
 	
@@ -922,6 +930,14 @@ namespace ValviDor.Tests.Markups
 				Jobs.KeyboardShortcutJobTests.Type(new string('\b', 9) + "Wak\bll\r");
 			});
 			Assert.Equal("Wall", ((AnnotationMarkup)square).Subject);
+			// typed back to what it showed at first, it is the rectangle's again
+			Launched.OnMain(() =>
+			{
+				var subject = Descendants(host).OfType<global::Mac.Common.Dock.Properties.PanelTextFieldControl>().Single(c => c.PropertyInfo.Name == "Subject").Field;
+				Jobs.KeyboardShortcutJobTests.ClickIn(subject);
+				Jobs.KeyboardShortcutJobTests.Type(new string('\b', 4) + "Rectangle\r");
+			});
+			Assert.Equal("Rectangle", ((AnnotationMarkup)square).Subject);
 			// the Line Width field, brought into view by the wheel over the panel, clicked and typed into
 			Launched.OnMain(() =>
 			{
