@@ -6,7 +6,6 @@ using Xamarin.InsightsCore.States;
 using System.Net.Http.Headers;
 using System.Net;
 using System.IO;
-using System.IO.Compression;
 
 namespace Xamarin.InsightsCore
 {
@@ -32,7 +31,14 @@ namespace Xamarin.InsightsCore
 		public void WebPostString(string endpoint, string json, CompressionType compressionType = CompressionType.GZip)
 		{
 			var data = System.Text.Encoding.UTF8.GetBytes (json);
-			WebPostBytes (endpoint, compressionType == CompressionType.GZip ? Compress (data) : data, compressionType);
+			// WebPostBytes only labels its body, so a string to be sent gzipped is compressed here.
+			if (compressionType == CompressionType.GZip) {
+				using (var compressed = new MemoryStream ()) {
+					IOWriter.WriteByteArrayToStream (compressed, data, CompressionType.GZip);
+					data = compressed.ToArray ();
+				}
+			}
+			WebPostBytes (endpoint, data, compressionType);
 		}
 
 		public System.Collections.Generic.IDictionary<string, string> TestPing (string host)
@@ -103,15 +109,6 @@ namespace Xamarin.InsightsCore
 				throw new Exception("Unknown compressionType: " + compressionType);
 			}
 			return content;
-		}
-
-		private static byte[] Compress(byte[] data)
-		{
-			using (var output = new MemoryStream ()) {
-				using (var gzip = new GZipStream (output, System.IO.Compression.CompressionMode.Compress))
-					gzip.Write (data, 0, data.Length);
-				return output.ToArray ();
-			}
 		}
 	}
 }
