@@ -334,12 +334,9 @@ namespace AppKit
 		/// <summary>Puts newView where oldView stands among the subviews, and takes oldView out.</summary>
 		public virtual void ReplaceSubviewWith (NSView oldView, NSView newView)
 		{
-			int i = m_subviews.IndexOf (oldView);
-			if (i < 0)
+			if (oldView?.Superview != this)
 				return;
-			AddSubview (newView);
-			m_subviews.Remove (newView);
-			m_subviews.Insert (i, newView);
+			AddSubview (newView, NSWindowOrderingMode.Below, oldView);
 			oldView.RemoveFromSuperview ();
 		}
 
