@@ -284,13 +284,13 @@ namespace Mac.Common
 
         private void DrawBuildUp(APDFGraphics pGraphics, List<PageView> pPageViews, BBRectangleF pDirtyRect)
         {
-            // The build-up image is read under its lock because the progress handler replaces it
-            // from another thread.
+            // The build-up and screen images are read under one lock because the progress handler
+            // and the background render replace them from another thread.
             lock (m_oBuildupSyncRoot)
+            {
                 DrawScreenImage(pGraphics, m_oBuildUpImage);
-
-            lock (m_oBuildupSyncRoot)
                 DrawScreenImage(pGraphics, m_oScreenImage);
+            }
             TryDrawAnnotations(pGraphics, pPageViews, pDirtyRect);
         }
 
