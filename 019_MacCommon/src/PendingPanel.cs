@@ -101,9 +101,7 @@ namespace Mac.Common
                     {
                         ViewModel.PendingList.CollectionChanged += ViewModel_PendingList_CollectionChanged;
                     }
-                    NoActivityLabel.Hidden = (ViewModel.PendingList != null && ViewModel.PendingList.Count != 0);
-
-                    Table.ReloadData ();                    
+                    ViewModel_PendingList_CollectionChanged (this, null);
                     break;
             }
         }
@@ -123,7 +121,7 @@ namespace Mac.Common
         /// </summary>
         void ViewModel_PendingList_CollectionChanged (object sender, NotifyCollectionChangedEventArgs e)
         {
-            NoActivityLabel.Hidden = (ViewModel.PendingList.Count != 0);
+            NoActivityLabel.Hidden = (ViewModel.PendingList != null && ViewModel.PendingList.Count != 0);
             Table.ReloadData ();
         }
 

@@ -112,8 +112,7 @@ namespace Mac.Common
                     {
                         _viewModel.PendingList.CollectionChanged += ViewModel_PendingList_CollectionChanged;
                     }
-                    _noActivityLabel.Hidden = (_viewModel.PendingList?.Count ?? 0) != 0;
-                    _tableView.ReloadData();
+                    ViewModel_PendingList_CollectionChanged(this, null);
                     break;
             }
         }
@@ -121,7 +120,7 @@ namespace Mac.Common
         private void ViewModel_PendingList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // Hidden whenever the list has any item.
-            _noActivityLabel.Hidden = _viewModel.PendingList.Count != 0;
+            _noActivityLabel.Hidden = (_viewModel.PendingList?.Count ?? 0) != 0;
             _tableView.ReloadData();
         }
 
