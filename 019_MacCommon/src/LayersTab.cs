@@ -632,6 +632,8 @@ namespace Mac.Common
 
 			var addLayerDialog = new AddBlankLayerDialog(AddLayerDialogCompletion);
 			addLayerDialog.RunModal();
+			// The mode flags are reset once the dialog closes, its completion run or cancelled,
+			// so the next plain Add inserts after the selection.
 			_addBefore = false;
 			_addChild = false;
 		}
@@ -727,11 +729,6 @@ namespace Mac.Common
 
 				_outline.ReloadData();
 			}
-
-			// The mode flags are reset after every completion, and by AddLayerHandler once the
-			// dialog closes, cancelled or not, so the next plain Add inserts after the selection.
-			_addBefore = false;
-			_addChild = false;
 		}
 
 		private void DeleteLayerDialogCompletion(bool pDeleteContent, bool pDeleteAnnotations)
