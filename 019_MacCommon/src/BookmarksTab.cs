@@ -369,8 +369,7 @@ namespace Mac.Common
 				// A bookmark with no colour, or with black, is drawn in white so it stays readable
 				// on the dark grey background.
 				NSColor oColor = !oBookmark.Color.HasValue ? NSColor.White : NSColor.FromCGColor(oBookmark.Color.Value.ToCGColor());
-				NSColor oRgbColor = oColor.UsingColorSpace(NSColorSpace.GenericRGBColorSpace);
-				if (oRgbColor != null && oRgbColor.RedComponent == 0 && oRgbColor.GreenComponent == 0 && oRgbColor.BlueComponent == 0)
+				if (oBookmark.Color.HasValue && oBookmark.Color.Value.R == 0 && oBookmark.Color.Value.G == 0 && oBookmark.Color.Value.B == 0)
 				{
 					oColor = NSColor.White;
 				}

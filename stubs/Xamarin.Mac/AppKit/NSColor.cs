@@ -98,12 +98,6 @@ namespace AppKit
 				m_b * keep + color.m_b * fraction, m_a * keep + color.m_a * fraction);
 		}
 
-		/// <summary>The same colour in another colour space, its components kept (null for a catalog colour, which has none).</summary>
-		public virtual NSColor UsingColorSpace (NSColorSpace space)
-		{
-			return IsCatalog ? null : new NSColor (space.Name, m_r, m_g, m_b, m_a);
-		}
-
 		protected override bool IsEqualTo (NSObject obj)
 		{
 			var c = obj as NSColor;
