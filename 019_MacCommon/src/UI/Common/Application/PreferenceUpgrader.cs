@@ -49,7 +49,7 @@ namespace Mac.Common.UI.Common.Application
 
                     // Keeps the largest numeric folder name that is still below the current one.
                     // For current 21 and folders 19, 20 and 22, it picks 20.
-                    if (CompareFolderVersions(currentFolder, dirName) > 0 && CompareFolderVersions(dirName, folderToMigrate) > 0)
+                    if (CompareFolderVersions(currentFolder, dirName) > 0 && CompareFolderVersions(dirName, new DirectoryInfo(folderToMigrate).Name) > 0)
                     {
                         folderToMigrate = dir;
                     }
