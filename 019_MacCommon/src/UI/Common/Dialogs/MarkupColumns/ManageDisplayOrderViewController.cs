@@ -99,8 +99,6 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
             // the identifiers must match the cases in CreateViewAndBindItem.
             var enabledColumn = TableView.TableColumns()[0];
             enabledColumn.Identifier = "Enabled";
-            // The first column already in the table is added again here.
-            TableView.AddColumn(enabledColumn);
 
             var nameColumn = TableView.TableColumns()[1];
             nameColumn.Title = Resources.StrName;
