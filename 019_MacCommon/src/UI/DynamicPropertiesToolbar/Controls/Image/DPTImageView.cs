@@ -66,12 +66,11 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Image
 		}
 
 		/// <summary>
-		/// A theme change reloads the image but does not apply _imageSize, so the image keeps
-		/// whatever size GetImage returns.
+		/// A theme change reloads the image and applies _imageSize to it.
 		/// </summary>
 		protected virtual void HandleColorChanged(object sender, EventArgs e)
         {
-			Image = _themedIcon.GetImage();
+			SetImage();
 		}
 
 		public ThemedIcon ThemedIcon
