@@ -53,6 +53,15 @@ namespace AppKit
 			InsertView (aView, gravity, at);
 		}
 
+		public virtual NSView[] ViewsInGravity (NSStackViewGravity gravity) => m_arranged.Where (a => a.gravity == gravity).Select (a => a.view).ToArray ();
+
+		/// <summary>Inserts the view at the index within its gravity area.</summary>
+		public virtual void InsertView (NSView aView, nuint index, NSStackViewGravity gravity)
+		{
+			int start = m_arranged.FindIndex (a => a.gravity >= gravity);
+			InsertView (aView, gravity, (start < 0 ? m_arranged.Count : start) + (int)index);
+		}
+
 		void InsertView (NSView view, NSStackViewGravity gravity, int at)
 		{
 			if (view == null)

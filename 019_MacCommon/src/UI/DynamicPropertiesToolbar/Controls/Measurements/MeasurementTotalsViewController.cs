@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Mirilix.Core.Localization;
@@ -32,6 +33,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Measurements
 	public class MeasurementTotalsViewController : NSViewController
 	{
 		private IMeasurementTotalsViewModel _viewModel;
+		private readonly List<Action> _unsubscribeActions = new List<Action>();
 
 		public MeasurementTotalsViewController(IntPtr handle) : base(handle)
 		{
@@ -85,7 +87,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Measurements
 
 				// Each handler captures its own row and label so updates touch only that item's
 				// row.
-				measurementItem.PropertyChanged += (sender, propertyChangedArgs) =>
+				void OnItemPropertyChanged(object sender, EventArgs propertyChangedArgs)
 				{
 					// Reads the list entry with the same Key; First throws if the item has been
 					// removed from the list.
@@ -103,7 +105,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Measurements
 						}
 					}
 					// An empty total hides the row and a non-empty one restores it; restored rows
-					// go to the end of the center group, so order can change.
+					// go to the end of the data rows, just above the button row, so order can change.
 					if (string.IsNullOrEmpty(total.StringValue) && hasStackView)
 					{
 						_container.RemoveView(stackView);
@@ -111,12 +113,16 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Measurements
 					}
 					else if (!string.IsNullOrEmpty(total.StringValue) && !hasStackView)
 					{
-						_container.AddView(stackView, NSStackViewGravity.Center);
+						_container.InsertView(stackView, (nuint)(_container.ViewsInGravity(NSStackViewGravity.Center).Length - 1), NSStackViewGravity.Center);
+						stackView.WidthAnchor.ConstraintEqualToAnchor(_container.WidthAnchor).Active = true;
+						stackView.CenterXAnchor.ConstraintEqualToAnchor(_container.CenterXAnchor).Active = true;
 					}
-				};
+				}
+				measurementItem.PropertyChanged += OnItemPropertyChanged;
+				_unsubscribeActions.Add(() => { measurementItem.PropertyChanged -= OnItemPropertyChanged; });
 				
-				// A row that starts empty is added then removed at once, keeping its constraints
-				// and handler ready for a later value.
+				// A row that starts empty is added then removed at once, keeping its handler
+				// ready for a later value.
 				if (string.IsNullOrEmpty(total.StringValue))
 				{
 					_container.RemoveView(stackView);
@@ -150,6 +156,19 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Measurements
 			// space above it.
 			stackView.HeightAnchor.ConstraintEqualToAnchor(detachButton.HeightAnchor, 2).Active = true;
 			detachButton.BottomAnchor.ConstraintEqualToAnchor(stackView.BottomAnchor).Active = true;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				foreach (var unsubscribe in _unsubscribeActions)
+				{
+					unsubscribe();
+				}
+				_unsubscribeActions.Clear();
+			}
+			base.Dispose(disposing);
 		}
 
 		public new MeasurementTotalsView View => (MeasurementTotalsView)base.View;
