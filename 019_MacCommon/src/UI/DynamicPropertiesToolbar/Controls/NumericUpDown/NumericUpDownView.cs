@@ -197,8 +197,8 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.NumericUpDown {
 
                 // Limits are scaled by the multiplier to compare in displayed units; with Maximum
                 // 10 and Multiplier 100, anything above 1000 is capped.
-                var maximum = Formatter.Maximum.FloatValue * Formatter.Multiplier.FloatValue;
-                var minimum = Formatter.Minimum.FloatValue * Formatter.Multiplier.FloatValue;
+                var maximum = (Formatter.Maximum?.FloatValue ?? float.PositiveInfinity) * Formatter.Multiplier.FloatValue;
+                var minimum = (Formatter.Minimum?.FloatValue ?? float.NegativeInfinity) * Formatter.Multiplier.FloatValue;
                 if (value > maximum) {
                     // The capped value is the unscaled Maximum, matching the model units the field
                     // stores.
