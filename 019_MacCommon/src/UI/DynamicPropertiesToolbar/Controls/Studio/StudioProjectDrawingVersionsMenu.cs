@@ -71,9 +71,12 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Studio
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
-			// Disposes the item bindings and detaches the delegate before the native menu is
-			// released.
-			ClearMenu();
+			// When disposing, disposes the item bindings and detaches the delegate before the
+			// native menu is released.
+			if (disposing)
+			{
+				ClearMenu();
+			}
 			base.Dispose(disposing);
 		}
 
