@@ -138,8 +138,8 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Scrolling
             }
 
             // Fires about every 30 ms, so at the default step of 10 that is roughly 333 points per
-            // second. A new timer replaces the field without invalidating the old one, so hover
-            // events must be paired with exits.
+            // second. Any previous timer is invalidated before a new one replaces the field.
+            InvalidateScrollTimer();
             _timer = NSTimer.CreateRepeatingScheduledTimer(0.03, (timer) =>
             {
                 InvokeOnMainThread(() =>
