@@ -51,14 +51,22 @@ namespace Mac.Common.UI.View.Studio
 			_style = _style ?? DefaultStyleSingleton.DefaultStyles.DefaultButtonStyle;
 			_style.ApplyState( UIStateEnum.Default, this );
 			// The cached text holds resolved colours, so a theme change must rebuild it. The
-			// handler is attached to a singleton and is never detached.
-			DefaultColors.Singleton.ColorThemeChanged += ( s, e ) =>
-			{
-				_text = null;
-				NeedsDisplay = true;
-			};
+			// handler is attached to a singleton and is detached in Dispose.
+			DefaultColors.Singleton.ColorThemeChanged += OnColorThemeChanged;
 
 			AddTracking();
+		}
+
+		private void OnColorThemeChanged( object s, EventArgs e )
+		{
+			_text = null;
+			NeedsDisplay = true;
+		}
+
+		protected override void Dispose( bool disposing )
+		{
+			DefaultColors.Singleton.ColorThemeChanged -= OnColorThemeChanged;
+			base.Dispose( disposing );
 		}
 
 		#endregion
