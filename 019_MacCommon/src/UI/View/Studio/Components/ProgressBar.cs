@@ -130,7 +130,7 @@ namespace Mac.Common.UI.View.Studio.Components
             var itemSize = new CGSize(ItemSize.Width + MinimumInteritemSpacing, ItemSize.Height + MinimumLineSpacing);
 
             var startColumn = (int)(Math.Max(0d, rect.Left) / itemSize.Width);
-            var endColumn = (int)(rect.Right / itemSize.Width);
+            var endColumn = Math.Min(_itemsPerRow - 1, (int)(rect.Right / itemSize.Width));
 
             var startRow = (int)(Math.Max(0d, rect.Top) / itemSize.Height);
             var endRow = (int)(rect.Bottom / itemSize.Height);
