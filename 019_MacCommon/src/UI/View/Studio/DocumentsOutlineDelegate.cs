@@ -84,8 +84,9 @@ namespace Mac.Common.UI.View.Studio
             if (!(item.Data is IDocumentCollectionViewModel model))
                 return;
 
-            // Collapses are recorded here, but the model's IsExpanded is not changed.
+            // Collapses are recorded here, and the model's IsExpanded is set to false.
             _collapsingSet.Add(model);
+            model.IsExpanded = false;
         }
 
         public override void ItemDidExpand(NSNotification notification)
