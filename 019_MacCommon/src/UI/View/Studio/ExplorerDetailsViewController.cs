@@ -134,8 +134,12 @@ namespace Mac.Common.UI.View.Studio
             // place.
             if (DataContext is ExplorerViewModel viewmodel)
             {
-                // Only the tracking list is cleared; columns already added to the table stay, so a
-                // second ExplorerViewModel adds another full set.
+                // Columns added for an earlier ExplorerViewModel are taken out of the table before
+                // the tracking list is cleared, so each view model shows only its own set.
+                foreach (var oldColumn in _columns)
+                {
+                    TableView.RemoveColumn(oldColumn);
+                }
                 _columns.Clear();
 
                 foreach (var viewModel in viewmodel.Columns)
