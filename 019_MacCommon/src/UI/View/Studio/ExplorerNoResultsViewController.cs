@@ -65,8 +65,21 @@ namespace Mac.Common.UI.View.Studio
             stackView.TranslatesAutoresizingMaskIntoConstraints = false;
             View.AddConstraint(NSLayoutConstraint.Create(stackView, NSLayoutAttribute.CenterX, NSLayoutRelation.Equal, View, NSLayoutAttribute.CenterX));
             View.AddConstraint(NSLayoutConstraint.Create(stackView, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, View, NSLayoutAttribute.CenterY));
+        }
 
+        public override void ViewWillAppear() {
+            base.ViewWillAppear();
+
+            DefaultColors.Singleton.ColorThemeChanged -= OnColorThemeChanged;
             DefaultColors.Singleton.ColorThemeChanged += OnColorThemeChanged;
+            // The theme may have changed while the view was hidden.
+            OnColorThemeChanged(this, EventArgs.Empty);
+        }
+
+        public override void ViewDidDisappear() {
+            base.ViewDidDisappear();
+
+            DefaultColors.Singleton.ColorThemeChanged -= OnColorThemeChanged;
         }
 
         protected virtual void OnColorThemeChanged(object sender, EventArgs e) {
