@@ -207,6 +207,14 @@ namespace Mac.Common.UI.View.Studio
             }
         }
 
+        public override string Title {
+            get { return base.Title; }
+            set {
+                base.Title = value;
+                InvalidateAttributedTitle();
+            }
+        }
+
         public void InvalidateAttributedTitle() {
             _lazyAttributedTitle = new Lazy<NSAttributedString>(CreateAttributedTitle);
         }
@@ -249,7 +257,9 @@ namespace Mac.Common.UI.View.Studio
         private void Init() {
             // Replaces the default cell so SetState can write title attributes through
             // StyledButtonCell.
-            Cell = new StyledButtonCell();
+            if(!(Cell is StyledButtonCell)) {
+                Cell = new StyledButtonCell();
+            }
 
             if(Enabled) {
                 AddTracking();
@@ -307,10 +317,12 @@ namespace Mac.Common.UI.View.Studio
             Font = pState.Font();
 
             if(Cell is StyledButtonCell styledCell) {
-                // Only the attribute dictionary changes here; the cached attributed title keeps
-                // its old look until InvalidateAttributedTitle is called.
+                // The attribute dictionary changes here, then the cached attributed title is
+                // rebuilt so the new look is drawn.
                 styledCell.TitleAttributes.SetValueForKey(pState.TextColor(), NSStringAttributeKey.ForegroundColor);
                 styledCell.TitleAttributes.SetValueForKey(pState.Font(), NSStringAttributeKey.Font);
+                styledCell.InvalidateAttributedTitle();
+                NeedsDisplay = true;
             }
 
             if(Cell != null) {
