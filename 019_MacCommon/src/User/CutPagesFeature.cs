@@ -16,7 +16,7 @@ namespace Mac.Common.User
         /// <summary>
         /// Constructor
         /// </summary>
-        public CutPagesFeature() : base("Document.PastePages", string.Empty, Resources.StrCutPages) { }
+        public CutPagesFeature() : base("Document.CutPages", string.Empty, Resources.StrCutPages) { }
 
         /// <summary>
         /// controls the feature functionality
