@@ -38,6 +38,10 @@ namespace Mac.Common.User
             if (!oSelectedIndices.Contains(oDocumentContext.ActivePageIndex))
                 oSelectedIndices.Add(oDocumentContext.ActivePageIndex);
 
+            // At least one page must remain in the document.
+            if (oSelectedIndices.Count >= oDocumentContext.Document.DocCatalog.Pages.Count)
+                return;
+
             AApplicationMac.Core.DeletePages(oDocumentContext, oSelectedIndices);
         }
 
