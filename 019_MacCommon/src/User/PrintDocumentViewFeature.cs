@@ -10,7 +10,7 @@ namespace Mac.Common.User
     {
         #region Instancing Methods
         public PrintDocumentViewFeature() : 
-            base("Document.Print", ResourcesMac.Print, "Print View", null)
+            base("Document.PrintView", ResourcesMac.Print, "Print View", null)
         {
         }
         #endregion
