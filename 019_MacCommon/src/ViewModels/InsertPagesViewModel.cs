@@ -111,10 +111,11 @@ namespace Mac.Common.ViewModels
 			get { return _specificPageString; }
 			set
 			{
-				if (value != null)
+				int page;
+				if (value != null && int.TryParse(value, out page))
 				{
-					// Throws on non-numeric text; null leaves the previous page number in place.
-					_specificPage = int.Parse(value);
+					// Non-numeric text or null leaves the previous page number in place.
+					_specificPage = page;
 					NotifyPropertyChanged("InterleaveEnabled");
 				}
 				_specificPageString = value;
