@@ -26,6 +26,8 @@ namespace Mac.Common.Windows.View
 	public class DocumentCanvas : ADocumentCanvas
 	{
 		private BBSize _size;
+		private NSObject _scrollerStyleObserver;
+		private NSObject _frameObserver;
 
 		public DocumentCanvas(ViewManager pViewManager) {
 			ViewManager = pViewManager;
@@ -41,11 +43,11 @@ namespace Mac.Common.Windows.View
 			
 			// Scroller style can change at runtime (overlay or legacy), which changes the usable
 			// area, so the size is recomputed.
-			NSNotificationCenter.DefaultCenter.AddObserver(NSScroller.PreferredStyleChangedNotification, obj => {
+			_scrollerStyleObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSScroller.PreferredStyleChangedNotification, obj => {
 				SetSizeWithScrollBars();
 			});
 
-			NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification, obj => {
+			_frameObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification, obj => {
 				SetSizeWithScrollBars();
 			}, View);
 
@@ -178,6 +180,21 @@ namespace Mac.Common.Windows.View
 		public void Unhook()
 		{
 			DocumentCanvasView.Unhook();
+
+			Mirilix.Framework.Redline.Core.BatchAnnotationManager.OnEndBatch -= HandleOnEndBatch;
+			Mirilix.Framework.Redline.Core.Documents.OnAnnotationUpdate -= HandleOnAnnotationUpdate;
+			Mirilix.Framework.Redline.Core.Documents.OnAnnotationAdd -= HandleOnAnnotationUpdate;
+			Mirilix.Framework.Redline.Core.Documents.OnAnnotationDelete -= HandleOnAnnotationUpdate;
+			PlatformRedlineBase.Platform.OnAnnotationsRebuild -= PlatformRedlineBase_Platform_OnAnnotationsRebuild;
+
+			if (_scrollerStyleObserver != null) {
+				NSNotificationCenter.DefaultCenter.RemoveObserver(_scrollerStyleObserver);
+				_scrollerStyleObserver = null;
+			}
+			if (_frameObserver != null) {
+				NSNotificationCenter.DefaultCenter.RemoveObserver(_frameObserver);
+				_frameObserver = null;
+			}
 		}
 
 		public override void Activate() {
