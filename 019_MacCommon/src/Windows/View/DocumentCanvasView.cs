@@ -46,6 +46,8 @@ namespace Mac.Common.Windows.View
 		private NSLayoutConstraint m_oWidthContentConstraint;
 		private DrawingView m_oDrawingView;
 		private NSTrackingArea m_oTrackingArea;
+		private NSObject m_oBoundsObserver;
+		private NSObject m_oFrameObserver;
 		#endregion
 
 		public DocumentCanvasView (DocumentCanvas pCanvas)
@@ -54,8 +56,8 @@ namespace Mac.Common.Windows.View
 			BackgroundColor = Constants.LIGHT_GREY;
 			// Clip view bounds change on every scroll, so this keeps the context offset in step
 			// with the scroll position.
-			NSNotificationCenter.DefaultCenter.AddObserver (NSView.BoundsChangedNotification, BoundsChanged, ContentView);
-			NSNotificationCenter.DefaultCenter.AddObserver (NSView.FrameChangedNotification, FrameChanged, this);
+			m_oBoundsObserver = NSNotificationCenter.DefaultCenter.AddObserver (NSView.BoundsChangedNotification, BoundsChanged, ContentView);
+			m_oFrameObserver = NSNotificationCenter.DefaultCenter.AddObserver (NSView.FrameChangedNotification, FrameChanged, this);
 			// Scrolled content is redrawn by the drawing view rather than copied by the clip view.
 			ContentView.CopiesOnScroll = false;
 
@@ -79,7 +81,9 @@ namespace Mac.Common.Windows.View
 			// Drawing state must only be touched on the main thread, and page rotation events may
 			// arrive from elsewhere.
 			MainThreadInvoker.ExecuteInvokeOnMainThread (() => {
-				m_oDrawingView.ForceRedraw ();
+				if (m_oDrawingView != null) {
+					m_oDrawingView.ForceRedraw ();
+				}
 			});
 		}
 
@@ -163,7 +167,7 @@ namespace Mac.Common.Windows.View
 			}
 
 			if (pScrollY < 0) {
-				fLocalY = m_oDocumentContentView.HeightBuffer;
+				fLocalY = m_oDocumentContentView.HeightBuffer + pHeightOffset;
 				pScrollY = 0;
 			}
 
@@ -183,9 +187,9 @@ namespace Mac.Common.Windows.View
 			}
 
 			if (pScrollY > fMaxScrollY) {
-				// The Y correction subtracts the page height offset because the scroll point had
-				// it added in Refresh.
-				fLocalY = m_oDocumentContentView.HeightBuffer - fMaxScrollY - pHeightOffset;
+				// The Y correction adds back the page height offset that Refresh included in the
+				// scroll point.
+				fLocalY = m_oDocumentContentView.HeightBuffer - fMaxScrollY + pHeightOffset;
 				pScrollY = fMaxScrollY;
 			}
 
@@ -230,6 +234,14 @@ namespace Mac.Common.Windows.View
 			RemoveDocumentContentView ();
 			Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextPageSwitch -= HandleOnDocumentContextPageSwitch;
 			Mirilix.Framework.Redline.Core.Documents.OnPageRotate -= HandleOnPageRotate;
+			if (m_oBoundsObserver != null) {
+				NSNotificationCenter.DefaultCenter.RemoveObserver (m_oBoundsObserver);
+				m_oBoundsObserver = null;
+			}
+			if (m_oFrameObserver != null) {
+				NSNotificationCenter.DefaultCenter.RemoveObserver (m_oFrameObserver);
+				m_oFrameObserver = null;
+			}
 		}
 		#endregion
 		#region Private Methods
