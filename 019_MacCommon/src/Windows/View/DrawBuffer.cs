@@ -66,9 +66,6 @@ namespace Mac.Common.Windows.View
 
 						displayContext.SetFillColor (CommonUtilities.GetCGColor (NSColor.White));
 						displayContext.FillRect (new CGRect (0, 0, imageWidth, imageHeight));
-						displayContext.MoveTo (0, 0);
-						displayContext.AddLineToPoint (100, 100);
-						displayContext.StrokePath ();
 
 						nsImage.Draw (new CGRect(0, 0, imageWidth, imageHeight), CGRect.Empty, NSCompositingOperation.Highlight, 1);
 
