@@ -228,7 +228,7 @@ namespace Mac.Common.Windows.View
 
 		public override void DrawRect (CGRect dirtyRect)
 		{
-			DrawTab (dirtyRect);
+			DrawTab (Bounds);
 		}
 
 		void DrawTab (CGRect pRect)
