@@ -479,7 +479,6 @@ namespace MacUIControls
                 ApplyWidthConstraint(box, 10);
             }
             box.AddSubview(pSectionView);
-            AddFullWidthConstraint(box);
 
             NSLayoutConstraint viewTop = NSLayoutConstraint.Create(pSectionView, NSLayoutAttribute.Top, NSLayoutRelation.Equal, box, NSLayoutAttribute.Top, 1, 10);
             box.AddConstraint(viewTop);
