@@ -149,6 +149,7 @@ namespace MacUIControls
 
         private int m_iButtonIndex;
         private float m_fTotalButtonLength;
+        private float m_fPrecedingLength;
 
         #endregion // Member Variables
 
@@ -164,6 +165,7 @@ namespace MacUIControls
         {
             m_iButtonIndex = 0;
             m_fTotalButtonLength = 0;
+            m_fPrecedingLength = 0;
 
             foreach (var oButton in pButtons)
             {
@@ -181,14 +183,15 @@ namespace MacUIControls
             float fWidth = m_oButtonView.GetButtonWidth(pButton) + m_oButtonView.Spacing;
             // Offsets are measured from the strip's horizontal center. With three buttons of width
             // 80 and spacing 10, the total is 260, so the left edges sit at -130, -40 and 50.
-            float fOffset = (fWidth * m_iButtonIndex) - (m_fTotalButtonLength / 2f);
+            float fOffset = m_fPrecedingLength - (m_fTotalButtonLength / 2f);
+            m_fPrecedingLength += fWidth;
 
             NSLayoutConstraint oC = NSLayoutConstraint.Create(pButton, NSLayoutAttribute.Left, NSLayoutRelation.Equal, m_oButtonView, NSLayoutAttribute.CenterX, 1, fOffset);
             m_oButtonView.AddConstraint(oC);
 
 
-            // The index advances only after the offset is computed, so the first button uses index
-            // 0.
+            // The index counts the buttons placed; the offset comes from the widths before this
+            // button, so the first starts at the left end of the strip.
             m_iButtonIndex++;
         }
 
