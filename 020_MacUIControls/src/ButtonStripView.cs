@@ -62,7 +62,7 @@ namespace MacUIControls
 
 		private void SetLayout()
 		{
-			if (LayoutType == ButtonLayoutTypeEnum.Center)
+			if (LayoutType == ButtonLayoutTypeEnum.Centered)
 			{
 				m_oButtonLayout = new CenteredButtonsLayout(this);
 			}
