@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.Foundation.Core.DockTabs;
 using System.Linq;
+using System.Globalization;
 
 namespace MacUIControls
 {
@@ -429,8 +430,8 @@ namespace MacUIControls
 			//need to layout linearly either verticall or horizontal
 			if (pFacilitator.Orientation == TabOrientation.Horizontal)
 			{
-				// The row is anchored on the first view even if it is hidden.
-				T firstView = pFacilitator.Views.FirstOrDefault() as T;
+				// The row is anchored on the first view that is not hidden.
+				T firstView = pFacilitator.Views.FirstOrDefault(v => v is NSView nv && !nv.Hidden) as T;
 				var dictionary = NSMutableDictionary.FromObjectAndKey(firstView, new NSString("First"));
 				string layoutFormat = pFacilitator.BuildLayoutFormat(pFacilitator.Orientation, pFacilitator.Padding, pFacilitator.GetValueOrDefault(firstView.Frame.Width), pFacilitator.Height, pFacilitator.LeadingSace);
 				NSLayoutConstraint[] horzConstraints = NSLayoutConstraint.FromVisualFormat(layoutFormat, 0, new NSDictionary(), dictionary);
@@ -463,7 +464,7 @@ namespace MacUIControls
 							var constraintDictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { previous, current }, new NSObject[] { new NSString("Previous"), new NSString("Current") });
 							// Each chained view's width is its frame width, or 32 when that is
 							// zero.
-							string horzFormat = string.Format("[Current(=={0})]", pFacilitator.GetValueOrDefault(current.Frame.Width));
+							string horzFormat = string.Format(CultureInfo.InvariantCulture, "[Current(=={0})]", pFacilitator.GetValueOrDefault(current.Frame.Width));
 							NSLayoutConstraint[] layoutHorzConst = NSLayoutConstraint.FromVisualFormat("[Previous][Current]", 0, new NSDictionary(), constraintDictionary);
 							NSLayoutConstraint[] widthConst = NSLayoutConstraint.FromVisualFormat(horzFormat, 0, new NSDictionary(), constraintDictionary);
 							pFacilitator.Contraints.AddRange(layoutHorzConst);
@@ -511,7 +512,7 @@ namespace MacUIControls
 							// Padding. Three visible views of frame width 0 add 96. It is never
 							// reset here, so reusing a facilitator keeps accumulating.
 							pFacilitator.TotalLayoutHeight += height;
-							string vertLayout = string.Format("V:[Current(=={0})]", height);
+							string vertLayout = string.Format(CultureInfo.InvariantCulture, "V:[Current(=={0})]", height);
 
 							var constraintDictionary = NSDictionary.FromObjectsAndKeys(new NSObject[] { previous, current }, new NSObject[] { new NSString("Previous"), new NSString("Current") });
 							// The parentheses let ControlSpacing be any number, including 0,
@@ -721,13 +722,13 @@ namespace MacUIControls
 				float width = BBMath.Equals((float)pWidth, 0.0f) ? 32.0f : (float)pWidth;
 				if (pOrientation == TabOrientation.Horizontal)
 				{
-					return pPaddig == -1? string.Format("|{0}[First(=={1})]", leadingSpace, width):
-						string.Format("|-({1})-[First(>={2})]", leadingSpace, pPaddig, width);
+					return pPaddig == -1? string.Format(CultureInfo.InvariantCulture, "|{0}[First(=={1})]", leadingSpace, width):
+						string.Format(CultureInfo.InvariantCulture, "|-({1})-[First(>={2})]", leadingSpace, pPaddig, width);
 				}
 				else
 				{
-					return pPaddig == -1? string.Format("V:|{0}[First(=={1})]", leadingSpace, width):
-						string.Format("V:|-({1})-[First(=={2})]", leadingSpace, pPaddig, width);
+					return pPaddig == -1? string.Format(CultureInfo.InvariantCulture, "V:|{0}[First(=={1})]", leadingSpace, width):
+						string.Format(CultureInfo.InvariantCulture, "V:|-({1})-[First(=={2})]", leadingSpace, pPaddig, width);
 				}
 			}
 
