@@ -283,7 +283,7 @@ namespace Mirilix.Core.FileAccess
                     oRecentFile.dLocalModificationDate = pCloudDocument.LocalModificationDate;
                     oRecentFile.sRevision = pCloudDocument.Revision;
                     oRecentFile.sCloudServiceName = pCloudDocument.Account?.Name ?? string.Empty;
-                    oRecentFile.bIsCloudFile = oRecentFile.sCloudServiceName == string.Empty;
+                    oRecentFile.bIsCloudFile = oRecentFile.sCloudServiceName != string.Empty;
                     oRecentFile.sUserName = pCloudDocument.Account?.Credentials.Username;
                     oRecentFile.eRecentFileType = RecentFileType.Normal;
 
@@ -1177,8 +1177,7 @@ namespace Mirilix.Core.FileAccess
             oPinnedFile.sRevision = pCloudDoc.Revision;
 
             oPinnedFile.sCloudServiceName = pCloudDoc.Account.Name;
-            // bIsCloudFile is set from the same comparison used when a recent file is first
-            // recorded.
+            // bIsCloudFile is set by comparing the account name with an empty string.
             oPinnedFile.bIsCloudFile = pCloudDoc.Account.Name == string.Empty;
             oPinnedFile.sUserName = pCloudDoc.Account.Credentials.Username;
             oPinnedFile.eRecentFileType = RecentFileType.Normal;
