@@ -841,7 +841,7 @@ namespace Mirilix.Framework.Doc.Interface
             while (!FileNameAvailable(oContents, sNewFilename))
             {
                 string sExtension = Path.GetExtension(pDocument.Name);
-                sNewFilename = Path.ChangeExtension(Path.GetFileNameWithoutExtension(pDocument.Name) + nAdditionalCopies, sExtension);
+                sNewFilename = Path.GetFileNameWithoutExtension(pDocument.Name) + nAdditionalCopies + sExtension;
                 nAdditionalCopies++;
             }
 
