@@ -676,6 +676,10 @@ namespace Mirilix.Framework.Doc.Interface
 				var revision = string.Empty;
 				if (pEntry != null)
 				{
+					var failed = false;
+					var errorCode = (int)HttpStatusCode.OK;
+					var errorMessage = string.Empty;
+
 					Connector.GetEntity(pEntry as ICloudFile, cloudFile =>
 		            {
 						revision = GetRevisionHash(cloudFile, pToken);
@@ -683,8 +687,15 @@ namespace Mirilix.Framework.Doc.Interface
 						
 					(code, error) =>
 					{
-						
+						failed = true;
+						errorCode = code;
+						errorMessage = error;
 					}, pToken);
+
+					if (failed)
+					{
+						CloudUtilities.ThrowConnectorException(errorCode, errorMessage);
+					}
 
                     return revision;
 				}
@@ -692,6 +703,7 @@ namespace Mirilix.Framework.Doc.Interface
 			catch(Exception err)
 			{
                 PDFUtil.Report.Err(err);
+                throw;
 			}
 			
 			return String.Empty;
