@@ -78,6 +78,8 @@ namespace Mirilix.Framework.Doc.Interface
             var normalizedPath = NormalizePath(pPath);
 
             var nearestDirectoryWithSyncFile = GetNearestDirectoryWithSyncFile(normalizedPath);
+            if (nearestDirectoryWithSyncFile == null)
+                return null;
             // When the sync-file folder is the target itself, no walk is needed.
             if (nearestDirectoryWithSyncFile.FullPath != normalizedPath)
             {
