@@ -110,11 +110,14 @@ namespace Mirilix.Framework.Doc.Interface
                 else
                     m_oFiles.Add(document);
                 {
-                    // With recursion on, LoadDocuments runs again on the same folder object, and
+                    // With recursion on, LoadDocuments runs again on each subfolder, and
                     // results build up in the shared file and directory lists.
-                    if (m_bRecurse)
+                    if (m_bRecurse && isDirectory)
                     {
-                        this.LoadDocuments(pDocuments);
+                        var parentDocument = m_oDocument;
+                        m_oDocument = document;
+                        this.LoadDocuments(new CloudStorageFolder());
+                        m_oDocument = parentDocument;
                     }
 
                     if (!isDirectory)
@@ -226,6 +229,8 @@ namespace Mirilix.Framework.Doc.Interface
         {
             var cacheFolder = pCacheFolder();
             var dirInfo = new DirectoryInfo(cacheFolder);
+            if (!dirInfo.Exists)
+                return;
             var entities = dirInfo.EnumerateFileSystemInfos();
             foreach (var entity in entities)
             {
