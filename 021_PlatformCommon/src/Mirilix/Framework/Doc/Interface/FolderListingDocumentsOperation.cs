@@ -109,10 +109,11 @@ namespace Mirilix.Framework.Doc.Interface
                 folders.Add(dd);
                 if (pRecurse)
                 {
-                    // Recursing passes a full local path, which then serves as both folder and
-                    // server path at the next level, and each level overwrites Folder and Contents
-                    // on the same result object.
-                    RecurseDirectories(directory.FullName, pToken, pDocuments, pRecurse);
+                    // Recursing passes the server path of the subfolder and collects its entries
+                    // into a separate result, whose contents are then added to this level.
+                    ACloudStorageFolder subFolder = new CloudStorageFolder();
+                    RecurseDirectories(Path.Combine(sPath, directory.Name), pToken, subFolder, pRecurse);
+                    docs.AddRange(subFolder.Contents);
                 }
             }
 
@@ -128,8 +129,8 @@ namespace Mirilix.Framework.Doc.Interface
                 docs.Add(dd);
             }
 
-            // The folder entry is always "/", whatever folder was listed.
-            pDocuments.Folder = new DocumentsFolderDocument("/");
+            // The folder entry is the server path of the folder that was listed.
+            pDocuments.Folder = new DocumentsFolderDocument(sPath);
             pDocuments.Folder.IsDirectory = true;
             pDocuments.Contents = Sort(folders, m_eSortOrder);
             pDocuments.Contents.AddRange(Sort(docs, m_eSortOrder));
