@@ -177,7 +177,7 @@ namespace Mirilix.Framework.Doc.Interface
 			DirectoryInfo[] subDirs = dir.GetDirectories();
 			foreach (DirectoryInfo d in subDirs)
 			{
-				ACloudStorageDocument document = new DocumentsFolderDocument(folder)
+				ACloudStorageDocument document = new DocumentsFolderDocument(Path.Combine(folder, d.Name))
 				{
 					IsDirectory = true,
 					FileCount = 0,
@@ -195,7 +195,7 @@ namespace Mirilix.Framework.Doc.Interface
 			{
 				if (PlatformCommonUtilities.IsValidFile(f.Extension))
 				{
-					ACloudStorageDocument document = new DocumentsFolderDocument(folder)
+					ACloudStorageDocument document = new DocumentsFolderDocument(Path.Combine(folder, f.Name))
 					{
 						FileSize = f.Length,
 						IsDirectory = false,
