@@ -328,11 +328,11 @@ namespace Mirilix.Framework.FileAccess
                     days = 0;
                     for (int i = -1; i >= -12; i--)
                     {
-                        DateTime tPeriodDate = tDateTimeNow.AddMonths(i).AddDays(-tDateTimeNow.Day + 1);
+                        DateTime tPeriodDate = tDateTimeNow.AddDays(-tDateTimeNow.Day + 1).AddMonths(i);
                         // Combined with the check below, this walks back a month at a time; the
                         // group is named with the month and two-digit year.
                         days += days = DateTime.DaysInMonth(tPeriodDate.Year, tPeriodDate.Month);
-                        if (tDaysTotal < tDateTimeNow.Day + days - 1)
+                        if (tDaysTotal <= tDateTimeNow.Day + days - 1)
                         {
                             m_dPeriodDate = tDateTimeNow.AddDays(-tDateTimeNow.Day - days + 1);
                             m_sPeriodName = tPeriodDate.ToString("MMMM - yy");
@@ -346,7 +346,7 @@ namespace Mirilix.Framework.FileAccess
                     // its first day.
                     days = DateTime.DaysInMonth((tDateTimeNow.AddMonths(-1).AddDays(-tDateTimeNow.Day + 1)).Year,
                                     (tDateTimeNow.AddMonths(-1).AddDays(-tDateTimeNow.Day + 1)).Month);
-                    if (tDaysTotal < tDateTimeNow.Day + days - 1)
+                    if (tDaysTotal <= tDateTimeNow.Day + days - 1)
                     {
                         m_dPeriodDate = tDateTimeNow.AddDays(-tDateTimeNow.Day - days + 1);
                         m_sPeriodName = "Last Month";
@@ -357,7 +357,7 @@ namespace Mirilix.Framework.FileAccess
                     {
                         DateTime tPeriodDate = tDateTimeNow.AddMonths(i).AddDays(-tDateTimeNow.Day + 1);
                         days += days = DateTime.DaysInMonth(tPeriodDate.Year, tPeriodDate.Month);
-                        if (tDaysTotal < tDateTimeNow.Day + days - 1)
+                        if (tDaysTotal <= tDateTimeNow.Day + days - 1)
                         {
                             m_dPeriodDate = tDateTimeNow.AddDays(-tDateTimeNow.Day - days + 1);
                             m_sPeriodName = tPeriodDate.ToString("MMMM - yy");
@@ -373,9 +373,9 @@ namespace Mirilix.Framework.FileAccess
             }
 
             // From here the counts are in days from the start of this week: 1 to 7 is one week
-            // ago, 8 to 13 two weeks, 14 to 20 three.
+            // ago, 8 to 14 two weeks, 15 to 20 three.
             tDaysTotal = tInProgress;
-            if (tDaysTotal >= 14)
+            if (tDaysTotal > 14)
             {
                 m_dPeriodDate = tDateTimeNow.AddDays(-(int)tDateTimeNow.DayOfWeek - 1 * 21);
                 m_sPeriodName = "Three Weeks Ago";
