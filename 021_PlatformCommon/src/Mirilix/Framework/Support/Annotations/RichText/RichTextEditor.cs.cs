@@ -750,6 +750,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     // if a rich text item was returned and its different from the item we started with copy the item
                     m_oStyleQueue.Clear();
                     m_oRichText.Paste(oRichTextDataToProcess, m_iCursorPos);
+                    m_bDirty = true;
 
                     UpdateCursor(m_iCursorPos + oRichTextDataToProcess.TextLength, -1, false);
                 }
@@ -764,14 +765,14 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     int iEndInsertedPos = iStartInsertPos + sTextToProcess.Length;
                     int iFrom = iCursorPos;
 
-                    // Queued styles apply to one character only, and that is the last character of
+                    // Queued styles apply to one character only, and that is the first character of
                     // the text, placed first at the cursor. The rest is inserted after it, so the
                     // styled character ends up at the start of the inserted run. Throws if the
                     // transformed text is empty.
                     if (m_oStyleQueue.Count > 0)
                     {
-                        ProcessStyleQueue(iCursorPos, sTextToProcess[iTextLen - 1], false);
-                        sTextToProcess = sTextToProcess.Remove(iTextLen - 1, 1);
+                        ProcessStyleQueue(iCursorPos, sTextToProcess[0], false);
+                        sTextToProcess = sTextToProcess.Remove(0, 1);
                         ++iCursorPos;
                     }
 
@@ -1401,7 +1402,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 if (m_iCursorPos == iNumCharsChecked + iCount && oLine[iCount - 1].Char == '\r')
                     return m_iCursorPos;
 
-                if (m_iCursorPos >= iNumCharsChecked && m_iCursorPos <= iNumCharsChecked + iCount)
+                if (m_iCursorPos >= iNumCharsChecked && m_iCursorPos <= iNumCharsChecked + iCount && (m_iCursorPos < iNumCharsChecked + iCount || !m_bCursorOnNextLine))
                 {
                     if (i > 0)
                         pCursorOnNextLine = true;
