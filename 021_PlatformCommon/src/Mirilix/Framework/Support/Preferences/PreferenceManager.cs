@@ -292,24 +292,31 @@ namespace Mirilix.Framework.Support.Preferences
             catch (Exception oEx)
             {
                 // For recovery, the damaged file is replaced by the backup, or by the bundle
-                // defaults through CheckDeployment, and Load runs again.
+                // defaults through CheckDeployment, and Load runs again if a file was removed or
+                // restored.
                 PDFUtil.Report.Err(oEx, "Error Loading User Preferences");
                 try
                 {
+                    bool bRetry = false;
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION))
                     {
                         File.Delete(PreferenceCan.PREFERENCE_LOCATION);
+                        bRetry = true;
                     }
 
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP))
                     {
                         // Moving rather than copying means the backup is used up. A second failure
-                        // therefore ends with a defaults deployment and no further retry, since
-                        // the nested catch stops the recursion.
+                        // therefore ends with a defaults deployment, and a failure with no file
+                        // left to remove or restore stops the recursion.
                         File.Move(PreferenceCan.PREFERENCE_LOCATION_BACKUP, PreferenceCan.PREFERENCE_LOCATION);
+                        bRetry = true;
                     }
 
-                    Load();
+                    if (bRetry)
+                    {
+                        Load();
+                    }
                 }
                 catch (Exception oEx2)
                 {
