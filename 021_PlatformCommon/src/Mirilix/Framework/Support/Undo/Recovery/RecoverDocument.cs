@@ -42,10 +42,10 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 
         /// <summary>
         /// Fixed size of one record: two Int32 (8), three Int64 (24) and two UTF-16 path fields of
-        /// MAX_PATH_LENGTH chars (2 x 2048), which adds to 4128 bytes rather than 1072. ReadAll
+        /// MAX_PATH_LENGTH chars (2 x 2048), which adds to 4128 bytes. ReadAll
         /// uses this value to decide whether another whole record remains.
         /// </summary>
-        private const int RECOVER_DOCUMENT_RECORD_SIZE = 1072;
+        private const int RECOVER_DOCUMENT_RECORD_SIZE = 4128;
         public  const string                TAG_NEW_FILE       = "<new>";
         private const string                TAG_CLOSED_FILE    = "<closed>";
 
@@ -269,8 +269,13 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         /// </summary>
         private void WriteData( bool pUndoIndexOnly )
         {
+            var doc = m_oUndoDocument.Document;
+
             if (m_oRecoverDocStreamPos == -1)
             {
+                // With no document, no slot is taken yet, so a later write appends it.
+                if (doc == null)
+                    return;
                 RECOVER_DOC_STREAM.Seek(0, SeekOrigin.End);
                 m_oRecoverDocStreamPos = RECOVER_DOC_STREAM.Position;
                 // A new slot has no stored file details yet, so the full record is written
@@ -280,10 +285,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             else
                 RECOVER_DOC_STREAM.Seek(m_oRecoverDocStreamPos, SeekOrigin.Begin);
 
-            var doc = m_oUndoDocument.Document;
-
-            // With no document, nothing is written, but a new slot has already had its offset
-            // taken at the end of the file.
+            // With no document, nothing is written.
             if (doc == null)
                 return;
 
