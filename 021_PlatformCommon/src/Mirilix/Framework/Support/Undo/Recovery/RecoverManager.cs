@@ -24,6 +24,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         private Dictionary<int, RecoverDocument> m_oRecoverDocLookup;
         private bool m_bDeleteOnShutdown;
         private bool m_bPrimary;
+        private string m_sRecoveryBaseLocation;
 
         /// <summary>
         /// Set by Setup so that static callers reach the current manager.
@@ -42,6 +43,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             m_bDeleteOnShutdown = true;
             m_bPrimary = pPrimary;
             m_sRecoveryFileLocation = Path.Combine(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateDirectorySourceFactory().Create(Mirilix.Core.Utilities.IO.BBFolders.AppDataLocal).DirectoryPath, @"Mirilix Software/Revu/Recovery");
+            m_sRecoveryBaseLocation = m_sRecoveryFileLocation;
             m_oRecoveryDocumentMap = new Dictionary<Document, RecoverDocument>();
 
             Redline.Core.Documents.OnDocClose += RecoverManager_OnDocClose;
@@ -70,7 +72,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 
             // If Recover Manager is used as a primary rm let's look for addition recovery directories from deprecated installations
             // First off, ensure our primary directory exists
-            String pRecoveryFileLocation =  m_sRecoveryFileLocation; 
+            String pRecoveryFileLocation =  m_sRecoveryBaseLocation; 
             if (!Directory.Exists(pRecoveryFileLocation))
                 Directory.CreateDirectory(pRecoveryFileLocation);
 
@@ -142,7 +144,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                 {
                     // For example, with Recovery1 in use and Recovery2 missing, Recovery2 is
                     // created.
-                    pRecoveryFileLocation = m_sRecoveryFileLocation + (i++);
+                    pRecoveryFileLocation = m_sRecoveryBaseLocation + (i++);
                 }
                 while ( Directory.Exists(pRecoveryFileLocation) && ( Directory.GetFiles(pRecoveryFileLocation).Length != 0 ) );
 
@@ -150,6 +152,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                     Directory.CreateDirectory(pRecoveryFileLocation);
             }
 
+            m_sRecoveryFileLocation = pRecoveryFileLocation;
             SetupRecovery();          
         }
 
@@ -271,8 +274,10 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                                     {
                                         var recentItem = Redline.Factory.FileAccessFactory.FileAccessViewModel.FindRecentItem(aRecoverDoc.DMSPath);
 
-                                        // recentItem is used without a null check, so the DMS path
-                                        // must be in the recent-items list.
+                                        // recentItem is null when the DMS path is not in the
+                                        // recent-items list; the document is then left unopened.
+                                        if (recentItem != null)
+                                        {
                                         var combinedServicePath = recentItem.FullPath;
                                         var servicePath = combinedServicePath.Substring(account.Prefix.Length);
 
@@ -280,6 +285,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 
                                         oDocument = Redline.Core.Documents.Open(aRecoverDoc.FileName, true, ref enuRet, false,
                                             document, null);
+                                        }
                                     }
                                 }
                                 else
