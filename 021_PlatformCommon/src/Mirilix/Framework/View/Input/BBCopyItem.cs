@@ -99,6 +99,7 @@ namespace Mirilix.Framework.View.Input
             // Only the name and offset are read here. The items and resources are added later by
             // BackGroundFinishLoad on the same node.
             m_oCIIList = new List<BBCopyItemItem>();
+            m_oGlobalResourceData = new Dictionary<string, string>();
 
             System.Xml.XmlNode nNode = pNode.SelectSingleNode(KEY_NAME);
             if (nNode != null)
@@ -292,7 +293,7 @@ namespace Mirilix.Framework.View.Input
                 {
                     // Returns the grouped parent if there is one. Otherwise it returns the first
                     // item, or null when the list is empty.
-                    if (cii.Annotation.IsGroupedParent)
+                    if (cii.Annotation != null && cii.Annotation.IsGroupedParent)
                     {
                         return cii.Annotation;
                     }
@@ -551,10 +552,9 @@ namespace Mirilix.Framework.View.Input
                 // moved, because centring reads the group bounds.
                 Mirilix.PDF.Annotations.AnnotationMarkup.ResolveTempGroupAndReplyStructure(pNewAnnots);
 
-                if (pCenter && pNewAnnots.Count > 0)
+                if (pCenter && pNewAnnots.Count > 0 && pNewAnnots[0] is Mirilix.PDF.Annotations.AnnotationMarkup)
                 {
-                    // This assumes the first new annotation is a markup. For any other type the
-                    // cast gives null.
+                    // Centring is done only when the first new annotation is a markup.
                     Mirilix.PDF.Annotations.AnnotationMarkup sFirst = pNewAnnots[0] as Mirilix.PDF.Annotations.AnnotationMarkup;
                     BBPointF[] sPath;
                     if (sFirst.IsGrouped)
