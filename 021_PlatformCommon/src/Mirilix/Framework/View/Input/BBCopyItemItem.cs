@@ -163,7 +163,10 @@ namespace Mirilix.Framework.View.Input
         public Annotation Paste(Page pPage, BBPointF pPoint)
         {
             Annotation tAnn = pPage.Annotations.Add(m_sType, m_sData, false, false);
-            tAnn.Rebuild();
+            if (tAnn != null)
+            {
+                tAnn.Rebuild();
+            }
 
             BBPointF tLoc;
             // Inverts BuildOffset for the target page's rotation, so an offset saved from a 90
