@@ -194,8 +194,8 @@ namespace Mirilix.Framework.Views
         /// <param name="pDestination"></param>
         public override void GoToDestination(IDocumentContext pContext, Mirilix.PDF.Actions.Destination pDestination)
         {
-            // The view is jumped to the page origin with fit mode None and a zoom of -1.
-            pContext.SetScale(pContext.Scale, ZoomFitEnu.None, false);
+            // The view is jumped to the page origin with fit mode Page and a zoom of -1.
+            pContext.SetScale(pContext.Scale, ZoomFitEnu.Page, false);
             pContext.SetPage(pDestination.Page.Index, new BBPointF(0, 0), true, -1, true);
         }
 
