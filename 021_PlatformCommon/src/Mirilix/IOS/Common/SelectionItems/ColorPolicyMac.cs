@@ -121,6 +121,7 @@ namespace Mirilix.IOS.Common.SelectionItems
             // Translating by twice the mid-line Y and then scaling Y by -1 mirrors about the line
             // itself, so the line keeps its place when the path is flipped into this coordinate
             // system.
+            context.SaveState();
             context.TranslateCTM(0, (pRect.Y + (pRect.Height / 2f)) * 2);
             context.ScaleCTM(1, -1);
             // Closed styles are filled first; every style is then stroked below, so filled shapes
@@ -139,6 +140,7 @@ namespace Mirilix.IOS.Common.SelectionItems
 
             context.AddPath(path.Path);
             context.StrokePath();
+            context.RestoreState();
         }
 
         /// <summary>
