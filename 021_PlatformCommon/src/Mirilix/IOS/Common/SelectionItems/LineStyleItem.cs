@@ -67,10 +67,12 @@ namespace Mirilix.IOS.Common.SelectionItems
                     pattern[i++] = f * 4;
                 }
 
+                ctx.SaveState();
                 ctx.SetLineDash(0, pattern);
                 ctx.MoveTo(iStartPoint.X, iStartPoint.Y);
                 ctx.AddLineToPoint(iEndPoint.X, iEndPoint.Y);
                 ctx.StrokePath();
+                ctx.RestoreState();
             }
                 
             // CLOUD
