@@ -29,7 +29,7 @@ namespace Mirilix.PDF.Database
                 if (File.Exists(filename))
                     File.Delete(filename);
                 else if (Directory.Exists(filename))
-                    Directory.Delete(filename);
+                    Directory.Delete(filename, true);
 
                 return new DataStoreResult() { IntegerResult = -1 };
             }
