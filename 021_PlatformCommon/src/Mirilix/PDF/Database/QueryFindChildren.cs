@@ -10,7 +10,7 @@ using System.IO;
 namespace Mirilix.PDF.Database
 {    
     /// <summary>
-    /// Collects the account's connections whose path contains the parent's path and differs in
+    /// Collects the account's connections whose path lies under the parent's path and differs in
     /// depth.
     /// </summary>
     public class QueryFindChildren : IDataStoreOperation<IList<ISyncConnection>>
@@ -51,9 +51,9 @@ namespace Mirilix.PDF.Database
                         //  Section we are searching for that is the child of the connection above.
                         string sectionTwo = Path.Combine(connection.Path, connection.Name).ToLower();
 
-                        // Comparison is case-insensitive and matches substrings, so a shallower
-                        // path can also qualify if it contains the parent text.
-                        if (sectionTwo.Contains(sectionOne))
+                        // Comparison is case-insensitive and requires the parent path as a whole
+                        // leading folder prefix.
+                        if (sectionTwo.StartsWith(sectionOne.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
                             children.Add(connection);
                     }
                 }
