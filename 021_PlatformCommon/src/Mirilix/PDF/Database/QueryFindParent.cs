@@ -65,10 +65,11 @@ namespace Mirilix.PDF.Database
                         var serverPath = PlatformCommonUtilities.NormalizeServerPath(Document.Path);
                         var normalized = PlatformCommonUtilities.NormalizeServerPath(Path.Combine(connection.Path, connection.Name));
 
-                        // A plain substring test: the first connection whose normalized path
-                        // appears anywhere in the document path wins, in the order the data store
-                        // lists them.
-                        if (serverPath.Contains(normalized))
+                        // The first connection whose normalized path is the document's folder or
+                        // a whole leading folder of it wins, in the order the data store lists
+                        // them; the root connection (an empty path) holds every document.
+                        var separator = Path.DirectorySeparatorChar.ToString();
+                        if ((separator + serverPath + separator).StartsWith((separator + normalized).TrimEnd(Path.DirectorySeparatorChar) + separator, StringComparison.Ordinal))
                             return connection;
                     }
                 }
