@@ -74,12 +74,12 @@ namespace Mirilix.PDF.Sync.Operation
         
         public override void Execute()
         {
-            // SyncFile must not be null once the file exists, because the lines below dereference
-            // it even though the constructor defaults it to null.
+            // SyncFile may be null, because the constructor defaults it to null; the lines below
+            // then record nothing.
             var localFile = Account.DownloadDocument(Document, Token);
 
 			// Sometimes the file won't exist and Download wont throw a file not found exception
-			if (File.Exists(localFile))
+			if (File.Exists(localFile) && SyncFile != null)
 			{
 				// Revision and both dates are copied only when a local file came back, so a silent
 				// failure leaves the old values in place.
