@@ -603,7 +603,7 @@ namespace Mirilix.PDF.Sync
                 PDFUtil.Report.TimerStart("Sync");
 
                 // An offline account returns here, but the finally block still runs FinishSync,
-                // which sets the state back to Ready and can record the last sync time.
+                // which sets the state back to Ready.
                 if (m_oActiveAccount.IsOffline)
                 {
                     return;
@@ -685,7 +685,7 @@ namespace Mirilix.PDF.Sync
             }
 
             ProcessExceptions();
-            DoSyncFinished(Exceptions.Count > 0, m_oOperations.HasConflict);
+            DoSyncFinished(Exceptions.Count > 0, ActiveSyncOperations().HasConflict);
             // Counted from the preview list. After a real run swaps that list into m_oOperations
             // it is empty, so the count is 0.
             int lOperationCount = m_oPreview.TotalOperations;
@@ -705,9 +705,10 @@ namespace Mirilix.PDF.Sync
                 Mirilix.Framework.Redline.Core.Container.Messenger.SendAlertMessage(alert);
             }
 
-            // The last sync time is written after a real run, or after a preview that found
-            // nothing to do. A preview with pending items keeps the item-count status instead.
-            if (pIsSpaceAvailable)
+            // The last sync time is written after a real run that did not fail and whose account
+            // is online, or after such a preview that found nothing to do. A preview with pending
+            // items keeps the item-count status instead.
+            if (pIsSpaceAvailable && State.StateType != SyncStateType.Exception && !m_oActiveAccount.IsOffline)
             {
                 if (!IsPreview || lOperationCount == 0)
                 {
