@@ -17,8 +17,8 @@ namespace Mirilix.PDF.Sync
 	{
 		private SortedDictionary<SyncCategoryType, List<ISyncOperation>> m_oOperations;
 		/// <summary>
-		/// Snapshot of the category keys used as section indexes; it is rebuilt only when a new
-		/// category is added.
+		/// Snapshot of the category keys used as section indexes; it is rebuilt when a category is
+		/// added or removed.
 		/// </summary>
 		private SyncCategoryType[] m_oCategories;
 
@@ -182,7 +182,11 @@ namespace Mirilix.PDF.Sync
 				{
 					operations.Remove(pOperation);
 					if (operations.Count == 0)
+					{
 						m_oOperations.Remove(pCategory);
+						m_oCategories = new SyncCategoryType[m_oOperations.Count];
+						m_oOperations.Keys.CopyTo(m_oCategories, 0);
+					}
 				}
 			}
 		}
