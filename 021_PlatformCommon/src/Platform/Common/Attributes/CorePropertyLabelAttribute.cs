@@ -33,7 +33,7 @@ namespace Platform.Common.Attributes
     {
       // Looks up in the core ResourceManager using the core culture, not the resource set from
       // PlatformCommon.
-      return Resources.ResourceManager.GetString(_coreLocName, Resources.Culture);
+      return _coreLocName == null ? null : Resources.ResourceManager.GetString(_coreLocName, Resources.Culture);
     }
   }
 
