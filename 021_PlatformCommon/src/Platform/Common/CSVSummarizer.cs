@@ -382,6 +382,12 @@ namespace Platform.Common
 					// Other columns get a blank cell so the totals line up under their columns.
 					oItemList.Add(string.Empty);
 				}
+
+				// a blank unit cell keeps the totals aligned with the header and item rows
+				if (IncludeMeasurementUnits && ((c.ColumnType == MarkupListColumnType.Measure) || c.SerializationKey == "Depth"))
+				{
+					oItemList.Add(string.Empty);
+				}
 			}
 
 			return oItemList;
