@@ -163,8 +163,9 @@ namespace Platform.Common.Dock.Properties
 				return;
 			}
 
-			// Rows are appended without clearing first, so a second Load on the same model adds
-			// every attachment again.
+			// Existing rows are cleared first, so a second Load on the same model does not
+			// list any attachment twice.
+			this.ThisModel.FileAttachments.Data.Items.Clear();
 			var attachments = activeDocument.DocCatalog.FileAttachments;
 
 			if (attachments != null)
