@@ -96,7 +96,7 @@ namespace Platform.Common.Dock.Properties
             {
                 _loading = true;
 
-                if(m_oProvider.ActiveDocumentContext.ActiveAnnotations.Count != 0)
+                if(m_oProvider.ActiveDocumentContext != null && m_oProvider.ActiveDocumentContext.ActiveAnnotations.Count != 0)
                 {
                     ThisModel.Rotation = Rotation;
                     ThisModel.X = X;
