@@ -76,6 +76,7 @@ namespace Platform.Common
                     return;
                 _accountNameText = value;
                 Update();
+                NotifyPropertyChanged("AccountNameText");
             }
         }
         public string UsernameText
@@ -87,6 +88,7 @@ namespace Platform.Common
                     return;
                 _userNameText = value;
                 Update();
+                NotifyPropertyChanged("UsernameText");
             }
         }
         public string PasswordText
@@ -98,6 +100,7 @@ namespace Platform.Common
                     return;
                 _passwordText = value;
                 Update();
+                NotifyPropertyChanged("PasswordText");
             }
         }
         public string URLText
@@ -109,6 +112,7 @@ namespace Platform.Common
                     return;
                 _URLText = value;
                 Update();
+                NotifyPropertyChanged("URLText");
             }
         }
         public string ProjectID
@@ -120,6 +124,7 @@ namespace Platform.Common
                     return;
                 _projectID = value;
                 Update();
+                NotifyPropertyChanged("ProjectID");
             }
         }
         /// <summary>
