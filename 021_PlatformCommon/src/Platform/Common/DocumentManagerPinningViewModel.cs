@@ -122,7 +122,7 @@ namespace Platform.Common
 
                 if (_fileAccessViewModel.GetPinnedCategories().All(c => c.Name != _selectedCategoryLabel))
                 {
-                    CreateCategory(_selectedCategoryLabel);
+                    _fileAccessViewModel.CreateCategory(_selectedCategoryLabel);
                 }
 
                 _fileAccessViewModel.Pin(TargetDocuments, _selectedCategoryLabel);
@@ -157,9 +157,13 @@ namespace Platform.Common
 
             //remove category at given index
             var label = AvailableCategoryLabels[index.Value];
-            // Assumes the pinned category list has the same order as the labels;
-            // GetAvailableCategories can move the default to the front, so the indexes may differ.
-            _fileAccessViewModel.RemoveItem(_fileAccessViewModel.GetPinnedCategories()[index.Value], RecentFileAction.DeleteItem);
+            // The stored category is looked up by name, since GetAvailableCategories can move the
+            // default to the front, so the indexes may differ.
+            var category = _fileAccessViewModel.GetPinnedCategories().FirstOrDefault(c => c.Name == label);
+            if (category != null)
+            {
+                _fileAccessViewModel.RemoveItem(category, RecentFileAction.DeleteItem);
+            }
             _availableCategoryLabels.RemoveAt(index.Value);
             // DeleteRow is invoked without a null check, so a subscriber must be attached.
             DeleteRow(new List<IndexPath> { new IndexPath(0, index.Value)});
@@ -169,8 +173,15 @@ namespace Platform.Common
             {
                 // Falls back to the first label, which is normally the default category, and sets
                 // the field directly so no property change is raised.
-                _selectedCategoryLabel = AvailableCategoryLabels[0];
-                UpdateRow?.Invoke(new List<IndexPath>{new IndexPath(0, 0)});
+                if (AvailableCategoryLabels.Count > 0)
+                {
+                    _selectedCategoryLabel = AvailableCategoryLabels[0];
+                    UpdateRow?.Invoke(new List<IndexPath>{new IndexPath(0, 0)});
+                }
+                else
+                {
+                    _selectedCategoryLabel = DefaultCategoryString;
+                }
             }
         }
 
