@@ -914,7 +914,7 @@ namespace Platform.Common
             // Process children
             if(!pFirstNode)
             {
-                if(!pNode.Annotation.IsGroupedParent)
+                if(pNode.Annotation == null || !pNode.Annotation.IsGroupedParent)
                 {
                     foreach(INode oChildNode in pNode.Children)
                     {
