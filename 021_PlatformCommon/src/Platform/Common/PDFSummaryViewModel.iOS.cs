@@ -300,7 +300,12 @@ namespace PlatformCommon
 
 		private void Execute(object o)
 		{
-            CreateSummary();
+            CreateSummary().ContinueWith(t =>
+            {
+                // Report the failure so the progress dialog closes instead of waiting.
+                Mirilix.PDF.Util.PDFUtil.Report.Err(t.Exception);
+                ProgressViewModel.Finished = true;
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void UpdateTitle()
