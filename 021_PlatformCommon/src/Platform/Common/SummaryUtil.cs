@@ -24,7 +24,7 @@ namespace Platform.Common
 				v *= 100;
 				numDigits = 2;
 			}
-			return v.ToString(String.Format("F{0}", numDigits));
+			return v.ToString(String.Format("F{0}", numDigits), CultureInfo.InvariantCulture);
         }
     }
 }
