@@ -484,7 +484,7 @@ namespace Platform.Common
                 if (iIndex == 0)
                 {
                     int count = pNodes.Count;
-                    dictionary.Add(column.Name, pSection.Key + " (" + count + ")");
+                    AddUnique(dictionary, column.Name, pSection.Key + " (" + count + ")");
                 }
                 else if (column is CustomColumnNumber)
                 {
@@ -494,11 +494,11 @@ namespace Platform.Common
                     BSIColumnItemNumeric colItem = customcolnum.ColumnItem as BSIColumnItemNumeric;
                     if (FormatNumbers == true)
                     {
-                        dictionary.Add(column.Name, colItem.EncodeNumberForDisplay(tempNumber));
+                        AddUnique(dictionary, column.Name, colItem.EncodeNumberForDisplay(tempNumber));
                     }
                     else
                     {
-                        dictionary.Add(column.Name, SummaryUtil.GetUnformattedValueString(tempNumber , colItem.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage));
+                        AddUnique(dictionary, column.Name, SummaryUtil.GetUnformattedValueString(tempNumber , colItem.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage));
                     }
                 }
                 else if (column is AMeasurementColumn)
@@ -524,7 +524,7 @@ namespace Platform.Common
                             sText = sText + " " + units;
                         }
                     }
-                    dictionary.Add(column.Name, sText);
+                    AddUnique(dictionary, column.Name, sText);
                 }
 
                 // Prepare for next column
@@ -532,6 +532,21 @@ namespace Platform.Common
             }
 
             return dictionary;
+        }
+
+        /// <summary>
+        /// Adds a value, numbering the key when the name is already present
+        /// </summary>
+        private static void AddUnique(Dictionary<string, string> pDictionary, string pKey, string pValue)
+        {
+            string sKey = pKey;
+            int i = 1;
+            while (pDictionary.ContainsKey(sKey))
+            {
+                sKey = pKey + i.ToString();
+                i++;
+            }
+            pDictionary.Add(sKey, pValue);
         }
         #endregion
     }
