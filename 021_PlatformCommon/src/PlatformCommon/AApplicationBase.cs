@@ -1237,7 +1237,7 @@ namespace PlatformCommon
 
 			foreach (var sPotentialPath in oAllStackDirs)
 			{
-				if (File.Exists (sPotentialPath + "/" + photoName + ".jpg"))
+				if (photoName.IndexOfAny (new [] { '/', '\\' }) < 0 && File.Exists (sPotentialPath + "/" + photoName + ".jpg"))
 				{
 					//We delete if already there.
 					PDFUtil.Report.MsgSilent ("Temp File " + sPotentialPath + "/" + photoName + ".jpg" + " is being deleted.");
@@ -1749,6 +1749,8 @@ namespace PlatformCommon
 			// Only the first active annotation is used. If it is a grouped child, its group parent
 			// carries the sequence.
 			var oAnnotation = oAnnotations [0] as AnnotationMarkup;
+			if (oAnnotation == null)
+				return;
 			if (oAnnotation.IsGroupedChild)
 				oAnnotation = oAnnotation.GroupParent as AnnotationMarkup;
 
