@@ -105,8 +105,27 @@ namespace PlatformCommon
 				return BBPointF.Empty;
 			}
 
-			float newX = (pScreenPoint.X - DocumentContext.ScreenOffset.X) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleX);
-			float newY = page.Height - ((pScreenPoint.Y - DocumentContext.ScreenOffset.Y) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleY));
+			float newX, newY;
+			switch (DocumentContext.Rotation%360)
+			{
+				default:
+				case 0:
+					newX = (pScreenPoint.X - DocumentContext.ScreenOffset.X) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleX);
+					newY = page.Height - ((pScreenPoint.Y - DocumentContext.ScreenOffset.Y) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleY));
+					break;
+				case 90:
+					newX = (pScreenPoint.Y - DocumentContext.ScreenOffset.Y) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleX);
+					newY = (pScreenPoint.X - DocumentContext.ScreenOffset.X) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleY);
+					break;
+				case 180:
+					newX = page.Width - ((pScreenPoint.X - DocumentContext.ScreenOffset.X) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleX));
+					newY = (pScreenPoint.Y - DocumentContext.ScreenOffset.Y) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleY);
+					break;
+				case 270:
+					newX = page.Width - ((pScreenPoint.Y - DocumentContext.ScreenOffset.Y) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleX));
+					newY = page.Height - ((pScreenPoint.X - DocumentContext.ScreenOffset.X) / (DocumentContext.Scale * Mirilix.Framework.Redline.BaseScaleY));
+					break;
+			}
 
 			return page.ConvertToPDF(newX, newY);
 		}
