@@ -590,6 +590,8 @@ namespace PlatformCommon
 				BBRectangleF rect = ScreenTextArea;
 				rect.X = (int)rect.X - TEXT_VIEW_BUFFER;
 				rect.Y = (int)rect.Y - TEXT_VIEW_BUFFER;
+				rect.Width = rect.Width + TEXT_VIEW_BUFFER * 2;
+				rect.Height = rect.Height + TEXT_VIEW_BUFFER * 2;
 				SetTextViewFrame(rect); 
 				return;  
 			}, false);
