@@ -292,9 +292,12 @@ namespace PlatformCommon
 			catch (Exception e)
 			{
 				// Any failure during the switch falls back to the default mode. If the default
-				// mode itself throws, this recursion repeats.
+				// mode itself throws, no further fallback is tried.
 				PDFUtil.Report.Err(e);
-				SetDefaultInteraction();
+				if (pKey != DefaultInterractionMode)
+				{
+					SetDefaultInteraction();
+				}
 			}
 		}
 
@@ -574,7 +577,7 @@ namespace PlatformCommon
 				if (oldState != m_bAltDown)
 				{
 					CurrentInteraction.OnALTChange();
-					DocumentCanvas.RefreshFromInteraction();
+					DocumentCanvas?.RefreshFromInteraction();
 				}
 			}
 		}
