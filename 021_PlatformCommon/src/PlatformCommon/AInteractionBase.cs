@@ -702,9 +702,9 @@ namespace PlatformCommon
                return returnPt;
             }
 
-            // Falls back to the group parent's points, reached through the callout's friend, which
-            // must be a markup with a group parent.
-            returnPt = ProcessGroupControlPoints(((AnnotationMarkup)callout_core.Cloud9Friend).GroupParent.ControlPointsGroup, dc, scale, pPoint);
+            // Falls back to the group parent's points, reached through the callout's friend; with
+            // no friend or no group parent there are no group points to test.
+            returnPt = ProcessGroupControlPoints(((AnnotationMarkup)callout_core?.Cloud9Friend)?.GroupParent?.ControlPointsGroup, dc, scale, pPoint);
             return returnPt;
          }
          else if (selectedOnGroup)
