@@ -396,9 +396,10 @@ namespace PlatformCommon
 
         protected void CreateRectangle(BBRectangleF pRect)
         {
-            // Taken before the dequeue, so the cache holds the whole remaining set, including the
+            // Taken before the first dequeue, so the cache holds the whole set, including the
             // image being placed now.
-            m_oCachedItems = new Queue<AddBBImageItem>(m_oItems); // Make a copy of the m_oItems.
+            if (m_oCachedItems.Count == 0)
+                m_oCachedItems = new Queue<AddBBImageItem>(m_oItems); // Make a copy of the m_oItems.
 
             var canvas = DocumentCanvas;
             IDocumentContextCore ctx = ((IDocumentCanvasCore)canvas).DocumentContext;
