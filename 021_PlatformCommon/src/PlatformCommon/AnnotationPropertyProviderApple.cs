@@ -552,11 +552,6 @@ namespace PlatformCommon
                             if (lRichText == null)
                                 continue;
 
-                            // The markup's default font is the starting value, so an empty
-                            // selection still shows a font.
-                            if (lResult == null)
-                                lResult = lMarkup.RichText.GetDefaultFontItem(true);
-
                             List<AElement> lElements = GetSelectedTextElements(lMarkup);
                             foreach (var lElement in lElements)
                             {
@@ -572,11 +567,16 @@ namespace PlatformCommon
                                 }
                                 else
                                 {
-                                    // A different family clears the result. A later element can
-                                    // set it again, because the null check above takes any family.
-                                    lResult = null;
+                                    // A different family means the selection is mixed, so no
+                                    // single font is reported.
+                                    return null;
                                 }
                             }
+
+                            // The markup's default font stands in when no selected element gives
+                            // a family, so an empty selection still shows a font.
+                            if (lResult == null)
+                                lResult = lMarkup.RichText.GetDefaultFontItem(true);
                         }
                     }
 
