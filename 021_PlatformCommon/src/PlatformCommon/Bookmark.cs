@@ -159,10 +159,10 @@ namespace PlatformCommon
             var list = new List<Bookmark>();
             for(var outlineItem = outline.First; outlineItem != null; outlineItem = outlineItem.Next)
             {
-                // Reuse matches on Index anywhere in the old subtree, so an entry that moved
-                // levels keeps its Bookmark object.
+                // Reuse matches on Index anywhere in the old subtree; an entry that moved
+                // levels gets a new Bookmark object so its Parent is current.
                 var item = Find(outlineItem);
-                if(item == null) item = new Bookmark(outlineItem, m_oParent.GetTarget());
+                if(item == null || !ReferenceEquals(item.Parent, m_oParent.GetTarget())) item = new Bookmark(outlineItem, m_oParent.GetTarget());
                 // A reused bookmark is pointed at the new outline item, since only Index matched.
                 item.OutlineItem = outlineItem;
                 list.Add(item);
