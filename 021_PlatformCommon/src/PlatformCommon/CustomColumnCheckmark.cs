@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mirilix.Apple.PDF;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Graphics;
@@ -104,7 +105,7 @@ namespace PlatformCommon
 		public bool IsChecked(AnnotationMarkup pAnnotation)
 		{
 			if (pAnnotation.NORLANIAColumnData != null &&
-			    bool.TryParse(pAnnotation.NORLANIAColumnData[DisplayOrder], out bool bIsChecked))
+			    bool.TryParse(pAnnotation.NORLANIAColumnData.ElementAtOrDefault(DisplayOrder), out bool bIsChecked))
 				return bIsChecked;
 
 			if (ColumnItem.HasDefaultValue &&
