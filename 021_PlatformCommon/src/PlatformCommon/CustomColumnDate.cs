@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mirilix.Apple.Resources;
 using Mirilix.Framework.Views;
 using Mirilix.PDF.Annotations;
@@ -34,7 +35,8 @@ namespace PlatformCommon
         {
             if (pAnnotation != null &&
                 pAnnotation.Annotation != null &&
-                pAnnotation.Annotation.NORLANIAColumnData != null)
+                pAnnotation.Annotation.NORLANIAColumnData != null &&
+                DisplayOrder < pAnnotation.Annotation.NORLANIAColumnData.Count())
             {
                 return GetDateString(pAnnotation.Annotation.NORLANIAColumnData[DisplayOrder]);
             }
@@ -71,7 +73,8 @@ namespace PlatformCommon
         {
             if (pAnnotation != null &&
                 pAnnotation.Annotation != null &&
-                pAnnotation.Annotation.NORLANIAColumnData != null)
+                pAnnotation.Annotation.NORLANIAColumnData != null &&
+                DisplayOrder < pAnnotation.Annotation.NORLANIAColumnData.Count())
             {
                 var oDate = NORLANIAColumnItemDate.DecodeDate(pAnnotation.Annotation.NORLANIAColumnData[DisplayOrder]);
 
@@ -100,7 +103,7 @@ namespace PlatformCommon
 		/// </summary>
 		public DateTime GetDateTime(AnnotationMarkup pAnnotation)
 		{
-			if (pAnnotation.NORLANIAColumnData != null)
+			if (pAnnotation.NORLANIAColumnData != null && DisplayOrder < pAnnotation.NORLANIAColumnData.Count())
 				return NORLANIAColumnItemDate.DecodeDate(pAnnotation.NORLANIAColumnData[DisplayOrder]);
 
 			return DateTime.MinValue;
