@@ -170,6 +170,7 @@ namespace PlatformCommon
                 BSIColumns columns = null;
                 bool haveColumnData = false;
 
+                int interleaveStart = pLocation;
                 int locationOffset = pLocation;
                 UpdateHyperlinkPageMap updateHyperlinkPageMap = default(UpdateHyperlinkPageMap);
                 for (int i = 0; i < pInsertFileDataList.Count; i++)
@@ -209,6 +210,7 @@ namespace PlatformCommon
                     if (pInterleavePages)
                     {
                         var firstPage = true;
+                        locationOffset = interleaveStart + i;
 
                         foreach (var page in pages)
                         {
@@ -227,10 +229,11 @@ namespace PlatformCommon
 
                             hyperlinkPageMap.AddPageMapEntryRange(updateHyperlinkPageMap);
                             
-                            // Moves past the page just added and the next page already in the
-                            // target, so each document lands on every other slot. Example:
-                            // inserting at 0 into A,B gives X,A,Y,B.
-                            locationOffset += 2;
+                            // Moves past the page just added, the earlier documents' pages and
+                            // the next page already in the target, so the documents take turns
+                            // before each target page. Example: inserting X,Y then P,Q at 0 into
+                            // A,B gives X,P,A,Y,Q,B.
+                            locationOffset += 2 + i;
                             firstPage = false;
                         }
                     }
@@ -263,8 +266,8 @@ namespace PlatformCommon
                     transactionStarted = false;
 
                     // This advances the location for the sequential insert. The interleave path
-                    // uses locationOffset and ignores it, so every document in that mode starts at
-                    // the same offset.
+                    // uses locationOffset and ignores it; there each document starts one page
+                    // after the previous document's first page.
                     pLocation += pages.Count;
                 }
 
