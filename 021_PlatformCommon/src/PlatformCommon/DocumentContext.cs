@@ -635,7 +635,7 @@ namespace PlatformCommon
                 }
 
                 // Set page view scale
-                if (pScale > 1.0f)
+                if (pScale > 1.0f || (pScale > 0f && pScale < 1.0f))
                 {
                     this.SetScale(pScale, ZoomFitEnu.CustomPercentage, pRefresh);
                 }
