@@ -532,9 +532,9 @@ namespace PlatformCommon
                 default:
                     return OffsetX;
                 case OffsetHorizontalStartEnum.Center:
-                    return ((pBasePageWidth - (pPageWidth * m_fScale)) / 2) + OffsetX;
+                    return ((pBasePageWidth - (pPageWidth * Scale)) / 2) + OffsetX;
                 case OffsetHorizontalStartEnum.Right:
-                    return (pBasePageWidth - (pPageWidth * m_fScale)) + OffsetX;
+                    return (pBasePageWidth - (pPageWidth * Scale)) + OffsetX;
             }
         }
 
@@ -553,9 +553,9 @@ namespace PlatformCommon
                 case OffsetUnitsEnum.Inches:
                     return OffsetX / 72f;
                 case OffsetUnitsEnum.Picas:
-                    // Picas here multiply on read and divide on write. The matching setter has to
+                    // Picas here divide on read and multiply on write. The matching setter has to
                     // stay the exact inverse for values to round-trip.
-                    return OffsetX * 6f;
+                    return OffsetX / 12f;
                 case OffsetUnitsEnum.Percent:
                     // Percent is taken of the size passed in. A width of zero gives infinity or
                     // NaN.
@@ -583,7 +583,7 @@ namespace PlatformCommon
                     m_fOffsetX = pValue * 72f;
                     break;
                 case OffsetUnitsEnum.Picas:
-                    m_fOffsetX = pValue / 6f;
+                    m_fOffsetX = pValue * 12f;
                     break;
                 case OffsetUnitsEnum.Percent:
                     m_fOffsetX = pValue * pPageWidth / 100;
@@ -607,9 +607,9 @@ namespace PlatformCommon
                 default:
                     return OffsetY;
                 case OffsetVeritcalStartEnum.Center:
-                    return ((pBasePageHeight - (pPageHeight * m_fScale)) / 2f) + OffsetY;
+                    return ((pBasePageHeight - (pPageHeight * Scale)) / 2f) + OffsetY;
                 case OffsetVeritcalStartEnum.Top:
-                    return (pBasePageHeight - (pPageHeight * m_fScale)) + OffsetY;
+                    return (pBasePageHeight - (pPageHeight * Scale)) + OffsetY;
             }
         }
 
@@ -628,7 +628,7 @@ namespace PlatformCommon
                 case OffsetUnitsEnum.Inches:
                     return OffsetY / 72f;
                 case OffsetUnitsEnum.Picas:
-                    return OffsetY * 6f;
+                    return OffsetY / 12f;
                 case OffsetUnitsEnum.Percent:
                     return OffsetY / pPageWidth * 100;
                 case OffsetUnitsEnum.Points:
@@ -654,7 +654,7 @@ namespace PlatformCommon
                     m_fOffsetY = pValue * 72f;
                     break;
                 case OffsetUnitsEnum.Picas:
-                    m_fOffsetY = pValue / 6f;
+                    m_fOffsetY = pValue * 12f;
                     break;
                 case OffsetUnitsEnum.Percent:
                     m_fOffsetY = pValue * pPageWidth / 100;
