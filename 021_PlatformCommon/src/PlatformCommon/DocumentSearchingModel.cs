@@ -24,6 +24,7 @@ namespace PlatformCommon
         protected Task _searchTask;
         protected CancellationTokenSource _tokenSource;
         protected System.Timers.Timer _searchTimer;
+        readonly object _searchLock = new object();
 
         public event EventHandler SearchingStarted;
         public event EventHandler SearchingEnded;
@@ -70,14 +71,11 @@ namespace PlatformCommon
             _searchTimer = new System.Timers.Timer();
             _searchTimer.Interval = 500;
 
-            //this task will only not be null or completed if a previous search was canceled
+            //cancel any previous search, whether it is still waiting on the timer or already running
             //meaning user is canceling past searches while continuing to type out a new one
-            if (_searchTask != null)
+            lock (_searchLock)
             {
-                if (!_searchTask.IsCompleted)
-                {
-                    _tokenSource.Cancel();
-                }
+                _tokenSource.Cancel();
             }
 
             _searchResults = new List<ACloudStorageDocument>();
@@ -125,7 +123,16 @@ namespace PlatformCommon
         /// <param name="ct">Ct.</param>
         void RecursiveSearchTask(List<ACloudStorageDocument> pDocs, CancellationToken ct, string pSearchPhrase, CloudStorageMode pMode, ACloudStorageAccount pAccount)
         {
-            SearchResults = RecurseWholeFolder(pDocs, ct, pSearchPhrase, pMode, pAccount);
+            var results = RecurseWholeFolder(pDocs, ct, pSearchPhrase, pMode, pAccount);
+            bool isCurrent;
+            lock (_searchLock)
+            {
+                isCurrent = !ct.IsCancellationRequested;
+                if (isCurrent)
+                    _searchResults = results;
+            }
+            if (isCurrent)
+                OnSearchingCompleted(EventArgs.Empty);
             OnSearchingEnded(EventArgs.Empty);
         }
 
