@@ -137,12 +137,15 @@ namespace PlatformCommon
         }
 
         /// <summary>
-        /// Unlike InputBegin, a null annotation here clears the editor before InputEnd, so a
-        /// release off the page is not forwarded.
+        /// Like InputBegin, a null annotation with an editor already chosen keeps that editor, so
+        /// a release off the page is still forwarded.
         /// </summary>
         private void InputFinish(BBMouseEventArgs e, Mirilix.PDF.Annotations.Annotation pAnnotation)
         {
-            SetEditorAndAnnots(pAnnotation);
+            if (_currentEditor == null || pAnnotation != null)
+            {
+                SetEditorAndAnnots(pAnnotation);
+            }
             if (_currentEditor != null)
             {
                 try
@@ -175,7 +178,10 @@ namespace PlatformCommon
 
         public override void MouseDragged(BBMouseEventArgs e, Mirilix.PDF.Annotations.Annotation pAnnotation)
         {
-            SetEditorAndAnnots(pAnnotation);
+            if (_currentEditor == null || pAnnotation != null)
+            {
+                SetEditorAndAnnots(pAnnotation);
+            }
             if (_currentEditor != null)
             {
                 _currentEditor.MouseDragged(e, pAnnotation);
@@ -184,7 +190,10 @@ namespace PlatformCommon
 
         public override void HandlePan(BBMouseEventArgs e, BBPointF pTranslation, Mirilix.PDF.Annotations.Annotation pAnn)
         {
-            SetEditorAndAnnots(pAnn);
+            if (_currentEditor == null || pAnn != null)
+            {
+                SetEditorAndAnnots(pAnn);
+            }
             if (_currentEditor != null)
             {
                 _currentEditor.HandlePan(e, pTranslation, pAnn);
