@@ -568,7 +568,7 @@ namespace PlatformCommon
 
 					oCalloutPoint = oDocumentCanvas.ScreenToPDF(pScreenPoint);
 
-					oCalloutPoint = AApplicationBase.Core.UnitsManager.GetSnapPointScreen(oDocumentCanvas, oCalloutPoint, true, true, true);
+					oCalloutPoint = AApplicationBase.Core.UnitsManager.GetSnapPointPDF(oDocumentCanvas, oCalloutPoint, true, true, true);
 					oCalloutPoint = oAnnotationFreeText.BackThroughTheAAMatrix(oCalloutPoint);
 
 					if (SHIFTDown)
