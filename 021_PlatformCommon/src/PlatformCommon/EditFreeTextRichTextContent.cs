@@ -100,6 +100,10 @@ namespace PlatformCommon
 
         public override void Reset()
         {
+            // Init returned early (no document context or no free text), so nothing was started.
+            if (m_oAnnotationFreeText == null)
+                return;
+
             // Read before base.Reset, because Dirty and the text length may no longer reflect the
             // edit afterwards.
             bool deleteMarkupOnReset = DeleteMarkupOnReset;
@@ -146,7 +150,7 @@ namespace PlatformCommon
 
 			// Only a surviving markup becomes the active annotation again; a deleted one must stay
 			// cleared.
-			if (!deleteMarkupOnReset)
+			if (!deleteMarkupOnReset && DocumentCanvas.DocumentContext != null)
 			{
 				DocumentCanvas.DocumentContext.ActiveAnnotation = m_oAnnotationFreeText;
 			}
@@ -439,10 +443,11 @@ namespace PlatformCommon
             {
                 BBRectangleF screenFrame = ScreenTextArea;
                 // Coordinates are truncated to whole points, then widened by the margin on every
-                // side. Only the width gains both margins here; the height is not changed.
+                // side. Both the width and the height gain both margins here.
                 screenFrame.X = (int)screenFrame.X - GADGET_MARGIN;
                 screenFrame.Y = (int)screenFrame.Y - GADGET_MARGIN;
                 screenFrame.Width += GADGET_MARGIN * 2;
+                screenFrame.Height += GADGET_MARGIN * 2;
 
                 SetTextViewFrame(screenFrame);
             }, false);
