@@ -672,15 +672,15 @@ namespace PlatformCommon
 			}
 			if (segmentIndex != -1)
 			{
-				// Shift adds to the selection. Distinct is run on each list separately, so a
-				// repeated entry could drop from one list but not the other and break the index
-				// pairing.
+				// Shift adds to the selection. A segment already selected is not added again, so
+				// both lists keep the same length and index pairing.
 				if (SHIFTDown)
 				{
-					_mouseSegmentIndices.Add(segmentIndex);
-					_mouseSegmentIndices = _mouseSegmentIndices.Distinct().ToList();
-					_mouseTextCommands.Add(mouseCommand);
-					_mouseTextCommands = _mouseTextCommands.Distinct().ToList();
+					if (!_mouseSegmentIndices.Contains(segmentIndex))
+					{
+						_mouseSegmentIndices.Add(segmentIndex);
+						_mouseTextCommands.Add(mouseCommand);
+					}
 				}
 				else
 				{
