@@ -49,13 +49,15 @@ namespace PlatformCommon
                     return (bool)item.Style;
             }
 
-            // If no style is pending, the preceding element's formatting carries on, which assumes
-            // one exists. It is null for empty text.
+            // If no style is pending, the preceding element's formatting carries on, when one
+            // exists. It is null for empty text.
             return PreviousElementHasStyle (pStyle);
         }
 
         bool PreviousElementHasStyle (PDFRichText.RichTextStyleSetEnu pStyle)
         {
+            if (m_oPreviousElement == null)
+                return false;
             switch (pStyle)
             {
                 case PDFRichText.RichTextStyleSetEnu.Strikeout:
@@ -82,7 +84,7 @@ namespace PlatformCommon
                         return (Standard14.FontStyleEnu)item.Style;
                 }
 
-                return m_oPreviousElement.FontStyle;
+                return m_oPreviousElement != null ? m_oPreviousElement.FontStyle : default (Standard14.FontStyleEnu);
             }
         }
 
