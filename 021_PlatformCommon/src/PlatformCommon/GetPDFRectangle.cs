@@ -40,8 +40,9 @@ namespace PlatformCommon
             base.Reset();
             // A pending caller is told the pick was abandoned with an empty rectangle and a null
             // page, so a null page means cancelled.
-            m_oCompletionHandler?.Invoke(BBRectangleF.Empty, null);
+            var handler = m_oCompletionHandler;
             m_oCompletionHandler = null;
+            handler?.Invoke(BBRectangleF.Empty, null);
         }
 
         protected override void CompleteCreation(Annotation pAnn)
