@@ -29,7 +29,7 @@ namespace PlatformCommon
 				try
 				{
 					string unescapedFilePath = Uri.UnescapeDataString(pFileName);
-					bool parseSuccess = Uri.TryCreate(unescapedFilePath, UriKind.RelativeOrAbsolute, out var uri);
+					bool parseSuccess = Uri.TryCreate(unescapedFilePath, UriKind.Absolute, out var uri);
 					Dictionary<string, string> dict;
 					string entireResult;
 					if (WebUtil.TryParseMailtoLink(unescapedFilePath, out entireResult, out dict))
