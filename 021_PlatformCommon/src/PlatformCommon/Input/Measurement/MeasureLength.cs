@@ -50,8 +50,8 @@ namespace PlatformCommon.Input.Measurement
         }
 
         /// <summary>
-        /// Fires on every change into None, including the one from Reset. The current length is
-        /// then added to the total each time, not only after a finished measurement.
+        /// Fires on every change into None except the one from Reset, which sets the state field
+        /// directly. The current length is then added to the total after a finished measurement.
         /// </summary>
         protected virtual void OnInteractionStateChanged()
         {
@@ -212,7 +212,7 @@ namespace PlatformCommon.Input.Measurement
             ClearMagnifierView();
             StartPoint = BBPointF.Empty;
             EndPoint = BBPointF.Empty;
-            CurrentInteractionState = InteractionState.None;
+            m_eState = InteractionState.None;
 
             base.Reset();
         }
