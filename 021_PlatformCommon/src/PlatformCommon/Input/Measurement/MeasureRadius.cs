@@ -107,9 +107,10 @@ namespace PlatformCommon.Input.Measurement
             // needs a second point on the same circle.
             var lNewPoint = GetNewPointSomeSmallAngleAlongCircle(lPoint);
 
+            m_oPerimeterPoint = lPoint;
+            UpdateMeasureTotals();
             // Totals are added before the reset below clears the points and state.
             AddFinalMeasuresToMeasurementTotals();
-            m_oPerimeterPoint = lPoint;
             
             if (MakeAnnotation)
             {
