@@ -161,7 +161,7 @@ namespace PlatformCommon.Input.Measurement
             {
                 AnnotationMarkup annotationMarkup = toolChest.ActiveItem.PrimaryAnnotation as AnnotationMarkup;
 				// The cast may give null if the primary annotation is not a markup.
-				if (annotationMarkup.SupportsDepth)
+				if (annotationMarkup != null && annotationMarkup.SupportsDepth)
                 {
                     if (m_bToolChestPropertiesModeInteraction)
                     {
