@@ -201,14 +201,14 @@ namespace PlatformCommon
 
 		// Both this object and the base need a layer item for a placement; without one the page is
 		// inserted untransformed.
-		if ( m_oDocumentLayerItem == null || pIFDBase == null )
+		if ( m_oDocumentLayerItem == null || oIFDBase == null )
 		{
 			return BBMatrix.Identity;
 		}
 
 
-		// oIFDBase is null when pIFDBase is some other IInsertLayerData type, and
-		// DocumentLayerItem is then read from null.
+		// oIFDBase is null when pIFDBase is some other IInsertLayerData type, and the page is
+		// then inserted untransformed.
 		return m_oDocumentLayerItem.BuildTransform( oIFDBase.DocumentLayerItem, Document, pBasePageIndex, pPageIndex, pAddToActivePage );
 	}//end -BuildTransform
 
