@@ -82,7 +82,7 @@ namespace PlatformCommon
 
 		private object _syncRoot;
 
-		private List<AnnotationMarkup> _orphanMarkups;
+		private List<AnnotationMarkup> _orphanMarkups = new List<AnnotationMarkup>();
 
 		private BBEventToken _documentContextSwitchToken;
 
@@ -1219,10 +1219,17 @@ namespace PlatformCommon
 		public void ImportCustomColumnFile(string pFullPath)
 		{
 			XElement headerElem = null;
-			var doc = XDocument.Load(pFullPath, LoadOptions.PreserveWhitespace);
-			// The root element must be MirilixUserDefinedColumns; any other file is reported as
-			// invalid.
-			headerElem = doc.Element("MirilixUserDefinedColumns");
+			try
+			{
+				var doc = XDocument.Load(pFullPath, LoadOptions.PreserveWhitespace);
+				// The root element must be MirilixUserDefinedColumns; any other file is reported as
+				// invalid.
+				headerElem = doc.Element("MirilixUserDefinedColumns");
+			}
+			catch (XmlException)
+			{
+				headerElem = null;
+			}
 
 			if(headerElem != null)
 				ProcessCustomColumnsFile(headerElem);
