@@ -197,9 +197,9 @@ namespace PlatformCommon
                 // The index is pushed before recursing and popped if the subtree has no match, so
                 // pRows always mirrors the current descent.
                 pRows.Add(i);
-                // node is null when the child is not an IAnnotationNode. It is still passed down
-                // as the node to search.
-                if (FindAnnotation(pAnnotation, node, pRows, pGetGroupChild))
+                // The child itself is passed down, so children of a node that is not an
+                // IAnnotationNode are still searched.
+                if (FindAnnotation(pAnnotation, pNode.Children[i], pRows, pGetGroupChild))
                 {
                     return true;
                 }
