@@ -317,7 +317,7 @@ namespace PlatformCommon
             // A resumed count stands for its group parent plus each child, so a parent with 3
             // children adds 4 to the running total.
             int iResumeCount = m_oResumeCount != null
-                ? (m_oResumeCount.GroupChildren.Count + 1)
+                ? ((m_oResumeCount.GroupChildren?.Count ?? 0) + 1)
                 : 0;
             // The shown count is the new clicks plus the resumed markers. The resumed part is also
             // passed on separately so the total count is not counted twice.
@@ -328,6 +328,7 @@ namespace PlatformCommon
         public override bool HandleTap(BBPointF pTapPoint)
         {
             AddCount(pTapPoint);
+            UpdateMeasureTotals();
             AApplicationBase.Core.RefreshDisplay();
             return true;
         }
