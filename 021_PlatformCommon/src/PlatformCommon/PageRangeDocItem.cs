@@ -126,7 +126,7 @@ namespace PlatformCommon
 				{
 					// The active page is not in the filtered selection, so the range starts at the
 					// first filtered page. The stored values are 1-based, so index 4 becomes 5.
-					m_iStartPageRange = m_oPages[0] + 1;
+					m_iStartPageRange = m_oPages.Count > 0 ? m_oPages[0] + 1 : pActivePage + 1;
 				}
 				m_iEndPageRange = m_iStartPageRange;
 			}
@@ -245,6 +245,7 @@ namespace PlatformCommon
 			set
 			{
 				m_oSelectedPages = value;
+				m_oPages = null;
 			}
 		}
 
@@ -626,12 +627,12 @@ namespace PlatformCommon
 			get { return m_ePageRange; }
 			set
 			{
-				m_ePageRange = value;
-				m_oPages = null;
-				// m_oPages was just cleared, so this rebuilds the list with the new setting. The
-				// index is then re-derived from the page found. If that page is absent, IndexOf
+				// The current page is read before m_oPages is cleared. The index is then
+				// re-derived from that page in the rebuilt list. If that page is absent, IndexOf
 				// returns -1 and the setter clamps it to 0.
 				Page page = CurrentPage;
+				m_ePageRange = value;
+				m_oPages = null;
 				if (page != null)
 				{
 					int iPageNumberIndex = page.Index;
@@ -645,9 +646,9 @@ namespace PlatformCommon
 			get { return m_ePageRangeFilter; }
 			set
 			{
+				Page page = CurrentPage;
 				m_ePageRangeFilter = value;
 				m_oPages = null;
-				Page page = CurrentPage;
 				if (page != null)
 				{
 					int iPageNumberIndex = page.Index;
@@ -661,9 +662,9 @@ namespace PlatformCommon
 			get { return m_ePageRangeFilterSize; }
 			set
 			{
+				Page page = CurrentPage;
 				m_ePageRangeFilterSize = value;
 				m_oPages = null;
-				Page page = CurrentPage;
 				if (page != null)
 				{
 					int iPageNumberIndex = page.Index;
