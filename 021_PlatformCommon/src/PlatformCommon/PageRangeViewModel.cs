@@ -29,12 +29,12 @@ namespace PlatformCommon
 
         public PageRangeViewModel(int pMaxPages)
         {
-            MaxPages = pMaxPages;
             _rangeType = RangeTypeEnum.All;
             _customRangeEnabled = false;
             _pageIndexList = new List<int>();
             _selectedPages = new List<int>();
             _currentPage = 1;
+            MaxPages = pMaxPages;
         }
 
         public RangeTypeEnum RangeType
@@ -105,6 +105,7 @@ namespace PlatformCommon
             set
             {
                 _currentPage = value;
+                PageRangeIsValid = ComputePageRange();
                 NotifyPropertyChanged("CurrentPageIndex");
             }
         }
@@ -134,6 +135,8 @@ namespace PlatformCommon
                 // range.
                 if (_selectedPages.Count > 1)
                     RangeType = RangeTypeEnum.Selected;
+                else
+                    PageRangeIsValid = ComputePageRange();
 
                 NotifyPropertyChanged("SelectedPages");
             }
