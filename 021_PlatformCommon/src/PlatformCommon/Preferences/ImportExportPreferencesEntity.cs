@@ -11,6 +11,8 @@ namespace PlatformCommon.Preferences
     {
         public const string KEY = "Import/Export";
 
+        private ImportExportPreferencesViewModel viewModel;
+
         public ImportExportPreferencesEntity()
         { }
 
@@ -28,9 +30,9 @@ namespace PlatformCommon.Preferences
         {
             get
             {
-                // A new view model, and with it a new model, is built on every read of this
-                // property.
-                return new ImportExportPreferencesViewModel();
+                // The view model, and with it the model, is built on the first read of this
+                // property and reused afterwards.
+                return viewModel ?? (viewModel = new ImportExportPreferencesViewModel());
             }
         }
         #endregion //IPreferencesEntity
