@@ -133,6 +133,12 @@ namespace PlatformCommon
             //On Mac we don't do the distance check, but let it fall through that point and 
             //just do the PressGesture which has preceeded for touch platforms.
 
+            // A drag too short to count is handled as a tap, so default bounds are used.
+            if (m_oDidPan && !PointsFarEnoughApart())
+            {
+                m_oDidPan = false;
+            }
+
             if ((m_oDidPan && PointsFarEnoughApart()) || HasTapInteraction)
             {
                 CreateMarkup();
