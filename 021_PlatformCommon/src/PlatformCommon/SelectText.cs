@@ -387,7 +387,7 @@ namespace PlatformCommon
                         {
                             PDFTextData oData = oPage.TextData;
 
-                            APDFTextCommand oCurTextCommand = oData.FirstCommand;
+                            APDFTextCommand oCurTextCommand = oData != null ? oData.FirstCommand : null;
                             while (oCurTextCommand != null)
                             {
                                 BBPointF pnt;
