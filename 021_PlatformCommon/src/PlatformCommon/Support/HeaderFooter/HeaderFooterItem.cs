@@ -177,49 +177,49 @@ namespace PlatformCommon.Support.HeaderFooter
                 // PDFUtil.NFI is used for both parsing and saving, so numbers round-trip
                 // regardless of the current culture. A missing element keeps the constructor
                 // default.
-                m_fFontSize = (oNode != null) ? float.Parse(oNode.Elements().First().Value, PDFUtil.NFI) : m_fFontSize;
+                m_fFontSize = (oNode != null) ? float.Parse(oNode.Value, PDFUtil.NFI) : m_fFontSize;
                 oNode = pXmlNode.Element(KEY_FONTCOLOR);
                 // Colour is stored as a single ARGB integer, matching ToArgb when saving.
-                m_oFontColor = (oNode != null) ? BBColor.FromArgb(int.Parse(oNode.Elements().First().Value)) : m_oFontColor;
+                m_oFontColor = (oNode != null) ? BBColor.FromArgb(int.Parse(oNode.Value)) : m_oFontColor;
                 oNode = pXmlNode.Element(KEY_FONTUNDERLINE);
                 // Underline is stored as 1 or 0; any other number reads as false.
-                m_bFontUnderline = (oNode != null) ? (int.Parse(oNode.Elements().First().Value) == 1) : m_bFontUnderline;
+                m_bFontUnderline = (oNode != null) ? (int.Parse(oNode.Value) == 1) : m_bFontUnderline;
 
                 oNode = pXmlNode.Element(KEY_MARGIN_TOP);
-                m_oMargins.Top = (oNode != null) ? float.Parse(oNode.Elements().First().Value, PDFUtil.NFI) : m_oMargins.Top;
+                m_oMargins.Top = (oNode != null) ? float.Parse(oNode.Value, PDFUtil.NFI) : m_oMargins.Top;
                 oNode = pXmlNode.Element(KEY_MARGIN_BOTTOM);
-                m_oMargins.Bottom = (oNode != null) ? float.Parse(oNode.Elements().First().Value, PDFUtil.NFI) : m_oMargins.Bottom;
+                m_oMargins.Bottom = (oNode != null) ? float.Parse(oNode.Value, PDFUtil.NFI) : m_oMargins.Bottom;
                 oNode = pXmlNode.Element(KEY_MARGIN_LEFT);
-                m_oMargins.Left = (oNode != null) ? float.Parse(oNode.Elements().First().Value, PDFUtil.NFI) : m_oMargins.Left;
+                m_oMargins.Left = (oNode != null) ? float.Parse(oNode.Value, PDFUtil.NFI) : m_oMargins.Left;
                 oNode = pXmlNode.Element(KEY_MARGIN_RIGHT);
-                m_oMargins.Right = (oNode != null) ? float.Parse(oNode.Elements().First().Value, PDFUtil.NFI) : m_oMargins.Right;
+                m_oMargins.Right = (oNode != null) ? float.Parse(oNode.Value, PDFUtil.NFI) : m_oMargins.Right;
 
                 oNode = pXmlNode.Element(KEY_HEADER_LEFT);
                 // A missing template element leaves the slot as it was, which is null on a fresh
                 // item.
-                m_oHeaderData[0] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Elements().First().Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.LeftJustified) : m_oHeaderData[0];
+                m_oHeaderData[0] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.LeftJustified) : m_oHeaderData[0];
                 oNode = pXmlNode.Element(KEY_HEADER_CENTER);
-                m_oHeaderData[1] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Elements().First().Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.Centered) : m_oHeaderData[1];
+                m_oHeaderData[1] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.Centered) : m_oHeaderData[1];
                 oNode = pXmlNode.Element(KEY_HEADER_RIGHT);
-                m_oHeaderData[2] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Elements().First().Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.RightJustified) : m_oHeaderData[2];
+                m_oHeaderData[2] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.RightJustified) : m_oHeaderData[2];
                 oNode = pXmlNode.Element(KEY_FOOTER_LEFT);
                 // Footer slots use the header justification values shifted by 3. Left footer is
                 // LeftJustified + 3, so headers and footers with the same slot stay distinct.
-                m_oFooterData[0] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Elements().First().Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.LeftJustified + 3) : m_oFooterData[0];
+                m_oFooterData[0] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.LeftJustified + 3) : m_oFooterData[0];
                 oNode = pXmlNode.Element(KEY_FOOTER_CENTER);
-                m_oFooterData[1] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Elements().First().Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.Centered + 3) : m_oFooterData[1];
+                m_oFooterData[1] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.Centered + 3) : m_oFooterData[1];
                 oNode = pXmlNode.Element(KEY_FOOTER_RIGHT);
-                m_oFooterData[2] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Elements().First().Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.RightJustified + 3) : m_oFooterData[2];
+                m_oFooterData[2] = (oNode != null) ? new PageHeaderFooter(Core.TempDocument, oNode.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.RightJustified + 3) : m_oFooterData[2];
 
                 oNode = pXmlNode.Element(KEY_NAME);
-                m_sName = (oNode != null) ? oNode.Elements().First().Value : m_sName;
+                m_sName = (oNode != null) ? oNode.Value : m_sName;
 
                 oNode = pXmlNode.Element(KEY_FIT_CONTENT_IN_MARGINS);
                 // The match on "true" ignores case. Unlike the other settings, a missing element
                 // resets this to false rather than keeping the current value.
                 if(oNode != null)
                 {
-                    m_bFitContentInMargins = (oNode.Elements().First().Value.ToLower() == "true")? true : false;
+                    m_bFitContentInMargins = (oNode.Value.ToLower() == "true")? true : false;
                 }
                 else
                 {
@@ -230,6 +230,7 @@ namespace PlatformCommon.Support.HeaderFooter
             catch (Exception ex)
             {
                 PDFUtil.Report.Err(ex);
+                return false;
             }
 
             return true;
