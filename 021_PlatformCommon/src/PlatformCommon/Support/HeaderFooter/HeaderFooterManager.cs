@@ -251,7 +251,8 @@ namespace PlatformCommon.Support.HeaderFooter
 
 		/// <summary>
 		/// Returns the XML from pPage if it has any. Otherwise it scans every page of the document
-		/// and, on the first hit, moves CurrentPageIndex to that page's index. If no page has
+		/// and, on the first hit, moves CurrentPageIndex to that page's position in the item's page
+		/// list when the page is in it. If no page has
 		/// header/footer data, the empty result is returned and the index is left unchanged.
 		/// </summary>
 		private string GetHeaderFooterXML(Page pPage, PageRangeDocItem pCurrentDocItem)
@@ -269,9 +270,13 @@ namespace PlatformCommon.Support.HeaderFooter
 				oHeaderFooterXML = PageHeaderFooter.GetHeaderFooterXML(oPage, pCurrentDocItem.Document);
 				if (!string.IsNullOrEmpty(oHeaderFooterXML))
 				{
-					// i is a document page index, not a position in Pages, yet it is stored as
-					// CurrentPageIndex.
-					pCurrentDocItem.CurrentPageIndex = i;
+					// i is a document page index, so its position in Pages is stored as
+					// CurrentPageIndex when the page is in the range.
+					int pos = pCurrentDocItem.Pages.IndexOf(i);
+					if (pos >= 0)
+					{
+						pCurrentDocItem.CurrentPageIndex = pos;
+					}
 					break;
 				}
 			}
@@ -298,8 +303,8 @@ namespace PlatformCommon.Support.HeaderFooter
 
 		/// <summary>
 		/// Splits camel-case names into words when there is no space yet, for example
-		/// "TimesNewRoman" becomes "Times New Roman". The regex consumes the preceding character,
-		/// so the space goes before that character plus the capital. A capital that follows '-'
+		/// "TimesNewRoman" becomes "Times New Roman". The regex only looks behind at the preceding
+		/// character, so the space goes right before the capital. A capital that follows '-'
 		/// gets no space.
 		/// </summary>
 		private void UpdateFontName(ref string pFontName) 
@@ -308,7 +313,7 @@ namespace PlatformCommon.Support.HeaderFooter
 			var upperCount = pFontName.ToCharArray().Where(Char.IsUpper).Count();
 			if (upperCount > 1 && !pFontName.Contains(' '))
 			{
-				pFontName = System.Text.RegularExpressions.Regex.Replace(pFontName, "[^-][A-Z]", (" $0"));
+				pFontName = System.Text.RegularExpressions.Regex.Replace(pFontName, "(?<=[^-])[A-Z]", (" $0"));
 				pFontName = pFontName.Trim();
 			}
 		}
