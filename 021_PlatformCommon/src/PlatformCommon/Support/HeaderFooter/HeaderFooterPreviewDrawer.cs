@@ -143,6 +143,8 @@ namespace PlatformCommon.Support.HeaderFooter
             // Both paths are created on every call and are owned by this method.
             topPath.Dispose();
             bottomPath.Dispose();
+
+            pGraphics.PopGS();
         }
 
         private bool DrawPageImage()
