@@ -404,12 +404,23 @@ namespace PlatformCommon.ToolChest
 		/// </summary>
 		public void RegisterItems()
 		{
-			m_oLookupItems.Clear();
-			int itemCount = 0;
-			foreach (ToolSet ts in m_oToolSets)
+			lock (m_oSyncRoot)
 			{
-				itemCount += ts.ItemCount;
-				ts.RegisterItems(m_oLookupItems);
+				m_oLookupItems.Clear();
+				int itemCount = 0;
+				foreach (ToolSet ts in m_oToolSets)
+				{
+					itemCount += ts.ItemCount;
+					ts.RegisterItems(m_oLookupItems);
+				}
+			}
+		}
+
+		private bool TryGetLookupItem(string pNameID, out ToolChestLookupItem pValue)
+		{
+			lock (m_oSyncRoot)
+			{
+				return m_oLookupItems.TryGetValue(pNameID, out pValue);
 			}
 		}
 
@@ -625,7 +636,10 @@ namespace PlatformCommon.ToolChest
 			// if the item is a new item... (new == true)
 			if (pTs.AddItem(pItem))
 			{
-				pItem.RegisterItems(m_oLookupItems);
+				lock (m_oSyncRoot)
+				{
+					pItem.RegisterItems(m_oLookupItems);
+				}
 			}
 
 			DoToolChestItemAdd(pItem);
@@ -649,7 +663,10 @@ namespace PlatformCommon.ToolChest
 				return;
 			}
 
-			pItem.RegisterItems(m_oLookupItems);
+			lock (m_oSyncRoot)
+			{
+				pItem.RegisterItems(m_oLookupItems);
+			}
 			pToolset.InsertItem(pItem, pIndex);
 
 			DoToolChestItemAdd(pItem);
@@ -865,7 +882,7 @@ namespace PlatformCommon.ToolChest
 		public ToolChestItem UpdateItem(Annotation pAnnotation)
 		{
 			ToolChestLookupItem value;
-			if (m_oLookupItems.TryGetValue(pAnnotation.NameID, out value))
+			if (TryGetLookupItem(pAnnotation.NameID, out value))
 			{
 				value.CopyItemItem.UpdateItem(pAnnotation);
 
@@ -929,7 +946,10 @@ namespace PlatformCommon.ToolChest
 
 			ItemSize = (elementItemSize != null) ? int.Parse(elementItemSize.Value) : DEFAULT_ITEM_SIZE;
 			m_oToolSets.Clear();
-			m_oLookupItems.Clear();
+			lock (m_oSyncRoot)
+			{
+				m_oLookupItems.Clear();
+			}
 
 			foreach (XElement tsNode in tsList)
 			{
@@ -1668,7 +1688,7 @@ namespace PlatformCommon.ToolChest
 					ToolChestLookupItem lookupItem = null;
 					// An annotation already tracked by a drawing-mode tool is discarded. Otherwise
 					// a sticky that was switched to drawing mode would be added again.
-					if (m_oLookupItems.TryGetValue(pAnnotation.NameID, out lookupItem) &&
+					if (TryGetLookupItem(pAnnotation.NameID, out lookupItem) &&
 						lookupItem.ToolChestItem.DisplayMode == ToolChestItem.ToolChestItemDisplayMode.Drawing)
 					{
 						// if the annotation is a sticky the display mode will be changed to drawing from
@@ -1793,14 +1813,17 @@ namespace PlatformCommon.ToolChest
 			ToolChestLookupItem lookupItem = null;
 			// A tool registers one key per annotation ID. All keys pointing to the same lookup
 			// item are removed together.
-			if (m_oLookupItems.TryGetValue(pAnnotation.NameID, out lookupItem))
+			if (TryGetLookupItem(pAnnotation.NameID, out lookupItem))
 			{
 				// Rip them all out.
-				List<string> allIDs = new List<string>(m_oLookupItems.Keys); // Collection was modified.
-				foreach (string id in allIDs)
+				lock (m_oSyncRoot)
 				{
-					if (m_oLookupItems[id] == lookupItem)
-						m_oLookupItems.Remove(id);
+					List<string> allIDs = new List<string>(m_oLookupItems.Keys); // Collection was modified.
+					foreach (string id in allIDs)
+					{
+						if (m_oLookupItems[id] == lookupItem)
+							m_oLookupItems.Remove(id);
+					}
 				}
 
 				// Delete item
