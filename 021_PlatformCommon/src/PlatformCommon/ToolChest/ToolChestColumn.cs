@@ -64,7 +64,7 @@ namespace PlatformCommon.ToolChest
                         // This reads Start and Width as left by the previous layout, so existing
                         // gaps between columns are subtracted along with each MinWidth. On the
                         // first call every column but 0 has Start and Width of zero.
-                        iWidthAdjust -= (pColumns[i].Start - pColumns[i - 1].Start - pColumns[i - 1].Width + pColumns[i].MinWidth);
+                        iWidthAdjust -= (Math.Max(0f, pColumns[i].Start - pColumns[i - 1].Start - pColumns[i - 1].Width) + pColumns[i].MinWidth);
                     }
                     // The leftover is split evenly, e.g. 300 left over across three extra columns
                     // gives 100 each. With a single column this divides by zero, but the loop
