@@ -501,6 +501,11 @@ namespace PlatformCommon.ToolChest
             {
                 Document pDocument = pDocumentContext.Document;
 
+                // An unloaded document or one with no catalog leaves the current link as it is,
+                // with no reset.
+                if (pDocument.Unloaded || pDocument.DocCatalog == null)
+                    return;
+
                 // Sequence ID based only if document supports it.
                 BSISequences pSequences = pDocument.DocCatalog.BSISequences;
                 if (pSequences != null)
