@@ -129,8 +129,8 @@ namespace PlatformCommon.ToolChest
 
         public virtual void DeleteItem(ToolChestItem pItem)
 		{
-            // The item is taken out of Items inside UpdateBTXFile. If that throws, the file is
-            // rewritten from Items, which still hold the item.
+            // The item is taken out of Items inside UpdateBTXFile, also when the file cannot be
+            // updated and is rewritten from Items.
             m_oBTXFile.UpdateBTXFile(pItem, UpdateBTXAction.Delete, this);
 			DoActiveItemChanged();
 		}

@@ -156,6 +156,14 @@ namespace PlatformCommon.ToolChest
             {
                 // Any failure, including a missing or unreadable file, falls back to a full
                 // rewrite from Items.
+                if (pAction == UpdateBTXAction.Delete)
+                {
+                    int iIndex = pToolSet.Items.IndexOf(pItem);
+                    if (iIndex >= 0)
+                    {
+                        pToolSet.Items.RemoveAt(iIndex);
+                    }
+                }
                 this.SaveToFile(pToolSet);
             }
         }
@@ -186,9 +194,8 @@ namespace PlatformCommon.ToolChest
                     XmlNode oScaleTitleNode = oNode.SelectSingleNode(KEY_BASELINE_SCALE);
                     if (oScaleTitleNode != null)
                     {
-                        // An empty BaselineScale element has no child, and reading it throws; the
-                        // catch then rewrites the file.
-                        pToolSet.MeasureScale = oScaleTitleNode.FirstChild.Value;
+                        // An empty BaselineScale element has no child, so its inner text is read.
+                        pToolSet.MeasureScale = oScaleTitleNode.InnerText;
                     }
 
                     var doscaleNode = oNode.SelectSingleNode(KEY_DO_SCALE);
@@ -203,14 +210,23 @@ namespace PlatformCommon.ToolChest
                     }
 
                     XmlNodeList oNodeList = oNode.SelectNodes(KEY_TOOLCHESTITEM);
+                    Boolean bSkipped = false;
                     foreach (XmlNode oItemNode in oNodeList)
                     {
                         // Items are added without writing back, because the file is already the
                         // source of these items.
-                        pToolSet.AddNewItem(new ToolChestItem(oItemNode));
+                        try
+                        {
+                            pToolSet.AddNewItem(new ToolChestItem(oItemNode));
+                        }
+                        catch
+                        {
+                            LoggerUtilities.Logger.Log("Error loading Tool Set item");
+                            bSkipped = true;
+                        }
                     }
 
-                    bLoaded = true;
+                    bLoaded = !bSkipped;
                 }
             }
             catch
