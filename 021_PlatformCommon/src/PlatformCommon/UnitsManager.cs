@@ -299,7 +299,7 @@ namespace PlatformCommon
         {
             get
             {
-                // Only inch and centimetre have their own case. Every other unit treats
+                // Only inch, centimetre and millimetre have their own case. Every other unit treats
                 // GridSpacing as inches. Centimetres use 72 / 2.54 pt per cm, so a spacing of 0.5
                 // gives about 14.17 pt.
                 switch (APreferences.Keg.ApplicationUnits)
@@ -309,6 +309,8 @@ namespace PlatformCommon
                         return APreferences.Keg.GridSpacing * 72f;
                     case UnitsEnu.Centimeter:
                         return APreferences.Keg.GridSpacing * 28.346457f;
+                    case UnitsEnu.Millimeter:
+                        return APreferences.Keg.GridSpacing / MM_MULT;
                 }
             }
         }
