@@ -108,9 +108,22 @@ namespace Mac.Common.UI.View.Studio
             rootStackView.TranslatesAutoresizingMaskIntoConstraints = false;
             DashedBorderView.AddConstraint(NSLayoutConstraint.Create(rootStackView, NSLayoutAttribute.CenterX, NSLayoutRelation.Equal, DashedBorderView, NSLayoutAttribute.CenterX, 1, 0));
             DashedBorderView.AddConstraint(NSLayoutConstraint.Create(rootStackView, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, DashedBorderView, NSLayoutAttribute.CenterY, 1, 0));
+        }
 
-            // The dash colour comes from the theme, so it is refreshed when the theme changes.
+        public override void ViewWillAppear() {
+            base.ViewWillAppear();
+
+            // The dash colour comes from the theme, so it is refreshed when the theme changes,
+            // and on appearing, as the theme may have changed while the view was hidden.
+            ElriLio.UIControls.DefaultColors.Singleton.ColorThemeChanged -= OnColorThemeChanged;
             ElriLio.UIControls.DefaultColors.Singleton.ColorThemeChanged += OnColorThemeChanged;
+            OnColorThemeChanged(this, EventArgs.Empty);
+        }
+
+        public override void ViewDidDisappear() {
+            base.ViewDidDisappear();
+
+            ElriLio.UIControls.DefaultColors.Singleton.ColorThemeChanged -= OnColorThemeChanged;
         }
 
         private static DashedBorderView CreateDashedBorderView() {
