@@ -62,6 +62,21 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal((1, $"Length {total():F2} m"), (doc.Pages[0].Annotations.Count, listed()));
 			Assert.True(Launched.Menu("Edit > Redo"));
 			Assert.Equal((2, $"Length {both:F2} m"), (doc.Pages[0].Annotations.Count, listed()));
+			// both undone, the flyout opened (no total) and closed; both redone: opened again, it lists the length as wide as
+			// itself, above its Detach button
+			Assert.True(Launched.Menu("Edit > Undo") && Launched.Menu("Edit > Undo"));
+			Markups.MarkupJobTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
+			KeyboardShortcutJobTests.Press("\u001b", 53);
+			Assert.True(Launched.Menu("Edit > Redo") && Launched.Menu("Edit > Redo"));
+			var shownAgain = Markups.MarkupJobTests.Flyout(OpenAndViewTests.PropertiesToolbar()[3]);
+			var stacked = Launched.OnMain(() =>
+			{
+				var container = (NSStackView)shownAgain.ContentViewController.View.Subviews[0];
+				container.LayoutSubtreeIfNeeded();
+				return container.Views.Select(r => (string.Join(" ", r.Subviews.OfType<NSTextField>().Select(f => f.StringValue)), r.Frame.Width == container.Frame.Width)).ToArray();
+			});
+			KeyboardShortcutJobTests.Press("\u001b", 53);
+			Assert.Equal(new[] { ($"Length {both:F2} m", true), ("", false) }, stacked);
 			// the first length clicked on: its toolbar's font and size lists show Helvetica and 12; Times, then 18 picked (clicked at
 			// their places), shown when it is clicked on again; one step each, undone (Helvetica 12 back) and redone; saved and read back so
 			Func<(string, string)> font = () => Launched.OnMain(() =>
