@@ -141,7 +141,7 @@ namespace Mac.Common
             // Width is fixed from the strip's intrinsic size at this point, so buttons must
             // already be set before constraints are made.
             ConstraintUtilities.SetComponentWidth( this, ButtonStrip, (int)ButtonStrip.IntrinsicContentSize.Width );
-            ConstraintUtilities.SetPositionToRightOfReference( this, Label, ButtonStrip, GAP );
+            ConstraintUtilities.SetPositionToRightOfReference( this, Label, ButtonStrip, -GAP );
         }
 
         #endregion
