@@ -195,7 +195,11 @@ namespace ValviDor.Tests.Jobs
 
 			// what a new process reads: the file, as the quit left it
 			using (var read = new SQLite.SQLiteConnection(db, true))
+			{
 				Assert.Contains(Path.GetDirectoryName(path), read.Query<Mirilix.PDF.Database.RecentFile>("select * from RecentFile where sFileName = ?", "view-recent.pdf").Select(f => f.sPath));
+				// a file opened from the disk is recorded as a local file, not a cloud one
+				Assert.All(read.Query<Mirilix.PDF.Database.RecentFile>("select * from RecentFile where sFileName = ?", "view-recent.pdf"), f => Assert.False(f.bIsCloudFile));
+			}
 			Launched.Start();
 			Assert.Contains("view-recent.pdf", Launched.OnMain(() => Launched.Core.FileAccessViewModel.GetRecent(RecentFileSortType.byDate, out _).Select(r => r.Name)));
 			Assert.True(Launched.Menu("File > Open Recent > view-recent.pdf"));
