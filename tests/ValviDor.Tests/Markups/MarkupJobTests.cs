@@ -835,6 +835,25 @@ namespace ValviDor.Tests.Markups
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }).RunModal());
 			Assert.Equal(new[] { global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Current, global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom }, chosen);
 			Assert.DoesNotContain("check the wall", File.ReadAllText(Path.Combine(Launched.Files, "summary-page2.csv")));
+			// Include Measurement Units ticked and Markups & Totals picked (clicked at their places): the totals row has as many cells
+			// as the markup's row, a blank one under each measurement's units (the choices, kept in the preferences, put back after)
+			var (units, totals) = (APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle);
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var box = Jobs.BookmarkJobTests.Find<global::Mac.Common.CheckmarkLabelView>(w.ContentView, c => c.Label.StringValue == Mirilix.Apple.Resources.Resources.StrIncludeMeasurementUnits);
+				if (!box.State)
+					Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSButton>(box, b => true));
+				AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupsTotals);
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSPopUpButton>(w.ContentView, p => p.IndexOfItem(Mirilix.Apple.Resources.Resources.StrMarkupsTotals) >= 0));
+				AppKit.NSApplication.QueueAnswers(Path.Combine(Launched.Files, "summary-totals.csv"));
+				((global::Mac.Common.CSVSummaryDialog)w).OkPressed();
+			});
+			Launched.OnMain(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }).RunModal());
+			(APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle) = (units, totals);
+			string cells = "\"" + System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + "\"";
+			var rows = File.ReadAllLines(Path.Combine(Launched.Files, "summary-totals.csv")).Select(l => l.Split(cells).Length).ToArray();
+			Assert.Equal(new[] { rows[0], rows[0] }, rows);
 			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
