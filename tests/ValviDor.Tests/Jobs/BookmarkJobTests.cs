@@ -68,8 +68,13 @@ namespace ValviDor.Tests.Jobs
 			// a file with three bookmarks, opened before the Bookmarks tab is first shown: the tab shows them
 			string marked = Launched.WritePdf("marked.pdf", 3);
 			var source = new Documents(null).Open(marked, false, out _);
+			// (Plans goes to its second page, fitted whole)
 			foreach (string title in new[] { "Cover", "Plans", "Details" })
-				source.DocCatalog.CreateOutline().AddChild(title, null);
+			{
+				var fit = new Mirilix.PDF.Actions.ActionGoTo(source);
+				fit.EditFit(source.Pages[1]);
+				source.DocCatalog.CreateOutline().AddChild(title, title == "Plans" ? fit : null);
+			}
 			source.Save();
 			Launched.Open(marked);
 			Assert.True(Launched.Menu("View > Tabs > Bookmarks"));
@@ -78,6 +83,12 @@ namespace ValviDor.Tests.Jobs
 			Launched.OnMain(() => Find<global::Mac.Common.ToolStrip.ToolStripButton>(Tab.View, b => b.ButtonFeature?.Key == "AddBookmark").MouseDown(new NSEvent()));
 			Name("Index");
 			Assert.Equal(new[] { "Cover", "Plans", "Details", "Index" }, Rows());
+			// zoomed in, then a click on Plans: its page is shown fitted whole in the view
+			Run("Zoom.In");
+			float zoomed = Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale);
+			ClickRow(Outline(), 1);
+			Assert.Equal((1, Mirilix.Core.Framework.DocumentView.ZoomFitEnu.Page), Launched.OnMain(() => (Launched.Core.ActiveDocumentContext.ActivePageIndex, Launched.Core.ActiveDocumentContext.ScaleType)));
+			Assert.NotEqual(zoomed, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.Scale));
 			Launched.OnMain(() => { Launched.Core.ActiveDocument.IsDirty = false; });
 			Launched.Menu("File > Close");
 			string path = Launched.WritePdf("bookmarks.pdf", 3);
