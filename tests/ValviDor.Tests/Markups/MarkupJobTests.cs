@@ -240,6 +240,12 @@ namespace ValviDor.Tests.Markups
 			var image = Assert.IsType<AnnotationBBImage>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(4, image.Rect.Width, 1.0);
 			Assert.Equal(4, image.Rect.Height, 1.0);
+			// a click whose hand slipped a point before the release is a click too: the image at its own size, not a sliver
+			AppKit.NSApplication.QueueAnswers(png);
+			Run("Markup.Image");
+			Drag(new BBPointF(300, 300), new BBPointF(301, 300));
+			image = Assert.IsType<AnnotationBBImage>(doc.Pages[0].Annotations.Last());
+			Assert.Equal((4f, 4f), ((float)Math.Round(image.Rect.Width), (float)Math.Round(image.Rect.Height)));
 			Close(doc);
 		}
 
