@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mirilix.Apple.Resources;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Views;
@@ -122,7 +123,7 @@ namespace PlatformCommon
 
 						if (oAnnot != null && oAnnot.NORLANIAColumnData != null)
 						{
-							var strData = oAnnot.NORLANIAColumnData[DisplayOrder];
+							var strData = oAnnot.NORLANIAColumnData.ElementAtOrDefault(DisplayOrder);
 							decimal dData;
 
 							var bSuccess = decimal.TryParse(strData, out dData);
