@@ -252,7 +252,7 @@ namespace Platform.Common
 					// The column's display order is used as the index into the annotation's column
 					// data. Values that do not parse as decimals, including empty ones, are
 					// skipped and add nothing to the total.
-					String data = node.Annotation.NORLANIAColumnData[(Int32)pColumn.DisplayOrder];
+					String data = node.Annotation.NORLANIAColumnData.ElementAtOrDefault((Int32)pColumn.DisplayOrder);
 					Decimal value;
 					Boolean isNumber = Decimal.TryParse(data, out value);
 					if(isNumber)
