@@ -335,7 +335,17 @@ namespace ValviDor.Tests.Jobs
 				NSApplication.QueueModalAnswer(p => { });
 				KeyboardShortcutJobTests.ClickIn(button(w, Mirilix.Apple.Resources.Resources.StrOk));
 			});
-			Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
+			// the overlay preferences give offsets in picas, the added layer's 6 picas up
+			var (units, up) = Launched.OnMain(() => (APreferences.Keg.OverlayPagesOffsetUnits, APreferences.Keg.OverlayPagesOffsetY));
+			try
+			{
+				Launched.OnMain(() => { APreferences.Keg.OverlayPagesOffsetUnits = 3; APreferences.Keg.OverlayPagesOffsetY = 6; });
+				Launched.OnMain(() => Canvas.Run("Document.OverlayPages"));
+			}
+			finally
+			{
+				Launched.OnMain(() => { APreferences.Keg.OverlayPagesOffsetUnits = units; APreferences.Keg.OverlayPagesOffsetY = up; });
+			}
 			// the first two pages are a valid range: the Add Layer dialog took it and closed
 			Assert.False(refused);
 			for (int i = 0; i < 50 && Launched.OnMain(() => Launched.Core.ActiveDocument) == first; i++)
@@ -355,6 +365,8 @@ namespace ValviDor.Tests.Jobs
 				// the overlay page shows the base page's text and the added page's, not the deleted one's, each where its page has it
 				Assert.Equal(new[] { "Added doors", "Base walls" }, Launched.ShownText(saved).Order());
 				Assert.Equal(new[] { 72f, 72f }, "AB".Select(l => (float)Math.Round(result.Pages[0].TextData.Characters.First(c => c.Char == l).Rect.X)));
+				// and the added page's text lies 72 points (6 picas) above where the base page's lies
+				Assert.Equal(72, result.Pages[0].TextData.Characters.First(c => c.Char == 'A').Rect.Y - result.Pages[0].TextData.Characters.First(c => c.Char == 'B').Rect.Y, 2.5);
 			}
 			finally
 			{
