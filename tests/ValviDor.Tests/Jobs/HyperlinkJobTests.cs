@@ -126,6 +126,19 @@ namespace ValviDor.Tests.Jobs
 				Assert.Contains("Open https://example.com/plans", opened);
 				Launched.OnMain(() => Canvas.ClickAt(jump.CenterPoint.X, jump.CenterPoint.Y));
 				Assert.Equal(3, Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex));
+				// a link (as a file made elsewhere holds it) naming the file beside this one by its bare name: a click opens that file
+				Launched.OnMain(() =>
+				{
+					var sibling = (AnnotationHyperlink)doc.DocCatalog.Pages[3].Annotations.Add(AnnotationTypeEnu.Hyperlink);
+					sibling.RectangleF = new BBRectangleF(100, 500, 80, 30);
+					var goToR = (ActionGoToR)AAction.CreateAction(doc, AAction.ActionTypeEnu.GoToR);
+					goToR.FileName = "other.pdf";
+					sibling.ActionClick = goToR;
+					sibling.Rebuild();
+				});
+				Launched.OnMain(() => Canvas.ClickAt(140, 515));
+				other = Launched.OnMain(() => Launched.Core.ActiveDocument);
+				Assert.Equal(otherPath, Launched.OnMain(() => other.FullFileName));
 			}
 			finally
 			{
