@@ -541,6 +541,11 @@ namespace ValviDor.Tests.Markups
 			// a Number column and a Room column imported from a file as opening it does; the value typed in Cost's cell
 			// shows (Room, after it, left empty), the Colour column shows the markup's colour; they and the status read
 			// back from the saved file, whose CSV summary lists the markup
+			// (first a column file that is not well-formed XML, opened: the invalid-file alert tells of it, no column is added)
+			string bad = Path.Combine(Launched.Files, "columns-bad.xml");
+			File.WriteAllText(bad, "<MirilixUserDefinedColumns><Columns>");
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrOk);
+			Assert.Contains(string.Format(Mirilix.Apple.Resources.Resources.StrXNotValidCustomColumnXMLFile, "columns-bad.xml"), Launched.Printed(() => Launched.Open(bad)));
 			string columns = Path.Combine(Launched.Files, "columns.xml");
 			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /><Column Name=\"Room\" DisplayOrder=\"1\" /></Columns></MirilixUserDefinedColumns>");
 			Launched.Open(columns);
