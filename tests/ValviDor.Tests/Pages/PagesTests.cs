@@ -210,6 +210,22 @@ namespace ValviDor.Tests.Pages
 			Assert.Equal(new[] { (specific, "3", Strings.StrAfter, false), (specific, "3", Strings.StrAfter, true) }, shown);
 			Assert.Equal((2, false), (doc.Pages.Count, doc.IsDirty));
 			CloseAll();
+
+			// before the first page, Interleave Pages ticked, two files picked together: their pages take turns, in the
+			// order picked, before each old page
+			doc = Launched.Open(Launched.WriteTextPdf("interleave3.pdf", Enumerable.Range(1, 3).Select(i => (612, 792, 0, new[] { "Old " + i })).ToArray()));
+			NSApplication.QueueAnswers(Launched.WriteTextPdf("fronts.pdf", (612, 792, 0, new[] { "Front 1" }), (612, 792, 0, new[] { "Front 2" }))
+				+ ";" + Launched.WriteTextPdf("backs.pdf", (612, 792, 0, new[] { "Back 1" }), (612, 792, 0, new[] { "Back 2" })));
+			NSApplication.QueueModalAnswer(w =>
+			{
+				InsertAt(0, 0, "")(w);
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<NSButton>(((InsertPagesDialog)w).InterleavePages, b => true));
+				Jobs.KeyboardShortcutJobTests.Type("\r");
+			});
+			Run("Document.InsertPages");
+			Launched.OnMain(() => doc.Save());
+			Assert.Equal(new[] { "Front 1", "Back 1", "Old 1", "Front 2", "Back 2", "Old 2", "Old 3" }, Launched.ShownText(doc.FullFileName));
+			CloseAll();
 		}
 	
 		[Fact]
