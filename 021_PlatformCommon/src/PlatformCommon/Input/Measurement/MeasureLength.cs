@@ -276,6 +276,7 @@ namespace PlatformCommon.Input.Measurement
                 || oState == InteractionState.Tapped)
             {
                 // allow multiple panning drags in SAD mode
+                UpdateMeasurementTotals();
                 CurrentInteractionState = InteractionState.None;
 
                 // The annotation is made after the state goes to None, so the length has already
