@@ -359,14 +359,16 @@ namespace Mac.Common.Dialogs.HeadersFooters
             this.NeedsDisplay = true;
         }
 
+        private string CurrentFamily => _viewModel.CurrentFontIndex >= 0 ? _viewModel.FontList.Items [_viewModel.CurrentFontIndex].ButtonDisplayTitle : _viewModel.Manager.CurrentItem.FontItem.FamilyName;
+
         /// <summary>
         /// True only when the lookup for bold and italic together returns a face of the same
         /// family; a fallback to another family counts as unsupported.
         /// </summary>
         private bool SupportsBoldAndItalic()
         {
-            AFontItem fontItem = _viewModel.Manager.LookupFontItem ( _viewModel.FontList.Items[ _viewModel.CurrentFontIndex ].ButtonDisplayTitle, true, true);
-            return fontItem.Bold && fontItem.Italic && fontItem.FamilyName == _viewModel.FontList.Items [ _viewModel.CurrentFontIndex].ButtonDisplayTitle;
+            AFontItem fontItem = _viewModel.Manager.LookupFontItem ( CurrentFamily, true, true);
+            return fontItem.Bold && fontItem.Italic && fontItem.FamilyName == CurrentFamily;
         }
 
         /// <summary>
@@ -375,14 +377,14 @@ namespace Mac.Common.Dialogs.HeadersFooters
         /// </summary>
         private bool SupportsBold ()
         {
-            AFontItem fontItem = _viewModel.Manager.LookupFontItem (_viewModel.FontList.Items [_viewModel.CurrentFontIndex].ButtonDisplayTitle, true, false);
-            return fontItem.Bold && fontItem.FamilyName == _viewModel.FontList.Items [_viewModel.CurrentFontIndex].ButtonDisplayTitle;
+            AFontItem fontItem = _viewModel.Manager.LookupFontItem (CurrentFamily, true, false);
+            return fontItem.Bold && fontItem.FamilyName == CurrentFamily;
         }
 
         private bool SupportsItalic ()
         {
-            AFontItem fontItem = _viewModel.Manager.LookupFontItem (_viewModel.FontList.Items [_viewModel.CurrentFontIndex].ButtonDisplayTitle, false, true);
-            return fontItem.Italic && fontItem.FamilyName == _viewModel.FontList.Items [_viewModel.CurrentFontIndex].ButtonDisplayTitle;
+            AFontItem fontItem = _viewModel.Manager.LookupFontItem (CurrentFamily, false, true);
+            return fontItem.Italic && fontItem.FamilyName == CurrentFamily;
         }
 
         /// <summary>
