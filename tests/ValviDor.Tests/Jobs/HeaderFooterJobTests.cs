@@ -22,6 +22,7 @@ namespace ValviDor.Tests.Jobs
 			var pages = new System.Collections.Generic.List<int>();
 			string shown = null;
 			string[] boxes = null;
+			(string, float, float) saved = default;
 			try
 			{
 				NSApplication.QueueModalAnswer(w =>
@@ -74,6 +75,11 @@ namespace ValviDor.Tests.Jobs
 						});
 						edit.ActiveEditor = HeaderTextEditorPosition.LowerRight;
 						edit.BatesNumberButtonCommand.Execute(null);
+						// the settings saved under a name: Save… clicked at its place, the name typed into its sheet with Return
+						KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrSaveEllipsis));
+						KeyboardShortcutJobTests.Type("Plans\r");
+						var item = vm.HeaderFooterManager.CurrentItem;
+						saved = (item.PageHeaders[1].Template, item.GetMarginsTop(true), item.FontSize);
 						// OK clicked at its place: the dialog applies them on its worker and closes
 						KeyboardShortcutJobTests.ClickIn(BookmarkJobTests.Find<NSButton>(w.ContentView, b => b.Title == Mirilix.Apple.Resources.Resources.StrOk));
 					}
@@ -96,6 +102,24 @@ namespace ValviDor.Tests.Jobs
 				Assert.Contains("<Text>" + date + "</Text>", records[1]);
 				Assert.Contains("<Text>ABC000100</Text>", records[1]);
 				Assert.Contains("<Text>ABC000101</Text>", records[2]);
+				// the saved settings come back, their templates, margins and size, when the record the profile keeps them in
+				// is read by the next start
+				var restored = Launched.OnMain(() =>
+				{
+					var text = new System.IO.StringWriter();
+					using (var writer = new System.Xml.XmlTextWriter(text))
+					{
+						writer.WriteStartElement("Record");
+						((global::PlatformCommon.Support.HeaderFooter.HeaderFooterManager)feature.ViewModel.HeaderFooterManager).SaveUserSettings(writer);
+						writer.WriteEndElement();
+					}
+					var next = new global::PlatformCommon.Support.HeaderFooter.HeaderFooterManager();
+					next.LoadUserSettings(System.Xml.Linq.XElement.Parse(text.ToString()));
+					next.SetItem(next.HeaderFooterItemNames.IndexOf("Plans"), "Plans");
+					return (next.CurrentItem.PageHeaders[1]?.Template, next.CurrentItem.GetMarginsTop(true), next.CurrentItem.FontSize);
+				});
+				Assert.Contains("Plans Page", saved.Item1);
+				Assert.Equal(saved, restored);
 			}
 			finally
 			{
