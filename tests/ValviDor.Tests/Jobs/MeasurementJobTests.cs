@@ -46,6 +46,12 @@ namespace ValviDor.Tests.Jobs
 				Canvas.Click(100, 100); Canvas.Move(200, 100); Canvas.Click(200, 100);
 				Canvas.Click(100, 200); Canvas.Move(100, 300); Canvas.Click(100, 300);
 			});
+			// a third length started and pulled out, then left for another tool before its end is clicked, adds nothing to the
+			// running total
+			Func<float> running = () => Launched.OnMain(() => Launched.Core.MeasurementManager.MeasurementTotalsModel.TotalLength);
+			float measured = running();
+			Launched.OnMain(() => { Canvas.Click(300, 100); Canvas.Move(300, 300); Tool("MeasureArea"); });
+			Assert.Equal(measured, running());
 			Func<double> total = () => doc.Pages[0].Annotations.OfType<AnnotationLine>().Sum(a => a.GetLengthScaled());
 			Func<string> listed = () =>
 			{
