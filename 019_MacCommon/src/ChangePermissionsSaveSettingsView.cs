@@ -113,7 +113,7 @@ namespace Mac.Common
             ConstraintUtilities.SetComponentHeight(this, Label, COMPONENT_HEIGHT);
 
             ConstraintUtilities.SetPositionFromTop(this, PopUpButton, TOP_PADDING);
-            ConstraintUtilities.SetPositionToRightOfReference(this, Label, PopUpButton, CONTENT_PADDING);
+            ConstraintUtilities.SetPositionToRightOfReference(this, Label, PopUpButton, -CONTENT_PADDING);
             ConstraintUtilities.SetComponentWidth(this, PopUpButton, POPUP_WIDTH);
             ConstraintUtilities.SetComponentHeight(this, PopUpButton, COMPONENT_HEIGHT);
 
