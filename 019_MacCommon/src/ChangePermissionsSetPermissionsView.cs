@@ -105,7 +105,7 @@ namespace Mac.Common
 
 			// Offset of 1 sets the pop-up one point below the top of the checkbox it sits beside.
 			ConstraintUtilities.SetPositionFromTop(this, PrintingCombo, 1);
-			ConstraintUtilities.SetPositionToRightOfReference(this, PrintingCheck, PrintingCombo, CONTENT_PADDING);
+			ConstraintUtilities.SetPositionToRightOfReference(this, PrintingCheck, PrintingCombo, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, PrintingCombo, COMBO_WIDTH);
 			ConstraintUtilities.SetComponentHeight(this, PrintingCombo, COMPONENT_HEIGHT);
 
@@ -115,7 +115,7 @@ namespace Mac.Common
 			ConstraintUtilities.SetComponentHeight(this, ChangesCheck, COMPONENT_HEIGHT);
 
 			ConstraintUtilities.SetPositionBelowReference(this, PrintingCheck, ChangesCombo, CONTENT_PADDING);
-			ConstraintUtilities.SetPositionToRightOfReference(this, ChangesCheck, ChangesCombo, CONTENT_PADDING);
+			ConstraintUtilities.SetPositionToRightOfReference(this, ChangesCheck, ChangesCombo, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, ChangesCombo, COMBO_WIDTH);
 			ConstraintUtilities.SetComponentHeight(this, ChangesCombo, COMPONENT_HEIGHT);
 
