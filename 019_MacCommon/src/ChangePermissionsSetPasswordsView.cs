@@ -164,9 +164,9 @@ namespace Mac.Common
 		}
 
 		/// <summary>
-		/// Field rows align under their checkbox; each confirm label is pulled CONTENT_PADDING back
-		/// over the trailing edge of the field before it, and the message line spans the full
-		/// width.
+		/// Field rows align under their checkbox; in each row the label, field, confirm label and
+		/// confirm field follow one another CONTENT_PADDING apart, and the message line spans the
+		/// full width.
 		/// </summary>
 		private void SetConstraints()
 		{
@@ -180,19 +180,19 @@ namespace Mac.Common
 			ConstraintUtilities.SetComponentHeight(this, OpenPasswordLabel, COMPONENT_HEIGHT);
 
 			ConstraintUtilities.SetPositionBelowReference(this, RequireCheckBox, OpenPasswordField, CONTENT_PADDING);
-			ConstraintUtilities.SetPositionToRightOfReference(this, OpenPasswordLabel, OpenPasswordField, CONTENT_PADDING);
+			ConstraintUtilities.SetPositionToRightOfReference(this, OpenPasswordLabel, OpenPasswordField, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, OpenPasswordField, FIELD_WIDTH);
 			ConstraintUtilities.SetComponentHeight(this, OpenPasswordField, COMPONENT_HEIGHT);
 
 			ConstraintUtilities.SetPositionBelowReference(this, RequireCheckBox, OpenConfirmLabel, CONTENT_PADDING);
-			// Negative offset puts the confirm label 5 points left of the field's right edge
-			// rather than after it.
+			// A negative offset, as ConstraintUtilities takes it, leaves a 5-point gap after the
+			// field.
 			ConstraintUtilities.SetPositionToRightOfReference(this, OpenPasswordField, OpenConfirmLabel, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, OpenConfirmLabel, _confirmWidth);
 			ConstraintUtilities.SetComponentHeight(this, OpenConfirmLabel, COMPONENT_HEIGHT);
 
 			ConstraintUtilities.SetPositionBelowReference(this, RequireCheckBox, OpenConfirmField, CONTENT_PADDING);
-			ConstraintUtilities.SetPositionToRightOfReference(this, OpenConfirmLabel, OpenConfirmField, CONTENT_PADDING);
+			ConstraintUtilities.SetPositionToRightOfReference(this, OpenConfirmLabel, OpenConfirmField, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, OpenConfirmField, FIELD_WIDTH);
 			ConstraintUtilities.SetComponentHeight(this, OpenConfirmField, COMPONENT_HEIGHT);
 
@@ -208,7 +208,7 @@ namespace Mac.Common
 			ConstraintUtilities.SetComponentHeight(this, MasterPasswordLabel, COMPONENT_HEIGHT);
 
 			ConstraintUtilities.SetPositionBelowReference(this, EnableCheckBox, MasterPasswordField, CONTENT_PADDING);
-			ConstraintUtilities.SetPositionToRightOfReference(this, MasterPasswordLabel, MasterPasswordField, CONTENT_PADDING);
+			ConstraintUtilities.SetPositionToRightOfReference(this, MasterPasswordLabel, MasterPasswordField, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, MasterPasswordField, FIELD_WIDTH);
 			ConstraintUtilities.SetComponentHeight(this, MasterPasswordField, COMPONENT_HEIGHT);
 
@@ -218,7 +218,7 @@ namespace Mac.Common
 			ConstraintUtilities.SetComponentHeight(this, MasterConfirmLabel, COMPONENT_HEIGHT);
 
 			ConstraintUtilities.SetPositionBelowReference(this, EnableCheckBox, MasterConfirmField, CONTENT_PADDING);
-			ConstraintUtilities.SetPositionToRightOfReference(this, MasterConfirmLabel, MasterConfirmField, CONTENT_PADDING);
+			ConstraintUtilities.SetPositionToRightOfReference(this, MasterConfirmLabel, MasterConfirmField, -CONTENT_PADDING);
 			ConstraintUtilities.SetComponentWidth(this, MasterConfirmField, FIELD_WIDTH);
 			ConstraintUtilities.SetComponentHeight(this, MasterConfirmField, COMPONENT_HEIGHT);
 
