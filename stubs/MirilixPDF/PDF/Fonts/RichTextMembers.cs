@@ -509,6 +509,8 @@ namespace Mirilix.PDF.Fonts.Cache.FontItem
 		{
 			if (pNode == null)
 				return null;
+			// SaveSettings writes its own <Font> element inside the one the caller opened.
+			pNode = pNode.Element ("Font") ?? pNode;
 			bool.TryParse ((string) pNode.Attribute ("Bold"), out var bold);
 			bool.TryParse ((string) pNode.Attribute ("Italic"), out var italic);
 			return new StandardFontItem ((string) pNode.Attribute ("Family") ?? string.Empty, bold, italic);
