@@ -10,6 +10,8 @@ namespace PlatformCommon.Preferences
 		/// </summary>
 		public const string KEY = "Grid & Snap";
 
+		private GridSnapPreferencesViewModel viewModel;
+
 		public GridSnapPreferencesEntity()
 		{
 		}
@@ -21,8 +23,8 @@ namespace PlatformCommon.Preferences
 		
 		public IPreferencesPanelViewModel ViewModel
 		{
-			// A new view model is built on every read, so state does not carry between reads.
-			get { return new GridSnapPreferencesViewModel(); }
+			// The view model is built on the first read and reused, so edits carry between reads.
+			get { return viewModel ?? (viewModel = new GridSnapPreferencesViewModel()); }
 		}
 	}
 }
