@@ -240,6 +240,12 @@ namespace ValviDor.Tests.Markups
 			var image = Assert.IsType<AnnotationBBImage>(Assert.Single(doc.Pages[0].Annotations));
 			Assert.Equal(4, image.Rect.Width, 1.0);
 			Assert.Equal(4, image.Rect.Height, 1.0);
+			// a click whose hand slipped a point before the release is a click too: the image at its own size, not a sliver
+			AppKit.NSApplication.QueueAnswers(png);
+			Run("Markup.Image");
+			Drag(new BBPointF(300, 300), new BBPointF(301, 300));
+			image = Assert.IsType<AnnotationBBImage>(doc.Pages[0].Annotations.Last());
+			Assert.Equal((4f, 4f), ((float)Math.Round(image.Rect.Width), (float)Math.Round(image.Rect.Height)));
 			Close(doc);
 		}
 
@@ -535,6 +541,11 @@ namespace ValviDor.Tests.Markups
 			// a Number column and a Room column imported from a file as opening it does; the value typed in Cost's cell
 			// shows (Room, after it, left empty), the Colour column shows the markup's colour; they and the status read
 			// back from the saved file, whose CSV summary lists the markup
+			// (first a column file that is not well-formed XML, opened: the invalid-file alert tells of it, no column is added)
+			string bad = Path.Combine(Launched.Files, "columns-bad.xml");
+			File.WriteAllText(bad, "<MirilixUserDefinedColumns><Columns>");
+			AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrOk);
+			Assert.Contains(string.Format(Mirilix.Apple.Resources.Resources.StrXNotValidCustomColumnXMLFile, "columns-bad.xml"), Launched.Printed(() => Launched.Open(bad)));
 			string columns = Path.Combine(Launched.Files, "columns.xml");
 			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /><Column Name=\"Room\" DisplayOrder=\"1\" /></Columns></MirilixUserDefinedColumns>");
 			Launched.Open(columns);
@@ -835,6 +846,25 @@ namespace ValviDor.Tests.Markups
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }).RunModal());
 			Assert.Equal(new[] { global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Current, global::PlatformCommon.PageRangeViewModel.RangeTypeEnum.Custom }, chosen);
 			Assert.DoesNotContain("check the wall", File.ReadAllText(Path.Combine(Launched.Files, "summary-page2.csv")));
+			// Include Measurement Units ticked and Markups & Totals picked (clicked at their places): the totals row has as many cells
+			// as the markup's row, a blank one under each measurement's units (the choices, kept in the preferences, put back after)
+			var (units, totals) = (APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle);
+			AppKit.NSApplication.QueueModalAnswer(w =>
+			{
+				var box = Jobs.BookmarkJobTests.Find<global::Mac.Common.CheckmarkLabelView>(w.ContentView, c => c.Label.StringValue == Mirilix.Apple.Resources.Resources.StrIncludeMeasurementUnits);
+				if (!box.State)
+					Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSButton>(box, b => true));
+				AppKit.NSApplication.QueueAnswers(Mirilix.Apple.Resources.Resources.StrMarkupsTotals);
+				Jobs.KeyboardShortcutJobTests.ClickIn(Jobs.BookmarkJobTests.Find<AppKit.NSPopUpButton>(w.ContentView, p => p.IndexOfItem(Mirilix.Apple.Resources.Resources.StrMarkupsTotals) >= 0));
+				AppKit.NSApplication.QueueAnswers(Path.Combine(Launched.Files, "summary-totals.csv"));
+				((global::Mac.Common.CSVSummaryDialog)w).OkPressed();
+			});
+			Launched.OnMain(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
+				{ CurrentPageCount = 2, CurrentPageIndex = 0 }).RunModal());
+			(APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle) = (units, totals);
+			string cells = "\"" + System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + "\"";
+			var rows = File.ReadAllLines(Path.Combine(Launched.Files, "summary-totals.csv")).Select(l => l.Split(cells).Length).ToArray();
+			Assert.Equal(new[] { rows[0], rows[0] }, rows);
 			string xml = Summarize(() => new global::Mac.Common.XMLSummaryDialog("XML", new global::PlatformCommon.XMLSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }), Path.Combine(Launched.Files, "summary.xml"));
 			Assert.Contains("Document=\"" + Path.GetFileName(doc.FullFileName) + "\"", xml);
