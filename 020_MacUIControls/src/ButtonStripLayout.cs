@@ -38,7 +38,7 @@ namespace MacUIControls
         public void AddConstraints(List<NSButton> pButtons)
         {
             // Reset must run before any button is added, because subclasses rebuild their running
-            // offset or index here.
+            // offset here.
             Reset(pButtons);
             foreach (var oButton in pButtons)
             {
@@ -147,7 +147,6 @@ namespace MacUIControls
     {
         #region Member Variables
 
-        private int m_iButtonIndex;
         private float m_fTotalButtonLength;
         private float m_fPrecedingLength;
 
@@ -163,7 +162,6 @@ namespace MacUIControls
 
         public override void Reset(List<NSButton> pButtons)
         {
-            m_iButtonIndex = 0;
             m_fTotalButtonLength = 0;
             m_fPrecedingLength = 0;
 
@@ -188,11 +186,6 @@ namespace MacUIControls
 
             NSLayoutConstraint oC = NSLayoutConstraint.Create(pButton, NSLayoutAttribute.Left, NSLayoutRelation.Equal, m_oButtonView, NSLayoutAttribute.CenterX, 1, fOffset);
             m_oButtonView.AddConstraint(oC);
-
-
-            // The index counts the buttons placed; the offset comes from the widths before this
-            // button, so the first starts at the left end of the strip.
-            m_iButtonIndex++;
         }
 
         #endregion // Public Methods
