@@ -271,11 +271,13 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         {
             var doc = m_oUndoDocument.Document;
 
+            // With no document, nothing is written and no slot is taken, so a later write
+            // appends it.
+            if (doc == null)
+                return;
+
             if (m_oRecoverDocStreamPos == -1)
             {
-                // With no document, no slot is taken yet, so a later write appends it.
-                if (doc == null)
-                    return;
                 RECOVER_DOC_STREAM.Seek(0, SeekOrigin.End);
                 m_oRecoverDocStreamPos = RECOVER_DOC_STREAM.Position;
                 // A new slot has no stored file details yet, so the full record is written
@@ -284,10 +286,6 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             }
             else
                 RECOVER_DOC_STREAM.Seek(m_oRecoverDocStreamPos, SeekOrigin.Begin);
-
-            // With no document, nothing is written.
-            if (doc == null)
-                return;
 
             string sFilePath = doc.LocalFileName;
             var cloudDocument = doc.DMSDocument as Mirilix.Framework.Doc.Interface.ACloudStorageDocument;
