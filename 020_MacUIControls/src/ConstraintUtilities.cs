@@ -422,8 +422,8 @@ namespace MacUIControls
 		/// <summary>
 		/// Builds a row or column of constraints into pFacilitator.Contraints without activating
 		/// them. The caller adds or activates the list. Parent, Views and Contraints must be set
-		/// beforehand, and Views must contain at least one view of type T. Otherwise firstView is
-		/// null and reading its Frame throws.
+		/// beforehand, and Views must contain at least one visible view of type T. Otherwise
+		/// firstView is null and reading its Frame throws.
 		/// </summary>
 		public static void LayoutControlsLinearly<T, U>(ILayoutFacilitator<U> pFacilitator) where T : NSView where U : class
 		{
