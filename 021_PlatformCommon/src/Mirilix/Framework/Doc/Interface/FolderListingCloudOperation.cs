@@ -188,8 +188,9 @@ namespace Mirilix.Framework.Doc.Interface
                 eSortOrder = SortOrder.None;
             }
 
-            // Directories always come before files; each group is sorted on its own.
-            pDocuments.Contents = Sort(m_oDirectories, eSortOrder);
+            // Directories always come before files; each group is sorted on its own. Contents is a
+            // copy, so a recursive pass leaves the shared directory list without files.
+            pDocuments.Contents = new List<ACloudStorageDocument>(Sort(m_oDirectories, eSortOrder));
             pDocuments.Contents.AddRange(Sort(m_oFiles, eSortOrder));
             sw.Stop();
             LoggerUtilities.Logger.Log("DirectoryCallback: " + sw.ElapsedMilliseconds);
