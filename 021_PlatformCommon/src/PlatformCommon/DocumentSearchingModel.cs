@@ -194,8 +194,8 @@ namespace PlatformCommon
             get { return _searchResults; }
             set
             {
-                //on set check to make sure a canceled search did not just complete
-                // in which case results should not be set and event should not fire
+                //a finished search sets its own results in RecursiveSearchTask; here results are
+                // set and the event fires only if the last search task was not canceled before it ran
                 if (_searchTask != null && !_searchTask.IsCanceled)
                 {
                     _searchResults = value;
