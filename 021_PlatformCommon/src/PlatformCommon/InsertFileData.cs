@@ -200,15 +200,13 @@ namespace PlatformCommon
 		InsertFileData							oIFDBase		= pIFDBase as InsertFileData;
 
 		// Both this object and the base need a layer item for a placement; without one the page is
-		// inserted untransformed.
+		// inserted untransformed. oIFDBase is null when pIFDBase is some other IInsertLayerData type.
 		if ( m_oDocumentLayerItem == null || oIFDBase == null )
 		{
 			return BBMatrix.Identity;
 		}
 
 
-		// oIFDBase is null when pIFDBase is some other IInsertLayerData type, and the page is
-		// then inserted untransformed.
 		return m_oDocumentLayerItem.BuildTransform( oIFDBase.DocumentLayerItem, Document, pBasePageIndex, pPageIndex, pAddToActivePage );
 	}//end -BuildTransform
 
