@@ -235,7 +235,7 @@ namespace PlatformCommon.ToolChest
             }
 
             // A missing file, or one that fails to load, is recreated from the current set, which
-            // may hold items added before the failure.
+            // holds every item that could be read.
             if (!bLoaded)
             {
                 this.SaveToFile(pToolSet);
