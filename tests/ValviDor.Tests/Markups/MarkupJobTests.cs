@@ -848,7 +848,7 @@ namespace ValviDor.Tests.Markups
 			Assert.DoesNotContain("check the wall", File.ReadAllText(Path.Combine(Launched.Files, "summary-page2.csv")));
 			// Include Measurement Units ticked and Markups & Totals picked (clicked at their places): the totals row has as many cells
 			// as the markup's row, a blank one under each measurement's units (the choices, kept in the preferences, put back after)
-			var (units, totals) = (APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle);
+			var (units, totals) = Launched.OnMain(() => (APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle));
 			AppKit.NSApplication.QueueModalAnswer(w =>
 			{
 				var box = Jobs.BookmarkJobTests.Find<global::Mac.Common.CheckmarkLabelView>(w.ContentView, c => c.Label.StringValue == Mirilix.Apple.Resources.Resources.StrIncludeMeasurementUnits);
@@ -861,7 +861,7 @@ namespace ValviDor.Tests.Markups
 			});
 			Launched.OnMain(() => new global::Mac.Common.CSVSummaryDialog("CSV", new global::PlatformCommon.CSVSummaryViewModel(new global::Mac.Common.MacSummaryDialogService())
 				{ CurrentPageCount = 2, CurrentPageIndex = 0 }).RunModal());
-			(APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle) = (units, totals);
+			Launched.OnMain(() => { (APreferences.Keg.MarkupSummaryIncludeMeasurementUnits, APreferences.Keg.MarkupSummaryIncludeTotalsStyle) = (units, totals); });
 			string cells = "\"" + System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + "\"";
 			var rows = File.ReadAllLines(Path.Combine(Launched.Files, "summary-totals.csv")).Select(l => l.Split(cells).Length).ToArray();
 			Assert.Equal(new[] { rows[0], rows[0] }, rows);
