@@ -359,16 +359,14 @@ namespace Mac.Common.Dialogs.HeadersFooters
             this.NeedsDisplay = true;
         }
 
-        private string CurrentFamily => _viewModel.CurrentFontIndex >= 0 ? _viewModel.FontList.Items [_viewModel.CurrentFontIndex].ButtonDisplayTitle : _viewModel.Manager.CurrentItem.FontItem.FamilyName;
-
         /// <summary>
         /// True only when the lookup for bold and italic together returns a face of the same
         /// family; a fallback to another family counts as unsupported.
         /// </summary>
         private bool SupportsBoldAndItalic()
         {
-            AFontItem fontItem = _viewModel.Manager.LookupFontItem ( CurrentFamily, true, true);
-            return fontItem.Bold && fontItem.Italic && fontItem.FamilyName == CurrentFamily;
+            AFontItem fontItem = _viewModel.Manager.LookupFontItem ( _viewModel.CurrentFamily, true, true);
+            return fontItem.Bold && fontItem.Italic && fontItem.FamilyName == _viewModel.CurrentFamily;
         }
 
         /// <summary>
@@ -377,14 +375,14 @@ namespace Mac.Common.Dialogs.HeadersFooters
         /// </summary>
         private bool SupportsBold ()
         {
-            AFontItem fontItem = _viewModel.Manager.LookupFontItem (CurrentFamily, true, false);
-            return fontItem.Bold && fontItem.FamilyName == CurrentFamily;
+            AFontItem fontItem = _viewModel.Manager.LookupFontItem (_viewModel.CurrentFamily, true, false);
+            return fontItem.Bold && fontItem.FamilyName == _viewModel.CurrentFamily;
         }
 
         private bool SupportsItalic ()
         {
-            AFontItem fontItem = _viewModel.Manager.LookupFontItem (CurrentFamily, false, true);
-            return fontItem.Italic && fontItem.FamilyName == CurrentFamily;
+            AFontItem fontItem = _viewModel.Manager.LookupFontItem (_viewModel.CurrentFamily, false, true);
+            return fontItem.Italic && fontItem.FamilyName == _viewModel.CurrentFamily;
         }
 
         /// <summary>

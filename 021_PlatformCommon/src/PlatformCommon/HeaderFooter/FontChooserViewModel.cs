@@ -45,6 +45,12 @@ namespace PlatformCommon.HeaderFooter
             set { _currentFontIndex = value; NotifyPropertyChanged("CurrentFontIndex"); }
         }
 
+        /// <summary>
+        /// The family chosen in FontList, or the current item's family when none of the list is
+        /// chosen (index -1).
+        /// </summary>
+        public string CurrentFamily => CurrentFontIndex >= 0 ? FontList.Items[CurrentFontIndex].ButtonDisplayTitle : Manager.CurrentItem.FontItem.FamilyName;
+
         public int CurrentFontSizeIndex
         {
             get { return _currentFontSizeIndex; }

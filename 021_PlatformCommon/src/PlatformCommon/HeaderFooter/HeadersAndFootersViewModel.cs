@@ -483,7 +483,7 @@ namespace PlatformCommon.HeaderFooter
             if (_ignorePropertyChangedEvents)
                 return;
             //Need to set the font attributes together and not separately
-            string fontFamily = FontViewModel.CurrentFontIndex >= 0 ? FontViewModel.FontList.Items[FontViewModel.CurrentFontIndex].ButtonDisplayTitle : HeaderFooterManager.CurrentItem.FontItem.FamilyName;
+            string fontFamily = FontViewModel.CurrentFamily;
             bool italic = FontViewModel.IsItalic;
             bool bold = FontViewModel.IsBold;
             switch (e.PropertyName)
