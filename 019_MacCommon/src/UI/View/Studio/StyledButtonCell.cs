@@ -201,9 +201,8 @@ namespace Mac.Common.UI.View.Studio
             get { return _lazyAttributedTitle.Value; }
             set {
                 // Only the plain text is kept; attributes of the assigned string are dropped in
-                // favour of TitleAttributes.
+                // favour of TitleAttributes. Setting Title rebuilds the cached attributed title.
                 Title = value?.Value ?? string.Empty;
-                InvalidateAttributedTitle();
             }
         }
 
