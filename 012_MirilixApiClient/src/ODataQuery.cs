@@ -52,7 +52,7 @@ namespace Mirilix.Api.Client
             return this;
         }
 
-        public string Serialialize()
+        public string Serialize()
         {
             var sb = new StringBuilder();
             var filterString = _filter.ToString();

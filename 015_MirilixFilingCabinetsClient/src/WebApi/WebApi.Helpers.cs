@@ -263,20 +263,18 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Disciplines");
             var content = await response.Content.ReadAsStringAsync();
             var responseShell = ProviderResponseMessage<Disciplinelist>(response, content);
-            var returnMsg = new FilingCabinetResponseMessage<IEnumerable<Discipline>>
+            return new FilingCabinetResponseMessage<IEnumerable<Discipline>>
             {
                 HttpResponseMessage = responseShell.HttpResponseMessage,
                 HttpError = responseShell.HttpError,
                 StatusCode = responseShell.StatusCode,
                 Content = responseShell.Content == null ? new List<Discipline>() : responseShell.Content.Items
             };
-
-            return returnMsg;
         }
 
         private static string CreateODataQuery(int skip, int top)
         {
-            return new ODataQuery().Skip(skip).Top(top).Serialialize();
+            return new ODataQuery().Skip(skip).Top(top).Serialize();
         }
     }
 }

@@ -55,7 +55,7 @@ namespace Mirilix.Api.Client
             return this;
         }
 
-        public string Serialialize()
+        public string Serialize()
         {
             var query = new StringBuilder();
             var filter = _filter.ToString();
