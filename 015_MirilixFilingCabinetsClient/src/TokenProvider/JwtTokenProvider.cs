@@ -32,7 +32,7 @@ namespace Mirilix.FilingCabinets.Client.TokenProvider
             var result = await context.AcquireTokenAsync(_resource, new ClientCredential(_clientId, _secret));
             // Copies the ADAL result into the library's own Token type so callers do not depend on
             // the ADAL types.
-            return new Token { AccessToken = result.AccessToken, AccessTokenType = result.AccessTokenType, ExipresOn = result.ExpiresOn, IdToken = result.IdToken, TenantId = result.TenantId };
+            return new Token { AccessToken = result.AccessToken, AccessTokenType = result.AccessTokenType, ExpiresOn = result.ExpiresOn, IdToken = result.IdToken, TenantId = result.TenantId };
         }
 
     }

@@ -22,10 +22,10 @@ namespace Mirilix.FilingCabinets.Client.TokenProvider
         /// </summary>
         public string AccessTokenType { get; set; }
         /// <summary>
-        /// Gets or sets ExipresOn.
-        /// ExipresOn is the time of expiry of the AccessToken.
+        /// Gets or sets ExpiresOn.
+        /// ExpiresOn is the time of expiry of the AccessToken.
         /// </summary>
-        public DateTimeOffset ExipresOn { get; internal set; }
+        public DateTimeOffset ExpiresOn { get; internal set; }
         /// <summary>
         /// Gets or sets IdToken.
         /// IdToken is used by the server side (web service) to validate the identity
