@@ -15,7 +15,7 @@ namespace ElriLio.UIControls
         /// <summary>
         /// Fixed intrinsic size; the button reports 21 by 21 whatever its image.
         /// </summary>
-        private static readonly CGSize MINIMUM_INTRISIC_SIZE = new CGSize(21, 21);
+        private static readonly CGSize MINIMUM_INTRINSIC_SIZE = new CGSize(21, 21);
         private NSTrackingArea _trackingArea;
         private BBStyledIconButtonCell _iconButtonCell;
         private bool _showsSelection;
@@ -127,7 +127,7 @@ namespace ElriLio.UIControls
 
         public IStyle Style { get; set; }
 
-        public override CGSize IntrinsicContentSize => MINIMUM_INTRISIC_SIZE;
+        public override CGSize IntrinsicContentSize => MINIMUM_INTRINSIC_SIZE;
 
         public bool ShowsSelection
         {
