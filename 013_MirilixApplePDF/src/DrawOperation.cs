@@ -38,7 +38,7 @@ namespace Mirilix.Apple.PDF
             _completionAction = completionHandler;
             _failureAction = failureActionHandler;
             QualityOfService = global::Foundation.NSQualityOfService.UserInteractive;
-            QueuePriority = DetermineQuueuePriority(request.Type);
+            QueuePriority = DetermineQueuePriority(request.Type);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Mirilix.Apple.PDF
         /// <summary>
         /// Determine queue priority and and qos
         /// </summary>
-        protected static NSOperationQueuePriority DetermineQuueuePriority(RenderRequestType type)
+        protected static NSOperationQueuePriority DetermineQueuePriority(RenderRequestType type)
         {
             // View requests go ahead of every other type in the serial queue; all others share
             // Low.

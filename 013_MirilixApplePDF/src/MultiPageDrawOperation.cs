@@ -24,7 +24,7 @@ namespace Mirilix.Apple.PDF
             _completionAction = completionHandler;
             _failureAction = failureActionHandler;
             QualityOfService = global::Foundation.NSQualityOfService.UserInteractive;
-            QueuePriority = DetermineQuueuePriority(requests.Type);
+            QueuePriority = DetermineQueuePriority(requests.Type);
         }
 
         /// <inheritdoc />
