@@ -22,7 +22,7 @@ namespace Mirilix.Apple.PDF
         /// Every cache file ends in this suffix, and startup cleanup only looks at files matching
         /// it.
         /// </summary>
-        private const string CACHED_FILE_SUFIX = ".tdl";
+        private const string CACHED_FILE_SUFFIX = ".tdl";
         /// <summary>
         /// Static but set by the constructor; GetFileSource needs the instance to exist first.
         /// </summary>
@@ -46,11 +46,11 @@ namespace Mirilix.Apple.PDF
         private LargeBitmapDiskCache()
         {
             // Errors creating the directory are ignored; later file access will fail instead.
-            var tempDrawLargeImageingFileDirPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Mirilix Software/Revu");
+            var tempDrawLargeImagingFileDirPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Mirilix Software/Revu");
             // Create this directory first. As long as it is clean, it will cause no problem.
             try
             {
-                System.IO.Directory.CreateDirectory(tempDrawLargeImageingFileDirPath);
+                System.IO.Directory.CreateDirectory(tempDrawLargeImagingFileDirPath);
             }
             catch (System.Exception)
             {
@@ -58,11 +58,11 @@ namespace Mirilix.Apple.PDF
 
             // A per-start prefix from the second-resolution clock, e.g. a start at 14:05:09 gives
             // ".../Revu/240315140509"; cleanup keeps files with this prefix.
-            CACHED_FILE_PREFIX = System.IO.Path.Combine(tempDrawLargeImageingFileDirPath, System.DateTime.Now.ToString("yyMMddHHmmss"));
+            CACHED_FILE_PREFIX = System.IO.Path.Combine(tempDrawLargeImagingFileDirPath, System.DateTime.Now.ToString("yyMMddHHmmss"));
 
             try
             {
-                var tempFiles = System.IO.Directory.GetFiles(tempDrawLargeImageingFileDirPath, ("*" + CACHED_FILE_SUFIX));
+                var tempFiles = System.IO.Directory.GetFiles(tempDrawLargeImagingFileDirPath, ("*" + CACHED_FILE_SUFFIX));
                 // Delete files left over from earlier sessions, looking at no more than about 100 files per start.
                 int count = 0;
                 foreach (var file in tempFiles)
@@ -104,7 +104,7 @@ namespace Mirilix.Apple.PDF
             s.Append(pImageIndex);
             s.Append('_');
             s.Append(pStripeIndex);
-            s.Append(CACHED_FILE_SUFIX);
+            s.Append(CACHED_FILE_SUFFIX);
             return UtilitiesFactory.Worker.CreateFileSourceFactory().Create(s.ToString(), false);
         }
     }
