@@ -23,7 +23,7 @@ namespace Mirilix.Common.Utilities.Authenticators
                     var result =
                         await
                             (await httpClient.GetAsync(configAddress)).Content.ReadAsStringAsync();
-                    return DeserializeOldConfigStream.TranlsateOldConfig(result);
+                    return DeserializeOldConfigStream.TranslateOldConfig(result);
                 }
             }
             catch (Exception ex)

@@ -9,7 +9,7 @@ namespace Mirilix.Common.Utilities.Authenticators
     /// </summary>
     public static class DeserializeOldConfigStream
     {
-        public static OpenIdConnectConfiguration TranlsateOldConfig(string json)
+        public static OpenIdConnectConfiguration TranslateOldConfig(string json)
         {
             var info = JsonConvert.DeserializeObject<OpenIdConnectConfigurationInfo>(json);
             if (info == null)
