@@ -413,7 +413,7 @@ namespace Mac.Common
             {
                 facilitator.Views = m_oSelectedTabs;
             }
-            facilitator.Contraints = m_oContraints;
+            facilitator.Constraints = m_oContraints;
             facilitator.Orientation = Mirilix.Foundation.Core.DockTabs.TabOrientation.Horizontal;
             facilitator.Padding = 0;
             ConstraintUtilities.LayoutControlsLinearly<ADocumentTab, ADocumentTab>(facilitator);

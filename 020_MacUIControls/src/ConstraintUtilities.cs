@@ -420,8 +420,8 @@ namespace MacUIControls
 		}
 
 		/// <summary>
-		/// Builds a row or column of constraints into pFacilitator.Contraints without activating
-		/// them. The caller adds or activates the list. Parent, Views and Contraints must be set
+		/// Builds a row or column of constraints into pFacilitator.Constraints without activating
+		/// them. The caller adds or activates the list. Parent, Views and Constraints must be set
 		/// beforehand, and Views must contain at least one visible view of type T. Otherwise
 		/// firstView is null and reading its Frame throws.
 		/// </summary>
@@ -433,14 +433,14 @@ namespace MacUIControls
 				// The row is anchored on the first view that is not hidden.
 				T firstView = pFacilitator.Views.FirstOrDefault(v => v is NSView nv && !nv.Hidden) as T;
 				var dictionary = NSMutableDictionary.FromObjectAndKey(firstView, new NSString("First"));
-				string layoutFormat = pFacilitator.BuildLayoutFormat(pFacilitator.Orientation, pFacilitator.Padding, pFacilitator.GetValueOrDefault(firstView.Frame.Width), pFacilitator.Height, pFacilitator.LeadingSace);
+				string layoutFormat = pFacilitator.BuildLayoutFormat(pFacilitator.Orientation, pFacilitator.Padding, pFacilitator.GetValueOrDefault(firstView.Frame.Width), pFacilitator.Height, pFacilitator.LeadingSpace);
 				NSLayoutConstraint[] horzConstraints = NSLayoutConstraint.FromVisualFormat(layoutFormat, 0, new NSDictionary(), dictionary);
-				pFacilitator.Contraints.AddRange(horzConstraints);
+				pFacilitator.Constraints.AddRange(horzConstraints);
 
 				// The parent takes the height of the first view. Every visible view below gets the
 				// same equality, so all visible views share the parent's height.
 				NSLayoutConstraint firstHeightConstraint = NSLayoutConstraint.Create(pFacilitator.Parent, NSLayoutAttribute.Height, NSLayoutRelation.Equal, firstView, NSLayoutAttribute.Height, 1.0f, 0);
-				pFacilitator.Contraints.Add(firstHeightConstraint);
+				pFacilitator.Constraints.Add(firstHeightConstraint);
 
 				T previous = null;
 
@@ -454,10 +454,10 @@ namespace MacUIControls
 					{
 						//make it vertically centered to parent
 						NSLayoutConstraint verticalConstraint = NSLayoutConstraint.Create(pFacilitator.Parent, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, current, NSLayoutAttribute.CenterY, 1.0f, 0);
-						pFacilitator.Contraints.Add(verticalConstraint);
+						pFacilitator.Constraints.Add(verticalConstraint);
 
 						NSLayoutConstraint heightConstraint = NSLayoutConstraint.Create(pFacilitator.Parent, NSLayoutAttribute.Height, NSLayoutRelation.Equal, current, NSLayoutAttribute.Height, 1.0f, 0);
-						pFacilitator.Contraints.Add(heightConstraint);
+						pFacilitator.Constraints.Add(heightConstraint);
 
 						if (previous != null)
 						{
@@ -467,8 +467,8 @@ namespace MacUIControls
 							string horzFormat = string.Format(CultureInfo.InvariantCulture, "[Current(=={0})]", pFacilitator.GetValueOrDefault(current.Frame.Width));
 							NSLayoutConstraint[] layoutHorzConst = NSLayoutConstraint.FromVisualFormat("[Previous][Current]", 0, new NSDictionary(), constraintDictionary);
 							NSLayoutConstraint[] widthConst = NSLayoutConstraint.FromVisualFormat(horzFormat, 0, new NSDictionary(), constraintDictionary);
-							pFacilitator.Contraints.AddRange(layoutHorzConst);
-							pFacilitator.Contraints.AddRange(widthConst);
+							pFacilitator.Constraints.AddRange(layoutHorzConst);
+							pFacilitator.Constraints.AddRange(widthConst);
 						}
 						previous = current;
 					}
@@ -481,12 +481,12 @@ namespace MacUIControls
 				var dictionary = NSMutableDictionary.FromObjectAndKey(firstView, new NSString("First"));
 				// The view is passed as U so that an overriding GetValueOrDefault can choose a
 				// per-view size.
-				string layoutFormat = pFacilitator.BuildLayoutFormat(pFacilitator.Orientation, pFacilitator.Padding, pFacilitator.GetValueOrDefault(firstView.Frame.Width, firstView as U), pFacilitator.Height, pFacilitator.LeadingSace);
+				string layoutFormat = pFacilitator.BuildLayoutFormat(pFacilitator.Orientation, pFacilitator.Padding, pFacilitator.GetValueOrDefault(firstView.Frame.Width, firstView as U), pFacilitator.Height, pFacilitator.LeadingSpace);
 				NSLayoutConstraint[] vertContraints = NSLayoutConstraint.FromVisualFormat(layoutFormat, 0, new NSDictionary(), dictionary);
-				pFacilitator.Contraints.AddRange(vertContraints);
+				pFacilitator.Constraints.AddRange(vertContraints);
 
 				NSLayoutConstraint firstWidthConstraint = NSLayoutConstraint.Create(pFacilitator.Parent, NSLayoutAttribute.Width, NSLayoutRelation.Equal, firstView, NSLayoutAttribute.Width, 1.0f, 0);
-				pFacilitator.Contraints.Add(firstWidthConstraint);
+				pFacilitator.Constraints.Add(firstWidthConstraint);
 
 				T previous = null;
 
@@ -498,10 +498,10 @@ namespace MacUIControls
 					{
 						//make it horizontally centered to parent
 						NSLayoutConstraint horzConstraint = NSLayoutConstraint.Create(pFacilitator.Parent, NSLayoutAttribute.CenterX, NSLayoutRelation.Equal, current, NSLayoutAttribute.CenterX, 1.0f, 0);
-						pFacilitator.Contraints.Add(horzConstraint);
+						pFacilitator.Constraints.Add(horzConstraint);
 
 						NSLayoutConstraint widthConstraint = NSLayoutConstraint.Create(pFacilitator.Parent, NSLayoutAttribute.Width, NSLayoutRelation.Equal, current, NSLayoutAttribute.Width, 1.0f, 0);
-						pFacilitator.Contraints.Add(widthConstraint);
+						pFacilitator.Constraints.Add(widthConstraint);
 
 						if (previous != null)
 						{
@@ -520,8 +520,8 @@ namespace MacUIControls
 							string spacingFormat = string.Format("V:[Previous]-({0})-[Current]", pFacilitator.ControlSpacing);
 							NSLayoutConstraint[] vertConstraints = NSLayoutConstraint.FromVisualFormat(spacingFormat, 0, new NSDictionary(), constraintDictionary);
 							NSLayoutConstraint[] horzConstraints = NSLayoutConstraint.FromVisualFormat(vertLayout, 0, new NSDictionary(), constraintDictionary);
-							pFacilitator.Contraints.AddRange(vertConstraints);
-							pFacilitator.Contraints.AddRange(horzConstraints);
+							pFacilitator.Constraints.AddRange(vertConstraints);
+							pFacilitator.Constraints.AddRange(horzConstraints);
 						}
 						else
 						{
@@ -534,7 +534,7 @@ namespace MacUIControls
 		}
 
 		/// <summary>
-		/// Returns a facilitator with its defaults set. Views and Contraints are still null and
+		/// Returns a facilitator with its defaults set. Views and Constraints are still null and
 		/// must be assigned.
 		/// </summary>
 		public static ILayoutFacilitator<T> GetDefaultFacilitator<T>() where T : class
@@ -556,7 +556,7 @@ namespace MacUIControls
 				set;
 			}
 
-			List<NSLayoutConstraint> Contraints
+			List<NSLayoutConstraint> Constraints
 			{
 				get;
 				set;
@@ -592,7 +592,7 @@ namespace MacUIControls
 				set;
 			}
 
-			bool LeadingSace
+			bool LeadingSpace
 			{
 				get;
 				set;
@@ -608,7 +608,7 @@ namespace MacUIControls
 			/// Returns the visual format that pins the first view to the leading edge of the
 			/// parent.
 			/// </summary>
-			string BuildLayoutFormat(TabOrientation pOrientation, int pPaddig, nfloat pWidth, nfloat pHeight, bool pLeadingSpace);
+			string BuildLayoutFormat(TabOrientation pOrientation, int pPadding, nfloat pWidth, nfloat pHeight, bool pLeadingSpace);
 
 			/// <summary>
 			/// Returns a usable size for pValue. pT lets implementations vary the result per view.
@@ -641,7 +641,7 @@ namespace MacUIControls
 				Width = 32;
 				Height = 32;
 				ControlSpacing = 0;
-				LeadingSace = true;
+				LeadingSpace = true;
 				TrailingSpace = false;
 			}
 
@@ -657,7 +657,7 @@ namespace MacUIControls
 				set;
 			}
 
-			public virtual List<NSLayoutConstraint> Contraints
+			public virtual List<NSLayoutConstraint> Constraints
 			{
 				get;
 				set;
@@ -693,7 +693,7 @@ namespace MacUIControls
 				set;
 			}
 
-			public virtual bool LeadingSace
+			public virtual bool LeadingSpace
 			{
 				get;
 				set;
@@ -716,19 +716,19 @@ namespace MacUIControls
 			/// 20 give "|-(4)-[First(&gt;=20)]" horizontally and "V:|-(4)-[First(==20)]"
 			/// vertically. Only the -1 case uses pLeadingSpace.
 			/// </summary>
-			public virtual string BuildLayoutFormat(TabOrientation pOrientation, int pPaddig, nfloat pWidth, nfloat pHeight, bool pLeadingSpace)
+			public virtual string BuildLayoutFormat(TabOrientation pOrientation, int pPadding, nfloat pWidth, nfloat pHeight, bool pLeadingSpace)
 			{
 				string leadingSpace = pLeadingSpace ? "-" : string.Empty;
 				float width = BBMath.Equals((float)pWidth, 0.0f) ? 32.0f : (float)pWidth;
 				if (pOrientation == TabOrientation.Horizontal)
 				{
-					return pPaddig == -1? string.Format(CultureInfo.InvariantCulture, "|{0}[First(=={1})]", leadingSpace, width):
-						string.Format(CultureInfo.InvariantCulture, "|-({1})-[First(>={2})]", leadingSpace, pPaddig, width);
+					return pPadding == -1? string.Format(CultureInfo.InvariantCulture, "|{0}[First(=={1})]", leadingSpace, width):
+						string.Format(CultureInfo.InvariantCulture, "|-({1})-[First(>={2})]", leadingSpace, pPadding, width);
 				}
 				else
 				{
-					return pPaddig == -1? string.Format(CultureInfo.InvariantCulture, "V:|{0}[First(=={1})]", leadingSpace, width):
-						string.Format(CultureInfo.InvariantCulture, "V:|-({1})-[First(=={2})]", leadingSpace, pPaddig, width);
+					return pPadding == -1? string.Format(CultureInfo.InvariantCulture, "V:|{0}[First(=={1})]", leadingSpace, width):
+						string.Format(CultureInfo.InvariantCulture, "V:|-({1})-[First(=={2})]", leadingSpace, pPadding, width);
 				}
 			}
 

@@ -227,7 +227,7 @@ namespace Mac.Common.Dock
             var facilitator = ConstraintUtilities.GetDefaultFacilitator<IDockTabHeader>();
             facilitator.Parent = this;
             facilitator.Views = m_oHeaders;
-            facilitator.Contraints = m_oContraints;
+            facilitator.Constraints = m_oContraints;
             facilitator.Orientation = Orientation;
             facilitator.Padding = 2;
             ConstraintUtilities.LayoutControlsLinearly<DockTabHeader, IDockTabHeader>(facilitator);

@@ -62,7 +62,7 @@ namespace Mac.Common.ToolStrip
 				oFacilitator.Views = m_oButtons;
 				// The facilitator fills m_oConstraints, so it has to be the same list that is
 				// installed below and removed on the next call.
-				oFacilitator.Contraints = m_oConstraints;
+				oFacilitator.Constraints = m_oConstraints;
 				oFacilitator.Orientation = Orientation;
 				oFacilitator.Padding = 0;
 				oFacilitator.Width = m_fButtonWidth;

@@ -763,10 +763,10 @@ namespace Mac.Common.Dock.Properties {
                     var oFacilitator = new PanelBuilderLayoutFacilitator(this);
                     oFacilitator.Parent = m_oPanel;
                     oFacilitator.Views = m_oControls;
-                    oFacilitator.Contraints = oConstraints;
+                    oFacilitator.Constraints = oConstraints;
                     oFacilitator.Orientation = TabOrientation.Vertical;
                     oFacilitator.ControlSpacing = 0;
-                    oFacilitator.LeadingSace = false;
+                    oFacilitator.LeadingSpace = false;
 
                     // This panel has a box panel and nothing else, let it take up the whole width
                     // of the panel, and not show the title

@@ -76,7 +76,7 @@ namespace Mac.Common.GUI.Bar
             var layout = ConstraintUtilities.GetDefaultFacilitator<IButtonGroup>();
             layout.Parent = this;
             layout.Views = Delegate.ButtonBar.Groups;
-            layout.Contraints = m_oConstraints;
+            layout.Constraints = m_oConstraints;
 
             ConstraintUtilities.LayoutControlsLinearly<ButtonGroup, IButtonGroup>(layout);
             AddConstraints(m_oConstraints.ToArray());
