@@ -61,10 +61,8 @@ namespace Mirilix.Api.Client
 
             var requestEnd = DateTimeOffset.UtcNow;
 
-            var response = await CreateApiResponse<T>(httpResponse, requestContentAsString,
+            return await CreateApiResponse<T>(httpResponse, requestContentAsString,
                 requestStart, requestEnd);
-
-            return response;
         }
 
         /// <summary>

@@ -87,8 +87,7 @@ namespace ElriLio.UIControls
 			get {
 				// The colour components are passed as whole numbers, not 0..1 floats; only the
 				// zero alpha is what makes this entry transparent.
-				NSColor bbClear = NSColor.FromDeviceRgba (0xff, 0x0ff, 0x0ff, 0x0);
-				return bbClear;
+				return NSColor.FromDeviceRgba (0xff, 0x0ff, 0x0ff, 0x0);
 			} 
 		}
 	}

@@ -103,12 +103,10 @@ namespace ElriLio.UIControls
 
         protected override NSCollectionViewItem CreateViewAndBindItem(NSColor pItem, NSCollectionView collectionView, NSIndexPath indexPath)
         {
-            var viewItem = new BBStyledColorItemViewController()
+            return new BBStyledColorItemViewController()
             {
                 RepresentedObject = pItem
             };
-            
-            return viewItem;
         }
 
         IEnumerable<NSColor> IBBStyledColorPickerDataSource.ItemsSource

@@ -48,8 +48,7 @@ namespace ElriLio.UIControls
 		/// </summary>
 		protected override NSMenuItem CreateMenuItem(object pItem)
 		{
-			var menuItem = new NSMenuItem (pItem.ToString());
-			return menuItem;
+			return new NSMenuItem (pItem.ToString());
 		}
 	}
 }

@@ -51,9 +51,7 @@ namespace ElriLio.UIControls
 					return baseTitle;
 				var originalAttributes = new NSMutableDictionary (baseTitle.GetAttributes (0, out range));
 				originalAttributes.SetValueForKey (this.UIState.TextColor (), NSStringAttributeKey.ForegroundColor);
-				var newAttributedString = new NSAttributedString (this.TitleOfSelectedItem, originalAttributes);
-
-				return newAttributedString;
+				return new NSAttributedString (this.TitleOfSelectedItem, originalAttributes);
 			}
 			set {
 				base.AttributedTitle = value;

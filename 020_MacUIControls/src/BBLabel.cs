@@ -71,9 +71,8 @@ namespace MacUIControls
 				CGRect titleRect = AttributedStringValue.BoundingRectWithSize(theRect.Size, NSStringDrawingOptions.UsesLineFragmentOrigin);
 				// The title is centered vertically and shifted 1 point right. A 20-point-high
 				// frame with 14-point-high text gives y = (20 - 14) / 2 = 3.
-				CGRect titleFrame = new CGRect(baseTitleFrame.X + 1, (baseTitleFrame.Height - titleRect.Height) / 2.0f,
+				return new CGRect(baseTitleFrame.X + 1, (baseTitleFrame.Height - titleRect.Height) / 2.0f,
 											   baseTitleFrame.Width, baseTitleFrame.Height);
-				return titleFrame;
 			}
 		}
 	}

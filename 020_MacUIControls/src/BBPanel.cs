@@ -617,9 +617,7 @@ namespace MacUIControls
         {
             // Submenu is read without a null check, so a top-level item that has no submenu throws
             // here.
-            var submenu = pMenu.Submenu.ItemArray().ToList().Where(i => i.Title.Contains(pTitle)).FirstOrDefault();
-
-            return submenu;
+            return pMenu.Submenu.ItemArray().ToList().Where(i => i.Title.Contains(pTitle)).FirstOrDefault();
         }
         #endregion
     }

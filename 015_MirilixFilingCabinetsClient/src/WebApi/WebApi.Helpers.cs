@@ -203,15 +203,13 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Sheets/Versions?includePdfUrl={includePdfUrl}");
             var content = await response.Content.ReadAsStringAsync();
             var sheetVersionList = ProviderResponseMessage<SheetVersionList>(response, content);
-            var returnResponse = new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
+            return new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
             {
                 HttpError = sheetVersionList.HttpError,
                 StatusCode = sheetVersionList.StatusCode,
                 Content = sheetVersionList.Content?.Items,
                 HttpResponseMessage = sheetVersionList.HttpResponseMessage
             };
-
-            return returnResponse;
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2234:PassSystemUriObjectsInsteadOfStrings"), SuppressMessage("Microsoft.Security", "CA2109:ReviewVisibleEventHandlers")]
@@ -227,15 +225,13 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Sheets/{sheetId}/Versions?includePdfUrl={includePdfUrl}");
             var content = await response.Content.ReadAsStringAsync();
             var sheetVersionList = ProviderResponseMessage<SheetVersionList>(response, content);
-            var returnResponse = new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
+            return new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
             {
                 HttpError = sheetVersionList.HttpError,
                 StatusCode = sheetVersionList.StatusCode,
                 Content = sheetVersionList.Content?.Items,
                 HttpResponseMessage = sheetVersionList.HttpResponseMessage
             };
-
-            return returnResponse;
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2234:PassSystemUriObjectsInsteadOfStrings"), SuppressMessage("Microsoft.Security", "CA2109:ReviewVisibleEventHandlers")]

@@ -239,8 +239,7 @@ namespace ElriLio.Utilities
                 type.AddImage(image, i, null);
             }
 
-            var success = type.Close();
-            return success;
+            return type.Close();
         }
 
         public void AddFrame(Stream pStream)

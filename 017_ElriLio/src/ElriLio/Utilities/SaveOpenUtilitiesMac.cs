@@ -38,13 +38,11 @@ namespace ElriLio.Utilities
             }
 
             var iModalResult = (int)sp.RunModal();
-            var saveDialogResult = new SaveDialogResult()
+            return new SaveDialogResult()
             {
-                OK = (int)iModalResult == 1,
+                OK = iModalResult == 1,
                 FileName = sp.Url?.Path
             };
-
-            return saveDialogResult;
         }
 
         /// <summary>
@@ -65,13 +63,11 @@ namespace ElriLio.Utilities
                 dialog.Prompt = pDialogTitle;
             }
             var iModalResult = (int)dialog.RunModal();
-            var saveDialogResult = new SaveDialogResult()
+            return new SaveDialogResult()
             {
-                OK = (int)iModalResult == 1,
+                OK = iModalResult == 1,
                 FileName = dialog.Url?.Path
             };
-
-            return saveDialogResult;
         }
 
         public OpenDialogResult GetFilesToOpen(List<string> pAllowedExtensions, string pInitialDirectory, bool pMultipleSelection, string pDialogTitle = null)
@@ -91,13 +87,11 @@ namespace ElriLio.Utilities
                 dialog.Prompt = pDialogTitle;
             }
             var iModalResult = (int)dialog.RunModal();
-            var openDialogResult = new OpenDialogResult()
+            return new OpenDialogResult()
                                        {
-                                           OK = (int)iModalResult == 1,
+                                           OK = iModalResult == 1,
                                            FilePaths = dialog.Urls.Select(url => url.Path).ToList()
                                        };
-
-            return openDialogResult;
         }
     }
 }
