@@ -526,13 +526,11 @@ namespace MacUIControls
 		{
 			var viewLeft = NSLayoutConstraint.Create(pView, NSLayoutAttribute.Left, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Left, 1, CONTENT_PADDING);
             ContentView.AddConstraint(viewLeft);
-			// The right inset is written as -20 here, while the left uses CONTENT_PADDING;
-			// changing CONTENT_PADDING moves only the left edge.
-			var viewRight = NSLayoutConstraint.Create(pView, NSLayoutAttribute.Right, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Right, 1, -20);
+			var viewRight = NSLayoutConstraint.Create(pView, NSLayoutAttribute.Right, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Right, 1, -CONTENT_PADDING);
             ContentView.AddConstraint(viewRight);
 		}
 
-        protected void AddFullWidthConstraint(NSView pParent, NSView pView, int pPadding = 20)
+        protected void AddFullWidthConstraint(NSView pParent, NSView pView, int pPadding = CONTENT_PADDING)
 		{
             var viewLeft = NSLayoutConstraint.Create(pView, NSLayoutAttribute.Left, NSLayoutRelation.Equal, pParent, NSLayoutAttribute.Left, 1, pPadding);
 			pParent.AddConstraint(viewLeft);
