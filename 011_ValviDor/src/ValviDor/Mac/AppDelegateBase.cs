@@ -173,9 +173,9 @@ namespace ValviDor.Mac
     {
       // The managed exception text becomes the NSException reason, and the native
       // uncaught-exception handler is called with it so the crash takes the native reporting path.
-      var ns = new NSException(".NET Exception", e.ToString(), null);
-      var d = (ReporterDelegate)Marshal.GetDelegateForFunctionPointer(NSGetUncaughtExceptionHandler(), typeof(ReporterDelegate));
-      d.Invoke(ns.Handle);
+      var nsException = new NSException(".NET Exception", e.ToString(), null);
+      var reporter = (ReporterDelegate)Marshal.GetDelegateForFunctionPointer(NSGetUncaughtExceptionHandler(), typeof(ReporterDelegate));
+      reporter.Invoke(nsException.Handle);
     }
 
     private void StartRaygun()
