@@ -184,8 +184,8 @@ namespace MacUIControls
             float fOffset = m_fPrecedingLength - (m_fTotalButtonLength / 2f);
             m_fPrecedingLength += fWidth;
 
-            NSLayoutConstraint oC = NSLayoutConstraint.Create(pButton, NSLayoutAttribute.Left, NSLayoutRelation.Equal, m_oButtonView, NSLayoutAttribute.CenterX, 1, fOffset);
-            m_oButtonView.AddConstraint(oC);
+            NSLayoutConstraint oConstraint = NSLayoutConstraint.Create(pButton, NSLayoutAttribute.Left, NSLayoutRelation.Equal, m_oButtonView, NSLayoutAttribute.CenterX, 1, fOffset);
+            m_oButtonView.AddConstraint(oConstraint);
         }
 
         #endregion // Public Methods

@@ -452,12 +452,12 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
                 {
                     lookupCount = 255;
                 }
-                var tmpSpace = CGColorSpace.CreateIndexed(colorSpace, lookupCount, lutData);
+                var indexedSpace = CGColorSpace.CreateIndexed(colorSpace, lookupCount, lutData);
                 var dec = new float[2];
                 dec[0] = 0;
                 dec[1] = (float)(Math.Pow(2, interpolator.BitsPerComponent) - 1); 
                 BuildBitmap(new DirectImageDataProvider(imageStream, width, height, interpolator.BitsPerComponent, 1, false),
-                                width, height, interpolator.BitsPerComponent, tmpSpace, dec, interpolate, imageMask, maskData, false);
+                                width, height, interpolator.BitsPerComponent, indexedSpace, dec, interpolate, imageMask, maskData, false);
             }
             else if (colorspace is Separation || colorspace is DeviceN)
             {
