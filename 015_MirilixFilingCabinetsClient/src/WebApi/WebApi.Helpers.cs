@@ -203,15 +203,13 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Sheets/Versions?includePdfUrl={includePdfUrl}");
             var content = await response.Content.ReadAsStringAsync();
             var sheetVersionList = ProviderResponseMessage<SheetVersionList>(response, content);
-            var returnResponse = new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
+            return new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
             {
                 HttpError = sheetVersionList.HttpError,
                 StatusCode = sheetVersionList.StatusCode,
                 Content = sheetVersionList.Content?.Items,
                 HttpResponseMessage = sheetVersionList.HttpResponseMessage
             };
-
-            return returnResponse;
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2234:PassSystemUriObjectsInsteadOfStrings"), SuppressMessage("Microsoft.Security", "CA2109:ReviewVisibleEventHandlers")]
@@ -227,15 +225,13 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Sheets/{sheetId}/Versions?includePdfUrl={includePdfUrl}");
             var content = await response.Content.ReadAsStringAsync();
             var sheetVersionList = ProviderResponseMessage<SheetVersionList>(response, content);
-            var returnResponse = new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
+            return new FilingCabinetResponseMessage<IEnumerable<SheetVersion>>
             {
                 HttpError = sheetVersionList.HttpError,
                 StatusCode = sheetVersionList.StatusCode,
                 Content = sheetVersionList.Content?.Items,
                 HttpResponseMessage = sheetVersionList.HttpResponseMessage
             };
-
-            return returnResponse;
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2234:PassSystemUriObjectsInsteadOfStrings"), SuppressMessage("Microsoft.Security", "CA2109:ReviewVisibleEventHandlers")]
@@ -263,20 +259,18 @@ namespace Mirilix.FilingCabinets.Client.WebApi
             var response = await _client.GetAsync($"api/FilingCabinets/{sg}/Disciplines");
             var content = await response.Content.ReadAsStringAsync();
             var responseShell = ProviderResponseMessage<Disciplinelist>(response, content);
-            var returnMsg = new FilingCabinetResponseMessage<IEnumerable<Discipline>>
+            return new FilingCabinetResponseMessage<IEnumerable<Discipline>>
             {
                 HttpResponseMessage = responseShell.HttpResponseMessage,
                 HttpError = responseShell.HttpError,
                 StatusCode = responseShell.StatusCode,
                 Content = responseShell.Content == null ? new List<Discipline>() : responseShell.Content.Items
             };
-
-            return returnMsg;
         }
 
         private static string CreateODataQuery(int skip, int top)
         {
-            return new ODataQuery().Skip(skip).Top(top).Serialialize();
+            return new ODataQuery().Skip(skip).Top(top).Serialize();
         }
     }
 }
