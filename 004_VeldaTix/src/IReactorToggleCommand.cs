@@ -3,7 +3,7 @@ namespace VeldaTix
     /// <summary>
     /// Adds an on/off state to a reactor command.
     /// </summary>
-    public interface IReactorToggleCommand : IReactorComand
+    public interface IReactorToggleCommand : IReactorCommand
     {
         bool GetToggledState();
     }

@@ -8,7 +8,7 @@ namespace VeldaTix
     /// An ICommand whose executions are pushed to subscribers through a subject; errors go to a
     /// handler or the Exceptions stream.
     /// </summary>
-    public class ReactorCommand : IReactorComand
+    public class ReactorCommand : IReactorCommand
     {
         private Func<object, bool> m_oCanExecute;
         private Action<Exception> m_oOnError;

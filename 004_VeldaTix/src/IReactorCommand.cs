@@ -6,7 +6,7 @@ namespace VeldaTix
     /// <summary>
     /// A command whose executions can be observed and whose errors are reported as a stream.
     /// </summary>
-    public interface IReactorComand : ICommand, IObservable<object>, IHandleErrors
+    public interface IReactorCommand : ICommand, IObservable<object>, IHandleErrors
     {
     }
 }
