@@ -150,13 +150,13 @@ namespace Mirilix.Core.Framework.View.Input
 
 			var artRectScreen = pDocCanvas.PDFToScreen( artBox );
 			artRectScreen.Inflate( ControlPoint.CONTROL_POINT_DISPLAY_RADIUS * 2, ControlPoint.CONTROL_POINT_DISPLAY_RADIUS * 2 ); // Add I inflate  to make it easier to streatch this box
-			// These corners are in screen units despite the name; they are compared directly with
+			// These corners are in screen units; they are compared directly with
 			// the screen point.
-			var screenQuadsPDF = artRectScreen.RectangleFToPointFArray();
-			foreach( var screenQuadPDF in screenQuadsPDF )
+			var artScreenPoints = artRectScreen.RectangleFToPointFArray();
+			foreach( var artScreenPoint in artScreenPoints )
 			{
-				if( new BBRectangleF( screenQuadPDF.X - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2,
-									 screenQuadPDF.Y - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2,
+				if( new BBRectangleF( artScreenPoint.X - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2,
+									 artScreenPoint.Y - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2,
 									 ( ControlPoint.CONTROL_POINT_SELECTION_RADIUS * 2 ) + 4,
 									 ( ControlPoint.CONTROL_POINT_SELECTION_RADIUS * 2 ) + 4 ).Contains( pPt ) )
 				{
@@ -183,33 +183,33 @@ namespace Mirilix.Core.Framework.View.Input
 			var points = artBox.RectangleFToPointFArray();
 			// Removing the press offset puts the point on the real corner before it is snapped in
 			// PDF space.
-			var curPointPDF = new BBPointF( pPt.X - _mouseDownArtBoxOffset.X, pPt.Y - _mouseDownArtBoxOffset.Y );
-			var curPointSnapPDF = _gridSnapper.GetGridSnapPointPDF( pDocCanvas, pDocCanvas.ScreenToPDF( curPointPDF ) );
+			var curPointScreen = new BBPointF( pPt.X - _mouseDownArtBoxOffset.X, pPt.Y - _mouseDownArtBoxOffset.Y );
+			var curPointSnapPDF = _gridSnapper.GetGridSnapPointPDF( pDocCanvas, pDocCanvas.ScreenToPDF( curPointScreen ) );
 
 			// The anchor is the diagonally opposite corner, so the box stays fixed there and may
 			// flip if the cursor crosses it.
-			BBPointF P3;
+			BBPointF oppositeCorner;
 			switch( _artBoxEditIndex )
 			{
 			case 0:
 			default:
-				P3 = points[2];
+				oppositeCorner = points[2];
 				break;
 
 			case 1:
-				P3 = points[3];
+				oppositeCorner = points[3];
 				break;
 
 			case 2:
-				P3 = points[0];
+				oppositeCorner = points[0];
 				break;
 
 			case 3:
-				P3 = points[1];
+				oppositeCorner = points[1];
 				break;
 			}
 
-			var newArtBox = GraphicUtil.FindBoundingBoxPoints( new BBPointF[] { curPointSnapPDF, P3 } );
+			var newArtBox = GraphicUtil.FindBoundingBoxPoints( new BBPointF[] { curPointSnapPDF, oppositeCorner } );
 			// Clipping to the media box keeps the art box on the page; an empty or zero-size
 			// result is dropped and the page is left unchanged.
 			newArtBox.Intersect( page.MediaBox );
@@ -249,31 +249,31 @@ namespace Mirilix.Core.Framework.View.Input
 
 			var artBox = page.ArtBox;
 			var points = artBox.RectangleFToPointFArray();
-			var curPointPDF = new BBPointF( pPt.X - _mouseDownArtBoxOffset.X, pPt.Y - _mouseDownArtBoxOffset.Y );
-			var curPointSnapPDF = _gridSnapper.GetGridSnapPointPDF( pDocCanvas, pDocCanvas.ScreenToPDF( curPointPDF ) );
+			var curPointScreen = new BBPointF( pPt.X - _mouseDownArtBoxOffset.X, pPt.Y - _mouseDownArtBoxOffset.Y );
+			var curPointSnapPDF = _gridSnapper.GetGridSnapPointPDF( pDocCanvas, pDocCanvas.ScreenToPDF( curPointScreen ) );
 
-			BBPointF P3;
+			BBPointF oppositeCorner;
 			switch( _artBoxEditIndex )
 			{
 			case 0:
 			default:
-				P3 = points[2];
+				oppositeCorner = points[2];
 				break;
 
 			case 1:
-				P3 = points[3];
+				oppositeCorner = points[3];
 				break;
 
 			case 2:
-				P3 = points[0];
+				oppositeCorner = points[0];
 				break;
 
 			case 3:
-				P3 = points[1];
+				oppositeCorner = points[1];
 				break;
 			}
 
-			var pts = new BBPointF[]{ curPointSnapPDF, P3 };
+			var pts = new BBPointF[]{ curPointSnapPDF, oppositeCorner };
 			// Same anchor and clip as on release, so the preview matches what will be committed.
 			_tempArtBox = GraphicUtil.FindBoundingBoxPoints( pts );
 			_tempArtBox.Intersect( page.MediaBox );
