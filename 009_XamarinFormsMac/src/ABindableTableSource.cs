@@ -184,16 +184,16 @@ namespace Xamarin.Forms.Mac
 
                 // This needs NewStartingIndex to be set. Collections that report -1 (unknown
                 // position) would create an invalid index set.
-                var set1 = CreateNSIndexSet (args.NewStartingIndex, args.NewItems.Count);
-                _tableView.InsertRows (set1, NSTableViewAnimation.Fade);
+                var indexSetForAdds = CreateNSIndexSet (args.NewStartingIndex, args.NewItems.Count);
+                _tableView.InsertRows (indexSetForAdds, NSTableViewAnimation.Fade);
 
                 _tableView.EndUpdates ();
                 return true;
             case NotifyCollectionChangedAction.Remove:
                 _tableView.BeginUpdates ();
 
-                var set2 = CreateNSIndexSet (args.OldStartingIndex, args.OldItems.Count);
-                _tableView.RemoveRows (set2, NSTableViewAnimation.Fade);
+                var indexSetsForRemoves = CreateNSIndexSet (args.OldStartingIndex, args.OldItems.Count);
+                _tableView.RemoveRows (indexSetsForRemoves, NSTableViewAnimation.Fade);
 
                 _tableView.EndUpdates ();
                 return true;
@@ -214,12 +214,12 @@ namespace Xamarin.Forms.Mac
                 _tableView.ReloadData ();
                 return true;
             case NotifyCollectionChangedAction.Replace:
-                var set3 = CreateNSIndexSet (args.OldStartingIndex, args.OldItems.Count);
+                var indexSetToBeReplaced = CreateNSIndexSet (args.OldStartingIndex, args.OldItems.Count);
                 // Replace redraws every column of the changed rows. For example, 2 replaced rows
                 // in a 3-column table reload rows {i,i+1} × columns {0,1,2}.
-                var set4 = CreateNSIndexSet (0, (int)_tableView.ColumnCount);
+                var allColumns = CreateNSIndexSet (0, (int)_tableView.ColumnCount);
 
-                _tableView.ReloadData (set3, set4);
+                _tableView.ReloadData (indexSetToBeReplaced, allColumns);
                 return true;
             default:
                 return false;
