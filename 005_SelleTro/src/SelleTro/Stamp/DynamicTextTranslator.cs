@@ -8,7 +8,7 @@ using System.ServiceModel;
 
 namespace SelleTro.Stamp
 {
-	public class DynamicTextTranslater
+	public class DynamicTextTranslator
 	{
 		#region Private Members
 
