@@ -17,9 +17,8 @@ namespace Xamarin.InsightsCore
 		static readonly Regex emptyJournal = new Regex(@"^\s*\[?\s*\]?\s*$");
 		const int queueWaitTime = 5000;
 		/// <summary>
-		/// The collector's base address, fixed in the first version as "https://collector.example/api".
-		/// A setting (environment variable VALVIDOR_INSIGHTS_COLLECTOR), by default the local
-		/// replacement on this machine (stubs/ClientServers).
+		/// The collector's base address: a setting (environment variable VALVIDOR_INSIGHTS_COLLECTOR),
+		/// by default the local replacement on this machine (stubs/ClientServers).
 		/// </summary>
 		internal static string CollectorAddress = Environment.GetEnvironmentVariable ("VALVIDOR_INSIGHTS_COLLECTOR") ?? "http://127.0.0.1:5081/api";
 
