@@ -21,7 +21,7 @@ namespace TelbeNix
                      IServerResponseTranslator pTranslator = null);
 
         void ExecuteDownload(string pUrl,
-                             string pSaveLocaition,
+                             string pSaveLocation,
                              ConnectionData pConnectionData,
                              Action<IConnection, ConnectionResponse> pComplete,
                              Action<IConnection, int, string> pFailed,

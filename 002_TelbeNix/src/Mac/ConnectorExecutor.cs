@@ -56,14 +56,14 @@ namespace TelbeNix.Mac
 		}
 
 		public void ExecuteDownload(string pUrl,
-									string pSaveLocaition,
+									string pSaveLocation,
 									ConnectionData pConnectionData,
 									Action<IConnection, ConnectionResponse> pComplete,
 									Action<IConnection, int, string> pFailed,
 									string pHttpMethod = WebHttpMethod.Get,
 									IServerResponseTranslator pTranslator = null)
 		{
-			Execute(new HttpConnection(pUrl, pHttpMethod, pConnectionData, pTranslator, pComplete, pFailed) { SaveLocation = pSaveLocaition });
+			Execute(new HttpConnection(pUrl, pHttpMethod, pConnectionData, pTranslator, pComplete, pFailed) { SaveLocation = pSaveLocation });
 		}
 
 		public void ExecuteUpload(string pUrl,
