@@ -206,10 +206,10 @@ namespace TelbeNix
             }
         }
 
-        public DropboxConnectorV2(OAuthToken pToken, IConnectorExecutor pExector)
+        public DropboxConnectorV2(OAuthToken pToken, IConnectorExecutor pExecutor)
         {
             m_oToken = pToken;
-            m_oExecutor = pExector;
+            m_oExecutor = pExecutor;
         }
 
         private static bool IsDeleted(ItemMetadataResponseDto pMetaData)

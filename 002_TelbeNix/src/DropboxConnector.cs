@@ -18,10 +18,10 @@ namespace TelbeNix
 
         private IConnectorExecutor m_oExecutor;
 
-		public DropboxConnector(OAuthToken pToken, IConnectorExecutor pExector)
+		public DropboxConnector(OAuthToken pToken, IConnectorExecutor pExecutor)
 		{
 			m_oToken = pToken;
-            m_oExecutor = pExector;
+            m_oExecutor = pExecutor;
 		}
 
 		public IConnectorExecutor Executor

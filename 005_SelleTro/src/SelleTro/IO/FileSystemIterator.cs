@@ -14,10 +14,10 @@ namespace SelleTro.IO
         private IFileSystemVisitor m_oVisitor;
         private Action<FileSystemInfo> m_oActionVisitor;
 
-        public FileSystemIterator(string pRoot, IFileSystemVisitor pVistor, bool pRecurse = true)
+        public FileSystemIterator(string pRoot, IFileSystemVisitor pVisitor, bool pRecurse = true)
         { 
             m_sRoot = pRoot;
-            m_oVisitor = pVistor;
+            m_oVisitor = pVisitor;
             m_oActionVisitor = null;
             m_bRecurse = pRecurse;
         }

@@ -65,7 +65,7 @@ namespace SelleTro.Stamp
         protected internal abstract void TextEnd(CommandState pCommandState);
 
         protected internal abstract void PutImageInline(CommandState pCommandState, string pFileName);
-        protected internal abstract void PutImage(CommandState pComandState, string pFileName);
+        protected internal abstract void PutImage(CommandState pCommandState, string pFileName);
         protected internal abstract void UserCommand(CommandState pCommandState, string pCommand);
         protected internal abstract void Push(CommandState pCommandState);
         protected internal abstract void Pop(CommandState pPop);
