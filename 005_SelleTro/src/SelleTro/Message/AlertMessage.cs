@@ -21,7 +21,7 @@ namespace SelleTro.Message
 			Message = pMessage;
 			CancelButtonTitle = pCancelText;
 			Action = pAction;
-			Buttonlabels = pButtonLabels;
+			ButtonLabels = pButtonLabels;
         }
 
 		public string Title { get; set; }
@@ -32,6 +32,6 @@ namespace SelleTro.Message
 
 		public EventHandler Action { get; set; }
 
-		public string[] Buttonlabels { get; set; }
+		public string[] ButtonLabels { get; set; }
     }
 }

@@ -6,13 +6,13 @@ namespace SelleTro.Message
 	public interface IAlertMessage
 	{
 		/// <summary>
-		/// Buttonlabels adds buttons beyond the cancel button, and Action handles the button that
+		/// ButtonLabels adds buttons beyond the cancel button, and Action handles the button that
 		/// is pressed.
 		/// </summary>
 		string Title { get; set; }
 		string Message { get; set; }
 		string CancelButtonTitle { get; set; }
 		EventHandler Action { get; set; }
-		string[] Buttonlabels { get; set; }
+		string[] ButtonLabels { get; set; }
 	}
 }
