@@ -71,7 +71,7 @@ namespace VeldaTix
         }
         #endregion
 
-        #region IReactorcommand
+        #region IReactorCommand
         public IObservable<object> Exceptions
         {
             get { return m_oExceptions; }
