@@ -17,31 +17,31 @@ namespace SelleTro.Redline
         /// Uses 1024-based units with up to two decimals in the current culture. Examples: 1536
         /// gives "1.5 KB" and 1048576 gives "1 MB". Zero and negative sizes give "0 KB".
         /// </summary>
-        public static string GetFormattedFileSize(long pFilseSize)
+        public static string GetFormattedFileSize(long pFileSize)
         {
-            double fmreSize = pFilseSize;
-            string sFileSize = pFilseSize.ToString();
+            double dFileSize = pFileSize;
+            string sFileSize = pFileSize.ToString();
 
             // Anything under a megabyte is shown in KB, so 500 bytes gives "0.49 KB".
-            if (pFilseSize > 0 && pFilseSize < ONE_MEG)
+            if (pFileSize > 0 && pFileSize < ONE_MEG)
             {
-                fmreSize = (double) pFilseSize / ONE_KILOBYTE;
-                sFileSize = fmreSize.ToString("0.##") + " KB";
+                dFileSize = (double) pFileSize / ONE_KILOBYTE;
+                sFileSize = dFileSize.ToString("0.##") + " KB";
             }
-            else if (pFilseSize >= ONE_MEG &&  pFilseSize < ONE_GIG)
+            else if (pFileSize >= ONE_MEG &&  pFileSize < ONE_GIG)
             {
-                fmreSize = (double) pFilseSize / ONE_MEG;
-                sFileSize = fmreSize.ToString("0.##") + " MB";
+                dFileSize = (double) pFileSize / ONE_MEG;
+                sFileSize = dFileSize.ToString("0.##") + " MB";
             }
-            else if (pFilseSize >= ONE_GIG && pFilseSize < ONE_TER)
+            else if (pFileSize >= ONE_GIG && pFileSize < ONE_TER)
             {
-                fmreSize = (double) pFilseSize / ONE_GIG;
-                sFileSize = fmreSize.ToString("0.##") + " GB";
+                dFileSize = (double) pFileSize / ONE_GIG;
+                sFileSize = dFileSize.ToString("0.##") + " GB";
             }
-            else if (pFilseSize >= ONE_TER)
+            else if (pFileSize >= ONE_TER)
             {
-                fmreSize = (double) pFilseSize / ONE_TER;
-                sFileSize = fmreSize.ToString("0.##") + " TB";
+                dFileSize = (double) pFileSize / ONE_TER;
+                sFileSize = dFileSize.ToString("0.##") + " TB";
             }
             else
             {
