@@ -51,8 +51,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_JSON);
             oConn.Body = DropboxUtilities.GetPathValueForHttpRequest(pPath);
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxMetadataUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxMetadataUrl, Method = "POST" };
         }
 
         /// <summary>
@@ -65,8 +64,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_JSON);
             oConn.Body = DropboxUtilities.GetPathValueForHttpRequest(pPath);
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxMetadataUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxMetadataUrl, Method = "POST" };
         }
 
         /// <summary>
@@ -86,8 +84,7 @@ namespace TelbeNix
             oConn.FileSize = pFileToDownload.Size;
             oConn.DownloadCallback = pDownloadCallback;
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxFilesGetUrl, Method = "POST" };            
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxFilesGetUrl, Method = "POST" };
         }
 
         private HttpRequestInfo GetDirectoryContentsRequestInfo(string pPath, CancellationToken pToken)
@@ -96,8 +93,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_JSON);
             oConn.Body = DropboxUtilities.GetPathValueForHttpRequest(pPath);
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxListFilesUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxListFilesUrl, Method = "POST" };
         }
 
         private HttpRequestInfo GetCreateFolderRequestInfo(string pPath, CancellationToken pToken)
@@ -106,8 +102,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_JSON);
             oConn.Body = DropboxUtilities.GetPathValueForHttpRequest(pPath);
             
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxCreateFolderUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxCreateFolderUrl, Method = "POST" };
         }
 
         private HttpRequestInfo GetDeleteFileRequestInfo(string pPath, CancellationToken pToken)
@@ -116,8 +111,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_JSON);
             oConn.Body = DropboxUtilities.GetPathValueForHttpRequest(pPath);
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxDeleteUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxDeleteUrl, Method = "POST" };
         }
 
         /// <summary>
@@ -135,8 +129,7 @@ namespace TelbeNix
             oConn.Headers.Add(DROPBOX_API_ARG, strArgs);
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_OCTET);
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadUrl, Method = "POST" };
         }
 
         private HttpRequestInfo GetStartUploadSessionRequestInfo(CancellationToken pToken)
@@ -148,8 +141,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_OCTET);
             oConn.Body = null;
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadSessionStartUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadSessionStartUrl, Method = "POST" };
         }
 
         private HttpRequestInfo GetAppendUploadSessionRequestInfo(string pSessionId, long pOffset, CancellationToken pToken)
@@ -159,8 +151,7 @@ namespace TelbeNix
             oConn.Headers.Add(DROPBOX_API_ARG, strArgs);
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_OCTET);
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadSessionAppendV2Url, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadSessionAppendV2Url, Method = "POST" };
         }
 
         private HttpRequestInfo GetFinishUploadSessionRequestInfo(string pPath, long pOffset, string pSessionId, CancellationToken pToken)
@@ -176,8 +167,7 @@ namespace TelbeNix
             oConn.Headers.Add(CONTENT_TYPE, CONTENT_TYPE_OCTET);
             oConn.Body = null;
 
-            HttpRequestInfo oRequestInfo = new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadSessionFinishUrl, Method = "POST" };
-            return oRequestInfo;
+            return new HttpRequestInfo() { ConnectionData = oConn, Url = DropboxUploadSessionFinishUrl, Method = "POST" };
         }
         #endregion
 
@@ -902,8 +892,7 @@ namespace TelbeNix
 
             if (connectionResponse != null)
             {
-                ItemMetadataResponseDto pMetaData = JsonConvert.DeserializeObject<ItemMetadataResponseDto>(connectionResponse.Response);
-                return pMetaData;
+                return JsonConvert.DeserializeObject<ItemMetadataResponseDto>(connectionResponse.Response);
             }
             else
                 return null;

@@ -14,10 +14,8 @@ namespace VeldaTix.Cocoa
         /// </summary>
         public static IObservable<T> ObserveButtonTap<T>(this T commandTarget) where T : NSControl
         {
-            IObservable<T> lObservable = Observable.FromEventPattern(h => commandTarget.Activated += h, h => commandTarget.Activated -= h)
+            return Observable.FromEventPattern(h => commandTarget.Activated += h, h => commandTarget.Activated -= h)
             .Select(_ => commandTarget);
-
-            return lObservable;
         }
     }
 }

@@ -146,8 +146,7 @@ namespace VeldaTix
             var fEntityType = pSource.GetType();
             var fName = pSourceProp.GetMemberInfo().Name;
             var fSourceProperty = fEntityType.GetProperty(fName);
-            var fValue = (TProperty)fSourceProperty.GetValue(pSource, null);
-            return fValue;
+            return (TProperty)fSourceProperty.GetValue(pSource, null);
         }
 
         /// <summary>
@@ -162,12 +161,10 @@ namespace VeldaTix
 
             // The handler is attached per subscription and removed on dispose, so every subscriber
             // gets its own handler.
-            var fReturn = Observable.FromEventPattern<PropertyChangedEventHandler, PropertyChangedEventArgs>(
+            return Observable.FromEventPattern<PropertyChangedEventHandler, PropertyChangedEventArgs>(
                     h => notifyPropertyChanged.PropertyChanged += h, h => notifyPropertyChanged.PropertyChanged -= h)
                 .Where(x => x.EventArgs.PropertyName == name)
                 .Select(x => func(notifyPropertyChanged));
-
-            return fReturn;
         }
 
         /// <summary>
@@ -186,8 +183,7 @@ namespace VeldaTix
             // Needs ReactorApplication.Application to be set and IBindCommand to be registered;
             // otherwise the resolve fails or returns null.
             var fBindCommand = ReactorApplication.Application.Resolve<IBindCommand>(typeof(IBindCommand));
-            var fBinder = fBindCommand.BindCommand(fCommand, fValue, Observable.Empty<object>());
-            return fBinder;
+            return fBindCommand.BindCommand(fCommand, fValue, Observable.Empty<object>());
         }
 
         /// <summary>

@@ -32,8 +32,7 @@ namespace VeldaTix
         {
             // Throws InvalidCastException when the resolved object is not a T; when nothing is
             // registered, T must be a reference type for the null to cast.
-            var fResolve = (T)m_oResolver.Resolve(pType);
-            return fResolve;
+            return (T)m_oResolver.Resolve(pType);
         }
     }
 }

@@ -86,8 +86,7 @@ namespace VeldaTix
             TypeInjectorItem fItem = null;
             if (pType != null && m_oSingleTypeCache.TryGetValue(pType, out fItem))
             {
-                var fReturn = Activator.CreateInstance(fItem.Implementor);
-                return fReturn;
+                return Activator.CreateInstance(fItem.Implementor);
             }
 
             return null;

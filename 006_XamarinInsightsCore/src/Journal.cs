@@ -134,8 +134,7 @@ namespace Xamarin.InsightsCore
 
         internal static string GenerateRandomString()
         {
-            var uniqueKeyString = Guid.NewGuid().ToString().Replace("-", string.Empty);
-            return uniqueKeyString;
+            return Guid.NewGuid().ToString().Replace("-", string.Empty);
         }
 
         internal void WriteToDisk()

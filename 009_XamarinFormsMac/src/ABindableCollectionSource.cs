@@ -200,8 +200,7 @@ namespace Xamarin.Forms.Mac
 	            .Select(index => NSIndexPath.FromItemSection(index, 0))
 	            .ToArray();
 
-	        var retSet = new NSSet<NSIndexPath>(indexPaths);
-	        return retSet;
+	        return new NSSet<NSIndexPath>(indexPaths);
 	    }
 		
 		[Export("collectionView:didSelectItemsAtIndexPaths:")]
@@ -268,8 +267,7 @@ namespace Xamarin.Forms.Mac
 				return null;
 			}
 			var itemsSource = ItemsSource.ElementAt((int) indexPath.Item);
-			var view = CreateViewAndBindItem(itemsSource, collectionView, indexPath);
-			return view;
+			return CreateViewAndBindItem(itemsSource, collectionView, indexPath);
 		}
 	}
 }
