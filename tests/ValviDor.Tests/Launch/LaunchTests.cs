@@ -104,7 +104,7 @@ namespace ValviDor.Tests.Launch
 			// a 6-page document, page 2's thumbnail clicked (the list holds the keys): the plain arrows, each pressed in turn
 			// (Left, Right, Down, Up: key codes 123 to 126), move the active page, Down and Up by a row, Left and Right by
 			// one: Down 3, Right 4, Left 3, Up 2 (indices from 0); with the thumbnails made small enough for two columns
-			// (Reduce Thumbnail Size three times, then back) Down goes to 4 (issue 127)
+			// (Reduce Thumbnail Size three times, then back) Down goes to 4
 			Launched.Open(Launched.WriteTextPdf("six.pdf", Enumerable.Range(1, 6).Select(i => (612, 792, 0, new[] { "Page " + i })).ToArray()));
 			Func<string, int[]> arrows = pKeys => pKeys.Select(k => { Jobs.KeyboardShortcutJobTests.Press(k.ToString(), (ushort)(123 + "\uF702\uF703\uF701\uF700".IndexOf(k)));
 				return Launched.OnMain(() => Launched.Core.ActiveDocumentContext.ActivePageIndex); }).ToArray();
