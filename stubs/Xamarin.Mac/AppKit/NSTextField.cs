@@ -29,7 +29,7 @@ namespace AppKit
 			set { base.Cell = value; }
 		}
 
-		NSTextFieldCell TextCell => Cell as NSTextFieldCell ?? new NSTextFieldCell ();
+		NSTextFieldCell TextCell => Cell ?? new NSTextFieldCell ();
 
 		public virtual NSColor BackgroundColor { get { return TextCell.BackgroundColor; } set { TextCell.BackgroundColor = value; } }
 		public virtual NSColor TextColor { get { return TextCell.TextColor; } set { TextCell.TextColor = value; } }

@@ -509,7 +509,7 @@ namespace ValviDor.Tests.Jobs
 				Assert.NotEqual(measured, radius.Contents);
 				Assert.Equal(radius.MeasurementText, radius.Contents);
 				// the Markups list's Measurement column gives it as its text does
-				var list = (global::PlatformCommon.MarkupList)Launched.OnMain(() => Launched.Core.MarkupList);
+				var list = Launched.OnMain(() => Launched.Core.MarkupList);
 				Assert.Equal(radius.Contents, Launched.OnMain(() => list.Columns.OfType<global::PlatformCommon.MeasurementColumn>().Single()
 					.GetSummaryString(list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<Mirilix.Framework.Views.IAnnotationNode>().Single(n => n.Annotation == radius))));
 				// saved, closed and opened again with its new radius

@@ -549,7 +549,7 @@ namespace ValviDor.Tests.Markups
 			string columns = Path.Combine(Launched.Files, "columns.xml");
 			File.WriteAllText(columns, "<MirilixUserDefinedColumns><Columns><Column Name=\"Cost\" Type=\"Number\" DisplayOrder=\"0\" /><Column Name=\"Room\" DisplayOrder=\"1\" /></Columns></MirilixUserDefinedColumns>");
 			Launched.Open(columns);
-			var list = (global::PlatformCommon.MarkupList)Launched.OnMain(() => Launched.Core.MarkupList);
+			var list = Launched.OnMain(() => Launched.Core.MarkupList);
 			var node = Launched.OnMain(() => list.MarkupNodes.GetNodes().SelectMany(n => n.Children).OfType<IAnnotationNode>().Single(n => n.Annotation == square));
 			var cost = Launched.OnMain(() => list.UserDefinedColumns.OfType<global::PlatformCommon.CustomColumnNumber>().Single());
 			// Cost's cell in the square's row, brought into view by the wheel turned sideways over the list, double-clicked, and
