@@ -153,10 +153,10 @@ namespace AppKit
 				add (this, end, againstEnd ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, last, end, inEnd, 1000);
 			}
 			// an alignment that does not apply to the orientation centres them, as the default does
-			var a0 = Alignment;
-			bool toStart = vertical ? a0 == NSLayoutAttribute.Leading || a0 == NSLayoutAttribute.Left : a0 == NSLayoutAttribute.Top;
-			bool toEnd = vertical ? a0 == NSLayoutAttribute.Trailing || a0 == NSLayoutAttribute.Right : a0 == NSLayoutAttribute.Bottom;
-			bool filled = a0 == (vertical ? NSLayoutAttribute.Width : NSLayoutAttribute.Height);
+			var alignment = Alignment;
+			bool toStart = vertical ? alignment == NSLayoutAttribute.Leading || alignment == NSLayoutAttribute.Left : alignment == NSLayoutAttribute.Top;
+			bool toEnd = vertical ? alignment == NSLayoutAttribute.Trailing || alignment == NSLayoutAttribute.Right : alignment == NSLayoutAttribute.Bottom;
+			bool filled = alignment == (vertical ? NSLayoutAttribute.Width : NSLayoutAttribute.Height);
 			foreach (var (view, _) in shown) {
 				view.TranslatesAutoresizingMaskIntoConstraints = false;
 				add (view, aStart, toStart || filled ? NSLayoutRelation.Equal : NSLayoutRelation.GreaterThanOrEqual, this, aStart, acrossStart, 1000);
