@@ -246,7 +246,7 @@ namespace Mirilix.PDF
 		public bool Insert (int pIndex, Document pSource, List<int> pPages) => Insert (pIndex, pSource, pPages, false, false, false, false, false, 0, false);
 
 		/// <summary>Inserts copies of the listed pages of the source (their size, rotation, content and annotations' data) at the index.</summary>
-		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3, bool pFlag4, bool pFlag5, int pID, bool pFlag6)
+		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pIncludeBookmarks, bool pIncludeFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID, bool pFlag6)
 		{
 			if (pSource == null || pPages == null || pIndex < -1)
 				return false;

@@ -25,9 +25,9 @@ namespace Mirilix.PDF
 	public partial class Pages
 	{
 		/// <summary>Inserts the pages, then maps each source page to the page inserted from it.</summary>
-		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pFlag1, bool pFlag2, bool pFlag3, bool pFlag4, bool pFlag5, int pID, ref UpdateHyperlinkPageMap pMap, bool pFlag6)
+		public bool Insert (int pIndex, Document pSource, List<int> pPages, bool pIncludeBookmarks, bool pIncludeFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID, ref UpdateHyperlinkPageMap pMap, bool pFlag6)
 		{
-			bool inserted = Insert (pIndex, pSource, pPages, pFlag1, pFlag2, pFlag3, pFlag4, pFlag5, pID, pFlag6);
+			bool inserted = Insert (pIndex, pSource, pPages, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pFlag6);
 			pMap = new UpdateHyperlinkPageMap ();
 			if (inserted)
 				for (int i = 0; i < pPages.Count; i++)
