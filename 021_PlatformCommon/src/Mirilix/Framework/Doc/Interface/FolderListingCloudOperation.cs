@@ -91,7 +91,6 @@ namespace Mirilix.Framework.Doc.Interface
             {
                 var isDirectory = (entry is ICloudDirectory);
 
-                // bug 100455
                 if (!IsValidFileExtension(entry.Name) && !isDirectory)
                     continue;
 

@@ -168,7 +168,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             int recursionProtection = 0;
             // The loop needs a whole record left in the stream and stops after 100 reads, which
             // caps how many documents are offered.
-            while (RECOVER_DOC_STREAM.Position + RECOVER_DOCUMENT_RECORD_SIZE <= RECOVER_DOC_STREAM.Length && // Bug 71372: check for end of file to prevent infinite loop
+            while (RECOVER_DOC_STREAM.Position + RECOVER_DOCUMENT_RECORD_SIZE <= RECOVER_DOC_STREAM.Length && // check for end of file to prevent infinite loop
                 recursionProtection < 100)
             {
                 ++recursionProtection;
@@ -192,7 +192,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                 catch ( Exception ex )
                 {
                     Mirilix.PDF.Util.PDFUtil.Report.Err(ex);
-                    // Bug 71372: truncated items or doc recovery file corruption, just clear files as there's not much to be done if one RD item is missing
+                    // truncated items or doc recovery file corruption, just clear files as there's not much to be done if one RD item is missing
                     // could retain valid data, but not much to go on here
                     Redline.Core.Container.UndoManager.RecoveryManager.ClearRecoveryDocuments();
                 }
