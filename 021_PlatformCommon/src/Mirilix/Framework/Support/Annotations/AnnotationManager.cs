@@ -53,7 +53,7 @@ namespace Mirilix.Framework.Support.Annotations
 
 			// Begin and end of a batch toggle m_bInBatchAnnotation, which stops the single
 			// add/delete handlers from also recording changes that the batch end already reports.
-			Mirilix.Framework.Redline.Core.BatchAnnotationManager.OnBeginBatch += new BatchHander(BatchAnnotationManager_OnBeginBatch);
+			Mirilix.Framework.Redline.Core.BatchAnnotationManager.OnBeginBatch += new BatchHandler(BatchAnnotationManager_OnBeginBatch);
 			Mirilix.Framework.Redline.Core.BatchAnnotationManager.OnEndBatch += new AnnotationListHandler(BatchAnnotationManager_OnEndBatch);
 
 		}

@@ -138,7 +138,7 @@ namespace Mirilix.Framework.Support.Annotations
 
 		#region Event Handlers
 
-		public event BatchHander OnBeginBatch;
+		public event BatchHandler OnBeginBatch;
 		public event AnnotationListHandler OnEndBatch;
 
 		void Documents_OnBatchAnnotationBegin(Document pDocument, string pTransaction, bool pRemoteLoading)

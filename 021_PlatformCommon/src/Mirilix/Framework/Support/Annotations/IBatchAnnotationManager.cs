@@ -6,7 +6,7 @@ namespace Mirilix.Framework.Support.Annotations
     /// <summary>
     /// Called with the document whose batch is beginning.
     /// </summary>
-    public delegate void BatchHander(Document pDoc);
+    public delegate void BatchHandler(Document pDoc);
 
     public interface IBatchAnnotationManager : Mirilix.Core.Application.Annotations.IBatchAnnotationManager
     {
@@ -28,7 +28,7 @@ namespace Mirilix.Framework.Support.Annotations
         /// </summary>
         bool GetQueing(Document pDoc);
 
-        event BatchHander OnBeginBatch;
+        event BatchHandler OnBeginBatch;
         
         /// <summary>
         /// True if any document is currently queueing a batch.
