@@ -657,7 +657,7 @@ namespace Mac.Common
 				RichTextCopyItem item = null;
 
 				// Returns null when the content does not support rich-text transforms.
-				if (this.m_oRichText.SupporRichTextTransform)
+				if (this.m_oRichText.SupportRichTextTransform)
 				{
 					int length = this.m_oRichText.RichText.Count;
 					AElement parentForInsertedChars = null;

@@ -781,7 +781,7 @@ namespace Mac.Common
 				// When the transform is supported, the styles are taken from the grandparent
 				// element of the character at the position, or of the last character when the
 				// position is past the end, or from the body when the text is empty.
-				if (m_oRichText.SupporRichTextTransform)
+				if (m_oRichText.SupportRichTextTransform)
 				{
 					int iCount = m_oRichText.RichText.Count;
 					AElement oElement = null;

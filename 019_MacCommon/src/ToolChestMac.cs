@@ -96,7 +96,7 @@ namespace Mac.Common
                 AnnotationMarkup annotationMarkup = pAnnotation as AnnotationMarkup;
                 // Changes queued in a batch, temporary documents, plain replies and text markups
                 // are never added to the recents.
-                if (Redline.Core.BatchAnnotationManager.AnyQueing || annotationMarkup == null || 
+                if (Redline.Core.BatchAnnotationManager.AnyQueueing || annotationMarkup == null || 
                         annotationMarkup.Document.IsTemp ||
                         (annotationMarkup.InReplyTo != null && !annotationMarkup.IsGrouped) ||
                         annotationMarkup.IsTextMarkup)
@@ -114,7 +114,7 @@ namespace Mac.Common
         {
             try
             {
-                if (!Redline.Core.BatchAnnotationManager.AnyQueing && pAnnotation != null && !m_bUpdating)
+                if (!Redline.Core.BatchAnnotationManager.AnyQueueing && pAnnotation != null && !m_bUpdating)
                 {
                     try
                     {

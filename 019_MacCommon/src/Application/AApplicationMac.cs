@@ -357,7 +357,7 @@ namespace Mac.Common.Application
 		public override void OnInitialize()
 		{
 			base.OnInitialize();
-			FeatureManager.LoadKeybaordShortCuts();
+			FeatureManager.LoadKeyboardShortCuts();
 			m_oBarManager = PlatformFactory.CreateBarManager();
 			ToolChest = new ToolChestMac();
 			ToolChest.RegisterForPreferences();

@@ -94,7 +94,7 @@ namespace Mac.Common.CompareDocuments
                 _inputManager.SetDefaultInteraction();
                 PickPointsEventArgs args = null;
                 var page = interaction.DocumentCanvas?.DocumentContext?.ActivePage;
-                var points = interaction.AquirePoints();
+                var points = interaction.AcquirePoints();
                 // Returns null unless a page is active and exactly PointCount points were picked;
                 // asking for 2 and getting 1 gives null.
                 if (page != null && points.Length == PointCount)

@@ -884,7 +884,7 @@ namespace PlatformCommon
 			if (pDocumentContext == null)
 				return;
 			var pPage = pDocumentContext.ActivePage;
-			BBPointF[] retPnts = (pInteraction as GetPDFPoints).AquirePoints();
+			BBPointF[] retPnts = (pInteraction as GetPDFPoints).AcquirePoints();
 			if (pIsDestDoc && pPage != null && pPage.UserUnit != 1.0f) 
 			{
 				// Scaling is skipped when UserUnit is exactly 1, since the points would be

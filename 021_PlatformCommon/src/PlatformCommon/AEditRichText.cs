@@ -629,7 +629,7 @@ namespace PlatformCommon
 			return true;
 		}
 
-		public virtual bool SupporRichTextTransform
+		public virtual bool SupportRichTextTransform
 		{
 			get
 			{

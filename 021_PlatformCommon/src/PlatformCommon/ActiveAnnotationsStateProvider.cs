@@ -121,7 +121,7 @@ namespace PlatformCommon
         void HandleOnAnnotationUpdate(Annotation pAnnotation)
         {
             // Make sure last events are processed (ie data loaded and dialog handling completed)
-            if (!Redline.Core.BatchAnnotationManager.AnyQueing)
+            if (!Redline.Core.BatchAnnotationManager.AnyQueueing)
             {
                 // only update annotation states if the annotation was not added to a temp document
                 if(!pAnnotation.Document.IsTemp)

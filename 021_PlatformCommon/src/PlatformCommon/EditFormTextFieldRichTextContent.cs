@@ -208,7 +208,7 @@ namespace PlatformCommon
 			// text copy when rich transforms are supported.
 			string oldText = RichText.GetFlatText();
 			IRichTextCopyItem oldRichText = null;
-            if (SupporRichTextTransform)
+            if (SupportRichTextTransform)
             {
                oldRichText = RichText.Copy();
             }

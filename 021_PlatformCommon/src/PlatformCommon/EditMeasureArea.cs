@@ -309,7 +309,7 @@ namespace PlatformCommon
 						if (GraphicUtil.ComparePoints(pt, pt1) || GraphicUtil.ComparePoints(pt, pt2) || GraphicUtil.ComparePoints(pt, pt3) || GraphicUtil.ComparePoints(pt, pt4))
 							continue;
 
-						if (GraphicUtil.IsColiniear(new BBPointF[] { pt1, pt2, pt3, pt4 }))
+						if (GraphicUtil.IsCollinear(new BBPointF[] { pt1, pt2, pt3, pt4 }))
 							continue;
 
 						return true;

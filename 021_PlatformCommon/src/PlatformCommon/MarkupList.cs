@@ -1339,7 +1339,7 @@ namespace PlatformCommon
 		{
 			// Events are deferred while a batch is queuing, and events from the temp document are
 			// ignored.
-			return Redline.Core.BatchAnnotationManager.AnyQueing || MarkupListUtil.TempCheck(pAnnotation.Document);
+			return Redline.Core.BatchAnnotationManager.AnyQueueing || MarkupListUtil.TempCheck(pAnnotation.Document);
 		}
 
 		// Recursively builds group nesting

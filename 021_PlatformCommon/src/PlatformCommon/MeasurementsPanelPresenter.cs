@@ -106,7 +106,7 @@ namespace PlatformCommon
 				{
 					// Updates to temp markups and updates made while a batch is queueing are
 					// ignored, so a batch edit does not refresh the panel once per markup.
-					if ( this.AnnotationIsTemp( pAnnotation ) || Redline.Core.BatchAnnotationManager.AnyQueing )
+					if ( this.AnnotationIsTemp( pAnnotation ) || Redline.Core.BatchAnnotationManager.AnyQueueing )
 					{
 						return;
 					}

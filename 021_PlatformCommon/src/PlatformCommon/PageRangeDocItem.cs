@@ -263,7 +263,7 @@ namespace PlatformCommon
 				if (m_sSelectedPagesText != value)
 				{
 					m_sSelectedPagesText = value;
-					m_oSelectedPages = PDFUtil.ParsePageRangestoList(m_oDoc, m_sSelectedPagesText);
+					m_oSelectedPages = PDFUtil.ParsePageRangesToList(m_oDoc, m_sSelectedPagesText);
 					if (m_oSelectedPages.Count == 0)
 					{
 						m_oSelectedPages.Add(m_iCurrentPageIndex);

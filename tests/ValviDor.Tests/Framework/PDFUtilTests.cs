@@ -18,7 +18,7 @@ namespace ValviDor.Tests.Framework
         [Fact]
         public void PageListTextParsesToPagesAndBack()
         {
-            List<int> pages = PDFUtil.ParsePageRangestoList(SixPages(), "1-3,5");
+            List<int> pages = PDFUtil.ParsePageRangesToList(SixPages(), "1-3,5");
 
             Assert.Equal(new List<int> { 0, 1, 2, 4 }, pages);
             Assert.Equal("1-3,5", PDFUtil.ParsePageListToRanges(pages));
@@ -31,7 +31,7 @@ namespace ValviDor.Tests.Framework
         [InlineData("2,7")]
         public void ABadPageListIsRefused(string text)
         {
-            Assert.Empty(PDFUtil.ParsePageRangestoList(SixPages(), text));
+            Assert.Empty(PDFUtil.ParsePageRangesToList(SixPages(), text));
         }
     }
 }

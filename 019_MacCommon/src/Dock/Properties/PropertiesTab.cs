@@ -106,7 +106,7 @@ namespace Mac.Common.Dock.Properties
             if (_oDocumentContext != null && ((IDocumentContextCore)_oDocumentContext).ActiveAnnotations.Contains(pAnnotation))
             {
                 //Only refresh if there are no batch operations pending
-                if (!Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueing)
+                if (!Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueueing)
                 {
                     this.Refresh((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext);
                 }

@@ -119,7 +119,7 @@ namespace Mac.Common.Docks.Thumbnails
         {
             // While the batch manager is queueing, per-annotation refreshes are suppressed; the
             // end-of-batch handler repaints once instead.
-            if (!pAnnotation.Document.IsTemp && !Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueing)
+            if (!pAnnotation.Document.IsTemp && !Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueueing)
 				RefreshActivePage(AApplicationMac.Core.ActiveDocumentContext);
         }
 

@@ -83,7 +83,7 @@ namespace Mac.Common.Windows.View
 		private void HandleOnAnnotationUpdate(Annotation pAnnotation) {
 			// Changes to temporary documents and changes made while a batch is queueing do not
 			// redraw; the batch end handler redraws once instead.
-			if (!pAnnotation.Document.IsTemp && !Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueing) {
+			if (!pAnnotation.Document.IsTemp && !Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueueing) {
 				RefreshFromInteraction();
 			}
 		}

@@ -1769,7 +1769,7 @@ namespace PlatformCommon.ToolChest
 
 				this.RipOutAnnotationFromLookupTable(relArray, true);
 
-				if (!Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueing)
+				if (!Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueueing)
 				{
 					BBRectangleF control = Annotation.FindBoundingBoxControlPoints(relArray);
 					BBCopyItem item = new BBCopyItem();

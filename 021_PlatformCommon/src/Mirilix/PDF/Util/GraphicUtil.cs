@@ -300,7 +300,7 @@ namespace Mirilix.PDF.Util
         /// <summary>
         /// Whether all points lie on one line (true for fewer than three distinct points).
         /// </summary>
-        public static bool IsColiniear(BBPointF[] pPoints)
+        public static bool IsCollinear(BBPointF[] pPoints)
         {
             int nFirst = 0, nSecond = -1;
             for (int i = 1; i < pPoints.Length; i++)

@@ -265,13 +265,13 @@ namespace Mirilix.PDF.Util
         /// A list that does not parse, or names a page the document does not have, gives an empty
         /// list.
         /// </summary>
-        public static List<int> ParsePageRangestoList(Document pDoc, string pText)
+        public static List<int> ParsePageRangesToList(Document pDoc, string pText)
         {
             return ParsePageRanges(pText, pDoc == null ? -1 : pDoc.DocCatalog.Pages.Count);
         }
 
         /// <summary>
-        /// The parse of ParsePageRangestoList; no upper limit when pPageCount is negative.
+        /// The parse of ParsePageRangesToList; no upper limit when pPageCount is negative.
         /// </summary>
         private static List<int> ParsePageRanges(string pText, int pPageCount)
         {

@@ -125,6 +125,6 @@ namespace Mirilix.Foundation.Core.Features
 		/// <summary>
 		/// Loads the keybaord short cuts from Base Keyboard Preferences Use Keyboard preference file to overwrite default.
 		/// </summary>
-		void LoadKeybaordShortCuts();
+		void LoadKeyboardShortCuts();
 	}
 }

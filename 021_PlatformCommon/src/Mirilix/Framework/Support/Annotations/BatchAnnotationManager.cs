@@ -132,7 +132,7 @@ namespace Mirilix.Framework.Support.Annotations
 			Mirilix.Framework.Redline.Core.Documents.OnAnnotationParentUpdate += new HandlerAnnotation(Documents_OnAnnotationParentUpdate);
 			Mirilix.Framework.Redline.Core.Documents.OnAnnotationDelete += new HandlerAnnotation(Documents_OnAnnotationDelete);
 			Mirilix.Framework.Redline.Core.Documents.OnBatchAnnotationBegin += new HandlerDocumentStringBool(Documents_OnBatchAnnotationBegin);
-			Mirilix.Framework.Redline.Core.Documents.OnBatchAnnotationEnd += new HandlerDocument(Documents_OnBatchAnntoationEnd);
+			Mirilix.Framework.Redline.Core.Documents.OnBatchAnnotationEnd += new HandlerDocument(Documents_OnBatchAnnotationEnd);
 
 		}
 
@@ -148,7 +148,7 @@ namespace Mirilix.Framework.Support.Annotations
 			Begin(pDocument, pTransaction, false, BatchRebuildType.AnnotationRebuild, true, pRemoteLoading); //will never be silent because these events are exposed to app and app explicitly wans events
 		}
 
-		void Documents_OnBatchAnntoationEnd(Document pDocument)
+		void Documents_OnBatchAnnotationEnd(Document pDocument)
 		{
 			End(pDocument);
 		}
@@ -214,7 +214,7 @@ namespace Mirilix.Framework.Support.Annotations
 		/// <summary>
 		/// Returns whether we are batching annotations on any document
 		/// </summary>
-		public bool AnyQueing
+		public bool AnyQueueing
 		{
 			get
 			{
@@ -225,7 +225,7 @@ namespace Mirilix.Framework.Support.Annotations
 		/// <summary>
 		/// Returns whether the given pdf document is queing annotations (batching)
 		/// </summary>
-		public bool GetQueing(Document pDoc)
+		public bool GetQueueing(Document pDoc)
 		{
 			return m_oBatchAnnotDict.ContainsKey(pDoc);
 		}

@@ -26,14 +26,14 @@ namespace Mirilix.Framework.Support.Annotations
         /// <summary>
         /// True while a batch for this document is queueing changes.
         /// </summary>
-        bool GetQueing(Document pDoc);
+        bool GetQueueing(Document pDoc);
 
         event BatchHandler OnBeginBatch;
         
         /// <summary>
         /// True if any document is currently queueing a batch.
         /// </summary>
-        bool AnyQueing { get; }
+        bool AnyQueueing { get; }
     }
 
 }

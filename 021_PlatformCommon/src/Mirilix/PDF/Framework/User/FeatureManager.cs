@@ -17,7 +17,7 @@ namespace Mirilix.PDF.Framework.User
         private Dictionary<string, AFeature> m_oFeatureMap;
 
         /// <summary>
-        /// Stays null until LoadKeybaordShortCuts runs; the shortcut methods below throw before
+        /// Stays null until LoadKeyboardShortCuts runs; the shortcut methods below throw before
         /// then.
         /// </summary>
         private BiDirectionalDictionary<IKeyboardShortCut, string> m_oKeyboardShortcuts;
@@ -106,7 +106,7 @@ namespace Mirilix.PDF.Framework.User
         /// <summary>
         /// Loads the keybaord short cuts.
         /// </summary>
-        public void LoadKeybaordShortCuts()
+        public void LoadKeyboardShortCuts()
         {
             // Replaces the whole map; the loader copies the bundled file over the preferences file
             // first.

@@ -287,7 +287,7 @@ namespace Platform.Common.Dock.Properties
             ThisModel.HorizontalAlignment.Right = ReactorCommand.Create(o => { return true; }, AlignRight, IsAlignRight);
 
             // The vertical Center command runs AlignMiddle, which sets VJustificationEnu.Center.
-            ThisModel.VerticalAlignment = new VerticalAlighment();
+            ThisModel.VerticalAlignment = new VerticalAlignment();
             ThisModel.VerticalAlignment.Top = ReactorCommand.Create(o => { return true; }, AlignTop, IsAlignTop);
             ThisModel.VerticalAlignment.Center = ReactorCommand.Create(o => { return true; }, AlignMiddle, IsAlignMiddle);
             ThisModel.VerticalAlignment.Bottom = ReactorCommand.Create(o => { return true; }, AlignBottom, IsAlignBottom);

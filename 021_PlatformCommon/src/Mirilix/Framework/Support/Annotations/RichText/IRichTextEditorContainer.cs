@@ -53,7 +53,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         /// <param name="pSelEnd"></param>
         /// <returns></returns>
         bool TransformText(bool pShift, bool pCtrl, ref string pText, ref IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd);
-        bool SupporRichTextTransform { get; }
+        bool SupportRichTextTransform { get; }
 
         /// <summary>
         /// The last action form a text tranformation

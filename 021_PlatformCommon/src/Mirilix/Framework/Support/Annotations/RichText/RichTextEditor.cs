@@ -1070,7 +1070,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         private RichTextCopyItem BuildRichTextChange(string pText)
         {
             RichTextCopyItem oRichTextTransform = null;
-            if (m_oContainer.SupporRichTextTransform)
+            if (m_oContainer.SupportRichTextTransform)
             {
 
                 int iCount = m_oRichText.Count;

@@ -236,7 +236,7 @@ namespace Mirilix.Framework.View.Input.Get
         #endregion
         #region Aquisition and Drawing
 
-        public BBPointF[] AquirePoints()
+        public BBPointF[] AcquirePoints()
         {
             return m_oPoints.ToArray();
         }

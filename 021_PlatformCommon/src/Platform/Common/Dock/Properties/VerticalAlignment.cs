@@ -9,9 +9,9 @@ namespace Platform.Common.Dock.Properties
     /// The appearance view model sets each command; a command stays null until then.
     /// </summary>
     [ToolStrip(StripType = ToolStripAttribute.ToolStripType.RadioGroup)]
-    public class VerticalAlighment : IVerticalAlignment
+    public class VerticalAlignment : IVerticalAlignment
     {
-        public VerticalAlighment()
+        public VerticalAlignment()
         {
         }
 
