@@ -7,7 +7,7 @@ namespace PlatformCommon
     /// Result of a linked-entity download; CloudEntity may be a folder or other non-document
     /// entity.
     /// </summary>
-    public class DownloadLinkedEntityResponse : CloudOperationReponse
+    public class DownloadLinkedEntityResponse : CloudOperationResponse
     {
         public DownloadLinkedEntityResponse() { }
         public ACloudStorageEntity CloudEntity { get; set; }

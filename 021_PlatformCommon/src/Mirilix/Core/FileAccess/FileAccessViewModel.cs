@@ -1353,7 +1353,7 @@ namespace Mirilix.Core.FileAccess
                 {
                     AApplicationBase.Core.StudioViewModel.OpenProjectFile(localPath, () =>
                     {
-                        this.PresentBorkenLinkAlert(pRecent);
+                        this.PresentBrokenLinkAlert(pRecent);
                     });
                     return true;
 
@@ -1420,7 +1420,7 @@ namespace Mirilix.Core.FileAccess
                             return true;
                         }
 
-                        PresentBorkenLinkAlert(pRecent);
+                        PresentBrokenLinkAlert(pRecent);
                     }
                 }
             }
@@ -1491,7 +1491,7 @@ namespace Mirilix.Core.FileAccess
             return false;
         }
 
-        private void PresentBorkenLinkAlert(IRecentItem pRecent)
+        private void PresentBrokenLinkAlert(IRecentItem pRecent)
         {
             // Synced items and plain items send different messages, so the UI can tell a sync
             // failure apart from a moved file.
@@ -1543,7 +1543,7 @@ namespace Mirilix.Core.FileAccess
                 // returned.
                 if (!Directory.Exists(pCloudDoc.FullLocalFile))
                 {
-                    PresentBorkenLinkAlert(pRecent);
+                    PresentBrokenLinkAlert(pRecent);
 
                     return true;
                 }

@@ -45,9 +45,9 @@ namespace Mirilix.Foundation.Core
 		
 		int IndexOf (ISyncOperation pOperation);
 		
-		SyncCategoryType GetCateory (int pSection);
+		SyncCategoryType GetCategory (int pSection);
 		
-		int GetCateogryIndex (ISyncOperation pOperation);
+		int GetCategoryIndex (ISyncOperation pOperation);
 
 		/// <summary>
 		/// The indexer takes a section and then an index inside that section.

@@ -26,7 +26,7 @@ namespace Mirilix.PDF.Database
                 string fullPath = QueryFacilitator.GetPath(Item);
                 // Other types get an empty path from GetPath, and the write then fails while
                 // creating the folder.
-                QueryFacilitator.SerailizeType(Item, fullPath);
+                QueryFacilitator.SerializeType(Item, fullPath);
 
                 // IntegerResult is always -1 and carries no count.
                 return new DataStoreResult() { IntegerResult = -1 };

@@ -23,7 +23,7 @@ namespace Mirilix.PDF.Database
             lock (QueryFacilitator.SyncRoot)
             {
                 string fullPath = QueryFacilitator.GetPath(Item);
-                QueryFacilitator.SerailizeType(Item, fullPath);
+                QueryFacilitator.SerializeType(Item, fullPath);
 
                 return new DataStoreResult() { IntegerResult = -1 };
             }

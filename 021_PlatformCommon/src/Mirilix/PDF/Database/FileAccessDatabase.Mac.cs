@@ -84,17 +84,17 @@ namespace Mirilix.PDF.Database {
 
 		public FileAccessDatabaseUpgrade (IDatabaseInstance pInstance) : base (pInstance) {
 			// Upgraders are keyed by the version they start from: 0 leads to 1 and 1 leads to 2.
-			AddUpgrader (0, new UpgradeFileAccesssDatabaseZeroToOne ());
-			AddUpgrader (1, new UpgrageFileAccessDatabaseOneToTwo ());
+			AddUpgrader (0, new UpgradeFileAccessDatabaseZeroToOne ());
+			AddUpgrader (1, new UpgradeFileAccessDatabaseOneToTwo ());
 		}
 	}
 
 	/// <summary>
-	/// UpgradeFileAccesssDatabaseZeroToOne upgrades the databse from Zero to one
+	/// UpgradeFileAccessDatabaseZeroToOne upgrades the databse from Zero to one
 	/// </summary>
-	public class UpgradeFileAccesssDatabaseZeroToOne : IDatabaseUpgrader {
+	public class UpgradeFileAccessDatabaseZeroToOne : IDatabaseUpgrader {
 
-		public UpgradeFileAccesssDatabaseZeroToOne () { }
+		public UpgradeFileAccessDatabaseZeroToOne () { }
 
 		public void Upgrade (SQLiteConnection pConnection) {
 
@@ -146,11 +146,11 @@ namespace Mirilix.PDF.Database {
 	}
 
 	/// <summary>
-	/// UpgrageFileAccessDatabaseOneToTwo upgrades the database from one to two
+	/// UpgradeFileAccessDatabaseOneToTwo upgrades the database from one to two
 	/// </summary>
-	public class UpgrageFileAccessDatabaseOneToTwo : IDatabaseUpgrader {
+	public class UpgradeFileAccessDatabaseOneToTwo : IDatabaseUpgrader {
 
-		public UpgrageFileAccessDatabaseOneToTwo () { }
+		public UpgradeFileAccessDatabaseOneToTwo () { }
 
 		/// <summary>
 		/// Does nothing, so the stored version is not moved past 1 here.

@@ -36,7 +36,7 @@ namespace Mirilix.PDF.Database
                     {
                         //  We need to cast the entity to a sync connection so we can serialize it.
                         SyncConnection connection = (Entity as SyncConnection);
-                        QueryFacilitator.SerailizeType(connection, directory);
+                        QueryFacilitator.SerializeType(connection, directory);
                     }
                 }
 

@@ -32,7 +32,7 @@ namespace Mirilix.PDF.Database
         /// <typeparam name="T">The type of the serializable object.</typeparam>
         /// <param name="pType">The serializable object as <see cref="System.Object"/>.</param>
         /// <param name="pPath">The full file system path the object should be serialized to.</param>
-        public static void SerailizeType<T>(T pType, string pPath) where T : class
+        public static void SerializeType<T>(T pType, string pPath) where T : class
         {
             if (pType != null)
             {

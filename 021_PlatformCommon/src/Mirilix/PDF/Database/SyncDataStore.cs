@@ -276,7 +276,7 @@ namespace Mirilix.PDF.Database
 
         public void AddExclusion(ACloudStorageDocument pDocument)
         {
-            DataStoreAddExcluion addExclusion = new DataStoreAddExcluion(pDocument);
+            DataStoreAddExclusion addExclusion = new DataStoreAddExclusion(pDocument);
             this.Conductor.Execute<DataStoreResult>(addExclusion);
         }
 

@@ -64,7 +64,7 @@ namespace Mirilix.PDF.Sync
         /// </summary>
         void AddException(ISyncOperation pOperation);
 
-        void RemoveFilesAssciatedWithAccount(ACloudStorageAccount pAccount, AccountRemovalType pType);
+        void RemoveFilesAssociatedWithAccount(ACloudStorageAccount pAccount, AccountRemovalType pType);
 
         bool IsDownloadOnly(ACloudStorageDocument pDocument);
 

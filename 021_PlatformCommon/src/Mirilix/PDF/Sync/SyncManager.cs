@@ -45,7 +45,7 @@ namespace Mirilix.PDF.Sync
         public delegate void SyncModelEventHandler(ISyncOperation pOperation);
         public delegate void SyncStateEventHandler(SyncStateType pOldState, SyncStateType pNewState);
         public delegate void SyncOperationCollectionEventHandler(NotifyCollectionChangedAction pAction, ISyncOperation pOperation);
-        public delegate void SyncStatueUpdateHanlder(ISyncStatus pStatus);
+        public delegate void SyncStatusUpdateHandler(ISyncStatus pStatus);
 
         public static event SyncEventHandler OnSyncScanningStarted;
         public static event SyncEventHandler OnSyncScanningEnded;
@@ -57,7 +57,7 @@ namespace Mirilix.PDF.Sync
         public static event SyncFinishedHandler OnSyncFinished;
         public static event SyncEventHandler OnSyncCanceled;
         public static event SyncStateEventHandler OnSyncStateChanged;
-        public static event SyncStatueUpdateHanlder OnSyncStatusUpdated;
+        public static event SyncStatusUpdateHandler OnSyncStatusUpdated;
         public static event SyncOperationCollectionEventHandler OnSyncOperationCollectionChanged;
         public static event SyncEventHandler OnSyncDataStoreUpdated;
         public static event SyncModelEventHandler OnSyncConflictResolved;
@@ -362,7 +362,7 @@ namespace Mirilix.PDF.Sync
         /// Deletes sync files and their modified copies first, then the connections, and raises a
         /// single store-updated event at the end. The removal type is not used here.
         /// </summary>
-        public void RemoveFilesAssciatedWithAccount(ACloudStorageAccount pAccount, Mirilix.Foundation.Core.FileAccess.AccountRemovalType pType)
+        public void RemoveFilesAssociatedWithAccount(ACloudStorageAccount pAccount, Mirilix.Foundation.Core.FileAccess.AccountRemovalType pType)
         {
             List<ISyncFile> lSyncFiles = DataStore.GetSyncFiles(pAccount);
 

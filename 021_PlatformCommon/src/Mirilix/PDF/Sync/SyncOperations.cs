@@ -98,7 +98,7 @@ namespace Mirilix.PDF.Sync
 
 			lock (m_oOperations)
 			{
-				var category = GetCateory(pSection);
+				var category = GetCategory(pSection);
 				var operations = GetOperations(category);
 
 				return operations?.Count ?? 0;
@@ -157,7 +157,7 @@ namespace Mirilix.PDF.Sync
 					m_oOperations.Add(pCategory, operations);
 
 					// Keys come out sorted, so m_oCategories stays sorted and BinarySearch in
-					// GetCateogryIndex stays valid.
+					// GetCategoryIndex stays valid.
 					m_oCategories = new SyncCategoryType[m_oOperations.Count];
 					m_oOperations.Keys.CopyTo(m_oCategories, 0);
 				}
@@ -214,7 +214,7 @@ namespace Mirilix.PDF.Sync
 		/// <summary>
 		/// Throws IndexOutOfRangeException for a section outside the table.
 		/// </summary>
-		public SyncCategoryType GetCateory(int pSection)
+		public SyncCategoryType GetCategory(int pSection)
 		{
 			return m_oCategories[pSection];
 		}
@@ -222,7 +222,7 @@ namespace Mirilix.PDF.Sync
 		/// <summary>
 		/// Follows Array.BinarySearch: a negative result means the category is not in the table.
 		/// </summary>
-		public int GetCateogryIndex(ISyncOperation pOperation)
+		public int GetCategoryIndex(ISyncOperation pOperation)
 		{
 			return Array.BinarySearch(m_oCategories, pOperation.Category.CategoryType);
 		}
@@ -252,7 +252,7 @@ namespace Mirilix.PDF.Sync
 		{
 			get
 			{
-				var category = GetCateory(pSection);
+				var category = GetCategory(pSection);
 				var operations = GetOperations(category);
 				return operations != null ? operations[pIndex] : null;
 			}

@@ -1026,9 +1026,9 @@ namespace Mirilix.Framework.Doc.Interface
     /// throw NotSupportedException, while folder and file deletes, CreateFolder and Login do
     /// nothing. Its empty hash means Hash recomputes on every read.
     /// </summary>
-    public class EmtpyCloudStorageAccount : ACloudStorageAccount
+    public class EmptyCloudStorageAccount : ACloudStorageAccount
     {
-        public EmtpyCloudStorageAccount()
+        public EmptyCloudStorageAccount()
         {
         }
 

@@ -9,7 +9,7 @@ using Mirilix.PDF.Util;
 
 namespace Mirilix.Framework.Doc.Interface
 {
-	public class CloudOperationReponse
+	public class CloudOperationResponse
 	{
 	}
 

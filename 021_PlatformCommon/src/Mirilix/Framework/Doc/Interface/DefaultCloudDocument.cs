@@ -12,7 +12,7 @@ namespace Mirilix.Framework.Doc.Interface
         /// Lightweight constructor.
         /// </summary>
         public DefaultCloudDocument() :
-            base(new EmtpyCloudStorageAccount(), null)
+            base(new EmptyCloudStorageAccount(), null)
         { 
         }
 

@@ -6,7 +6,7 @@ using TelbeNix;
 
 namespace Mirilix.Framework.Doc.Interface
 {
-	public class DeleteFileOperationResponse : CloudOperationReponse
+	public class DeleteFileOperationResponse : CloudOperationResponse
 	{
 	}
 

@@ -6,7 +6,7 @@ using TelbeNix;
 
 namespace Mirilix.Framework.Doc.Interface
 {
-	public class DeleteFolderOperationResponse : CloudOperationReponse
+	public class DeleteFolderOperationResponse : CloudOperationResponse
 	{
 	}
 

@@ -3,7 +3,7 @@ namespace Mirilix.Framework.Doc.Interface
 	/// <summary>
 	/// Holds the cloud document that a linked-file download resolved to.
 	/// </summary>
-	public class DownloadLinkedFileResponse : CloudOperationReponse
+	public class DownloadLinkedFileResponse : CloudOperationResponse
 	{
 		public ACloudStorageDocument CloudDocument 
 		{

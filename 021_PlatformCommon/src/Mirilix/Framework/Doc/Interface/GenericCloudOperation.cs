@@ -6,7 +6,7 @@ namespace Mirilix.Framework.Doc.Interface
     /// <summary>
     /// Wraps any action so it runs through the operation pipeline; it returns no response.
     /// </summary>
-    public class GenericCloudOperation : CloudOperation<CloudOperationReponse>
+    public class GenericCloudOperation : CloudOperation<CloudOperationResponse>
     {
         private Action m_oOperation;
 
@@ -16,7 +16,7 @@ namespace Mirilix.Framework.Doc.Interface
             m_oOperation = pOperation;
         }
 
-        public override CloudOperationReponse Execute()
+        public override CloudOperationResponse Execute()
         {
             // Exceptions from the action reach the caller unchanged.
             m_oOperation();

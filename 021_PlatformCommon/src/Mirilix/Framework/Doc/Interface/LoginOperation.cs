@@ -5,7 +5,7 @@ namespace Mirilix.Framework.Doc.Interface
     /// <summary>
     /// Carries no data; Execute returns null in its place.
     /// </summary>
-    public class LoginOperationResponse : CloudOperationReponse
+    public class LoginOperationResponse : CloudOperationResponse
     {
         public LoginOperationResponse() : base()
         {

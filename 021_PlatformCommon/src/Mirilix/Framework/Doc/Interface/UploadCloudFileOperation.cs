@@ -6,7 +6,7 @@ namespace Mirilix.Framework.Doc.Interface
 
     using TelbeNix;
 
-    public class UploadFileOperationResponse : CloudOperationReponse
+    public class UploadFileOperationResponse : CloudOperationResponse
     {
         public UploadFileOperationResponse()
             : base()

@@ -102,7 +102,7 @@ namespace Mirilix.PDF.Sync.Operation
 			return;
 		}
 
-        private bool ShouldRemoveSyncConnectio(string pPath, string pName)
+        private bool ShouldRemoveSyncConnection(string pPath, string pName)
         {
             if (SyncConnection == null)
             {

@@ -11,11 +11,11 @@ namespace Mirilix.PDF.Sync.Operation
     public class FileModifiedConflictOperation : ConflictOperation
     {
         private const string OperationName = "File Modified Conflict";
-        private static readonly ISyncCategory FileModifedCategory = SyncCategory.GetCategory(SyncCategoryType.FileModifiedConflict);
+        private static readonly ISyncCategory FileModifiedCategory = SyncCategory.GetCategory(SyncCategoryType.FileModifiedConflict);
 
         public FileModifiedConflictOperation(ACloudStorageDocument pDocument, ISyncFile pSyncFile, ISyncConnection pSyncConnection, System.Threading.CancellationToken pToken) : base(pDocument, pSyncFile, pSyncConnection, pToken)
         {
-            SetCategory(FileModifedCategory);
+            SetCategory(FileModifiedCategory);
             // Overwrites the description field the conflict base class keeps.
             m_sOperationDescription = Resources.ServerLocalFileConflict;
         }

@@ -8,9 +8,9 @@ namespace Mirilix.PDF.Database
     /// <summary>
     /// Marks a document, and everything under it if it is a folder, as excluded from sync.
     /// </summary>
-    public class DataStoreAddExcluion : IDataStoreOperation<DataStoreResult>
+    public class DataStoreAddExclusion : IDataStoreOperation<DataStoreResult>
     {
-        public DataStoreAddExcluion(ACloudStorageDocument pDocument)
+        public DataStoreAddExclusion(ACloudStorageDocument pDocument)
         {
             Document = pDocument;
         }
