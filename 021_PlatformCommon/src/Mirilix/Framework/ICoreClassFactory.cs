@@ -58,7 +58,7 @@ namespace Mirilix.Framework
         /// </summary>
         IFeatureGroup GetFeatureGroup(string pID, string pDisplayString, string pIcon, params string[] pFeatures);
 
-        IMenuWindow GetMenuWindow(string pTitile);
+        IMenuWindow GetMenuWindow(string pTitle);
 
         IMenuWindow GetContextMenu();
 

@@ -72,9 +72,9 @@ namespace Mirilix.Framework
         void ActivateDocument(Document pDocument, bool pFocus);
 
         /// <summary>
-        /// pCompetionAction may be null, which is its default.
+        /// pCompletionAction may be null, which is its default.
         /// </summary>
-        void OpenCloudDocument(Mirilix.Framework.Doc.Interface.ACloudStorageDocument pCloudDocument, string fileName, string pTargetPath, ActionGoToR pActoinGoToR, Action pCompetionAction = null);
+        void OpenCloudDocument(Mirilix.Framework.Doc.Interface.ACloudStorageDocument pCloudDocument, string fileName, string pTargetPath, ActionGoToR pActionGoToR, Action pCompletionAction = null);
 
         /// <summary>
         /// pConfirmAction runs once the check is confirmed.

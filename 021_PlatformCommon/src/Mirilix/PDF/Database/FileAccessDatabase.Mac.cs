@@ -170,14 +170,14 @@ namespace Mirilix.PDF.Database {
 		/// The local modification date, revision, cloud fields and directory flag are not set by
 		/// this constructor and keep their defaults.
 		/// </summary>
-		public RecentFile (long pFileID, String pPath, String pFileName, DateTime pLastAccess, DateTime pModificatioonDate, int pAccessCount, String pLocalTmpPath, RecentFileType pType) {
+		public RecentFile (long pFileID, String pPath, String pFileName, DateTime pLastAccess, DateTime pModificationDate, int pAccessCount, String pLocalTmpPath, RecentFileType pType) {
 			iFileID = pFileID;
 			sPath = pPath;
 			sFileName = pFileName;
 			dLastAccessDate = pLastAccess;
 			iAccessCount = pAccessCount;
 			sLocalTmpPath = pLocalTmpPath;
-			dServerModificationDate = pModificatioonDate;
+			dServerModificationDate = pModificationDate;
 			eRecentFileType = pType;
 		}
 

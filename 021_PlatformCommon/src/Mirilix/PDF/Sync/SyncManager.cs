@@ -88,7 +88,7 @@ namespace Mirilix.PDF.Sync
         private SyncOperations m_oPreview;
         private List<ISyncOperation> m_oExceptions;
         private SyncOperations m_oResolvedConflicts;
-        private Action m_oPostReathenticateAction;
+        private Action m_oPostReauthenticateAction;
         private ACloudStorageAccount m_oActiveAccount;
         private SyncVisitor m_oSyncVisitor;
 
@@ -494,7 +494,7 @@ namespace Mirilix.PDF.Sync
                     if (m_oActiveAccount.CurrentState.State == CloudStorageStateType.AuthenticationTokenRevoked)
                     {
                         var onCompletion = new Action(() => { });
-                        Redline.Factory.CloudAccountAuthenticator.Authenticate(m_oActiveAccount, m_oPostReathenticateAction, onCompletion, true);
+                        Redline.Factory.CloudAccountAuthenticator.Authenticate(m_oActiveAccount, m_oPostReauthenticateAction, onCompletion, true);
                     }
                     else if (lSyncFile == null)
                     {
@@ -579,7 +579,7 @@ namespace Mirilix.PDF.Sync
         /// </summary>
         public void Sync(ACloudStorageAccount pAccount, List<ISyncConnection> pSyncConnections, Action pPostReauthenticateAction, bool pPreview = false)
         {
-            m_oPostReathenticateAction = pPostReauthenticateAction;
+            m_oPostReauthenticateAction = pPostReauthenticateAction;
             m_oActiveAccount = pAccount;
 
             // Drops operations left by a cancelled run so they are not executed again. This has to
@@ -675,7 +675,7 @@ namespace Mirilix.PDF.Sync
         /// The state is reset before the finished event, so handlers already see the manager as not
         /// running. An Exception state is kept so its message can be read.
         /// </summary>
-        private void FinishSync(DateTime pStart, bool pIsSpaceAvailable, long pSpaveAvailable, CancellationToken pToken)
+        private void FinishSync(DateTime pStart, bool pIsSpaceAvailable, long pSpaceAvailable, CancellationToken pToken)
         {
             CurrentOperation = null;
 
@@ -700,7 +700,7 @@ namespace Mirilix.PDF.Sync
             {
                 string lMessage = string.Format(Resources.NotEnoughSpaceToSyncMessage,
                     SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(SyncSize),
-                    SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(pSpaveAvailable));
+                    SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(pSpaceAvailable));
                 IAlertMessage alert = new AlertMessage(Resources.InsufficientSpaceTitle, lMessage, "Close");
                 Mirilix.Framework.Redline.Core.Container.Messenger.SendAlertMessage(alert);
             }

@@ -345,7 +345,7 @@ namespace Mirilix.Framework.Doc.Interface
             Connector.DownloadFile(pFile, pSaveLocation, pDownloadCallback, pComplete, pError, pToken);
         }
 
-        public void UploadFile(ICloudEntry pParentDirectoy,
+        public void UploadFile(ICloudEntry pParentDirectory,
                                string pFileName,
                                string pLocalFile,
                                Action<UploadEventArgs> pUploadCallback,
@@ -353,7 +353,7 @@ namespace Mirilix.Framework.Doc.Interface
                                Action<int, string> pError,
                                CancellationToken pToken)
         {
-            Connector.UploadFile(pParentDirectoy, pFileName, pLocalFile, pUploadCallback, pComplete, pError, pToken);
+            Connector.UploadFile(pParentDirectory, pFileName, pLocalFile, pUploadCallback, pComplete, pError, pToken);
         }
 
         public void CreateFolder(ICloudDirectory pParentDirectory,
@@ -490,7 +490,7 @@ namespace Mirilix.Framework.Doc.Interface
         /// this user keeps its local edits, unless tiles must be downloaded. Only after that is the
         /// revision compared.
         /// </summary>
-        public virtual bool ShouldDownloadFromServer(ACloudStorageDocument pDocument, bool pRefeshFromServer, CancellationToken pToken)
+        public virtual bool ShouldDownloadFromServer(ACloudStorageDocument pDocument, bool pRefreshFromServer, CancellationToken pToken)
         {
             if (!File.Exists(pDocument.FullLocalFile))
             {
@@ -501,7 +501,7 @@ namespace Mirilix.Framework.Doc.Interface
                 return false;
             }
 
-            bool bCheckedOutByMe = pDocument.GetServerCheckoutState(pRefeshFromServer, pToken).State == ACheckoutState.CheckoutStateEnu.CheckedOutByMe;
+            bool bCheckedOutByMe = pDocument.GetServerCheckoutState(pRefreshFromServer, pToken).State == ACheckoutState.CheckoutStateEnu.CheckedOutByMe;
 
             if (bCheckedOutByMe && !ShouldDownloadTiles)
             {
@@ -524,7 +524,7 @@ namespace Mirilix.Framework.Doc.Interface
             return (!(pDocument.SyncFile.CheckoutState == ACheckoutState.CheckoutStateEnu.Deleted || pDocument.SyncFile.CheckoutState == ACheckoutState.CheckoutStateEnu.NotUploadedToServer));
         }
 
-        public virtual bool ServerHasNewerFile(ACloudStorageDocument pDocument, bool pRefeshFromServer, CancellationToken pToken)
+        public virtual bool ServerHasNewerFile(ACloudStorageDocument pDocument, bool pRefreshFromServer, CancellationToken pToken)
         {
             return false;
         }

@@ -230,8 +230,8 @@ namespace Mirilix.Framework.Support.Preferences
                 CheckDeployment();
 
                 XElement oRevuUserPrefs;
-                XDocument oFortmattedDocument = XDocument.Load(PreferenceCan.PREFERENCE_LOCATION);
-                oRevuUserPrefs = oFortmattedDocument.Element("RevuUserPreferences");
+                XDocument oFormattedDocument = XDocument.Load(PreferenceCan.PREFERENCE_LOCATION);
+                oRevuUserPrefs = oFormattedDocument.Element("RevuUserPreferences");
                 if (oRevuUserPrefs == null)
                 {
                     // A file without the expected root is discarded. The next load then redeploys

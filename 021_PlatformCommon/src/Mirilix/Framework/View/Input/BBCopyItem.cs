@@ -510,14 +510,14 @@ namespace Mirilix.Framework.View.Input
 
             // we need to make sure annotation selection is enabled before we add annotation to avoid
             // non-selectable annotation goes away while creating a new link with selection tool selected (VS-98516)
-            bool isDefaultInteratacion = false;
+            bool isDefaultInteraction = false;
             // A selection mode is forced on when the current tool does not allow selecting
             // annotations.
             if (pSelect && !PlatformCommon.AApplicationBase.Core.InputManagerInterface.CurrentInteraction.AllowAnnotationSelection) // VS-98665
             {
                 // switch to default interaction
                 PlatformCommon.AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction();
-                isDefaultInteratacion = true;
+                isDefaultInteraction = true;
             }
             // The finally block ends the transaction even if pasting throws.
             try
@@ -611,7 +611,7 @@ namespace Mirilix.Framework.View.Input
             }
 
             // VS-98665, switch back to the current selection tool
-            if (isDefaultInteratacion)
+            if (isDefaultInteraction)
             {
                 // Runs only when the tool was switched above, so the current tool can pick up its
                 // state again.

@@ -322,10 +322,10 @@ namespace Platform.Common.Dock.Properties
                 m_oBindings.Add(oListBinding);
             }
 
-            IDisposable oEnabledBinidng = this.Bind(pList, this, pModelEnabled, pViewModelEnabled);
-            if (oEnabledBinidng != null)
+            IDisposable oEnabledBinding = this.Bind(pList, this, pModelEnabled, pViewModelEnabled);
+            if (oEnabledBinding != null)
             {
-                m_oBindings.Add(oEnabledBinidng);
+                m_oBindings.Add(oEnabledBinding);
             }
         }
         #endregion

@@ -66,11 +66,11 @@ namespace Platform.Common.Dock.Properties
             bool canEditProps = (context != null && context.Document.DocSecurityFlags.CanComment && markup != null && !markup.ReadOnly);
             foreach (Annotation annot in ActiveAnnotations)
             {
-                AnnotationMarkup tempmarkup = annot as AnnotationMarkup;
-                AnnotationHyperlink temphyper = annot as AnnotationHyperlink;
+                AnnotationMarkup annotMarkup = annot as AnnotationMarkup;
+                AnnotationHyperlink annotHyper = annot as AnnotationHyperlink;
 
-                bLocked |= (tempmarkup == null && temphyper == null) || annot.Locked;
-                canEditContents &= (tempmarkup != null && tempmarkup.CanEditContents);
+                bLocked |= (annotMarkup == null && annotHyper == null) || annot.Locked;
+                canEditContents &= (annotMarkup != null && annotMarkup.CanEditContents);
             }
 
             bool bRet = true;

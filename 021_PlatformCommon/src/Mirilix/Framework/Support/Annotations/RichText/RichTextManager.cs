@@ -257,6 +257,6 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 			}
 		}
 
-		public delegate void RichTextEditorHandler( RichTextEditor pRichTextEdtior );
+		public delegate void RichTextEditorHandler( RichTextEditor pRichTextEditor );
 	}
 }
