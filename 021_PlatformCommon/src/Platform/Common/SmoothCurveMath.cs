@@ -122,8 +122,8 @@ namespace Platform.Common
 
         /*******
          *  when not 3, ctr will be 0, 1, or 2
-         *  if ctr is 0, only 1 tuch was received, draw a point there
-         *  if ctr is 1, 2 touches were received, draw a line from the fisrt point to the last point
+         *  if ctr is 0, only 1 touch was received, draw a point there
+         *  if ctr is 1, 2 touches were received, draw a line from the first point to the last point
          *  if ctr is 2, 3 touches were received, draw a curve from point 0 to point 2 with point 1 as the median point.
          ***********/
         public void DrawRemainingTouches()

@@ -1595,7 +1595,7 @@ namespace Mirilix.Core.FileAccess
 
         #endregion WebApplication
 
-        #region StudioHandeling
+        #region StudioHandling
         /// <summary>
         /// To remove a Studio Project File from recents.
         /// </summary>
@@ -1702,6 +1702,6 @@ namespace Mirilix.Core.FileAccess
             return pSyncFileEnumerable.ToList();
         }
 
-        #endregion StudioHandeling
+        #endregion StudioHandling
     }
 }

@@ -8,7 +8,7 @@ namespace Mirilix.PDF.Database
 {
     public class SyncDataStore : ISyncDataStore
     {
-        #region Privte Members
+        #region Private Members
 
         private int m_iSyncCount;
         private List<ISyncConnection> m_oSyncConnections;

@@ -9,7 +9,7 @@ namespace Mirilix.Framework.Doc.Interface
     /// </summary>
     public class CloudStorageState
     {
-        #region Contruction
+        #region Construction
         public CloudStorageState()
         {
             this.m_eState = CloudStorageStateType.OK;

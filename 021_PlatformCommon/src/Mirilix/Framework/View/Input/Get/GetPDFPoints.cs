@@ -234,7 +234,7 @@ namespace Mirilix.Framework.View.Input.Get
             m_oPoints.Clear();
         }
         #endregion
-        #region Aquisition and Drawing
+        #region Acquisition and Drawing
 
         public BBPointF[] AcquirePoints()
         {
