@@ -38,8 +38,7 @@ namespace Mirilix.PDF.Database {
 			get {
 				SQLite.SQLiteCommand oCommand = new SQLite.SQLiteCommand (Database);
 				oCommand.CommandText = DatabaseManager.SQL_PRAGMA_USER_VERSION + ";";
-				int iVersion = oCommand.ExecuteScalar<int> ();
-				return iVersion;
+				return oCommand.ExecuteScalar<int> ();
 			}
 		}
 	}

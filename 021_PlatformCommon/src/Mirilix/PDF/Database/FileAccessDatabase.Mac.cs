@@ -307,8 +307,7 @@ namespace Mirilix.PDF.Database {
 				lock (DatabaseManager.FileAccessDatabase.Database) {
 					TableQuery<RecentFileAccess> oFileTable = DatabaseManager.FileAccessDatabase.Database.Table<RecentFileAccess> ().
 						Where (rfa => rfa.iFileID == this.iFileID);
-					System.Collections.Generic.List<IRecentFileAccess> oFileList = oFileTable.ToList<RecentFileAccess, IRecentFileAccess> ();
-					return oFileList;
+					return oFileTable.ToList<RecentFileAccess, IRecentFileAccess> ();
 				}
 			}
 		}
@@ -486,8 +485,7 @@ namespace Mirilix.PDF.Database {
 					// getters.
 					TableQuery<PinnedFile> oPinnedFileTable = DatabaseManager.FileAccessDatabase.Database.Table<PinnedFile> ().
 						Where (pf => pf.iPinnedFolderID == this.iPinnedFolderID);
-					System.Collections.Generic.List<IPinnedFile> oPinnedFileList = oPinnedFileTable.ToList<PinnedFile, IPinnedFile> ();
-					return oPinnedFileList;
+					return oPinnedFileTable.ToList<PinnedFile, IPinnedFile> ();
 				}
 			}
 		}

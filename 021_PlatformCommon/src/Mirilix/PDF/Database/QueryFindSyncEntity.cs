@@ -32,8 +32,7 @@ namespace Mirilix.PDF.Database
                 //  If the connection file was found, return that.
                 if (File.Exists(fullPath))
                 {
-                    ISyncConnection connection = QueryFacilitator.DeserializeType<SyncConnection>(fullPath);
-                    return connection;
+                    return QueryFacilitator.DeserializeType<SyncConnection>(fullPath);
                 }
 
                 return null;

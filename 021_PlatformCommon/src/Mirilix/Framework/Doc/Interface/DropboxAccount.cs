@@ -119,8 +119,7 @@ namespace Mirilix.Framework.Doc.Interface
 		{
 			IConnectorExecutor connectorExecutor = ConnectorExecutorFactory.Factory.CreateExecutor();
 			ICloudConnector connector = new DropboxConnectorV2(AuthenticationToken, connectorExecutor);
-			CloudClient client = new CloudClient(connector);
-			return client;
+			return new CloudClient(connector);
 		}
 		#endregion Account Methods
 

@@ -273,8 +273,7 @@ namespace Mirilix.Framework.Doc.Interface
             }
             else
             {
-                var document = pCreateCloudDocument(pServerPath);
-                return document;
+                return pCreateCloudDocument(pServerPath);
             }
         }
 

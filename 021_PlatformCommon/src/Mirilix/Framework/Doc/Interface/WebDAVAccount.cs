@@ -134,11 +134,9 @@ namespace Mirilix.Framework.Doc.Interface
         {
             get
             {
-                string tLoc =
-                    System.IO.Path.Combine(
+                return System.IO.Path.Combine(
                     UtilitiesFactory.Worker.CreateDirectorySourceFactory().Create(BBFolders.Cache).DirectoryPath,
                     "CloudData", Name, Hash);
-                return tLoc;
             }
         }
 
@@ -164,8 +162,7 @@ namespace Mirilix.Framework.Doc.Interface
             IConnectorExecutor tExec = ConnectorExecutorFactory.Factory.CreateExecutor();
             System.Net.NetworkCredential networkCredential = new System.Net.NetworkCredential(Credentials.Username, Credentials.Password);
             ICloudConnector tCon = new WebDAVConnector(tExec, this.Url, networkCredential);
-            CloudClient tClient = new CloudClient(tCon);
-            return tClient;
+            return new CloudClient(tCon);
         }
 
         /// <summary>

@@ -1081,16 +1081,14 @@ namespace Platform.Common.Dock.Properties
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.GetStylesForType(AnnotationPropertyEnu.Line_Style, pActive.SupportedProperties);
             // The cast gives null if the entry is not a LineStyleItem.
-            LineStyleItem pStyle = pStyles[pIndex] as LineStyleItem;
-            return pStyle;
+            return pStyles[pIndex] as LineStyleItem;
         }
 
         public LineEndItem GetSelectedLineStyleEnding(Annotation pActive, AnnotationPropertyEnu pLineType, int pIndex)
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.GetStylesForType(pLineType, pActive.SupportedProperties);
             // The cast gives null if the entry is not a LineEndItem.
-            LineEndItem pStyle = pStyles[pIndex] as LineEndItem;
-            return pStyle;
+            return pStyles[pIndex] as LineEndItem;
         }
 
         public AFontItem GetSelectedFont(int pIndex)
@@ -1105,8 +1103,7 @@ namespace Platform.Common.Dock.Properties
         public LineStyleItem GetSelectedLineStyle(AnnotationLine pActive)
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.GetStylesForType(AnnotationPropertyEnu.Line_Style, pActive.SupportedProperties);
-            LineStyleItem pStyle = pStyles[ThisModel.Style.SelectedIndex] as LineStyleItem;
-            return pStyle;
+            return pStyles[ThisModel.Style.SelectedIndex] as LineStyleItem;
         }
 
         public float GetLineStartEndScale(Annotation pActive, AnnotationPropertyEnu pLineType, int pIndex)
@@ -1176,8 +1173,7 @@ namespace Platform.Common.Dock.Properties
         public LineStyleItem GetSelectedHyperlinkStyle(int pIndex)
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.HYPERLINK_STYLE_ITEMS;
-            LineStyleItem pStyle = pStyles[pIndex] as LineStyleItem;
-            return pStyle;
+            return pStyles[pIndex] as LineStyleItem;
         }
 
         /// <summary>

@@ -209,8 +209,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         /// </summary>
         internal static RecoverTransactionItem Write(ADocumentTransactionItem pDocTransItem, int pRecoverDocID, int pTransItemIndex, int pTransGeneration)
         {
-            RecoverTransactionItem recoverTransItem = new RecoverTransactionItem(pDocTransItem, pRecoverDocID, pTransItemIndex, pTransGeneration);
-            return recoverTransItem;
+            return new RecoverTransactionItem(pDocTransItem, pRecoverDocID, pTransItemIndex, pTransGeneration);
         }
         private void WriteData()
         {
