@@ -212,7 +212,7 @@ namespace Mirilix.Framework.View.Input
             get
             {
                 // The box starts at the negated offset because Draw translates by the same amount.
-                return new CGRect((nfloat)(-m_oOffset.X), (nfloat)(-m_oOffset.Y), (nfloat) m_oAnnotation.Rect.Width,
+                return new CGRect(-m_oOffset.X, -m_oOffset.Y, (nfloat) m_oAnnotation.Rect.Width,
                     (nfloat) m_oAnnotation.Rect.Height);
             }
         }

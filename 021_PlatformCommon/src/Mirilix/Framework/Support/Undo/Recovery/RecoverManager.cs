@@ -281,7 +281,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                                         var combinedServicePath = recentItem.FullPath;
                                         var servicePath = combinedServicePath.Substring(account.Prefix.Length);
 
-                                        Framework.Doc.Interface.ACloudStorageDocument document = account.GetDocument(servicePath, recentItem.Name, 0, recentItem.LocalPath, recentItem.LocalModificationDate, recentItem.ServerModificationDate, recentItem.Revision, account, System.Threading.CancellationToken.None) as Framework.Doc.Interface.ACloudStorageDocument;
+                                        Framework.Doc.Interface.ACloudStorageDocument document = account.GetDocument(servicePath, recentItem.Name, 0, recentItem.LocalPath, recentItem.LocalModificationDate, recentItem.ServerModificationDate, recentItem.Revision, account, System.Threading.CancellationToken.None);
 
                                         oDocument = Redline.Core.Documents.Open(aRecoverDoc.FileName, true, ref enuRet, false,
                                             document, null);
