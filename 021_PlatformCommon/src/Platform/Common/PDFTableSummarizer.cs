@@ -409,13 +409,13 @@ namespace Platform.Common
                 headerArray[0] = Resources.StrMarkup;
 
             // Copy headers from header list. Remove any colon indicators, as they are no longer needed
-            int i2 = columnIncrement;
+            int headerIndex = columnIncrement;
             foreach(string str in m_oHeaderText)
             {
                 // Header text is kept for a label layout ending in ": ", which a table column does
                 // not need.
                 string strCopy = str.Replace(": ", string.Empty);
-                headerArray[i2++] = strCopy;
+                headerArray[headerIndex++] = strCopy;
             }
 
             // Set up data text row array
