@@ -84,17 +84,17 @@ namespace Mirilix.PDF.Database {
 
 		public FileAccessDatabaseUpgrade (IDatabaseInstance pInstance) : base (pInstance) {
 			// Upgraders are keyed by the version they start from: 0 leads to 1 and 1 leads to 2.
-			AddUpgrader (0, new UpgradeFileAccesssDatabaseZeroToOne ());
-			AddUpgrader (1, new UpgrageFileAccessDatabaseOneToTwo ());
+			AddUpgrader (0, new UpgradeFileAccessDatabaseZeroToOne ());
+			AddUpgrader (1, new UpgradeFileAccessDatabaseOneToTwo ());
 		}
 	}
 
 	/// <summary>
-	/// UpgradeFileAccesssDatabaseZeroToOne upgrades the databse from Zero to one
+	/// UpgradeFileAccessDatabaseZeroToOne upgrades the databse from Zero to one
 	/// </summary>
-	public class UpgradeFileAccesssDatabaseZeroToOne : IDatabaseUpgrader {
+	public class UpgradeFileAccessDatabaseZeroToOne : IDatabaseUpgrader {
 
-		public UpgradeFileAccesssDatabaseZeroToOne () { }
+		public UpgradeFileAccessDatabaseZeroToOne () { }
 
 		public void Upgrade (SQLiteConnection pConnection) {
 
@@ -146,11 +146,11 @@ namespace Mirilix.PDF.Database {
 	}
 
 	/// <summary>
-	/// UpgrageFileAccessDatabaseOneToTwo upgrades the database from one to two
+	/// UpgradeFileAccessDatabaseOneToTwo upgrades the database from one to two
 	/// </summary>
-	public class UpgrageFileAccessDatabaseOneToTwo : IDatabaseUpgrader {
+	public class UpgradeFileAccessDatabaseOneToTwo : IDatabaseUpgrader {
 
-		public UpgrageFileAccessDatabaseOneToTwo () { }
+		public UpgradeFileAccessDatabaseOneToTwo () { }
 
 		/// <summary>
 		/// Does nothing, so the stored version is not moved past 1 here.
@@ -170,14 +170,14 @@ namespace Mirilix.PDF.Database {
 		/// The local modification date, revision, cloud fields and directory flag are not set by
 		/// this constructor and keep their defaults.
 		/// </summary>
-		public RecentFile (long pFileID, String pPath, String pFileName, DateTime pLastAccess, DateTime pModificatioonDate, int pAccessCount, String pLocalTmpPath, RecentFileType pType) {
+		public RecentFile (long pFileID, String pPath, String pFileName, DateTime pLastAccess, DateTime pModificationDate, int pAccessCount, String pLocalTmpPath, RecentFileType pType) {
 			iFileID = pFileID;
 			sPath = pPath;
 			sFileName = pFileName;
 			dLastAccessDate = pLastAccess;
 			iAccessCount = pAccessCount;
 			sLocalTmpPath = pLocalTmpPath;
-			dServerModificationDate = pModificatioonDate;
+			dServerModificationDate = pModificationDate;
 			eRecentFileType = pType;
 		}
 
@@ -307,8 +307,7 @@ namespace Mirilix.PDF.Database {
 				lock (DatabaseManager.FileAccessDatabase.Database) {
 					TableQuery<RecentFileAccess> oFileTable = DatabaseManager.FileAccessDatabase.Database.Table<RecentFileAccess> ().
 						Where (rfa => rfa.iFileID == this.iFileID);
-					System.Collections.Generic.List<IRecentFileAccess> oFileList = oFileTable.ToList<RecentFileAccess, IRecentFileAccess> ();
-					return oFileList;
+					return oFileTable.ToList<RecentFileAccess, IRecentFileAccess> ();
 				}
 			}
 		}
@@ -486,8 +485,7 @@ namespace Mirilix.PDF.Database {
 					// getters.
 					TableQuery<PinnedFile> oPinnedFileTable = DatabaseManager.FileAccessDatabase.Database.Table<PinnedFile> ().
 						Where (pf => pf.iPinnedFolderID == this.iPinnedFolderID);
-					System.Collections.Generic.List<IPinnedFile> oPinnedFileList = oPinnedFileTable.ToList<PinnedFile, IPinnedFile> ();
-					return oPinnedFileList;
+					return oPinnedFileTable.ToList<PinnedFile, IPinnedFile> ();
 				}
 			}
 		}

@@ -8,7 +8,7 @@ namespace Mirilix.PDF.Database
 {
     public class SyncDataStore : ISyncDataStore
     {
-        #region Privte Members
+        #region Private Members
 
         private int m_iSyncCount;
         private List<ISyncConnection> m_oSyncConnections;
@@ -276,7 +276,7 @@ namespace Mirilix.PDF.Database
 
         public void AddExclusion(ACloudStorageDocument pDocument)
         {
-            DataStoreAddExcluion addExclusion = new DataStoreAddExcluion(pDocument);
+            DataStoreAddExclusion addExclusion = new DataStoreAddExclusion(pDocument);
             this.Conductor.Execute<DataStoreResult>(addExclusion);
         }
 

@@ -45,7 +45,7 @@ namespace Mirilix.PDF.Sync
         public delegate void SyncModelEventHandler(ISyncOperation pOperation);
         public delegate void SyncStateEventHandler(SyncStateType pOldState, SyncStateType pNewState);
         public delegate void SyncOperationCollectionEventHandler(NotifyCollectionChangedAction pAction, ISyncOperation pOperation);
-        public delegate void SyncStatueUpdateHanlder(ISyncStatus pStatus);
+        public delegate void SyncStatusUpdateHandler(ISyncStatus pStatus);
 
         public static event SyncEventHandler OnSyncScanningStarted;
         public static event SyncEventHandler OnSyncScanningEnded;
@@ -57,7 +57,7 @@ namespace Mirilix.PDF.Sync
         public static event SyncFinishedHandler OnSyncFinished;
         public static event SyncEventHandler OnSyncCanceled;
         public static event SyncStateEventHandler OnSyncStateChanged;
-        public static event SyncStatueUpdateHanlder OnSyncStatusUpdated;
+        public static event SyncStatusUpdateHandler OnSyncStatusUpdated;
         public static event SyncOperationCollectionEventHandler OnSyncOperationCollectionChanged;
         public static event SyncEventHandler OnSyncDataStoreUpdated;
         public static event SyncModelEventHandler OnSyncConflictResolved;
@@ -88,7 +88,7 @@ namespace Mirilix.PDF.Sync
         private SyncOperations m_oPreview;
         private List<ISyncOperation> m_oExceptions;
         private SyncOperations m_oResolvedConflicts;
-        private Action m_oPostReathenticateAction;
+        private Action m_oPostReauthenticateAction;
         private ACloudStorageAccount m_oActiveAccount;
         private SyncVisitor m_oSyncVisitor;
 
@@ -362,7 +362,7 @@ namespace Mirilix.PDF.Sync
         /// Deletes sync files and their modified copies first, then the connections, and raises a
         /// single store-updated event at the end. The removal type is not used here.
         /// </summary>
-        public void RemoveFilesAssciatedWithAccount(ACloudStorageAccount pAccount, Mirilix.Foundation.Core.FileAccess.AccountRemovalType pType)
+        public void RemoveFilesAssociatedWithAccount(ACloudStorageAccount pAccount, Mirilix.Foundation.Core.FileAccess.AccountRemovalType pType)
         {
             List<ISyncFile> lSyncFiles = DataStore.GetSyncFiles(pAccount);
 
@@ -494,7 +494,7 @@ namespace Mirilix.PDF.Sync
                     if (m_oActiveAccount.CurrentState.State == CloudStorageStateType.AuthenticationTokenRevoked)
                     {
                         var onCompletion = new Action(() => { });
-                        Redline.Factory.CloudAccountAuthenticator.Authenticate(m_oActiveAccount, m_oPostReathenticateAction, onCompletion, true);
+                        Redline.Factory.CloudAccountAuthenticator.Authenticate(m_oActiveAccount, m_oPostReauthenticateAction, onCompletion, true);
                     }
                     else if (lSyncFile == null)
                     {
@@ -579,7 +579,7 @@ namespace Mirilix.PDF.Sync
         /// </summary>
         public void Sync(ACloudStorageAccount pAccount, List<ISyncConnection> pSyncConnections, Action pPostReauthenticateAction, bool pPreview = false)
         {
-            m_oPostReathenticateAction = pPostReauthenticateAction;
+            m_oPostReauthenticateAction = pPostReauthenticateAction;
             m_oActiveAccount = pAccount;
 
             // Drops operations left by a cancelled run so they are not executed again. This has to
@@ -675,7 +675,7 @@ namespace Mirilix.PDF.Sync
         /// The state is reset before the finished event, so handlers already see the manager as not
         /// running. An Exception state is kept so its message can be read.
         /// </summary>
-        private void FinishSync(DateTime pStart, bool pIsSpaceAvailable, long pSpaveAvailable, CancellationToken pToken)
+        private void FinishSync(DateTime pStart, bool pIsSpaceAvailable, long pSpaceAvailable, CancellationToken pToken)
         {
             CurrentOperation = null;
 
@@ -700,7 +700,7 @@ namespace Mirilix.PDF.Sync
             {
                 string lMessage = string.Format(Resources.NotEnoughSpaceToSyncMessage,
                     SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(SyncSize),
-                    SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(pSpaveAvailable));
+                    SelleTro.Redline.FileSizeFormatter.GetFormattedFileSize(pSpaceAvailable));
                 IAlertMessage alert = new AlertMessage(Resources.InsufficientSpaceTitle, lMessage, "Close");
                 Mirilix.Framework.Redline.Core.Container.Messenger.SendAlertMessage(alert);
             }

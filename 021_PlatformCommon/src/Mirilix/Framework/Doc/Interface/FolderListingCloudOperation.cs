@@ -91,7 +91,6 @@ namespace Mirilix.Framework.Doc.Interface
             {
                 var isDirectory = (entry is ICloudDirectory);
 
-                // bug 100455
                 if (!IsValidFileExtension(entry.Name) && !isDirectory)
                     continue;
 
@@ -274,8 +273,7 @@ namespace Mirilix.Framework.Doc.Interface
             }
             else
             {
-                var document = pCreateCloudDocument(pServerPath);
-                return document;
+                return pCreateCloudDocument(pServerPath);
             }
         }
 

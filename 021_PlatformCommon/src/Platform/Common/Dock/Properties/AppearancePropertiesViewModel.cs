@@ -287,7 +287,7 @@ namespace Platform.Common.Dock.Properties
             ThisModel.HorizontalAlignment.Right = ReactorCommand.Create(o => { return true; }, AlignRight, IsAlignRight);
 
             // The vertical Center command runs AlignMiddle, which sets VJustificationEnu.Center.
-            ThisModel.VerticalAlignment = new VerticalAlighment();
+            ThisModel.VerticalAlignment = new VerticalAlignment();
             ThisModel.VerticalAlignment.Top = ReactorCommand.Create(o => { return true; }, AlignTop, IsAlignTop);
             ThisModel.VerticalAlignment.Center = ReactorCommand.Create(o => { return true; }, AlignMiddle, IsAlignMiddle);
             ThisModel.VerticalAlignment.Bottom = ReactorCommand.Create(o => { return true; }, AlignBottom, IsAlignBottom);
@@ -322,10 +322,10 @@ namespace Platform.Common.Dock.Properties
                 m_oBindings.Add(oListBinding);
             }
 
-            IDisposable oEnabledBinidng = this.Bind(pList, this, pModelEnabled, pViewModelEnabled);
-            if (oEnabledBinidng != null)
+            IDisposable oEnabledBinding = this.Bind(pList, this, pModelEnabled, pViewModelEnabled);
+            if (oEnabledBinding != null)
             {
-                m_oBindings.Add(oEnabledBinidng);
+                m_oBindings.Add(oEnabledBinding);
             }
         }
         #endregion
@@ -1081,16 +1081,14 @@ namespace Platform.Common.Dock.Properties
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.GetStylesForType(AnnotationPropertyEnu.Line_Style, pActive.SupportedProperties);
             // The cast gives null if the entry is not a LineStyleItem.
-            LineStyleItem pStyle = pStyles[pIndex] as LineStyleItem;
-            return pStyle;
+            return pStyles[pIndex] as LineStyleItem;
         }
 
         public LineEndItem GetSelectedLineStyleEnding(Annotation pActive, AnnotationPropertyEnu pLineType, int pIndex)
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.GetStylesForType(pLineType, pActive.SupportedProperties);
             // The cast gives null if the entry is not a LineEndItem.
-            LineEndItem pStyle = pStyles[pIndex] as LineEndItem;
-            return pStyle;
+            return pStyles[pIndex] as LineEndItem;
         }
 
         public AFontItem GetSelectedFont(int pIndex)
@@ -1105,8 +1103,7 @@ namespace Platform.Common.Dock.Properties
         public LineStyleItem GetSelectedLineStyle(AnnotationLine pActive)
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.GetStylesForType(AnnotationPropertyEnu.Line_Style, pActive.SupportedProperties);
-            LineStyleItem pStyle = pStyles[ThisModel.Style.SelectedIndex] as LineStyleItem;
-            return pStyle;
+            return pStyles[ThisModel.Style.SelectedIndex] as LineStyleItem;
         }
 
         public float GetLineStartEndScale(Annotation pActive, AnnotationPropertyEnu pLineType, int pIndex)
@@ -1176,8 +1173,7 @@ namespace Platform.Common.Dock.Properties
         public LineStyleItem GetSelectedHyperlinkStyle(int pIndex)
         {
             ALineStyle[] pStyles = AnnotationPropertyManager.HYPERLINK_STYLE_ITEMS;
-            LineStyleItem pStyle = pStyles[pIndex] as LineStyleItem;
-            return pStyle;
+            return pStyles[pIndex] as LineStyleItem;
         }
 
         /// <summary>

@@ -234,9 +234,9 @@ namespace Mirilix.Framework.View.Input.Get
             m_oPoints.Clear();
         }
         #endregion
-        #region Aquisition and Drawing
+        #region Acquisition and Drawing
 
-        public BBPointF[] AquirePoints()
+        public BBPointF[] AcquirePoints()
         {
             return m_oPoints.ToArray();
         }

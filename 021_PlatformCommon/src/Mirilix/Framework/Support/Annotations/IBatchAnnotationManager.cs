@@ -6,7 +6,7 @@ namespace Mirilix.Framework.Support.Annotations
     /// <summary>
     /// Called with the document whose batch is beginning.
     /// </summary>
-    public delegate void BatchHander(Document pDoc);
+    public delegate void BatchHandler(Document pDoc);
 
     public interface IBatchAnnotationManager : Mirilix.Core.Application.Annotations.IBatchAnnotationManager
     {
@@ -26,14 +26,14 @@ namespace Mirilix.Framework.Support.Annotations
         /// <summary>
         /// True while a batch for this document is queueing changes.
         /// </summary>
-        bool GetQueing(Document pDoc);
+        bool GetQueueing(Document pDoc);
 
-        event BatchHander OnBeginBatch;
+        event BatchHandler OnBeginBatch;
         
         /// <summary>
         /// True if any document is currently queueing a batch.
         /// </summary>
-        bool AnyQueing { get; }
+        bool AnyQueueing { get; }
     }
 
 }
