@@ -32,8 +32,8 @@ namespace ValviDor.ViewModel.Core
 
         #region Properties
         /// <summary>
-        /// The titles of the dimmer button's menu items, one a dim level. The first commit names no
-        /// level, so the menu offers none.
+        /// The titles of the dimmer button's menu items, one a dim level. No level is named, so the
+        /// menu offers none.
         /// </summary>
         public static readonly string[] MenuItemTexts = new string[0];
 

@@ -1,4 +1,4 @@
-// The core texts are not in the first commit: each property gives back its own key.
+// The core texts are not here: each property gives back its own key.
 namespace Mirilix.Core.Localization.Properties
 {
     using System;

@@ -1,4 +1,4 @@
-// The Studio client's texts are not in the first commit: each property gives back its own key.
+// The Studio client's texts are not here: each property gives back its own key.
 namespace Mirilix.Studio.Client.Properties
 {
     /// <summary>

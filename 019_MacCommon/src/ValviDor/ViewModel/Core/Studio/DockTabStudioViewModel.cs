@@ -98,7 +98,7 @@ namespace ValviDor.ViewModel.Core.Studio
             NewSessionCommand = new RelayCommand(o => RequireLogin(_studio.RecentsViewModel.CreateSessionCommand), this);
             ProjectItemOpenCommand = new AsyncCommand(o => OpenProject((DockTabStudioItemProjectViewModel)o), o => IsLoggedIn, this);
             SessionItemOpenCommand = new AsyncCommand(o => OpenSession((DockTabStudioItemSessionViewModel)o), o => IsLoggedIn, this);
-            // The first commit offers nothing to manage notifications with.
+            // The program offers nothing to manage notifications with.
             ManageNotificationsCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
             DeleteProjectCommand = new AsyncCommand(o => DeleteProject((DockTabStudioItemProjectViewModel)o), o => IsLoggedIn && o is DockTabStudioItemProjectViewModel, this);
             FinishSessionCommand = new AsyncCommand(o => FinishSession((DockTabStudioItemSessionViewModel)o), o => IsLoggedIn && o is DockTabStudioItemSessionViewModel session && !session.IsArchieved, this);
