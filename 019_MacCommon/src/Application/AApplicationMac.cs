@@ -820,13 +820,13 @@ namespace Mac.Common.Application
 				{
 					MainThreadInvoker.ExecuteInvokeOnMainThread(() =>
 					{
-						var tempDocCon = Core.FindDocumentContext(doc);
-						if(tempDocCon == null)
+						var docContext = Core.FindDocumentContext(doc);
+						if(docContext == null)
 						{
 							return;
 						}
-						var tempPP = new PlatformCommon.DocumentContext.PagePosition(tempDocCon, position);
-						Core.DocumentViewManager.SetView(tempPP, following, true, true);
+						var pagePosition = new PlatformCommon.DocumentContext.PagePosition(docContext, position);
+						Core.DocumentViewManager.SetView(pagePosition, following, true, true);
 					});
 				},
 				InvalidateDocumentCanvas = () =>

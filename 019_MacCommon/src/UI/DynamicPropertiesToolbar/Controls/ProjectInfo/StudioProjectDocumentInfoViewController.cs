@@ -82,8 +82,8 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.ProjectInfo
 		/// </summary>
 		private void Initialize()
 		{
-			NSArray temp = new NSArray();
-			NSBundle.MainBundle.LoadNibNamed("StudioProjectDocumentInfoView", this, out temp);
+			NSArray topLevelObjects = new NSArray();
+			NSBundle.MainBundle.LoadNibNamed("StudioProjectDocumentInfoView", this, out topLevelObjects);
 
 			_shareLinkButton.Title = CoreLocBind.Strings.StrShareLink;
 			_versionHistoryButton.Title = CoreLocBind.Strings.StrVersionHistory;

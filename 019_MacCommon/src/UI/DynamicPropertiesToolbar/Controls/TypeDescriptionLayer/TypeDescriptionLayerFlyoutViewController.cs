@@ -78,8 +78,8 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.TypeDescriptionLayer
 			// The list is created here, not at the field, because every constructor path calls
 			// Initialize. Dispose and unbinding need it to be non-null.
 			_bindings = new List<Binding>();
-			NSArray temp = new NSArray();
-			NSBundle.MainBundle.LoadNibNamed("TypeDescriptionLayerView", this, out temp);
+			NSArray topLevelObjects = new NSArray();
+			NSBundle.MainBundle.LoadNibNamed("TypeDescriptionLayerView", this, out topLevelObjects);
 		}
 
 		protected override void Dispose(bool disposing)
