@@ -35,12 +35,12 @@ namespace Mac.Common
         private void Initialize()
         {
             // The icon is recreated here so a theme change picks up the new themed artwork.
-            var imageView = GetCellImageView(new VectorThemedIcon(ViewModel.Icon), !ViewModel.IsArchieved);
+            var imageView = GetCellImageView(new VectorThemedIcon(ViewModel.Icon), !ViewModel.IsArchived);
             Views = new NSView[]
             {
                 imageView,
-                GetCellTextView(ViewModel?.Name ?? "", !ViewModel.IsArchieved),
-                GetCellTextView(ViewModel?.Id ?? "", !ViewModel.IsArchieved)
+                GetCellTextView(ViewModel?.Name ?? "", !ViewModel.IsArchived),
+                GetCellTextView(ViewModel?.Id ?? "", !ViewModel.IsArchived)
             };
 
             // Index 2 is the ID label, matching the order of the array above; reordering Views

@@ -19,7 +19,7 @@ namespace Mac.Common.Controls
 		#endregion // Members
 
 		/*****************************************************************/
-		#region Properites
+		#region Properties
 		/*****************************************************************/
 
 		/// <summary>

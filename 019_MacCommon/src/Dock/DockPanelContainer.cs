@@ -673,7 +673,7 @@ namespace Mac.Common.Dock
         /// </summary>
         internal static class ViewConstraints
 		{
-            private static NSLayoutConstraint[] s_oLeftPanelDockContstraints = null;
+            private static NSLayoutConstraint[] s_oLeftPanelDockConstraints = null;
             private static NSLayoutConstraint s_oLeftPanelWidthConstraint = null;
             private static NSLayoutConstraint s_oLeftPanelHeightConstraint = null;
             private static NSLayoutConstraint s_oLeftPanelBottomConstraint;
@@ -712,12 +712,12 @@ namespace Mac.Common.Dock
 
             public static NSLayoutConstraint[] GetLeftPanelDockConstraints(NSDictionary pViews)
             {
-                if (s_oLeftPanelDockContstraints == null)
+                if (s_oLeftPanelDockConstraints == null)
                 {
                     // Pins the left panel to the leading edge with a minimum width of 5.
-                    s_oLeftPanelDockContstraints = NSLayoutConstraint.FromVisualFormat("|[LeftDock(>=5)]", 0, new NSDictionary(), pViews);
+                    s_oLeftPanelDockConstraints = NSLayoutConstraint.FromVisualFormat("|[LeftDock(>=5)]", 0, new NSDictionary(), pViews);
                 }
-                return s_oLeftPanelDockContstraints;
+                return s_oLeftPanelDockConstraints;
             }
 
             public static NSLayoutConstraint GetLeftPanelWidthConstraint(NSDictionary pViews)

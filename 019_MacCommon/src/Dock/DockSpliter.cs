@@ -19,7 +19,7 @@ namespace Mac.Common.Dock
 		private float m_fSplitRatio;
 
 		private int m_iLoadedSplitDistance;
-		private float m_fLoadedSplitRation;
+		private float m_fLoadedSplitRatio;
 
 		private bool m_bSliding;
 
@@ -32,7 +32,7 @@ namespace Mac.Common.Dock
 			m_iSplitDistance = -1;
 			m_fSplitRatio = -1;
 			m_iLoadedSplitDistance = -1;
-			m_fLoadedSplitRation = -1;
+			m_fLoadedSplitRatio = -1;
 			m_bSliding = false;
 		}
 

@@ -77,11 +77,11 @@ namespace Mac.Common.User
 
 						// All annotations move as one block, placed on each page by the top-left
 						// of their shared bounding box.
-						BBRectangleF m_oBoudingBox=Annotation.FindBoundingBoxControlPoints(m_oAnnotList);
+						BBRectangleF m_oBoundingBox=Annotation.FindBoundingBoxControlPoints(m_oAnnotList);
 
-						BBCopyItem m_oItemsToPaste=CopyItems(m_oAnnotList,m_oBoudingBox);
+						BBCopyItem m_oItemsToPaste=CopyItems(m_oAnnotList,m_oBoundingBox);
 
-						BBPointF m_oNormalizedLocation=NormalizeCurrentPageLocation(m_oCurrentPage,m_oBoudingBox);
+						BBPointF m_oNormalizedLocation=NormalizeCurrentPageLocation(m_oCurrentPage,m_oBoundingBox);
 
 						PasteItemsOnOtherPages(m_oItemsToPaste,m_oCurrentPage,m_oNormalizedLocation);
 					}

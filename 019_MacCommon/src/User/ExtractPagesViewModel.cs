@@ -87,8 +87,8 @@ namespace Mac.Common.User
 				{
 					// Each page gets its own one-element index list, so every page becomes a
 					// separate document.
-					var indicies = new List<int>();
-					indicies.Add(index);
+					var indices = new List<int>();
+					indices.Add(index);
 					string fileName = String.Empty;
 					if(UsePageLabelToNameFiles)
 					{
@@ -101,7 +101,7 @@ namespace Mac.Common.User
 						// Index is zero-based, so page index 2 of "Report.pdf" gives "Report 3".
 						fileName = GetFileNameWithoutExtension (doc.FileName) + " " + (index + 1);
 					}
-					var extractedDoc = ExtractPagesToNewDocument(indicies, fileName);
+					var extractedDoc = ExtractPagesToNewDocument(indices, fileName);
 					if(extractedDoc != null)
 					{
 						newDocuments.Add(extractedDoc);

@@ -298,7 +298,7 @@ namespace Mac.Common.User
         public const String MarkupCheck = "Markup.Check";
         public const String MarkupUncheck = "Markup.Uncheck";
         public const String MarkupClearAllCheckmarks = "Markup.ClearAllCheckmarks";
-        public const String MarkupSetAsSefault = "Markup.SetAsDefault";
+        public const String MarkupSetAsDefault = "Markup.SetAsDefault";
 
         public const String GroupMarkupSummary = "Group.MarkupSummary";
         public const String GroupSearchResults = "Group.SearchResults";
@@ -1211,7 +1211,7 @@ namespace Mac.Common.User
 
             pFeatureManager.Register(MarkupFlatten, new MarkupFlattenFeature());
 
-            pFeatureManager.Register(MarkupSetAsSefault, new MarkupSetAsDefaultFeature());            
+            pFeatureManager.Register(MarkupSetAsDefault, new MarkupSetAsDefaultFeature());            
             pFeatureManager.Register("Markup.AddToToolchest", new MarkupAddToToolchestFeature());
 
             pFeatureManager.Register(AutosizeTextBox, new AutoSizeTextboxFeature());

@@ -227,13 +227,13 @@ namespace Mac.Common.Dialogs.HeadersFooters
         /// </summary>
         void RightJustify(NSView pView, int pDistanceFromLeft)
 		{
-			var middleProfileContraint = NSLayoutConstraint.Create(pView,
+			var middleProfileConstraint = NSLayoutConstraint.Create(pView,
 			                                             NSLayoutAttribute.Right,
 			                                             NSLayoutRelation.Equal,
 			                                             this,
 			                                             NSLayoutAttribute.Left,
 			                                             1f, pDistanceFromLeft);
-			AddConstraint(middleProfileContraint);
+			AddConstraint(middleProfileConstraint);
         }
 
         /// <summary>

@@ -810,10 +810,10 @@ namespace Mac.Common.Dock.Properties {
             var oLastView = m_oControls.FirstOrDefault();
 
             // Height of the first
-            var oConstaint = NSLayoutConstraint.Create(m_oPanel, NSLayoutAttribute.Height,
+            var oConstraint = NSLayoutConstraint.Create(m_oPanel, NSLayoutAttribute.Height,
                 NSLayoutRelation.Equal, oLastView, NSLayoutAttribute.Height,
                 1f, 0f);
-            m_oPanel.AddConstraint(oConstaint);
+            m_oPanel.AddConstraint(oConstraint);
 
             NSView oPreviousControl = null;
             for (int i = 0; i < m_oControls.Count; i++) {

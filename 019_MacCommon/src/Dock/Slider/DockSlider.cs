@@ -31,7 +31,7 @@ namespace Mac.Common.Dock.Slider
 	}
 	/*
 	 This class represents the slider between the main container and the dock.
-	 It is also reponsible for the nubbie
+	 It is also responsible for the nubbie
 	*/
 	public class DockSlider : BBViewLayerBacked
 	{

@@ -73,7 +73,7 @@ namespace Mac.Common.Docks.Thumbnails
 			if (Mirilix.Framework.Redline.Core != null)
             {
 				// listeners
-				EventsCore.Dispatcher.OnDocumentContextPageSwitch += AAplication_OnDocumentContextPageSwitch;
+				EventsCore.Dispatcher.OnDocumentContextPageSwitch += AApplication_OnDocumentContextPageSwitch;
 				// Document context switches arrive through the worker event bus, not the
 				// dispatcher used for page switches.
 				PDFFactory.Worker.GetEvents()
@@ -152,7 +152,7 @@ namespace Mac.Common.Docks.Thumbnails
             RefreshActivePage(e.DocumentContext);
         }
 
-        private void AAplication_OnDocumentContextPageSwitch(IDocumentContextCore pDocumentContext)
+        private void AApplication_OnDocumentContextPageSwitch(IDocumentContextCore pDocumentContext)
         {
             RefreshActivePage(pDocumentContext);
         }

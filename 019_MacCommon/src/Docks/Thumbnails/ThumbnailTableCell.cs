@@ -261,21 +261,21 @@ namespace Mac.Common.Docks.Thumbnails
             for (int i = 0; i < Items.Count; i++)
             {
                 BBRectangleF itemRect = GetRectangle(i);
-                BBPointF padeItemny = new BBPointF((itemRect.Left + itemRect.Right) / 2, (itemRect.Bottom + itemRect.Top) / 2);
+                BBPointF itemCenter = new BBPointF((itemRect.Left + itemRect.Right) / 2, (itemRect.Bottom + itemRect.Top) / 2);
 	            int columnCount = m_oContainer.GetTarget().ViewModel.ColumnCount;
 				float controlWidth = (float)(Frame.Width / columnCount);
 
                 if (columnCount > 1)
 				{
-					if (DragLocation.X > padeItemny.X)
+					if (DragLocation.X > itemCenter.X)
 					{
-						DrawDragLocation = padeItemny.X + (controlWidth / 2);
+						DrawDragLocation = itemCenter.X + (controlWidth / 2);
 						DraggingIndex = Items[i].PageIndex;
 					}                        
 				}
 				else
 				{
-					if (DragLocation.Y > padeItemny.Y)
+					if (DragLocation.Y > itemCenter.Y)
 					{
 						DrawDragLocation = (float)Frame.Bottom - DRAG_LINE_HEIGHT;
 						DraggingIndex = Items[i].PageIndex;
@@ -288,7 +288,7 @@ namespace Mac.Common.Docks.Thumbnails
         /// Uses the rectangle stored by the last DrawCell; if no label was drawn for pItem, the
         /// editor takes Y from CGRect.Empty.
         /// </summary>
-        public void RenamePabeLabel(IThumbnailModel pItem)
+        public void RenamePageLabel(IThumbnailModel pItem)
         {
             CGRect rect = CGRect.Empty;
             foreach (CGRect key in _pageLabelRects.Keys)

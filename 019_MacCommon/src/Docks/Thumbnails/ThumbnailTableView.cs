@@ -589,7 +589,7 @@ namespace Mac.Common.Docks.Thumbnails
 			ThumbnailTableCell aCell = GetView (0, row, false) as ThumbnailTableCell;
 
 			if (aCell != null) {
-				aCell.RenamePabeLabel (ViewModel.ThumbnailItems [pPageIndex]);
+				aCell.RenamePageLabel (ViewModel.ThumbnailItems [pPageIndex]);
 			}
 		}
 

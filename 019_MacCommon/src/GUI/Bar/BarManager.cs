@@ -432,7 +432,7 @@ namespace Mac.Common.GUI.Bar
             else if (pGroup == m_oGroupEdit)
                 PopulateEditGroup(fm, pGroup);
             else if (pGroup == m_oGroupView)
-                PoulateViewGroup(fm, pGroup);
+                PopulateViewGroup(fm, pGroup);
             else if (pGroup == m_oGroupDocument)
                 PopulateDocumentGroup(fm, pGroup);
             else if (pGroup == m_oGroupMarkup)
@@ -815,7 +815,7 @@ namespace Mac.Common.GUI.Bar
         #endregion
 
         #region View Group
-        private void PoulateViewGroup(IFeatureManager fm, IButtonGroup pGroup)
+        private void PopulateViewGroup(IFeatureManager fm, IButtonGroup pGroup)
         {
 			Populator(fm, pGroup, (f, g) =>
 			{

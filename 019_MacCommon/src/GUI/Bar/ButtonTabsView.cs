@@ -123,20 +123,20 @@ namespace Mac.Common.GUI.Bar
                 context.SetFillColor(NSColor.White.CGColor);
                 context.SetStrokeColor(NSColor.White.CGColor);
                 int size = 12;
-                int heigth = 6;
+                int height = 6;
                 // The triangle is 12 wide and 6 tall, centred in the frame, and the apex is
                 // flipped between the two states.
                 if (_buttonBar.ButtonBar.Collapsed)
                 {
-                    context.MoveTo((this.Frame.Width - size) / 2, (Frame.Height - heigth) / 2);
-                    context.AddLineToPoint(this.Frame.Width / 2, (Frame.Height + heigth) / 2);
-                    context.AddLineToPoint(((Frame.Width + size) / 2), (Frame.Height - heigth) / 2);
+                    context.MoveTo((this.Frame.Width - size) / 2, (Frame.Height - height) / 2);
+                    context.AddLineToPoint(this.Frame.Width / 2, (Frame.Height + height) / 2);
+                    context.AddLineToPoint(((Frame.Width + size) / 2), (Frame.Height - height) / 2);
                 }
                 else
                 {
-                    context.MoveTo((this.Frame.Width - size) / 2, (Frame.Height + heigth) / 2);
-                    context.AddLineToPoint(this.Frame.Width / 2, (Frame.Height - heigth) / 2);
-                    context.AddLineToPoint(((Frame.Width + size) / 2), (Frame.Height + heigth) / 2);
+                    context.MoveTo((this.Frame.Width - size) / 2, (Frame.Height + height) / 2);
+                    context.AddLineToPoint(this.Frame.Width / 2, (Frame.Height - height) / 2);
+                    context.AddLineToPoint(((Frame.Width + size) / 2), (Frame.Height + height) / 2);
                 }
                 context.DrawPath(CGPathDrawingMode.FillStroke);
 

@@ -31,11 +31,11 @@ namespace Mac.Common.Windows.View
 		{
 			Console.WriteLine ("DrawBuffer...: " + pRect);
 			if (m_oDocumentCanvas != null) {
-				IDocumentContextCore docContex = this.m_oDocumentCanvas.DocumentContext;
+				IDocumentContextCore docContext = this.m_oDocumentCanvas.DocumentContext;
 				// An ActivePageIndex of -1 means no page is active.
-				if (docContex != null && docContex.ActivePageIndex != -1) {
-					Document document = docContex.Document;
-					Page page = document.DocCatalog.Pages [docContex.ActivePageIndex];
+				if (docContext != null && docContext.ActivePageIndex != -1) {
+					Document document = docContext.Document;
+					Page page = document.DocCatalog.Pages [docContext.ActivePageIndex];
 					if (page != null) {
 						CGContext displayContext = NSGraphicsContext.CurrentContext.GraphicsPort;
 						float width = page.Width;

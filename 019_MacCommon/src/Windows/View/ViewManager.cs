@@ -253,27 +253,27 @@ namespace Mac.Common.Windows.View
 		/// pAllowActivation picks whether a replacement tab is activated; without it only the
 		/// active reference is cleared, with no context switch.
 		/// </summary>
-		public void RemoveDocumentTab(ADocumentTab pDocumetTab, bool pAllowActivation, bool pCleanup, bool pUnsplit) {
+		public void RemoveDocumentTab(ADocumentTab pDocumentTab, bool pAllowActivation, bool pCleanup, bool pUnsplit) {
 			//If we find the tab then remove it
-			if (m_oDocumentTabs.Contains(pDocumetTab)) {
-				PDFDocumentTab oPDFTab = pDocumetTab as PDFDocumentTab;
+			if (m_oDocumentTabs.Contains(pDocumentTab)) {
+				PDFDocumentTab oPDFTab = pDocumentTab as PDFDocumentTab;
 
-				if (m_oActivationOrder.Contains(pDocumetTab)) {
+				if (m_oActivationOrder.Contains(pDocumentTab)) {
 					// Dropped from the activation history so GetLastActiveTab can never return a
 					// removed tab.
-					m_oActivationOrder.Remove(pDocumetTab);
+					m_oActivationOrder.Remove(pDocumentTab);
 				}
 				
-				m_oDocumentTabs.RemoveTab(pDocumetTab, pCleanup);
-				if (m_oDashboards.TryGetValue(pDocumetTab, out var oDashboard)) {
+				m_oDocumentTabs.RemoveTab(pDocumentTab, pCleanup);
+				if (m_oDashboards.TryGetValue(pDocumentTab, out var oDashboard)) {
 					oDashboard.View.RemoveFromSuperview();
-					m_oDashboards.Remove(pDocumetTab);
+					m_oDashboards.Remove(pDocumentTab);
 				}
 
 				if (pAllowActivation) {
 					int oCount = m_oDocumentTabs.Tabs.Count;
 					//if this was the active one see if we have other docs
-					if (pDocumetTab == m_oActiveTab && oCount > 0) {
+					if (pDocumentTab == m_oActiveTab && oCount > 0) {
 						ActiveTab = GetLastActiveTab();
 						if (ActiveTab != null) {
 							ActiveTab.IsSelected = true;
@@ -283,13 +283,13 @@ namespace Mac.Common.Windows.View
 						ActiveTab = null;
 					}
 				}
-				else if (pDocumetTab == m_oActiveTab) {
+				else if (pDocumentTab == m_oActiveTab) {
 					m_oActiveTab = null;
 				}
 
 				// Detached last, after activation changes, so the tab still refers to this manager
 				// while it is removed.
-				pDocumetTab.SetViewManager(null);
+				pDocumentTab.SetViewManager(null);
 			}
 		}
 

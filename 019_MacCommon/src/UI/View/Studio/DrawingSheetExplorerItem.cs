@@ -58,11 +58,11 @@ namespace Mac.Common.UI.View.Studio
 			SetBinding( this, nameof( ExplorerItem.Icon ), pathToBindToForIcon, null, BindingMode.OneWay,
 				new ImageConverter( new CGSize( 100f, 100f ) ), null, null );
 
-			string pathToBindToForThumbail =
+			string pathToBindToForThumbnail =
 				string.Join( ".", nameof( DrawingSheetItemViewModel.Thumbnail ),
 								  "Result" );
 
-			SetBinding( this, nameof( ExplorerItem.Thumbnail ), pathToBindToForThumbail, null, BindingMode.OneWay,
+			SetBinding( this, nameof( ExplorerItem.Thumbnail ), pathToBindToForThumbnail, null, BindingMode.OneWay,
 				new GenericValueConverter(
 				( arg ) =>
 				{

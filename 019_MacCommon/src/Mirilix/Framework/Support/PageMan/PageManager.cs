@@ -62,7 +62,7 @@ namespace Mirilix.Framework.Support.PageMan
 
         private Dictionary<Page, PageManagerItem> m_oPageManDict;
 
-        private Boolean m_bQuiting;
+        private Boolean m_bQuitting;
 
         private DateTime m_oLastGCTime;
 
@@ -72,7 +72,7 @@ namespace Mirilix.Framework.Support.PageMan
 
         internal PageManager()
         {
-            m_bQuiting = false;
+            m_bQuitting = false;
 
             m_oProtectedPagesDictionary = new Dictionary<IDocumentCanvasCore, List<Page>>();
             m_oProtectedThumbnails = new List<Page>();
@@ -103,7 +103,7 @@ namespace Mirilix.Framework.Support.PageMan
 
         private void Core_OnRedlineClosing()
         {
-            m_bQuiting = true;
+            m_bQuitting = true;
         }
 
         //PageMan collects pages to reduce memory load
@@ -221,18 +221,18 @@ namespace Mirilix.Framework.Support.PageMan
         /// Stops the timer first so a tick cannot run a second pass alongside this one, then
         /// restarts it with the normal interval.
         /// </summary>
-        private void CollectPagesNow(bool pForceColection, bool pMemoryUsageTooHigh)
+        private void CollectPagesNow(bool pForceCollection, bool pMemoryUsageTooHigh)
         {
             m_oPageCollector.Stop();
             m_oPageCollector.Interval = PAGE_COLLECTOR_TIME;
 
             try
             {
-                if (m_bQuiting)
+                if (m_bQuitting)
                     return;
 
                 // Exceptions are reported and swallowed so the timer is still restarted.
-                PageCollection(pForceColection, pMemoryUsageTooHigh);
+                PageCollection(pForceCollection, pMemoryUsageTooHigh);
             }
             catch (Exception e)
             {

@@ -44,7 +44,7 @@ namespace Mirilix.PDF.Framework.User
 
             if (m_oFeatures != null)
 			{
-				var featureMangager = Redline.Core.Container.FeatureManager;
+				var featureManager = Redline.Core.Container.FeatureManager;
 				List<IMenuItem> items = new List<IMenuItem>();
 				for(int i = 0; i < m_oFeatures.Length; i++)
 				{
@@ -54,7 +54,7 @@ namespace Mirilix.PDF.Framework.User
                     string feature = m_oFeatures[i];
                     // Every ID must be registered in the feature manager, or the following call
                     // fails on a null feature.
-                    IFeature featureObject = featureMangager[feature];
+                    IFeature featureObject = featureManager[feature];
 
 					IMenuItem item = featureObject.BuildMenuItem(pParameter);
 					items.Add(item);
@@ -93,14 +93,14 @@ namespace Mirilix.PDF.Framework.User
 
             if (m_oFeatures != null)
             {
-                var featureMangager = Redline.Core.Container.FeatureManager;
+                var featureManager = Redline.Core.Container.FeatureManager;
                 List<IMenuItem> items = new List<IMenuItem>();
                 for (int i = 0; i < m_oFeatures.Length; i++)
                 {
                     if (m_oSeparatorLocations != null && Array.IndexOf(m_oSeparatorLocations, i) >= 0)
                         items.Add(Factory.GetMenuSeparator());
                     string feature = m_oFeatures[i];
-                    IFeature featureObject = featureMangager[feature];
+                    IFeature featureObject = featureManager[feature];
 
                     IMenuItem item = featureObject.BuildMenuItem(pParameter);
                     items.Add(item);
@@ -136,11 +136,11 @@ namespace Mirilix.PDF.Framework.User
 		{
 			get {
 				var retVal = false;
-				var featureMangager = Redline.Core.Container.FeatureManager;
+				var featureManager = Redline.Core.Container.FeatureManager;
 
                 foreach (string feature in m_oFeatures)
                 {
-                    IFeature featureObject = featureMangager[feature];
+                    IFeature featureObject = featureManager[feature];
 					retVal |= featureObject.Enabled;
 				}
 				return retVal;

@@ -123,11 +123,11 @@ namespace Mirilix.Studio.Client.Utilities
         public const string KEY_USER_TOKEN                                  = "UT";
         public const string KEY_USER_EMAIL                                  = "UE";
         public const string KEY_USER_PASSWORD                               = "UP";
-        public const string KEY_USER_PASSOWRD_OLD                           = "UPO";
+        public const string KEY_USER_PASSWORD_OLD                           = "UPO";
         public const string KEY_USER_DEFAULT_NAME                           = "UserDefaultName";
         public const string KEY_USER_SHOW_EMAIL                             = "USE";
         public const string KEY_USER_IS_HOST                                = "UIH";
-        public const string KEY_USER_LANUAGE                                = "UL";
+        public const string KEY_USER_LANGUAGE                                = "UL";
         public const string KEY_USER_VERSION                                = "UV";
         public const string KEY_USER_AGENT                                  = "UAGENT";
         public const string KEY_SESSION_ID                                  = "MID";

@@ -93,7 +93,7 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 	
 			// Hidden rather than removed, so the binding above stays live even when the option
 			// does not apply.
-			IncludeInTotalsCheckbox.Hidden = _vm.HasIncludeIntotalsOption == false;
+			IncludeInTotalsCheckbox.Hidden = _vm.HasIncludeInTotalsOption == false;
 		}
 
 		[Outlet]

@@ -9,10 +9,10 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts {
     /// Create the FontPicker DataSource to be used with the BBFontPickerDropdown
     /// </summary>
     public class FontPickerDataSource {
-        private readonly IAppearanceUtility _apperanceUtility;
+        private readonly IAppearanceUtility _appearanceUtility;
 
         public FontPickerDataSource(IAppearanceUtility pAppearanceUtility) {
-            _apperanceUtility = pAppearanceUtility;
+            _appearanceUtility = pAppearanceUtility;
             LoadFonts();
         }
 
@@ -27,7 +27,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Fonts {
         private void LoadFonts() {
             // Every item from GetFonts must be a FontDropdownListItem, or Cast throws when the
             // list is built.
-            Fonts = _apperanceUtility.GetFonts().Items.Cast<FontDropdownListItem>().ToList();
+            Fonts = _appearanceUtility.GetFonts().Items.Cast<FontDropdownListItem>().ToList();
         }
     }
 }

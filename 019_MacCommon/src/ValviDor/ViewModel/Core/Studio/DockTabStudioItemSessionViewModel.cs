@@ -7,12 +7,12 @@ namespace ValviDor.ViewModel.Core.Studio
     /// </summary>
     public class DockTabStudioItemSessionViewModel : BaseViewModel
     {
-        public DockTabStudioItemSessionViewModel(string pId, string pName, string pIcon, bool pIsArchieved)
+        public DockTabStudioItemSessionViewModel(string pId, string pName, string pIcon, bool pIsArchived)
         {
             Id = pId;
             Name = pName;
             Icon = pIcon;
-            IsArchieved = pIsArchieved;
+            IsArchived = pIsArchived;
         }
 
         public string Id { get; private set; }
@@ -24,7 +24,7 @@ namespace ValviDor.ViewModel.Core.Studio
         /// <summary>
         /// A finished session; its row is drawn dimmed.
         /// </summary>
-        public bool IsArchieved { get; private set; }
+        public bool IsArchived { get; private set; }
 
         /// <summary>
         /// The name and the ID, one a line.

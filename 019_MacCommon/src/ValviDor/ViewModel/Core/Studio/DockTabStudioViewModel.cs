@@ -101,12 +101,12 @@ namespace ValviDor.ViewModel.Core.Studio
             // The program offers nothing to manage notifications with.
             ManageNotificationsCommand = new RelayCommand(o => RequireLogin(), o => IsLoggedIn, this);
             DeleteProjectCommand = new AsyncCommand(o => DeleteProject((DockTabStudioItemProjectViewModel)o), o => IsLoggedIn && o is DockTabStudioItemProjectViewModel, this);
-            FinishSessionCommand = new AsyncCommand(o => FinishSession((DockTabStudioItemSessionViewModel)o), o => IsLoggedIn && o is DockTabStudioItemSessionViewModel session && !session.IsArchieved, this);
+            FinishSessionCommand = new AsyncCommand(o => FinishSession((DockTabStudioItemSessionViewModel)o), o => IsLoggedIn && o is DockTabStudioItemSessionViewModel session && !session.IsArchived, this);
 
             CopyProjectIdCommand = new RelayCommand(o => CopyToPasteboard((o as DockTabStudioItemProjectViewModel)?.Id), this);
             CopySessionIdCommand = new RelayCommand(o => CopyToPasteboard((o as DockTabStudioItemSessionViewModel)?.Id), this);
             CopySessionInviteCommand = new RelayCommand(o => CopyToPasteboard(SessionInvite(o as DockTabStudioItemSessionViewModel)),
-                                                        o => o is DockTabStudioItemSessionViewModel session && !session.IsArchieved, this);
+                                                        o => o is DockTabStudioItemSessionViewModel session && !session.IsArchived, this);
             ForgetProjectCommand = new RelayCommand(o => ForgetProject(o as DockTabStudioItemProjectViewModel), this);
             ForgetSessionCommand = new RelayCommand(o => ForgetSession(o as DockTabStudioItemSessionViewModel), this);
         }

@@ -22,7 +22,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
         #region Instancing methods
         public NumericPropertiesViewModel(bool pHasIncludeInTotalsOption)
         {
-            HasIncludeIntotalsOption = pHasIncludeInTotalsOption;
+            HasIncludeInTotalsOption = pHasIncludeInTotalsOption;
         }
         #endregion
 
@@ -85,7 +85,7 @@ namespace ValviDor.ViewModel.Core.MarkupColumns.CustomColumns
             }
         }
 
-        public bool HasIncludeIntotalsOption { get; private set; }
+        public bool HasIncludeInTotalsOption { get; private set; }
 
         public bool IncludeInTotals
         {
