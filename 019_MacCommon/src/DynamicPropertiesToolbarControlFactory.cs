@@ -185,7 +185,7 @@ namespace Mac.Common
                         return BuildSubjectLayerFlyoutControl(subjectLayerComponent);
                     case MultiSelectInfoDynamicPropertiesToolbarComponent multiSelectInfoComponent:
                         return BuildMultiSelectSubjectInfoControl(multiSelectInfoComponent);
-                    case FontPickerDynamicPropertisToolbarComponent fontPickerComponent:
+                    case FontPickerDynamicPropertiesToolbarComponent fontPickerComponent:
                         return BuildFontPickerControl(fontPickerComponent);
                     case CaptionFlyoutDynamicPropertiesToolbarComponent captionComponent:
                         return BuildCaptionFlyoutControl(captionComponent);
@@ -1202,7 +1202,7 @@ namespace Mac.Common
             return fontDropdownButton;
         }
 
-        private NSPopUpButton BuildFontPickerControl(FontPickerDynamicPropertisToolbarComponent pFontPickerComponent)
+        private NSPopUpButton BuildFontPickerControl(FontPickerDynamicPropertiesToolbarComponent pFontPickerComponent)
         {
             BBRenderedFontDropdown fontDropdownButton;
             if (!_controlCache.TryGetViewForComponent(pFontPickerComponent, out fontDropdownButton))

@@ -206,7 +206,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                     FillColorPath = Path(nameof(IAnnotationPropertyProvider.LineEndFillColor)),
                     ItemsSource = AnnotationPropertyManager.LINE_START_END_SCALES.Select(LineEndingScale).ToList()
                 }),
-                Entry("Font", () => new FontPickerDynamicPropertisToolbarComponent
+                Entry("Font", () => new FontPickerDynamicPropertiesToolbarComponent
                 {
                     BindingPath = Path(nameof(IAnnotationPropertyProvider.FontItem)),
                 }),
@@ -280,7 +280,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar
                 switch (component)
                 {
                     case ColorPickerDynamicPropertiesToolbarComponent colour: colour.CanEditSource = this; break;
-                    case FontPickerDynamicPropertisToolbarComponent font: font.CanEditSource = this; break;
+                    case FontPickerDynamicPropertiesToolbarComponent font: font.CanEditSource = this; break;
                     case FontSizeDynamicToolbarComponent size: size.CanEditSource = this; break;
                     case SimpleFontStyleDynamicPropertiesToolbarComponent style: style.CanEditSource = this; break;
                 }

@@ -3,7 +3,7 @@ namespace ValviDor.ViewModel.Core.DynamicPropertiesToolbar.Components
     /// <summary>
     /// The font name dropdown.
     /// </summary>
-    public class FontPickerDynamicPropertisToolbarComponent : BaseDynamicPropertiesToolbarComponent
+    public class FontPickerDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {
         public string BindingPath { get; set; }
 

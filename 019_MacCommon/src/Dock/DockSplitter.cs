@@ -4,9 +4,9 @@ using Foundation;
 
 namespace Mac.Common.Dock
 {
-	public class DockSpliter : DockPanelBase
+	public class DockSplitter : DockPanelBase
 	{
-		public enum DockSpliterDirection
+		public enum DockSplitterDirection
 		{
 			Horizontal,
 			Vertical
@@ -14,7 +14,7 @@ namespace Mac.Common.Dock
 
 		private DockPanelBase m_oPanel1;
 		private DockPanelBase m_oPanel2;
-		private DockSpliterDirection m_eSplitDirection;
+		private DockSplitterDirection m_eSplitDirection;
 		private int m_iSplitDistance;
 		private float m_fSplitRatio;
 
@@ -23,7 +23,7 @@ namespace Mac.Common.Dock
 
 		private bool m_bSliding;
 
-		public DockSpliter(DockPanelBase pPanel1, DockPanelBase pPanel2, DockSpliterDirection pSplitDirection)
+		public DockSplitter(DockPanelBase pPanel1, DockPanelBase pPanel2, DockSplitterDirection pSplitDirection)
 		{
 			m_oPanel1 = pPanel1;
 			m_oPanel2 = pPanel2;
