@@ -30,7 +30,7 @@ namespace Mac.Common.Dock
         public const int HEADER_WIDTH = 32;
 
         private List<IDockTabHeader> m_oHeaders;
-        private List<NSLayoutConstraint> m_oContraints;
+        private List<NSLayoutConstraint> m_oConstraints;
         private HeaderPositonIndicatorView _positionIndicatorView;
         private TabOrientation _orientation;
         /// <summary>
@@ -42,7 +42,7 @@ namespace Mac.Common.Dock
         {
             _controller = new WeakReference<DockPanelController>(pController);
             m_oHeaders = new List<IDockTabHeader>();
-            m_oContraints = new List<NSLayoutConstraint>();
+            m_oConstraints = new List<NSLayoutConstraint>();
             RegisterDragTypes();
 
             // The indicator is sized with the same header width used to turn drag positions into
@@ -220,20 +220,20 @@ namespace Mac.Common.Dock
             }
 
             //remove old constraints
-            RemoveConstraints(m_oContraints.ToArray());
-            m_oContraints.Clear();
+            RemoveConstraints(m_oConstraints.ToArray());
+            m_oConstraints.Clear();
 
             //construct constraints
             var facilitator = ConstraintUtilities.GetDefaultFacilitator<IDockTabHeader>();
             facilitator.Parent = this;
             facilitator.Views = m_oHeaders;
-            facilitator.Contraints = m_oContraints;
+            facilitator.Contraints = m_oConstraints;
             facilitator.Orientation = Orientation;
             facilitator.Padding = 2;
             ConstraintUtilities.LayoutControlsLinearly<DockTabHeader, IDockTabHeader>(facilitator);
 
             //apply the constraints onto the parent
-            AddConstraints(m_oContraints.ToArray());
+            AddConstraints(m_oConstraints.ToArray());
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Mac.Common.User
 	public class PageDownFeature : APageUpDownFeature
 	{
 		/// <summary>
-		/// Initalize a new instance of <see cref="PageDownFeature"/>
+		/// Initialize a new instance of <see cref="PageDownFeature"/>
 		/// </summary>
 		public PageDownFeature() : base("View.PageDown") { }
 

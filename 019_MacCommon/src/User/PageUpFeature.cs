@@ -13,7 +13,7 @@ namespace Mac.Common.User
 	public class PageUpFeature : APageUpDownFeature
 	{
 		/// <summary>
-		/// Initalize a new instance of <see cref="PageUpFeature"/>
+		/// Initialize a new instance of <see cref="PageUpFeature"/>
 		/// </summary>
 		public PageUpFeature() : base("View.PageUp") { }
 

@@ -34,7 +34,7 @@ namespace Mac.Common.Dock.Properties
         private bool m_bEnabled;
 
         //we need to keep references to the Label & Control center constraints
-        //to be able to update them when widhts change
+        //to be able to update them when widths change
         private NSLayoutConstraint[] _labelCenterConstraints;
         private NSLayoutConstraint[] _controlCenterConstraints;
 
