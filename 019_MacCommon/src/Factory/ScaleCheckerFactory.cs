@@ -35,7 +35,7 @@ namespace Mac.Common.Factory
             return new CheckScaleOnPageModel(
                 AApplicationBase.Core.RevuContextModel.ActiveDocumentContextModel,
                 AApplicationBase.Core.RevuContextModel.MeasurementsModelContext,
-                (ICalibrationHelper)calibrationHelper,
+                calibrationHelper,
                 readOnlyViewModel);
         }
     }

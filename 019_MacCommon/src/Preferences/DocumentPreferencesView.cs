@@ -56,7 +56,7 @@ namespace Mac.Common.Preferences
             _pageLayoutLabel = new BBStyledTextLabel(Resources.StrPageLayoutColon1);
             AddSubview(_pageLayoutLabel);
 
-            _pageLayoutDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.PageLayout, (int)_viewModel.PageLayout);
+            _pageLayoutDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.PageLayout, _viewModel.PageLayout);
             // The dropdown index is cast straight to the enum, so the item order in PageLayout
             // must match the enum's values.
             _pageLayoutDropdown.Activated += (sender, e) => { _viewModel.PageLayout = (int)_pageLayoutDropdown.IndexOfSelectedItem; };
@@ -64,7 +64,7 @@ namespace Mac.Common.Preferences
             _singleDisplayLabel = new BBStyledTextLabel(Resources.StrSingleDisplayColon);
             AddSubview(_singleDisplayLabel);
 
-            _singleDisplayDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.SingleDisplay, (int)_viewModel.SingleDisplay);
+            _singleDisplayDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.SingleDisplay, _viewModel.SingleDisplay);
             // Index-to-enum cast: the SingleDisplay items must be listed in DocumentDisplayEnum
             // order.
             _singleDisplayDropdown.Activated += (sender, e) => { _viewModel.SingleDisplay = (int)_singleDisplayDropdown.IndexOfSelectedItem; };
@@ -72,7 +72,7 @@ namespace Mac.Common.Preferences
             _continuousDisplayLabel = new BBStyledTextLabel(Resources.StrContinuousDisplayColon);
             AddSubview(_continuousDisplayLabel);
 
-            _continuousDisplayDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.ContinuousDisplay, (int)_viewModel.ContinuousDisplay);
+            _continuousDisplayDropdown = PreferencesUtility.AddDropdown(this, _viewModel.ThisModel.Box.ContinuousDisplay, _viewModel.ContinuousDisplay);
             // Same rule as the single display dropdown: item order must follow
             // DocumentDisplayEnum.
             _continuousDisplayDropdown.Activated += (sender, e) => { _viewModel.ContinuousDisplay = (int)_continuousDisplayDropdown.IndexOfSelectedItem; };

@@ -26,7 +26,7 @@ namespace Mac.Common.Preferences
 			// The explicit cast to PreferencesPanelViewModel<T> is needed because ThisModel is
 			// reached through that generic base, and the view model is only known here as its
 			// concrete type.
-			var snapshotModel = ((PreferencesPanelViewModel<ISnapshotPreferencesModel>)snapshotViewModel).ThisModel as SnapshotPreferencesModel;
+			var snapshotModel = snapshotViewModel.ThisModel as SnapshotPreferencesModel;
 			var snapshotBox = snapshotModel.Box as SnapshotPreferencesBoxModel;
 
 			// The four type arguments are this owner, the source box, the target view model, and
@@ -38,7 +38,7 @@ namespace Mac.Common.Preferences
 
 			var fileAccessEntity = new FileAccessPreferencesEntity();
 			var fileAccessViewModel = fileAccessEntity.ViewModel as FileAccessPreferencesViewModel;
-			var fileAccessModel = ((PreferencesPanelViewModel<IFileAccessPreferencesModel>)fileAccessViewModel).ThisModel as FileAccessPreferencesModel;
+			var fileAccessModel = fileAccessViewModel.ThisModel as FileAccessPreferencesModel;
 			var fileAccessBox = fileAccessModel.Box as FileAccessPreferencesBoxModel;
 
 			VeldaTix.Binder.Bind<PreferencesViewModelMac, FileAccessPreferencesBoxModel, FileAccessPreferencesViewModel, int>(this, fileAccessBox, fileAccessViewModel, (FileAccessPreferencesBoxModel m) => m.ItemsInRecentFiles, (FileAccessPreferencesViewModel vm) => vm.ItemsInRecentFiles, null, null);
@@ -46,7 +46,7 @@ namespace Mac.Common.Preferences
 
 			var generalEntity = new GeneralPreferencesEntityMac();
 			var generalViewModel = generalEntity.ViewModel as GeneralPreferencesViewModel;
-			var generalModel = ((PreferencesPanelViewModel<IGeneralPreferencesModel>)generalViewModel).ThisModel as GeneralPreferencesModel;
+			var generalModel = generalViewModel.ThisModel as GeneralPreferencesModel;
 			var generalBox = generalModel.Box as GeneralPreferencesBoxModel;
 
 			VeldaTix.Binder.Bind<PreferencesViewModelMac, GeneralPreferencesBoxModel, GeneralPreferencesViewModel, bool>(this, generalBox, generalViewModel, (GeneralPreferencesBoxModel m) => m.SetAsDefaultPDFViewer, (GeneralPreferencesViewModel vm) => vm.SetAsDefaultPDFViewer, null, null);
@@ -56,7 +56,7 @@ namespace Mac.Common.Preferences
 			// This view model is kept in DocumentViewModel rather than a local, so it stays
 			// reachable after construction.
 			DocumentViewModel = documentEntity.ViewModel as DocumentPreferencesViewModel;
-			var documentModel = ((PreferencesPanelViewModel<IDocumentPreferencesModel>)DocumentViewModel).ThisModel as DocumentPreferencesModel;
+			var documentModel = DocumentViewModel.ThisModel as DocumentPreferencesModel;
 			var documentBox = documentModel.Box as DocumentPreferencesBoxModel;
 
 			// Drop-down lists are bound through their SelectedIndex, so the view model holds a
@@ -68,7 +68,7 @@ namespace Mac.Common.Preferences
 
 			var unitsEntity = new UnitsPreferencesEntity();
 			var unitsVM = unitsEntity.ViewModel as UnitsPreferencesViewModel;
-			var unitsModel = ((PreferencesPanelViewModel<IUnitsPreferencesModel>)unitsVM).ThisModel as UnitsPreferencesModel;
+			var unitsModel = unitsVM.ThisModel as UnitsPreferencesModel;
 			// The units and camera models expose named boxes (UnitsBox, CameraBox,
 			// ImageFromFileBox) instead of a single Box.
 			var unitsBox = unitsModel.UnitsBox as UnitsBoxModel;
@@ -78,7 +78,7 @@ namespace Mac.Common.Preferences
 
 			var navigationEntity = new NavigationPreferencesEntity();
 			var navigationViewModel = navigationEntity.ViewModel as NavigationPreferencesViewModel;
-			var navigationModel = ((PreferencesPanelViewModel<INavigationPreferencesModel>)navigationViewModel).ThisModel as NavigationPreferencesModel;
+			var navigationModel = navigationViewModel.ThisModel as NavigationPreferencesModel;
 			var mouseWheelBox = navigationModel.MouseWheel as NavigationPreferencesMouseWheelBoxModel;
 
 			VeldaTix.Binder.Bind<PreferencesViewModelMac, NavigationPreferencesMouseWheelBoxModel, NavigationPreferencesViewModel, int>(this, mouseWheelBox, navigationViewModel, m => m.Sensitivity, vm => vm.Sensitivity, null, null);
@@ -87,7 +87,7 @@ namespace Mac.Common.Preferences
 
 			var cameraEntity = new CameraPreferencesEntity();
 			var cameraVM = cameraEntity.ViewModel as CameraPreferencesViewModel;
-			var cameraModel = ((PreferencesPanelViewModel<ICameraPreferencesModel>)cameraVM).ThisModel as CameraPreferencesModel;
+			var cameraModel = cameraVM.ThisModel as CameraPreferencesModel;
 			var cameraBox = cameraModel.CameraBox as CameraBoxModel;
 
 			VeldaTix.Binder.Bind<PreferencesViewModelMac, Mirilix.Tabs.Properties.IDropDownList, CameraPreferencesViewModel, int>(this, cameraBox.PhotoResolution, cameraVM, m => m.SelectedIndex, vm => vm.PhotoResolution, null, null);

@@ -83,7 +83,7 @@ namespace Mac.Common.ToolStrip
             if (AApplicationMac.Core.ActiveDocumentContext != null)
             {
                 BeforeUndoRedoDropDown(
-                    AApplicationMac.Core.Undo.GetUndoItems(((IDocumentContextCore) AApplicationMac.Core.ActiveDocumentContext).Document),
+                    AApplicationMac.Core.Undo.GetUndoItems(AApplicationMac.Core.ActiveDocumentContext.Document),
                     this.m_oUndo);
             }
             else
@@ -97,7 +97,7 @@ namespace Mac.Common.ToolStrip
             if (AApplicationMac.Core.ActiveDocumentContext != null)
             {
                 BeforeUndoRedoDropDown(
-                    AApplicationMac.Core.Undo.GetRedoItems(((IDocumentContextCore) AApplicationMac.Core.ActiveDocumentContext).Document),
+                    AApplicationMac.Core.Undo.GetRedoItems(AApplicationMac.Core.ActiveDocumentContext.Document),
                     this.m_oRedo);
             }
             else
@@ -125,7 +125,7 @@ namespace Mac.Common.ToolStrip
                         // The document is read again when the item is clicked, so the action runs
                         // on whatever document is active then.
                         AApplicationMac.Core.Undo.UndoRedoItemHandler(item,
-                            ((IDocumentContextCore) AApplicationMac.Core.ActiveDocumentContext).Document);
+                            AApplicationMac.Core.ActiveDocumentContext.Document);
                         AApplicationMac.Core.RefreshDisplay();
                     }, false);
                 }

@@ -54,7 +54,7 @@ namespace Mac.Common.User
         /// </summary>
         protected ControlPoint GetControlPoint(AnnotationPolyBase pAnnPoly, BBPointF pScreenPoint)
         {
-            var interaction = AApplicationMac.Core.InputManager.CurrentInteraction as AInteractionBase;
+            var interaction = AApplicationMac.Core.InputManager.CurrentInteraction;
             return interaction?.TryGetControlPoint(pAnnPoly, pScreenPoint);
         }
     }

@@ -23,7 +23,7 @@ namespace Mac.Common.User
         protected override void FeatureHandler(object pSender, EventArgs pEvent)
         {
             Common.Docks.Thumbnails.ThumbnailTab tab = Mirilix.Framework.Redline.Core.DockTabs["Thumbnails"] as Common.Docks.Thumbnails.ThumbnailTab;
-            Common.Docks.Thumbnails.ThumbnailTableView TableView = tab.TableView as Common.Docks.Thumbnails.ThumbnailTableView;
+            Common.Docks.Thumbnails.ThumbnailTableView TableView = tab.TableView;
             IDocumentContext activeDocContext = Application.AApplicationMac.Core.ActiveDocumentContext;
             // A dragging index of -1 or above is used as the paste position, so only values below
             // -1 fall back to the active page.

@@ -38,13 +38,13 @@ namespace Mac.Common.User
             {
                 try
                 {
-                    ((Mirilix.Core.Application.Annotations.IBatchAnnotationManager)Mirilix.Framework.Redline.Core.BatchAnnotationManager).Begin(document, TransactionString);
+                    Mirilix.Framework.Redline.Core.BatchAnnotationManager.Begin(document, TransactionString);
                     OrderOperation(annotList, groupAnnotations);
 
                 }
                 finally
                 {
-                    ((Mirilix.Core.Application.Annotations.IBatchAnnotationManager)Mirilix.Framework.Redline.Core.BatchAnnotationManager).End(document);
+                    Mirilix.Framework.Redline.Core.BatchAnnotationManager.End(document);
                     MacPlat.Core.MarkupList.RebuildMarkupList();
                     (pDocumentContext.DocumentCanvas as Mirilix.Framework.Views.IDocumentCanvas).Refresh();
                 }

@@ -34,7 +34,7 @@ namespace Mac.Common.User
 
             // A new view model each run, so options from a previous dialog are not carried over.
             ViewModel = new XMLSummaryViewModel(dialogService);
-			ViewModel.CurrentPageCount = (int) AApplicationBase.Core.ActiveDocumentContext.Document.DocCatalog.Pages.Count;
+			ViewModel.CurrentPageCount = AApplicationBase.Core.ActiveDocumentContext.Document.DocCatalog.Pages.Count;
 			ViewModel.CurrentPageIndex = AApplicationBase.Core.ActiveDocumentContext.ActivePageIndex;
 
             var dialog = new XMLSummaryDialog(Resources.StrXMLSummary, ViewModel);

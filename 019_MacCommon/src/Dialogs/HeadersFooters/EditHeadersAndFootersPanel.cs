@@ -207,21 +207,21 @@ namespace Mac.Common.Dialogs.HeadersFooters
 		/// </summary>
 		private void SetLayoutConstraints()
 		{
-			ConstraintUtilities.SetComponentHeight(this, UpperLeft, (int)HeaderTextEditor.GetHeight());
-			ConstraintUtilities.SetComponentHeight(this, UpperCenter, (int)HeaderTextEditor.GetHeight());
-			ConstraintUtilities.SetComponentHeight(this, UpperRight, (int)HeaderTextEditor.GetHeight());
+			ConstraintUtilities.SetComponentHeight(this, UpperLeft, HeaderTextEditor.GetHeight());
+			ConstraintUtilities.SetComponentHeight(this, UpperCenter, HeaderTextEditor.GetHeight());
+			ConstraintUtilities.SetComponentHeight(this, UpperRight, HeaderTextEditor.GetHeight());
 
-			ConstraintUtilities.SetComponentHeight(this, LowerLeft, (int)HeaderTextEditor.GetHeight());
-			ConstraintUtilities.SetComponentHeight(this, LowerCenter, (int)HeaderTextEditor.GetHeight());
-			ConstraintUtilities.SetComponentHeight(this, LowerRight, (int)HeaderTextEditor.GetHeight());
+			ConstraintUtilities.SetComponentHeight(this, LowerLeft, HeaderTextEditor.GetHeight());
+			ConstraintUtilities.SetComponentHeight(this, LowerCenter, HeaderTextEditor.GetHeight());
+			ConstraintUtilities.SetComponentHeight(this, LowerRight, HeaderTextEditor.GetHeight());
 
-			ConstraintUtilities.SetComponentWidth(this, UpperLeft, (int)HeaderTextEditor.GetWidth());
-			ConstraintUtilities.SetComponentWidth(this, UpperCenter, (int)HeaderTextEditor.GetWidth());
-			ConstraintUtilities.SetComponentWidth(this, UpperRight, (int)HeaderTextEditor.GetWidth());
+			ConstraintUtilities.SetComponentWidth(this, UpperLeft, HeaderTextEditor.GetWidth());
+			ConstraintUtilities.SetComponentWidth(this, UpperCenter, HeaderTextEditor.GetWidth());
+			ConstraintUtilities.SetComponentWidth(this, UpperRight, HeaderTextEditor.GetWidth());
 
-			ConstraintUtilities.SetComponentWidth(this, LowerLeft, (int)HeaderTextEditor.GetWidth());
-			ConstraintUtilities.SetComponentWidth(this, LowerCenter, (int)HeaderTextEditor.GetWidth());
-			ConstraintUtilities.SetComponentWidth(this, LowerRight, (int)HeaderTextEditor.GetWidth());
+			ConstraintUtilities.SetComponentWidth(this, LowerLeft, HeaderTextEditor.GetWidth());
+			ConstraintUtilities.SetComponentWidth(this, LowerCenter, HeaderTextEditor.GetWidth());
+			ConstraintUtilities.SetComponentWidth(this, LowerRight, HeaderTextEditor.GetWidth());
 
 			ConstraintUtilities.SetComponentHeight(this, InsertStrip, (int)(InsertStrip.IntrinsicContentSize.Height));
 			ConstraintUtilities.SetComponentWidth(this, InsertStrip, (int)(InsertStrip.IntrinsicContentSize.Width));

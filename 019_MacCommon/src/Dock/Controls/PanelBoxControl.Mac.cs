@@ -34,7 +34,7 @@ namespace Mac.Common.Dock.Controls
 			m_oBox.TranslatesAutoresizingMaskIntoConstraints = false;
 			// The box's content view is the parent the fill constraint is applied in; the built
 			// panel is pinned to it.
-			var oTemp = m_oBox.ContentView as NSView;
+			var oTemp = m_oBox.ContentView;
 			oTemp.AddSubview (m_oContentView);
 
 			// Connect the constraints

@@ -194,7 +194,7 @@ namespace Mac.Common.Dock.FileAccess
 
             if (tab != null)
             {
-                DocumentTabsView tabs = AApplicationMac.Core.ActiveViewManager.DocumentTabs as DocumentTabsView;
+                DocumentTabsView tabs = AApplicationMac.Core.ActiveViewManager.DocumentTabs;
                 // Open tabs are matched by the recent item's full path.
                 ADocumentTab docTab = tabs.GetTabForPath(tab.Recent.FullPath);
 
@@ -227,7 +227,7 @@ namespace Mac.Common.Dock.FileAccess
             {
                 FileAccessPanelNode cell = item as FileAccessPanelNode;
 
-                return GetView(cell as FileAccessPanelNode);
+                return GetView(cell);
             }
         }
 
@@ -237,7 +237,7 @@ namespace Mac.Common.Dock.FileAccess
 
             if (cell != null)
             {
-                FileAccessPanelNode info = cell as FileAccessPanelNode;
+                FileAccessPanelNode info = cell;
                 return info.Height;
             }
             else

@@ -193,7 +193,7 @@ namespace Mac.Common.Dock.Properties
             IPropertiesPanelNode e;
 
             if (!m_oPanelNodes.TryGetValue (typeof(T), out e)) {
-                e = (IPropertiesPanelNode)Activator.CreateInstance<T>();
+                e = Activator.CreateInstance<T>();
                 // Only AppearancePropertiesPanelNode instances get SetupBindings, and only at
                 // creation.
                 if (e is AppearancePropertiesPanelNode) {
@@ -209,7 +209,7 @@ namespace Mac.Common.Dock.Properties
         {
             // Uses the document's active annotations when there are any, otherwise the temporary
             // annotations.
-            var overlayAnnotations = ((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).ActiveAnnotations.Count > 0 ? ((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).ActiveAnnotations : Mirilix.Framework.Redline.Core.TempAnnotations;
+            var overlayAnnotations = AApplicationBase.Core.ActiveDocumentContext.ActiveAnnotations.Count > 0 ? AApplicationBase.Core.ActiveDocumentContext.ActiveAnnotations : Mirilix.Framework.Redline.Core.TempAnnotations;
             // Exactly two overlay annotations that include a cloud-plus skip rebinding; any other
             // count binds.
             return !(overlayAnnotations.Count == 2 && EditCloudPlus.ContainsCloudPlus(overlayAnnotations));

@@ -32,7 +32,7 @@ namespace Mac.Common.Dock.Properties
 			Label = Resources.StrCustomProperties;
 			// Requires the view model to be an IPanelViewModel whose model is an IPropertiesModel,
 			// otherwise Model ends up null or the access throws.
-			Model = (pViewModel as IPanelViewModel).Model as IPropertiesModel;
+			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
 		}
     }

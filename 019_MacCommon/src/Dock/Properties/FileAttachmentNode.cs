@@ -25,7 +25,7 @@ namespace Mac.Common.Dock.Properties
 		public FileAttachmentsPanelNode(IFileAttachmentsViewModel pViewModel)
         {
 			Label = Resources.StrFileAttachments;
-			Model = (pViewModel as IPanelViewModel).Model as IPropertiesModel;
+			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
         }
 

@@ -28,7 +28,7 @@ namespace Mac.Common.Dock.Properties
 			Label = Resources.StrFileProperties;
 			// The view model must also implement IPanelViewModel, otherwise this cast yields null
 			// and the access throws.
-			Model = (pViewModel as IPanelViewModel).Model as IPropertiesModel;
+			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
         }
 	}

@@ -38,7 +38,7 @@ namespace Mac.Common.Dock.Properties
 		public GeneralPropertiesPanelNode(IGeneralPropertiesViewModel pViewModel)
 		{
 			Label = Resources.StrGeneralProperties;
-			Model = (pViewModel as IPanelViewModel).Model as IPropertiesModel;
+			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
 
             // The bindings need Model and ViewModel, so they are set before this call.

@@ -76,7 +76,7 @@ namespace Mac.Common.Dock.Properties
         {
             // A units change reformats shown values, so panels are refreshed even when the
             // selection is unchanged.
-            Refresh((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext, true);
+            Refresh(AApplicationMac.Core.ActiveDocumentContext, true);
         }
 
         //"properties
@@ -92,7 +92,7 @@ namespace Mac.Common.Dock.Properties
         /// </summary>
         private void HandleOnDocPropertiesUpdated()
         {
-            Refresh((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext, true);
+            Refresh(AApplicationMac.Core.ActiveDocumentContext, true);
         }
 
 
@@ -103,12 +103,12 @@ namespace Mac.Common.Dock.Properties
         private void HandleOnAnnotationUpdate(Annotation pAnnotation)
         {
             var _oDocumentContext = AApplicationMac.Core.ActiveDocumentContext;
-            if (_oDocumentContext != null && ((IDocumentContextCore)_oDocumentContext).ActiveAnnotations.Contains(pAnnotation))
+            if (_oDocumentContext != null && _oDocumentContext.ActiveAnnotations.Contains(pAnnotation))
             {
                 //Only refresh if there are no batch operations pending
                 if (!Mirilix.Framework.Redline.Core.BatchAnnotationManager.AnyQueing)
                 {
-                    this.Refresh((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext);
+                    this.Refresh(AApplicationMac.Core.ActiveDocumentContext);
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace Mac.Common.Dock.Properties
             if (_oDocumentContext != null)
             {
                 // After a batch the tree is rebuilt without expanding child nodes.
-                this.Refresh((IDocumentContextCore)_oDocumentContext, false);
+                this.Refresh(_oDocumentContext, false);
             }
         }
 
@@ -290,7 +290,7 @@ namespace Mac.Common.Dock.Properties
 
                 if (_oDocumentContext != null)
                 {
-                    Refresh(((IDocumentContextCore)_oDocumentContext).ActiveAnnotations);
+                    Refresh(_oDocumentContext.ActiveAnnotations);
                     return;
                 }
 

@@ -49,7 +49,7 @@ namespace Mac.Common.Docks.Thumbnails
         {
             // The view starts at the persisted thumbnail size so the tab reopens at the size the
             // user last chose.
-            m_oThumbnailView = new ThumbnailView((int) ThumbnailSettings.Instance.Size);
+            m_oThumbnailView = new ThumbnailView(ThumbnailSettings.Instance.Size);
             m_oThumbnailView.TranslatesAutoresizingMaskIntoConstraints = false;
             View.AddSubview(m_oThumbnailView);
 
@@ -327,7 +327,7 @@ namespace Mac.Common.Docks.Thumbnails
             if (ThumbnailSettings.Instance.Size > THUMBNAIL_SMALLEST_SIZE)
             {
                 ThumbnailSettings.Instance.Size -= THUMBNAIL_STEP_SIZE;
-                m_oThumbnailView.SetBoxSize((int) ThumbnailSettings.Instance.Size);
+                m_oThumbnailView.SetBoxSize(ThumbnailSettings.Instance.Size);
             }
             RefreshDisplay();
 
@@ -340,7 +340,7 @@ namespace Mac.Common.Docks.Thumbnails
             if (ThumbnailSettings.Instance.Size < THUMBNAIL_LARGEST_SIZE)
             {
                 ThumbnailSettings.Instance.Size += THUMBNAIL_STEP_SIZE;
-                m_oThumbnailView.SetBoxSize((int) ThumbnailSettings.Instance.Size);
+                m_oThumbnailView.SetBoxSize(ThumbnailSettings.Instance.Size);
             }
             RefreshDisplay();
         }

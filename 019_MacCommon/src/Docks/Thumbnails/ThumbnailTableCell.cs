@@ -381,7 +381,7 @@ namespace Mac.Common.Docks.Thumbnails
             m_oContainer.GetTarget().ViewModel.DeselectAll();
             if (pThumbnail != null)
             {
-                ((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).SetPage(pThumbnail.PageIndex, true);
+                AApplicationMac.Core.ActiveDocumentContext.SetPage(pThumbnail.PageIndex, true);
             }
         }
 
@@ -416,7 +416,7 @@ namespace Mac.Common.Docks.Thumbnails
                 if (indices.Contains(item.PageIndex) == false)
                 {
 					m_oContainer.GetTarget().ViewModel.DeselectAll();
-                    ((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).SetPage(item.PageIndex, true);
+                    AApplicationMac.Core.ActiveDocumentContext.SetPage(item.PageIndex, true);
                 }
             }
 
@@ -621,7 +621,7 @@ namespace Mac.Common.Docks.Thumbnails
                 // Configure string format and set position to cache
                 NSMutableDictionary strFormat = NSMutableDictionary.FromObjectAndKey(NSColor.White, NSStringAttributeKey.ForegroundColor);
                 NSMutableParagraphStyle paragraphFormat = new NSMutableParagraphStyle();
-                paragraphFormat.LineBreakMode = (NSLineBreakMode)(int)ApplePreferences.Keg.TruncationLocation;
+                paragraphFormat.LineBreakMode = (NSLineBreakMode)ApplePreferences.Keg.TruncationLocation;
                 strFormat.Add(NSStringAttributeKey.ParagraphStyle, paragraphFormat);
                 pageLabel.DrawString(pageLabelBounds, strFormat);
             }

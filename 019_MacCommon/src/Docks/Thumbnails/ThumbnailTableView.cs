@@ -214,7 +214,7 @@ namespace Mac.Common.Docks.Thumbnails
 					}
 					finally
 					{
-						((IBatchAnnotationManager)Mirilix.Framework.Redline.Core.BatchAnnotationManager).End(AApplicationBase.Core.ActiveDocument);
+						Mirilix.Framework.Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocument);
 						// Whether or not the move succeeds, the annotation batch is ended and the
 						// dragging index is set back to -2, the value used here for no drop
 						// position.
@@ -354,7 +354,7 @@ namespace Mac.Common.Docks.Thumbnails
 
 		public void SelectBetween(int pPageIndex)
 		{
-			IDocumentContextCore aContext = AApplicationMac.Core.ActiveDocumentContext as IDocumentContextCore;
+			IDocumentContextCore aContext = AApplicationMac.Core.ActiveDocumentContext;
 
 			// The two names are swapped: nLarge holds the lower page index and nMin the higher.
 			// Both ends of the range are selected.

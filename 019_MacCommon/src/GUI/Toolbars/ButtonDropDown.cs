@@ -202,7 +202,7 @@ namespace Mac.Common.GUI.Toolbars
                             subItem.Toggled = subItem.Feature.Selected;
                     }                    
 
-                    m_oDropDown.BBMenu.Show(new BBRectangleF(screenRect.X, screenRect.Y, (float)size.Width, (float)size.Height), buttonBar.BarView as object);
+                    m_oDropDown.BBMenu.Show(new BBRectangleF(screenRect.X, screenRect.Y, (float)size.Width, (float)size.Height), buttonBar.BarView);
                     m_bEnabled = false;
                 }
                 else

@@ -874,7 +874,7 @@ namespace Mac.Common.Windows.View
 						pViewManager.ActiveTab = pTab;	
 				}
 				
-				(((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas).Refresh();
+				(AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas).Refresh();
 			}
 			finally
 			{
@@ -940,7 +940,7 @@ namespace Mac.Common.Windows.View
 			var pDocumentContext = pDocumentCanvas.DocumentContext;
 			if (pDocumentContext == null)
 				return;
-			var pControllingCanvas = ((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).DocumentCanvas;
+			var pControllingCanvas = AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas;
 			// Only the canvas of the active document context drives the others, so synchronised
 			// panes do not push changes back.
 			if (pDocumentCanvas != pControllingCanvas)

@@ -38,7 +38,7 @@ namespace Mac.Common.Windows.View
 				{
 					return string.Empty;
 				}
-				return ((StudioItemViewModel)_viewModel).Name;
+				return _viewModel.Name;
 			}
 		}
 

@@ -171,7 +171,7 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 			{
 				// The sort command receives the localized column title, not the identifier.
 				var columnName = tableView.TableColumns()[selectedColumn].Title;
-				((ICommand)_vm.SortCommand).Execute(columnName);
+				_vm.SortCommand.Execute(columnName);
 			}
 		}
 

@@ -126,12 +126,12 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
             var tabItemOne = new NSTabViewItem();
             // ChildViewModels must hold at least two entries: index 0 for display order and index
             // 1 for custom columns.
-            tabItemOne.ViewController = new ManageDisplayOrderViewController((IViewModel)_vm.ChildViewModels[0]);
+            tabItemOne.ViewController = new ManageDisplayOrderViewController(_vm.ChildViewModels[0]);
             tabItemOne.Label = Resources.StrDisplayOrder;
             TabView.Add(tabItemOne);
 
             var tabItemTwo = new NSTabViewItem();
-            tabItemTwo.ViewController = new ManageCustomColumnsViewController((IViewModel)_vm.ChildViewModels[1]);
+            tabItemTwo.ViewController = new ManageCustomColumnsViewController(_vm.ChildViewModels[1]);
             tabItemTwo.Label = Resources.StrCustomColumns;
             TabView.Add(tabItemTwo);
 

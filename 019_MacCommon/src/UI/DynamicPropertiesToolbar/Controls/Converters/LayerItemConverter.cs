@@ -39,7 +39,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Converters
             }
 
             return layersDataSource.Items
-                .FirstOrDefault(layerItem => (layerItem.LayerNode as ILayerTreeNode)?.Layer?.Key == layerModel.Key);
+                .FirstOrDefault(layerItem => layerItem.LayerNode?.Layer?.Key == layerModel.Key);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -51,7 +51,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Converters
                 return null;
             }
 
-            return (layerItem.LayerNode as ILayerTreeNode)?.Layer;
+            return layerItem.LayerNode?.Layer;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.Hyperlink {
             };
             EditActionButton.Activated += (sender, e) => {
                 // Only a hyperlink annotation can be edited here; anything else is ignored.
-                var annLink = ((IDocumentContextCore)pActiveDocumentContextGetter()).ActiveAnnotation as AnnotationHyperlink;
+                var annLink = pActiveDocumentContextGetter().ActiveAnnotation as AnnotationHyperlink;
                 if (annLink == null) {
                     return;
                 }

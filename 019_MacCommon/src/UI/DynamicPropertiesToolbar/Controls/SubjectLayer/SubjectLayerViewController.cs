@@ -110,7 +110,7 @@ namespace Mac.Common.UI.DynamicPropertiesToolbar.Controls.SubjectLayer
 
          // Set directly rather than bound, so later changes to the data source's Items are not
          // picked up until the view appears again.
-         _addToToolchestDropdownButton.ItemsSource = (IEnumerable<ToolSet>) _addToToolchestDataSource.Items;
+         _addToToolchestDropdownButton.ItemsSource = _addToToolchestDataSource.Items;
          _addToToolchestDropdownButton.SelectionChangedCommand = _addToToolchestCommand;
          // Only the enabled state follows the component. The items and command are fixed when the
          // view appears.
