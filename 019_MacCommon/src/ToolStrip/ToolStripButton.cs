@@ -492,8 +492,7 @@ namespace Mac.Common.ToolStrip
             var attributes = GetTitleAttributes();
             NSString nsTitle = new NSString(Title);
 
-            CGSize size = nsTitle.StringSize(attributes);
-            return size;
+            return nsTitle.StringSize(attributes);
         }
 
         public int GetTitleWidth()
@@ -512,8 +511,7 @@ namespace Mac.Common.ToolStrip
             pActivePara.LineBreakMode = NSLineBreakMode.TruncatingTail;
             NSObject[] values = { m_oFont, pActivePara, NSColor.White };
             NSObject[] keys = { NSStringAttributeKey.Font, NSStringAttributeKey.ParagraphStyle, NSStringAttributeKey.ForegroundColor };
-            NSDictionary dictionary = NSDictionary.FromObjectsAndKeys(values, keys);
-            return dictionary;
+            return NSDictionary.FromObjectsAndKeys(values, keys);
         }
 
         // allows us to accept the initial click when the app isn't the key application.

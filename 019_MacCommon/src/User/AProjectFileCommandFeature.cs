@@ -47,8 +47,7 @@ namespace Mac.Common.User
                 return null;
             }
 
-            var projectViewModel = studioViewModel.ProjectViewModel;
-            return projectViewModel;
+            return studioViewModel.ProjectViewModel;
         }
 
         private IDocumentSource GetDocumentSource()

@@ -40,8 +40,7 @@ namespace Mac.Common.User
 	    {
 	        get
 	        {
-                bool bIsCallout = AApplicationMac.Core.ActiveAnnotationsStateProvider.IsCallout;
-	    	    return bIsCallout;
+                return AApplicationMac.Core.ActiveAnnotationsStateProvider.IsCallout;
 	        }
 	    }
 	}

@@ -272,8 +272,7 @@ namespace Mac.Common.GUI.Bar
                         {
                             // The rectangle covers the button and both of its gaps, matching the
                             // hit slot in GetButtonFromPoint.
-                            BBRectangleF bbRectangleF = new BBRectangleF(x, 0, size.Width + spacing * 2, size.Height);
-                            return bbRectangleF;
+                            return new BBRectangleF(x, 0, size.Width + spacing * 2, size.Height);
                         }
                         x += size.Width;
                         x += spacing * 2;

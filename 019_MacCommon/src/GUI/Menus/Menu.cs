@@ -177,8 +177,7 @@ namespace Mac.Common.GUI.Menus
 			// and the last item at the bottom, so the row counted from the
 			// bottom has to be reversed to get the item index.
 
-			int indexOfItem = m_oSubItems.Count - itemCount - 1;
-			return indexOfItem;
+			return m_oSubItems.Count - itemCount - 1;
 		}
 
 		/// <summary>

@@ -141,8 +141,7 @@ namespace Mac.Common.User.Shortcuts
             var ttString = string.Empty;
             // The prefix is always empty, so the result is just the display string in parentheses,
             // for example " (⇧⌘S)" with a leading space.
-            var voShortcutString = ttString + " (" + DisplayString + ")";
-            return voShortcutString;
+            return ttString + " (" + DisplayString + ")";
         }
 
         private string GetDisplayString(bool pShift)

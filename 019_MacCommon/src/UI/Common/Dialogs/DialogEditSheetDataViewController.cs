@@ -211,8 +211,7 @@ namespace Mac.Common.UI.Common.Dialogs {
 
         private NSStackView CreateHorizontalStackView()
         {
-            var toReturn = new NSStackView() { TranslatesAutoresizingMaskIntoConstraints = false, Orientation = NSUserInterfaceLayoutOrientation.Horizontal, Distribution = NSStackViewDistribution.GravityAreas, Alignment = NSLayoutAttribute.CenterY };
-            return toReturn;
+            return new NSStackView() { TranslatesAutoresizingMaskIntoConstraints = false, Orientation = NSUserInterfaceLayoutOrientation.Horizontal, Distribution = NSStackViewDistribution.GravityAreas, Alignment = NSLayoutAttribute.CenterY };
         }
 
         public override void ViewWillAppear()
