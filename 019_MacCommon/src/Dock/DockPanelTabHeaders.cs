@@ -229,7 +229,7 @@ namespace Mac.Common.Dock
             facilitator.Views = m_oHeaders;
             facilitator.Contraints = m_oConstraints;
             facilitator.Orientation = Orientation;
-            facilitator.Padding = 2;
+            facilitator.Padding = PADDING;
             ConstraintUtilities.LayoutControlsLinearly<DockTabHeader, IDockTabHeader>(facilitator);
 
             //apply the constraints onto the parent
@@ -309,7 +309,7 @@ namespace Mac.Common.Dock
 
             // Each slot is header width plus padding, 34 points, so for example x = 75 gives slot
             // 2. Results past the end are clamped to the header count, meaning "append".
-            int newIndex = (int)(toCompare / (32 + 2));
+            int newIndex = (int)(toCompare / (HEADER_WIDTH + PADDING));
             if (newIndex > m_oHeaders.Count)
             {
                 newIndex = m_oHeaders.Count;

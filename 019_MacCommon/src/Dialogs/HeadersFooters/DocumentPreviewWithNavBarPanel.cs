@@ -230,7 +230,7 @@ namespace Mac.Common.Dialogs.HeadersFooters
             ConstraintUtilities.SetComponentHeight(this, NavBar, NavBar.Height);
             ConstraintUtilities.SetComponentWidth(this, NavBar, NavBar.Width);
             ConstraintUtilities.SetPositionFromLeft(this, NavBar, NavBarHorizontalPosition);
-            ConstraintUtilities.SetPositionBelowReference(this, PreviewPanel, NavBar, 4);
+            ConstraintUtilities.SetPositionBelowReference(this, PreviewPanel, NavBar, NAV_BAR_VERTICAL_SPACING);
         }
     }
 }
