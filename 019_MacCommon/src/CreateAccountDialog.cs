@@ -213,7 +213,7 @@ namespace Mac.Common
 
         public override async void OkPressed()
 		{
-			var validator = new PasswordValidater( PasswordField.StringValue, ConfirmField.StringValue );
+			var validator = new PasswordValidator( PasswordField.StringValue, ConfirmField.StringValue );
 
 			// The command receives both password strings through the validator; the callback is
 			// awaited right after Execute returns.

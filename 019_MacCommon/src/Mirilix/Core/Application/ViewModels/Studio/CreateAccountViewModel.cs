@@ -4,7 +4,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// State of the create-account dialog. CreateAccountCommand gets the typed passwords in a
-    /// PasswordValidater; PresentLoginDialogCommand goes back to signing in.
+    /// PasswordValidator; PresentLoginDialogCommand goes back to signing in.
     /// </summary>
     public class CreateAccountViewModel : AStudioDialogViewModel
     {

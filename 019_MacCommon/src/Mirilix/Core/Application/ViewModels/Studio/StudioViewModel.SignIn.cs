@@ -157,12 +157,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         void PresentCreateAccount(Func<Task> pCallback)
         {
             var account = new CreateAccountViewModel();
-            account.CreateAccountCommand = new RelayCommand(o => CreateAccount(account, o as PasswordValidater), this);
+            account.CreateAccountCommand = new RelayCommand(o => CreateAccount(account, o as PasswordValidator), this);
             account.PresentLoginDialogCommand = new RelayCommand(o => Dialogs.PresentLoginDialog(CreateLoginDialogViewModel(), o as Func<Task>), this);
             Dialogs.PresentCreateAccountDialog(account, pCallback);
         }
 
-        async void CreateAccount(CreateAccountViewModel pAccount, PasswordValidater pPassword)
+        async void CreateAccount(CreateAccountViewModel pAccount, PasswordValidator pPassword)
         {
             if (pPassword == null || !pPassword.IsValid)
             {

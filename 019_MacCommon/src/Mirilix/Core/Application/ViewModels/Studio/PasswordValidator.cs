@@ -3,9 +3,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// <summary>
     /// A new password as typed twice. It is valid when it is not empty and both entries match.
     /// </summary>
-    public class PasswordValidater
+    public class PasswordValidator
     {
-        public PasswordValidater(string pPassword, string pConfirmation)
+        public PasswordValidator(string pPassword, string pConfirmation)
         {
             Password = pPassword;
             Confirmation = pConfirmation;
