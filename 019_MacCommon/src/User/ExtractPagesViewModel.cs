@@ -266,13 +266,13 @@ namespace Mac.Common.User
 				}
 			};
 
-			HandlerStringRetBool fileExits = delegate(string filePath) 
+			HandlerStringRetBool fileExists = delegate(string filePath) 
 			{
 				// With overwrite on this always reports the file as existing, so the allow-save
 				// check below is still asked for every file.
 				return OverwriteExistingFiles ? true : File.Exists(filePath); //return true because that'll ask our next question
 			};
-			_pdfSaver.SaveAllToFolder(pDocuments, fileExits, allowSaveDelegate, completionAction, null); 
+			_pdfSaver.SaveAllToFolder(pDocuments, fileExists, allowSaveDelegate, completionAction, null); 
 			AApplicationMac.Core.ActiveAnnotationsStateProvider.RefreshState();
 		}
 

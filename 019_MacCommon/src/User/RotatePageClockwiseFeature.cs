@@ -9,7 +9,7 @@ namespace Mac.Common.User
     /// </summary>
     public class RotatePageClockwiseFeature : RotatePageFeature
     {
-        #region Contructor
+        #region Constructor
         public RotatePageClockwiseFeature()
             : base("Document.RotatePageClockwise", ResourcesMac.RotateClockwise, Resources.StrRotatePageClockwise)
         {

@@ -9,7 +9,7 @@ namespace Mac.Common.User
     /// </summary>
     public class RotatePageCounterClockwise : RotatePageFeature
     {
-        #region Contructor
+        #region Constructor
         public RotatePageCounterClockwise()
             : base("Document.RotatePageCounterclockwise", ResourcesMac.RotateCounterClockwise, Resources.StrRotatePageCounterClockwise)
         {
