@@ -195,8 +195,8 @@ namespace Mac.Common.Dock
 					if (lNewActive != null) {
 						lNewActive.IsActive = true;
 						ActiveTab = lNewActive;
-						DockTabHeader lHeader2 = lNewActive.Header as DockTabHeader;
-						lHeader2.NeedsDisplay = true;
+						DockTabHeader lNewActiveHeader = lNewActive.Header as DockTabHeader;
+						lNewActiveHeader.NeedsDisplay = true;
 					} else if (pCheckFormClose) {
 						HideTabAndRemoveWindow (lWindow);
 					}

@@ -284,9 +284,9 @@ namespace Mac.Common.Previewer
 			var page = pDocument.DocCatalog.Pages[0];
 			// The smaller of the two ratios fits the page inside 380x280 keeping its aspect ratio;
 			// a 612x792 page gives min(0.62, 0.35) = 0.35, about 216x280.
-			var scale = PREVIEW_IMAGE_WIDTH / page.Width;
-			var scale2 = PREVIEW_IMAGE_HEIGHT / page.Height;
-			var minScale = scale < scale2 ? scale : scale2;
+			var widthScale = PREVIEW_IMAGE_WIDTH / page.Width;
+			var heightScale = PREVIEW_IMAGE_HEIGHT / page.Height;
+			var minScale = widthScale < heightScale ? widthScale : heightScale;
 
 			// Packages and documents needing rendering produce no preview here, so nothing is
 			// cached for them.

@@ -22,12 +22,12 @@ namespace Mac.Common.GUI.Menus
         public override void Draw(CGContext pContext,
                                   BBRectangleF pRect)
         {
-            NSString string1 = new NSString(this.Title);
+            NSString title = new NSString(this.Title);
 
             CGSize size = MacUIControls.TextRenderingUtilities.MeasureText(this.Title);
-            NSDictionary att2 = NSDictionary.FromObjectAndKey(NSColor.White, NSStringAttributeKey.ForegroundColor);
+            NSDictionary attributes = NSDictionary.FromObjectAndKey(NSColor.White, NSStringAttributeKey.ForegroundColor);
 
-            string1.DrawString(new CGRect(10, pRect.Top - (pRect.Height - size.Height) / 2, pRect.Width, pRect.Height), att2);
+            title.DrawString(new CGRect(10, pRect.Top - (pRect.Height - size.Height) / 2, pRect.Width, pRect.Height), attributes);
         }
     }
 }

@@ -310,28 +310,28 @@ namespace Mac.Common.Windows.View
 		{
 			if (IsProjectDocument)
 			{
-				var image2 = CommonUtilities.GetProjectDocumentStatusIcon(Document);
-				if (image2 != null)
+				var icon = CommonUtilities.GetProjectDocumentStatusIcon(Document);
+				if (icon != null)
 				{
 					// The 18x18 icon is centred vertically. On a 32-high tab it sits at y = (32 -
 					// 18) / 2 = 7.
-					image2.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
+					icon.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
 				}
 			}
 			else if (IsStudioDocument)
 			{
-				var image2 = ImageUtilities.GetImage(ResourcesMac.Studio);
-				if (image2 != null)
+				var icon = ImageUtilities.GetImage(ResourcesMac.Studio);
+				if (icon != null)
 				{
-					image2.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
+					icon.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
 				}
 			}
 			else if (IsStampDocument)
 			{
-				var image2 = ImageUtilities.GetImage(ResourcesMac.StampDocTabIcon);
-				if (image2 != null)
+				var icon = ImageUtilities.GetImage(ResourcesMac.StampDocTabIcon);
+				if (icon != null)
 				{
-					image2.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
+					icon.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
 				}
 			}
 		}
