@@ -1392,21 +1392,21 @@ namespace Mac.Common.Application
 
 		public override void ResetProgress(IDocumentContext pDocumentContext)
 		{
-			var pTemp = pDocumentContext as PlatformCommon.DocumentContext;
-			if (pTemp != null)
+			var pContext = pDocumentContext as PlatformCommon.DocumentContext;
+			if (pContext != null)
 			{
 				// The tab is stored in the context's Tag, so this relies on every such context
 				// being tagged with its PDF tab.
-				var pTab = pTemp.Tag as PDFDocumentTab;
+				var pTab = pContext.Tag as PDFDocumentTab;
 				pTab.ResetProgress();
 			}
 		}
 		public override void SetProgress(IDocumentContext pDocumentContext, ProgressModeEnu pProgressMode, int pProgress)
 		{
-			var pTemp = pDocumentContext as PlatformCommon.DocumentContext;
-			if (pTemp != null)
+			var pContext = pDocumentContext as PlatformCommon.DocumentContext;
+			if (pContext != null)
 			{
-				var pTab = pTemp.Tag as PDFDocumentTab;
+				var pTab = pContext.Tag as PDFDocumentTab;
 				pTab.SetProgress(pProgressMode, pProgress);
 			}
 		}

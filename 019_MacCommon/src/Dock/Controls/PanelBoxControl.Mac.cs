@@ -34,11 +34,11 @@ namespace Mac.Common.Dock.Controls
 			m_oBox.TranslatesAutoresizingMaskIntoConstraints = false;
 			// The box's content view is the parent the fill constraint is applied in; the built
 			// panel is pinned to it.
-			var oTemp = m_oBox.ContentView;
-			oTemp.AddSubview (m_oContentView);
+			var oBoxContentView = m_oBox.ContentView;
+			oBoxContentView.AddSubview (m_oContentView);
 
 			// Connect the constraints
-			ConstraintUtilities.ApplyFillConstraint (oTemp, m_oContentView, oTemp);
+			ConstraintUtilities.ApplyFillConstraint (oBoxContentView, m_oContentView, oBoxContentView);
 
 			// The model is cast with "as", so a model that is not an IBoxPanel gives null and the
 			// next line throws.
