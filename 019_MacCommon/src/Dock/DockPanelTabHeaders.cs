@@ -30,7 +30,7 @@ namespace Mac.Common.Dock
         public const int HEADER_WIDTH = 32;
 
         private List<IDockTabHeader> m_oHeaders;
-        private List<NSLayoutConstraint> m_oContraints;
+        private List<NSLayoutConstraint> m_oConstraints;
         private HeaderPositonIndicatorView _positionIndicatorView;
         private TabOrientation _orientation;
         /// <summary>
@@ -42,7 +42,7 @@ namespace Mac.Common.Dock
         {
             _controller = new WeakReference<DockPanelController>(pController);
             m_oHeaders = new List<IDockTabHeader>();
-            m_oContraints = new List<NSLayoutConstraint>();
+            m_oConstraints = new List<NSLayoutConstraint>();
             RegisterDragTypes();
 
             // The indicator is sized with the same header width used to turn drag positions into
@@ -220,20 +220,20 @@ namespace Mac.Common.Dock
             }
 
             //remove old constraints
-            RemoveConstraints(m_oContraints.ToArray());
-            m_oContraints.Clear();
+            RemoveConstraints(m_oConstraints.ToArray());
+            m_oConstraints.Clear();
 
             //construct constraints
             var facilitator = ConstraintUtilities.GetDefaultFacilitator<IDockTabHeader>();
             facilitator.Parent = this;
             facilitator.Views = m_oHeaders;
-            facilitator.Constraints = m_oContraints;
+            facilitator.Constraints = m_oConstraints;
             facilitator.Orientation = Orientation;
-            facilitator.Padding = 2;
+            facilitator.Padding = PADDING;
             ConstraintUtilities.LayoutControlsLinearly<DockTabHeader, IDockTabHeader>(facilitator);
 
             //apply the constraints onto the parent
-            AddConstraints(m_oContraints.ToArray());
+            AddConstraints(m_oConstraints.ToArray());
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace Mac.Common.Dock
 
             // Each slot is header width plus padding, 34 points, so for example x = 75 gives slot
             // 2. Results past the end are clamped to the header count, meaning "append".
-            int newIndex = (int)(toCompare / (32 + 2));
+            int newIndex = (int)(toCompare / (HEADER_WIDTH + PADDING));
             if (newIndex > m_oHeaders.Count)
             {
                 newIndex = m_oHeaders.Count;

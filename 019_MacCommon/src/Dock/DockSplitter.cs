@@ -4,9 +4,9 @@ using Foundation;
 
 namespace Mac.Common.Dock
 {
-	public class DockSpliter : DockPanelBase
+	public class DockSplitter : DockPanelBase
 	{
-		public enum DockSpliterDirection
+		public enum DockSplitterDirection
 		{
 			Horizontal,
 			Vertical
@@ -14,16 +14,16 @@ namespace Mac.Common.Dock
 
 		private DockPanelBase m_oPanel1;
 		private DockPanelBase m_oPanel2;
-		private DockSpliterDirection m_eSplitDirection;
+		private DockSplitterDirection m_eSplitDirection;
 		private int m_iSplitDistance;
 		private float m_fSplitRatio;
 
 		private int m_iLoadedSplitDistance;
-		private float m_fLoadedSplitRation;
+		private float m_fLoadedSplitRatio;
 
 		private bool m_bSliding;
 
-		public DockSpliter(DockPanelBase pPanel1, DockPanelBase pPanel2, DockSpliterDirection pSplitDirection)
+		public DockSplitter(DockPanelBase pPanel1, DockPanelBase pPanel2, DockSplitterDirection pSplitDirection)
 		{
 			m_oPanel1 = pPanel1;
 			m_oPanel2 = pPanel2;
@@ -32,7 +32,7 @@ namespace Mac.Common.Dock
 			m_iSplitDistance = -1;
 			m_fSplitRatio = -1;
 			m_iLoadedSplitDistance = -1;
-			m_fLoadedSplitRation = -1;
+			m_fLoadedSplitRatio = -1;
 			m_bSliding = false;
 		}
 
