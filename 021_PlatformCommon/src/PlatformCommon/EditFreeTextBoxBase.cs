@@ -267,7 +267,7 @@ namespace PlatformCommon
 		#endregion Move Inputs
 
 		#region Input Up
-		//Bug531766 - Last used mouse finger not set to &quot;Default&quot; after making new markup. When using the two finger pinch gesture the movement after the callout has been added is restricted.
+		//Without this override the last used mouse finger was not set to "Default" after making new markup, and when using the two finger pinch gesture the movement after the callout has been added was restricted.
 		public override void MouseUpLeft(BBMouseEventArgs e, Annotation pAnnotation)
 		{
 			if (ShouldCallBaseInputUp(e, pAnnotation))
