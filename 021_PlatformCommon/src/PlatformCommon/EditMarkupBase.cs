@@ -720,9 +720,9 @@ namespace PlatformCommon
 		{
 			IDocumentCanvas dc = DocumentCanvas;
 			BBPointF mouseUp = dc.ScreenToPDF(EndPoint);
-			BBPointF tmp1 = new BBPointF(mouseUp.X + pPdfOffset.X - _captionGrabOffset.X, mouseUp.Y + pPdfOffset.Y - _captionGrabOffset.Y);
+			BBPointF captionCenter = new BBPointF(mouseUp.X + pPdfOffset.X - _captionGrabOffset.X, mouseUp.Y + pPdfOffset.Y - _captionGrabOffset.Y);
 
-			BBRectangleF textBounds = new BBRectangleF(tmp1.X - _captionSize.Width / 2f, tmp1.Y - _captionSize.Height / 2f, _captionSize.Width, _captionSize.Height);
+			BBRectangleF textBounds = new BBRectangleF(captionCenter.X - _captionSize.Width / 2f, captionCenter.Y - _captionSize.Height / 2f, _captionSize.Width, _captionSize.Height);
 			textBounds = dc.PDFToScreen(textBounds);
 			textBounds.Inflate(8f, 8f);
 

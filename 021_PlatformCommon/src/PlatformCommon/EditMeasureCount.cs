@@ -78,8 +78,8 @@ namespace PlatformCommon
 
 					//Determine the text rotation that will draw
 					BBMatrix MatRot = BBMatrix.Identity;
-					float anglerad = _captionAnnCount.Rotation;
-					UpdateMatrixAndCaptionPos(pDocumentCanvas, anglerad, _captionAnnCount.Rect, ref MatRot, ref matRotated);
+					float rotation = _captionAnnCount.Rotation;
+					UpdateMatrixAndCaptionPos(pDocumentCanvas, rotation, _captionAnnCount.Rect, ref MatRot, ref matRotated);
 
 					#region Scale Calculations
 
@@ -98,7 +98,7 @@ namespace PlatformCommon
 					if (DragCaptionRotation != 9999 && !IsDraggingSegmentText)
 					{
 						// Start with the inverse of the annot then add the painting rotation
-						MatRot.RotateAt(360 - anglerad + DragCaptionRotation, matRotated);
+						MatRot.RotateAt(360 - rotation + DragCaptionRotation, matRotated);
 					}
 
 					// Modify the data for drawing based on text flipping settings if necessary

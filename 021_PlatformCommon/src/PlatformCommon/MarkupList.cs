@@ -582,10 +582,10 @@ namespace PlatformCommon
 			List<AMarkupColumn> orderedCols = new List<AMarkupColumn>();
 			foreach(var key in ColumnDisplayOrder)
 			{
-				AMarkupColumn temp;
-				if(dict.TryGetValue(key, out temp))
+				AMarkupColumn column;
+				if(dict.TryGetValue(key, out column))
 				{
-					orderedCols.Add(temp);
+					orderedCols.Add(column);
 					dict.Remove(key);
 				}
 			}
@@ -1407,15 +1407,15 @@ namespace PlatformCommon
 					el = col.Element("Visible");
 					var visible = el != null ? bool.Parse(el.Value) : true;
 
-					AMarkupColumn temp = null;
-					if(dict.TryGetValue(key, out temp))
+					AMarkupColumn column = null;
+					if(dict.TryGetValue(key, out column))
 					{
 						// We want to preserve the default width for the Width and Height columns
-						if (!(_ignoreSavedColumnWidth && (temp.SerializationKey == "Width" || temp.SerializationKey == "Height")))
+						if (!(_ignoreSavedColumnWidth && (column.SerializationKey == "Width" || column.SerializationKey == "Height")))
 						{
-							temp.Width = width;
+							column.Width = width;
 						}
-						temp.Visible = visible;
+						column.Visible = visible;
 					}
 				}
 			}
