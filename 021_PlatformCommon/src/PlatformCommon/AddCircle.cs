@@ -22,7 +22,7 @@ namespace PlatformCommon
 		{
 		}
 
-		//Gets the cursor to be used by this interation
+		//Gets the cursor to be used by this interaction
 		public override ICursor Cursor
 		{
 			get

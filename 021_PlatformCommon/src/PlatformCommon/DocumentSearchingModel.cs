@@ -95,7 +95,7 @@ namespace PlatformCommon
                     if (pIsSearchingRoot)
                     {
                         // To account for the recursive nature of DMs, you have to start on the root folder and namevigate through all the folders
-                        var docFolder = DocumentManagerNaviagationModel.GetFolder(pRootFolder, pMode, pAccount, CancellationToken.None);
+                        var docFolder = DocumentManagerNavigationModel.GetFolder(pRootFolder, pMode, pAccount, CancellationToken.None);
                         docs = docFolder?.Contents;
                     }
                     else
@@ -161,7 +161,7 @@ namespace PlatformCommon
                         return new List<ACloudStorageDocument>();
                     else if (d.IsDirectory)
                     {
-                        var newFolder = DocumentManagerNaviagationModel.GetFolder(d, pMode, pAccount ,CancellationToken.None);
+                        var newFolder = DocumentManagerNavigationModel.GetFolder(d, pMode, pAccount ,CancellationToken.None);
                         acc.AddRange(RecurseWholeFolder(newFolder?.Contents, pToken, pSearchPhrase, pMode, pAccount));
                     }
                 }

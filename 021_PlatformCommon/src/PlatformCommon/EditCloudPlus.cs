@@ -310,14 +310,14 @@ namespace PlatformCommon
 
         public static Boolean ContainsCloudPlus(IEnumerable<Annotation> pAnnotations)
         {
-            return pAnnotations.Any(IsCloudPlusParital);
+            return pAnnotations.Any(IsCloudPlusPartial);
         }
 
         /// <summary>
         /// True for either half on its own (a callout free text or a cloud polygon), whether or not
         /// it has a partner.
         /// </summary>
-        public static Boolean IsCloudPlusParital(Annotation pAnnotation)
+        public static Boolean IsCloudPlusPartial(Annotation pAnnotation)
         {
             return pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout ||
                 pAnnotation is AnnotationPolygon && (pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud;

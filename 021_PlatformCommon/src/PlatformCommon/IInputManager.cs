@@ -86,7 +86,7 @@ namespace PlatformCommon
 		IAEditRichTextPolicy CreateAEditRichTextPolicy (AEditRichText pInteraction);
 		IAddInkPolicy CreateAddInkPolicy(AddInkTablet pInteraction);
 		IAddFileAttachmentPolicy CreateAddFileAttachmentPolicy (AddFileAttachment pInteraction);
-		ISelectLassoPolicy CreateSelectLassoPolicy (SelectLasso pInteration);
+		ISelectLassoPolicy CreateSelectLassoPolicy (SelectLasso pInteraction);
 		IAddBBImagePolicy CreateAddImagePolicy (AddBBImage pInteraction);
 		ISelectSnapshotPolicy CreateSelectSnapshotPolicy (SelectSnapshot pInteraction);
 		IReviewTextPolicy CreateReviewTextPolicy (ReviewText pInteraction);

@@ -262,7 +262,7 @@ namespace PlatformCommon
 	 //------------------;----;--;-;
 
 	public
-	 void										BuildDefaltDocumentLayerItem()
+	 void										BuildDefaultDocumentLayerItem()
 	{
 		if ( m_oDocumentLayerItem == null )
 		{
@@ -270,7 +270,7 @@ namespace PlatformCommon
 			// first item.
 			m_oDocumentLayerItem				= new DocumentLayerItem( null, Document, Pages, 0, null, BBColor.Transparent, false, DocumentLayerItem.DLIType.AddLayer );
 		}
-	}//end -BuildDefaltDocumentLayerItem
+	}//end -BuildDefaultDocumentLayerItem
 
 	#endregion
 	}//end -InsertFileData

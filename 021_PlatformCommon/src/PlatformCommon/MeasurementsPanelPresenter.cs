@@ -163,7 +163,7 @@ namespace PlatformCommon
         void HandleInteractionModeSwitch( string pStr )
         {
             RefreshDepth();
-            RefreshMesurementToolsSelection();
+            RefreshMeasurementToolsSelection();
 
             List<AnnotationMarkup> selectedMeasurements = GetSelectedMeasurements(true);
             UpdateForSelectedAnnotation(selectedMeasurements);
@@ -290,7 +290,7 @@ namespace PlatformCommon
 			}
 		}
 
-		public void RefreshMesurementToolsSelection()
+		public void RefreshMeasurementToolsSelection()
         {
             m_oView.RefreshMeasurementToolsSelection();
         }

@@ -243,13 +243,13 @@ namespace PlatformCommon
         /// <summary>
         /// Formats the percent value.
         /// </summary>
-        /// <param name="pPecent">The percent.</param>
+        /// <param name="pPercent">The percent.</param>
         /// <returns>Returns a formatted percent value.</returns>
-        public static string FormatPercent(float pPecent)
+        public static string FormatPercent(float pPercent)
         {
             StringBuilder detail = new StringBuilder();
             // Rounded to a whole number. For example, 37.6 shows as 38%.
-            detail.AppendFormat("{0:D}%", (int)Math.Round(pPecent));
+            detail.AppendFormat("{0:D}%", (int)Math.Round(pPercent));
             return detail.ToString();
         }
     }

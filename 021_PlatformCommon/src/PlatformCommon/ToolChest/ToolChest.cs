@@ -523,7 +523,7 @@ namespace PlatformCommon.ToolChest
 			pToolSetFileName = Path.GetFileNameWithoutExtension(pToolSetFileName);
 			List<Annotation> lAnnotations = new List<Annotation>();
 
-			var sequenceItemsProccesed = new HashSet<ToolChestItem>();
+			var sequenceItemsProcessed = new HashSet<ToolChestItem>();
 			foreach (var lAnnot in pAnnotations)
 			{
 				AnnotationMarkup lMarkup = lAnnot as AnnotationMarkup;
@@ -538,9 +538,9 @@ namespace PlatformCommon.ToolChest
 						ToolChestItem sequenceToolchestItem = SequenceFindToolChestItem(annotionSequence.SequenceID);
 						if (sequenceToolchestItem != null)
 						{
-							if (!sequenceItemsProccesed.Contains(sequenceToolchestItem))
+							if (!sequenceItemsProcessed.Contains(sequenceToolchestItem))
 							{
-								sequenceItemsProccesed.Add(sequenceToolchestItem);
+								sequenceItemsProcessed.Add(sequenceToolchestItem);
 								MainThreadInvoker.ExecuteOnMainThread(() =>
 								{
 									AApplicationBase.Core.PresentAlertView(Mirilix.Apple.Resources.Resources.StrError, Mirilix.Apple.Resources.Resources.StrErrorSequenceAlreadyExistsInToolchest, Mirilix.Apple.Resources.Resources.StrOk);

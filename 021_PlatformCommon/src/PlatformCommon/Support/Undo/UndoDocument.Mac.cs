@@ -134,7 +134,7 @@ namespace PlatformCommon.Support.Undo
             }
         }
         
-        internal Boolean CanRedu
+        internal Boolean CanRedo
         {
             get
             {

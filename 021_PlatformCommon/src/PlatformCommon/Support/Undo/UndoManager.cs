@@ -388,7 +388,7 @@ namespace PlatformCommon.Support.Undo {
                 
                 UndoDocument oUndoDoc;
                 if( m_oUndoDocDict.TryGetValue( pDocument, out oUndoDoc ) )
-                    return oUndoDoc.CanRedu;
+                    return oUndoDoc.CanRedo;
             }
 
             return false;

@@ -12,7 +12,7 @@ namespace PlatformCommon
 	/// purpose: to isolate all business logic from GetFolder(path)
 	/// having to do with populating the current directory in the DocumentManager
 	/// </summary>
-	public static class DocumentManagerNaviagationModel
+	public static class DocumentManagerNavigationModel
 	{
 		/// <summary>
 		/// getFolder- populate the current directory in the DocumentManager
