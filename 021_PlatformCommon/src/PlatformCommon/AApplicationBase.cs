@@ -1763,14 +1763,14 @@ namespace PlatformCommon
 
 		public bool CanResumeSequence (Annotation pAnn)
 		{
-			var oAnnotaion = pAnn as AnnotationMarkup;
-			if (oAnnotaion == null)
+			var oAnnotation = pAnn as AnnotationMarkup;
+			if (oAnnotation == null)
 				return false;
 
-			if (oAnnotaion.IsGroupedChild)
-				oAnnotaion = oAnnotaion.GroupParent as AnnotationMarkup;
+			if (oAnnotation.IsGroupedChild)
+				oAnnotation = oAnnotation.GroupParent as AnnotationMarkup;
 
-			BSISequenceItem oSequenceItem = oAnnotaion.Sequence;
+			BSISequenceItem oSequenceItem = oAnnotation.Sequence;
 			return oSequenceItem != null;
 		}
 

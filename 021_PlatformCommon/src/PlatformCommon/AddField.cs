@@ -155,12 +155,12 @@ namespace PlatformCommon
             {
                 //Search for the annotation under the mouse
                 TriggerItem pI = new TriggerItem(pMouseLocationPDF, TriggerItem.TriggerItemEnu.MOUSE_DOWN_LEFT, e, false);
-                Annotation pClallbackAnnotation = pPage.Annotations.ProcessTrigger(pI,
+                Annotation pCallbackAnnotation = pPage.Annotations.ProcessTrigger(pI,
                     oDocumentContext.Rotation, oDocumentContext.Scale * Redline.BaseScaleX,
                     oDocumentContext.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown,
                     AApplicationBase.Core.ActiveDocumentContext.SelectedInGroupAnnotations.ToAnnotList());
 
-                if (ValidateFieldType(pClallbackAnnotation))
+                if (ValidateFieldType(pCallbackAnnotation))
                 {
                     m_bProcessTrigger = true;
                     // Only one and two clicks are handled. Higher click counts still take the
@@ -168,10 +168,10 @@ namespace PlatformCommon
                     switch (e.Clicks)
                     {
                         case 1:
-                            ProcessFieldSingleClick(e, oDocumentContext, pClallbackAnnotation);
+                            ProcessFieldSingleClick(e, oDocumentContext, pCallbackAnnotation);
                             break;
                         case 2:
-                            ProcessFieldDoubleClick(e, oDocumentContext, pClallbackAnnotation);
+                            ProcessFieldDoubleClick(e, oDocumentContext, pCallbackAnnotation);
                             break;
                     }
                     // Returning here keeps a click on an existing field from starting a new text
@@ -222,25 +222,25 @@ namespace PlatformCommon
             IDocumentContextCore oDocumentContext = DocumentCanvas.DocumentContext;
             Page pPage = oDocumentContext.ActivePage;
             BBPointF pMouseLocationPDF = DocumentCanvas.ScreenToPDF((BBPointF)e.Location);
-            Annotation pClallbackAnnotation = null;
+            Annotation pCallbackAnnotation = null;
 
             if (pPage != null && oDocumentContext != null)
             {
                 //Search for the annotation to hover over
                 TriggerItem pI = new TriggerItem(pMouseLocationPDF, TriggerItem.TriggerItemEnu.MOUSE_DOWN_LEFT, e, false);
-                pClallbackAnnotation = pPage.Annotations.ProcessTrigger(pI,
+                pCallbackAnnotation = pPage.Annotations.ProcessTrigger(pI,
                     oDocumentContext.Rotation, oDocumentContext.Scale * Redline.BaseScaleX,
                     oDocumentContext.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown,
                     AApplicationBase.Core.ActiveDocumentContext.SelectedInGroupAnnotations.ToAnnotList());
 
-                if (ValidateFieldType(pClallbackAnnotation) && AllowSelect(pClallbackAnnotation))
+                if (ValidateFieldType(pCallbackAnnotation) && AllowSelect(pCallbackAnnotation))
                 {
                     AApplicationBase.Core.UnitsManager.Reset(DocumentCanvas);
 
-                    ControlPoint pControlPoint = TryGetControlPoint(pClallbackAnnotation, (BBPointF)e.Location);
+                    ControlPoint pControlPoint = TryGetControlPoint(pCallbackAnnotation, (BBPointF)e.Location);
                     // A resize cursor is shown only over a control point and only when the
                     // document's security allows editing.
-                    if (pControlPoint != null && ValidateSecurity(pClallbackAnnotation.Document.DocSecurityFlags))
+                    if (pControlPoint != null && ValidateSecurity(pCallbackAnnotation.Document.DocSecurityFlags))
                     {
                         ICursor pCursor = AApplicationBase.Core.GetControlPointCursor(pControlPoint);
                         DocumentCanvas.SetDocumentCursor(pCursor);

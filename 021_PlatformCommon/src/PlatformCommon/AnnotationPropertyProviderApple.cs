@@ -114,7 +114,7 @@ namespace PlatformCommon
                 }
             }
 
-            public override void UpdateTextEditingAnnotation(bool pRefresh, AnnotationPropertyEnu pPropety, Object pValue)
+            public override void UpdateTextEditingAnnotation(bool pRefresh, AnnotationPropertyEnu pProperty, Object pValue)
             {
 
                 // Pending typed text is committed first, so the property change applies to the
@@ -125,10 +125,10 @@ namespace PlatformCommon
                 {
                     edition.CommitText();
 
-                    this.UpdateAnnotationData(this.ActiveAnnotation, pPropety, pValue);
+                    this.UpdateAnnotationData(this.ActiveAnnotation, pProperty, pValue);
                     edition.SetDirty();
                 }
-                else base.UpdateAnnotation(pRefresh, pPropety, pValue);
+                else base.UpdateAnnotation(pRefresh, pProperty, pValue);
             }
 
             protected override List<AElement> GetSelectedTextElements(AnnotationMarkup pMarkup)
@@ -166,7 +166,7 @@ namespace PlatformCommon
 
                 // The cloud-dash state is read before any branch changes BorderStyle. It tells
                 // whether leaving that style has to reset the width.
-                bool bHasCloudDashBoderStyle = pAnnotation.BorderStyle == Annotation.BorderStyleEnu.CloudDash;
+                bool bHasCloudDashBorderStyle = pAnnotation.BorderStyle == Annotation.BorderStyleEnu.CloudDash;
                 bool bHasBorderRestore = false;
                 if (lStyleItem.Pattern != null)
                 {
@@ -174,7 +174,7 @@ namespace PlatformCommon
                     pAnnotation.BorderPattern = lStyleItem.Pattern;
                     pAnnotation.BorderEffect = Annotation.BorderEffectEnum.None;
 
-                    bHasBorderRestore = bHasCloudDashBoderStyle;
+                    bHasBorderRestore = bHasCloudDashBorderStyle;
                 }
                 else if (lStyleItem.CloudIntensity == -2)
                 {
@@ -190,7 +190,7 @@ namespace PlatformCommon
                     pAnnotation.BorderEffect = Annotation.BorderEffectEnum.Cloudy;
                     pAnnotation.BorderEffectIntensity = lStyleItem.CloudIntensity;
 
-                    bHasBorderRestore = bHasCloudDashBoderStyle;
+                    bHasBorderRestore = bHasCloudDashBorderStyle;
                 }
                 else
                 {
@@ -198,7 +198,7 @@ namespace PlatformCommon
                     pAnnotation.BorderPattern = null;
                     pAnnotation.BorderEffect = Annotation.BorderEffectEnum.None;
 
-                    bHasBorderRestore = bHasCloudDashBoderStyle;
+                    bHasBorderRestore = bHasCloudDashBorderStyle;
                 }
 
                 // Leaving cloud-dash resets the width to 1; otherwise the 0.01 width set for

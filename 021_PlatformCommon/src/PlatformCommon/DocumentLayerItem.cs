@@ -132,7 +132,7 @@ namespace PlatformCommon
                     m_fOffsetX = 0f;
                     m_fOffsetY = 0f;
                     m_eOffsetUnits = OffsetUnitsEnum.Inches;
-                    m_eOffsetVerticalStart = OffsetVeritcalStartEnum.Center;
+                    m_eOffsetVerticalStart = OffsetVerticalStartEnum.Center;
                     m_eOffsetHorizontalStart = OffsetHorizontalStartEnum.Center;
 
                     // If the remembered active page is past the end of the document's page list,
@@ -218,7 +218,7 @@ namespace PlatformCommon
                     // measured against page height.
                     SetOffsetYFormatted(pBasePage == null ? 792 : pBasePage.Height, APreferences.Keg.LayerAddPagesOffsetY);
 
-                    m_eOffsetVerticalStart = (OffsetVeritcalStartEnum)((byte)APreferences.Keg.LayerAddPagesOffsetYFrom);
+                    m_eOffsetVerticalStart = (OffsetVerticalStartEnum)((byte)APreferences.Keg.LayerAddPagesOffsetYFrom);
                     m_eOffsetHorizontalStart = (OffsetHorizontalStartEnum)((byte)APreferences.Keg.LayerAddPagesOffsetXFrom);
 
                     // Values other than 0, 1 and 2 keep the current page range type.
@@ -294,7 +294,7 @@ namespace PlatformCommon
                     SetOffsetXFormatted(pBasePage == null ? 612 : pBasePage.Width, APreferences.Keg.OverlayPagesOffsetX);
                     SetOffsetYFormatted(pBasePage == null ? 792 : pBasePage.Height, APreferences.Keg.OverlayPagesOffsetY);
 
-                    m_eOffsetVerticalStart = (OffsetVeritcalStartEnum)((byte)APreferences.Keg.OverlayPagesOffsetYFrom);
+                    m_eOffsetVerticalStart = (OffsetVerticalStartEnum)((byte)APreferences.Keg.OverlayPagesOffsetYFrom);
                     m_eOffsetHorizontalStart = (OffsetHorizontalStartEnum)((byte)APreferences.Keg.OverlayPagesOffsetXFrom);
 
                     switch (APreferences.Keg.OverlayPagesPageRangeType)
@@ -412,7 +412,7 @@ namespace PlatformCommon
         /// ratios of 2 and 1, so a stored 1 shows as 1 / 1 = 1. There is no guard here against a
         /// zero-size target page.
         /// </summary>
-        public float ScaleFormated(float pPageWidth, float pPageHeight)
+        public float ScaleFormatted(float pPageWidth, float pPageHeight)
         {
             switch (ScaleType)
             {
@@ -436,10 +436,10 @@ namespace PlatformCommon
             }
         }
         /// <summary>
-        /// Inverse of ScaleFormated. When either page size is zero or negative, the value is stored
+        /// Inverse of ScaleFormatted. When either page size is zero or negative, the value is stored
         /// as given to avoid dividing by zero.
         /// </summary>
-        public void SetScaleFormated(float pPageWidth, float pPageHeight, float pValue)
+        public void SetScaleFormatted(float pPageWidth, float pPageHeight, float pValue)
         {
             if ((pPageHeight <= 0) || (pPageWidth <= 0))
             {
@@ -603,12 +603,12 @@ namespace PlatformCommon
         {
             switch (OffsetVerticalStart)
             {
-                case OffsetVeritcalStartEnum.Bottom:
+                case OffsetVerticalStartEnum.Bottom:
                 default:
                     return OffsetY;
-                case OffsetVeritcalStartEnum.Center:
+                case OffsetVerticalStartEnum.Center:
                     return ((pBasePageHeight - (pPageHeight * Scale)) / 2f) + OffsetY;
-                case OffsetVeritcalStartEnum.Top:
+                case OffsetVerticalStartEnum.Top:
                     return (pBasePageHeight - (pPageHeight * Scale)) + OffsetY;
             }
         }
@@ -683,7 +683,7 @@ namespace PlatformCommon
             set { m_eOffsetUnits = value; }
         }
 
-        public OffsetVeritcalStartEnum OffsetVerticalStart
+        public OffsetVerticalStartEnum OffsetVerticalStart
         {
             get
             {
@@ -691,7 +691,7 @@ namespace PlatformCommon
                 {
                     case DLIType.Target:
                     case DLIType.OverlayBase:
-                        return OffsetVeritcalStartEnum.Center; // force vertical start to be center for both the target page and base page
+                        return OffsetVerticalStartEnum.Center; // force vertical start to be center for both the target page and base page
                     case DLIType.OverlayNormal:
                     default:
                         return m_eOffsetVerticalStart;
@@ -1038,13 +1038,13 @@ namespace PlatformCommon
             Points,
         }
         #endregion
-        #region enum OffsetVeritcalStartEnum
+        #region enum OffsetVerticalStartEnum
 
         /// <summary>
         /// Preference values are cast through a byte into this enum, so the order must stay as it
         /// is.
         /// </summary>
-        public enum OffsetVeritcalStartEnum : byte
+        public enum OffsetVerticalStartEnum : byte
         {
             Top = 0,
             Center,
@@ -1077,7 +1077,7 @@ namespace PlatformCommon
         private float m_fOffsetY;
         private OffsetUnitsEnum m_eOffsetUnits;
 
-        private OffsetVeritcalStartEnum m_eOffsetVerticalStart;
+        private OffsetVerticalStartEnum m_eOffsetVerticalStart;
         private OffsetHorizontalStartEnum m_eOffsetHorizontalStart;
 
         private DLIType m_eDLIType;

@@ -368,7 +368,7 @@ namespace PlatformCommon
 		{
 			// The opposite corner stays fixed while the dragged corner moves, so the preview box
 			// is spanned between these two points.
-			ControlPoint origenGroupPoint = pControlPoint.Annotation.ControlPointData.GetOppositeControlPointGroup(pControlPoint);
+			ControlPoint originGroupPoint = pControlPoint.Annotation.ControlPointData.GetOppositeControlPointGroup(pControlPoint);
 			float rotation = 0f;
 			var annotationMarkup = pControlPoint.Annotation as AnnotationMarkup;
 			if (annotationMarkup != null)
@@ -376,21 +376,21 @@ namespace PlatformCommon
 				rotation = annotationMarkup.GroupRotation;
 			}
 			IDocumentCanvas dc = DocumentCanvas;
-			BBPointF origen = dc.PDFToScreen(origenGroupPoint.PointF);
+			BBPointF origin = dc.PDFToScreen(originGroupPoint.PointF);
 			// Both points are turned by -rotation about their midpoint so an axis-aligned box can
 			// be built for a rotated group; the paint step turns it back by the same rotation.
-			NormalizePoints(ref origen, ref pScreenPoint, rotation);
+			NormalizePoints(ref origin, ref pScreenPoint, rotation);
 
-			GroupRect = BuildRectangleFromPoints(origen, pScreenPoint);
+			GroupRect = BuildRectangleFromPoints(origin, pScreenPoint);
 			GroupCenter = GraphicUtil.FindCenter(GroupRect);
 
 			// Keeps the group's aspect ratio by projecting the pointer onto the diagonal of the
 			// initial box. The projection is done in PDF space, then converted back to screen
 			// space.
-			pScreenPoint = dc.PDFToScreen(GetShiftPointGroup(dc.ScreenToPDF(pScreenPoint), dc.ScreenToPDF(origen)));
+			pScreenPoint = dc.PDFToScreen(GetShiftPointGroup(dc.ScreenToPDF(pScreenPoint), dc.ScreenToPDF(origin)));
 
 			// Shift point inside the rect
-			GroupRect = BuildRectangleFromPoints(origen, pScreenPoint);
+			GroupRect = BuildRectangleFromPoints(origin, pScreenPoint);
 
 			var rfInv = GroupRect;
 			//Make it cover the handles too
@@ -453,16 +453,16 @@ namespace PlatformCommon
 					return;
 				}
 				float rotation = annotationMarkup.GroupRotation;
-				ControlPoint origen = annotationMarkup.ControlPointData.GetOppositeControlPointGroup(pControlPoint);
-				BBPointF pdfOrigen = origen.PointF;
+				ControlPoint origin = annotationMarkup.ControlPointData.GetOppositeControlPointGroup(pControlPoint);
+				BBPointF pdfOrigin = origin.PointF;
 				BBPointF pdfScreen = dc.ScreenToPDF(pScreenPoint);
 				// The pointer is turned into the group's unrotated frame about the fixed corner,
 				// projected to keep the aspect ratio, then turned back by -rotation before the
 				// control point is moved.
-				BBPointF rotatedOrigen = RotatePoint(pdfScreen, pdfOrigen, rotation);
+				BBPointF rotatedOrigin = RotatePoint(pdfScreen, pdfOrigin, rotation);
 
-				rotatedOrigen = GetShiftPointGroup(rotatedOrigen, pdfOrigen);
-				pdfScreen = RotatePoint(rotatedOrigen, pdfOrigen, -rotation);
+				rotatedOrigin = GetShiftPointGroup(rotatedOrigin, pdfOrigin);
+				pdfScreen = RotatePoint(rotatedOrigin, pdfOrigin, -rotation);
 
 				annotationMarkup.BeginBatchUpdate();
 

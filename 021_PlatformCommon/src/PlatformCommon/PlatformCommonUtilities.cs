@@ -39,7 +39,7 @@ namespace PlatformCommon
 		#endregion Constants
 
 		#region Member Variables
-		static HashSet<string> s_oValidExtentions = null;
+		static HashSet<string> s_oValidExtensions = null;
 		#endregion Member Variables
 
 		/// <summary>
@@ -180,9 +180,9 @@ namespace PlatformCommon
 		public static bool IsValidFile(string pFile)
 		{
 			string sExt = System.IO.Path.GetExtension(pFile).ToLower();
-			if (s_oValidExtentions == null)
+			if (s_oValidExtensions == null)
 			{
-				s_oValidExtentions = Core.Container.ValidExtensions();
+				s_oValidExtensions = Core.Container.ValidExtensions();
 			}
 			var fileName = Path.GetFileName(pFile);
 			if (fileName.StartsWith("."))
@@ -190,7 +190,7 @@ namespace PlatformCommon
 				//This is a mac file
 				return false;
 			}
-			return s_oValidExtentions.Contains(sExt);
+			return s_oValidExtensions.Contains(sExt);
 		}
 
 		/// <summary>

@@ -363,27 +363,27 @@ namespace PlatformCommon.HeaderFooter
             {
                 //Update the item in the HeaderFooterManager, then load the content strings
                 case "UpperLeftText":
-                    HeaderFooterManager.CurrentItem.SetPageHeaderTemplete(0, EditHeaderFooterViewModel.UpperLeftText);                    
+                    HeaderFooterManager.CurrentItem.SetPageHeaderTemplate(0, EditHeaderFooterViewModel.UpperLeftText);                    
                     LoadContentString(HeaderFooterManager.CurrentItem.PageHeaders[0]);
                     break;
                 case "UpperCenterText":
-                    HeaderFooterManager.CurrentItem.SetPageHeaderTemplete(1, EditHeaderFooterViewModel.UpperCenterText);                    
+                    HeaderFooterManager.CurrentItem.SetPageHeaderTemplate(1, EditHeaderFooterViewModel.UpperCenterText);                    
                     LoadContentString(HeaderFooterManager.CurrentItem.PageHeaders[1]);
                     break;
                 case "UpperRightText":
-                    HeaderFooterManager.CurrentItem.SetPageHeaderTemplete(2, EditHeaderFooterViewModel.UpperRightText);                    
+                    HeaderFooterManager.CurrentItem.SetPageHeaderTemplate(2, EditHeaderFooterViewModel.UpperRightText);                    
                     LoadContentString(HeaderFooterManager.CurrentItem.PageHeaders[2]);
                     break;
                 case "LowerLeftText":
-                    HeaderFooterManager.CurrentItem.SetPageFooterTemplete(0, EditHeaderFooterViewModel.LowerLeftText);                    
+                    HeaderFooterManager.CurrentItem.SetPageFooterTemplate(0, EditHeaderFooterViewModel.LowerLeftText);                    
                     LoadContentString(HeaderFooterManager.CurrentItem.PageFooters[0]);
                     break;
                 case "LowerCenterText":
-                    HeaderFooterManager.CurrentItem.SetPageFooterTemplete(1, EditHeaderFooterViewModel.LowerCenterText);                    
+                    HeaderFooterManager.CurrentItem.SetPageFooterTemplate(1, EditHeaderFooterViewModel.LowerCenterText);                    
                     LoadContentString(HeaderFooterManager.CurrentItem.PageFooters[1]);
                     break;
                 case "LowerRightText":
-                    HeaderFooterManager.CurrentItem.SetPageFooterTemplete(2, EditHeaderFooterViewModel.LowerRightText);                    
+                    HeaderFooterManager.CurrentItem.SetPageFooterTemplate(2, EditHeaderFooterViewModel.LowerRightText);                    
                     LoadContentString(HeaderFooterManager.CurrentItem.PageFooters[2]);
                     break;
             }

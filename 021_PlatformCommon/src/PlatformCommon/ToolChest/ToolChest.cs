@@ -529,13 +529,13 @@ namespace PlatformCommon.ToolChest
 				AnnotationMarkup lMarkup = lAnnot as AnnotationMarkup;
 				if (lMarkup != null && !lMarkup.IsGroupedChild)
 				{
-					BSISequenceItem annotionSequence = lMarkup.Sequence;
-					if (annotionSequence != null)
+					BSISequenceItem annotationSequence = lMarkup.Sequence;
+					if (annotationSequence != null)
 					{
 						// A sequence may appear in the tool chest only once. A duplicate is
 						// skipped, and the alert is shown at most once per existing item even if
 						// several annotations share that sequence.
-						ToolChestItem sequenceToolchestItem = SequenceFindToolChestItem(annotionSequence.SequenceID);
+						ToolChestItem sequenceToolchestItem = SequenceFindToolChestItem(annotationSequence.SequenceID);
 						if (sequenceToolchestItem != null)
 						{
 							if (!sequenceItemsProcessed.Contains(sequenceToolchestItem))
@@ -579,9 +579,9 @@ namespace PlatformCommon.ToolChest
 					ToolChestItem itm = new ToolChestItem(item, item.PrimaryAnnotation.NameID);
 					itm.DisplayMode = this.GetItemDisplayMode(pToolSetFileName, lAnnot, isCloudPlus, isCollection);
 
-					if (annotionSequence != null)
+					if (annotationSequence != null)
 					{
-						 itm.ImportSequence(annotionSequence);
+						 itm.ImportSequence(annotationSequence);
 					}
 
 					AddItem(pToolSetFileName, itm);

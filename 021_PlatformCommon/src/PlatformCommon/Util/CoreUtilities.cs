@@ -29,7 +29,7 @@ namespace PlatformCommon.Util
 
         public static string DocumentsFolder { get { return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); } }
 
-        private static HashSet<string> s_oValidExtentions;
+        private static HashSet<string> s_oValidExtensions;
 
         /// <summary>
         /// Hidden files (name starting with ".") are always rejected. The extension is lower-cased
@@ -38,9 +38,9 @@ namespace PlatformCommon.Util
         public static bool IsValidFile(string pFile)
         {
             string tExt = Path.GetExtension(pFile).ToLower();
-            if (s_oValidExtentions == null)
+            if (s_oValidExtensions == null)
             {
-                s_oValidExtentions = Mirilix.Framework.Redline.Core.Container.ValidExtensions();
+                s_oValidExtensions = Mirilix.Framework.Redline.Core.Container.ValidExtensions();
             }
             string tFileName = Path.GetFileName(pFile);
             if (tFileName.StartsWith("."))
@@ -48,7 +48,7 @@ namespace PlatformCommon.Util
                 return false;
             }
 
-            return s_oValidExtentions.Contains(tExt);
+            return s_oValidExtensions.Contains(tExt);
         }
 
         /// <summary>

@@ -462,7 +462,7 @@ namespace PlatformCommon.Support.HeaderFooter
             get { return m_oFooterData; }
         }
 
-        internal void SetPageHeaderTemplete(int pIndex, string pTemplate)
+        internal void SetPageHeaderTemplate(int pIndex, string pTemplate)
         {
             // An empty or null template for an empty slot creates nothing and does not mark the
             // item dirty.
@@ -491,7 +491,7 @@ namespace PlatformCommon.Support.HeaderFooter
             }
         }
 
-        internal void SetPageFooterTemplete(int pIndex, string pTemplate)
+        internal void SetPageFooterTemplate(int pIndex, string pTemplate)
         {
             if (m_oFooterData[pIndex] == null)
             {

@@ -425,11 +425,11 @@ namespace PlatformCommon.Support.HeaderFooter
 				{
 					if (i < 3)
 					{
-						CurrentItem.SetPageHeaderTemplete(i, oTempletes[i]);
+						CurrentItem.SetPageHeaderTemplate(i, oTempletes[i]);
 					}
 					else
 					{
-						CurrentItem.SetPageFooterTemplete(i - 3, oTempletes[i]);
+						CurrentItem.SetPageFooterTemplate(i - 3, oTempletes[i]);
 					}
 				}
 			}
