@@ -681,7 +681,7 @@ namespace PlatformCommon
                 else
                 {
                     BBPointF point = new BBPointF ((float)e.Location.X, (float)e.Location.Y);
-                    pDocumentCanvas.SetDocumentCursor (GetCursorMarkupSelect (annotation as AnnotationMarkup, point));
+                    pDocumentCanvas.SetDocumentCursor (GetCursorMarkupSelect (annotation, point));
                 }
             }
 
@@ -1697,7 +1697,7 @@ namespace PlatformCommon
 			{
 				if (pSearchResult is PDFTextResult)
 				{
-					((IDocumentContextCore)searchContext).SetPage(pSearchResult.Page.Index, false);
+					searchContext.SetPage(pSearchResult.Page.Index, false);
 					InputManagerInterface.DeselectAllText();
 					if (pSearchResult is PDFTextResult)
 					{
@@ -1713,7 +1713,7 @@ namespace PlatformCommon
 				}
 				else if (pSearchResult is PDFAnnotationResult)
 				{
-					((IDocumentContextCore)searchContext).SetPage(pSearchResult.Page.Index, false);
+					searchContext.SetPage(pSearchResult.Page.Index, false);
 					InputManagerInterface.DeselectAllText();
 
 					Annotation annotation = (pSearchResult as PDFAnnotationResult).Annotation;
@@ -1724,7 +1724,7 @@ namespace PlatformCommon
 				}
 				else if (pSearchResult is PDFFormFieldResult)
 				{
-					((IDocumentContextCore)searchContext).SetPage(pSearchResult.Page.Index, false);
+					searchContext.SetPage(pSearchResult.Page.Index, false);
 					InputManagerInterface.DeselectAllText();
 
 					AnnotationWidget widget = (pSearchResult as PDFFormFieldResult).Widget;

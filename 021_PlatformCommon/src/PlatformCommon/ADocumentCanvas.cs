@@ -238,7 +238,7 @@ namespace PlatformCommon
 			Mirilix.Framework.Views.IDocumentContext documentContext = DocumentContext as Mirilix.Framework.Views.IDocumentContext;
 
 			// Only pages that fit within the current canvas height are candidates for a click.
-			var pages = ((IDocumentContextCore)documentContext).GetFitPages(Size.Height);
+			var pages = documentContext.GetFitPages(Size.Height);
 			foreach (Mirilix.PDF.PageView pageRect in pages)
 			{
 				if (pageRect.DisplayRectangleF.Contains(pPoint))

@@ -274,12 +274,12 @@ namespace PlatformCommon
         public void PlaceImage()
         {
             var canvas = DocumentCanvas;
-            var ctx = ((IDocumentCanvasCore)canvas).DocumentContext;
+            var ctx = canvas.DocumentContext;
             if (ctx == null)
                 return;
             // The rectangle is converted to screen space here and back to PDF space in
             // CreateRectangle, so snapping applies to the final rectangle.
-            BBRectangleF rect = ((IDocumentCanvasCore)canvas).PDFToScreen(GetBoundingRectangle());
+            BBRectangleF rect = canvas.PDFToScreen(GetBoundingRectangle());
 
             CreateRectangle(rect);
         }
@@ -303,9 +303,9 @@ namespace PlatformCommon
                     // Flips Y around the canvas height, so the Y of the rectangle is mirrored the
                     // same way to keep the image upright.
                     pGraphics.ScaleTransform(1f, -1f);
-                    pGraphics.TranslateTransform(0, -((IDocumentCanvasCore)DocumentCanvas).Size.Height);
+                    pGraphics.TranslateTransform(0, -DocumentCanvas.Size.Height);
                     BBRectangleF rect = docContext.DocumentCanvas.PDFToScreen(GetBoundingRectangle());
-                    rect.Y = ((IDocumentCanvasCore)DocumentCanvas).Size.Height - (rect.Y + rect.Height);
+                    rect.Y = DocumentCanvas.Size.Height - (rect.Y + rect.Height);
 
                     pGraphics.DrawImage(image, rect, true);
                 }
@@ -324,7 +324,7 @@ namespace PlatformCommon
         /// </summary>
         protected override BBPointF GetShiftPoint(BBPointF pPoint, BBPointF pStartPoint)
         {
-            var docContext = ((IDocumentCanvasCore)DocumentCanvas).DocumentContext;
+            var docContext = DocumentCanvas.DocumentContext;
             if (docContext == null)
                 return BBPointF.Empty;
 
@@ -375,7 +375,7 @@ namespace PlatformCommon
         {
             pSnapAngle = PDFVectorDataSnapAngle.None;
 
-            BBPointF pPoint = ((IDocumentCanvasCore)DocumentCanvas).ScreenToPDF(AApplicationBase.Core.UnitsManager.GetSnapPointScreen(DocumentCanvas, pNewLocation, SupportSnapToContent, SupportSnapToMarkup));
+            BBPointF pPoint = DocumentCanvas.ScreenToPDF(AApplicationBase.Core.UnitsManager.GetSnapPointScreen(DocumentCanvas, pNewLocation, SupportSnapToContent, SupportSnapToMarkup));
             // The aspect lock applies while Shift is not held; holding Shift gives a free
             // rectangle.
             if (!SHIFTDown)
@@ -402,7 +402,7 @@ namespace PlatformCommon
                 m_oCachedItems = new Queue<AddBBImageItem>(m_oItems); // Make a copy of the m_oItems.
 
             var canvas = DocumentCanvas;
-            IDocumentContextCore ctx = ((IDocumentCanvasCore)canvas).DocumentContext;
+            IDocumentContextCore ctx = canvas.DocumentContext;
             if (ctx == null)
                 return;
 
@@ -419,7 +419,7 @@ namespace PlatformCommon
             // Reads the encoding from the temporary markup, so BuildTempAnnotation must have run
             // first.
             newAnn.ImageType = (Mirilix.Framework.Redline.Core.TempAnnotation as AnnotationBBImage).ImageType;
-            newAnn.RectangleF = AApplicationBase.Core.UnitsManager.GetSnapRectanglePDF(canvas, ((IDocumentCanvasCore)canvas).ScreenToPDF(pRect));
+            newAnn.RectangleF = AApplicationBase.Core.UnitsManager.GetSnapRectanglePDF(canvas, canvas.ScreenToPDF(pRect));
             newAnn.Rebuild();
 
 

@@ -280,7 +280,7 @@ namespace PlatformCommon
         internal static BBPointF CalculatePolyCenter(List<PolyPointItem> pPolyPoints)
         {
             // The averages are truncated to whole units. An empty list makes Average throw.
-            return  new BBPointF((int)pPolyPoints.Average(x => x.Point.X), (int)(int)pPolyPoints.Average(y => y.Point.Y));
+            return  new BBPointF((int)pPolyPoints.Average(x => x.Point.X), (int)pPolyPoints.Average(y => y.Point.Y));
         }
 
         internal static BBPointF CalculateCalloutLeader(BBPointF pPolyCenter, BBPointF pLastPolyPoint)
@@ -317,7 +317,7 @@ namespace PlatformCommon
             }
 
             //Second check, is it inside the cloud?
-            Polygon cloudPoly = new Polygon(((AnnotationPolyBase)m_oCloudAnnot).Points.Select(p => p.Point).ToList());
+            Polygon cloudPoly = new Polygon(m_oCloudAnnot.Points.Select(p => p.Point).ToList());
             Vertex leaderVert = new Vertex(pLeaderPoint, VertexPathType.Subject);
             if (cloudPoly.CheckInside(leaderVert))
                 return false;

@@ -108,7 +108,7 @@ namespace PlatformCommon
             ADocumentCanvas oCanvas = AApplicationBase.Core.ActiveDocumentContext.DocumentCanvas as ADocumentCanvas;
             // Snapping is applied here, so the point a click commits is the snapped one and not
             // the raw mouse position.
-            this.m_oMousePointPDF = AApplicationBase.Core.UnitsManager.GetSnapPointPDF(oCanvas, oCanvas.ScreenToPDF(new BBPointF(e.Location.X, (float)e.Location.Y)), true, true, false);
+            this.m_oMousePointPDF = AApplicationBase.Core.UnitsManager.GetSnapPointPDF(oCanvas, oCanvas.ScreenToPDF(new BBPointF(e.Location.X, e.Location.Y)), true, true, false);
 
             oCanvas.Refresh();
         }

@@ -61,7 +61,7 @@ namespace PlatformCommon
             AnnotationText text = context.ActivePage.Annotations.Add(AnnotationTypeEnu.Text) as AnnotationText;
             if (Redline.Core.TempAnnotation is AnnotationText)
             {
-                ((Annotation)text).SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
+                text.SetData(Redline.Core.TempAnnotation.GetData(false), false, false);
             }
             text.PointF = dc.ScreenToPDF(e.Location);
             text.Rebuild();

@@ -399,24 +399,24 @@ namespace PlatformCommon
                                 annot = page.Annotations.Add(AnnotationTypeEnu.FreeText) as AnnotationFreeText;
                                 Annotation defaultAnnot = AApplicationBase.Core.DefaultsManager.GetDefaultAnnotation("AddFreeText");
                                 if (defaultAnnot != null) {
-                                    ((Annotation)annot).SetData(defaultAnnot.GetData(false), false, false);
+                                    annot.SetData(defaultAnnot.GetData(false), false, false);
                                 } else {
                                     annot.LineColor = BBColor.Red;
-                                    ((Annotation)annot).Color = BBColor.Transparent;
-                                    ((Annotation)annot).BorderWidth = 0.0f;
-                                    ((AnnotationMarkup)annot).RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSizePts, 12.0f);
-                                    ((AnnotationMarkup)annot).RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
-                                    ((AnnotationMarkup)annot).SetSubject();
+                                    annot.Color = BBColor.Transparent;
+                                    annot.BorderWidth = 0.0f;
+                                    annot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSizePts, 12.0f);
+                                    annot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
+                                    annot.SetSubject();
                                 }
                                 annot.RectangleF = new BBRectangleF(0, 0, 360, 10);
-                                ((Annotation)annot).Contents = txt;
+                                annot.Contents = txt;
                                 annot.AutosizeTextBox();
-                                ((Annotation)annot).Rebuild();
-                                ((Annotation)annot).PositionNormalized(pPoint, false);
+                                annot.Rebuild();
+                                annot.PositionNormalized(pPoint, false);
                             }
                             finally
                             {
-                                Redline.Core.BatchAnnotationManager.End(page.Document, "Add " + ((Annotation)annot).DisplayText);
+                                Redline.Core.BatchAnnotationManager.End(page.Document, "Add " + annot.DisplayText);
                             }
                             
                             // if current interaction is SelectText, don't set active annot, in this case stay in SelectText
@@ -453,8 +453,8 @@ namespace PlatformCommon
                     bbImage.SetData(defaultAnnot.GetData(false), false, false);
                 } else {
                     bbImage.Color = BBColor.Red;
-                    ((Annotation)bbImage).BorderWidth = 0.0f;
-                    ((AnnotationMarkup)bbImage).SetSubject();
+                    bbImage.BorderWidth = 0.0f;
+                    bbImage.SetSubject();
                 }
                 IPDFGraphicsFactory graphicsFactory = PDFFactory.Worker.CreatePDFGraphicsFactory();
                 var imageBitmap = pData.ToADrawImage(graphicsFactory);

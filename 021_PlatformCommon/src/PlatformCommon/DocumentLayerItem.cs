@@ -209,7 +209,7 @@ namespace PlatformCommon
 
                     // The units must be set before the two SetOffset calls below, because those
                     // calls convert the preference values using the current units.
-                    m_eOffsetUnits = (OffsetUnitsEnum)((byte)APreferences.Keg.LayerAddPagesOffsetUnits);
+                    m_eOffsetUnits = (OffsetUnitsEnum)APreferences.Keg.LayerAddPagesOffsetUnits;
 
                     // When there is no base page, a page of 612 by 792 points is used as the
                     // reference for percent offsets.
@@ -218,8 +218,8 @@ namespace PlatformCommon
                     // measured against page height.
                     SetOffsetYFormatted(pBasePage == null ? 792 : pBasePage.Height, APreferences.Keg.LayerAddPagesOffsetY);
 
-                    m_eOffsetVerticalStart = (OffsetVerticalStartEnum)((byte)APreferences.Keg.LayerAddPagesOffsetYFrom);
-                    m_eOffsetHorizontalStart = (OffsetHorizontalStartEnum)((byte)APreferences.Keg.LayerAddPagesOffsetXFrom);
+                    m_eOffsetVerticalStart = (OffsetVerticalStartEnum)APreferences.Keg.LayerAddPagesOffsetYFrom;
+                    m_eOffsetHorizontalStart = (OffsetHorizontalStartEnum)APreferences.Keg.LayerAddPagesOffsetXFrom;
 
                     // Values other than 0, 1 and 2 keep the current page range type.
                     switch (APreferences.Keg.LayerAddPagesPageRangeType)
@@ -287,15 +287,15 @@ namespace PlatformCommon
                             break;
                     }
 
-                    m_eOffsetUnits = (OffsetUnitsEnum)((byte)APreferences.Keg.OverlayPagesOffsetUnits);
+                    m_eOffsetUnits = (OffsetUnitsEnum)APreferences.Keg.OverlayPagesOffsetUnits;
 
                     // The same ordering applies here: the offset units above must already be set
                     // before these conversions run.
                     SetOffsetXFormatted(pBasePage == null ? 612 : pBasePage.Width, APreferences.Keg.OverlayPagesOffsetX);
                     SetOffsetYFormatted(pBasePage == null ? 792 : pBasePage.Height, APreferences.Keg.OverlayPagesOffsetY);
 
-                    m_eOffsetVerticalStart = (OffsetVerticalStartEnum)((byte)APreferences.Keg.OverlayPagesOffsetYFrom);
-                    m_eOffsetHorizontalStart = (OffsetHorizontalStartEnum)((byte)APreferences.Keg.OverlayPagesOffsetXFrom);
+                    m_eOffsetVerticalStart = (OffsetVerticalStartEnum)APreferences.Keg.OverlayPagesOffsetYFrom;
+                    m_eOffsetHorizontalStart = (OffsetHorizontalStartEnum)APreferences.Keg.OverlayPagesOffsetXFrom;
 
                     switch (APreferences.Keg.OverlayPagesPageRangeType)
                     {

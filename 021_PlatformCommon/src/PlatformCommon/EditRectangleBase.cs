@@ -145,7 +145,7 @@ namespace PlatformCommon
 			// The preview rectangle is mapped through the annotation matrix so the refresh area
 			// covers the rotated outline and not just its unrotated box.
 			BBRectangleF lBBRectPDF = lDocumentCanvas.ScreenToPDF(this.Rect);
-			BBRectangleF lBoundsPDF = ((Annotation)this.ControlPoint.Annotation).ThroughTheAAMatrixBounding(lBBRectPDF);
+			BBRectangleF lBoundsPDF = this.ControlPoint.Annotation.ThroughTheAAMatrixBounding(lBBRectPDF);
 
 			//screen points of boundry
 			BBRectangleF lRect = lDocumentCanvas.PDFToScreen(lBoundsPDF);

@@ -167,7 +167,7 @@ namespace PlatformCommon
         {
             // The node's annotation is cast with "as". A non-Annotation value becomes null and is
             // then searched for as null, which never matches because null annotations are skipped.
-            return FindPath(pAnnotation.Annotation as Annotation, pGetGroupChild);
+            return FindPath(pAnnotation.Annotation, pGetGroupChild);
         }
 
         /// <summary>

@@ -140,7 +140,7 @@ namespace PlatformCommon {
 				Redline.Core.BatchAnnotationManager.Begin (oCanvas.DocumentContext.Document, "Review Text");
 
 				m_oCaret = AApplicationBase.Core.InsertOrReplaceText (false, false);
-				AApplicationBase.Core.ShowPopup (m_oCaret as AnnotationMarkup, false);
+				AApplicationBase.Core.ShowPopup (m_oCaret, false);
 			} finally {
 				Redline.Core.BatchAnnotationManager.End (oCanvas.DocumentContext.Document, "Review Text");
 			}

@@ -105,9 +105,9 @@ namespace PlatformCommon
         {
             // Drops the remembered cursor of a closed document so the dictionary does not keep its
             // text data alive.
-            if (pDocumentContext != null && m_oCursorHash.ContainsKey((IDocumentContextCore)pDocumentContext))
+            if (pDocumentContext != null && m_oCursorHash.ContainsKey(pDocumentContext))
             {
-                m_oCursorHash.Remove((IDocumentContextCore)pDocumentContext);
+                m_oCursorHash.Remove(pDocumentContext);
             }
         }
 
