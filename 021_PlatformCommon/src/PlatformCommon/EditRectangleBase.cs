@@ -148,8 +148,7 @@ namespace PlatformCommon
 			BBRectangleF lBoundsPDF = this.ControlPoint.Annotation.ThroughTheAAMatrixBounding(lBBRectPDF);
 
 			//screen points of boundry
-			BBRectangleF lRect = lDocumentCanvas.PDFToScreen(lBoundsPDF);
-			return lRect;
+			return lDocumentCanvas.PDFToScreen(lBoundsPDF);
 		}
 
 		/// <summary>

@@ -137,8 +137,7 @@ namespace PlatformCommon
             // m_oRect is unrotated, so the refresh area uses the bounding box of the rotated
             // rectangle to cover the whole drawn outline.
             BBRectangleF pdfRotRect = ControlPoint.Annotation.ThroughTheAAMatrixBounding(pdfRect);
-            BBRectangleF screenRect = docCanvas.PDFToScreen(pdfRotRect);
-            return screenRect;
+            return docCanvas.PDFToScreen(pdfRotRect);
         }
 
         public override void TouchUpControlPoint(ControlPoint pControlPoint, BBPointF pScreenPoint)

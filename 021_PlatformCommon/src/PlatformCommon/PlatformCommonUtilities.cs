@@ -108,8 +108,7 @@ namespace PlatformCommon
 			var formatter = new BinaryFormatter ();
 			secondstream.Write (pBytes, 0, pBytes.Length);
 			secondstream.Seek (0, System.IO.SeekOrigin.Begin);
-			var obj = formatter.Deserialize(secondstream);
-			return obj;
+			return formatter.Deserialize(secondstream);
 		}
 
 		/// <summary>

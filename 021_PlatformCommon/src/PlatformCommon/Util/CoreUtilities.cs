@@ -73,8 +73,7 @@ namespace PlatformCommon.Util
         /// </summary>
         public static string GetFullPathOfFileInCache(string pRelativePath)
         {
-            string tPath = Path.Combine(CacheFolder, pRelativePath);
-            return tPath;
+            return Path.Combine(CacheFolder, pRelativePath);
         }
 
         /// <summary>
@@ -82,8 +81,7 @@ namespace PlatformCommon.Util
         /// </summary>
         public static string GetFullPathOfFileInLibrary(string pRelativePath)
         {
-            string tPath = Path.Combine(LibraryFolder, pRelativePath);
-            return tPath;
+            return Path.Combine(LibraryFolder, pRelativePath);
         }
 
         /// <summary>
@@ -91,8 +89,7 @@ namespace PlatformCommon.Util
         /// </summary>
         public static string GetFullPathofFileInCloudData(string pRelativePath)
         {
-            string tPath = Path.Combine(LibraryFolder, "CloudData", pRelativePath);
-            return tPath;
+            return Path.Combine(LibraryFolder, "CloudData", pRelativePath);
         }
 
         /// <summary>

@@ -363,8 +363,7 @@ namespace PlatformCommon.Support.HeaderFooter
 		public AFontItem LookupFontItem(string family, bool isBold, bool isItalic)
 		{
 			IFontCache oFontCache = PDFFactory.Worker.GetFontCache();
-			AFontItem oFontItem = oFontCache.MatchFont(isBold, isItalic, family);
-			return oFontItem;
+			return oFontCache.MatchFont(isBold, isItalic, family);
 		}
 
 		public void UpdateMarginsFromXml()
