@@ -626,8 +626,8 @@ namespace PlatformCommon
 
         bool AnnotationIsMeasurementMarkup( Annotation pAnnotation )
         {
-            AnnotationMarkup a2;
-            if ( ( a2 = pAnnotation as AnnotationMarkup ) != null && a2.IsMeasure )
+            AnnotationMarkup markup;
+            if ( ( markup = pAnnotation as AnnotationMarkup ) != null && markup.IsMeasure )
             {
                 return true;
             }

@@ -630,19 +630,19 @@ namespace PlatformCommon
 
             List<List<BBPointF>> points = new List<List<BBPointF>>();
             List<PolyPointItem> poly = new List<PolyPointItem>();
-            BBPointF x1 = start;
-            BBPointF x2 = new BBPointF(start.X, end.Y);
-            BBPointF x3 = end;
-            BBPointF x4 = new BBPointF(end.X, start.Y);
-            points.Add(new List<BBPointF>() { x1, x2 });
-            points.Add(new List<BBPointF>() { x2, x3 });
-            points.Add(new List<BBPointF>() { x3, x4 });
-            points.Add(new List<BBPointF>() { x4, x1 });
+            BBPointF corner1 = start;
+            BBPointF corner2 = new BBPointF(start.X, end.Y);
+            BBPointF corner3 = end;
+            BBPointF corner4 = new BBPointF(end.X, start.Y);
+            points.Add(new List<BBPointF>() { corner1, corner2 });
+            points.Add(new List<BBPointF>() { corner2, corner3 });
+            points.Add(new List<BBPointF>() { corner3, corner4 });
+            points.Add(new List<BBPointF>() { corner4, corner1 });
 
-            poly.Add(new PolyPointItem(x1));
-            poly.Add(new PolyPointItem(x2));
-            poly.Add(new PolyPointItem(x3));
-            poly.Add(new PolyPointItem(x4));
+            poly.Add(new PolyPointItem(corner1));
+            poly.Add(new PolyPointItem(corner2));
+            poly.Add(new PolyPointItem(corner3));
+            poly.Add(new PolyPointItem(corner4));
 
             return this.LinesCrossAlternates(points) || this.ContainsAlternates(poly);
         }
@@ -791,10 +791,10 @@ namespace PlatformCommon
             // The candidate segment starts at the last vertex, so a hit there is expected. A hit
             // at the first vertex is how the polygon closes. LinesCross ignores intersections at
             // either point, and any other crossing marks the point as self-intersecting.
-            bool test = this.LinesCross(points, newLine, lastVert, first);
+            bool crosses = this.LinesCross(points, newLine, lastVert, first);
 
 
-            if (test)
+            if (crosses)
             {
                 return true;
             }
@@ -839,8 +839,8 @@ namespace PlatformCommon
                         // The shape is flattened as a closed outline, so its own last and first
                         // points are passed as the endpoints to ignore. Any crossing elsewhere
                         // rejects the tested lines.
-                        bool test = this.LinesCross(alternatePoints, lines, alternatePoints.Last(), alternatePoints.First());
-                        if (test)
+                        bool crosses = this.LinesCross(alternatePoints, lines, alternatePoints.Last(), alternatePoints.First());
+                        if (crosses)
                         {
                             return true;
                         }
@@ -861,13 +861,13 @@ namespace PlatformCommon
                 for (int j = 0; j < pTestLine.Count - 1; j++)
                 {
 
-                    bool test = GraphicUtil.LinesCross(pPoints[i], pPoints[i + 1],
+                    bool crosses = GraphicUtil.LinesCross(pPoints[i], pPoints[i + 1],
                                                        pTestLine[j], pTestLine[j + 1], ref intersection);
 
                     // Touches at the endpoints passed in are always ignored. Touches at a
                     // segment's own endpoints are ignored only when AllowCrossTouching is true, so
                     // by default two shapes sharing a corner still count as crossing.
-                    if (test)
+                    if (crosses)
                     {
                         //ignores inter section point if it is at either the first or last verticies
                         if (GraphicUtil.ComparePoints(intersection, pLastVert) ||
