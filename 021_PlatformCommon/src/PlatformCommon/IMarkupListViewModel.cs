@@ -75,12 +75,12 @@ namespace PlatformCommon
 		MarkupFilterInfo GetMarkupFilterInfo(IDocumentContextCore pDocumentContext);
 		
 		//filter
-		bool Filter3(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup);
+		bool IsFiltered(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup);
 		/// <summary>
 		/// Returns whether the markup passes the filters; this overload skips pIgnoreColumn, so the
 		/// filter list of that column can show every item.
 		/// </summary>
-		bool Filter3(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup, AMarkupColumn pIgnoreColumn);
+		bool IsFiltered(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup, AMarkupColumn pIgnoreColumn);
 		
 		bool CanEditAnnotation(AMarkupColumn pColumn, IAnnotationNode pAnnotation);
 		/// <summary>

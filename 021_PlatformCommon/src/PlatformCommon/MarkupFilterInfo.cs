@@ -14,7 +14,7 @@ namespace PlatformCommon
 		// Members
 		//
 		Dictionary<AMarkupColumn, Boolean> m_oColumnsFiltered;
-		Dictionary<AMarkupColumn, MarkupFilter> m_oFilter3Dict;
+		Dictionary<AMarkupColumn, MarkupFilter> m_oFilterDict;
 
 		//
 		// Flags
@@ -29,7 +29,7 @@ namespace PlatformCommon
 		public MarkupFilterInfo(int pColumnCount)
 		{
 			m_oColumnsFiltered = new Dictionary<AMarkupColumn, Boolean>();
-			m_oFilter3Dict = new Dictionary<AMarkupColumn, MarkupFilter>();
+			m_oFilterDict = new Dictionary<AMarkupColumn, MarkupFilter>();
 			m_bFilteringEnabled = false;
 			m_bFilterAll = false;
 		}
@@ -37,7 +37,7 @@ namespace PlatformCommon
 		public void Clear()
 		{
 			m_oColumnsFiltered.Clear();
-			m_oFilter3Dict.Clear();
+			m_oFilterDict.Clear();
 			m_bFilterAll = false;
 		}
 
@@ -99,11 +99,11 @@ namespace PlatformCommon
 			}
 		}
 
-		public MarkupFilter GetFilter3(AMarkupColumn pColumn)
+		public MarkupFilter GetFilter(AMarkupColumn pColumn)
 		{
 			MarkupFilter oValue = null;
 
-			if (m_oFilter3Dict.TryGetValue(pColumn, out oValue))
+			if (m_oFilterDict.TryGetValue(pColumn, out oValue))
 				return oValue;
 
 			return null;
@@ -113,15 +113,15 @@ namespace PlatformCommon
 		/// Null removes the column's filter. Any change also clears the hide-all state without
 		/// restoring the cached flag.
 		/// </summary>
-		public void SetFilter3(AMarkupColumn pColumn, MarkupFilter pValue)
+		public void SetFilter(AMarkupColumn pColumn, MarkupFilter pValue)
 		{
-			if (pValue == null && m_oFilter3Dict.ContainsKey(pColumn))
+			if (pValue == null && m_oFilterDict.ContainsKey(pColumn))
 			{
-				m_oFilter3Dict.Remove(pColumn);
+				m_oFilterDict.Remove(pColumn);
 			}
 			else
 			{
-				m_oFilter3Dict[pColumn] = pValue;
+				m_oFilterDict[pColumn] = pValue;
 			}
 
 			m_bFilterAll = false;
@@ -129,9 +129,9 @@ namespace PlatformCommon
 
 		internal void Remove(AMarkupColumn pColumn)
 		{
-			if (m_oFilter3Dict.ContainsKey(pColumn))
+			if (m_oFilterDict.ContainsKey(pColumn))
 			{
-				m_oFilter3Dict.Remove(pColumn);
+				m_oFilterDict.Remove(pColumn);
 			}
 
 			if (m_oColumnsFiltered.ContainsKey(pColumn))
@@ -149,7 +149,7 @@ namespace PlatformCommon
 			var oClone = new MarkupFilterInfo(m_oColumnsFiltered.Count);
 			oClone.m_bFilteringEnabled = m_bFilteringEnabled;
 			oClone.m_oColumnsFiltered = new Dictionary<AMarkupColumn, bool>(m_oColumnsFiltered);
-			oClone.m_oFilter3Dict = new Dictionary<AMarkupColumn, MarkupFilter>(m_oFilter3Dict);
+			oClone.m_oFilterDict = new Dictionary<AMarkupColumn, MarkupFilter>(m_oFilterDict);
 			oClone.m_bFilterAll = m_bFilterAll;
 			oClone.m_bCachedFilteringEnabled = m_bCachedFilteringEnabled;
 			return oClone;

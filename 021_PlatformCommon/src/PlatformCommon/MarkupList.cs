@@ -361,7 +361,7 @@ namespace PlatformCommon
 				// appear, and filtering is judged on the root, so a reply can never show while its
 				// root is filtered out.
 				AnnotationMarkup root = pAnnMarkup.InReplyToRoot ?? pAnnMarkup;
-				bool filtered = Filter3(pDocumentContext, root);
+				bool filtered = IsFiltered(pDocumentContext, root);
 
 				// Markups whose cloud-plus type is Cloud are never listed, even when they pass the
 				// filters.
@@ -455,7 +455,7 @@ namespace PlatformCommon
 
 			if (valid)
 			{
-				var filtered = Filter3(AApplicationBase.Core.ActiveDocumentContext, pAnnotation as AnnotationMarkup);
+				var filtered = IsFiltered(AApplicationBase.Core.ActiveDocumentContext, pAnnotation as AnnotationMarkup);
 
 				if (filtered)
 				{
@@ -952,16 +952,16 @@ namespace PlatformCommon
 			return info;
 		}
 
-		public bool Filter3(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup)
+		public bool IsFiltered(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup)
 		{
-			return Filter3(pDocumentContext, pAnnMarkup, null);
+			return IsFiltered(pDocumentContext, pAnnMarkup, null);
 		}
 
 		/// <summary>
 		/// A markup is hidden when every markup is hidden, or when any filtered column other than
 		/// the ignored one rejects it. With filtering off, nothing is hidden.
 		/// </summary>
-		public bool Filter3(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup, AMarkupColumn pIgnoreColumn)
+		public bool IsFiltered(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup, AMarkupColumn pIgnoreColumn)
 		{
 			var info = GetMarkupFilterInfo(pDocumentContext);
 
@@ -975,7 +975,7 @@ namespace PlatformCommon
 			{
 				if (pIgnoreColumn != col && info.IsColumnFiltered(col))
 				{
-					var filter = info.GetFilter3(col);
+					var filter = info.GetFilter(col);
 					var ret = filter.Filter(col.GetFilterObject(GetAnnotationOrGroupNode(pAnnMarkup)));
 					if (ret)
 						return true;
@@ -1044,7 +1044,7 @@ namespace PlatformCommon
 						AnnotationMarkup markup = ann as AnnotationMarkup;
 
 						var key = pColumn.GetStringValueForSorting(GetAnnotationOrGroupNode(markup));
-						if (key != null && !dict.ContainsKey(key) && !Filter3(AApplicationBase.Core.ActiveDocumentContext, markup, pColumn))
+						if (key != null && !dict.ContainsKey(key) && !IsFiltered(AApplicationBase.Core.ActiveDocumentContext, markup, pColumn))
 						{
 							dict.Add(key, markup);
 						}
@@ -1245,7 +1245,7 @@ namespace PlatformCommon
 		{
 			var filterInfo = GetMarkupFilterInfo(AApplicationBase.Core.ActiveDocumentContext);
 			filterInfo.ColumnsFiltered[pColumn] = pFiltered;
-			filterInfo.SetFilter3(pColumn, pFilter);
+			filterInfo.SetFilter(pColumn, pFilter);
 
 			RebuildMarkupList();
 

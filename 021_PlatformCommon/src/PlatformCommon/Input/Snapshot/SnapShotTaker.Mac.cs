@@ -414,7 +414,7 @@ namespace PlatformCommon.Input.Snapshot
                                 AnnotationMarkup oMarkup = oAnnot as AnnotationMarkup;
                                 if (oMarkup != null)
                                 {
-                                    oAnnot.Filtered = AApplicationBase.Core.MarkupList.Filter3(pDocumentContext, oMarkup);
+                                    oAnnot.Filtered = AApplicationBase.Core.MarkupList.IsFiltered(pDocumentContext, oMarkup);
                                 }
                             }
                         }
