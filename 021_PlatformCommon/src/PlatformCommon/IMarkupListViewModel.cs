@@ -77,7 +77,7 @@ namespace PlatformCommon
 		//filter
 		bool IsFiltered(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup);
 		/// <summary>
-		/// Returns whether the markup passes the filters; this overload skips pIgnoreColumn, so the
+		/// Returns whether the filters hide the markup; this overload skips pIgnoreColumn, so the
 		/// filter list of that column can show every item.
 		/// </summary>
 		bool IsFiltered(IDocumentContextCore pDocumentContext, AnnotationMarkup pAnnMarkup, AMarkupColumn pIgnoreColumn);
