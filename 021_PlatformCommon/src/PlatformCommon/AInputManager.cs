@@ -791,7 +791,7 @@ namespace PlatformCommon
 							dy = 0f - Math.Min((screenPoint.Y - (panDMZHeight - AUTO_PAN_DMZ)) / 2, AUTO_PAN_DMZ);
 						}
 					}
-					else if (screenPoint.Y < 25f)
+					else if (screenPoint.Y < AUTO_PAN_DMZ)
 					{
 						dx = 0f;
 						dy = Math.Min((AUTO_PAN_DMZ - screenPoint.Y) / 2, AUTO_PAN_DMZ);
