@@ -714,7 +714,7 @@ namespace PlatformCommon
              *  2. If the parent is selected and multiple items in this group are selected with ctrl, then Anchor status is again determined by rule #1
              * ---- Even though the resultant states are the same as 1 and 2 in the new
              *      group paradigm (the clicked item will move along with the rest)
-             *      we should leave #1 and #2 as they are and simply NOT enter this state for new style annotations (SUB-9907).
+             *      we should leave #1 and #2 as they are and simply NOT enter this state for new style annotations.
              */
             if (!isCloudPlusAnn || CTRLDown)
             {

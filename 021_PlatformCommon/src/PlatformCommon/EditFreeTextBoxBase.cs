@@ -285,7 +285,7 @@ namespace PlatformCommon
 			IDocumentCanvas oDoc = this.DocumentCanvas;
 			IDocumentContext oDocumentContext = AApplicationBase.Core.ActiveDocumentContext;
 
-			//BUG-562292 if active documnet is null return
+			//if active document is null return
 			if (oDocumentContext == null)
 			{
 				return false;
@@ -312,7 +312,7 @@ namespace PlatformCommon
 
 							string strTransactionText = ResolveDocTransactionDisplayText(EditMarkupTransactionType.Move, new List<Annotation> { oAnnotationFreeText });
 
-							// If no actual move occurred (jitter only) then don't modify the annotation - it could update the 'welded' state incorrectly [BUG-524157]
+							// If no actual move occurred (jitter only) then don't modify the annotation - it could update the 'welded' state incorrectly
 							if (!BBMath.Equals(start.X - end.X, 0f) || !BBMath.Equals(start.Y - end.Y, 0f))
 							{
 								try
@@ -703,7 +703,7 @@ namespace PlatformCommon
 		{
 			AnnotationFreeText annFreeText = pControlPoint.Annotation as AnnotationFreeText;
 
-			//Audit log --  BUG-736796 - changed edit description from one in redline constant to platform constant
+			//Audit log -- the batch below carries the edit description
 			if (annFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.SpeechBubbleCallout)
 			{
 				var oDocContext = AApplicationBase.Core.ActiveDocumentContext;
@@ -746,7 +746,7 @@ namespace PlatformCommon
 			IDocumentCanvas oDoc = this.DocumentCanvas;
 			IDocumentContext oDocumentContext = AApplicationBase.Core.ActiveDocumentContext;
 
-			//BUG-562292 if active documnet is null return
+			//if active document is null return
 			if (oDocumentContext == null)
 			{
 				return;

@@ -192,7 +192,7 @@ namespace PlatformCommon
                 {
                     ControlPoint refControlPointPDF = m_oAnnotationStamp.GetOppositeControlPoint(ControlPoint);
 
-                    // BLUE-136799 Dealing with non-square pages, we need to make sure the stamps are scaled correctly.
+                    // Dealing with non-square pages, we need to make sure the stamps are scaled correctly.
                     float scaleX = m_oAnnotationStamp.ScaleX;
                     float scaleY = m_oAnnotationStamp.ScaleY;
 

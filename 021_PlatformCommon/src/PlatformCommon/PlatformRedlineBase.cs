@@ -201,7 +201,7 @@ namespace PlatformCommon
             // Sequences and status are reloaded from the catalog before the annotation list is
             // rebuilt from the text.
             pDoc.DocCatalog.ReloadSequences();
-            pDoc.DocCatalog.ReloadStatus(); //PLAT-82319 - Need to rebuild status to avoid exceptions in 2CV
+            pDoc.DocCatalog.ReloadStatus(); //Need to rebuild status to avoid exceptions in 2CV
 
             // The annotations are rebuilt from the text here, and the active and focused
             // annotation are reset only after listeners have been told.

@@ -80,7 +80,7 @@ namespace PlatformCommon
             if (pDocument.SyncFile == null)
             {
                 pDocument.CreateSyncFile(value);
-                // BB-4604: Since the log-in process synchronizes documents to establish a common baseline for checking for 
+                // Since the log-in process synchronizes documents to establish a common baseline for checking for 
                 // changes later. This process is similar, but it operates directly on any file selected by the user.
                 if ((pDocument.IsDirectory && Directory.Exists(pDocument.FullLocalFile)) ||
                    (!pDocument.IsDirectory && File.Exists(pDocument.FullLocalFile)))

@@ -95,7 +95,7 @@ namespace PlatformCommon.Framework.MarkupButtons
     }
 
     /// <summary>
-    /// Defines the markup button to not have backgrounds - REVU-50972.
+    /// Defines the markup button to not have backgrounds.
     /// </summary>
     public override bool ShowButtonBackground { get { return false; } }
 
