@@ -199,9 +199,9 @@ namespace PlatformCommon
                 // width of 112 with a 6 margin gives 100.
                 if (m_bTypeWriter) {
                     BBRectangleF freeTextRectF = m_oAnnotationFreeText.RectangleF;
-                    BBSizeF preferedSize = GetPreferredSize();
-                    float prefWidth = preferedSize.Width - GADGET_MARGIN * 2;
-                    float prefHeight = preferedSize.Height - GADGET_MARGIN * 2;
+                    BBSizeF preferredSize = GetPreferredSize();
+                    float prefWidth = preferredSize.Width - GADGET_MARGIN * 2;
+                    float prefHeight = preferredSize.Height - GADGET_MARGIN * 2;
                     // The box grows away from the anchored corner, which depends on page rotation.
                     // At 0 degrees it grows downward: a box 20 high that needs 50 has Y lowered by
                     // 30.
@@ -293,12 +293,12 @@ namespace PlatformCommon
 				}
 
                 if (m_bTypeWriter) {
-                    BBSizeF preferedSize = GetPreferredSize();
+                    BBSizeF preferredSize = GetPreferredSize();
                     // An empty preferred size keeps the stored rectangle rather than collapsing it
                     // to zero.
-                    if (!preferedSize.IsEmpty) {
-                        float prefWidth = preferedSize.Width;
-                        float prefHeight = preferedSize.Height;
+                    if (!preferredSize.IsEmpty) {
+                        float prefWidth = preferredSize.Width;
+                        float prefHeight = preferredSize.Height;
                         switch (m_oAnnotationFreeText.Page.Rotate % 360)
                         {
                             default:	// 0 degrees
@@ -326,13 +326,13 @@ namespace PlatformCommon
                     }
                 }
                 else if (!m_oAnnotationFreeText.Autosize) {
-                    BBSizeF preferedSize = GetPreferredSize();
-                    float prefHeight = preferedSize.Height;
+                    BBSizeF preferredSize = GetPreferredSize();
+                    float prefHeight = preferredSize.Height;
                     if (prefHeight > annotationSize) {
                         switch (m_oAnnotationFreeText.Page.Rotate % 360)
                         {
                             default:	// 0 degrees
-                                freeTextRect.Y -= (preferedSize.Height - freeTextRect.Height);
+                                freeTextRect.Y -= (preferredSize.Height - freeTextRect.Height);
                                 freeTextRect.Height = prefHeight;
                                 break;
                             case 90:	// 90 degrees
