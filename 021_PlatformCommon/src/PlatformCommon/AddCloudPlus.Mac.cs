@@ -9,8 +9,7 @@ using CoreGraphics;
 using System.Linq;
 using Mirilix.PDF.Security;
 using Foundation;
-using qy = Mirilix.Apple.Resources.Resources;
-using Nui = AppKit;
+using Resources = Mirilix.Apple.Resources.Resources;
 
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF.Annotations;
@@ -106,14 +105,14 @@ namespace PlatformCommon
             _tempStickyInteractionMode = AApplicationBase.Core.InputManagerInterface.TempStickyInteractionMode;
 
 
-            Redline.Core.BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus), false);
+            Redline.Core.BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(Resources.StrAddX, Resources.StrFeatureCloudPlus), false);
         }
 
         private void EndTransaction(bool pSuccess)
         {
             if (pSuccess)
             {
-                Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus));
+                Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(Resources.StrAddX, Resources.StrFeatureCloudPlus));
             }
             else
             {
