@@ -212,10 +212,10 @@ namespace PlatformCommon
             {
                oldRichText = RichText.Copy();
             }
-			string oo = string.Empty;
+			string change = string.Empty;
             // Set before ProcessKeystroke runs the field's keystroke script.
             JSField.DELAY_FOCUS=true;
-            return tfield.ProcessKeystroke(oldText, oldRichText, CommitKeyEnu.None, pShift, pCtrl, ref pText, ref oo, ref pRichText, ref pSelStart, ref pSelEnd);
+            return tfield.ProcessKeystroke(oldText, oldRichText, CommitKeyEnu.None, pShift, pCtrl, ref pText, ref change, ref pRichText, ref pSelStart, ref pSelEnd);
 		}
         public override BBColor InteriorColor
 		{

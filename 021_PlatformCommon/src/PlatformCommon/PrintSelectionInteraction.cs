@@ -79,9 +79,9 @@ namespace PlatformCommon
         /// <returns></returns>
         protected override IPDFPen CreatePen()
         {
-            var op = new Mirilix.Apple.PDF.PDFPenCG(BBColor.Blue, 1f);
-            op.DashPattern = _penDashPattern;
-            return op;
+            var pen = new Mirilix.Apple.PDF.PDFPenCG(BBColor.Blue, 1f);
+            pen.DashPattern = _penDashPattern;
+            return pen;
         }
 
         /// <summary>
