@@ -100,14 +100,14 @@ namespace PlatformCommon.Input.Measurement
             
 			YScaleHidden = true;
 
-            AApplicationBase.OnApplicationInitialize += AapplicationBase_OnApplicationInitialize;
+            AApplicationBase.OnApplicationInitialize += AApplicationBase_OnApplicationInitialize;
             Redline.OnRegisterPreferences += RedlineCore_OnRegisterPreferences;
         }
         #endregion
 
         public bool YScaleHidden { get; set; }
 
-        private void AapplicationBase_OnApplicationInitialize()
+        private void AApplicationBase_OnApplicationInitialize()
         {
             // These hooks need the running core, so they are added when the application
             // initializes rather than in the constructor.
