@@ -9,8 +9,7 @@ using CoreGraphics;
 using System.Linq;
 using Mirilix.PDF.Security;
 using Foundation;
-using qy = Mirilix.Apple.Resources.Resources;
-using Nui = AppKit;
+using Resources = Mirilix.Apple.Resources.Resources;
 
 using Mirilix.Framework.View.Input;
 using Mirilix.PDF.Annotations;
@@ -106,14 +105,14 @@ namespace PlatformCommon
             _tempStickyInteractionMode = AApplicationBase.Core.InputManagerInterface.TempStickyInteractionMode;
 
 
-            Redline.Core.BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus), false);
+            Redline.Core.BatchAnnotationManager.Begin(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(Resources.StrAddX, Resources.StrFeatureCloudPlus), false);
         }
 
         private void EndTransaction(bool pSuccess)
         {
             if (pSuccess)
             {
-                Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(qy.StrAddX, qy.StrFeatureCloudPlus));
+                Redline.Core.BatchAnnotationManager.End(AApplicationBase.Core.ActiveDocumentContext.Document, string.Format(Resources.StrAddX, Resources.StrFeatureCloudPlus));
             }
             else
             {
@@ -280,7 +279,7 @@ namespace PlatformCommon
         internal static BBPointF CalculatePolyCenter(List<PolyPointItem> pPolyPoints)
         {
             // The averages are truncated to whole units. An empty list makes Average throw.
-            return  new BBPointF((int)pPolyPoints.Average(x => x.Point.X), (int)(int)pPolyPoints.Average(y => y.Point.Y));
+            return  new BBPointF((int)pPolyPoints.Average(x => x.Point.X), (int)pPolyPoints.Average(y => y.Point.Y));
         }
 
         internal static BBPointF CalculateCalloutLeader(BBPointF pPolyCenter, BBPointF pLastPolyPoint)
@@ -317,7 +316,7 @@ namespace PlatformCommon
             }
 
             //Second check, is it inside the cloud?
-            Polygon cloudPoly = new Polygon(((AnnotationPolyBase)m_oCloudAnnot).Points.Select(p => p.Point).ToList());
+            Polygon cloudPoly = new Polygon(m_oCloudAnnot.Points.Select(p => p.Point).ToList());
             Vertex leaderVert = new Vertex(pLeaderPoint, VertexPathType.Subject);
             if (cloudPoly.CheckInside(leaderVert))
                 return false;

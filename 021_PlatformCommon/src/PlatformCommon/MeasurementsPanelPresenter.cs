@@ -163,7 +163,7 @@ namespace PlatformCommon
         void HandleInteractionModeSwitch( string pStr )
         {
             RefreshDepth();
-            RefreshMesurementToolsSelection();
+            RefreshMeasurementToolsSelection();
 
             List<AnnotationMarkup> selectedMeasurements = GetSelectedMeasurements(true);
             UpdateForSelectedAnnotation(selectedMeasurements);
@@ -290,7 +290,7 @@ namespace PlatformCommon
 			}
 		}
 
-		public void RefreshMesurementToolsSelection()
+		public void RefreshMeasurementToolsSelection()
         {
             m_oView.RefreshMeasurementToolsSelection();
         }
@@ -626,8 +626,8 @@ namespace PlatformCommon
 
         bool AnnotationIsMeasurementMarkup( Annotation pAnnotation )
         {
-            AnnotationMarkup a2;
-            if ( ( a2 = pAnnotation as AnnotationMarkup ) != null && a2.IsMeasure )
+            AnnotationMarkup markup;
+            if ( ( markup = pAnnotation as AnnotationMarkup ) != null && markup.IsMeasure )
             {
                 return true;
             }

@@ -523,24 +523,24 @@ namespace PlatformCommon.ToolChest
 			pToolSetFileName = Path.GetFileNameWithoutExtension(pToolSetFileName);
 			List<Annotation> lAnnotations = new List<Annotation>();
 
-			var sequenceItemsProccesed = new HashSet<ToolChestItem>();
+			var sequenceItemsProcessed = new HashSet<ToolChestItem>();
 			foreach (var lAnnot in pAnnotations)
 			{
 				AnnotationMarkup lMarkup = lAnnot as AnnotationMarkup;
 				if (lMarkup != null && !lMarkup.IsGroupedChild)
 				{
-					BSISequenceItem annotionSequence = lMarkup.Sequence;
-					if (annotionSequence != null)
+					BSISequenceItem annotationSequence = lMarkup.Sequence;
+					if (annotationSequence != null)
 					{
 						// A sequence may appear in the tool chest only once. A duplicate is
 						// skipped, and the alert is shown at most once per existing item even if
 						// several annotations share that sequence.
-						ToolChestItem sequenceToolchestItem = SequenceFindToolChestItem(annotionSequence.SequenceID);
+						ToolChestItem sequenceToolchestItem = SequenceFindToolChestItem(annotationSequence.SequenceID);
 						if (sequenceToolchestItem != null)
 						{
-							if (!sequenceItemsProccesed.Contains(sequenceToolchestItem))
+							if (!sequenceItemsProcessed.Contains(sequenceToolchestItem))
 							{
-								sequenceItemsProccesed.Add(sequenceToolchestItem);
+								sequenceItemsProcessed.Add(sequenceToolchestItem);
 								MainThreadInvoker.ExecuteOnMainThread(() =>
 								{
 									AApplicationBase.Core.PresentAlertView(Mirilix.Apple.Resources.Resources.StrError, Mirilix.Apple.Resources.Resources.StrErrorSequenceAlreadyExistsInToolchest, Mirilix.Apple.Resources.Resources.StrOk);
@@ -579,9 +579,9 @@ namespace PlatformCommon.ToolChest
 					ToolChestItem itm = new ToolChestItem(item, item.PrimaryAnnotation.NameID);
 					itm.DisplayMode = this.GetItemDisplayMode(pToolSetFileName, lAnnot, isCloudPlus, isCollection);
 
-					if (annotionSequence != null)
+					if (annotationSequence != null)
 					{
-						 itm.ImportSequence(annotionSequence);
+						 itm.ImportSequence(annotationSequence);
 					}
 
 					AddItem(pToolSetFileName, itm);

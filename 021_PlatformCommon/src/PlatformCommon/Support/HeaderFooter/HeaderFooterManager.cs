@@ -363,8 +363,7 @@ namespace PlatformCommon.Support.HeaderFooter
 		public AFontItem LookupFontItem(string family, bool isBold, bool isItalic)
 		{
 			IFontCache oFontCache = PDFFactory.Worker.GetFontCache();
-			AFontItem oFontItem = oFontCache.MatchFont(isBold, isItalic, family);
-			return oFontItem;
+			return oFontCache.MatchFont(isBold, isItalic, family);
 		}
 
 		public void UpdateMarginsFromXml()
@@ -425,11 +424,11 @@ namespace PlatformCommon.Support.HeaderFooter
 				{
 					if (i < 3)
 					{
-						CurrentItem.SetPageHeaderTemplete(i, oTempletes[i]);
+						CurrentItem.SetPageHeaderTemplate(i, oTempletes[i]);
 					}
 					else
 					{
-						CurrentItem.SetPageFooterTemplete(i - 3, oTempletes[i]);
+						CurrentItem.SetPageFooterTemplate(i - 3, oTempletes[i]);
 					}
 				}
 			}
