@@ -233,7 +233,7 @@ namespace Mac.Common
 		public override NSDragOperation DraggingEntered(NSDraggingInfo sender)
 		{
 			// Windows does it on _OnDocumentActivated we don't have a good way to detect focuse so we activate when we drag/drop into
-			// the document to allow drag into document from Tool Chest. Bug 8032
+			// the document to allow drag into document from Tool Chest.
 			if (_documentContext.GetTarget() != null)
 			{
 					// Activating on drag entry lets tools dragged from the Tool Chest drop into

@@ -403,7 +403,7 @@ namespace Mac.Common
 
 			for( int x = 0; x < annotList.Count; x++ )
 			{
-				// Delete all of the current annotations (this will also delete ContainerAnnotations too) but don't keep their data - SA#18989.
+				// Delete all of the current annotations (this will also delete ContainerAnnotations too) but don't keep their data.
 				pPage.Annotations.Delete( annotList[x], false );
 			}
 		}

@@ -464,7 +464,7 @@ namespace Mac.Common
             // match finds it.
             SetupMenuItem(HELP_MENU_ITEM_IDEX, "ValviDor.Mac Help", GetHelpSelector(), StrRevuHelp); 
 
-            // Fix for TT 255377/BB-13425: [Revu][macOS High Sierra] Help menu shortcuts items are overridden.
+            // On macOS High Sierra, the Help menu shortcut items are otherwise overridden.
             var menuItem = GetSubItem(StrFeatureHelp, "ValviDor.Mac");
             if (menuItem != null)
             {
