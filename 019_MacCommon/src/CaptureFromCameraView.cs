@@ -213,16 +213,16 @@ namespace Mac.Common
 
             // Widths come from the buttons already added, so this must run after
             // CreateBottomBarUI.
-            var nfloat1 = _toolStripViewLeft.WidthForButtons();
-            var nfloat2 = _toolStripViewCenter.WidthForButtons();
-            var nfloat3 = _toolStripViewRight.WidthForButtons();
+            var leftWidth = _toolStripViewLeft.WidthForButtons();
+            var centerWidth = _toolStripViewCenter.WidthForButtons();
+            var rightWidth = _toolStripViewRight.WidthForButtons();
 
             // Fixed Width to account for higher res
             var widthsConstraints = NSLayoutConstraint.FromVisualFormat(
                                 string.Format(@"H:|[toolstripLeft(=={0})]-(>={1})-[toolstripCenter(=={1})]-(>={1})-[toolstripRight(=={2})]|",
-                                              nfloat1,
-                                              nfloat2,
-                                              nfloat3),
+                                              leftWidth,
+                                              centerWidth,
+                                              rightWidth),
                                 NSLayoutFormatOptions.AlignAllCenterY,
                                 null,
                                 views);

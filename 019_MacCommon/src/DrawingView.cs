@@ -386,9 +386,9 @@ namespace Mac.Common
 			{
 				List<PDFTextSelectionMetric> selectedTextMetrics = pPage.TextData.GetSelectedTextMetrics();
 				IPDFGraphicsPath aPDFGraphicsPath = pGraphics.CreateGraphicsPath();
-				foreach (PDFTextSelectionMetric current2 in selectedTextMetrics)
+				foreach (PDFTextSelectionMetric metric in selectedTextMetrics)
 				{
-					current2.UpdateSelection(aPDFGraphicsPath);
+					metric.UpdateSelection(aPDFGraphicsPath);
 				}
 				IPDFBrush brush = pGraphics.CreateBrush(GraphicUtil.SELECT_COLOR);
 				// Winding fill makes overlapping selection rectangles fill as one area instead of

@@ -252,7 +252,7 @@ namespace Mac.Common
             InitTableView();
             InitTableButtons();
             
-            NSDictionary d2 = NSDictionary.FromObjectsAndKeys(
+            NSDictionary views = NSDictionary.FromObjectsAndKeys(
                 new NSObject[]
                 {
                     _documentsTable,
@@ -269,7 +269,7 @@ namespace Mac.Common
                     @"H:|[table]|",
                     0,
                     null,
-                    d2));
+                    views));
             
             // The table takes the full width and all the height left over by the button strip,
             // with 5 points between them; the strip is as wide as the table.
@@ -278,7 +278,7 @@ namespace Mac.Common
                     @"V:|[table]-5-[buttonStrip]|",
                     NSLayoutFormatOptions.AlignAllLeading | NSLayoutFormatOptions.AlignAllTrailing,
                     null,
-                    d2));
+                    views));
         }
 
         private void InitTableView()

@@ -44,9 +44,9 @@ namespace Mac.Common
                 APDFSearchResult searchResult = m_oSearchTab.SearchResults[row].SearchResult;
                 m_oContextMenu = Redline.Factory.GetContextMenu();
                 string str = searchResult.ResultString;
-                IMenuItem str2;
+                IMenuItem item;
                 List<IMenuItem> list = new List<IMenuItem>();
-                str2 = Redline.Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddBookmark, ResourcesMac.AddBookmark, null, delegate
+                item = Redline.Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddBookmark, ResourcesMac.AddBookmark, null, delegate
                {
                    // Each action re-checks the target document at click time, because it may have
                    // closed after the menu opened.
@@ -63,8 +63,8 @@ namespace Mac.Common
                    BookmarksTab bookmarksTab = addBookmarkFeature.BookmarksTab;
                    bookmarksTab.ShowTab();
                });
-                list.Add(str2);
-                str2 = Redline.Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddHyperlink, ResourcesMac.Hyperlink, null, delegate
+                list.Add(item);
+                item = Redline.Factory.GetMenuItem(global::Mirilix.Apple.Resources.Resources.StrAddHyperlink, ResourcesMac.Hyperlink, null, delegate
                 {
                     var ctx = getContext();
                     if (ctx == null)
@@ -76,16 +76,16 @@ namespace Mac.Common
                     AddLinkPolicyMac addLinkPolicyMac = new AddLinkPolicyMac();
                     addLinkPolicyMac.CreateHyperlinkFromBounds(bBRectangleF);
                 });
-                list.Add(str2);
+                list.Add(item);
                 list.Add(Redline.Factory.GetMenuSeparator());
-                str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrHighlight, ResourcesMac.TextHighlight, AnnotationTypeEnu.AnnotationTypeHighlight);
-                list.Add(str2);
-                str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrUnderline, ResourcesMac.TextUnderline, AnnotationTypeEnu.AnnotationTypeUnderline);
-                list.Add(str2);
-                str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrSquiggly, ResourcesMac.Squiggly, AnnotationTypeEnu.AnnotationTypeSquiggly);
-                list.Add(str2);
-                str2 = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrStrikethrough, ResourcesMac.Strikethrough, AnnotationTypeEnu.AnnotationTypeStrikeout);
-                list.Add(str2);
+                item = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrHighlight, ResourcesMac.TextHighlight, AnnotationTypeEnu.AnnotationTypeHighlight);
+                list.Add(item);
+                item = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrUnderline, ResourcesMac.TextUnderline, AnnotationTypeEnu.AnnotationTypeUnderline);
+                list.Add(item);
+                item = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrSquiggly, ResourcesMac.Squiggly, AnnotationTypeEnu.AnnotationTypeSquiggly);
+                list.Add(item);
+                item = createAnnotationMenuItem(global::Mirilix.Apple.Resources.Resources.StrStrikethrough, ResourcesMac.Strikethrough, AnnotationTypeEnu.AnnotationTypeStrikeout);
+                list.Add(item);
                 Document document = m_oSearchTab.TargetDocumentContext?.Document;
                 // When the result is not a text result, the document is missing, or commenting is
                 // not allowed, every item is still shown but disabled.
