@@ -72,7 +72,7 @@ namespace Mac.Common
         /// Returns null once the context is collected, so callers that dereference it throw.
         /// </summary>
         DocumentContext _documentContext => _documentContextRef.GetTarget();
-        NSView _hostinView => _hostingViewRef.GetTarget();
+        NSView _hostingView => _hostingViewRef.GetTarget();
 
         public CachedPageLayerManager(NSView hostingView, DocumentContext documentContext)
         {
@@ -150,7 +150,7 @@ namespace Mac.Common
                     _cachedPageLayers.Add(pageLayer);
                     // Inserted below the first sublayer so the low-resolution pages stay under all
                     // other content; this needs at least one existing sublayer.
-                    _hostinView.Layer.InsertSublayerBelow(pageLayer, _hostinView.Layer.Sublayers[0]); // cached pages layers go under everything but the documentLayer
+                    _hostingView.Layer.InsertSublayerBelow(pageLayer, _hostingView.Layer.Sublayers[0]); // cached pages layers go under everything but the documentLayer
                     pageLayer.UpdateFrame();
                 }
                 else

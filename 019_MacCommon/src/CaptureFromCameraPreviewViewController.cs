@@ -151,8 +151,8 @@ namespace Mac.Common
             var viewsDictionary = NSMutableDictionary.FromObjectsAndKeys(new NSView[] { _recordingIcon, _timerLabel, _soundButton, _soundLevelIndicator }, new NSString[] { new NSString("record"), new NSString("timer"), new NSString("soundicon"), new NSString("soundlevel") });
 
             //Top level horizontal constraits
-            var horizontConstraints = NSLayoutConstraint.FromVisualFormat(string.Format("H:|[record]-[timer(=={0})]", (int)_timerLabel.PreferredMaxLayoutWidth), NSLayoutFormatOptions.AlignAllCenterY, null, viewsDictionary);
-            _capturePreviewBottomBar.AddConstraints(horizontConstraints);
+            var horizontalConstraints = NSLayoutConstraint.FromVisualFormat(string.Format("H:|[record]-[timer(=={0})]", (int)_timerLabel.PreferredMaxLayoutWidth), NSLayoutFormatOptions.AlignAllCenterY, null, viewsDictionary);
+            _capturePreviewBottomBar.AddConstraints(horizontalConstraints);
 
 
             // The sound level indicator is fixed at 50 points wide and pinned to the right edge of

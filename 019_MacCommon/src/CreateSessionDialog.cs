@@ -368,13 +368,13 @@ namespace Mac.Common
 				// is first set up.
 				DatePicker.Activated += DatePicker_Activated;
 				AddSubview(DatePicker);
-				var checkContraint = NSLayoutConstraint.Create(Checkmark,
+				var checkConstraint = NSLayoutConstraint.Create(Checkmark,
 									NSLayoutAttribute.CenterY,
 									NSLayoutRelation.Equal,
 									this,
 									NSLayoutAttribute.CenterY,
 									1, 0);
-				AddConstraint(checkContraint);
+				AddConstraint(checkConstraint);
 				// The picker takes this view's full height; the checkbox is only centred
 				// vertically.
 				ConstraintUtilities.ApplyEqualHeightConstraint(this, DatePicker, this);

@@ -39,7 +39,7 @@ namespace Mac.Common
 
         private List<ADocumentTab> m_oSelectedTabs;             //!< A list of tabs to draw, m_oSelectedTab required.
 
-        private List<NSLayoutConstraint> m_oContraints;             //!< The layout constraints.
+        private List<NSLayoutConstraint> m_oConstraints;             //!< The layout constraints.
 
         private FileDropdownControl m_oFileDropdown;                //!< File dropdown button.
 
@@ -61,7 +61,7 @@ namespace Mac.Common
         {
             m_oDocumentTabs = new List<ADocumentTab>();
             m_oSelectedTabs = new List<ADocumentTab>();
-            m_oContraints = new List<NSLayoutConstraint>();   
+            m_oConstraints = new List<NSLayoutConstraint>();   
 
             CreateFileDropDown();
 
@@ -397,9 +397,9 @@ namespace Mac.Common
             FitTabs();
 
             // Only the constraints this method made last time are removed; the dropdown and
-            // indicator constraints live outside m_oContraints and survive the rebuild.
-            RemoveConstraints(m_oContraints.ToArray());
-            m_oContraints.Clear();
+            // indicator constraints live outside m_oConstraints and survive the rebuild.
+            RemoveConstraints(m_oConstraints.ToArray());
+            m_oConstraints.Clear();
 
             ConstraintUtilities.ILayoutFacilitator<ADocumentTab> facilitator = ConstraintUtilities.GetDefaultFacilitator<ADocumentTab>();
             facilitator.Parent = this;          
@@ -413,12 +413,12 @@ namespace Mac.Common
             {
                 facilitator.Views = m_oSelectedTabs;
             }
-            facilitator.Contraints = m_oContraints;
+            facilitator.Contraints = m_oConstraints;
             facilitator.Orientation = Mirilix.Foundation.Core.DockTabs.TabOrientation.Horizontal;
             facilitator.Padding = 0;
             ConstraintUtilities.LayoutControlsLinearly<ADocumentTab, ADocumentTab>(facilitator);
 
-            AddConstraints(m_oContraints.ToArray());
+            AddConstraints(m_oConstraints.ToArray());
         }
 
         /// <summary>

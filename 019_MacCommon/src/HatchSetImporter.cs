@@ -81,12 +81,12 @@ namespace Mac.Common
 		/// Any choice other than Overwrite or KeepBoth skips the file, and it counts as neither
 		/// success nor failure.
 		/// </summary>
-		private void PromptForOverwrite(string file, Action overrightAction, Action keepbothAction)
+		private void PromptForOverwrite(string file, Action overwriteAction, Action keepbothAction)
 		{
 			var result = _overwriteAlerter.PresentAlertViewForFileOverwrite("Overwrite",String.Format("Hatch pattern {0} already exists, would you like to overwrite?", file));
 				if (result.OverwriteOption == FileOverwriteEnum.Overwrite)
 				{
-					overrightAction?.Invoke();
+					overwriteAction?.Invoke();
 				}
 				else if (result.OverwriteOption == FileOverwriteEnum.KeepBoth)
 				{

@@ -737,7 +737,7 @@ namespace Mac.Common
 			{
 				EditFreeTextRichTextContent editFreeTextContent = m_oRichText as EditFreeTextRichTextContent;
 				pTextView.LayoutManager.EnsureLayoutForTextContainer(pTextView.TextContainer);
-				CGRect screenBounderies = pTextView.LayoutManager.GetUsedRectForTextContainer(pTextView.TextContainer);
+				CGRect screenBoundaries = pTextView.LayoutManager.GetUsedRectForTextContainer(pTextView.TextContainer);
 				// Typewriter free text grows in width to fit its longest line. Other content keeps
 				// its width and only grows in height, never shrinking below the current frame.
 				// Both keep 12 points of extra height.
@@ -752,19 +752,19 @@ namespace Mac.Common
 						if (lineSize.Width > longestWidth)
 							longestWidth = lineSize.Width;
 					}
-					CGSize height = screenBounderies.Size;
-					nfloat typeWriterNewLineHieght = new NSString(pText).StringSize(pTextView.TypingAttributes).Height - splitLines.Length;
+					CGSize height = screenBoundaries.Size;
+					nfloat typeWriterNewLineHeight = new NSString(pText).StringSize(pTextView.TypingAttributes).Height - splitLines.Length;
                     float borderWidth = Application.AApplicationMac.Core.ActiveDocumentContext.ActiveAnnotation.BorderWidth;
 					float borderScaledWidth = Application.AApplicationMac.Core.ActiveDocumentContext.Scale * ((borderWidth)*2);
                     return new CGRect(
 						0,
 						0,
 						longestWidth + (pTextView.TextContainerInset.Width * 2) + (2 * ((2) * 3)),
-						Math.Max(height.Height + 12, typeWriterNewLineHieght + 12));
+						Math.Max(height.Height + 12, typeWriterNewLineHeight + 12));
 				}
 				else
 				{
-					CGSize newFrame = screenBounderies.Size;
+					CGSize newFrame = screenBoundaries.Size;
 					float size = (float)Math.Max(pTextView.Frame.Height, newFrame.Height + 12);
 					return new CGRect(0, 0, pTextView.Frame.Width, size);
 				}

@@ -340,12 +340,12 @@ namespace Mac.Common
                             });
             items.Add(itemCopy);
 
-            IMenuItem itemCollaspe = Redline.Factory.GetMenuItem(Resources.StrCollapse, string.Empty, null, this.CollapseSelectedRows);
+            IMenuItem itemCollapse = Redline.Factory.GetMenuItem(Resources.StrCollapse, string.Empty, null, this.CollapseSelectedRows);
             IMenuItem itemExpand = Redline.Factory.GetMenuItem(Resources.StrExpand, string.Empty, null, this.ExpandSelectedRows);
 
             if (this.IsItemExpanded(pNode as MacAnnotationNode))
             {
-                items.Add(itemCollaspe);
+                items.Add(itemCollapse);
             }
             else if (pNode.Children.Count > 0)
             {
@@ -606,8 +606,8 @@ namespace Mac.Common
         /// </summary>
         private void ExpandOnOpen() 
 		{
-            var barkupListSection = this.MarkupList.MarkupNodes.GetNodes();
-            foreach (var node in barkupListSection)
+            var markupNodes = this.MarkupList.MarkupNodes.GetNodes();
+            foreach (var node in markupNodes)
             {
                 var macNode = node as MacSectionNode;
                 this.ExpandItem(macNode);

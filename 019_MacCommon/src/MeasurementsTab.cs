@@ -75,14 +75,14 @@ namespace Mac.Common
             var tmpViewportsSection = new MeasurementSection(Local.StrViewports, ViewportsView);
 
             MeasurementsOptionsView = new MeasurementsOptionsView();
-            var tmpMeasermentsOptionsSection = new MeasurementSection(Local.StrOptions, MeasurementsOptionsView);
+            var measurementsOptionsSection = new MeasurementSection(Local.StrOptions, MeasurementsOptionsView);
 
             // The order added here is the order the sections appear in. RowViewForItem treats
             // Sections[0] (Scale) differently, so it must stay first.
             MeasurementsModel.Add(tmpScaleSection);
             MeasurementsModel.Add(tmpMeasurementsSection);
             MeasurementsModel.Add(tmpViewportsSection);
-            MeasurementsModel.Add(tmpMeasermentsOptionsSection);
+            MeasurementsModel.Add(measurementsOptionsSection);
 
             // BBOutlineView removed in favor of one that doesn't allows first responder to
             // get set to the results view which results in a crash when CTRL+A is pressed while

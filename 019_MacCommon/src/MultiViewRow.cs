@@ -51,12 +51,12 @@ namespace Mac.Common
 			var viewNames = new NSString[Views.Length];
 			// A null padding or width adds nothing, so that slot falls back to the visual-format
 			// defaults.
-			var contraintsText = new StringBuilder($"|{Paddings[0] ?? string.Empty}");
+			var constraintsText = new StringBuilder($"|{Paddings[0] ?? string.Empty}");
 			for (var i = 0; i < Views.Length; i++)
 			{
 				Views[i].TranslatesAutoresizingMaskIntoConstraints = false;
 				viewNames[i] = new NSString($"view{i}");
-				contraintsText.Append($"[{viewNames[i]}{Widths[i] ?? string.Empty}]{Paddings[i+1] ?? string.Empty}");
+				constraintsText.Append($"[{viewNames[i]}{Widths[i] ?? string.Empty}]{Paddings[i+1] ?? string.Empty}");
 				viewToMarginConstraints[i] = NSLayoutConstraint.Create(Views[i], NSLayoutAttribute.CenterY,
 					NSLayoutRelation.Equal, this, NSLayoutAttribute.CenterY, 1, 0);
 			}
@@ -71,12 +71,12 @@ namespace Mac.Common
 				}
 			}
 
-			contraintsText.Append("|");
+			constraintsText.Append("|");
 
 			// The keys view0, view1... must match the names written into the format string.
 			var viewDictionary = NSMutableDictionary.FromObjectsAndKeys(Views, viewNames);
-			var viewContraints = NSLayoutConstraint.FromVisualFormat(contraintsText.ToString(), 0, null, viewDictionary);
-			AddConstraints(viewContraints);
+			var viewConstraints = NSLayoutConstraint.FromVisualFormat(constraintsText.ToString(), 0, null, viewDictionary);
+			AddConstraints(viewConstraints);
 			AddConstraints(viewToMarginConstraints);
 		}
 

@@ -156,8 +156,8 @@ namespace Mac.Common
 			// layers it stays off even if several documents are open.
 			if (Mirilix.Framework.Redline.Core.Documents.Count > 1 && Layers?.Count > 0)
 			{
-				IEnumerable<string> exisitng = Layers.Select(d => d.Document.FileName);
-				if (Mirilix.Framework.Redline.Core.Documents.Any(d => !exisitng.Contains(d.FileName)))
+				IEnumerable<string> existing = Layers.Select(d => d.Document.FileName);
+				if (Mirilix.Framework.Redline.Core.Documents.Any(d => !existing.Contains(d.FileName)))
 				{
 					showOpenDocsButton = true;
 				}

@@ -505,8 +505,8 @@ namespace Mac.Common
 
         private void LayoutCheckmarkViews(int pVerticalSpacing, int pWidth)
         {
-            var excludeFilteredMarkupsSummarConstraint = NSLayoutConstraint.Create(_excludeFilteredMarkups, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _summaryOptionsView, NSLayoutAttribute.Top, 1, 0);
-            this._summaryOptionsView.AddConstraint(excludeFilteredMarkupsSummarConstraint);
+            var excludeFilteredMarkupsSummaryConstraint = NSLayoutConstraint.Create(_excludeFilteredMarkups, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _summaryOptionsView, NSLayoutAttribute.Top, 1, 0);
+            this._summaryOptionsView.AddConstraint(excludeFilteredMarkupsSummaryConstraint);
             // Each checkbox is pinned below the previous one, so inserting a new option means
             // relinking this chain.
             AddTopConstraint(_summaryOptionsView, _excludeHiddenColumns, _excludeFilteredMarkups, pVerticalSpacing);

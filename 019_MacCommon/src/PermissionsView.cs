@@ -143,8 +143,8 @@ namespace Mac.Common
 			NSLayoutConstraint[] horizBottomConstraints = NSLayoutConstraint.FromVisualFormat ("|-[Table(==220)][PermissionView]-|", NSLayoutFormatOptions.DirectionLeadingToTrailing, null, views);
 			AddConstraints (horizBottomConstraints);
 
-			NSLayoutConstraint[] horitConstraints = NSLayoutConstraint.FromVisualFormat ("H:|-[Plus(==25)]-1-[Minus(==25)]", NSLayoutFormatOptions.DirectionLeadingToTrailing, null, views);
-			AddConstraints (horitConstraints);
+			NSLayoutConstraint[] horizontalConstraints = NSLayoutConstraint.FromVisualFormat ("H:|-[Plus(==25)]-1-[Minus(==25)]", NSLayoutFormatOptions.DirectionLeadingToTrailing, null, views);
+			AddConstraints (horizontalConstraints);
 		}
 
 		void ViewModel_PropertyChanged (object sender, PropertyChangedEventArgs e)

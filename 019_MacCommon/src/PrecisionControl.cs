@@ -103,9 +103,9 @@ namespace Mac.Common
 			MeasureUnit targetUnit = AApplicationMac.Core.MeasurementManager.PageScale != null ?
 				AApplicationMac.Core.MeasurementManager.PageScale.TargetUnits :
 				AApplicationMac.Core.MeasurementManager.CurrentTargetUnit;
-			APrecision[] convertablePrecision = AApplicationMac.Core.MeasurementManager.GetPrecisionItems (targetUnit);
+			APrecision[] convertiblePrecision = AApplicationMac.Core.MeasurementManager.GetPrecisionItems (targetUnit);
 
-			APrecision precision = convertablePrecision [m_oDropDown.IndexOfSelectedItem];
+			APrecision precision = convertiblePrecision [m_oDropDown.IndexOfSelectedItem];
 
 			// The assignment goes to the presenter as a deferred action together with the chosen
 			// precision, so the presenter decides when to apply it.

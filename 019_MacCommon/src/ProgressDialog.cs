@@ -140,9 +140,9 @@ namespace Mac.Common
                 _cancelTokenSource.Cancel();
             }
             _viewModel.UserCancelled = true;
-            var comand = _viewModel.CancelPressedProgressDialogCommand;
-            if (comand != null)
-                comand.Execute(null);
+            var command = _viewModel.CancelPressedProgressDialogCommand;
+            if (command != null)
+                command.Execute(null);
             base.CancelPressed();
         }
         public void SetProgress(double pProgress)

@@ -83,12 +83,12 @@ namespace Mac.Common
             NSDictionary<NSString, NSObject> whiteKey = NSDictionary<NSString, NSObject>.FromObjectAndKey(NSColor.White, NSStringAttributeKey.ForegroundColor);
             NSDictionary<NSString, NSObject> greenKey = NSDictionary<NSString, NSObject>.FromObjectAndKey(Constants.BB_GREEN, NSStringAttributeKey.ForegroundColor);
             NSAttributedString firstRangeString = new NSAttributedString(prefix, whiteKey);
-            NSAttributedString secondRanngeText = new NSAttributedString(match, greenKey);
+            NSAttributedString secondRangeText = new NSAttributedString(match, greenKey);
             NSAttributedString thirdRangeText = new NSAttributedString(postfix, whiteKey);
 
             NSMutableAttributedString combinedString = new NSMutableAttributedString();
             combinedString.Append(firstRangeString);
-            combinedString.Append(secondRanngeText);
+            combinedString.Append(secondRangeText);
             combinedString.Append(thirdRangeText);
             NSMutableParagraphStyle pStyle = new NSMutableParagraphStyle();
             pStyle.LineBreakMode = NSLineBreakMode.TruncatingTail;

@@ -118,10 +118,10 @@ namespace Mac.Common
 			NSLayoutConstraint[] belowBase = new NSLayoutConstraint[] { dropDownBelowBaseScale, dropDownBelowTargetScale };
 
 			//Size the heights of the two labels
-			NSLayoutConstraint equalsSigncontraint = NSLayoutConstraint.Create (m_oEqualsSign, NSLayoutAttribute.Height, NSLayoutRelation.Equal, this, NSLayoutAttribute.Height, 0.5f, 6);
+			NSLayoutConstraint equalsSignConstraint = NSLayoutConstraint.Create (m_oEqualsSign, NSLayoutAttribute.Height, NSLayoutRelation.Equal, this, NSLayoutAttribute.Height, 0.5f, 6);
 			NSLayoutConstraint labelConstraint = NSLayoutConstraint.Create (m_oScaleLabel, NSLayoutAttribute.Height, NSLayoutRelation.Equal, this, NSLayoutAttribute.Height, 0.5f, -6);
 
-			this.AddConstraint (equalsSigncontraint);
+			this.AddConstraint (equalsSignConstraint);
 			this.AddConstraint (labelConstraint);
 
 			NSMutableDictionary views = NSMutableDictionary.FromObjectsAndKeys

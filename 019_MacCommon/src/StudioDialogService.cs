@@ -109,7 +109,7 @@ namespace Mac.Common
             dialog.RunModal ();
         }
 
-        public async void PresentSystemFileBrowser ( Func<IEnumerable<FileModel>, Task> pCompletionCommand, string pExtention = null, bool pDMSBrowser = false, bool pIsFromSession = false )
+        public async void PresentSystemFileBrowser ( Func<IEnumerable<FileModel>, Task> pCompletionCommand, string pExtension = null, bool pDMSBrowser = false, bool pIsFromSession = false )
         {
             var openPanel = BBOpenPanel.OpenPanel;
 
@@ -195,7 +195,7 @@ namespace Mac.Common
             dialog.RunModal ();
         }
 
-        public void CopyInvitiation ( string pMessage )
+        public void CopyInvitation ( string pMessage )
         {
             AApplicationMac.Core.Pasteboard.SetText ( pMessage );
         }

@@ -223,7 +223,7 @@ namespace Mac.Common
             RemoveSubItem(StrEdit, "Transformations");
             RemoveSubItem(StrEdit, "Speech");
 
-            RemoveEditMenuSepartor();
+            RemoveEditMenuSeparator();
             AddSubItem(StrEdit, "Edit.PasteInPlace", 6);
 
             SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Undo", new Selector(UndoSelector), StrUndo);
@@ -374,7 +374,7 @@ namespace Mac.Common
         /// This checks the Edit top-level item, not its submenu entries, so the removal at index 8
         /// only happens when that item itself is a separator.
         /// </summary>
-        private void RemoveEditMenuSepartor()
+        private void RemoveEditMenuSeparator()
         {
             var editMenu = NSApplication.SharedApplication.MainMenu.ItemWithTitle(StrEdit);
             if (editMenu.IsSeparatorItem)

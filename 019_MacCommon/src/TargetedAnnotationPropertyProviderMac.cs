@@ -71,7 +71,7 @@ namespace Mac.Common
         /// Applies one property change to the target inside a single batch transaction. Nothing
         /// happens without a target or when editing is not allowed.
         /// </summary>
-        public override void UpdateAnnotation(bool pRefresh, AnnotationPropertyEnu pPropety, object pValue, System.Action<Mirilix.PDF.Annotations.Annotation, AnnotationPropertyEnu, object> pUpdater)
+        public override void UpdateAnnotation(bool pRefresh, AnnotationPropertyEnu pProperty, object pValue, System.Action<Mirilix.PDF.Annotations.Annotation, AnnotationPropertyEnu, object> pUpdater)
         {
 
             if (_targetAnnotation == null)
@@ -89,7 +89,7 @@ namespace Mac.Common
                     _targetAnnotation.Edit();
 
                     // The caller's updater does the actual property write.
-                    pUpdater(_targetAnnotation, pPropety, pValue);
+                    pUpdater(_targetAnnotation, pProperty, pValue);
 
                     // Chooses how to rebuild: all active annotations, both halves of the
                     // cloud-plus pair, or just the target.

@@ -148,7 +148,7 @@ namespace Mac.Common
 
             // The tracking area is rebuilt on every frame change so that it matches the new
             // bounds.
-            NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification, (pNotication) => FrameChanged(pNotication), this);
+            NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification, (pNotification) => FrameChanged(pNotification), this);
         }
 
         public override void DrawRect(CGRect dirtyRect)

@@ -41,7 +41,7 @@ namespace Mirilix.Core.Application.Helpers
         /// <summary>
         /// Lets the user pick files; the completion is given them only when the user confirms.
         /// </summary>
-        void PresentSystemFileBrowser(Func<IEnumerable<FileModel>, Task> pCompletionCommand, string pExtention = null, bool pDMSBrowser = false, bool pIsFromSession = false);
+        void PresentSystemFileBrowser(Func<IEnumerable<FileModel>, Task> pCompletionCommand, string pExtension = null, bool pDMSBrowser = false, bool pIsFromSession = false);
 
         /// <summary>
         /// Shows a web page modally (an OpenID sign-in page), telling onNavigated each page's
