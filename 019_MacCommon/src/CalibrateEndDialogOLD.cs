@@ -93,7 +93,7 @@ namespace Mac.Common
 		}
 		#endregion
 
-		#region Overriden methods
+		#region Overridden methods
 
 		protected override int Width
 		{

@@ -572,7 +572,7 @@ namespace Mac.Common
         }
         #endregion event and delegates
 
-        #region acitons
+        #region actions
         /// <summary>
         /// The selector matches the one given to _nameLabel.Action in CreateUI, so the two names
         /// must stay the same.

@@ -13,7 +13,7 @@ namespace Mac.Common
     /// </summary>
     public class ChangePermissionsSaveSettingsView : NSView
     {
-        #region COnstants
+        #region Constants
 
         const int COMPONENT_HEIGHT = 20;
         const int POPUP_WIDTH = 200;

@@ -12,7 +12,7 @@ namespace Mac.Common
 	/// </summary>
 	public class DocumentPasswordDialog : TextInputDialog
 	{
-		#region Constructurs
+		#region Constructors
 
 		public DocumentPasswordDialog(Document pDoc, PromptPasswordEventArgs e) : base(Resources.StrPasswordRequired)
 		{

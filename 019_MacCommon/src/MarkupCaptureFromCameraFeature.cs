@@ -56,7 +56,7 @@ namespace Mac.Common
 
         #endregion
 
-        #region Interal implementation
+        #region Internal implementation
         /// <summary>
         /// The captured file's extension is fixed by which event fires: stills get ".jpg" and
         /// videos ".mp4".

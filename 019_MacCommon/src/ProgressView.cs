@@ -30,7 +30,7 @@ namespace Mac.Common
 
         #endregion
 
-        #region Intialize
+        #region Initialize
 
         private void Initialize()
         {
