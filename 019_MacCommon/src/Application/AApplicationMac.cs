@@ -400,14 +400,14 @@ namespace Mac.Common.Application
 
 		void m_oDocuments_OnFileAttachmentLaunch(FileAttachment pFileAttachment, FileAttachment.FileAttachmentLaunchMode pLaunchMode)
 		{
-			// Make an instance of the attachment extracter.
-			var attachmentExtracter = new DocumentFileAttachmentExtracter(UtilitiesFactory.Worker.GetSaveOpenUtilities(), this.FindDocumentContext, this.ActivateDocument);
+			// Make an instance of the attachment extractor.
+			var attachmentExtractor = new DocumentFileAttachmentExtractor(UtilitiesFactory.Worker.GetSaveOpenUtilities(), this.FindDocumentContext, this.ActivateDocument);
 
 			switch (pLaunchMode)
 			{
 				// If we're just supposed to save the attachment, run that method.
 				case FileAttachment.FileAttachmentLaunchMode.Save:
-					attachmentExtracter.SaveFileAttachment(pFileAttachment);
+					attachmentExtractor.SaveFileAttachment(pFileAttachment);
 					break;
 				// Don't currently have the ability to both save and open.
 				case FileAttachment.FileAttachmentLaunchMode.SaveAndOpen:
@@ -419,7 +419,7 @@ namespace Mac.Common.Application
 					// needs the user to confirm in a warning that can be suppressed.
 					if (string.Compare(Path.GetExtension(pFileAttachment.FileName), ".pdf", true) == 0)
 					{
-						attachmentExtracter.OpenFileAttachment(pFileAttachment);
+						attachmentExtractor.OpenFileAttachment(pFileAttachment);
 					}
 					else
 					{
@@ -429,7 +429,7 @@ namespace Mac.Common.Application
 							Resources.StrOnlyOpenTrustedFiles,
 							() =>
 							{
-								attachmentExtracter.OpenFileAttachment(pFileAttachment);
+								attachmentExtractor.OpenFileAttachment(pFileAttachment);
 							});
 					}
 					break;

@@ -14,13 +14,13 @@ namespace Mac.Common
 	/// Takes a file attached to a document out of it: saves it where the user chooses, or opens
 	/// it (a PDF as a document of its own, any other file with the system).
 	/// </summary>
-	public class DocumentFileAttachmentExtracter
+	public class DocumentFileAttachmentExtractor
 	{
 		private readonly ISaveOpenUtilities m_oSaveOpenUtilities;
 		private readonly Func<Document, IDocumentContextCore> m_oFindDocumentContext;
 		private readonly Action<Document> m_oActivateDocument;
 
-		public DocumentFileAttachmentExtracter(ISaveOpenUtilities pSaveOpenUtilities, Func<Document, IDocumentContextCore> pFindDocumentContext, Action<Document> pActivateDocument)
+		public DocumentFileAttachmentExtractor(ISaveOpenUtilities pSaveOpenUtilities, Func<Document, IDocumentContextCore> pFindDocumentContext, Action<Document> pActivateDocument)
 		{
 			m_oSaveOpenUtilities = pSaveOpenUtilities;
 			m_oFindDocumentContext = pFindDocumentContext;
