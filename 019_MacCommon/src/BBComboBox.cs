@@ -85,9 +85,7 @@ namespace Mac.Common
 		{
 			CGRect titleFrame = theRect;
 
-			CGRect textFrame = new CGRect(titleFrame.X + 4, (titleFrame.Height - AttributedStringValue.Size.Height) / 2, titleFrame.Width, AttributedStringValue.Size.Height);
-
-			return textFrame;
+			return new CGRect(titleFrame.X + 4, (titleFrame.Height - AttributedStringValue.Size.Height) / 2, titleFrame.Width, AttributedStringValue.Size.Height);
 		}
 
         public override void DrawWithFrame(CGRect cellFrame, NSView inView)

@@ -49,9 +49,7 @@ namespace Mac.Common
 			// Indents the text 4 points and centres it vertically. For example, a 22-point frame
 			// with 16-point text puts the text at y = 3. The y ignores theRect.Y, so it assumes
 			// the frame starts at 0.
-			CGRect textFrame = new CGRect(titleFrame.X + 4, (titleFrame.Height - AttributedStringValue.Size.Height) / 2, titleFrame.Width, AttributedStringValue.Size.Height);
-
-			return textFrame;
+			return new CGRect(titleFrame.X + 4, (titleFrame.Height - AttributedStringValue.Size.Height) / 2, titleFrame.Width, AttributedStringValue.Size.Height);
 		}
 
 		/// <summary>

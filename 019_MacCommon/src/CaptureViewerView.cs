@@ -668,8 +668,7 @@ namespace Mac.Common
                 CGRect frame = theRect;
                 // The title is centred vertically by its measured text height. With a 20-point
                 // frame and 14-point text, y is 3.
-                CGRect newRect = new CGRect(frame.X, (frame.Height - this.AttributedStringValue.Size.Height) / 2, frame.Width, this.AttributedStringValue.Size.Height);
-                return newRect;
+                return new CGRect(frame.X, (frame.Height - this.AttributedStringValue.Size.Height) / 2, frame.Width, this.AttributedStringValue.Size.Height);
             }
 
             public override void DrawInteriorWithFrame(CGRect cellFrame, NSView inView)

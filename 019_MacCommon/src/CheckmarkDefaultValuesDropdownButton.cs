@@ -22,8 +22,7 @@ namespace Mac.Common
 
         protected override NSMenuItem CreateMenuItem(CustomColumnCheckmark.CheckmarkValue pItem)
         {
-            var menu = new NSMenuItem(pItem.ToUIString());
-            return menu;
+            return new NSMenuItem(pItem.ToUIString());
         }
     }
 }

@@ -146,8 +146,7 @@ namespace Mac.Common
 		{
 			get
 			{
-				var buttons = GetButtons();
-				return buttons;
+				return GetButtons();
 			} 
 		}
 

@@ -60,8 +60,7 @@ namespace Mac.Common
             var settings = _container.ComparisonSettingsManager;
             var selectInteraction = new SelectWindowInteraction(_container.InputManager);
             var pickInteraction = new PickPointsInteraction(_container.InputManager);
-            CompareDocumentsViewModel viewModel = new CompareDocumentsViewModel(oldDocPageRangeViewModel, newDocPageRangeViewModel, documentNames, api, engine, settings, selectInteraction, pickInteraction);
-            return viewModel;
+            return new CompareDocumentsViewModel(oldDocPageRangeViewModel, newDocPageRangeViewModel, documentNames, api, engine, settings, selectInteraction, pickInteraction);
         }
 
         /// <summary>

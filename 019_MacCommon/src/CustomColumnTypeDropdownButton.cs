@@ -23,8 +23,7 @@ namespace Mac.Common
         {
             // The label depends on ICustomColumnViewModel.ToString, so changing that changes what
             // the menu shows.
-            var menu = new NSMenuItem(pItem.ToString());
-            return menu;
+            return new NSMenuItem(pItem.ToString());
         }
     }
 }

@@ -52,8 +52,7 @@ namespace Mac.Common
 
         public NSPopUpButton CreateDropdownButton()
         {
-            BBDropdownButton button = new BBDropdownButton();
-            return button;
+            return new BBDropdownButton();
         }
 
         #endregion     

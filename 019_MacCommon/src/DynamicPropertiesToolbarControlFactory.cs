@@ -369,8 +369,7 @@ namespace Mac.Common
 
         private NSView BuildSeparatorControl()
         {
-            var separator = new BBStyledSeparator(Orientation.Vertical);
-            return separator;
+            return new BBStyledSeparator(Orientation.Vertical);
         }
 
         private NSView BuildLocalOrNetworkPDFDocumentInfoControl(LocalOrNetworkPDFDocumentInfoComponent pDocumentInfoComponent)
@@ -1320,8 +1319,7 @@ namespace Mac.Common
         {
             // An image type without a mapping gives a null icon.
             var image = GetImageControlImage(pComponent.Type);
-            var imageView = new DPTImageView(image);
-            return imageView;
+            return new DPTImageView(image);
         }
 
         private ThemedIcon GetImageControlImage(ImageDynamicPropertiesToolbarComponent.ImageType pImageType)
@@ -1666,9 +1664,7 @@ namespace Mac.Common
 
         private static NSStackView CreateToolbarStackView()
         {
-            var stackView = new DynamicStackView();
-
-            return stackView;
+            return new DynamicStackView();
         }
 
         #endregion

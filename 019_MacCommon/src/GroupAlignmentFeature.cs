@@ -62,8 +62,7 @@ namespace Mac.Common
                 // Group-only selections are excluded on top of the commentable checks.
                 bool bGroupable = bCommentable && !aProvider.IsGroupOnly;
                 // With AnnotCount of 1 this is false; 2 or more enables the feature.
-                bool bAnnotate = bGroupable && aProvider.AnnotCount > 1;
-                return bAnnotate;
+                return bGroupable && aProvider.AnnotCount > 1;
             }
         }
 	}

@@ -122,8 +122,7 @@ namespace Mac.Common
                 return null;
 
             // Get the CGImage
-            CGImage nNewImage = PlatformCommon.PlatformCommonUtilities.GetDisabledImage(nImage.CGImage);
-            return nNewImage;
+            return PlatformCommon.PlatformCommonUtilities.GetDisabledImage(nImage.CGImage);
         }
 
         public static NSImage GetSystemFileIcon(String pPath)

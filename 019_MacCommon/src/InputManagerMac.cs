@@ -706,8 +706,7 @@ namespace Mac.Common
 				var currentPoint = NSEvent.CurrentMouseLocation;
 				// Screen to window base, then window to canvas view, rounded to whole pixels.
 				var normalPoint = ActiveDocumentCanvas.DocumentCanvasView.Window.ConvertScreenToBase(currentPoint);
-				var converted = BBPoint.Round(ActiveDocumentCanvas.DocumentCanvasView.ConvertPointFromView(normalPoint, null).ToBBPointF());
-				return converted;
+				return BBPoint.Round(ActiveDocumentCanvas.DocumentCanvasView.ConvertPointFromView(normalPoint, null).ToBBPointF());
 			}
 		}
 

@@ -80,9 +80,7 @@ namespace Mac.Common
 
 			public override NSTableRowView RowViewForItem(NSOutlineView outlineView, NSObject item)
 			{
-				var renderer = new RowView();
-
-				return renderer;
+				return new RowView();
 			}
 		}
 

@@ -574,8 +574,7 @@ namespace Mac.Common
                 // leaves, including empty groups, get RowView.
                 if (node == ProjectsNode)
                 {
-                    var projProps = new PropertiesRowView();
-                    return projProps;
+                    return new PropertiesRowView();
                 }
                 else if (node.Children.Count > 0)
                 {

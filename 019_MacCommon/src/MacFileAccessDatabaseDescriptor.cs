@@ -29,9 +29,7 @@ namespace Mac.Common
 
 				// Path.Combine keeps the relative segment's forward slashes as they are, which
 				// matches the Mac path separator.
-				var location = Path.Combine(preferenceDescriptor.PreferenceLocation, @"Mirilix Software/Redline/RevuDatabase");
-
-				return location;
+				return Path.Combine(preferenceDescriptor.PreferenceLocation, @"Mirilix Software/Redline/RevuDatabase");
 			}
 		}
 

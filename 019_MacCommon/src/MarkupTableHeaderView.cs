@@ -143,8 +143,7 @@ namespace Mac.Common
 			pColumn.DrawHeader(graphics, pAnnotation, new BBRectangleF(0, 0, pWidth, height), string.Empty);
 
 			var imageRef = (graphics.RawGraphics as CGBitmapContext).ToImage();
-			NSImage drawing = new NSImage(imageRef, new CGSize(pWidth, height));
-			return drawing;
+			return new NSImage(imageRef, new CGSize(pWidth, height));
 		}
 	}
 }

@@ -49,8 +49,7 @@ namespace Mac.Common
 
             var typesA = Annotations.Select(ann => ann.TYPE);
             var typesB = pAnnotations.Select(ann => ann.TYPE);
-            var same = !typesA.Except(typesB).Any() && !typesB.Except(typesA).Any();
-            return same;
+            return !typesA.Except(typesB).Any() && !typesB.Except(typesA).Any();
         }
     }
 }

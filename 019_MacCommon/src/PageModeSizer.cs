@@ -19,9 +19,7 @@ namespace Mac.Common
         {
             get
             {
-                var oDocumentContext = m_oDocumentContext.GetTarget();
-
-                return oDocumentContext;
+                return m_oDocumentContext.GetTarget();
             }
         }
 

@@ -43,8 +43,7 @@ namespace Mac.Common
             public override NSView GetViewForItem (NSTableView tableView, NSTableColumn tableColumn, nint row)
             {
                 DisplayablePendingItem pItem = ViewModel.PendingList[(int)row];
-                PendingCell pCell = new PendingCell (pItem);
-                return pCell;
+                return new PendingCell (pItem);
             }
 
             public override nfloat GetRowHeight(NSTableView tableView, nint row)

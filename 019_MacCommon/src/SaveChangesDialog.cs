@@ -53,8 +53,7 @@ namespace Mac.Common
                 // so the No button is created here lazily.
                 CreateNoButton();
 
-                List<NSButton> buttons = new List<NSButton> {OKButton, NoButton, CancelButton};
-                return buttons;
+                return new List<NSButton> {OKButton, NoButton, CancelButton};
             }
         }
 

@@ -588,8 +588,7 @@ namespace Mac.Common
         private NSMenuItem GetSubItem(string pMenu, string pSubItem)
         {
             var menu = NSApplication.SharedApplication.MainMenu.ItemWithTitle(pMenu);
-            NSMenuItem subitem = GetItemByName(menu, pSubItem);
-            return subitem;
+            return GetItemByName(menu, pSubItem);
         }
 
         #region Feature Methods
@@ -947,8 +946,7 @@ namespace Mac.Common
         private NSMenuItem GetItemByName(NSMenuItem pMenu, string pTitle)
         {
             // Returns null when nothing matches, and every caller checks for that.
-            NSMenuItem returnVal = (pMenu.Submenu.ItemArray().Where(i => i.Title.Contains(pTitle))).FirstOrDefault();
-            return returnVal;
+            return (pMenu.Submenu.ItemArray().Where(i => i.Title.Contains(pTitle))).FirstOrDefault();
         }
         #endregion
 
