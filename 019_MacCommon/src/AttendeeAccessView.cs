@@ -223,7 +223,7 @@ namespace Mac.Common
         [Export("Add")]
         protected virtual void Add()
         {
-            ((ICommand)VieWModel.AddAttendeeCommand).Execute(null);
+            VieWModel.AddAttendeeCommand.Execute(null);
         }
 
         private void RestrictAttendeesChecked(object sender, EventArgs e)
@@ -240,7 +240,7 @@ namespace Mac.Common
         /// </summary>
         public void SaveChanges()
         {
-            ((ICommand)VieWModel.UpdateAttendeesCommand).Execute(null);
+            VieWModel.UpdateAttendeesCommand.Execute(null);
         }
 
         #endregion

@@ -95,7 +95,7 @@ namespace Mac.Common
 
             // The token is kept so that UnHookEvents can remove exactly this observer.
             _frameChangedObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSView.FrameChangedNotification,
-                FrameChanged, (NSView)this);
+                FrameChanged, this);
 
             // These static events outlive the view. UnHookEvents must detach them, or the view
             // stays referenced.

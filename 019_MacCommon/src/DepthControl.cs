@@ -46,7 +46,7 @@ namespace Mac.Common
             // Append -8 to width due to inaccurate spacing calculations, see VerticalScaleControl layout
             DepthLabel = new BBLabelWithTextField(A.StrDepthColon, new DarkControlFactory(), MeasurementsTab.LABEL_WIDTH - 8, false, 8, false);
             DepthLabel.StringValue = PlatAppMac.Core.MeasurementManager.Depth.ToString();
-            ((NSTextField)DepthLabel.Label).TextColor = NSColor.White;
+            DepthLabel.Label.TextColor = NSColor.White;
             DepthLabel.TextField.EditingEnded += HandleEditingEnded;
             DepthLabel.TextField.EditingBegan += HandleEditingBegan;
 

@@ -1341,7 +1341,7 @@ namespace Mac.Common
             if (!_controlCache.TryGetViewForComponent(pInsertPageComponent, out button))
             {
                 button = new InvertibleIconButton(new ThemedIcon(ResourcesMac.DocumentInsertBlankPageDark, ResourcesMac.DocumentInsertBlankPageLight));
-                var feature = _featureManager["Document.InsertBlankPageNoDialog"] as AFeature;
+                var feature = _featureManager["Document.InsertBlankPageNoDialog"];
                 // Attached only at creation for the same reason as the security button: cached
                 // reuse must not add duplicate handlers.
                 button.Activated += feature.Execute;
@@ -1391,7 +1391,7 @@ namespace Mac.Common
                 // active document when it runs, not when the view is built.
                 countStyleView = new CountStyleView(() =>
                 {
-                    (((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
+                    (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
                 });
                 _controlCache.AddToCache(pCountComponent, countStyleView);
             }
@@ -1571,7 +1571,7 @@ namespace Mac.Common
 
             void ButtonActivatedCallback()
             {
-                (((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
+                (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
             }
         }
 

@@ -128,7 +128,7 @@ namespace Mac.Common
 
 				MainThreadInvoker.ExecuteOnMainThread(() =>
 				{
-					AApplicationMac.Core.ShowErrorAlert(Resources.StrFileError, string.Format(Resources.StrFileEditedOutsideRevu, (object)Document.FileName));
+					AApplicationMac.Core.ShowErrorAlert(Resources.StrFileError, string.Format(Resources.StrFileEditedOutsideRevu, Document.FileName));
 
 					// There shouldn't be any unsaved changes, so any editing was done external to Revu
 					// At this point we have no way to save Revu's edits to the external file so we're going to abort the current

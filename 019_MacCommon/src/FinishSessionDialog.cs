@@ -118,11 +118,11 @@ namespace Mac.Common
         }
         private async void OpenReportPathSelector(object sender, EventArgs e)
         {
-            ((ICommand)ViewModel.SelectReportPath).Execute(null);
+            ViewModel.SelectReportPath.Execute(null);
         }
         private async void OpenFolderPathSelector(object sender, EventArgs e)
         {
-            ((ICommand)ViewModel.SelectOutputFolder).Execute(null);
+            ViewModel.SelectOutputFolder.Execute(null);
         }
         /// <summary>
         /// Despite the name, this sets the save folder, because it is wired to the first item of

@@ -24,7 +24,7 @@ namespace Mac.Common
             AnnotationFlipperFactory f = new AnnotationFlipperFactory();
             // The flipper works on the active document context with the shared batch annotation
             // manager, mirroring in the direction set for this instance.
-            var flipper = f.CreateFlipper((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext, Mirilix.Framework.Redline.Core.BatchAnnotationManager, _mirrorMode);
+            var flipper = f.CreateFlipper(AApplicationMac.Core.ActiveDocumentContext, Mirilix.Framework.Redline.Core.BatchAnnotationManager, _mirrorMode);
             flipper.Mirror();
         }
 

@@ -169,7 +169,7 @@ namespace Mac.Common
 			// Name editing follows the model's CanChangeName; the field still shows the name when
 			// disabled.
 			SessionNameField.Enabled = ViewModel.Model.CanChangeName ();
-			((NSTextField)SessionNameField.Label).TextColor = NSColor.Black;
+			SessionNameField.Label.TextColor = NSColor.Black;
 			SessionNameField.StringValue = ViewModel.SessionName;
 			// Pushes each edit straight to the view model, so it holds the typed name without a
 			// separate commit step.
@@ -182,7 +182,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, SessionNameField, 20);
 
 			SessionIdField = new BBLabelWithTextField(pLabelList[1], controlFactory, _labelWidth, false);
-			((NSTextField)SessionIdField.Label).TextColor = NSColor.Black;
+			SessionIdField.Label.TextColor = NSColor.Black;
 			SessionIdField.StringValue = ViewModel.SessionID;
 			SessionIdField.Editable = false;
 			AddSubview (SessionIdField);
@@ -190,7 +190,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, SessionIdField, NON_EDITABLE_HEIGHT);
 
 			TotalUsers = new BBLabelWithTextField(pLabelList[2], controlFactory, _labelWidth, false);
-			((NSTextField)TotalUsers.Label).TextColor = NSColor.Black;
+			TotalUsers.Label.TextColor = NSColor.Black;
 			TotalUsers.StringValue = ViewModel.TotalUsers.ToString();
 			TotalUsers.Editable = false;
 			AddSubview(TotalUsers);
@@ -198,7 +198,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, TotalUsers, NON_EDITABLE_HEIGHT);
 
 			TotalFiles = new BBLabelWithTextField(pLabelList[3], controlFactory, _labelWidth, false);
-			((NSTextField)TotalFiles.Label).TextColor = NSColor.Black;
+			TotalFiles.Label.TextColor = NSColor.Black;
 			TotalFiles.StringValue = ViewModel.TotalFiles.ToString();
 			TotalFiles.Editable = false;
 			AddSubview(TotalFiles);
@@ -206,7 +206,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, TotalFiles, NON_EDITABLE_HEIGHT);
 
 			TotalFolders = new BBLabelWithTextField (pLabelList [4], controlFactory, _labelWidth, false);
-			((NSTextField)TotalFolders.Label).TextColor = NSColor.Black;
+			TotalFolders.Label.TextColor = NSColor.Black;
 			TotalFolders.StringValue = ViewModel.TotalFolders.ToString ();
 			TotalFolders.Editable = false;
 			AddSubview (TotalFolders);
@@ -214,7 +214,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, TotalFolders, NON_EDITABLE_HEIGHT);
 
 			TotalSpace = new BBLabelWithTextField(pLabelList[5], controlFactory, _labelWidth, false);
-			((NSTextField)TotalSpace.Label).TextColor = NSColor.Black;
+			TotalSpace.Label.TextColor = NSColor.Black;
 			TotalSpace.StringValue = ViewModel.TotalSpace;
 			TotalSpace.Editable = false;
 			AddSubview(TotalSpace);
@@ -222,7 +222,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, TotalSpace, NON_EDITABLE_HEIGHT);
 
 			CreationDateField = new BBLabelWithTextField(pLabelList[6], controlFactory, _labelWidth, false);
-			((NSTextField)CreationDateField.Label).TextColor = NSColor.Black;
+			CreationDateField.Label.TextColor = NSColor.Black;
 			CreationDateField.StringValue = ViewModel.CreatedDate;
 			CreationDateField.Editable = false;
 			AddSubview(CreationDateField);
@@ -230,7 +230,7 @@ namespace Mac.Common
 			ConstraintUtilities.ApplyHeightConstraint (this, CreationDateField, NON_EDITABLE_HEIGHT);
 
 			VersionField = new BBLabelWithTextField(pLabelList[7], controlFactory, _labelWidth, false);
-			((NSTextField)VersionField.Label).TextColor = NSColor.Black;
+			VersionField.Label.TextColor = NSColor.Black;
 			VersionField.StringValue = ViewModel.Version;
 			VersionField.Editable = false;
 			AddSubview(VersionField);

@@ -38,7 +38,7 @@ namespace Mac.Common
             // stands in and the column is treated as unfiltered.
             var _oFilterInfo = AApplicationBase.Core.ActiveDocumentContext != null
                                         ? AApplicationBase.Core.MarkupList.GetMarkupFilterInfo(
-                                            (IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext)
+                                            AApplicationBase.Core.ActiveDocumentContext)
                                         : new MarkupFilterInfo(0);
 
             CGContext _oContext = NSGraphicsContext.CurrentContext.GraphicsPort;

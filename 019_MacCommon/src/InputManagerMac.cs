@@ -91,7 +91,7 @@ namespace Mac.Common
 			{
 				// Only the latest event is kept; its location becomes the zoom anchor when the
 				// timer fires.
-				_pinchEvent = (NSEvent)theEvent;
+				_pinchEvent = theEvent;
 				// Magnifications are summed, e.g. 0.02 + 0.03 + 0.05 gives one zoom of 0.10. The
 				// total is reset only after it is applied.
 				_pinchMagnification += theEvent.Magnification;

@@ -25,8 +25,7 @@ namespace Mac.Common
 		/// </summary>
 		public bool Equals(ILineStyleModel other)
 		{
-			var lineStyle = other as ILineStyleModel;
-			return lineStyle != null && (string.Equals(lineStyle.Name, Name) && Equals(lineStyle.Data, Data));
+			return other != null && (string.Equals(other.Name, Name) && Equals(other.Data, Data));
 		}
 	}
 }

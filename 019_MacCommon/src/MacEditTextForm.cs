@@ -467,7 +467,7 @@ namespace Mac.Common
 			{
 				// Restyles the range that was edited, reaching one character back unless the caret
 				// is at the very start.
-				int indexAdjustment = (int)(SelectedRange.Location > 0 ? 1 : 0);
+				int indexAdjustment = SelectedRange.Location > 0 ? 1 : 0;
 				var range = new NSRange(SelectedRange.Location - indexAdjustment, SelectedRange.Length + indexAdjustment);
 				SetStyleForRange(range);
 			}

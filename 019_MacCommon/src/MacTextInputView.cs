@@ -51,7 +51,7 @@ namespace Mac.Common
 			Shadow = shadow;
 			m_oTextView = new TextView(pFrame, this);
 			EditRichText = pInteraction;
-			if (((IDocumentCanvasCore)EditRichText.DocumentCanvas).DocumentContext.Document.IsStamp)
+			if (EditRichText.DocumentCanvas.DocumentContext.Document.IsStamp)
 			{
 				// The dynamic text button exists only when the document is a stamp; the Frame
 				// setter relies on it being null otherwise.
@@ -288,14 +288,14 @@ namespace Mac.Common
 			base.KeyUp(e);
 			// The on-screen frame is converted back into document space after each key, so
 			// PDFTextArea follows the box as it grows.
-			m_oParent.PDFTextArea = ((IDocumentCanvasCore)EditRichText.DocumentCanvas).ScreenToPDF(Frame.ToBBRectF());
+			m_oParent.PDFTextArea = EditRichText.DocumentCanvas.ScreenToPDF(Frame.ToBBRectF());
 		}
 
 		public override bool BecomeFirstResponder()
 		{
 			// The box is resized to fit the current text before focus is taken.
 			Frame = _textDelegate.GetAdjustedFreeTextSize(this, GetText());
-			m_oParent.PDFTextArea = ((IDocumentCanvasCore)EditRichText.DocumentCanvas).ScreenToPDF(Frame.ToBBRectF());
+			m_oParent.PDFTextArea = EditRichText.DocumentCanvas.ScreenToPDF(Frame.ToBBRectF());
 			return base.BecomeFirstResponder();
 		}
 

@@ -188,7 +188,7 @@ namespace Mac.Common
         {
 			// The group member is found in the outline and becomes the only entry in the group
 			// selection before the primary annotation switches to it.
-			var path = this.MarkupList.MarkupNodes.FindPath((Annotation)pAnnotation, true);
+			var path = this.MarkupList.MarkupNodes.FindPath(pAnnotation, true);
 			if (path != null)
             {
 		        var node = this.MarkupList.MarkupNodes.GetChildNode(path);
@@ -378,7 +378,7 @@ namespace Mac.Common
 
             // Check is offered when all active markups are unchecked or mixed, and Uncheck when all
             // are checked or mixed. A mixed selection shows both.
-            CheckState checkable = AApplicationMac.Core.AnnotationPropertyManager.GetCheckState(((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).ActiveAnnotations);
+            CheckState checkable = AApplicationMac.Core.AnnotationPropertyManager.GetCheckState(AApplicationMac.Core.ActiveDocumentContext.ActiveAnnotations);
             if (checkable == CheckState.Unchecked || checkable == CheckState.Indeterminate)
 			{
                 items.Add(itemCheck);
@@ -1704,7 +1704,7 @@ namespace Mac.Common
 				if (!table.SelectingActiveAnnotations && !table.IgnoreSelectionChange)
 				{
 					this.JumpToSelection(table);
-				    (((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas).Refresh();
+				    (AApplicationBase.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas).Refresh();
 				}
 
                 // OnRowSelected fires for every selection change, including ones that are ignored
@@ -1857,10 +1857,10 @@ namespace Mac.Common
 
 				if (annots.Count > 0)
 				{
-                    ((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).JumpToMarkup(annots[0]);
+                    AApplicationBase.Core.ActiveDocumentContext.JumpToMarkup(annots[0]);
 				}
 
-                ((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).SelectAnnotations(annots);
+                AApplicationBase.Core.ActiveDocumentContext.SelectAnnotations(annots);
 			}
 		}   
     }

@@ -38,7 +38,7 @@ namespace Mac.Common
 		{
 			if (AApplicationBase.Core.ActiveDocumentContext != null)
 			{
-				var info = MarkupTable.MarkupList.GetMarkupFilterInfo((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext);
+				var info = MarkupTable.MarkupList.GetMarkupFilterInfo(AApplicationBase.Core.ActiveDocumentContext);
 				if (info.FilteringEnabled)
 				{
 					// The event location is in window coordinates; passing null converts from the

@@ -72,7 +72,7 @@ namespace Mac.Common
 			switch (tableColumn.Identifier)
 			{
 				case OverlayViewModel.DOCUMENT:
-					return new BBLabel(Path.GetFileNameWithoutExtension(((PageRangeDocItem)dli).FileName));
+					return new BBLabel(Path.GetFileNameWithoutExtension(dli.FileName));
 				case OverlayViewModel.COLOR:
 					return CreateColorWell(NSColor.FromCGColor(dli.LayerColor.ToCGColor()));
 				case OverlayViewModel.PAGES:

@@ -27,7 +27,7 @@ namespace Mac.Common
         /// </summary>
         protected override void FeatureHandler(object sender, EventArgs e)
         {
-            ((CheckScaleModel)ScaleCheckerFactory.CreateAllPages()).CheckScale(true);
+            ScaleCheckerFactory.CreateAllPages().CheckScale(true);
         }
 
         public override bool Enabled

@@ -295,7 +295,7 @@ namespace Mac.Common
 					return;
 				}
 
-				pasteArgsList.Add(new PasteArgs(selViewItem.Parent as ProjectFolderNode, selViewItem));
+				pasteArgsList.Add(new PasteArgs(selViewItem.Parent, selViewItem));
 			}
 
 			// CanExecute gets the same list as Execute, so the command decides for the whole
@@ -761,7 +761,7 @@ namespace Mac.Common
             var pasteArgsList = new List<PasteArgs>();
             foreach (var node in treeItems)
             {
-                var pasteArgs = new PasteArgs(node.Parent as ProjectFolderNode, node as ProjectFileTreeViewItem);
+                var pasteArgs = new PasteArgs(node.Parent, node);
                 pasteArgsList.Add(pasteArgs);
             }
 
@@ -1485,11 +1485,11 @@ namespace Mac.Common
                 // plain file dialog.
                 if(fileNode.InSession)
                 {
-                    popups = new FileInSessionPropertiesArgs((ProjectFileTreeViewItem)fileNode);
+                    popups = new FileInSessionPropertiesArgs(fileNode);
                 }
                 else
                 {
-                    popups = new FilePropertiesArgs(fileNode as ProjectFileNode);
+                    popups = new FilePropertiesArgs(fileNode);
                 }
                 pViewModel.PresentPropertiesCommand.Execute(popups);
             });

@@ -44,7 +44,7 @@ namespace Mac.Common
 				MainThreadInvoker.ExecuteOnMainThread (() => {
 					m_oInteraction.DrawFlash = false;
 					m_oInteraction.FlashDrawn = false;
-					((IDocumentContextCore) AApplicationBase.Core.ActiveDocumentContext)
+					AApplicationBase.Core.ActiveDocumentContext
 						.DocumentCanvas.Refresh ();
 				});
 			}
@@ -55,7 +55,7 @@ namespace Mac.Common
 			if (AApplicationBase.Core.ActiveDocumentContext != null) {
 				MainThreadInvoker.ExecuteOnMainThread (() => {
 					m_oInteraction.DrawFlash = true;
-					((IDocumentContextCore) AApplicationBase.Core.ActiveDocumentContext)
+					AApplicationBase.Core.ActiveDocumentContext
 						.DocumentCanvas.Refresh ();
 				});
 			}

@@ -408,7 +408,7 @@ namespace Mac.Common
             // returns is shown.
             m_oContextMenu = oMenu;
 
-            return ((oMenu as NativeContextMenu).Menu as NSMenu);
+            return (oMenu as NativeContextMenu).Menu;
         }
 
         public override void MouseDragged(NSEvent theEvent)
