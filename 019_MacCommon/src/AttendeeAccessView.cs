@@ -25,13 +25,13 @@ namespace Mac.Common
         public AttendeeAccessView(AttendeeAccessViewModel pViewModel)
         {
             TranslatesAutoresizingMaskIntoConstraints = false;
-            VieWModel = pViewModel;
+            ViewModel = pViewModel;
             // These handlers are subscribed before SetupUI, so they can run while the view is
             // still being built; the button-enabling handler relies on AllowButton and DenyButton
             // being set.
-            VieWModel.PropertyChanged += VieWModel_PropertyChanged;
-            VieWModel.AllowAccessCommand.CanExecuteChanged += VieWModel_AllowAccessCommand_CanExecuteChanged;
-            VieWModel.DenyAccessCommand.CanExecuteChanged += VieWModel_DenyAccessCommand_CanExecuteChanged;
+            ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            ViewModel.AllowAccessCommand.CanExecuteChanged += ViewModel_AllowAccessCommand_CanExecuteChanged;
+            ViewModel.DenyAccessCommand.CanExecuteChanged += ViewModel_DenyAccessCommand_CanExecuteChanged;
 
             SetupUI();
         }
@@ -48,7 +48,7 @@ namespace Mac.Common
 
         #region Private Properties
 
-        public AttendeeAccessViewModel VieWModel
+        public AttendeeAccessViewModel ViewModel
         {
             get;
             private set;
@@ -91,7 +91,7 @@ namespace Mac.Common
         private void SetupUI()
         {
             NativeControlFactory nativeControlFactory = new NativeControlFactory();
-            RestrictAttendeesCheckbox = new CheckmarkLabelView(Resources.StrRestrictAttendees, VieWModel.RestrictAttendees, RestrictAttendeesChecked, nativeControlFactory);
+            RestrictAttendeesCheckbox = new CheckmarkLabelView(Resources.StrRestrictAttendees, ViewModel.RestrictAttendees, RestrictAttendeesChecked, nativeControlFactory);
             RestrictAttendeesCheckbox.TranslatesAutoresizingMaskIntoConstraints = false;
             AddSubview(RestrictAttendeesCheckbox);
             // The checkbox takes the full width of this view, sits at the top and has a fixed
@@ -130,7 +130,7 @@ namespace Mac.Common
             AttendeesTable.TableView.AddColumn(accessColumn);
             // Column identifiers are what the table source uses to pick which value to show in
             // each cell.
-            AttendeesTable.TableView.Source = new AttendeeAccessTableSource(VieWModel);
+            AttendeesTable.TableView.Source = new AttendeeAccessTableSource(ViewModel);
             AttendeesTable.SetButtons(CreateButtons());
 
         }
@@ -155,7 +155,7 @@ namespace Mac.Common
 
         #region Event Handlers
         
-        private void VieWModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {
@@ -171,7 +171,7 @@ namespace Mac.Common
             }
         }
 
-        private void VieWModel_DenyAccessCommand_CanExecuteChanged(object sender, EventArgs e)
+        private void ViewModel_DenyAccessCommand_CanExecuteChanged(object sender, EventArgs e)
         {
             EnableDisableButtons();
         }
@@ -182,11 +182,11 @@ namespace Mac.Common
         /// </summary>
         private void EnableDisableButtons()
         {
-            DenyButton.Enabled = VieWModel.DenyAccessCommand.CanExecute(null);
-            AllowButton.Enabled = VieWModel.AllowAccessCommand.CanExecute(null);
+            DenyButton.Enabled = ViewModel.DenyAccessCommand.CanExecute(null);
+            AllowButton.Enabled = ViewModel.AllowAccessCommand.CanExecute(null);
         }
 
-        private void VieWModel_AllowAccessCommand_CanExecuteChanged(object sender, EventArgs e)
+        private void ViewModel_AllowAccessCommand_CanExecuteChanged(object sender, EventArgs e)
         {
             EnableDisableButtons();
         }
@@ -207,13 +207,13 @@ namespace Mac.Common
         [Export("Allow")]
         private void Allow()
         {
-            VieWModel.AllowAccessCommand.Execute(null);
+            ViewModel.AllowAccessCommand.Execute(null);
         }
 
         [Export("Deny")]
         private void Deny()
         {
-            VieWModel.DenyAccessCommand.Execute(null);
+            ViewModel.DenyAccessCommand.Execute(null);
         }
 
         /// <summary>
@@ -223,12 +223,12 @@ namespace Mac.Common
         [Export("Add")]
         protected virtual void Add()
         {
-            VieWModel.AddAttendeeCommand.Execute(null);
+            ViewModel.AddAttendeeCommand.Execute(null);
         }
 
         private void RestrictAttendeesChecked(object sender, EventArgs e)
         {
-            VieWModel.RestrictAttendees = RestrictAttendeesCheckbox.State;
+            ViewModel.RestrictAttendees = RestrictAttendeesCheckbox.State;
         }
 
         #endregion
@@ -240,7 +240,7 @@ namespace Mac.Common
         /// </summary>
         public void SaveChanges()
         {
-            VieWModel.UpdateAttendeesCommand.Execute(null);
+            ViewModel.UpdateAttendeesCommand.Execute(null);
         }
 
         #endregion

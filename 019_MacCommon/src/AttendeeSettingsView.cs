@@ -55,7 +55,7 @@ namespace Mac.Common
 			[Export("AddGroupsAction")]
 			protected virtual void AddGroupsAction()
 			{
-				VieWModel.GroupCommand.Execute(null);
+				ViewModel.GroupCommand.Execute(null);
 			}
 
 
@@ -65,7 +65,7 @@ namespace Mac.Common
 			/// </summary>
 			protected override void Add()
 			{
-				VieWModel.AddEmailCommand.Execute(null);
+				ViewModel.AddEmailCommand.Execute(null);
 			}
 		}
 	}
