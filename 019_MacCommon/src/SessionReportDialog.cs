@@ -377,38 +377,38 @@ namespace Mac.Common
 		{
 			// Each cell's action selector must match an [Export] name, or toggling it is never
 			// delivered.
-			this.TypeButtons.Cells[0].Title = Mirilix.Apple.Resources.Resources.StrRecordSummary;
-			this.TypeButtons.Cells[0].Action = new Selector("Summary");
+			this.TypeButtons.Cells[Pick.TYPE_SUMMARY].Title = Mirilix.Apple.Resources.Resources.StrRecordSummary;
+			this.TypeButtons.Cells[Pick.TYPE_SUMMARY].Action = new Selector("Summary");
 
-			this.TypeButtons.Cells[1].Title = Mirilix.Apple.Resources.Resources.StrCombineFileReport;
-			this.TypeButtons.Cells[1].Action = new Selector("Combine");
+			this.TypeButtons.Cells[Pick.TYPE_COMBINE].Title = Mirilix.Apple.Resources.Resources.StrCombineFileReport;
+			this.TypeButtons.Cells[Pick.TYPE_COMBINE].Action = new Selector("Combine");
 		}
 
 		private void SetupOptions()
 		{
-			this.OptionsButtons.Cells[0].Title = Mirilix.Apple.Resources.Resources.StrIncludeAttendeesList;
-			this.OptionsButtons.Cells[0].Action = new Selector("Attendees");
+			this.OptionsButtons.Cells[Pick.OPTIONS_ATTENDEES].Title = Mirilix.Apple.Resources.Resources.StrIncludeAttendeesList;
+			this.OptionsButtons.Cells[Pick.OPTIONS_ATTENDEES].Action = new Selector("Attendees");
 
-			this.OptionsButtons.Cells[1].Title = Mirilix.Apple.Resources.Resources.StrIncludeDocumentList;
-			this.OptionsButtons.Cells[1].Action = new Selector("Documents");
+			this.OptionsButtons.Cells[Pick.OPTIONS_DOCUMENTS].Title = Mirilix.Apple.Resources.Resources.StrIncludeDocumentList;
+			this.OptionsButtons.Cells[Pick.OPTIONS_DOCUMENTS].Action = new Selector("Documents");
 
-			this.OptionsButtons.Cells[2].Title = Mirilix.Apple.Resources.Resources.StrIncludeFilteredRecordItems;
-			this.OptionsButtons.Cells[2].Action = new Selector("Filtered");
+			this.OptionsButtons.Cells[Pick.OPTIONS_FILTERED].Title = Mirilix.Apple.Resources.Resources.StrIncludeFilteredRecordItems;
+			this.OptionsButtons.Cells[Pick.OPTIONS_FILTERED].Action = new Selector("Filtered");
 		}
 
 		private void SetupColumns()
 		{
-			this.ColumnsButtons.Cells[0].Title = Mirilix.Apple.Resources.Resources.StrDate;
-			this.ColumnsButtons.Cells[0].Action = new Selector("Date");
+			this.ColumnsButtons.Cells[Pick.COLUMN_DATE].Title = Mirilix.Apple.Resources.Resources.StrDate;
+			this.ColumnsButtons.Cells[Pick.COLUMN_DATE].Action = new Selector("Date");
 
-			this.ColumnsButtons.Cells[1].Title = Mirilix.Apple.Resources.Resources.StrTime;
-			this.ColumnsButtons.Cells[1].Action = new Selector("Time");
+			this.ColumnsButtons.Cells[Pick.COLUMN_TIME].Title = Mirilix.Apple.Resources.Resources.StrTime;
+			this.ColumnsButtons.Cells[Pick.COLUMN_TIME].Action = new Selector("Time");
 
-			this.ColumnsButtons.Cells[2].Title = Mirilix.Apple.Resources.Resources.StrDocument;
-			this.ColumnsButtons.Cells[2].Action = new Selector("Document");
+			this.ColumnsButtons.Cells[Pick.COLUMN_DOCUMENT].Title = Mirilix.Apple.Resources.Resources.StrDocument;
+			this.ColumnsButtons.Cells[Pick.COLUMN_DOCUMENT].Action = new Selector("Document");
 
-			this.ColumnsButtons.Cells[3].Title = Mirilix.Apple.Resources.Resources.StrPage;
-			this.ColumnsButtons.Cells[3].Action = new Selector("Page");
+			this.ColumnsButtons.Cells[Pick.COLUMN_PAGE].Title = Mirilix.Apple.Resources.Resources.StrPage;
+			this.ColumnsButtons.Cells[Pick.COLUMN_PAGE].Action = new Selector("Page");
 		}
 
 		//
@@ -440,14 +440,14 @@ namespace Mac.Common
 
 			// Cell states are set directly; doing so does not fire the actions, so the view model
 			// stays unchanged while loading.
-			this.OptionsButtons.Cells[0].State = this._viewModel.IncludeAttendeesList ? NSCellStateValue.On : NSCellStateValue.Off;
-			this.OptionsButtons.Cells[1].State = this._viewModel.IncludeDocumentsList ? NSCellStateValue.On : NSCellStateValue.Off;
-			this.OptionsButtons.Cells[2].State = this._viewModel.IncludeFilteredRecordItems ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.OptionsButtons.Cells[Pick.OPTIONS_ATTENDEES].State = this._viewModel.IncludeAttendeesList ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.OptionsButtons.Cells[Pick.OPTIONS_DOCUMENTS].State = this._viewModel.IncludeDocumentsList ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.OptionsButtons.Cells[Pick.OPTIONS_FILTERED].State = this._viewModel.IncludeFilteredRecordItems ? NSCellStateValue.On : NSCellStateValue.Off;
 
-			this.ColumnsButtons.Cells[0].State = this._viewModel.IncludeDateColumn ? NSCellStateValue.On : NSCellStateValue.Off;
-			this.ColumnsButtons.Cells[1].State = this._viewModel.IncludeTimeColumn ? NSCellStateValue.On : NSCellStateValue.Off;
-			this.ColumnsButtons.Cells[2].State = this._viewModel.IncludeDocumentColumn ? NSCellStateValue.On : NSCellStateValue.Off;
-			this.ColumnsButtons.Cells[3].State = this._viewModel.IncludePageColumn ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.ColumnsButtons.Cells[Pick.COLUMN_DATE].State = this._viewModel.IncludeDateColumn ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.ColumnsButtons.Cells[Pick.COLUMN_TIME].State = this._viewModel.IncludeTimeColumn ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.ColumnsButtons.Cells[Pick.COLUMN_DOCUMENT].State = this._viewModel.IncludeDocumentColumn ? NSCellStateValue.On : NSCellStateValue.Off;
+			this.ColumnsButtons.Cells[Pick.COLUMN_PAGE].State = this._viewModel.IncludePageColumn ? NSCellStateValue.On : NSCellStateValue.Off;
 		}
 
 		private void LoadType()
@@ -457,12 +457,12 @@ namespace Mac.Common
 			switch (this._viewModel.ReportType)
 			{
 				case ReportTypeEnum.Summary:
-					this.TypeButtons.Cells[0].State = NSCellStateValue.On;
-					this.TypeButtons.Cells[1].State = NSCellStateValue.Off;
+					this.TypeButtons.Cells[Pick.TYPE_SUMMARY].State = NSCellStateValue.On;
+					this.TypeButtons.Cells[Pick.TYPE_COMBINE].State = NSCellStateValue.Off;
 					break;
 				case ReportTypeEnum.Combine:
-					this.TypeButtons.Cells[1].State = NSCellStateValue.On;
-					this.TypeButtons.Cells[0].State = NSCellStateValue.Off;
+					this.TypeButtons.Cells[Pick.TYPE_COMBINE].State = NSCellStateValue.On;
+					this.TypeButtons.Cells[Pick.TYPE_SUMMARY].State = NSCellStateValue.Off;
 					break;
 			}
 		}

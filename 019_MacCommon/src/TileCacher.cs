@@ -145,7 +145,7 @@ namespace Mac.Common
 		{
 			// Tile coordinates times TILE_LENGTH give the pixel rectangle, e.g. (1, 2) covers x
 			// 2048..4096 and y 4096..6144.
-			var rect = new BBRectangleF(pPoint.X * 2048, pPoint.Y * 2048, 2048, 2048);
+			var rect = new BBRectangleF(pPoint.X * Tile.TILE_LENGTH, pPoint.Y * Tile.TILE_LENGTH, Tile.TILE_LENGTH, Tile.TILE_LENGTH);
 			var context = new PDFGraphicsCG(m_oGraphicsFactory);
 
 			var pages = pContext.GetFitPages((int)rect.Height);
