@@ -37,10 +37,10 @@ namespace Mac.Common
         /// the standard template; Help only reaches 8 after UpdateMenu inserts Document, Markup and
         /// Measure at 5 to 7.
         /// </summary>
-        public const int APPLICATION_MENU_ITEM_IDEX = 0;
-        public const int FILE_MENU_ITEM_IDEX = 1;
-        public const int EDIT_MENU_ITEM_IDEX = 2;
-        public const int HELP_MENU_ITEM_IDEX = 8;
+        public const int APPLICATION_MENU_ITEM_INDEX = 0;
+        public const int FILE_MENU_ITEM_INDEX = 1;
+        public const int EDIT_MENU_ITEM_INDEX = 2;
+        public const int HELP_MENU_ITEM_INDEX = 8;
 
         #endregion
 
@@ -97,7 +97,7 @@ namespace Mac.Common
         /// <summary>
         /// Order matters. Titles are translated before the File, Edit, View, Window and Help menus
         /// are looked up by their translated names. Document, Markup and Measure are then inserted
-        /// at fixed positions 5, 6 and 7, which puts Help at position 8 as HELP_MENU_ITEM_IDEX
+        /// at fixed positions 5, 6 and 7, which puts Help at position 8 as HELP_MENU_ITEM_INDEX
         /// expects. Calling this more than once adds the new menus and event subscriptions a second
         /// time.
         /// </summary>
@@ -173,12 +173,12 @@ namespace Mac.Common
         private void SetupFileMenu()
         {
             RemoveSubItem(StrFile, "Page Setup...");
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Print", GetPrintSelector(), StrPrint);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "New", GetNewDocSelector(), StrFeatureNew);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Close", GetCloseTabSelector(), StrClose);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Open", GetOpenDocSelector(), StrOpen);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Save", GetSaveSelector(), StrSaveFeature);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Save As", GetSaveAsSelector(), StrSaveAsFeature);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Print", GetPrintSelector(), StrPrint);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "New", GetNewDocSelector(), StrFeatureNew);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Close", GetCloseTabSelector(), StrClose);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Open", GetOpenDocSelector(), StrOpen);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Save", GetSaveSelector(), StrSaveFeature);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Save As", GetSaveAsSelector(), StrSaveAsFeature);
 
             AddSubItem(StrFile, "CombinePDFs", 11);
 
@@ -226,13 +226,13 @@ namespace Mac.Common
             RemoveEditMenuSeparator();
             AddSubItem(StrEdit, "Edit.PasteInPlace", 6);
 
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Undo", new Selector(UndoSelector), StrUndo);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Redo", new Selector(RedoSelector), StrRedo);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Cut", new Selector(CutSelector), StrCut);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Copy", new Selector(CopySelector), StrCopy);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Paste", new Selector(PasteSelector), StrPaste);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Delete", new Selector(DeleteSelector), StrDelete);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Select All", new Selector(SelectAllSelector), StrFeatureSelectAll);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Undo", new Selector(UndoSelector), StrUndo);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Redo", new Selector(RedoSelector), StrRedo);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Cut", new Selector(CutSelector), StrCut);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Copy", new Selector(CopySelector), StrCopy);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Paste", new Selector(PasteSelector), StrPaste);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Delete", new Selector(DeleteSelector), StrDelete);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Select All", new Selector(SelectAllSelector), StrFeatureSelectAll);
 
             var editMenuItem = NSApplication.SharedApplication.MainMenu.ItemWithTitle(StrEdit);
             var selectMenu = editMenuItem.Submenu.ItemArray().Where(i => i.Title.Equals(StrFeatureSelect)).FirstOrDefault();
@@ -462,7 +462,7 @@ namespace Mac.Common
 
             // The template Help item's title contains "ValviDor.Mac Help", and the contains
             // match finds it.
-            SetupMenuItem(HELP_MENU_ITEM_IDEX, "ValviDor.Mac Help", GetHelpSelector(), StrRevuHelp); 
+            SetupMenuItem(HELP_MENU_ITEM_INDEX, "ValviDor.Mac Help", GetHelpSelector(), StrRevuHelp); 
 
             // On macOS High Sierra, the Help menu shortcut items are otherwise overridden.
             var menuItem = GetSubItem(StrFeatureHelp, "ValviDor.Mac");
@@ -908,7 +908,7 @@ namespace Mac.Common
 
         void SetupPreferencesMenuItem()
         {
-            SetupMenuItem(APPLICATION_MENU_ITEM_IDEX, "Preferences", GetPreferencesSelector(), PREFERENCES_MENU_ITEM_TITLE);
+            SetupMenuItem(APPLICATION_MENU_ITEM_INDEX, "Preferences", GetPreferencesSelector(), PREFERENCES_MENU_ITEM_TITLE);
         }
 
         /// <summary>
