@@ -108,7 +108,7 @@ namespace Mac.Common
 
             // Uses the application menu's current title, because that menu is named after the app
             // rather than a fixed string.
-            var menuitem = NSApplication.SharedApplication.MainMenu.ItemAt(0).Title;
+            var menuitem = NSApplication.SharedApplication.MainMenu.ItemAt(APPLICATION_MENU_ITEM_INDEX).Title;
             AddSubItem(menuitem, "CheckForUpdates", 1);
             SetupFileMenu();
             SetupEditMenu();
@@ -142,7 +142,7 @@ namespace Mac.Common
             SetLocalizedMenuTitle("Window", StrFeatureWindow);
             SetLocalizedMenuTitle("Help", StrFeatureHelp);
 
-            var first = NSApplication.SharedApplication.MainMenu.ItemAt(0).Title;
+            var first = NSApplication.SharedApplication.MainMenu.ItemAt(APPLICATION_MENU_ITEM_INDEX).Title;
             SetLocalizedSubMenuTitle(first, "About Revu", StrAboutRevu);
             SetLocalizedSubMenuTitle(first, "Services", StrServices);
             SetLocalizedSubMenuTitle(first, "Hide Revu", StrHideRevu);
