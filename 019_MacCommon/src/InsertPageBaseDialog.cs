@@ -108,13 +108,13 @@ namespace Mac.Common
 		{
 			#region Width
 
-			var oLabel = new BBLabel (Resources.StrWidthColon);
-			oLabel.TranslatesAutoresizingMaskIntoConstraints = false;
-			ContentView.AddSubview (oLabel);
+			var oWidthLabel = new BBLabel (Resources.StrWidthColon);
+			oWidthLabel.TranslatesAutoresizingMaskIntoConstraints = false;
+			ContentView.AddSubview (oWidthLabel);
 
-			var oLabel2 = new BBLabel (Resources.StrHeightColon);
-			oLabel2.TranslatesAutoresizingMaskIntoConstraints = false;
-			ContentView.AddSubview (oLabel2);
+			var oHeightLabel = new BBLabel (Resources.StrHeightColon);
+			oHeightLabel.TranslatesAutoresizingMaskIntoConstraints = false;
+			ContentView.AddSubview (oHeightLabel);
 
 			var oUnitLabel = new BBLabel (APreferences.UnitsEnuToString (APreferences.Keg.ApplicationUnits));
 			oUnitLabel.TranslatesAutoresizingMaskIntoConstraints = false;
@@ -188,20 +188,20 @@ namespace Mac.Common
 			#region AutoLayout
 
 			// Setup the Visual Format Layout Constraints for the labels and their corresponding fields
-			var lcwl = NSLayoutConstraint.Create (oLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, TitleField, NSLayoutAttribute.Bottom, 1, 20);
-			var lchl = NSLayoutConstraint.Create (oLabel2, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oLabel, NSLayoutAttribute.Top, 1, 0);
+			var lcwl = NSLayoutConstraint.Create (oWidthLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, TitleField, NSLayoutAttribute.Bottom, 1, 20);
+			var lchl = NSLayoutConstraint.Create (oHeightLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oWidthLabel, NSLayoutAttribute.Top, 1, 0);
 
-			var cswf = NSLayoutConstraint.Create (WidthField, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oLabel, NSLayoutAttribute.Top, 1, 0);
-			var cshf = NSLayoutConstraint.Create (HeightField, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oLabel, NSLayoutAttribute.Top, 1, 0);
+			var cswf = NSLayoutConstraint.Create (WidthField, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oWidthLabel, NSLayoutAttribute.Top, 1, 0);
+			var cshf = NSLayoutConstraint.Create (HeightField, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oWidthLabel, NSLayoutAttribute.Top, 1, 0);
 
 			var cvpcf = NSLayoutConstraint.Create (PageCountField, NSLayoutAttribute.Top, NSLayoutRelation.Equal, PortraitLandscapeRadio, NSLayoutAttribute.Bottom, 1, 20);
 			var cvpcl = NSLayoutConstraint.Create (oCountLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, PageCountField, NSLayoutAttribute.Top, 1, 0);
 
 			// The radio sits 20 points below the width label, and the page count sits 20 points
 			// below the radio. This gives the vertical order size, orientation, count.
-			var cvrpl = NSLayoutConstraint.Create (PortraitLandscapeRadio, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oLabel, NSLayoutAttribute.Bottom, 1, 20);
+			var cvrpl = NSLayoutConstraint.Create (PortraitLandscapeRadio, NSLayoutAttribute.Top, NSLayoutRelation.Equal, oWidthLabel, NSLayoutAttribute.Bottom, 1, 20);
 			// A multiplier of 0 ignores the label's height, which fixes the radio's height at 20.
-			var cvrpr = NSLayoutConstraint.Create (PortraitLandscapeRadio, NSLayoutAttribute.Height, NSLayoutRelation.Equal, oLabel, NSLayoutAttribute.Height, 0, 20);
+			var cvrpr = NSLayoutConstraint.Create (PortraitLandscapeRadio, NSLayoutAttribute.Height, NSLayoutRelation.Equal, oWidthLabel, NSLayoutAttribute.Height, 0, 20);
 
 			var cpuc = NSLayoutConstraint.Create (oUnitLabel, NSLayoutAttribute.Top, NSLayoutRelation.Equal, TitleField, NSLayoutAttribute.Bottom, 1, 20);
 
@@ -212,7 +212,7 @@ namespace Mac.Common
 				cvrpl, cvrpr, cpuc});
 
 			// Setup the Visual Format Layout Constraints for the normal view width
-			NSDictionary<NSString,NSView> dicDim = NSMutableDictionary<NSString,NSView>.FromObjectsAndKeys (new NSView[] { oLabel, oLabel2, WidthField, HeightField, PortraitLandscapeRadio, oUnitLabel }, new NSString[] { new NSString ("WidthLabel"), new NSString ("HeightLabel"), new NSString ("WidthField"), new NSString ("HeightField"), new NSString ("PortraitRadio"), new NSString ("UnitsLabel") });
+			NSDictionary<NSString,NSView> dicDim = NSMutableDictionary<NSString,NSView>.FromObjectsAndKeys (new NSView[] { oWidthLabel, oHeightLabel, WidthField, HeightField, PortraitLandscapeRadio, oUnitLabel }, new NSString[] { new NSString ("WidthLabel"), new NSString ("HeightLabel"), new NSString ("WidthField"), new NSString ("HeightField"), new NSString ("PortraitRadio"), new NSString ("UnitsLabel") });
 			// The units label follows the height field, so the entered values are read in the
 			// application's current units.
 			var cvhdim = NSLayoutConstraint.FromVisualFormat ("|-60-[WidthLabel(==50)]-5-[WidthField(==60)]-20-[HeightLabel(==50)]-5-[HeightField(==60)]-4-[UnitsLabel]", 0, null, dicDim);

@@ -1564,10 +1564,10 @@ namespace Mac.Common
 			public override void DidDragTableColumn(NSOutlineView outlineView, NSTableColumn tableColumn)
 			{
 				// Make the first column the outline column
-				var tableColumn2 = outlineView.TableColumns()[0];
+				var firstColumn = outlineView.TableColumns()[0];
 				// After a drag, the column now in position 0 becomes the outline column, so the
 				// disclosure triangles stay at the left edge.
-				outlineView.OutlineTableColumn = tableColumn2;
+				outlineView.OutlineTableColumn = firstColumn;
 
 				// Tell the markup list about the new column position
 				this.MarkupList.MoveColumn((tableColumn as TableColumn).MarkupColumn, (int)outlineView.FindColumn(new NSString(tableColumn.Identifier)));

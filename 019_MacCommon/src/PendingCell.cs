@@ -83,11 +83,11 @@ namespace Mac.Common
             );
 
             NSAttributedString pStatus = new NSAttributedString (pStatusString, pStatusAttributes);
-            NSAttributedString pMessage2 = new NSAttributedString (pMessage, pMessageAttributes);
+            NSAttributedString pAttributedMessage = new NSAttributedString (pMessage, pMessageAttributes);
 
             NSMutableAttributedString pAll = new NSMutableAttributedString ();
             pAll.Append (pStatus);
-            pAll.Append (pMessage2);
+            pAll.Append (pAttributedMessage);
 
             NSMutableParagraphStyle pStyle = new NSMutableParagraphStyle ();
             pStyle.LineBreakMode = NSLineBreakMode.ByWordWrapping;
