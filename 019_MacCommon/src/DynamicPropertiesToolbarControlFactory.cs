@@ -369,8 +369,7 @@ namespace Mac.Common
 
         private NSView BuildSeparatorControl()
         {
-            var separator = new BBStyledSeparator(Orientation.Vertical);
-            return separator;
+            return new BBStyledSeparator(Orientation.Vertical);
         }
 
         private NSView BuildLocalOrNetworkPDFDocumentInfoControl(LocalOrNetworkPDFDocumentInfoComponent pDocumentInfoComponent)
@@ -1320,8 +1319,7 @@ namespace Mac.Common
         {
             // An image type without a mapping gives a null icon.
             var image = GetImageControlImage(pComponent.Type);
-            var imageView = new DPTImageView(image);
-            return imageView;
+            return new DPTImageView(image);
         }
 
         private ThemedIcon GetImageControlImage(ImageDynamicPropertiesToolbarComponent.ImageType pImageType)
@@ -1343,7 +1341,7 @@ namespace Mac.Common
             if (!_controlCache.TryGetViewForComponent(pInsertPageComponent, out button))
             {
                 button = new InvertibleIconButton(new ThemedIcon(ResourcesMac.DocumentInsertBlankPageDark, ResourcesMac.DocumentInsertBlankPageLight));
-                var feature = _featureManager["Document.InsertBlankPageNoDialog"] as AFeature;
+                var feature = _featureManager["Document.InsertBlankPageNoDialog"];
                 // Attached only at creation for the same reason as the security button: cached
                 // reuse must not add duplicate handlers.
                 button.Activated += feature.Execute;
@@ -1393,7 +1391,7 @@ namespace Mac.Common
                 // active document when it runs, not when the view is built.
                 countStyleView = new CountStyleView(() =>
                 {
-                    (((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
+                    (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
                 });
                 _controlCache.AddToCache(pCountComponent, countStyleView);
             }
@@ -1573,7 +1571,7 @@ namespace Mac.Common
 
             void ButtonActivatedCallback()
             {
-                (((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
+                (AApplicationMac.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas)?.RefreshFromInteraction();
             }
         }
 
@@ -1666,9 +1664,7 @@ namespace Mac.Common
 
         private static NSStackView CreateToolbarStackView()
         {
-            var stackView = new DynamicStackView();
-
-            return stackView;
+            return new DynamicStackView();
         }
 
         #endregion

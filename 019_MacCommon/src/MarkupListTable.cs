@@ -188,7 +188,7 @@ namespace Mac.Common
         {
 			// The group member is found in the outline and becomes the only entry in the group
 			// selection before the primary annotation switches to it.
-			var path = this.MarkupList.MarkupNodes.FindPath((Annotation)pAnnotation, true);
+			var path = this.MarkupList.MarkupNodes.FindPath(pAnnotation, true);
 			if (path != null)
             {
 		        var node = this.MarkupList.MarkupNodes.GetChildNode(path);
@@ -340,12 +340,12 @@ namespace Mac.Common
                             });
             items.Add(itemCopy);
 
-            IMenuItem itemCollaspe = Redline.Factory.GetMenuItem(Resources.StrCollapse, string.Empty, null, this.CollapseSelectedRows);
+            IMenuItem itemCollapse = Redline.Factory.GetMenuItem(Resources.StrCollapse, string.Empty, null, this.CollapseSelectedRows);
             IMenuItem itemExpand = Redline.Factory.GetMenuItem(Resources.StrExpand, string.Empty, null, this.ExpandSelectedRows);
 
             if (this.IsItemExpanded(pNode as MacAnnotationNode))
             {
-                items.Add(itemCollaspe);
+                items.Add(itemCollapse);
             }
             else if (pNode.Children.Count > 0)
             {
@@ -378,7 +378,7 @@ namespace Mac.Common
 
             // Check is offered when all active markups are unchecked or mixed, and Uncheck when all
             // are checked or mixed. A mixed selection shows both.
-            CheckState checkable = AApplicationMac.Core.AnnotationPropertyManager.GetCheckState(((IDocumentContextCore)AApplicationMac.Core.ActiveDocumentContext).ActiveAnnotations);
+            CheckState checkable = AApplicationMac.Core.AnnotationPropertyManager.GetCheckState(AApplicationMac.Core.ActiveDocumentContext.ActiveAnnotations);
             if (checkable == CheckState.Unchecked || checkable == CheckState.Indeterminate)
 			{
                 items.Add(itemCheck);
@@ -606,8 +606,8 @@ namespace Mac.Common
         /// </summary>
         private void ExpandOnOpen() 
 		{
-            var barkupListSection = this.MarkupList.MarkupNodes.GetNodes();
-            foreach (var node in barkupListSection)
+            var markupNodes = this.MarkupList.MarkupNodes.GetNodes();
+            foreach (var node in markupNodes)
             {
                 var macNode = node as MacSectionNode;
                 this.ExpandItem(macNode);
@@ -1564,10 +1564,10 @@ namespace Mac.Common
 			public override void DidDragTableColumn(NSOutlineView outlineView, NSTableColumn tableColumn)
 			{
 				// Make the first column the outline column
-				var tableColumn2 = outlineView.TableColumns()[0];
+				var firstColumn = outlineView.TableColumns()[0];
 				// After a drag, the column now in position 0 becomes the outline column, so the
 				// disclosure triangles stay at the left edge.
-				outlineView.OutlineTableColumn = tableColumn2;
+				outlineView.OutlineTableColumn = firstColumn;
 
 				// Tell the markup list about the new column position
 				this.MarkupList.MoveColumn((tableColumn as TableColumn).MarkupColumn, (int)outlineView.FindColumn(new NSString(tableColumn.Identifier)));
@@ -1704,7 +1704,7 @@ namespace Mac.Common
 				if (!table.SelectingActiveAnnotations && !table.IgnoreSelectionChange)
 				{
 					this.JumpToSelection(table);
-				    (((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).DocumentCanvas as IDocumentCanvas).Refresh();
+				    (AApplicationBase.Core.ActiveDocumentContext.DocumentCanvas as IDocumentCanvas).Refresh();
 				}
 
                 // OnRowSelected fires for every selection change, including ones that are ignored
@@ -1857,10 +1857,10 @@ namespace Mac.Common
 
 				if (annots.Count > 0)
 				{
-                    ((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).JumpToMarkup(annots[0]);
+                    AApplicationBase.Core.ActiveDocumentContext.JumpToMarkup(annots[0]);
 				}
 
-                ((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext).SelectAnnotations(annots);
+                AApplicationBase.Core.ActiveDocumentContext.SelectAnnotations(annots);
 			}
 		}   
     }

@@ -38,7 +38,7 @@ namespace Mac.Common
 		{
 			if (AApplicationBase.Core.ActiveDocumentContext != null)
 			{
-				var info = MarkupTable.MarkupList.GetMarkupFilterInfo((IDocumentContextCore)AApplicationBase.Core.ActiveDocumentContext);
+				var info = MarkupTable.MarkupList.GetMarkupFilterInfo(AApplicationBase.Core.ActiveDocumentContext);
 				if (info.FilteringEnabled)
 				{
 					// The event location is in window coordinates; passing null converts from the
@@ -143,8 +143,7 @@ namespace Mac.Common
 			pColumn.DrawHeader(graphics, pAnnotation, new BBRectangleF(0, 0, pWidth, height), string.Empty);
 
 			var imageRef = (graphics.RawGraphics as CGBitmapContext).ToImage();
-			NSImage drawing = new NSImage(imageRef, new CGSize(pWidth, height));
-			return drawing;
+			return new NSImage(imageRef, new CGSize(pWidth, height));
 		}
 	}
 }

@@ -195,7 +195,7 @@ namespace Mac.Common
             dialog.RunModal ();
         }
 
-        public void CopyInvitiation ( string pMessage )
+        public void CopyInvitation ( string pMessage )
         {
             AApplicationMac.Core.Pasteboard.SetText ( pMessage );
         }

@@ -37,10 +37,10 @@ namespace Mac.Common
         /// the standard template; Help only reaches 8 after UpdateMenu inserts Document, Markup and
         /// Measure at 5 to 7.
         /// </summary>
-        public const int APPLICATION_MENU_ITEM_IDEX = 0;
-        public const int FILE_MENU_ITEM_IDEX = 1;
-        public const int EDIT_MENU_ITEM_IDEX = 2;
-        public const int HELP_MENU_ITEM_IDEX = 8;
+        public const int APPLICATION_MENU_ITEM_INDEX = 0;
+        public const int FILE_MENU_ITEM_INDEX = 1;
+        public const int EDIT_MENU_ITEM_INDEX = 2;
+        public const int HELP_MENU_ITEM_INDEX = 8;
 
         #endregion
 
@@ -97,7 +97,7 @@ namespace Mac.Common
         /// <summary>
         /// Order matters. Titles are translated before the File, Edit, View, Window and Help menus
         /// are looked up by their translated names. Document, Markup and Measure are then inserted
-        /// at fixed positions 5, 6 and 7, which puts Help at position 8 as HELP_MENU_ITEM_IDEX
+        /// at fixed positions 5, 6 and 7, which puts Help at position 8 as HELP_MENU_ITEM_INDEX
         /// expects. Calling this more than once adds the new menus and event subscriptions a second
         /// time.
         /// </summary>
@@ -108,7 +108,7 @@ namespace Mac.Common
 
             // Uses the application menu's current title, because that menu is named after the app
             // rather than a fixed string.
-            var menuitem = NSApplication.SharedApplication.MainMenu.ItemAt(0).Title;
+            var menuitem = NSApplication.SharedApplication.MainMenu.ItemAt(APPLICATION_MENU_ITEM_INDEX).Title;
             AddSubItem(menuitem, "CheckForUpdates", 1);
             SetupFileMenu();
             SetupEditMenu();
@@ -142,7 +142,7 @@ namespace Mac.Common
             SetLocalizedMenuTitle("Window", StrFeatureWindow);
             SetLocalizedMenuTitle("Help", StrFeatureHelp);
 
-            var first = NSApplication.SharedApplication.MainMenu.ItemAt(0).Title;
+            var first = NSApplication.SharedApplication.MainMenu.ItemAt(APPLICATION_MENU_ITEM_INDEX).Title;
             SetLocalizedSubMenuTitle(first, "About Revu", StrAboutRevu);
             SetLocalizedSubMenuTitle(first, "Services", StrServices);
             SetLocalizedSubMenuTitle(first, "Hide Revu", StrHideRevu);
@@ -173,12 +173,12 @@ namespace Mac.Common
         private void SetupFileMenu()
         {
             RemoveSubItem(StrFile, "Page Setup...");
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Print", GetPrintSelector(), StrPrint);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "New", GetNewDocSelector(), StrFeatureNew);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Close", GetCloseTabSelector(), StrClose);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Open", GetOpenDocSelector(), StrOpen);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Save", GetSaveSelector(), StrSaveFeature);
-            SetupMenuItem(FILE_MENU_ITEM_IDEX, "Save As", GetSaveAsSelector(), StrSaveAsFeature);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Print", GetPrintSelector(), StrPrint);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "New", GetNewDocSelector(), StrFeatureNew);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Close", GetCloseTabSelector(), StrClose);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Open", GetOpenDocSelector(), StrOpen);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Save", GetSaveSelector(), StrSaveFeature);
+            SetupMenuItem(FILE_MENU_ITEM_INDEX, "Save As", GetSaveAsSelector(), StrSaveAsFeature);
 
             AddSubItem(StrFile, "CombinePDFs", 11);
 
@@ -223,16 +223,16 @@ namespace Mac.Common
             RemoveSubItem(StrEdit, "Transformations");
             RemoveSubItem(StrEdit, "Speech");
 
-            RemoveEditMenuSepartor();
+            RemoveEditMenuSeparator();
             AddSubItem(StrEdit, "Edit.PasteInPlace", 6);
 
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Undo", new Selector(UndoSelector), StrUndo);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Redo", new Selector(RedoSelector), StrRedo);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Cut", new Selector(CutSelector), StrCut);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Copy", new Selector(CopySelector), StrCopy);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Paste", new Selector(PasteSelector), StrPaste);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Delete", new Selector(DeleteSelector), StrDelete);
-            SetupMenuItem(EDIT_MENU_ITEM_IDEX, "Select All", new Selector(SelectAllSelector), StrFeatureSelectAll);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Undo", new Selector(UndoSelector), StrUndo);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Redo", new Selector(RedoSelector), StrRedo);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Cut", new Selector(CutSelector), StrCut);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Copy", new Selector(CopySelector), StrCopy);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Paste", new Selector(PasteSelector), StrPaste);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Delete", new Selector(DeleteSelector), StrDelete);
+            SetupMenuItem(EDIT_MENU_ITEM_INDEX, "Select All", new Selector(SelectAllSelector), StrFeatureSelectAll);
 
             var editMenuItem = NSApplication.SharedApplication.MainMenu.ItemWithTitle(StrEdit);
             var selectMenu = editMenuItem.Submenu.ItemArray().Where(i => i.Title.Equals(StrFeatureSelect)).FirstOrDefault();
@@ -374,7 +374,7 @@ namespace Mac.Common
         /// This checks the Edit top-level item, not its submenu entries, so the removal at index 8
         /// only happens when that item itself is a separator.
         /// </summary>
-        private void RemoveEditMenuSepartor()
+        private void RemoveEditMenuSeparator()
         {
             var editMenu = NSApplication.SharedApplication.MainMenu.ItemWithTitle(StrEdit);
             if (editMenu.IsSeparatorItem)
@@ -462,9 +462,9 @@ namespace Mac.Common
 
             // The template Help item's title contains "ValviDor.Mac Help", and the contains
             // match finds it.
-            SetupMenuItem(HELP_MENU_ITEM_IDEX, "ValviDor.Mac Help", GetHelpSelector(), StrRevuHelp); 
+            SetupMenuItem(HELP_MENU_ITEM_INDEX, "ValviDor.Mac Help", GetHelpSelector(), StrRevuHelp); 
 
-            // Fix for TT 255377/BB-13425: [Revu][macOS High Sierra] Help menu shortcuts items are overridden.
+            // On macOS High Sierra, the Help menu shortcut items are otherwise overridden.
             var menuItem = GetSubItem(StrFeatureHelp, "ValviDor.Mac");
             if (menuItem != null)
             {
@@ -588,8 +588,7 @@ namespace Mac.Common
         private NSMenuItem GetSubItem(string pMenu, string pSubItem)
         {
             var menu = NSApplication.SharedApplication.MainMenu.ItemWithTitle(pMenu);
-            NSMenuItem subitem = GetItemByName(menu, pSubItem);
-            return subitem;
+            return GetItemByName(menu, pSubItem);
         }
 
         #region Feature Methods
@@ -909,7 +908,7 @@ namespace Mac.Common
 
         void SetupPreferencesMenuItem()
         {
-            SetupMenuItem(APPLICATION_MENU_ITEM_IDEX, "Preferences", GetPreferencesSelector(), PREFERENCES_MENU_ITEM_TITLE);
+            SetupMenuItem(APPLICATION_MENU_ITEM_INDEX, "Preferences", GetPreferencesSelector(), PREFERENCES_MENU_ITEM_TITLE);
         }
 
         /// <summary>
@@ -947,8 +946,7 @@ namespace Mac.Common
         private NSMenuItem GetItemByName(NSMenuItem pMenu, string pTitle)
         {
             // Returns null when nothing matches, and every caller checks for that.
-            NSMenuItem returnVal = (pMenu.Submenu.ItemArray().Where(i => i.Title.Contains(pTitle))).FirstOrDefault();
-            return returnVal;
+            return (pMenu.Submenu.ItemArray().Where(i => i.Title.Contains(pTitle))).FirstOrDefault();
         }
         #endregion
 
