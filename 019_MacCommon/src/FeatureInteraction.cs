@@ -49,7 +49,7 @@ namespace Mac.Common
                 AInteractionBase nextInteraction = Common.Application.AApplicationMac.Core.InputManager.GetInteraction(m_sInteractionKey);
                 // Orange marks a tool that will stay active after use. That only happens when
                 // sticky mode is on and the interaction supports it.
-                if (Common.Application.AApplicationMac.Core.InputManager.StickyInterractionMode && nextInteraction != null && nextInteraction.CanBeSticky)
+                if (Common.Application.AApplicationMac.Core.InputManager.StickyInteractionMode && nextInteraction != null && nextInteraction.CanBeSticky)
                 {
                     return BBColor.BB_ORANGE;
                 }

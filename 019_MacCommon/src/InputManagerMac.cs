@@ -543,7 +543,7 @@ namespace Mac.Common
 			}
 			// makeDefault is computed but not used below.
 			Boolean makeDefault = (context != null && context.ActiveAnnotation == null)
-				&& (DefaultInterractionMode == interaction.Key);
+				&& (DefaultInteractionMode == interaction.Key);
 
 			if (context != null)
 			{
@@ -716,7 +716,7 @@ namespace Mac.Common
 			// the current default unchanged.
 			if (pKey == "Select" || pKey == "PanZoom" || pKey == "SelectRectangle")
 			{
-				DefaultInterractionMode = pKey;
+				DefaultInteractionMode = pKey;
 			}
 		}
 

@@ -44,7 +44,7 @@ namespace PlatformCommon
 		private bool m_bContainsWhiteText=false;
 		protected CommitModeEnu m_eCommitMode = CommitModeEnu.Mouse;
 		protected ITextInputView m_oTextInputView = null;
-		protected string m_sReturnInterractionMode = null;
+		protected string m_sReturnInteractionMode = null;
 		private IAEditRichTextPolicy m_oPolicy = null;
 		public event RichTextEditor.RichTextHandler OnResize;
 		private List<RichTextStyleItem> m_oStyleQueue;
@@ -79,7 +79,7 @@ namespace PlatformCommon
 			{
 				// The cursor is taken from the interaction mode that this editor returns to when
 				// editing ends.
-				return AApplicationBase.Core.InputManagerInterface.GetInteraction(m_sReturnInterractionMode).Cursor;
+				return AApplicationBase.Core.InputManagerInterface.GetInteraction(m_sReturnInteractionMode).Cursor;
 			}
 		}
 		public IAEditRichTextPolicy PlatformPolicy
@@ -208,9 +208,9 @@ namespace PlatformCommon
 			}
 		}
 
-		public void SetReturnInterractionMode(String pInterractionMode)
+		public void SetReturnInteractionMode(String pInteractionMode)
 		{
-			m_sReturnInterractionMode = pInterractionMode;
+			m_sReturnInteractionMode = pInteractionMode;
 		}
 
 		public override void Init()
@@ -241,7 +241,7 @@ namespace PlatformCommon
 				m_bContainsWhiteText = oRichText.DefaultColor == oWhite;
 			}
 			
-			m_sReturnInterractionMode = AApplicationBase.Core.InputManagerInterface.DefaultInterractionMode;
+			m_sReturnInteractionMode = AApplicationBase.Core.InputManagerInterface.DefaultInteractionMode;
 			m_eCommitMode = CommitModeEnu.Mouse;
 			// Styles added during editing are queued. Reset unsubscribes the handler, so Init and
 			// Reset must stay paired.
@@ -345,16 +345,16 @@ namespace PlatformCommon
 			{
 
 			}
-			else if (LeaveMode(m_sReturnInterractionMode))
+			else if (LeaveMode(m_sReturnInteractionMode))
 			{
 				CallRootMouseDown(e, pAnnotation);
 			}
 		}
 
-		protected virtual bool LeaveMode(string pNewInterractionMode)
+		protected virtual bool LeaveMode(string pNewInteractionMode)
 		{
 			Mirilix.Core.Application.EventsCore.Dispatcher.OnDocumentContextUpdate -=	Redline_OnDocumentContextUpdated;
-			AApplicationBase.Core.InputManagerInterface.SetCurrentInteraction(pNewInterractionMode);
+			AApplicationBase.Core.InputManagerInterface.SetCurrentInteraction(pNewInteractionMode);
 			return true;
 		}
 

@@ -118,7 +118,7 @@ namespace PlatformCommon
 
 		public bool TempStickyInteractionMode { get; set; }
 
-		public string DefaultInterractionMode { get; protected set; }
+		public string DefaultInteractionMode { get; protected set; }
 
 		public BBPointF ShiftDownPoint { get; protected set; }
 
@@ -126,7 +126,7 @@ namespace PlatformCommon
 
 		public string CurrentInteractionKey => CurrentInteraction?.Key;
 
-		public bool IsDefaultInteractionMode => CurrentInteraction.Key == DefaultInterractionMode;
+		public bool IsDefaultInteractionMode => CurrentInteraction.Key == DefaultInteractionMode;
 
 		public AInputManager()
 		{
@@ -136,7 +136,7 @@ namespace PlatformCommon
 			PanZoomInteraction = new PanZoomInteraction("PanZoom");
 			InteractionMap[PanZoomInteraction.Key] = PanZoomInteraction;
 			CurrentInteraction = PanZoomInteraction;
-			DefaultInterractionMode = "PanZoom";
+			DefaultInteractionMode = "PanZoom";
 			
 			// AUTO PAN timer
 			m_oAutoPanTimer = new System.Timers.Timer();
@@ -250,7 +250,7 @@ namespace PlatformCommon
 				
 				// The outgoing interaction is notified before CurrentInteraction changes, so it
 				// still sees itself as current.
-				CurrentInteraction.InterractionModeSwitch(newInteraction);
+				CurrentInteraction.InteractionModeSwitch(newInteraction);
 				bool mustSetSmoothScrollTimerNullOncePagesDrawn = CurrentInteraction.DrawViewportsInDrawBuffer;
 				if (interactionSwitched)
 				{
@@ -294,7 +294,7 @@ namespace PlatformCommon
 				// Any failure during the switch falls back to the default mode. If the default
 				// mode itself throws, no further fallback is tried.
 				PDFUtil.Report.Err(e);
-				if (pKey != DefaultInterractionMode)
+				if (pKey != DefaultInteractionMode)
 				{
 					SetDefaultInteraction();
 				}
@@ -341,15 +341,15 @@ namespace PlatformCommon
 		/// </summary>
 		public void SetDefaultInteraction(bool pDoViewRefresh)
 		{
-			SetCurrentInteraction(DefaultInterractionMode);
+			SetCurrentInteraction(DefaultInteractionMode);
 		}
 
 		private void StoreDefaultInteractionMode(string pDefaultMode)
 		{
-			DefaultInterractionMode = pDefaultMode;
+			DefaultInteractionMode = pDefaultMode;
 		}
 
-		public bool StickyInterractionMode
+		public bool StickyInteractionMode
 		{
 			get
 			{

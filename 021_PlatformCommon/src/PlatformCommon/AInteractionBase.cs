@@ -477,10 +477,10 @@ namespace PlatformCommon
       /// Prepare to switch to a new Interaction mode
       ///</summary>
       ///<param name="pNewMode">New mode to switch to</param>
-      public virtual void InterractionModeSwitch(AInteractionBase pNewMode)
+      public virtual void InteractionModeSwitch(AInteractionBase pNewMode)
       {
          //Notify the interaction
-         OnBeforeInterractionModeSwitch(pNewMode);
+         OnBeforeInteractionModeSwitch(pNewMode);
 
          // The platform annotation drawer is cleared only after the outgoing tool's hook has run.
          PlatformPolicy.SetAnnotation(null);
@@ -498,7 +498,7 @@ namespace PlatformCommon
       /// Hook for the interaction to prepare to switch
       ///</summary>
       ///<param name="pNewMode">New mode to switch to</param>
-      protected virtual void OnBeforeInterractionModeSwitch(AInteractionBase pNewMode) { }
+      protected virtual void OnBeforeInteractionModeSwitch(AInteractionBase pNewMode) { }
 
       ///<summary>
       /// Hook for interaction to prepare to switch document context

@@ -427,7 +427,7 @@ namespace PlatformCommon
             // otherwise the new markup is selected and the tool exits.
             if (m_oItems.Count == 0)
             {
-                if (AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+                if (AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
                 {
                     m_oItems = new Queue<AddBBImageItem>(m_oCachedItems);
                 }

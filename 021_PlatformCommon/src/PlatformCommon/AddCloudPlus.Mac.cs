@@ -265,13 +265,13 @@ namespace PlatformCommon
         /// <summary>
         /// Only an unfinished mark is cleaned up. An idle tool switches away without resetting.
         /// </summary>
-        protected override void OnBeforeInterractionModeSwitch(AInteractionBase pNewMode)
+        protected override void OnBeforeInteractionModeSwitch(AInteractionBase pNewMode)
         {
             // Another mode will be created so clean up our interaction.
             if (_inProgress)
             {
                 Reset();
-                base.OnBeforeInterractionModeSwitch(pNewMode);
+                base.OnBeforeInteractionModeSwitch(pNewMode);
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction();
             }
         }

@@ -272,8 +272,8 @@ namespace PlatformCommon
             edit.ShowEditor(pAnn);
 
             // In sticky mode the editor returns to this tool by its key once editing ends.
-            if (AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
-                edit.SetReturnInterractionMode(Key);
+            if (AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
+                edit.SetReturnInteractionMode(Key);
         }
 
 

@@ -241,10 +241,10 @@ namespace PlatformCommon
 
             // In sticky mode the editor returns to this tool's key so the user can keep placing
             // markups; otherwise it returns to panning.
-            if (AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
-                oInteraction.SetReturnInterractionMode(Key);
+            if (AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
+                oInteraction.SetReturnInteractionMode(Key);
             else
-                oInteraction.SetReturnInterractionMode("PanZoom");
+                oInteraction.SetReturnInteractionMode("PanZoom");
 
             oInteraction.ShowEditor(pAnn);
         }

@@ -81,7 +81,7 @@ namespace PlatformCommon
             if (oItem != null && oItem.SequenceEnabled && oPlaced != null)
                 NumberFromSequence(oItem.Sequence, context.Document, oPlaced);
 
-            if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+            if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction();
         }
 

@@ -224,7 +224,7 @@ namespace PlatformCommon
 
 			// In one-shot mode the new annotation becomes active and the default tool returns; in
 			// sticky mode the vertex lists are cleared so the next shape starts empty.
-			if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+			if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
 			{
 				context.ActiveAnnotation = annotation;
 				AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction(false);

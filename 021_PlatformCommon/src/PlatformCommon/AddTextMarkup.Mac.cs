@@ -47,7 +47,7 @@ namespace PlatformCommon {
 		protected override void CompleteCreation (Annotation pAnn) {
 			// Without sticky mode the tool hands back the default interaction after one markup; in
 			// sticky mode it resets and stays active.
-			if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode) {
+			if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode) {
 				AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction (false);
 			} else {
 				Init ();

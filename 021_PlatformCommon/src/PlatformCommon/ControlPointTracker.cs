@@ -85,7 +85,7 @@ namespace PlatformCommon
 				s_bIsEditControlPoint = false;
 				return s_sEditControlPointInteraction;
 			}
-			return AApplicationBase.Core.InputManagerInterface.DefaultInterractionMode;
+			return AApplicationBase.Core.InputManagerInterface.DefaultInteractionMode;
 		}
 
 		#endregion

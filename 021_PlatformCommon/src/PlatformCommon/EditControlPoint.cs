@@ -52,7 +52,7 @@ namespace PlatformCommon
         /// <summary>
         /// Throwing this on the control point tracker so that we can get properties to guide, for measure tools on E2 and 104
         /// </summary>
-        protected override void OnBeforeInterractionModeSwitch(AInteractionBase pNewMode)
+        protected override void OnBeforeInteractionModeSwitch(AInteractionBase pNewMode)
         {
             // The mode is passed on only when switching into the poly or area-measure edit
             // interactions; other targets leave the tracker unchanged.

@@ -39,7 +39,7 @@ namespace PlatformCommon
 		/// <summary>
 		/// Create a new <see cref="PlatformCommon.EditFreeTextBoxBase"/>.
 		/// </summary>
-		/// <param name="pKey">The interraction identifier that this command responds to.</param>
+		/// <param name="pKey">The interaction identifier that this command responds to.</param>
 		public EditFreeTextBoxBase(string pKey)
 			: base(pKey)
 		{
@@ -76,7 +76,7 @@ namespace PlatformCommon
 
 		public override void Init()
 		{
-			this.m_sResetMode = AApplicationBase.Core.InputManagerInterface.DefaultInterractionMode;
+			this.m_sResetMode = AApplicationBase.Core.InputManagerInterface.DefaultInteractionMode;
 			base.Init();
 		}
 

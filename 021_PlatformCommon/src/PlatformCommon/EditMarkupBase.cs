@@ -1203,7 +1203,7 @@ namespace PlatformCommon
 
 		protected virtual string ResetInteractionMode
 		{
-			get { return AApplicationBase.Core.InputManagerInterface.DefaultInterractionMode; }
+			get { return AApplicationBase.Core.InputManagerInterface.DefaultInteractionMode; }
 		}
 
 		public virtual void TouchUpControlPoint(ControlPoint pControlPoint, BBPointF pScreenPoint)

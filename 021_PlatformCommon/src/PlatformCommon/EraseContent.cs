@@ -90,7 +90,7 @@ namespace PlatformCommon
         {
             // The pasted markup stays unselected only when cutting with sticky interaction mode
             // on.
-            get { return !_cut || !_inputManager.StickyInterractionMode; }
+            get { return !_cut || !_inputManager.StickyInteractionMode; }
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace PlatformCommon
 		/// pDoVieweRefresh decides whether the view is redrawn after the switch.
 		/// </summary>
 		void SetDefaultInteraction (bool pDoViewRefresh);
-		String DefaultInterractionMode { get; }
+		String DefaultInteractionMode { get; }
 		bool IsDefaultInteractionMode { get; }
 		void DeselectAllText ();
 		AInteractionBase GetInteraction (String pKey);
@@ -67,7 +67,7 @@ namespace PlatformCommon
 		/// Sticky mode keeps the tool active after one use; TempStickyInteractionMode sets it for a
 		/// while.
 		/// </summary>
-		bool StickyInterractionMode { get; }
+		bool StickyInteractionMode { get; }
 		bool TempStickyInteractionMode { get; set;}
 		void Paint(IDocumentCanvas pDocumentCanvas, APDFGraphics pGraphics);
 		void InputDown (BBPointF pPoint);

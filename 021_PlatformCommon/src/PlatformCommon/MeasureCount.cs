@@ -84,7 +84,7 @@ namespace PlatformCommon
 
         #region Switching Modes
 
-        protected override void OnBeforeInterractionModeSwitch(AInteractionBase pNewMode)
+        protected override void OnBeforeInteractionModeSwitch(AInteractionBase pNewMode)
         {
             // Switching into this same mode saves and clears the pending clicks, so a new count
             // starts fresh.

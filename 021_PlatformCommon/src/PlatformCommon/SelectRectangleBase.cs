@@ -327,7 +327,7 @@ namespace PlatformCommon
 
             // Outside sticky mode, the new markup becomes active and the tool drops back to the
             // default interaction after one use.
-            if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+            if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
             {
                 AApplicationBase.Core.ActiveDocumentContext.ActiveAnnotation = pAnn;
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction(false);

@@ -445,7 +445,7 @@ namespace PlatformCommon.Input.Measurement
 
             // In sticky mode the tool stays active for the next measurement. Otherwise the new
             // line is selected and the default tool comes back.
-            if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+            if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
             {
                 DocumentCanvas.DocumentContext.ActiveAnnotation = line;
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction();

@@ -192,7 +192,7 @@ namespace PlatformCommon.Input.Measurement
             lAnnotation.Rebuild();
           
             // In sticky mode the tool stays active and the new markup is not selected.
-            if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+            if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
             {
                 DocumentCanvas.DocumentContext.ActiveAnnotation = lAnnotation;
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction(false);

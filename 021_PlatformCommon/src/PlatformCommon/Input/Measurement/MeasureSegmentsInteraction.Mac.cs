@@ -120,7 +120,7 @@ namespace PlatformCommon.Input.Measurement
             }
 
 
-            if (!AApplicationBase.Core.InputManagerInterface.StickyInterractionMode)
+            if (!AApplicationBase.Core.InputManagerInterface.StickyInteractionMode)
             {
                 canvasLocal.DocumentContext.ActiveAnnotation = pItemLocal;
                 AApplicationBase.Core.InputManagerInterface.SetDefaultInteraction(false);

@@ -196,7 +196,7 @@ namespace Mirilix.Framework.View.Input.Get
         /// Called before the interaction mode is switched.
         /// </summary>
         /// <param name="pNewMode">The interaction mode being switched to.</param>
-        protected override void OnBeforeInterractionModeSwitch(AInteractionBase pNewMode)
+        protected override void OnBeforeInteractionModeSwitch(AInteractionBase pNewMode)
         {
 
         }
