@@ -45,7 +45,7 @@ namespace Mac.Common
 
         private ADocumentTab m_oSelectedTab;                    //!< The visible tab. (active)
 
-        private HeaderPositonIndicatorView _positionIndicatorView;   //! Contains the view that indicates where the tab will go during a re-ordering drag event.
+        private HeaderPositionIndicatorView _positionIndicatorView;   //! Contains the view that indicates where the tab will go during a re-ordering drag event.
 
         private NSObject _observer;
 
@@ -71,7 +71,7 @@ namespace Mac.Common
 
             RegisterDragTypes();
 
-            _positionIndicatorView = new HeaderPositonIndicatorView(TAB_WIDTH);
+            _positionIndicatorView = new HeaderPositionIndicatorView(TAB_WIDTH);
             _positionIndicatorView.TranslatesAutoresizingMaskIntoConstraints = false;
             AddSubview(_positionIndicatorView);
 

@@ -31,7 +31,7 @@ namespace Mac.Common.Dock
 
         private List<IDockTabHeader> m_oHeaders;
         private List<NSLayoutConstraint> m_oConstraints;
-        private HeaderPositonIndicatorView _positionIndicatorView;
+        private HeaderPositionIndicatorView _positionIndicatorView;
         private TabOrientation _orientation;
         /// <summary>
         /// Held weakly so the header strip does not keep its owning panel controller alive.
@@ -47,7 +47,7 @@ namespace Mac.Common.Dock
 
             // The indicator is sized with the same header width used to turn drag positions into
             // slot indexes.
-            _positionIndicatorView = new HeaderPositonIndicatorView(HEADER_WIDTH);
+            _positionIndicatorView = new HeaderPositionIndicatorView(HEADER_WIDTH);
             _positionIndicatorView.TranslatesAutoresizingMaskIntoConstraints = false;
             AddSubview(_positionIndicatorView);
             ConstraintUtilities.ApplyFillConstraint(this, _positionIndicatorView, this);

@@ -7,9 +7,9 @@ namespace Mac.Common
     /// <summary>
     /// Draws a small white triangle marking where a dragged tab will land. It takes no mouse input.
     /// </summary>
-    public class HeaderPositonIndicatorView : NSView
+    public class HeaderPositionIndicatorView : NSView
     {
-        public HeaderPositonIndicatorView(int pTabWidth)
+        public HeaderPositionIndicatorView(int pTabWidth)
         {
             // -1 means no drag is in progress, and nothing is drawn.
             DraggingIndex = -1;
