@@ -74,9 +74,9 @@ namespace TelbeNix
 		/// <summary>
 		/// pComplete receives the raw response text of the upload.
 		/// </summary>
-		public void UploadFile(ICloudEntry pParentDirectoy, string pFileName, string pLocalFile, System.Action<UploadEventArgs> pUploadCallback, System.Action<string> pComplete, System.Action<int, string> pError, CancellationToken pToken)
+		public void UploadFile(ICloudEntry pParentDirectory, string pFileName, string pLocalFile, System.Action<UploadEventArgs> pUploadCallback, System.Action<string> pComplete, System.Action<int, string> pError, CancellationToken pToken)
 		{
-			m_oConnector.UploadFile(pParentDirectoy, pFileName, pLocalFile, pUploadCallback, pComplete, pError, pToken);
+			m_oConnector.UploadFile(pParentDirectory, pFileName, pLocalFile, pUploadCallback, pComplete, pError, pToken);
 		}
 
 		public void CreateFolder(ICloudDirectory pParentDirectory, string pFolderName, System.Action<ICloudDirectory> pComplete, System.Action<int, string> pError, CancellationToken pToken)

@@ -48,7 +48,7 @@ namespace TelbeNix
 		{
 		}
 
-		public void UploadFile(ICloudEntry pParentDirectoy, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
+		public void UploadFile(ICloudEntry pParentDirectory, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
 		{
 		}
 

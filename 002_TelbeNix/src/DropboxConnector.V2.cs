@@ -673,7 +673,7 @@ namespace TelbeNix
             return null;
         }
 
-        public void UploadFile(ICloudEntry pParentDirectoy, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
+        public void UploadFile(ICloudEntry pParentDirectory, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
         {
             long lnSize = new FileInfo(pLocalFile).Length;
 
@@ -695,7 +695,7 @@ namespace TelbeNix
                     // files of 4 MB or less.
                     if (blnFileIsSmall)
                     {
-                        string pFilePath = Path.Combine(pParentDirectoy.FullPath, pFileName);
+                        string pFilePath = Path.Combine(pParentDirectory.FullPath, pFileName);
                         HttpRequestInfo pRequest = GetUploadFileRequestInfo(pFilePath, pToken);
                         pRequest.ConnectionData.UploadCallback = pUploadCallback;
                         pRequest.ConnectionData.UploadFileStream = oFileStream;
@@ -757,7 +757,7 @@ namespace TelbeNix
 
                             if (pStartSessionInfo != null)
                             {
-                                string pFilePath = Path.Combine(pParentDirectoy.FullPath, pFileName);
+                                string pFilePath = Path.Combine(pParentDirectory.FullPath, pFileName);
                                 ChunkUpload(lnBytesUploaded, pFilePath, pLocalFile, pStartSessionInfo, pStartUploadSessionRequest.ConnectionData, pComplete, pError, pToken);
                             }
                             else

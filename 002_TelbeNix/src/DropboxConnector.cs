@@ -493,7 +493,7 @@ namespace TelbeNix
 
 		#region file transfer
 
-		public void UploadFile(ICloudEntry pParentDirectoy, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
+		public void UploadFile(ICloudEntry pParentDirectory, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
 		{
             m_oExecutor.Execute(() =>
 			{
@@ -517,7 +517,7 @@ namespace TelbeNix
 						chunckModel = JsonConvert.DeserializeObject<UploadChunkModel>(response.Message);
 					}
 
-					var filePath = Path.Combine(pParentDirectoy.FullPath, pFileName);
+					var filePath = Path.Combine(pParentDirectory.FullPath, pFileName);
 					// If the first chunk fails, nothing is committed and pError is called.
 					if (chunckModel != null)
 					{

@@ -390,18 +390,18 @@ namespace TelbeNix
 		/// Runs in full on the calling thread: it fetches the chunk URI, then uploads and calls
 		/// pComplete with the raw response, which is an empty string on failure.
 		/// </summary>
-		public void UploadFile(ICloudEntry pParentDirectoy, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
+		public void UploadFile(ICloudEntry pParentDirectory, string pFileName, string pLocalFile, Action<UploadEventArgs> pUploadCallback, Action<string> pComplete, Action<int, string> pError, CancellationToken pToken)
 		{
 			// The root only holds top folders, so an upload there is refused before any request is
 			// made.
-			if (pParentDirectoy.FullPath == "/")
+			if (pParentDirectory.FullPath == "/")
 			{
 				// can't upload to ShareFile root 
 				throw new CloudConnectorException("Cannot upload a file in ShareFile root");
 			}
 
 			// get the upload url for the parent directory
-			var parent_directory = pParentDirectoy as ShareFileDirectory;			
+			var parent_directory = pParentDirectory as ShareFileDirectory;			
 			var upload_url = string.Format("{0}Items({1})/Upload", m_sBaseUrl, parent_directory.ID);
 
 			// build the upload
