@@ -378,7 +378,7 @@ namespace MacUIControls
               LeftButtonStrip = new ButtonStripView(ButtonLayoutTypeEnum.LeftToRight);
               ContentView.AddSubview(LeftButtonStrip);
               SetButtonStripConstraints(LeftButtonStrip);
-              ConstraintUtilities.SetPositionFromLeft(ContentView, LeftButtonStrip, (int)CONTENT_PADDING);
+              ConstraintUtilities.SetPositionFromLeft(ContentView, LeftButtonStrip, CONTENT_PADDING);
             }
 
             SetButtons();
@@ -472,7 +472,7 @@ namespace MacUIControls
 
             if (String.IsNullOrEmpty(pSectionTitle))
             {
-                ApplyWidthConstraint(box, (int)CONTENT_PADDING);
+                ApplyWidthConstraint(box, CONTENT_PADDING);
             }
             else
             {
