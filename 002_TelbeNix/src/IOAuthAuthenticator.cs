@@ -21,7 +21,7 @@ namespace TelbeNix
 
         string GetOnce();
 
-        OAuthToken ParseAuthorizationResponse(string pReponse);
+        OAuthToken ParseAuthorizationResponse(string pResponse);
 
         void Authenticate(Action<IConnection, ConnectionResponse> pResponseHandler,
             Action<IConnection, int, string> pErrorHandler, string pMethod);

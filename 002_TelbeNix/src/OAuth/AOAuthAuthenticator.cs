@@ -24,7 +24,7 @@ namespace TelbeNix.OAuth
 
 		public abstract string RequestRefreshToken(OAuthToken pToken);
 
-		public abstract OAuthToken ParseAuthorizationResponse(string pReponse);
+		public abstract OAuthToken ParseAuthorizationResponse(string pResponse);
 
 		public abstract OAuthToken ParseToken(string pPref);
 
