@@ -165,8 +165,8 @@ namespace PlatformCommon
         /// <returns>the path to the annotation, or null if not found</returns>
         public IndexPath FindPath(IAnnotationNode pAnnotation, bool pGetGroupChild)
         {
-            // The node's annotation is cast with "as". A non-Annotation value becomes null and is
-            // then searched for as null, which never matches because null annotations are skipped.
+            // A node without an annotation is searched for as null, which never matches because
+            // null annotations are skipped.
             return FindPath(pAnnotation.Annotation, pGetGroupChild);
         }
 
