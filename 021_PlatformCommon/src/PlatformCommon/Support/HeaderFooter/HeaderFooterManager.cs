@@ -414,21 +414,21 @@ namespace PlatformCommon.Support.HeaderFooter
 
 		public void UpdateHeaderFooterTemplatesFromXml()
 		{
-			List<string> oTempletes = m_oHeaderFooterXml.GetHeaderFooterTemplates();
+			List<string> oTemplates = m_oHeaderFooterXml.GetHeaderFooterTemplates();
 
 			// Templates 0 to 2 are header slots and templates 3 and up are footer slots, offset by
 			// 3. Empty entries leave the existing template in place.
-			for (int i = 0; i < oTempletes.Count; ++i)
+			for (int i = 0; i < oTemplates.Count; ++i)
 			{
-				if (!string.IsNullOrEmpty(oTempletes[i]))
+				if (!string.IsNullOrEmpty(oTemplates[i]))
 				{
 					if (i < 3)
 					{
-						CurrentItem.SetPageHeaderTemplate(i, oTempletes[i]);
+						CurrentItem.SetPageHeaderTemplate(i, oTemplates[i]);
 					}
 					else
 					{
-						CurrentItem.SetPageFooterTemplate(i - 3, oTempletes[i]);
+						CurrentItem.SetPageFooterTemplate(i - 3, oTemplates[i]);
 					}
 				}
 			}
