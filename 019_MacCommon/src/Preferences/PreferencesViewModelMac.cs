@@ -23,9 +23,8 @@ namespace Mac.Common.Preferences
 			// fails yields null, and the next member access throws.
 			var snapshotEntity = new SnapshotPreferencesEntity();
 			var snapshotViewModel = snapshotEntity.ViewModel as SnapshotPreferencesViewModel;
-			// The explicit cast to PreferencesPanelViewModel<T> is needed because ThisModel is
-			// reached through that generic base, and the view model is only known here as its
-			// concrete type.
+			// ThisModel comes from the generic base PreferencesPanelViewModel<T> and is typed as the
+			// model interface, so it is cast on to the concrete model.
 			var snapshotModel = snapshotViewModel.ThisModel as SnapshotPreferencesModel;
 			var snapshotBox = snapshotModel.Box as SnapshotPreferencesBoxModel;
 
