@@ -30,8 +30,8 @@ namespace Mac.Common.Dock.Properties
 		public CustomPropertiesPanelNode(ICustomPropertiesViewModel pViewModel)
         {
 			Label = Resources.StrCustomProperties;
-			// Requires the view model to be an IPanelViewModel whose model is an IPropertiesModel,
-			// otherwise Model ends up null or the access throws.
+			// Requires the view model's model to be an IPropertiesModel, otherwise Model ends up
+			// null; a null view model throws here.
 			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
 		}

@@ -26,8 +26,8 @@ namespace Mac.Common.Dock.Properties
 		public FilePropertiesPanelNode(IFilePropertiesViewModel pViewModel) 
         {
 			Label = Resources.StrFileProperties;
-			// The view model must also implement IPanelViewModel, otherwise this cast yields null
-			// and the access throws.
+			// A view model whose model is not an IPropertiesModel leaves Model null; a null view
+			// model throws here.
 			Model = pViewModel.Model as IPropertiesModel;
 			ViewModel = pViewModel;
         }
