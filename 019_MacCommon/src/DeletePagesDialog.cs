@@ -52,9 +52,9 @@ namespace Mac.Common
             }
         }
 
-        void UpdateViewModel(List<int> pPageIndicies)
+        void UpdateViewModel(List<int> pPageIndices)
         {
-            _viewModel.PagesToDelete = pPageIndicies;
+            _viewModel.PagesToDelete = pPageIndices;
         }
 
         /// <summary>
