@@ -107,10 +107,7 @@ namespace TelbeNix
 			},
 				(IConnection conn, int errorCode, string errorString) =>
 			{
-				if (pFailed != null)
-				{
-					pFailed(errorCode, errorString);
-				}
+				WebUtilities.ExecuteFailedCallback(errorCode, errorString, pFailed);
 			}, connection_data, WebRequestMethods.Http.Get);
 
 		}
@@ -154,9 +151,9 @@ namespace TelbeNix
 			{
 				WebUtilities.FileNotFoundError(pFailed);
 			}
-			else if (pFailed != null)
+			else
 			{
-				pFailed(pErrorCode, "Http error");
+				WebUtilities.ExecuteFailedCallback(pErrorCode, "Http error", pFailed);
 			}
 		}
 
@@ -329,10 +326,7 @@ namespace TelbeNix
 					},
 					(IConnection conn, int errorCode, string errorString) =>
 					{
-						if (pFailed != null)
-						{
-							pFailed(errorCode, errorString);
-						}
+						WebUtilities.ExecuteFailedCallback(errorCode, errorString, pFailed);
 					}, connection_data, WebRequestMethods.Http.Get);
 			}
 		}
