@@ -1,4 +1,3 @@
-using System;
 using Mirilix.Framework.Util;
 using Mirilix.PDF.Adapter;
 using Mirilix.PDF.Dependencies;
@@ -16,21 +15,14 @@ namespace ValviDor.Mac
     /// </summary>
     public FactoryInitializer()
     {
-      try
-      {
-        MainThreadInvoker.ExecuteInvokeOnMainThread(() => {
-          PDFFactory.Create(new MacXUnitFactory());
-          Adapters.PlatformAdapter = new ElriLio.PDF.Adapter.PlatformAdapterMac();
-          Mirilix.Framework.Redline.Factory = new ValviDor.Mac.RevuFactory();
+      MainThreadInvoker.ExecuteInvokeOnMainThread(() => {
+        PDFFactory.Create(new MacXUnitFactory());
+        Adapters.PlatformAdapter = new ElriLio.PDF.Adapter.PlatformAdapterMac();
+        Mirilix.Framework.Redline.Factory = new ValviDor.Mac.RevuFactory();
 
-          ElriLio.Utilities.FactoryUtilitiesMac.Create(true);
-          MacFrameworkFactory.Create();
-        });
-      }
-      catch (Exception)
-      {
-        throw;
-      }
+        ElriLio.Utilities.FactoryUtilitiesMac.Create(true);
+        MacFrameworkFactory.Create();
+      });
     }
   }
 }
