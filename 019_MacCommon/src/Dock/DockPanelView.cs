@@ -36,8 +36,8 @@ namespace Mac.Common.Dock
 		{
 			base.ResetCursorRects();
 
-			IDockPanelViewDelegate oDelegate;
-			if (m_oPanelDelegate == null || !m_oPanelDelegate.TryGetTarget(out oDelegate) || oDelegate == null)
+			IDockPanelViewDelegate oDelegate = m_oPanelDelegate?.GetTarget();
+			if (oDelegate == null)
 				return;
 
 			CGRect rect = oDelegate.GetCursorArea();
