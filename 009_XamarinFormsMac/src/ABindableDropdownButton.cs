@@ -62,14 +62,7 @@ namespace Xamarin.Forms.Mac
 					}
 					_itemsSource = value;
 					// Setting null empties the menu; a non-null source rebuilds it.
-					if (_itemsSource != null)
-					{
-						LoadItems();
-					}
-					else
-					{
-						RemoveAllItems();
-					}
+					LoadItems();
 					if (_itemsSource is INotifyCollectionChanged)
 					{
 						((INotifyCollectionChanged)_itemsSource).CollectionChanged += DropDownCollectionChanged;
@@ -145,6 +138,8 @@ namespace Xamarin.Forms.Mac
 		private void LoadItems()
 		{
 			RemoveAllItems();
+			if (_itemsSource == null)
+				return;
 
 			foreach (T item in _itemsSource)
 			{
