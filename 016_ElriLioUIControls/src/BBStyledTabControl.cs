@@ -129,15 +129,6 @@ namespace ElriLio.UIControls
 					break;
 
 				case NotifyCollectionChangedAction.Replace:
-					RebuildHeaders();
-					if (e.NewItems.Count != 1 && e.OldItems.Count != 1)
-					{
-						return;
-					}
-					else
-					{
-						break;
-					}
 				case NotifyCollectionChangedAction.Reset:
 					RebuildHeaders();
 					break;
