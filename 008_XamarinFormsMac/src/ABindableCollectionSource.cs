@@ -62,17 +62,23 @@ namespace Xamarin.Forms.Mac
 
         protected virtual void OnSelectedIndexChanged(NSSet pNewSelection)
         {
-            var indexes = CreateIndexes(pNewSelection);
-            var list = new List<T>();
-            foreach (var index in indexes)
+            SelectedObjects = ItemsAt(CreateIndexes(pNewSelection));
+        }
+
+        /// <summary>
+        /// Indexes beyond the current items, or null elements, are dropped instead of being kept
+        /// as null selections.
+        /// </summary>
+        private List<T> ItemsAt(IEnumerable<int> pIndexes)
+        {
+            var items = new List<T>();
+            foreach (var index in pIndexes)
             {
-                // Indexes beyond the current items, or null elements, are dropped instead of being
-                // kept as null selections.
                 var el = ItemsSource?.ElementAtOrDefault(index);
                 if (el != null)
-                    list.Add(el);
+                    items.Add(el);
             }
-            SelectedObjects = list;
+            return items;
         }
 
         /// <summary>
@@ -147,15 +153,7 @@ namespace Xamarin.Forms.Mac
                 if (SelectedIndexes.SequenceEqual(value))
                     return;
                 
-                var items = new List<T>();
-                foreach (var index in value)
-                {
-                    var el = ItemsSource?.ElementAtOrDefault(index);
-                    if (el != null)
-                        items.Add(el);
-                }
-
-                SelectedObjects = items;
+                SelectedObjects = ItemsAt(value);
             }
         }
         public int SelectedIndex
