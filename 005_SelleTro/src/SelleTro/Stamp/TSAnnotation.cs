@@ -109,10 +109,11 @@ namespace SelleTro.Stamp
                     {
                         // Only the entry's file name is kept, so folders in the archive are
                         // flattened and entries with the same name overwrite each other.
-                        string sFilePath = sTempPath + Path.GetFileName(theEntry.Name);
+                        string sFileName = Path.GetFileName(theEntry.Name);
+                        string sFilePath = sTempPath + sFileName;
 
                         // A folder entry yields no file name and is skipped.
-                        if (Path.GetFileName(theEntry.Name) != string.Empty)
+                        if (sFileName != string.Empty)
                         {
                             FileStream streamWriter = File.Create(sFilePath);
 
