@@ -120,19 +120,23 @@ namespace PlatformCommon
         /// </summary>
         private void InputBegin(BBMouseEventArgs e, Mirilix.PDF.Annotations.Annotation pAnnotation)
         {
-            // If the cloud has started being drawn, we don't want to invalidate the cloud once the mouse has left the page
-            if (_currentEditor != null && pAnnotation == null)
+            KeepOrSetEditorAndAnnots(pAnnotation);
+            if (_currentEditor != null)
             {
-                // Just give the current editor the new mouse event without setting the editor and annots
                 _currentEditor.InputStart(e, pAnnotation);
             }
-            else
+        }
+
+        /// <summary>
+        /// If the cloud has started being drawn, we don't want to invalidate the cloud once the
+        /// mouse has left the page: a null annotation keeps the editor already chosen. Otherwise
+        /// the editor and annotations are set from pAnnotation.
+        /// </summary>
+        private void KeepOrSetEditorAndAnnots(Mirilix.PDF.Annotations.Annotation pAnnotation)
+        {
+            if (_currentEditor == null || pAnnotation != null)
             {
                 SetEditorAndAnnots(pAnnotation);
-                if (_currentEditor != null)
-                {
-                    _currentEditor.InputStart(e, pAnnotation);
-                }
             }
         }
 
@@ -142,10 +146,7 @@ namespace PlatformCommon
         /// </summary>
         private void InputFinish(BBMouseEventArgs e, Mirilix.PDF.Annotations.Annotation pAnnotation)
         {
-            if (_currentEditor == null || pAnnotation != null)
-            {
-                SetEditorAndAnnots(pAnnotation);
-            }
+            KeepOrSetEditorAndAnnots(pAnnotation);
             if (_currentEditor != null)
             {
                 try
@@ -178,10 +179,7 @@ namespace PlatformCommon
 
         public override void MouseDragged(BBMouseEventArgs e, Mirilix.PDF.Annotations.Annotation pAnnotation)
         {
-            if (_currentEditor == null || pAnnotation != null)
-            {
-                SetEditorAndAnnots(pAnnotation);
-            }
+            KeepOrSetEditorAndAnnots(pAnnotation);
             if (_currentEditor != null)
             {
                 _currentEditor.MouseDragged(e, pAnnotation);
@@ -190,10 +188,7 @@ namespace PlatformCommon
 
         public override void HandlePan(BBMouseEventArgs e, BBPointF pTranslation, Mirilix.PDF.Annotations.Annotation pAnn)
         {
-            if (_currentEditor == null || pAnn != null)
-            {
-                SetEditorAndAnnots(pAnn);
-            }
+            KeepOrSetEditorAndAnnots(pAnn);
             if (_currentEditor != null)
             {
                 _currentEditor.HandlePan(e, pTranslation, pAnn);
