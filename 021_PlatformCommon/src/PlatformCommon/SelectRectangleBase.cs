@@ -139,7 +139,7 @@ namespace PlatformCommon
                 m_oDidPan = false;
             }
 
-            if ((m_oDidPan && PointsFarEnoughApart()) || HasTapInteraction)
+            if (m_oDidPan || HasTapInteraction)
             {
                 CreateMarkup();
             }
