@@ -155,11 +155,7 @@ namespace Mirilix.PDF.Sync
 				{
 					operations = new List<ISyncOperation>();
 					m_oOperations.Add(pCategory, operations);
-
-					// Keys come out sorted, so m_oCategories stays sorted and BinarySearch in
-					// GetCategoryIndex stays valid.
-					m_oCategories = new SyncCategoryType[m_oOperations.Count];
-					m_oOperations.Keys.CopyTo(m_oCategories, 0);
+					RebuildCategories();
 				}
 				operations.Add(pOperation);
 			}
@@ -184,11 +180,20 @@ namespace Mirilix.PDF.Sync
 					if (operations.Count == 0)
 					{
 						m_oOperations.Remove(pCategory);
-						m_oCategories = new SyncCategoryType[m_oOperations.Count];
-						m_oOperations.Keys.CopyTo(m_oCategories, 0);
+						RebuildCategories();
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Keys come out sorted, so m_oCategories stays sorted and BinarySearch in
+		/// GetCategoryIndex stays valid. Called under the lock on m_oOperations.
+		/// </summary>
+		private void RebuildCategories()
+		{
+			m_oCategories = new SyncCategoryType[m_oOperations.Count];
+			m_oOperations.Keys.CopyTo(m_oCategories, 0);
 		}
 
 		/// <summary>
