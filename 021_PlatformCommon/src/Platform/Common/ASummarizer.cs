@@ -104,19 +104,24 @@ namespace Platform.Common
 				if (!m_bExcludeHiddenColumns || pColumn.Visible)
 				{
 					results.Add(pColumn.Name);
-					if (addMeasureUnitColumns)
+					if (addMeasureUnitColumns && HasUnitsColumn(pColumn))
 					{
-						// "Depth" is matched by serialization key instead of column type, so it
-						// also gets a units column placed right after it.
-						if (pColumn.ColumnType == MarkupListColumnType.Measure || pColumn.SerializationKey == "Depth")
-						{
-							results.Add(String.Format("{0} {1}", pColumn.Name, Mirilix.Apple.Resources.Resources.StrUnits));
-						}
+						results.Add(String.Format("{0} {1}", pColumn.Name, Mirilix.Apple.Resources.Resources.StrUnits));
 					}
 				}
 			}
 
 			return results;
+		}
+
+		/// <summary>
+		/// Whether a units column follows the column when measurement units are included: measure
+		/// columns, and "Depth", which is matched by serialization key instead of column type.
+		/// The header, item and totals rows all ask this, so their cells stay aligned.
+		/// </summary>
+		protected static bool HasUnitsColumn(AMarkupColumn pColumn)
+		{
+			return pColumn.ColumnType == MarkupListColumnType.Measure || pColumn.SerializationKey == "Depth";
 		}
 
 		protected List<AMarkupColumn> GetColumns(IMarkupListViewModel pMarkupList)

@@ -210,14 +210,11 @@ namespace Platform.Common
 				// A unit column follows its value column only for measure columns and the column
 				// keyed "Depth". The header row gets its unit columns through GetColumnHeaders
 				// with the same flag.
-				if (IncludeMeasurementUnits)
+				if (IncludeMeasurementUnits && HasUnitsColumn(c))
 				{
-					// add measurement units in a separate column if needed
-					if ((c.ColumnType == MarkupListColumnType.Measure) || c.SerializationKey == "Depth")
-					{
-						string units = c.GetUnitsValue(pNode);
-						oItemList.Add(units);
-					}
+					// add measurement units in a separate column
+					string units = c.GetUnitsValue(pNode);
+					oItemList.Add(units);
 				}
 			}
 
@@ -384,7 +381,7 @@ namespace Platform.Common
 				}
 
 				// a blank unit cell keeps the totals aligned with the header and item rows
-				if (IncludeMeasurementUnits && ((c.ColumnType == MarkupListColumnType.Measure) || c.SerializationKey == "Depth"))
+				if (IncludeMeasurementUnits && HasUnitsColumn(c))
 				{
 					oItemList.Add(string.Empty);
 				}
