@@ -80,45 +80,27 @@ namespace Mac.Common.ToolStrip
         /// </summary>
         private void HandleOnBeforeUndoDropDown(object sender, System.EventArgs e)
         {
-            if (AApplicationMac.Core.ActiveDocumentContext != null)
-            {
-                BeforeUndoRedoDropDown(
-                    AApplicationMac.Core.Undo.GetUndoItems(AApplicationMac.Core.ActiveDocumentContext.Document),
-                    this.m_oUndo);
-            }
-            else
-            {
-                BeforeUndoRedoDropDown(new List<UndoItem>(), this.m_oUndo);
-            }
+            BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetUndoItems, this.m_oUndo);
         }
 
         private void HandleOnBeforeRedoDropDown(object sender, System.EventArgs e)
         {
-            if (AApplicationMac.Core.ActiveDocumentContext != null)
-            {
-                BeforeUndoRedoDropDown(
-                    AApplicationMac.Core.Undo.GetRedoItems(AApplicationMac.Core.ActiveDocumentContext.Document),
-                    this.m_oRedo);
-            }
-            else
-            {
-                BeforeUndoRedoDropDown(new List<UndoItem>(), this.m_oRedo);
-            }
+            BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetRedoItems, this.m_oRedo);
         }
 
         /// <summary>
         /// On before redo/undo drop down handler
         /// </summary>
-        /// <param name="pItems"></param>
+        /// <param name="pGetItems">Gives the undo or redo items of the active document.</param>
         /// <param name="pButton"></param>
-        private void BeforeUndoRedoDropDown(List<UndoItem> pItems, ToolStripButtonDropDown pButton)
+        private void BeforeUndoRedoDropDown(System.Func<Mirilix.PDF.Document, List<UndoItem>> pGetItems, ToolStripButtonDropDown pButton)
         {
             // Items are cleared first so repeated opens do not stack entries; with no active
             // document the menu stays empty.
             pButton.RemoveAllItems();
             if (AApplicationMac.Core.ActiveDocumentContext != null)
             {
-                foreach (UndoItem item in pItems)
+                foreach (UndoItem item in pGetItems(AApplicationMac.Core.ActiveDocumentContext.Document))
                 {
                     pButton.AddMenuItem(item.DocumentTransaction.Text, string.Empty, (obj, evt) =>
                     {

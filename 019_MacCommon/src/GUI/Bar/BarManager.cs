@@ -675,16 +675,16 @@ namespace Mac.Common.GUI.Bar
 		#region Edit Group
 
         /// <summary>
-        /// Rebuilds an undo or redo menu from the given items on every open. With no active
-        /// document the menu is left empty.
+        /// Rebuilds an undo or redo menu on every open from the items pGetItems gives for the
+        /// active document. With no active document the menu is left empty.
         /// </summary>
-        private void BeforeUndoRedoDropDown(List<UndoItem> pItems, ButtonDropDown pButton)
+        private void BeforeUndoRedoDropDown(Func<Document, List<UndoItem>> pGetItems, ButtonDropDown pButton)
         {
             pButton.DropDown.BBMenu.RemoveAllItems();
 
             if (AApplicationMac.Core.ActiveDocumentContext != null)
             {
-                foreach (UndoItem item in pItems)
+                foreach (UndoItem item in pGetItems(AApplicationMac.Core.ActiveDocumentContext.Document))
                 {
                     // Each entry captures its own item, because the foreach variable is fresh for
                     // each pass. Choosing an entry undoes or redoes through that item and then
@@ -700,26 +700,12 @@ namespace Mac.Common.GUI.Bar
 
 		void HandleOnBeforeUndoDropDown(ButtonDropDown pSender)
 		{
-            if (AApplicationMac.Core.ActiveDocumentContext != null)
-            {
-                BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetUndoItems(AApplicationMac.Core.ActiveDocumentContext.Document), pSender);
-            }
-            else
-            {
-                BeforeUndoRedoDropDown(new List<UndoItem>(), pSender);
-            }
+            BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetUndoItems, pSender);
 		}
 		
 		void HandleOnBeforeRedoDropDown(ButtonDropDown pSender)
 		{
-            if (AApplicationMac.Core.ActiveDocumentContext != null)
-            {
-                BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetRedoItems(AApplicationMac.Core.ActiveDocumentContext.Document), pSender);
-            }
-            else
-            {
-                BeforeUndoRedoDropDown(new List<UndoItem>(), pSender);
-            }
+            BeforeUndoRedoDropDown(AApplicationMac.Core.Undo.GetRedoItems, pSender);
 		}
 		
         /// <summary>
