@@ -49,8 +49,6 @@ namespace ElriLio.Profiles
         UILookEnum m_eCachedWelcomeUILook = UILookEnum.Dark;
 
         private bool m_bFullScreen;
-
-        private bool m_bRestoringBackup;
         #endregion
 
         /// <summary>
@@ -218,6 +216,15 @@ namespace ElriLio.Profiles
         /// </summary>
         public void Load()
         {
+            Load(true);
+        }
+
+        /// <summary>
+        /// pRestoreBackup is false for the retry after a backup restore, so that retry restores
+        /// nothing again.
+        /// </summary>
+        private void Load(bool pRestoreBackup)
+        {
             string fileToOpen = CurrentProfile;
             LoadProfileList();
 
@@ -274,20 +281,12 @@ namespace ElriLio.Profiles
                     // retried once. The retry is skipped when no backup exists or the copy fails.
                     string backup = Path.ChangeExtension(fileToOpen, ".bak");
 
-                    if (File.Exists(backup) && !m_bRestoringBackup)
+                    if (pRestoreBackup && File.Exists(backup))
                     {
                         File.Delete(fileToOpen);
                         File.Copy(backup, fileToOpen);
 
-                        m_bRestoringBackup = true;
-                        try
-                        {
-                            Load();
-                        }
-                        finally
-                        {
-                            m_bRestoringBackup = false;
-                        }
+                        Load(false);
                     }
                 }
                 catch
