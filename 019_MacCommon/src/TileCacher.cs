@@ -184,7 +184,7 @@ namespace Mac.Common
 			{
 				// Each 2048x2048 tile at 4 bytes per pixel costs 16 MB; when the total passes
 				// CACHE_SIZE_LIMIT the tile furthest from the newest one is evicted, one per add.
-				if ((16 * 1024 * 1024) * Tiles.Count > CACHE_SIZE_LIMIT)
+				if ((Tile.TILE_LENGTH * Tile.TILE_LENGTH * 4) * Tiles.Count > CACHE_SIZE_LIMIT)
 				{
 					var furthestPoint = FindFurthestTile(pLatestAddedPoint);
 					Tile tileToRemove;
