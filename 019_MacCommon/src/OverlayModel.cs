@@ -547,7 +547,8 @@ namespace Mac.Common
 				return false;
 			}
 
-			// Returns false after a caught exception or a failed sanity check.
+			// Reached only when the layers were applied; a failed sanity check or a caught
+			// exception has returned false above.
 			return true;
 		}
 
