@@ -745,15 +745,8 @@ namespace Mac.Common
         [Export(CutSelector)]
         void Cut()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
-            var cutSelector = new Selector("cut:");
-
             // Check the first responder here because NSMenuItem might get a slightly more up to date KeyWindow without losing the first responder when opening the Edit Menu directly
-            if (firstResponder != null && firstResponder.RespondsToSelector(cutSelector))
-            {
-                firstResponder.PerformSelector(cutSelector, this, 0);
-            }
-            else
+            if (!PerformOnFirstResponder("cut:"))
             {
                 ((User.Feature) AApplicationMac.Core.FeatureManager["Edit.Cut"]).HandleClickEvent(this, EventArgs.Empty);
             }
@@ -766,14 +759,7 @@ namespace Mac.Common
         [Export(CopySelector)]
         void EditCopy()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
-            var copySelector = new Selector("copy:");
-
-            if (firstResponder != null && firstResponder.RespondsToSelector(copySelector))
-            {
-                firstResponder.PerformSelector(copySelector, this, 0);
-            }
-            else
+            if (!PerformOnFirstResponder("copy:"))
             {
                 ((User.Feature) AApplicationMac.Core.FeatureManager["Edit.Copy"]).HandleClickEvent(this, EventArgs.Empty);
             }
@@ -794,19 +780,31 @@ namespace Mac.Common
         }
 
         /// <summary>
+        /// Sends pSelector to the key window's first responder when it has that action, and says
+        /// whether it did; with no key window or first responder it sends nothing and returns
+        /// false.
+        /// </summary>
+        bool PerformOnFirstResponder(string pSelector)
+        {
+            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
+            var selector = new Selector(pSelector);
+
+            if (firstResponder != null && firstResponder.RespondsToSelector(selector))
+            {
+                firstResponder.PerformSelector(selector, this, 0);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Same split as Cut: the focused control's paste: comes first, and the Edit.Paste feature
         /// is the fallback.
         /// </summary>
         [Export(PasteSelector)]
         void Paste()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
-            var pasteSelector = new Selector("paste:");
-            if (firstResponder != null && firstResponder.RespondsToSelector(pasteSelector))
-            {
-                firstResponder.PerformSelector(pasteSelector, this, 0);
-            }
-            else
+            if (!PerformOnFirstResponder("paste:"))
             {
                 ((User.Feature) AApplicationMac.Core.FeatureManager["Edit.Paste"]).HandleClickEvent(this, EventArgs.Empty);
             }
@@ -829,13 +827,7 @@ namespace Mac.Common
         [Export(SelectAllSelector)]
         void SelectAll()
         {
-            var firstResponder = NSApplication.SharedApplication.KeyWindow?.FirstResponder;
-            var selectAllSelector = new Selector("selectAll:");
-            if (firstResponder != null && firstResponder.RespondsToSelector(selectAllSelector))
-            {
-                firstResponder.PerformSelector(selectAllSelector, this, 0);
-            }
-            else
+            if (!PerformOnFirstResponder("selectAll:"))
             {
                 ((User.Feature)AApplicationMac.Core.FeatureManager["SelectAll"]).HandleClickEvent(this, EventArgs.Empty);
             }
