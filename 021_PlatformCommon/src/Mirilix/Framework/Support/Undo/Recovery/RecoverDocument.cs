@@ -41,11 +41,11 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         #region Private Constants
 
         /// <summary>
-        /// Fixed size of one record: two Int32 (8), three Int64 (24) and two UTF-16 path fields of
-        /// MAX_PATH_LENGTH chars (2 x 2048), which adds to 4128 bytes. ReadAll
-        /// uses this value to decide whether another whole record remains.
+        /// Fixed size of one record: two Int32 (8), three Int64 (24) and two path fields of
+        /// MAX_PATH_LENGTH chars written as UTF-16, two bytes a char (2 x 2048), which adds to
+        /// 4128 bytes. ReadAll uses this value to decide whether another whole record remains.
         /// </summary>
-        private const int RECOVER_DOCUMENT_RECORD_SIZE = 4128;
+        private const int RECOVER_DOCUMENT_RECORD_SIZE = 2 * sizeof(int) + 3 * sizeof(long) + 2 * MAX_PATH_LENGTH * 2;
         public  const string                TAG_NEW_FILE       = "<new>";
         private const string                TAG_CLOSED_FILE    = "<closed>";
 
