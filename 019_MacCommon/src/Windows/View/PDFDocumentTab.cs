@@ -231,7 +231,7 @@ namespace Mac.Common.Windows.View
 			DrawTab (Bounds);
 		}
 
-		void DrawTab (CGRect pRect)
+		void DrawTab (CGRect pBounds)
 		{
 			// Drawing errors are reported and swallowed so a bad document does not break the tab
 			// strip's painting.
@@ -243,9 +243,9 @@ namespace Mac.Common.Windows.View
 				// This has to run before DrawFilename, because it adds the bold font to attrs that
 				// the name and asterisk are drawn with.
 				ApplyStateStyle (attrs);
-				DrawIcon (pRect);
-				DrawFilename (pRect, attrs, fileName);
-				DrawCloseIcon	(pRect);
+				DrawIcon (pBounds);
+				DrawFilename (pBounds, attrs, fileName);
+				DrawCloseIcon	(pBounds);
 			}
             catch (Exception oExcept)
             {
@@ -280,7 +280,7 @@ namespace Mac.Common.Windows.View
 			}
 		}
 
-		void DrawFilename (CGRect dirtyRect, NSMutableDictionary attrs, NSString fileName)
+		void DrawFilename (CGRect pBounds, NSMutableDictionary attrs, NSString fileName)
 		{
 			const int margin  = 5;
 			var fileNameRect = TextRenderingUtilities.MeasureText ((string)fileName, attrs);
@@ -291,7 +291,7 @@ namespace Mac.Common.Windows.View
 			
 			// The width leaves CLOSE_BOX_OFFSET free on the right for the close button and starts
 			// after the icon when there is one.
-			var rect =  new CGRect (pBeginX, (dirtyRect.Height - fileNameRect.Height) / 2, dirtyRect.Width - CLOSE_BOX_OFFSET - pBeginX, fileNameRect.Height);
+			var rect =  new CGRect (pBeginX, (pBounds.Height - fileNameRect.Height) / 2, pBounds.Width - CLOSE_BOX_OFFSET - pBeginX, fileNameRect.Height);
 			fileName.DrawString (rect, attrs);
 
 			if (Dirty) 
@@ -302,11 +302,11 @@ namespace Mac.Common.Windows.View
 				// the rect's right edge. Otherwise it sits 3 points after the measured text.
 				var newX = (fileNameRect.Width > rect.Width) ? rect.Right : (fileNameRect.Width + rect.Left + offset);
 
-				s.DrawString (new CGRect (newX, (dirtyRect.Height - fileNameRect.Height) / 2, 10, fileNameRect.Height), attrs);
+				s.DrawString (new CGRect (newX, (pBounds.Height - fileNameRect.Height) / 2, 10, fileNameRect.Height), attrs);
 			}
 		}
 
-		void DrawIcon (CGRect pDirtyRect)
+		void DrawIcon (CGRect pBounds)
 		{
 			if (IsProjectDocument)
 			{
@@ -315,7 +315,7 @@ namespace Mac.Common.Windows.View
 				{
 					// The 18x18 icon is centred vertically. On a 32-high tab it sits at y = (32 -
 					// 18) / 2 = 7.
-					icon.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
+					icon.Draw(new CGRect(2, (int)((pBounds.Height - IMAGE_OFFSET) / 2), 18, 18));
 				}
 			}
 			else if (IsStudioDocument)
@@ -323,7 +323,7 @@ namespace Mac.Common.Windows.View
 				var icon = ImageUtilities.GetImage(ResourcesMac.Studio);
 				if (icon != null)
 				{
-					icon.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
+					icon.Draw(new CGRect(2, (int)((pBounds.Height - IMAGE_OFFSET) / 2), 18, 18));
 				}
 			}
 			else if (IsStampDocument)
@@ -331,7 +331,7 @@ namespace Mac.Common.Windows.View
 				var icon = ImageUtilities.GetImage(ResourcesMac.StampDocTabIcon);
 				if (icon != null)
 				{
-					icon.Draw(new CGRect(2, (int)((pDirtyRect.Height - IMAGE_OFFSET) / 2), 18, 18));
+					icon.Draw(new CGRect(2, (int)((pBounds.Height - IMAGE_OFFSET) / 2), 18, 18));
 				}
 			}
 		}
@@ -343,7 +343,7 @@ namespace Mac.Common.Windows.View
 			}
 		}
 
-		void DrawCloseIcon (CGRect pDirtyRect)
+		void DrawCloseIcon (CGRect pBounds)
 		{
 			if (!IsSelected)
 				return;
@@ -355,8 +355,8 @@ namespace Mac.Common.Windows.View
 			// MouseMoved hit-test against this last drawn value. Until the tab has been drawn as
 			// selected it is the default empty rect. For a 100x32 tab it is x = 100 - 25 + (25 -
 			// 11) / 2 = 82, y = (32 - 11) / 2 = 10.5, size 11x11.
-			CloseBox = new CGRect (pDirtyRect.Width    - CLOSE_BOX_OFFSET    + ((float) CLOSE_BOX_OFFSET- CloseBoxSize.Width) / 2, 
-									    (pDirtyRect.Height - CloseBoxSize.Height) / 2, CloseBoxSize.Width, CloseBoxSize.Height);
+			CloseBox = new CGRect (pBounds.Width    - CLOSE_BOX_OFFSET    + ((float) CLOSE_BOX_OFFSET- CloseBoxSize.Width) / 2, 
+									    (pBounds.Height - CloseBoxSize.Height) / 2, CloseBoxSize.Width, CloseBoxSize.Height);
 			
 			if (m_bMouseOverCloseButton) {
 				Constants.JUICY_BLUE.SetFill ();
