@@ -138,10 +138,8 @@ namespace Mac.Common.User.Shortcuts
 
         public string GetShortcutString()
         {
-            var ttString = string.Empty;
-            // The prefix is always empty, so the result is just the display string in parentheses,
-            // for example " (⇧⌘S)" with a leading space.
-            return ttString + " (" + DisplayString + ")";
+            // The display string in parentheses, for example " (⇧⌘S)" with a leading space.
+            return " (" + DisplayString + ")";
         }
 
         private string GetDisplayString(bool pShift)
