@@ -552,10 +552,9 @@ namespace Mirilix.Framework.View.Input
                 // moved, because centring reads the group bounds.
                 Mirilix.PDF.Annotations.AnnotationMarkup.ResolveTempGroupAndReplyStructure(pNewAnnots);
 
-                if (pCenter && pNewAnnots.Count > 0 && pNewAnnots[0] is Mirilix.PDF.Annotations.AnnotationMarkup)
+                if (pCenter && pNewAnnots.Count > 0 && pNewAnnots[0] is Mirilix.PDF.Annotations.AnnotationMarkup sFirst)
                 {
                     // Centring is done only when the first new annotation is a markup.
-                    Mirilix.PDF.Annotations.AnnotationMarkup sFirst = pNewAnnots[0] as Mirilix.PDF.Annotations.AnnotationMarkup;
                     BBPointF[] sPath;
                     if (sFirst.IsGrouped)
                     {
