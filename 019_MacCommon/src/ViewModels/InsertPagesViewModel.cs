@@ -111,8 +111,7 @@ namespace Mac.Common.ViewModels
 			get { return _specificPageString; }
 			set
 			{
-				int page;
-				if (value != null && int.TryParse(value, out page))
+				if (int.TryParse(value, out int page))
 				{
 					// Non-numeric text or null leaves the previous page number in place.
 					_specificPage = page;
