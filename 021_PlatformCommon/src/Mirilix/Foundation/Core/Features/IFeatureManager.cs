@@ -123,7 +123,7 @@ namespace Mirilix.Foundation.Core.Features
 		IKeyboardShortCut GetShortCut(string pFeature);
 		
 		/// <summary>
-		/// Loads the keybaord short cuts from Base Keyboard Preferences Use Keyboard preference file to overwrite default.
+		/// Loads the keyboard short cuts from Base Keyboard Preferences Use Keyboard preference file to overwrite default.
 		/// </summary>
 		void LoadKeyboardShortCuts();
 	}

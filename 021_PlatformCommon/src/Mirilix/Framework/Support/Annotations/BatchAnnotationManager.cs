@@ -223,7 +223,7 @@ namespace Mirilix.Framework.Support.Annotations
 		}
 
 		/// <summary>
-		/// Returns whether the given pdf document is queing annotations (batching)
+		/// Returns whether the given pdf document is queueing annotations (batching)
 		/// </summary>
 		public bool GetQueueing(Document pDoc)
 		{
