@@ -142,6 +142,30 @@ namespace ValviDor.Tests.Jobs
 		}
 
 		[Fact]
+		public void AFolderSearchLooksInEachPdfOfTheFolder()
+		{
+			Launched.Start();
+			Directory.CreateDirectory(Path.Combine(Launched.Files, "search-folder"));
+			Launched.WritePlanPdf("search-folder/plan.pdf");
+			Launched.WritePdf("search-folder/blank.pdf", 2);
+			var search = new global::PlatformCommon.Support.Search.SearchManager();
+			using (var done = new System.Threading.ManualResetEventSlim(false))
+			{
+				search.OnSearchComplete += done.Set;
+				search.Search(new global::PlatformCommon.Support.Search.SearchManager.SearchModeItem(
+					global::PlatformCommon.Support.Search.SearchManager.SearchModeItem.SearchModeEnum.Folder, Path.Combine(Launched.Files, "search-folder"), false), "plan");
+				Assert.True(done.Wait(60000));
+			}
+			// both files are searched; only the plan has hits, on its pages 1 and 3
+			Assert.Equal(2, search.Results.Single().Results.Count);
+			Launched.OnMain(() =>
+			{
+				foreach (var d in Mirilix.Framework.Redline.Core.Documents.Where(d => d.FullFileName.Contains("search-folder")).ToList())
+					Mirilix.Framework.Redline.Core.Documents.Close(d, false);
+			});
+		}
+
+		[Fact]
 		public void SplitShowsTheDocumentInTwoPanesUntilTooSmall()
 		{
 			Launched.Start();

@@ -17,6 +17,7 @@ using Mirilix.Framework;
 using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Views;
 using PlatformCommon;
+using Mirilix.Foundation.Core.FileAccess;
 
 namespace PlatformCommon.Support.Search
 {
@@ -653,8 +654,8 @@ namespace PlatformCommon.Support.Search
 
 					#region Setup Search
 
-					// Only the three current-document modes fill the result list here. For the
-					// other modes files stays null, so the search runs over no documents.
+					// The current-document modes and AllFiles fill the result list with open
+					// documents; Folder and RecentFiles fill files with the paths to search.
 					switch (m_oMode.Mode)
 					{
 						case SearchModeItem.SearchModeEnum.CurrentFile:
@@ -662,6 +663,30 @@ namespace PlatformCommon.Support.Search
 						case SearchModeItem.SearchModeEnum.SelectedPages:
  						{
 							m_oResults.Add(new SearchResultDoc(AApplicationBase.Core.ActiveDocumentContext.Document));
+							break;
+						}
+						case SearchModeItem.SearchModeEnum.AllFiles:
+						{
+							foreach (Document doc in Redline.Core.Documents)
+							{
+								m_oResults.Add(new SearchResultDoc(doc));
+							}
+							break;
+						}
+						case SearchModeItem.SearchModeEnum.Folder:
+						{
+							files = new List<String>();
+							GetFiles(files, m_oMode.Folder, "*.pdf", m_oMode.IncludeSubFolders);
+							break;
+						}
+						case SearchModeItem.SearchModeEnum.RecentFiles:
+						{
+							Boolean refreshed;
+							files = new List<String>();
+							foreach (IRecentItem item in AApplicationBase.Core.FileAccessViewModel.GetRecent(RecentFileSortType.byDate, out refreshed))
+							{
+								files.Add(item.LocalPath);
+							}
 							break;
 						}
 					}
@@ -729,9 +754,9 @@ namespace PlatformCommon.Support.Search
 								{
 									DocumentOpenResultEnu result = default(DocumentOpenResultEnu);
 									pDoc = Redline.Core.Documents.Open(doc.FileName, true, ref result, null);
-									// Any open result other than zero skips the file, and no
+									// Any open result other than docOpenOK skips the file, and no
 									// result entry is added for it.
-									if (result != 0)
+									if (result != DocumentOpenResultEnu.docOpenOK)
 									{
 										continue;
 									}
