@@ -582,11 +582,16 @@ namespace TelbeNix
 				return;
 			}
 
-			// A missing or "0" ID means the file is found by path; if it is not found, pFile
-			// becomes null.
+			// A missing or "0" ID means the file is found by path; if it is not found, 404 is
+			// reported and nothing is downloaded.
 			if (pFile.ID == null || pFile.ID == "0")
 			{
 				pFile = FindFile(pFile.FullPath, pError, pToken);
+				if (pFile == null)
+				{
+					WebUtilities.FileNotFoundError(pError);
+					return;
+				}
 			}
 			DownloadFileInternal(pFile, pSaveLocation, pDownloadCallback, pComplete, pError, pToken);
 		}

@@ -59,6 +59,18 @@ namespace ValviDor.Tests.Cloud
 		}
 
 		[Fact]
+		public void DownloadsAFileWithoutIDByItsPathAndAMissingOneFailsWith404()
+		{
+			byte[] data = WriteFile(Path.Combine(m_sDrive, "NoID", "found.pdf"), 100);
+			string target = Path.Combine(m_oDrives.Root, "local", "box-noid.pdf");
+
+			Complete<object>((ok, fail) => m_oClient.DownloadFile(new BoxFile { Name = "found.pdf", Path = "/NoID" }, target, null, () => ok(null), fail, CancellationToken.None));
+
+			Assert.Equal(data, File.ReadAllBytes(target));
+			Assert.Equal(404, Failed<object>((ok, fail) => m_oClient.DownloadFile(new BoxFile { Name = "none.pdf", Path = "/NoID" }, target, null, () => ok(null), fail, CancellationToken.None)));
+		}
+
+		[Fact]
 		public void UploadsASmallFileAndALargeOne()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
