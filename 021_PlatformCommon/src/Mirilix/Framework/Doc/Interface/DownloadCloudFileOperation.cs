@@ -42,6 +42,12 @@ namespace Mirilix.Framework.Doc.Interface
             Account.CurrentState.Reset();
 			string localFile, cacheFolder;
 			string path = GetPath();
+			// With no document attached, one is made for the file argument; the download and
+			// the sync files use it.
+			if (Document == null)
+			{
+				FileMonitor.Document = Account.CreateCloudStorageDocument(path);
+			}
 			string rFile = GetFileInfo(path, out localFile, out cacheFolder);
 			// The target is the cache folder plus the file name, e.g. "/A/b.pdf" goes to
 			// "<store>/A/b.pdf".
