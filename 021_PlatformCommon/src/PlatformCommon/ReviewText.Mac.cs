@@ -124,19 +124,19 @@ namespace PlatformCommon {
 				return;
 			}
 
-			try {
+			// A second release at the same cursor adds no duplicate caret. This check is
+			// before the try, so no End runs without its Begin.
+			if (m_oCachedCursor == CursorNode) {
+				return;
+			}
 
-				// A second release at the same cursor adds no duplicate caret. This check is
-				// inside the try, so End still runs.
-				if (m_oCachedCursor == CursorNode) {
-					return;
-				}
+			try {
 
 				m_oCachedCursor = CursorNode;
 				m_bCachedPhantomCursor = PhantomCursor;
 
-				// Groups the insertion and popup into one batch. The finally block runs End on
-				// every return inside the try, including the early one before Begin.
+				// Groups the insertion and popup into one batch. The finally block runs End even
+				// when the insertion throws.
 				Redline.Core.BatchAnnotationManager.Begin (oCanvas.DocumentContext.Document, "Review Text");
 
 				m_oCaret = AApplicationBase.Core.InsertOrReplaceText (false, false);

@@ -715,6 +715,25 @@ namespace ValviDor.Tests.Markups
 		}
 	
 		[Fact]
+		public void ReviewTextReleasedTwiceAtOneSpotLeavesAnOpenBatchOpen()
+		{
+			Launched.Start();
+			var doc = Launched.Open(Launched.WritePlanPdf("review-" + Guid.NewGuid().ToString("N") + ".pdf"));
+			var batches = Mirilix.Framework.Redline.Core.BatchAnnotationManager;
+			// with a batch open on the document, Review Text clicked twice at one spot in the first line: one caret, and the
+			// second release, which adds nothing, ends no batch
+			Assert.True(Launched.Menu("Document > Review > Review Text"));
+			Launched.OnMain(() => batches.Begin(doc, "Outer"));
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(150, 700));
+			Launched.OnMain(() => Jobs.Canvas.ClickAt(150, 700));
+			Launched.Settle();
+			Assert.Single(doc.Pages[0].Annotations.OfType<AnnotationCaret>());
+			Assert.True(Launched.OnMain(() => batches.GetQueueing(doc)));
+			Launched.OnMain(() => { batches.End(doc); Launched.Core.InputManager.SetDefaultInteraction(); });
+			Close(doc);
+		}
+
+		[Fact]
 		public void CopyThenPasteInPlaceAndPasteIntoAnotherDocument()
 		{
 			// the first page turned 90 (Paste In Place measures from the corner shown at the bottom left)
