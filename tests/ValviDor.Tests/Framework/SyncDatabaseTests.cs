@@ -1,9 +1,12 @@
 using System;
 using Mirilix.PDF.Database;
+using Mirilix.PDF.Sync;
+using ValviDor.Tests.Launch;
 using Xunit;
 
 namespace ValviDor.Tests.Framework
 {
+    [Collection("Launched")]
     public class SyncDatabaseTests
     {
         class Operation : IDataStoreOperation<DataStoreResult>
@@ -22,6 +25,20 @@ namespace ValviDor.Tests.Framework
 
             Assert.Equal(2, done.IntegerResult);
             Assert.Null(failed);
+        }
+
+        [Fact]
+        public void AChildConnectionsParentIsTheConnectionOfItsFolder()
+        {
+            Launched.Start();
+            var sync = Mirilix.Framework.Redline.Core.SyncManager;
+            string hash = Guid.NewGuid().ToString("N");
+            var parent = new SyncConnection { AccountHash = hash, Path = "/Projects", Name = "Tower", IsDirectory = true };
+            var child = new SyncConnection { AccountHash = hash, Path = "/Projects/Tower", Name = "Drawings", IsDirectory = true };
+            sync.DataStore.AddSyncEntity(parent);
+            sync.DataStore.AddSyncEntity(child);
+
+            Assert.Equal("Tower", sync.FindParent(child)?.Name);
         }
     }
 }

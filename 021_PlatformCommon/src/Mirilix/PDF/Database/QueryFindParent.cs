@@ -10,8 +10,8 @@ using PlatformCommon;
 namespace Mirilix.PDF.Database
 {
     /// <summary>
-    /// Finds the connection for a connection, or the connection whose folder contains a document's
-    /// path.
+    /// Finds the connection of the folder that holds a connection, or the connection whose folder
+    /// contains a document's path.
     /// </summary>
     public class QueryFindParent : IDataStoreOperation<ISyncConnection>
     {
@@ -45,9 +45,9 @@ namespace Mirilix.PDF.Database
             {
                 if (Child != null)
                 {
-                    // For a Child, this returns the child's own stored connection, looked up by
-                    // its Path + Name key.
-                    string path = Path.Combine(Child.Path, Child.Name);
+                    // For a Child, this returns the stored connection of the folder that holds it,
+                    // whose Path + Name key is the child's Path.
+                    string path = Child.Path;
                     string syncConnectionPath = QueryFacilitator.GetSyncConnectionFile(Child.AccountHash, path);
 
                     //  If the connection file was found, return that.
