@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Framework.Doc.Interface;
 using Mirilix.PDF.Database;
 using Mirilix.PDF.Sync;
 using ValviDor.Tests.Launch;
@@ -39,6 +40,24 @@ namespace ValviDor.Tests.Framework
             sync.DataStore.AddSyncEntity(child);
 
             Assert.Equal("Tower", sync.FindParent(child)?.Name);
+        }
+
+        [Fact]
+        public void TheSyncFilesOfEveryAccountAreListedWhenNoneIsNamed()
+        {
+            Launched.Start();
+            var core = Mirilix.Framework.Redline.Core;
+            var manager = (CloudStorageServiceManager)core.DocumentInterfaceManager;
+            if (!manager.DocumentServices.ContainsKey(WebDAVService.WebDavInterfaceName))
+                manager.RegisterService(WebDAVService.WebDavInterfaceName, new WebDAVService());
+            var account = ACloudStorageAccount.FromName(WebDAVService.WebDavInterfaceName, "you", "secret", "http://127.0.0.1:5091/dav");
+            manager.RegisterAccount(account);
+            core.SyncManager.DataStore.Insert(new SyncFile { AccountHash = account.Hash, Path = "/", Name = "Plan.pdf" });
+
+            var files = core.SyncManager.DataStore.GetSyncFiles();
+            manager.RemoveAccount(account);
+
+            Assert.Contains(files, f => f?.Name == "Plan.pdf");
         }
     }
 }

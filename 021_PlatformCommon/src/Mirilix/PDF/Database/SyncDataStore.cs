@@ -77,7 +77,12 @@ namespace Mirilix.PDF.Database
         
         public List<ISyncFile> GetSyncFiles()
         {
-            return GetSyncFiles((ACloudStorageAccount)null);
+            // The files of every account, as GetSyncConnections() gives every account's
+            // connections; an account whose folder cannot be read adds none.
+            List<ISyncFile> syncFiles = new List<ISyncFile>();
+            foreach (ACloudStorageAccount account in Mirilix.Framework.Redline.Core.DocumentInterfaceManager.GetAccountsIncluding())
+                syncFiles.AddRange(GetSyncFiles(account) ?? new List<ISyncFile>());
+            return syncFiles;
         }
 
         public List<ISyncFile> GetSyncFiles(ACloudStorageAccount pAccount)
