@@ -73,6 +73,19 @@ namespace ValviDor.Tests.PDF
         }
 
         [Fact]
+        public void ACloneKeepsItsOwnPixelsWhenTheOriginalIsDrawnOnOrDisposed()
+        {
+            var surface = new BitmapSurfaceCG(2, 2);
+            System.Runtime.InteropServices.Marshal.WriteByte(surface.LockBits(), 0, 7);
+            var clone = surface.Clone();
+            System.Runtime.InteropServices.Marshal.WriteByte(surface.LockBits(), 0, 9);
+
+            Assert.Equal(7, System.Runtime.InteropServices.Marshal.ReadByte(clone.LockBits()));
+            surface.Dispose();
+            Assert.NotEqual(IntPtr.Zero, clone.LockBits());
+        }
+
+        [Fact]
         public void GraphicsAdapterIsUnboundedUntilGivenASurface()
         {
             var adapter = new GraphicsAdapterMac();

@@ -176,7 +176,9 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
         /// <returns>A clone of the IRenderSurface</returns>
         public IRenderSurface Clone()
         {
-            return new BitmapSurfaceCG(_bitmapContext);
+            var data = new byte[_stride * (int)_bitmapContext.Height];
+            System.Runtime.InteropServices.Marshal.Copy(_bitmapContext.Data, data, 0, data.Length);
+            return new BitmapSurfaceCG((int)_bitmapContext.Width, (int)_bitmapContext.Height, data);
         }
 
         /// <summary>
