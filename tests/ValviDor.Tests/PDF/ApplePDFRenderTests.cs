@@ -86,6 +86,22 @@ namespace ValviDor.Tests.PDF
         }
 
         [Fact]
+        public void ASurfaceSavedToAFileIsWrittenInTheFormatAsked()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                using (var file = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    new BitmapSurfaceCG(2, 2).Save(file, PDFImageFormat.Jpeg);
+                Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(path)[..2]);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void GraphicsAdapterIsUnboundedUntilGivenASurface()
         {
             var adapter = new GraphicsAdapterMac();

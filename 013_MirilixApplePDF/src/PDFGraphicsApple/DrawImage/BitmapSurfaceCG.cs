@@ -266,7 +266,7 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
         /// <param name="pImageFormat"></param>
         public void Save(Stream pStream, PDFImageFormat pImageFormat)
         {
-            if (pStream is System.IO.FileStream)
+            if (pStream is System.IO.FileStream && (pImageFormat == PDFImageFormat.PNG || pImageFormat == PDFImageFormat.PDFImageFormatPNG))
             {
                 Save((pStream as System.IO.FileStream).Name);
             }
@@ -279,6 +279,7 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
                 {
                     case PDFImageFormat.Bmp: format = "com.microsoft.bmp"; break;
                     case PDFImageFormat.Gif: format = "com.compuserve.gif"; break;
+                    case PDFImageFormat.JPEG:
                     case PDFImageFormat.Jpeg: format = "public.jpeg"; break;
                     case PDFImageFormat.Tiff: format = "public.tiff"; break;
                 }
