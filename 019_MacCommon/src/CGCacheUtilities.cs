@@ -77,17 +77,12 @@ namespace Mac.Common
                 _lastIterativeDrawTime = currentTime;
 
                 // Copies the current partial render into a view-sized surface, then invalidates so
-                // the next draw shows it.
+                // the next draw shows it; a pending snapshot not drawn yet gives way to the newer one.
+                _iterativeDrawSurface?.Dispose();
                 _iterativeDrawSurface = CreateRenderSurface((int) ParentView.Frame.Width, (int) ParentView.Frame.Height);
                 CreatePdfGraphics(_iterativeDrawSurface).DrawRenderSurfaceUnscaled(graphicsSurface, location);
 
                 Invalidate();
-            }
-            else
-            {
-                // When no snapshot is due, any pending snapshot is dropped.
-                _iterativeDrawSurface?.Dispose();
-                _iterativeDrawSurface = null;
             }
 		}
 

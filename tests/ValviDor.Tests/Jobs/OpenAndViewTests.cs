@@ -219,6 +219,30 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal(before, Count);
 		}
 
+		// a partial render's snapshot waits for the view's next draw, though progress goes on before it
+		[Fact]
+		public void APartialRenderSnapshotIsKeptUntilTheViewDrawsIt()
+		{
+			Launched.Start();
+			int rate = Mirilix.PDF.APreferences.Keg.RenderRate;
+			Mirilix.PDF.APreferences.Keg.RenderRate = 10;
+			try
+			{
+				var cache = new CGCacheUtilities(null, new NSView { Frame = new CoreGraphics.CGRect(0, 0, 20, 10) });
+				var page = cache.CreateRenderSurface(20, 10);
+				cache.BeginPageDraw();
+				System.Threading.Thread.Sleep(40);
+				cache.IterativePageDraw(page, false, Mirilix.Core.Graphics.BBPoint.Empty, default);
+				cache.IterativePageDraw(page, false, Mirilix.Core.Graphics.BBPoint.Empty, default);
+				var graphics = new Mirilix.Apple.PDF.PDFGraphicsCG(page.ToIRenderSurface(), default);
+				Assert.True(cache.DrawIterativeSurface(graphics, new System.Collections.Generic.List<Mirilix.Core.PDF.Adapter.PageRenderCaching.CachePageView>()));
+			}
+			finally
+			{
+				Mirilix.PDF.APreferences.Keg.RenderRate = rate;
+			}
+		}
+
 		/// <summary>The controls the properties toolbar of the documents' window shows now, in order.</summary>
 		internal static NSView[] PropertiesToolbar() => Launched.OnMain(() => BookmarkJobTests.Find<NSStackView>(
 			BookmarkJobTests.Find<DynamicPropertiesToolbarView>(Launched.Core.ActiveViewManager.View.Window.ContentView, v => true), v => true).ArrangedSubviews);
