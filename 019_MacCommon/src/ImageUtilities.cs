@@ -137,8 +137,8 @@ namespace Mac.Common
         }
 		
 		/// <summary>
-		/// Fits inside the target while keeping aspect, e.g. 200x100 into 50x50 gives 50x25; the
-		/// origin is kept from the target rect.
+		/// Fits inside the target while keeping aspect, e.g. 200x100 into 50x50 gives 50x25; only
+		/// the target rect's size counts, the image is drawn at the new image's origin.
 		/// </summary>
 		public static NSImage ScaleImageWithoutCropping(NSImage image, CGRect pRectToResizeTo)
 		{
@@ -169,7 +169,7 @@ namespace Mac.Common
 
 			var newSize = new NSImage (finalSize.Size);
 			newSize.LockFocus ();
-			image.Draw (finalSize);
+			image.Draw (new CGRect (CGPoint.Empty, finalSize.Size));
 			newSize.UnlockFocus ();
 			
 			return newSize;
