@@ -73,6 +73,35 @@ namespace ValviDor.Tests.PDF
         }
 
         [Fact]
+        public void ACloneKeepsItsOwnPixelsWhenTheOriginalIsDrawnOnOrDisposed()
+        {
+            var surface = new BitmapSurfaceCG(2, 2);
+            System.Runtime.InteropServices.Marshal.WriteByte(surface.LockBits(), 0, 7);
+            var clone = surface.Clone();
+            System.Runtime.InteropServices.Marshal.WriteByte(surface.LockBits(), 0, 9);
+
+            Assert.Equal(7, System.Runtime.InteropServices.Marshal.ReadByte(clone.LockBits()));
+            surface.Dispose();
+            Assert.NotEqual(IntPtr.Zero, clone.LockBits());
+        }
+
+        [Fact]
+        public void ASurfaceSavedToAFileIsWrittenInTheFormatAsked()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                using (var file = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    new BitmapSurfaceCG(2, 2).Save(file, PDFImageFormat.Jpeg);
+                Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(path)[..2]);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void GraphicsAdapterIsUnboundedUntilGivenASurface()
         {
             var adapter = new GraphicsAdapterMac();

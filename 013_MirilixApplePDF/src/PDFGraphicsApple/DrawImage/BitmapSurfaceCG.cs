@@ -176,7 +176,9 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
         /// <returns>A clone of the IRenderSurface</returns>
         public IRenderSurface Clone()
         {
-            return new BitmapSurfaceCG(_bitmapContext);
+            var data = new byte[_stride * (int)_bitmapContext.Height];
+            System.Runtime.InteropServices.Marshal.Copy(_bitmapContext.Data, data, 0, data.Length);
+            return new BitmapSurfaceCG((int)_bitmapContext.Width, (int)_bitmapContext.Height, data);
         }
 
         /// <summary>
@@ -264,7 +266,7 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
         /// <param name="pImageFormat"></param>
         public void Save(Stream pStream, PDFImageFormat pImageFormat)
         {
-            if (pStream is System.IO.FileStream)
+            if (pStream is System.IO.FileStream && (pImageFormat == PDFImageFormat.PNG || pImageFormat == PDFImageFormat.PDFImageFormatPNG))
             {
                 Save((pStream as System.IO.FileStream).Name);
             }
@@ -277,6 +279,7 @@ namespace Mirilix.Apple.PDF.PDFGraphicsApple.DrawImage
                 {
                     case PDFImageFormat.Bmp: format = "com.microsoft.bmp"; break;
                     case PDFImageFormat.Gif: format = "com.compuserve.gif"; break;
+                    case PDFImageFormat.JPEG:
                     case PDFImageFormat.Jpeg: format = "public.jpeg"; break;
                     case PDFImageFormat.Tiff: format = "public.tiff"; break;
                 }
