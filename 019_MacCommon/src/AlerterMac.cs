@@ -124,17 +124,18 @@ namespace Mac.Common
                 dialogResult.ApplyToAll = true;
             }
 
-            // Codes 0, 1 and -1 are mapped to Replace, KeepBoth and Cancel; any other code keeps
-            // the Cancel default. ApplyToAll comes only from the checkbox.
+            // Codes 1, -1 and 0 (the Replace, Keep Both and Stop buttons) are mapped to Replace,
+            // KeepBoth and Cancel; any other code keeps the Cancel default. ApplyToAll comes only
+            // from the checkbox.
             switch ((long)modalResult)
             {
-                case 0:
+                case 1:
                     dialogResult.OverwriteOption = FileOverwriteEnum.Replace;
                     break;
-                case 1:
+                case -1:
                     dialogResult.OverwriteOption = FileOverwriteEnum.KeepBoth;
                     break;
-                case -1:
+                case 0:
                     dialogResult.OverwriteOption = FileOverwriteEnum.Cancel;
                     break;
             }

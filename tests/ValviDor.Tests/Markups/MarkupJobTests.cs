@@ -1011,6 +1011,24 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 
+		[Fact]
+		public void HatchSetImportedOverOneOfItsNameIsKeptOnStopAndWrittenBesideOnKeepBoth()
+		{
+			// the hatch list's Import…: the file picked, then the overwrite question answered Stop, then Keep Both
+			Launched.Start();
+			string name = "Hatch-" + Guid.NewGuid().ToString("N"), file = Path.Combine(Launched.Files, name + ".bhx");
+			string kept = Path.Combine(SelleTro.Redline.PreferenceCan.PREFERENCE_LOCATION_PATH, name + ".bhx");
+			File.WriteAllText(kept, "<ValviDorHatchSet/>");
+			File.WriteAllText(file, "<ValviDorHatchSet></ValviDorHatchSet>");
+			foreach (var answer in new[] { Mirilix.Apple.Resources.Resources.StrStop, Mirilix.Apple.Resources.Resources.KeepBothFilesButton })
+			{
+				AppKit.NSApplication.QueueAnswers(file, answer);
+				Launched.OnMain(() => Launched.Core.HatchSetManager.Importer.PromptForImport(null, null));
+			}
+			Assert.Equal("<ValviDorHatchSet/>", File.ReadAllText(kept));
+			Assert.Equal(File.ReadAllText(file), File.ReadAllText(Path.Combine(Path.GetDirectoryName(kept), name + "(1).bhx")));
+		}
+
 		/// <summary>The properties toolbar of the window the document shows in.</summary>
 		internal static global::Mac.Common.DynamicPropertiesToolbarView Toolbar() => Descendants(((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window.ContentView)
 			.OfType<global::Mac.Common.DynamicPropertiesToolbarView>().Single();
