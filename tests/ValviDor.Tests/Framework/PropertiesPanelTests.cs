@@ -47,6 +47,25 @@ namespace ValviDor.Tests.Framework
             Assert.NotEqual(before, after);
         }
 
+        // A tool strip has a button for each command item only; loading it shows each toggle command's state on its own
+        // button, past an item that is no command.
+        [Fact]
+        public void ToolStripLoadsEachToggleOnItsOwnButton()
+        {
+            var model = new StyleModel { Bold = new VeldaTix.ReactorToggleCommand(o => true, () => true) };
+            var strip = new global::Mac.Common.Dock.Properties.PanelToolStripControl(new global::Mac.Common.Dock.Properties.PanelControl.PanelControlSettings
+                { Model = model, Items = typeof(StyleModel).GetProperties().ToList() });
+            strip.Load();
+            Assert.True(((global::Mac.Common.ToolStrip.ToolStripButton)Assert.Single(strip.ToolStrip.Items)).Toggled);
+        }
+
+        class StyleModel : Mirilix.View.Panels.IModel
+        {
+            public string Name { get; set; }
+            [SelleTro.Attributes.Command(ButtonType = SelleTro.Attributes.CommandAttribute.CommandButtonType.Toggle, DisplayText = "Bold")]
+            public VeldaTix.IReactorToggleCommand Bold { get; set; }
+        }
+
         /// <summary>The texts of the labels and fields in the view.</summary>
         static string[] Labels(NSView pView) =>
             (pView is NSTextField field ? new[] { field.StringValue } : new string[0]).Concat(pView.Subviews.SelectMany(Labels)).ToArray();

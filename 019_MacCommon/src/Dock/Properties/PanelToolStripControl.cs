@@ -56,8 +56,8 @@ namespace Mac.Common.Dock.Properties
                     {
                         (this.m_oToolStrip.Items[iter] as ToolStripButton).SetToggled(cmd.GetToggledState());
                     }
+                    ++iter;
                 }
-                ++iter;
             }
         }
 
