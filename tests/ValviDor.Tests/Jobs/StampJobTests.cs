@@ -63,7 +63,8 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal("Subject:Author:Subject:Author:", labels);
 			string stamp = Path.Combine(StampUtil.GetStampFolder(), "Checked.pdf");
 			Assert.True(File.Exists(stamp));
-			Assert.Equal(new[] { "Review.pdf", "Checked.pdf" }, StampMenu());
+			// the menu rebuilt keeps its top entry, the active stamp, above the list
+			Assert.Equal(new[] { "Review.pdf", "Review.pdf", "Checked.pdf" }, StampMenu());
 			// its page's content draws the border in red and the text in the blue picked
 			string content = File.ReadAllText(stamp);
 			Assert.Matches(@"\n1 0 0 RG\n0 0 180 [\d.]+ re\nS\n", content);

@@ -341,6 +341,9 @@ namespace Mac.Common.GUI.Bar
 				// The default stamp annotation's file name is used when it is set and not blank.
 				// Otherwise the first stamp in the list is used.
 				lAddStamp.ActiveStamp = String.IsNullOrWhiteSpace(defaultStampAnnotation?.BRXFileName) ? lList.FirstOrDefault() : defaultStampAnnotation.BRXFileName;
+			}
+			if (lList.Count > 0)
+			{
 				// Only this top entry carries the stamp keyboard shortcut.
 				_activeStampItem = AddStampMenuItem(pMenu, lAddStamp.ActiveStamp, AApplicationMac.Core.FeatureManager.GetShortCut(KEY_MARKUP_STAMP));
 			}
