@@ -120,6 +120,8 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.True(Launched.Menu("Markup > Stamp > Approved.pdf"));
+				// the bar's stamp list, rebuilt by the import, shows the stamp chosen on top (below its placeholder)
+				Assert.Equal("Approved.pdf", Launched.OnMain(() => ((global::Mac.Common.GUI.Bar.BarManager)Launched.Core.BarManager).StampMenu.Items[1].Title));
 				Launched.OnMain(() => Canvas.Click(300, 400));
 				Launched.OnMain(() => doc.Save());
 				var stamp = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single();

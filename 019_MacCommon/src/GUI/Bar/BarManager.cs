@@ -344,8 +344,13 @@ namespace Mac.Common.GUI.Bar
 			}
 			if (lList.Count > 0)
 			{
-				// Only this top entry carries the stamp keyboard shortcut.
-				_activeStampItem = AddStampMenuItem(pMenu, lAddStamp.ActiveStamp, AApplicationMac.Core.FeatureManager.GetShortCut(KEY_MARKUP_STAMP));
+				// Only this top entry carries the stamp keyboard shortcut. A pick changes the bar's
+				// top entry in place; the main menu's is made anew when OnStampsMenuRebuilt rebuilds it.
+				IMenuItem lActiveItem = AddStampMenuItem(pMenu, lAddStamp.ActiveStamp, AApplicationMac.Core.FeatureManager.GetShortCut(KEY_MARKUP_STAMP));
+				if (pMenu == m_oButtonMarkupStamp.DropDown.BBMenu)
+				{
+					_activeStampItem = lActiveItem;
+				}
 			}
 			
 			pMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
