@@ -63,7 +63,8 @@ namespace ValviDor.Tests.Jobs
 			Assert.Equal("Subject:Author:Subject:Author:", labels);
 			string stamp = Path.Combine(StampUtil.GetStampFolder(), "Checked.pdf");
 			Assert.True(File.Exists(stamp));
-			Assert.Equal(new[] { "Review.pdf", "Checked.pdf" }, StampMenu());
+			// the menu rebuilt keeps its top entry, the active stamp, above the list
+			Assert.Equal(new[] { "Review.pdf", "Review.pdf", "Checked.pdf" }, StampMenu());
 			// its page's content draws the border in red and the text in the blue picked
 			string content = File.ReadAllText(stamp);
 			Assert.Matches(@"\n1 0 0 RG\n0 0 180 [\d.]+ re\nS\n", content);
@@ -119,6 +120,8 @@ namespace ValviDor.Tests.Jobs
 			try
 			{
 				Assert.True(Launched.Menu("Markup > Stamp > Approved.pdf"));
+				// the bar's stamp list, rebuilt by the import, shows the stamp chosen on top (below its placeholder)
+				Assert.Equal("Approved.pdf", Launched.OnMain(() => ((global::Mac.Common.GUI.Bar.BarManager)Launched.Core.BarManager).StampMenu.Items[1].Title));
 				Launched.OnMain(() => Canvas.Click(300, 400));
 				Launched.OnMain(() => doc.Save());
 				var stamp = new Mirilix.PDF.Documents(null).Open(path, true, out _).Pages[0].Annotations.OfType<AnnotationBRXStamp>().Single();

@@ -341,8 +341,16 @@ namespace Mac.Common.GUI.Bar
 				// The default stamp annotation's file name is used when it is set and not blank.
 				// Otherwise the first stamp in the list is used.
 				lAddStamp.ActiveStamp = String.IsNullOrWhiteSpace(defaultStampAnnotation?.BRXFileName) ? lList.FirstOrDefault() : defaultStampAnnotation.BRXFileName;
-				// Only this top entry carries the stamp keyboard shortcut.
-				_activeStampItem = AddStampMenuItem(pMenu, lAddStamp.ActiveStamp, AApplicationMac.Core.FeatureManager.GetShortCut(KEY_MARKUP_STAMP));
+			}
+			if (lList.Count > 0)
+			{
+				// Only this top entry carries the stamp keyboard shortcut. A pick changes the bar's
+				// top entry in place; the main menu's is made anew when OnStampsMenuRebuilt rebuilds it.
+				IMenuItem lActiveItem = AddStampMenuItem(pMenu, lAddStamp.ActiveStamp, AApplicationMac.Core.FeatureManager.GetShortCut(KEY_MARKUP_STAMP));
+				if (pMenu == m_oButtonMarkupStamp.DropDown.BBMenu)
+				{
+					_activeStampItem = lActiveItem;
+				}
 			}
 			
 			pMenu.AddMenuItem(Redline.Factory.GetMenuSeparator());
