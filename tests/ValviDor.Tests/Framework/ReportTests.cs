@@ -14,6 +14,7 @@ namespace ValviDor.Tests.Framework
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".log");
             var logger = new MacLogger();
+            string open = PDFUtil.Report.OpenLogFilePath;
             PDFUtil.Report.EndLog();
 
             logger.Log("before the log opens");
@@ -29,6 +30,9 @@ namespace ValviDor.Tests.Framework
             Assert.Contains("TIMER open:", text);
             Assert.Null(PDFUtil.Report.OpenLogFilePath);
             File.Delete(path);
+            // the launched program's log is opened again for the tests after this one
+            if (open != null)
+                PDFUtil.Report.StartLog(open, "ValviDor", "1.0", "none", true, false);
         }
     }
 }
