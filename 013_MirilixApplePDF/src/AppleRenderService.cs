@@ -31,7 +31,7 @@ namespace Mirilix.Apple.PDF
         public void RenderToBitmap(RenderRequest request, RenderComplete complete, RenderFailed failed)
         {
             // A matching thumbnail render still pending takes this request's callbacks, so no new
-            // operation is queued and this request's token is never registered.
+            // operation is queued; the pending one was made under this same token, registered already.
             if (FulfilledWithPreviouslyEnqueuedOperation(request, complete, failed))
             {
                 return;
@@ -69,8 +69,8 @@ namespace Mirilix.Apple.PDF
         }
 
         /// <summary>
-        /// Returns true when a pending, uncancelled and unfinished DrawOperation for the same page
-        /// and thumbnail type has taken the callbacks; only the first match is used.
+        /// Returns true when a pending, uncancelled and unfinished DrawOperation for the same page,
+        /// thumbnail type and token has taken the callbacks; only the first match is used.
         /// </summary>
         private bool FulfilledWithPreviouslyEnqueuedOperation(RenderRequest request, RenderComplete complete, RenderFailed failed)
         {
@@ -81,7 +81,7 @@ namespace Mirilix.Apple.PDF
 
             if (previous.Count > 0)
             {
-                ((DrawOperation)previous.First()).AddCallbacks(complete, failed);
+                ((DrawOperation)previous.First()).AddCallbacks(request, complete, failed);
                 return true;
             }
 

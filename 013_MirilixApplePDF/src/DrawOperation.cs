@@ -113,20 +113,22 @@ namespace Mirilix.Apple.PDF
         public override bool DoesFulfillRequest(RenderRequest request)
         {
             // Only thumbnail requests are merged; two View requests for one page still render
-            // separately.
+            // separately. Only a request under the same token is merged, since the pending request's token
+            // cancels the render for every merged caller.
             var isTypeSame = request.Type == RenderRequestType.Thumbnail && _request.Type == RenderRequestType.Thumbnail;
             var isSamePage = request.Page == _request.Page;
-            return isTypeSame && isSamePage;
+            return isTypeSame && isSamePage && request.Token == _request.Token;
         }
 
         /// <summary>
         /// If a new render request comes in that is the same as one currently enqueued, that enqueued operation can fullfil the new request and should subscribe
         /// its callbacks.
         /// </summary>
-        public void AddCallbacks(RenderComplete complete, RenderFailed failed)
+        public void AddCallbacks(RenderRequest request, RenderComplete complete, RenderFailed failed)
         {
-            _completionAction += complete;
-            _failureAction += failed;
+            // Each merged caller is answered with its own request.
+            _completionAction += response => complete?.Invoke(new RenderResponse(response.Bitmap, request));
+            _failureAction += (pendingRequest, result) => failed?.Invoke(request, result);
         }
     }
 }

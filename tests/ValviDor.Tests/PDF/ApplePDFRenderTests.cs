@@ -59,6 +59,37 @@ namespace ValviDor.Tests.PDF
         }
 
         [Fact]
+        public async Task AMergedThumbnailIsAnsweredWithItsOwnRequestAndAnotherCallersCancelLeavesItDrawn()
+        {
+            PDFFactory.Create(new RenderFactory());
+            var document = new Documents(null).CreateNewDocument("thumbs.pdf", false);
+            document.Pages.Add(new Page(document, 100, 200));
+            document.Pages.Add(new Page(document, 100, 200));
+            RenderRequest Request(int pIndex, RenderRequestType pType, CancellationToken pToken) =>
+                new RenderRequest(document.Pages[pIndex], BBRectangleF.Empty, 1f, 1f, 0, false, -1, new DrawParams(), pType, pToken);
+            var service = new AppleRenderService();
+            var shared = new CancellationTokenSource();
+            var cancelled = new CancellationTokenSource();
+            var merged = Request(0, RenderRequestType.Thumbnail, shared.Token);
+            var other = Request(1, RenderRequestType.Thumbnail, CancellationToken.None);
+            var mergedDone = new TaskCompletionSource<RenderResponse>();
+            var otherDone = new TaskCompletionSource<RenderResponse>();
+
+            // A view render waiting on the page lock keeps the thumbnails queued while they are asked for.
+            Assert.True(document.Pages.PriorityLockEnter(0f, null, false));
+            service.RenderToBitmap(Request(0, RenderRequestType.View, CancellationToken.None), r => { }, (rq, result) => { });
+            service.RenderToBitmap(Request(0, RenderRequestType.Thumbnail, shared.Token), r => { }, (rq, result) => { });
+            service.RenderToBitmap(merged, r => mergedDone.TrySetResult(r), (rq, result) => mergedDone.TrySetException(new Exception(result.ToString())));
+            service.RenderToBitmap(Request(1, RenderRequestType.Thumbnail, cancelled.Token), r => { }, (rq, result) => { });
+            service.RenderToBitmap(other, r => otherDone.TrySetResult(r), (rq, result) => otherDone.TrySetException(new Exception(result.ToString())));
+            cancelled.Cancel();
+            document.Pages.PriorityLockExit(0f);
+
+            Assert.Same(merged, (await mergedDone.Task.WaitAsync(TimeSpan.FromSeconds(10))).Request);
+            Assert.Same(other, (await otherDone.Task.WaitAsync(TimeSpan.FromSeconds(10))).Request);
+        }
+
+        [Fact]
         public void ImageRowsAreReadWholeAndInvertedWhenAsked()
         {
             var rows = new MemoryStream(new byte[] { 0x0F, 0xF0, 0x00, 0xFF });
