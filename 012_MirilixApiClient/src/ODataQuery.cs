@@ -74,8 +74,8 @@ namespace Mirilix.Api.Client
 
                 if (!string.IsNullOrEmpty(filterString))
                 {
-                    // The filter is not URL-encoded here; spaces and quotes go out as written.
-                    sb.Append(string.Format("&$filter={0}", filterString));
+                    // The filter is URL-encoded, so '&', '#', '+' or '%' in a value stay in the filter.
+                    sb.Append(string.Format("&$filter={0}", System.Uri.EscapeDataString(filterString)));
                 }
             }
 

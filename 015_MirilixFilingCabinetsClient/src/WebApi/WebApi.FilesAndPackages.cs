@@ -373,10 +373,9 @@ namespace Mirilix.FilingCabinets.Client.WebApi
 
       // Send Request
       HttpResponseMessage response;
-      // queryOptions is inserted raw and searchContent is not escaped. Search text containing '&',
-      // '#' or '=' therefore splits into extra parameters, and a null searchContent yields "s="
-      // with an empty value.
-      var url = $"{"api"}/filingcabinets/{projectId}/sv/queryupdate/?{queryOptions}&s={searchContent}";
+      // queryOptions is inserted raw, while searchContent is escaped so that '&', '#' or '=' stay
+      // in the search text; a null searchContent yields "s=" with an empty value.
+      var url = $"{"api"}/filingcabinets/{projectId}/sv/queryupdate/?{queryOptions}&s={Uri.EscapeDataString(searchContent ?? string.Empty)}";
 
       // A PUT, matching the single-update route, but against the queryupdate path.
       response = await _client.PutAsync(url, content);

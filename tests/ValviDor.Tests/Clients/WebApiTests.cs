@@ -59,6 +59,21 @@ namespace ValviDor.Tests.Clients
 		}
 
 		[Fact]
+		public async Task SearchTextAndFilterValuesKeepTheirAmpersandsHashesAndPlusesInTheQuery()
+		{
+			var handler = new RecordingHandler();
+			var api = new WebApi(new Uri("http://127.0.0.1:5090/"), handler);
+
+			await api.UpdateSheetVersionsByFilterAsync(ShortGuid.NewShortGuid().ToString(), null, "editedValues=Title", "A&B=1 #2");
+			var filter = new ODataQuery().Filter("Title", "eq", "R&D #1+50%").Serialize();
+
+			var sent = System.Web.HttpUtility.ParseQueryString(handler.Requests[0].RequestUri.Query);
+			Assert.Equal(new[] { "editedValues", "s" }, sent.AllKeys);
+			Assert.Equal("A&B=1 #2", sent["s"]);
+			Assert.Equal("Title eq 'R&D #1+50%'", System.Web.HttpUtility.ParseQueryString(filter)["$filter"]);
+		}
+
+		[Fact]
 		public async Task FailedCallCarriesTheErrorAndAnUnknownStatusReadsAsBadRequest()
 		{
 			var handler = new RecordingHandler((HttpStatusCode)418, "{\"Message\":\"no cabinet\"}");

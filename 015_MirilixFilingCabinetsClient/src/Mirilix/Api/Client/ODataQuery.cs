@@ -74,7 +74,7 @@ namespace Mirilix.Api.Client
 
                 if (!string.IsNullOrEmpty(filter))
                 {
-                    query.Append($"&$filter={filter}");
+                    query.Append($"&$filter={System.Uri.EscapeDataString(filter)}");
                 }
             }
 
