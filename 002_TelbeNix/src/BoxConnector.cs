@@ -230,14 +230,14 @@ namespace TelbeNix
 			BoxFolder myBoxFolder = JsonConvert.DeserializeObject<BoxFolder>(pResponse.Response);
 			// Stops when this folder matches the last path part, otherwise descends into the child
 			// named pLookupFolder.
-			return (IsMyFolder(folderParts, myBoxFolder, pID) ? GetBoxDirectory(myBoxFolder, GetPath(pFolder), pToken) : RecurseDirectory(myBoxFolder, pToken, pFolder, pLookupFolder, pIndex, folderParts, pFailed));
+			return (IsMyFolder(folderParts, myBoxFolder, pID, pIndex) ? GetBoxDirectory(myBoxFolder, GetPath(pFolder), pToken) : RecurseDirectory(myBoxFolder, pToken, pFolder, pLookupFolder, pIndex, folderParts, pFailed));
 		}
 
-		private static bool IsMyFolder(string[] pFolderParts, BaseFolderEntry pBoxFolder, string pID)
+		private static bool IsMyFolder(string[] pFolderParts, BaseFolderEntry pBoxFolder, string pID, int pIndex)
 		{
-			// Only the last part's name is compared, so any folder on the way with that name also
-			// counts as the target.
-			bool nonRootFolderFound = (string.Compare(pBoxFolder.Name, pFolderParts[pFolderParts.Length - 1], StringComparison.OrdinalIgnoreCase) == 0);
+			// The folder fetched at pIndex stands for part pIndex - 1, so only the folder at the last
+			// part is compared with its name; a folder on the way with that name is walked through.
+			bool nonRootFolderFound = (pIndex == pFolderParts.Length) && (string.Compare(pBoxFolder.Name, pFolderParts[pFolderParts.Length - 1], StringComparison.OrdinalIgnoreCase) == 0);
 			// The root matches only for a one-part path and the ID passed in.
 			bool rootFolderFound = (string.Compare(pBoxFolder.Name, "All Files", StringComparison.OrdinalIgnoreCase) == 0) && 
 				(string.Compare(pBoxFolder.ID, pID, StringComparison.OrdinalIgnoreCase) == 0) &&

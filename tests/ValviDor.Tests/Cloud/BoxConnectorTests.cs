@@ -71,6 +71,18 @@ namespace ValviDor.Tests.Cloud
 		}
 
 		[Fact]
+		public void DownloadsByAPathWhoseLastFolderNameAlsoStandsOnTheWay()
+		{
+			WriteFile(Path.Combine(m_sDrive, "Twin", "found.pdf"), 50);
+			byte[] data = WriteFile(Path.Combine(m_sDrive, "Twin", "Mid", "Twin", "found.pdf"), 70);
+			string target = Path.Combine(m_oDrives.Root, "local", "box-twin.pdf");
+
+			Complete<object>((ok, fail) => m_oClient.DownloadFile(new BoxFile { Name = "found.pdf", Path = "/Twin/Mid/Twin" }, target, null, () => ok(null), fail, CancellationToken.None));
+
+			Assert.Equal(data, File.ReadAllBytes(target));
+		}
+
+		[Fact]
 		public void UploadsASmallFileAndALargeOne()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
