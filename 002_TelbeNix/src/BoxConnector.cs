@@ -656,9 +656,16 @@ namespace TelbeNix
 				// on failure.
 				GetDirectory(pParentFolder as ICloudDirectory, (dir) => { parentDir = dir as BoxDirectory; }, pError, pToken);
 
+				// A failed fetch has been reported through pError; a parent that is not a BoxDirectory
+				// is not fetched, and the file goes into its ID as a new file.
+				if (parentDir == null && pParentFolder is BoxDirectory)
+				{
+					return;
+				}
+
 				// When a file of that name exists, a new version is uploaded rather than a second
 				// file.
-				BoxFile myFile = parentDir.Entries.Find(d=> d.Name == pFileName && d is BoxFile) as BoxFile;
+				BoxFile myFile = parentDir?.Entries.Find(d=> d.Name == pFileName && d is BoxFile) as BoxFile;
 
 				if (myFile != null)
 				{

@@ -102,6 +102,21 @@ namespace ValviDor.Tests.Cloud
 		}
 
 		[Fact]
+		public void UploadFailsWhenTheParentCannotBeFetchedAndGoesIntoAParentThatIsNoBoxDirectory()
+		{
+			Directory.CreateDirectory(Path.Combine(m_sDrive, "UploadPlain"));
+			var folder = RootOf(m_oClient).Entries.Single(e => e.Name == "UploadPlain");
+			string local = Path.Combine(m_oDrives.Root, "local", "plain.bin");
+			byte[] data = WriteFile(local, 500);
+
+			Assert.Equal(404, Failed<string>((ok, fail) => m_oClient.UploadFile(new BoxDirectory { ID = "12345", Name = "Missing", Path = "/" }, "plain.bin", local, args => { }, ok, fail, CancellationToken.None)));
+			string reply = Complete<string>((ok, fail) => m_oClient.UploadFile(new CloudFileEntry { ID = folder.ID, Name = "UploadPlain", Path = "/", IsDirectory = true }, "plain.bin", local, args => { }, ok, fail, CancellationToken.None));
+
+			Assert.Contains("\"size\":500", reply);
+			Assert.Equal(data, File.ReadAllBytes(Path.Combine(m_sDrive, "UploadPlain", "plain.bin")));
+		}
+
+		[Fact]
 		public void CreatesAFolder()
 		{
 			var created = Complete<ICloudDirectory>((ok, fail) => m_oClient.CreateFolder(RootOf(m_oClient), "Created", ok, fail, CancellationToken.None));
