@@ -598,9 +598,9 @@ namespace TelbeNix
 
 		private BoxFile FindFile(string pFile, System.Action<int, string> pError, CancellationToken pToken)
 		{
-			// Rooting under "All Files" makes the first path part the root; for "a/b.txt" the
-			// folder is "All Files/a" and the first lookup is "a".
-			string allFilesFolder = System.IO.Path.Combine("All Files", pFile);
+			// Rooting under "All Files" makes the first path part the root; for "a/b.txt" or
+			// "/a/b.txt" the folder is "All Files/a" and the first lookup is "a".
+			string allFilesFolder = System.IO.Path.Combine("All Files", pFile.TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
 			string boxFolder = System.IO.Path.GetDirectoryName(allFilesFolder);
 			string[] pathParts = boxFolder.Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar });
 			string lookupFolder = (pathParts != null && pathParts.Length > 1) ? pathParts[1] : string.Empty;

@@ -83,6 +83,17 @@ namespace ValviDor.Tests.Cloud
 		}
 
 		[Fact]
+		public void DownloadsAFileAtTheRootByItsPath()
+		{
+			byte[] data = WriteFile(Path.Combine(m_sDrive, "rootfile.pdf"), 33);
+			string target = Path.Combine(m_oDrives.Root, "local", "box-root.pdf");
+
+			Complete<object>((ok, fail) => m_oClient.DownloadFile(new BoxFile { Name = "rootfile.pdf", Path = "/" }, target, null, () => ok(null), fail, CancellationToken.None));
+
+			Assert.Equal(data, File.ReadAllBytes(target));
+		}
+
+		[Fact]
 		public void UploadsASmallFileAndALargeOne()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
