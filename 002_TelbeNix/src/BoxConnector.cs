@@ -230,14 +230,14 @@ namespace TelbeNix
 			BoxFolder myBoxFolder = JsonConvert.DeserializeObject<BoxFolder>(pResponse.Response);
 			// Stops when this folder matches the last path part, otherwise descends into the child
 			// named pLookupFolder.
-			return (IsMyFolder(folderParts, myBoxFolder, pID) ? GetBoxDirectory(myBoxFolder, GetPath(pFolder), pToken) : RecurseDirectory(myBoxFolder, pToken, pFolder, pLookupFolder, pIndex, folderParts, pFailed));
+			return (IsMyFolder(folderParts, myBoxFolder, pID, pIndex) ? GetBoxDirectory(myBoxFolder, GetPath(pFolder), pToken) : RecurseDirectory(myBoxFolder, pToken, pFolder, pLookupFolder, pIndex, folderParts, pFailed));
 		}
 
-		private static bool IsMyFolder(string[] pFolderParts, BaseFolderEntry pBoxFolder, string pID)
+		private static bool IsMyFolder(string[] pFolderParts, BaseFolderEntry pBoxFolder, string pID, int pIndex)
 		{
-			// Only the last part's name is compared, so any folder on the way with that name also
-			// counts as the target.
-			bool nonRootFolderFound = (string.Compare(pBoxFolder.Name, pFolderParts[pFolderParts.Length - 1], StringComparison.OrdinalIgnoreCase) == 0);
+			// The folder fetched at pIndex stands for part pIndex - 1, so only the folder at the last
+			// part is compared with its name; a folder on the way with that name is walked through.
+			bool nonRootFolderFound = (pIndex == pFolderParts.Length) && (string.Compare(pBoxFolder.Name, pFolderParts[pFolderParts.Length - 1], StringComparison.OrdinalIgnoreCase) == 0);
 			// The root matches only for a one-part path and the ID passed in.
 			bool rootFolderFound = (string.Compare(pBoxFolder.Name, "All Files", StringComparison.OrdinalIgnoreCase) == 0) && 
 				(string.Compare(pBoxFolder.ID, pID, StringComparison.OrdinalIgnoreCase) == 0) &&
@@ -598,9 +598,9 @@ namespace TelbeNix
 
 		private BoxFile FindFile(string pFile, System.Action<int, string> pError, CancellationToken pToken)
 		{
-			// Rooting under "All Files" makes the first path part the root; for "a/b.txt" the
-			// folder is "All Files/a" and the first lookup is "a".
-			string allFilesFolder = System.IO.Path.Combine("All Files", pFile);
+			// Rooting under "All Files" makes the first path part the root; for "a/b.txt" or
+			// "/a/b.txt" the folder is "All Files/a" and the first lookup is "a".
+			string allFilesFolder = System.IO.Path.Combine("All Files", pFile.TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
 			string boxFolder = System.IO.Path.GetDirectoryName(allFilesFolder);
 			string[] pathParts = boxFolder.Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar });
 			string lookupFolder = (pathParts != null && pathParts.Length > 1) ? pathParts[1] : string.Empty;
@@ -656,9 +656,16 @@ namespace TelbeNix
 				// on failure.
 				GetDirectory(pParentFolder as ICloudDirectory, (dir) => { parentDir = dir as BoxDirectory; }, pError, pToken);
 
+				// A failed fetch has been reported through pError; a parent that is not a BoxDirectory
+				// is not fetched, and the file goes into its ID as a new file.
+				if (parentDir == null && pParentFolder is BoxDirectory)
+				{
+					return;
+				}
+
 				// When a file of that name exists, a new version is uploaded rather than a second
 				// file.
-				BoxFile myFile = parentDir.Entries.Find(d=> d.Name == pFileName && d is BoxFile) as BoxFile;
+				BoxFile myFile = parentDir?.Entries.Find(d=> d.Name == pFileName && d is BoxFile) as BoxFile;
 
 				if (myFile != null)
 				{

@@ -71,6 +71,29 @@ namespace ValviDor.Tests.Cloud
 		}
 
 		[Fact]
+		public void DownloadsByAPathWhoseLastFolderNameAlsoStandsOnTheWay()
+		{
+			WriteFile(Path.Combine(m_sDrive, "Twin", "found.pdf"), 50);
+			byte[] data = WriteFile(Path.Combine(m_sDrive, "Twin", "Mid", "Twin", "found.pdf"), 70);
+			string target = Path.Combine(m_oDrives.Root, "local", "box-twin.pdf");
+
+			Complete<object>((ok, fail) => m_oClient.DownloadFile(new BoxFile { Name = "found.pdf", Path = "/Twin/Mid/Twin" }, target, null, () => ok(null), fail, CancellationToken.None));
+
+			Assert.Equal(data, File.ReadAllBytes(target));
+		}
+
+		[Fact]
+		public void DownloadsAFileAtTheRootByItsPath()
+		{
+			byte[] data = WriteFile(Path.Combine(m_sDrive, "rootfile.pdf"), 33);
+			string target = Path.Combine(m_oDrives.Root, "local", "box-root.pdf");
+
+			Complete<object>((ok, fail) => m_oClient.DownloadFile(new BoxFile { Name = "rootfile.pdf", Path = "/" }, target, null, () => ok(null), fail, CancellationToken.None));
+
+			Assert.Equal(data, File.ReadAllBytes(target));
+		}
+
+		[Fact]
 		public void UploadsASmallFileAndALargeOne()
 		{
 			Directory.CreateDirectory(Path.Combine(m_sDrive, "Upload"));
@@ -87,6 +110,21 @@ namespace ValviDor.Tests.Cloud
 				Assert.Equal(100, percent);
 				Assert.Equal(data, File.ReadAllBytes(Path.Combine(m_sDrive, "Upload", "up" + size + ".bin")));
 			}
+		}
+
+		[Fact]
+		public void UploadFailsWhenTheParentCannotBeFetchedAndGoesIntoAParentThatIsNoBoxDirectory()
+		{
+			Directory.CreateDirectory(Path.Combine(m_sDrive, "UploadPlain"));
+			var folder = RootOf(m_oClient).Entries.Single(e => e.Name == "UploadPlain");
+			string local = Path.Combine(m_oDrives.Root, "local", "plain.bin");
+			byte[] data = WriteFile(local, 500);
+
+			Assert.Equal(404, Failed<string>((ok, fail) => m_oClient.UploadFile(new BoxDirectory { ID = "12345", Name = "Missing", Path = "/" }, "plain.bin", local, args => { }, ok, fail, CancellationToken.None)));
+			string reply = Complete<string>((ok, fail) => m_oClient.UploadFile(new CloudFileEntry { ID = folder.ID, Name = "UploadPlain", Path = "/", IsDirectory = true }, "plain.bin", local, args => { }, ok, fail, CancellationToken.None));
+
+			Assert.Contains("\"size\":500", reply);
+			Assert.Equal(data, File.ReadAllBytes(Path.Combine(m_sDrive, "UploadPlain", "plain.bin")));
 		}
 
 		[Fact]
