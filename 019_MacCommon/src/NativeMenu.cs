@@ -13,6 +13,7 @@ namespace Mac.Common
 		private NSMenu m_oMenu;
 		private string m_sTitle;
 		private List<IMenuItem> m_oMenuItems;
+		private bool m_bPlaceholder;
 
 		public NativeMenu ()
 		{
@@ -28,6 +29,7 @@ namespace Mac.Common
 			// The titled constructor adds one placeholder item first; RemoveAllItems keeps index
 			// 0, so that item is never removed.
 			m_oMenu.AddItem("Placeholder", null, string.Empty);
+			m_bPlaceholder = true;
 			m_oMenu.AutoEnablesItems = false;//this allows us to gray our missing menu items
 			m_sTitle = pTitle;
 			m_oMenuItems = new List<IMenuItem> ();
@@ -129,13 +131,13 @@ namespace Mac.Common
 		}
 
 		/// <summary>
-		/// Starts at index 1 so the first native item stays in the menu; the tracked item list is
-		/// cleared in full.
+		/// Starts at index 1 in a titled menu so its placeholder stays; an untitled menu, which has
+		/// none, is emptied. The tracked item list is cleared in full.
 		/// </summary>
 		public virtual void RemoveAllItems ()
 		{
 			NSMenuItem[] menuItems = m_oMenu.ItemArray();
-			for(int i = 1, ni = menuItems.Length; i < ni; i++) m_oMenu.RemoveItem(menuItems[i]);
+			for(int i = m_bPlaceholder ? 1 : 0, ni = menuItems.Length; i < ni; i++) m_oMenu.RemoveItem(menuItems[i]);
 			m_oMenuItems.Clear();
 		}
 
