@@ -59,9 +59,8 @@ namespace ValviDor.Mac
                 
             // 10.12 needs additional config for window tabbing, we don't want it
             var version = NSProcessInfo.ProcessInfo.OperatingSystemVersion;
-            // The tabbing switch is set only on 10.x releases from 10.12 up; every other version
-            // skips it.
-            if (version.Major == 10 && version.Minor >= 12)
+            // The tabbing switch is set on 10.12 and every later release; earlier versions lack it.
+            if (version.Major > 10 || (version.Major == 10 && version.Minor >= 12))
             {
                 // We never want to happen
                 NSWindow.AllowsAutomaticWindowTabbing = false;
