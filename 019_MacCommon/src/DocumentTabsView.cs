@@ -250,13 +250,14 @@ namespace Mac.Common
         /// <param name="pIndex"><see cref="int"/> index to which to move the tab.</param>
         public void MoveTab(ADocumentTab pTab, int pIndex)
         {
-            // The same index is used in both lists, so pIndex must be valid for each. It assumes
-            // the tab is in both lists and that they share an order.
-            m_oSelectedTabs.Remove(pTab);
-            m_oSelectedTabs.Insert(pIndex, pTab);
-
+            // pIndex is an index into the full list. Among the shown tabs the tab goes just before
+            // the tab that now follows it in the full list, when that one is shown, or else last.
             m_oDocumentTabs.Remove(pTab);
             m_oDocumentTabs.Insert(pIndex, pTab);
+
+            m_oSelectedTabs.Remove(pTab);
+            int iShownIndex = pIndex + 1 < m_oDocumentTabs.Count ? m_oSelectedTabs.IndexOf(m_oDocumentTabs[pIndex + 1]) : -1;
+            m_oSelectedTabs.Insert(iShownIndex < 0 ? m_oSelectedTabs.Count : iShownIndex, pTab);
 
             Refresh();
         }
@@ -511,14 +512,19 @@ namespace Mac.Common
                 // Indices refer to m_oDocumentTabs. A tab dragged from outside gives -1, which
                 // always differs from the indicator index, so TabDragged is raised with that -1.
                 int iDroppedTabIndex = m_oDocumentTabs.IndexOf(dragSource.Tab);
+                // The indicator's index is a place among the shown tabs: in the full list it is
+                // the index of the shown tab at that place, or the end after the last one.
+                int iDropIndex = _positionIndicatorView.DraggingIndex;
+                if (iDropIndex >= 0)
+                    iDropIndex = iDropIndex < m_oSelectedTabs.Count ? m_oDocumentTabs.IndexOf(m_oSelectedTabs[iDropIndex]) : m_oDocumentTabs.Count;
                 // Dropping a tab at its own index is reported as failure and leaves the order
                 // untouched.
-                if (iDroppedTabIndex != _positionIndicatorView.DraggingIndex)
+                if (iDroppedTabIndex != iDropIndex)
                 {
                     //Should be able to be null and also lets listeners use it as an event.
                     if (TabDragged != null)
                     {
-                        TabDragged(dragSource.Tab, _positionIndicatorView.DraggingIndex, iDroppedTabIndex);
+                        TabDragged(dragSource.Tab, iDropIndex, iDroppedTabIndex);
                     }
 
                     ResetDraggingIndex();
@@ -632,12 +638,12 @@ namespace Mac.Common
             {
                 CGPoint localPoint = ConvertPointFromView(sender.DraggingLocation, null);
 
-                //Convert the point from our View into a drop location index.  Clamp it to a valid index in the case that
-                //the mouse is to the right of the rightmost tab.
+                //Convert the point from our View into a drop location index among the shown tabs.  Clamp it to a valid
+                //index in the case that the mouse is to the right of the rightmost tab.
                 int dropLocationIndex = (int)(localPoint.X / TAB_WIDTH);
-                if (dropLocationIndex > m_oDocumentTabs.Count)
+                if (dropLocationIndex > m_oSelectedTabs.Count)
                 {
-                    dropLocationIndex = m_oDocumentTabs.Count;
+                    dropLocationIndex = m_oSelectedTabs.Count;
                 }
 
                 _positionIndicatorView.DraggingIndex = dropLocationIndex;

@@ -141,6 +141,45 @@ namespace ValviDor.Tests.Jobs
 			Assert.True(Launched.Menu("File > Close"));
 		}
 
+		// more documents than the tab bar has room for, so it shows the last ones opened and trims the first: a shown tab
+		// dragged onto a place in the bar is drawn there, before the tab that was drawn there, or last when dropped past the last
+		[Fact]
+		public void ATabDraggedInABarThatTrimsTheFirstTabsLandsWhereItIsDropped()
+		{
+			Launched.Start();
+			var docs = Enumerable.Range(0, 9).Select(i => Launched.Open(Launched.WritePdf("view-tab" + i + ".pdf", 1))).ToArray();
+			var bar = Launched.OnMain(() => Launched.Core.ActiveViewManager.DocumentTabs);
+			const int width = 164;
+			// the tab drawn at a place after the first (the trimmed tabs keep the first place's frame)
+			global::Mac.Common.Windows.View.PDFDocumentTab At(int pPlace) => Launched.OnMain(() =>
+				bar.Tabs.OfType<global::Mac.Common.Windows.View.PDFDocumentTab>().Single(t => t.Frame.X == pPlace * width));
+			// the drop as AppKit brings it to the bar: the drag moves over the place, then the tab is let go there
+			void Drop(global::Mac.Common.Windows.View.PDFDocumentTab pTab, int pPlace) => Launched.OnMain(() =>
+			{
+				var source = new global::Mac.Common.Windows.View.DocumentTabDragSource(pTab) { AcceptImage = pTab.GetImage(), DefaultImage = pTab.GetImage(), CanDrop = true };
+				var board = NSPasteboard.FromName(NSPasteboard.NSDragPasteboardName);
+				board.ClearContents();
+				board.SetDataForType(Foundation.NSData.FromString(global::Mac.Common.Windows.View.DocumentViewManager.PASTEBOARD_NAME), global::Mac.Common.Windows.View.DocumentViewManager.PASTEBOARD_NAME);
+				var info = new NSDraggingInfo(bar.ConvertPointToView(new CoreGraphics.CGPoint(pPlace * width + 20, 10), null), board, source, NSDragOperation.Move);
+				bar.DraggingUpdated(info);
+				Assert.True(bar.PerformDragOperation(info));
+			});
+			try
+			{
+				int shown = Launched.OnMain(() => bar.Tabs.Count(t => t.Frame.X > 0)) + 1;
+				Assert.True(shown >= 4 && shown < Launched.OnMain(() => bar.TabCount));
+				var (second, third, fourth) = (At(1), At(2), At(3));
+				Drop(second, 3);
+				Assert.Equal(new[] { third, second, fourth }, new[] { At(1), At(2), At(3) });
+				Drop(second, shown);
+				Assert.Equal(second, At(shown - 1));
+			}
+			finally
+			{
+				Canvas.Close(docs);
+			}
+		}
+
 		[Fact]
 		public void AFolderSearchLooksInEachPdfOfTheFolder()
 		{
