@@ -32,6 +32,7 @@ namespace Mirilix.PDF
 		public string Subject { get; set; }
 		public Dictionary<string, string> CustomInfo { get; } = new Dictionary<string, string> ();
 		public void SetCustomInfo (string pName, string pValue) => CustomInfo [pName] = pValue;
+		public void RemoveCustomInfo (string pName) => CustomInfo.Remove (pName);
 	}
 
 }

@@ -59,6 +59,35 @@ namespace ValviDor.Tests.Framework
             Assert.True(((global::Mac.Common.ToolStrip.ToolStripButton)Assert.Single(strip.ToolStrip.Items)).Toggled);
         }
 
+        // A file saved with a custom property 'Phase', opened with nothing selected: the Properties tab lists it in its
+        // custom properties table; 'Job' typed over its name (clicked into, erased with Backspace, then Return) renames
+        // it, so the document, and the file saved, hold its value under 'Job' only.
+        [Fact]
+        public void CustomPropertyRenamedInItsTableIsKeptUnderTheNewNameOnly()
+        {
+            Launched.Start();
+            var doc = Launched.Open(Launched.WritePdf("custom-" + System.Guid.NewGuid().ToString("N") + ".pdf", 1));
+            Launched.OnMain(() => { doc.DocumentInfo.SetCustomInfo("Phase", "Tower"); doc.Save(); Mirilix.Framework.Redline.Core.Documents.Close(doc, false); });
+            doc = Launched.Open(doc.FullFileName);
+            Assert.True(Launched.Menu("View > Tabs > Properties"));
+            Launched.Settle();
+            var name = Launched.OnMain(() => (NSTextField)Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+                .OfType<global::Mac.Common.Dock.Properties.PanelTableControl>().SelectMany(Descendants).OfType<NSTableView>().Single().GetView(0, 0, true));
+            Assert.Equal("Phase", Launched.OnMain(() => name.StringValue));
+            Launched.OnMain(() =>
+            {
+                Jobs.KeyboardShortcutJobTests.ClickIn(name);
+                Jobs.KeyboardShortcutJobTests.Type("\b\b\b\b\bJob\r");
+            });
+            Assert.Equal(new[] { "Job=Tower" }, Launched.OnMain(() => doc.DocumentInfo.GetCustomInfo().Select(kv => kv.Key + "=" + kv.Value).ToArray()));
+            Launched.OnMain(() => { doc.Save(); Mirilix.Framework.Redline.Core.Documents.Close(doc, false); });
+            var saved = new Mirilix.PDF.Documents(null).Open(doc.FullFileName, true, out _);
+            Assert.Equal(new[] { "Job=Tower" }, saved.DocumentInfo.GetCustomInfo().Select(kv => kv.Key + "=" + kv.Value).ToArray());
+        }
+
+        static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView pView) =>
+            pView.Subviews.SelectMany(v => Descendants(v).Prepend(v));
+
         class StyleModel : Mirilix.View.Panels.IModel
         {
             public string Name { get; set; }

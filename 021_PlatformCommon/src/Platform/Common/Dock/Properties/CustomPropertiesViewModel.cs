@@ -94,6 +94,8 @@ namespace Platform.Common.Dock.Properties
 				switch (pColumnIdentifier)
 				{
 					case "Name":
+						// The entry under the old name goes, so a renamed property is not kept twice.
+						GetActiveDocument()?.DocumentInfo.RemoveCustomInfo(item.Name);
 						item.Name = pValue;
 						break;
 					case "Value":
@@ -104,8 +106,7 @@ namespace Platform.Common.Dock.Properties
 				Document doc = GetActiveDocument();
 				if (doc != null)
 				{
-					// Renaming writes a pair under the new name; the shown code does not remove
-					// the entry under the old name.
+					// Renaming writes the pair under the new name, the old one taken out above.
 					doc.DocumentInfo.SetCustomInfo(item.Name,item.Value);
 				}
 			}
