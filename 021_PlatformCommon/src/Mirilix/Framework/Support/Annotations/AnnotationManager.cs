@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace Mirilix.Framework.Support.Annotations
 {
@@ -22,9 +23,10 @@ namespace Mirilix.Framework.Support.Annotations
 
 		/// <summary>
 		/// One entry per document; having no entry means loading has not started, and removing the
-		/// entry lets LoadAnnotationsStart queue a new load.
+		/// entry lets LoadAnnotationsStart queue a new load. The pool thread and the event thread
+		/// both read and change it, so a change that depends on the status is one TryUpdate.
 		/// </summary>
-		Dictionary<Mirilix.PDF.Document,LoadStatus> m_oLoadStatusDict;
+		ConcurrentDictionary<Mirilix.PDF.Document,LoadStatus> m_oLoadStatusDict;
 		bool m_bInBatchAnnotation;
 
 		/// <summary>
@@ -32,11 +34,18 @@ namespace Mirilix.Framework.Support.Annotations
 		/// </summary>
 		Dictionary < Mirilix.PDF.Document, List<Mirilix.PDF.Annotations.AnnotationFileAttachment >> m_oFileAttachments;
 
+		/// <summary>
+		/// Held for every read or change of m_oFileAttachments and of the lists it stores, which the
+		/// pool thread's load and the event thread's handlers both reach.
+		/// </summary>
+		object m_oFileAttachmentsLock;
+
 
 		internal AnnotationManager()
 		{
-			m_oLoadStatusDict = new Dictionary<Mirilix.PDF.Document, LoadStatus>();
+			m_oLoadStatusDict = new ConcurrentDictionary<Mirilix.PDF.Document, LoadStatus>();
 			m_oFileAttachments = null;
+			m_oFileAttachmentsLock = new object();
 			m_bInBatchAnnotation = false;
 			
 			// These handlers are attached here and never detached, so this instance stays
@@ -142,16 +151,21 @@ namespace Mirilix.Framework.Support.Annotations
 			{
 				Mirilix.PDF.Document oDocument = pArg as Mirilix.PDF.Document;
 
-				LoadStatus eLoadStatus;
-
-				// The load goes ahead only while the status is still Start. If a reset or cancel
-				// changed it before the pool thread ran, the work item does nothing.
-				if (oDocument != null && oDocument.DocCatalog != null && m_oLoadStatusDict.TryGetValue(oDocument, out eLoadStatus) == true && eLoadStatus == LoadStatus.Start)
+				// The load goes ahead only while the status is still Start, which TryUpdate turns into
+				// Loading. If a reset or cancel changed it before the pool thread ran, the work item
+				// does nothing.
+				if (oDocument != null && oDocument.DocCatalog != null && m_oLoadStatusDict.TryUpdate(oDocument, LoadStatus.Loading, LoadStatus.Start) == true)
 				{
 
-					m_oLoadStatusDict[oDocument] = LoadStatus.Loading;
-
 					List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = new List<Mirilix.PDF.Annotations.AnnotationFileAttachment>();
+
+					// The stored list as it is before the scan, so that what the add handlers store
+					// while the pages are scanned can be told apart when the list is replaced.
+					List<Mirilix.PDF.Annotations.AnnotationFileAttachment> storedBefore;
+					lock (m_oFileAttachmentsLock)
+					{
+						storedBefore = new List<Mirilix.PDF.Annotations.AnnotationFileAttachment>(GetFileAttachments(oDocument, true));
+					}
 
 
 					Mirilix.PDF.Pages oPages = oDocument.DocCatalog.Pages;
@@ -164,9 +178,8 @@ namespace Mirilix.Framework.Support.Annotations
 
 						// Cancellation is checked once per page attempt. Setting Canceled is what
 						// releases the wait loop in LoadAnnotationsCancel.
-						if (m_oLoadStatusDict.TryGetValue(oDocument, out eLoadStatus) == true && eLoadStatus==LoadStatus.Canceling)
+						if (m_oLoadStatusDict.TryUpdate(oDocument, LoadStatus.Canceled, LoadStatus.Canceling) == true)
 						{
-							m_oLoadStatusDict[oDocument] = LoadStatus.Canceled;
 							return;
 						}
 
@@ -193,7 +206,21 @@ namespace Mirilix.Framework.Support.Annotations
 					// which requires Complete, can run as soon as listeners are told.
 					m_oLoadStatusDict[oDocument] = LoadStatus.Complete;
 
-					DoFileAttachmentsLoaded(oDocument, fileAttachments);
+					lock (m_oFileAttachmentsLock)
+					{
+						// An attachment added during the scan on a page already passed is not in
+						// the scanned list, so it is carried over from the stored list before that
+						// list is replaced.
+						foreach (Mirilix.PDF.Annotations.AnnotationFileAttachment oAttachment in GetFileAttachments(oDocument, true))
+						{
+							if (storedBefore.Contains(oAttachment) == false && fileAttachments.Contains(oAttachment) == false)
+							{
+								fileAttachments.Add(oAttachment);
+							}
+						}
+
+						DoFileAttachmentsLoaded(oDocument, fileAttachments);
+					}
 					Mirilix.Framework.Redline.Core.DoAnnotationsLoaded(oDocument);
 				
 				}
@@ -224,11 +251,13 @@ namespace Mirilix.Framework.Support.Annotations
 						return true;					
 					case LoadStatus.Loading:
 					case LoadStatus.Canceling:
-						m_oLoadStatusDict[pDocument] = LoadStatus.Canceling;
+						// Canceling replaces only the status read above: a load that has just set
+						// Complete keeps it, and the loop below then ends at once.
+						m_oLoadStatusDict.TryUpdate(pDocument, LoadStatus.Canceling, eLoadStatus);
 
 						// The loop also stops if the entry is removed while waiting, which counts
 						// as a successful cancel.
-						while (m_oLoadStatusDict.ContainsKey(pDocument) && m_oLoadStatusDict[pDocument] == LoadStatus.Canceling && iCount++ < 100)
+						while (GetLoadStatus(pDocument) == LoadStatus.Canceling && iCount++ < 100)
 						{
 							System.Threading.Thread.Sleep(100);
 						}
@@ -250,7 +279,7 @@ namespace Mirilix.Framework.Support.Annotations
 		//trash the load status so it can get loaded again
 		public bool LoadAnnotationsReset(Mirilix.PDF.Document pDocument)
 		{
-			m_oLoadStatusDict.Remove(pDocument);
+			m_oLoadStatusDict.TryRemove(pDocument, out _);
 			return true;
 		}
 		#endregion
@@ -274,22 +303,25 @@ namespace Mirilix.Framework.Support.Annotations
 			{
 				if (oAnnotation.Annotation is Mirilix.PDF.Annotations.AnnotationFileAttachment)
 				{
-					// The true argument creates an empty list for the document if none exists, so
-					// Add and Remove always have a list to work on.
-					List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = GetFileAttachments(oAnnotation.Annotation.Document, true);
-
-					needsFileAttachmentRefresh = true;
-					// Update and Parent items leave the list as it is; only Add and Delete change
-					// its membership.
-					switch (oAnnotation.ItemType)
+					lock (m_oFileAttachmentsLock)
 					{
-						case AnnEventEnum.Add:							
-							fileAttachments.Add(oAnnotation.Annotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
-							break;
-						case AnnEventEnum.Delete:
-							fileAttachments.Remove(oAnnotation.Annotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
-							break;
+						// The true argument creates an empty list for the document if none exists, so
+						// Add and Remove always have a list to work on.
+						List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = GetFileAttachments(oAnnotation.Annotation.Document, true);
 
+						needsFileAttachmentRefresh = true;
+						// Update and Parent items leave the list as it is; only Add and Delete change
+						// its membership.
+						switch (oAnnotation.ItemType)
+						{
+							case AnnEventEnum.Add:							
+								fileAttachments.Add(oAnnotation.Annotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
+								break;
+							case AnnEventEnum.Delete:
+								fileAttachments.Remove(oAnnotation.Annotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
+								break;
+
+						}
 					}
 
 				}
@@ -344,9 +376,12 @@ namespace Mirilix.Framework.Support.Annotations
 			// end-of-batch handler applies the change instead.
 			if (!m_bInBatchAnnotation && !pAnnotation.Document.IsTemp && pAnnotation is Mirilix.PDF.Annotations.AnnotationFileAttachment)
 			{
-				List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = GetFileAttachments(pAnnotation.Document, true);
+				lock (m_oFileAttachmentsLock)
+				{
+					List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = GetFileAttachments(pAnnotation.Document, true);
 
-				fileAttachments.Add(pAnnotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
+					fileAttachments.Add(pAnnotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
+				}
 
 				DoFileAttachmentsLoaded();
 			}
@@ -356,9 +391,12 @@ namespace Mirilix.Framework.Support.Annotations
 		{
 			if (!m_bInBatchAnnotation && pAnnotation is Mirilix.PDF.Annotations.AnnotationFileAttachment)
 			{
-				List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = GetFileAttachments(pAnnotation.Document, true);
+				lock (m_oFileAttachmentsLock)
+				{
+					List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments = GetFileAttachments(pAnnotation.Document, true);
 
-				fileAttachments.Remove(pAnnotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
+					fileAttachments.Remove(pAnnotation as Mirilix.PDF.Annotations.AnnotationFileAttachment);
+				}
 
 				DoFileAttachmentsLoaded();
 			}
@@ -370,12 +408,15 @@ namespace Mirilix.Framework.Support.Annotations
 		/// </summary>
 		internal void DoFileAttachmentsLoaded(Mirilix.PDF.Document pDocument, List<Mirilix.PDF.Annotations.AnnotationFileAttachment> pFileAttachments)
 		{
-			if (m_oFileAttachments == null)
+			lock (m_oFileAttachmentsLock)
 			{
-				m_oFileAttachments = new Dictionary<Mirilix.PDF.Document, List<Mirilix.PDF.Annotations.AnnotationFileAttachment>>();
-			}
+				if (m_oFileAttachments == null)
+				{
+					m_oFileAttachments = new Dictionary<Mirilix.PDF.Document, List<Mirilix.PDF.Annotations.AnnotationFileAttachment>>();
+				}
 
-			m_oFileAttachments[pDocument] = pFileAttachments;
+				m_oFileAttachments[pDocument] = pFileAttachments;
+			}
 
 			DoFileAttachmentsLoaded();
 		}
@@ -397,22 +438,25 @@ namespace Mirilix.Framework.Support.Annotations
 		{
 			List<Mirilix.PDF.Annotations.AnnotationFileAttachment> fileAttachments;
 
-			if(m_oFileAttachments != null && m_oFileAttachments.TryGetValue(pDocument, out fileAttachments) == true)
-			{				
-				return fileAttachments;
-			}
-
-			if(pForce == true)
+			lock (m_oFileAttachmentsLock)
 			{
-				if (m_oFileAttachments == null)
-				{
-					m_oFileAttachments = new Dictionary<Mirilix.PDF.Document, List<Mirilix.PDF.Annotations.AnnotationFileAttachment>>();
+				if(m_oFileAttachments != null && m_oFileAttachments.TryGetValue(pDocument, out fileAttachments) == true)
+				{				
+					return fileAttachments;
 				}
 
-				fileAttachments = new List<Mirilix.PDF.Annotations.AnnotationFileAttachment>();
-				m_oFileAttachments[pDocument] = fileAttachments;
+				if(pForce == true)
+				{
+					if (m_oFileAttachments == null)
+					{
+						m_oFileAttachments = new Dictionary<Mirilix.PDF.Document, List<Mirilix.PDF.Annotations.AnnotationFileAttachment>>();
+					}
 
-				return fileAttachments;
+					fileAttachments = new List<Mirilix.PDF.Annotations.AnnotationFileAttachment>();
+					m_oFileAttachments[pDocument] = fileAttachments;
+
+					return fileAttachments;
+				}
 			}
 
 			return null;
