@@ -525,43 +525,46 @@ namespace PlatformCommon.Support.Search
 		/// <param name="pDoc">The document that was saved.</param>
 		public void ResetResults(Document pDoc)
 		{
-			// ResetResults(Document) does not stop a running search; it only drops this document's
-			// entry and its pages.
-			if (m_oResults.Count == 0)
+			// ResetResults(Document) does not stop a running search; it waits for the search to let go
+			// of the lock on the lists, then drops this document's entry and its pages.
+			lock (m_oSyncRoot)
 			{
-				return;
-			}
-
-			for (Int32 i = 0; i < m_oResults.Count; ++i)
-			{
-				SearchResultDoc result = m_oResults[i];
-				if (result.Document == pDoc)
+				if (m_oResults.Count == 0)
 				{
-					// Only the first matching entry is removed, which relies on each document
-					// appearing at most once in the results.
-					m_oResults.RemoveAt(i);
-					break;
+					return;
 				}
-			}
 
-			Boolean found = false;
-			for (Int32 i = 0; i < m_oSearchResultsPageList.Count; ++i)
-			{
-				Page page = m_oSearchResultsPageList[i];
-				if (page.Document == pDoc)
+				for (Int32 i = 0; i < m_oResults.Count; ++i)
 				{
-					found = true;
-					m_oSearchResultsPageList.RemoveAt(i);
-					// Steps back after RemoveAt so the element shifted into slot i is not skipped
-					// when several pages from the same document are adjacent.
-					--i;
+					SearchResultDoc result = m_oResults[i];
+					if (result.Document == pDoc)
+					{
+						// Only the first matching entry is removed, which relies on each document
+						// appearing at most once in the results.
+						m_oResults.RemoveAt(i);
+						break;
+					}
 				}
-			}
 
-			// The UI is refreshed only when at least one page was actually removed.
-			if (found)
-			{
-				AApplicationBase.Core.UpdateSearchResultsPages( m_oSearchResultsPageList );
+				Boolean found = false;
+				for (Int32 i = 0; i < m_oSearchResultsPageList.Count; ++i)
+				{
+					Page page = m_oSearchResultsPageList[i];
+					if (page.Document == pDoc)
+					{
+						found = true;
+						m_oSearchResultsPageList.RemoveAt(i);
+						// Steps back after RemoveAt so the element shifted into slot i is not skipped
+						// when several pages from the same document are adjacent.
+						--i;
+					}
+				}
+
+				// The UI is refreshed only when at least one page was actually removed.
+				if (found)
+				{
+					AApplicationBase.Core.UpdateSearchResultsPages( m_oSearchResultsPageList );
+				}
 			}
 		}
 
