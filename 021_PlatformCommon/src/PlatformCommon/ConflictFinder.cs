@@ -93,6 +93,11 @@ namespace PlatformCommon
 						SortOrder = ApplePreferences.Keg.DocumentManagerNaturalSortOrder ? SortOrder.Natural : SortOrder.Ordinal
 					};
 					CheckFilesAndFoldersForConflict(pAccount.GetDocuments(param).Contents, pFound, pAccount, pMode, pConflictFound);
+					// With a callback, a conflict found inside the folder ends this level too.
+					if (pConflictFound != null && pFound.Count > 0)
+					{
+						return pFound;
+					}
 					continue;
 				}
 
@@ -105,7 +110,7 @@ namespace PlatformCommon
 					{
 						document.SyncFile.State = state;
 						pFound.Add(document);
-						// With a callback, this level stops at the first conflict. Without one,
+						// With a callback, the scan stops at the first conflict. Without one,
 						// scanning continues and every conflict is collected.
 						if (pConflictFound != null)
 						{
@@ -162,6 +167,11 @@ namespace PlatformCommon
 					// object reported.
 					doc.IsDirectory = connection.IsDirectory;
 					CheckFilesAndFoldersForConflict(new List<ACloudStorageDocument> { doc }, pFound, pAccount, pMode, pConflictFound);
+					// With a callback, the connections after the one with the first conflict are not checked.
+					if (pConflictFound != null && pFound.Count > 0)
+					{
+						break;
+					}
 				}
 			}
 
