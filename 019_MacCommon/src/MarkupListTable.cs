@@ -557,8 +557,8 @@ namespace Mac.Common
         {
             if (this.SelectedRows.Count > 0)
             {
-                // LastIndex is the highest selected row. Section rows are skipped going down, and
-                // the result can run past the last row.
+                // LastIndex is the highest selected row. Section rows are skipped going down; past
+                // the last row the selection stays as it is.
                 int index = (int)this.SelectedRows.LastIndex + 1;
                 var node = this.ItemAtRow(index);
                 while (node is MacSectionNode)
@@ -567,7 +567,10 @@ namespace Mac.Common
                     node = this.ItemAtRow(index);
                 }
 
-                this.SelectRow(index, false);
+                if (index < this.RowCount)
+                {
+                    this.SelectRow(index, false);
+                }
             }
         }
 
@@ -578,9 +581,9 @@ namespace Mac.Common
         {
             if (this.SelectedRows.Count > 0)
             {
-                // This steps back from the highest selected row, not the lowest, so with several
-                // rows selected it can land inside the selection.
-                int index = (int)this.SelectedRows.LastIndex - 1;
+                // FirstIndex is the lowest selected row. Section rows are skipped going up; before
+                // the first row the selection stays as it is.
+                int index = (int)this.SelectedRows.FirstIndex - 1;
                 var node = this.ItemAtRow(index);
                 while (node is MacSectionNode)
                 {
@@ -588,7 +591,10 @@ namespace Mac.Common
                     node = this.ItemAtRow(index);
                 }
 
-                this.SelectRow(index, false);
+                if (index >= 0)
+                {
+                    this.SelectRow(index, false);
+                }
             }
         }
 

@@ -639,6 +639,44 @@ namespace ValviDor.Tests.Markups
 			Close(second);
 			Close(first);
 		}
+
+		[Fact]
+		public void MarkupsListPreviousAndNextStepFromTheSelectionAndStopAtItsEnds()
+		{
+			// three rectangles drawn on a page: the Markups list shows the page's row, then theirs
+			var doc = OpenNew("list-steps", 1);
+			Assert.True(Launched.Menu("View > Tabs > Markups"));
+			foreach (int x in new[] { 100, 250, 400 })
+			{
+				Run("Markup.Rectangle");
+				Drag(new BBPointF(x, 100), new BBPointF(x + 100, 200));
+			}
+			AssertListed(3);
+			var tab = Launched.OnMain(() => (global::Mac.Common.MarkupListTab)Mirilix.Framework.Redline.Core.DockTabs["MarkupList"]);
+			var table = tab.Table;
+			Action<string> press = pTip => Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.ClickIn(
+				Jobs.BookmarkJobTests.Find<global::Mac.Common.ToolStrip.ToolStripButton>(tab.View, b => b.ToolTip == pTip)));
+			Func<nuint[]> selected = () => Launched.OnMain(() => table.SelectedRows.ToArray());
+			// the last row clicked, then Next: it stays selected; the first markup's row clicked, then Previous: it stays selected
+			Jobs.BookmarkJobTests.ClickRow(table, 3);
+			press(Mirilix.Apple.Resources.Resources.StrNext);
+			Assert.Equal(new nuint[] { 3 }, selected());
+			Jobs.BookmarkJobTests.ClickRow(table, 1);
+			press(Mirilix.Apple.Resources.Resources.StrPrevious);
+			Assert.Equal(new nuint[] { 1 }, selected());
+			// the second row clicked and the third Command-clicked, then Previous: the row above both is selected
+			Jobs.BookmarkJobTests.ClickRow(table, 2);
+			Launched.OnMain(() =>
+			{
+				var at = table.ConvertPointToView(new CoreGraphics.CGPoint(table.TableColumns()[0].Width / 2, table.RectForRow(3).GetMidY()), null);
+				foreach (var type in new[] { AppKit.NSEventType.LeftMouseDown, AppKit.NSEventType.LeftMouseUp })
+					AppKit.NSApplication.SharedApplication.SendEvent(AppKit.NSEvent.MouseEvent(type, at, AppKit.NSEventModifierMask.CommandKeyMask, 0, table.Window.WindowNumber, null, 0, 1, 1));
+			});
+			Assert.Equal(new nuint[] { 2, 3 }, selected());
+			press(Mirilix.Apple.Resources.Resources.StrPrevious);
+			Assert.Equal(new nuint[] { 1 }, selected());
+			Close(doc);
+		}
 	
 		[Fact]
 		public void TextSelectedIsCopiedAndUnderlinedOrSquigglyMarkedReviewedAndSaved()
