@@ -8,6 +8,7 @@ using ValviDor.ViewModel.Core.MarkupColumns.CustomColumns;
 using Foundation;
 using SkiaSharp.Views.Mac;
 using Xamarin.Forms.Mac;
+using Mac.Common.UI.DynamicPropertiesToolbar.Controls.Converters;
 
 namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 {
@@ -125,10 +126,12 @@ namespace Mac.Common.UI.Common.Dialogs.MarkupColumns
 				// field while the user types.
 				_vm.NumericFieldVM.FormatText();
 			};
-			// Two one-way bindings target the same Enabled property; whichever fires last wins, so
-			// the field state depends on the order of changes.
-			NumericValueField.SetOneWayBinding<AddModifyChoiceItemViewModel>("Enabled", source => source.IsPopupOpen, _vm, new BoolNegationConverter());
-			NumericValueField.SetOneWayBinding<AddModifyChoiceItemViewModel>("Enabled", source => source.HasNumericValue, _vm, null);
+			// Two one-way bindings target the same Enabled property and share one converter that reads
+			// both, so the field is enabled only while numeric values are on and the list is closed,
+			// whichever changed last.
+			var numericEnabled = new MultiBooleanAndConverter(() => !_vm.IsPopupOpen, () => _vm.HasNumericValue);
+			NumericValueField.SetOneWayBinding<AddModifyChoiceItemViewModel>("Enabled", source => source.IsPopupOpen, _vm, numericEnabled);
+			NumericValueField.SetOneWayBinding<AddModifyChoiceItemViewModel>("Enabled", source => source.HasNumericValue, _vm, numericEnabled);
 			// Stepper and field share NumericFieldVM, so a step updates the text and typed text
 			// moves the stepper.
 			NumericValueStepper.SetTwoWayBinding<TextFieldViewModel<float>>("FloatValue", source => source.Value, _vm.NumericFieldVM, "Activated", null);
