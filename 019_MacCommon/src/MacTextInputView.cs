@@ -664,6 +664,13 @@ namespace Mac.Common
 					}
 					else
 					{
+						// Every position the new text takes is checked before the model is changed, so a
+						// refused edit leaves the model as the view keeps it.
+						for (int i = 0; i < text.Length; i++)
+						{
+							if (!m_oRichText.CanInsertTextAt((int)(range.Location) + i))
+								return false;
+						}
 						m_oRichText.RichText.Delete((int)range.Location, (int)range.Length);
 						char[] chars = text.ToCharArray();
 						for (int i = 0; i < chars.Length; i++)
@@ -691,8 +698,8 @@ namespace Mac.Common
 							}
 							else
 							{
-								// Stops at the first position where insertion is refused.
-								// Characters already inserted stay in the model.
+								// Every position was checked above, before the model was changed,
+								// so this is not reached.
 								return false;
 							}
 						}

@@ -396,6 +396,42 @@ namespace ValviDor.Tests.Markups
 			Close(plan);
 		}
 
+		[Fact]
+		public void FormTextFieldRefusesAPastePastItsLengthWholeAndTakesTheKeyThatFits()
+		{
+			// a text field of 5 characters at most holding 'abcd' (put on the page as a file's field is read: the stand-in
+			// reader reads no form fields), clicked: its editor opens on its text, the insertion point after it
+			var doc = OpenNew("form", 1);
+			var field = new Mirilix.PDF.Forms.AcroFormFieldText { Name = "Code", MaxLen = 5, Value = "abcd" };
+			Launched.OnMain(() =>
+			{
+				var widget = new AnnotationWidget { FormField = field, Rect = new BBRectangleF(100, 100, 200, 30) };
+				field.RichText = new Mirilix.PDF.Fonts.RichText.PDFRichText(widget);
+				field.RichText.LoadFlatText("abcd");
+				doc.Pages[0].Annotations.Add(widget);
+				Jobs.Canvas.Click(150, 115);
+			});
+			var window = Launched.OnMain(() => ((global::Mac.Common.Windows.View.DocumentCanvas)Launched.Core.ActiveDocumentContext.DocumentCanvas).View.Window);
+			var editor = Launched.OnMain(() => (AppKit.NSTextView)window.FirstResponder);
+			Func<(string, string)> texts = () => Launched.OnMain(() => (editor.Value, field.RichText.GetFlatText()));
+			Assert.Equal(("abcd", "abcd"), texts());
+			// 'xy' pasted with Cmd-V: its second character would pass the field's length, so the paste is refused whole, in the
+			// field's text as in its editor; 'e' typed fits and is taken; a click away ends the edit with that text
+			Launched.OnMain(() =>
+			{
+				AppKit.NSPasteboard.GeneralPasteboard.ClearContents();
+				AppKit.NSPasteboard.GeneralPasteboard.SetStringForType("xy", AppKit.NSPasteboard.NSStringType);
+				window.MakeKeyAndOrderFront(null);
+			});
+			Jobs.KeyboardShortcutJobTests.Press("v", 9, AppKit.NSEventModifierMask.CommandKeyMask);
+			Assert.Equal(("abcd", "abcd"), texts());
+			Launched.OnMain(() => Jobs.KeyboardShortcutJobTests.Type("e"));
+			Assert.Equal(("abcde", "abcde"), texts());
+			Launched.OnMain(() => Jobs.Canvas.Click(400, 500));
+			Assert.Equal("abcde", field.RichText.GetFlatText());
+			Close(doc);
+		}
+
 		static int ListedMarkups() => Launched.OnMain(() => Launched.Core.MarkupList.MarkupNodes.GetNodes().Sum(n => n.Children.Count()));
 
 		/// <summary>Asserts that the Markups list lists pCount markups, once the program has listed the file's markups again
