@@ -656,10 +656,12 @@ namespace TelbeNix
 				// on failure.
 				GetDirectory(pParentFolder as ICloudDirectory, (dir) => { parentDir = dir as BoxDirectory; }, pError, pToken);
 
-				// A failed fetch has been reported through pError; a parent that is not a BoxDirectory
-				// is not fetched, and the file goes into its ID as a new file.
+				// A failed fetch has been reported through pError, and the file opened for the upload is
+				// closed; a parent that is not a BoxDirectory is not fetched, and the file goes into its
+				// ID as a new file.
 				if (parentDir == null && pParentFolder is BoxDirectory)
 				{
+					connData.UploadFileStream.Dispose();
 					return;
 				}
 

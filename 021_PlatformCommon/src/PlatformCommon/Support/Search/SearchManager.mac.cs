@@ -520,7 +520,7 @@ namespace PlatformCommon.Support.Search
 		}
 
 		/// <summary>
-		/// Stops all searching and resets all results for a document when the document is saved.
+		/// Resets all results for a document when the document is saved, once a running search is done.
 		/// </summary>
 		/// <param name="pDoc">The document that was saved.</param>
 		public void ResetResults(Document pDoc)
