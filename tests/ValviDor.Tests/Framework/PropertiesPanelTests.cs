@@ -71,8 +71,8 @@ namespace ValviDor.Tests.Framework
             doc = Launched.Open(doc.FullFileName);
             Assert.True(Launched.Menu("View > Tabs > Properties"));
             Launched.Settle();
-            var name = Launched.OnMain(() => (NSTextField)Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
-                .OfType<global::Mac.Common.Dock.Properties.PanelTableControl>().SelectMany(Descendants).OfType<NSTableView>().Single().GetView(0, 0, true));
+            var name = Launched.OnMain(() => (NSTextField)Markups.MarkupJobTests.Descendants(((global::Mac.Common.Dock.Properties.PropertiesTab)Mirilix.Framework.Redline.Core.DockTabs["Properties"]).PanelHost)
+                .OfType<global::Mac.Common.Dock.Properties.PanelTableControl>().SelectMany(Markups.MarkupJobTests.Descendants).OfType<NSTableView>().Single().GetView(0, 0, true));
             Assert.Equal("Phase", Launched.OnMain(() => name.StringValue));
             Launched.OnMain(() =>
             {
@@ -84,9 +84,6 @@ namespace ValviDor.Tests.Framework
             var saved = new Mirilix.PDF.Documents(null).Open(doc.FullFileName, true, out _);
             Assert.Equal(new[] { "Job=Tower" }, saved.DocumentInfo.GetCustomInfo().Select(kv => kv.Key + "=" + kv.Value).ToArray());
         }
-
-        static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView pView) =>
-            pView.Subviews.SelectMany(v => Descendants(v).Prepend(v));
 
         class StyleModel : Mirilix.View.Panels.IModel
         {

@@ -1009,7 +1009,7 @@ namespace ValviDor.Tests.Markups
 			Close(doc);
 		}
 	
-		static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView pView) =>
+		internal static System.Collections.Generic.IEnumerable<AppKit.NSView> Descendants(AppKit.NSView pView) =>
 			pView.Subviews.SelectMany(v => Descendants(v).Prepend(v));
 
 		[Fact]
