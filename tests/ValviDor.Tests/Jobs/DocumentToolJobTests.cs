@@ -166,7 +166,8 @@ namespace ValviDor.Tests.Jobs
 				{
 					Assert.True(Launched.Menu("Edit > Erase Content"));
 					Launched.OnMain(() => Canvas.Drag(60, 655, 400, 685));
-					for (int i = 0; i < 100 && !Launched.OnMain(() => doc.IsDirty); i++)
+					// the erase ends its step on its own thread: its undo step is recorded just after the page turns dirty
+					for (int i = 0; i < 100 && !Launched.OnMain(() => doc.IsDirty && Launched.Core.Undo.CanUndo(doc)); i++)
 						System.Threading.Thread.Sleep(20);
 					if (left == lines)
 						Assert.True(Launched.Menu("Edit > Undo"));
